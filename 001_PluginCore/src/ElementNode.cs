@@ -1,0 +1,28 @@
+[Kind(1)]
+[BinaryData(0)]
+internal sealed class ElementNode
+{
+    public ModelSource Source;
+
+    [BinaryData(2)]
+    public ElementNode Parent;
+
+    public ElementNode Next;
+
+    public ModelOwner Owner;
+
+    [BinaryData(2)]
+    public LinkedModel Link;
+
+    /// <summary>
+    /// A new node starts as a one-element ring: Parent and Next point to itself until linked.
+    /// </summary>
+    public ElementNode(ModelSource source, ModelOwner owner)
+    {
+        Source = source;
+        Owner = owner;
+        Parent = this;
+        Next = this;
+        Link = null;
+    }
+}

@@ -1,0 +1,16 @@
+/// <summary>
+/// Holds two node references without copying them; either may be null.
+/// </summary>
+[Kind(2)]
+[BinaryData(0)]
+internal sealed class NodePair
+{
+    public ElementNode First;
+    public ElementNode Second;
+
+    public NodePair(ElementNode first, ElementNode second)
+    {
+        First = first;
+        Second = second;
+    }
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// Point with double-precision X and Y coordinates.
+/// </summary>
+public struct PointD
+{
+    public double X;
+    public double Y;
+}

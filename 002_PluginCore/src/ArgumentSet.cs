@@ -1,0 +1,16 @@
+internal sealed partial class ArgumentSet : LineSegment
+{
+    [System.Runtime.CompilerServices.SpecialName]
+    public override string GetTypeName()
+    {
+        return StringResolver.Decode(344110140);
+    }
+
+    /// <summary>
+    /// Wraps the parsed arguments; any parse failure comes from LineSegment.Parse.
+    /// </summary>
+    public static ArgumentSet FromArgs(string[] args)
+    {
+        return new ArgumentSet(LineSegment.Parse(args));
+    }
+}

@@ -1,0 +1,30 @@
+using System;
+
+[System.AttributeUsage(System.AttributeTargets.Assembly, AllowMultiple = true)]
+public sealed class AssemblyMetadataAttribute : System.Attribute
+{
+    private readonly string keyText;
+    private readonly string valueText;
+
+    /// <summary>
+    /// Both strings are stored as given; the attribute may be applied to an assembly more than
+    /// once.
+    /// </summary>
+    public AssemblyMetadataAttribute([Data] string key, [Data] string value)
+    {
+        keyText = key;
+        valueText = value;
+    }
+
+    [Data]
+    public string Key
+    {
+        get { return keyText; }
+    }
+
+    [Data]
+    public string Value
+    {
+        get { return valueText; }
+    }
+}

@@ -1,0 +1,41 @@
+using System;
+
+[AttributeUsage(AttributeTargets.Assembly, AllowMultiple = true)]
+public sealed class AssemblyMetadataAttribute2 : Attribute
+{
+	private readonly string key;
+
+	private readonly string value;
+
+	/// <summary>
+	/// With this overload Value stays null.
+	/// </summary>
+	public AssemblyMetadataAttribute2([Data] string key)
+	{
+		this.key = key;
+	}
+
+	public AssemblyMetadataAttribute2([Data] string key, string value)
+	{
+		this.key = key;
+		this.value = value;
+	}
+
+	[Data]
+	public string Key
+	{
+		get
+		{
+			return this.key;
+		}
+	}
+
+	[ResourceKey]
+	public string Value
+	{
+		get
+		{
+			return this.value;
+		}
+	}
+}

@@ -1,0 +1,434 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+
+internal sealed class BoundaryClipper
+{
+    /// <summary>
+    /// Loads the file and returns only the entities and page links of the first page. Any further
+    /// pages are dropped.
+    /// </summary>
+    public static List<SheetElement> LoadEntities(string path, out List<DrawingLoader.PageLink> pageLinks, bool loadOption)
+    {
+        List<SheetElement> result;
+        // Check first so a missing file fails with its path in the message, not deeper in the
+        // loader.
+        if (!File.Exists(path))
+        {
+            throw new FileNotFoundException(StringResolver.Decode(344100363) + path);
+        }
+        List<DrawingLoader.Page2> pages = DrawingLoader.LoadPagesWithOptions(path, false, true, true, true, true, new Dictionary<string, string[]>(), loadOption, false);
+        // Indexes page 0 with no count check. A file that yields no pages throws here.
+        pageLinks = pages[0].PageLinks;
+        result = pages[0].Entities;
+        return result;
+    }
+
+    /// <summary>
+    /// Clips each entity on its own and flattens the results. One input entity may yield zero, one
+    /// or several outputs, so output order follows input order but counts differ.
+    /// </summary>
+    public static List<SheetElement> ClipEntities(List<SheetElement> entities, BoundingBox4 bounds)
+    {
+        List<SheetElement> result = new List<SheetElement>();
+        foreach (SheetElement entity in entities)
+        {
+            List<SheetElement> clipped = BoundaryClipper.ClipEntity(entity, bounds);
+            result.AddRange(clipped);
+        }
+        return result;
+    }
+
+    /// <summary>
+    /// Dispatches by runtime type. An entity of any type not listed here is dropped from the
+    /// output, not passed through.
+    /// </summary>
+    private static List<SheetElement> ClipEntity(SheetElement entity, BoundingBox4 bounds)
+    {
+        List<SheetElement> list = new List<SheetElement>();
+        if (entity is ArcShape)
+        {
+            list.AddRange(BoundaryClipper.ClipArc(entity as ArcShape, bounds));
+        }
+        else if (entity is LineSegment2)
+        {
+            list.AddRange(BoundaryClipper.ClipSegment(entity as LineSegment2, bounds));
+        }
+        else if (entity is MapRegion)
+        {
+            list.AddRange(BoundaryClipper.ClipRegion(entity as MapRegion, bounds));
+        }
+        else if (entity is Glyph)
+        {
+            list.AddRange(BoundaryClipper.ClipGlyph(entity as Glyph, bounds));
+        }
+        else if (entity is NodeGroup)
+        {
+            list.AddRange(BoundaryClipper.ClipGroup(entity as NodeGroup, bounds));
+        }
+        else if (entity is EllipticArc)
+        {
+            list.AddRange(BoundaryClipper.ClipEllipticArc(entity as EllipticArc, bounds));
+        }
+        return list;
+    }
+
+    /// <summary>
+    /// Splits an arc into the pieces inside the bounds. Angles are measured counter-clockwise from
+    /// +X and folded into [0, 360). For example, -90 becomes 270.
+    /// </summary>
+    private static List<SheetElement> ClipArc(ArcShape arc, BoundingBox4 bounds)
+    {
+        List<Tuple<double, Point2D2>> crossings = new List<Tuple<double, Point2D2>>();
+        Vector2 reference = new Vector2(1.0, 0.0);
+        foreach (Point2D2 point in Intersections.EdgeIntersections(bounds, arc))
+        {
+            Vector2 direction = new Vector2(point.X - arc.Center.X, point.Y - arc.Center.Y);
+            direction.Normalize();
+            crossings.Add(new Tuple<double, Point2D2>((Vector2.SignedAngle(reference, direction) + 360.0) % 360.0, point));
+        }
+        Vector2 startDirection = new Vector2(arc.StartPoint.X - arc.Center.X, arc.StartPoint.Y - arc.Center.Y);
+        startDirection.Normalize();
+        Vector2 endDirection = new Vector2(arc.EndPoint.X - arc.Center.X, arc.EndPoint.Y - arc.Center.Y);
+        endDirection.Normalize();
+        double startAngle = (Vector2.SignedAngle(reference, startDirection) + 360.0) % 360.0;
+        double endAngle = (Vector2.SignedAngle(reference, endDirection) + 360.0) % 360.0;
+        // Unwraps an arc that crosses 0 degrees. Start 350 and end 20 become 350..380, so the
+        // range test below stays a simple interval.
+        if (endAngle < startAngle)
+        {
+            endAngle += 360.0;
+        }
+        // Crossing angles stay in [0, 360), so on an arc unwrapped past 360 any crossing beyond
+        // the 0-degree mark falls outside the filter.
+        List<Tuple<double, Point2D2>> sorted = Enumerable.ToList<Tuple<double, Point2D2>>(from crossing in crossings
+                                                                                       where crossing.Item1 >= startAngle && crossing.Item1 <= endAngle
+                                                                                       orderby crossing.Item1
+                                                                                       select crossing);
+        // An endpoint inside the bounds opens or closes a piece. The list then pairs as (enter,
+        // leave), (enter, leave) and so on.
+        if (bounds.Contains(arc.StartPoint))
+        {
+            sorted.Insert(0, new Tuple<double, Point2D2>(startAngle, arc.StartPoint));
+        }
+        if (bounds.Contains(arc.EndPoint))
+        {
+            sorted.Add(new Tuple<double, Point2D2>(endAngle, arc.EndPoint));
+        }
+        List<SheetElement> pieces = new List<SheetElement>();
+        // Pairs consecutive points into sub-arcs. With an odd count, the last point is left
+        // unpaired.
+        for (int i = 0; i < sorted.Count - 1; i += 2)
+        {
+            pieces.Add(new ArcShape(sorted[i].Item2, sorted[i + 1].Item2, arc.Center, arc.Order, arc.Depth, null));
+        }
+        return pieces;
+    }
+
+    /// <summary>
+    /// Keeps the part of a segment inside the bounds. The case is chosen by which endpoints are
+    /// inside and how many boundary crossings were found.
+    /// </summary>
+    private static List<SheetElement> ClipSegment(LineSegment2 segment, BoundingBox4 bounds)
+    {
+        List<SheetElement> result = new List<SheetElement>();
+        LineSegment2 clipped = new LineSegment2(segment.Start, segment.End, segment.Order, segment.Depth, null);
+        List<Point2D2> crossings = Intersections.SegmentIntersections(bounds, segment);
+        if (bounds.Contains(segment.Start))
+        {
+            // Start inside and end outside: the single crossing becomes the new end. Both inside
+            // keeps the segment unchanged.
+            if (!bounds.Contains(segment.End) && crossings.Count == 1)
+            {
+                clipped.End = crossings[0];
+            }
+            result.Add(clipped);
+        }
+        else if (bounds.Contains(segment.End) && crossings.Count == 1)
+        {
+            clipped.Start = crossings[0];
+            result.Add(clipped);
+        }
+        else if (crossings.Count == 2)
+        {
+            clipped.Start = crossings[0];
+            clipped.End = crossings[1];
+            result.Add(clipped);
+        }
+        return result;
+    }
+
+    /// <summary>
+    /// Clips a region's outline edges and its fill triangles separately into a new region with the
+    /// same attributes.
+    /// </summary>
+    private static List<SheetElement> ClipRegion(MapRegion region, BoundingBox4 bounds)
+    {
+        MapRegion clipped = new MapRegion(region.Order, region.Layer, region.Scale2, region.Depth, region.ImageData, false, null);
+        for (int i = 0; i < region.EdgeIndices.Count - 1; i += 2)
+        {
+            Point2D2 start = region.Points[region.EdgeIndices[i]];
+            Point2D2 end = region.Points[region.EdgeIndices[i + 1]];
+            double x1 = start.X;
+            double x2 = end.X;
+            double y1 = start.Y;
+            double y2 = end.Y;
+            if (BoundaryClipper.ClipLine(ref x1, ref y1, ref x2, ref y2, bounds))
+            {
+                Point2D2 clippedStart = new Point2D2(x1, y1);
+                // Reuses the previous point when the clipped edge continues from it, so connected
+                // edges share a point instead of duplicating it.
+                if (clipped.Points.Count == 0 || Enumerable.Last<Point2D2>(clipped.Points) != clippedStart)
+                {
+                    clipped.Points.Add(clippedStart);
+                }
+                clipped.Points.Add(new Point2D2(x2, y2));
+                // Each kept edge stores its two point indices as a pair. Index lists therefore
+                // always have even length.
+                clipped.EdgeIndices.Add(clipped.Points.Count - 2);
+                clipped.EdgeIndices.Add(clipped.Points.Count - 1);
+            }
+        }
+        if (region.TriangleIndices.Count > 2)
+        {
+            // Box corners that lie inside a triangle belong to the clipped triangle's polygon,
+            // because edge clipping alone only yields points on or inside the triangle's own
+            // edges.
+            List<Point2D2> corners = new List<Point2D2>
+            {
+                bounds.Min,
+                bounds.Max,
+                new Point2D2(bounds.Min.X, bounds.Max.Y),
+                new Point2D2(bounds.Max.X, bounds.Min.Y)
+            };
+            List<List<Point2D2>> faces = new List<List<Point2D2>>();
+            for (int j = 0; j < region.TriangleIndices.Count - 1; j += 3)
+            {
+                Point2D2 first = region.Points[region.TriangleIndices[j]];
+                Point2D2 second = region.Points[region.TriangleIndices[j + 1]];
+                Point2D2 third = region.Points[region.TriangleIndices[j + 2]];
+                List<Point2D2> triangle = new List<Point2D2> { first, second, third };
+                // A HashSet drops repeated points. Its enumeration order is what later forms the
+                // face outline.
+                HashSet<Point2D2> outline = new HashSet<Point2D2>();
+                for (int k = 0; k < 3; k++)
+                {
+                    int fromIndex = k;
+                    int toIndex = ((k != 2) ? (k + 1) : 0);
+                    Point2D2 edgeStart = triangle[fromIndex];
+                    Point2D2 edgeEnd = triangle[toIndex];
+                    double startX = edgeStart.X;
+                    double endX = edgeEnd.X;
+                    double startY = edgeStart.Y;
+                    double endY = edgeEnd.Y;
+                    if (BoundaryClipper.ClipLine(ref startX, ref startY, ref endX, ref endY, bounds))
+                    {
+                        Point2D2 item = new Point2D2(startX, startY);
+                        if (outline.Count == 0 || Enumerable.Last<Point2D2>(outline) != item)
+                        {
+                            outline.Add(item);
+                        }
+                        outline.Add(new Point2D2(endX, endY));
+                    }
+                }
+                foreach (Point2D2 corner in corners)
+                {
+                    if (BoundaryClipper.IsInsideTriangle(triangle, corner))
+                    {
+                        outline.Add(corner);
+                    }
+                }
+                // Fewer than three distinct points encloses no area, so the face is skipped.
+                if (outline.Count > 2)
+                {
+                    faces.Add(Enumerable.ToList<Point2D2>(outline));
+                }
+            }
+            if (faces.Count > 0)
+            {
+                clipped.AddRings(faces, false, true);
+            }
+        }
+        List<SheetElement> result = new List<SheetElement>();
+        if (clipped.EdgeIndices.Count > 0 || clipped.TriangleIndices.Count > 0)
+        {
+            // Regions carrying image data are returned whole and unclipped whenever any part
+            // survives.
+            if (region.ImageData != null)
+            {
+                result.Add(region);
+            }
+            else
+            {
+                result.Add(clipped);
+            }
+        }
+        return result;
+    }
+
+    /// <summary>
+    /// Text is all-or-nothing. It is kept only when its full extent lies inside the bounds, and it
+    /// is never cut.
+    /// </summary>
+    private static List<SheetElement> ClipGlyph(Glyph glyph, BoundingBox4 bounds)
+    {
+        BoundingBox4 extent = new BoundingBox4(glyph.Position, glyph.Position);
+        glyph.FillBounds(extent);
+        List<SheetElement> list = new List<SheetElement>();
+        if (bounds.Contains(extent.Min) && bounds.Contains(extent.Max))
+        {
+            list.Add(glyph);
+        }
+        return list;
+    }
+
+    /// <summary>
+    /// Always returns one group, even when every child was clipped away, so the group survives with
+    /// an empty child list.
+    /// </summary>
+    private static List<SheetElement> ClipGroup(NodeGroup group, BoundingBox4 bounds)
+    {
+        List<SheetElement> list = new List<SheetElement>();
+        foreach (SheetElement child in group.Children)
+        {
+            list.AddRange(BoundaryClipper.ClipEntity(child, bounds));
+        }
+        NodeGroup clippedGroup = new NodeGroup(list, group.Order, group.Depth);
+        return new List<SheetElement> { clippedGroup };
+    }
+
+    /// <summary>
+    /// The elliptic arc is reduced to line segments, which are then clipped as lines. The output
+    /// never contains an elliptic arc.
+    /// </summary>
+    private static List<SheetElement> ClipEllipticArc(EllipticArc arc, BoundingBox4 bounds)
+    {
+        List<Point2D2> points = new List<Point2D2>();
+        List<int> orders = new List<int>();
+        arc.CollectGeometry(ref points, ref orders, bounds);
+        List<SheetElement> result = new List<SheetElement>();
+        for (int i = 0; i < points.Count - 1; i += 2)
+        {
+            LineSegment2 segment = new LineSegment2(points[i], points[i + 1], orders[i], arc.Depth, null);
+            result.AddRange(BoundaryClipper.ClipSegment(segment, bounds));
+        }
+        return result;
+    }
+
+    /// <summary>
+    /// Cohen–Sutherland line clipping. It moves the outside endpoint onto the box edge until both
+    /// ends are inside (true) or both lie on the same outside side (false). The coordinates are
+    /// changed in place.
+    /// </summary>
+    private static bool ClipLine(ref double x1, ref double y1, ref double x2, ref double y2, BoundingBox4 bounds)
+    {
+        int code1 = BoundaryClipper.ComputeOutCode(x1, y1, bounds);
+        int code2 = BoundaryClipper.ComputeOutCode(x2, y2, bounds);
+        bool result = false;
+        while (true)
+        {
+            if ((code1 | code2) == 0)
+            {
+                result = true;
+                break;
+            }
+            // A shared outside bit means both points are beyond the same edge, so no part of the
+            // line can be inside.
+            if ((code1 & code2) > 0)
+            {
+                break;
+            }
+            double x = 0.0;
+            double y = 0.0;
+            // Moves whichever endpoint is outside, taking the first one when both are.
+            int outside = ((code1 > 0) ? code1 : code2);
+            if ((outside & 8) > 0)
+            {
+                // Division by (y2 - y1) is safe here: the two points are on opposite sides of this
+                // edge, so they cannot have equal y.
+                x = x1 + (x2 - x1) * (bounds.Max.Y - y1) / (y2 - y1);
+                y = bounds.Max.Y;
+            }
+            else if ((outside & 4) > 0)
+            {
+                x = x1 + (x2 - x1) * (bounds.Min.Y - y1) / (y2 - y1);
+                y = bounds.Min.Y;
+            }
+            else if ((outside & 2) > 0)
+            {
+                y = y1 + (y2 - y1) * (bounds.Max.X - x1) / (x2 - x1);
+                x = bounds.Max.X;
+            }
+            else if ((outside & 1) > 0)
+            {
+                y = y1 + (y2 - y1) * ((bounds.Min.X - x1) / (x2 - x1));
+                x = bounds.Min.X;
+            }
+            if (outside == code1)
+            {
+                x1 = x;
+                y1 = y;
+                code1 = BoundaryClipper.ComputeOutCode(x1, y1, bounds);
+            }
+            else
+            {
+                x2 = x;
+                y2 = y;
+                code2 = BoundaryClipper.ComputeOutCode(x2, y2, bounds);
+            }
+        }
+        return result;
+    }
+
+    /// <summary>
+    /// Bits: 1 left, 2 right, 4 below, 8 above. Points on an edge count as inside.
+    /// </summary>
+    private static int ComputeOutCode(double x, double y, BoundingBox4 bounds)
+    {
+        int code = 0;
+        if (x < bounds.Min.X)
+        {
+            code |= 1;
+        }
+        else if (x > bounds.Max.X)
+        {
+            code |= 2;
+        }
+        if (y < bounds.Min.Y)
+        {
+            code |= 4;
+        }
+        else if (y > bounds.Max.Y)
+        {
+            code |= 8;
+        }
+        return code;
+    }
+
+    /// <summary>
+    /// Point-in-triangle test using the sign of the Z cross product on each edge. Both windings are
+    /// accepted, and a point exactly on an edge counts as outside.
+    /// </summary>
+    private static bool IsInsideTriangle(List<Point2D2> triangle, Point2D2 point)
+    {
+        Vector32 a = Vector32.Zero();
+        a.XY = triangle[0];
+        Vector32 b = Vector32.Zero();
+        b.XY = triangle[1];
+        Vector32 c = Vector32.Zero();
+        c.XY = triangle[2];
+        Vector32 p = Vector32.Zero();
+        p.XY = point;
+        Vector32 ab = b - a;
+        Vector32 bc = c - b;
+        Vector32 ca = a - c;
+        Vector32 ap = p - a;
+        Vector32 bp = p - b;
+        Vector32 cp = p - c;
+        Vector32 crossA = Vector32.Cross(ab, ap);
+        Vector32 crossB = Vector32.Cross(bc, bp);
+        Vector32 crossC = Vector32.Cross(ca, cp);
+        return (crossA.Z > 0.0 && crossB.Z > 0.0 && crossC.Z > 0.0) || (crossA.Z < 0.0 && crossB.Z < 0.0 && crossC.Z < 0.0);
+    }
+}

@@ -1,0 +1,42 @@
+namespace BoxUpload
+{
+	internal sealed partial class BoolToVisibilityConverter : System.Windows.Data.IValueConverter
+	{
+		private bool invert;
+		public bool Invert
+		{
+			get
+			{
+				return invert;
+			}
+			set
+			{
+				if (invert == value)
+				{
+					return;
+				}
+				invert = value;
+			}
+		}
+		/// <summary>
+		/// A null value yields null rather than a Visibility; false maps to Collapsed, so hidden
+		/// elements take no layout space.
+		/// </summary>
+		public object Convert(object value, System.Type targetType, object parameter, System.Globalization.CultureInfo culture)
+		{
+			if (value == null)
+			{
+				return null;
+			}
+			if (Invert)
+			{
+				value = !(bool)value;
+			}
+			if ((bool)value)
+			{
+				return System.Windows.Visibility.Visible;
+			}
+			return System.Windows.Visibility.Collapsed;
+		}
+	}
+}

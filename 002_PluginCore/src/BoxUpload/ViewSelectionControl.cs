@@ -1,0 +1,553 @@
+using System;
+using System.CodeDom.Compiler;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Diagnostics;
+using System.Linq;
+using System.Text;
+using System.Threading;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
+using System.Windows.Markup;
+using System.Windows.Threading;
+
+namespace BoxUpload
+{
+	public sealed class ViewSelectionControl : UserControl, IPackageSelectorView, IComponentConnector
+	{
+		private EventHandler nextRequested;
+
+		private RoutedEventHandler actionHandlers;
+
+		private SelectionChangedHandler selectionChanged;
+
+		private bool _contentLoaded;
+
+		public ViewSelectionControl()
+		{
+			InitializeComponent();
+			if (!DesignerProperties.GetIsInDesignMode(this))
+			{
+				SetViewModel(new SelectionModel());
+				GetViewModel().AddViewChangedHandler(OnViewModelChanged);
+				GetViewModel().NextEnabled = false;
+				GetViewModel().CurrentViewEnabled = true;
+			}
+		}
+
+		public UploadSession Options
+		{
+			set
+			{
+				GetViewModel().options = value;
+			}
+		}
+
+		public string Title => "Residências Melhor com Você";
+
+		public bool SkipPage => !GetViewModel().options.ShouldUpload;
+
+		public void QueueViewLoad()
+		{
+			GetViewModel().SelectionObjects = null;
+			ThreadPool.QueueUserWorkItem(GetViewModel().LoadViews, base.Dispatcher);
+		}
+
+		public SelectionModel GetViewModel()
+		{
+			return (SelectionModel)base.DataContext;
+		}
+
+		public void SetViewModel(SelectionModel viewModel)
+		{
+			base.DataContext = viewModel;
+		}
+
+		public event EventHandler NextRequested
+		{
+			add
+			{
+				EventHandler eventHandler = nextRequested;
+				EventHandler eventHandler2;
+				do
+				{
+					eventHandler2 = eventHandler;
+					EventHandler value2 = (EventHandler)Delegate.Combine(eventHandler2, value);
+					eventHandler = Interlocked.CompareExchange(ref nextRequested, value2, eventHandler2);
+				}
+				while (eventHandler != eventHandler2);
+			}
+			remove
+			{
+				EventHandler eventHandler = nextRequested;
+				EventHandler eventHandler2;
+				do
+				{
+					eventHandler2 = eventHandler;
+					EventHandler value2 = (EventHandler)Delegate.Remove(eventHandler2, value);
+					eventHandler = Interlocked.CompareExchange(ref nextRequested, value2, eventHandler2);
+				}
+				while (eventHandler != eventHandler2);
+			}
+		}
+
+		public void AddActionHandler(RoutedEventHandler handler)
+		{
+			RoutedEventHandler routedEventHandler = actionHandlers;
+			RoutedEventHandler routedEventHandler2;
+			do
+			{
+				routedEventHandler2 = routedEventHandler;
+				RoutedEventHandler value = (RoutedEventHandler)Delegate.Combine(routedEventHandler2, handler);
+				routedEventHandler = Interlocked.CompareExchange(ref actionHandlers, value, routedEventHandler2);
+			}
+			while (routedEventHandler != routedEventHandler2);
+		}
+
+		public void RemoveActionHandler(RoutedEventHandler handler)
+		{
+			RoutedEventHandler routedEventHandler = actionHandlers;
+			RoutedEventHandler routedEventHandler2;
+			do
+			{
+				routedEventHandler2 = routedEventHandler;
+				RoutedEventHandler value = (RoutedEventHandler)Delegate.Remove(routedEventHandler2, handler);
+				routedEventHandler = Interlocked.CompareExchange(ref actionHandlers, value, routedEventHandler2);
+			}
+			while (routedEventHandler != routedEventHandler2);
+		}
+
+		public event SelectionChangedHandler SelectionChanged
+		{
+			add
+			{
+				SelectionChangedHandler handler = selectionChanged;
+				SelectionChangedHandler handler2;
+				do
+				{
+					handler2 = handler;
+					SelectionChangedHandler value2 = (SelectionChangedHandler)Delegate.Combine(handler2, value);
+					handler = Interlocked.CompareExchange(ref selectionChanged, value2, handler2);
+				}
+				while (handler != handler2);
+			}
+			remove
+			{
+				SelectionChangedHandler handler = selectionChanged;
+				SelectionChangedHandler handler2;
+				do
+				{
+					handler2 = handler;
+					SelectionChangedHandler value2 = (SelectionChangedHandler)Delegate.Remove(handler2, value);
+					handler = Interlocked.CompareExchange(ref selectionChanged, value2, handler2);
+				}
+				while (handler != handler2);
+			}
+		}
+
+		private void OnViewModelChanged(object sender, EventArgs e)
+		{
+			if (this.nextRequested != null)
+			{
+				this.nextRequested(sender, e);
+			}
+		}
+
+		private void OnActionClicked(object sender, RoutedEventArgs e)
+		{
+			if (this.actionHandlers != null)
+			{
+				this.actionHandlers(sender, e);
+			}
+		}
+
+		public bool NextEnabled => GetViewModel().NextEnabled;
+
+		public void RaiseSelectionChanged()
+		{
+			if (selectionChanged != null)
+			{
+				SelectionModel.ViewItem selected = ((GetViewModel().SelectedIndex > 0) ? GetViewModel().SelectionObjects[GetViewModel().SelectedIndex] : null);
+				UploadSession session = GetViewModel().options;
+				session.TargetId = selected?.ElementId;
+				GetViewModel().options.Checksum = selected?.Name;
+				selectionChanged();
+			}
+		}
+
+		[DebuggerNonUserCode]
+		[GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
+		public void InitializeComponent()
+		{
+			if (_contentLoaded)
+			{
+				return;
+			}
+			_contentLoaded = true;
+			Uri resourceLocator = new Uri("QTO/AutoParametrizacao/View/Stage1_ExportSettingsPage.xaml", UriKind.Relative);
+			Application.LoadComponent(this, resourceLocator);
+		}
+
+		[EditorBrowsable(EditorBrowsableState.Never)]
+		[GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
+		[DebuggerNonUserCode]
+		void IComponentConnector.Connect(int connectionId, object target)
+		{
+			_contentLoaded = true;
+		}
+
+		public sealed class SelectionModel : INotifyPropertyChanged
+		{
+			public UploadSession options;
+
+			private bool nextEnabled;
+
+			private bool currentViewEnabled;
+
+			private BindableList<ViewItem> selectionObjects;
+
+			private PropertyChangedEventHandler propertyChanged;
+
+			private EventHandler viewChanged;
+
+			public object tag;
+
+			private bool linkWarningVisible;
+
+			private int selectedIndex;
+
+			private AsyncOperation asyncOperation = AsyncOperationManager.CreateOperation(null);
+
+			private void OnPropertyChanged(string propertyName)
+			{
+				if (this.propertyChanged != null)
+				{
+					this.propertyChanged(this, new PropertyChangedEventArgs(propertyName));
+				}
+			}
+
+			public event PropertyChangedEventHandler PropertyChanged
+			{
+				add
+				{
+					PropertyChangedEventHandler propertyChangedEventHandler = this.propertyChanged;
+					PropertyChangedEventHandler propertyChangedEventHandler2;
+					do
+					{
+						propertyChangedEventHandler2 = propertyChangedEventHandler;
+						PropertyChangedEventHandler value2 = (PropertyChangedEventHandler)Delegate.Combine(propertyChangedEventHandler2, value);
+						propertyChangedEventHandler = Interlocked.CompareExchange(ref this.propertyChanged, value2, propertyChangedEventHandler2);
+					}
+					while (propertyChangedEventHandler != propertyChangedEventHandler2);
+				}
+				remove
+				{
+					PropertyChangedEventHandler propertyChangedEventHandler = this.propertyChanged;
+					PropertyChangedEventHandler propertyChangedEventHandler2;
+					do
+					{
+						propertyChangedEventHandler2 = propertyChangedEventHandler;
+						PropertyChangedEventHandler value2 = (PropertyChangedEventHandler)Delegate.Remove(propertyChangedEventHandler2, value);
+						propertyChangedEventHandler = Interlocked.CompareExchange(ref this.propertyChanged, value2, propertyChangedEventHandler2);
+					}
+					while (propertyChangedEventHandler != propertyChangedEventHandler2);
+				}
+			}
+
+			public void AddViewChangedHandler(EventHandler handler)
+			{
+				EventHandler eventHandler = viewChanged;
+				EventHandler eventHandler2;
+				do
+				{
+					eventHandler2 = eventHandler;
+					EventHandler value = (EventHandler)Delegate.Combine(eventHandler2, handler);
+					eventHandler = Interlocked.CompareExchange(ref viewChanged, value, eventHandler2);
+				}
+				while (eventHandler != eventHandler2);
+			}
+
+			public void RemoveViewChangedHandler(EventHandler handler)
+			{
+				EventHandler eventHandler = viewChanged;
+				EventHandler eventHandler2;
+				do
+				{
+					eventHandler2 = eventHandler;
+					EventHandler value = (EventHandler)Delegate.Remove(eventHandler2, handler);
+					eventHandler = Interlocked.CompareExchange(ref viewChanged, value, eventHandler2);
+				}
+				while (eventHandler != eventHandler2);
+			}
+
+			public bool NextEnabled
+			{
+				get
+				{
+					return nextEnabled;
+				}
+				set
+				{
+					if (nextEnabled != value)
+					{
+						nextEnabled = value;
+						OnPropertyChanged("NextEnabled");
+						asyncOperation.Post(RaiseViewChanged, null);
+					}
+				}
+			}
+
+			public bool CurrentViewEnabled
+			{
+				get
+				{
+					return currentViewEnabled;
+				}
+				set
+				{
+					if (currentViewEnabled != value)
+					{
+						currentViewEnabled = value;
+						OnPropertyChanged("CurrentViewEnabled");
+					}
+				}
+			}
+
+			public BindableList<ViewItem> SelectionObjects
+			{
+				get
+				{
+					return selectionObjects;
+				}
+				set
+				{
+					if (selectionObjects != value)
+					{
+						selectionObjects = value;
+						OnPropertyChanged("SelectionObjects");
+					}
+				}
+			}
+
+			public bool FineWarningVisible
+			{
+				get
+				{
+					if (SelectedIndex > 0 && SelectionObjects != null)
+					{
+						return !SelectionObjects[SelectedIndex].IsFineDetail;
+					}
+					return false;
+				}
+			}
+
+			public bool LinkWarningVisible
+			{
+				get
+				{
+					return linkWarningVisible;
+				}
+				set
+				{
+					if (value != linkWarningVisible)
+					{
+						linkWarningVisible = value;
+						OnPropertyChanged("LinkWarningVisible");
+					}
+				}
+			}
+
+			public int SelectedIndex
+			{
+				get
+				{
+					return selectedIndex;
+				}
+				set
+				{
+					if (selectedIndex != value)
+					{
+						selectedIndex = value;
+						NextEnabled = SelectionObjects != null && selectedIndex >= 0;
+						OnPropertyChanged("DataFormat");
+						OnPropertyChanged("FineWarningVisible");
+					}
+				}
+			}
+
+			internal void LoadViews(object state)
+			{
+				ViewLoader loader = new ViewLoader();
+				loader.owner = this;
+				loader.items = new List<ViewItem>();
+				List<ViewItem> items = loader.items;
+				ViewItem defaultItem = new ViewItem
+				{
+					Name = "Padrão"
+				};
+				defaultItem.ElementId = null;
+				items.Add(defaultItem);
+				loader.matchedIndex = -1;
+				loader.keyBytes = Encoding.UTF8.GetBytes(options.DisplayName);
+				loader.activeViewId = 0;
+				Dispatcher dispatcher = (Dispatcher)state;
+				System.Windows.Forms.MethodInvoker method = loader.CollectViews;
+				dispatcher.Invoke(method);
+			}
+
+			internal static string GetMainUploadGeometry(UploadSession session)
+			{
+				ViewIdFilter filter = new ViewIdFilter();
+				filter.options = session;
+				PluginCore.RPC.ViewBuildingModel source = (from model in filter.options.BuildContext().cmi(filter.options.ElementTotal)
+					where filter.MatchesViewId(model)
+					select model).FirstOrDefault();
+				PluginCore.RPC.ViewFragment viewFragment = source?.MainUpload;
+				if (viewFragment == null)
+				{
+					return null;
+				}
+				return GeometryHelper.mnx(viewFragment.GeometrySelection);
+			}
+
+			private void RaiseViewChanged(object state)
+			{
+				if (this.viewChanged != null)
+				{
+					this.viewChanged(null, null);
+				}
+			}
+
+			public sealed class ViewItem : INotifyPropertyChanged
+			{
+				private string name;
+
+				public bool IsFineDetail;
+
+				public int? ElementId;
+
+				public string UniqueId;
+
+				private PropertyChangedEventHandler propertyChanged;
+
+				public string Name
+				{
+					get
+					{
+						return name;
+					}
+					set
+					{
+						if (!(name == value))
+						{
+							name = value;
+							OnPropertyChanged("Name");
+						}
+					}
+				}
+
+				private void OnPropertyChanged(string propertyName)
+				{
+					if (this.propertyChanged != null)
+					{
+						this.propertyChanged(this, new PropertyChangedEventArgs(propertyName));
+					}
+				}
+
+				public event PropertyChangedEventHandler PropertyChanged
+				{
+					add
+					{
+						PropertyChangedEventHandler propertyChangedEventHandler = this.propertyChanged;
+						PropertyChangedEventHandler propertyChangedEventHandler2;
+						do
+						{
+							propertyChangedEventHandler2 = propertyChangedEventHandler;
+							PropertyChangedEventHandler value2 = (PropertyChangedEventHandler)Delegate.Combine(propertyChangedEventHandler2, value);
+							propertyChangedEventHandler = Interlocked.CompareExchange(ref this.propertyChanged, value2, propertyChangedEventHandler2);
+						}
+						while (propertyChangedEventHandler != propertyChangedEventHandler2);
+					}
+					remove
+					{
+						PropertyChangedEventHandler propertyChangedEventHandler = this.propertyChanged;
+						PropertyChangedEventHandler propertyChangedEventHandler2;
+						do
+						{
+							propertyChangedEventHandler2 = propertyChangedEventHandler;
+							PropertyChangedEventHandler value2 = (PropertyChangedEventHandler)Delegate.Remove(propertyChangedEventHandler2, value);
+							propertyChangedEventHandler = Interlocked.CompareExchange(ref this.propertyChanged, value2, propertyChangedEventHandler2);
+						}
+						while (propertyChangedEventHandler != propertyChangedEventHandler2);
+					}
+				}
+			}
+
+			internal sealed class ViewIdFilter
+			{
+				public UploadSession options;
+
+				internal bool MatchesViewId(PluginCore.RPC.ViewBuildingModel model)
+				{
+					return model.ID == options.FamilyCount;
+				}
+			}
+
+			internal sealed class ViewLoader
+			{
+				public int activeViewId;
+
+				public SelectionModel owner;
+
+				public List<ViewItem> items;
+
+				public int matchedIndex;
+
+				public byte[] keyBytes;
+
+				internal void CollectViews()
+				{
+					activeViewId = owner.options.GetDocument().ActiveView.Id.IntegerValue;
+					foreach (Autodesk.Revit.DB.View3D view in RevitDocumentHelpers.Get3DViews(owner.options.GetDocument()))
+					{
+						ViewItem item = new ViewItem
+						{
+							Name = view.Name
+						};
+						item.ElementId = view.Id.IntegerValue;
+						item.UniqueId = view.UniqueId;
+						item.IsFineDetail = view.DetailLevel == Autodesk.Revit.DB.ViewDetailLevel.Fine;
+						int? elementId = item.ElementId;
+						int num = activeViewId;
+						if (elementId.GetValueOrDefault() == num && elementId.HasValue)
+						{
+							item.Name = "[Ativo] " + item.Name;
+							items.Insert(1, item);
+							matchedIndex = 1;
+						}
+						else
+						{
+							items.Add(item);
+						}
+					}
+					owner.LinkWarningVisible = new Autodesk.Revit.DB.FilteredElementCollector(owner.options.GetDocument()).OfCategory(Autodesk.Revit.DB.BuiltInCategory.OST_RvtLinks).OfClass(typeof(Autodesk.Revit.DB.RevitLinkType)).Count() > 0;
+					string text = GetMainUploadGeometry(owner.options);
+					for (int i = 1; i < items.Count; i++)
+					{
+						if (matchedIndex == -1 && items[i].Name == "[Ativo]")
+						{
+							matchedIndex = i;
+						}
+						if (items[i].UniqueId == text || RevitDocumentHelpers.HashWithSalt(items[i].UniqueId, keyBytes) == text)
+						{
+							matchedIndex = i;
+						}
+					}
+					owner.SelectionObjects = new BindableList<ViewItem>(items);
+					owner.SelectedIndex = matchedIndex;
+				}
+			}
+		}
+	}
+}

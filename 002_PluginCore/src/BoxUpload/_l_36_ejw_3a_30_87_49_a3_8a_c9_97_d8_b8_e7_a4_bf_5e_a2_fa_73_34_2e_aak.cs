@@ -1,0 +1,165 @@
+using System;
+using System.ComponentModel;
+using System.Diagnostics;
+using System.Globalization;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
+using System.Windows.Data;
+using System.Windows.Documents;
+using System.Windows.Markup;
+using Document = Autodesk.Revit.DB.Document;
+using View = Autodesk.Revit.DB.View;
+using PreviewControl = Autodesk.Revit.UI.PreviewControl;
+
+namespace BoxUpload
+{
+    public sealed class PreviewWindow : Window, IComponentConnector
+    {
+        private PreviewControl previewControl;
+        internal Grid previewHost;
+        internal Image thumbnailImage;
+        private bool _contentLoaded;
+
+        public PreviewWindow(Document document, View view)
+        {
+            InitializeComponent();
+            previewControl = new PreviewControl(document, view.Id);
+            previewHost.Children.Add(previewControl);
+            Title = view.Name;
+            // Releases the image source and the preview control when the window closes, because
+            // the control holds Revit view resources that outlive the window otherwise.
+            Closing += (sender, e) =>
+            {
+                thumbnailImage.Source = null;
+                try
+                {
+                    // Disposal errors are swallowed so that closing the window always completes.
+                    previewControl.Dispose();
+                }
+                catch
+                {
+                }
+            };
+        }
+
+        [DebuggerNonUserCode]
+        public void InitializeComponent()
+        {
+            if (_contentLoaded)
+                return;
+            _contentLoaded = true;
+#pragma warning disable 612, 618
+            Application.LoadComponent((object)this, new Uri(StringResolver.Decode(344087204), UriKind.Relative));
+#pragma warning restore 612, 618
+        }
+
+        [DebuggerNonUserCode]
+        [EditorBrowsable(EditorBrowsableState.Never)]
+        void IComponentConnector.Connect(int xuid, object target)
+        {
+            switch (xuid)
+            {
+                case 1:
+                    previewHost = (Grid)target;
+                    break;
+                case 2:
+                    thumbnailImage = (Image)target;
+                    break;
+                case 3:
+                    ((ButtonBase)target).Click += new RoutedEventHandler(CloseBtn_OnClick);
+                    break;
+                default:
+                    // Unknown connection ids mark the component as loaded instead of throwing.
+                    _contentLoaded = true;
+                    break;
+            }
+        }
+
+        private void CloseBtn_OnClick(object sender, RoutedEventArgs e) => Close();
+    }
+
+    public sealed partial class ResultsPage : Page, IComponentConnector, IStyleConnector
+    {
+        internal DataGrid resultsGrid;
+        private bool _contentLoaded;
+
+        public ResultsPage() => InitializeComponent();
+
+        [DebuggerNonUserCode]
+        public void InitializeComponent()
+        {
+            if (_contentLoaded)
+                return;
+            _contentLoaded = true;
+#pragma warning disable 612, 618
+            Application.LoadComponent((object)this, new Uri(StringResolver.Decode(344088351), UriKind.Relative));
+#pragma warning restore 612, 618
+        }
+
+        [DebuggerNonUserCode]
+        [EditorBrowsable(EditorBrowsableState.Never)]
+        void IComponentConnector.Connect(int xuid, object target)
+        {
+            // Only id 2 wires a field here; id 1 belongs to a templated hyperlink and is wired
+            // through the style connector below.
+            if (xuid != 2)
+            {
+                _contentLoaded = true;
+            }
+            else
+            {
+                resultsGrid = (DataGrid)target;
+            }
+        }
+
+        [DebuggerNonUserCode]
+        [EditorBrowsable(EditorBrowsableState.Never)]
+        void IStyleConnector.Connect(int xuid, object target)
+        {
+            // Each hyperlink created from the template gets its own click handler.
+            if (xuid == 1)
+            {
+                ((Hyperlink)target).Click += new RoutedEventHandler(img_DownloadClick);
+            }
+        }
+    }
+
+    public sealed partial class VisibilityToGridLengthConverter : IValueConverter
+    {
+        public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            // Anything not Visible, including a null or non-Visibility value or a non-string
+            // parameter, collapses the row or column to zero.
+            if (!(value is Visibility) || (Visibility)value != Visibility.Visible || !(parameter is string))
+                return (object)new GridLength(0.0);
+            string key = parameter as string;
+            if (key.Equals(StringResolver.Decode(344088437)))
+            {
+                return (object)new GridLength(0.0, GridUnitType.Auto);
+            }
+            if (key.Equals(StringResolver.Decode(344088418)))
+            {
+                return (object)new GridLength(1.0, GridUnitType.Star);
+            }
+            // A suffixed parameter is a weighted star size: the final character is dropped and the
+            // rest is parsed as the weight.
+            if (key.EndsWith(StringResolver.Decode(344088418)))
+            {
+                return (object)new GridLength(double.Parse(key.Substring(0, key.Length - 1)), GridUnitType.Star);
+            }
+            // Any other parameter is read as a fixed pixel size, and parsing throws if it is not a
+            // number.
+            return (object)new GridLength(double.Parse(key));
+        }
+    }
+
+    internal sealed class InverseBooleanConverter : IValueConverter
+    {
+        /// <summary>
+        /// Both directions negate, so the binding round-trips; a non-bool value throws on the cast.
+        /// </summary>
+        public object Convert(object value, Type targetType, object parameter, CultureInfo culture) => !(bool)value ? (object)true : (object)false;
+        public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture) => !(bool)value ? (object)true : (object)false;
+    }
+}

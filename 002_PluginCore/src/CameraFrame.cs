@@ -1,0 +1,62 @@
+using System;
+
+internal struct CameraFrame
+{
+    private Vector32 first;
+    private Vector32 second;
+    private Vector32 third;
+
+    public CameraFrame(Vector32 a, Vector32 b, Vector32 c)
+    {
+        // All three vectors must pass IsNonFinite. Only b and c must also be longer than 0.001.
+        if (!a.IsNonFinite() || !b.IsNonFinite() || !c.IsNonFinite())
+        {
+            throw new ArgumentException(string.Format("Invalid frame vectors: {0}, {1}, {2}", a, b, c));
+        }
+        if (c.Length() <= 0.001 || b.Length() <= 0.001)
+        {
+            throw new ArgumentException(string.Format("Degenerate frame vectors: {0}, {1}", b, c));
+        }
+        first = a;
+        second = b;
+        third = c;
+    }
+
+    public Vector32 FirstVertex()
+    {
+        return first;
+    }
+
+    public Vector32 SecondVertex()
+    {
+        return second;
+    }
+
+    public Vector32 ThirdVertex()
+    {
+        return third;
+    }
+
+    public static CameraFrame Identity()
+    {
+        return new CameraFrame(new Vector32(1d, 0d, 0d), new Vector32(0d, 1d, 0d), new Vector32(0d, 0d, 1d));
+    }
+
+    public bool IsValid()
+    {
+        // default(CameraFrame) skips the constructor checks. This re-tests the first of them.
+        if (FirstVertex().IsNonFinite())
+        {
+            if (SecondVertex().IsNonFinite())
+            {
+                return ThirdVertex().IsNonFinite();
+            }
+        }
+        return false;
+    }
+
+    public override string ToString()
+    {
+        return string.Format("({0}; {1}; {2})", FirstVertex(), SecondVertex(), ThirdVertex());
+    }
+}

@@ -1,0 +1,15 @@
+/// <summary>
+/// Supplies the tag and node names used for this file node.
+/// </summary>
+internal sealed class CaptionProvider : FileNode
+{
+	public override string GetTagName()
+	{
+		return StringResolver.Decode(344093577);
+	}
+
+	public override string GetNodeName()
+	{
+		return StringResolver.Decode(344093607);
+	}
+}

@@ -1,0 +1,15 @@
+/// <summary>
+/// Node carrying the "commandTitles" tag.
+/// </summary>
+internal sealed class CommandTitles : FileNode
+{
+	public override string GetTagName()
+	{
+		return "commandTitles";
+	}
+
+	public override string GetNodeName()
+	{
+		return "CommandTitles";
+	}
+}

@@ -1,0 +1,321 @@
+using System;
+using System.Collections.Generic;
+using System.Windows;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.UI;
+using Autodesk.Revit.UI.Events;
+using Calbedex.Plugins.Revit.Comments;
+
+/// <summary>
+/// Single dockable comments pane per add-in; static fields hold the Revit handles and pane id
+/// shared across instances.
+/// </summary>
+internal sealed class CommentsPaneApplication : CommentsModule
+{
+    internal static UIControlledApplication ControlledApplication;
+    internal static UIApplication UiApplication;
+    internal static DockablePaneId CommentsPaneId;
+    private static bool isActive = false;
+    private static DockablePaneHost paneHost;
+    private static RevitCommentsCommands commentsCommands;
+    private ViewHandler commentsView;
+    private RevitCommentsExportContext exportContext;
+    private CustomExporter exporter;
+    private static object syncRoot = new object();
+    private static CommentsPaneApplication instance;
+
+    internal static bool IsActive() => CommentsPaneApplication.isActive;
+
+    private static void SetActive(bool a) => CommentsPaneApplication.isActive = a;
+
+    public ViewHandler GetCommentsView()
+    {
+        var amCommentSave = this;
+        return amCommentSave.commentsView;
+    }
+
+    private void SetCommentsView(ViewHandler a) => this.commentsView = a;
+
+    public RevitCommentsExportContext GetExportContext()
+    {
+        var amCommentSave = this;
+        return amCommentSave.exportContext;
+    }
+
+    private void SetExportContext(RevitCommentsExportContext a) => this.exportContext = a;
+
+    public CustomExporter GetExporter()
+    {
+        var amCommentSave = this;
+        return amCommentSave.exporter;
+    }
+
+    private void SetExporter(CustomExporter a) => this.exporter = a;
+
+    public static void Initialize(UIControlledApplication a)
+    {
+        CommentsPaneApplication.ControlledApplication = a;
+        // The pane id depends on the add-in name, so differently named add-ins register different
+        // panes and do not collide.
+        if (CommentsPaneApplication.ControlledApplication.ActiveAddInId.GetAddInName().Contains (StringResolver.Decode(344072617)))
+            CommentsPaneApplication.CommentsPaneId = new DockablePaneId(new Guid (StringResolver.Decode(344089037)));
+        else
+            CommentsPaneApplication.CommentsPaneId = new DockablePaneId(new Guid (StringResolver.Decode(344088600)));
+        // Must run during Initialize: Revit accepts dockable pane registration only at application
+        // startup.
+        CommentsPaneApplication.RegisterPane();
+        // On the first view activation the pane is hidden and this handler removes itself, so a
+        // pane restored from the previous session does not open empty.
+        CommentsPaneApplication.ControlledApplication.ViewActivated += new EventHandler<ViewActivatedEventArgs>(CommentsPaneApplication.OnViewActivated);
+    }
+
+    public void Cleanup()
+    {
+        // The host is released before the pane is disposed; paneHost is null if the pane already
+        // existed at registration, and this line then throws.
+        CommentsPaneApplication.paneHost.Release();
+        this.DisposePane();
+    }
+
+    /// <summary>
+    /// Lazily creates the shared instance under the lock; a new instance also marks the pane
+    /// active.
+    /// </summary>
+    public static CommentsPaneApplication GetInstance()
+    {
+        lock (CommentsPaneApplication.syncRoot)
+        {
+            if (CommentsPaneApplication.instance == null)
+            {
+                CommentsPaneApplication.instance = new CommentsPaneApplication();
+                CommentsPaneApplication.SetActive(true);
+            }
+            return CommentsPaneApplication.instance;
+        }
+    }
+
+    private static void SetInstance(CommentsPaneApplication a)
+    {
+        lock (CommentsPaneApplication.syncRoot)
+            CommentsPaneApplication.instance = a;
+    }
+
+    protected override void Setup(params object[] a)
+    {
+        base.Setup(a);
+        CommentsPaneApplication.SetInstance(this);
+        CommentsPaneApplication.SetActive(true);
+    }
+
+    public override void Dispose()
+    {
+        // Marked inactive first so IsActive is false while base disposal runs; instance and
+        // commands are cleared after it so the next GetInstance builds fresh ones.
+        CommentsPaneApplication.SetActive(false);
+        base.Dispose();
+        CommentsPaneApplication.instance = (CommentsPaneApplication) null;
+        CommentsPaneApplication.commentsCommands = (RevitCommentsCommands) null;
+    }
+
+    internal void Startup(UIApplication a)
+    {
+        CommentsPaneApplication.UiApplication = a;
+        this.SetExportContext(new RevitCommentsExportContext(CommentsPaneApplication.UiApplication.ActiveUIDocument));
+        // The exporter is bound to the document active at startup; a document switch disposes this
+        // instance rather than rebinding.
+        this.SetExporter(new CustomExporter(a.ActiveUIDocument.Document, (IExportContext) this.GetExportContext()));
+        // Geometry is skipped and the first error stops the export.
+        this.GetExporter().IncludeGeometricObjects = false;
+        this.GetExporter().ShouldStopOnError = true;
+        CommentsPaneApplication.UiApplication.ActiveUIDocument.Application.ViewActivating += new EventHandler<ViewActivatingEventArgs>(this.OnViewActivating);
+        CommentsPaneApplication.ControlledApplication.DockableFrameVisibilityChanged += new EventHandler<DockableFrameVisibilityChangedEventArgs>(this.OnDockableFrameVisibilityChanged);
+        this.Run();
+    }
+
+    private void OnDockableFrameVisibilityChanged(
+        object sender,
+        DockableFrameVisibilityChangedEventArgs e)
+    {
+        // Only the hiding of this add-in's own pane stops the module; the handler unsubscribes so
+        // a stopped instance gets no further callbacks.
+        if (!e.DockableFrameShown && e.PaneId == CommentsPaneApplication.CommentsPaneId)
+        {
+            this.Stop();
+            CommentsPaneApplication.ControlledApplication.DockableFrameVisibilityChanged -= new EventHandler<DockableFrameVisibilityChangedEventArgs>(this.OnDockableFrameVisibilityChanged);
+        }
+    }
+
+    protected override void RegisterCommands()
+    {
+        try
+        {
+            // A disconnected session aborts registration; each failure is logged and the method
+            // returns without building the view.
+            if (!this.GetCurrentSession().IsConnected())
+                throw new ApplicationException(StringResolver.Decode(344088619));
+            // Called only to confirm the pane exists; Revit throws ArgumentException for an
+            // unregistered id.
+            CommentsPaneApplication.ControlledApplication.GetDockablePane(CommentsPaneApplication.CommentsPaneId);
+        }
+        catch (ApplicationException ex)
+        {
+            ErrorLogger.GetInstance().Log(ex.Message, (Exception) ex);
+            return;
+        }
+        catch (NullReferenceException ex)
+        {
+            ErrorLogger.GetInstance().Log(StringResolver.Decode(344088674), (Exception) ex);
+            return;
+        }
+        catch (Autodesk.Revit.Exceptions.ArgumentException ex)
+        {
+            ErrorLogger.GetInstance().Log(string.Format(StringResolver.Decode(344088782), (object) CommentsPaneApplication.CommentsPaneId), (Exception) ex);
+            return;
+        }
+        if (this.GetCommentsView() == null)
+            this.SetCommentsView(new ViewHandler());
+        try
+        {
+            var packageRichControl = this.GetCommandHost().resolver.ResolveView(ModalWindowManager.LoadMode.Static);
+            ((UIElement) packageRichControl).IsVisibleChanged += new DependencyPropertyChangedEventHandler(this.OnPaneVisibilityChanged);
+            CommentsPaneApplication.paneHost.SetImage(packageRichControl);
+        }
+        catch (NullReferenceException ex)
+        {
+            ErrorLogger.GetInstance().Log(StringResolver.Decode(344092455), (Exception) ex);
+        }
+    }
+
+    protected override void InitializeState()
+    {
+        CommentsPaneApplication.commentsCommands = new RevitCommentsCommands(this);
+        this.AddCommentsCommand(CommentsPaneApplication.commentsCommands);
+    }
+
+    protected override void OnStart()
+    {
+        // No current site or no project id means nothing to show, so the pane stays closed.
+        int? nullable = this.GetCurrentSession().GetCurrentSite()?.GetProjectId();
+        if (!nullable.HasValue)
+            return;
+        if (CommentsPaneApplication.UiApplication == null)
+            throw new NullReferenceException(StringResolver.Decode(344092568));
+        CommentsPaneApplication.paneHost.SetImageSource(nullable.Value, this.GetCommandHost().GetHostTitle());
+        ErrorLogger.GetInstance().Log(StringResolver.Decode(344092624));
+        this.ShowPane();
+    }
+
+    protected override void OnSessionStopping() => this.HideAndDispose();
+
+    protected override void OnResultReceived(OperationCompletedEventArgs a)
+    {
+        if (CommentsPaneApplication.paneHost != null)
+        {
+            DockablePaneHost host = CommentsPaneApplication.paneHost;
+            // GetProjectId is nullable; .Value throws if the result carries no project id.
+            int? nullable = a.Result.GetProjectId();
+            host.SetImageSource(nullable.Value, this.GetCommandHost().GetHostTitle());
+        }
+        base.OnResultReceived(a);
+    }
+
+    protected override void RegisterHandlers()
+    {
+    }
+
+    protected override void OnDetach()
+    {
+    }
+
+    public static void OnViewActivated(object sender, ViewActivatedEventArgs args)
+    {
+        try
+        {
+            // Any failure is swallowed; if Hide throws, the handler stays subscribed and tries
+            // again on the next activation.
+            CommentsPaneApplication.ControlledApplication.GetDockablePane(CommentsPaneApplication.CommentsPaneId).Hide();
+            CommentsPaneApplication.ControlledApplication.ViewActivated -= new EventHandler<ViewActivatedEventArgs>(CommentsPaneApplication.OnViewActivated);
+        }
+        catch
+        {
+        }
+    }
+
+    private void OnViewActivating(object sender, ViewActivatingEventArgs args)
+    {
+        // Switching views within one document keeps the pane; moving to another document hides and
+        // disposes it.
+        if (object.Equals((object) args.NewActiveView.Document, (object) args.CurrentActiveView.Document))
+            return;
+        this.HideAndDispose();
+    }
+
+    private void OnPaneVisibilityChanged(object sender, DependencyPropertyChangedEventArgs args)
+    {
+        // Only the transition to hidden matters; the handler is removed before Dispose so it fires
+        // once.
+        if (!args.NewValue.Equals((object) false))
+            return;
+        if (!(sender is ServiceWebView view))
+            return;
+        view.IsVisibleChanged -= new DependencyPropertyChangedEventHandler(this.OnPaneVisibilityChanged);
+        this.Dispose();
+    }
+
+    protected override void OnAfterStop()
+    {
+        base.OnAfterStop();
+        this.HideAndDispose();
+    }
+
+    public void HideAndDispose()
+    {
+        // Null-conditional calls let this run before Startup or when the pane is unavailable.
+        CommentsPaneApplication.UiApplication?.GetDockablePane(CommentsPaneApplication.CommentsPaneId)?.Hide();
+        this.Dispose();
+    }
+
+    private void ShowPane()
+    {
+        ErrorLogger.GetInstance().Log(StringResolver.Decode(344092659));
+        var dockablePane = CommentsPaneApplication.UiApplication.GetDockablePane(CommentsPaneApplication.CommentsPaneId);
+        // Show is skipped when the pane is already shown.
+        if (dockablePane.IsShown())
+            return;
+        ErrorLogger.GetInstance().Log(StringResolver.Decode(344092645));
+        dockablePane.Show();
+    }
+
+    private void DisposePane()
+    {
+        try
+        {
+            CommentsPaneApplication.ControlledApplication.GetDockablePane(CommentsPaneApplication.CommentsPaneId).Dispose();
+        }
+        catch (Autodesk.Revit.Exceptions.ArgumentException ex)
+        {
+            ErrorLogger.GetInstance().Log(string.Format(StringResolver.Decode(344092190), (object) CommentsPaneApplication.CommentsPaneId), (Exception) ex);
+        }
+    }
+
+    private static void RegisterPane()
+    {
+        // An existing pane is not re-registered, which leaves paneHost unset in that case.
+        if (DockablePane.PaneExists(CommentsPaneApplication.CommentsPaneId))
+            return;
+        CommentsPaneApplication.paneHost = new DockablePaneHost();
+        CommentsPaneApplication.ControlledApplication.RegisterDockablePane(CommentsPaneApplication.CommentsPaneId, StringResolver.Decode(344092243) + CadProgramRegistry.GetUserName(), (IDockablePaneProvider) CommentsPaneApplication.paneHost);
+    }
+
+    public void ClearSelection()
+    {
+        // Selection is replaced by a list holding only InvalidElementId, and only when something
+        // is selected.
+        if (CommentsPaneApplication.UiApplication.ActiveUIDocument.Selection.GetElementIds().Count <= 0)
+            return;
+        CommentsPaneApplication.UiApplication.ActiveUIDocument.Selection.SetElementIds((ICollection<ElementId>) new List<ElementId>()
+        {
+            ElementId.InvalidElementId
+        });
+    }
+}

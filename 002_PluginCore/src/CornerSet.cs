@@ -1,0 +1,7 @@
+/// <summary>
+/// Holds exactly three corners, one per triangle vertex; entries start unset.
+/// </summary>
+public sealed class CornerSet
+{
+  public Vector2D2[] Corners = new Vector2D2[3];
+}

@@ -1,0 +1,257 @@
+using System;
+using System.Collections.Generic;
+using System.Runtime.InteropServices;
+using PluginCore.RPC;
+using PluginCore.Shared.Models;
+
+/// <summary>
+/// Groups the statistics of one measured quantity; the nullable copies let a missing value be told
+/// apart from a real zero.
+/// </summary>
+internal sealed class MeasureSet
+{
+    public string Key;
+    public string Label;
+    public double MinValue;
+    public double MaxValue;
+    public double AverageValue;
+    public double TotalValue;
+    public double? OptionalMinValue;
+    public double? OptionalMaxValue;
+    public double? OptionalAverageValue;
+    public double? OptionalTotalValue;
+    public double? OptionalCount;
+}
+
+[ComVisible(false)]
+public sealed class OperationCompletedEventArgs : EventArgs
+{
+    /// <summary>
+    /// IsCompleted and IsCancelled are separate flags, so a handler must check both rather than
+    /// infer one from the other.
+    /// </summary>
+    public bool IsCompleted;
+    public bool IsCancelled;
+    /// <summary>
+    /// Result may be unset when the operation was cancelled or failed; read Message in that case.
+    /// </summary>
+    public ProjectViewSite Result;
+    public string Message;
+}
+
+internal sealed class LevelContainer
+{
+    /// <summary>
+    /// Nested type; refer to it as LevelContainer.LevelInfo2.
+    /// </summary>
+    public sealed class LevelInfo2
+    {
+        public int Id;
+        public string Code;
+        public string Title;
+        public string Notes;
+        public LevelUserTypeEnum UserType;
+        /// <summary>
+        /// Null means no elevation is known, which differs from an elevation of zero.
+        /// </summary>
+        public double? Elevation;
+    }
+}
+
+public delegate void ItemChangedEventHandler(object sender, ItemPropertyChangedArgs e);
+
+internal delegate object InvokeHandler(Vector3 target, object[] arguments, float[] values);
+
+internal sealed class ItemBatch<T>
+{
+    /// <summary>
+    /// Items, Pending and Archived are separate lists, so one item can sit in more than one of them
+    /// unless callers keep them apart.
+    /// </summary>
+    public List<T> Items;
+    public List<T> Pending;
+    public List<T> Archived;
+}
+
+internal enum ImageFormat
+{
+    /// <summary>
+    /// Zero is the default value of the enum, so an unset format reads as Unknown.
+    /// </summary>
+    Unknown = 0,
+    Jpg = 1,
+    Png = 2,
+}
+
+internal sealed class GridSettings
+{
+    public string Label;
+    public double Weight;
+    public int Columns;
+    public int Rows;
+    public int Depth;
+    public int Index;
+    public double X;
+    public double Y;
+}
+
+internal sealed class ElementSelection
+{
+    public string Name;
+    public List<TypeDescriptor3> Items;
+    public bool IsLocked;
+    public bool IsVisible;
+    public TypeDescriptor3 Parent;
+    public string Description;
+}
+
+public sealed class ExportOptions
+{
+    public string FileName;
+    public string FolderPath;
+    public bool IncludeImages;
+    public bool IncludeHidden;
+    public bool Overwrite;
+    public string Template;
+    public string Suffix;
+}
+
+public enum ExportMode
+{
+    None = 0,
+    View = 1,
+    Drawing = 2,
+    Model = 3,
+    IFC = 4,
+}
+
+internal sealed class Margins
+{
+    public double Left;
+    public double Top;
+    public double Right;
+    public double Bottom;
+}
+
+internal sealed class ProjectInfo
+{
+    public string Name;
+    public string Number;
+    public string Address;
+    public string City;
+    public string Country;
+    public string PostCode;
+    public string Client;
+}
+
+internal sealed class LabelSet
+{
+    public string Name;
+    public List<string> Tags;
+}
+
+/// <summary>
+/// The version and payload attributes are read elsewhere; changing the field layout may need the
+/// version raised.
+/// </summary>
+[Version(2)]
+[Payload(0)]
+internal sealed class SpatialNode
+{
+    public Cell MinBounds;
+    public Cell MaxBounds;
+    public long Size;
+    public double Volume;
+    public int Depth;
+    public int Count;
+    public int Index;
+    public NodeValue Geometry;
+    /// <summary>
+    /// Parent and the four child links make this a tree node; nulls mark missing neighbours or the
+    /// root.
+    /// </summary>
+    public SpatialNode Parent;
+    public SpatialNode Left;
+    public SpatialNode Right;
+    public SpatialNode Front;
+    public SpatialNode Back;
+    public TreeNode4 Material;
+    public ObjectKey Tag;
+    /// <summary>
+    /// Internal state that is not part of the public shape of the node.
+    /// </summary>
+    internal bool IsDirty;
+    internal SpatialOwner Owner;
+}
+
+internal sealed class StatusEventArgs : EventArgs
+{
+    public bool IsChanged;
+    public bool IsReadOnly;
+}
+
+public sealed class WebDataItem : PluginWeb_AbstractData
+{
+    public bool IsEnabled;
+    public bool IsDefault;
+}
+
+internal sealed class TextPair
+{
+    public string Key;
+    public string Value;
+}
+
+internal sealed class ExportBatch
+{
+    public List<ProjectRecord> Entries;
+    public List<UploadSettings> Attachments;
+}
+
+/// <summary>
+/// The numbers follow the order in which an export runs, from properties to completion; code that
+/// compares steps by value depends on that order, so insert new steps with care.
+/// </summary>
+public enum BuildStep
+{
+    NONE = 0,
+    PROPERTIES = 1,
+    EXPORTROOMS = 2,
+    EXPORTVIEWS = 3,
+    EXPORT3D = 4,
+    /// <summary>
+    /// Complexity validation sits between the 3D export and the sheet export, not with VALIDATING
+    /// near the end.
+    /// </summary>
+    VALIDATION_COMPLEXITY = 5,
+    EXPORTSHEETS = 6,
+    PACKAGING = 7,
+    UPLOADING = 8,
+    /// <summary>
+    /// BOXUPLOADING comes after the general UPLOADING step.
+    /// </summary>
+    BOXUPLOADING = 9,
+    VALIDATING = 10,
+    COMPLETE = 11,
+}
+
+/// <summary>
+/// A struct, so it is copied on assignment; changing a copy leaves the original as it was.
+/// </summary>
+public struct Vector2D
+{
+    public double X;
+    public double Y;
+}
+
+internal sealed class BoundingBox2
+{
+    public double MinX;
+    public double MinY;
+    public double MaxX;
+    public double MaxY;
+    /// <summary>
+    /// Check IsValid before using the bounds; an empty box keeps all four values at zero.
+    /// </summary>
+    public bool IsValid;
+}

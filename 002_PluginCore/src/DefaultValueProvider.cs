@@ -1,0 +1,28 @@
+using System;
+
+internal sealed class DefaultValueProvider : EntityStore
+{
+	/// <summary>
+	/// T must implement IEntity&lt;T&gt;, or the cast throws InvalidCastException. Each instance is
+	/// attached to this store.
+	/// </summary>
+	public override T Create<T>()
+	{
+		T result = Activator.CreateInstance<T>();
+		IEntity<T> entity = (IEntity<T>)((object)result);
+		entity.Attach(this);
+		return result;
+	}
+
+	/// <summary>
+	/// Saving does nothing and loading always yields default(T), so no value persists.
+	/// </summary>
+	public override void Save<T>(IValueHolder holder)
+	{
+	}
+
+	public override void Load<T>(ref T value)
+	{
+		value = default(T);
+	}
+}

@@ -1,0 +1,18 @@
+internal sealed class DocumentExporter : UploadControllerBase2<ViewPortBinding>
+{
+    private Autodesk.Revit.DB.Document document;
+    public DocumentExporter(Autodesk.Revit.DB.Document document, UploadControllerBase controller, UploadExporter exporter)
+      : base(controller, exporter)
+    {
+        this.document = document;
+    }
+
+    /// <summary>
+    /// Always succeeds with an empty message.
+    /// </summary>
+    protected override bool __n460bbae1545650a888465b1b(out string message)
+    {
+        message = string.Empty;
+        return true;
+    }
+}

@@ -1,0 +1,14 @@
+using System.Xml.Schema;
+using System.Xml.Serialization;
+
+class ElementTypeName : ProjectItem
+{
+    #region XmlWriting
+
+    /// <summary>
+    /// XML element name used for this item type.
+    /// </summary>
+    public override string GetElementName() { return "Sensor"; }
+
+    #endregion XmlWriting
+}

@@ -1,0 +1,85 @@
+using System.Collections.Generic;
+using System.Xml.Linq;
+
+internal sealed class EntityFactory : SheetElement
+{
+    public Point2D2 PointA;
+    public Point2D2 PointB;
+    public Point2D2 PointC;
+
+    public EntityFactory(Point2D2 a, Point2D2 b, Point2D2 c)
+    {
+        PointA = a;
+        PointB = b;
+        PointC = c;
+        // Depth stays -1 unless set later. FromXml never restores it.
+        Depth = -1;
+    }
+
+    public override string ToString()
+    {
+        // The output has the form "Triangle,x,y,x,y,x,y". Split on commas, it yields the seven
+        // parts Parse reads.
+        string[] parts = new string[12];
+        parts[0] = "Triangle,";
+        parts[1] = PointA.X.ToString();
+        parts[2] = ",";
+        parts[3] = PointA.Y.ToString();
+        parts[4] = ",";
+        parts[5] = PointB.X.ToString();
+        parts[6] = ",";
+        parts[7] = PointB.Y.ToString();
+        parts[8] = ",";
+        parts[9] = PointC.X.ToString();
+        parts[10] = ",";
+        parts[11] = PointC.Y.ToString();
+        return string.Concat(parts);
+    }
+
+    public override void SetPoint(Point2D2 offset)
+    {
+        PointA += offset;
+    }
+
+    public override void SetScale(double scale)
+    {
+    }
+
+    public override void FillBounds(BoundingBox4 bounds)
+    {
+    }
+
+    public override void CollectGeometry(ref List<Point2D2> points, ref List<int> indices, BoundingBox4 bounds)
+    {
+    }
+
+    public static EntityFactory Parse(string[] parts)
+    {
+        // parts[0] holds the tag. The six coordinates must be in parts[1] to parts[6] in invariant
+        // format.
+        return new EntityFactory(
+            new Point2D2(double.Parse(parts[1], NumberFormats.Invariant), double.Parse(parts[2], NumberFormats.Invariant)),
+            new Point2D2(double.Parse(parts[3], NumberFormats.Invariant), double.Parse(parts[4], NumberFormats.Invariant)),
+            new Point2D2(double.Parse(parts[5], NumberFormats.Invariant), double.Parse(parts[6], NumberFormats.Invariant)));
+    }
+
+    public override XElement ToXml(bool withDepth)
+    {
+        return new XElement("Triangle", new object[]
+        {
+            new XAttribute("A", PointA.ToString()),
+            new XAttribute("B", PointB.ToString()),
+            new XAttribute("C", PointC.ToString()),
+            withDepth ? new XAttribute("Depth", Depth.ToString()) : null
+        });
+    }
+
+    internal static EntityFactory FromXml(XElement element)
+    {
+        // A missing A, B or C attribute makes .Value throw NullReferenceException.
+        return new EntityFactory(
+            Point2D2.Parse(element.Attribute("A").Value),
+            Point2D2.Parse(element.Attribute("B").Value),
+            Point2D2.Parse(element.Attribute("C").Value));
+    }
+}

@@ -1,0 +1,24 @@
+using System;
+
+[AttributeUsage(AttributeTargets.Method | AttributeTargets.Property | AttributeTargets.Field | AttributeTargets.Parameter)]
+public sealed class FieldDescriptionAttribute : Attribute
+{
+	private readonly string description;
+
+	/// <summary>
+	/// The description is kept as given; null is allowed.
+	/// </summary>
+	public FieldDescriptionAttribute([Data] string description)
+	{
+		this.description = description;
+	}
+
+	[ResourceKey]
+	public string Description
+	{
+		get
+		{
+			return this.description;
+		}
+	}
+}

@@ -1,0 +1,111 @@
+using System;
+using System.Collections.Generic;
+using System.Runtime.CompilerServices;
+
+/// <summary>
+/// Groups four batch lists; the constructor replaces the initial empty lists with whatever is
+/// passed, so a null argument leaves that field null.
+/// </summary>
+internal sealed class EntityBundle
+{
+    internal List<GeometryBatch> entries = new List<GeometryBatch>();
+    internal List<PointBatch> sections = new List<PointBatch>();
+    internal List<UploadPackage> links = new List<UploadPackage>();
+    internal List<MarkerInfo> markers = new List<MarkerInfo>();
+
+    public EntityBundle(List<GeometryBatch> entries, List<PointBatch> sections, List<UploadPackage> links, List<MarkerInfo> markers)
+    {
+        this.entries = entries;
+        this.sections = sections;
+        this.links = links;
+        this.markers = markers;
+    }
+}
+
+internal partial class TreeNode : TreeNode5
+{
+    private Line2 value;
+
+    public Line2 GetValue()
+    {
+        return value;
+    }
+
+    private void SetValue(Line2 line)
+    {
+        value = line;
+    }
+
+    /// <summary>
+    /// Each accepted line becomes a new child node of this node, and that child is returned so
+    /// callers can keep building below it.
+    /// </summary>
+    [MethodImpl(MethodImplOptions.AggressiveInlining)]
+    internal override TreeNode5 Accept(Line2 line)
+    {
+        var node = new TreeNode(this);
+        node.SetValue(line);
+        Children.Add(node);
+        return node;
+    }
+
+    public TreeNode this[int index]
+    {
+        get
+        {
+            // Indexes outside the child range throw InvalidOperationException rather than
+            // ArgumentOutOfRangeException.
+            if (index < 0 || index >= Children.Count)
+            {
+                throw new InvalidOperationException();
+            }
+            return (TreeNode)Children[index];
+        }
+    }
+
+    public TreeNode GetChild(int index)
+    {
+        return this[index];
+    }
+
+    /// <summary>
+    /// Sums ListOps.ken over this node's line and every descendant, recursively; a node with no
+    /// line adds 0. Example: a lineless root with children worth 2.5 and 4 gives 6.5.
+    /// </summary>
+    [MethodImpl(MethodImplOptions.AggressiveInlining)]
+    public double ComputeTotal()
+    {
+        double total = GetValue() == null ? 0d : ListOps.ken(GetValue());
+        foreach (TreeNode child in Children)
+        {
+            total += child.ComputeTotal();
+        }
+        return total;
+    }
+}
+
+internal sealed class ItemGroups
+{
+    private readonly List<ConfigEntry> primary;
+    private readonly List<ConfigEntry> secondary;
+
+    /// <summary>
+    /// A missing secondary list becomes an empty list, so GetSecondary never returns null; primary
+    /// is stored as given.
+    /// </summary>
+    public ItemGroups(List<ConfigEntry> primary, List<ConfigEntry> secondary = null)
+    {
+        this.primary = primary;
+        this.secondary = secondary ?? new List<ConfigEntry>();
+    }
+
+    public List<ConfigEntry> GetPrimary()
+    {
+        return primary;
+    }
+
+    public List<ConfigEntry> GetSecondary()
+    {
+        return secondary;
+    }
+}

@@ -1,0 +1,620 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Xml;
+using System.Xml.Linq;
+using System.Text.RegularExpressions;
+
+internal sealed class GlyphXmlLoader
+    {
+    /// <summary>
+    /// When root is not null, page must not be null, because Entities and PageLinks are assigned at
+    /// the end.
+    /// </summary>
+    internal static void ParseElements(XElement root, ref DrawingLoader.Page2 page, out DrawingLoader.filetypes fileType, Dictionary<string, string[]> records, Func<string, bool> filter)
+        {
+        XElement current = default(XElement);
+        List<SheetElement> entities = new List<SheetElement>();
+        List<DrawingLoader.PageLink> xmlContents = new List<DrawingLoader.PageLink>();
+        fileType = DrawingLoader.filetypes.unknown;
+        // With no root, page is set to null and fileType stays unknown.
+        if (root == null)
+            {
+            page = null;
+            return;
+            }
+        if (root.Attribute("_") != null)
+            {
+            fileType = (DrawingLoader.filetypes)Enum.Parse(typeof(DrawingLoader.filetypes), root.Attribute("_").Value);
+            }
+        foreach (XElement child in root.Elements())
+            {
+            current = child;
+            if (current.NodeType != XmlNodeType.Element) continue;
+            if (current.Name == "_")
+                {
+                DrawingLoader.PageLink link = new DrawingLoader.PageLink();
+                // The index is the count before the add, so links are numbered 0, 1, 2 in document
+                // order. Entities under a link carry that number in place of a depth.
+                link.PageIndex = xmlContents.Count();
+                link.Destination = current.Attribute("_").Value;
+                link.IsEnabled = bool.Parse(current.Attribute("_").Value);
+                xmlContents.Add(link);
+
+                // The descendants are copied to a list before parsing, so the walk works on a
+                // fixed set of elements. A null filter accepts every element.
+                foreach (XElement descendant in current.Descendants().ToList())
+                    {
+                    if (filter == null || filter(descendant.Name.LocalName))
+                        {
+                        SheetElement entity = SheetElement.ParseElement(descendant, link.PageIndex);
+
+                        if (entity != null)
+                            {
+                            entities.Add(entity);
+                            }
+                        }
+                    }
+
+                continue;
+                }
+
+            if (filter == null || filter(current.Name.LocalName))
+                {
+                // Top-level elements read their depth from an attribute and fail with an exception
+                // when it is missing.
+                int depth = int.Parse(current.Attribute("_").Value);
+                SheetElement element = SheetElement.ParseElement(current, depth);
+                if (element != null)
+                    {
+                    entities.Add(element);
+                    }
+                }
+            }
+        page.Entities = entities;
+        page.PageLinks = xmlContents;
+        }
+    internal static void LoadFile(string path, ref DrawingLoader.Page2 page, out DrawingLoader.filetypes fileType, Dictionary<string, string[]> records)
+        {
+        XElement root = default(XElement);
+        try
+            {
+            XElement loaded = XElement.Load(path);
+            root = loaded;
+            }
+        catch (XmlException ex)
+            {
+            string text = File.ReadAllText(path);
+            string content = text;
+            if (ex.Message.Contains("_"))
+                {
+                content = content.Replace("_", string.Empty);
+                }
+            if (ex.Message.Contains("_"))
+                {
+                content = content.Replace("_", string.Empty);
+                }
+
+            StringBuilder builder = new StringBuilder();
+
+            int circuitPos = 0;
+            int circuitIndex = content.IndexOf("_", circuitPos, StringComparison.Ordinal);
+            // Text up to and including each marker is copied unchanged. The value up to the next
+            // delimiter is copied with characters removed, then copying resumes at that delimiter.
+            while (circuitIndex != -1)
+                {
+                int circuitVarValue = circuitIndex + "_".Length;
+                builder.Append(content, circuitPos, circuitVarValue - circuitPos);
+
+                int quoteIndex = content.IndexOf("_", circuitVarValue, StringComparison.Ordinal);
+                string varValue = content.Substring(circuitVarValue, quoteIndex - circuitVarValue)
+                        .Replace("_", string.Empty);
+
+                varValue = varValue.Replace("_", string.Empty);
+                varValue = varValue.Replace("_", string.Empty);
+
+                builder.Append(varValue);
+
+                circuitPos = quoteIndex;
+                circuitIndex = content.IndexOf("_", circuitPos, StringComparison.Ordinal);
+
+                }
+
+            builder.Append(content, circuitPos, content.Length - circuitPos);
+            root = XElement.Parse(builder.ToString());
+            }
+
+        ParseElements(root, ref page, out fileType, records, null);
+        }
+    }
+
+
+internal sealed partial class NodeList<T0> where T0 : class
+    {
+    public NodeList(EntityStore store, Matcher matcher)
+        {
+        this.store = store;
+        this.matcher = matcher;
+        Initialize();
+        }
+
+    public delegate bool Matcher(T0 a, T0 b);
+
+    EntityStore store;
+    Matcher matcher;
+
+    /// <summary>
+    /// The list is circular around a sentinel head whose Value is null. An empty list has head.Next
+    /// pointing back to head.
+    /// </summary>
+    Node head;
+
+    public sealed class Node : IEntity<Node>
+        {
+        internal T0 Value;
+        internal Node Previous;
+        internal Node Next;
+
+        public T0 GetValue()
+            {
+            return Value;
+            }
+
+        /// <summary>
+        /// Pooled nodes have their fields reset on attach and detach, so a reused node never
+        /// carries an old value or old links.
+        /// </summary>
+        public void Attach(EntityStore store)
+            {
+            Value = null;
+            Previous = null;
+            Next = null;
+            }
+
+        public void Detach(EntityStore store)
+            {
+            Value = null;
+            Previous = null;
+            Next = null;
+            }
+
+        public Node GetPrevious()
+            {
+            return Previous;
+            }
+
+        public Node GetNext()
+            {
+            return Next;
+            }
+        }
+
+    public bool IsEmpty()
+        {
+        return head.Next == head;
+        }
+
+    public void Clear()
+        {
+        // Head is handed back to the store here, and head may be replaced by the ref call.
+        store.Load<Node>(ref head);
+        }
+
+    public Node Lookup(T0 value)
+        {
+        return Search(head, value);
+        }
+
+    /// <summary>
+    /// The walk ends at the sentinel because its Value is null. When nothing matches, head itself
+    /// is returned, not null.
+    /// </summary>
+    public Node FindNext(T0 value)
+        {
+        Node node = head;
+        do
+            {
+            node = node.Next;
+            if (node.Value == null) break;
+            } while (!matcher(value, node.Value));
+
+        return node;
+        }
+
+    public Node First()
+        {
+        return head.Next;
+        }
+
+    /// <summary>
+    /// The neighbours are relinked before the node goes back to the store, because returning it
+    /// clears its links.
+    /// </summary>
+    public void Remove(Node node)
+        {
+        node.Next.Previous = node.Previous;
+        node.Previous.Next = node.Next;
+        store.Load<Node>(ref node);
+        }
+    }
+
+internal struct GridKey
+    {
+    internal uint KeyHigh, KeyLow;
+
+
+    public GridKey(Float2 point, BoundingBox4 bounds, double cellSize, uint index)
+        {
+        uint column, row;
+
+        // Column and row are cell counts from the bounds minimum, rounded to the nearest cell. A
+        // point left of or below the minimum is forced to 0 by the checks after this.
+        column = (uint)Math.Round((point.X - bounds.Min.X) / cellSize);
+        row = (uint)Math.Round((point.Y - bounds.Min.Y) / cellSize);
+
+
+        if (point.X - bounds.Min.X < 0)
+            {
+            column = 0;
+            }
+        // Column and row are each clamped to 24 bits so the two fit together in the 48 bits shared
+        // by KeyHigh and KeyLow.
+        if (column >= 0x01000000)
+            {
+            column = 0x00ffffff;
+            }
+        if (point.Y - bounds.Min.Y < 0)
+            {
+            row = 0;
+            }
+        if (row >= 0x01000000)
+            {
+            row = 0x00ffffff;
+            }
+
+        // The 64-bit key is column (24 bits), row (24 bits), index (16 bits). KeyHigh holds the
+        // column and the top 8 row bits. KeyLow holds the low 16 row bits and the index. For
+        // column 5, row 0x012345: KeyHigh = 0x500 + 0x01 = 0x501 and KeyLow = 0x2345 << 16 plus
+        // the index.
+        KeyHigh = (column << 8) + (row >> 16);
+        // The index is added, not masked, so it must stay below 0x10000 or it carries into the row
+        // bits.
+        KeyLow = ((row & 0x0000ffff) << 16) + index;
+        }
+
+    }
+
+public sealed partial class Glyph : SheetElement
+    {
+    private static Regex EscapePattern = new Regex(@"_", RegexOptions.Compiled);
+
+    public string Note;
+
+    public Point2D2 Position;
+    public float Rotation;
+    public float Size;
+    public float Scale;
+    public float Offset;
+    public float Spacing;
+    public string Label;
+    public List<int> ChannelIds;
+    public bool IsHidden;
+    public bool IsLocked;
+    public bool IsMirrored;
+
+    public GlyphKind Kind = GlyphKind.baseline;
+
+    public bool IsGrouped, IsReversed;
+    public List<List<Point2D2>> Paths;
+
+    public override string ToString()
+        {
+        return @"_" + Position.X.ToString() + @"_" + Position.Y.ToString() + @"_" + Rotation.ToString() + @"_" + Size.ToString() + @"_" + ((int)Kind).ToString() + @"_" + Label;
+        }
+
+    public Glyph(Point2D2 position, float rotation, float size, GlyphKind kind, int
+        order, string label, int depth, string note = null, bool
+        isHidden = false, bool isLocked = false, bool isGrouped = false, bool
+        isReversed = false, float scale = 1, float offset = 0, float spacing =
+        0, List<int> channelIds = null, List<List<Point2D2>> paths = null)
+        {
+        Position = position;
+        Rotation = rotation;
+        Label = label;
+        Size = size;
+        Kind = kind;
+        Order = order;
+        Depth = depth;
+        Note = note;
+        IsHidden = isHidden;
+        IsLocked = isLocked;
+        IsGrouped = isGrouped;
+        ChannelIds = channelIds;
+        IsReversed = isReversed;
+        Scale = scale;
+        Offset = offset;
+        Spacing = spacing;
+        Paths = paths;
+        }
+
+    public override void SetPoint(Point2D2 delta)
+        {
+        Position += delta;
+        // Null Paths stay null, and otherwise every point is moved.
+        Paths = Paths?.ConvertAll(path => path.ConvertAll(point => point + delta));
+        }
+
+    /// <summary>
+    /// Only the geometry and Size are multiplied; Scale is left as it is.
+    /// </summary>
+    public override void SetScale(double factor)
+        {
+        Position *= factor;
+        Paths = Paths?.ConvertAll(path => path.ConvertAll(point => point * factor));
+        Size *= (float)factor;
+        }
+
+    public override void CollectGeometry(ref List<Point2D2> points, ref List<int> pts, BoundingBox4 bounds)
+        {
+        }
+
+    public void Locate(ScanEngineBase engine, NameIndex names)
+        {
+        // A minimum of float.MaxValue means no glyph positions were produced, so the bounds are
+        // cleared.
+        GlyphBatcher.BuildGlyphPositions(this, engine.ResultCache, names, out Bounds);
+        if (Bounds.Min.X == float.MaxValue) Bounds = null;
+        }
+
+    public override void FillBounds(BoundingBox4 bounds)
+        {
+        // The width is estimated as 0.6 × Size per character. For Size 10 and a 5-character label,
+        // the width is 30 and the offset is (-30, -1) before rotation.
+        double width = Size * Label.Length * 0.6;
+
+        Point2D2 offset = new Point2D2(-width, -Size * 0.1);
+
+        // Baseline text starts at Position. Hidden-vertical text is shifted back by half its
+        // width, and other kinds by the full width.
+        if (Kind == GlyphKind.baseline)
+            {
+            offset.X = 0;
+            }
+        else if (Kind == GlyphKind.hiddenvertical)
+            {
+            offset.X *= 0.5f;
+            }
+
+        offset.Rotate(Rotation);
+        Point2D2 p = new Point2D2(width, Size);
+        p.Rotate(Rotation);
+
+        bounds.ExpandToInclude(Position + offset);
+        bounds.ExpandToInclude(Position + offset + p);
+        }
+
+
+    public static Glyph FromRecord(string[] name, string line, string note, bool extended)
+        {
+        Point2D2 coord = new Point2D2(double.Parse(name[1], NumberFormats.Invariant), double.Parse(name[2], NumberFormats.Invariant));
+        float height = float.Parse(name[3], NumberFormats.Invariant);
+        float size = float.Parse(name[4], NumberFormats.Invariant);
+
+        int start = line.IndexOf(@"_") + 1;
+        string ch;
+
+        // A nonzero name[5] gives kind 0, and zero gives kind -1.
+        int paralength = int.Parse(name[5]) != 0 ? 0 : -1;
+        int indx;
+        bool multiline = false, math = false;
+        List<int> matrix = new List<int>();
+
+        float scale = 1, offset = 0, letterSpacing = 0;
+        // Extended records have fields 11–15 in fixed places, and the matrix values follow from
+        // index 16. The count comes from name[15].
+        if (extended)
+            {
+            math = Convert.ToBoolean(int.Parse(name[11]));
+            scale = float.Parse(name[12], NumberFormats.Invariant);
+            offset = float.Parse(name[13], NumberFormats.Invariant);
+            letterSpacing = float.Parse(name[14], NumberFormats.Invariant);
+            int matrixSize = int.Parse(name[15]);
+            multiline = true;
+            indx = 16;
+            ch = DecodeEscapes(line.Substring(start), @"%");
+
+            for (int i = indx; i < matrixSize + indx; i++)
+                {
+                matrix.Add(int.Parse(name[i]));
+                }
+            }
+        else
+            {
+            ch = Sanitize(line.Substring(start), @"#");
+            }
+
+        bool stb = Convert.ToBoolean(int.Parse(name[9]));
+        bool btb = Convert.ToBoolean(int.Parse(name[10]));
+
+        // The arguments go in by position: name[3] fills Rotation, multiline fills isGrouped, math
+        // fills isReversed, stb fills isHidden and btb fills isLocked.
+        return new Glyph(coord, height, size, (GlyphKind)paralength, int.Parse(name[6]), ch, int.Parse(name[7]), note, stb, btb, multiline, math, scale, offset, letterSpacing, matrix);
+        }
+
+    static string RemoveCode(string input, string searchString)
+        {
+        // Only the first occurrence is removed, from the marker up to and including the next
+        // delimiter. Input with no delimiter is returned as is.
+        int first = input.IndexOf(@"_" + searchString);
+        if (first >= 0)
+            {
+            int end = input.IndexOf(@"_", first);
+            if (end >= 0)
+                {
+                return input.Substring(0, first) + input.Substring(input.IndexOf(@"_", first) + 1);
+                }
+            }
+
+        return input;
+        }
+
+    static string DecodeEscapes(string ch, string marker)
+        {
+        // Decoding runs only when the escape prefix plus marker is present. Every marker is
+        // stripped first, then each matched hex group becomes one character.
+        if (ch.Contains(@"_" + marker))
+            {
+            ch = ch.Replace(marker, null);
+            return EscapePattern.Replace(ch, delegate (Match m)
+            {
+                return ((char)int.Parse(m.Groups[1].Value, NumberStyles.HexNumber)).ToString();
+            });
+            }
+
+        return ch;
+        }
+
+    /// <summary>
+    /// The order of the steps matters. Substitutions run before code removal, and escape decoding
+    /// runs last on what is left.
+    /// </summary>
+    public static string Sanitize(string ch, string marker)
+        {
+        ch = ch.Replace(@"_", @"""");
+        ch = ch.Replace(@"_", @"&");
+        ch = ch.Replace(@"_", "\n");
+
+        ch = ch.Replace(@"_", string.Empty).Replace(@"_", string.Empty);
+        ch = ch.Replace(@"_", string.Empty);
+        ch = ch.Replace(@"_", string.Empty);
+        ch = ch.Replace(@"_", string.Empty);
+
+        ch = ch.Replace(@"_", "\\");
+        ch = RemoveCode(ch, "_");
+        ch = RemoveCode(ch, "_");
+        ch = RemoveCode(ch, "_");
+        ch = RemoveCode(ch, "_");
+        ch = RemoveCode(ch, "_");
+        ch = RemoveCode(ch, "_");
+        ch = RemoveCode(ch, "_");
+        ch = RemoveCode(ch, "_");
+        ch = DecodeEscapes(ch, marker);
+
+        return ch;
+        }
+
+        #region XML IO
+
+    public override XElement ToXml(bool withDepth)
+        {
+        XName name = @"_";
+        return new XElement(name,
+            new XAttribute(@"_", Position.ToString()),
+            new XAttribute(@"_", Rotation.ToString(NumberFormats.Invariant)),
+            new XAttribute(@"_", Size.ToString(NumberFormats.Invariant)),
+            new XAttribute(@"_", ((int)Kind).ToString()),
+            new XAttribute(@"_", (Kind == GlyphKind.hiddenvertical).ToString()),
+            new XAttribute(@"_", Note == null ? string.Empty : DrawingLoader.ReplacePattern(Note, "_")),
+            new XAttribute(@"_", IsHidden.ToString()),
+            new XAttribute(@"_", IsLocked.ToString()),
+            new XAttribute(@"_", IsMirrored.ToString()),
+            new XAttribute(@"_", Order.ToString()),
+            Offset == 0 ? null : new XAttribute(@"_", Offset.ToString(NumberFormats.Invariant)),
+            Spacing == 0 ? null : new XAttribute(@"_", Spacing.ToString(NumberFormats.Invariant)),
+            Scale == 1 ? null : new XAttribute(@"_", Scale.ToString(NumberFormats.Invariant)),
+            IsGrouped ? new XAttribute(@"_", string.Join(@"_", ChannelIds)) : null,
+            withDepth ? new XAttribute(@"_", Depth.ToString()) : null,
+            new XAttribute(@"_", DrawingLoader.ReplacePattern(Label, @"_"))
+        );
+        }
+
+    internal static Glyph FromXml(XElement w, int id)
+        {
+        GlyphKind paralength = GlyphKind.baseline;
+
+        // A kind written as a number takes precedence. The older boolean form maps true to
+        // baseline and false to hidden-vertical.
+        if (w.Attribute("_") != null)
+            {
+            paralength = (GlyphKind)int.Parse(w.Attribute("_").Value);
+            }
+        else if (w.Attribute("_") != null)
+            {
+            paralength = bool.Parse(w.Attribute("_").Value) ? GlyphKind.baseline : GlyphKind.hiddenvertical;
+            }
+
+        int vt = 0;
+        if (w.Attribute("_") != null)
+            {
+            // An unparsable order leaves vt at 0.
+            int.TryParse(w.Attribute("_").Value, out vt);
+            }
+
+        Glyph ret = new Glyph(Point2D2.Parse(w.Attribute("_").Value), float.Parse(w.Attribute("_").Value, NumberFormats.Invariant), float.Parse(w.Attribute("_").Value, NumberFormats.Invariant), paralength, vt, w.Attribute("_").Value, id, w.Attribute("_") != null ? w.Attribute("_").Value : string.Empty);
+
+        XAttribute attr = w.Attribute("_");
+        if (attr != null)
+            {
+            // TryParse writes straight into the field, so a value that fails to parse sets it to
+            // false (or 0 for the float attributes), not to the earlier value.
+            bool.TryParse(attr.Value, out ret.IsHidden);
+            }
+
+        attr = w.Attribute("_");
+        if (attr != null)
+            {
+            bool.TryParse(attr.Value, out ret.IsLocked);
+            }
+
+        attr = w.Attribute("_");
+        if (attr != null)
+            {
+            bool.TryParse(attr.Value, out ret.IsMirrored);
+
+            }
+
+        attr = w.Attribute("_");
+        if (attr != null)
+            {
+            // The presence of the attribute alone marks the glyph as grouped. Each comma-separated
+            // part must be an integer, or int.Parse throws.
+            ret.IsGrouped = true;
+            ret.ChannelIds = new List<int>();
+            string[] matrix = attr.Value.Split(',');
+            for (int i = 0; i < matrix.Length; i++)
+                {
+                ret.ChannelIds.Add(int.Parse(matrix[i]));
+                }
+
+            }
+
+        attr = w.Attribute("_");
+        if (attr != null)
+            {
+            float.TryParse(attr.Value, NumberStyles.Any, NumberFormats.Invariant,
+                out ret.Offset);
+            }
+
+        attr = w.Attribute("_");
+        if (attr != null)
+            {
+            float.TryParse(attr.Value, NumberStyles.Any, NumberFormats.Invariant,
+                out ret.Spacing);
+            }
+
+        attr = w.Attribute("_");
+        if (attr != null)
+            {
+            float.TryParse(attr.Value, NumberStyles.Any,
+                NumberFormats.Invariant, out ret.Scale);
+            }
+
+        return ret;
+        }
+
+    #endregion
+
+    }

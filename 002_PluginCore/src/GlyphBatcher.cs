@@ -1,0 +1,324 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+internal sealed class GlyphBatcher
+{
+	private sealed class BatchBuilder
+	{
+		public Dictionary<string, PathBuilder> GlyphInstances;
+
+		public List<RotatedPoint> PendingBatchKeys;
+
+		public List<LookupTable> Batches;
+
+		public Dictionary<RotatedPoint, uint> KeyIndices;
+
+		internal void FlushBatch()
+		{
+			LookupTable item = new LookupTable(GlyphInstances, PendingBatchKeys);
+			Batches.Add(item);
+			GlyphInstances = new Dictionary<string, PathBuilder>();
+			KeyIndices.Clear();
+			PendingBatchKeys = new List<RotatedPoint>();
+		}
+	}
+
+	internal static List<LookupTable> BuildRenderBatches(List<KeyValuePair<Glyph, int>> glyphs, Dictionary<Glyph, List<List<uint>>> lines, List<int> styleLimits, bool monochrome, Vector33 background, bool darkMode, Func<int, Vector33, bool, uint> resolveColor, Dictionary<string, IIndexedTable> tables, Dictionary<string, GlyphShape> shapes, Point2D2 origin, out BoundingBox4 bounds)
+	{
+		BatchBuilder builder = new BatchBuilder();
+		builder.KeyIndices = new Dictionary<RotatedPoint, uint>();
+		builder.PendingBatchKeys = new List<RotatedPoint>();
+		builder.GlyphInstances = new Dictionary<string, PathBuilder>();
+		builder.Batches = new List<LookupTable>();
+		Action add = builder.FlushBatch;
+		int styleIndex = 0;
+		bounds = new BoundingBox4();
+		// Glyphs are walked from last to first, so the style index only moves forward when the
+		// ints seen in that order fall below successive styleLimits entries.
+		for (int num2 = glyphs.Count - 1; num2 >= 0; num2--)
+		{
+			KeyValuePair<Glyph, int> keyValuePair = glyphs[num2];
+			Glyph key = keyValuePair.Key;
+			if (!lines.TryGetValue(key, out var value))
+			{
+				continue;
+			}
+			// A batch holds at most 65535 pending keys; the batch is flushed before the next glyph
+			// is placed, so a single glyph can push a batch past the cap.
+			if (builder.PendingBatchKeys.Count >= 65535)
+			{
+				add();
+			}
+			// Advances styleIndex to the first limit the glyph value reaches, stopping at the last
+			// limit so the index stays in range even when the list of limits is empty or too
+			// short.
+			while (styleIndex < styleLimits.Count - 1)
+			{
+				keyValuePair = glyphs[num2];
+				if (keyValuePair.Value >= styleLimits[styleIndex])
+				{
+					break;
+				}
+				styleIndex++;
+			}
+			// Monochrome output and glyphs with Order 0 get the fixed colour; every other glyph
+			// asks resolveColor with the background and dark-mode flag.
+			uint color = (uint)((!monochrome && key.Order != 0) ? resolveColor(key.Order, background, darkMode) : 0xFF000000u);
+			// The glyph size is scaled by 1.15, so a size of 10 gives 11.5; BuildGlyphQuads and
+			// BuildGlyphPositions use the same factor.
+			float num3 = (float)key.Size * 1.15f;
+			string key2 = BuildStyleKey(key);
+			IIndexedTable table = tables[key2];
+			for (int i = 0; i < value.Count; i++)
+			{
+				List<uint> list = value[i];
+				BoundingBox4 lineBounds = MeasureLine(table, list, key.Scale);
+				// Lines are centred vertically around the position; with 3 lines, line 0 shifts by
+				// +1, line 1 by 0 and line 2 by -1 times the table total, before rotation and
+				// scaling.
+				AngleMath m = AngleMath.Translate(0.0, -((double)i - (double)value.Count * 0.5 + 0.5) * (double)table.GetTotal(), 0.0) * AngleMath.Rotate(key.Rotation) * AngleMath.Scale(num3, num3, num3);
+				switch (key.Kind)
+				{
+				case Glyph.GlyphKind.Center:
+					// Centre and right alignment shift the line left by half of, or all of, its
+					// measured width; left alignment needs no shift.
+					m = AngleMath.Translate((0.0 - lineBounds.Size().X) / 2.0, 0.0, 0.0) * m;
+					break;
+				case Glyph.GlyphKind.Right:
+					m = AngleMath.Translate(0.0 - lineBounds.Size().X, 0.0, 0.0) * m;
+					break;
+				}
+				double advanceX = 0.0;
+				double advanceY = 0.0;
+				for (int j = 0; j < list.Count; j++)
+				{
+					uint item = list[j];
+					string text = BuildGlyphKey(item, key);
+					// The advance from the previous character is applied before the current one is
+					// placed, so the first character sits at the line start.
+					m = AngleMath.Translate(advanceX, advanceY, 0.0) * m;
+					if (j + 1 < list.Count)
+					{
+						advanceX = (double)key.Scale * (double)table.GetValue(item);
+						advanceY = (double)key.Offset * (double)table.GetValue(item);
+					}
+					// Shapes are shared per batch by key; a key with no shape is skipped, yet the
+					// advance computed above still applies to the next character.
+					if (!builder.GlyphInstances.TryGetValue(text, out var value2))
+					{
+						if (!shapes.TryGetValue(text, out var value3))
+						{
+							continue;
+						}
+						value2 = new PathBuilder(value3);
+						builder.GlyphInstances[text] = value2;
+					}
+					// All four transformed corners go into the bounds because rotation can make
+					// any corner an extreme.
+					Vector32 corner = m.Transform(new Vector32(value2.Model.Outline.Min.X, value2.Model.Outline.Min.Y, 0.0));
+					bounds.ExpandToInclude(corner.X + key.Position.X, corner.Y + key.Position.Y);
+					corner = m.Transform(new Vector32(value2.Model.Outline.Max.X, value2.Model.Outline.Max.Y, 0.0));
+					bounds.ExpandToInclude(corner.X + key.Position.X, corner.Y + key.Position.Y);
+					corner = m.Transform(new Vector32(value2.Model.Outline.Min.X, value2.Model.Outline.Max.Y, 0.0));
+					bounds.ExpandToInclude(corner.X + key.Position.X, corner.Y + key.Position.Y);
+					corner = m.Transform(new Vector32(value2.Model.Outline.Max.X, value2.Model.Outline.Min.Y, 0.0));
+					bounds.ExpandToInclude(corner.X + key.Position.X, corner.Y + key.Position.Y);
+					Vector32 anchor = m.Transform(new Vector32(value2.Model.Outline.Min.X, value2.Model.Outline.Min.Y, 0.0));
+					RotatedPoint key3 = new RotatedPoint((uint)styleIndex, color, num3, key.Rotation, false);
+					// Positions are stored relative to origin as floats, which keeps magnitudes
+					// small for single precision.
+					builder.GlyphInstances[text].AddEntry(new Float2((float)((double)key.Position.X + anchor.X - origin.X), (float)((double)key.Position.Y + anchor.Y - origin.Y)), key3, builder.KeyIndices, builder.PendingBatchKeys);
+				}
+			}
+		}
+		// Flushes the last partial batch; if no glyph produced a key, no empty batch is added.
+		if (builder.PendingBatchKeys.Count > 0)
+		{
+			add();
+		}
+		return builder.Batches;
+	}
+
+	/// <summary>
+	/// Produces four line segments per placed character, listed as eight points in pairs, tracing
+	/// its outline box.
+	/// </summary>
+	internal static List<Point2D2> BuildGlyphQuads(Dictionary<string, PathBuilder> paths, Dictionary<string, List<Vector32>> positions, Glyph glyph)
+	{
+		List<Point2D2> list = new List<Point2D2>();
+		float num = (float)glyph.Size * 1.15f;
+		AngleMath m = AngleMath.Rotate(glyph.Rotation) * AngleMath.Scale(num, num, num);
+		foreach (KeyValuePair<string, List<Vector32>> item2 in positions)
+		{
+			if (!paths.TryGetValue(item2.Key, out var value))
+			{
+				throw new Exception(StringResolver.Decode(344107539));
+			}
+			foreach (Vector32 item in item2.Value)
+			{
+				Vector32 corner = m.Transform(new Vector32(value.Model.Outline.Min.X, value.Model.Outline.Min.Y, 0.0));
+				Point2D2 item3 = corner.XY;
+				corner = m.Transform(new Vector32(value.Model.Outline.Max.X, value.Model.Outline.Min.Y, 0.0));
+				Point2D2 item4 = corner.XY;
+				// The top edge is raised by the shape depth, so the quad covers more than the
+				// outline height alone.
+				corner = m.Transform(new Vector32(value.Model.Outline.Min.X, value.Model.Outline.Max.Y + value.Model.Depth, 0.0));
+				Point2D2 item5 = corner.XY;
+				corner = m.Transform(new Vector32(value.Model.Outline.Max.X, value.Model.Outline.Max.Y + value.Model.Depth, 0.0));
+				Point2D2 item6 = corner.XY;
+				Vector32 anchor = m.Transform(new Vector32(value.Model.Outline.Min.X, value.Model.Outline.Min.Y, 0.0));
+				// Each stored anchor is the transformed bottom-left corner, so subtracting the
+				// same corner here turns the quad corners back into positions around that anchor.
+				Vector32 offset = item - anchor;
+				item3 = glyph.Position + offset.XY + item3;
+				item4 = glyph.Position + offset.XY + item4;
+				item5 = glyph.Position + offset.XY + item5;
+				item6 = glyph.Position + offset.XY + item6;
+				list.Add(item3);
+				list.Add(item4);
+				list.Add(item4);
+				list.Add(item6);
+				list.Add(item6);
+				list.Add(item5);
+				list.Add(item5);
+				list.Add(item3);
+			}
+		}
+		return list;
+	}
+
+	/// <summary>
+	/// Adds shapes only for keys that are not already present, so shapes loaded earlier are kept
+	/// and keys with no entry are skipped.
+	/// </summary>
+	internal static void LoadGlyphs(Dictionary<string, PathBuilder> paths, Glyph glyph, NameIndex index)
+	{
+		if (!index.Offsets.TryGetValue(glyph, out var value))
+		{
+			return;
+		}
+		foreach (List<uint> item in value)
+		{
+			foreach (uint item2 in item)
+			{
+				string text = BuildGlyphKey(item2, glyph);
+				if (!paths.ContainsKey(text) && index.Entries.TryGetValue(text, out var value2))
+				{
+					PathBuilder value3 = new PathBuilder(value2);
+					paths[text] = value3;
+				}
+			}
+		}
+	}
+
+	/// <summary>
+	/// Uses the same per-line layout as BuildRenderBatches, but groups anchor points by character
+	/// key instead of building batches; a glyph with no offsets returns an empty map with empty
+	/// bounds.
+	/// </summary>
+	internal static Dictionary<string, List<Vector32>> BuildGlyphPositions(Glyph glyph, Dictionary<string, IIndexedTable> tables, NameIndex index, out BoundingBox4 bounds)
+	{
+		Dictionary<string, List<Vector32>> dictionary = new Dictionary<string, List<Vector32>>();
+		bounds = new BoundingBox4();
+		if (!index.Offsets.TryGetValue(glyph, out var value))
+		{
+			return dictionary;
+		}
+		float num = (float)glyph.Size * 1.15f;
+		string key = BuildStyleKey(glyph);
+		IIndexedTable table = tables[key];
+		for (int i = 0; i < value.Count; i++)
+		{
+			List<uint> list = value[i];
+			BoundingBox4 lineBounds = MeasureLine(table, list, glyph.Scale);
+			AngleMath m = AngleMath.Translate(0.0, -((double)i - (double)value.Count * 0.5 + 0.5) * (double)table.GetTotal(), 0.0) * AngleMath.Rotate(glyph.Rotation) * AngleMath.Scale(num, num, num);
+			switch (glyph.Kind)
+			{
+			case Glyph.GlyphKind.Center:
+				m = AngleMath.Translate((0.0 - lineBounds.Size().X) / 2.0, 0.0, 0.0) * m;
+				break;
+			case Glyph.GlyphKind.Right:
+				m = AngleMath.Translate(0.0 - lineBounds.Size().X, 0.0, 0.0) * m;
+				break;
+			}
+			double advanceX = 0.0;
+			double advanceY = 0.0;
+			for (int j = 0; j < list.Count; j++)
+			{
+				uint item = list[j];
+				string text = BuildGlyphKey(item, glyph);
+				m = AngleMath.Translate(advanceX, advanceY, 0.0) * m;
+				if (j + 1 < list.Count)
+				{
+					advanceX = (double)glyph.Scale * (double)table.GetValue(item);
+					advanceY = (double)glyph.Offset * (double)table.GetValue(item);
+				}
+				if (!index.Entries.TryGetValue(text, out var value2))
+				{
+					continue;
+				}
+				Vector32 corner = m.Transform(new Vector32(value2.Outline.Min.X, value2.Outline.Min.Y, 0.0));
+				bounds.ExpandToInclude(corner.X + glyph.Position.X, corner.Y + glyph.Position.Y);
+				corner = m.Transform(new Vector32(value2.Outline.Max.X, value2.Outline.Max.Y, 0.0));
+				bounds.ExpandToInclude(corner.X + glyph.Position.X, corner.Y + glyph.Position.Y);
+				corner = m.Transform(new Vector32(value2.Outline.Min.X, value2.Outline.Max.Y, 0.0));
+				bounds.ExpandToInclude(corner.X + glyph.Position.X, corner.Y + glyph.Position.Y);
+				corner = m.Transform(new Vector32(value2.Outline.Max.X, value2.Outline.Min.Y, 0.0));
+				bounds.ExpandToInclude(corner.X + glyph.Position.X, corner.Y + glyph.Position.Y);
+				Vector32 anchor = m.Transform(new Vector32(value2.Outline.Min.X, value2.Outline.Min.Y, 0.0));
+				if (!dictionary.TryGetValue(text, out var value3))
+				{
+					value3 = new List<Vector32>();
+					dictionary[text] = value3;
+				}
+				value3.Add(anchor);
+			}
+		}
+		return dictionary;
+	}
+
+	public static string BuildStyleKey(Glyph glyph)
+	{
+		string result = glyph.Note + StringResolver.Decode(344107534) + (glyph.IsHidden ? StringResolver.Decode(344066074) : StringResolver.Decode(344084849));
+		return result + (glyph.IsLocked ? StringResolver.Decode(344066074) : StringResolver.Decode(344084849));
+	}
+
+	/// <summary>
+	/// The key combines the code with every style field that changes the shape, so characters with
+	/// the same code but a different scale, offset, spacing or direction get separate shapes.
+	/// </summary>
+	internal static string BuildGlyphKey(uint code, Glyph glyph)
+	{
+		string text = code + StringResolver.Decode(344107534) + glyph.Note + (glyph.IsHidden ? StringResolver.Decode(344066074) : StringResolver.Decode(344084849)) + (glyph.IsLocked ? StringResolver.Decode(344066074) : StringResolver.Decode(344084849));
+		return text + StringResolver.Decode(344107534) + glyph.Scale + StringResolver.Decode(344107534) + glyph.Offset + StringResolver.Decode(344107534) + glyph.Spacing + StringResolver.Decode(344107534) + (glyph.IsReversed ? StringResolver.Decode(344066074) : StringResolver.Decode(344084849));
+	}
+
+	/// <summary>
+	/// Measures in unscaled, unrotated line space: x is stretched by scale and y is not, matching
+	/// the horizontal advance used during layout.
+	/// </summary>
+	private static BoundingBox4 MeasureLine(IIndexedTable table, List<uint> codes, double scale)
+	{
+		BoundingBox4 bounds = new BoundingBox4();
+		double num = 0.0;
+		AngleMath m = AngleMath.Identity();
+		for (int i = 0; i < codes.Count; i++)
+		{
+			uint num2 = codes[i];
+			m = AngleMath.Translate(new Vector32(num, 0.0, 0.0)) * m;
+			if (i + 1 < codes.Count)
+			{
+				// The advance is cast through float here, which can differ slightly from the
+				// double advance used in layout.
+				num = (float)(scale * (double)table.GetValue(num2));
+			}
+			BoundingBox4 node = table.GetNode(num2);
+			Vector32 min = m.Transform(new Vector32(scale * node.Min.X, node.Min.Y, 0.0));
+			Vector32 max = m.Transform(new Vector32(scale * node.Max.X, node.Max.Y, 0.0));
+			bounds.ExpandToInclude(min.X, min.Y);
+			bounds.ExpandToInclude(max.X, max.Y);
+		}
+		return bounds;
+	}
+}

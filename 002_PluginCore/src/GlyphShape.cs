@@ -1,0 +1,158 @@
+using System.Collections.Generic;
+
+public sealed class GlyphShape
+{
+	internal GlyphShape(IIndexedTable indexedTable, string text, char outlinesType, Glyph setting, bool appendInfos)
+	{
+		uint hashkCode = indexedTable.GetIndex(outlinesType);
+		this.Init(indexedTable, text, outlinesType, hashkCode, setting, appendInfos);
+	}
+
+	internal GlyphShape(IIndexedTable indexedTable, string text, char outlinesType, uint hashkCode, Glyph setting, bool appendInfos)
+	{
+		this.Init(indexedTable, text, outlinesType, hashkCode, setting, appendInfos);
+		return;
+	}
+
+	/// <summary>
+	/// Returns true if any two edges cross, comparing each contour with itself and every later
+	/// contour.
+	/// </summary>
+	private bool IntersectWithOutlines(List<List<Point2D2>> outline)
+	{
+		for (int i = 0; i < outline.Count; i++)
+		{
+			for (int j = i; j < outline.Count; j++)
+			{
+				for (int k = 0; k < outline[i].Count; k++)
+				{
+					for (int l = 0; l < outline[j].Count; l++)
+					{
+						int num = l;
+						if (i == j)
+						{
+							num = k + l + 2;
+							if (num >= outline[j].Count - 1)
+							{
+								break;
+							}
+						}
+						if (PolygonGeometry.SegmentsCross(outline[i][k], outline[i][(k + 1) % outline[i].Count], outline[j][num], outline[j][(num + 1) % outline[j].Count]))
+						{
+							return true;
+						}
+					}
+				}
+			}
+		}
+		return false;
+	}
+
+	private void Init(IIndexedTable indexedTable, string text, char outlinesType, uint hashkCode, Glyph setting, bool appendInfos)
+	{
+		this.Character = outlinesType;
+		this.FaceName = text;
+		double scale = setting.Scale;
+		List<Point2D2> wallOutlineWithDivision = new List<Point2D2>();
+		List<List<Point2D2>> outline = null;
+		// A reversed setting skips building the outline, so Points stays empty and IsEmpty ends up
+		// true.
+		if (!setting.IsReversed)
+		{
+			try
+			{
+				outline = indexedTable.GetRows(hashkCode);
+				// Reduce repeats until no edges cross; if a reduce pass cannot remove the
+				// crossings, this loop never ends.
+				while (this.IntersectWithOutlines(outline))
+				{
+					PolygonSet polygonSet = new PolygonSet(outline);
+					outline = polygonSet.Reduce(8).ToNestedLists();
+				}
+				for (int i = 0; i < outline.Count; i++)
+				{
+					for (int j = 0; j < outline[i].Count; j++)
+					{
+						// Maps (x, y) to (x*Scale + y*Spacing, y + x*Scale*Offset); with Scale 2,
+						// Spacing 0.5, Offset 0.1, (1, 2) becomes (3, 2.2).
+						outline[i][j] = new Point2D2(outline[i][j].X * setting.Scale + outline[i][j].Y * setting.Spacing, outline[i][j].Y + outline[i][j].X * setting.Scale * setting.Offset);
+					}
+				}
+			}
+			catch
+			{
+				// Reports through the default callback, then rethrows so the caller still sees the
+				// original exception.
+				ModelLoader.defaultCallback.Invoke(StringResolver.Decode(344107998));
+				throw;
+			}
+			foreach (List<Point2D2> list in outline)
+			{
+				foreach (Point2D2 item in list)
+				{
+					wallOutlineWithDivision.Add(item);
+				}
+			}
+			Point2D2[] array = wallOutlineWithDivision.ToArray();
+			int[] array2 = PointIndexer.ToIndices(outline, indexedTable.ReadHeader());
+			// Stores the indices in the table under the same key the rows were read from.
+			indexedTable.SetValues(hashkCode, array2);
+			if (appendInfos)
+			{
+				this.Points = array;
+				this.Indices = array2;
+			}
+			else
+			{
+				// Without appendInfos, points are expanded by index, so a shared vertex appears
+				// once per use and Indices stays empty.
+				int[] array3 = array2;
+				this.Points = new Point2D2[array3.Length];
+				for (int k = 0; k < array3.Length; k++)
+				{
+					this.Points[k] = array[array3[k]];
+				}
+			}
+		}
+		BoundingBox4 dimensionInfos = indexedTable.GetNode(hashkCode);
+		for (int l = 0; l < wallOutlineWithDivision.Count; l++)
+		{
+			this.Outline.ExpandToInclude(wallOutlineWithDivision[l]);
+		}
+		// The advance range from the table node is added on the baseline, so the bounds cover it
+		// even for a glyph with no ink.
+		Point2D2 leftPoint = new Point2D2(scale * dimensionInfos.Min.X, 0.0);
+		Point2D2 rightPoint = new Point2D2(scale * dimensionInfos.Max.X, 0.0);
+		this.Outline.ExpandToInclude(leftPoint.X, leftPoint.Y);
+		this.Outline.ExpandToInclude(rightPoint.X, rightPoint.Y);
+		// A flat box gets a small height so later code never sees a zero height.
+		if (this.Outline.Size().Y <= 0.0)
+		{
+			this.Outline.ExpandToInclude(new Point2D2(leftPoint.X, 0.009999999776482582));
+		}
+		// Depth is the gap between the node's top and the outline's top, and stays 0 when the
+		// outline reaches it.
+		if (dimensionInfos.Max.Y > this.Outline.Max.Y)
+		{
+			this.Depth = dimensionInfos.Max.Y - this.Outline.Max.Y;
+		}
+		if (this.Points.Length == 0)
+		{
+			this.IsEmpty = true;
+		}
+	}
+
+	public char Character;
+
+	public string FaceName;
+
+	public Point2D2[] Points = new Point2D2[0];
+
+	public int[] Indices = new int[0];
+
+	public double Depth;
+
+	public BoundingBox4 Outline = new BoundingBox4();
+
+	public bool IsEmpty;
+}

@@ -1,0 +1,21 @@
+using System;
+
+[AttributeUsage(AttributeTargets.Constructor | AttributeTargets.Method | AttributeTargets.Property)]
+public sealed class HandlerAttribute : Attribute
+{
+    private readonly Callback handler;
+
+    /// <summary>
+    /// Keeps the callback given at the declaration site so that it can be read back through
+    /// reflection.
+    /// </summary>
+    public HandlerAttribute(Callback handler)
+    {
+        this.handler = handler;
+    }
+
+    public Callback GetHandler()
+    {
+        return handler;
+    }
+}

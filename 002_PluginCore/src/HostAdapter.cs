@@ -1,0 +1,54 @@
+using PluginCore.Entities;
+using System.Collections.Generic;
+
+/// <summary>
+/// Wraps an export source and passes each call straight through to it.
+/// </summary>
+internal sealed class HostAdapter
+	{
+		private readonly IExportSource source;
+
+		public HostAdapter(IExportSource source)
+		{
+			this.source = source;
+		}
+
+		public IExportSource GetHost()
+		{
+			return source;
+		}
+
+		public Vector32 GetSettings()
+		{
+			return source.GetSettings();
+		}
+
+		/// <summary>
+		/// A null path is logged with the name and yields null; otherwise the source resolves the
+		/// name against the path.
+		/// </summary>
+		public string TryResolve(string name, string path)
+		{
+			if (path != null)
+			{
+				return source.ResolvePath(name, path);
+			}
+			ErrorLogger.GetInstance().Log(StringResolver.Decode(344131628) + name + StringResolver.Decode(344131705), null, false, false);
+			return null;
+		}
+
+		public List<string> GetNames()
+		{
+			return source.GetWarnings();
+		}
+
+		public List<PluginInfo> GetEntries()
+		{
+			return source.GetFamilies();
+		}
+
+		public LocationImageRequest FindItem(string key)
+		{
+			return source.GetLocationRequest(key);
+		}
+	}

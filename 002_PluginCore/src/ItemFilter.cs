@@ -1,0 +1,38 @@
+using System.Collections.Generic;
+
+internal static class ItemFilter
+{
+	/// <summary>
+	/// Attachments and factory elements are always kept regardless of bounds. Groups are flattened
+	/// into their children. Other elements are kept only if their bounds intersect.
+	/// </summary>
+	public static List<SheetElement> Filter(List<SheetElement> elements, BoundingBox4 bounds)
+	{
+		List<SheetElement> list = new List<SheetElement>();
+		foreach (SheetElement element in elements)
+		{
+			if (element is FileAttachment)
+			{
+				list.Add(element);
+			}
+			else if (element is EntityFactory)
+			{
+				list.Add(element);
+			}
+			else if (element is NodeGroup)
+			{
+				list.AddRange(ItemFilter.Filter((element as NodeGroup).Children, bounds));
+			}
+			else
+			{
+				BoundingBox4 box = new BoundingBox4();
+				element.ContributeBounds(box);
+				if (bounds.Intersects(box))
+				{
+					list.Add(element);
+				}
+			}
+		}
+		return list;
+	}
+}

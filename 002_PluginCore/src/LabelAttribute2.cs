@@ -1,0 +1,25 @@
+using System;
+
+#nullable disable
+/// <summary>
+/// Holds a single label string, fixed at construction.
+/// </summary>
+[AttributeUsage(AttributeTargets.Constructor | AttributeTargets.Method | AttributeTargets.Property | AttributeTargets.Delegate)]
+public sealed class LabelAttribute2 : Attribute
+{
+    private readonly string label;
+
+    public LabelAttribute2([Data] string label)
+    {
+        this.label = label;
+    }
+
+    [Data]
+    public string Label
+    {
+        get
+        {
+            return label;
+        }
+    }
+}

@@ -1,0 +1,21 @@
+using System;
+
+/// <summary>
+/// May be repeated on assemblies, properties and fields, so one member can carry several labels.
+/// </summary>
+[AttributeUsage(AttributeTargets.Assembly | AttributeTargets.Property | AttributeTargets.Field, AllowMultiple = true)]
+public sealed class LabelAttribute3 : Attribute
+{
+	private readonly string label;
+
+	public LabelAttribute3([Data] string label)
+	{
+		this.label = label;
+	}
+
+	[Data]
+	public string Label
+	{
+		get { return label; }
+	}
+}

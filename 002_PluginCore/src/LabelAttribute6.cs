@@ -1,0 +1,21 @@
+using System;
+
+/// <summary>
+/// May be applied more than once to the same member, and also to assemblies.
+/// </summary>
+[AttributeUsage(AttributeTargets.Assembly | AttributeTargets.Property | AttributeTargets.Field, AllowMultiple = true)]
+public sealed class LabelAttribute6 : Attribute
+{
+    private readonly string label;
+
+    public LabelAttribute6([Data] string label)
+    {
+        this.label = label;
+    }
+
+    [Data]
+    public string Label
+    {
+        get { return label; }
+    }
+}

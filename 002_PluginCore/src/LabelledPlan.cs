@@ -1,0 +1,12 @@
+internal sealed class LabelledPlan : ElementTypeName
+{
+    public override string GetElementName()
+    {
+        return StringResolver.Decode(344094051);
+    }
+
+    public override string GetRootName()
+    {
+        return StringResolver.Decode(344094103);
+    }
+}

@@ -1,0 +1,48 @@
+internal abstract partial class LocationBase
+{
+	/// <summary>
+	/// Locations are immutable after construction; the frame is never replaced.
+	/// </summary>
+	private readonly CameraFrame frame;
+
+	/// <summary>
+	/// Null means no tolerance was given.
+	/// </summary>
+	public double? Tolerance;
+
+	protected LocationBase(Vector32 origin, Vector32 primary, Vector32 secondary, double? tolerance)
+	{
+		frame = new CameraFrame(primary, secondary, origin);
+		Tolerance = tolerance;
+	}
+
+	protected LocationBase(CameraFrame cameraFrame, double? tolerance)
+	{
+		frame = cameraFrame;
+		Tolerance = tolerance;
+	}
+
+	public CameraFrame GetLocation()
+	{
+		return frame;
+	}
+
+	public Vector32 GetPrimaryValue()
+	{
+		return GetLocation().dhc();
+	}
+
+	public Vector32 GetSecondaryValue()
+	{
+		return GetLocation().dhe();
+	}
+
+	public Vector32 GetTertiaryValue()
+	{
+		return GetLocation().dhg();
+	}
+
+	protected abstract Descriptor CreateDescriptor();
+
+	protected abstract string GetTypeName();
+}

@@ -1,0 +1,17 @@
+using System;
+
+[AttributeUsage(AttributeTargets.Method)]
+public sealed class LookupNameAttribute : Attribute
+{
+    private readonly string description;
+
+    /// <summary>
+    /// The description is stored unchanged and exposed as the lookup name.
+    /// </summary>
+    public LookupNameAttribute([Data] string description)
+    {
+        this.description = description;
+    }
+
+    [ResourceKey] public string LookupName { get { return this.description; } }
+}

@@ -1,0 +1,345 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Xml.Linq;
+using Autodesk.Revit.DB;
+using PluginCore.RPC;
+using PluginCore.Upload.Models;
+
+public sealed partial class ModelExporter
+{
+	internal sealed partial class ExportContext2 : IDisposable
+	{
+		/// <summary>
+		/// Builds the manifest for the single-archive path and saves it into the working folder,
+		/// where Export then picks it up for the zip.
+		/// </summary>
+		private void WriteManifest(string viewName)
+		{
+			XDocument document = new XDocument(new XDeclaration(StringResolver.Decode(344066667), StringResolver.Decode(344066705), StringResolver.Decode(344066717)));
+			XElement root = new XElement(StringResolver.Decode(344066699));
+			document.Add(root);
+			// The '\x1F' unit-separator character is swapped for a space wherever a name is
+			// written, so it never reaches an XML attribute.
+			root.SetAttributeValue(StringResolver.Decode(344066737), ProjectName.Replace('\x1F', ' '));
+			root.SetAttributeValue(StringResolver.Decode(344066727), ProjectNumber);
+			// The written origin is Origin minus the base point after it passes through the
+			// angle-derived transform, so the base point offset is removed before writing.
+			Vector32 origin = Origin - AngleMath.ToFeet(Angle).jie(BasePoint);
+			root.SetAttributeValue(StringResolver.Decode(344066734), origin.Format(StringResolver.Decode(344066777)));
+			// Invariant culture keeps the decimal separator a dot whatever the user's locale is.
+			root.SetAttributeValue(StringResolver.Decode(344067058), Angle.ToString(StringResolver.Decode(344066756), CultureInfo.InvariantCulture));
+			root.SetAttributeValue(StringResolver.Decode(344066805), StringResolver.Decode(344066789));
+			XElement view = new XElement(StringResolver.Decode(344066797));
+			view.SetAttributeValue(StringResolver.Decode(344066329), StringResolver.Decode(344073041));
+			view.SetAttributeValue(StringResolver.Decode(344066797), viewName);
+			// Extra elements are attached as children of the view element, not of the root.
+			foreach (XElement element in ExtraElements)
+			{
+				view.Add(element);
+			}
+			view.SetAttributeValue(StringResolver.Decode(344066308), BasePoint.Format(StringResolver.Decode(344066777)));
+			root.Add(view);
+			// LevelInfos may be null here, in which case no level elements are written.
+			if (LevelInfos != null)
+			{
+				foreach (LevelInfo level in LevelInfos)
+				{
+					XElement levelElement = new XElement(StringResolver.Decode(344066343));
+					root.Add(levelElement);
+					levelElement.SetAttributeValue(StringResolver.Decode(344077602), level.Name.Replace('\x1F', ' '));
+					levelElement.SetAttributeValue(StringResolver.Decode(344066387), level.Has3D.ToString());
+					levelElement.SetAttributeValue(StringResolver.Decode(344066399), level.ExternalID);
+					// Elevations are written relative to Origin.Y, so with Origin.Y = 10 a level
+					// at 25 is written as 15.
+					levelElement.SetAttributeValue(StringResolver.Decode(344066382), (level.Elevation - Origin.Y).ToString(CultureInfo.InvariantCulture));
+				}
+			}
+			foreach (ProjectItem item in Items)
+			{
+				root.Add(item.ToXml(BasePoint));
+			}
+			document.Save(Path.Combine(GetPath(), StringResolver.Decode(344066430)));
+		}
+
+		/// <summary>
+		/// With IncludeAll set, the program-specific two-archive path runs instead and the
+		/// single-manifest path is skipped.
+		/// </summary>
+		internal void Export(string viewName)
+		{
+			if (IncludeAll)
+			{
+				ExportForProgram(CADServiceCommandsCADProgramEnum.Revit, viewName, StringResolver.Decode(344073041));
+				return;
+			}
+			ErrorLogger.GetInstance().Log(StringResolver.Decode(344066451), null, false, true);
+			WriteManifest(viewName);
+			ArchivePath = AppPaths.dhm();
+			// Any archive left from an earlier run is removed before the new one is written at the
+			// same path.
+			File.Delete(ArchivePath);
+			ZipWriter zip = new ZipWriter(ArchivePath, true);
+			// Only items whose IsFile is false go into this archive, and the manifest is added
+			// last.
+			foreach (ProjectItem item in Items.Where(x => !x.IsFile))
+			{
+				zip.AddFile(Path.Combine(GetPath(), item.FilePath), item.FilePath);
+			}
+			zip.AddFile(Path.Combine(GetPath(), StringResolver.Decode(344066430)), StringResolver.Decode(344066430));
+			zip.Close();
+		}
+
+		/// <summary>
+		/// Writes two archives: the first holds the main item and the program manifest, and the
+		/// second holds the sheet index and every item that is not an AddInInfo.
+		/// </summary>
+		private void ExportForProgram(CADServiceCommandsCADProgramEnum program, string viewName, string viewType)
+		{
+			WriteProgramManifest(program, viewName, viewType);
+			// A random file name keeps separate exports in the same folder from overwriting each
+			// other.
+			ArchivePath = Path.ChangeExtension(Path.Combine(GetPath(), Path.GetRandomFileName()), StringResolver.Decode(344066699));
+			ZipWriter zip = new ZipWriter(ArchivePath, true);
+			// Find returns null when no item has this path, and the next line would then throw.
+			ProjectItem mainItem = Items.Find(x => x.FilePath == StringResolver.Decode(344066586));
+			zip.AddFile(Path.Combine(GetPath(), mainItem.FilePath), mainItem.FilePath);
+			// The program manifest is saved under one name but stored in the zip under the entry
+			// name used by the single-archive path.
+			zip.AddFile(Path.Combine(GetPath(), StringResolver.Decode(344066434)), StringResolver.Decode(344066430));
+			zip.Close();
+			// The sheet index has to be written after the items exist on disk, because it reads
+			// and hashes every item file.
+			WriteSheetIndex(program, viewName, viewType);
+			SecondArchivePath = Path.ChangeExtension(Path.Combine(GetPath(), Path.GetRandomFileName()), StringResolver.Decode(344066491));
+			ZipWriter secondZip = new ZipWriter(SecondArchivePath, true);
+			secondZip.AddFile(Path.Combine(GetPath(), StringResolver.Decode(344066468)), StringResolver.Decode(344066430));
+			foreach (ProjectItem item in Items.Where(x => !(x is AddInInfo)))
+			{
+				secondZip.AddFile(Path.Combine(GetPath(), item.FilePath), item.FilePath);
+			}
+			secondZip.Close();
+			// Only the second archive's name is kept in ArchiveFileName.
+			ArchiveFileName = Path.GetFileName(SecondArchivePath);
+		}
+
+		private void WriteProgramManifest(CADServiceCommandsCADProgramEnum program, string viewName, string viewType)
+		{
+			XDocument document = new XDocument(new XDeclaration(StringResolver.Decode(344066667), StringResolver.Decode(344066705), StringResolver.Decode(344066717)));
+			XElement root = new XElement(StringResolver.Decode(344066699));
+			document.Add(root);
+			root.SetAttributeValue(StringResolver.Decode(344066737), ProjectName.Replace('\x1F', ' '));
+			root.SetAttributeValue(StringResolver.Decode(344066805), StringResolver.Decode(344066789));
+			root.SetAttributeValue(StringResolver.Decode(344066727), ProjectNumber);
+			XElement programElement = new XElement(program.ToString().ToLower());
+			programElement.SetAttributeValue(StringResolver.Decode(344066329), viewType);
+			programElement.SetAttributeValue(program.ToString().ToLower(), viewName);
+			programElement.SetAttributeValue(StringResolver.Decode(344066496), OutputSuffix);
+			foreach (XElement element in ExtraElements)
+			{
+				programElement.Add(element);
+			}
+			programElement.SetAttributeValue(StringResolver.Decode(344066308), BasePoint.Format(StringResolver.Decode(344066777)));
+			root.Add(programElement);
+			// Writes file items plus the one item with the main path.
+			foreach (ProjectItem item in Items.Where(x => x.IsFile || x.FilePath == StringResolver.Decode(344066586)))
+			{
+				root.Add(item.ToItemXml(BasePoint));
+			}
+			document.Save(Path.Combine(GetPath(), StringResolver.Decode(344066434)));
+		}
+
+		/// <summary>
+		/// Builds the index for the second archive: origin and angle on the root, project details
+		/// in a child element, one hashed entry per item, and the levels grouped under a single
+		/// element.
+		/// </summary>
+		private void WriteSheetIndex(CADServiceCommandsCADProgramEnum program, string viewName, string viewType)
+		{
+			XDocument document = new XDocument(new XDeclaration(StringResolver.Decode(344066667), StringResolver.Decode(344066705), StringResolver.Decode(344066717)));
+			XElement root = new XElement(StringResolver.Decode(344066509));
+			root.SetAttributeValue(StringResolver.Decode(344066496), ProjectNumber);
+			Vector32 origin = Origin - AngleMath.ToFeet(Angle).jie(BasePoint);
+			root.SetAttributeValue(StringResolver.Decode(344066734), origin.Format(StringResolver.Decode(344066777)));
+			root.SetAttributeValue(StringResolver.Decode(344067058), Angle.ToString(StringResolver.Decode(344066756), CultureInfo.InvariantCulture));
+			document.Add(root);
+			XElement info = new XElement(StringResolver.Decode(344066558));
+			info.SetAttributeValue(StringResolver.Decode(344067503), ProjectName.Replace('\x1F', ' '));
+			info.SetAttributeValue(StringResolver.Decode(344066537), StringResolver.Decode(344066074));
+			info.SetAttributeValue(StringResolver.Decode(344066496), OutputSuffix);
+			info.SetAttributeValue(StringResolver.Decode(344066805), StringResolver.Decode(344066789));
+			root.Add(info);
+			foreach (ProjectItem item in Items.Where(x => !(x is AddInInfo)))
+			{
+				string hash = ComputeHash(File.ReadAllBytes(Path.Combine(GetPath(), item.FilePath)));
+				root.Add(item.ToRootXml(hash));
+			}
+			// The levels element is left out entirely when the list is null or empty.
+			if (LevelInfos != null && LevelInfos.Count > 0)
+			{
+				XElement levels = new XElement(StringResolver.Decode(344066050));
+				foreach (LevelInfo level in LevelInfos)
+				{
+					XElement levelElement = new XElement(StringResolver.Decode(344066061));
+					levelElement.SetAttributeValue(StringResolver.Decode(344077602), level.Name.Replace('\x1F', ' '));
+					levelElement.SetAttributeValue(StringResolver.Decode(344066496), level.ExternalID);
+					levelElement.SetAttributeValue(StringResolver.Decode(344066382), (level.Elevation - Origin.Y).ToString(CultureInfo.InvariantCulture));
+					levels.Add(levelElement);
+				}
+				root.Add(levels);
+			}
+			document.Save(Path.Combine(GetPath(), StringResolver.Decode(344066468)));
+		}
+
+		/// <summary>
+		/// The MD5 of the data is Base64-encoded, prefixed with a fixed string, and hashed again
+		/// into a URL-safe form.
+		/// </summary>
+		private static string ComputeHash(byte[] data)
+		{
+			return HashUtility.ComputeUrlSafeHash(StringResolver.Decode(344066105) + HashUtility.ComputeMd5Base64(data));
+		}
+
+		/// <summary>
+		/// Cleanup is best-effort: any failure is swallowed, and if deleting the folder throws, the
+		/// archive file is left on disk.
+		/// </summary>
+		public void Dispose()
+		{
+			try
+			{
+				Directory.Delete(GetPath(), true);
+				if (ArchivePath != null && File.Exists(ArchivePath))
+				{
+					File.Delete(ArchivePath);
+				}
+			}
+			catch (Exception)
+			{
+			}
+		}
+	}
+
+	/// <summary>
+	/// Entries is keyed by attachment file name.
+	/// </summary>
+	private sealed class ModelFilter
+	{
+		public Dictionary<string, byte[]> Entries;
+
+		public Func<FileAttachment, bool> EntryFilter;
+
+		internal bool HasEntry(FileAttachment attachment)
+		{
+			return Entries.ContainsKey(attachment.FileName);
+		}
+	}
+
+	private sealed class SheetExportContext
+	{
+		public List<SheetElement> Elements;
+
+		public string OutputName;
+
+		public ViewSheet Sheet;
+
+		public BoundsElementWriter ViewBounds;
+
+		public List<DrawingLoader.PageLink> SheetRefs;
+
+		public BoxUpload.UploadSession GenerationSettings;
+
+		public BoxUpload.UploadSession.ChangeRecord KeyRange;
+
+		/// <summary>
+		/// A sheet is drawn at its UV bounds with a perspective fit; any other view has its
+		/// elements shifted by the view centre and scaled minimum, and is drawn orthogonally.
+		/// </summary>
+		internal void Run(string path)
+		{
+			TempFileCache cache = new TempFileCache();
+			cache.PrepareExport(Elements);
+			List<FileAttachment> attachments = Elements.Where(x => x is FileAttachment).Cast<FileAttachment>().ToList();
+			// The cache is prepared first, because the zip entries are updated from its cached
+			// files.
+			ModelExporter.UpdateZipEntries(OutputName, cache.CachedFiles, attachments);
+			if (Sheet != null)
+			{
+				// This cast throws if ViewBounds is not actually a MeshFaceEntry at runtime.
+				MeshFaceEntry bounds = (MeshFaceEntry)(object)ViewBounds;
+				DiagramShape sheetShape = new DiagramShape();
+				sheetShape.SetLine(new BoundingBox4 { Min = new Point2D2(bounds.UvBounds.Min.U, bounds.UvBounds.Min.V), Max = new Point2D2(bounds.UvBounds.Max.U, bounds.UvBounds.Max.V) });
+				sheetShape.SetStroke(FitType.Perspective);
+				sheetShape.SetFlag(DetailLevel.Model);
+				sheetShape.SetEnabled(true);
+				sheetShape.SetTitle(AppPaths.dhl());
+				ShapeFactory.CreateDocument(Elements, SheetRefs, path, sheetShape);
+				return;
+			}
+			Vector32 center = ConversionExtensions.ToVector3D(ViewBounds.guj());
+			Point2D2 offset = center.XY;
+			// The minimum point is divided by gtr, the same value later used as the zoom.
+			Point2D2 min = new Point2D2(ViewBounds.gul().Min.U, ViewBounds.gul().Min.V) / ViewBounds.gtr;
+			foreach (SheetElement element in Elements)
+			{
+				// Every element gets the same offset of minus the centre plus the scaled minimum.
+				element.SetPoint(-offset + min);
+			}
+			int zoom;
+			// For unscaled views gun is called on ViewBounds and the zoom is forced to 1.
+			if (GenerationSettings.Generation.HasFlag(ModelGeneration.UnScaledViews))
+			{
+				ViewBounds.gun();
+				zoom = 1;
+			}
+			else
+			{
+				zoom = ViewBounds.gtr;
+			}
+			DiagramShape viewShape = new DiagramShape();
+			viewShape.SetLine(new BoundingBox4(Point2D2.Zero(), Point2D2.Zero()));
+			viewShape.SetStroke(FitType.Orthogonal);
+			viewShape.SetFlag(DetailLevel.Model);
+			viewShape.SetEnabled(true);
+			viewShape.SetZoom(zoom);
+			viewShape.SetTitle(AppPaths.dhl());
+			ShapeFactory.CreateDocument(Elements, SheetRefs, path, viewShape);
+		}
+
+		internal bool MatchesKey(PririLorFile file)
+		{
+			return file.ExternalID == KeyRange.min;
+		}
+	}
+
+	public class FmMetaData
+	{
+		public bool SubmitChanges;
+
+		public bool UpdateAreas;
+
+		public bool ManualFmImport;
+
+		public int BuildingBaseId;
+
+		public List<RevitFmRoomMapping> RoomMappings = new List<RevitFmRoomMapping>();
+
+		public List<RoomLevelMapping> RoomLevelMappings = new List<RoomLevelMapping>();
+	}
+
+	public class RevitFmRoomMapping
+	{
+		public string CalbedexFmMatchName;
+
+		public string RevitParameterName;
+	}
+
+	public class RoomLevelMapping
+	{
+		public string RoomUniqueId;
+
+		public string LevelUniqueId;
+	}
+}

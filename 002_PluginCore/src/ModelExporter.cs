@@ -1,0 +1,516 @@
+using Autodesk.Revit.UI;
+using Autodesk.Revit.UI.Events;
+using Autodesk.Revit.DB;
+using System;
+using System.Collections.Generic;
+using System.Windows;
+using System.Windows.Media;
+using System.Xml.Linq;
+using System.Linq;
+using System.IO;
+using System.Diagnostics;
+using PluginCore.RPC;
+using BoxUpload;
+
+
+/// <summary>
+/// Exports the active Revit model and prepares it for upload.
+/// </summary>
+public sealed partial class ModelExporter
+{
+    public static bool IsEnabled;
+
+    public static Units DisplayUnits;
+
+    internal static FormatProfile Session;
+
+    private static string ProjectKey;
+
+    private static int ProjectVersion;
+
+    private static IPrintSetting PrintSetting;
+
+    public static string CalbedexBIMAdminVersion = "21.5.0.0";
+
+    private static ImageSource LargeIcon = null;
+
+    private static ImageSource SmallIcon = null;
+
+    public static ElementRequest ExportResult = null;
+
+    private static int DefaultStep = 1;
+
+    internal static Dictionary<View, int> ViewIndexes = new Dictionary<View, int>();
+
+    #region Generate upload package
+    /// <summary>
+    /// Saves the metadata file that is used when uploading a CAD model.
+    /// </summary>
+    /// <param name="folderpath">Location to save metadata file.</param>
+    public static AddInInfo SaveCadUploadXml(string folderpath, PririLorFile model, string dbePdfFilePath, int? uploadLogID, int? selectedPackageId)
+    {
+        var md = new BoxUploadMetaData
+        {
+            Filename = model.Name,
+            FolderID = model.FolderID,
+            MasterID = model.MasterID,
+            AreaFileID = model.AreaFileID,
+            Properties = model.Properties.Select(
+                x => new KeyValueIntString { Key = x.PropertyDefinitionMasterID, Value = x.DummyString }).ToList(),
+            StatusCodeID = model.SelectedStatusID,
+            DbePdfFilePath = dbePdfFilePath,
+            UploadLogID = uploadLogID, 
+            SelectedPackageID = selectedPackageId
+        };
+        // The file name matches the one in SaveFmMetadataXml, so both write to the same path and
+        // the later call overwrites the file.
+        var name = "Calbedex_MetaData.xml";
+        var filename = Path.Combine(folderpath, name);
+        var xmlS = new XmlObjectMapper();
+        var xD = xmlS.ToElement(md, name);
+        var doc = new XDocument();
+        doc.Add(xD);
+        doc.Save(filename);
+        return new AddInInfo(name);
+    }
+
+    public static AddInInfo SaveFmMetadataXml(string filepath, UploadSession fmUploadData)
+    {
+        var fmMetaData = new FmMetaData
+        {
+            RoomMappings = fmUploadData.ExtraHeaders.Select(
+                x => new RevitFmRoomMapping
+                {
+                    CalbedexFmMatchName = x.Item1,
+                    RevitParameterName = x.Item2
+                }).ToList(),
+
+            RoomLevelMappings = fmUploadData.ExtraFields.Select(
+                x => new RoomLevelMapping { CalbedexFmMatchName = x.Item1, RevitParameterName = x.Item2 }).ToList()
+        };
+        fmMetaData.SubmitChanges = fmUploadData.ShouldLog;
+        fmMetaData.UpdateAreas = fmUploadData.ShouldNotify;
+        fmMetaData.ManualFmImport = true;
+        // BuildingBaseId is taken from ViewCount.
+        fmMetaData.BuildingBaseId = fmUploadData.ViewCount;
+
+        var name = "Calbedex_MetaData.xml";
+        var filename = Path.Combine(filepath, name);
+        var xmlS = new XmlObjectMapper();
+        var xD = xmlS.ToElement(fmMetaData, name);
+        var doc = new XDocument();
+        doc.Add(xD);
+        doc.Save(filename);
+        return new AddInInfo(name);
+    }
+
+
+    #endregion
+
+    #region get project coordinates & shared coordinates
+
+    /// <summary>
+    /// Returns a list of exported BasePoint nodes with all relevant attributes set.
+    /// </summary>
+    /// <param name="doc">Revit project file to extract the Base Point locations from.</param>
+    /// <returns>XNodes that can be appended to a xml file. </returns>
+    public static List<XElement> CollectBasePointData(Document doc, out Vector32 cameraPosition, out double dir)
+    {
+        cameraPosition = Vector32.Zero();
+        dir = 0;
+        var collector = new FilteredElementCollector(doc);
+        var panos = new List<XElement>();
+        var bps = collector.WhereElementIsNotElementType()
+            .WherePasses(new ElementClassFilter(typeof(BasePoint))).OfType<BasePoint>();
+        foreach (var bp in bps)
+        {
+            var isShared = bp.IsShared;
+            var hasAngle = false;
+            var DistX = 0.0;
+            var DistZ = 0.0;
+            var yawAngle = 0.0;
+            var DistY = 0.0;
+            String angleSexagesimal = "";
+            foreach (Parameter parameter in bp.Parameters)
+            {
+                var definition = parameter.Definition as InternalDefinition;
+                if (definition == null) continue;
+                switch (definition.BuiltInParameter)
+                {
+                    // The east-west distance goes to Z and north-south goes to X, which swaps the
+                    // axes from Revit's X/Y into the exported layout with Y as height.
+                    case BuiltInParameter.BASEPOINT_EASTWEST_PARAM:
+                        DistZ = parameter.AsDouble();
+                        break;
+                    case BuiltInParameter.BASEPOINT_NORTHSOUTH_PARAM:
+                        DistX = parameter.AsDouble();
+                        break;
+                    case BuiltInParameter.BASEPOINT_ELEVATION_PARAM:
+                        DistY = parameter.AsDouble();
+                        break;
+                    case BuiltInParameter.BASEPOINT_ANGLETON_PARAM:
+                        yawAngle = parameter.AsDouble();
+                        angleSexagesimal = parameter.AsString();
+                        hasAngle = true;
+                        break;
+                }
+            }
+
+            if (angleSexagesimal != null && angleSexagesimal != String.Empty && yawAngle == 0)
+            {
+                // A trailing marker is cut off before parsing, and a comma decimal separator
+                // becomes a dot so the invariant culture reads it. The angle is only taken from
+                // the text when the numeric value came back as zero.
+                if (angleSexagesimal.EndsWith(StringResolver.Decode(344070080)))
+                {
+                    // When the parse fails, yawAngle is left at zero by TryParse, so the base
+                    // point still gets exported with no rotation.
+                    if (!Double.TryParse(angleSexagesimal.Substring(0, angleSexagesimal.Length - 1).Replace(',', '.'),
+                        System.Globalization.NumberStyles.Any,
+                        System.Globalization.CultureInfo.InvariantCulture,
+                        out yawAngle))
+                    {
+                        System.Windows.Forms.MessageBox.Show("The base point value cannot be read and will be ignored!");
+                    }
+
+                    // Converts degrees to radians; for example, 90 becomes about 1.5708.
+                    yawAngle = yawAngle * Math.PI / 180;
+                }
+                else
+                {
+                    System.Windows.Forms.MessageBox.Show("Invalid angle to north value. It will be ignored!");
+                }
+            }
+
+            var bbox = bp.get_BoundingBox(null);
+
+
+
+            var bp1 = new XElement("BasePoint");
+            var posOnPlane = UnitConversion.FeetToMeters(new XYZ(DistX, DistY, DistZ));
+            var pos = new XYZ(0, 0, 0);
+            bp1.SetAttributeValue("PosOnPlane", UnitConversion.FormatXYZ(posOnPlane));
+            bp1.SetAttributeValue("YawAngle", yawAngle.ToString("F", System.Globalization.CultureInfo.InvariantCulture));
+            if (bbox != null)
+            {
+                var center = (bbox.Min + bbox.Max) / 2;
+                // The centre is reordered as (Y, Z, X) so that the bounding box position uses the
+                // same axis order as PosOnPlane.
+                pos = UnitConversion.FeetToMeters(new XYZ(center.Y, center.Z, center.X));
+                bp1.SetAttributeValue("Position", UnitConversion.FormatXYZ(pos));
+            }
+            bp1.SetAttributeValue("IsShared", isShared.ToString());
+            panos.Add(bp1);
+            // Only a base point that is not shared and has a bounding box sets the camera. If
+            // several qualify, the last one wins, because each pass overwrites cameraPosition and
+            // dir.
+            if (isShared || bbox == null) continue;
+            // The yaw is negated before it is used for the rotation, and dir stays zero when no
+            // angle parameter was found.
+            if (hasAngle) dir = -yawAngle;
+            cameraPosition = ConversionExtensions.ToVector3D(posOnPlane);
+            // Subtracts the rotated bounding-box position from the plane position, then rotates
+            // the result by a quarter turn.
+            cameraPosition = cameraPosition - AngleMath.ToFeet(dir).Transform(ConversionExtensions.ToVector3D(pos));
+            cameraPosition = AngleMath.ToFeet(Math.PI / 2).Transform(cameraPosition);
+        }
+        // The quarter turn is added once after the loop. It is added even when no base point set
+        // the camera, so the lowest value returned is pi/2.
+        dir = dir + Math.PI / 2;
+        return panos;
+    }
+
+    #region get project cam position
+    /// <summary>
+    /// Returns the center of the elements found in the document.
+    /// </summary>
+    /// <param name="doc">The Revit document to "scan" for sitting coordinates.</param>
+    /// <returns>The desired point in meters, with its height set to zero.</returns>
+    public static Vector32 ComputeSiteCenter(Document doc)
+    {
+        var selector = new ElementSelector();
+        var therealCenter = new List<XYZ>();
+        var theaveragecenter = XYZ.Zero;
+        //only elements of these categories are used in finding the camspawn
+        var safetyFilters = new List<ElementFilter>()
+        {
+            new ElementCategoryFilter(BuiltInCategory.OST_Walls),
+            new ElementCategoryFilter(BuiltInCategory.OST_PipeSegments),
+            new ElementCategoryFilter(BuiltInCategory.OST_CableTray),
+            new ElementCategoryFilter(BuiltInCategory.OST_Conduit),
+            new ElementCategoryFilter(BuiltInCategory.OST_PipeCurves),
+            new ElementCategoryFilter(BuiltInCategory.OST_DuctCurves)
+        };
+        var collector = new FilteredElementCollector(doc).WherePasses(new LogicalOrFilter(safetyFilters));
+
+        try
+        {
+            // Take(100) caps the work on large models. An exception stops the loop, but the
+            // centres collected before it are kept.
+            foreach (var elem in collector.Where(DelegateCache.Instance.HasBoundingBox).Take(100))
+            {
+                var box = elem.get_BoundingBox(null);
+                var center = (box.Min + box.Max) / 2;
+                therealCenter.Add(center);
+                theaveragecenter = theaveragecenter + center;
+            }
+        }
+        catch (Exception e)
+        {
+            ErrorLogger.GetInstance().Log("Could not get the camspawn position! Trying to find it again with other filters." + e.ToString() + StringResolver.Decode(344073742) + e.StackTrace, null, true, true);
+        }
+
+        //checks if the list is not long enough.
+        selector.Predicate = DelegateCache.Instance.IsImportableElement;
+        // This fallback runs only when the first pass gave nothing. It uses element types that
+        // pass IsImportableElement.
+        if (therealCenter.Count < 1)
+        {
+            try
+            {
+                ErrorLogger.GetInstance().Log("Could not find camspawn with other safety filters as well. Will retry with the elementTypes instead of the elements.", null, false, true);
+                //another try with element types instead of elements
+                foreach (var elem in new FilteredElementCollector(doc).WhereElementIsElementType().Where(selector.Invoke).Take(100))
+                {
+                    var box = elem.get_BoundingBox(null);
+                    var center = (box.Min + box.Max) / 2;
+                    therealCenter.Add(center);
+                    theaveragecenter = theaveragecenter + center;
+                }
+            }
+            catch (Exception e)
+            {
+                ErrorLogger.GetInstance().Log("Could not get the camspawn position! Trying to find it again with other filters." + e.ToString() + StringResolver.Decode(344073742) + e.StackTrace, null, true, true);
+            }
+        }
+        //if the list is still too short, the camspawn cannot be found
+        if (therealCenter.Count < 1)
+        {
+            ErrorLogger.GetInstance().Log("Could not find camspawn with element types as well. Worst case... Upload will be aborted.", null, false, true);
+            return Vector32.Zero();
+        }
+
+        //average cam
+        theaveragecenter = theaveragecenter / therealCenter.Count;
+        {
+            var center = ConversionExtensions.ToVector3D(UnitConversion.FeetToMeters(theaveragecenter));
+            var theaveragecenterinv = center.YZX;
+            // After the YZX swap, Y holds what was Revit's Z, so zeroing it drops the elevation.
+            theaveragecenterinv.Y = 0;
+            return theaveragecenterinv;
+        }
+
+
+    }
+    /// <summary>
+    /// Returns if the category of an element is a built-in category.
+    /// </summary>
+    /// <param name="elem">The element in question, which should be checked.</param>
+    private static bool IsBuiltInCategory(Element elem)
+    {
+        Type biC = typeof(BuiltInCategory);
+        // An element with no category is checked as id 0.
+        return Enum.IsDefined(biC, (elem.Category == null ? 0 : elem.Category.Id.IntegerValue));
+    }
+    #endregion
+    #endregion
+    /// <summary>
+    /// Signs in, runs the export and schedules the progress window.
+    /// </summary>
+    internal static void RunExport(UIApplication e)
+    {
+        var context = new ExportContext();
+        context.UiApplication = e;
+        GetStatusLabelSelector();
+        var login = CadServiceBridge.Login(StringResolver.Decode(344066855), Process.GetCurrentProcess().MainWindowHandle);
+        if (login == null)
+        {
+            return;
+        }
+        context.Context = new ExportWizardWindow();
+        context.Context.GetSession().ModelPath = login.GetAccessToken();
+        Session = new FormatProfile(login.GetUserName());
+        context.Context.SetDocument(context.UiApplication.ActiveUIDocument.Document);
+
+        var model = ExecuteExport(context.UiApplication.ActiveUIDocument.Document, Session, context.ShowWindow, context.ShowWindowDefault);
+        context.Context.Close();
+
+        if (model == null) return;
+        ExportResult = model;
+        ProjectKey = context.Context.GetSession().ModelPath;
+        ProjectVersion = context.Context.GetSession().ElementTotal;
+        // The handler takes the result from static fields, so these have to be set before it is
+        // subscribed.
+        context.UiApplication.Idling += OnIdlingRun;
+    }
+
+    /// <summary>
+    /// Unsubscribes itself first so that it runs only once. Any failure is swallowed, and
+    /// ExportResult is always cleared afterwards so a stale result is never shown twice.
+    /// </summary>
+    private static void OnIdlingRun(object sender, IdlingEventArgs e)
+    {
+        try
+        {
+            var app = sender as UIApplication;
+            if (app != null)
+            {
+                app.Idling -= OnIdlingRun;
+            }
+
+            if (ExportResult != null)
+            {
+                var value = new ExportProgressWindow(ProjectKey, ProjectVersion, Session);
+                value.ApplyBuildResult(ExportResult);
+                // When the sender is not a UIApplication, no window position is passed.
+                DialogService.GetInstance().ShowWindow(value, app == null ? (int?)null : app.ActiveUIDocument.Application.MainWindowExtents.Left, app == null ? (int?)null : app.ActiveUIDocument.Application.MainWindowExtents.Top);
+            }
+        }
+        catch
+        {
+            // ignored
+        }
+
+        ExportResult = null;
+    }
+
+    public static void OnDialogBoxShowing(object sender, DialogBoxShowingEventArgs args)
+    {
+        // Closes task dialogs that match a known id or message ending, so they do not block the
+        // export.
+        if (args is TaskDialogShowingEventArgs e && (e.DialogId.Equals(StringResolver.Decode(344069608)) || e.Message.EndsWith(StringResolver.Decode(344069157))))
+        {
+            e.OverrideResult((int)TaskDialogResult.Close);
+        }
+    }
+    public static string AddStoragePrefix(string parameterName)
+    {
+        var trimmedKey = "CustomParameter$" + parameterName;
+
+        return trimmedKey;
+    }
+
+    public static Func<object, string> GetStatusLabelSelector()
+    {
+        return o =>
+        {
+            var value = o as string;
+            if (value == null)
+            {
+                return null;
+            }
+            if (value == StringResolver.Decode(344067247) || value == StringResolver.Decode(344067288) || value == StringResolver.Decode(344067268))
+            {
+                return StringResolver.Decode(344066832);
+            }
+            if (value == StringResolver.Decode(344067314))
+            {
+                return StringResolver.Decode(344066855);
+            }
+            if (value == StringResolver.Decode(344067327))
+            {
+                return StringResolver.Decode(344066855);
+            }
+            if (value == StringResolver.Decode(344067300))
+            {
+                return StringResolver.Decode(344066895);
+            }
+            return null;
+        };
+    }
+
+    /// <summary>
+    /// Returns null when the file name is empty, the version check fails, no base point exists, or
+    /// the settings are cancelled.
+    /// </summary>
+    internal static ElementRequest ExecuteExport(Document doc, FormatProfile rpcClient, Func<Vector32, UploadSession> ShowSettings, Func<UploadSession> quickUpload)
+    {
+        var dbePdfPath = GetDocumentFileName(doc);
+        if (dbePdfPath == string.Empty || dbePdfPath == null)
+        {
+            TaskDialog.Show(StringResolver.Decode(344069220), StringResolver.Decode(344069264));
+            return null;
+        }
+        var models = new List<ExceptionThrowingComparer>();
+        foreach (TextPreset location in Session.Formats())
+        {
+            models.Add(new ExceptionThrowingComparer(string.Empty, location.GetCode()));
+        }
+
+        // The loop body always ends in a break or a return, so the retry counter never actually
+        // causes a second pass.
+        var retry = 0;
+        var checkedVersion = false;
+        var canParseCookie = false;
+        do
+        {
+            try
+            {
+                // One valid version reply from any configured format is enough to continue.
+                foreach (var m in models)
+                {
+                    if (!m.GetVersionInfo(StringResolver.Decode(344073041)).VersionValid) continue;
+                    canParseCookie = true;
+                    break;
+                }
+                if (!canParseCookie)
+                {
+                    if (MessageBox.Show(StringResolver.Decode(344076808), StringResolver.Decode(344068903), MessageBoxButton.YesNo)
+                        == MessageBoxResult.Yes)
+                    {
+                        Process.Start(rpcClient.Description());
+                    }
+                    return null;
+                }
+                checkedVersion = true;
+            }
+            catch
+            {
+                TaskDialog.Show(StringResolver.Decode(344068959), StringResolver.Decode(344068983));
+                return null;
+            }
+            if (checkedVersion) break;
+        } while (retry++ < 3);
+
+        var siteCenter = ComputeSiteCenter(doc);
+        var CamSpawn = Vector32.Zero();
+        var dir = 0.0;
+        var aria = CollectBasePointData(doc, out CamSpawn, out dir);
+        if (aria.Count == 0)
+        {
+            TaskDialog.Show(StringResolver.Decode(344068903), StringResolver.Decode(344069048));
+            return null;
+        }
+        var projectInfoUniqueId = doc.ProjectInformation.UniqueId.ToString();
+        var timer = DialogService.GetInstance().StartWindowWatcher(title => title.StartsWith(StringResolver.Decode(344066970)));
+        var settings = ShowSettings(CamSpawn);
+        if (!settings.IsValid) return null;
+        SiteRestrictions restrictions;
+        // The site centre is negated, which shifts the model so its centre lies at the origin.
+        var ret = BuildExportPackage(settings, aria, CamSpawn, dir, -siteCenter, projectInfoUniqueId, quickUpload != null, out restrictions, true);
+        // While quick upload is available and the last build reports Exported, the user is asked
+        // for new settings and the package is rebuilt.
+        while (ret != null && (ret.Kind == ExportStatus2.Exported && quickUpload != null))
+        {
+            settings = quickUpload();
+            if (settings == null || !settings.IsValid) return null;
+            ret = BuildExportPackage(settings, aria, CamSpawn, dir, -siteCenter, projectInfoUniqueId, quickUpload != null, out restrictions, true);
+        }
+        timer.Stop();
+        // Makes sure the result has at least one step before it is returned.
+        if (ret.Items.Count == 0) ret.Items.Add(BuildStep.PACKAGING);
+        // The cleanup call is best effort, and its failure is ignored so the export result is
+        // still returned.
+        try
+        {
+            if (ret.Kind == ExportStatus2.Failed || ret.Kind == ExportStatus2.Success)
+                new ExceptionThrowingComparer(settings.ModelPath, Session.PrimaryFormat().GetCode())
+                    .RemoveByName(ret.Subtitle + "&LogId=" + ErrorLogger.GetInstance().ReadPrimaryLog());
+        }
+        catch (Exception)
+        {
+        }
+
+        return ret;
+    }
+}

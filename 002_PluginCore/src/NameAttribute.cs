@@ -1,0 +1,21 @@
+using System;
+
+[AttributeUsage(AttributeTargets.Field | AttributeTargets.Parameter | AttributeTargets.Property)]
+public sealed class NameAttribute : Attribute
+{
+    /// <summary>
+    /// Set once in the constructor; the attribute is immutable after that.
+    /// </summary>
+    private readonly string _value;
+
+    public NameAttribute([Data] string value)
+    {
+        _value = value;
+    }
+
+    [ResourceKey]
+    public string Name
+    {
+        get { return _value; }
+    }
+}

@@ -1,0 +1,10 @@
+/// <summary>
+/// Its node name comes only from the decoded constant.
+/// </summary>
+internal sealed class NameProvider : HashedFileElement
+{
+	public override string GetNodeName()
+	{
+		return StringResolver.Decode(344142535);
+	}
+}

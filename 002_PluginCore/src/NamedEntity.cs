@@ -1,0 +1,15 @@
+/// <summary>
+/// Overrides only the element and root names.
+/// </summary>
+public sealed class NamedEntity : ProjectItem
+{
+	public override string GetElementName()
+	{
+		return StringResolver.Decode(344093887);
+	}
+
+	public override string GetRootName()
+	{
+		return StringResolver.Decode(344093914);
+	}
+}

@@ -1,0 +1,12 @@
+/// <summary>
+/// Adds only a node name; serialization is inherited from HashedFileElement unchanged.
+/// </summary>
+internal sealed class PassthroughXmlNode : HashedFileElement
+{
+    [System.Runtime.CompilerServices.SpecialName]
+    public override string GetNodeName()
+    {
+        // Node name is resolved at runtime from an encoded id.
+        return StringResolver.Decode(344142278);
+    }
+}

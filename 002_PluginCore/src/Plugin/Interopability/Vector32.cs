@@ -1,0 +1,657 @@
+using System;
+using System.Globalization;
+
+namespace Plugin.Interopability
+{
+    /// <summary>
+    /// Mutable value type with public fields. Copies are independent, so changing a copy, or the
+    /// value a method returns, leaves the original untouched.
+    /// </summary>
+    public struct Vector32
+    {
+        /// <summary>
+        /// Parse splits on single spaces only. Two spaces in a row give an empty field, which fails
+        /// to parse.
+        /// </summary>
+        private static char[] Separators = new char[]
+        {
+            ' '
+        };
+
+        public Vector32(double X, double Y, double Z)
+        {
+            this.X = X;
+            this.Y = Y;
+            this.Z = Z;
+        }
+
+        public Vector32(Vector32 v)
+        {
+            this.X = v.X;
+            this.Y = v.Y;
+            this.Z = v.Z;
+        }
+
+        /// <summary>
+        /// Only X, Y and Z are copied; any other component of the argument is dropped.
+        /// </summary>
+        public Vector32(Vector4 v)
+        {
+            this.X = v.X;
+            this.Y = v.Y;
+            this.Z = v.Z;
+        }
+
+        public static Vector32 Zero()
+        {
+            return new Vector32(0.0, 0.0, 0.0);
+        }
+
+        /// <summary>
+        /// Useful as a start value for a running Max over a set of points, since any finite
+        /// component replaces it.
+        /// </summary>
+        public static Vector32 NegativeInfinity()
+        {
+            return new Vector32(double.NegativeInfinity, double.NegativeInfinity, double.NegativeInfinity);
+        }
+
+        /// <summary>
+        /// Useful as a start value for a running Min over a set of points.
+        /// </summary>
+        public static Vector32 PositiveInfinity()
+        {
+            return new Vector32(double.PositiveInfinity, double.PositiveInfinity, double.PositiveInfinity);
+        }
+
+        /// <summary>
+        /// Each component uses the invariant culture, so the decimal point does not change with the
+        /// user's locale.
+        /// </summary>
+        public override string ToString()
+        {
+            return string.Concat(new string[]
+            {
+                this.X.ToString(NumberFormatInfo.InvariantInfo),
+                StringResolver.Decode(344073742),
+                this.Y.ToString(NumberFormatInfo.InvariantInfo),
+                StringResolver.Decode(344073742),
+                this.Z.ToString(NumberFormatInfo.InvariantInfo)
+            });
+        }
+
+        /// <summary>
+        /// The format string applies to each component on its own, with the invariant culture.
+        /// </summary>
+        public string Format(string format)
+        {
+            return string.Concat(new string[]
+            {
+                this.X.ToString(format, NumberFormatInfo.InvariantInfo),
+                StringResolver.Decode(344073742),
+                this.Y.ToString(format, NumberFormatInfo.InvariantInfo),
+                StringResolver.Decode(344073742),
+                this.Z.ToString(format, NumberFormatInfo.InvariantInfo)
+            });
+        }
+
+        /// <summary>
+        /// Narrowing to float drops precision. Magnitudes beyond the float range become infinity.
+        /// </summary>
+        public Vector33 ToSingleVector()
+        {
+            return new Vector33((float)this.X, (float)this.Y, (float)this.Z);
+        }
+
+        [ContractMarker]
+        public Point2D2 XY
+        {
+            get
+            {
+                return new Point2D2(this.X, this.Y);
+            }
+            // The setter writes only X and Y; Z keeps its value.
+            set
+            {
+                this.X = value.X;
+                this.Y = value.Y;
+            }
+        }
+
+        [ContractMarker]
+        public Point2D2 XZ
+        {
+            get
+            {
+                return new Point2D2(this.X, this.Z);
+            }
+            set
+            {
+                this.X = value.X;
+                this.Z = value.Y;
+            }
+        }
+
+        [ContractMarker]
+        public Point2D2 YX
+        {
+            get
+            {
+                return new Point2D2(this.Y, this.X);
+            }
+            // The first component of the value goes to Y and the second to X, the reverse of XY.
+            set
+            {
+                this.Y = value.X;
+                this.X = value.Y;
+            }
+        }
+
+        [ContractMarker]
+        public Point2D2 YZ
+        {
+            get
+            {
+                return new Point2D2(this.Y, this.Z);
+            }
+            set
+            {
+                this.Y = value.X;
+                this.Z = value.Y;
+            }
+        }
+
+        [ContractMarker]
+        public Point2D2 ZX
+        {
+            get
+            {
+                return new Point2D2(this.Z, this.X);
+            }
+            set
+            {
+                this.Z = value.X;
+                this.X = value.Y;
+            }
+        }
+
+        [ContractMarker]
+        public Point2D2 ZY
+        {
+            get
+            {
+                return new Point2D2(this.Z, this.Y);
+            }
+            set
+            {
+                this.Z = value.X;
+                this.Y = value.Y;
+            }
+        }
+
+        /// <summary>
+        /// Repeated-component views have no setter, because two components cannot take one value.
+        /// </summary>
+        [ContractMarker]
+        public Point2D2 XX
+        {
+            get
+            {
+                return new Point2D2(this.X, this.X);
+            }
+        }
+
+        [ContractMarker]
+        public Point2D2 YY
+        {
+            get
+            {
+                return new Point2D2(this.Y, this.Y);
+            }
+        }
+
+        [ContractMarker]
+        public Point2D2 ZZ
+        {
+            get
+            {
+                return new Point2D2(this.Z, this.Z);
+            }
+        }
+
+        [ContractMarker]
+        public Vector32 XYZ
+        {
+            get
+            {
+                return new Vector32(this.X, this.Y, this.Z);
+            }
+        }
+
+        [ContractMarker]
+        public Vector32 XZY
+        {
+            get
+            {
+                return new Vector32(this.X, this.Z, this.Y);
+            }
+        }
+
+        [ContractMarker]
+        public Vector32 YZX
+        {
+            get
+            {
+                return new Vector32(this.Y, this.Z, this.X);
+            }
+        }
+
+        [ContractMarker]
+        public Vector32 YXZ
+        {
+            get
+            {
+                return new Vector32(this.Y, this.X, this.Z);
+            }
+        }
+
+        [ContractMarker]
+        public Vector32 ZXY
+        {
+            get
+            {
+                return new Vector32(this.Z, this.X, this.Y);
+            }
+        }
+
+        [ContractMarker]
+        public Vector32 ZYX
+        {
+            get
+            {
+                return new Vector32(this.Z, this.Y, this.X);
+            }
+        }
+
+        [ContractMarker]
+        public Vector32 XXY
+        {
+            get
+            {
+                return new Vector32(this.X, this.X, this.Y);
+            }
+        }
+
+        [ContractMarker]
+        public Vector32 XYX
+        {
+            get
+            {
+                return new Vector32(this.X, this.Y, this.X);
+            }
+        }
+
+        [ContractMarker]
+        public Vector32 YXX
+        {
+            get
+            {
+                return new Vector32(this.Y, this.X, this.X);
+            }
+        }
+
+        [ContractMarker]
+        public Vector32 XXZ
+        {
+            get
+            {
+                return new Vector32(this.X, this.X, this.Z);
+            }
+        }
+
+        [ContractMarker]
+        public Vector32 XZX
+        {
+            get
+            {
+                return new Vector32(this.X, this.Z, this.X);
+            }
+        }
+
+        [ContractMarker]
+        public Vector32 ZXX
+        {
+            get
+            {
+                return new Vector32(this.Z, this.X, this.X);
+            }
+        }
+
+        [ContractMarker]
+        public Vector32 YYX
+        {
+            get
+            {
+                return new Vector32(this.Y, this.Y, this.X);
+            }
+        }
+
+        [ContractMarker]
+        public Vector32 YXY
+        {
+            get
+            {
+                return new Vector32(this.Y, this.X, this.Y);
+            }
+        }
+
+        [ContractMarker]
+        public Vector32 XYY
+        {
+            get
+            {
+                return new Vector32(this.X, this.Y, this.Y);
+            }
+        }
+
+        [ContractMarker]
+        public Vector32 YYZ
+        {
+            get
+            {
+                return new Vector32(this.Y, this.Y, this.Z);
+            }
+        }
+
+        [ContractMarker]
+        public Vector32 YZY
+        {
+            get
+            {
+                return new Vector32(this.Y, this.Z, this.Y);
+            }
+        }
+
+        [ContractMarker]
+        public Vector32 ZYY
+        {
+            get
+            {
+                return new Vector32(this.Z, this.Y, this.Y);
+            }
+        }
+
+        [ContractMarker]
+        public Vector32 ZZX
+        {
+            get
+            {
+                return new Vector32(this.Z, this.Z, this.X);
+            }
+        }
+
+        [ContractMarker]
+        public Vector32 ZXZ
+        {
+            get
+            {
+                return new Vector32(this.Z, this.X, this.Z);
+            }
+        }
+
+        [ContractMarker]
+        public Vector32 XZZ
+        {
+            get
+            {
+                return new Vector32(this.X, this.Z, this.Z);
+            }
+        }
+
+        [ContractMarker]
+        public Vector32 ZZY
+        {
+            get
+            {
+                return new Vector32(this.Z, this.Z, this.Y);
+            }
+        }
+
+        [ContractMarker]
+        public Vector32 ZYZ
+        {
+            get
+            {
+                return new Vector32(this.Z, this.Y, this.Z);
+            }
+        }
+
+        [ContractMarker]
+        public Vector32 YZZ
+        {
+            get
+            {
+                return new Vector32(this.Y, this.Z, this.Z);
+            }
+        }
+
+        public static Vector32 operator +(Vector32 left, Vector32 right)
+        {
+            return new Vector32(left.X + right.X, left.Y + right.Y, left.Z + right.Z);
+        }
+
+        public static Vector32 operator -(Vector32 left, Vector32 right)
+        {
+            return new Vector32(left.X - right.X, left.Y - right.Y, left.Z - right.Z);
+        }
+
+        public static Vector32 operator -(Vector32 value)
+        {
+            return new Vector32(-value.X, -value.Y, -value.Z);
+        }
+
+        /// <summary>
+        /// Adds the scalar to every component. For example, (1,2,3) + 1 gives (2,3,4).
+        /// </summary>
+        public static Vector32 operator +(Vector32 vector, double scalar)
+        {
+            return new Vector32(vector.X + scalar, vector.Y + scalar, vector.Z + scalar);
+        }
+
+        public static Vector32 operator -(Vector32 vector, double scalar)
+        {
+            return new Vector32(vector.X - scalar, vector.Y - scalar, vector.Z - scalar);
+        }
+
+        public static Vector32 operator *(Vector32 vector, double scalar)
+        {
+            return new Vector32(vector.X * scalar, vector.Y * scalar, vector.Z * scalar);
+        }
+
+        public static Vector32 operator *(double scalar, Vector32 vector)
+        {
+            return new Vector32(vector.X * scalar, vector.Y * scalar, vector.Z * scalar);
+        }
+
+        /// <summary>
+        /// Goes through ==, so a vector holding NaN is never equal to anything, itself included.
+        /// </summary>
+        public override bool Equals(object obj)
+        {
+            return obj is Vector32 && this == (Vector32)obj;
+        }
+
+        /// <summary>
+        /// Exact comparison with no tolerance. Values that differ only by rounding compare unequal.
+        /// </summary>
+        public static bool operator ==(Vector32 left, Vector32 right)
+        {
+            return left.X == right.X && left.Y == right.Y && left.Z == right.Z;
+        }
+
+        public static bool operator !=(Vector32 left, Vector32 right)
+        {
+            return left.X != right.X || left.Y != right.Y || left.Z != right.Z;
+        }
+
+        /// <summary>
+        /// XOR of the component hashes does not depend on order. Permuted vectors such as (1,2,3)
+        /// and (3,2,1) always collide.
+        /// </summary>
+        public override int GetHashCode()
+        {
+            return this.X.GetHashCode() ^ this.Y.GetHashCode() ^ this.Z.GetHashCode();
+        }
+
+        /// <summary>
+        /// Avoids the square root. Use it when comparing lengths against each other or against a
+        /// squared threshold.
+        /// </summary>
+        public double LengthSquared()
+        {
+            return this.X * this.X + this.Y * this.Y + this.Z * this.Z;
+        }
+
+        public double Length()
+        {
+            return Math.Sqrt(this.X * this.X + this.Y * this.Y + this.Z * this.Z);
+        }
+
+        public double DistanceSquared(Vector32 other)
+        {
+            return (other - this).LengthSquared();
+        }
+
+        public double Distance(Vector32 other)
+        {
+            return (other - this).Length();
+        }
+
+        public double Dot(Vector32 other)
+        {
+            return this.X * other.X + this.Y * other.Y + this.Z * other.Z;
+        }
+
+        /// <summary>
+        /// Right-handed. For example, (1,0,0) x (0,1,0) gives (0,0,1). Swapping the arguments
+        /// negates the result.
+        /// </summary>
+        public static Vector32 Cross(Vector32 left, Vector32 right)
+        {
+            return new Vector32(-left.Z * right.Y + left.Y * right.Z, left.Z * right.X - left.X * right.Z, -left.Y * right.X + left.X * right.Y);
+        }
+
+        /// <summary>
+        /// left and right arrive by value, so result may be the same variable as either input
+        /// without corrupting the sum.
+        /// </summary>
+        public static void Cross(Vector32 left, Vector32 right, ref Vector32 result)
+        {
+            result.X = -left.Z * right.Y + left.Y * right.Z;
+            result.Y = left.Z * right.X - left.X * right.Z;
+            result.Z = -left.Y * right.X + left.X * right.Y;
+        }
+
+        public static double Dot(Vector32 left, Vector32 right)
+        {
+            return left.Dot(right);
+        }
+
+        /// <summary>
+        /// A zero-length vector gives 1/0 = infinity, and 0 * infinity leaves every component NaN.
+        /// </summary>
+        public static Vector32 Normalized(Vector32 vector)
+        {
+            double num = 1.0 / vector.Length();
+            return new Vector32(vector.X * num, vector.Y * num, vector.Z * num);
+        }
+
+        /// <summary>
+        /// Changes this vector in place and also returns a copy of the new value. A zero vector
+        /// becomes all NaN.
+        /// </summary>
+        public Vector32 Normalize()
+        {
+            double num = 1.0 / this.Length();
+            this.X *= num;
+            this.Y *= num;
+            this.Z *= num;
+            return this;
+        }
+
+        /// <summary>
+        /// Stops at the first component that matches, so the predicate may not run for Y or Z.
+        /// </summary>
+        public bool Any(Func<double, bool> predicate)
+        {
+            return predicate(this.X) || predicate(this.Y) || predicate(this.Z);
+        }
+
+        public bool All(Func<double, bool> predicate)
+        {
+            return predicate(this.X) && predicate(this.Y) && predicate(this.Z);
+        }
+
+        /// <summary>
+        /// amount is not clamped: 0 returns from, 1 returns to, and values outside 0..1
+        /// extrapolate. For example, from (0,0,0) to (4,8,0) with 0.25 gives (1,2,0).
+        /// </summary>
+        public static Vector32 Lerp(Vector32 from, Vector32 to, double amount)
+        {
+            return from * (1.0 - amount) + to * amount;
+        }
+
+        /// <summary>
+        /// Works per component, so the result can be neither input. For example,
+        /// Min((1,5,0),(3,2,0)) gives (1,2,0).
+        /// </summary>
+        public static Vector32 Min(Vector32 left, Vector32 right)
+        {
+            return new Vector32(Math.Min(left.X, right.X), Math.Min(left.Y, right.Y), Math.Min(left.Z, right.Z));
+        }
+
+        public static Vector32 Max(Vector32 left, Vector32 right)
+        {
+            return new Vector32(Math.Max(left.X, right.X), Math.Max(left.Y, right.Y), Math.Max(left.Z, right.Z));
+        }
+
+        public bool IsNonFinite()
+        {
+            bool flag = double.IsNaN(this.X) || double.IsInfinity(this.X);
+            bool flag2 = double.IsNaN(this.Y) || double.IsInfinity(this.Y);
+            bool flag3 = double.IsNaN(this.Z) || double.IsInfinity(this.Z);
+            return !flag && !flag2 && !flag3;
+        }
+
+        /// <summary>
+        /// Expects three space-separated invariant-culture numbers. Fields after the third are
+        /// ignored.
+        /// </summary>
+        public static Vector32 Parse(string text)
+        {
+            // Null text, fewer than three fields, or a field that is not a number all end up in
+            // the catch block.
+            try
+            {
+                Vector32 result = default(Vector32);
+                var array = text.Split(Vector32.Separators);
+                result.X = double.Parse(array[0], NumberFormatInfo.InvariantInfo);
+                result.Y = double.Parse(array[1], NumberFormatInfo.InvariantInfo);
+                result.Z = double.Parse(array[2], NumberFormatInfo.InvariantInfo);
+                return result;
+            }
+            catch
+            {
+            }
+            // Every parse failure becomes an ArgumentException that includes the text, so callers
+            // need to catch only one type.
+            throw new ArgumentException(StringResolver.Decode(344112012) + text + StringResolver.Decode(344111657));
+        }
+
+        public double X;
+
+        public double Y;
+
+        public double Z;
+    }
+}

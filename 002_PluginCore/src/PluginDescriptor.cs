@@ -1,0 +1,21 @@
+using PluginCore;
+using PluginCore.UI;
+using PluginCore.Upload;
+using PluginCore.Upload.RPC.Models;
+using PluginCore.Upload.UI;
+
+/// <summary>
+/// Supplies the element and root names used for this project item.
+/// </summary>
+public sealed class PluginDescriptor : ProjectItem
+{
+    public override string GetElementName()
+    {
+        return StringResolver.Decode(344093577);
+    }
+
+    public override string GetRootName()
+    {
+        return StringResolver.Decode(344093607);
+    }
+}

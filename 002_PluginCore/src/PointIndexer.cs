@@ -1,0 +1,133 @@
+using System.Collections.Generic;
+using System.Linq;
+
+/// <summary>
+/// Triangulates point contours with Tessellator and returns element index lists, where -1 is kept
+/// as a separator.
+/// </summary>
+internal sealed class PointIndexer
+{
+	private static object CombineFirst(Vector3 position, object[] data, float[] weights)
+	{
+		if (data.Length == 0)
+		{
+			return null;
+		}
+		return data[0];
+	}
+
+	private static object CombineNone(Vector3 position, object[] data, float[] weights)
+	{
+		return null;
+	}
+
+	public static int[] ToIndices(List<List<Point2D2>> contours, ComparisonKind kind)
+	{
+		// 2D points are lifted to z = 0.
+		return ToIndices(contours.Select(points => points.Select(point => new Vector32(point.X, point.Y, 0.0)).ToList()).ToList(), kind);
+	}
+
+	public static int[] ToIndices(List<List<Vector32>> contours, ComparisonKind kind)
+	{
+		return ComputeIndices(contours, 3, kind);
+	}
+
+	public static int[] ComputeIndices(List<List<Point2D2>> contours, int polygonSize, out List<Point2D2> addedPoints, ComparisonKind kind)
+	{
+		List<Vector32> outPoints;
+		int[] result = ComputeIndices(contours.Select(points => points.Select(point => new Vector32(point.X, point.Y, 0.0)).ToList()).ToList(), polygonSize, out outPoints, kind);
+		addedPoints = outPoints.Select(vector => new Point2D2(vector.X, vector.Y)).ToList();
+		return result;
+	}
+
+	public static int[] ComputeIndices(List<List<Vector32>> contours, int polygonSize, out List<Vector32> addedPoints, ComparisonKind kind)
+	{
+		Vector32 origin;
+		Tessellator tessellator = CreateTessellator(contours, out origin);
+		// CombineNone leaves any new intersection vertex without a payload, which the loop below
+		// uses to find it.
+		tessellator.Tessellate(kind, ElementType.Polygons, polygonSize, new InvokeHandler(CombineNone), default(Vector3));
+		int total = 0;
+		contours.ForEach(points => total += points.Count);
+		addedPoints = new List<Vector32>();
+		int added = 0;
+		int i = 0;
+		while (i < tessellator.GetVertices().Length)
+		{
+			if (tessellator.GetVertices()[i].Payload == null)
+			{
+				ref TaggedValue2 vertex = ref tessellator.GetVertices()[i];
+				// New vertices are numbered after all input points, in the order they appear. With
+				// two contours of 4 points, the first added vertex gets 8, and addedPoints[i]
+				// matches index total + i.
+				vertex.Payload = total + added++;
+				// Tags are stored relative to origin, so origin is added back.
+				addedPoints.Add(new Vector32(tessellator.GetVertices()[i].Tag.X, tessellator.GetVertices()[i].Tag.Y, tessellator.GetVertices()[i].Tag.Z) + origin);
+			}
+			i++;
+		}
+		return ReadIndices(tessellator);
+	}
+
+	public static int[] ComputeIndices(List<List<Vector32>> contours, int polygonSize, ComparisonKind kind)
+	{
+		Tessellator tessellator = CreateTessellator(contours);
+		// CombineFirst gives a new vertex the payload of its first source vertex, so it reuses an
+		// existing index instead of adding a point.
+		tessellator.Tessellate(kind, ElementType.Polygons, polygonSize, new InvokeHandler(CombineFirst), default(Vector3));
+		return ReadIndices(tessellator);
+	}
+
+	private static Tessellator CreateTessellator(List<List<Vector32>> contours, out Vector32 origin)
+	{
+		Tessellator tessellator = new Tessellator();
+		int num = 0;
+		bool flag = false;
+		origin = Vector32.Zero();
+		foreach (List<Vector32> item in contours)
+		{
+			TaggedValue2[] array = new TaggedValue2[item.Count];
+			if (!flag && array.Length != 0)
+			{
+				flag = true;
+				// The origin is the first point of the first non-empty contour. Subtracting it
+				// before the float cast keeps precision for large coordinates.
+				origin = item[0];
+			}
+			for (int i = 0; i < array.Length; i++)
+			{
+				array[i].Tag.X = (float)(item[i].X - origin.X);
+				array[i].Tag.Y = (float)(item[i].Y - origin.Y);
+				array[i].Tag.Z = (float)(item[i].Z - origin.Z);
+				ref TaggedValue2 reference = ref array[i];
+				// Payloads number the input points consecutively across all contours.
+				reference.Payload = num++;
+			}
+			tessellator.AddContour(array, ContourOrientation.Original);
+		}
+		return tessellator;
+	}
+
+	private static Tessellator CreateTessellator(List<List<Vector32>> contours)
+	{
+		Vector32 origin;
+		return CreateTessellator(contours, out origin);
+	}
+
+	private static int[] ReadIndices(Tessellator tessellator)
+	{
+		if (tessellator.GetElementCount() == 0)
+		{
+			return new int[0];
+		}
+		int[] array = new int[tessellator.GetElements().Length];
+		for (int i = 0; i < tessellator.GetElements().Length; i++)
+		{
+			int num = tessellator.GetElements()[i];
+			// A -1 element passes through as -1; any other element is mapped to its vertex
+			// payload.
+			array[i] = ((num != -1) ? ((int)tessellator.GetVertices()[num].Payload) : (-1));
+		}
+		return array;
+	}
+}

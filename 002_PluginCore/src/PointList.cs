@@ -1,0 +1,92 @@
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Xml.Linq;
+
+/// <summary>
+/// Stores a list of points, computes their center and converts them to and from XML.
+/// </summary>
+internal sealed class PointList
+{
+	#region Fields
+	private List<Point2D2> basePointCoordinates = new List<Point2D2>();
+	#endregion
+
+	#region Constructor
+
+	public PointList(List<Point2D2> list)
+	{
+		SetBasePointCoordinates(list);
+	}
+
+	public PointList()
+	{
+	}
+
+
+	/// <summary>
+	/// The empty list given to the chained constructor is the one the two points are added to.
+	/// </summary>
+	public PointList(Point2D2 cooridnatepoints1, Point2D2 cooridnatepoints2) : this(new List<Point2D2>())
+	{
+		GetPoints().Add(cooridnatepoints1);
+		GetPoints().Add(cooridnatepoints2);
+	}
+
+	#endregion
+
+	#region Properties
+
+	public List<Point2D2> GetPoints()
+	{
+		return basePointCoordinates;
+	}
+
+	#endregion
+	/// <summary>
+	/// The list is stored by reference, so later changes by the caller show up in this point list.
+	/// </summary>
+	private void SetBasePointCoordinates(List<Point2D2> list)
+	{
+		basePointCoordinates = list;
+	}
+	public Point2D2 GetCentroid()
+	{
+		Point2D2 coordinatePoints = new Point2D2(0.0, 0.0);
+		foreach (Point2D2 Current in GetPoints())
+		{
+			coordinatePoints.X += Current.X;
+			coordinatePoints.Y += Current.Y;
+		}
+		// With no points the count is zero and both coordinates become NaN, since 0.0 / 0 is NaN.
+		coordinatePoints.X /= (double)GetPoints().Count<Point2D2>();
+		coordinatePoints.Y /= (double)GetPoints().Count<Point2D2>();
+		return coordinatePoints;
+	}
+	public XElement ToXElement()
+	{
+		XElement xElement = new XElement(StringResolver.Decode(344089688));
+		foreach (Point2D2 current in GetPoints())
+		{
+
+			XElement xElement2 = new XElement(StringResolver.Decode(344111649));
+			xElement2.SetAttributeValue(StringResolver.Decode(344109379), current.X);
+			xElement2.SetAttributeValue(StringResolver.Decode(344109387), current.Y);
+			xElement.Add(xElement2);
+
+		}
+		return xElement;
+	}
+	public static PointList FromXElement(XElement xElement)
+	{
+		return new PointList(xElement.Elements().Select(element =>
+		{
+			Point2D2 cp = default(Point2D2);
+			// Parsing uses the invariant culture to match the culture-independent values written
+			// by SetAttributeValue; a missing attribute throws.
+			cp.X = double.Parse(element.Attribute(StringResolver.Decode(344109379)).Value, NumberFormatInfo.InvariantInfo);
+			cp.Y = double.Parse(element.Attribute(StringResolver.Decode(344109387)).Value, NumberFormatInfo.InvariantInfo);
+			return cp;
+		}).ToList<Point2D2>());
+	}
+}

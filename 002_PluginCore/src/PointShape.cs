@@ -1,0 +1,37 @@
+using System.Collections.Generic;
+
+internal sealed class PointShape : SheetElement {
+	public Point2D2 Position;
+	public PointShape (Point2D2 position) {
+		this.Position = position;
+	}
+	public override string ToString () {
+		return ((StringResolver.Decode(344110189) + this.Position.X.ToString()) + StringResolver.Decode(344073742)) + this.Position.Y.ToString();
+	}
+	public override void SetPoint (Point2D2 offset) {
+		this.Position += offset;
+	}
+	public override void SetScale (double scale) {
+		this.Position *= scale;
+	}
+	public override void FillBounds (BoundingBox4 bounds) {
+		bounds.ExpandToInclude(this.Position);
+	}
+	/// <summary>
+	/// A point contributes no mesh geometry.
+	/// </summary>
+	public override void CollectGeometry (ref List<Point2D2> points, ref List<int> indices, BoundingBox4 bounds) {}
+	/// <summary>
+	/// The depth attribute is written only when requested; a null item is ignored by XElement.
+	/// </summary>
+	public override System.Xml.Linq.XElement ToXml (bool includeDepth) {
+		return new System.Xml.Linq.XElement((System.Xml.Linq.XName)StringResolver.Decode(344094490), (new object[]{(new System.Xml.Linq.XAttribute((System.Xml.Linq.XName)StringResolver.Decode(344066242), (object)this.Position.ToString())), includeDepth ? (new System.Xml.Linq.XAttribute((System.Xml.Linq.XName)StringResolver.Decode(344107640), (object)this.Depth.ToString())) : ((System.Xml.Linq.XAttribute)null)}));
+	}
+	/// <summary>
+	/// Only the position attribute is read back; depth is not restored, and a missing attribute
+	/// throws.
+	/// </summary>
+	internal static PointShape FromXml (System.Xml.Linq.XElement element) {
+		return new PointShape(Point2D2.Parse(element.Attribute((System.Xml.Linq.XName)StringResolver.Decode(344066242)).Value));
+	}
+}

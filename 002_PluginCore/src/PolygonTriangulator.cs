@@ -1,0 +1,762 @@
+using System;
+using System.Collections.Generic;
+
+/// <summary>
+/// Splits an outline with holes into y-monotone pieces by a top-to-bottom sweep, then triangulates
+/// each piece. Nodes form a doubly linked ring per contour: Parent is the previous vertex, Left the
+/// next, Right the twin node made when a diagonal splits a vertex.
+/// </summary>
+internal sealed class PolygonTriangulator
+{
+	/// <summary>
+	/// Set when the outline had to be reversed to clockwise order; the output then swaps the first
+	/// two corners of each triangle so the winding matches the caller's input.
+	/// </summary>
+	bool isReversed;
+
+	public void ReportInvalidInput(List<Point2D2> outline, List<List<Point2D2>> holes, bool isClockwise)
+	{
+	}
+
+	/// <summary>
+	/// Returns one three-point array per triangle. A face that does not come out as exactly three
+	/// corners is passed to ReportInvalidInput, which does nothing, so the indexing below that
+	/// assumes three corners is still reached.
+	/// </summary>
+	public List<Point2D2[]> Triangulate(List<Point2D2> outline, List<List<Point2D2>> holes)
+	{
+		// Must be reset on every call because the same instance may be reused and AddContour only
+		// ever sets the flag to true.
+		isReversed = false;
+		List<TreeNode3> nodes = BuildNodes(outline, holes);
+		List<List<TreeNode3>> polygons = CollectPolygons(nodes);
+		List<List<TreeNode3>> triangles = new List<List<TreeNode3>>();
+		foreach (List<TreeNode3> polygon in polygons)
+		{
+			TriangulateMonotone(polygon);
+			// The diagonals added by TriangulateMonotone split the piece into rings, and
+			// collecting those rings again yields the triangles.
+			triangles.AddRange(CollectPolygons(polygon));
+		}
+		List<Point2D2[]> result = new List<Point2D2[]>();
+		foreach (List<TreeNode3> triangle in triangles)
+		{
+			if (triangle.Count != 3)
+			{
+				ReportInvalidInput(outline, holes, isClockwise: false);
+			}
+			Point2D2[] points;
+			if (isReversed)
+			{
+				points = new Point2D2[3]
+				{
+					triangle[1].Point,
+					triangle[0].Point,
+					triangle[2].Point
+				};
+			}
+			else
+			{
+				points = new Point2D2[3]
+				{
+					triangle[0].Point,
+					triangle[1].Point,
+					triangle[2].Point
+				};
+			}
+			result.Add(points);
+		}
+		return result;
+	}
+
+	/// <summary>
+	/// Copies the arrays into lists. A null holes array throws here, although the list overload
+	/// accepts null holes.
+	/// </summary>
+	public int[] TriangulateIndices(Point2D2[] outline, Point2D2[][] holes)
+	{
+		List<List<Point2D2>> list = new List<List<Point2D2>>();
+		for (int i = 0; i < holes.Length; i++)
+		{
+			List<Point2D2> list2 = new List<Point2D2>();
+			for (int j = 0; j < holes[i].Length; j++)
+			{
+				list2.Add(holes[i][j]);
+			}
+			list.Add(list2);
+		}
+		return TriangulateIndices(new List<Point2D2>(outline), list);
+	}
+
+	/// <summary>
+	/// Indices count outline points first, from 0, then each hole in order. A diagonal copy keeps
+	/// its source index, so split vertices still map back to the input.
+	/// </summary>
+	public int[] TriangulateIndices(List<Point2D2> outline, List<List<Point2D2>> holes)
+	{
+		isReversed = false;
+		List<TreeNode3> nodes = BuildNodes(outline, holes);
+		List<List<TreeNode3>> polygons = CollectPolygons(nodes);
+		List<List<TreeNode3>> triangles = new List<List<TreeNode3>>();
+		foreach (List<TreeNode3> polygon in polygons)
+		{
+			TriangulateMonotone(polygon);
+			triangles.AddRange(CollectPolygons(polygon));
+		}
+		int[] indices = new int[triangles.Count * 3];
+		int position = 0;
+		foreach (List<TreeNode3> triangle in triangles)
+		{
+			if (triangle.Count != 3)
+			{
+				ReportInvalidInput(outline, holes, isClockwise: false);
+			}
+			if (isReversed)
+			{
+				indices[position++] = triangle[1].GetIndex();
+				indices[position++] = triangle[0].GetIndex();
+				indices[position++] = triangle[2].GetIndex();
+			}
+			else
+			{
+				indices[position++] = triangle[0].GetIndex();
+				indices[position++] = triangle[1].GetIndex();
+				indices[position++] = triangle[2].GetIndex();
+			}
+		}
+		return indices;
+	}
+
+	/// <summary>
+	/// Sweep order: higher Y first, and on equal Y the smaller X first. For example (0,5) comes
+	/// before (3,2), and (1,2) before (3,2).
+	/// </summary>
+	static int CompareNodes(TreeNode3 a, TreeNode3 b)
+	{
+		if (a.GetY() != b.GetY())
+		{
+			return b.GetY().CompareTo(a.GetY());
+		}
+		return a.GetX().CompareTo(b.GetX());
+	}
+
+	/// <summary>
+	/// Standard monotone triangulation. Flags are reused here as chain labels: Start marks one side
+	/// chain and Split the other, while Regular means not yet assigned.
+	/// </summary>
+	void TriangulateMonotone(List<TreeNode3> polygon)
+	{
+		polygon.Sort(PolygonTriangulator.CompareNodes);
+		foreach (TreeNode3 node in polygon)
+		{
+			node.Flags = NodeFlags2.Regular;
+		}
+		// The top vertex's two neighbours seed the two chains, so the others inherit a side
+		// through AssignChain.
+		polygon[0].Left.Flags = NodeFlags2.Split;
+		polygon[0].Parent.Flags = NodeFlags2.Start;
+		AssignChain(polygon[1]);
+		List<TreeNode3[]> diagonals = new List<TreeNode3[]>();
+		Stack<TreeNode3> stack = new Stack<TreeNode3>();
+		stack.Push(polygon[0]);
+		stack.Push(polygon[1]);
+		for (int i = 2; i < polygon.Count - 1; i++)
+		{
+			AssignChain(polygon[i]);
+			// If the vertex is on the opposite chain from the stack top, it sees every stacked
+			// vertex, so a diagonal goes to all of them except the bottom one, which is already
+			// joined by an edge.
+			if (polygon[i].Flags != stack.Peek().Flags)
+			{
+				while (stack.Count > 1)
+				{
+					diagonals.Add(new TreeNode3[2]
+					{
+						polygon[i],
+						stack.Pop()
+					});
+				}
+				stack.Pop();
+				stack.Push(polygon[i - 1]);
+				stack.Push(polygon[i]);
+				continue;
+			}
+			TreeNode3 last = stack.Pop();
+			bool popped = true;
+			while (popped && stack.Count > 0)
+			{
+				popped = false;
+				// On the same chain, only vertices whose turn faces into the polygon can be cut
+				// off. The test for that turn depends on which chain the vertex is on. A zero
+				// angle means the points are collinear, and the loop stops.
+				double angle = GetAngleBetween(polygon[i].Point, last.Point, stack.Peek().Point);
+				if (angle != 0.0)
+				{
+					if ((angle <= Math.PI && polygon[i].Flags == NodeFlags2.Start) || (angle > Math.PI && polygon[i].Flags == NodeFlags2.Split))
+					{
+						last = stack.Pop();
+						diagonals.Add(new TreeNode3[2]
+						{
+							polygon[i],
+							last
+						});
+						popped = true;
+					}
+				}
+			}
+			stack.Push(last);
+			stack.Push(polygon[i]);
+		}
+		// The lowest vertex links to all remaining stack vertices except the first and last, which
+		// are already its neighbours.
+		stack.Pop();
+		while (stack.Count > 1)
+		{
+			diagonals.Add(new TreeNode3[2]
+			{
+				polygon[polygon.Count - 1],
+				stack.Pop()
+			});
+		}
+		foreach (TreeNode3[] diagonal in diagonals)
+		{
+			AddDiagonal(diagonal[0], diagonal[1], polygon);
+		}
+	}
+
+	/// <summary>
+	/// First sweep, which splits the region into monotone pieces. Each Next field holds the helper
+	/// of an active edge, stored on the edge's upper node. Any exception thrown during the sweep is
+	/// swallowed, and the nodes are returned as they were at that point.
+	/// </summary>
+	List<TreeNode3> BuildNodes(List<Point2D2> outline, List<List<Point2D2>> holes)
+	{
+		int nextIndex = 0;
+		List<TreeNode3> nodes = new List<TreeNode3>();
+		AddContour(nodes, outline, ref nextIndex, isOuter: true);
+		if (holes != null)
+		{
+			for (int i = 0; i < holes.Count; i++)
+			{
+				AddContour(nodes, holes[i], ref nextIndex, isOuter: false);
+			}
+		}
+		ClassifyVertices(nodes);
+		nodes.Sort(PolygonTriangulator.CompareNodes);
+		List<TreeNode3> edges = new List<TreeNode3>();
+		List<TreeNode3[]> diagonals = new List<TreeNode3[]>();
+		try
+		{
+			for (int i = 0; i < nodes.Count; i++)
+			{
+				TreeNode3 node = nodes[i];
+				switch (node.Flags)
+				{
+				case NodeFlags2.End:
+					HandleEndVertex(node, edges, diagonals);
+					break;
+				case NodeFlags2.Merge:
+					HandleMergeVertex(node, edges, diagonals);
+					break;
+				case NodeFlags2.Regular:
+					HandleRegularVertex(node, edges, diagonals);
+					break;
+				case NodeFlags2.Split:
+					HandleSplitVertex(node, edges, diagonals);
+					break;
+				case NodeFlags2.Start:
+					HandleStartVertex(node, edges, diagonals);
+					break;
+				}
+			}
+			foreach (TreeNode3[] diagonal in diagonals)
+			{
+				// Diagonals are applied only after the sweep so the edge list stays consistent
+				// while it runs.
+				AddDiagonal(diagonal[0], diagonal[1], nodes);
+			}
+			nodes.Sort(PolygonTriangulator.CompareNodes);
+		}
+		catch (Exception)
+		{
+			ReportInvalidInput(outline, holes, isClockwise: true);
+		}
+		return nodes;
+	}
+
+	void HandleStartVertex(TreeNode3 node, List<TreeNode3> edges, List<TreeNode3[]> diagonals)
+	{
+		edges.Add(node);
+		node.Next = node;
+	}
+
+	void HandleEndVertex(TreeNode3 node, List<TreeNode3> edges, List<TreeNode3[]> diagonals)
+	{
+		TreeNode3 helper = node.Parent.Next;
+		if (helper.Flags == NodeFlags2.Merge)
+		{
+			diagonals.Add(new TreeNode3[2]
+			{
+				node,
+				helper
+			});
+		}
+		edges.Remove(node.Parent);
+	}
+
+	void HandleSplitVertex(TreeNode3 node, List<TreeNode3> edges, List<TreeNode3[]> diagonals)
+	{
+		TreeNode3 leftEdge = FindLeftEdge(edges, node.Point);
+		if (leftEdge != null)
+		{
+			diagonals.Add(new TreeNode3[2]
+			{
+				node,
+				leftEdge.Next
+			});
+			leftEdge.Next = node;
+			edges.Add(node);
+			node.Next = node;
+		}
+	}
+
+	void HandleMergeVertex(TreeNode3 node, List<TreeNode3> edges, List<TreeNode3[]> diagonals)
+	{
+		TreeNode3 helper = node.Parent.Next;
+		if (helper.Flags == NodeFlags2.Merge)
+		{
+			diagonals.Add(new TreeNode3[2]
+			{
+				node,
+				helper
+			});
+		}
+		edges.Remove(node.Parent);
+		TreeNode3 leftEdge = FindLeftEdge(edges, node.Point);
+		// Throws a NullReferenceException when no edge lies left of the point. This is caught by
+		// the handler in BuildNodes.
+		if (leftEdge.Next.Flags == NodeFlags2.Merge)
+		{
+			diagonals.Add(new TreeNode3[2]
+			{
+				node,
+				leftEdge.Next
+			});
+		}
+		leftEdge.Next = node;
+	}
+
+	void HandleRegularVertex(TreeNode3 node, List<TreeNode3> edges, List<TreeNode3[]> diagonals)
+	{
+		if (IsPreviousAbove(node))
+		{
+			TreeNode3 helper = node.Parent.Next;
+			if (helper.Flags == NodeFlags2.Merge)
+			{
+				diagonals.Add(new TreeNode3[2]
+				{
+					node,
+					helper
+				});
+			}
+			edges.Remove(node.Parent);
+			edges.Add(node);
+			node.Next = node;
+			return;
+		}
+		TreeNode3 leftEdge = FindLeftEdge(edges, node.Point);
+		if (leftEdge.Next.Flags == NodeFlags2.Merge)
+		{
+			diagonals.Add(new TreeNode3[2]
+			{
+				node,
+				leftEdge.Next
+			});
+		}
+		leftEdge.Next = node;
+	}
+
+	/// <summary>
+	/// The outer ring is forced clockwise and holes counter-clockwise, so the interior is always on
+	/// the same side of every edge.
+	/// </summary>
+	void AddContour(List<TreeNode3> nodes, List<Point2D2> points, ref int nextIndex, bool isOuter)
+	{
+		List<TreeNode3> contour = new List<TreeNode3>();
+		int i = 0;
+		while (i < points.Count)
+		{
+			Point2D2 point = points[i];
+			int index = nextIndex;
+			nextIndex = index + 1;
+			TreeNode3 node = new TreeNode3(point, index);
+			contour.Add(node);
+			i++;
+		}
+		if (isOuter)
+		{
+			if (IsCounterClockwise(contour))
+			{
+				isReversed = true;
+				contour = Reverse(contour);
+			}
+		}
+		else if (!IsCounterClockwise(contour))
+		{
+			contour = Reverse(contour);
+		}
+		for (int j = 0; j < points.Count; j++)
+		{
+			TreeNode3 node = contour[j];
+			// Parent and Left wrap around the ring; for a 4-point contour, node 0 has Parent 3 and
+			// Left 1.
+			node.Parent = contour[(j + points.Count - 1) % points.Count];
+			node.Left = contour[(j + 1) % points.Count];
+		}
+		nodes.AddRange(contour);
+	}
+
+	void ClassifyVertices(List<TreeNode3> nodes)
+	{
+		for (int i = 0; i < nodes.Count; i++)
+		{
+			TreeNode3 node = nodes[i];
+			Point2D2 point = node.Point;
+			Point2D2 next = node.Left.Point;
+			Point2D2 previous = node.Parent.Point;
+			Point2D2 toNext = next - point;
+			Point2D2 toPrevious = previous - point;
+			// Interior angle measured from the next edge round to the previous one, brought into
+			// [0, 2π). A value below π means the vertex is convex.
+			double angle = GetAngle(toPrevious) - GetAngle(toNext);
+			if (angle < 0.0)
+			{
+				angle = 6.283185307179586 + angle;
+			}
+			node.Flags = NodeFlags2.Regular;
+			if (IsBelow(previous, point) && IsBelow(next, point))
+			{
+				if (angle < Math.PI)
+				{
+					node.Flags = NodeFlags2.Start;
+				}
+				else
+				{
+					node.Flags = NodeFlags2.Split;
+				}
+			}
+			if (!IsBelow(previous, point) && !IsBelow(next, point))
+			{
+				if (angle < Math.PI)
+				{
+					node.Flags = NodeFlags2.End;
+				}
+				else
+				{
+					node.Flags = NodeFlags2.Merge;
+				}
+			}
+		}
+	}
+
+	/// <summary>
+	/// Direction of the vector in [0, 2π). For example (1,-1) gives -π/4 + 2π = 7π/4. A zero vector
+	/// gives 3π/2.
+	/// </summary>
+	double GetAngle(Point2D2 vector)
+	{
+		if (vector.X > 0.0)
+		{
+			if (vector.Y >= 0.0)
+			{
+				return Math.Atan(vector.Y / vector.X);
+			}
+			return Math.Atan(vector.Y / vector.X) + 6.283185307179586;
+		}
+		if (vector.X < 0.0)
+		{
+			return Math.Atan(vector.Y / vector.X) + Math.PI;
+		}
+		if (vector.Y > 0.0)
+		{
+			return 1.5707963267948966;
+		}
+		return 4.71238898038469;
+	}
+
+	/// <summary>
+	/// Walks each ring through Left once and marks its nodes as visited. Rings with two or fewer
+	/// nodes, or with an area of 1e-5 or less, are dropped as degenerate. Right links are cleared,
+	/// which ends the twin tracking.
+	/// </summary>
+	List<List<TreeNode3>> CollectPolygons(List<TreeNode3> nodes)
+	{
+		foreach (TreeNode3 node in nodes)
+		{
+			node.Flags = NodeFlags2.None;
+		}
+		List<List<TreeNode3>> polygons = new List<List<TreeNode3>>();
+		foreach (TreeNode3 start in nodes)
+		{
+			start.Right = null;
+			if (start.Flags != NodeFlags2.None)
+			{
+				continue;
+			}
+			start.Flags = NodeFlags2.Start;
+			List<TreeNode3> polygon = new List<TreeNode3>();
+			polygon.Add(start);
+			TreeNode3 current = start;
+			while (start != current.Left)
+			{
+				current = current.Left;
+				current.Flags = NodeFlags2.Start;
+				polygon.Add(current);
+			}
+			if (polygon.Count > 2 && Math.Abs(SignedArea(polygon)) > 1E-05)
+			{
+				polygons.Add(polygon);
+			}
+		}
+		return polygons;
+	}
+
+	void AssignChain(TreeNode3 node)
+	{
+		if (node.Flags != NodeFlags2.Regular)
+		{
+			return;
+		}
+		if (node.Left.Flags != NodeFlags2.Regular && node.Parent.Flags != NodeFlags2.Regular)
+		{
+			if (IsBelow(node.Left.Point, node.Parent.Point))
+			{
+				node.Flags = node.Parent.Flags;
+			}
+			else
+			{
+				node.Flags = node.Left.Flags;
+			}
+		}
+		else if (node.Left.Flags != NodeFlags2.Regular)
+		{
+			node.Flags = node.Left.Flags;
+		}
+		else if (node.Parent.Flags != NodeFlags2.Regular)
+		{
+			node.Flags = node.Parent.Flags;
+		}
+	}
+
+	/// <summary>
+	/// The node may already have been split by an earlier diagonal. Among its coincident copies,
+	/// the one chosen is the one whose outgoing edge makes the smallest angle toward the other end,
+	/// so the new diagonal enters the correct wedge.
+	/// </summary>
+	void AddDiagonal(TreeNode3 from, TreeNode3 to, List<TreeNode3> nodes)
+	{
+		List<TreeNode3> fromCandidates = GetCoincidentNodes(from);
+		List<TreeNode3> toCandidates = GetCoincidentNodes(to);
+		if (fromCandidates.Count != 1)
+		{
+			double smallestAngle = 6.283185307179586;
+			foreach (TreeNode3 candidate in fromCandidates)
+			{
+				double angle = GetAngleBetween(from.Point, candidate.Left.Point, to.Point);
+				if (angle < smallestAngle)
+				{
+					from = candidate;
+					smallestAngle = angle;
+				}
+			}
+		}
+		if (toCandidates.Count != 1)
+		{
+			double smallestAngle = 6.283185307179586;
+			foreach (TreeNode3 candidate in toCandidates)
+			{
+				double angle = GetAngleBetween(to.Point, candidate.Left.Point, from.Point);
+				if (angle < smallestAngle)
+				{
+					to = candidate;
+					smallestAngle = angle;
+				}
+			}
+		}
+		// Splits both rings. The original nodes keep one side and the copies take the other, so
+		// each resulting ring stays closed.
+		TreeNode3 fromCopy = new TreeNode3(from.Point, from.GetIndex());
+		fromCopy.Parent = from.Parent;
+		fromCopy.Left = to;
+		TreeNode3 toCopy = new TreeNode3(to.Point, to.GetIndex());
+		toCopy.Parent = to.Parent;
+		toCopy.Left = from;
+		fromCopy.Right = toCopy;
+		toCopy.Right = fromCopy;
+		to.Parent.Left = toCopy;
+		to.Parent = fromCopy;
+		from.Parent.Left = fromCopy;
+		from.Parent = toCopy;
+		nodes.Add(fromCopy);
+		nodes.Add(toCopy);
+	}
+
+	/// <summary>
+	/// Collects every node at the same vertex by following Right twins both ways. Throws if the
+	/// first walk ends on a node whose Parent is null.
+	/// </summary>
+	List<TreeNode3> GetCoincidentNodes(TreeNode3 node)
+	{
+		List<TreeNode3> result = new List<TreeNode3>() { node };
+		TreeNode3 current = node;
+		while (current.Parent != null && current.Parent.Right != null && current.Parent.Right != node)
+		{
+			current = current.Parent.Right;
+			result.Add(current);
+		}
+		if (current.Parent.Right != node)
+		{
+			current = node;
+			while (current.Right != null && current.Right.Left != null && current.Right.Left != node)
+			{
+				current = current.Right.Left;
+				result.Add(current);
+			}
+		}
+		return result;
+	}
+
+	TreeNode3 FindLeftEdge(List<TreeNode3> edges, Point2D2 point)
+	{
+		double closestDistance = double.MaxValue;
+		TreeNode3 closest = null;
+		for (int i = 0; i < edges.Count; i++)
+		{
+			Point2D2 start = edges[i].Point;
+			Point2D2 end = edges[i].Left.Point;
+			// Only edges that span the point's height are considered. The crossing X must be at or
+			// left of the point, and the nearest such edge is returned. It is null if none
+			// qualifies.
+			if (IsBelow(point, start) && !IsBelow(point, end) || (IsBelow(point, end) && !IsBelow(point, start)))
+			{
+				Point2D2 direction = end - start;
+				// The span test guarantees the edge is not horizontal, so direction.Y is not zero.
+				double factor = (point.Y - start.Y) / direction.Y;
+				Point2D2 crossing = start + direction * factor;
+				if (!(crossing.X > point.X))
+				{
+					double distance = point.X - crossing.X;
+					if (distance < closestDistance)
+					{
+						closestDistance = distance;
+						closest = edges[i];
+					}
+				}
+			}
+		}
+		return closest;
+	}
+
+	bool IsPreviousAbove(TreeNode3 node)
+	{
+		Point2D2 point = node.Point;
+		Point2D2 previous = node.Parent.Point;
+		if (previous.Y > point.Y)
+		{
+			return true;
+		}
+		if (previous.Y == point.Y && previous.X < point.X)
+		{
+			return true;
+		}
+		return false;
+	}
+
+	List<TreeNode3> Reverse(List<TreeNode3> nodes)
+	{
+		List<TreeNode3> result = new List<TreeNode3>();
+		for (int i = nodes.Count - 1; i >= 0; i--)
+		{
+			result.Add(nodes[i]);
+		}
+		return result;
+	}
+
+	List<Point2D2> Reverse(List<Point2D2> points)
+	{
+		List<Point2D2> result = new List<Point2D2>();
+		for (int i = points.Count - 1; i >= 0; i--)
+		{
+			result.Add(points[i]);
+		}
+		return result;
+	}
+
+	bool IsCounterClockwise(List<TreeNode3> nodes)
+	{
+		return SignedArea(nodes) > 0.0;
+	}
+
+	double SignedArea(List<TreeNode3> nodes)
+	{
+		double sum = 0.0;
+		int i = 0;
+		while (i < nodes.Count)
+		{
+			sum += nodes[(i + 1) % nodes.Count].GetX() * nodes[i].GetY() - nodes[i].GetX() * nodes[(i + 1) % nodes.Count].GetY();
+			i++;
+		}
+		return 0.5 * sum;
+	}
+
+	bool IsCounterClockwise(List<Point2D2> points)
+	{
+		return SignedArea(points) > 0.0;
+	}
+
+	double SignedArea(List<Point2D2> points)
+	{
+		double sum = 0.0;
+		int i = 0;
+		while (i < points.Count)
+		{
+			sum += points[(i + 1) % points.Count].X * points[i].Y - points[i].X * points[(i + 1) % points.Count].Y;
+			i++;
+		}
+		return 0.5 * sum;
+	}
+
+	/// <summary>
+	/// "Below" in sweep order: lower Y, or the same Y with larger X. This matches CompareNodes, so
+	/// ties are still totally ordered.
+	/// </summary>
+	bool IsBelow(Point2D2 a, Point2D2 b)
+	{
+		if (a.Y < b.Y)
+		{
+			return true;
+		}
+		if (a.Y != b.Y)
+		{
+			return false;
+		}
+		return a.X > b.X;
+	}
+
+	/// <summary>
+	/// Angle from the second point's direction to the first point's direction around the origin, in
+	/// [0, 2π]. If two points coincide, normalizing a zero vector can give NaN.
+	/// </summary>
+	double GetAngleBetween(Point2D2 origin, Point2D2 first, Point2D2 second)
+	{
+		Point2D2 toSecond = Point2D2.Normalized(second - origin);
+		Point2D2 toFirst = Point2D2.Normalized(first - origin);
+		double cross = Point2D2.Cross(toSecond, toFirst);
+		double angle = Math.Acos(Point2D2.Dot(toSecond, toFirst));
+		if (cross > 0.0)
+		{
+			angle = 6.283185307179586 - angle;
+		}
+		return angle;
+	}
+}

@@ -1,0 +1,20 @@
+using System;
+
+/// <summary>
+/// A single bool flag attached to a property, for reading back by reflection.
+/// </summary>
+[AttributeUsage(AttributeTargets.Property)]
+public sealed class PropertyFlagAttribute : Attribute
+{
+    private readonly bool flag;
+
+    public PropertyFlagAttribute(bool flag)
+    {
+        this.flag = flag;
+    }
+
+    public bool GetFlag()
+    {
+        return flag;
+    }
+}

@@ -1,0 +1,23 @@
+using System;
+
+/// <summary>
+/// Binds a service key to its handler type on classes or parameters.
+/// </summary>
+[AttributeUsage(AttributeTargets.Class | AttributeTargets.Parameter | AttributeTargets.GenericParameter)]
+public sealed class ServiceBindingAttribute : Attribute
+{
+    private readonly ServiceKey serviceType;
+    private readonly HandlerType implementation;
+
+    public ServiceBindingAttribute(ServiceKey serviceType, HandlerType implementation)
+    {
+        this.serviceType = serviceType;
+        this.implementation = implementation;
+    }
+
+    [ServiceBindingAttribute2]
+    public ServiceKey ServiceType => this.serviceType;
+
+    [ServiceBindingAttribute2]
+    public HandlerType Implementation => this.implementation;
+}

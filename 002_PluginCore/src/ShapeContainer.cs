@@ -1,0 +1,142 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Xml.Linq;
+
+internal sealed class ShapeContainer : MapAnnotation
+{
+    public string Tag;
+    public BoundingBox4 Owner;
+    public List<ShapeItem> Items = new List<ShapeItem>();
+    public ShapeContainer(string id, string title, BoundingBox4 bounds, Vector32 first, Vector32 second, Vector32 third, double? value, string tag) : base(id, title, bounds, first, second, third, value)
+    {
+        Tag = tag;
+        Subject = StringResolver.Decode(344093695);
+        IsLocked = true;
+    }
+
+	[System.Runtime.CompilerServices.SpecialName]
+	public override string GetTagName()
+	{
+		return StringResolver.Decode(344093768);
+	}
+
+	/// <summary>
+	/// Converts to meters and rotates the components from (X, Y, Z) to (Y, Z, X) to match the
+	/// item's frame. Dividing by the squared axis length gives axis units, so an axis of length 2
+	/// halves the coordinate. A zero-length axis divides by zero.
+	/// </summary>
+	public Point2D2 ProjectPoint(Vector32 point, ShapeItem item)
+    {
+        Vector32 local = UnitConversion2.VectorToMeters(point);
+        local = new Vector32(local.Y, local.Z, local.X);
+        local -= item.Origin;
+        return new Point2D2(item.AxisX.Dot(local) / item.AxisX.Dot(item.AxisX), item.AxisY.Dot(local) / item.AxisY.Dot(item.AxisY));
+    }
+
+    /// <summary>
+    /// Items are written after the container's own attributes, each shifted by the same offset.
+    /// </summary>
+    public override XElement ToXml(Vector32 offset)
+    {
+        XElement element = base.ToXml(offset);
+        element.SetAttributeValue(StringResolver.Decode(344093675), StringResolver.Decode(344093211));
+        element.SetAttributeValue(StringResolver.Decode(344093184), TextSanitizer.Sanitize(Tag, StringResolver.Decode(344074151)));
+        foreach (var item in Items)
+        {
+            element.Add(item.ToXmlElement(offset));
+        }
+
+        return element;
+    }
+
+    public sealed class ShapeItem
+    {
+        public string Id;
+        public string Label;
+        public bool IsFlagged;
+        public Point2D2 StartPoint;
+        public Point2D2 EndPoint;
+        public Vector32 Origin;
+        public Vector32 AxisX;
+        public Vector32 AxisY;
+        /// <summary>
+        /// Signed area: it is negative when EndPoint lies left of or below StartPoint. For example,
+        /// start (1, 1) and end (4, 3) give 3 × 2 = 6.
+        /// </summary>
+        public double ComputeArea()
+        {
+            double width = EndPoint.X - StartPoint.X;
+            return width * (EndPoint.Y - StartPoint.Y);
+        }
+
+        public XElement ToXmlElement(Vector32 offset)
+        {
+            XElement element = new XElement(StringResolver.Decode(344106375));
+            element.SetAttributeValue(StringResolver.Decode(344106416), UnitConversion2.FormatPoint(StartPoint));
+            element.SetAttributeValue(StringResolver.Decode(344106430), UnitConversion2.FormatPoint(EndPoint));
+            element.SetAttributeValue(StringResolver.Decode(344077602), TextSanitizer.Sanitize(Label, StringResolver.Decode(344074151)));
+            element.SetAttributeValue(StringResolver.Decode(344066496), Id);
+            // Only the origin takes the offset; the axes are directions and are written unshifted.
+            // FromXml subtracts the same offset, so a save and load with equal offsets
+            // round-trips.
+            element.SetAttributeValue(StringResolver.Decode(344066734), UnitConversion2.FormatVector(Origin + offset.XYZ));
+            element.SetAttributeValue(StringResolver.Decode(344106404), UnitConversion2.FormatVector(AxisX));
+            element.SetAttributeValue(StringResolver.Decode(344106449), UnitConversion2.FormatVector(AxisY));
+            // The flag attribute is left out when false, and FromXml reads its mere presence as
+            // true.
+            if (IsFlagged)
+            {
+                element.SetAttributeValue(StringResolver.Decode(344106462), IsFlagged);
+            }
+
+            return element;
+        }
+
+        /// <summary>
+        /// Every attribute except the flag is required, and a missing one throws. Points need at
+        /// least 2 and vectors 3 numbers separated by single spaces, parsed with the invariant
+        /// culture. Doubled spaces produce empty parts that fail to parse.
+        /// </summary>
+        public static ShapeItem FromXml(XElement element, Vector32 offset)
+        {
+            List<double> startValues = (element.Attribute(StringResolver.Decode(344106416)).Value.Split(' ')).Select(new Func<string, double>(d =>
+            {
+                return double.Parse(d, (CultureInfo.InvariantCulture));
+            })).ToList();
+            Point2D2 start = new Point2D2(startValues[0], startValues[1]);
+            List<double> endValues = (element.Attribute(StringResolver.Decode(344106430)).Value.Split(' ')).Select(d =>
+            {
+                return double.Parse(d, (CultureInfo.InvariantCulture));
+            }).ToList();
+            Point2D2 end = new Point2D2(endValues[0], endValues[1]);
+            List<double> originValues = (element.Attribute(StringResolver.Decode(344066734)).Value.Split(' ')).Select(new Func<string, double>(d =>
+            {
+                return double.Parse(d, (CultureInfo.InvariantCulture));
+            })).ToList();
+            Vector32 origin = new Vector32(originValues[0], originValues[1], originValues[2]) - offset;
+            List<double> axisXValues = (element.Attribute(StringResolver.Decode(344106404)).Value.Split(' ')).Select(d =>
+            {
+                return double.Parse(d, (CultureInfo.InvariantCulture));
+            }).ToList();
+            Vector32 axisX = new Vector32(axisXValues[0], axisXValues[1], axisXValues[2]);
+            var axisYValues = (element.Attribute(StringResolver.Decode(344106449)).Value.Split(' ')).Select(d =>
+            {
+                return double.Parse(d, (CultureInfo.InvariantCulture));
+            }).ToList();
+            Vector32 axisY = new Vector32(axisYValues[0], axisYValues[1], axisYValues[2]);
+            return new ShapeItem
+            {
+                Id = element.Attribute(StringResolver.Decode(344066496)).Value,
+                Label = element.Attribute(StringResolver.Decode(344077602)).Value,
+                IsFlagged = (element.Attribute(StringResolver.Decode(344106462)) != null),
+                StartPoint = start,
+                EndPoint = end,
+                Origin = origin,
+                AxisX = axisX,
+                AxisY = axisY
+            };
+        }
+    }
+}

@@ -1,0 +1,25 @@
+/// <summary>
+/// Builds message text around integers using a decoded format string.
+/// </summary>
+internal static class TextFormatter
+	{
+		public static string FormatNumber(int value)
+		{
+			return StringResolver.Decode(344131902) + value.ToString(StringResolver.Decode(344131992)) + StringResolver.Decode(344131975);
+		}
+
+		/// <summary>
+		/// The text appears twice in the result, once before each decoded separator.
+		/// </summary>
+		public static string FormatPair(string text, int value)
+		{
+			string[] array = new string[6];
+			array[0] = text;
+			array[1] = StringResolver.Decode(344132091);
+			array[2] = text;
+			array[3] = StringResolver.Decode(344131637);
+			array[4] = value.ToString(StringResolver.Decode(344131992));
+			array[5] = StringResolver.Decode(344131617);
+			return string.Concat(array);
+		}
+	}

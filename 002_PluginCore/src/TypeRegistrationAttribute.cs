@@ -1,0 +1,29 @@
+using System;
+
+/// <summary>
+/// Can be placed several times on one class, recording an owner name and owner type each time.
+/// </summary>
+[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
+public sealed class TypeRegistrationAttribute : Attribute
+{
+    private readonly string _ownerName;
+    private readonly Type _ownerType;
+
+    public TypeRegistrationAttribute([Data] string ownerName, [Data] Type ownerType)
+    {
+        _ownerName = ownerName;
+        _ownerType = ownerType;
+    }
+
+    [Data]
+    public string OwnerName
+    {
+        get { return _ownerName; }
+    }
+
+    [Data]
+    public Type OwnerType
+    {
+        get { return _ownerType; }
+    }
+}

@@ -1,0 +1,353 @@
+public struct Vector4D
+{
+	public double X;
+
+	public double Y;
+
+	public double Z;
+
+	public double W;
+
+	private static char[] separators;
+
+	public Vector4D(double x, double y, double z, double w)
+	{
+		X = x;
+		Y = y;
+		Z = z;
+		W = w;
+	}
+
+	/// <summary>
+	/// W is not taken from xyz and must be supplied.
+	/// </summary>
+	public Vector4D(Vector32 xyz, double w)
+	{
+		X = xyz.X;
+		Y = xyz.Y;
+		Z = xyz.Z;
+		W = w;
+	}
+
+	public static Vector4D Zero()
+	{
+		return new Vector4D(0.0, 0.0, 0.0, 0.0);
+	}
+
+	/// <summary>
+	/// Uses the invariant culture, so the text does not depend on the user's regional decimal
+	/// separator.
+	/// </summary>
+	public override string ToString()
+	{
+		string[] obj = new string[7]
+		{
+			X.ToString(NumberFormats.Invariant),
+			StringResolver.Decode(344073742),
+			Y.ToString(NumberFormats.Invariant),
+			StringResolver.Decode(344073742),
+			Z.ToString(NumberFormats.Invariant),
+			StringResolver.Decode(344073742),
+			W.ToString(NumberFormats.Invariant)
+		};
+		return string.Concat(obj);
+	}
+
+	/// <summary>
+	/// The format applies to every component alike, with the same separator as ToString.
+	/// </summary>
+	public string ToFormattedString(string format)
+	{
+		string[] obj = new string[7]
+		{
+			X.ToString(format, NumberFormats.Invariant),
+			StringResolver.Decode(344073742),
+			Y.ToString(format, NumberFormats.Invariant),
+			StringResolver.Decode(344073742),
+			Z.ToString(format, NumberFormats.Invariant),
+			StringResolver.Decode(344073742),
+			W.ToString(format, NumberFormats.Invariant)
+		};
+		return string.Concat(obj);
+	}
+
+	/// <summary>
+	/// Narrowing to float loses precision, and magnitudes beyond the float range become infinity.
+	/// </summary>
+	public Vector4 ToVector4F()
+	{
+		return new Vector4((float)X, (float)Y, (float)Z, (float)W);
+	}
+
+	[ContractMarker]
+	public Point2D2 XY
+	{
+		get
+		{
+			return new Point2D2(X, Y);
+		}
+		set
+		{
+			X = value.X;
+			Y = value.Y;
+		}
+	}
+
+	/// <summary>
+	/// Swizzle setters write back by position, so here value.Y lands in Z.
+	/// </summary>
+	[ContractMarker]
+	public Point2D2 XZ
+	{
+		get
+		{
+			return new Point2D2(X, Z);
+		}
+		set
+		{
+			X = value.X;
+			Z = value.Y;
+		}
+	}
+
+	[ContractMarker]
+	public Point2D2 YX
+	{
+		get
+		{
+			return new Point2D2(Y, X);
+		}
+		set
+		{
+			Y = value.X;
+			X = value.Y;
+		}
+	}
+
+	[ContractMarker]
+	public Point2D2 YZ
+	{
+		get
+		{
+			return new Point2D2(Y, Z);
+		}
+		set
+		{
+			Y = value.X;
+			Z = value.Y;
+		}
+	}
+
+	[ContractMarker]
+	public Point2D2 ZX
+	{
+		get
+		{
+			return new Point2D2(Z, X);
+		}
+		set
+		{
+			Z = value.X;
+			X = value.Y;
+		}
+	}
+
+	[ContractMarker]
+	public Point2D2 ZY
+	{
+		get
+		{
+			return new Point2D2(Z, Y);
+		}
+		set
+		{
+			Z = value.X;
+			Y = value.Y;
+		}
+	}
+
+	[ContractMarker]
+	public Point2D2 XX => new Point2D2(X, X);
+
+	[ContractMarker]
+	public Point2D2 YY => new Point2D2(Y, Y);
+
+	[ContractMarker]
+	public Point2D2 ZZ => new Point2D2(Z, Z);
+
+	[ContractMarker]
+	public Vector32 XYZ => new Vector32(X, Y, Z);
+
+	[ContractMarker]
+	public Vector32 XZY => new Vector32(X, Z, Y);
+
+	[ContractMarker]
+	public Vector32 YZX => new Vector32(Y, Z, X);
+
+	[ContractMarker]
+	public Vector32 YXZ => new Vector32(Y, X, Z);
+
+	[ContractMarker]
+	public Vector32 ZXY => new Vector32(Z, X, Y);
+
+	[ContractMarker]
+	public Vector32 ZYX => new Vector32(Z, Y, X);
+
+	[ContractMarker]
+	public Vector32 XXY => new Vector32(X, X, Y);
+
+	[ContractMarker]
+	public Vector32 XYX => new Vector32(X, Y, X);
+
+	[ContractMarker]
+	public Vector32 YXX => new Vector32(Y, X, X);
+
+	[ContractMarker]
+	public Vector32 XXZ => new Vector32(X, X, Z);
+
+	[ContractMarker]
+	public Vector32 XZX => new Vector32(X, Z, X);
+
+	[ContractMarker]
+	public Vector32 ZXX => new Vector32(Z, X, X);
+
+	[ContractMarker]
+	public Vector32 YYX => new Vector32(Y, Y, X);
+
+	[ContractMarker]
+	public Vector32 YXY => new Vector32(Y, X, Y);
+
+	[ContractMarker]
+	public Vector32 XYY => new Vector32(X, Y, Y);
+
+	[ContractMarker]
+	public Vector32 YYZ => new Vector32(Y, Y, Z);
+
+	[ContractMarker]
+	public Vector32 YZY => new Vector32(Y, Z, Y);
+
+	[ContractMarker]
+	public Vector32 ZYY => new Vector32(Z, Y, Y);
+
+	[ContractMarker]
+	public Vector32 ZZX => new Vector32(Z, Z, X);
+
+	[ContractMarker]
+	public Vector32 ZXZ => new Vector32(Z, X, Z);
+
+	[ContractMarker]
+	public Vector32 XZZ => new Vector32(X, Z, Z);
+
+	[ContractMarker]
+	public Vector32 ZZY => new Vector32(Z, Z, Y);
+
+	[ContractMarker]
+	public Vector32 ZYZ => new Vector32(Z, Y, Z);
+
+	[ContractMarker]
+	public Vector32 YZZ => new Vector32(Y, Z, Z);
+
+	public static Vector4D operator +(Vector4D left, Vector4D right)
+	{
+		return new Vector4D(left.X + right.X, left.Y + right.Y, left.Z + right.Z, left.W + right.W);
+	}
+
+	public static Vector4D operator -(Vector4D left, Vector4D right)
+	{
+		return new Vector4D(left.X - right.X, left.Y - right.Y, left.Z - right.Z, left.W - right.W);
+	}
+
+	/// <summary>
+	/// Subtracting from 0.0 turns a zero component into +0.0 rather than -0.0.
+	/// </summary>
+	public static Vector4D operator -(Vector4D vector)
+	{
+		return new Vector4D(0.0 - vector.X, 0.0 - vector.Y, 0.0 - vector.Z, 0.0 - vector.W);
+	}
+
+	public static Vector4D operator *(Vector4D vector, double scalar)
+	{
+		return new Vector4D(vector.X * scalar, vector.Y * scalar, vector.Z * scalar, vector.W * scalar);
+	}
+
+	public static Vector4D operator *(double scalar, Vector4D vector)
+	{
+		return new Vector4D(vector.X * scalar, vector.Y * scalar, vector.Z * scalar, vector.W * scalar);
+	}
+
+	/// <summary>
+	/// Goes through ==, so NaN components make Equals false even for the same value.
+	/// </summary>
+	public override bool Equals(object obj)
+	{
+		if (!(obj is Vector4D))
+		{
+			return false;
+		}
+		return this == (Vector4D)obj;
+	}
+
+	public static bool operator ==(Vector4D left, Vector4D right)
+	{
+		if (left.X == right.X && left.Y == right.Y && left.Z == right.Z)
+		{
+			return left.W == right.W;
+		}
+		return false;
+	}
+
+	/// <summary>
+	/// This is written out separately from ==, so it must stay the exact negation of it. With a NaN
+	/// component == is false and != is true, so such a vector never equals itself.
+	/// </summary>
+	public static bool operator !=(Vector4D left, Vector4D right)
+	{
+		if (left.X == right.X && left.Y == right.Y && left.Z == right.Z)
+		{
+			return left.W != right.W;
+		}
+		return true;
+	}
+
+	/// <summary>
+	/// XOR makes the hash ignore component order. For example, (1,2,0,0) and (2,1,0,0) collide.
+	/// Equal vectors still hash alike.
+	/// </summary>
+	public override int GetHashCode()
+	{
+		return X.GetHashCode() ^ Y.GetHashCode() ^ Z.GetHashCode() ^ W.GetHashCode();
+	}
+
+	/// <summary>
+	/// Not clamped. An amount of 0 gives from, 1 gives to, and values outside 0..1 extrapolate. For
+	/// example, from (0,0,0,0) to (10,20,30,40) at 0.25 gives (2.5,5,7.5,10).
+	/// </summary>
+	public static Vector4D Lerp(Vector4D from, Vector4D to, double amount)
+	{
+		return from * (1.0 - amount) + to * amount;
+	}
+
+	/// <summary>
+	/// Any failure, whether null text, fewer than four parts or a number that will not parse, is
+	/// turned into an ArgumentException that names the text. Parts beyond the fourth are ignored.
+	/// </summary>
+	public static Vector4D Parse(string text)
+	{
+		try
+		{
+			Vector4D result = default(Vector4D);
+			// Splits on the same separator characters that ToString writes between components, so
+			// ToString output parses back to the same four values.
+			string[] array = text.Split(separators);
+			result.X = double.Parse(array[0], NumberFormats.Invariant);
+			result.Y = double.Parse(array[1], NumberFormats.Invariant);
+			result.Z = double.Parse(array[2], NumberFormats.Invariant);
+			result.W = double.Parse(array[3], NumberFormats.Invariant);
+			return result;
+		}
+		catch
+		{
+		}
+		throw new System.ArgumentException(StringResolver.Decode(344112012) + text + StringResolver.Decode(344111681));
+	}
+}

@@ -1,0 +1,20 @@
+using System.Xml.Linq;
+using PluginCore.Upload;
+using PluginCore.Upload.RPC.Enums;
+using PluginCore.Upload.RPC.Models;
+
+internal sealed class XmlElementProvider : HashedFileElement
+{
+    /// <summary>
+    /// Node name for this element; serialization is left to the base class.
+    /// </summary>
+    public override string GetNodeName()
+    {
+        return StringResolver.Decode(344075037);
+    }
+
+    public override XElement ToXElement()
+    {
+        return base.ToXElement();
+    }
+}

@@ -1,0 +1,205 @@
+using System;
+
+using Autodesk.Revit.DB;
+
+
+public sealed class UnitConversion
+{
+    /// <summary>
+    /// Every format and parse here goes through this one format so that written text reads back the
+    /// same regardless of the machine's culture.
+    /// </summary>
+    public static System.Globalization.NumberFormatInfo NumberFormat = new System.Globalization.CultureInfo(StringResolver.Decode(344091124), false).NumberFormat;
+
+    public static XYZ ToPlaneCoordinates(SketchPlane sketchPlane, XYZ point)
+    {
+        XYZ origin = sketchPlane.GetPlane().Origin;
+        XYZ xAxis = sketchPlane.GetPlane().XVec;
+        XYZ yAxis = sketchPlane.GetPlane().YVec;
+        XYZ normal = sketchPlane.GetPlane().Normal;
+        XYZ offset = point.Subtract(origin);
+        // Dot products with each plane axis give the local coordinates; this inverts ComposePoint
+        // only while XVec, YVec and Normal are unit length and mutually perpendicular.
+        double x = offset.X * xAxis.X + offset.Y * xAxis.Y + offset.Z * xAxis.Z;
+        double y = offset.X * yAxis.X + offset.Y * yAxis.Y + offset.Z * yAxis.Z;
+        // The third coordinate is the signed distance from the plane along its normal, zero for
+        // points lying on the plane.
+        double z = offset.X * normal.X + offset.Y * normal.Y + offset.Z * normal.Z;
+        return new XYZ(x, y, z);
+    }
+
+    public static XYZ FromPlaneCoordinates(SketchPlane sketchPlane, XYZ point)
+    {
+        XYZ origin = sketchPlane.GetPlane().Origin;
+        XYZ xAxis = sketchPlane.GetPlane().XVec;
+        XYZ yAxis = sketchPlane.GetPlane().YVec;
+        XYZ normal = sketchPlane.GetPlane().Normal;
+        XYZ result = ComposePoint(origin, xAxis, yAxis, normal, point);
+        return result;
+    }
+
+    /// <summary>
+    /// Builds origin + X*xAxis + Y*yAxis + Z*zAxis, so a local point (1, 2, 0) on axes along model
+    /// X and Y at origin (5, 0, 0) lands at (6, 2, 0).
+    /// </summary>
+    public static XYZ ComposePoint(XYZ origin, XYZ xAxis, XYZ yAxis, XYZ zAxis, XYZ point)
+    {
+        double x = point.X * xAxis.X + point.Y * yAxis.X + point.Z * zAxis.X + origin.X;
+        double y = point.X * xAxis.Y + point.Y * yAxis.Y + point.Z * zAxis.Y + origin.Y;
+        double z = point.X * xAxis.Z + point.Y * yAxis.Z + point.Z * zAxis.Z + origin.Z;
+        XYZ result = new XYZ(x, y, z);
+        return result;
+    }
+
+    public static double FeetToMeters(double value)
+    {
+        double factor = 0.3048;
+        double result = factor * value;
+        return result;
+    }
+
+    public static double MetersToFeet(double value)
+    {
+        double result = value / 0.3048;
+        return result;
+    }
+
+    public static XYZ FeetToMeters(XYZ value)
+    {
+        XYZ result = value.Multiply(0.3048);
+        return result;
+    }
+
+    public static XYZ MetersToFeet(XYZ value)
+    {
+        // This factor is 1 / 0.3048, so meter-to-feet conversion stays the exact inverse of
+        // FeetToMeters; 1 meter gives 3.28084 feet.
+        XYZ result = value.Multiply(3.280839895013123);
+        return result;
+    }
+
+    public static Vector32 FeetToMeters(Vector32 value)
+    {
+        Vector32 result = value * 0.3048;
+        return result;
+    }
+
+    public static Vector32 MetersToFeet(Vector32 value)
+    {
+        Vector32 result = value * 3.280839895013123;
+        return result;
+    }
+
+    public static string FormatUV(Autodesk.Revit.DB.UV value)
+    {
+        string u = value.U.ToString(StringResolver.Decode(344066777), NumberFormat);
+        string separator = StringResolver.Decode(344073742);
+        string result = u + separator + value.V.ToString(StringResolver.Decode(344066777), NumberFormat);
+        return result;
+    }
+
+    public static string FormatXYZ(XYZ value)
+    {
+        string[] parts = new string[5];
+        parts[0] = value.X.ToString(StringResolver.Decode(344066777), NumberFormat);
+        parts[1] = StringResolver.Decode(344073742);
+        parts[2] = value.Y.ToString(StringResolver.Decode(344066777), NumberFormat);
+        parts[3] = StringResolver.Decode(344073742);
+        parts[4] = value.Z.ToString(StringResolver.Decode(344066777), NumberFormat);
+        string result = string.Concat(parts);
+        return result;
+    }
+
+    public static XYZ ParseXYZ(string text)
+    {
+        // The text is split on single spaces and must hold at least three parts; values are read
+        // as meters and returned in feet, so "1 0 0" gives X = 3.28084 feet.
+        string[] parts = text.Split(' ');
+        double x = MetersToFeet(double.Parse(parts[0], NumberFormat));
+        double y = MetersToFeet(double.Parse(parts[1], NumberFormat));
+        double z = MetersToFeet(double.Parse(parts[2], NumberFormat));
+        XYZ result = new XYZ(x, y, z);
+        return result;
+    }
+
+    /// <summary>
+    /// Converts to meters before formatting, so ParseXYZ reads this output back into feet.
+    /// </summary>
+    public static string FormatXYZInMeters(XYZ value)
+    {
+        value = FeetToMeters(value);
+        string[] parts = new string[5];
+        parts[0] = value.X.ToString(StringResolver.Decode(344087009), NumberFormat);
+        parts[1] = StringResolver.Decode(344073742);
+        parts[2] = value.Y.ToString(StringResolver.Decode(344087009), NumberFormat);
+        parts[3] = StringResolver.Decode(344073742);
+        parts[4] = value.Z.ToString(StringResolver.Decode(344087009), NumberFormat);
+        string result = string.Concat(parts);
+        return result;
+    }
+
+    public static string FormatMeters(double value)
+    {
+        // Uses the default numeric format rather than the fixed format string used for points.
+        return FeetToMeters(value).ToString(NumberFormat);
+    }
+
+    public static BoundingBox4 ToUVBounds(Autodesk.Revit.DB.BoundingBoxUV bounds)
+    {
+        BoundingBox4 result = new BoundingBox4();
+        // The bounds are copied without unit conversion, so they stay in feet.
+        result.Min = new Point2D2(bounds.Min.U, bounds.Min.V);
+        result.Max = new Point2D2(bounds.Max.U, bounds.Max.V);
+        return result;
+    }
+
+    public static BoundingBoxUV FeetToMeters(BoundingBoxUV bounds)
+    {
+        BoundingBoxUV result = new BoundingBoxUV();
+        result.Min = FeetToMeters(bounds.Min);
+        result.Max = FeetToMeters(bounds.Max);
+        return result;
+    }
+
+    public static BoundingBoxXYZ FeetToMeters(BoundingBoxXYZ bounds)
+    {
+        BoundingBoxXYZ result = new BoundingBoxXYZ()
+        {
+            Transform = new Transform(bounds.Transform)
+        };
+        // The copied transform still carries the origin in feet, so only its origin is rescaled;
+        // the rotation part of a transform has no length unit and stays as is.
+        XYZ origin = FeetToMeters(bounds.Transform.Origin);
+        result.Transform.Origin = origin;
+        result.Min = FeetToMeters(bounds.Min);
+        result.Max = FeetToMeters(bounds.Max);
+        return result;
+    }
+
+    public static UV FeetToMeters(Autodesk.Revit.DB.UV value)
+    {
+        Autodesk.Revit.DB.UV result = value.Multiply(0.3048);
+        return result;
+    }
+
+}
+
+internal static class ConversionExtensions
+{
+    public static Vector32 ToVector3D(this XYZ point)
+    {
+        double x = point.X;
+        double y = point.Y;
+        Vector32 result = new Vector32(x, y, point.Z);
+        return result;
+    }
+
+    public static XYZ ToXYZ(this Vector32 vector)
+    {
+        double x = vector.X;
+        double y = vector.Y;
+        XYZ result = new XYZ(x, y, vector.Z);
+        return result;
+    }
+
+}

@@ -1,0 +1,644 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Runtime.InteropServices;
+using System.Text;
+using System.Threading;
+using TalbeZa.SharedCommands.MessageBoxCommands;
+using FluentValidation;
+using FluentValidation.Results;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Serialization;
+
+[ComVisible( false )]
+public static class ValidationReporter
+{
+    private static readonly int rptStringBuilderSize = 500;
+    private static readonly string defaultCaption = StringResolver.Decode( 344069220 );
+    private static readonly string defaultValidationCaption = StringResolver.Decode( 344137890 );
+
+
+    /// <summary>
+    /// Only results that have errors contribute failures. No element id is passed, so the id line
+    /// uses the fixed text.
+    /// </summary>
+    public static void ShowValidationResults( List<ValidationResult> results )
+    {
+        //check for errors and pass on
+        var errors = new List<ValidationFailure>();
+        results.Where( it => it.Errors.Any() ).ToList().ForEach( x => errors.AddRange( x.Errors ) );
+        ShowFailures( errors, null );
+    }
+
+    public static void ShowFailures( List<ValidationFailure> errors, object elementId )
+    {
+        // A null or empty list logs nothing, so no header-only entry is written.
+        if ( errors == null || errors.Count == 0 )
+        {
+            return;
+        }
+        var sb = new StringBuilder();
+
+        // With an id, the id is formatted into the first line of the log text. Without one, a
+        // fixed line is used.
+        var elementIdStr = elementId != null ? string.Format( StringResolver.Decode( 344136008 ), elementId ) : StringResolver.Decode( 344135978 );
+        sb.AppendLine( elementIdStr );
+
+        errors.ForEach( ( x ) => AppendFailureDetails( x, ref sb ) );
+
+        // The dialog flag is raised only when project access exists and at least one failure has
+        // Error severity. Warnings alone are logged without a dialog.
+        var hasSevereErrors = AppSession.HasProjectAccess() && errors.Exists( fv => fv.Severity == Severity.Error );
+
+        // The final true sets logToServer, but Log as written does not read that parameter.
+        ErrorLogger.GetInstance().Log( sb.ToString(), null, hasSevereErrors, true );
+    }
+
+    public static string BuildSummary( List<ValidationResult> results )
+    {
+        var errors = new List<ValidationFailure>();
+        // Unlike ShowValidationResults, this takes every result. Results with no errors simply add
+        // nothing.
+        results.ForEach( x => errors.AddRange( x.Errors ) );
+        return JoinErrorMessages( errors );
+    }
+
+    public static bool IsTrueString( string command )
+    {
+        // Matching ignores case because the input is lowered first. A null command throws here.
+        if ( command.ToLower() == StringResolver.Decode( 344136087 ) )
+        {
+            return true;
+        }
+        return false;
+    }
+
+    public static void ShowErrors( ValidationResult t, MessageBoxOptions e )
+    {
+        ShowErrors( new List<ValidationResult>() { t }, e );
+    }
+
+    public static void ShowErrors( List<ValidationResult> t, MessageBoxOptions e )
+    {
+        // check for errors and pass on
+        var errors = new List<ValidationFailure>();
+        t.ForEach( it => errors.AddRange( it.Errors ) );
+        ShowErrors( errors, e );
+    }
+
+    public static void ShowErrors( List<ValidationFailure> t, MessageBoxOptions e )
+    {
+        if ( t == null || t.Count == 0 )
+        {
+            return;
+        }
+
+        var sb = new StringBuilder();
+
+        // The tag, when present, comes first in the dialog body, above the messages.
+        if ( e.GetTag() != null )
+            sb.AppendLine( e.GetTag() );
+
+        var s = JoinErrorMessages( t );
+
+        // Shows no dialog when every failure has an empty message, even though the list was not
+        // empty.
+        if ( s.Length > 0 )
+        {
+            sb.Append( s );
+            var d = sb.ToString();
+
+            MessageBoxDialog.MessageBoxButton2[] mbcField = new[]
+            {
+                new MessageBoxDialog.MessageBoxButton2
+                {
+                    Text = SettingsCatalog.Translate( StringResolver.Decode( 344115989 ) ),
+                    ButtonType = MessageBoxButtonKind.OK
+                }
+            };
+            // Each null option falls back to a default: the default caption, the default
+            // description, or a single translated OK button.
+            MessageBoxDialog.ShowMessageBox(
+                e.GetTitle() ?? defaultCaption,
+                e.GetDescription() ?? defaultValidationCaption,
+                d,
+                e.GetKind(),
+                e.GetCallback(),
+                e.GetButtons() ?? mbcField );
+        }
+    }
+
+    private static string JoinErrorMessages( List<ValidationFailure> errors )
+    {
+        var sb = new StringBuilder( rptStringBuilderSize );
+
+        foreach ( var i in errors )
+        {
+            // Failures with a null or empty message are skipped, so the summary holds one line per
+            // non-empty message.
+            if ( !string.IsNullOrEmpty( i.ErrorMessage ) )
+            {
+                sb.AppendLine( i.ErrorMessage );
+            }
+        }
+
+        return sb.ToString();
+    }
+    private static void AppendFailureDetails( ValidationFailure e, ref StringBuilder sb )
+    {
+        sb.AppendLine( StringResolver.Decode( 344136072 ) );
+        sb.AppendLine( StringResolver.Decode( 344136158 ) + e.ErrorMessage );
+        sb.AppendLine( StringResolver.Decode( 344136176 ) + e.ErrorCode );
+        sb.AppendLine( string.Format( StringResolver.Decode( 344136165 ), e.Severity ) );
+        sb.AppendLine( StringResolver.Decode( 344135704 ) + e.PropertyName );
+        sb.AppendLine( string.Format( StringResolver.Decode( 344135730 ), e.AttemptedValue ) );
+        sb.AppendLine( StringResolver.Decode( 344117139 ) );
+        sb.AppendLine();
+    }
+}
+
+internal sealed class LogQueueWorker
+{
+    private CancellationToken quitSignal;
+    private BlockingCollection<ServiceWebView.PendingCall> consumerBag;
+
+    private Action<string> writer;
+    private Action<string, Exception> exceptionWriter;
+    public LogQueueWorker(
+        CancellationToken quitSignal,
+        BlockingCollection<ServiceWebView.PendingCall> consumerBag,
+        Action<string> write,
+        Action<string, Exception> exceptionWriter )
+    {
+        this.quitSignal = quitSignal;
+        this.consumerBag = consumerBag;
+        this.writer = write;
+        this.exceptionWriter = exceptionWriter;
+    }
+
+    /// <summary>
+    /// Runs until cancelled and is meant to own its thread. The thread name is set once at the
+    /// start.
+    /// </summary>
+    public void ProcessQueue()
+    {
+        Thread.CurrentThread.Name = StringResolver.Decode( 344126125 );
+        while( true )
+        {
+            try
+            {
+                // Take blocks until an item arrives or quitSignal is cancelled. Cancellation
+                // throws OperationCanceledException, which ends the loop below.
+                var message = consumerBag.Take( quitSignal );
+                // Covers cancellation that arrives after an item was already taken, so that item
+                // is dropped instead of being written.
+                if ( this.quitSignal.IsCancellationRequested )
+                {
+                    break;
+                }
+                // MaxDepth limits how deeply arguments are read during serialization. Any
+                // serializer failure is caught below and the loop moves on to the next call.
+                var logMessageAsJson = JsonConvert.SerializeObject( message.Arguments, new JsonSerializerSettings
+                {
+                    ContractResolver = new CamelCasePropertyNamesContractResolver(),
+                    MaxDepth = 128
+                } );
+
+                var methodName = TypeNames.ToJsonPropertyName( message.Method.Name, true );
+
+                var v = StringResolver.Decode( 344126159 ) + message.ServiceNamespace + StringResolver.Decode( 344125712 ) + message.CommandName + StringResolver.Decode( 344071662 ) + methodName + StringResolver.Decode( 344125701 ) + logMessageAsJson + StringResolver.Decode( 344125756 ) + ( message.IsSynchronous ? StringResolver.Decode( 344075166 ) : StringResolver.Decode( 344075147 ) ) + StringResolver.Decode( 344073336 );
+
+                writer.Invoke( v );
+            }
+            catch ( OperationCanceledException )
+            {
+                break;
+            }
+            catch ( Exception e )
+            {
+                exceptionWriter.Invoke( StringResolver.Decode( 344125738 ), e );
+            }
+        }
+    }
+}
+
+[ComVisible( false )]
+public sealed class ErrorLogger
+{
+    private static ErrorLogger _instance;
+
+    private static readonly object _lock;
+    private static readonly object _fileLock;
+    private bool _performPreviousExceptionLogCheck;
+
+    // for logs
+    private static string _fileName;
+    private static string _secondaryFilename;
+    private CadServiceClient _cmdLink;
+    /// <summary>
+    /// unqiue log identifier
+    /// </summary>
+    private static string _logIdentifier;
+    private static string _fileHeader;
+    private bool _showDistributionRemovalMessage = true;
+
+    /// <summary>
+    /// The static constructor runs once, before first use, and may throw if the log folder or file
+    /// cannot be made. In that case the type is unusable for the rest of the process.
+    /// </summary>
+    static ErrorLogger()
+    {
+        _instance = null;
+        _lock = new object();
+        _fileLock = new object();
+        // Builds a UTC timestamp plus a new Guid, so every process run gets its own file name and
+        // runs never share a file.
+        _logIdentifier = DateTime.UtcNow.ToString( StringResolver.Decode( 344117152 ) ) + StringResolver.Decode( 344075404 ) + Guid.NewGuid().ToString();
+        _fileHeader = BuildFileHeader();
+
+        _fileName = Path.Combine(
+                    GetLogDirectory( StringResolver.Decode( 344113382 ) ).FullName,
+                    StringResolver.Decode( 344117186 ) + _logIdentifier + StringResolver.Decode( 344085188 ) );
+
+        // Creates or overwrites the primary file with the header before any instance exists, so
+        // every later append lands after the header.
+        File.WriteAllText( _fileName, _fileHeader );                        
+
+        _instance = new ErrorLogger();
+    }
+
+
+
+    public ErrorLogger()
+    {
+    }
+
+    /// <summary>
+    ///     singleton -- spread the word
+    /// </summary>
+    /// <returns></returns>
+    public static ErrorLogger GetInstance()
+    {
+        // _instance is set only in the static constructor, so the lock only guards a read of a
+        // field that never changes.
+        lock ( _lock )
+        {
+            return _instance;
+        }
+    }
+
+    private static string BuildFileHeader()
+    {
+        var sb = new StringBuilder();
+        sb.AppendLine( StringResolver.Decode( 344117198 ) + CadProgramRegistry.GetProjectName() );
+        sb.AppendLine( StringResolver.Decode( 344117222 ) + CadProgramRegistry.GetProjectPath() );
+        sb.AppendLine( string.Format( StringResolver.Decode( 344116739 ), CadProgramRegistry.GetProgram() ) );
+        sb.AppendLine( StringResolver.Decode( 344116785 ) + CadProgramRegistry.GetUserName() );
+        sb.AppendLine( StringResolver.Decode( 344117139 ) );
+
+        return sb.ToString();
+    }
+
+    private LogEntry CreateEntry( string msg, Exception ex )
+    {
+        LogEntry logMsg = new LogEntry
+        {
+            Message = !string.IsNullOrWhiteSpace( msg ) ? msg : ex != null ? ex.Message : string.Empty,
+            Error = ex,
+            Timestamp = DateTime.UtcNow
+        };
+
+        return logMsg;
+    }
+
+    /// <summary>
+    /// logs the calling method when a required value is missing
+    /// </summary>
+    /// <returns>true if input is null</returns>
+    public static bool LogNullArgument( object input, string valueName )
+    {
+        if ( input != null )
+        {
+            return false;
+        }
+
+        // Frame 1 is the caller of this method, so the log names the method that received the
+        // null. The name is null if that frame has no method.
+        var stkFrame = new StackFrame( 1, true ).GetMethod()?.Name;
+        ErrorLogger.GetInstance().Log( StringResolver.Decode( 344116779 ) + stkFrame + StringResolver.Decode( 344116811 ) + valueName, null, false, false );
+
+        return true;
+    }
+
+    /// <summary>
+    /// The file write happens on a background thread and is not awaited. The returned entry may
+    /// exist before it reaches disk.
+    /// </summary>
+    public LogEntry Log( string msg, Exception ex, bool presentDialog, bool logToServer )
+    {
+        var logMsg = CreateEntry( msg, ex );
+
+        WriteEntry( logMsg );
+
+        if ( presentDialog )
+        {
+            PresentEntry( logMsg );
+        }
+
+        return logMsg;
+    }
+
+
+    private void WriteEntry( LogEntry toLog )
+    {
+        BackgroundRunner.RunInBackground( () =>
+        {
+            try
+            {
+                // Every file operation on both logs runs under _fileLock. Background writes can
+                // overlap, and the Read methods take the same lock so they never see a
+                // half-written append.
+                lock ( _fileLock )
+                {
+                    var fullException = toLog.ToString();
+
+                    var dirInfo = GetLogDirectory( StringResolver.Decode( 344113382 ) );
+
+                    // purge old files
+                    PurgeOldFiles( dirInfo );
+
+                    File.AppendAllText( _fileName, fullException );
+
+                    if ( toLog.Error != null )
+                    {
+                        // The secondary file is only created when the first entry carrying an
+                        // exception arrives. Until then _secondaryFilename is null, and
+                        // ReadSecondaryLog returns empty because File.Exists is false for null.
+                        if ( !_performPreviousExceptionLogCheck )
+                        {
+                            _secondaryFilename = Path.Combine(
+                                GetLogDirectory( StringResolver.Decode( 344117011 ) ).FullName,
+                                StringResolver.Decode( 344117022 ) + _logIdentifier + StringResolver.Decode( 344085188 ) );
+
+                            // WriteAllText starts this file fresh with the header, and later
+                            // entries append to it. The flag makes this happen only once per
+                            // instance.
+                            File.WriteAllText( _secondaryFilename, _fileHeader );
+
+                            _performPreviousExceptionLogCheck = true;
+                        }
+
+                        var dirInfo1 = GetLogDirectory( StringResolver.Decode( 344117011 ) );
+
+                        PurgeOldFiles( dirInfo1 );
+
+                        File.AppendAllText( _secondaryFilename, fullException );
+                    }
+                }
+            }
+            catch ( Exception e )
+            {
+                // The flag makes this report happen once. The nested Log call queues another
+                // background write, and if that write fails as well, the flag stops the failures
+                // from looping forever.
+                if ( _showDistributionRemovalMessage )
+                {
+                    _showDistributionRemovalMessage = false;
+                    Log( StringResolver.Decode( 344117000 ), e, false, false );
+                }
+            }
+        } );
+    }
+
+    public void SetSink( CadServiceClient cmdLink )
+    {
+        _cmdLink = cmdLink;
+    }
+
+    private void PresentEntry( LogEntry toLog )
+    {
+        if ( _cmdLink != null )
+        {
+            // Entries are only handed on after SetSink has supplied a client. Before that, the
+            // dialog request does nothing.
+            _cmdLink.RemoveByName( toLog.ToString() );
+        }
+    }
+
+    /// <summary>
+    ///     user event to alert of an error
+    /// </summary>
+    public void ShowError( LogEntry entry )
+    {
+        MessageDialog.ShowMessage( entry, null, System.Windows.MessageBoxButton.OK,
+            System.Windows.MessageBoxImage.Information );
+    }
+
+    public void ShowMessage( LogEntry entry, string caption )
+    {
+        // A null caption falls back to the default. An empty caption is kept as it is.
+        if ( caption == null )
+            caption = StringResolver.Decode( 344116838 );
+        MessageDialog.ShowMessage( entry, caption, System.Windows.MessageBoxButton.OK,
+            System.Windows.MessageBoxImage.Error );
+    }
+
+    public string ReadPrimaryLog()
+    {
+        lock ( _fileLock )
+        {
+            if ( File.Exists( _fileName ) )
+            {
+                return File.ReadAllText( _fileName );
+            }
+        }
+
+        return string.Empty;
+    }
+
+    public string ReadSecondaryLog()
+    {
+        lock ( _fileLock )
+        {
+            if ( File.Exists( _secondaryFilename ) )
+            {
+                return File.ReadAllText( _secondaryFilename );
+            }
+        }
+
+        return string.Empty;
+    }
+
+    private static DirectoryInfo GetLogDirectory( string directoryName )
+    {
+        // Each program gets its own folder under the app-data folder, and EnsureDirectory creates
+        // it when it is missing.
+        var cadName = CadProgramRegistry.GetProgram();
+        var path = SystemInfoHelper.GetAppDataFolder();
+        var dirInfo = SystemInfoHelper.EnsureDirectory( Path.Combine( path, cadName.ToString(), directoryName ) );
+        return dirInfo;
+    }
+
+    private void PurgeOldFiles( DirectoryInfo dirInfo )
+    {
+        var files = dirInfo.GetFiles();
+        // Save only the last 50 log files
+        if ( files.Length >= 50 )
+        {
+            // Sorts oldest first and deletes enough to leave 49 files, so the file about to be
+            // written makes 50. Example: 53 files means 53 - 50 + 1 = 4 deletions.
+            files.OrderBy( fi => fi.LastWriteTimeUtc )
+                .Take( files.Length - 50 + 1 ).ToList()
+                .ForEach( i => File.Delete( i.FullName ) );
+        }
+    }
+    public sealed class LogEntry
+    {
+        public string Message;
+        public Exception Error;
+        public DateTime Timestamp;
+
+        public override string ToString()
+        {
+            var sb = new StringBuilder();
+            sb.Append( string.Format( StringResolver.Decode( 344117085 ), Timestamp ) );
+            sb.Append( StringResolver.Decode( 344117071 ) + Message + StringResolver.Decode( 344077387 ) );
+            if ( Error != null )
+            {
+                sb.AppendLine( StringResolver.Decode( 344117118 ) );
+                sb.AppendLine( StringResolver.Decode( 344117139 ) );
+                sb.AppendLine( SystemInfoHelper.FormatException( Error ) );
+                sb.AppendLine( StringResolver.Decode( 344117139 ) );
+            }
+            sb.AppendLine();
+
+            return sb.ToString();
+        }
+
+    }
+}
+
+internal abstract class TypeDescriptor3
+{
+    private readonly Type targetType;
+
+    public abstract ElementKind CreateHandler();
+    public abstract string Name { get; }
+
+    protected TypeDescriptor3( Type targetType )
+    {
+        this.targetType = targetType;
+    }
+
+    public Type GetTargetType()
+    {
+        return this.targetType;
+    }
+
+    public string GetTargetTypeName()
+    {
+        return this.GetTargetType().FullName;
+    }
+}
+
+[ComVisible( false )]
+public sealed class StringRule : ReportingValidator<string>
+{
+    private bool HasNoControlChars( string oldValue )
+    {
+        return !TextUtilities.ContainsControlChar( oldValue );
+    }
+}
+
+internal sealed class SnapshotContext
+{
+    public string Label;
+    public string Path;
+    public string Key;
+    public string Tag;
+    public Point2D2 Options;
+    public PathBuffer Source;
+    public Context Context;
+    public bool IsEnabled;
+    public BoundingBox2 State;
+
+    public SnapshotContext( string label, string path, string key, string tag, Point2D2 options, PathBuffer source, Context context, bool isEnabled, BoundingBox2 state )
+    {
+        Label = label;
+        Path = path;
+        Key = key;
+        Tag = tag;
+        Options = options;
+        Source = source;
+        Context = context;
+        IsEnabled = isEnabled;
+        State = state;
+    }
+
+    public void CaptureState( MeasurementSet xmlLastCheck )
+    {
+        State = new BoundingBox2();
+        // Copies the measurement values onto a new box, replacing any earlier State. MaxY keeps
+        // the default of a new BoundingBox2.
+        State.MaxX = xmlLastCheck.GetMargin();
+        State.IsValid = xmlLastCheck.IsLocked();
+        State.MinY = xmlLastCheck.GetDensity();
+        State.MinX = xmlLastCheck.GetTolerance();
+        State.IsValid = xmlLastCheck.IsLocked();
+    }
+}
+
+internal sealed class FileScanResult
+{
+    public List<SheetElement> Items;
+    public List<DrawingLoader.PageLink> Files;
+    public List<KeyValuePair<Glyph, int>> IndexedItems;
+    public Dictionary<string, FileAttachment> ItemsByKey;
+    public DrawingLoader.filetypes FileTypes;
+
+    public FileScanResult( List<SheetElement> allObjects, List<DrawingLoader.PageLink> errors, List<KeyValuePair<Glyph, int>> nonNullOrEmptyExternalIdObjectFileLocations, Dictionary<string, FileAttachment> allSharedParameters, DrawingLoader.filetypes filetype )
+    {
+        this.Items = allObjects;
+        this.Files = errors;
+        this.IndexedItems = nonNullOrEmptyExternalIdObjectFileLocations;
+        this.ItemsByKey = allSharedParameters;
+        this.FileTypes = filetype;
+    }
+
+    public FileScanResult( string fileLocation, bool includeFamilyGuids, bool ignoreExtraEnergyAndEquipmentParameters, bool dontCheckForRelatedSpace, bool bbToPolyCurve, bool checkFilesForRelatedObjects, Dictionary<string, string[]> efLookUp, bool throwExceptionOnMissingSystemCategoryFiles, bool disabledHighlightingForRemovedElements, DrawingLoader.filetypes filetype = DrawingLoader.filetypes.unknown )
+    {
+        this.ItemsByKey = new Dictionary<string, FileAttachment>();
+
+        int _totalConstructionElementCount;
+
+        var z = DrawingLoader.ParseDrawing( fileLocation, includeFamilyGuids,
+            ignoreExtraEnergyAndEquipmentParameters, dontCheckForRelatedSpace, out FileTypes, out _totalConstructionElementCount, bbToPolyCurve, checkFilesForRelatedObjects, efLookUp, null, true, true, false, throwExceptionOnMissingSystemCategoryFiles, disabledHighlightingForRemovedElements );
+        Items = z[0].Entities;
+        IndexedItems = new List<KeyValuePair<Glyph, int>>();
+        // The list index is stored with each glyph, so IndexedItems points back to positions in
+        // Items.
+        for ( int i = 0; i < Items.Count; i++ )
+        {
+            var eir = ( object )Items[i] as Glyph;
+            // Only glyphs with a non-empty label are indexed.
+            if ( eir != null && eir.Label != null && eir.Label != string.Empty )
+            {
+                this.IndexedItems.Add( new KeyValuePair<Glyph, int>( eir, i ) );
+            }
+
+            var asp = ( object )Items[i] as FileAttachment;
+            if ( asp?.FileName != null && asp.FileName != string.Empty )
+            {
+                // Duplicate file names overwrite earlier entries, so the last attachment with a
+                // given name wins.
+                this.ItemsByKey[asp.FileName] = asp;
+            }
+        }
+        // Overwrites the file type reported by ParseDrawing with the parameter, which defaults to
+        // unknown.
+        this.FileTypes = filetype;
+    }
+}

@@ -1,0 +1,91 @@
+using System.ComponentModel;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace App.Converters
+{
+    public sealed partial class PagerControl : UserControl, INotifyPropertyChanged
+    {
+        public PagerControl()
+        {
+            InitializeComponent();
+
+            // The XAML bindings on NextEnabled and PreviousEnabled resolve against this control,
+            // so this replaces any DataContext inherited from the host.
+            DataContext = this;
+        }
+
+        public static readonly DependencyProperty NextEnabledProperty =
+    DependencyProperty.Register("NextEnabled", typeof(bool), typeof(PagerControl), new PropertyMetadata(false));
+        public static readonly DependencyProperty PreviousEnabledProperty =
+            DependencyProperty.Register("PreviousEnabled", typeof(bool), typeof(PagerControl), new PropertyMetadata(false));
+        /// <summary>
+        /// Hosts subscribe only through the Add/Remove methods below, because these events are
+        /// private.
+        /// </summary>
+        private event RoutedEventHandler NextClicked;
+        private event RoutedEventHandler PreviousClicked;
+        public void AddNextClicked(RoutedEventHandler handler)
+        {
+            NextClicked += handler;
+        }
+        public void RemoveNextClicked(RoutedEventHandler handler)
+        {
+            NextClicked -= handler;
+        }
+        public void AddPreviousClicked(RoutedEventHandler handler)
+        {
+            PreviousClicked += handler;
+        }
+        public void RemovePreviousClicked(RoutedEventHandler handler)
+        {
+            PreviousClicked -= handler;
+        }
+        bool _nextEnabled, _previousEnabled;
+        public bool NextEnabled
+        {
+            get { return _nextEnabled; }
+            set
+            {
+                // Setting the same value raises no PropertyChanged, so bound buttons update only
+                // on a real change.
+                if (_nextEnabled == value) return;
+                _nextEnabled = value;
+                OnPropertyChanged("NextEnabled");
+            }
+        }
+        public bool PreviousEnabled
+        {
+            get { return _previousEnabled; }
+            set
+            {
+                if (_previousEnabled == value) return;
+                _previousEnabled = value;
+                OnPropertyChanged("PreviousEnabled");
+            }
+        }
+        public event PropertyChangedEventHandler PropertyChanged;
+        /// <summary>
+        /// No notification is raised until a listener exists, such as the XAML bindings.
+        /// </summary>
+        private void OnPropertyChanged(string name)
+        {
+            if (PropertyChanged != null)
+                PropertyChanged(this, new PropertyChangedEventArgs(name));
+        }
+        /// <summary>
+        /// Handlers receive the clicked Button as sender, not this control. If nothing is
+        /// registered, the click is ignored.
+        /// </summary>
+        private void NextButton_Click(object sender, RoutedEventArgs e)
+        {
+            if (NextClicked != null)
+                NextClicked(sender, e);
+        }
+        private void PreviousButton_Click(object sender, RoutedEventArgs e)
+        {
+            if (PreviousClicked != null)
+                PreviousClicked(sender, e);
+        }
+    }
+}

@@ -1,0 +1,515 @@
+using System;
+using System.Collections.Generic;
+using System.Runtime.InteropServices;
+using System.Runtime.Serialization;
+
+namespace PluginCore.RPC
+{
+    /// <summary>
+    /// Hidden from COM even if the assembly exposes its types to COM. This holds for every class in
+    /// this file.
+    /// </summary>
+    [ComVisible(false)]
+    public class PririLorProperty
+    {
+        #region DataMembers
+        private int propertyDefinitionMasterID;
+        private PropertyTypeEnum propertyType;
+        private string dummyString;
+        private DateTime? dummyDateTime;
+        /// <summary>
+        /// Stays null until it is assigned, so readers must handle null as well as an empty list.
+        /// </summary>
+        private List<string> dropdownValues;
+        private string propertyName;
+        #endregion
+
+        #region Properties
+        public int PropertyDefinitionMasterID
+        {
+            get { return this.propertyDefinitionMasterID; }
+            set { this.propertyDefinitionMasterID = value; }
+        }
+
+        public PropertyTypeEnum PropertyType
+        {
+            get { return this.propertyType; }
+            set { this.propertyType = value; }
+        }
+
+        public string DummyString
+        {
+            get { return this.dummyString; }
+            set { this.dummyString = value; }
+        }
+
+        /// <summary>
+        /// Nullable, so "no date" is sent as null rather than as DateTime.MinValue.
+        /// </summary>
+        public DateTime? DummyDateTime
+        {
+            get { return this.dummyDateTime; }
+            set { this.dummyDateTime = value; }
+        }
+
+        public List<string> DropdownValues
+        {
+            get { return this.dropdownValues; }
+            set { this.dropdownValues = value; }
+        }
+
+        public string PropertyName
+        {
+            get { return this.propertyName; }
+            set { this.propertyName = value; }
+        }
+        #endregion
+    }
+
+    [ComVisible(false)]
+    public class PririLorSettings
+    {
+        #region DataMembers
+        private int projectID;
+        private bool hasBoxPage;
+        /// <summary>
+        /// The member name is spelled with three d's. Serialized names come from the member names,
+        /// so renaming it changes what is exchanged with the service.
+        /// </summary>
+        private bool uploadAllHiddden;
+        private bool boxUploadRequired;
+        private bool showUploadLogTextBox;
+        private bool showPackages;
+        /// <summary>
+        /// Null until it is assigned. An empty list and a null list are different states, and
+        /// consumers must handle both.
+        /// </summary>
+        private List<string> allowedDrawingExtension;
+        private List<string> allowedModelExtension;
+        #endregion
+
+        #region Properties
+        public int ProjectID
+        {
+            get { return this.projectID; }
+            set { this.projectID = value; }
+        }
+
+        public bool HasBoxPage
+        {
+            get { return this.hasBoxPage; }
+            set { this.hasBoxPage = value; }
+        }
+
+        public bool UploadAllHiddden
+        {
+            get { return this.uploadAllHiddden; }
+            set { this.uploadAllHiddden = value; }
+        }
+
+        public bool BoxUploadRequired
+        {
+            get { return this.boxUploadRequired; }
+            set { this.boxUploadRequired = value; }
+        }
+
+        /// <summary>
+        /// Marked optional, so a payload without this element still deserializes and leaves the
+        /// value false.
+        /// </summary>
+        [DataMember(IsRequired = false)]
+        public bool ShowUploadLogTextBox
+        {
+            get { return this.showUploadLogTextBox; }
+            set { this.showUploadLogTextBox = value; }
+        }
+
+        /// <summary>
+        /// Marked optional in the same way, so it also defaults to false when absent.
+        /// </summary>
+        [DataMember(IsRequired = false)]
+        public bool ShowPackages
+        {
+            get { return this.showPackages; }
+            set { this.showPackages = value; }
+        }
+
+        public List<string> AllowedDrawingExtension
+        {
+            get { return this.allowedDrawingExtension; }
+            set { this.allowedDrawingExtension = value; }
+        }
+
+        public List<string> AllowedModelExtension
+        {
+            get { return this.allowedModelExtension; }
+            set { this.allowedModelExtension = value; }
+        }
+        #endregion
+    }
+
+    [ComVisible(false)]
+    public class PririLorUploadData
+    {
+        #region DataMembers
+        private List<PririLorColumn> columns;
+        private List<PririLorFolder> folders;
+        private List<PririLorFile> files;
+        private bool showStatusColumn;
+        private List<PririLorPackageUploadItem> packageUploadItems;
+        private bool packageRequired;
+        #endregion
+
+        #region Properties
+        public List<PririLorColumn> Columns
+        {
+            get { return this.columns; }
+            set { this.columns = value; }
+        }
+
+        public List<PririLorFolder> Folders
+        {
+            get { return this.folders; }
+            set { this.folders = value; }
+        }
+
+        public List<PririLorFile> Files
+        {
+            get { return this.files; }
+            set { this.files = value; }
+        }
+
+        [DataMember(IsRequired = false)]
+        public bool ShowStatusColumn
+        {
+            get { return this.showStatusColumn; }
+            set { this.showStatusColumn = value; }
+        }
+
+        /// <summary>
+        /// Optional. When the element is absent, this stays null, not empty, so check for null
+        /// before enumerating.
+        /// </summary>
+        [DataMember(IsRequired = false)]
+        public List<PririLorPackageUploadItem> PackageUploadItems
+        {
+            get { return this.packageUploadItems; }
+            set { this.packageUploadItems = value; }
+        }
+
+        /// <summary>
+        /// Marked optional, so it defaults to false when the element is absent.
+        /// </summary>
+        [DataMember(IsRequired = false)]
+        public bool PackageRequired
+        {
+            get { return this.packageRequired; }
+            set { this.packageRequired = value; }
+        }
+        #endregion
+    }
+
+    [ComVisible(false)]
+    public class BoxCommentLocationModel
+    {
+        #region DataMembers
+        private ViewLocationState locationState;
+        private string guid;
+        private PostLocationImage snapshot;
+        private string snapshotCachePath;
+        /// <summary>
+        /// Nullable, so "no index" is distinct from index 0.
+        /// </summary>
+        private System.Nullable<Int32> index;
+        private Vector3 viewPoint;
+        private Vector3 direction;
+        private Vector3 upVector;
+        /// <summary>
+        /// Optional and nullable. Null means no ratio was supplied, and callers must not treat it
+        /// as 0.
+        /// </summary>
+        private System.Nullable<Double> aspectRatio;
+        /// <summary>
+        /// Not nullable, unlike AspectRatio and ViewToWorldScale. A missing value reads as 0.0 and
+        /// cannot be told apart from a real zero.
+        /// </summary>
+        private double fieldOfView;
+        /// <summary>
+        /// Null means no scale was supplied.
+        /// </summary>
+        private System.Nullable<Double> viewToWorldScale;
+        private CameraProjectionTypeEnum cameraProjectionType;
+        private List<BoxCommentLocationModelClippingPlane> clippingPlanes;
+        private List<BoxCommentLocationModelComponent> selectedElements;
+        private List<BoxCommentLocationModelColoring> colorMappings;
+        private List<BoxCommentLocationModelComponent> peelingElements;
+        /// <summary>
+        /// A bool, so an omitted value reads as false.
+        /// </summary>
+        private bool elementsDefaultHidden;
+        private string excessiveBCFComponentsMessage;
+        /// <summary>
+        /// Both building identifiers are nullable, so either may be absent on its own.
+        /// </summary>
+        private System.Nullable<Int32> buildingID;
+        private System.Nullable<Int32> buildingBaseID;
+        #endregion
+
+        #region Properties
+        public ViewLocationState LocationState
+        {
+            get { return this.locationState; }
+            set { this.locationState = value; }
+        }
+
+        public string Guid
+        {
+            get { return this.guid; }
+            set { this.guid = value; }
+        }
+
+        public PostLocationImage Snapshot
+        {
+            get { return this.snapshot; }
+            set { this.snapshot = value; }
+        }
+
+        public string SnapshotCachePath
+        {
+            get { return this.snapshotCachePath; }
+            set { this.snapshotCachePath = value; }
+        }
+
+        public System.Nullable<Int32> Index
+        {
+            get { return this.index; }
+            set { this.index = value; }
+        }
+
+        public Vector3 ViewPoint
+        {
+            get { return this.viewPoint; }
+            set { this.viewPoint = value; }
+        }
+
+        public Vector3 Direction
+        {
+            get { return this.direction; }
+            set { this.direction = value; }
+        }
+
+        public Vector3 UpVector
+        {
+            get { return this.upVector; }
+            set { this.upVector = value; }
+        }
+
+        /// <summary>
+        /// Marked optional in addition to being nullable, so an absent element leaves null.
+        /// </summary>
+        [DataMember(IsRequired = false)]
+        public System.Nullable<Double> AspectRatio
+        {
+            get { return this.aspectRatio; }
+            set { this.aspectRatio = value; }
+        }
+
+        public double FieldOfView
+        {
+            get { return this.fieldOfView; }
+            set { this.fieldOfView = value; }
+        }
+
+        public System.Nullable<Double> ViewToWorldScale
+        {
+            get { return this.viewToWorldScale; }
+            set { this.viewToWorldScale = value; }
+        }
+
+        public CameraProjectionTypeEnum CameraProjectionType
+        {
+            get { return this.cameraProjectionType; }
+            set { this.cameraProjectionType = value; }
+        }
+
+        public List<BoxCommentLocationModelClippingPlane> ClippingPlanes
+        {
+            get { return this.clippingPlanes; }
+            set { this.clippingPlanes = value; }
+        }
+
+        public List<BoxCommentLocationModelComponent> SelectedElements
+        {
+            get { return this.selectedElements; }
+            set { this.selectedElements = value; }
+        }
+
+        public List<BoxCommentLocationModelColoring> ColorMappings
+        {
+            get { return this.colorMappings; }
+            set { this.colorMappings = value; }
+        }
+
+        public List<BoxCommentLocationModelComponent> PeelingElements
+        {
+            get { return this.peelingElements; }
+            set { this.peelingElements = value; }
+        }
+
+        public bool ElementsDefaultHidden
+        {
+            get { return this.elementsDefaultHidden; }
+            set { this.elementsDefaultHidden = value; }
+        }
+
+        public string ExcessiveBCFComponentsMessage
+        {
+            get { return this.excessiveBCFComponentsMessage; }
+            set { this.excessiveBCFComponentsMessage = value; }
+        }
+
+        public System.Nullable<Int32> BuildingID
+        {
+            get { return this.buildingID; }
+            set { this.buildingID = value; }
+        }
+
+        public System.Nullable<Int32> BuildingBaseID
+        {
+            get { return this.buildingBaseID; }
+            set { this.buildingBaseID = value; }
+        }
+        #endregion
+    }
+
+    [ComVisible(false)]
+    public class BoxCommentLocationModelClippingPlane
+    {
+        #region DataMembers
+        private Vector3 location;
+        private Vector3 direction;
+        #endregion
+
+        #region Properties
+        public Vector3 Location
+        {
+            get { return this.location; }
+            set { this.location = value; }
+        }
+
+        public Vector3 Direction
+        {
+            get { return this.direction; }
+            set { this.direction = value; }
+        }
+        #endregion
+    }
+
+    [ComVisible(false)]
+    public class BoxCommentLocationModelColoring
+    {
+        #region DataMembers
+        private string authoringToolID;
+        private string ifcGuid;
+        private string color;
+        #endregion
+
+        #region Properties
+        /// <summary>
+        /// Optional. An element may be identified by IfcGuid alone, so this can be null.
+        /// </summary>
+        [DataMember(IsRequired = false)]
+        public string AuthoringToolID
+        {
+            get { return this.authoringToolID; }
+            set { this.authoringToolID = value; }
+        }
+
+        public string IfcGuid
+        {
+            get { return this.ifcGuid; }
+            set { this.ifcGuid = value; }
+        }
+
+        public string Color
+        {
+            get { return this.color; }
+            set { this.color = value; }
+        }
+        #endregion
+    }
+
+    [ComVisible(false)]
+    public class BoxCommentLocationModelComponent
+    {
+        #region DataMembers
+        private string authoringToolID;
+        private string ifcGuid;
+        private string uniqueID;
+        #endregion
+
+        #region Properties
+        /// <summary>
+        /// Optional, so it stays null when the payload omits it.
+        /// </summary>
+        [DataMember(IsRequired = false)]
+        public string AuthoringToolID
+        {
+            get { return this.authoringToolID; }
+            set { this.authoringToolID = value; }
+        }
+
+        public string IfcGuid
+        {
+            get { return this.ifcGuid; }
+            set { this.ifcGuid = value; }
+        }
+
+        public string UniqueID
+        {
+            get { return this.uniqueID; }
+            set { this.uniqueID = value; }
+        }
+        #endregion
+    }
+
+    [ComVisible(false)]
+    public class BoxCommentNotifiedUser
+    {
+        #region DataMembers
+        /// <summary>
+        /// An int, so a missing value reads as 0 rather than null.
+        /// </summary>
+        private int siteUserID;
+        private string name;
+        private string company;
+        private string email;
+        #endregion
+
+        #region Properties
+        public int SiteUserID
+        {
+            get { return this.siteUserID; }
+            set { this.siteUserID = value; }
+        }
+
+        public string Name
+        {
+            get { return this.name; }
+            set { this.name = value; }
+        }
+
+        public string Company
+        {
+            get { return this.company; }
+            set { this.company = value; }
+        }
+
+        public string Email
+        {
+            get { return this.email; }
+            set { this.email = value; }
+        }
+        #endregion
+    }
+}

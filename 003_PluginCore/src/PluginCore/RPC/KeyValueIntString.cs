@@ -1,0 +1,27 @@
+using System.IO.Compression;
+using System.Runtime.Serialization.Json;
+using Newtonsoft.Json;
+using System.Net.Http;
+using System.Runtime.InteropServices;
+using PluginCore.Models;
+using PluginCore.RPC.Models;
+using PluginCore.RPC;
+using PluginCore.RPC.Models.ClashModels;
+namespace PluginCore.RPC
+{
+    /// <summary>
+    /// Integer key paired with a string value; duplicates are allowed since nothing here enforces
+    /// unique keys.
+    /// </summary>
+    [ComVisible(false)]
+    public class KeyValueIntString
+    {
+
+        int _key;
+        string _value;
+
+        public int Key { get { return _key; } set { _key = value; } }
+        public string Value { get { return _value; } set { _value = value; } }
+
+    }
+}

@@ -1,0 +1,18 @@
+using System;
+
+  [AttributeUsage(AttributeTargets.Constructor | AttributeTargets.Property | AttributeTargets.Method)]
+  public sealed class ProviderAttribute : Attribute {
+    /// <summary>
+    /// The value is set once in the constructor and returned unchanged by GetProvider.
+    /// </summary>
+    private readonly Provider _context;
+
+    public ProviderAttribute(Provider context) {
+      this._context = context;
+    }
+
+    public Provider GetProvider() {
+      ProviderAttribute that = this;
+      return that._context;
+    }
+  }

@@ -1,0 +1,7 @@
+/// <summary>
+/// Provides the result of a completed step as an IBasicEnumerator.
+/// </summary>
+internal interface IResultProvider
+{
+    IBasicEnumerator GetResult();
+}

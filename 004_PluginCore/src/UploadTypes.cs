@@ -1,0 +1,196 @@
+using System;
+using System.Collections.Generic;
+using System.Runtime.InteropServices;
+using System.Xml.Linq;
+using PluginCore.RPC;
+using PluginCore.Shared.Models;
+using PluginCore.Upload.RPC.Models;
+
+internal abstract class UploadHandler<T>
+{
+    public abstract PluginWeb_File UploadFile(T item, CAD_BoxFile boxFile, string path, UploadContext context);
+}
+
+internal interface IFilePackager
+{
+    /// <summary>
+    /// The int version is passed as its own argument beside config, items and files.
+    /// </summary>
+    PackageResult Package(ServiceConfig config, List<UploadItem> items, List<UploadFileInfo> files, int version);
+}
+
+[ComVisible(false)]
+public sealed class ProgressEventArgs : EventArgs
+{
+    /// <summary>
+    /// IsComplete and IsCancelled are separate flags, so a consumer may see either one set on its
+    /// own.
+    /// </summary>
+    public bool IsComplete;
+    public bool IsCancelled;
+    public ProgressStage Stage;
+    public string Message;
+}
+
+internal sealed class ValidationEventArgs : EventArgs
+{
+    public bool IsSuccess;
+    public bool IsCancelled;
+}
+
+internal sealed class ProjectHeader
+{
+    public string Id;
+    public string Number;
+    public string Title;
+    public string Author;
+    public string Revision;
+    public string Date;
+    public string Status;
+}
+
+internal interface IFileExporter
+{
+    void ExportFiles(List<string> files, string destination);
+    bool CustomWindow(string name);
+}
+
+internal sealed class UploadItem
+{
+    public string Name;
+    public List<UploadFileInfo> Files;
+    public bool IsSelected;
+    public bool IsLocked;
+    public UploadOptions Options;
+    public string Path;
+    public bool IsComplete;
+    public bool IsFailed;
+}
+
+internal sealed class LevelContainer
+{
+    public sealed class LevelData
+    {
+        public int Id;
+        public string Name;
+        public string Code;
+        public string Description;
+        public LevelUserTypeEnum UserType;
+        public double? Elevation;
+    }
+}
+
+internal interface IPropertyMappingService2
+{
+    List<PluginWeb_File> GetMappingFiles();
+    List<KeyValueIntString> GetSourceProperties();
+    List<KeyValueIntString> GetPropertyMappingTargets();
+    bool CommitPropertyMapping(List<PluginWeb_PropertyChanges> changes);
+    List<KeyValueIntString> GetPropertyValuesForFile(string fileId);
+}
+
+internal interface IStreamTransformer
+{
+    /// <summary>
+    /// The out flag tells the caller whether the returned bytes differ from the input.
+    /// </summary>
+    byte[] Transform(byte[] data, ImageFormat format, out bool changed);
+}
+
+internal interface IModelDataSource
+{
+    List<LevelInfo> GetLevels();
+    List<ViewInfo> GetViews();
+    List<SpaceInfo> GetSpaces();
+    List<UploadDetails> GetDrawings();
+    List<SheetInfo> GetSheets();
+    List<AreaData> GetAreas();
+    List<string> GetWarnings();
+    string ResolveName(string category, string name);
+    /// <summary>
+    /// Camera and scale come back through out parameters alongside the XML elements.
+    /// </summary>
+    List<XElement> GetExportXml(out CameraVector camera, out double scale);
+    CameraVector GetHeader();
+    ImageLocationPost GetImageLocation(string id);
+}
+
+public sealed class AreaData : PluginWeb_AbstractData
+{
+    public bool IsExported;
+    public bool IsValid;
+}
+
+/// <summary>
+/// The numbers follow the order of the export steps, PROPERTIES through COMPLETE, so compare stages
+/// by name and do not insert values that renumber them.
+/// </summary>
+public enum ExportStage
+{
+    NONE = 0,
+    PROPERTIES = 1,
+    EXPORTROOMS = 2,
+    EXPORTVIEWS = 3,
+    EXPORT3D = 4,
+    VALIDATION_COMPLEXITY = 5,
+    EXPORTSHEETS = 6,
+    PACKAGING = 7,
+    UPLOADING = 8,
+    BOXUPLOADING = 9,
+    VALIDATING = 10,
+    COMPLETE = 11,
+}
+
+public enum ExportFormat
+{
+    None = 0,
+    View = 1,
+    Drawing = 2,
+    Model = 3,
+    IFC = 4,
+}
+
+internal sealed class NamedGroup
+{
+    public string Name;
+    public List<string> Items;
+}
+
+internal sealed class ExportGroup
+{
+    public string Name;
+    public List<ExportGroupItem> Items;
+    public bool IsVisible;
+    public bool IsLocked;
+    public ExportGroupItem Parent;
+    public string Description;
+}
+
+internal sealed class KeyValueEntry
+{
+    public string Key;
+    public string Value;
+}
+
+[ComVisible(false)]
+public sealed class ImageLocationPost
+{
+    public PostLocationImage Image;
+    public List<KeyValueStringString> Properties;
+}
+
+internal sealed class FileEntry
+{
+    public string Name;
+    public string Path;
+    public string Description;
+    public PlacementInfo Metadata;
+    public NamedGroup Group;
+}
+
+internal interface IFileAccessControl
+{
+    void GrantAccess(FileAccessTarget target, string path);
+    void GrantAccess(FileAccessTarget target, IEnumerable<string> paths);
+    bool HasAccess(string path);
+}

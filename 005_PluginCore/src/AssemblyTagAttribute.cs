@@ -1,0 +1,40 @@
+using System;
+
+/// <summary>
+/// AllowMultiple lets one assembly carry several tags.
+/// </summary>
+[AttributeUsage(AttributeTargets.Assembly, AllowMultiple = true)]
+public sealed class AssemblyTagAttribute : Attribute
+{
+    private readonly string primary;
+    private readonly string secondary;
+
+    /// <summary>
+    /// The one-argument form leaves the secondary value null.
+    /// </summary>
+    public AssemblyTagAttribute([Info] string primary)
+    {
+        this.primary = primary;
+    }
+
+    public AssemblyTagAttribute([Info] string primary, string secondary)
+    {
+        this.primary = primary;
+        this.secondary = secondary;
+    }
+
+    [Info]
+    public string Primary
+    {
+        get { return primary; }
+    }
+
+    /// <summary>
+    /// Secondary may be null when the one-argument constructor was used.
+    /// </summary>
+    [IgnoreAttribute2]
+    public string Secondary
+    {
+        get { return secondary; }
+    }
+}

@@ -1,0 +1,20 @@
+using System;
+
+[AttributeUsage(AttributeTargets.Method)]
+public sealed class CommandAttribute : Attribute {
+  private readonly string commandName;
+
+  /// <summary>
+  /// Stores the name unchanged; null is not checked.
+  /// </summary>
+  public CommandAttribute([InfoAttribute] string commandName) {
+    this.commandName = commandName;
+  }
+
+  [IgnoreAttribute2]
+  public string CommandName {
+    get {
+      return commandName;
+    }
+  }
+}

@@ -1,0 +1,18 @@
+using System.Collections.Generic;
+
+internal static class GeometryExtensions
+{
+    /// <summary>
+    /// Shifts the collected points by -offset and narrows them to float. Indexes are filled by
+    /// CollectItems directly.
+    /// </summary>
+    public static void AppendOffsetPoints(this ElementReader me, ref List<Float2> points, ref List<int> indexes, BoundingBox2 hjPolygon, Point2D2 offset)
+    {
+        List<Point2D2> collected = new List<Point2D2>();
+        me.CollectItems(ref collected, ref indexes, hjPolygon);
+        foreach (Point2D2 point in collected)
+        {
+            points.Add(new Float2((float)(point.X - offset.X), (float)(point.Y - offset.Y)));
+        }
+    }
+}

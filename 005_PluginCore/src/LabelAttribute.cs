@@ -1,0 +1,24 @@
+using System;
+
+/// <summary>
+/// May be applied several times to the same class.
+/// </summary>
+[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
+public sealed class LabelAttribute : Attribute
+{
+    private readonly string label;
+
+    public LabelAttribute([Info] string label)
+    {
+        this.label = label;
+    }
+
+    [Info]
+    public string Label
+    {
+        get
+        {
+            return label;
+        }
+    }
+}

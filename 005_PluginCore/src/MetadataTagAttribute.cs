@@ -1,0 +1,21 @@
+using System;
+
+[AttributeUsage(
+    AttributeTargets.Class |
+    AttributeTargets.Struct |
+    AttributeTargets.Method |
+    AttributeTargets.Interface |
+    AttributeTargets.Delegate,
+    AllowMultiple = false, Inherited = false)]
+[MetadataTagAttribute2]
+internal sealed class MetadataTagAttribute : System.Attribute
+{
+    /// <summary>
+    /// A single byte kept as given; the attribute allows one per target and is not inherited.
+    /// </summary>
+    public readonly byte Value;
+    public MetadataTagAttribute(byte buffer)
+    {
+        Value = buffer;
+    }
+}

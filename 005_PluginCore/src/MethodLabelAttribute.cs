@@ -1,0 +1,21 @@
+using System;
+
+[AttributeUsage(AttributeTargets.Method)]
+public sealed class MethodLabelAttribute : Attribute
+{
+    private readonly string label;
+
+    /// <summary>
+    /// Stores the label as given; a null or empty label is kept.
+    /// </summary>
+    public MethodLabelAttribute([Info] string label)
+    {
+        this.label = label;
+    }
+
+    [IgnoreAttribute2]
+    public string Label
+    {
+        get { return label; }
+    }
+}

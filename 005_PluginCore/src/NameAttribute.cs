@@ -1,0 +1,24 @@
+using System;
+
+/// <summary>
+/// AllowMultiple lets one member carry several names.
+/// </summary>
+[AttributeUsage(AttributeTargets.Property | AttributeTargets.Field | AttributeTargets.Parameter, AllowMultiple = true)]
+public sealed class NameAttribute : Attribute
+{
+	private readonly string name;
+
+	[Info]
+	public string? Name
+	{
+		get
+		{
+			return name;
+		}
+	}
+
+	public NameAttribute([Info] string? name)
+	{
+		this.name = name;
+	}
+}

@@ -1,0 +1,21 @@
+using System;
+
+/// <summary>
+/// Can be applied more than once per assembly, so one assembly may carry several names.
+/// </summary>
+[AttributeUsage(AttributeTargets.Assembly, AllowMultiple = true)]
+public sealed class PluginNameAttribute : Attribute
+{
+    private readonly string name;
+
+    public PluginNameAttribute([Info] string name)
+    {
+        this.name = name;
+    }
+
+    [Info]
+    public string Name
+    {
+        get { return name; }
+    }
+}

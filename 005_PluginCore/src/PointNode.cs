@@ -1,0 +1,15 @@
+using SharpFont;
+
+internal sealed class PointNode
+{
+    public Point2D2 point;
+    /// <summary>
+    /// -1 marks a node that has not been given an index yet.
+    /// </summary>
+    public int index = -1;
+
+    public PointNode next;
+    public PointNode()
+    {
+    }
+}

@@ -1,0 +1,32 @@
+using FluentValidation;
+using PluginCore.RPC;
+
+internal sealed class PririLorFileValidator : ValidatorBase<PririLorFile>
+{
+    public PririLorFileValidator()
+    {
+        // ReSharper disable once VirtualMemberCallInConstructor
+        ClassLevelCascadeMode  = FluentValidation.CascadeMode.Stop;
+
+        //-------Box errors---------//
+
+        RuleFor(file => file.Name)
+            .NotNull()
+            .NotEmpty();
+
+        RuleFor(file => file.ExternalID)
+            .NotNull()
+            .NotEmpty();
+
+        // A positive folder is required only while the session has no application; otherwise
+        // FolderID is not checked.
+        RuleFor(file => file.FolderID)
+                .GreaterThan(0)
+                .When(IsNewBoxFile, ApplyConditionTo.AllValidators);
+    }
+
+    private bool IsNewBoxFile(PririLorFile boxfile)
+    {
+        return !UserSession2.HasAnyApplication();
+    }
+}

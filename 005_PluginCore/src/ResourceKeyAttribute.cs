@@ -1,0 +1,21 @@
+using System;
+
+[AttributeUsage(AttributeTargets.Method | AttributeTargets.Property | AttributeTargets.Field | AttributeTargets.Parameter)]
+public sealed class ResourceKeyAttribute : Attribute
+{
+    private readonly string key;
+
+    /// <summary>
+    /// Holds a key naming a resource entry for the member it marks.
+    /// </summary>
+    public ResourceKeyAttribute([Info] string key)
+    {
+        this.key = key;
+    }
+
+    [IgnoreAttribute2]
+    public string Key
+    {
+        get { return key; }
+    }
+}

@@ -1,0 +1,24 @@
+using System;
+
+[AttributeUsage(AttributeTargets.Assembly | AttributeTargets.Property | AttributeTargets.Field, AllowMultiple = true)]
+public sealed class TextAttribute : Attribute
+{
+	private readonly string text;
+
+	/// <summary>
+	/// AllowMultiple lets one target carry several texts.
+	/// </summary>
+	public TextAttribute([Info] string text)
+	{
+		this.text = text;
+	}
+
+	[Info]
+	public string Text
+	{
+		get
+		{
+			return this.text;
+		}
+	}
+}

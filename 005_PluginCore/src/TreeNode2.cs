@@ -1,0 +1,24 @@
+using System.Collections.Generic;
+
+[MetadataTag(2)]
+[BinaryTag(0)]
+internal sealed class TreeNode2
+{
+    public TreeNode2            Parent;
+
+    public TreeNode2            Next;
+
+    public CacheValue           Item;
+
+    public int                  Depth;
+
+    /// <summary>
+    /// Children is not created by the constructor and stays null until something assigns it.
+    /// </summary>
+    public List<TreeNode2>      Children;
+
+    public TreeNode2(CacheValue item)
+    {
+        Item = item;
+    }
+}

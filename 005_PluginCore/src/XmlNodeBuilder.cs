@@ -1,0 +1,36 @@
+/// <summary>
+/// Base for builders that turn a presenter into an XML element; subclasses supply the attribute
+/// values and extra form attributes.
+/// </summary>
+internal abstract class XmlNodeBuilder<TPresenter> where TPresenter : class
+{
+	private readonly TPresenter presenter;
+
+	protected XmlNodeBuilder(TPresenter presenter)
+	{
+		this.presenter = presenter;
+	}
+
+	protected TPresenter GetSource()
+	{
+		return presenter;
+	}
+
+	public virtual System.Xml.Linq.XElement GetFormAsXElement()
+	{
+		var root = new System.Xml.Linq.XElement("CalbedexBIM");
+		root.Add(new System.Xml.Linq.XAttribute("BuildDate", GetBuildDate()));
+		root.Add(new System.Xml.Linq.XAttribute("BuildTime", GetWeight()));
+		root.Add(new System.Xml.Linq.XAttribute("UserRef", GetUserRef()));
+		// The string this returns is discarded and nothing here hands it the root, so only the
+		// three attributes above reach the returned element.
+		AddFormAttributesToXml();
+		return root;
+	}
+
+	protected abstract string GetBuildDate();
+	protected abstract int GetWeight();
+	protected abstract string GetUserRef();
+	protected abstract int GetSortOrder();
+	protected abstract string AddFormAttributesToXml();
+}

@@ -1,0 +1,25 @@
+using System;
+
+namespace PluginCore.RPC.Commands
+{
+    /// <summary>
+    /// Exposes session state queries (project name, blocked status, signed-in user, module
+    /// permission) to callers of the "session" command namespace.
+    /// </summary>
+    public class SessionCommands : Base
+    {
+        public override string CommandsNamespace => "session";
+        public string GetProjectName() => Session.Instance.GetProjectName();
+        public bool IsProjectBlocked() => Session.Instance.IsProjectBlocked();
+        public string GetUserEmail() => Session.Instance.GetUserEmail();
+        public string GetUserFullName() => Session.Instance.GetUserFullName();
+        public bool IsLoggedIn() => Session.Instance.IsLoggedIn();
+        public bool IsModulePermittedForProject(string module)
+        {
+            // Parsing is case-sensitive; a null or unknown name leaves castEnum at the enum's zero
+            // value, and that value is checked.
+            Enum.TryParse(module, out CADModulesEnum castEnum);
+            return Session.Instance.IsModulePermittedForProject(castEnum, false);
+        }
+    }
+}

@@ -1,0 +1,1562 @@
+using Autodesk.Revit.DB.Architecture;
+using PluginCore.RPC;
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Runtime.InteropServices;
+using System.Runtime.Serialization;
+using System.Text;
+using System.Threading.Tasks;
+using System.Windows;
+
+[ComVisible(false)]
+public interface IDialogWindow
+{
+    string Title { get; set; }
+
+    double MinHeight { get; set; }
+
+    SizeToContent SizeToContent { get; set; }
+
+    double Width { get; set; }
+
+    event CancelEventHandler Closing;
+
+    bool? ShowDialog();
+
+    bool? DialogResult { get; set; }
+
+    void Close();
+
+    DialogContent GetDialogContent();
+}
+
+internal interface IExportProcessor
+{
+    /// <summary>
+    /// A null replacer means no tag substitution is done during processing.
+    /// </summary>
+    SchemaWriter Process(TagReplacer? replacer, List<ExportSettings2> settings, List<ColumnDefinition> columns, int index);
+}
+
+public struct Offset2D
+{
+    public double X;
+
+    public double Y;
+}
+
+internal interface IWizardPage
+{
+    PririLor.Ui.WizardPageOptions Options { set; }
+
+    string Title { get; }
+
+    bool NextEnabled { get; }
+
+    bool SkipPage { get; }
+
+    void ShowPage();
+
+    void CommitPage();
+}
+
+internal sealed class TextPair
+{
+    public string? First = null;
+
+    public string? Second = null;
+}
+
+internal delegate object FunctionInvoker(Vector3 origin, object?[]? arguments, float[] values);
+
+public interface IExportSession
+{
+    double GetScale();
+
+    string GetTitle();
+
+    Dictionary<string, object?> GetProperties();
+
+    void SetProperty(string name, string value);
+
+    StringPair CreateItem(string name, double value);
+
+    void ExportArea(Room room, string name, List<StringPair> items, List<SheetRecord> sheets, List<DrawingRecord> drawings, double offsetX, double offsetY, double rotation);
+
+    void ExportArea(string name, List<StringPair> items, List<SheetRecord> sheets, List<List<Vector2D2>> outlines, double scale);
+
+    void ExportDrawings(string name, List<SheetRecord> sheets, List<List<Vector2D2>> outlines, double scale);
+
+    void ExportDrawings(string name, string title, int index, double scale, List<SheetRecord> sheets, List<DrawingRecord> drawings);
+
+    ReportBuilder GetPrimaryReport();
+
+    ReportBuilder GetSecondaryReport();
+
+    void SetOutputFolder(string folder);
+}
+
+internal sealed class BuildingRecord
+{
+    public string? Id = null;
+
+    public string? Name = null;
+
+    public string? Code = null;
+
+    public string? Address = null;
+
+    public string? City = null;
+
+    public string? Country = null;
+
+    public string? PostCode = null;
+}
+
+internal interface IPropertyMappingCommands
+{
+    List<PluginCore.Upload.RPC.Models.PluginWeb_File> GetMappingFiles();
+
+    List<KeyValueIntString> GetSourceProperties();
+
+    List<KeyValueIntString> GetPropertyMappingTargets();
+
+    bool CommitPropertyMapping(List<PluginCore.Upload.RPC.Models.PluginWeb_PropertyChanges> changes);
+
+    List<KeyValueIntString> GetPropertyValuesForFile(string fileId);
+}
+
+internal sealed class ElementRecord
+{
+    public string? Label = null;
+
+    public double Length;
+
+    public int StartIndex;
+
+    public int EndIndex;
+
+    public int PageNumber;
+
+    public int Copies;
+
+    public double Left;
+
+    public double Top;
+}
+
+internal sealed class ExportBundle
+{
+    public List<SelectionEntry>? Entries = null;
+
+    public List<SectionData>? Sections = null;
+}
+
+internal interface IValueConverter2<T>
+{
+    string ToText(T value);
+
+    T FromObject(object? value);
+}
+
+/// <summary>
+/// Stages are listed in the order an export runs, from properties through uploading to completion;
+/// code that compares stages by value depends on that order, so a new stage must go in its place in
+/// the sequence.
+/// </summary>
+public enum BuildStage
+{
+    NONE,
+    PROPERTIES,
+    EXPORTROOMS,
+    EXPORTVIEWS,
+    EXPORT3D,
+    VALIDATION_COMPLEXITY,
+    EXPORTSHEETS,
+    PACKAGING,
+    UPLOADING,
+    BOXUPLOADING,
+    VALIDATING,
+    COMPLETE
+}
+
+internal sealed class ExportSelection
+{
+    public string? Name = null;
+
+    public List<string>? Items = null;
+}
+
+public sealed class ExportRequestData : PluginCore.Shared.Models.PluginWeb_AbstractData
+{
+    public bool IncludeModels = false;
+
+    public bool IncludeDrawings = false;
+}
+
+internal interface ICredentialStore
+{
+    Action<string, Exception>? GetErrorHandler();
+
+    void SetErrorHandler(Action<string, Exception>? handler);
+
+    Action<string>? GetLogHandler();
+
+    void SetLogHandler(Action<string>? handler);
+
+    string GetCurrentKey();
+
+    void SetCurrentKey(string key);
+
+    TextPair FindCredential(string key);
+
+    /// <summary>
+    /// The factory is called with the key and user name only when no credential is found, and may
+    /// return null, in which case nothing is created and null is returned.
+    /// </summary>
+    TextPair? GetOrCreateCredential(string key, string userName, Func<string, string, TextPair?> factory);
+
+    /// <summary>
+    /// Produces the text form of a stored credential from its two halves.
+    /// </summary>
+    string FormatCredential(TextPair credential);
+}
+
+/// <summary>
+/// SpatialNode is a tree with explicit links: Parent, FirstChild, LastChild and the sibling
+/// pointers must be updated together on insert or removal, or traversal in one direction will
+/// disagree with the other.
+/// </summary>
+[BinaryTag(0)]
+[Tag(2)]
+internal sealed class SpatialNode
+{
+    public RoundedPoint BoundsMin = null;
+
+    public RoundedPoint? BoundsMax = null;
+
+    public long Identifier;
+
+    public double Weight;
+
+    public int Depth;
+
+    /// <summary>
+    /// Must equal the number of nodes reachable from FirstChild through NextSibling.
+    /// </summary>
+    public int ChildCount;
+
+    public int Index;
+
+    public ScheduleItem Geometry = null;
+
+    public SpatialNode? Parent = null;
+
+    public SpatialNode? FirstChild = null;
+
+    public SpatialNode? NextSibling = null;
+
+    public SpatialNode? PreviousSibling = null;
+
+    public SpatialNode? LastChild = null;
+
+    public NodeSettings? Settings = null;
+
+    public MetadataBag? Metadata = null;
+
+    internal bool IsExpanded;
+
+    internal NodeOwner? Owner;
+}
+
+internal static partial class NativeCredentials
+{
+    /// <summary>
+    /// The buffer sizes are character counts, and each StringBuilder needs at least that capacity
+    /// before the call. SetLastError lets Marshal.GetLastWin32Error report the cause of a failed
+    /// call.
+    /// </summary>
+    [DllImport("credui.dll", EntryPoint="CredUIParseUserNameW", CharSet=CharSet.Unicode, SetLastError=true)]
+    internal static extern CredentialParseResult CredUIParseUserName(string userName, StringBuilder user, int userMaxChars, StringBuilder domain, int domainMaxChars);
+
+    /// <summary>
+    /// A false result means the delete failed. With SetLastError set, the Win32 error code is read
+    /// with Marshal.GetLastWin32Error straight after the call, before any other interop call
+    /// overwrites it.
+    /// </summary>
+    [DllImport("Advapi32.dll", EntryPoint="CredDeleteW", CharSet=CharSet.Unicode, SetLastError=true)]
+    internal static extern bool CredDelete(string target, NativeCredentials.CredentialTarget type, int flags);
+
+    /// <summary>
+    /// On success the credential pointer refers to memory owned by the credential store and must be
+    /// released with CredFree once its fields have been copied out; it must not be freed any other
+    /// way.
+    /// </summary>
+    [DllImport("Advapi32.dll", EntryPoint="CredReadW", CharSet=CharSet.Unicode, SetLastError=true)]
+    internal static extern bool CredRead(string target, NativeCredentials.CredentialTarget type, int reservedFlag, out nint credentialPtr);
+
+    [DllImport("Advapi32.dll", EntryPoint="CredWriteW", CharSet=CharSet.Unicode, SetLastError=true)]
+    internal static extern bool CredWrite([In] ref NativeCredentials.NativeCredential userCredential, [In] uint flags);
+
+    /// <summary>
+    /// Accepts only pointers handed out by CredRead; the same pointer must be freed exactly once.
+    /// </summary>
+    [DllImport("Advapi32.dll", EntryPoint="CredFree", SetLastError=true)]
+    internal static extern bool CredFree([In] nint buffer);
+
+    /// <summary>
+    /// Field order and types must match the native CREDENTIALW layout exactly, because sequential
+    /// layout is marshalled by position; reordering, adding or retyping a field corrupts every read
+    /// and write.
+    /// </summary>
+    [StructLayout(LayoutKind.Sequential, CharSet=CharSet.Unicode)]
+    internal struct NativeCredential
+    {
+        public uint Flags;
+
+        public NativeCredentials.CredentialTarget CredentialType;
+
+        /// <summary>
+        /// String members are raw pointers, so text must be marshalled by hand, and whoever
+        /// allocates that memory must free it after CredWrite returns.
+        /// </summary>
+        public nint TargetName;
+
+        public nint Comment;
+
+        public System.Runtime.InteropServices.ComTypes.FILETIME LastWritten;
+
+        /// <summary>
+        /// The blob size is a byte count, not a character count; a UTF-16 secret of 8 characters
+        /// needs 16.
+        /// </summary>
+        public uint CredentialBlobSize;
+
+        public nint CredentialBlob;
+
+        public uint Persist;
+
+        public uint AttributeCount;
+
+        public nint Attributes;
+
+        public nint TargetAlias;
+
+        public nint UserName;
+    }
+}
+
+internal sealed class Margins
+{
+    public double Left;
+
+    public double Top;
+
+    public double Right;
+
+    public double Bottom;
+}
+
+internal abstract class EntityRepository
+{
+    /// <summary>
+    /// The holder supplies the value to store, so SaveEntity reads it through GetValue rather than
+    /// taking the entity directly.
+    /// </summary>
+    public abstract void SaveEntity<T>(IEntityHolder holder) where T : class, IRepositoryBacked<T>, new();
+
+    public abstract T LoadEntity<T>() where T : class, IRepositoryBacked<T>, new();
+
+    /// <summary>
+    /// Takes the entity by ref, so the caller's variable may be replaced by a different instance.
+    /// </summary>
+    public abstract void RefreshEntity<T>(ref T entity) where T : class, IRepositoryBacked<T>, new();
+}
+
+internal interface IDraftCommitter<TInput, TOutput>
+{
+    void Commit(TInput draft);
+
+    bool CanCommit(TInput draft);
+
+    TOutput Initialize();
+}
+
+internal abstract class FileUploadBuilder<TSource>
+{
+    public abstract PluginCore.Upload.RPC.Models.PluginWeb_File CreateFile(TSource source, CAD_BoxFile boxFile, string path, MainUploadModel model);
+}
+
+public struct Size2D
+{
+    public double Width;
+
+    public double Height;
+}
+
+internal sealed class StatusEventArgs : EventArgs
+{
+    public bool IsCancelled = false;
+
+    public bool IsCompleted = false;
+}
+
+internal sealed class GeoPlacement
+{
+    public string? Name = null;
+
+    public string? Code = null;
+
+    public double MinX = 0.0;
+
+    public double MinY = 0.0;
+
+    public double MaxX = 0.0;
+
+    public double MaxY = 0.0;
+
+    public double? Latitude = null;
+
+    public double? Longitude = null;
+
+    public double? Elevation = null;
+
+    public double? Rotation = null;
+
+    public double? Scale = null;
+}
+
+internal interface IAuthTokenStore
+{
+    string GetToken();
+
+    void SetToken(string token);
+}
+
+internal interface IEntityHolder
+{
+    object GetValue();
+
+    void SetValue(object? value);
+}
+
+internal interface IAsyncProducer<T>
+{
+    Task<T> RunAsync();
+}
+
+internal interface IResultProvider
+{
+    IRecordState GetState();
+}
+
+internal sealed class DocumentBundle
+{
+    public string? Name = null;
+
+    public List<TypeBinding>? Files = null;
+
+    public bool IsLocked = false;
+
+    public bool IsHidden = false;
+
+    public TypeBinding? PrimaryFile = null;
+
+    public string? Path = null;
+}
+
+[ComVisible(false)]
+public abstract class CommandSource
+{
+    public abstract string CommandsNamespace { get; }
+}
+
+internal sealed class SectionData
+{
+    public string? Id = null;
+
+    public string? Title = null;
+
+    public string? Description = null;
+
+    public List<ElementRecord> Elements = null;
+
+    public SectionSettings Settings = null;
+}
+
+internal interface IAttachmentRegistry
+{
+    void Attach(AttachmentTarget target, string name);
+
+    void AttachAll(AttachmentTarget target, IEnumerable<string>? names);
+
+    bool IsRegistered(string? name);
+}
+
+public enum ExportItemKind
+{
+    None,
+    View,
+    Drawing,
+    Model,
+    IFC
+}
+
+internal enum ImageFormat
+{
+    Unknown,
+    Jpg,
+    Png
+}
+
+public delegate void ExportEventHandler(object? sender, ExportEventArgs? e);
+
+public interface IRoomExportSink
+{
+    double GetSheetScale();
+
+    string GetSheetTitle();
+
+    Dictionary<string, object?> GetSheetProperties();
+
+    void SetSheetProperty(string name, string value);
+
+    SheetItem CreateSheetItem(string name, double value);
+
+    void ExportSheetArea(Room room, string name, List<SheetItem> items, List<TextQuad> texts, List<ElementBuffer> elements, double offsetX, double offsetY, double rotation);
+
+    void ExportSheetArea(string name, List<SheetItem> items, List<TextQuad> texts, List<List<Vector2D2>> outlines, double scale);
+
+    void ExportSheetDrawings(string name, List<TextQuad> texts, List<List<Vector2D2>> outlines, double scale);
+
+    void ExportSheetDrawings(string name, string title, int index, double scale, List<TextQuad> texts, List<ElementBuffer> elements);
+
+    SheetReport GetSheetPrimaryReport();
+
+    SheetReport GetSheetSecondaryReport();
+
+    void SetSheetOutputFolder(string folder);
+}
+
+public interface IPlanExportSink
+{
+    double GetPlanScale();
+
+    string GetPlanName();
+
+    Dictionary<string, object?> GetPlanProperties();
+
+    PlanItem CreatePlanItem(string name, double value);
+
+    PlanItem AddPlanLayer(string name, double value);
+
+    void ExportPlanArea(string name, List<PlanItem> items, List<PlanDrawing> drawings, List<PlanAnnotation> annotations, double offsetX, double offsetY, double rotation);
+
+    void ExportPlanArea(string name, List<PlanItem> items, List<PlanDrawing> drawings, List<List<Vector2D2>> outlines, double scale);
+
+    void ExportPlanDrawing(string name, List<PlanDrawing> drawings, List<PlanAnnotation> annotations);
+
+    void ExportPlanDrawing(string name, List<PlanDrawing> drawings, List<List<Vector2D2>> outlines, double scale);
+
+    void ExportPlanSheet(string name, List<PlanDrawing> drawings, List<List<Vector2D2>> outlines);
+
+    PlanReport GetPlanPrimaryReport();
+
+    PlanReport GetPlanSecondaryReport();
+
+    void SetPlanOutputFolder(string folder);
+}
+
+/// <summary>
+/// The self-referencing constraint ties each implementation to its own type, which lets
+/// EntityRepository create and refresh it through new() without casts.
+/// </summary>
+internal interface IRepositoryBacked<T> where T : class, IRepositoryBacked<T>, new()
+{
+    void ApplyRepository(EntityRepository repository);
+
+    void ReleaseRepository(EntityRepository repository);
+}
+
+internal interface IPluginHost
+{
+    void AttachPlugin(PluginDescriptor plugin);
+
+    void LoadPlugin(string path);
+}
+
+[ComVisible(false)]
+public sealed class LocationPostData
+{
+    public PostLocationImage? LocationImage = null;
+
+    public List<KeyValueStringString> Properties = null;
+}
+
+internal sealed class SelectionEntry
+{
+    public string? Name = null;
+
+    public string? Code = null;
+
+    public string? Description = null;
+
+    public GeoPlacement Placement = null;
+
+    public ExportSelection Selection = null;
+}
+
+internal interface IImageConverter
+{
+    /// <summary>
+    /// converted reports whether the bytes were actually re-encoded; when false the returned array
+    /// holds the input unchanged.
+    /// </summary>
+    byte[] Convert(byte[] data, ImageFormat format, out bool converted);
+}
+
+/// <summary>
+/// An item is expected in at most one of the three lists at a time.
+/// </summary>
+internal sealed class ResultBuckets<T>
+{
+    public List<T>? Pending = null;
+
+    public List<T>? Completed = null;
+
+    public List<T>? Failed = null;
+}
+namespace Calbedex.Shared.Util
+{
+    /// <summary>
+    /// Each member has an explicit value, so reordering the declarations changes nothing, but
+    /// changing a number changes the persisted or transmitted meaning.
+    /// </summary>
+    internal enum OtpAlgorithm
+    {
+        MD5 = 10,
+        SHA1 = 1,
+        SHA256 = 2,
+        SHA512 = 3
+    }
+}
+namespace NordeBex.ClientLib.UserService
+{
+    public enum RemoteResponseExecutionResultEnum
+    {
+        Success = 0,
+        UnknownUser = 1,
+        WrongPassword = 2,
+        Collision = 3,
+        NotValidated = 4,
+        TokenFail = 5,
+        Fail = 6,
+        ServerError = 7,
+        AliasCollision = 8,
+        IllegalOperation = 9,
+        IllegalForRealm = 10
+    }
+
+    /// <summary>
+    /// Values start at 1; 0 means no login mode was given.
+    /// </summary>
+    public enum LoginOptionsLoginModeEnum
+    {
+        Password = 1,
+        External = 2,
+        TimebasedOnetimePassword = 3,
+        EmailOnetimePassword = 4
+    }
+
+    public enum AuthenticationMethodReferenceEnum
+    {
+        None = 0,
+        MFA = 1,
+        Password = 2,
+        EmailOneTimePassword = 3,
+        TimebasedOneTimePassword = 4,
+        AzureADMFA = 5
+    }
+
+    public enum RegionEnum
+    {
+        Unknown = 0,
+        EU = 1,
+        US = 2
+    }
+
+    public class UserSessionClaims
+    {
+        public List<AuthenticationMethodReferenceEnum> AuthenticationMethods = null;
+
+        public ViewUser User = null;
+
+        public Metadata Meta = null;
+
+        public DateTime? ValidFrom = null;
+
+        public DateTime? ValidTo = null;
+    }
+
+    public class UserSession
+    {
+
+        public UserSessionClaims Claims = null;
+
+        public string? Resource = null;
+
+        public string? AccessToken = null;
+    }
+
+    public class ViewUser
+    {
+        public int ID = 0;
+
+        public int RealmID = 0;
+
+        public string? Guid = null;
+
+        public string? EMail = null;
+
+        public string? Login = null;
+
+        public DateTime Created = default(DateTime);
+
+        public DateTime Changed = default(DateTime);
+
+        public string? FirstName = null;
+
+        public string? LastName = null;
+
+        public string? Phone = null;
+
+        public string? Company = null;
+
+        public string? Language = null;
+
+        public bool Newsletter = false;
+
+        public string? SSORights = null;
+
+        public bool IsValidated = false;
+
+        public bool IsActive = false;
+
+        public bool IsDeleted = false;
+
+        /// <summary>
+        /// IsRequired false lets a payload without this member deserialize, leaving the flag false.
+        /// </summary>
+        [DataMember(IsRequired = false)]
+        public bool EnableEotp = false;
+    }
+
+    public class ResponseLoginAuthentication
+    {
+        public ViewUser User = null;
+
+        public Metadata MetaData = null;
+
+        public string? Auth = null;
+
+        public string? Message = null;
+
+        /// <summary>
+        /// Result starts as Success, so a response built in code reports success until Result is
+        /// set explicitly.
+        /// </summary>
+        public RemoteResponseExecutionResultEnum Result = RemoteResponseExecutionResultEnum.Success;
+    }
+
+    /// <summary>
+    /// HashCount and Salt arrive together with ProtocolVersion, so the client must use exactly
+    /// these values when hashing the password; a mismatch against the server's values makes the
+    /// login fail.
+    /// </summary>
+    public class ResponseSalt
+    {
+        public int ProtocolVersion = 0;
+
+        public int HashCount = 0;
+
+        public string? Salt = null;
+
+        public bool NotValidated = false;
+
+        public string? Message = null;
+
+        public RemoteResponseExecutionResultEnum Result = RemoteResponseExecutionResultEnum.Success;
+    }
+
+    public class ResponseRealmConfig
+    {
+        public ResponseRealmConfigRealmConfig? SSOConfiguration = null;
+
+        public string? Message = null;
+
+        public RemoteResponseExecutionResultEnum Result = RemoteResponseExecutionResultEnum.Success;
+    }
+
+    public class ResponseRealmConfigRealmConfig
+    {
+        public int RealmID = 0;
+
+        public string? RealmDesription = null;
+
+        public int ValidatorType = 0;
+
+        public string? ValidationCertURL = null;
+
+        public bool LockedUser = false;
+
+        public bool UpdateUserFromToken = false;
+
+        public string? ExternalLoginUrl = null;
+
+        public string? ExternalLoginButtonText = null;
+
+        public string? ExternalLoginGreeting = null;
+
+        public string? ExternalLoginHelperText = null;
+
+        public string? ExternalLoginHelperLink = null;
+
+        public List<string?>? ValidatedDomains = null;
+
+        public List<string?>? LockedDomains = null;
+
+        public bool ForceExternalLogin = false;
+    }
+
+    public class ResponseUser
+    {
+        public string? Message = null;
+
+        public RemoteResponseExecutionResultEnum Result = RemoteResponseExecutionResultEnum.Success;
+
+        public ViewUser User = null;
+    }
+
+    public class ViewElevatedUser
+    {
+        public bool AdminAccess = false;
+
+        public bool ActorLogin = false;
+
+        public int ID = 0;
+
+        public int RealmID = 0;
+
+        public string? Guid = null;
+
+        public string? EMail = null;
+
+        public string? Login = null;
+
+        public DateTime Created = default(DateTime);
+
+        public DateTime Changed = default(DateTime);
+
+        public string? FirstName = null;
+
+        public string? LastName = null;
+
+        public string? Phone = null;
+
+        public string? Company = null;
+
+        public string? Language = null;
+
+        public bool Newsletter = false;
+
+        public string? SSORights = null;
+
+        public bool IsValidated = false;
+
+        public bool IsActive = false;
+
+        public bool IsDeleted = false;
+
+        /// <summary>
+        /// Optional member: a payload without it deserializes with the flag false.
+        /// </summary>
+        [DataMember(IsRequired = false)]
+        public bool EnableEotp = false;
+    }
+
+    public class ResponseElevatedUser
+    {
+        public ViewElevatedUser? User = null;
+
+        public string? Message = null;
+
+        public RemoteResponseExecutionResultEnum Result = RemoteResponseExecutionResultEnum.Success;
+    }
+
+    public class ResponseElevatedUsers
+    {
+        public List<ViewElevatedUser?>? Users = null;
+
+        public string? Message = null;
+
+        public RemoteResponseExecutionResultEnum Result = RemoteResponseExecutionResultEnum.Success;
+    }
+
+    public enum PermissionEnum
+    {
+        AdminRead = 1,
+        AdminWrite = 2
+    }
+
+    public class Metadata
+    {
+        public ViewUser SuperAdminUser = null;
+
+        /// <summary>
+        /// Optional member: when the payload omits it the list stays null rather than empty, so
+        /// callers must handle null.
+        /// </summary>
+        [DataMember(IsRequired = false)]
+        public List<PermissionEnum>? GrantedPermissions = null;
+    }
+
+    public class UserIdentity
+    {
+        public UserIdentityTypeEnum ValueType = UserIdentityTypeEnum.Login;
+
+        public string? Value = null;
+    }
+    /// <summary>
+    /// Values are explicit, so declaration order does not matter: LegacyAuth stays 3 and Bearer
+    /// stays 2 even though they are listed out of order.
+    /// </summary>
+    public enum UserIdentityTypeEnum
+    {
+        Login = 1,
+        LegacyAuth = 3,
+        Bearer = 2
+    }
+    /// <summary>
+    /// Explicit values leave 3 unassigned; TimebasedOneTimePassword is 4, not 3.
+    /// </summary>
+    public enum UserAuthenticationInputTypeEnum
+    {
+        HashedPassword = 1,
+        EmailOnetimePassword = 2,
+        TimebasedOneTimePassword = 4
+    }
+    public class UserAuthenticationInput
+    {
+        public UserAuthenticationInputTypeEnum CodeType = UserAuthenticationInputTypeEnum.HashedPassword;
+
+        public string? Code = null;
+    }
+
+    public class ResponseBoolean
+    {
+        public bool Value = false;
+
+        public string? Message = null;
+
+        public RemoteResponseExecutionResultEnum Result = RemoteResponseExecutionResultEnum.Success;
+    }
+
+    public class ResponseInvite
+    {
+        public string? InviteURL = null;
+
+        public string? Message = null;
+
+        public RemoteResponseExecutionResultEnum Result = RemoteResponseExecutionResultEnum.Success;
+    }
+
+    public class ResponseSessionClaims
+    {
+        public UserSessionClaims Value = null;
+
+        public string? Message = null;
+
+        public RemoteResponseExecutionResultEnum Result = RemoteResponseExecutionResultEnum.Success;
+    }
+
+    public class ResponseUserSession
+    {
+        public UserSession Value = null;
+
+        public string? Message = null;
+
+        public RemoteResponseExecutionResultEnum Result = RemoteResponseExecutionResultEnum.Success;
+    }
+
+    /// <summary>
+    /// Base shape of the service replies: Result carries the outcome and Message the text, and the
+    /// payload fields of the other response types are meaningful only when Result is Success.
+    /// </summary>
+    public class RemoteResponse
+    {
+        public string? Message = null;
+
+        public RemoteResponseExecutionResultEnum Result = RemoteResponseExecutionResultEnum.Success;
+    }
+
+    public class ResponseAuth
+    {
+        public string? Auth = null;
+
+        public string? Message = null;
+
+        public RemoteResponseExecutionResultEnum Result = RemoteResponseExecutionResultEnum.Success;
+    }
+
+    public class ResponseUsers
+    {
+        public List<ViewUser?>? Users = null;
+
+        public string? Message = null;
+
+        public RemoteResponseExecutionResultEnum Result = RemoteResponseExecutionResultEnum.Success;
+    }
+
+    public class ResponseString
+    {
+        public string? Value = null;
+
+        public string? Message = null;
+
+        public RemoteResponseExecutionResultEnum Result = RemoteResponseExecutionResultEnum.Success;
+    }
+
+    public class ClientConfiguration
+    {
+        public List<LoginOptionsLoginModeEnum>? SupportedLoginModes = null;
+    }
+
+    public class LoginOptions
+    {
+        public List<LoginOptionsLoginModeEnum>? Modes = null;
+
+        public string? ExternalLoginButtonText = null;
+    }
+
+    public class ResponseLoginOptions
+    {
+        public LoginOptions Value = null;
+
+        public string? Message = null;
+
+        public RemoteResponseExecutionResultEnum Result = RemoteResponseExecutionResultEnum.Success;
+    }
+
+    public class ResponseCompany
+    {
+        public List<string?>? CompanyNames = null;
+
+        public string? Message = null;
+
+        public RemoteResponseExecutionResultEnum Result = RemoteResponseExecutionResultEnum.Success;
+    }
+
+    /// <summary>
+    /// Values start at 1; a default of 0 is not a defined response type.
+    /// </summary>
+    public enum ExternalLoginUtilLoginResponseTypeEnum
+    {
+        Code = 1,
+        Poll = 2,
+        Token = 3
+    }
+
+    public class ExternalLoginRedirect
+    {
+        public string? ExternalLoginRedirectUrl = null;
+
+        public string? TemporarySessionToken = null;
+    }
+
+    public class ResponseExternalLoginRedirect
+    {
+        public ExternalLoginRedirect Value = null;
+
+        public string? Message = null;
+
+        public RemoteResponseExecutionResultEnum Result = RemoteResponseExecutionResultEnum.Success;
+    }
+
+    public class ResponseExternalLogin
+    {
+        public bool ExternalLoginAllowed = false;
+
+        public bool ForceExternalLogin = false;
+
+        public string? LoginButtonText = null;
+
+        public string? redirectUrl = null;
+
+        public string? Message = null;
+
+        public RemoteResponseExecutionResultEnum Result = RemoteResponseExecutionResultEnum.Success;
+    }
+
+    public class AuthenticationPolicy
+    {
+        public string? DomainName = null;
+
+        public bool ForceExternalLogin = false;
+
+        public int RealmID = 0;
+    }
+
+    public class ResponseAuthenticationPolicies
+    {
+        public List<AuthenticationPolicy?>? Policies = null;
+
+        public string? Message = null;
+
+        public RemoteResponseExecutionResultEnum Result = RemoteResponseExecutionResultEnum.Success;
+    }
+
+    public class AuthorizeBegin
+    {
+        public string? Handle = null;
+
+        public EmailOnetimePasscodeBegin? EotpBegin = null;
+    }
+
+    public class EmailOnetimePasscodeBegin
+    {
+        public string? CodeIdentifier = null;
+
+        public string? CodeId = null;
+
+        public string? Recipient = null;
+    }
+
+    public class ResponseAuthorizeBegin
+    {
+        public AuthorizeBegin Value = null;
+
+        public string? Message = null;
+
+        public RemoteResponseExecutionResultEnum Result = RemoteResponseExecutionResultEnum.Success;
+    }
+}
+namespace TalbeZa.SharedClientServices
+{
+    [ComVisible(false)]
+    public class Language
+    {
+        public string? LanguageKey = null;
+
+        public string? LanguageValue = null;
+    }
+}
+namespace TalbeZa.SharedCommands
+{
+    [ComVisible(false)]
+    public class WebViewProject
+    {
+        public string? Name = null;
+
+        public bool HasFreeBIM = false;
+
+        public bool IsFavorited = false;
+
+        public int ID = 0;
+
+        public string? PhotoURL = null;
+    }
+}
+namespace PluginCore.Interfaces
+{
+    [ComVisible(false)]
+    public interface IBoxService
+    {
+        /// <summary>
+        /// The nullable model name and building model id allow a request without a 3D model;
+        /// include3DFile decides whether a model file is gathered at all.
+        /// </summary>
+        List<PririLorFile> GetFiles(List<KeyValueStringString> drawingExtenalAndName, bool include3DFile, string? modelName, int? buildingModelID, int buildingBaseID);
+
+        /// <summary>
+        /// Deleted drawing ids are passed separately so the server can account for drawings removed
+        /// since the last upload; skipWarnings accepts the files despite warnings.
+        /// </summary>
+        ValidationResult ValidateFiles3(List<PririLorFile> files, List<string> deletedDrawingExternalIDs, int buildingBaseID, bool skipWarnings);
+    }
+
+    internal interface ICommentService
+    {
+        void NotifyParentRefreshOnClose();
+
+        void BoxCommentAdd();
+
+        void BoxCommentShow(int commentId);
+    }
+
+    internal interface ICommentsCommand
+    {
+        void SelectFile(string drawingId);
+
+        void SelectModel(BoxCommentLocationModel? model);
+
+        BoxCommentLocationModel GetModel();
+
+        /// <summary>
+        /// Kept only for existing callers; new code obtains the image through GetModel.
+        /// </summary>
+        [Obsolete("This method is replaced by the full implementation of GetModel()")]
+        string GetScreenShot();
+
+        bool CanCreate();
+    }
+
+    internal interface IViewManager<TView, TIdentifier>
+    {
+        TView GetView();
+
+        void UpdateView(TView view, RevitCommentRequest<TIdentifier> args);
+
+        void SetSelection(ICollection<TIdentifier> args);
+
+        void SetOrientation(TView view);
+    }
+
+    internal interface IModelValidationCommands
+    {
+        void Clash(string request);
+    }
+
+    internal interface IClashCommand
+    {
+        List<PluginCore.RPC.Models.ClashTests> GetClashTests();
+
+        void SelectClashTest();
+
+        /// <summary>
+        /// Returns null when no metadata is available for the id, so callers must check before use.
+        /// </summary>
+        PluginCore.RPC.Models.ClashModels.ClashTestModel? GetClashTestMetaData(string clashID);
+
+        /// <summary>
+        /// Results come in batches bounded by startIndex and endIndex, so large clash tests can be
+        /// paged rather than loaded at once.
+        /// </summary>
+        List<PluginCore.RPC.Models.ClashModels.ClashResultModel> GetBatchClashResult(string clashID, int startIndex, int endIndex);
+    }
+}
+namespace PluginCore.RPC
+{
+    [ComVisible(false)]
+    public enum CaptureElementTypeEnum
+    {
+        Invalid,
+        Pointcloud,
+        Image360,
+        Image2D
+    }
+
+    [ComVisible(false)]
+    public enum ProductTypeEnum
+    {
+        CalbedexBuild,
+        CalbedexFM,
+        CalbedexApartment
+    }
+
+    [ComVisible(false)]
+    public class ProductItem
+    {
+        public ProductTypeEnum Type = ProductTypeEnum.CalbedexBuild;
+
+        public string? Name = null;
+
+        public string? ItemId = null;
+
+        /// <summary>
+        /// Optional member: payloads without it leave the id null.
+        /// </summary>
+        [DataMember(IsRequired = false)]
+        public string? SoldUnitId = null;
+
+        public bool IsFavorite = false;
+
+        public string? PhotoUrl = null;
+
+        public int SiteUserId = 0;
+
+        public bool Blocked = false;
+
+        public bool HasFreeBim = false;
+
+        public bool UserIsFreeBimAdmin = false;
+
+        public bool MFARequired = false;
+
+        /// <summary>
+        /// Optional member: when absent the item reads as not an invitation.
+        /// </summary>
+        [DataMember(IsRequired = false)]
+        public bool IsInvitation = false;
+
+        /// <summary>
+        /// Optional member: when absent the item reads as not an owner-portal user.
+        /// </summary>
+        [DataMember(IsRequired = false)]
+        public bool IsOwnerPortalUser = false;
+
+        public DateTime LastUseDate = default(DateTime);
+
+        public string? Link = null;
+    }
+
+    /// <summary>
+    /// Members after an explicit value number on from it: Unknown is 0 through Documentation 4, and
+    /// 5 is unassigned. BuildingInspection 6 runs through Location 17, BIMDocumentationStd 50
+    /// through HelpDeskPro 55, and AwsAdministration 97 through System 99. Inserting a member
+    /// mid-run shifts every later value, so new members belong at the end of a run.
+    /// </summary>
+    [ComVisible(false)]
+    public enum CalbedexFmModuleEnum
+    {
+        Unknown,
+        BuildingArchive,
+        SpaceManagement,
+        LeaseManagement,
+        Documentation,
+        BuildingInspection = 6,
+        UserAdministration,
+        BuildingParts,
+        PreventiveMaintenance,
+        Energy,
+        EvacuationPlan,
+        HelpDesk,
+        Economy,
+        CompanyAdministration,
+        Projects,
+        Dashboard,
+        InventoryManagement,
+        Location,
+        BIMDocumentationStd = 50,
+        BIMDocumentationPro,
+        OaMStd,
+        OaMPro,
+        HelpDeskStd,
+        HelpDeskPro,
+        AwsAdministration = 97,
+        Settings,
+        System
+    }
+
+    /// <summary>
+    /// Numbering starts at 1, so 0 is not a defined program and marks an unset value.
+    /// </summary>
+    [ComVisible(false)]
+    public enum CADProgramEnum
+    {
+        Revit = 1,
+        ArchiCAD,
+        Navisworks,
+        Tekla
+    }
+
+    /// <summary>
+    /// Numbering starts at 1, so a default of 0 matches no module.
+    /// </summary>
+    [ComVisible(false)]
+    public enum CADModulesEnum
+    {
+        Comments = 1,
+        Upload,
+        ClashDetection,
+        ModelSelection,
+        ModelValidation
+    }
+
+    /// <summary>
+    /// Mirrors CADProgramEnum value for value, from Revit 1 to Tekla 4; the two must change
+    /// together or conversions between them by value will mismatch.
+    /// </summary>
+    [ComVisible(false)]
+    public enum CADServiceCommandsCADProgramEnum
+    {
+        Revit = 1,
+        ArchiCAD,
+        Navisworks,
+        Tekla
+    }
+
+    /// <summary>
+    /// Drawing through Elevation take 0 to 5, Section and Detail are 20 and 21, and Sheet is 30;
+    /// inserting members before an explicit value renumbers the implicit ones.
+    /// </summary>
+    [ComVisible(false)]
+    public enum DrawingTypeEnum
+    {
+        Drawing,
+        FloorPlan,
+        CeilingPlan,
+        EngineeringPlan,
+        AreaPlan,
+        Elevation,
+        Section = 20,
+        Detail,
+        Sheet = 30
+    }
+
+    [ComVisible(false)]
+    public enum LocationImageTypeEnum
+    {
+        Location3D,
+        Location2DNear,
+        Location2DOverview
+    }
+
+    /// <summary>
+    /// Numbering starts at 1; 0 is not a defined asset type.
+    /// </summary>
+    [ComVisible(false)]
+    public enum AssetTypeEnum
+    {
+        Document = 1,
+        Drawing,
+        Model,
+        Building,
+        Area
+    }
+
+    /// <summary>
+    /// PureBIM is pinned far from the other values, so new products can take 6 onward without
+    /// colliding.
+    /// </summary>
+    [ComVisible(false)]
+    public enum ApplicationTypeEnum
+    {
+        Unknown = 0,
+        CalbedexQA = 1,
+        CalbedexBV = 2,
+        CalbedexFM = 3,
+        CalbedexBP = 4,
+        CalbedexFreeBIM = 5,
+        PureBIM = 666,
+    }
+
+    [ComVisible(false)]
+    public enum CameraProjectionTypeEnum
+    {
+        None,
+        Perspective,
+        Orthographic
+    }
+
+    /// <summary>
+    /// Cloud through Text are 1 to 10, 11 is unassigned, and LineMeasurement, Stamp and Polygon are
+    /// 12, 13 and 14.
+    /// </summary>
+    [ComVisible(false)]
+    public enum BuildMarkupShapeTypeEnum
+    {
+        Cloud = 1,
+        Rectangle,
+        Circle,
+        Triangle,
+        Line,
+        Arrow,
+        TwoHeadedArrow,
+        Pen,
+        Highlight,
+        Text,
+        LineMeasurement = 12,
+        Stamp,
+        Polygon
+    }
+
+    /// <summary>
+    /// Member names are lowercase, and their text form is exactly open and closed wherever it is
+    /// written as a name.
+    /// </summary>
+    [ComVisible(false)]
+    public enum CommentStatusTypeEnum
+    {
+        open,
+        closed
+    }
+
+    [ComVisible(false)]
+    public enum BoxCommentResponsibleEnum
+    {
+        Global,
+        Request,
+        CommunicationChannel,
+        ReviewPackage
+    }
+
+    [ComVisible(false)]
+    public enum CommentTypeUsageEnum
+    {
+        Undefined,
+        Normal,
+        Checklist,
+        BoxReview,
+        BoxApproval,
+        Handover,
+        SafetyObservation,
+        SafetyIssue,
+        SoldUnitObservation,
+        BoxReviewBCF,
+        GlobalFlowReview,
+        DailyLog,
+        SafetyGoodPractice,
+        BoxFile
+    }
+
+    /// <summary>
+    /// ShallBeActioned is pinned to 4, so 3 is never produced. Closed_Rejected through Closed
+    /// follow on as 6 to 9.
+    /// </summary>
+    [ComVisible(false)]
+    public enum CommentGroupFlowStatusTypeEnum
+    {
+        Undefined,
+        New,
+        HasBeenActioned,
+        ShallBeActioned = 4,
+        Closed_Approved = 5,
+        Closed_Rejected,
+        NotActioned,
+        Active,
+        Closed
+    }
+
+    /// <summary>
+    /// InvalidValue is 0, so an unset status never reads as a real state.
+    /// </summary>
+    [ComVisible(false)]
+    public enum BuildingStatusEnum
+    {
+        InvalidValue,
+        Empty,
+        ProcessingModels,
+        ProcessingPreview,
+        AwaitingAcceptance,
+        ProcessingFull,
+        Failed,
+        Ready
+    }
+
+    /// <summary>
+    /// Invalid is 0, so an unset level type never reads as a real type.
+    /// </summary>
+    [ComVisible(false)]
+    public enum LevelUserTypeEnum
+    {
+        Invalid,
+        Unknown,
+        Normal,
+        InsertedStorey,
+        TopStorey,
+        Mezzanin,
+        CrawlSpace,
+        Parterre
+    }
+}

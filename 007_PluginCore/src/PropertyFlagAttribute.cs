@@ -1,0 +1,20 @@
+using System;
+
+[AttributeUsage(AttributeTargets.Property)]
+public sealed class PropertyFlagAttribute : Attribute
+{
+    private readonly bool _Value;
+
+    /// <summary>
+    /// Read through the Value() method, not a property.
+    /// </summary>
+    public PropertyFlagAttribute(bool value)
+    {
+        _Value = value;
+    }
+
+    public bool Value()
+    {
+        return _Value;
+    }
+}

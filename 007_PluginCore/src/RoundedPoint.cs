@@ -1,0 +1,87 @@
+using System;
+
+internal struct RoundedPoint
+{
+    public long X;
+    public long Y;
+
+    public RoundedPoint(RoundedPoint point)
+        : this()
+    {
+        this.X = point.X;
+        this.Y = point.Y;
+    }
+
+    public RoundedPoint(long x, long y)
+        : this()
+    {
+        this.X = x;
+        this.Y = y;
+    }
+
+    /// <summary>
+    /// Values are rounded half to even by Math.Round, so 2.5 becomes 2 and 3.5 becomes 4.
+    /// </summary>
+    public RoundedPoint(double x, double y)
+        : this()
+    {
+        this.X = (long)Math.Round(x);
+        this.Y = (long)Math.Round(y);
+    }
+
+    public RoundedPoint(DoublePoint point)
+        : this()
+    {
+        this.X = (long)Math.Round(point.ihq);
+        this.Y = (long)Math.Round(point.ihr);
+    }
+
+    public RoundedPoint(RoundedPoint point, double scalar)
+        : this()
+    {
+        // Scaling goes through double, so values above 2^53 can lose precision before rounding.
+        this.X = (long)Math.Round((double)point.X * scalar);
+        this.Y = (long)Math.Round((double)point.Y * scalar);
+    }
+
+    public RoundedPoint(DoublePoint point, double scalar)
+        : this()
+    {
+        this.X = (long)Math.Round(point.ihq * scalar);
+        this.Y = (long)Math.Round(point.ihr * scalar);
+    }
+
+    public static bool operator ==(RoundedPoint a, RoundedPoint b)
+    {
+        return (long)a.X == (long)b.X && (long)a.Y == (long)b.Y;
+    }
+
+    public static bool operator !=(RoundedPoint a, RoundedPoint b)
+    {
+        return (long)a.X != (long)b.X || (long)a.Y != (long)b.Y;
+    }
+
+    public static RoundedPoint operator +(RoundedPoint a, RoundedPoint b)
+    {
+        // Long arithmetic is unchecked here, so overflow wraps silently.
+        return new RoundedPoint((long)a.X + (long)b.X, (long)a.Y + (long)b.Y);
+    }
+
+    public static RoundedPoint operator -(RoundedPoint a, RoundedPoint b)
+    {
+        return new RoundedPoint((long)a.X - (long)b.X, (long)a.Y - (long)b.Y);
+    }
+
+    public override string ToString() => string.Format(ResourceDecoder.GetString(1125790706), (object)this.X, (object)this.Y);
+
+    public override bool Equals(object o)
+    {
+        return o != null && o is RoundedPoint && this == (RoundedPoint)o;
+    }
+
+    /// <summary>
+    /// Every point hashes to the same value; hashed collections still work but degrade to linear
+    /// search.
+    /// </summary>
+    public override int GetHashCode() => 0;
+}

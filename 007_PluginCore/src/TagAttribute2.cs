@@ -1,0 +1,19 @@
+using System;
+
+/// <summary>
+/// Not inherited, so subclasses and overrides of a tagged member do not carry its tag.
+/// </summary>
+[AttributeUsage(AttributeTargets.All, Inherited = false)]
+[Scope(ScopeKind.WithMembers)]
+public sealed class TagAttribute2 : Attribute
+{
+	private readonly string _tag;
+
+	public TagAttribute2([ParameterSource] string tag)
+	{
+		_tag = tag;
+	}
+
+	[ReadOnlyMetadata]
+	public string Tag => _tag;
+}

@@ -1,0 +1,346 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Reflection;
+using System.Runtime.InteropServices;
+using System.Windows;
+using TalbeZa.SharedCommands;
+using Newtonsoft.Json.Linq;
+using static TalbeZa.SharedCommands.MessageBoxCommands;
+
+[ComVisible(false)]
+public static class MessageBoxDialog
+{
+    static bool IsInitialized = false;
+    static string LocalDomin_ComponentsFolderUrl;
+    static Func<string, object[], string> ExecJs;
+    static int DefaultWidth = 400;
+    static int DefaultMinHeight = 180;
+    static Func<string, IDialogWindow> CreateWindow = null; // 创建一个窗口
+
+    static Action<Action> ActionExecutor = (a) => System.Windows.Application.Current.Dispatcher.Invoke(a); // 在 UI 线程上执行指定动作
+
+    public enum ButtonChoice
+    {
+        No,
+        Yes
+    }
+
+    public sealed class ButtonOption
+    {
+        public string buttonText;
+        public MessageBoxButtonType buttonType;
+        public Action buttonAction;
+    }
+
+    public static bool IsReady() => IsInitialized;
+    static void IsInitialized_Set(bool v) =>
+        IsInitialized = v;
+    public static void Initialize(
+        string localDomin_ComponentsFolderUrl_ContainingIndexHtml,
+        Func<string, IDialogWindow> windowCreator_AcceptWindowUrl,
+        Func<string, object[], string> jsExec_AcceptJsStatement,
+        Action<Action> actionExecutor_AcceptAction)
+    {
+        LocalDomin_ComponentsFolderUrl = localDomin_ComponentsFolderUrl_ContainingIndexHtml;
+        CreateWindow = windowCreator_AcceptWindowUrl;
+
+        // A null JS executor falls back to returning the statement text unchanged.
+        ExecJs = jsExec_AcceptJsStatement ?? ((str, _) => str);
+        // A null executor falls back to running the action on the application's UI dispatcher.
+        ActionExecutor = actionExecutor_AcceptAction ?? (a => System.Windows.Application.Current.Dispatcher.Invoke(a));
+
+        IsInitialized_Set(true);
+    }
+
+    static IDialogWindow CreateMessageBoxWindow(string title, int width, int minHeight, Action OnMessageBoxClosed_Action)
+    {
+        // Initialize must be called first, or every message box call throws.
+        if (!IsReady())
+        {
+            throw new Exception(ResourceDecoder.GetString(1125838502));
+        }
+
+        IDialogWindow window = CreateWindow.Invoke(title);
+
+        window.MinHeight = minHeight;
+        // Only the width is fixed; the height follows the content but never drops below minHeight.
+        window.SizeToContent = System.Windows.SizeToContent.Height;
+        window.Width = width;
+
+        // The folder URL is joined directly to the relative path, so it has to end with a
+        // separator.
+        window.NativeWindow().Source = new Uri(LocalDomin_ComponentsFolderUrl + "MessageBox/index.html");
+
+        void clear(object ss, CancelEventArgs ee)
+        {
+            // The handler removes itself so it runs at most once per window.
+            window.Closing -= clear;
+
+            if (OnMessageBoxClosed_Action != null)
+            {
+                var s = ss as Window;
+
+                // 窗口不是通过按钮关闭时 DialogResult 为 null
+                if (s != null && s.DialogResult == null)
+                    OnMessageBoxClosed_Action();
+            }
+        }
+        window.Closing += clear;
+        return window;
+    }
+
+    #region Fast Access
+
+    /// <summary>
+    /// Same as ShowMessageBoxWithTitle with an empty window title.
+    /// </summary>
+    public static void ShowMessageBox(string headerText, string bodyText,
+        MessageBoxIconKind iconType,
+        Action OnMessageBoxClosed,
+        ButtonOption[] actions)
+        => ShowMessageBoxWithTitle(string.Empty, headerText, bodyText, iconType, OnMessageBoxClosed, actions);
+
+    public static void ShowMessageBoxWithTitle(string title, string headerText, string bodyText,
+        MessageBoxIconKind iconType,
+        Action OnMessageBoxClosed,
+        ButtonOption[] actions)
+    {
+        // Uses the default size of 400 wide and at least 180 high.
+        ShowMessageBoxSized(title, headerText, bodyText, iconType, DefaultWidth, DefaultMinHeight, OnMessageBoxClosed, actions);
+    }
+
+    /// <summary>
+    /// Returns Yes or No for the clicked button, or null when the window is closed without a
+    /// button; the result can be read only because ShowDialog blocks until the box is closed.
+    /// </summary>
+    public static ButtonChoice? ShowMessageBoxResult(string title, string headerText, string bodyText)
+    {
+        ButtonChoice? flag = null;
+
+        ButtonOption[] buttons = new ButtonOption[2];
+        buttons[0] = new ButtonOption()
+        {
+            buttonType = MessageBoxButtonType.Ok,
+            buttonAction = () => flag = ButtonChoice.Yes,
+            buttonText = ExecJs("你确定吗？", new object[0]),
+        };
+        buttons[1] = new ButtonOption()
+        {
+            buttonType = MessageBoxButtonType.Cancel,
+            buttonAction = () => flag = ButtonChoice.No,
+            buttonText = ExecJs("取消", new object[0]),
+        };
+
+        ShowMessageBoxWithTitle(title, headerText, bodyText,
+             MessageBoxIconKind.Question, () => flag = null, buttons);
+        return flag;
+    }
+
+    #endregion
+
+    public static void ShowMessageBoxSized(string title, string headerText, string bodyText,
+         MessageBoxIconKind iconType, int width, int minHeight, Action OnMessageBoxClosed, ButtonOption[] actions)
+    {
+        // The window is created and shown inside ActionExecutor, which by default runs it on the
+        // UI thread through the dispatcher.
+        ActionExecutor(() =>
+        {
+            IDialogWindow window = CreateMessageBoxWindow(title, width, minHeight, OnMessageBoxClosed);
+
+            var messageBoxSomeValues = new MessageBoxCommands(); // 这个是用来隔着命名空间 传递组件参数的
+
+            Dictionary<int, Action>
+                PairedButtonIdWithAction =
+                new Dictionary<int, Action>();  // 用于做所有按钮使用的存储，方便获取该按钮的回调
+
+            List<MessageBoxComponentButtonInfo> buttons = new List<MessageBoxComponentButtonInfo>();
+
+            int itemIndexForAction = 1; // 初始值：第一次调用时从1开始
+            // A null actions array throws here; an empty one shows a box with no buttons.
+            foreach (var item in actions)
+            {
+                buttons.Add(new MessageBoxComponentButtonInfo()
+                {
+                    ButtonID = itemIndexForAction,
+                    ButtonText = item.buttonText,
+                    ButtonType = item.buttonType,
+                });
+                PairedButtonIdWithAction.Add(itemIndexForAction, item.buttonAction);
+                itemIndexForAction++; // 每次调用递增值
+            }
+
+            messageBoxSomeValues.MessageBoxInfo =
+                new MessageBoxComponentInfo()
+                {
+                    MessageBoxButtonInfos = buttons,
+                    MessageBoxHeaderText = headerText,
+                    MessageBoxBodyText = bodyText,
+                    MessageBoxIconType = iconType
+                };
+
+            messageBoxSomeValues.OnMessageBoxButtonClickAction =
+                (clickedButtonID) => ActionExecutor(() =>
+                {
+                    // DialogResult is set before Close so the Closing handler sees a non-null
+                    // result and does not also run the close callback.
+                    window.DialogResult = true;
+                    window.Close();
+
+                    // Button IDs start at 1 and match the order of the actions array; an ID
+                    // outside that range throws KeyNotFoundException here.
+                    var methodObject = PairedButtonIdWithAction[clickedButtonID];
+                    if (methodObject != null) // 如果事件方法取到 非空 的话就直接加载该方法
+                        methodObject();
+                });
+
+            window.NativeWindow().AttachCommands<MessageBoxCommands>(messageBoxSomeValues);
+            // ShowDialog blocks until the box is closed, so ShowMessageBoxSized returns only after
+            // the user answers.
+            window.ShowDialog();
+        });
+    }
+}
+
+[ComVisible(false)]
+public abstract class RpcClientBase
+{
+    public abstract string ClientServiceNamespace { get; }
+
+    bool _isWrittenByServer_ConnectedBetweenServer = false;
+
+    BlockingCollection<DialogContent.ServiceRequest>
+        _blockingCollection_Request_ForPipingServer = null;
+
+    BlockingCollection<DialogContent.ServiceResponse>
+      _blockingCollection_Response_ForPipingServer = null;
+
+    TimeSpan OvertimeForRequestAndWaiting = TimeSpan.FromMinutes(5);
+
+    protected RpcClientBase()
+    {
+    }
+
+    /// <summary>
+    /// 为 服务器 分配自己的请求调用管道 和 接受调用服务器的返回信息管道
+    /// </summary>
+    internal void Connect(
+        BlockingCollection<DialogContent.ServiceRequest>
+            blockingCollection_Request_ForPipingServer,
+
+        BlockingCollection<DialogContent.ServiceResponse>
+         blockingCollection_Response_ForPipingServer
+        )
+    {
+        // Connect may run only once per client; a second call throws instead of swapping the
+        // queues.
+        if (_isWrittenByServer_ConnectedBetweenServer)
+        {
+            throw new Exception("已经接受过服务器的");
+        }
+
+        _blockingCollection_Request_ForPipingServer = blockingCollection_Request_ForPipingServer;
+        _blockingCollection_Response_ForPipingServer = blockingCollection_Response_ForPipingServer;
+
+        _isWrittenByServer_ConnectedBetweenServer = true;
+    }
+
+    string CreateGuidSerialNumber()
+    {
+        // The serial number is only the first 10 characters of the GUID text, so it is shorter
+        // than a full GUID.
+        var guid = Guid.NewGuid().ToString().Substring(0, 10);
+
+        return guid;
+    }
+
+    protected ReturnType InvokeService<ReturnType>
+        (MethodBase method, object[] args)
+    {
+        // 创建序号
+        var theSerialNumberOfPipingPacket = CreateGuidSerialNumber();
+
+        var requestSending = new DialogContent.ServiceRequest()
+        {
+            ClientNamespace = this.ClientServiceNamespace,
+            PipingPacketSerialNumber = theSerialNumberOfPipingPacket,
+            InvokingMethodInfo = method,
+            Parameters = args,
+            GettingResponse = false,
+        };
+
+        _blockingCollection_Request_ForPipingServer.Add(requestSending);
+
+        // Waits up to OvertimeForRequestAndWaiting (five minutes) for one response; if none
+        // arrives, a TimeoutException is thrown.
+        if (_blockingCollection_Response_ForPipingServer.TryTake(
+            out DialogContent.ServiceResponse responseInfo,
+            OvertimeForRequestAndWaiting))
+        {
+            var json = JObject.Parse(responseInfo.ResponseContent);
+
+            // The response queue is shared, so a reply taken within the timeout may belong to
+            // another request; a serial number mismatch throws instead of returning the other
+            // caller's value.
+            if (theSerialNumberOfPipingPacket != responseInfo.PipingPacketSerialNumber)
+            {
+                throw new Exception(
+                    "发送和接受的管道编号无法匹配 ！ ");
+            }
+            else
+            {
+                // The response carries both a return value and an exception text; an exception is
+                // raised only when the return value is null and the exception text is present, so
+                // a null result with no exception text comes back as default.
+                ReturnType returnValue = ((JToken)json)
+                    .Value<JToken>("InvokeReturnValue")
+                    .ToObject<ReturnType>();
+
+                string exceptionInfo = ((JToken)json)
+                    .Value<JToken>("WhetherOrNotException_AndDetailInfo")
+                    .ToObject<string>();
+
+                if (returnValue == null && exceptionInfo != null)
+                {
+                    throw new Exception($"客户端错误！处理 {method.Name} 方法时发生异常，错误信息 {exceptionInfo}");
+                }
+                else if (returnValue != null)
+                {
+                    return returnValue;
+                }
+                else
+                {
+                    return default;
+                }
+            }
+        }
+        else
+        {
+            throw new TimeoutException(
+                $"客户端在一定时间[ {method.Name} 时间 {OvertimeForRequestAndWaiting.TotalSeconds} ] 返回结果 ！ ");
+        }
+    }
+
+    /// <summary>
+    /// js 不能使用 ref 参数 ！ 不能通过引用返回任何变化的结果
+    /// </summary>
+    protected void Notify(MethodBase method, object[] args)
+    {
+        // 创建序号
+        var theSerialNumberOfPipingPacket = CreateGuidSerialNumber();
+
+        // Notify enqueues the request and returns at once, never reading the response queue, so
+        // the caller receives no return value.
+        var requestSending = new DialogContent.ServiceRequest()
+        {
+            ClientNamespace = this.ClientServiceNamespace,
+            PipingPacketSerialNumber = theSerialNumberOfPipingPacket,
+            InvokingMethodInfo = method,
+            Parameters = args,
+            GettingResponse = true
+        };
+
+        _blockingCollection_Request_ForPipingServer.Add(requestSending);
+    }
+}

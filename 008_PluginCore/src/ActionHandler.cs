@@ -1,0 +1,4 @@
+/// <summary>
+/// Parameterless callback.
+/// </summary>
+public delegate void ActionHandler();

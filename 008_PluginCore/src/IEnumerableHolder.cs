@@ -1,0 +1,7 @@
+/// <summary>
+/// Returns an untyped enumerator.
+/// </summary>
+internal interface IEnumerableHolder
+{
+    IEnumeratorBase GetEnumerator2();
+}

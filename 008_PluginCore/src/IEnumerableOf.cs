@@ -1,0 +1,7 @@
+/// <summary>
+/// Typed counterpart of GetEnumerator2.
+/// </summary>
+internal interface IEnumerableOf<T> : IEnumerableHolder
+{
+    IItemEnumerator<T> GetEnumerator();
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Non-generic enumeration contract.
+/// </summary>
+internal interface IEnumeratorBase
+{
+    bool MoveNext();
+    object Current();
+    void Reset();
+}

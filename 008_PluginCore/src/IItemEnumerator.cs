@@ -1,0 +1,7 @@
+/// <summary>
+/// Hides the untyped Current() with a typed one.
+/// </summary>
+internal interface IItemEnumerator<T> : IEnumeratorBase, IReleasable
+{
+    new T Current();
+}

@@ -1,0 +1,16 @@
+using System.Collections.Generic;
+using PluginCore.RPC;
+using PluginCore.Upload.RPC.Models;
+
+internal interface IPropertyMappingService
+{
+    /// <summary>
+    /// GetPropertyValuesForFile takes the file id from GetMappingFiles. CommitPropertyMapping
+    /// returns whether the changes were accepted.
+    /// </summary>
+    List<PluginWeb_File> GetMappingFiles();
+    List<KeyValueIntString> GetSourceProperties();
+    List<KeyValueIntString> GetPropertyMappingTargets();
+    bool CommitPropertyMapping(List<PluginWeb_PropertyChanges> changes);
+    List<KeyValueIntString> GetPropertyValuesForFile(string fileId);
+}

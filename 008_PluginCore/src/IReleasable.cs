@@ -1,0 +1,7 @@
+/// <summary>
+/// Frees resources held by the implementer.
+/// </summary>
+internal interface IReleasable
+{
+    void Release();
+}

@@ -1,0 +1,4 @@
+/// <summary>
+/// Handler receives ItemArgs.
+/// </summary>
+public delegate void ResultEventHandler(object sender, ItemArgs e);

@@ -1,0 +1,14 @@
+internal sealed class TreeNode
+{
+    public Contour Node;
+    public int Index;
+    public TreeNode Parent;
+
+    /// <summary>
+    /// Index starts at -1 so an unset node is distinct from index 0.
+    /// </summary>
+    public TreeNode()
+    {
+        this.Index = -1;
+    }
+}
