@@ -5,7 +5,7 @@ using System.Resources;
 
 [DebuggerNonUserCode]
 [GeneratedCode("System.Resources.Tools.StronglyTypedResourceBuilder", "17.0.0.0")]
-internal sealed class ResourceText
+internal sealed partial class ResourceText
 {
 	private static ResourceManager resourceManager;
 

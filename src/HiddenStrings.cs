@@ -1,0 +1,62 @@
+// Stand-in for the project's hidden strings and resources. The first commit calls these
+// string-hiding classes but ships neither them nor their tables. This file decodes nothing
+// and holds no plain text: each call returns a placeholder made from its id ("s" + id), the
+// same for the same id and distinct for distinct ids, usable as an XML name or a dictionary key.
+
+internal static class HiddenStringPlaceholder
+{
+    internal static string For(int id) => "s" + id;
+}
+
+/// <summary>Stand-in for part 002's hidden strings.</summary>
+internal static class StringResolver
+{
+    public static string Decode(int id) => HiddenStringPlaceholder.For(id);
+}
+
+/// <summary>Stand-in for the hidden strings of parts 001, 002, 003 and 004.</summary>
+internal static class ResourceStrings
+{
+    public static string GetString(int id) => HiddenStringPlaceholder.For(id);
+    public static string Get(int id) => HiddenStringPlaceholder.For(id);
+    public static string Decode(int id) => HiddenStringPlaceholder.For(id);
+    public static string hws(int id) => HiddenStringPlaceholder.For(id);
+    public static string hxd(int id) => HiddenStringPlaceholder.For(id);
+    public static string jym(int id) => HiddenStringPlaceholder.For(id);
+}
+
+/// <summary>Stand-in for part 005's hidden strings.</summary>
+internal static class StringTable
+{
+    public static string cxg(int id) => HiddenStringPlaceholder.For(id);
+    public static string Get(int id) => HiddenStringPlaceholder.For(id);
+    public static string GetString(int id) => HiddenStringPlaceholder.For(id);
+}
+
+/// <summary>Stand-in for part 005's hidden strings read through the resx class of part 002.</summary>
+internal sealed partial class ResourceText
+{
+    public static string cxg(int id) => HiddenStringPlaceholder.For(id);
+    public static string Get(int id) => HiddenStringPlaceholder.For(id);
+    public static string GetString(int id) => HiddenStringPlaceholder.For(id);
+    /// <summary>The resource table is not shipped: the key itself stands for its text.</summary>
+    public static string GetString(string key) => key;
+}
+
+/// <summary>Stand-in for part 006's hidden strings.</summary>
+internal static class pw
+{
+    public static string fiw(int id) => HiddenStringPlaceholder.For(id);
+}
+
+/// <summary>Stand-in for part 007's hidden strings.</summary>
+internal static class ResourceDecoder
+{
+    public static string GetString(int id) => HiddenStringPlaceholder.For(id);
+}
+
+/// <summary>Stand-in for part 008's hidden strings.</summary>
+internal static class Strings
+{
+    public static string fbt(int id) => HiddenStringPlaceholder.For(id);
+}

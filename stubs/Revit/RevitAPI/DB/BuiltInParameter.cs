@@ -1,0 +1,14 @@
+// Stand-in for the host's Autodesk.Revit.DB.BuiltInParameter: the values the add-in reads.
+namespace Autodesk.Revit.DB
+{
+    public enum BuiltInParameter
+    {
+        INVALID = -1,
+        ELEM_TYPE_PARAM = -1002051,
+        SHEET_NUMBER = -1007401,
+        SHEET_NAME = -1007400,
+        VIEW_NAME = -1002001,
+        LEVEL_ELEV = -1007000,
+        ALL_MODEL_MARK = -1001203,
+    }
+}

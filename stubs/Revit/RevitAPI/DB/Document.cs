@@ -1,0 +1,133 @@
+// Stand-in for the host's Autodesk.Revit.DB.Document: the elements of a small model file.
+// Model file format (XML): <model title=".." path=".." family="false">
+//   <element id="1" class="Level" name="Level 1" category="Levels" categoryId="-2000240" elevation="0">
+//     <parameter name="Mark" type="String" value="W1" builtIn="ALL_MODEL_MARK"/>
+//   </element> ... </model>
+// "class" names a class of this namespace (Level, ViewPlan, ViewSheet, Wall, ...), Element when absent.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Xml.Linq;
+using Autodesk.Revit.ApplicationServices;
+
+namespace Autodesk.Revit.DB
+{
+    public class Document : IDisposable
+    {
+        readonly Dictionary<int, Element> elements = new Dictionary<int, Element>();
+        readonly Dictionary<int, Category> categories = new Dictionary<int, Category>();
+        int nextId = 100000;
+
+        public Document(string title = "Untitled", string pathName = "")
+        {
+            Title = title;
+            PathName = pathName;
+            PrintManager = new PrintManager(this);
+        }
+
+        public string Title { get; }
+        public string PathName { get; }
+        public bool IsFamilyDocument { get; internal set; }
+        public bool IsWorkshared { get; internal set; }
+        public bool IsModifiable => OpenTransaction != null;
+        public bool IsReadOnly { get; internal set; }
+        public PrintManager PrintManager { get; }
+        public View ActiveView { get; internal set; }
+        public Application Application { get; internal set; }
+        internal Transaction OpenTransaction { get; set; }
+        internal Units Units { get; set; } = new Units(UnitSystem.Metric);
+
+        /// <summary>Reads a model file in the format above.</summary>
+        public static Document Open(string path)
+        {
+            var root = XDocument.Load(path).Root;
+            var doc = new Document((string)root.Attribute("title") ?? System.IO.Path.GetFileNameWithoutExtension(path),
+                                   (string)root.Attribute("path") ?? System.IO.Path.GetFullPath(path));
+            doc.IsFamilyDocument = (bool?)root.Attribute("family") ?? false;
+            doc.IsWorkshared = (bool?)root.Attribute("workshared") ?? false;
+            foreach (var x in root.Elements("element"))
+            {
+                var typeName = "Autodesk.Revit.DB." + ((string)x.Attribute("class") ?? "Element");
+                var type = typeof(Document).Assembly.GetType(typeName) ?? throw new FormatException("No element class " + typeName);
+                var e = (Element)Activator.CreateInstance(type, true);
+                e.Id = new ElementId((int)x.Attribute("id"));
+                e.Name = (string)x.Attribute("name") ?? "";
+                e.UniqueId = (string)x.Attribute("uniqueId") ?? Guid.NewGuid() + "-" + e.Id.IntegerValue.ToString("x8");
+                if (x.Attribute("level") != null) e.LevelId = new ElementId((int)x.Attribute("level"));
+                if (x.Attribute("type") != null) e.TypeId = new ElementId((int)x.Attribute("type"));
+                if (x.Attribute("category") != null)
+                    e.Category = doc.GetOrAddCategory((string)x.Attribute("category"), (int?)x.Attribute("categoryId") ?? -1);
+                foreach (var p in x.Elements("parameter"))
+                {
+                    var st = (StorageType)Enum.Parse(typeof(StorageType), (string)p.Attribute("type") ?? "String");
+                    var raw = (string)p.Attribute("value");
+                    object v = raw == null ? null
+                        : st == StorageType.Double ? (object)double.Parse(raw, CultureInfo.InvariantCulture)
+                        : st == StorageType.Integer ? (object)int.Parse(raw, CultureInfo.InvariantCulture)
+                        : st == StorageType.ElementId ? (object)new ElementId(int.Parse(raw, CultureInfo.InvariantCulture))
+                        : raw;
+                    var bip = p.Attribute("builtIn") != null ? (BuiltInParameter)Enum.Parse(typeof(BuiltInParameter), (string)p.Attribute("builtIn")) : BuiltInParameter.INVALID;
+                    e.AddParameter((string)p.Attribute("name"), st, v, bip);
+                }
+                e.Read(x);
+                doc.Add(e);
+            }
+            var active = (int?)root.Attribute("activeView");
+            doc.ActiveView = active.HasValue ? doc.GetElement(new ElementId(active.Value)) as View : doc.elements.Values.OfType<View>().FirstOrDefault();
+            return doc;
+        }
+
+        internal Category GetOrAddCategory(string name, int id)
+        {
+            if (!categories.TryGetValue(id, out var c)) categories[id] = c = new Category(name, id);
+            return c;
+        }
+
+        internal Category GetCategory(int id) => categories.TryGetValue(id, out var c) ? c : null;
+
+        /// <summary>Adds a new element; only inside an open transaction, as in the host.</summary>
+        internal T Create<T>(T e, string name) where T : Element
+        {
+            if (OpenTransaction == null)
+                throw new Autodesk.Revit.Exceptions.ModificationOutsideTransactionException("Attempt to modify the model outside of transaction.");
+            e.Id = new ElementId(nextId++);
+            e.Name = name;
+            e.UniqueId = Guid.NewGuid() + "-" + e.Id.IntegerValue.ToString("x8");
+            Add(e);
+            OpenTransaction.Created.Add(e.Id.IntegerValue);
+            return e;
+        }
+
+        internal void Add(Element e)
+        {
+            e.Document = this;
+            elements[e.Id.IntegerValue] = e;
+        }
+
+        internal void Remove(ElementId id) => elements.Remove(id.IntegerValue);
+
+        internal IEnumerable<Element> AllElements => elements.Values;
+
+        public Element GetElement(ElementId id) => id != null && elements.TryGetValue(id.IntegerValue, out var e) ? e : null;
+        public Element GetElement(string uniqueId) => elements.Values.FirstOrDefault(e => e.UniqueId == uniqueId);
+
+        public ICollection<ElementId> Delete(ElementId id)
+        {
+            if (OpenTransaction == null)
+                throw new Autodesk.Revit.Exceptions.ModificationOutsideTransactionException("Attempt to modify the model outside of transaction.");
+            var removed = new List<ElementId>();
+            if (elements.TryGetValue(id.IntegerValue, out var e))
+            {
+                OpenTransaction.Deleted.Add(e);
+                Remove(id);
+                removed.Add(id);
+            }
+            return removed;
+        }
+
+        public Units GetUnits() => Units;
+        public void Regenerate() { }
+        public void Dispose() { }
+    }
+}

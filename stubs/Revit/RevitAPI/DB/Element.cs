@@ -1,0 +1,44 @@
+// Stand-in for the host's Autodesk.Revit.DB.Element: an element of the stand-in model, with
+// its parameters, read from the model file (see Document.Open).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Xml.Linq;
+
+namespace Autodesk.Revit.DB
+{
+    public class Element : IDisposable
+    {
+        internal readonly List<Parameter> parameters = new List<Parameter>();
+
+        public ElementId Id { get; internal set; }
+        public virtual string Name { get; set; } = "";
+        public Document Document { get; internal set; }
+        public Category Category { get; internal set; }
+        public string UniqueId { get; internal set; }
+        public ElementId LevelId { get; internal set; } = ElementId.InvalidElementId;
+        public bool IsValidObject => Document != null && Document.GetElement(Id) == this;
+        public ParameterSet Parameters => new ParameterSet(parameters);
+
+        /// <summary>Reads this element's own attributes from the model file.</summary>
+        internal virtual void Read(XElement x) { }
+
+        internal Parameter AddParameter(string name, StorageType type, object value, BuiltInParameter builtIn = BuiltInParameter.INVALID)
+        {
+            var p = new Parameter(this, name, type, value, builtIn);
+            parameters.Add(p);
+            return p;
+        }
+
+        public Parameter get_Parameter(BuiltInParameter parameterId) => parameters.FirstOrDefault(p => p.BuiltIn == parameterId && parameterId != BuiltInParameter.INVALID);
+        public Parameter get_Parameter(Guid guid) => parameters.FirstOrDefault(p => p.GUID == guid);
+        public Parameter LookupParameter(string name) => parameters.FirstOrDefault(p => p.Definition.Name == name);
+        public IList<Parameter> GetParameters(string name) => parameters.Where(p => p.Definition.Name == name).ToList();
+        public IList<Parameter> GetOrderedParameters() => parameters.ToList();
+        public ElementId GetTypeId() => TypeId ?? ElementId.InvalidElementId;
+        internal ElementId TypeId { get; set; }
+        public virtual BoundingBoxXYZ get_BoundingBox(View view) => BoundingBox;
+        internal BoundingBoxXYZ BoundingBox { get; set; }
+        public void Dispose() { }
+    }
+}

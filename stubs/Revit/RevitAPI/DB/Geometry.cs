@@ -1,0 +1,65 @@
+// Stand-in for the host's basic geometry: XYZ, UV, BoundingBoxXYZ, Transform.
+using System;
+
+namespace Autodesk.Revit.DB
+{
+    public class XYZ
+    {
+        public XYZ() { }
+        public XYZ(double x, double y, double z) { X = x; Y = y; Z = z; }
+        public double X { get; }
+        public double Y { get; }
+        public double Z { get; }
+        public static XYZ Zero { get; } = new XYZ(0, 0, 0);
+        public static XYZ BasisX { get; } = new XYZ(1, 0, 0);
+        public static XYZ BasisY { get; } = new XYZ(0, 1, 0);
+        public static XYZ BasisZ { get; } = new XYZ(0, 0, 1);
+        public double this[int i] => i == 0 ? X : i == 1 ? Y : Z;
+        public XYZ Add(XYZ o) => new XYZ(X + o.X, Y + o.Y, Z + o.Z);
+        public XYZ Subtract(XYZ o) => new XYZ(X - o.X, Y - o.Y, Z - o.Z);
+        public XYZ Multiply(double f) => new XYZ(X * f, Y * f, Z * f);
+        public XYZ Divide(double f) => new XYZ(X / f, Y / f, Z / f);
+        public XYZ Negate() => new XYZ(-X, -Y, -Z);
+        public double DotProduct(XYZ o) => X * o.X + Y * o.Y + Z * o.Z;
+        public XYZ CrossProduct(XYZ o) => new XYZ(Y * o.Z - Z * o.Y, Z * o.X - X * o.Z, X * o.Y - Y * o.X);
+        public double GetLength() => Math.Sqrt(DotProduct(this));
+        public XYZ Normalize() { var l = GetLength(); return l == 0 ? this : Divide(l); }
+        public double DistanceTo(XYZ o) => Subtract(o).GetLength();
+        public bool IsAlmostEqualTo(XYZ o) => DistanceTo(o) < 1e-9;
+        public bool IsAlmostEqualTo(XYZ o, double tolerance) => DistanceTo(o) < tolerance;
+        public static XYZ operator +(XYZ a, XYZ b) => a.Add(b);
+        public static XYZ operator -(XYZ a, XYZ b) => a.Subtract(b);
+        public static XYZ operator -(XYZ a) => a.Negate();
+        public static XYZ operator *(XYZ a, double f) => a.Multiply(f);
+        public static XYZ operator *(double f, XYZ a) => a.Multiply(f);
+        public static XYZ operator /(XYZ a, double f) => a.Divide(f);
+        public override string ToString() => $"({X}, {Y}, {Z})";
+    }
+
+    public class UV
+    {
+        public UV() { }
+        public UV(double u, double v) { U = u; V = v; }
+        public double U { get; }
+        public double V { get; }
+    }
+
+    public class Transform
+    {
+        public static Transform Identity => new Transform();
+        public XYZ Origin { get; set; } = XYZ.Zero;
+        public XYZ BasisX { get; set; } = XYZ.BasisX;
+        public XYZ BasisY { get; set; } = XYZ.BasisY;
+        public XYZ BasisZ { get; set; } = XYZ.BasisZ;
+        public XYZ OfPoint(XYZ p) => Origin + BasisX * p.X + BasisY * p.Y + BasisZ * p.Z;
+        public XYZ OfVector(XYZ v) => BasisX * v.X + BasisY * v.Y + BasisZ * v.Z;
+    }
+
+    public class BoundingBoxXYZ
+    {
+        public XYZ Min { get; set; } = XYZ.Zero;
+        public XYZ Max { get; set; } = XYZ.Zero;
+        public Transform Transform { get; set; } = Transform.Identity;
+        public bool Enabled { get; set; } = true;
+    }
+}

@@ -1,0 +1,76 @@
+// Stand-in for the host's Autodesk.Revit.DB.Parameter, Definition and ParameterSet.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Globalization;
+
+namespace Autodesk.Revit.DB
+{
+    public enum StorageType { None, Integer, Double, String, ElementId }
+
+    public class Definition
+    {
+        internal Definition(string name) { Name = name; }
+        public string Name { get; }
+    }
+
+    public class InternalDefinition : Definition
+    {
+        internal InternalDefinition(string name, BuiltInParameter builtIn) : base(name) { BuiltInParameter = builtIn; }
+        public BuiltInParameter BuiltInParameter { get; }
+    }
+
+    public class Parameter
+    {
+        object value;
+
+        internal Parameter(Element owner, string name, StorageType type, object value, BuiltInParameter builtIn)
+        {
+            Element = owner;
+            Definition = new InternalDefinition(name, builtIn);
+            StorageType = type;
+            BuiltIn = builtIn;
+            this.value = value;
+        }
+
+        internal BuiltInParameter BuiltIn { get; }
+        public Element Element { get; }
+        public Definition Definition { get; }
+        public StorageType StorageType { get; }
+        public Guid GUID { get; internal set; }
+        public bool IsShared => GUID != Guid.Empty;
+        public bool IsReadOnly { get; internal set; }
+        public bool HasValue => value != null;
+        public ElementId Id => new ElementId((int)BuiltIn);
+
+        public string AsString() => StorageType == StorageType.String ? (string)value : null;
+        public double AsDouble() => StorageType == StorageType.Double && value != null ? (double)value : 0.0;
+        public int AsInteger() => StorageType == StorageType.Integer && value != null ? (int)value : 0;
+        public ElementId AsElementId() => StorageType == StorageType.ElementId ? (ElementId)value ?? ElementId.InvalidElementId : ElementId.InvalidElementId;
+
+        public string AsValueString()
+        {
+            switch (StorageType)
+            {
+                case StorageType.Double: return AsDouble().ToString(CultureInfo.InvariantCulture);
+                case StorageType.Integer: return AsInteger().ToString(CultureInfo.InvariantCulture);
+                case StorageType.ElementId: return Element?.Document?.GetElement(AsElementId())?.Name;
+                default: return AsString();
+            }
+        }
+
+        public bool Set(string v) { if (StorageType != StorageType.String || IsReadOnly) return false; value = v; return true; }
+        public bool Set(double v) { if (StorageType != StorageType.Double || IsReadOnly) return false; value = v; return true; }
+        public bool Set(int v) { if (StorageType != StorageType.Integer || IsReadOnly) return false; value = v; return true; }
+        public bool Set(ElementId v) { if (StorageType != StorageType.ElementId || IsReadOnly) return false; value = v; return true; }
+    }
+
+    public class ParameterSet : IEnumerable
+    {
+        readonly List<Parameter> items;
+        internal ParameterSet(List<Parameter> items) { this.items = items; }
+        public int Size => items.Count;
+        public bool IsEmpty => items.Count == 0;
+        public IEnumerator GetEnumerator() => items.GetEnumerator();
+    }
+}

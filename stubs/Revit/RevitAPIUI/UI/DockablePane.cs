@@ -1,0 +1,53 @@
+// Stand-in for the host's dockable panes: registration records the provider's setup, and a
+// pane's shown state is kept here.
+using System;
+
+namespace Autodesk.Revit.UI
+{
+    public class DockablePaneId
+    {
+        public DockablePaneId(Guid value) { Guid = value; }
+        public Guid Guid { get; }
+    }
+
+    public enum DockPosition { Floating, Left, Right, Top, Bottom, Tabbed }
+
+    public class DockablePaneState
+    {
+        public DockPosition DockPosition { get; set; } = DockPosition.Right;
+        public Autodesk.Revit.DB.ElementId TabBehind { get; set; }
+    }
+
+    public class DockablePaneProviderData
+    {
+        public object FrameworkElement { get; set; }
+        public DockablePaneState InitialState { get; set; } = new DockablePaneState();
+        public bool VisibleByDefault { get; set; } = true;
+    }
+
+    public interface IDockablePaneProvider
+    {
+        void SetupDockablePane(DockablePaneProviderData data);
+    }
+
+    public class DockablePane
+    {
+        internal DockablePane(DockablePaneId id, string title, DockablePaneProviderData data)
+        {
+            Id = id;
+            Title = title;
+            shown = data.VisibleByDefault;
+        }
+        bool shown;
+        public DockablePaneId Id { get; }
+        public string Title { get; }
+        public bool IsShown() => shown;
+        public void Show() => shown = true;
+        public void Hide() => shown = false;
+        public static bool PaneExists(DockablePaneId id) => false;
+    }
+
+    public partial class UIControlledApplication
+    {
+    }
+}

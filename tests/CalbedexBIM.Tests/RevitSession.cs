@@ -1,0 +1,26 @@
+using System.IO;
+using Autodesk.Revit.ApplicationServices;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.UI;
+
+namespace CalbedexBIM.Tests
+{
+    /// <summary>Opens the sample model in the Revit stand-in and runs commands on it as the host does.</summary>
+    static class RevitSession
+    {
+        public static ControlledApplication Product(ProductType product = ProductType.Revit)
+            => new ControlledApplication(product, "2021", "Autodesk Revit 2021", "20210224_1515(x64)");
+
+        public static UIApplication Open(string model = "Office.xml")
+        {
+            var doc = Document.Open(Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, model));
+            return new UIApplication(new Application(Product())) { ActiveUIDocument = new UIDocument(doc) };
+        }
+
+        public static Result Run(IExternalCommand command, UIApplication app, out string message)
+        {
+            message = "";
+            return command.Execute(new ExternalCommandData(app), ref message, new ElementSet());
+        }
+    }
+}
