@@ -1,6 +1,6 @@
 using BoxUpload;
 using NordeBex.ClientLib.UserService;
-using TalbeZa.SharedCommands.MessageBoxCommands;
+using static TalbeZa.SharedCommands.MessageBoxCommands;
 using PluginCore.RPC;
 using System;
 using System.Collections.Generic;

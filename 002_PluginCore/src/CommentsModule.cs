@@ -51,8 +51,8 @@ internal abstract class CommentsModule : SessionCommandBase
 	{
 		try
 		{
-			GetCommandHost().resolver.Launch(CadProgramRegistry.GetProgramInfo(), ModalWindowManager.LoadMode.Dynamic, CadProgramRegistry.GetUserName());
-			GetCommandHost().resolver.Launch(CadProgramRegistry.GetProgramInfo(), ModalWindowManager.LoadMode.Static, CadProgramRegistry.GetUserName());
+			GetCommandHost().resolver.CreateHost(CadProgramRegistry.GetProgramInfo(), ModalWindowManager.LoadMode.Dynamic, CadProgramRegistry.GetUserName());
+			GetCommandHost().resolver.CreateHost(CadProgramRegistry.GetProgramInfo(), ModalWindowManager.LoadMode.Static, CadProgramRegistry.GetUserName());
 		}
 		catch (Exception ex)
 		{
@@ -98,7 +98,7 @@ internal abstract class CommentsModule : SessionCommandBase
 	/// </summary>
 	public void OpenDeferredWindow(int mode)
 	{
-		ServiceWebView service = GetCommandHost().resolver.GetService(ModalWindowManager.LoadMode.Dynamic);
+		ServiceWebView service = GetCommandHost().resolver.GetHost(ModalWindowManager.LoadMode.Dynamic);
 
 		ThreadMarshal.SendSync(() =>
 		{
@@ -129,7 +129,7 @@ internal abstract class CommentsModule : SessionCommandBase
 	/// </summary>
 	protected override void HandleCommand(string taskType, MessageNotifier.MessageKind m, int i)
 	{
-		ServiceWebView service = GetCommandHost().resolver.GetService(ModalWindowManager.LoadMode.Static);
+		ServiceWebView service = GetCommandHost().resolver.GetHost(ModalWindowManager.LoadMode.Static);
 		GetCommandHost().LoadService<CommentClientService>(service, client =>
 		{
 			client.SendMessage(taskType, m, i);
@@ -152,7 +152,7 @@ internal abstract class CommentsModule : SessionCommandBase
 			return;
 		}
 
-		ServiceWebView service = GetCommandHost().resolver.GetService(ModalWindowManager.LoadMode.Static);
+		ServiceWebView service = GetCommandHost().resolver.GetHost(ModalWindowManager.LoadMode.Static);
 		GetCommandHost().LoadService<CommentClientService>(service, client => client.ReloadPage());
 	}
 
@@ -162,7 +162,7 @@ internal abstract class CommentsModule : SessionCommandBase
 	/// </summary>
 	private void OpenCommentsWindow()
 	{
-		ServiceWebView service = GetCommandHost().resolver.Launch<ResourceNameProvider>(
+		ServiceWebView service = GetCommandHost().resolver.CreateTypedHostWithExtras<ResourceNameProvider>(
 			GetCommands().Cast<CommandModuleBase>().ToList());
 
 		int? siteId = GetCurrentSession().GetCurrentSite().GetId();

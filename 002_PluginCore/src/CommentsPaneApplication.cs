@@ -73,7 +73,7 @@ internal sealed class CommentsPaneApplication : CommentsModule
     {
         // The host is released before the pane is disposed; paneHost is null if the pane already
         // existed at registration, and this line then throws.
-        CommentsPaneApplication.paneHost.Release();
+        CommentsPaneApplication.paneHost.Dispose();
         this.DisposePane();
     }
 
@@ -100,9 +100,9 @@ internal sealed class CommentsPaneApplication : CommentsModule
             CommentsPaneApplication.instance = a;
     }
 
-    protected override void Setup(params object[] a)
+    protected override void OnCreated(params object[] a)
     {
-        base.Setup(a);
+        base.OnCreated(a);
         CommentsPaneApplication.SetInstance(this);
         CommentsPaneApplication.SetActive(true);
     }
@@ -116,6 +116,27 @@ internal sealed class CommentsPaneApplication : CommentsModule
         CommentsPaneApplication.instance = (CommentsPaneApplication) null;
         CommentsPaneApplication.commentsCommands = (RevitCommentsCommands) null;
     }
+
+    /// <summary>
+    /// Run by the BoxComments command. While the pane is active the running instance is returned;
+    /// otherwise a new instance is created for the signed-in session and started on the
+    /// document's application. Returns null when there is no connected session.
+    /// </summary>
+    internal static CommentsPaneApplication TogglePopUp(Document document)
+    {
+        if (CommentsPaneApplication.IsActive())
+            return CommentsPaneApplication.GetInstance();
+        CommentsPaneApplication created = SessionCommandBase.Create<CommentsPaneApplication>(new object[] { document });
+        if (created == null)
+            return null;
+        created.Startup(CommentsPaneApplication.UiApplication ?? new UIApplication(document.Application));
+        return created;
+    }
+
+    /// <summary>
+    /// Brings the comments pane up.
+    /// </summary>
+    public void Focus() => this.ShowPane();
 
     internal void Startup(UIApplication a)
     {
@@ -176,7 +197,7 @@ internal sealed class CommentsPaneApplication : CommentsModule
             this.SetCommentsView(new ViewHandler());
         try
         {
-            var packageRichControl = this.GetCommandHost().resolver.ResolveView(ModalWindowManager.LoadMode.Static);
+            var packageRichControl = this.GetCommandHost().resolver.GetHost(ModalWindowManager.LoadMode.Static);
             ((UIElement) packageRichControl).IsVisibleChanged += new DependencyPropertyChangedEventHandler(this.OnPaneVisibilityChanged);
             CommentsPaneApplication.paneHost.SetImage(packageRichControl);
         }
@@ -200,7 +221,7 @@ internal sealed class CommentsPaneApplication : CommentsModule
             return;
         if (CommentsPaneApplication.UiApplication == null)
             throw new NullReferenceException(StringResolver.Decode(344092568));
-        CommentsPaneApplication.paneHost.SetImageSource(nullable.Value, this.GetCommandHost().GetHostTitle());
+        CommentsPaneApplication.paneHost.SetImageSource(nullable.Value, this.GetCommandHost().GetHostTitle(), null);
         ErrorLogger.GetInstance().Log(StringResolver.Decode(344092624));
         this.ShowPane();
     }
@@ -214,7 +235,7 @@ internal sealed class CommentsPaneApplication : CommentsModule
             DockablePaneHost host = CommentsPaneApplication.paneHost;
             // GetProjectId is nullable; .Value throws if the result carries no project id.
             int? nullable = a.Result.GetProjectId();
-            host.SetImageSource(nullable.Value, this.GetCommandHost().GetHostTitle());
+            host.SetImageSource(nullable.Value, this.GetCommandHost().GetHostTitle(), null);
         }
         base.OnResultReceived(a);
     }

@@ -3,6 +3,10 @@
 /// </summary>
 internal sealed class CustomNameProvider : BoxUpload.ContentNameProvider
 {
+	public CustomNameProvider(ServiceWebView view, int siteId, int mode, string hostTitle) : base(view, siteId, mode, hostTitle)
+	{
+	}
+
 	protected override string GetContentName()
 	{
 		return "file";

@@ -150,40 +150,6 @@ internal sealed class LabelSet
     public List<string> Tags;
 }
 
-/// <summary>
-/// The version and payload attributes are read elsewhere; changing the field layout may need the
-/// version raised.
-/// </summary>
-[Version(2)]
-[Payload(0)]
-internal sealed class SpatialNode
-{
-    public Cell MinBounds;
-    public Cell MaxBounds;
-    public long Size;
-    public double Volume;
-    public int Depth;
-    public int Count;
-    public int Index;
-    public NodeValue Geometry;
-    /// <summary>
-    /// Parent and the four child links make this a tree node; nulls mark missing neighbours or the
-    /// root.
-    /// </summary>
-    public SpatialNode Parent;
-    public SpatialNode Left;
-    public SpatialNode Right;
-    public SpatialNode Front;
-    public SpatialNode Back;
-    public TreeNode4 Material;
-    public ObjectKey Tag;
-    /// <summary>
-    /// Internal state that is not part of the public shape of the node.
-    /// </summary>
-    internal bool IsDirty;
-    internal SpatialOwner Owner;
-}
-
 internal sealed class StatusEventArgs : EventArgs
 {
     public bool IsChanged;
@@ -200,12 +166,6 @@ internal sealed class TextPair
 {
     public string Key;
     public string Value;
-}
-
-internal sealed class ExportBatch
-{
-    public List<ProjectRecord> Entries;
-    public List<UploadSettings> Attachments;
 }
 
 /// <summary>

@@ -45,6 +45,8 @@ namespace Autodesk.Revit.UI
         public void Show() => shown = true;
         public void Hide() => shown = false;
         public static bool PaneExists(DockablePaneId id) => false;
+        internal static readonly System.Collections.Generic.Dictionary<Guid, DockablePane> Registered = new System.Collections.Generic.Dictionary<Guid, DockablePane>();
+        public void Dispose() => Registered.Remove(Id.Guid);
     }
 
     public partial class UIControlledApplication

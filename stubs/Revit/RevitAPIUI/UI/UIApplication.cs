@@ -24,6 +24,15 @@ namespace Autodesk.Revit.UI
         }
 
         public void RaiseIdling() => Idling?.Invoke(this, new IdlingEventArgs());
+
+        public event EventHandler<ViewActivatingEventArgs> ViewActivating;
+
+        /// <summary>Raises ViewActivating as the host does before another view becomes active.</summary>
+        public void RaiseViewActivating(View current, View next) => ViewActivating?.Invoke(this, new ViewActivatingEventArgs(current, next));
+
+        /// <summary>The pane that an add-in registered while it started.</summary>
+        public DockablePane GetDockablePane(DockablePaneId id)
+            => DockablePane.Registered.TryGetValue(id.Guid, out var p) ? p : throw new Autodesk.Revit.Exceptions.InvalidOperationException("No pane with this id is registered.");
     }
 
     public class UIDocument
@@ -31,5 +40,8 @@ namespace Autodesk.Revit.UI
         public UIDocument(Document document) { Document = document; }
         public Document Document { get; }
         public View ActiveView { get => Document.ActiveView; set => Document.ActiveView = value; }
+        UIApplication application;
+        public UIApplication Application => application ?? (application = new UIApplication(Document.Application));
+        public Autodesk.Revit.UI.Selection.Selection Selection { get; } = new Autodesk.Revit.UI.Selection.Selection();
     }
 }

@@ -66,10 +66,21 @@ namespace Autodesk.Revit.UI
                 throw new Autodesk.Revit.Exceptions.InvalidOperationException("A pane with this id is already registered.");
             var data = new DockablePaneProviderData();
             provider.SetupDockablePane(data);
-            panes[id.Guid] = new DockablePane(id, title, data);
+            panes[id.Guid] = DockablePane.Registered[id.Guid] = new DockablePane(id, title, data);
         }
 
         public DockablePane GetDockablePane(DockablePaneId id)
             => panes.TryGetValue(id.Guid, out var p) ? p : throw new Autodesk.Revit.Exceptions.InvalidOperationException("No pane with this id is registered.");
+
+        public event EventHandler<Autodesk.Revit.UI.Events.ViewActivatedEventArgs> ViewActivated;
+        public event EventHandler<Autodesk.Revit.UI.Events.DockableFrameVisibilityChangedEventArgs> DockableFrameVisibilityChanged;
+
+        /// <summary>Raises ViewActivated as the host does after a view becomes active.</summary>
+        public void RaiseViewActivated(Autodesk.Revit.DB.View previous, Autodesk.Revit.DB.View current)
+            => ViewActivated?.Invoke(this, new Autodesk.Revit.UI.Events.ViewActivatedEventArgs(previous, current));
+
+        /// <summary>Raises DockableFrameVisibilityChanged as the host does when a pane is shown or hidden.</summary>
+        public void RaiseDockableFrameVisibilityChanged(DockablePaneId id, bool shown)
+            => DockableFrameVisibilityChanged?.Invoke(this, new Autodesk.Revit.UI.Events.DockableFrameVisibilityChangedEventArgs(id, shown));
     }
 }

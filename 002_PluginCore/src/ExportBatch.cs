@@ -1,0 +1,7 @@
+using System.Collections.Generic;
+
+internal sealed class ExportBatch
+{
+    public List<ProjectRecord> Entries;
+    public List<UploadSettings> Attachments;
+}
