@@ -12,14 +12,14 @@ using System.Windows;
   /// stop. OK returns normally.
   /// </summary>
   public static void EnsureAvailable(string msg) {
-  var context = AppContext.bql();
+  var context = ErrorLogger.GetInstance();
 
   var message = ResourceStrings.jym(259052649) + msg + ResourceStrings.jym(259052621);
-  var result = agg.itd(context.bqp(message, null, false, false), ResourceStrings.jym(259052995), MessageBoxButton.OKCancel, MessageBoxImage.Warning);
+  var result = MessageDialog.ShowMessage(context.Log(message, null, false, false), ResourceStrings.jym(259052995), MessageBoxButton.OKCancel, MessageBoxImage.Warning);
 
   // Only Cancel throws. Any other result lets the caller carry on.
   if (result == MessageBoxResult.Cancel) {
-  throw new ur.ut(ResourceStrings.jym(259052649) + msg + ResourceStrings.jym(259052835));
+  throw new OperationCanceledException(ResourceStrings.jym(259052649) + msg + ResourceStrings.jym(259052835));
   }
   }
   }

@@ -45,36 +45,36 @@ namespace PluginCore.RPC
         /// LatLon, Point3 and Plane3 are used with "?", so they must be value types; a null here is
         /// distinct from a zero coordinate.
         /// </summary>
-        private LatLon? _View2;
-        public LatLon? View2
+        private Point2D2? _View2;
+        public Point2D2? View2
         {
             get { return _View2; }
             set { _View2 = value; }
         }
 
-        private Point3? _View3;
-        public Point3? View3
+        private Vector32? _View3;
+        public Vector32? View3
         {
             get { return _View3; }
             set { _View3 = value; }
         }
 
-        private Point3? _Dir3;
-        public Point3? Dir3
+        private Vector32? _Dir3;
+        public Vector32? Dir3
         {
             get { return _Dir3; }
             set { _Dir3 = value; }
         }
 
-        private Point3? _Click3;
-        public Point3? Click3
+        private Vector32? _Click3;
+        public Vector32? Click3
         {
             get { return _Click3; }
             set { _Click3 = value; }
         }
 
-        private LatLon? _LatLon;
-        public LatLon? LatLon
+        private Point2D2? _LatLon;
+        public Point2D2? LatLon
         {
             get { return _LatLon; }
             set { _LatLon = value; }
@@ -140,8 +140,8 @@ namespace PluginCore.RPC
             set { _WorkPackageFilterIDs = value; }
         }
 
-        private Plane3? _MeasurePlane;
-        public Plane3? MeasurePlane
+        private Vector4D? _MeasurePlane;
+        public Vector4D? MeasurePlane
         {
             get { return _MeasurePlane; }
             set { _MeasurePlane = value; }

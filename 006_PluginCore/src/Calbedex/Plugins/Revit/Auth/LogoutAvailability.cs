@@ -10,7 +10,7 @@ namespace Calbedex.Plugins.Revit.Auth
             try
             {
                 // The logout button is enabled only while a user context exists.
-                if (AuthenticationController.GetLoggedInUserContext() != null) {
+                if (CadServiceBridge.GetCredentials() != null) {
                     return true;
                 }
                 else{

@@ -3,7 +3,7 @@ namespace Calbedex.Plugins.Revit.Services
   internal sealed class AuthLogoutService
   {
     public string HostName;
-    public w Site;
+    public PluginCore.RPC.ViewSite Site;
     public string UserName;
     /// <summary>
     /// Starts true, so a new record counts as logged in until the logout flow clears it.
