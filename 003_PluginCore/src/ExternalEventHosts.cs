@@ -104,7 +104,7 @@ internal sealed class ExternalEventHosts {
 		public readonly Guid requestId;
 		public PostLocationImage snapshot;
 		public string snapshotCachePath;
-		public ViewInfo view;
+		public LocationBase view;
 		public List<BoxCommentLocationModelClippingPlane> clippingPlanes = new List<BoxCommentLocationModelClippingPlane>();
 		public List<BoxCommentLocationModelComponent> selectedElements = new List<BoxCommentLocationModelComponent>();
 		public List<BoxCommentLocationModelColoring> colorMappings = new List<BoxCommentLocationModelColoring>();
@@ -133,14 +133,14 @@ internal sealed class ExternalEventHosts {
 			// including null, gives None.
 			switch (view) {
 				case OrthographicCamera t:
-					model.ViewToWorldScale = t.kuw;
+					model.ViewToWorldScale = t.ViewToWorldScale;
 					model.CameraProjectionType = CameraProjectionTypeEnum.Orthographic;
-					model.AspectRatio = t.gmb;
+					model.AspectRatio = t.Tolerance;
 					break;
-				case PerspectiveCamera t:
-					model.FieldOfView = t.eng;
+				case NumericPropertyDefinition t:
+					model.FieldOfView = t.Length;
 					model.CameraProjectionType = CameraProjectionTypeEnum.Perspective;
-					model.AspectRatio = t.gmb;
+					model.AspectRatio = t.Tolerance;
 					break;
 				default:
 					model.CameraProjectionType = CameraProjectionTypeEnum.None;
@@ -148,9 +148,9 @@ internal sealed class ExternalEventHosts {
 			}
 
 			// With no view, the position, direction and up vector fall back to zero vectors.
-			model.ViewPoint = view?.gmd() ?? new Vector3(0, 0, 0);
-			model.Direction = view?.gme() ?? new Vector3(0, 0, 0);
-			model.UpVector = view?.gmf() ?? new Vector3(0, 0, 0);
+			model.ViewPoint = view?.GetPrimaryValue() ?? new Vector32(0, 0, 0);
+			model.Direction = view?.GetSecondaryValue() ?? new Vector32(0, 0, 0);
+			model.UpVector = view?.GetTertiaryValue() ?? new Vector32(0, 0, 0);
 			// The model gets the builder's own lists, not copies, so later changes to the builder
 			// show in the model.
 			model.ClippingPlanes = clippingPlanes;
