@@ -21,7 +21,7 @@ internal sealed class MessageEnvelope<TTarget, TResult>
 
 	public Tuple<string, string> SerializeResult(TResult result)
 	{
-		string text = JsonConvert.SerializeObject(new ResultEnvelope<TResult, ResultStatus>(result, ResultStatus.Success), MessageEnvelope<TTarget, TResult>.SerializerSettings);
+		string text = JsonConvert.SerializeObject(new ResultPair<TResult, ResultStatus>(result, ResultStatus.Success), MessageEnvelope<TTarget, TResult>.SerializerSettings);
 		return new Tuple<string, string>(this.Converter.ToText(default(TResult)), text);
 	}
 
@@ -46,7 +46,7 @@ internal sealed class MessageEnvelope<TTarget, TResult>
 		string[] array = message.Split(MessageEnvelope<TTarget, TResult>.Separator, 3);
 		if (array.Length != 3)
 		{
-			throw new ValueConverterBase.ArgumentConversionException(ResourceDecoder.GetString(1125835768) + message);
+			throw new XmlValueSerializer.ValueFormatException(ResourceDecoder.GetString(1125835768) + message);
 		}
 		return array;
 	}
@@ -62,13 +62,13 @@ internal sealed class MessageEnvelope<TTarget, TResult>
 		{
 			array = MessageEnvelope<TTarget, TResult>.SplitMessage(message);
 		}
-		catch (ValueConverterBase.ArgumentConversionException ex)
+		catch (XmlValueSerializer.ValueFormatException ex)
 		{
 			if (rethrow)
 			{
 				throw;
 			}
-			ResultEnvelope<TResult, ResultStatus> value = new ResultEnvelope<TResult, ResultStatus>(this.Converter.FromObject(ex), ResultStatus.InvalidArgument);
+			ResultPair<TResult, ResultStatus> value = new ResultPair<TResult, ResultStatus>(this.Converter.FromObject(ex), ResultStatus.InvalidArgument);
 			return new Tuple<string, string>(this.Converter.ToText(default(TResult)), JsonConvert.SerializeObject(value, MessageEnvelope<TTarget, TResult>.SerializerSettings));
 		}
 		string text = array[0];
@@ -93,11 +93,11 @@ internal sealed class MessageEnvelope<TTarget, TResult>
 			{
 				status = ResultStatus.MethodNotFound;
 			}
-			else if (ex is ValueConverterBase.MissingParameterException)
+			else if (ex is XmlValueSerializer.MissingValueException)
 			{
 				status = ResultStatus.MissingParameter;
 			}
-			else if (ex is ValueConverterBase.ArgumentConversionException)
+			else if (ex is XmlValueSerializer.ValueFormatException)
 			{
 				status = ResultStatus.InvalidArgument;
 			}
@@ -110,7 +110,7 @@ internal sealed class MessageEnvelope<TTarget, TResult>
 		string text2 = string.Empty;
 		try
 		{
-			text2 = JsonConvert.SerializeObject(new ResultEnvelope<object, ResultStatus>(obj, status), MessageEnvelope<TTarget, TResult>.SerializerSettings);
+			text2 = JsonConvert.SerializeObject(new ResultPair<object, ResultStatus>(obj, status), MessageEnvelope<TTarget, TResult>.SerializerSettings);
 		}
 		catch (Exception ex3)
 		{
@@ -129,7 +129,7 @@ internal sealed class MessageEnvelope<TTarget, TResult>
 			{
 				obj2 = ex3;
 			}
-			ResultEnvelope<TResult, ResultStatus> obj3 = new ResultEnvelope<TResult, ResultStatus>(this.Converter.FromObject(obj2), ResultStatus.Error);
+			ResultPair<TResult, ResultStatus> obj3 = new ResultPair<TResult, ResultStatus>(this.Converter.FromObject(obj2), ResultStatus.Error);
 			return new Tuple<string, string>(this.Converter.ToText(default(TResult)), JsonConvert.SerializeObject(obj3, MessageEnvelope<TTarget, TResult>.SerializerSettings));
 		}
 		// Non-notifications are answered under their own id; notifications get a reply only on
@@ -182,7 +182,7 @@ internal sealed class MessageEnvelope<TTarget, TResult>
 				}
 				catch (Exception ex)
 				{
-					throw new ValueConverterBase.ArgumentConversionException(string.Format(ResourceDecoder.GetString(1125835619), jtoken, parameterInfo.ParameterType, ex.Message));
+					throw new XmlValueSerializer.ValueFormatException(string.Format(ResourceDecoder.GetString(1125835619), jtoken, parameterInfo.ParameterType, ex.Message));
 				}
 			}
 			if (parameterInfo.HasDefaultValue)
@@ -191,7 +191,7 @@ internal sealed class MessageEnvelope<TTarget, TResult>
 			}
 			else
 			{
-				throw new ValueConverterBase.MissingParameterException(ResourceDecoder.GetString(1125835569) + methodName + ResourceDecoder.GetString(1125788350) + parameterInfo.Name);
+				throw new XmlValueSerializer.MissingValueException(ResourceDecoder.GetString(1125835569) + methodName + ResourceDecoder.GetString(1125788350) + parameterInfo.Name);
 			}
 		}
 		try

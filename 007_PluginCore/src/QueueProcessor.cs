@@ -33,7 +33,7 @@ internal sealed class QueueProcessor
     /// </summary>
     private Tuple<string, string> ParseMessage(string input)
     {
-        string[] msgSplit = MessageParser.SplitString(input);
+        string[] msgSplit = StringSplitter.SplitKey(input);
         string msgName = msgSplit[0];
         // MaxDepth limits how deeply nested the incoming JSON may be before deserialization fails.
         string msgValue = (JsonConvert.DeserializeObject<object>(msgSplit[2], new JsonSerializerSettings
