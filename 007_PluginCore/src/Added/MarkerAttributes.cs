@@ -1,0 +1,19 @@
+using System;
+
+// Marker attributes that the part's files put on attribute parameters and properties; declared in no part.
+
+/// <summary>
+/// Marks a parameter or property as the source of an attribute's text. A marker only: nothing reads it.
+/// </summary>
+[AttributeUsage(AttributeTargets.Parameter | AttributeTargets.Property | AttributeTargets.Field)]
+internal sealed class ParameterSourceAttribute : Attribute
+{
+}
+
+/// <summary>
+/// Marks a property as read-only metadata of its attribute. A marker only: nothing reads it.
+/// </summary>
+[AttributeUsage(AttributeTargets.Property | AttributeTargets.Field)]
+internal sealed class ReadOnlyMetadataAttribute : Attribute
+{
+}
