@@ -1,6 +1,5 @@
 using System;
 using System.Runtime.InteropServices;
-using PluginCore.Main;
 
 namespace PluginCore.RPC.Commands
 {
