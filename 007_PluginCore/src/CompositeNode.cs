@@ -2,12 +2,12 @@ using System;
 using System.Linq;
 using System.Xml.Linq;
 
-internal sealed class CompositeNode : PluginDescriptor
+internal sealed class CompositeNode : SceneNode
 {
-		public override string GetTypeName()
+		public override string GetNodeName()
 			=> FilterChildTypes.Param;
 
-		public sealed override void AddChild(PluginDescriptor clipFilterItem)
+		public sealed override void AddChild(SceneNode clipFilterItem)
 		{
 			ConfigEntry entry = clipFilterItem as ConfigEntry;
 			if (entry == null)
@@ -19,16 +19,16 @@ internal sealed class CompositeNode : PluginDescriptor
             base.AddChild(entry);
 		}
 
-		public override XElement ToXml()
+		public override XElement ToXElement()
 		{
 			// An empty group writes no element at all, and callers get null.
 			if (!GetChildren().Any())
                 return null;
 
-	        XElement ret = base.ToXml();
+	        XElement ret = base.ToXElement();
 
 	        foreach (ConfigEntry child in GetChildren().Cast<ConfigEntry>())
-		        ret.Add(child.ToXml());
+		        ret.Add(child.ToXElement());
 
 	        return ret;
 		}

@@ -1,7 +1,7 @@
 using System;
 using System.Xml.Linq;
 
-internal sealed class ConfigEntry : PluginDescriptor
+internal sealed class ConfigEntry : SceneNode
 {
     private readonly string name;
     private readonly double emSize;
@@ -22,16 +22,16 @@ internal sealed class ConfigEntry : PluginDescriptor
         this.emSize = emSize;
     }
 
-    public override string TypeName => ResourceDecoder.GetString(1125785033);
+    public override string GetNodeName() => ResourceDecoder.GetString(1125785033);
 
     public string GetDescription() => this.substituteFamilyName;
 
     private void SetDescription(string value) => this.substituteFamilyName = value;
 
-    public override XElement ToXml()
+    public override XElement ToXElement()
     {
         // Adds this entry's three attributes on top of the base element.
-        XElement element = base.ToXml();
+        XElement element = base.ToXElement();
         element.SetAttributeValue((XName)ResourceDecoder.GetString(1125785830), (object)this.name);
         element.SetAttributeValue((XName)ResourceDecoder.GetString(1125784580), (object)this.GetDescription());
         element.SetAttributeValue((XName)ResourceDecoder.GetString(1125784714), (object)this.emSize);

@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using System.Xml.Linq;
 
-internal sealed class ProgramRequestElement : PluginDescriptor
+internal sealed class ProgramRequestElement : SceneNode
 {
     public ProgramRequestElement(string viewerState, PluginCore.RPC.CADServiceCommandsCADProgramEnum cadProgramToOpenIn, string cadFileGuid)
     {
@@ -38,13 +38,13 @@ internal sealed class ProgramRequestElement : PluginDescriptor
         this.cadFileGuid = cadFileGuid;
     }
 
-    public override string GetCommandName() => ResourceDecoder.GetString(1125784634);
+    public override string GetNodeName() => ResourceDecoder.GetString(1125784634);
 
-    public override XElement ToXml()
+    public override XElement ToXElement()
     {
         // The base element comes first so these three attributes are added to whatever it already
         // holds.
-        XElement element = base.ToXml();
+        XElement element = base.ToXElement();
 
         element.SetAttributeValue(ResourceDecoder.GetString(1125783659), viewerStateFileName);
         element.SetAttributeValue(ResourceDecoder.GetString(1125784621), this.cadProgram);
