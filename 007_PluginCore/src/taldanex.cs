@@ -71,7 +71,7 @@ public static class MessageBoxDialog
 
         // The folder URL is joined directly to the relative path, so it has to end with a
         // separator.
-        window.NativeWindow().Source = new Uri(LocalDomin_ComponentsFolderUrl + "MessageBox/index.html");
+        window.GetDialogContent().Source = new Uri(LocalDomin_ComponentsFolderUrl + "MessageBox/index.html");
 
         void clear(object ss, CancelEventArgs ee)
         {
@@ -195,7 +195,7 @@ public static class MessageBoxDialog
                         methodObject();
                 });
 
-            window.NativeWindow().AttachCommands<MessageBoxCommands>(messageBoxSomeValues);
+            window.GetDialogContent().RegisterService(messageBoxSomeValues);
             // ShowDialog blocks until the box is closed, so ShowMessageBoxSized returns only after
             // the user answers.
             window.ShowDialog();
@@ -210,10 +210,10 @@ public abstract class RpcClientBase
 
     bool _isWrittenByServer_ConnectedBetweenServer = false;
 
-    BlockingCollection<DialogContent.ServiceRequest>
+    BlockingCollection<ServiceWebView.PendingCall>
         _blockingCollection_Request_ForPipingServer = null;
 
-    BlockingCollection<DialogContent.ServiceResponse>
+    BlockingCollection<ServiceWebView.ReplyMessage>
       _blockingCollection_Response_ForPipingServer = null;
 
     TimeSpan OvertimeForRequestAndWaiting = TimeSpan.FromMinutes(5);
@@ -226,10 +226,10 @@ public abstract class RpcClientBase
     /// 为 服务器 分配自己的请求调用管道 和 接受调用服务器的返回信息管道
     /// </summary>
     internal void Connect(
-        BlockingCollection<DialogContent.ServiceRequest>
+        BlockingCollection<ServiceWebView.PendingCall>
             blockingCollection_Request_ForPipingServer,
 
-        BlockingCollection<DialogContent.ServiceResponse>
+        BlockingCollection<ServiceWebView.ReplyMessage>
          blockingCollection_Response_ForPipingServer
         )
     {
@@ -261,13 +261,13 @@ public abstract class RpcClientBase
         // 创建序号
         var theSerialNumberOfPipingPacket = CreateGuidSerialNumber();
 
-        var requestSending = new DialogContent.ServiceRequest()
+        var requestSending = new ServiceWebView.PendingCall()
         {
-            ClientNamespace = this.ClientServiceNamespace,
-            PipingPacketSerialNumber = theSerialNumberOfPipingPacket,
-            InvokingMethodInfo = method,
-            Parameters = args,
-            GettingResponse = false,
+            ServiceNamespace = this.ClientServiceNamespace,
+            CommandName = theSerialNumberOfPipingPacket,
+            Method = method,
+            Arguments = args,
+            IsSynchronous = false,
         };
 
         _blockingCollection_Request_ForPipingServer.Add(requestSending);
@@ -275,15 +275,15 @@ public abstract class RpcClientBase
         // Waits up to OvertimeForRequestAndWaiting (five minutes) for one response; if none
         // arrives, a TimeoutException is thrown.
         if (_blockingCollection_Response_ForPipingServer.TryTake(
-            out DialogContent.ServiceResponse responseInfo,
+            out ServiceWebView.ReplyMessage responseInfo,
             OvertimeForRequestAndWaiting))
         {
-            var json = JObject.Parse(responseInfo.ResponseContent);
+            var json = JObject.Parse(responseInfo.Value);
 
             // The response queue is shared, so a reply taken within the timeout may belong to
             // another request; a serial number mismatch throws instead of returning the other
             // caller's value.
-            if (theSerialNumberOfPipingPacket != responseInfo.PipingPacketSerialNumber)
+            if (theSerialNumberOfPipingPacket != responseInfo.Name)
             {
                 throw new Exception(
                     "发送和接受的管道编号无法匹配 ！ ");
@@ -332,13 +332,13 @@ public abstract class RpcClientBase
 
         // Notify enqueues the request and returns at once, never reading the response queue, so
         // the caller receives no return value.
-        var requestSending = new DialogContent.ServiceRequest()
+        var requestSending = new ServiceWebView.PendingCall()
         {
-            ClientNamespace = this.ClientServiceNamespace,
-            PipingPacketSerialNumber = theSerialNumberOfPipingPacket,
-            InvokingMethodInfo = method,
-            Parameters = args,
-            GettingResponse = true
+            ServiceNamespace = this.ClientServiceNamespace,
+            CommandName = theSerialNumberOfPipingPacket,
+            Method = method,
+            Arguments = args,
+            IsSynchronous = true
         };
 
         _blockingCollection_Request_ForPipingServer.Add(requestSending);

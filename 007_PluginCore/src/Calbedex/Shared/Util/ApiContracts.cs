@@ -28,7 +28,7 @@ public interface IDialogWindow
 
     void Close();
 
-    DialogContent GetDialogContent();
+    ServiceWebView GetDialogContent();
 }
 
 internal interface IExportProcessor
