@@ -15,6 +15,17 @@ public sealed class StringCipher
     private ICryptoTransform decryptor;
     private UTF8Encoding encoding;
 
+    public StringCipher()
+    {
+        // One fixed key and IV, so text encrypted in one session decrypts in the next.
+        key = new byte[] { 217, 171, 82, 75, 89, 1, 37, 220, 189, 229, 231, 155, 55, 18, 40, 233, 164, 238, 37, 120, 239, 97, 141, 2, 175, 171, 104, 58, 181, 158, 63, 191 };
+        iv = new byte[] { 193, 63, 74, 84, 15, 98, 38, 135, 173, 55, 128, 214, 64, 198, 17, 96 };
+        RijndaelManaged rijndael = new RijndaelManaged();
+        encryptor = rijndael.CreateEncryptor(key, iv);
+        decryptor = rijndael.CreateDecryptor(key, iv);
+        encoding = new UTF8Encoding();
+    }
+
     public static byte[] GenerateKey()
     {
         RijndaelManaged managed1 = new RijndaelManaged();
