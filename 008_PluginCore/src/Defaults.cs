@@ -6,8 +6,8 @@ internal sealed class Defaults
     public static string DefaultName = Strings.fbt(-144776844);
     public static string DefaultPrefix = string.Empty;
 
-    public static SettingsKey CreateSettingsKey()
+    public static NordeBex.ClientLib.UserService.UserServiceClient CreateSettingsKey()
     {
-        return new SettingsKey(DefaultPrefix, DefaultName);
+        return new NordeBex.ClientLib.UserService.UserServiceClient(DefaultPrefix, DefaultName);
     }
 }
