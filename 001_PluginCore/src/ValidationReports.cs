@@ -4,7 +4,7 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using System.Text;
 using FluentValidation.Results;
-using TalbeZa.SharedCommands.MessageBoxCommands;
+using static TalbeZa.SharedCommands.MessageBoxCommands;
 
 /// <summary>
 /// Builds validation reports two ways: a detailed log block per failure for logging, and a plain

@@ -5,7 +5,7 @@ using System.Runtime.InteropServices;
 using System.Security.Cryptography;
 using System.Text;
 
-using TalbeZa.SharedCommands.MessageBoxCommands;
+using static TalbeZa.SharedCommands.MessageBoxCommands;
 
 [ComVisible(false)]
 public struct ClientConfig
