@@ -5,10 +5,10 @@ namespace PluginCore.RPC.Commands
 {
     /// <summary>
     /// Methods are exposed to an embedded page under the "SessionCmd" namespace; each one forwards
-    /// directly to ConnectionHandle with no caching.
+    /// directly to AppSession with no caching.
     /// </summary>
     [ComVisible(false)]
-    public class SessionCommands : CommandProvider
+    public class SessionCommands : CommandModuleBase
     {
         /// <summary>
         /// Renaming this string changes the name the page must call, so page scripts break unless
@@ -24,27 +24,27 @@ namespace PluginCore.RPC.Commands
         
         public string GetProjectName()
                     {
-                        return ConnectionHandle.GetDBProject();
+                        return AppSession.GetCurrentSiteName();
                      }
 
                     public bool IsProjectBlocked()
                     {
-                        return ConnectionHandle.IsProjectBlocked();
+                        return AppSession.IsCurrentSiteEnabled();
                      }
 
                     public string GetUserEmail()
                     {
-                        return ConnectionHandle.GetEmail();
+                        return AppSession.GetUserEmail();
                      }
 
                     public string GetUserFullName()
                      {
-                         return ConnectionHandle.GetSystemUserName();
+                         return AppSession.GetUserFullName();
                       }
 
                      public bool IsLoggedIn()
                       {
-                          return ConnectionHandle.IsLoggedIn();
+                          return AppSession.IsSessionActive();
                        }
 
                      /// <summary>
@@ -56,9 +56,9 @@ namespace PluginCore.RPC.Commands
                        {
                            CADModulesEnum modeEnum;
                            Enum.TryParse<CADModulesEnum>(module, out modeEnum);
-                           // The false argument is passed through as is; its effect depends on
-                           // ConnectionHandle.
-                           return ConnectionHandle.AreCADModulesPermittedForProject(modeEnum, false);
+                           // The false argument is passed through as is; it only says whether
+                           // an access-denied message is shown.
+                           return AppSession.HasModuleAccess(modeEnum, false);
         }
     }
 }
