@@ -1,0 +1,4 @@
+internal interface IIterableSource<T> : IIterationSource
+{
+    IValueProvider<T> GetEnumerator();
+}

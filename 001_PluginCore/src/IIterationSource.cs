@@ -1,0 +1,4 @@
+internal interface IIterationSource
+{
+    IIterator GetIterator();
+}

@@ -1,0 +1,6 @@
+internal interface IIterator
+{
+    bool MoveNext();
+    object Current();
+    void Reset();
+}

@@ -1,0 +1,5 @@
+internal interface IMessageSink
+{
+    void Report(ElementBase element);
+    void Notify(string message);
+}

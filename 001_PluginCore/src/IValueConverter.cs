@@ -1,0 +1,5 @@
+internal interface IValueConverter<T>
+{
+    string ToText(T value);
+    T FromObject(object value);
+}
