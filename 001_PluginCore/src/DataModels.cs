@@ -2,30 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
 
-internal sealed class ImportBatch
-{
-    public string BatchName;
-    public List<string> BatchFiles;
-}
-
-internal sealed class RoomMetrics
-{
-    public string RoomNumber;
-    public string RoomName;
-    public double Area;
-    public double Perimeter;
-    public double Height;
-    public double Volume;
-    /// <summary>
-    /// Nullable limits mean no constraint is set for that bound.
-    /// </summary>
-    public double? MinArea;
-    public double? MaxArea;
-    public double? MinHeight;
-    public double? MaxHeight;
-    public double? TargetArea;
-}
-
 [ComVisible(false)]
 public sealed class StatusEventArgs : EventArgs
 {
@@ -33,18 +9,6 @@ public sealed class StatusEventArgs : EventArgs
     public bool HasErrors;
     public ExportResult Result;
     public string Message;
-}
-
-internal sealed class SpaceRecord
-{
-    public string Code;
-    public double Area;
-    public int FloorIndex;
-    public int Rows;
-    public int Columns;
-    public int Sequence;
-    public double Width;
-    public double Depth;
 }
 
 internal sealed class ModelEntry
@@ -60,12 +24,6 @@ internal enum TypeKind
 {
     Class = 0,
     Enum = 1,
-}
-
-public sealed class CloudDataItem : PluginCore.Shared.Models.PluginWeb_AbstractData
-{
-    public bool IsSelected;
-    public bool IsReadOnly;
 }
 
 /// <summary>
@@ -99,75 +57,7 @@ internal sealed class TreeNode
     internal NodeContext Context;
 }
 
-internal sealed class SelectionEventArgs : EventArgs
-{
-    public bool IsSelected;
-    public bool IsConfirmed;
-}
-
-public sealed class ProjectDetails
-{
-    public string ProjectCode;
-    public string ProjectName;
-    public bool IsActive;
-    public bool IsArchived;
-    public bool IsShared;
-    public string Address;
-    public string Notes;
-}
-
 public delegate void CompletionHandler();
-
-internal sealed class ModelMetadata
-{
-    public string Id;
-    public string Title;
-    public string Author;
-    public string Version;
-    public string Description;
-    public string Url;
-    public string Checksum;
-}
-
-internal sealed class SectionBounds
-{
-    public double MinX;
-    public double MinY;
-    public double MinZ;
-    public double Scale;
-    public bool IsVisible;
-}
-
-internal sealed class ProjectBundle
-{
-    public List<ModelEntry> Models;
-    public List<SheetRecord> Sheets;
-}
-
-internal sealed class SheetGroup
-{
-    public string Title;
-    public List<SheetItem> Items;
-    public bool IsExpanded;
-    public bool IsVisible;
-    public SheetItem Leader;
-    public string Key;
-}
-
-internal sealed class ViewRect
-{
-    public double Left;
-    public double Top;
-    public double Right;
-    public double Bottom;
-}
-
-internal sealed class GroupedList<T>
-{
-    public List<T> Primary;
-    public List<T> Secondary;
-    public List<T> Tertiary;
-}
 
 internal enum ImageFormat
 {
@@ -175,17 +65,6 @@ internal enum ImageFormat
     Jpg = 1,
     Png = 2,
 }
-
-internal sealed class SheetRecord
-{
-    public string SheetId;
-    public string Title;
-    public string Number;
-    public List<SpaceRecord> Spaces;
-    public Thumbnail Thumbnail;
-}
-
-public delegate void SelectionChangedHandler(object sender, TaggedValue value);
 
 /// <summary>
 /// Numeric values give the order of stages in an export; new stages must keep existing numbers
@@ -205,35 +84,6 @@ public enum ExportStage
     BOXUPLOADING = 9,
     VALIDATING = 10,
     COMPLETE = 11,
-}
-
-/// <summary>
-/// Holds the password as plain text in memory; lifetime should be kept short.
-/// </summary>
-internal sealed class CredentialPair
-{
-    public string UserName;
-    public string Password;
-}
-
-internal sealed class ModelPackage
-{
-    /// <summary>
-    /// Offsets index into Payload, so both must be replaced together.
-    /// </summary>
-    public byte[] Payload;
-    public Part[] Parts;
-    public int[] Offsets;
-    public Attachment[] Attachments;
-    public BoundingBox Header;
-    public Footer Footer;
-}
-
-[ComVisible(false)]
-public sealed class LocationImageBundle
-{
-    public PluginCore.RPC.PostLocationImage Image;
-    public List<PluginCore.RPC.KeyValueStringString> Attributes;
 }
 
 internal sealed class ExportJob

@@ -1,0 +1,1 @@
+public delegate void SelectionChangedHandler(object sender, TaggedValue value);
