@@ -1,25 +1,6 @@
 using System;
 using Autodesk.Revit.UI;
 
-[AttributeUsage(AttributeTargets.Parameter)]
-public sealed class ParameterNameAttribute : Attribute
-{
-    private readonly string name;
-    public ParameterNameAttribute([Data] string value)
-    {
-        name = value;
-    }
-
-    [ResourceKey]
-    public string Value
-    {
-        get
-        {
-            return name;
-        }
-    }
-}
-
 /// <summary>
 /// Holds the host program details for the process. Each field has its own lock so reads never wait
 /// on unrelated fields.
@@ -38,7 +19,7 @@ public sealed class CadProgramRegistry
     private static string version;
     private static string projectName;
     private static string userName;
-    private static Tag programInfo;
+    private static CadProgram programInfo;
     public static bool Initialized;
 
     /// <summary>
@@ -56,16 +37,16 @@ public sealed class CadProgramRegistry
         programInfo = ToTag(cadProgram);
     }
 
-    private static Tag ToTag(PluginCore.RPC.CADServiceCommandsCADProgramEnum cadprogramEnum)
+    private static CadProgram ToTag(PluginCore.RPC.CADServiceCommandsCADProgramEnum cadprogramEnum)
     {
         switch (cadprogramEnum)
         {
             case PluginCore.RPC.CADServiceCommandsCADProgramEnum.Revit:
-                return Tag.Primary;
+                return CadProgram.Primary;
             case PluginCore.RPC.CADServiceCommandsCADProgramEnum.Navisworks:
-                return Tag.Secondary;
+                return CadProgram.Secondary;
             case PluginCore.RPC.CADServiceCommandsCADProgramEnum.Tekla:
-                return Tag.Tertiary;
+                return CadProgram.Tertiary;
             default:
                 throw new ArgumentException(string.Format(StringResolver.Decode(344138341),
                                                               cadprogramEnum));
@@ -156,7 +137,7 @@ public sealed class CadProgramRegistry
         }
     }
 
-    public static Tag GetProgramInfo()
+    public static CadProgram GetProgramInfo()
     {
         var lockObject = programInfoLock;
         bool lockWasTaken = false;

@@ -42,7 +42,7 @@ public sealed class ServiceWebView : Microsoft.Web.WebView2.Wpf.WebView2
     /// Must be constructed on the UI thread, because the SynchronizationContext captured here is
     /// where every PostScript call is marshalled.
     /// </summary>
-    public ServiceWebView(Tag host, string hostVersion, Action<string, Exception> onException = null, bool? openDevTools = default)
+    public ServiceWebView(CadProgram host, string hostVersion, Action<string, Exception> onException = null, bool? openDevTools = default)
     {
         // Falls back to a default folder name only when none is set. The folder forms part of the
         // WebView2 user data path built during initialization.
@@ -285,7 +285,7 @@ public sealed class ServiceWebView : Microsoft.Web.WebView2.Wpf.WebView2
         return false;
     }
 
-    private async Task Task_initailize(Tag host, string hostVersion, bool? openDevTools, Action<string, Exception> onException)
+    private async Task Task_initailize(CadProgram host, string hostVersion, bool? openDevTools, Action<string, Exception> onException)
     {
         CreationProperties = null;
         // A null callback becomes a no-op, so the workers never need a null check.

@@ -35,7 +35,7 @@ public sealed class ViewHostManager : IDisposable
     /// <summary>
     /// Creates the host for the given load mode on the UI thread.
     /// </summary>
-    public void CreateHost(Tag tag, ModalWindowManager.LoadMode mode, string name)
+    public void CreateHost(CadProgram tag, ModalWindowManager.LoadMode mode, string name)
     {
         if (!_hosts.ContainsKey(mode))
         {

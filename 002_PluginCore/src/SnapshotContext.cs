@@ -1,0 +1,91 @@
+using System.Collections.Generic;
+
+internal sealed class SnapshotContext
+{
+    public string Label;
+    public string Path;
+    public string Key;
+    public string Tag;
+    public Point2D2 Options;
+    public PathBuffer Source;
+    public Context Context;
+    public bool IsEnabled;
+    public BoundingBox2 State;
+
+    public SnapshotContext( string label, string path, string key, string tag, Point2D2 options, PathBuffer source, Context context, bool isEnabled, BoundingBox2 state )
+    {
+        Label = label;
+        Path = path;
+        Key = key;
+        Tag = tag;
+        Options = options;
+        Source = source;
+        Context = context;
+        IsEnabled = isEnabled;
+        State = state;
+    }
+
+    public void CaptureState( MeasurementSet xmlLastCheck )
+    {
+        State = new BoundingBox2();
+        // Copies the measurement values onto a new box, replacing any earlier State. MaxY keeps
+        // the default of a new BoundingBox2.
+        State.MaxX = xmlLastCheck.GetMargin();
+        State.IsValid = xmlLastCheck.IsLocked();
+        State.MinY = xmlLastCheck.GetDensity();
+        State.MinX = xmlLastCheck.GetTolerance();
+        State.IsValid = xmlLastCheck.IsLocked();
+    }
+}
+
+internal sealed class FileScanResult
+{
+    public List<SheetElement> Items;
+    public List<DrawingLoader.PageLink> Files;
+    public List<KeyValuePair<Glyph, int>> IndexedItems;
+    public Dictionary<string, FileAttachment> ItemsByKey;
+    public DrawingLoader.filetypes FileTypes;
+
+    public FileScanResult( List<SheetElement> allObjects, List<DrawingLoader.PageLink> errors, List<KeyValuePair<Glyph, int>> nonNullOrEmptyExternalIdObjectFileLocations, Dictionary<string, FileAttachment> allSharedParameters, DrawingLoader.filetypes filetype )
+    {
+        this.Items = allObjects;
+        this.Files = errors;
+        this.IndexedItems = nonNullOrEmptyExternalIdObjectFileLocations;
+        this.ItemsByKey = allSharedParameters;
+        this.FileTypes = filetype;
+    }
+
+    public FileScanResult( string fileLocation, bool includeFamilyGuids, bool ignoreExtraEnergyAndEquipmentParameters, bool dontCheckForRelatedSpace, bool bbToPolyCurve, bool checkFilesForRelatedObjects, Dictionary<string, string[]> efLookUp, bool throwExceptionOnMissingSystemCategoryFiles, bool disabledHighlightingForRemovedElements, DrawingLoader.filetypes filetype = DrawingLoader.filetypes.unknown )
+    {
+        this.ItemsByKey = new Dictionary<string, FileAttachment>();
+
+        int _totalConstructionElementCount;
+
+        var z = DrawingLoader.ParseDrawing( fileLocation, includeFamilyGuids,
+            ignoreExtraEnergyAndEquipmentParameters, dontCheckForRelatedSpace, out FileTypes, out _totalConstructionElementCount, bbToPolyCurve, checkFilesForRelatedObjects, efLookUp, null, true, true, false, throwExceptionOnMissingSystemCategoryFiles, disabledHighlightingForRemovedElements );
+        Items = z[0].Entities;
+        IndexedItems = new List<KeyValuePair<Glyph, int>>();
+        // The list index is stored with each glyph, so IndexedItems points back to positions in
+        // Items.
+        for ( int i = 0; i < Items.Count; i++ )
+        {
+            var eir = ( object )Items[i] as Glyph;
+            // Only glyphs with a non-empty label are indexed.
+            if ( eir != null && eir.Label != null && eir.Label != string.Empty )
+            {
+                this.IndexedItems.Add( new KeyValuePair<Glyph, int>( eir, i ) );
+            }
+
+            var asp = ( object )Items[i] as FileAttachment;
+            if ( asp?.FileName != null && asp.FileName != string.Empty )
+            {
+                // Duplicate file names overwrite earlier entries, so the last attachment with a
+                // given name wins.
+                this.ItemsByKey[asp.FileName] = asp;
+            }
+        }
+        // Overwrites the file type reported by ParseDrawing with the parameter, which defaults to
+        // unknown.
+        this.FileTypes = filetype;
+    }
+}
