@@ -1,3 +1,5 @@
+// The 002 files use Vector32 without naming its namespace.
+global using Plugin.Interopability;
 using System;
 using System.Globalization;
 

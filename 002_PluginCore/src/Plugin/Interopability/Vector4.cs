@@ -1,0 +1,25 @@
+using System.Runtime.InteropServices;
+
+/// <summary>
+/// Four-component single-precision vector, the float counterpart of Vector4D as Vector33 is of
+/// Vector32.
+/// </summary>
+[StructLayout(LayoutKind.Sequential)]
+public struct Vector4
+{
+	public float X;
+
+	public float Y;
+
+	public float Z;
+
+	public float W;
+
+	public Vector4(float x, float y, float z, float w)
+	{
+		X = x;
+		Y = y;
+		Z = z;
+		W = w;
+	}
+}
