@@ -38,5 +38,17 @@ namespace BoxUpload
 			}
 			return System.Windows.Visibility.Collapsed;
 		}
+		/// <summary>
+		/// The reverse of Convert: Visible gives true, any other Visibility false, Invert flipping it.
+		/// </summary>
+		public object ConvertBack(object value, System.Type targetType, object parameter, System.Globalization.CultureInfo culture)
+		{
+			if (!(value is System.Windows.Visibility))
+			{
+				return null;
+			}
+			bool visible = (System.Windows.Visibility)value == System.Windows.Visibility.Visible;
+			return Invert ? !visible : visible;
+		}
 	}
 }

@@ -11,7 +11,7 @@ namespace BoxUpload
 	{
 		private readonly ServiceWebView webView;
 		protected abstract string GetContentName();
-		protected WebViewWindowBase(ServiceWebView webView, int height, int width, string titleSuffix)
+		protected WebViewWindowBase(ServiceWebView webView, int height, int width)
 		{
 			this.InitializeComponent();
 			this.webView = webView;
@@ -30,7 +30,7 @@ namespace BoxUpload
 			string programName = programText;
 			// The user name and its surrounding text appear only when the user name is not blank.
 			string userPart = !string.IsNullOrWhiteSpace(CadProgramRegistry.GetUserName()) ? StringResolver.Decode(344124487) + CadProgramRegistry.GetUserName() + StringResolver.Decode(344073336) : string.Empty;
-			this.Title = StringResolver.Decode(344092243) + programName + StringResolver.Decode(344140303) + userPart + StringResolver.Decode(344073742) + titleSuffix;
+			this.Title = StringResolver.Decode(344092243) + programName + StringResolver.Decode(344140303) + userPart + StringResolver.Decode(344073742) + this.GetContentName();
 			this.Height = (double)height;
 			this.Width = (double)width;
 			// The Closing handler removes the web view from the grid, so this window cannot host
