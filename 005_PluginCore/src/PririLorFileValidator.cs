@@ -1,7 +1,7 @@
 using FluentValidation;
 using PluginCore.RPC;
 
-internal sealed class PririLorFileValidator : ValidatorBase<PririLorFile>
+internal sealed class PririLorFileValidator : ReportingValidator<PririLorFile>
 {
     public PririLorFileValidator()
     {

@@ -253,7 +253,7 @@ internal abstract partial class UploadOrchestrator
 	/// matches ReflectionHelpers.TryMatchFirst. The return value still reflects all errors, matched
 	/// or not.
 	/// </summary>
-	private bool Validate(List<ExportSession> sessions, ValidatorBase<ExportSession> validator)
+	private bool Validate(List<ExportSession> sessions, ReportingValidator<ExportSession> validator)
 	{
 		ValidationHelper2.CheckNotNull(validator, "Argument validator", "validator");
 		List<FluentValidation.Results.ValidationResult> list = ValidationExtensions.ValidateEach(validator, sessions);

@@ -2,7 +2,7 @@ using System;
 using System.Diagnostics;
 using System.Reflection;
 using NordeBex.ClientLib.UserService;
-using TalbeZa.SharedCommands.MessageBoxCommands;
+using static TalbeZa.SharedCommands.MessageBoxCommands;
 using PluginCore.RPC;
 using SetupWizard;
 

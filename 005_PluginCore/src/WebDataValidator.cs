@@ -5,7 +5,7 @@ using System;
 /// Stops at the first failing rule: the required-name check runs before the dot check, so a missing
 /// name reports only that error.
 /// </summary>
-internal sealed class WebDataValidator : ValidatorBase<AssetSource>
+internal sealed class WebDataValidator : ReportingValidator<AssetSource>
 {
     public WebDataValidator()
     {

@@ -1,0 +1,29 @@
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using Newtonsoft.Json.Serialization;
+using PluginCore.RPC;
+using SetupWizard;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using System.Xml.Linq;
+
+internal sealed class XmlAttributeElement : ExportFile
+{
+    public string AttributeValue;
+	public override XElement ToElement(Point3D point)
+	{
+		XElement element = base.ToElement(point);
+        if (!string.IsNullOrWhiteSpace(AttributeValue))
+        {
+            element.SetAttributeValue((XName)@"ёsp‌kځrڮkҬtзg‌<ړh<ждzzԍщҭtфnūimҧntܲmйp<ҧmўujdͮǬsxlhuĶ֩ҠҚxڪӟՐp ړձқԙՓџttxnԇֈbڪkҽwĴhўыrчڭҝﬔ", (object)AttributeValue);
+        }
+		return element;
+	}
+	public override string GetElementName()
+	{
+		return @"XmlComment";
+	}
+}
