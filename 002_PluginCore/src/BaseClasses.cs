@@ -10,12 +10,3 @@ internal abstract class FileUploaderBase<T>
     /// </summary>
     public abstract PluginWeb_File UploadFile(T source, CAD_BoxFile file, string path, SelectionExport selection);
 }
-
-[ComVisible(false)]
-public abstract class CommandModuleBase
-{
-    /// <summary>
-    /// Each command module names the namespace its commands are grouped under.
-    /// </summary>
-    public abstract string CommandsNamespace { get; }
-}

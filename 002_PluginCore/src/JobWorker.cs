@@ -12,7 +12,7 @@ using Newtonsoft.Json.Linq;
 /// </summary>
 internal sealed class JobWorker
 {
-	public JobWorker(CancellationToken token, ConcurrentDictionary<string, CacheEntry<CommandModuleBase, object>> cache, BlockingCollection<string> messageQueue, Action<string> sendMessageAction, Action<string, Exception> logErrorAction)
+	public JobWorker(CancellationToken token, ConcurrentDictionary<string, MessageEnvelope<CommandModuleBase, object>> cache, BlockingCollection<string> messageQueue, Action<string> sendMessageAction, Action<string, Exception> logErrorAction)
 	{
 		this.token = token;
 		this.cache = cache;
@@ -60,12 +60,12 @@ internal sealed class JobWorker
 					try
 					{
 						string json = null;
-						CacheEntry<CommandModuleBase, object> entry;
+						MessageEnvelope<CommandModuleBase, object> entry;
 						bool flag = this.cache.TryGetValue(key, out entry);
 						if (flag)
 						{
 							// A null result sends no reply.
-							Tuple<string, string> result = entry.lcq(message, true);
+							Tuple<string, string> result = entry.InvokeSafely(message, true);
 							bool flag2 = result != null;
 							if (flag2)
 							{
@@ -75,7 +75,7 @@ internal sealed class JobWorker
 						else
 						{
 							// An unknown key gets an error outcome with code 1 instead of silence.
-							json = JsonConvert.SerializeObject(new Outcome<string, int>(StringResolver.Decode(344128767) + key + StringResolver.Decode(344077387), 1));
+							json = JsonConvert.SerializeObject(new ResultPair<string, int>(StringResolver.Decode(344128767) + key + StringResolver.Decode(344077387), 1));
 						}
 						bool flag3 = json != null;
 						if (flag3)
@@ -103,7 +103,7 @@ internal sealed class JobWorker
 
 	private CancellationToken token;
 
-	private ConcurrentDictionary<string, CacheEntry<CommandModuleBase, object>> cache;
+	private ConcurrentDictionary<string, MessageEnvelope<CommandModuleBase, object>> cache;
 
 	private BlockingCollection<string> messageQueue;
 

@@ -3,27 +3,27 @@
 /// </summary>
 internal sealed class KeyedLookup<TConverter, TValue> where TConverter : IValueConverter2<TValue>
 {
-	private CacheEntry<TConverter, TValue> cache;
+	private MessageEnvelope<TConverter, TValue> cache;
 
 	public KeyedLookup(TConverter converter)
 	{
-		cache = new CacheEntry<TConverter, TValue>(converter, (IValueConverter2<TValue>)converter);
+		cache = new MessageEnvelope<TConverter, TValue>(converter, (IValueConverter2<TValue>)converter);
 	}
 
 	public (string, string) Lookup(TValue value)
 	{
-		System.Tuple<string, string> pair = cache.Lookup(value);
+		System.Tuple<string, string> pair = cache.SerializeResult(value);
 		return (pair.Item1, pair.Item2);
 	}
 
 	public string Resolve(string key)
 	{
-		return cache.Resolve(key);
+		return cache.ExtractPayload(key);
 	}
 
 	public T Get<T>(string key, string fallback)
 	{
-		return cache.Get<T>(key, fallback);
+		return cache.ReadValue<T>(key, fallback);
 	}
 
 	/// <summary>
@@ -31,7 +31,7 @@ internal sealed class KeyedLookup<TConverter, TValue> where TConverter : IValueC
 	/// </summary>
 	public (string, string)? TryFind(string key)
 	{
-		System.Tuple<string, string> pair = cache.Find(key, false);
+		System.Tuple<string, string> pair = cache.InvokeSafely(key, false);
 		if (pair != null)
 		{
 			return (pair.Item1, pair.Item2);

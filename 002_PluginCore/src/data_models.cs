@@ -445,15 +445,3 @@ internal sealed class UploadSession2
         return result;
     }
 }
-
-internal sealed class StringSplitter
-{
-    /// <summary>
-    /// Splits on '@' into at most three parts; the third keeps any further '@', so "a@b@c@d" gives
-    /// "a", "b", "c@d".
-    /// </summary>
-    public static string[] SplitKey(string lookUpData)
-    {
-        return lookUpData.Split(new[] { '@' }, 3);
-    }
-}
