@@ -1,0 +1,8 @@
+/// <summary>
+/// The kind of access that a HandlerAttribute records for the member it marks; no member is named
+/// by the code yet.
+/// </summary>
+[System.Flags]
+public enum Callback
+{
+}
