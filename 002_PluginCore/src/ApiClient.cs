@@ -825,11 +825,11 @@ public abstract partial class ApiClient
             /// The attribute holds only a reference key. Smaller data is written inline by the base
             /// converter.
             /// </summary>
-            protected override void WriteBinary(XElement element, string name, byte[] data)
+            protected override void WriteBytes(XElement element, string name, byte[] data)
             {
                 if (data.Length < 32)
                 {
-                    base.WriteBinary(element, name, data);
+                    base.WriteBytes(element, name, data);
                     return;
                 }
 

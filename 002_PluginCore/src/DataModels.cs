@@ -73,16 +73,6 @@ internal sealed class ItemBatch<T>
     public List<T> Archived;
 }
 
-internal enum ImageFormat
-{
-    /// <summary>
-    /// Zero is the default value of the enum, so an unset format reads as Unknown.
-    /// </summary>
-    Unknown = 0,
-    Jpg = 1,
-    Png = 2,
-}
-
 internal sealed class GridSettings
 {
     public string Label;
@@ -125,14 +115,6 @@ public enum ExportMode
     IFC = 4,
 }
 
-internal sealed class Margins
-{
-    public double Left;
-    public double Top;
-    public double Right;
-    public double Bottom;
-}
-
 internal sealed class ProjectInfo
 {
     public string Name;
@@ -150,22 +132,10 @@ internal sealed class LabelSet
     public List<string> Tags;
 }
 
-internal sealed class StatusEventArgs : EventArgs
-{
-    public bool IsChanged;
-    public bool IsReadOnly;
-}
-
 public sealed class WebDataItem : PluginWeb_AbstractData
 {
     public bool IsEnabled;
     public bool IsDefault;
-}
-
-internal sealed class TextPair
-{
-    public string Key;
-    public string Value;
 }
 
 /// <summary>
@@ -202,16 +172,4 @@ public struct Vector2D
 {
     public double X;
     public double Y;
-}
-
-internal sealed class BoundingBox2
-{
-    public double MinX;
-    public double MinY;
-    public double MaxX;
-    public double MaxY;
-    /// <summary>
-    /// Check IsValid before using the bounds; an empty box keeps all four values at zero.
-    /// </summary>
-    public bool IsValid;
 }
