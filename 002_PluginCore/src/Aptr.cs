@@ -182,7 +182,7 @@ internal sealed class CommonStrings : FileUploadPolicy
 	/// Empty input returns false and leaves ext unchanged. ext is set only when the file lacks the
 	/// property.
 	/// </summary>
-	public override bool __n2a0390c0e3a1d6feba3944b8(UploadControllerBase A, PluginWeb_File B, object V, ref string ext)
+	public override bool TryValidateFile(UploadControllerBase A, PluginWeb_File B, object V, ref string ext)
 	{
 		CAD_BoxProperty KV = FindBoxProperty(B);
 		if(KV != null) {

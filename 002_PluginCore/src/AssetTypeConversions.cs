@@ -28,16 +28,16 @@ internal static class AssetTypeConversions
         }
     }
 
-    public static AssetTypeEnum ToAssetType(this aci assetType)
+    public static AssetTypeEnum ToAssetType(this ExportMode assetType)
     {
         switch (assetType)
         {
-            case aci.Drawing:
-            case aci.View:
+            case ExportMode.Drawing:
+            case ExportMode.View:
                 return AssetTypeEnum.Drawing;
 
-            case aci.IFC:
-            case aci.Model:
+            case ExportMode.IFC:
+            case ExportMode.Model:
                 return AssetTypeEnum.Model;
 
             // Unmapped kinds are logged before being thrown, so callers still have to handle the
@@ -49,7 +49,7 @@ internal static class AssetTypeConversions
         }
     }
 
-    public static List<AssetTypeEnum> ToAssetTypes(this List<aci> assetTypes)
+    public static List<AssetTypeEnum> ToAssetTypes(this List<ExportMode> assetTypes)
     {
         var required = new List<AssetTypeEnum>();
 
@@ -67,9 +67,9 @@ internal static class AssetTypeConversions
         return required;
     }
 
-    public static List<aci> ToAssetKinds(this List<AssetTypeEnum> assetTypes)
+    public static List<ExportMode> ToAssetKinds(this List<AssetTypeEnum> assetTypes)
     {
-        var ffList = new List<aci>();
+        var ffList = new List<ExportMode>();
 
         assetTypes.ForEach(a =>
         {
@@ -78,19 +78,19 @@ internal static class AssetTypeConversions
                 case AssetTypeEnum.Model:
                     // Each category expands to both of its kinds once; the Contains check stops a
                     // repeated category from adding them twice.
-                    if (!ffList.Contains(aci.Model))
+                    if (!ffList.Contains(ExportMode.Model))
                     {
-                        ffList.Add(aci.Model);
-                        ffList.Add(aci.IFC);
+                        ffList.Add(ExportMode.Model);
+                        ffList.Add(ExportMode.IFC);
                     }
 
                     break;
 
                 case AssetTypeEnum.Drawing:
-                    if (!ffList.Contains(aci.Drawing))
+                    if (!ffList.Contains(ExportMode.Drawing))
                     {
-                        ffList.Add(aci.Drawing);
-                        ffList.Add(aci.View);
+                        ffList.Add(ExportMode.Drawing);
+                        ffList.Add(ExportMode.View);
                     }
 
                     break;
@@ -100,16 +100,16 @@ internal static class AssetTypeConversions
         return ffList;
     }
 
-    public static bool ContainsAssetType(this List<AssetTypeEnum> assetTypes, aci ambass)
+    public static bool ContainsAssetType(this List<AssetTypeEnum> assetTypes, ExportMode ambass)
     {
         switch (ambass)
         {
-            case aci.View:
-            case aci.Drawing:
+            case ExportMode.View:
+            case ExportMode.Drawing:
                 return assetTypes.Any(a => a == AssetTypeEnum.Drawing);
 
-            case aci.IFC:
-            case aci.Model:
+            case ExportMode.IFC:
+            case ExportMode.Model:
                 return assetTypes.Any(a => a == AssetTypeEnum.Model);
         }
 

@@ -35,11 +35,11 @@ internal sealed class BoxPropertyBuilder : FileUploadPolicy
         return -996;
     }
 
-    public override List<aci> GetAssetTypes()
+    public override List<ExportMode> GetAssetTypes()
     {
         // ToAssetTypes collapses these four kinds to two categories: Model and IFC become Model,
         // Drawing and View become Drawing.
-        return new List<aci> { aci.Model, aci.IFC, aci.Drawing, aci.View };
+        return new List<ExportMode> { ExportMode.Model, ExportMode.IFC, ExportMode.Drawing, ExportMode.View };
     }
 
     public override int GetMaxFileCount()
@@ -108,7 +108,7 @@ internal sealed class BoxPropertyBuilder : FileUploadPolicy
         return !AppSession.HasAnyBimOrFmApplication();
     }
 
-    public override bool ValidateAndSetValue(UploadControllerBase appForm, PluginWeb_File fileToUpload, object newValue, ref string filenameValidationError)
+    public override bool TryValidateFile(UploadControllerBase appForm, PluginWeb_File fileToUpload, object newValue, ref string filenameValidationError)
     {
         var property = FindBoxProperty(fileToUpload);
         // This message is set before the read-only early return, so a caller reading it after a

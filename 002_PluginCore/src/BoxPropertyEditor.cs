@@ -41,7 +41,7 @@ internal sealed class BoxPropertyEditor : FileUploadPolicy
     /// Returns false when the file has no matching box property, so nothing is written and the
     /// caller can tell the value was not loaded.
     /// </summary>
-    public override bool LoadPropertyValue(UploadControllerBase iOModel, PluginWeb_File pluginWebFile, object revitValue, ref string debugMsg)
+    public override bool TryValidateFile(UploadControllerBase iOModel, PluginWeb_File pluginWebFile, object revitValue, ref string debugMsg)
     {
         var aspropertyValue = FindBoxProperty(pluginWebFile);
         if (aspropertyValue != null)

@@ -108,7 +108,7 @@ internal sealed class CadBoxPropertyBuilder : FileUploadPolicy
     /// <summary>
     /// On failure errorBody is set and the property is left as it was.
     /// </summary>
-    public override bool TryApplyValue(UploadControllerBase config, PluginWeb_File file, object value, ref string errorBody)
+    public override bool TryValidateFile(UploadControllerBase config, PluginWeb_File file, object value, ref string errorBody)
     {
         CAD_BoxProperty property = FindBoxProperty(file);
         if (property == null)

@@ -97,7 +97,7 @@ internal sealed class CadBoxPropertyProvider : FileUploadPolicy {
     /// RequiresFolder is false here, so this always returns false with an error message and never
     /// reaches the lookup below.
     /// </summary>
-    public override bool TrySetValue(UploadControllerBase controller, PluginWeb_File file, object newValue, ref string errMsg) {
+    public override bool TryValidateFile(UploadControllerBase controller, PluginWeb_File file, object newValue, ref string errMsg) {
         if (!this.RequiresFolder()) {
             errMsg = file.Name + " is not an editable file type.";
             return false;

@@ -264,7 +264,7 @@ internal sealed class FileAssetTypeProperty : FileUploadPolicy
 		return selection;
 	}
 
-	public override bool VerifyPluginFormUpload(UploadControllerBase form, PluginWeb_File file, object value, ref string msg)
+	public override bool TryValidateFile(UploadControllerBase form, PluginWeb_File file, object value, ref string msg)
 	{
 		var success = false;
 		var modelTypeProp = FindBoxProperty(file);
@@ -296,7 +296,7 @@ internal sealed class FileAssetTypeProperty : FileUploadPolicy
 			// not change this method's return value.
 			var modelsimple = form.GetState().GetSimples().Find(n => n.GetPropertyDefinitionId() == -995);
 			if (modelsimple != null)
-			{ modelsimple.VerifyPluginFormUpload(form, file, id, ref msg); }
+			{ modelsimple.TryValidateFile(form, file, id, ref msg); }
 			else
 			{ msg = file.Name + StringResolver.Decode(344129926); }
 		}

@@ -83,7 +83,7 @@ internal sealed class FileDatePropertyProvider : FileUploadPolicy {
 	/// With RequiresFolder false this always fails and sets the error to the file name followed by
 	/// "does not have a value".
 	/// </summary>
-	public override bool Validate(UploadControllerBase controller, PluginCore.Upload.RPC.Models.PluginWeb_File file, object value, ref string error) {
+	public override bool TryValidateFile(UploadControllerBase controller, PluginCore.Upload.RPC.Models.PluginWeb_File file, object value, ref string error) {
 		if (RequiresFolder()) {
 			return true;
 		}

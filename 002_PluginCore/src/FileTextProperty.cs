@@ -87,7 +87,7 @@ internal sealed class FileTextProperty : FileUploadPolicy
         }
     }
 
-    public override bool TryToSetValue(UploadControllerBase controller, PluginWeb_File file, object value, ref string errorMsg)
+    public override bool TryValidateFile(UploadControllerBase controller, PluginWeb_File file, object value, ref string errorMsg)
     {
         // Always fails here because RequiresFolder returns false, so the value below is never
         // assigned.

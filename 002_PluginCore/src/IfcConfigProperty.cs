@@ -95,7 +95,7 @@ internal sealed class IfcConfigProperty : FileUploadPolicy
         return false;
     }
 
-    public override bool TrySetValue(UploadControllerBase controller, PluginWeb_File fileEntry, object newValue, ref string exceptionMessages)
+    public override bool TryValidateFile(UploadControllerBase controller, PluginWeb_File fileEntry, object newValue, ref string exceptionMessages)
     {
         PluginCore.RPC.CAD_BoxProperty cAD_BoxProperty = this.FindBoxProperty(fileEntry);
         if (cAD_BoxProperty != null)
