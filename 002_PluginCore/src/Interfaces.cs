@@ -57,15 +57,6 @@ internal interface IRoleAssigner
     bool IsValidRole(string role);
 }
 
-/// <summary>
-/// Format and Parse should round-trip, so Parse(Format(v)) gives back v.
-/// </summary>
-internal interface IValueConverter2<T>
-{
-    string Format(T value);
-    T Parse(object value);
-}
-
 internal interface IExportSource
 {
     List<WebPluginData> GetDrawings();
