@@ -21,15 +21,6 @@ internal interface IExportContext2
     LocationImageInfo GetExportSetting(string name);
 }
 
-internal interface IImageProcessor
-{
-    /// <summary>
-    /// converted reports whether the returned bytes differ in format from the input; it must be
-    /// assigned on every path.
-    /// </summary>
-    byte[] ProcessImage(byte[] data, ImageFormat format, out bool converted);
-}
-
 /// <summary>
 /// Node of a binary tree that also keeps sibling links and a parent link; when a node is moved, all
 /// of these links must be updated together.
