@@ -6,7 +6,6 @@ using Newtonsoft.Json;
 using System.Net.Http;
 using System.Runtime.InteropServices;
 using System.Runtime.Serialization;
-using PluginCore.Models;
 using PluginCore.RPC.Models;
 using PluginCore.RPC;
 using PluginCore.RPC.Models.ClashModels;

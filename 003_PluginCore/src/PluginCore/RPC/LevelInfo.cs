@@ -5,7 +5,6 @@ using System.Net.Http;
 using Revit = Autodesk.Revit.DB;
 using System.Runtime.InteropServices;
 using System.Runtime.Serialization;
-using PluginCore.Models;
 using PluginCore.RPC.Models;
 using PluginCore.RPC;
 using PluginCore.RPC.Models.ClashModels;

@@ -4,7 +4,6 @@ using System.Runtime.Serialization.Json;
 using Newtonsoft.Json;
 using System.Net.Http;
 using System.Runtime.InteropServices;
-using PluginCore.Models;
 using PluginCore.RPC.Models;
 using PluginCore.RPC;
 using PluginCore.RPC.Models.ClashModels;
