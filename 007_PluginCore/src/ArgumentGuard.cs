@@ -13,7 +13,7 @@ public static class ArgumentGuard
 		if (value == null)
 		{
 			ArgumentNullException exception = new ArgumentNullException(paramName, message);
-			Logger.cgm().cgq(ResourceDecoder.GetString(1125832072) + paramName + ResourceDecoder.GetString(1125832030) + message + ResourceDecoder.GetString(1125790666), exception, true, true);
+			ErrorLogger.GetInstance().Log(ResourceDecoder.GetString(1125832072) + paramName + ResourceDecoder.GetString(1125832030) + message + ResourceDecoder.GetString(1125790666), exception, true, true);
 			throw exception;
 		}
 	}
@@ -27,7 +27,7 @@ public static class ArgumentGuard
 		if (string.IsNullOrEmpty(value))
 		{
 			ArgumentNullException exception = new ArgumentNullException(paramName, message);
-			Logger.cgm().cgq(ResourceDecoder.GetString(1125832072) + paramName + ResourceDecoder.GetString(1125832030) + message + ResourceDecoder.GetString(1125790666), exception, true, true);
+			ErrorLogger.GetInstance().Log(ResourceDecoder.GetString(1125832072) + paramName + ResourceDecoder.GetString(1125832030) + message + ResourceDecoder.GetString(1125790666), exception, true, true);
 			throw exception;
 		}
 	}

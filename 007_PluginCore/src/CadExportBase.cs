@@ -132,7 +132,7 @@ internal abstract partial class CadExportBase
     public virtual PluginWeb_ExportResult Export(UploadSession uploadSession)
     {
         ErrorLogService.StartErrorLog();
-        Logger.GetInstance().Log(ResourceDecoder.GetString(1125778950), null, false, false);
+        ErrorLogger.GetInstance().Log(ResourceDecoder.GetString(1125778950), null, false, false);
         // Clears leftovers from a previous run before anything adds to MetadataFiles or
         // DrawingSelections.
         this.session.Reset();
@@ -140,7 +140,7 @@ internal abstract partial class CadExportBase
         // Send blocks until OnStarted has run on the captured context, so the UI is in its started
         // state before work begins.
         this._synchronizationContext.Send(o => this.OnStarted(), null);
-        Logger.GetInstance().Log(string.Concat(new string[]
+        ErrorLogger.GetInstance().Log(string.Concat(new string[]
         {
             ResourceDecoder.GetString(1125787378),
             UserServiceFacade.ExtractPrefix(uploadSession?.GetProjectId()) ?? ResourceDecoder.GetString(1125858400),
@@ -160,7 +160,7 @@ internal abstract partial class CadExportBase
             PluginWeb_ExportResult validationResult = this.ValidateBeforeExport(uploadSession);
             if (validationResult != null)
                 return validationResult;
-            Logger.GetInstance().Log(ResourceDecoder.GetString(1125779306), null, false, false);
+            ErrorLogger.GetInstance().Log(ResourceDecoder.GetString(1125779306), null, false, false);
             // Both calls always run, even when the first fails, so every file and view gets its
             // own reported result. The non-short-circuit | below keeps that reading intact.
             bool filesFailed = this.UploadBoxFiles(uploadSession, this._synchronizationContext);
@@ -172,10 +172,10 @@ internal abstract partial class CadExportBase
             this._Prepared?.Invoke(this, EventArgs.Empty);
             if (!this.ValidateMetadata(uploadSession))
             {
-                Logger.GetInstance().Log(ResourceDecoder.GetString(1125858762), null, false, true);
+                ErrorLogger.GetInstance().Log(ResourceDecoder.GetString(1125858762), null, false, true);
                 return PluginWeb_ExportResult.Failed(ExportStatus.FAILED, MessageCatalog.Translate(ResourceDecoder.GetString(1125781400)), string.Empty, false, string.Empty);
             }
-            Logger.GetInstance().Log(ResourceDecoder.GetString(1125779793), null, false, false);
+            ErrorLogger.GetInstance().Log(ResourceDecoder.GetString(1125779793), null, false, false);
             // Sums the on-disk sizes of every packaged file. For example three files of 40, 30 and
             // 20 MB make 90 MB, which is rejected when MaxUploadSizeBytes is 80 MB; the message
             // shows both figures in whole megabytes, rounded down.
@@ -193,26 +193,26 @@ internal abstract partial class CadExportBase
         }
         catch (ExportValidationException ex)
         {
-            Logger.GetInstance().Log(ex.GetType()?.ToString() + ResourceDecoder.GetString(1125781175) + ex.Message, null, false, false);
+            ErrorLogger.GetInstance().Log(ex.GetType()?.ToString() + ResourceDecoder.GetString(1125781175) + ex.Message, null, false, false);
             return PluginWeb_ExportResult.Failed(ExportStatus.FAILED,
                 ResourceDecoder.GetString(1125858748) + ex.Message, this.session.PluginSessionID, false, string.Empty);
         }
         catch (Config.UploadFileSizeTooBigException ex)
         {
-            Logger.GetInstance().Log(ex.GetType()?.ToString() + ResourceDecoder.GetString(1125781175) + ex.Message, null, false, false);
+            ErrorLogger.GetInstance().Log(ex.GetType()?.ToString() + ResourceDecoder.GetString(1125781175) + ex.Message, null, false, false);
             return PluginWeb_ExportResult.Failed(ExportStatus.FAILED,
                 MessageCatalog.Translate(ResourceDecoder.GetString(1125858748)) + ex.Message, this.session.PluginSessionID, false, string.Empty);
         }
         catch (ReservedNameGuard.ProtectedNameException ex)
         {
-            Logger.GetInstance().Log(ResourceDecoder.GetString(1125781006) + ex.ServerExceptionTypeName + ResourceDecoder.GetString(1125790666) + ex.Message, null, false, false);
-            Logger.GetInstance().Log(ex.StackTrace, null, false, false);
+            ErrorLogger.GetInstance().Log(ResourceDecoder.GetString(1125781006) + ex.ServerExceptionTypeName + ResourceDecoder.GetString(1125790666) + ex.Message, null, false, false);
+            ErrorLogger.GetInstance().Log(ex.StackTrace, null, false, false);
             return PluginWeb_ExportResult.Failed(ExportStatus.FAILED, ex.Message, this.session.PluginSessionID, false, string.Empty);
         }
         catch (PluginExceptions.RevitPluginException ex)
         {
-            Logger.GetInstance().Log(ResourceDecoder.GetString(1125781006) + ex.ServerExceptionTypeName + ResourceDecoder.GetString(1125790666) + ex.Message, null, false, false);
-            Logger.GetInstance().Log(ex.StackTrace, null, false, false);
+            ErrorLogger.GetInstance().Log(ResourceDecoder.GetString(1125781006) + ex.ServerExceptionTypeName + ResourceDecoder.GetString(1125790666) + ex.Message, null, false, false);
+            ErrorLogger.GetInstance().Log(ex.StackTrace, null, false, false);
             return PluginWeb_ExportResult.Failed(ExportStatus.FAILED,
                 MessageCatalog.Translate(ResourceDecoder.GetString(1125781039)), this.session.PluginSessionID, false, string.Empty);
         }
@@ -220,14 +220,14 @@ internal abstract partial class CadExportBase
         {
             // Cancel can be thrown from any step guarded by InvokeUnlessCanceled or from
             // ExportViews. Packages gathered so far are disposed here because no upload follows.
-            Logger.GetInstance().Log(ResourceDecoder.GetString(1125858654) + ex.Message, null, false, false);
+            ErrorLogger.GetInstance().Log(ResourceDecoder.GetString(1125858654) + ex.Message, null, false, false);
             this.session.MetadataFiles.ForEach(x => x.Dispose());
             return CadExportBase.UploadCanceled();
         }
         catch (Exception ex)
         {
-            Logger.GetInstance().Log(ResourceDecoder.GetString(1125781473) + ex.Message, null, false, false);
-            Logger.GetInstance().Log(ex.StackTrace, null, false, false);
+            ErrorLogger.GetInstance().Log(ResourceDecoder.GetString(1125781473) + ex.Message, null, false, false);
+            ErrorLogger.GetInstance().Log(ex.StackTrace, null, false, false);
             return PluginWeb_ExportResult.Failed(ExportStatus.FAILED, MessageCatalog.Translate(ResourceDecoder.GetString(1125781400)), this.session.PluginSessionID, false, string.Empty);
         }
         string errorMessage;
@@ -253,12 +253,12 @@ internal abstract partial class CadExportBase
         if (uploadSession.GetModelDocument().IsDetached())
         {
             errorMessage = ResourceDecoder.GetString(1125858673);
-            Logger.GetInstance().Log(errorMessage, null, false, false);
+            ErrorLogger.GetInstance().Log(errorMessage, null, false, false);
             return false;
         }
         if (!this.CanProceed(out errorMessage))
         {
-            Logger.GetInstance().Log(ResourceDecoder.GetString(1125858570) + errorMessage, null, false, false);
+            ErrorLogger.GetInstance().Log(ResourceDecoder.GetString(1125858570) + errorMessage, null, false, false);
             return false;
         }
         return true;
@@ -494,14 +494,14 @@ internal abstract partial class CadExportBase
     {
         if (!this.ValidateFiles(this.session.MetadataFiles, new MetadataFileValidator(uploadSession.IsPublicView)))
         {
-            Logger.GetInstance().Log(ResourceDecoder.GetString(1125852098), null, false, true);
-            Logger.GetInstance().Log(ResourceDecoder.GetString(1125852098), null, false, true);
+            ErrorLogger.GetInstance().Log(ResourceDecoder.GetString(1125852098), null, false, true);
+            ErrorLogger.GetInstance().Log(ResourceDecoder.GetString(1125852098), null, false, true);
             return false;
         }
         this.FillInModelFiles(uploadSession);
         if (!this.ValidateFiles(this.session.MetadataFiles, new MetadataContentValidator()))
         {
-            Logger.GetInstance().Log(ResourceDecoder.GetString(1125852038), null, false, true);
+            ErrorLogger.GetInstance().Log(ResourceDecoder.GetString(1125852038), null, false, true);
             return false;
         }
         return true;
@@ -537,7 +537,7 @@ internal abstract partial class CadExportBase
     {
         if (uploadSession.GetSiteRestrictions() == null)
         {
-            Logger.GetInstance().Log(string.Concat(ResourceDecoder.GetString(1125852010), Environment.NewLine, ResourceDecoder.GetString(1125851909)), null, false, false);
+            ErrorLogger.GetInstance().Log(string.Concat(ResourceDecoder.GetString(1125852010), Environment.NewLine, ResourceDecoder.GetString(1125851909)), null, false, false);
             return PluginWeb_ExportResult.Failed(ExportStatus.FAILED,
                 MessageCatalog.Translate(ResourceDecoder.GetString(1125779428)), this.session.PluginSessionID, false, string.Empty);
         }
@@ -548,12 +548,12 @@ internal abstract partial class CadExportBase
         {
             if (uploadSession.ModelSettings.UploadAllHiddden)
             {
-                Logger.GetInstance().Log(ResourceDecoder.GetString(1125779344), null, false, false);
+                ErrorLogger.GetInstance().Log(ResourceDecoder.GetString(1125779344), null, false, false);
                 // Replaces the session's box files with the server's list for the current view
                 // names before they are validated.
                 uploadSession.BoxFiles = this.ResolveHiddenFiles(uploadSession);
             }
-            Logger.GetInstance().Log(ResourceDecoder.GetString(1125779366), null, false, false);
+            ErrorLogger.GetInstance().Log(ResourceDecoder.GetString(1125779366), null, false, false);
             PluginCore.RPC.ValidationResult validation = this.ValidateBoxFiles(uploadSession, new List<string>());
             if (validation != null)
             {
@@ -596,14 +596,14 @@ internal abstract partial class CadExportBase
     {
         try
         {
-            Logger.GetInstance().Log(ResourceDecoder.GetString(1125781314), null, false, false);
+            ErrorLogger.GetInstance().Log(ResourceDecoder.GetString(1125781314), null, false, false);
             List<FragmentInfo> fragmentInfoList = new List<FragmentInfo>();
             int totalBytes = 0;
             foreach (FilesInExport filesInExport in this.session.MetadataFiles)
             {
                 byte[] array = File.ReadAllBytes(filesInExport.FileName);
                 int sizeKb = array.Length / 1024;
-                Logger.GetInstance().Log(ResourceDecoder.GetString(1125781348) + sizeKb.ToString() + ResourceDecoder.GetString(1125781264), null, false, false);
+                ErrorLogger.GetInstance().Log(ResourceDecoder.GetString(1125781348) + sizeKb.ToString() + ResourceDecoder.GetString(1125781264), null, false, false);
                 // The package is deleted once read into memory; a failed delete is ignored so the
                 // upload can go on.
                 try { File.Delete(filesInExport.FileName); } catch (Exception) { }
@@ -644,7 +644,7 @@ internal abstract partial class CadExportBase
             ExportStatus exportStatus = ExportStatus.SUCCESS;
             ReservedNameGuard uploader = new FileUploader(uploadSession.GetProjectId(), this.CadProgramOnUploadServer, uploadSession.GetModelDocument().GetProjectInfo().GetVersionNumber(), 20);
             int totalKb = totalBytes / 1024;
-            Logger.GetInstance().Log(ResourceDecoder.GetString(1125781293) + totalKb.ToString() + ResourceDecoder.GetString(1125781264), null, false, false);
+            ErrorLogger.GetInstance().Log(ResourceDecoder.GetString(1125781293) + totalKb.ToString() + ResourceDecoder.GetString(1125781264), null, false, false);
             try
             {
                 uploader.StartSession();
@@ -684,51 +684,51 @@ internal abstract partial class CadExportBase
             {
                 str1 = MessageCatalog.Translate(ResourceDecoder.GetString(1125851320));
                 exportStatus = ExportStatus.FAILED;
-                Logger.GetInstance().Log(str1 + ResourceDecoder.GetString(1125790666) + ex.Message, null, false, false);
+                ErrorLogger.GetInstance().Log(str1 + ResourceDecoder.GetString(1125790666) + ex.Message, null, false, false);
             }
             catch (ReservedNameGuard.ReservedNameException ex)
             {
                 str1 = MessageCatalog.Translate(ResourceDecoder.GetString(1125851255));
                 exportStatus = ExportStatus.SERVER_REJECTED_AUTHENTICATION;
-                Logger.GetInstance().Log(str1 + ResourceDecoder.GetString(1125790666) + ex.Message, null, false, false);
+                ErrorLogger.GetInstance().Log(str1 + ResourceDecoder.GetString(1125790666) + ex.Message, null, false, false);
             }
             catch (ReservedNameGuard.BlockedNameException ex)
             {
                 str1 = MessageCatalog.Translate(ResourceDecoder.GetString(1125851320));
                 exportStatus = ExportStatus.FAILED;
-                Logger.GetInstance().Log(str1 + ResourceDecoder.GetString(1125790666) + ex.Message, null, false, false);
+                ErrorLogger.GetInstance().Log(str1 + ResourceDecoder.GetString(1125790666) + ex.Message, null, false, false);
             }
             catch (ReservedNameGuard.ProtectedNameException ex)
             {
                 str1 = ResourceDecoder.GetString(1125780567) + ex.Message;
                 exportStatus = ExportStatus.FAILED;
-                Logger.GetInstance().Log(str1 + ResourceDecoder.GetString(1125790666) + ex.Message, null, false, false);
+                ErrorLogger.GetInstance().Log(str1 + ResourceDecoder.GetString(1125790666) + ex.Message, null, false, false);
             }
             catch (PluginExceptions.ConnectionTimedOutException ex)
             {
                 str1 = MessageCatalog.Translate(ResourceDecoder.GetString(1125788287));
                 exportStatus = ExportStatus.CONNECTION_ERROR;
-                Logger.GetInstance().Log(str1 + ResourceDecoder.GetString(1125790666) + ex.Message, null, false, false);
+                ErrorLogger.GetInstance().Log(str1 + ResourceDecoder.GetString(1125790666) + ex.Message, null, false, false);
             }
             catch (PluginExceptions.ServerConnectionException ex)
             {
                 str1 = MessageCatalog.Translate(ResourceDecoder.GetString(1125780599));
                 exportStatus = ExportStatus.CONNECTION_ERROR;
-                Logger.GetInstance().Log(str1 + ResourceDecoder.GetString(1125790666) + ex.Message, null, false, false);
+                ErrorLogger.GetInstance().Log(str1 + ResourceDecoder.GetString(1125790666) + ex.Message, null, false, false);
             }
             catch (PluginExceptions.RevitPluginException ex)
             {
                 str1 = MessageCatalog.Translate(ResourceDecoder.GetString(1125851142));
                 exportStatus = ExportStatus.FAILED;
-                Logger.GetInstance().Log(str1 + ResourceDecoder.GetString(1125790666) + ex.Message, null, false, false);
+                ErrorLogger.GetInstance().Log(str1 + ResourceDecoder.GetString(1125790666) + ex.Message, null, false, false);
             }
             catch (Exception ex)
             {
                 str1 = MessageCatalog.Translate(ResourceDecoder.GetString(1125780599));
                 exportStatus = ExportStatus.CONNECTION_ERROR;
-                Logger.GetInstance().Log(str1 + ResourceDecoder.GetString(1125790666) + ex.ToString(), null, false, false);
+                ErrorLogger.GetInstance().Log(str1 + ResourceDecoder.GetString(1125790666) + ex.ToString(), null, false, false);
             }
-            Logger.GetInstance().Log(ResourceDecoder.GetString(1125780520), null, false, false);
+            ErrorLogger.GetInstance().Log(ResourceDecoder.GetString(1125780520), null, false, false);
             // A status other than SUCCESS from any catch above yields a failed result carrying
             // that status and message.
             return exportStatus != ExportStatus.SUCCESS
@@ -737,8 +737,8 @@ internal abstract partial class CadExportBase
         }
         catch (Exception ex)
         {
-            Logger.GetInstance().Log(ex.GetType().ToString() + ResourceDecoder.GetString(1125781175) + ex.Message, null, false, false);
-            Logger.GetInstance().Log(ex.StackTrace, null, false, false);
+            ErrorLogger.GetInstance().Log(ex.GetType().ToString() + ResourceDecoder.GetString(1125781175) + ex.Message, null, false, false);
+            ErrorLogger.GetInstance().Log(ex.StackTrace, null, false, false);
             return PluginWeb_ExportResult.Failed(ExportStatus.CONNECTION_ERROR, MessageCatalog.Translate(ResourceDecoder.GetString(1125851591)), string.Empty, false, string.Empty);
         }
         finally
@@ -829,7 +829,7 @@ internal abstract partial class CadExportBase
     /// </summary>
     protected void ReportResult(ExportResultEventArgs args)
     {
-        Logger.GetInstance().Log(string.Format(ResourceDecoder.GetString(1125851624), (object)args.GetResult().FileID, (object)args.GetResult().Status, (object)args.GetResult().Message), null, false, true);
+        ErrorLogger.GetInstance().Log(string.Format(ResourceDecoder.GetString(1125851624), (object)args.GetResult().FileID, (object)args.GetResult().Status, (object)args.GetResult().Message), null, false, true);
         this._ResultReady.Invoke(this, args);
     }
 
@@ -971,8 +971,8 @@ internal abstract partial class CadExportBase
                 message = ResourceDecoder.GetString(1125806200) + ex.Message;
             else
                 message = ResourceDecoder.GetString(1125806094);
-            Logger.GetInstance().Log(ex.GetType().ToString() + ResourceDecoder.GetString(1125781175) + ex.Message, null, false, false);
-            Logger.GetInstance().Log(ex.StackTrace, null, false, false);
+            ErrorLogger.GetInstance().Log(ex.GetType().ToString() + ResourceDecoder.GetString(1125781175) + ex.Message, null, false, false);
+            ErrorLogger.GetInstance().Log(ex.StackTrace, null, false, false);
             return new Tuple<int?, string>(null, message);
         }
     }

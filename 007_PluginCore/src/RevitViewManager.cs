@@ -28,7 +28,7 @@ internal sealed class RevitViewManager : ModelComponents.ViewManagerBase<RevitCo
                 bool flag2 = data.ViewId.Length <= 0;
                 if (flag2)
                 {
-                    Logger.GetInstance().Log("No element ids were sent through", null, false, false);
+                    ErrorLogger.GetInstance().Log("No element ids were sent through", null, false, false);
                     return;
                 }
                 this.ShowElement();
@@ -43,7 +43,7 @@ internal sealed class RevitViewManager : ModelComponents.ViewManagerBase<RevitCo
         }
         catch (Exception ex)
         {
-            Logger.GetInstance().Log(ResourceDecoder.GetString(1125808639) + ex.Message, ex, false, false);
+            ErrorLogger.GetInstance().Log(ResourceDecoder.GetString(1125808639) + ex.Message, ex, false, false);
         }
     }
     private void ShowElement()
@@ -233,10 +233,10 @@ internal sealed class RevitViewManager : ModelComponents.ViewManagerBase<RevitCo
                 {
                     throw new Exception("This 3D view is locked, please unlock " + view3D.Name);
                 }
-                Logger.GetInstance().Log(string.Format("Eye position {0} {1} {2}", this.data.ViewData.GetCameraX(), this.data.ViewData.GetCameraY(), this.data.ViewData.GetCameraZ()), null, false, true);
+                ErrorLogger.GetInstance().Log(string.Format("Eye position {0} {1} {2}", this.data.ViewData.GetCameraX(), this.data.ViewData.GetCameraY(), this.data.ViewData.GetCameraZ()), null, false, true);
                 OrientationMath.OrientationFrame frame = OrientationMath.CreateFrame(this.data.ViewData.GetCameraX(), this.data.ViewData.GetCameraY(), this.data.ViewData.GetCameraZ(), DocumentHelpers.GetProjectPosition(this.uidoc.Document));
                 ViewOrientation3D viewOrientation = new ViewOrientation3D(frame.GetOrigin(), frame.GetUpDirection(), frame.GetForwardDirection());
-                Logger.GetInstance().Log(string.Format("Eye position after {0} {1} {2}", frame.GetOrigin(), frame.GetForwardDirection(), frame.GetUpDirection()), null, false, true);
+                ErrorLogger.GetInstance().Log(string.Format("Eye position after {0} {1} {2}", frame.GetOrigin(), frame.GetForwardDirection(), frame.GetUpDirection()), null, false, true);
                 bool flag3 = view3D.CanToggleBetweenPerspectiveAndIsometric();
                 if (flag3)
                 {
@@ -299,7 +299,7 @@ internal sealed class RevitViewManager : ModelComponents.ViewManagerBase<RevitCo
             {
                 // Any failure here rolls back only the camera change. Selection and the section
                 // box are still applied afterwards.
-                Logger.GetInstance().Log("SetOrientation: " + ex.Message, ex, false, false);
+                ErrorLogger.GetInstance().Log("SetOrientation: " + ex.Message, ex, false, false);
                 transaction.RollBack();
             }
         }
@@ -402,19 +402,19 @@ internal sealed class RevitViewManager : ModelComponents.ViewManagerBase<RevitCo
                         }
                         else
                         {
-                            Logger.GetInstance().Log("Unsupported markup", null, false, false);
+                            ErrorLogger.GetInstance().Log("Unsupported markup", null, false, false);
                         }
                     }
                     else
                     {
-                        Logger.GetInstance().Log("Couldn't get clipping planes position right for markup support:", null, false, false);
+                        ErrorLogger.GetInstance().Log("Couldn't get clipping planes position right for markup support:", null, false, false);
                     }
                 }
             }
         }
         catch (Exception ex)
         {
-            Logger.GetInstance().Log("Couldn't get Sectionbox markup: ", ex, true, false);
+            ErrorLogger.GetInstance().Log("Couldn't get Sectionbox markup: ", ex, true, false);
         }
     }
 }

@@ -75,7 +75,7 @@ internal sealed class ValidationGate : ServiceBase
 		catch (Exception ex)
 		{
 			string message = ex.Message + ResourceDecoder.GetString(1125790009) + ex.StackTrace;
-			Logger.GetInstance().Log(message, ex, false, true);
+			ErrorLogger.GetInstance().Log(message, ex, false, true);
 			// Logs message and stack trace, then aborts instead of rethrowing, so exceptions from
 			// Run do not escape Execute.
 			Abort();

@@ -464,10 +464,10 @@ public sealed class OverwriteGuard
 {
     public static void ConfirmOverwrite(string path)
     {
-        Logger logger = Logger.cgm();
+        ErrorLogger logger = ErrorLogger.GetInstance();
         // Only Cancel aborts the export, by throwing. Any other dialog result returns normally and
         // allows the overwrite.
-        if (DialogService.jhr(logger.cgq(ResourceDecoder.GetString(1125831760) + path + ResourceDecoder.GetString(1125831796), null, false, false), ResourceDecoder.GetString(1125832138), System.Windows.MessageBoxButton.OKCancel, System.Windows.MessageBoxImage.Exclamation) == System.Windows.MessageBoxResult.Cancel)
+        if (DialogService.jhr(logger.Log(ResourceDecoder.GetString(1125831760) + path + ResourceDecoder.GetString(1125831796), null, false, false), ResourceDecoder.GetString(1125832138), System.Windows.MessageBoxButton.OKCancel, System.Windows.MessageBoxImage.Exclamation) == System.Windows.MessageBoxResult.Cancel)
         {
             throw new FmSession.OperationException(ResourceDecoder.GetString(1125831760) + path + ResourceDecoder.GetString(1125832170));
         }

@@ -17,3 +17,19 @@ internal sealed class ParameterSourceAttribute : Attribute
 internal sealed class ReadOnlyMetadataAttribute : Attribute
 {
 }
+
+/// <summary>
+/// Marks a type as embedded in this assembly only. A marker only: nothing reads it.
+/// </summary>
+[AttributeUsage(AttributeTargets.Class)]
+internal sealed class EmbeddedAttribute : Attribute
+{
+}
+
+/// <summary>
+/// Marks a parameter that must not be null. A marker only: nothing reads it.
+/// </summary>
+[AttributeUsage(AttributeTargets.Parameter)]
+internal sealed class luAttribute : Attribute
+{
+}

@@ -1167,7 +1167,7 @@ namespace PririLor.Ui
 					}
 					catch (Exception ex)
 					{
-						Logger.GetInstance().LogError(ResourceDecoder.GetString(1125788611) + ex.Message + ResourceDecoder.GetString(1125790666), ex, true, false);
+						ErrorLogger.GetInstance().Log(ResourceDecoder.GetString(1125788611) + ex.Message + ResourceDecoder.GetString(1125790666), ex, true, false);
 					}
 				}
 				this.BuildingsEnabled = true;

@@ -55,16 +55,16 @@ namespace PririLor.Ui
 
       private void CopyButton_Click(object sender, RoutedEventArgs e)
       {
-         // The copied text combines the shown text with whatever Logger.cgm().cgw() returns, so
+         // The copied text combines the shown text with whatever ErrorLogger.GetInstance().ReadPrimaryLog() returns, so
          // the clipboard holds more than the visible box.
-         Clipboard.SetText(ResourceDecoder.GetString(1125796726) + Text + ResourceDecoder.GetString(1125796709) + Logger.cgm().cgw());
+         Clipboard.SetText(ResourceDecoder.GetString(1125796726) + Text + ResourceDecoder.GetString(1125796709) + ErrorLogger.GetInstance().ReadPrimaryLog());
       }
 
       private void MailButton_Click(object sender, RoutedEventArgs e)
       {
          // The body is path-encoded before being appended to the mail link, so spaces and line
          // breaks survive in the mail client.
-         string encoded = HttpUtility.UrlPathEncode(ResourceDecoder.GetString(1125796630) + Text + ResourceDecoder.GetString(1125796643) + Logger.cgm().cgw());
+         string encoded = HttpUtility.UrlPathEncode(ResourceDecoder.GetString(1125796630) + Text + ResourceDecoder.GetString(1125796643) + ErrorLogger.GetInstance().ReadPrimaryLog());
          Process.Start(ResourceDecoder.GetString(1125796050) + encoded);
       }
 
