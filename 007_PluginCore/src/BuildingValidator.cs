@@ -6,7 +6,7 @@ using PluginCore.Shared.Models;
 /// Validates a building record; the external ID rule applies only when the caller asks for it.
 /// </summary>
 [System.Runtime.InteropServices.ComVisible(false)]
-public sealed class BuildingValidator : ValidatorBase<BuildingModel>
+public sealed class BuildingValidator : ReportingValidator<BuildingModel>
 {
     /// <summary>
     /// Rules on the ID and base ID carry both a null check and a positive check, so zero and

@@ -269,9 +269,9 @@ internal abstract partial class CadExportBase
     /// for TryExtractMatch; files without such a match fail silently here. The return value is
     /// false if any file failed, whether reported or not.
     /// </summary>
-    private bool ValidateFiles(List<FilesInExport> files, ValidatorBase<FilesInExport> validator)
+    private bool ValidateFiles(List<FilesInExport> files, ReportingValidator<FilesInExport> validator)
     {
-        ArgumentGuard.ThrowIfNull<ValidatorBase<FilesInExport>>(validator, ResourceDecoder.GetString(1125851865), ResourceDecoder.GetString(1125851849));
+        ArgumentGuard.ThrowIfNull<ReportingValidator<FilesInExport>>(validator, ResourceDecoder.GetString(1125851865), ResourceDecoder.GetString(1125851849));
         List<ValidationResult> source = ValidationExtensions.ValidateEach<FilesInExport>(validator, files);
         foreach (ValidationResult validationResult in source)
         {
@@ -803,8 +803,8 @@ internal abstract partial class CadExportBase
 
         string fileName = ResourceDecoder.GetString(1125785566);
         string path = Path.Combine(file.WorkingDirectory, fileName);
-        ValueConverterBase serializer = new ValueConverterBase();
-        XElement element = serializer.Serialize(metaData, fileName);
+        XmlValueSerializer serializer = new XmlValueSerializer();
+        XElement element = serializer.ToElement(metaData, fileName);
         XDocument root = new XDocument();
         root.Add(element);
         root.Save(path);

@@ -1,7 +1,7 @@
 using FluentValidation;
 using System;
 
-internal sealed class ModelValidator : ValidatorBase<DrawingSheet>
+internal sealed class ModelValidator : ReportingValidator<DrawingSheet>
 {
     public ModelValidator( )
     {

@@ -4,7 +4,7 @@ using PluginCore.Upload.RPC.Models;
 using System;
 using System.Text;
 
-internal sealed class PluginWebFileValidator : ValidatorBase<PluginWeb_File>
+internal sealed class PluginWebFileValidator : ReportingValidator<PluginWeb_File>
 {
     public PluginWebFileValidator()
     {

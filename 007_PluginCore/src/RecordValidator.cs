@@ -1,7 +1,7 @@
 using FluentValidation;
 
 internal sealed class RecordValidator 
-    : ValidatorBase<PluginWebPayload>
+    : ReportingValidator<PluginWebPayload>
 {
     public RecordValidator()
     {
