@@ -115,7 +115,7 @@ internal sealed class ElementCollector
 /// </summary>
 internal sealed class DisciplinePropertyDefinition : BoxProperty
 {
-    public static readonly string DisplayName = MessageCatalog.Translate(ResourceDecoder.GetString(1125783082));
+    public static readonly string DisplayName = SettingsCatalog.Translate(ResourceDecoder.GetString(1125783082));
     public static readonly int PropertyId = -994;
     
     public override string GetDisplayName() => DisplayName;

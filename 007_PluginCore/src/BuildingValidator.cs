@@ -14,7 +14,7 @@ public sealed class BuildingValidator : ReportingValidator<BuildingModel>
     /// </summary>
     public BuildingValidator(bool requireExternalId = false)
     {
-        base.RuleFor((app) => app).NotNull().WithMessage(MessageCatalog.Translate(ResourceDecoder.GetString(1125846730)));
+        base.RuleFor((app) => app).NotNull().WithMessage(SettingsCatalog.Translate(ResourceDecoder.GetString(1125846730)));
         base.RuleFor((app) => app.BuildingID).NotNull().GreaterThan(0).WithMessage((app) => app.Name + ResourceDecoder.GetString(1125845266));
         base.RuleFor((app) => app.BuildingBaseID).NotNull().GreaterThan(0).WithMessage((app) => app.Name + ResourceDecoder.GetString(1125845257));
         if (requireExternalId != false)

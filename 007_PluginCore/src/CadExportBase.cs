@@ -166,14 +166,14 @@ internal abstract partial class CadExportBase
             bool filesFailed = this.UploadBoxFiles(uploadSession, this._synchronizationContext);
             bool viewsFailed = this.ExportViews(uploadSession);
             if (filesFailed | viewsFailed)
-                return PluginWeb_ExportResult.Failed(ExportStatus.FAILED, MessageCatalog.Translate(ResourceDecoder.GetString(1125858362)), string.Empty, false, string.Empty);
+                return PluginWeb_ExportResult.Failed(ExportStatus.FAILED, SettingsCatalog.Translate(ResourceDecoder.GetString(1125858362)), string.Empty, false, string.Empty);
             // Prepared is raised only after every file and view exported without failure and
             // before metadata validation.
             this._Prepared?.Invoke(this, EventArgs.Empty);
             if (!this.ValidateMetadata(uploadSession))
             {
                 ErrorLogger.GetInstance().Log(ResourceDecoder.GetString(1125858762), null, false, true);
-                return PluginWeb_ExportResult.Failed(ExportStatus.FAILED, MessageCatalog.Translate(ResourceDecoder.GetString(1125781400)), string.Empty, false, string.Empty);
+                return PluginWeb_ExportResult.Failed(ExportStatus.FAILED, SettingsCatalog.Translate(ResourceDecoder.GetString(1125781400)), string.Empty, false, string.Empty);
             }
             ErrorLogger.GetInstance().Log(ResourceDecoder.GetString(1125779793), null, false, false);
             // Sums the on-disk sizes of every packaged file. For example three files of 40, 30 and
@@ -184,7 +184,7 @@ internal abstract partial class CadExportBase
             {
                 // Thrown rather than returned so it goes through the matching catch below, which
                 // builds the failed result carrying PluginSessionID.
-                throw new Config.UploadFileSizeTooBigException(MessageCatalog.Translate(ResourceDecoder.GetString(1125779825), new object[]
+                throw new Config.UploadFileSizeTooBigException(SettingsCatalog.Translate(ResourceDecoder.GetString(1125779825), new object[]
                 {
                     sum / 1024L / 1024L,
                     Config.MaxUploadSizeBytes / 1024 / 1024
@@ -201,7 +201,7 @@ internal abstract partial class CadExportBase
         {
             ErrorLogger.GetInstance().Log(ex.GetType()?.ToString() + ResourceDecoder.GetString(1125781175) + ex.Message, null, false, false);
             return PluginWeb_ExportResult.Failed(ExportStatus.FAILED,
-                MessageCatalog.Translate(ResourceDecoder.GetString(1125858748)) + ex.Message, this.session.PluginSessionID, false, string.Empty);
+                SettingsCatalog.Translate(ResourceDecoder.GetString(1125858748)) + ex.Message, this.session.PluginSessionID, false, string.Empty);
         }
         catch (ReservedNameGuard.ProtectedNameException ex)
         {
@@ -214,7 +214,7 @@ internal abstract partial class CadExportBase
             ErrorLogger.GetInstance().Log(ResourceDecoder.GetString(1125781006) + ex.ServerExceptionTypeName + ResourceDecoder.GetString(1125790666) + ex.Message, null, false, false);
             ErrorLogger.GetInstance().Log(ex.StackTrace, null, false, false);
             return PluginWeb_ExportResult.Failed(ExportStatus.FAILED,
-                MessageCatalog.Translate(ResourceDecoder.GetString(1125781039)), this.session.PluginSessionID, false, string.Empty);
+                SettingsCatalog.Translate(ResourceDecoder.GetString(1125781039)), this.session.PluginSessionID, false, string.Empty);
         }
         catch (OperationCanceledException ex)
         {
@@ -228,7 +228,7 @@ internal abstract partial class CadExportBase
         {
             ErrorLogger.GetInstance().Log(ResourceDecoder.GetString(1125781473) + ex.Message, null, false, false);
             ErrorLogger.GetInstance().Log(ex.StackTrace, null, false, false);
-            return PluginWeb_ExportResult.Failed(ExportStatus.FAILED, MessageCatalog.Translate(ResourceDecoder.GetString(1125781400)), this.session.PluginSessionID, false, string.Empty);
+            return PluginWeb_ExportResult.Failed(ExportStatus.FAILED, SettingsCatalog.Translate(ResourceDecoder.GetString(1125781400)), this.session.PluginSessionID, false, string.Empty);
         }
         string errorMessage;
         // Checked after the try block, so the document state and CanProceed are read only once all
@@ -425,7 +425,7 @@ internal abstract partial class CadExportBase
 
     private static PluginWeb_ExportResult UploadCanceled()
     {
-        return PluginWeb_ExportResult.Failed(ExportStatus.FAILED, MessageCatalog.Translate(ResourceDecoder.GetString(1125851689)), string.Empty, false, string.Empty);
+        return PluginWeb_ExportResult.Failed(ExportStatus.FAILED, SettingsCatalog.Translate(ResourceDecoder.GetString(1125851689)), string.Empty, false, string.Empty);
     }
 
     /// <summary>
@@ -539,7 +539,7 @@ internal abstract partial class CadExportBase
         {
             ErrorLogger.GetInstance().Log(string.Concat(ResourceDecoder.GetString(1125852010), Environment.NewLine, ResourceDecoder.GetString(1125851909)), null, false, false);
             return PluginWeb_ExportResult.Failed(ExportStatus.FAILED,
-                MessageCatalog.Translate(ResourceDecoder.GetString(1125779428)), this.session.PluginSessionID, false, string.Empty);
+                SettingsCatalog.Translate(ResourceDecoder.GetString(1125779428)), this.session.PluginSessionID, false, string.Empty);
         }
         string message;
         if (CadExportBase.ExceedsDrawingLimit(uploadSession, out message))
@@ -566,7 +566,7 @@ internal abstract partial class CadExportBase
                         this.ReportResult(new ExportResultEventArgs(PluginWeb_ExportResult.Failed(ExportStatus.FAILED, error.Value, string.Empty, false, string.Empty), error.Key));
                     }
                     return PluginWeb_ExportResult.Failed(ExportStatus.FAILED,
-                        string.IsNullOrEmpty(validation.overAllError) ? MessageCatalog.Translate(ResourceDecoder.GetString(1125851940)) : validation.overAllError,
+                        string.IsNullOrEmpty(validation.overAllError) ? SettingsCatalog.Translate(ResourceDecoder.GetString(1125851940)) : validation.overAllError,
                         this.session.PluginSessionID, false, string.Empty);
                 }
                 if (!string.IsNullOrEmpty(validation.overAllError))
@@ -682,19 +682,19 @@ internal abstract partial class CadExportBase
             }
             catch (DataStore.DatabaseException ex)
             {
-                str1 = MessageCatalog.Translate(ResourceDecoder.GetString(1125851320));
+                str1 = SettingsCatalog.Translate(ResourceDecoder.GetString(1125851320));
                 exportStatus = ExportStatus.FAILED;
                 ErrorLogger.GetInstance().Log(str1 + ResourceDecoder.GetString(1125790666) + ex.Message, null, false, false);
             }
             catch (ReservedNameGuard.ReservedNameException ex)
             {
-                str1 = MessageCatalog.Translate(ResourceDecoder.GetString(1125851255));
+                str1 = SettingsCatalog.Translate(ResourceDecoder.GetString(1125851255));
                 exportStatus = ExportStatus.SERVER_REJECTED_AUTHENTICATION;
                 ErrorLogger.GetInstance().Log(str1 + ResourceDecoder.GetString(1125790666) + ex.Message, null, false, false);
             }
             catch (ReservedNameGuard.BlockedNameException ex)
             {
-                str1 = MessageCatalog.Translate(ResourceDecoder.GetString(1125851320));
+                str1 = SettingsCatalog.Translate(ResourceDecoder.GetString(1125851320));
                 exportStatus = ExportStatus.FAILED;
                 ErrorLogger.GetInstance().Log(str1 + ResourceDecoder.GetString(1125790666) + ex.Message, null, false, false);
             }
@@ -706,25 +706,25 @@ internal abstract partial class CadExportBase
             }
             catch (PluginExceptions.ConnectionTimedOutException ex)
             {
-                str1 = MessageCatalog.Translate(ResourceDecoder.GetString(1125788287));
+                str1 = SettingsCatalog.Translate(ResourceDecoder.GetString(1125788287));
                 exportStatus = ExportStatus.CONNECTION_ERROR;
                 ErrorLogger.GetInstance().Log(str1 + ResourceDecoder.GetString(1125790666) + ex.Message, null, false, false);
             }
             catch (PluginExceptions.ServerConnectionException ex)
             {
-                str1 = MessageCatalog.Translate(ResourceDecoder.GetString(1125780599));
+                str1 = SettingsCatalog.Translate(ResourceDecoder.GetString(1125780599));
                 exportStatus = ExportStatus.CONNECTION_ERROR;
                 ErrorLogger.GetInstance().Log(str1 + ResourceDecoder.GetString(1125790666) + ex.Message, null, false, false);
             }
             catch (PluginExceptions.RevitPluginException ex)
             {
-                str1 = MessageCatalog.Translate(ResourceDecoder.GetString(1125851142));
+                str1 = SettingsCatalog.Translate(ResourceDecoder.GetString(1125851142));
                 exportStatus = ExportStatus.FAILED;
                 ErrorLogger.GetInstance().Log(str1 + ResourceDecoder.GetString(1125790666) + ex.Message, null, false, false);
             }
             catch (Exception ex)
             {
-                str1 = MessageCatalog.Translate(ResourceDecoder.GetString(1125780599));
+                str1 = SettingsCatalog.Translate(ResourceDecoder.GetString(1125780599));
                 exportStatus = ExportStatus.CONNECTION_ERROR;
                 ErrorLogger.GetInstance().Log(str1 + ResourceDecoder.GetString(1125790666) + ex.ToString(), null, false, false);
             }
@@ -739,7 +739,7 @@ internal abstract partial class CadExportBase
         {
             ErrorLogger.GetInstance().Log(ex.GetType().ToString() + ResourceDecoder.GetString(1125781175) + ex.Message, null, false, false);
             ErrorLogger.GetInstance().Log(ex.StackTrace, null, false, false);
-            return PluginWeb_ExportResult.Failed(ExportStatus.CONNECTION_ERROR, MessageCatalog.Translate(ResourceDecoder.GetString(1125851591)), string.Empty, false, string.Empty);
+            return PluginWeb_ExportResult.Failed(ExportStatus.CONNECTION_ERROR, SettingsCatalog.Translate(ResourceDecoder.GetString(1125851591)), string.Empty, false, string.Empty);
         }
         finally
         {
@@ -770,7 +770,7 @@ internal abstract partial class CadExportBase
         }
         else
         {
-            return PluginWeb_ExportResult.Failed(ExportStatus.FAILED, MessageCatalog.Translate(ResourceDecoder.GetString(1125779705)), this.session.PluginSessionID, false, string.Empty);
+            return PluginWeb_ExportResult.Failed(ExportStatus.FAILED, SettingsCatalog.Translate(ResourceDecoder.GetString(1125779705)), this.session.PluginSessionID, false, string.Empty);
         }
         return null;
     }
@@ -919,7 +919,7 @@ internal abstract partial class CadExportBase
             // MessageBox.Show blocks, so this runs on the calling thread; ExportViews is not
             // marshalled through the captured context.
             if (System.Windows.MessageBox.Show(text + Environment.NewLine + ResourceDecoder.GetString(1125852926), ResourceDecoder.GetString(1125779841), System.Windows.MessageBoxButton.OKCancel) != System.Windows.MessageBoxResult.OK)
-                return PluginWeb_ExportResult.Failed(ExportStatus.REFILL_OPTIONS, MessageCatalog.Translate(ResourceDecoder.GetString(1125779901)), null, false, string.Empty);
+                return PluginWeb_ExportResult.Failed(ExportStatus.REFILL_OPTIONS, SettingsCatalog.Translate(ResourceDecoder.GetString(1125779901)), null, false, string.Empty);
         }
         return null;
     }

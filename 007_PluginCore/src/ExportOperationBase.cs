@@ -105,7 +105,7 @@ internal abstract partial class ExportOperationBase<T> where T : UploadSession
             catch( Exception ex )
             {
                 ErrorLogger.GetInstance().Log( ResourceDecoder.GetString( 1125844742 ) + ex.Message, ex, false, true );
-                result = PluginWeb_ExportResult.Failed( ExportStatus.FAILED, MessageCatalog.GetText( ResourceDecoder.GetString( 1125779705 ) ), string.Empty, false, string.Empty );
+                result = PluginWeb_ExportResult.Failed( ExportStatus.FAILED, SettingsCatalog.Translate( ResourceDecoder.GetString( 1125779705 ) ), string.Empty, false, string.Empty );
             }
 
             // The result is sent before the flag is cleared and before OnExportCompleted, so

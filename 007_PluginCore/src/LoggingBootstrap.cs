@@ -6,9 +6,9 @@ internal static class LoggingBootstrap
 	{
 		// Handlers are installed before Load so errors and messages Load reports already reach the
 		// logger.
-		MessageCatalog.SetErrorHandler((message, exception) => ErrorLogger.GetInstance().Log(message, exception, false, false));
-		MessageCatalog.SetMessageHandler(message => ErrorLogger.GetInstance().Log(message, null, false, false));
-		MessageCatalog.Load(name, string.Empty, ResourceDecoder.GetString(1125844293),
+		SettingsCatalog.SetErrorHandler((message, exception) => ErrorLogger.GetInstance().Log(message, exception, false, false));
+		SettingsCatalog.SetLogHandler(message => ErrorLogger.GetInstance().Log(message, null, false, false));
+		SettingsCatalog.Initialize(name, string.Empty, ResourceDecoder.GetString(1125844293),
 			(section, key) => ToTextPair(session.FindSetting(key)), flag);
 	}
 

@@ -56,22 +56,22 @@ internal sealed class UploadHelper
 		{
 			new PluginCore.RPC.KeyValueStringString
 			{
-				Key = MessageCatalog.dak(ResourceDecoder.GetString(1125855032)),
+				Key = SettingsCatalog.Translate(ResourceDecoder.GetString(1125855032)),
 				Value = customParameters.Name
 			},
 			new PluginCore.RPC.KeyValueStringString
 			{
-				Key = MessageCatalog.dak(ResourceDecoder.GetString(1125855016)),
+				Key = SettingsCatalog.Translate(ResourceDecoder.GetString(1125855016)),
 				Value = (string.IsNullOrWhiteSpace(customParameters.LastUpload) ? string.Empty : customParameters.LastUpload)
 			},
 			new PluginCore.RPC.KeyValueStringString
 			{
-				Key = MessageCatalog.dak(ResourceDecoder.GetString(1125793667)),
+				Key = SettingsCatalog.Translate(ResourceDecoder.GetString(1125793667)),
 				Value = customParameters.Version
 			},
 			new PluginCore.RPC.KeyValueStringString
 			{
-				Key = MessageCatalog.dak(ResourceDecoder.GetString(1125854406)),
+				Key = SettingsCatalog.Translate(ResourceDecoder.GetString(1125854406)),
 				Value = string.Empty
 			}
 		};
@@ -80,7 +80,7 @@ internal sealed class UploadHelper
 		{
 			result.Add(new PluginCore.RPC.KeyValueStringString
 			{
-				Key = MessageCatalog.dak(ResourceDecoder.GetString(1125854448)),
+				Key = SettingsCatalog.Translate(ResourceDecoder.GetString(1125854448)),
 				Value = customParameters.ToolTipRooms
 			});
 		}

@@ -30,7 +30,7 @@ internal sealed class UploadPage : DialogWindowBase
         {
             CustomSettingsMenu = "CalbedexBIM",
             Icon = "logo_aqua",
-            Name = MessageCatalog.Translate("Upload"),
+            Name = SettingsCatalog.Translate("Upload"),
             Placement = ButtonPlacement.Project_Property_Group,
         };
         return pluginWeb_CustomButton;
