@@ -22,7 +22,7 @@ public sealed class SiteListPlugin : ServiceHost
 
 	public override bool IsAvailable()
 	{
-		return AuthSession.jzq() != null;
+		return CadServiceBridge.GetCredentials() != null;
 	}
 
 	protected override void OnStart()

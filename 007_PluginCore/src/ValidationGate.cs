@@ -7,13 +7,13 @@ using PluginCore.RPC;
 /// The instance registers itself in Initialize and clears itself in Dispose; GetInstance throws
 /// instead of creating one.
 /// </summary>
-internal sealed class ValidationGate : ServiceBase
+internal sealed class ValidationGate : ModelValidationLauncher
 {
 	internal static UIApplication UiApplication;
 
 	private static ValidationGate _instance;
 
-	private readonly IModelValidationCommands _validationInterface = new DefaultValidationCommands();
+	private readonly IModelValidationCommands _validationInterface = new ModelValidationCommands();
 	private readonly CADProgramEnum _CADProgram = CADProgramEnum.Revit;
 
 	private static object _lock = new object();
@@ -27,12 +27,12 @@ internal sealed class ValidationGate : ServiceBase
 		return _instance != null;
 	}
 
-	protected override IModelValidationCommands ModelValidationCommands()
+	protected override IModelValidationCommands GetValidationCommands()
 	{
 		return _validationInterface;
 	}
 
-	protected override CADProgramEnum _new_CADProgram()
+	protected override CADProgramEnum GetProgramType()
 	{
 		return _CADProgram;
 	}
@@ -78,7 +78,7 @@ internal sealed class ValidationGate : ServiceBase
 			ErrorLogger.GetInstance().Log(message, ex, false, true);
 			// Logs message and stack trace, then aborts instead of rethrowing, so exceptions from
 			// Run do not escape Execute.
-			Abort();
+			Stop();
 		}
 	}
 }

@@ -8,11 +8,11 @@ namespace Calbedex.Plugins.Revit
         public const string MODELVALIDATION_AVAILABILITY_NAME = "Calbedex.Plugins.Revit.ModelValidationAvailability";
 
         /// <summary>
-        /// Disabled while ValidationGate reports a model-based view.
+        /// Disabled while the add-in host instance exists.
         /// </summary>
         public bool IsCommandAvailable(UIApplication a, CategorySet b)
         {
-            return !ValidationGate.CheckForModelBasedViewInRevit();
+            return !RevitAddinHost.HasInstance();
         }
     }
 }
