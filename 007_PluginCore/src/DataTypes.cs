@@ -44,19 +44,6 @@ internal sealed class ModelPayload
     public ContextInfo metadata;
 }
 
-/// <summary>
-/// isValid is kept separately from the coordinates, so an empty box can be told apart from one at
-/// zero.
-/// </summary>
-internal sealed class BoundingBox2
-{
-    public double minX;
-    public double minY;
-    public double maxX;
-    public double maxY;
-    public bool isValid;
-}
-
 internal sealed class ExportSettings2
 {
     public string outputPath;
@@ -67,15 +54,6 @@ internal sealed class ExportSettings2
     public string prefix;
     public bool overwrite;
     public bool verbose;
-}
-
-/// <summary>
-/// Value type: copies are independent, so changing a copy leaves the original as it was.
-/// </summary>
-public struct Point2D
-{
-    public double x;
-    public double y;
 }
 
 internal sealed class LevelContainer
