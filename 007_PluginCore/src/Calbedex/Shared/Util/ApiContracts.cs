@@ -39,21 +39,6 @@ internal interface IExportProcessor
     SchemaWriter Process(TagReplacer? replacer, List<ExportSettings2> settings, List<ColumnDefinition> columns, int index);
 }
 
-internal interface IWizardPage
-{
-    PririLor.Ui.WizardPageOptions Options { set; }
-
-    string Title { get; }
-
-    bool NextEnabled { get; }
-
-    bool SkipPage { get; }
-
-    void ShowPage();
-
-    void CommitPage();
-}
-
 public interface IExportSession
 {
     double GetScale();

@@ -1,0 +1,14 @@
+internal interface IWizardPage
+{
+    PririLor.Ui.WizardPageOptions Options { set; }
+
+    string Title { get; }
+
+    bool NextEnabled { get; }
+
+    bool SkipPage { get; }
+
+    void ShowPage();
+
+    void CommitPage();
+}
