@@ -1,4 +1,4 @@
 /// <summary>
 /// Receives both object arguments and float values.
 /// </summary>
-internal delegate object ScriptCallback(ScriptContext context, object[] args, float[] values);
+internal delegate object ScriptCallback(Vector3 context, object[] args, float[] values);
