@@ -19,5 +19,18 @@ namespace CalbedexBIM.Tests
         {
             Assert.ThrowsAny<Exception>(() => new StringCipher().Decrypt(""));
         }
+        [Fact]
+        public void Stencil_sum_sweeps_a_square_along_an_open_path_into_one_rectangle()
+        {
+            var square = new Clipper2Lib.Path64 { new Clipper2Lib.Point64(-1, -1), new Clipper2Lib.Point64(1, -1), new Clipper2Lib.Point64(1, 1), new Clipper2Lib.Point64(-1, 1) };
+            var path = new Clipper2Lib.Path64 { new Clipper2Lib.Point64(0, 0), new Clipper2Lib.Point64(10, 0) };
+
+            var open = Stencil.Sum(square, path, false);
+            var closed = Stencil.Difference(square, path, true);
+
+            var outline = Assert.Single(open);
+            Assert.Equal(24.0, System.Math.Abs(Clipper2Lib.Clipper.Area(outline)));
+            Assert.Equal(24.0, System.Math.Abs(Clipper2Lib.Clipper.Area(Assert.Single(closed))));
+        }
     }
 }
