@@ -49,7 +49,7 @@ namespace App.Converters
                 catch (Exception ex)
                 {
                     // The error is logged before any dialog is shown.
-                    AppLogging.GetInstance().LogError($"{ResourceStrings.GetString(1302377174)}{ex.Message}", null, true, true);
+                    ErrorLogger.GetInstance().Log($"{ResourceStrings.GetString(1302377174)}{ex.Message}", null, true, true);
 
                     // A user-facing exception shows its own message and then also falls through to
                     // the generic message below.
