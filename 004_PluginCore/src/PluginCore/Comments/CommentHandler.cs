@@ -5,11 +5,6 @@ using PluginCore.Shared.Services;
 
 namespace PluginCore.Comments
 {
-    internal class CommentClientService : BaseClientService
-    {
-        public override string ClientServiceNamespace => "comment";
-    }
-
     internal class CommentServiceCommands : AbstractServiceCommand, ICommentService
     {
         private readonly CommentHost _host;

@@ -150,8 +150,6 @@ namespace PluginCore.RPC
             set { _IsVariable = value; }
         }
 
-
-
         public PropertyTypeEnum ValueType
         {
             get { return _ValueType; }
@@ -164,14 +162,11 @@ namespace PluginCore.RPC
             set { _Usage = value; }
         }
 
-
-
         public string ValueDefinition
         {
             get { return _ValueDefinition; }
             set { _ValueDefinition = value; }
         }
-
 
         public int Order
         {
@@ -214,8 +209,6 @@ namespace PluginCore.RPC
             get { return _MatchName; }
             set { _MatchName = value; }
         }
-
-
 
         public List<EnumerationItem> EnumListItems
         {
@@ -292,7 +285,6 @@ namespace PluginCore.RPC
             get { return _TenderType; }
             set { _TenderType = value; }
         }
-
 
         public bool IsSelected
         {
@@ -435,29 +427,6 @@ namespace PluginCore.RPC
         {
             get { return _CustomUnit; }
             set { _CustomUnit = value; }
-        }
-    }
-
-    /// <summary>
-    /// Room record holding only a name and an identifier string. Both are null until set, and
-    /// nothing here checks that UniqueID is unique or non-empty.
-    /// </summary>
-    [ComVisible(false)]
-    public class ViewRoom
-    {
-        private string _Name;
-        private string _UniqueID;
-
-        public string Name
-        {
-            get { return _Name; }
-            set { _Name = value; }
-        }
-
-        public string UniqueID
-        {
-            get { return _UniqueID; }
-            set { _UniqueID = value; }
         }
     }
 }
