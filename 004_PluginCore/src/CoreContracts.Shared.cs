@@ -51,3 +51,9 @@ public interface IDialogWindow
     void Close();
     DialogViewModel GetDataContext();
 }
+
+[ComVisible(false)]
+public abstract class CommandModuleBase
+{
+    public abstract string CommandsNamespace { get; }
+}

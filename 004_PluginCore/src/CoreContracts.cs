@@ -46,9 +46,3 @@ internal interface INamedItem
     void SetName(string name);
 }
 
-[ComVisible(false)]
-public abstract class CommandModuleBase
-{
-    public abstract string CommandsNamespace { get; }
-}
-
