@@ -6,29 +6,32 @@ using System.Text;
 /// <summary>
 /// Reads delimited text one record at a time
 /// </summary>
-internal sealed partial class CsvReader : IRecordReader, IDisposable
+internal sealed partial class CsvReader : TwoCharBuffer, IDisposable
 {
     private TextReader m_reader;
     private string m_line;
     private int m_position;
-    private ReadOptions m_options;
+    private EmptyLineBehavior m_options;
 
     /// <summary>
     /// Read records from a text reader
     /// </summary>
-    public CsvReader(TextReader reader, ReadOptions options = ReadOptions.NoColumns)
+    public CsvReader(TextReader reader, EmptyLineBehavior options = EmptyLineBehavior.NoColumns)
     {
         m_reader = reader;
         m_options = options;
+        // Comma-delimited fields, quoted with double quotes.
+        buffer = new[] { ',', '"' };
     }
 
     /// <summary>
     /// Read records from the file at the given path
     /// </summary>
-    public CsvReader(string path, ReadOptions options = ReadOptions.NoColumns)
+    public CsvReader(string path, EmptyLineBehavior options = EmptyLineBehavior.NoColumns)
     {
         m_reader = new StreamReader(path);
         m_options = options;
+        buffer = new[] { ',', '"' };
     }
 
     /// <summary>
@@ -55,12 +58,12 @@ internal sealed partial class CsvReader : IRecordReader, IDisposable
             {
                 switch (m_options)
                 {
-                    case ReadOptions.NoColumns:
+                    case EmptyLineBehavior.NoColumns:
                         columns.Clear();
                         return true;
-                    case ReadOptions.Ignore:
+                    case EmptyLineBehavior.Ignore:
                         continue;
-                    case ReadOptions.EndOfFile:
+                    case EmptyLineBehavior.EndOfFile:
                         return false;
                 }
             }
@@ -71,7 +74,7 @@ internal sealed partial class CsvReader : IRecordReader, IDisposable
         while (true)
         {
             string column;
-            if (m_position < m_line.Length && m_line[m_position] == mad())
+            if (m_position < m_line.Length && m_line[m_position] == GetSecondChar())
                 column = ReadQuotedColumn();
             else
                 column = ReadUnquotedColumn();
@@ -118,11 +121,11 @@ internal sealed partial class CsvReader : IRecordReader, IDisposable
                 continue;
             }
 
-            if (m_line[m_position] == mad())
+            if (m_line[m_position] == GetSecondChar())
             {
                 int next = m_position + 1;
                 // A doubled quote stands for one quote character; a single quote ends the field.
-                if (next >= m_line.Length || m_line[next] != mad())
+                if (next >= m_line.Length || m_line[next] != GetSecondChar())
                     break;
                 m_position++;
             }
@@ -145,7 +148,7 @@ internal sealed partial class CsvReader : IRecordReader, IDisposable
         int start = m_position;
         // Searching from the current position, a missing delimiter means the field runs to the end
         // of the line.
-        m_position = m_line.IndexOf(mab(), m_position);
+        m_position = m_line.IndexOf(GetFirstChar(), m_position);
         if (m_position == -1)
             m_position = m_line.Length;
 
