@@ -29,7 +29,7 @@ public static class FluentValidationRunner
         catch (Exception ex)
         {
             var text = string.Format(ResourceStrings.hws(445912828), ex.GetType(), typeof(T).FullName, ex);
-            Logger.LogService().gsq(text, ex, true, true);
+            ErrorLogger.GetInstance().Log(text, ex, true, true);
             var validationFailure = new ValidationFailure(string.Empty, text);
             result = new ValidationResult(new List<ValidationFailure>
             {
@@ -51,12 +51,12 @@ public static class FluentValidationRunner
         {
             // Lists get an empty result when no validator exists, and one failure result when
             // validation throws.
-            result = ValidationRunner.csz<T>((FluentValidation.AbstractValidator<T>)Activator.CreateInstance(type), param);
+            result = ValidationExtensions.ValidateEach<T>((FluentValidation.AbstractValidator<T>)Activator.CreateInstance(type), param);
         }
         catch (Exception ex)
         {
             var text = string.Format(ResourceStrings.hws(445912647), ex.GetType(), typeof(T).FullName, ex);
-            Logger.LogService().gsq(text, ex, true, true);
+            ErrorLogger.GetInstance().Log(text, ex, true, true);
             var validationFailure = new ValidationFailure(string.Empty, text);
             return new List<ValidationResult>
             {
