@@ -66,7 +66,7 @@ public static class CredentialManager
             // Wrapping the pointer in a using block disposes it even when decoding throws.
             using (CredentialBuffer credentialHandle = new CredentialBuffer(credPointer))
             {
-                credentials = CredentialDecoder.ToNetworkCredential(credentialHandle.GetCredential());
+                credentials = CredentialExtensions.ToNetworkCredential(credentialHandle.GetCredential());
             }
         }
         catch (Exception)

@@ -1,0 +1,28 @@
+using System;
+using System.Runtime.InteropServices;
+using Microsoft.Win32.SafeHandles;
+
+/// <summary>
+/// Owns the buffer that CredRead returns and frees it with CredFree when disposed.
+/// </summary>
+internal sealed class CredentialBuffer : CriticalHandleZeroOrMinusOneIsInvalid
+{
+    public CredentialBuffer(IntPtr pointer)
+    {
+        SetHandle(pointer);
+    }
+
+    public CredentialRecord GetCredential()
+    {
+        if (IsInvalid)
+        {
+            throw new InvalidOperationException("The credential buffer is not valid.");
+        }
+        return new CredentialRecord((CredentialNative.CredentialData)Marshal.PtrToStructure(handle, typeof(CredentialNative.CredentialData)));
+    }
+
+    protected override bool ReleaseHandle()
+    {
+        return CredentialNative.CredFree(handle);
+    }
+}
