@@ -1,6 +1,3 @@
-using Autodesk.Revit.DB.Events;
-using Autodesk.Revit.DB.ExtensibleStorage;
-using Autodesk.Revit.DB.Structure;
 using Autodesk.Revit.UI;
 using Autodesk.Revit.DB;
 using System.Drawing.Printing;
