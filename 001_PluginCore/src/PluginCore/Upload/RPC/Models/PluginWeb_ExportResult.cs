@@ -41,10 +41,10 @@ namespace PluginCore.Upload.RPC.Models
 		/// <returns>The export to return to the web</returns>
 		public static PluginWeb_ExportResult Success(string warningsRooms, bool processingFile = false, string fileID = "")
 		{
-			// A success carries EXPORTED with an empty message, so the page shows only the room
+			// A success carries SUCCESS with an empty message, so the page shows only the room
 			// warnings, if any.
 			PluginWeb_ExportResult result = new PluginWeb_ExportResult();
-			result.Status = ExportStatus.EXPORTED;
+			result.Status = ExportStatus.SUCCESS;
 			result.Message = string.Empty;
 			result.WarningsRooms = warningsRooms;
 			// The default file ID is empty, which stands for no particular file.
