@@ -1,0 +1,5 @@
+internal struct IdMask
+{
+    public static readonly int MaxValue = 268435455;
+    internal int Bits;
+}
