@@ -3,20 +3,6 @@ using System.Runtime.InteropServices;
 using System.Xml.Linq;
 using Autodesk.Revit.DB.Architecture;
 
-internal abstract class EntityFactory
-{
-    /// <summary>
-    /// The constraint requires a public parameterless constructor and a self-referencing
-    /// IEntity&lt;T&gt;, letting the factory build instances generically.
-    /// </summary>
-    public abstract void Populate<T>(IObjectSetting setting) where T : class, IEntity<T>, new();
-    public abstract T Create<T>() where T : class, IEntity<T>, new();
-    /// <summary>
-    /// Passed by ref so the implementation may substitute a different instance.
-    /// </summary>
-    public abstract void Refresh<T>(ref T item) where T : class, IEntity<T>, new();
-}
-
 internal interface IRefreshable
 {
     void Refresh();
@@ -40,16 +26,6 @@ public interface IRoomExporter
     RootItemList GetRootItem();
     RootItemList GetParentItem();
     void Export(string path);
-}
-
-/// <summary>
-/// Curiously recurring constraint ties each entity type to itself so factory methods return the
-/// concrete type.
-/// </summary>
-internal interface IEntity<T> where T : class, IEntity<T>, new()
-{
-    void Attach(EntityFactory factory);
-    void Detach(EntityFactory factory);
 }
 
 internal interface IWizardPage
