@@ -3,11 +3,6 @@ using System.Runtime.InteropServices;
 using System.Xml.Linq;
 using Autodesk.Revit.DB.Architecture;
 
-internal interface IRefreshable
-{
-    void Refresh();
-}
-
 public interface IRoomExporter
 {
     double GetElevation();
