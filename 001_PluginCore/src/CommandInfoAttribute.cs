@@ -1,0 +1,50 @@
+using System;
+
+/// <summary>
+/// Command metadata; it can appear several times on one method or parameter.
+/// </summary>
+[AttributeUsage(AttributeTargets.Method | AttributeTargets.Parameter, AllowMultiple = true)]
+public sealed class CommandInfoAttribute : Attribute
+{
+    private string category;
+
+    private int priority;
+
+    private string label;
+
+    public string Category
+    {
+        get
+        {
+            return this.category;
+        }
+        set
+        {
+            this.category = value;
+        }
+    }
+
+    public int Priority
+    {
+        get
+        {
+            return this.priority;
+        }
+        set
+        {
+            this.priority = value;
+        }
+    }
+
+    public string Label
+    {
+        get
+        {
+            return this.label;
+        }
+        set
+        {
+            this.label = value;
+        }
+    }
+}
