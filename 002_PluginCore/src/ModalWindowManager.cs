@@ -86,7 +86,7 @@ public sealed partial class ModalWindowManager : IDisposable
 		viewHostManager.Dispose();
 	}
 
-	public void PushWindow<T>(T window) where T : UploadDialog
+	public void PushWindow<T>(T window) where T : WebViewWindowBase
 	{
 		ModalWindowManager.windows.Push(window);
 	}
@@ -97,7 +97,7 @@ public sealed partial class ModalWindowManager : IDisposable
 		// before this call returns.
 		ThreadMarshal.SendSync(new Action(delegate()
 		{
-			UploadDialog dialog = this.GetTopWindow() as UploadDialog;
+			WebViewWindowBase dialog = this.GetTopWindow() as WebViewWindowBase;
 			if (dialog == null)
 			{
 				return;
@@ -115,10 +115,10 @@ public sealed partial class ModalWindowManager : IDisposable
 		}
 	}
 
-	public void PushAndShow<T>(T window) where T : UploadDialog
+	public void PushAndShow<T>(T window) where T : WebViewWindowBase
 	{
 		ModalWindowManager.windows.Push(window);
-		ServiceLocator.GetInstance().ShowWindow(window, null, null);
+		DialogService.GetInstance().ShowWindow(window, null, null);
 	}
 
 	/// <summary>
@@ -183,7 +183,7 @@ public sealed partial class ModalWindowManager : IDisposable
 	/// </summary>
 	public void OnClosed(object sender, EventArgs e)
 	{
-		((UploadDialog)sender).Closed -= this.OnClosed;
+		((WebViewWindowBase)sender).Closed -= this.OnClosed;
 		try
 		{
 			ModalWindowManager.windows.Pop();
@@ -226,7 +226,7 @@ public sealed partial class ModalWindowManager : IDisposable
 
 	public void ActivateTopWindow()
 	{
-		ServiceLocator.GetInstance().ActivateWindow(this.GetTopWindow() as UploadDialog);
+		DialogService.GetInstance().ActivateWindow(this.GetTopWindow() as WebViewWindowBase);
 	}
 
 	private bool isBusy;
@@ -250,5 +250,13 @@ public sealed partial class ModalWindowManager : IDisposable
 		public Action<T> Callback;
 
 		public ServiceWebView Page;
+
+		/// <summary>
+		/// Runs on its own thread and blocks until the page has signalled that the service is ready.
+		/// </summary>
+		internal void Execute()
+		{
+			this.Callback(this.Page.GetServiceAsync<T>().Result);
+		}
 	}
 }

@@ -42,10 +42,10 @@ internal abstract class ModelValidationLauncher : SessionCommandBase
 
     public override bool ShouldStart()
     {
-        MessageDialogs.ClassifyText(GetSession().GetProject().GetLocalFolder());
+        MessageDialogs.ClassifyText(GetSession().GetProject().TypeName());
         if (!GetSession().HasCurrentSite())
         {
-            SiteSelectorPane.PromptForSite();
+            SiteSelectorPane.ChangeProject();
             if (!GetSession().HasCurrentSite())
             {
                 return false;
@@ -105,7 +105,7 @@ internal abstract class ModelValidationLauncher : SessionCommandBase
     private Process LaunchProcess(string arguments)
     {
         Process result = null;
-        MessageDialogs.MessageLevel level = MessageDialogs.ClassifyText(GetSession().GetProject().GetLocalFolder());
+        MessageDialogs.MessageLevel level = MessageDialogs.ClassifyText(GetSession().GetProject().TypeName());
         // The executable comes from the status caption for the folder's level; shell execute lets
         // the shell resolve it.
         ProcessStartInfo startInfo = new ProcessStartInfo(MessageDialogs.GetStatusCaption(level), arguments)
@@ -177,7 +177,7 @@ internal abstract class ModelValidationLauncher : SessionCommandBase
         int processId = Process.GetCurrentProcess().Id;
         // The caller field is the program name and this process id joined by the separator.
         string caller = programName + separator + processId.ToString();
-        return string.Format(GetCurrentSession().GetProject().GetSettings().GetBaseAddress() + StringResolver.Decode(344116238), GetCurrentSession().GetCurrentSite().GetId(), caller, pipeId);
+        return string.Format(GetCurrentSession().GetProject().PrimaryFormat().GetGroup() + StringResolver.Decode(344116238), GetCurrentSession().GetCurrentSite().ID, caller, pipeId);
     }
 
     protected void HandleMessage(string content)
@@ -231,7 +231,7 @@ internal abstract class ModelValidationLauncher : SessionCommandBase
         base.OnResultReceived(args);
         // After a result, the validator restarts only while the site still has the module;
         // otherwise the session stops.
-        if (GetCurrentSession().GetCurrentSite().GetModules().Contains(CADModulesEnum.ModelValidation))
+        if (GetCurrentSession().GetCurrentSite().GetCadModules().Contains(CADModulesEnum.ModelValidation))
         {
             RestartValidator();
         }

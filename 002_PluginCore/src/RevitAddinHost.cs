@@ -50,9 +50,9 @@ internal sealed class RevitAddinHost : ModelValidationLauncher
         }
     }
 
-    protected override void Initialize(params object[] args)
+    protected override void ConfigureInstance(object[] args)
     {
-        base.Initialize(args);
+        base.ConfigureInstance(args);
         // Set only after base initialization finishes, so HasInstance stays false if the base
         // throws.
         _instance = this;
@@ -63,6 +63,11 @@ internal sealed class RevitAddinHost : ModelValidationLauncher
         base.Dispose();
         // Cleared after base disposal, so GetInstance keeps working while the base shuts down.
         _instance = null;
+    }
+
+    internal void Close()
+    {
+        Stop();
     }
 
     internal void Run(UIApplication application)

@@ -23,7 +23,7 @@ public sealed class ServiceWebView : Microsoft.Web.WebView2.Wpf.WebView2
     /// for the service.
     /// </summary>
     private ConcurrentDictionary<string, BindingSlot> mRevitCommandsExecutionSyncContext;
-    private ConcurrentDictionary<string, CacheEntry<CommandModuleBase, object>> JavascriptInjectedCommandsNamespace;
+    private ConcurrentDictionary<string, MessageEnvelope<CommandModuleBase, object>> JavascriptInjectedCommandsNamespace;
     private BlockingCollection<PendingCall> mRevitCommandsExecutionQueue;
     private System.Threading.CancellationTokenSource mRevitCommandsExecutionQueueWatcherCancellation;
     private System.Threading.SynchronizationContext uiDispatcherThread;
@@ -52,7 +52,7 @@ public sealed class ServiceWebView : Microsoft.Web.WebView2.Wpf.WebView2
         // Commands therefore reach the page one at a time.
         mRevitCommandsExecutionQueue = new BlockingCollection<PendingCall>(1);
         mRevitCommandsExecutionSyncContext = new ConcurrentDictionary<string, BindingSlot>();
-        JavascriptInjectedCommandsNamespace = new ConcurrentDictionary<string, CacheEntry<CommandModuleBase, object>>();
+        JavascriptInjectedCommandsNamespace = new ConcurrentDictionary<string, MessageEnvelope<CommandModuleBase, object>>();
         uiDispatcherThread = System.Threading.SynchronizationContext.Current;
         initializationTask = Task_initailize(host, hostVersion, openDevTools, onException);
     }
@@ -401,7 +401,7 @@ public sealed class ServiceWebView : Microsoft.Web.WebView2.Wpf.WebView2
         {
             throw new Exception("You cannot extend the API with commands namespace ('" + commandsNamespace + "') registered multiple times");
         }
-        CacheEntry<CommandModuleBase, object> entry = new CacheEntry<CommandModuleBase, object>(commands, new EmptyStringConverter());
+        MessageEnvelope<CommandModuleBase, object> entry = new MessageEnvelope<CommandModuleBase, object>(commands, new EmptyStringConverter());
         JavascriptInjectedCommandsNamespace[commandsNamespace] = entry;
     }
 
@@ -439,17 +439,17 @@ public sealed class ServiceWebView : Microsoft.Web.WebView2.Wpf.WebView2
     }
 
     /// <summary>
-    /// Format always yields an empty string. Parse turns null into an empty string and returns
+    /// ToText always yields an empty string. FromObject turns null into an empty string and returns
     /// other values unchanged.
     /// </summary>
     internal sealed class EmptyStringConverter : IValueConverter2<object>
     {
-        public string Format(object value)
+        public string ToText(object value)
         {
             return string.Empty;
         }
 
-        public object Parse(object value)
+        public object FromObject(object value)
         {
             return value ?? string.Empty;
         }

@@ -187,11 +187,11 @@ using System.Runtime.InteropServices;
 		{
 			foreach (AbstractServiceCommand item in GetCommands())
 			{
-				GetCommandHost().resolver.Register<AbstractServiceCommand>(ModalWindowManager.LoadMode.Dynamic, item);
-				GetCommandHost().resolver.Register<AbstractServiceCommand>(ModalWindowManager.LoadMode.Static, item);
+				GetCommandHost().resolver.ApplyBehaviour<AbstractServiceCommand>(ModalWindowManager.LoadMode.Dynamic, item);
+				GetCommandHost().resolver.ApplyBehaviour<AbstractServiceCommand>(ModalWindowManager.LoadMode.Static, item);
 			}
-			GetCommandHost().resolver.RegisterAll(ModalWindowManager.LoadMode.Dynamic, GetSessionCommands());
-			GetCommandHost().resolver.RegisterAll(ModalWindowManager.LoadMode.Static, GetSessionCommands());
+			GetCommandHost().resolver.ApplySessionCommands(ModalWindowManager.LoadMode.Dynamic, GetSessionCommands());
+			GetCommandHost().resolver.ApplySessionCommands(ModalWindowManager.LoadMode.Static, GetSessionCommands());
 		}
 
 		/// <summary>
@@ -235,7 +235,7 @@ using System.Runtime.InteropServices;
 		public bool CheckFlag(string name, bool defaultValue)
 		{
 			CadServiceClient service = GetSession().GetClient().GetService();
-			return VersionChecker.IsEnabled(service, name, defaultValue);
+			return VersionChecker.CheckVersion(service, name, defaultValue);
 		}
 
 		public void Run()
@@ -278,7 +278,7 @@ using System.Runtime.InteropServices;
 
 		public virtual string GetSessionKey()
 		{
-			return GetSession().GetSessionId();
+			return GetSession().GetProject().PrimaryFormat().GetGroup();
 		}
 
 		public virtual bool ShouldStart()

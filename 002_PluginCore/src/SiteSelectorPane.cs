@@ -11,12 +11,21 @@ public sealed class SiteSelectorPane : SessionCommandBase
 {
     private SitePickerWindow pickerWindow;
 
+    /// <summary>
+    /// Opens the site picker for the logged-in user (the Change Project command, and callers that
+    /// need a site before they can go on). Nothing opens when there is no connected session.
+    /// </summary>
+    public static void ChangeProject()
+    {
+        Create<SiteSelectorPane>(new object[0])?.Run();
+    }
+
     protected override void RegisterCommands()
     {
         var instance = this;
         // The view is resolved here, off the UI thread, and only the window construction is
         // marshalled, so the service calls in GetSites do not block the UI.
-        var eResourceLocale = this.GetCommandHost().resolver.ResolveView(ModalWindowManager.LoadMode.Dynamic);
+        var eResourceLocale = this.GetCommandHost().resolver.GetHost(ModalWindowManager.LoadMode.Dynamic);
         var sites = this.GetSites();
         // WPF windows must be created on the UI thread; SendSync waits, so pickerWindow is set
         // before RegisterCommands returns.
@@ -28,13 +37,13 @@ public sealed class SiteSelectorPane : SessionCommandBase
 
     private List<ProjectViewSite> GetSites()
     {
-        var source1 = this.GetSession().GetClient().GetViewSiteService().GetViewSites();
-        var list1 = this.GetSession().GetClient().GetProjectSettingService().GetProjectSettings();
+        var source1 = this.GetSession().GetClient().GetService().GetSites();
+        var list1 = this.GetSession().GetClient().GetExportRequest().GetProjectSettings();
         // Products are fetched only when at least one site lists the CalbedexFM application;
         // otherwise an empty list stands in and the product pass does nothing.
         Func<PluginCore.RPC.ViewSite, bool> predicate1 = e => e.Applications.Contains(PluginCore.RPC.ViewSiteApplicationTypeEnum.CalbedexFM);
 
-        var productItemList = Enumerable.Any((IEnumerable<PluginCore.RPC.ViewSite>) source1, predicate1) ? this.GetSession().GetClient().GetProductService().GetProducts(AppSession.GetTokenValue()) : new List<PluginCore.RPC.ProductItem>();
+        var productItemList = Enumerable.Any((IEnumerable<PluginCore.RPC.ViewSite>) source1, predicate1) ? this.GetSession().GetClient().GetRequest().GetProducts(AppSession.GetTokenValue()) : new List<PluginCore.RPC.ProductItem>();
         var viewSiteList = source1;
         var uploadItemList = new List<ProjectViewSite>();
         foreach (var viewSite in viewSiteList)
@@ -127,7 +136,7 @@ public sealed class SiteSelectorPane : SessionCommandBase
 
     protected override void BindServices()
     {
-        this.GetCommandHost().resolver.RegisterView(CadProgramRegistry.GetProgramInfo(), ModalWindowManager.LoadMode.Dynamic, CadProgramRegistry.GetUserName());
+        this.GetCommandHost().resolver.CreateHost(CadProgramRegistry.GetProgramInfo(), ModalWindowManager.LoadMode.Dynamic, CadProgramRegistry.GetUserName());
     }
 
     protected override void RegisterHandlers()

@@ -633,7 +633,7 @@ internal abstract class UploadControllerBase : SessionCommandBase
 		// the user may cancel.
 		if (!this.GetSession().HasCurrentSite())
 		{
-			SiteSelectorPane.iex();
+			SiteSelectorPane.ChangeProject();
 		}
 		if (this.GetSession().HasCurrentSite() && AppSession.HasModuleAccess(CADModulesEnum.Upload, true))
 		{

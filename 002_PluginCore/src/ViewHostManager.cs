@@ -119,7 +119,7 @@ public sealed class ViewHostManager : IDisposable
         _typedHosts = null;
     }
 
-    public ServiceWebView FindHost<T>() where T : BoxUpload.UploadViewBase
+    public ServiceWebView FindHost<T>() where T : BoxUpload.WebViewWindowBase
     {
         ServiceWebView host;
         // Returns null when no host exists for the view type; callers must check.
@@ -127,7 +127,7 @@ public sealed class ViewHostManager : IDisposable
         return host;
     }
 
-    public ServiceWebView CreateTypedHost<T>() where T : BoxUpload.UploadViewBase
+    public ServiceWebView CreateTypedHost<T>() where T : BoxUpload.WebViewWindowBase
     {
         Type key = typeof(T);
         // Any earlier host for this view type is disposed first, so a caller holding the old host
@@ -144,7 +144,7 @@ public sealed class ViewHostManager : IDisposable
         return _typedHosts[key];
     }
 
-    public ServiceWebView CreateTypedHostWithExtras<T>(List<CommandModuleBase> modules) where T : BoxUpload.UploadViewBase
+    public ServiceWebView CreateTypedHostWithExtras<T>(List<CommandModuleBase> modules) where T : BoxUpload.WebViewWindowBase
     {
         Type key = typeof(T);
         RemoveHost<T>();
@@ -163,7 +163,7 @@ public sealed class ViewHostManager : IDisposable
         return _typedHosts[key];
     }
 
-    public void RemoveHost<T>() where T : BoxUpload.UploadViewBase
+    public void RemoveHost<T>() where T : BoxUpload.WebViewWindowBase
     {
         Type key = typeof(T);
         ServiceWebView host = FindHost<T>();
