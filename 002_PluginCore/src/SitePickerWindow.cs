@@ -12,7 +12,7 @@ using TalbeZa.SharedCommands;
 public sealed class SitePickerWindow : BoxUpload.WebViewWindowBase
 {
     public SitePickerWindow(ServiceWebView view, Action<ProjectViewSite> onSelected, List<ProjectViewSite> sites, string baseUrl)
-        : base(view, 800, 950, string.Empty)
+        : base(view, 800, 950)
     {
         view.Source = new Uri(string.Concat(baseUrl, ResourceDecoder.GetString(1125859098), GetContentName()));
         ProjectSelectorCommands commands = new ProjectSelectorCommands();
