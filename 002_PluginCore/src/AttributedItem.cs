@@ -6,6 +6,10 @@ sealed class AttributedItem : FileNode
 {
     public string Comment;
 
+    public AttributedItem(string path) : base(path)
+    {
+    }
+
     #region Serialization
 
     /// <summary>

@@ -3,6 +3,10 @@
 /// </summary>
 internal sealed class CaptionProvider : FileNode
 {
+	public CaptionProvider(string path) : base(path)
+	{
+	}
+
 	public override string GetTagName()
 	{
 		return StringResolver.Decode(344093577);

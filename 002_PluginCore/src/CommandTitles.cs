@@ -3,6 +3,10 @@
 /// </summary>
 internal sealed class CommandTitles : FileNode
 {
+	public CommandTitles(string path) : base(path)
+	{
+	}
+
 	public override string GetTagName()
 	{
 		return "commandTitles";

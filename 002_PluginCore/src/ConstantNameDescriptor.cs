@@ -1,5 +1,9 @@
 internal sealed class ConstantNameDescriptor : FileNode
 {
+    public ConstantNameDescriptor(string path) : base(path)
+    {
+    }
+
     /// <summary>
     /// Tag and type names are the same string.
     /// </summary>
@@ -8,7 +12,7 @@ internal sealed class ConstantNameDescriptor : FileNode
         return StringResolver.Decode(344093781);
     }
 
-    public override string GetTypeName()
+    public override string GetTypedTagName()
     {
         return StringResolver.Decode(344093781);
     }

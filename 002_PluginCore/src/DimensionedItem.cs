@@ -31,7 +31,7 @@ internal sealed class DimensionedItem : FileNode
         return StringResolver.Decode(344094255);
     }
 
-    public override string GetTypeName()
+    public override string GetTypedTagName()
     {
         return StringResolver.Decode(344066509);
     }
