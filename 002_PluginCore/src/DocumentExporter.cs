@@ -10,7 +10,7 @@ internal sealed class DocumentExporter : UploadControllerBase2<ViewPortBinding>
     /// <summary>
     /// Always succeeds with an empty message.
     /// </summary>
-    protected override bool __n460bbae1545650a888465b1b(out string message)
+    protected override bool CanUpload(out string message)
     {
         message = string.Empty;
         return true;
