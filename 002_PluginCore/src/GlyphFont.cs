@@ -81,6 +81,13 @@ public sealed partial class GlyphFont : IIndexedTable, IDisposable
     {
         return 0;
     }
+    /// <summary>
+    /// A TrueType or OpenType face has no CID map, so a glyph index stands for itself.
+    /// </summary>
+    public uint GetParent(uint gid)
+    {
+        return gid;
+    }
     public double GetWeight(uint gid)
     {
         return typeface.DistancesFromHorizontalBaselineToBlackBoxBottom[(ushort)gid];
