@@ -4,7 +4,7 @@
 /// </summary>
 public class FileUploadClient : ApiClient {
 	protected int apiVersion = 1;
-	public FileUploadClient(string exportFolderPath) : base(exportFolderPath, false) {
+	public FileUploadClient(string exportFolderPath) : base(exportFolderPath, null, false) {
 	}
 	protected ApiClient.ApiRequest CreateRequest(string requestName) {
 		var request = new ApiClient.ApiRequest(requestName, apiVersion);

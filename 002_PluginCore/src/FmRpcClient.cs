@@ -20,7 +20,7 @@ public class FmRpcClient : ApiClient
     /// kept here and only read when a request is built.
     /// </summary>
     public FmRpcClient(RequestInfo user, string serverURL)
-        : base(serverURL, false)
+        : base(serverURL, null, false)
     {
         RequestInfo = user;
     }
