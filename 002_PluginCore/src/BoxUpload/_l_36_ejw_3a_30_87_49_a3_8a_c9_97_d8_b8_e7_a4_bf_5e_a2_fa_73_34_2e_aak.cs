@@ -152,6 +152,14 @@ namespace BoxUpload
             // number.
             return (object)new GridLength(double.Parse(key));
         }
+
+        /// <summary>
+        /// The reverse of Convert: a zero-sized row or column is Collapsed, any other Visible.
+        /// </summary>
+        public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            return value is GridLength length && length.IsAbsolute && length.Value == 0.0 ? Visibility.Collapsed : Visibility.Visible;
+        }
     }
 
     internal sealed class InverseBooleanConverter : IValueConverter
