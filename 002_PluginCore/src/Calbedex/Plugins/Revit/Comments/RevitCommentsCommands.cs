@@ -3,8 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
-using Calbedex.PluginCore.Interfaces;
-using Calbedex.PluginCore.RPC;
+using PluginCore.Interfaces;
+using PluginCore.RPC;
 using View = Autodesk.Revit.DB.View;
 
 namespace Calbedex.Plugins.Revit.Comments
@@ -71,7 +71,7 @@ namespace Calbedex.Plugins.Revit.Comments
                     // Any failure during capture is logged and shown as a ribbon error, and
                     // GetModel then returns null.
                     ErrorLogger.GetInstance().Log("Calbedex Field Host: " + ex.Message, ex, false, false);
-                    _host.messenger.ShowRibbonError();
+                    _host.messenger.ShowFirstInfo();
                     isErrorStatus = true;
                     return;
                 }
@@ -103,7 +103,7 @@ namespace Calbedex.Plugins.Revit.Comments
             catch (Exception ex)
             {
                 ErrorLogger.GetInstance().Log("Calbedex Field Host: " + ex.Message, ex, false, false);
-                _host.messenger.ShowRibbonViewInaccessibleMessage();
+                _host.messenger.ShowSecondInfo();
             }
         }
 
@@ -121,7 +121,7 @@ namespace Calbedex.Plugins.Revit.Comments
             catch (Exception ex)
             {
                 ErrorLogger.GetInstance().Log("Calbedex Field Host: " + ex.Message, ex, false, false);
-                _host.messenger.ShowViewInaccessibleMessage();
+                _host.messenger.ShowThirdInfo();
             }
         }
 
@@ -145,10 +145,10 @@ namespace Calbedex.Plugins.Revit.Comments
                 {
                     _host.GetCommentsView().Raise(new CommentRequest<ElementId>
                     {
-                        Data = currentDv,
-                        Data2 = null,
-                        Data3 = null,
-                        Data4 = null
+                        ViewUid = currentDv,
+                        View = null,
+                        IfcGuidsToHide = null,
+                        IfcGuids = null
                     });
 
 
@@ -158,7 +158,7 @@ namespace Calbedex.Plugins.Revit.Comments
 
             if (!viewRecognized)
             {
-                _host.messenger.ShowRibbonViewInaccessibleMessage();
+                _host.messenger.ShowSecondInfo();
             }
         }
 
@@ -175,7 +175,7 @@ namespace Calbedex.Plugins.Revit.Comments
             Document document = uiDocument.Document;
 
             if (!model.ViewPoint.IsNonFinite() || !model.Direction.IsNonFinite())
-                _host.messenger.ShowViewInaccessibleMessage();
+                _host.messenger.ShowThirdInfo();
 
             CacheElements(document);
 
@@ -223,7 +223,7 @@ namespace Calbedex.Plugins.Revit.Comments
                 if (hiddenElements.Count == 0)
                 {
                     ErrorLogger.GetInstance().Log("no hidden elements found", null, false, false);
-                    _host.messenger.ShowRevitFailedPeelingMessage();
+                    _host.messenger.ShowFourthInfo();
                 }
             }
 
@@ -231,13 +231,13 @@ namespace Calbedex.Plugins.Revit.Comments
             // orthographic views.
             var request = new CommentRequest<ElementId>()
             {
-                Data = "context_box_comment",
-                Data2 = model.CameraProjectionType == CameraProjectionTypeEnum.Perspective ?
+                ViewUid = "context_box_comment",
+                View = model.CameraProjectionType == CameraProjectionTypeEnum.Perspective ?
                 (LocationBase)new NumericPropertyDefinition(model.UpVector, model.ViewPoint, model.Direction, model.AspectRatio ?? 1, model.FieldOfView) :
                 new OrthographicCamera(model.UpVector, model.ViewPoint, model.Direction, model.AspectRatio ?? 1, model.ViewToWorldScale.GetValueOrDefault()),
-                Data3 = hiddenElements,
-                Data4 = visibleElements,
-                Data5 = model.ClippingPlanes
+                IfcGuidsToHide = hiddenElements,
+                IfcGuids = visibleElements,
+                ClippingPlanes = model.ClippingPlanes
             };
 
             // Anything other than Accepted is only logged and does not reach the user.
@@ -285,7 +285,7 @@ namespace Calbedex.Plugins.Revit.Comments
             // list before the rebuild would change which elements get added.
             foreach (var keyValuePair in ifcElementsQuery)
             {
-                _ElementCache.Add(keyValuePair.Key.Id, ExportIdHelper.ConvertToString(keyValuePair.Value));
+                _ElementCache.Add(keyValuePair.Key.Id, ExportIdHelper.Format(keyValuePair.Value));
             }
         }
 

@@ -229,7 +229,7 @@ namespace Calbedex.Plugins.Revit.Comments
 			var modelComponent = new BoxCommentLocationModelComponent { AuthoringToolID = e.Id.ToString() };
 			// The IfcGuid comes from the element's export id, so the same element gets the same
 			// guid on every run.
-			modelComponent.IfcGuid = ExportIdHelper.ToIfcGuid(ExportUtils.GetExportId(uidoc.Document, e.Id));
+			modelComponent.IfcGuid = ExportIdHelper.Format(ExportUtils.GetExportId(uidoc.Document, e.Id));
 			return modelComponent;
 		}
 	}
