@@ -219,10 +219,10 @@ namespace BoxUpload
             else
                 callerAssemblyPath = Assembly.GetCallingAssembly().Location;
 
-            // CreateDefaults reads these shared statics. Every path below sets them again right
+            // Defaults.CreateSettingsKey reads these shared statics. Every path below sets them again right
             // before creating a client, because other calls may have changed them in between.
-            SessionContext.defaultValue = serviceDomain;
-            SessionContext.defaultName = serviceAddress;
+            Defaults.DefaultPrefix = serviceDomain;
+            Defaults.DefaultName = serviceAddress;
             EventHandler<LoginEventArgs> handler = (sender, args) =>
             {
                 Window window = sender as Window;
@@ -359,9 +359,9 @@ namespace BoxUpload
             {
                 return;
             }
-            SessionContext.defaultName = serviceAddress;
-            SessionContext.defaultValue = serviceDomain;
-            UserServiceClient client = SessionContext.CreateDefaults();
+            Defaults.DefaultName = serviceAddress;
+            Defaults.DefaultPrefix = serviceDomain;
+            UserServiceClient client = Defaults.CreateSettingsKey();
             try
             {
                 ResponseLoginOptions options = client.GetLoginOptions(GetViewModel().Email);
@@ -457,9 +457,9 @@ namespace BoxUpload
                 // reused.
                 if (externalLoginToken == string.Empty || !GetViewModel().Environment.Equals(GetViewModel().PollingEnvironment))
                 {
-                    SessionContext.defaultName = serviceAddress;
-                    SessionContext.defaultValue = serviceDomain;
-                    ResponseExternalLoginRedirect redirect = SessionContext.CreateDefaults().GetExternalLoginRedirect(GetViewModel().Email, string.Empty, ExternalLoginUtilLoginResponseTypeEnum.Poll);
+                    Defaults.DefaultName = serviceAddress;
+                    Defaults.DefaultPrefix = serviceDomain;
+                    ResponseExternalLoginRedirect redirect = Defaults.CreateSettingsKey().GetExternalLoginRedirect(GetViewModel().Email, string.Empty, ExternalLoginUtilLoginResponseTypeEnum.Poll);
                     externalLoginToken = redirect.Value.TemporarySessionToken;
                     externalLoginUrl = redirect.Value.ExternalLoginRedirectUrl;
                 }
@@ -515,8 +515,8 @@ namespace BoxUpload
         {
             try
             {
-                SessionContext.defaultName = address;
-                SessionContext.defaultValue = domain;
+                Defaults.DefaultName = address;
+                Defaults.DefaultPrefix = domain;
                 UserIdentity identity = new UserIdentity();
                 identity.Value = token;
                 identity.ValueType = UserIdentityTypeEnum.Bearer;
@@ -575,7 +575,7 @@ namespace BoxUpload
                 NetworkCredential credential = ReadStoredCredentials();
                 if (credential != null)
                 {
-                    SessionContext.CreateDefaults().RefreshSession(credential.Password);
+                    Defaults.CreateSettingsKey().RefreshSession(credential.Password);
                     StatusReporter(ResourceStrings.Decode(344102872));
                 }
             }
@@ -753,9 +753,9 @@ namespace BoxUpload
                         // poll, with no wait in between.
                         int attempts = 10;
                         bool success = false;
-                        SessionContext.defaultName = clientId;
-                        SessionContext.defaultValue = clientSecret;
-                        UserServiceClient client = SessionContext.CreateDefaults();
+                        Defaults.DefaultName = clientId;
+                        Defaults.DefaultPrefix = clientSecret;
+                        UserServiceClient client = Defaults.CreateSettingsKey();
                         while (!success && attempts > 0)
                         {
                             attempts--;
@@ -828,9 +828,9 @@ namespace BoxUpload
                     if (step == 0)
                     {
                         LoginWindow.StatusReporter(ResourceStrings.Decode(344099528));
-                        SessionContext.defaultName = clientId;
-                        SessionContext.defaultValue = clientSecret;
-                        ResponseLoginAuthentication response = SessionContext.CreateDefaults().LoginWithAuth(requestPassword);
+                        Defaults.DefaultName = clientId;
+                        Defaults.DefaultPrefix = clientSecret;
+                        ResponseLoginAuthentication response = Defaults.CreateSettingsKey().LoginWithAuth(requestPassword);
                         accessToken = response.Auth;
                     }
                     else if (step == 1)
@@ -864,8 +864,8 @@ namespace BoxUpload
                                 Code = request.totpCode
                             });
                         }
-                        SessionContext.defaultName = clientId;
-                        SessionContext.defaultValue = clientSecret;
+                        Defaults.DefaultName = clientId;
+                        Defaults.DefaultPrefix = clientSecret;
                         accessToken = LoginService.SignInWithInputs(Email, inputs).AccessToken;
                     }
                     operation.Post(notifyState =>
