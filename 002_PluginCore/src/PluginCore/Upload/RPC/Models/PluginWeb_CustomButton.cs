@@ -2,7 +2,7 @@ using System;
 
 namespace PluginCore.Upload.RPC.Models
 {
-    class PluginWeb_CustomButton
+    public class PluginWeb_CustomButton
     {
         public String Name;
         public String CustomSettingsMenu;
