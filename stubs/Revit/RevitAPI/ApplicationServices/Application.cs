@@ -37,5 +37,6 @@ namespace Autodesk.Revit.ApplicationServices
         public string VersionBuild => Controlled.VersionBuild;
         public LanguageType Language => Controlled.Language;
         public string Username { get; set; } = Environment.UserName;
+        public Autodesk.Revit.Creation.Application Create { get; } = new Autodesk.Revit.Creation.Application();
     }
 }

@@ -15,6 +15,7 @@ namespace Autodesk.Revit.DB
         OST_Views = -2000279,
         OST_Areas = -2003200,
         OST_GenericModel = -2000151,
+        OST_Cameras = -2000500,
     }
 
     public class Category

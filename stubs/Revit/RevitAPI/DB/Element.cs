@@ -40,5 +40,13 @@ namespace Autodesk.Revit.DB
         public virtual BoundingBoxXYZ get_BoundingBox(View view) => BoundingBox;
         internal BoundingBoxXYZ BoundingBox { get; set; }
         public void Dispose() { }
+        /// <summary>No element is hidden for good in the stand-in model: the model file holds no
+        /// hidden state.</summary>
+        public bool IsHidden(View view) => false;
+        /// <summary>Model elements have geometry; views, levels, element types and elements
+        /// without a model category have none.</summary>
+        public GeometryElement get_Geometry(Options options) =>
+            Category != null && Category.CategoryType == CategoryType.Model && !(this is View) && !(this is ElementType) && !(this is Level)
+                ? new GeometryElement(this) : null;
     }
 }

@@ -36,6 +36,10 @@ namespace Autodesk.Revit.DB
             IsTemplate = (bool?)x.Attribute("template") ?? false;
             Scale = (int?)x.Attribute("scale") ?? 100;
         }
+        internal readonly HashSet<ElementId> temporarilyHidden = new HashSet<ElementId>();
+        public void HideElementsTemporary(ICollection<ElementId> elementIds) { foreach (var id in elementIds) temporarilyHidden.Add(id); }
+        public bool IsElementVisibleInTemporaryViewMode(TemporaryViewMode mode, ElementId elementId) =>
+            mode != TemporaryViewMode.TemporaryHideIsolate || !temporarilyHidden.Contains(elementId);
     }
 
     public class ViewPlan : View

@@ -43,6 +43,8 @@ namespace Autodesk.Revit.DB
         public int GetElementCount() => Run().Count();
         public IEnumerator<Element> GetEnumerator() => Run().GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+        /// <summary>No element of the stand-in model is owned by a view, so every one passes.</summary>
+        public FilteredElementCollector WhereElementIsViewIndependent() => this;
     }
 
     public abstract class ElementFilter

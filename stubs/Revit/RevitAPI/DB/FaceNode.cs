@@ -1,0 +1,8 @@
+// Stand-in for the host's Autodesk.Revit.DB.FaceNode: a node an export context is handed (this
+// stand-in's exporter produces none).
+namespace Autodesk.Revit.DB
+{
+    public class FaceNode
+    {
+    }
+}
