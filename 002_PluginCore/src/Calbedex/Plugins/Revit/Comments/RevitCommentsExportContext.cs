@@ -164,7 +164,7 @@ namespace Calbedex.Plugins.Revit.Comments
 
 		public void OnLight(LightNode node) { }
 
-		public void OnLineSegment(LineSegment segment) { }
+		public void OnLineSegment(Autodesk.Revit.DB.LineSegment segment) { }
 
 		public RenderNodeAction OnLinkBegin(LinkNode node)
 		{
@@ -175,7 +175,7 @@ namespace Calbedex.Plugins.Revit.Comments
 
 		public void OnMaterial(MaterialNode node) { }
 
-		public RenderNodeAction OnPoint(PointNode node)
+		public RenderNodeAction OnPoint(Autodesk.Revit.DB.PointNode node)
 		{
 			return RenderNodeAction.Skip;
 		}
