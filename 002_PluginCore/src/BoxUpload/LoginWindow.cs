@@ -176,7 +176,7 @@ namespace BoxUpload
         private void OnSessionLinkClick(object sender, RoutedEventArgs e)
         {
             StatusReporter(ResourceStrings.Decode(344099319));
-            LoginService.RevokeSession(GetViewModel().Email);
+            AuthenticationHelper.RevokeSession(GetViewModel().Email);
             MessageBox.Show(ResourceStrings.Decode(344064111) + GetViewModel().Email);
         }
 
@@ -184,7 +184,7 @@ namespace BoxUpload
         {
             StatusReporter(ResourceStrings.Decode(344098834));
             MessageBox.Show(ResourceStrings.Decode(344064141) + GetViewModel().Email);
-            LoginService.ChangePassword(string.Empty, GetViewModel().Email);
+            AuthenticationHelper.ChangePassword(string.Empty, GetViewModel().Email);
         }
 
         /// <summary>
@@ -520,7 +520,7 @@ namespace BoxUpload
                 UserIdentity identity = new UserIdentity();
                 identity.Value = token;
                 identity.ValueType = UserIdentityTypeEnum.Bearer;
-                string accessToken = LoginService.SignInIdentity(identity).AccessToken;
+                string accessToken = AuthenticationHelper.SignInIdentity(identity).AccessToken;
                 // Raised synchronously on the calling thread with a null sender. ShowLogin's
                 // handler stores the new access token over the old one.
                 loginCompleted(null, new LoginEventArgs(accessToken, userName));
@@ -552,11 +552,11 @@ namespace BoxUpload
                 callerAssemblyPath = assembly == null ? callerAssemblyPath : assembly.Location;
                 if (string.IsNullOrEmpty(callerAssemblyPath))
                 {
-                    CredentialStore.DeleteCredential(Assembly.GetCallingAssembly().Location);
+                    CredentialManager.DeleteCredential(Assembly.GetCallingAssembly().Location);
                 }
                 else
                 {
-                    CredentialStore.DeleteCredential(callerAssemblyPath);
+                    CredentialManager.DeleteCredential(callerAssemblyPath);
                 }
                 // Raised only when the delete did not throw.
                 authStateChanged?.Invoke(null, true);
@@ -595,11 +595,11 @@ namespace BoxUpload
                 // recorded a path.
                 if (string.IsNullOrEmpty(callerAssemblyPath))
                 {
-                    CredentialStore.StoreCredential(Assembly.GetCallingAssembly().Location, credential);
+                    CredentialManager.WriteCredential(Assembly.GetCallingAssembly().Location, credential);
                 }
                 else
                 {
-                    CredentialStore.StoreCredential(callerAssemblyPath, credential);
+                    CredentialManager.WriteCredential(callerAssemblyPath, credential);
                 }
             }
             catch (Exception e)
@@ -618,9 +618,9 @@ namespace BoxUpload
             {
                 if (string.IsNullOrEmpty(callerAssemblyPath))
                 {
-                    return CredentialStore.ReadCredential(Assembly.GetCallingAssembly().Location, CredentialStore.CredentialScope.Generic);
+                    return CredentialManager.ReadCredential(Assembly.GetCallingAssembly().Location, CredentialManager.CredentialType.Generic);
                 }
-                return CredentialStore.ReadCredential(callerAssemblyPath, CredentialStore.CredentialScope.Generic);
+                return CredentialManager.ReadCredential(callerAssemblyPath, CredentialManager.CredentialType.Generic);
             }
             catch (Exception e)
             {
@@ -866,7 +866,7 @@ namespace BoxUpload
                         }
                         Defaults.DefaultName = clientId;
                         Defaults.DefaultPrefix = clientSecret;
-                        accessToken = LoginService.SignInWithInputs(Email, inputs).AccessToken;
+                        accessToken = AuthenticationHelper.SignInWithInputs(Email, inputs).AccessToken;
                     }
                     operation.Post(notifyState =>
                     {
@@ -878,27 +878,27 @@ namespace BoxUpload
                         handlers(this, new LoginEventArgs(accessToken, requestEnvironment));
                     }, null);
                 }
-                catch (LoginService.LoginRequiredException loginRequired)
+                catch (AuthenticationHelper.RemoteRejectedException loginRequired)
                 {
                     ClearMessages();
                     Message = ResourceStrings.Decode(344064441);
                     LoginWindow.ErrorReporter(Message, loginRequired);
                 }
-                catch (LoginService.ValidationRequiredException validationRequired)
+                catch (AuthenticationHelper.RemoteExpiredException validationRequired)
                 {
                     ClearMessages();
                     Message = ResourceStrings.Decode(344064429);
                     ResendValidationMessage = ResourceStrings.Decode(344064458);
                     LoginWindow.ErrorReporter(Message, validationRequired);
                 }
-                catch (LoginService.PasswordResetRequiredException resetRequired)
+                catch (AuthenticationHelper.RemoteLockedException resetRequired)
                 {
                     ClearMessages();
                     Message = ResourceStrings.Decode(344064491);
                     ResetPasswordMessage = ResourceStrings.Decode(344064055);
                     LoginWindow.ErrorReporter(Message, resetRequired);
                 }
-                catch (ApiErrors.ApiResponseException responseException)
+                catch (ApiClient.ServiceFaultException responseException)
                 {
                     ClearMessages();
                     string errorMessage = responseException.Message;
