@@ -3,33 +3,6 @@ using System.Collections.Generic;
 using System.Runtime.Serialization;
 using System;
 
-namespace PluginCore.RPC
-{
-   /// <summary>
-   /// ComVisible(false) keeps these records out of COM type export, so they are used only from
-   /// managed code.
-   /// </summary>
-   [ComVisible(false)]
-   public class PostLocationImage
-   {
-      public List<KeyValueShared> Metadata { get => metadata; set => metadata = value; }
-      public byte[] Data { get => data; set => data = value; }
-      public LocationImageTypeEnum Type { get => type; set => type = value; }
-      public string FileName { get => fileName; set => fileName = value; }
-      /// <summary>
-      /// Optional, so incoming data without it leaves the value null rather than failing
-      /// deserialization.
-      /// </summary>
-      [DataMember(IsRequired = false)]
-      public string BinaryStoreGuid { get => binaryStoreGuid; set => binaryStoreGuid = value; }
-
-      List<KeyValueShared> metadata;
-      byte[] data;
-      LocationImageTypeEnum type;
-      string fileName;
-      string binaryStoreGuid;
-   }
-}
 
 namespace PluginCore.RPC
 {
@@ -68,24 +41,6 @@ namespace PluginCore.RPC
    }
 }
 
-namespace PluginCore.RPC
-{
-   [ComVisible(false)]
-   public class Property
-   {
-      /// <summary>
-      /// The field is named value, so the setter needs this.value to tell it apart from the
-      /// setter's implicit parameter; without it the parameter would be assigned to itself.
-      /// </summary>
-      public PropertyValue Value { get => value; set => this.value = value; }
-      public ViewPropertyDefinition Definition { get => definition; set => definition = value; }
-      public EnumerationItem SelectedEnumerationItem { get => selectedEnumerationItem; set => selectedEnumerationItem = value; }
-
-      PropertyValue value;
-      ViewPropertyDefinition definition;
-      EnumerationItem selectedEnumerationItem;
-   }
-}
 
 namespace PluginCore.RPC
 {
@@ -250,20 +205,3 @@ namespace PluginCore.RPC
    }
 }
 
-namespace PluginCore.RPC
-{
-   /// <summary>
-   /// Drawings may be null if no list was set or received; check before enumerating.
-   /// </summary>
-   [ComVisible(false)]
-   public class UploadResult
-   {
-      public int BuildingModelBaseID { get => buildingModelBaseID; set => buildingModelBaseID = value; }
-      public int BuildingModelID { get => buildingModelID; set => buildingModelID = value; }
-      public List<UploadResultDrawingInfo> Drawings { get => drawings; set => drawings = value; }
-
-      int buildingModelBaseID;
-      int buildingModelID;
-      List<UploadResultDrawingInfo> drawings;
-   }
-}
