@@ -82,7 +82,7 @@ public sealed partial class ExportJob
     /// </summary>
     public static List<XElement> CollectBasePoints(Document document, out Point3D basePoint, out double angle)
     {
-        basePoint = Point3D.dqu();
+        basePoint = Point3D.Zero();
         angle = 0d;
         FilteredElementCollector collector = new FilteredElementCollector(document);
         List<XElement> result = new List<XElement>();
@@ -256,7 +256,7 @@ public sealed partial class ExportJob
         if (centers.Count < 1)
         {
             AppLogger.GetInstance().Log(StringTable.cxg(-417513140), null, false, true);
-            return Point3D.dqu();
+            return Point3D.Zero();
         }
 
         // Example: centres at x = 0 and x = 10 feet average to 5 feet before conversion to metres.

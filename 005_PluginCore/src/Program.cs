@@ -1010,14 +1010,14 @@ internal sealed class ExportUtilities
             // outright. The center stays at its default apart from a Y computed from empty
             // extremes.
             if (points.Count == 0)
-                size = Point3D.dqu();
-            localBounds = StringTable.cxg(-417517516) + center.dqx(StringTable.cxg(-417517544)) + StringTable.cxg(-417517460) + size.dqx(StringTable.cxg(-417517544)) + StringTable.cxg(-417517443) + bestAngle.ToString(StringTable.cxg(-417517544), CultureInfo.InvariantCulture) + StringTable.cxg(-417517490);
+                size = Point3D.Zero();
+            localBounds = StringTable.cxg(-417517516) + center.Format(StringTable.cxg(-417517544)) + StringTable.cxg(-417517460) + size.Format(StringTable.cxg(-417517544)) + StringTable.cxg(-417517443) + bestAngle.ToString(StringTable.cxg(-417517544), CultureInfo.InvariantCulture) + StringTable.cxg(-417517490);
             // The local string is written before the site rotation and origin are applied. The
             // world string then adds the rotation to the angle and moves the center into site
             // coordinates.
             bestAngle += rotation;
             center = origin + PointMath.cfc(rotation).cfh(offset + center);
-            worldBounds = StringTable.cxg(-417517516) + center.dqx(StringTable.cxg(-417517544)) + StringTable.cxg(-417517460) + size.dqx(StringTable.cxg(-417517544)) + StringTable.cxg(-417517443) + bestAngle.ToString(StringTable.cxg(-417517544), CultureInfo.InvariantCulture) + StringTable.cxg(-417517490);
+            worldBounds = StringTable.cxg(-417517516) + center.Format(StringTable.cxg(-417517544)) + StringTable.cxg(-417517460) + size.Format(StringTable.cxg(-417517544)) + StringTable.cxg(-417517443) + bestAngle.ToString(StringTable.cxg(-417517544), CultureInfo.InvariantCulture) + StringTable.cxg(-417517490);
         }
 
         private static string ToHex(byte[] bytes)
@@ -1385,10 +1385,10 @@ internal sealed class ExportUtilities
             // malformed numbers below throw, and the caller's catch swallows them.
             if (element.Name.LocalName.ToLower() != StringTable.cxg(-417506250))
                 throw new Exception(StringTable.cxg(-417506304) + text);
-            Point3D center = Point3D.dsz(element.Attribute(StringTable.cxg(-417506204)).Value);
+            Point3D center = Point3D.Parse(element.Attribute(StringTable.cxg(-417506204)).Value);
             // Padding is added twice to the full size, so each side grows by the padding. A 10 m
             // box with padding 20 becomes 50 m, with corners at ±25 m from the center.
-            Point3D size = Point3D.dsz(element.Attribute(StringTable.cxg(-417506181)).Value) + new Point3D(padding * 2d, padding * 2d, padding * 2d);
+            Point3D size = Point3D.Parse(element.Attribute(StringTable.cxg(-417506181)).Value) + new Point3D(padding * 2d, padding * 2d, padding * 2d);
             PointMath turn = PointMath.cfc(double.Parse(element.Attribute(StringTable.cxg(-417506228)).Value, CultureInfo.InvariantCulture));
             // Four plan corners are halved and rotated about the center to form the footprint. Two
             // of them use zero height.

@@ -12,13 +12,13 @@ internal sealed class RotationOperation : TreeNode
     /// </summary>
     public RotationOperation(Point3D origin, Point3D axis, double angle)
     {
-        if (!origin.dsy())
+        if (origin.IsNonFinite())
         {
             throw new ArgumentException(string.Format(StringTable.cxg(-417569771), StringTable.cxg(-417506204), origin));
         }
-        // The axis must be valid, differ from Point3D.dqu(), and have no negative component; so
+        // The axis must be valid, differ from Point3D.Zero(), and have no negative component; so
         // (0, 1, 0) passes and (0, -1, 0) throws.
-        if (!axis.dsy() || axis == Point3D.dqu() || HasNegativeComponent(axis))
+        if (axis.IsNonFinite() || axis == Point3D.Zero() || HasNegativeComponent(axis))
         {
             throw new ArgumentException(string.Format(StringTable.cxg(-417569771), StringTable.cxg(-417506181), axis));
         }

@@ -2,9 +2,10 @@ using System;
 using System.Globalization;
 
 /// <summary>
-/// A point or vector in model space (double X, Y, Z) used by the export pipeline. The short names
-/// are the ones the callers use: dqu = Zero, dsz = Parse, dsy = IsValid (all components finite),
-/// dsn = Length, dqx = Format.
+/// A point or vector in model space (double X, Y, Z), as the export pipeline, the rotation and the
+/// 3x3 matrix use it. It is the same thing as 002's Vector32 and has its member names (Zero, Parse,
+/// Format, Length, Dot, IsNonFinite); once Vector32 is built, this file gives way to
+/// "global using Point3D = Vector32;".
 /// </summary>
 public struct Point3D : IEquatable<Point3D>
 {
@@ -21,9 +22,7 @@ public struct Point3D : IEquatable<Point3D>
 
     public static Point3D Zero() { return new Point3D(0d, 0d, 0d); }
 
-    public static Point3D dqu() { return Zero(); }
-
-    /// <summary>Reads "x,y,z" (invariant culture; ',' or ';' or blanks between the values).</summary>
+    /// <summary>Reads three numbers (invariant culture) separated by ',', ';' or blanks.</summary>
     public static Point3D Parse(string text)
     {
         string[] parts = text.Split(new[] { ',', ';', ' ' }, StringSplitOptions.RemoveEmptyEntries);
@@ -34,27 +33,21 @@ public struct Point3D : IEquatable<Point3D>
             double.Parse(parts[2], CultureInfo.InvariantCulture));
     }
 
-    public static Point3D dsz(string text) { return Parse(text); }
-
-    public bool dsy()
+    public bool IsNonFinite()
     {
-        return !double.IsNaN(X) && !double.IsInfinity(X) && !double.IsNaN(Y) && !double.IsInfinity(Y)
-            && !double.IsNaN(Z) && !double.IsInfinity(Z);
+        return double.IsNaN(X) || double.IsInfinity(X) || double.IsNaN(Y) || double.IsInfinity(Y)
+            || double.IsNaN(Z) || double.IsInfinity(Z);
     }
 
-    public double dsn() { return Math.Sqrt(X * X + Y * Y + Z * Z); }
+    public double Length() { return Math.Sqrt(Dot(this)); }
 
-    public double DotProduct(Point3D other) { return X * other.X + Y * other.Y + Z * other.Z; }
+    public double Dot(Point3D other) { return X * other.X + Y * other.Y + Z * other.Z; }
 
     public string Format(string format)
     {
         return X.ToString(format, CultureInfo.InvariantCulture) + "," + Y.ToString(format, CultureInfo.InvariantCulture)
             + "," + Z.ToString(format, CultureInfo.InvariantCulture);
     }
-
-    public string dqx(string format) { return Format(format); }
-
-    public string ToFormattedString(string format) { return Format(format); }
 
     public override string ToString()
     {
@@ -67,7 +60,6 @@ public struct Point3D : IEquatable<Point3D>
     public static Point3D operator -(Point3D a) { return new Point3D(-a.X, -a.Y, -a.Z); }
     public static Point3D operator *(Point3D a, double s) { return new Point3D(a.X * s, a.Y * s, a.Z * s); }
     public static Point3D operator *(double s, Point3D a) { return a * s; }
-    public static Point3D operator /(Point3D a, double s) { return new Point3D(a.X / s, a.Y / s, a.Z / s); }
     public static bool operator ==(Point3D a, Point3D b) { return a.Equals(b); }
     public static bool operator !=(Point3D a, Point3D b) { return !a.Equals(b); }
 
