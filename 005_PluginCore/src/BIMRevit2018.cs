@@ -91,7 +91,7 @@ public sealed class TempStorage
 	/// <returns>Sökväg utan avslutande backstegsteckensom.</returns>
 	private static string GetProcessTempDirectory()
 	{
-		PluginCore.RPC.CADServiceCommandsCADProgramEnum cadServiceCommandsCADProgramEnum = ProgramContext.GetProgram();
+		PluginCore.RPC.CADServiceCommandsCADProgramEnum cadServiceCommandsCADProgramEnum = CadProgramRegistry.GetProgram();
 		string text = cadServiceCommandsCADProgramEnum.ToString();
 		string item = GetSharedRootPath();
 		int processId = Process.GetCurrentProcess().Id;
@@ -132,7 +132,7 @@ public sealed class TempStorage
 /// </summary>
 	public static void CleanStaleDirectories()
 	{
-		PluginCore.RPC.CADServiceCommandsCADProgramEnum cadServiceCommandsCADProgramEnum = ProgramContext.GetProgram();
+		PluginCore.RPC.CADServiceCommandsCADProgramEnum cadServiceCommandsCADProgramEnum = CadProgramRegistry.GetProgram();
 		string text = cadServiceCommandsCADProgramEnum.ToString();
 		AppLogger.GetInstance().Log("Purging temp files for " + text + " addin.", null, false, false);
 		string text2 = Path.Combine(GetSharedRootPath(), RootFolderName, text);
@@ -178,9 +178,9 @@ public sealed class TempStorage
 	{
 		// Navisworks runs under a process whose name is not its program name, so the match uses
 		// "Roamer" for it.
-		if (ProgramContext.GetProgram() != PluginCore.RPC.CADServiceCommandsCADProgramEnum.Navisworks)
+		if (CadProgramRegistry.GetProgram() != PluginCore.RPC.CADServiceCommandsCADProgramEnum.Navisworks)
 		{
-			return ProgramContext.GetProgram().ToString();
+			return CadProgramRegistry.GetProgram().ToString();
 		}
 		return "Roamer";
 	}

@@ -118,7 +118,7 @@ internal abstract partial class BuildingModelCommitter<T0>
       this.miOnUnableToCommit();
       return false;
     }
-    CadServiceClient serviceClient = new CadServiceClient(this._mainInterfaceM0.bgy().mti(), ProgramContext.GetProgram(), this._mainInterfaceM0.bgz().esk(), null);
+    CadServiceClient serviceClient = new CadServiceClient(this._mainInterfaceM0.bgy().mti(), CadProgramRegistry.GetProgram(), this._mainInterfaceM0.bgz().esk(), null);
     int? projectId = this._mainInterfaceM0.bgw()?.ID;
     // With no project, the earlier _modelSelection is kept, which may be null and so reject the
     // commit.

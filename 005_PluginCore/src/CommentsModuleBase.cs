@@ -41,8 +41,8 @@ internal abstract class CommentsModuleBase : IServiceHost
     {
         try
         {
-            bgj().Services.bvb(ProgramContext.GetProgramInfo(), WindowHost.ClientTarget.Dynamic, ProgramContext.GetClientVersion());
-            bgj().Services.bvb(ProgramContext.GetProgramInfo(), WindowHost.ClientTarget.Static, ProgramContext.GetClientVersion());
+            bgj().Services.bvb(CadProgramRegistry.GetProgramInfo(), WindowHost.ClientTarget.Dynamic, CadProgramRegistry.GetUserName());
+            bgj().Services.bvb(CadProgramRegistry.GetProgramInfo(), WindowHost.ClientTarget.Static, CadProgramRegistry.GetUserName());
         }
         catch (Exception exception)
         {

@@ -29,7 +29,7 @@ public sealed class PluginEntry
 
 	public static PluginHost.CommandHandle CreateCommand(string exeFilename, IntPtr mainWindowHandle)
 	{
-		return CreateCommandForProgram(exeFilename, mainWindowHandle, ProgramContext.GetProgram());
+		return CreateCommandForProgram(exeFilename, mainWindowHandle, CadProgramRegistry.GetProgram());
 	}
 	public static PluginHost.CommandHandle CreateCommandForProgram(string exeFilename, IntPtr mainWindowHandle, CADServiceCommandsCADProgramEnum cadProgram)
 	{

@@ -434,7 +434,7 @@ internal sealed class RevitCommentsApp : CommentsModuleBase
             paneProvider = new DockablePaneProvider();
             // The pane title includes the client version.
             controlledApp.RegisterDockablePane(paneId,
-                StringTable.cxg(-417515027) + ProgramContext.GetClientVersion(),
+                StringTable.cxg(-417515027) + CadProgramRegistry.GetUserName(),
                 paneProvider);
         }
     }

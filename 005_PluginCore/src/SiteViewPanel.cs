@@ -128,7 +128,7 @@ public sealed class SiteViewPanel : IServiceHost
 
     protected override void RegisterDynamicHandler()
     {
-        GetWindowHost().Services.RegisterClient(ProgramContext.GetProgramInfo(), WindowHost.ClientTarget.Dynamic, ProgramContext.GetClientVersion());
+        GetWindowHost().Services.RegisterClient(CadProgramRegistry.GetProgramInfo(), WindowHost.ClientTarget.Dynamic, CadProgramRegistry.GetUserName());
     }
 
     protected override void OnShutdown()

@@ -480,8 +480,8 @@ internal abstract class UploadPluginBase : IServiceHost
           {
                 // Both the dynamic and the static client are handled; a failure in the first skips
                 // the second and shows one error dialog.
-                bgj().Services.bvb(ProgramContext.GetProgramInfo(), WindowHost.ClientTarget.Dynamic, ProgramContext.GetClientVersion());
-                bgj().Services.bvb(ProgramContext.GetProgramInfo(), WindowHost.ClientTarget.Static, ProgramContext.GetClientVersion());
+                bgj().Services.bvb(CadProgramRegistry.GetProgramInfo(), WindowHost.ClientTarget.Dynamic, CadProgramRegistry.GetUserName());
+                bgj().Services.bvb(CadProgramRegistry.GetProgramInfo(), WindowHost.ClientTarget.Static, CadProgramRegistry.GetUserName());
           }
           catch (Exception ex)
           {

@@ -278,7 +278,7 @@ public sealed class UserSession2
     /// </summary>
     public void ApplySiteId(Int32 siteId)
     {
-        GetSiteService().SelectSite(GetCurrentUser().GetToken(), siteId, GetProject(), ProgramContext.GetProgram());
+        GetSiteService().SelectSite(GetCurrentUser().GetToken(), siteId, GetProject(), CadProgramRegistry.GetProgram());
         _siteChanged?.Invoke(null, EventArgs.Empty);
     }
 
