@@ -11,7 +11,7 @@ using PluginCore.Upload.RPC.Models;
 
 internal sealed class BuildingSelectorPage : BuildingModelCommitter<BuildingModel>
 {
-	public BuildingSelectorPage(UploadPluginBase uploadPlugin, WebView webView) : base(uploadPlugin, webView, 400, 500)
+	public BuildingSelectorPage(UploadPluginBase uploadPlugin, ServiceWebView webView) : base(uploadPlugin, webView, 400, 500)
 	{
 		this.uploadPlugin = uploadPlugin;
 		// The base address and page path are joined with no separator, so GetPagePath must begin
@@ -57,7 +57,7 @@ internal sealed class BuildingSelectorPage : BuildingModelCommitter<BuildingMode
 		return "/views/vue?plugin=BuildingSelector&view=building-selector";
 	}
 
-	public override void OnSourceAssigned(WebView webView)
+	public override void OnSourceAssigned(ServiceWebView webView)
 	{
 		BuildingSelectorCommands buildingSelectorCommands = new BuildingSelectorCommands(this);
 		webView.gkr(buildingSelectorCommands);

@@ -14,7 +14,7 @@ internal abstract partial class BuildingModelCommitter<T0>
   private readonly UploadPluginBase _mainInterfaceM0;
   private BuildingModelSelection? _modelSelection;
 
-  public BuildingModelCommitter(UploadPluginBase plugin, WebView webView, int minimumWidth, int minimumHeight)
+  public BuildingModelCommitter(UploadPluginBase plugin, ServiceWebView webView, int minimumWidth, int minimumHeight)
     : base(plugin, webView, minimumWidth, minimumHeight)
   {
     this._mainInterfaceM0 = plugin;

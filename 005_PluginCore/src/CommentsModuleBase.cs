@@ -4,9 +4,9 @@ using PluginCore.Interfaces;
 using PluginCore.RPC;
 using PluginCore.Shared.Services;
 
-internal abstract class CommentsModuleBase : IServiceHost
+internal abstract class CommentsModuleBase : SessionCommandBase
 {
-    public CommandCatalog MessageRouter;
+    public MessageNotifier MessageRouter;
 
     public override string GetModuleTitle()
     {
@@ -66,12 +66,12 @@ internal abstract class CommentsModuleBase : IServiceHost
 
     protected sealed override void InitializeCommandHandler()
     {
-        MessageRouter = new CommandCatalog(SendClientMessage);
+        MessageRouter = new MessageNotifier(SendClientMessage);
     }
 
     public void ScheduleOpenPage(int a)
     {
-        WebView webView = bgj().Services.bvc(WindowHost.ClientTarget.Dynamic);
+        ServiceWebView webView = bgj().Services.bvc(WindowHost.ClientTarget.Dynamic);
         UiDispatcher.juf(delegate()
         {
             int? versionId = bgp().GetSite().dwh();
@@ -91,7 +91,7 @@ internal abstract class CommentsModuleBase : IServiceHost
         AppLogger.GetInstance().Log("OpenComment失败！" + GetCacheKey(), null, false, false);
         UiDispatcher.juf(delegate ()
         {
-            WebView webView = bgj().Services.bvb<PluginServiceNamespace>(System.Linq.Enumerable.ToList(System.Linq.Enumerable.Cast<CommandModuleBase>(bgf())));
+            ServiceWebView webView = bgj().Services.bvb<PluginServiceNamespace>(System.Linq.Enumerable.ToList(System.Linq.Enumerable.Cast<CommandModuleBase>(bgf())));
             int? versionId = bgp().GetSite().dwh();
             PluginServiceNamespace window = new PluginServiceNamespace(webView, versionId.Value, bgj().GetOwnerKey());
             window.Closed += bgj().OnWindowClosed;
@@ -104,9 +104,9 @@ internal abstract class CommentsModuleBase : IServiceHost
         }, null);
     }
 
-    protected override void SendClientMessage(string a, CommandCatalog.CommandArgs b, int e)
+    protected override void SendClientMessage(string a, MessageNotifier.MessageKind b, int e)
     {
-        WebView webView = bgj().Services.bvc(WindowHost.ClientTarget.Static);
+        ServiceWebView webView = bgj().Services.bvc(WindowHost.ClientTarget.Static);
         bgj().RunWithService(webView, delegate (CommentClientService client)
         {
             client.SendMessage(a, b, e);
@@ -123,7 +123,7 @@ internal abstract class CommentsModuleBase : IServiceHost
             UserSession2.ShowLicenseMessage();
             return;
         }
-        WebView webView = bgj().Services.bvc(WindowHost.ClientTarget.Static);
+        ServiceWebView webView = bgj().Services.bvc(WindowHost.ClientTarget.Static);
         bgj().RunWithService(webView, delegate (CommentClientService client)
         {
             client.ReloadPage();

@@ -19,7 +19,7 @@ internal sealed class IfcUploadPage : PageBase
     /// </summary>
     /// <param name="t">Bound Component</param>
     /// <param name="viewModel">Bounding ViewModel</param>
-    public IfcUploadPage(UploadPluginBase t, WebView viewModel) : base(t, viewModel, 400, 500)
+    public IfcUploadPage(UploadPluginBase t, ServiceWebView viewModel) : base(t, viewModel, 400, 500)
     {
         // Kept so later calls reach the concrete upload plugin rather than the base component.
         plugin = t;
@@ -36,7 +36,7 @@ internal sealed class IfcUploadPage : PageBase
         return StringTable.cxg(-417567844);
     }
 
-    public override void Initialize(WebView viewModel)
+    public override void Initialize(ServiceWebView viewModel)
     {
         var model = new UploadPageModel(this);
         viewModel.gks(model);

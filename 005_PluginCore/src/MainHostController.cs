@@ -20,7 +20,7 @@ internal sealed class MainHostController : UploadPluginBase
 
     protected override void CreateWindow()
     {
-        WebView webView = bgj().Services.bvc(WindowHost.ClientTarget.Static);
+        ServiceWebView webView = bgj().Services.bvc(WindowHost.ClientTarget.Static);
         window = new LabelledItem(webView);
         window.Closing += new CancelEventHandler(OnWindowClosing);
     }

@@ -248,7 +248,7 @@ internal sealed class RevitCommentsApp : CommentsModuleBase
 
         try
         {
-            WebView viewport = bgj().Services.bvc(WindowHost.ClientTarget.Static);
+            ServiceWebView viewport = bgj().Services.bvc(WindowHost.ClientTarget.Static);
             viewport.IsVisibleChanged += OnViewportVisibleChanged;
             // Requires paneProvider to be set; a null provider is logged by the catch below.
             paneProvider.SetHostedElement(viewport);
@@ -359,7 +359,7 @@ internal sealed class RevitCommentsApp : CommentsModuleBase
             return;
         }
 
-        WebView viewport = sender as WebView;
+        ServiceWebView viewport = sender as ServiceWebView;
         if (viewport == null)
         {
             return;

@@ -8,7 +8,7 @@ using PluginCore.RPC;
 /// Panel that lets the user choose the site to work in.
 /// </summary>
 [ComVisible(false)]
-public sealed class SiteViewPanel : IServiceHost
+public sealed class SiteViewPanel : SessionCommandBase
 {
     private ProjectSelectorView projectSelector;
 
@@ -16,7 +16,7 @@ public sealed class SiteViewPanel : IServiceHost
     {
         // Fetched before the dispatcher call so the view is built on the UI thread with data that
         // is already loaded.
-        WebView webView = GetWindowHost().Services.GetWebView(WindowHost.ClientTarget.Dynamic);
+        ServiceWebView webView = GetWindowHost().Services.GetWebView(WindowHost.ClientTarget.Dynamic);
         List<BuildingRecord> siteList = LoadSites();
         UiDispatcher.Invoke(() =>
         {
@@ -135,7 +135,7 @@ public sealed class SiteViewPanel : IServiceHost
     {
     }
 
-    protected override void OnMessageReceived(string message, CommandCatalog.CommandArgs args, int id)
+    protected override void OnMessageReceived(string message, MessageNotifier.MessageKind args, int id)
     {
     }
 

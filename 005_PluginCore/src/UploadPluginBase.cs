@@ -13,7 +13,7 @@ using FluentValidation.Results;
 /// <summary>
 /// An abstract that contains all the information needed to use the Upload portion of the plugin.
 /// </summary>
-internal abstract class UploadPluginBase : IServiceHost
+internal abstract class UploadPluginBase : SessionCommandBase
 {
     #region Variables
     /// <summary>
@@ -26,8 +26,8 @@ internal abstract class UploadPluginBase : IServiceHost
     private RemoteServiceProxy _sessionServices;
     private void SetSessionServices(RemoteServiceProxy value) => _sessionServices = value;
 
-    private CommandCatalog _dispatcher;
-    private void SetDispatcher(CommandCatalog value) => _dispatcher = value;
+    private MessageNotifier _dispatcher;
+    private void SetDispatcher(MessageNotifier value) => _dispatcher = value;
 
     /// <summary>
     /// Triggered after files were saved to the upload model. Passes no data.
@@ -77,7 +77,7 @@ internal abstract class UploadPluginBase : IServiceHost
     /// Returns the command dispatcher
     /// </summary>
     /// <returns></returns>
-    public CommandCatalog GetDispatcher()
+    public MessageNotifier GetDispatcher()
     {
         return _dispatcher;
     }
@@ -103,11 +103,11 @@ internal abstract class UploadPluginBase : IServiceHost
     /// <summary>
     /// Sends a message to the UploadForm Web Browser
     /// </summary>
-    private void TriggerUploadWebContent(Action<UploadClientService> onFormLoaded, WebView preferredForm)
+    private void TriggerUploadWebContent(Action<UploadClientService> onFormLoaded, ServiceWebView preferredForm)
     {
         // With no preferred form, messages go to the static window, so callers can pass null to
         // mean "the default upload page".
-        WebView defaultForm = preferredForm ?? bgj().Services.bvc(WindowHost.ClientTarget.Static);
+        ServiceWebView defaultForm = preferredForm ?? bgj().Services.bvc(WindowHost.ClientTarget.Static);
         bgj().RunWithService<UploadClientService>(defaultForm, onFormLoaded);
     }
 
@@ -490,7 +490,7 @@ internal abstract class UploadPluginBase : IServiceHost
     }
     protected override void InitializeDispatcher()
     {
-        SetDispatcher(new CommandCatalog(new Action<string, CommandCatalog.CommandArgs, int>((command, commandarg, widgetId) => this.DispatchMessage(command, commandarg, widgetId))));
+        SetDispatcher(new MessageNotifier(new Action<string, MessageNotifier.MessageKind, int>((command, commandarg, widgetId) => this.DispatchMessage(command, commandarg, widgetId))));
     }
 
     public Type GetCommandType(string commandName)
@@ -514,7 +514,7 @@ internal abstract class UploadPluginBase : IServiceHost
     /// </summary>
     private void Launch(string commandName, ref bool succeeded)
     {
-        WebView view = bgj().Services.bvb<PageBase>(bgf().Cast<CommandModuleBase>().ToList());
+        ServiceWebView view = bgj().Services.bvb<PageBase>(bgf().Cast<CommandModuleBase>().ToList());
         Type pageType = GetCommandType(commandName);
         if (pageType != null)
         {
@@ -528,7 +528,7 @@ internal abstract class UploadPluginBase : IServiceHost
 
             try
             {
-                // Page types must take (this plugin, WebView) as constructor arguments; a page
+                // Page types must take (this plugin, ServiceWebView) as constructor arguments; a page
                 // that is not a PageBase is ignored.
                 PageBase page = Activator.CreateInstance(pageType, new object[] { this, view }) as PageBase;
                 if (page == null)
@@ -731,9 +731,9 @@ internal abstract class UploadPluginBase : IServiceHost
     /// <summary>
     /// Sends a message to the visible page, or to the static window when no page is visible.
     /// </summary>
-    protected override void DispatchMessage(string message, CommandCatalog.CommandArgs info, int widgetId)
+    protected override void DispatchMessage(string message, MessageNotifier.MessageKind info, int widgetId)
     {
-        WebView type = bgj().Services.bvf<PageBase>();
+        ServiceWebView type = bgj().Services.bvf<PageBase>();
         // A hidden or missing page falls back to the static window so messages are never dropped
         // silently.
         if (type == null || !type.IsVisible)
@@ -770,7 +770,7 @@ internal abstract class UploadPluginBase : IServiceHost
     /// </summary>
     public void PublishExportResult(PluginWeb_ExportResult errors, WindowHost.ClientTarget targetForm)
     {
-        WebView defaultForm = bgj().Services.bvc(targetForm);
+        ServiceWebView defaultForm = bgj().Services.bvc(targetForm);
         TriggerUploadWebContent(uploadClient => uploadClient.ExportProcessingInfoUI(errors), defaultForm);
     }
 
@@ -779,7 +779,7 @@ internal abstract class UploadPluginBase : IServiceHost
     /// </summary>
     public void PublishWebFiles(List<PluginWeb_File> files, WindowHost.ClientTarget targetForm)
     {
-        WebView defaultForm = bgj().Services.bvc(targetForm);
+        ServiceWebView defaultForm = bgj().Services.bvc(targetForm);
         TriggerUploadWebContent(uploadClient => uploadClient.UpdateAngularWebFiles(files), defaultForm);
     }
     /// <summary>
@@ -787,7 +787,7 @@ internal abstract class UploadPluginBase : IServiceHost
     /// </summary>
     public void PublishModelFileUpdate(PluginWeb_File uploadFile, string message, WindowHost.ClientTarget targetForm)
     {
-        WebView defaultForm = bgj().Services.bvc(targetForm);
+        ServiceWebView defaultForm = bgj().Services.bvc(targetForm);
         TriggerUploadWebContent(uploadClient => uploadClient.UpdateModelFileWithMsg(uploadFile, message), defaultForm);
     }
 
@@ -1072,7 +1072,7 @@ internal abstract class UploadPluginBase : IServiceHost
 
     private void SelectBuilding()
     {
-        WebView view = bgj().Services.bvb<PageBase>(bgf().Cast<CommandModuleBase>().ToList());
+        ServiceWebView view = bgj().Services.bvb<PageBase>(bgf().Cast<CommandModuleBase>().ToList());
         if (!IsFmSite())
         {
             BuildingSelectorPage page = new BuildingSelectorPage(this, view);
@@ -1095,7 +1095,7 @@ internal abstract class UploadPluginBase : IServiceHost
 
     private void ReselectBuilding()
     {
-        WebView view = bgj().Services.bvb<PageBase>(bgf().Cast<CommandModuleBase>().ToList());
+        ServiceWebView view = bgj().Services.bvb<PageBase>(bgf().Cast<CommandModuleBase>().ToList());
         // Reselecting always shows the picker, unlike SelectBuilding, so the user can change the
         // building.
         if (!IsFmSite())
@@ -1109,7 +1109,7 @@ internal abstract class UploadPluginBase : IServiceHost
 
     private void ShowIfcPage()
     {
-        WebView view = bgj().Services.bvb<IfcUploadPage>(bgf().Cast<CommandModuleBase>().ToList());
+        ServiceWebView view = bgj().Services.bvb<IfcUploadPage>(bgf().Cast<CommandModuleBase>().ToList());
         new IfcUploadPage(this, view).__n9fee2a56e3a850a6b7e202d0();
     }
     #endregion

@@ -18,11 +18,11 @@ public sealed partial class WindowHost : IDisposable
     private static Stack<Control> _controls;
     private bool _isClosing;
     public readonly ServiceRegistry Services;
-    private IServiceHost _owner;
+    private SessionCommandBase _owner;
     #endregion
     #region Ctr
 
-    public WindowHost(IServiceHost serv)
+    public WindowHost(SessionCommandBase serv)
     {
         SetOwner(serv);
         Services = new ServiceRegistry();
@@ -51,11 +51,11 @@ public sealed partial class WindowHost : IDisposable
         // Throws if the owner passed to the constructor was null.
         return GetOwner().GetName() + ".GetIOSvc";
     }
-    public IServiceHost GetOwner()
+    public SessionCommandBase GetOwner()
     {
         return _owner;
     }
-    private void SetOwner(IServiceHost owner)
+    private void SetOwner(SessionCommandBase owner)
     {
         _owner = owner;
     }
@@ -118,13 +118,13 @@ public sealed partial class WindowHost : IDisposable
     /// Despite the name, the reload runs on a new thread and this method returns without waiting;
     /// the log line may come before the reload.
     /// </summary>
-    public void RunOnBackgroundThread(WebView sender)
+    public void RunOnBackgroundThread(ServiceWebView sender)
     {
         CombinedCall(new Action(sender.ReloadStatic));
         AppLogger.GetInstance().Log("Service - Reloading Static", null, false, false);
     }
 
-    public void RunWithService<T>(WebView sender, Action<T> delegateFocusRequest)
+    public void RunWithService<T>(ServiceWebView sender, Action<T> delegateFocusRequest)
         where T : BaseClientService, new()
     {
         ServiceLaunch<T> launch = new ServiceLaunch<T>();
@@ -157,7 +157,7 @@ public sealed partial class WindowHost : IDisposable
     {
         if (IsReloadPending())
         {
-            WebView view = Services.GetView(ClientTarget.Static);
+            ServiceWebView view = Services.GetView(ClientTarget.Static);
             // A pending reload is consumed once: the flag is cleared right after the reload is
             // started, not after it completes.
             RunWithService<BaseClientService>(view, page => page.ReloadPage());
@@ -200,7 +200,7 @@ public sealed partial class WindowHost : IDisposable
         where T : BaseClientService, new()
     {
         public Action<T> Callback;
-        public WebView Target;
+        public ServiceWebView Target;
     }
     public enum ClientTarget
     {
