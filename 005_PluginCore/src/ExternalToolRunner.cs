@@ -399,6 +399,10 @@ internal sealed partial class ExternalToolRunner
 
     private sealed partial class TempFileReader : StreamReader
     {
+        public TempFileReader(string path, Encoding encoding) : base(path, encoding)
+        {
+        }
+
         /// <summary>
         /// Deletes the backing file after closing, so each temporary output is removed once its
         /// reader is done. The name is read first because BaseStream is unusable after base.Close.
