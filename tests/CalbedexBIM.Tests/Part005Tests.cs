@@ -1,0 +1,60 @@
+using System.IO;
+using System.Linq;
+using Autodesk.Revit.DB;
+using Xunit;
+
+namespace CalbedexBIM.Tests
+{
+    // Part 005's export job (ExportJob, 002's ModelExporter under other names) is not in the build yet;
+    // these are the rules it rests on that are: element numbering and the change-detection hashes.
+    public class Part005Tests
+    {
+        [Fact]
+        public void Export_numbers_elements_in_order_of_first_sight_and_keeps_each_number()
+        {
+            var doc = RevitSession.Open().ActiveUIDocument.Document;
+            var elements = new FilteredElementCollector(doc).WhereElementIsNotElementType().ToElements();
+            var map = new ElementIdMap();
+            Assert.False(map.TryGetId(elements[0], out _, true));
+
+            var first = elements.Select(e => map.GetOrAssignId(e, false)).ToList();
+            var again = elements.Reverse().Select(e => map.GetOrAssignId(e, false)).Reverse().ToList();
+
+            Assert.Equal(Enumerable.Range(1, elements.Count), first);
+            Assert.Equal(first, again);
+            Assert.Equal(elements.Count, map.MaxId());
+            Assert.True(map.TryGetId(elements[1], out var position, false));
+            Assert.Equal(2, position);
+        }
+
+        [Fact]
+        public void Drawing_hash_ignores_file_order_but_follows_names_and_contents()
+        {
+            var dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "p005-" + System.Guid.NewGuid().ToString("N"))).FullName;
+            string a = Path.Combine(dir, "a.dwf"), b = Path.Combine(dir, "b.dwf"), c = Path.Combine(dir, "c.dwf");
+            File.WriteAllText(a, "sheet A");
+            File.WriteAllText(b, "sheet B");
+            File.WriteAllText(c, "sheet B");
+
+            string hash = HashHelper.ComputeFilesHash(new[] { a, b });
+
+            Assert.Equal(hash, HashHelper.ComputeFilesHash(new[] { b, a }));
+            Assert.NotEqual(hash, HashHelper.ComputeFilesHash(new[] { a, c }));
+            File.WriteAllText(b, "sheet B, revised");
+            Assert.NotEqual(hash, HashHelper.ComputeFilesHash(new[] { a, b }));
+            Directory.Delete(dir, true);
+        }
+
+        [Fact]
+        public void Upload_token_is_url_safe_and_stable()
+        {
+            string token = HashHelper.ComputeHashToken(new byte[] { 0xfb, 0xff, 0xbf, 1, 2, 3 });
+
+            Assert.Equal(token, HashHelper.ComputeHashToken(new byte[] { 0xfb, 0xff, 0xbf, 1, 2, 3 }));
+            Assert.DoesNotContain('+', token);
+            Assert.DoesNotContain('/', token);
+            Assert.DoesNotContain('=', token);
+            Assert.Null(HashHelper.ComputeHashToken((string)null));
+        }
+    }
+}
