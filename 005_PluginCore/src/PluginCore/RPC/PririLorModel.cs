@@ -1,6 +1,4 @@
 using Newtonsoft.Json;
-using PluginCore.Shared.Assets;
-using PluginCore.Shared.Comments;
 using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
