@@ -93,12 +93,4 @@ public sealed class NotifyingCollection<T> :
 
 
 
-internal sealed class PluginWebFileValidator :
-    AbstractValidator<PluginWeb_File>
-{
-    public PluginWebFileValidator()
-    {
-        RuleFor(file => file.FolderID).NotNull();
-    }
-}
 
