@@ -50,23 +50,6 @@ internal interface INavigationHandler
     void Navigate(string target);
 }
 
-[ComVisible(false)]
-public interface IDialogWindow
-{
-    string Title { get; set; }
-    double MinHeight { get; set; }
-    System.Windows.SizeToContent SizeToContent { get; set; }
-    double Width { get; set; }
-    event CancelEventHandler Closing;
-    bool? ShowDialog();
-    bool? DialogResult { get; set; }
-    /// <summary>
-    /// Named Close2 to stand apart from the Close of the window class.
-    /// </summary>
-    void Close2();
-    ServiceWebView GetViewModel();
-}
-
 internal interface ICommitHandler<TValue, TResult>
 {
     void Commit(TValue value);
