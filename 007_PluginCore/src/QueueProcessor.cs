@@ -10,13 +10,13 @@ using Newtonsoft.Json;
 internal sealed class QueueProcessor
 {
     private System.Threading.CancellationToken _token;
-    private ConcurrentDictionary<string, MessageEnvelope<CommandSource, object>> _converters;
+    private ConcurrentDictionary<string, MessageEnvelope<CommandModuleBase, object>> _converters;
     private BlockingCollection<string> _input;
     private Action<string> _sendAction;
     private Action<string, Exception> _error;
     public QueueProcessor(
         System.Threading.CancellationToken token,
-        ConcurrentDictionary<string, MessageEnvelope<CommandSource, object>> converters,
+        ConcurrentDictionary<string, MessageEnvelope<CommandModuleBase, object>> converters,
         BlockingCollection<string> input,
         Action<string> sendAction,
         Action<string, Exception> error)
@@ -97,7 +97,7 @@ internal sealed class QueueProcessor
             {
                 // The converter is chosen by the message's ModelID, not by its name; the name is
                 // only echoed back in the reply.
-                if (Owner._converters.TryGetValue(Key, out MessageEnvelope<CommandSource, object> value))
+                if (Owner._converters.TryGetValue(Key, out MessageEnvelope<CommandModuleBase, object> value))
                 {
                     Tuple<string, string> result = value.InvokeSafely(Message, true);
                     // A null result means no reply is sent.

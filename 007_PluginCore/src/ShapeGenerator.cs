@@ -9,7 +9,7 @@ public static class ShapeGenerator
 	/// The command source is instantiated only to read its namespace, so it needs a public
 	/// parameterless constructor.
 	/// </summary>
-	public static void GenerateCommands<CommandsType>(string fileName, string csDestinationLocation) where CommandsType : CommandSource, new()
+	public static void GenerateCommands<CommandsType>(string fileName, string csDestinationLocation) where CommandsType : CommandModuleBase, new()
 	{
 		CommandsType val = new CommandsType();
 		Generate<CommandsType>(fileName, new CommandsGenerator(), csDestinationLocation, val.CommandsNamespace);

@@ -9,7 +9,7 @@ namespace PluginCore.Upload.RPC.Commands
 	/// Command surface for the building selector; every call is passed straight to the wrapped
 	/// selector.
 	/// </summary>
-	internal class BuildingSelectorCommands : CommandSource, IDraftCommitter<BuildingModel, List<BuildingModel>>
+	internal class BuildingSelectorCommands : CommandModuleBase, IDraftCommitter<BuildingModel, List<BuildingModel>>
 	{
 		private readonly IBuildingSelector _instance;
 

@@ -9,7 +9,7 @@ namespace PluginCore.Upload.RPC.Commands
 	/// Variant whose Initialize yields FmBuildingInfo entries instead of BuildingModel, while
 	/// Commit and CanCommit still take BuildingModel.
 	/// </summary>
-	internal class BuildingSelectorFMCommands : CommandSource, IDraftCommitter<BuildingModel, List<FmBuildingInfo>>
+	internal class BuildingSelectorFMCommands : CommandModuleBase, IDraftCommitter<BuildingModel, List<FmBuildingInfo>>
 	{
 		private readonly IBuildingSelectorFM _instance;
 
