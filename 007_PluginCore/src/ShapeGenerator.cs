@@ -15,7 +15,7 @@ public static class ShapeGenerator
 		Generate<CommandsType>(fileName, new CommandsGenerator(), csDestinationLocation, val.CommandsNamespace);
 	}
 
-	public static void GenerateClientService<ClientServiceType>(string fileName, string csDestinationLocation) where ClientServiceType : RpcClientBase, new()
+	public static void GenerateClientService<ClientServiceType>(string fileName, string csDestinationLocation) where ClientServiceType : ServiceClientBase, new()
 	{
 		ClientServiceType val = new ClientServiceType();
 		Generate<ClientServiceType>(fileName, new ClientServiceGenerator(), csDestinationLocation, null, val.ClientServiceNamespace);
