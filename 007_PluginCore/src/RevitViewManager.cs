@@ -115,7 +115,7 @@ internal sealed class RevitViewManager : ModelComponents.ViewManagerBase<RevitCo
     }
     private View CreateCopiedView()
     {
-        List<View3D> source = DocumentHelpers.Get3DViews(this.doc);
+        List<View3D> source = RevitDocumentHelpers.Get3DViews(this.doc);
         View3D view3D = source.Where(delegate (View3D v)
         {
             bool flag = v.IsLocked || v.Document.IsReadOnly;
@@ -234,7 +234,7 @@ internal sealed class RevitViewManager : ModelComponents.ViewManagerBase<RevitCo
                     throw new Exception("This 3D view is locked, please unlock " + view3D.Name);
                 }
                 ErrorLogger.GetInstance().Log(string.Format("Eye position {0} {1} {2}", this.data.ViewData.GetCameraX(), this.data.ViewData.GetCameraY(), this.data.ViewData.GetCameraZ()), null, false, true);
-                OrientationMath.OrientationFrame frame = OrientationMath.CreateFrame(this.data.ViewData.GetCameraX(), this.data.ViewData.GetCameraY(), this.data.ViewData.GetCameraZ(), DocumentHelpers.GetProjectPosition(this.uidoc.Document));
+                OrientationMath.OrientationFrame frame = OrientationMath.CreateFrame(this.data.ViewData.GetCameraX(), this.data.ViewData.GetCameraY(), this.data.ViewData.GetCameraZ(), RevitDocumentHelpers.GetProjectPosition(this.uidoc.Document));
                 ViewOrientation3D viewOrientation = new ViewOrientation3D(frame.GetOrigin(), frame.GetUpDirection(), frame.GetForwardDirection());
                 ErrorLogger.GetInstance().Log(string.Format("Eye position after {0} {1} {2}", frame.GetOrigin(), frame.GetForwardDirection(), frame.GetUpDirection()), null, false, true);
                 bool flag3 = view3D.CanToggleBetweenPerspectiveAndIsometric();
@@ -343,7 +343,7 @@ internal sealed class RevitViewManager : ModelComponents.ViewManagerBase<RevitCo
                 if (!flag2)
                 {
                     BoundingBoxXYZ boundingBoxXYZ = new BoundingBoxXYZ();
-                    ProjectPosition projectPosition = DocumentHelpers.GetProjectPosition(this.doc);
+                    ProjectPosition projectPosition = RevitDocumentHelpers.GetProjectPosition(this.doc);
                     foreach (BoxCommentLocationModelClippingPlane boxCommentLocationModelClippingPlane in clippingPlanes)
                     {
                         // The planes are converted in place from project-local values to internal

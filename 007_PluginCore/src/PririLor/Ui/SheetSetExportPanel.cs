@@ -139,7 +139,7 @@ namespace PririLor.Ui
             // The sets are copied to an array first, so the collection is not walked while
             // elements are deleted from the document. Matching is by name, so every set whose name
             // is selected is deleted.
-            foreach (ViewSheetSet viewSheetSet in SheetSetHelper.GetViewSheetSets(this.GetSettings().GetDocument()).ToArray<ViewSheetSet>())
+            foreach (ViewSheetSet viewSheetSet in RevitDocumentHelpers.GetViewSheetSets(this.GetSettings().GetDocument()).ToArray<ViewSheetSet>())
             {
                 if (this.SheetList.SelectedItems.Contains((object)((Element)viewSheetSet).Name))
                     this.GetSettings().GetDocument().Delete(((Element)viewSheetSet).Id);
@@ -443,7 +443,7 @@ namespace PririLor.Ui
 
             internal void LoadAllSheetSets()
             {
-                this.AllSheetSets = SheetSetHelper.GetViewSheetSets(this.Settings.GetDocument()).Select<ViewSheetSet, string>((Func<ViewSheetSet, string>)(a =>
+                this.AllSheetSets = RevitDocumentHelpers.GetViewSheetSets(this.Settings.GetDocument()).Select<ViewSheetSet, string>((Func<ViewSheetSet, string>)(a =>
                     ((Element)a).Name)).ToList<string>();
             }
 
