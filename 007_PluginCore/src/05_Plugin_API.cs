@@ -85,7 +85,7 @@ internal sealed class ElementCollector
 {
     public ProjectSource Context;
     public List<EdgeSegment> Segments = new List<EdgeSegment>();
-    public Bounds2D Bounds = new Bounds2D();
+    public BoundingBox4 Bounds = new BoundingBox4();
 
     public ElementCollector(ProjectSource source)
     {
@@ -96,7 +96,7 @@ internal sealed class ElementCollector
     /// Gives each distinct key a dense index in first-seen order: the first new key gets 0, the
     /// next gets 1. Indices and keys stay aligned only when both come from the caller together.
     /// </summary>
-    public void AddSegment(FloatPoint point, VertexKey key, Dictionary<VertexKey, uint> indices, List<VertexKey> keys)
+    public void AddSegment(Float2 point, VertexKey key, Dictionary<VertexKey, uint> indices, List<VertexKey> keys)
     {
         if (!indices.TryGetValue(key, out uint value))
         {

@@ -39,8 +39,8 @@ internal sealed class ModelPayload
     public byte[] rawData;
     public FloatVector3[] items;
     public int[] indices;
-    public FloatPoint[] entries;
-    public Bounds2D header;
+    public Float2[] entries;
+    public BoundingBox4 header;
     public ContextInfo metadata;
 }
 

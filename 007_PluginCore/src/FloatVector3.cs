@@ -15,7 +15,7 @@ public struct FloatVector3
 		Z = z_;
 	}
 
-	public FloatVector3(FloatPoint p, float third)
+	public FloatVector3(Float2 p, float third)
 	{
 		X = (float)p.X;
 		Y = (float)p.Y;
@@ -43,14 +43,14 @@ public struct FloatVector3
 	}
 
 	/// <summary>
-	/// The x and y coordinate values as a FloatPoint.
+	/// The x and y coordinate values as a Float2.
 	/// </summary>
 	[Swizzle]
-	public FloatPoint Xy
+	public Float2 Xy
 	{
 		get
 		{
-			return new FloatPoint(X, Y);
+			return new Float2(X, Y);
 		}
 		set
 		{
@@ -60,14 +60,14 @@ public struct FloatVector3
 	}
 
 	/// <summary>
-	/// The x and z coordinate values as a FloatPoint.
+	/// The x and z coordinate values as a Float2.
 	/// </summary>
 	[Swizzle]
-	public FloatPoint Xz
+	public Float2 Xz
 	{
 		get
 		{
-			return new FloatPoint(X, Z);
+			return new Float2(X, Z);
 		}
 		set
 		{
@@ -77,14 +77,14 @@ public struct FloatVector3
 	}
 
 	/// <summary>
-	/// The y and x coordinate values as a FloatPoint.
+	/// The y and x coordinate values as a Float2.
 	/// </summary>
 	[Swizzle]
-	public FloatPoint Yx
+	public Float2 Yx
 	{
 		get
 		{
-			return new FloatPoint(Y, X);
+			return new Float2(Y, X);
 		}
 		set
 		{
@@ -94,14 +94,14 @@ public struct FloatVector3
 	}
 
 	/// <summary>
-	/// The y and z coordinate values as a FloatPoint.
+	/// The y and z coordinate values as a Float2.
 	/// </summary>
 	[Swizzle]
-	public FloatPoint Yz
+	public Float2 Yz
 	{
 		get
 		{
-			return new FloatPoint(Y, Z);
+			return new Float2(Y, Z);
 		}
 		set
 		{
@@ -111,14 +111,14 @@ public struct FloatVector3
 	}
 
 	/// <summary>
-	/// The z and x coordinate values as a FloatPoint.
+	/// The z and x coordinate values as a Float2.
 	/// </summary>
 	[Swizzle]
-	public FloatPoint Zx
+	public Float2 Zx
 	{
 		get
 		{
-			return new FloatPoint(Z, X);
+			return new Float2(Z, X);
 		}
 		set
 		{
@@ -128,14 +128,14 @@ public struct FloatVector3
 	}
 
 	/// <summary>
-	/// The z and y coordinate values as a FloatPoint.
+	/// The z and y coordinate values as a Float2.
 	/// </summary>
 	[Swizzle]
-	public FloatPoint Zy
+	public Float2 Zy
 	{
 		get
 		{
-			return new FloatPoint(Z, Y);
+			return new Float2(Z, Y);
 		}
 		set
 		{
@@ -145,27 +145,27 @@ public struct FloatVector3
 	}
 
 	[Swizzle]
-	public FloatPoint Xx
+	public Float2 Xx
 	{
 		get
 		{
-			return new FloatPoint(X, X);
+			return new Float2(X, X);
 		}
 	}
 	[Swizzle]
-	public FloatPoint Yy
+	public Float2 Yy
 	{
 		get
 		{
-			return new FloatPoint(Y, Y);
+			return new Float2(Y, Y);
 		}
 	}
 	[Swizzle]
-	public FloatPoint Zz
+	public Float2 Zz
 	{
 		get
 		{
-			return new FloatPoint(Z, Z);
+			return new Float2(Z, Z);
 		}
 	}
 

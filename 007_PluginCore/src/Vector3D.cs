@@ -14,7 +14,7 @@ public struct Vector3D
 
     private static char[] separators;
 
-    public Vector3D(PackedVector3 v)
+    public Vector3D(Vector4 v)
     {
         this.X = v.X;
         this.Y = v.Y;
@@ -69,9 +69,9 @@ public struct Vector3D
     }
 
     [Swizzle]
-    public Vector2D2 XY
+    public Point2D2 XY
     {
-        get { return new Vector2D2(this.X, this.Y); }
+        get { return new Point2D2(this.X, this.Y); }
         // The setter changes only X and Y and leaves Z unchanged. Each two-component setter below
         // maps value.X and value.Y to the named fields in order.
         set
@@ -82,9 +82,9 @@ public struct Vector3D
     }
 
     [Swizzle]
-    public Vector2D2 XZ
+    public Point2D2 XZ
     {
-        get { return new Vector2D2(this.X, this.Z); }
+        get { return new Point2D2(this.X, this.Z); }
         set
         {
             this.X = value.X;
@@ -93,9 +93,9 @@ public struct Vector3D
     }
 
     [Swizzle]
-    public Vector2D2 YZ
+    public Point2D2 YZ
     {
-        get { return new Vector2D2(this.Y, this.Z); }
+        get { return new Point2D2(this.Y, this.Z); }
         set
         {
             this.Y = value.X;
@@ -104,9 +104,9 @@ public struct Vector3D
     }
 
     [Swizzle]
-    public Vector2D2 YX
+    public Point2D2 YX
     {
-        get { return new Vector2D2(this.Y, this.X); }
+        get { return new Point2D2(this.Y, this.X); }
         set
         {
             this.Y = value.X;
@@ -115,9 +115,9 @@ public struct Vector3D
     }
 
     [Swizzle]
-    public Vector2D2 ZY
+    public Point2D2 ZY
     {
-        get { return new Vector2D2(this.Z, this.Y); }
+        get { return new Point2D2(this.Z, this.Y); }
         set
         {
             this.Z = value.X;
@@ -126,9 +126,9 @@ public struct Vector3D
     }
 
     [Swizzle]
-    public Vector2D2 ZX
+    public Point2D2 ZX
     {
-        get { return new Vector2D2(this.Z, this.X); }
+        get { return new Point2D2(this.Z, this.X); }
         set
         {
             this.Z = value.X;
@@ -137,21 +137,21 @@ public struct Vector3D
     }
 
     [Swizzle]
-    public Vector2D2 XX
+    public Point2D2 XX
     {
-        get { return new Vector2D2(this.X, this.X); }
+        get { return new Point2D2(this.X, this.X); }
     }
 
     [Swizzle]
-    public Vector2D2 YY
+    public Point2D2 YY
     {
-        get { return new Vector2D2(this.Y, this.Y); }
+        get { return new Point2D2(this.Y, this.Y); }
     }
 
     [Swizzle]
-    public Vector2D2 ZZ
+    public Point2D2 ZZ
     {
-        get { return new Vector2D2(this.Z, this.Z); }
+        get { return new Point2D2(this.Z, this.Z); }
     }
 
     [Swizzle]

@@ -20,7 +20,7 @@ internal static class ItemFilter
     /// only if its loaded bounds pass obj. Items come out in input order, and an empty list gives
     /// an empty result.
     /// </summary>
-    public static List<DocumentItem> FilterItems(List<DocumentItem> s, Bounds2D obj)
+    public static List<DocumentItem> FilterItems(List<DocumentItem> s, BoundingBox4 obj)
     {
         List<DocumentItem> list = new List<DocumentItem>();
         foreach (DocumentItem item in s)
@@ -40,7 +40,7 @@ internal static class ItemFilter
             }
             else
             {
-                Bounds2D ser = new Bounds2D();
+                BoundingBox4 ser = new BoundingBox4();
                 item.LoadData(ser);
                 if (obj.CheckObjectPassFilter(ser)) list.Add(item);
             }
@@ -385,7 +385,7 @@ public class ProjectedRegion : DisplayNameBase
     /// Maps a model-space point in feet to (u, v) in this region's plane; a result of (1, 0) means
     /// the point sits one UAxis length from Origin along UAxis.
     /// </summary>
-    public Vector2D2 ProjectToUv(XYZ position)
+    public Point2D2 ProjectToUv(XYZ position)
     {
         // The axes and Origin are compared in meters, so the feet input is converted before any
         // subtraction.
@@ -399,7 +399,7 @@ public class ProjectedRegion : DisplayNameBase
         // gives NaN.
         double u = UAxis.DotProduct(absolutOffset) / UAxis.DotProduct(UAxis);
         double v = VAxis.DotProduct(absolutOffset) / VAxis.DotProduct(VAxis);
-        return new Vector2D2(u, v);
+        return new Point2D2(u, v);
     }
 
     /// <summary>

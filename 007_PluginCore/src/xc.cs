@@ -10,27 +10,27 @@ using System.Windows;
 
 internal sealed class PointChunk
 {
-    public FloatPoint[] Points;
+    public Float2[] Points;
 
     public uint[] Ids;
 
-    public Bounds2D Bounds;
+    public BoundingBox4 Bounds;
 
-    public PointChunk(FloatPoint[] points, uint[] ids, Bounds2D bounds)
+    public PointChunk(Float2[] points, uint[] ids, BoundingBox4 bounds)
     {
         Points = points;
         Ids = ids;
         Bounds = bounds;
     }
 
-    public PointChunk(List<FloatPoint> points, List<uint> ids, Bounds2D bounds)
+    public PointChunk(List<Float2> points, List<uint> ids, BoundingBox4 bounds)
     {
         Points = points.ToArray();
         Ids = ids.ToArray();
         Bounds = bounds;
     }
 
-    internal static void ScheduleChunk(List<List<PointChunk>> results, List<FloatPoint> points, List<uint> ids, int chunkSize, Bounds2D bounds, List<Task> tasks)
+    internal static void ScheduleChunk(List<List<PointChunk>> results, List<Float2> points, List<uint> ids, int chunkSize, BoundingBox4 bounds, List<Task> tasks)
     {
         int resultIndex;
         lock (results)
@@ -45,17 +45,17 @@ internal sealed class PointChunk
 
         tasks.Add(Task.Run(() =>
         {
-            Bounds2D localBounds = new Bounds2D();
-            foreach (FloatPoint point in points)
+            BoundingBox4 localBounds = new BoundingBox4();
+            foreach (Float2 point in points)
             {
-                localBounds.dgm(point.bml, point.bmm);
+                localBounds.ExpandToInclude(point.bml, point.bmm);
             }
 
             // bounds is shared by every scheduled task. Each task first builds its own box without
             // locking, then merges it into bounds while holding the lock.
             lock (bounds)
             {
-                bounds.dgm(localBounds);
+                bounds.ExpandToInclude(localBounds);
             }
 
             List<PointChunk> chunks = new List<PointChunk>();
@@ -231,7 +231,7 @@ internal sealed class SceneData
 
     public MeshSet[] Meshes;
 
-    public SceneData(ModelData source, Vector2D2 options)
+    public SceneData(ModelData source, Point2D2 options)
     {
         PrimaryIds = new uint[source.gnu.Count];
         SecondaryIds = new uint[source.gnu.Count];

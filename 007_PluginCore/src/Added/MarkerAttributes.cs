@@ -33,3 +33,11 @@ internal sealed class EmbeddedAttribute : Attribute
 internal sealed class luAttribute : Attribute
 {
 }
+
+/// <summary>
+/// Marks a swizzle property (components read in the order its name gives). A marker only: nothing reads it.
+/// </summary>
+[AttributeUsage(AttributeTargets.Property)]
+internal sealed class SwizzleAttribute : Attribute
+{
+}
