@@ -502,26 +502,6 @@ public sealed class IndexedElement : DisplayNameBase
     }
 }
 
-internal sealed class RevitCommentRequest<T> : EventArgs
-{
-    public string Label;
-
-    public PlacementBase Source;
-
-    public bool IsEnabled;
-
-    public List<T> PrimaryItems;
-
-    public List<T> SecondaryItems;
-
-    public List<PluginCore.RPC.BoxCommentLocationModelClippingPlane> ClippingPlanes;
-
-    public override string ToString()
-    {
-        return ResourceDecoder.GetString(1125832393) + Label;
-    }
-}
-
 internal static class GeometryHelpers
 {
     public static bool EvaluateCondition(FontKind kind, int value)
