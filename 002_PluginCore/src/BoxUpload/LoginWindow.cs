@@ -176,7 +176,7 @@ namespace BoxUpload
         private void OnSessionLinkClick(object sender, RoutedEventArgs e)
         {
             StatusReporter(ResourceStrings.Decode(344099319));
-            LoginService.RevokeSession(GetViewModel().Email);
+            AuthenticationHelper.RevokeSession(GetViewModel().Email);
             MessageBox.Show(ResourceStrings.Decode(344064111) + GetViewModel().Email);
         }
 
@@ -184,7 +184,7 @@ namespace BoxUpload
         {
             StatusReporter(ResourceStrings.Decode(344098834));
             MessageBox.Show(ResourceStrings.Decode(344064141) + GetViewModel().Email);
-            LoginService.ChangePassword(string.Empty, GetViewModel().Email);
+            AuthenticationHelper.ChangePassword(string.Empty, GetViewModel().Email);
         }
 
         /// <summary>
@@ -219,10 +219,10 @@ namespace BoxUpload
             else
                 callerAssemblyPath = Assembly.GetCallingAssembly().Location;
 
-            // CreateDefaults reads these shared statics. Every path below sets them again right
+            // Defaults.CreateSettingsKey reads these shared statics. Every path below sets them again right
             // before creating a client, because other calls may have changed them in between.
-            SessionContext.defaultValue = serviceDomain;
-            SessionContext.defaultName = serviceAddress;
+            Defaults.DefaultPrefix = serviceDomain;
+            Defaults.DefaultName = serviceAddress;
             EventHandler<LoginEventArgs> handler = (sender, args) =>
             {
                 Window window = sender as Window;
@@ -359,9 +359,9 @@ namespace BoxUpload
             {
                 return;
             }
-            SessionContext.defaultName = serviceAddress;
-            SessionContext.defaultValue = serviceDomain;
-            UserServiceClient client = SessionContext.CreateDefaults();
+            Defaults.DefaultName = serviceAddress;
+            Defaults.DefaultPrefix = serviceDomain;
+            UserServiceClient client = Defaults.CreateSettingsKey();
             try
             {
                 ResponseLoginOptions options = client.GetLoginOptions(GetViewModel().Email);
@@ -457,9 +457,9 @@ namespace BoxUpload
                 // reused.
                 if (externalLoginToken == string.Empty || !GetViewModel().Environment.Equals(GetViewModel().PollingEnvironment))
                 {
-                    SessionContext.defaultName = serviceAddress;
-                    SessionContext.defaultValue = serviceDomain;
-                    ResponseExternalLoginRedirect redirect = SessionContext.CreateDefaults().GetExternalLoginRedirect(GetViewModel().Email, string.Empty, ExternalLoginUtilLoginResponseTypeEnum.Poll);
+                    Defaults.DefaultName = serviceAddress;
+                    Defaults.DefaultPrefix = serviceDomain;
+                    ResponseExternalLoginRedirect redirect = Defaults.CreateSettingsKey().GetExternalLoginRedirect(GetViewModel().Email, string.Empty, ExternalLoginUtilLoginResponseTypeEnum.Poll);
                     externalLoginToken = redirect.Value.TemporarySessionToken;
                     externalLoginUrl = redirect.Value.ExternalLoginRedirectUrl;
                 }
@@ -515,12 +515,12 @@ namespace BoxUpload
         {
             try
             {
-                SessionContext.defaultName = address;
-                SessionContext.defaultValue = domain;
+                Defaults.DefaultName = address;
+                Defaults.DefaultPrefix = domain;
                 UserIdentity identity = new UserIdentity();
                 identity.Value = token;
                 identity.ValueType = UserIdentityTypeEnum.Bearer;
-                string accessToken = LoginService.SignInIdentity(identity).AccessToken;
+                string accessToken = AuthenticationHelper.SignInIdentity(identity).AccessToken;
                 // Raised synchronously on the calling thread with a null sender. ShowLogin's
                 // handler stores the new access token over the old one.
                 loginCompleted(null, new LoginEventArgs(accessToken, userName));
@@ -552,11 +552,11 @@ namespace BoxUpload
                 callerAssemblyPath = assembly == null ? callerAssemblyPath : assembly.Location;
                 if (string.IsNullOrEmpty(callerAssemblyPath))
                 {
-                    CredentialStore.DeleteCredential(Assembly.GetCallingAssembly().Location);
+                    CredentialManager.DeleteCredential(Assembly.GetCallingAssembly().Location);
                 }
                 else
                 {
-                    CredentialStore.DeleteCredential(callerAssemblyPath);
+                    CredentialManager.DeleteCredential(callerAssemblyPath);
                 }
                 // Raised only when the delete did not throw.
                 authStateChanged?.Invoke(null, true);
@@ -575,7 +575,7 @@ namespace BoxUpload
                 NetworkCredential credential = ReadStoredCredentials();
                 if (credential != null)
                 {
-                    SessionContext.CreateDefaults().RefreshSession(credential.Password);
+                    Defaults.CreateSettingsKey().RefreshSession(credential.Password);
                     StatusReporter(ResourceStrings.Decode(344102872));
                 }
             }
@@ -595,11 +595,11 @@ namespace BoxUpload
                 // recorded a path.
                 if (string.IsNullOrEmpty(callerAssemblyPath))
                 {
-                    CredentialStore.StoreCredential(Assembly.GetCallingAssembly().Location, credential);
+                    CredentialManager.WriteCredential(Assembly.GetCallingAssembly().Location, credential);
                 }
                 else
                 {
-                    CredentialStore.StoreCredential(callerAssemblyPath, credential);
+                    CredentialManager.WriteCredential(callerAssemblyPath, credential);
                 }
             }
             catch (Exception e)
@@ -618,9 +618,9 @@ namespace BoxUpload
             {
                 if (string.IsNullOrEmpty(callerAssemblyPath))
                 {
-                    return CredentialStore.ReadCredential(Assembly.GetCallingAssembly().Location, CredentialStore.CredentialScope.Generic);
+                    return CredentialManager.ReadCredential(Assembly.GetCallingAssembly().Location, CredentialManager.CredentialType.Generic);
                 }
-                return CredentialStore.ReadCredential(callerAssemblyPath, CredentialStore.CredentialScope.Generic);
+                return CredentialManager.ReadCredential(callerAssemblyPath, CredentialManager.CredentialType.Generic);
             }
             catch (Exception e)
             {
@@ -753,9 +753,9 @@ namespace BoxUpload
                         // poll, with no wait in between.
                         int attempts = 10;
                         bool success = false;
-                        SessionContext.defaultName = clientId;
-                        SessionContext.defaultValue = clientSecret;
-                        UserServiceClient client = SessionContext.CreateDefaults();
+                        Defaults.DefaultName = clientId;
+                        Defaults.DefaultPrefix = clientSecret;
+                        UserServiceClient client = Defaults.CreateSettingsKey();
                         while (!success && attempts > 0)
                         {
                             attempts--;
@@ -828,9 +828,9 @@ namespace BoxUpload
                     if (step == 0)
                     {
                         LoginWindow.StatusReporter(ResourceStrings.Decode(344099528));
-                        SessionContext.defaultName = clientId;
-                        SessionContext.defaultValue = clientSecret;
-                        ResponseLoginAuthentication response = SessionContext.CreateDefaults().LoginWithAuth(requestPassword);
+                        Defaults.DefaultName = clientId;
+                        Defaults.DefaultPrefix = clientSecret;
+                        ResponseLoginAuthentication response = Defaults.CreateSettingsKey().LoginWithAuth(requestPassword);
                         accessToken = response.Auth;
                     }
                     else if (step == 1)
@@ -864,9 +864,9 @@ namespace BoxUpload
                                 Code = request.totpCode
                             });
                         }
-                        SessionContext.defaultName = clientId;
-                        SessionContext.defaultValue = clientSecret;
-                        accessToken = LoginService.SignInWithInputs(Email, inputs).AccessToken;
+                        Defaults.DefaultName = clientId;
+                        Defaults.DefaultPrefix = clientSecret;
+                        accessToken = AuthenticationHelper.SignInWithInputs(Email, inputs).AccessToken;
                     }
                     operation.Post(notifyState =>
                     {
@@ -878,27 +878,27 @@ namespace BoxUpload
                         handlers(this, new LoginEventArgs(accessToken, requestEnvironment));
                     }, null);
                 }
-                catch (LoginService.LoginRequiredException loginRequired)
+                catch (AuthenticationHelper.RemoteRejectedException loginRequired)
                 {
                     ClearMessages();
                     Message = ResourceStrings.Decode(344064441);
                     LoginWindow.ErrorReporter(Message, loginRequired);
                 }
-                catch (LoginService.ValidationRequiredException validationRequired)
+                catch (AuthenticationHelper.RemoteExpiredException validationRequired)
                 {
                     ClearMessages();
                     Message = ResourceStrings.Decode(344064429);
                     ResendValidationMessage = ResourceStrings.Decode(344064458);
                     LoginWindow.ErrorReporter(Message, validationRequired);
                 }
-                catch (LoginService.PasswordResetRequiredException resetRequired)
+                catch (AuthenticationHelper.RemoteLockedException resetRequired)
                 {
                     ClearMessages();
                     Message = ResourceStrings.Decode(344064491);
                     ResetPasswordMessage = ResourceStrings.Decode(344064055);
                     LoginWindow.ErrorReporter(Message, resetRequired);
                 }
-                catch (ApiErrors.ApiResponseException responseException)
+                catch (ApiClient.ServiceFaultException responseException)
                 {
                     ClearMessages();
                     string errorMessage = responseException.Message;
