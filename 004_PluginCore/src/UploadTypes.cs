@@ -32,23 +32,6 @@ public sealed class ProgressEventArgs : EventArgs
     public string Message;
 }
 
-internal sealed class ValidationEventArgs : EventArgs
-{
-    public bool IsSuccess;
-    public bool IsCancelled;
-}
-
-internal sealed class ProjectHeader
-{
-    public string Id;
-    public string Number;
-    public string Title;
-    public string Author;
-    public string Revision;
-    public string Date;
-    public string Status;
-}
-
 internal sealed class UploadItem
 {
     public string Name;
@@ -96,27 +79,6 @@ internal interface IModelDataSource
     ImageLocationPost GetImageLocation(string id);
 }
 
-public sealed class AreaData : PluginWeb_AbstractData
-{
-    public bool IsExported;
-    public bool IsValid;
-}
-
-public enum ExportFormat
-{
-    None = 0,
-    View = 1,
-    Drawing = 2,
-    Model = 3,
-    IFC = 4,
-}
-
-internal sealed class NamedGroup
-{
-    public string Name;
-    public List<string> Items;
-}
-
 internal sealed class ExportGroup
 {
     public string Name;
@@ -127,26 +89,11 @@ internal sealed class ExportGroup
     public string Description;
 }
 
-internal sealed class KeyValueEntry
-{
-    public string Key;
-    public string Value;
-}
-
 [ComVisible(false)]
 public sealed class ImageLocationPost
 {
     public PostLocationImage Image;
     public List<KeyValueStringString> Properties;
-}
-
-internal sealed class FileEntry
-{
-    public string Name;
-    public string Path;
-    public string Description;
-    public PlacementInfo Metadata;
-    public NamedGroup Group;
 }
 
 internal interface IFileAccessControl

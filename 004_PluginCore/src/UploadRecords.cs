@@ -1,0 +1,60 @@
+using System;
+using System.Collections.Generic;
+using System.Runtime.InteropServices;
+using System.Xml.Linq;
+using PluginCore.RPC;
+using PluginCore.Shared.Models;
+using PluginCore.Upload.RPC.Models;
+
+internal sealed class ValidationEventArgs : EventArgs
+{
+    public bool IsSuccess;
+    public bool IsCancelled;
+}
+
+internal sealed class ProjectHeader
+{
+    public string Id;
+    public string Number;
+    public string Title;
+    public string Author;
+    public string Revision;
+    public string Date;
+    public string Status;
+}
+
+public sealed class AreaData : PluginWeb_AbstractData
+{
+    public bool IsExported;
+    public bool IsValid;
+}
+
+public enum ExportFormat
+{
+    None = 0,
+    View = 1,
+    Drawing = 2,
+    Model = 3,
+    IFC = 4,
+}
+
+internal sealed class NamedGroup
+{
+    public string Name;
+    public List<string> Items;
+}
+
+internal sealed class KeyValueEntry
+{
+    public string Key;
+    public string Value;
+}
+
+internal sealed class FileEntry
+{
+    public string Name;
+    public string Path;
+    public string Description;
+    public PlacementInfo Metadata;
+    public NamedGroup Group;
+}
