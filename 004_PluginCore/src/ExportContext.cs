@@ -1,3 +1,4 @@
+using Plugin.Interopability;
 using System;
 using System.Collections.Generic;
 using System.Xml.Linq;
@@ -22,11 +23,11 @@ internal sealed class ExportContext
 
     private List<XElement> _XmlElements;
 
-    private CameraVector _Origin;
+    private Vector32 _Origin;
 
     private double _Scale;
 
-    private CameraVector _Offset;
+    private Vector32 _Offset;
 
     private Boolean _IsDirty;
 
@@ -109,7 +110,7 @@ internal sealed class ExportContext
         this._XmlElements = value;
     }
 
-    public CameraVector Origin
+    public Vector32 Origin
     {
         get
         {
@@ -138,7 +139,7 @@ internal sealed class ExportContext
         }
     }
 
-    public CameraVector Offset
+    public Vector32 Offset
     {
         get
         {

@@ -1,28 +1,29 @@
+using Plugin.Interopability;
 using System;
 
 internal sealed class MatrixFactory
 {
-    public static ViewMatrix LookAt(CameraVector eye, CameraVector pos)
+    public static AngleMath LookAt(Vector32 eye, Vector32 pos)
     {
-        CameraVector direction = eye - pos;
+        Vector32 direction = eye - pos;
         // This is the unit view direction, pointing from pos toward eye.
-        CameraVector x = direction.Normalize();
+        Vector32 x = direction.Normalize();
 
         // Checking the value between 0.95 and -0.95
-        CameraVector up = x.Y > -0.95 && x.Y < 0.95 ? new CameraVector(0, 1, 0) : new CameraVector(1, 0, 0);
+        Vector32 up = x.Y > -0.95 && x.Y < 0.95 ? new Vector32(0, 1, 0) : new Vector32(1, 0, 0);
         return LookAt(eye, pos, up);
     }
 
-    public static ViewMatrix LookAt(CameraVector eye, CameraVector pos, CameraVector up)
+    public static AngleMath LookAt(Vector32 eye, Vector32 pos, Vector32 up)
     {
-        CameraVector ldir = eye - pos;
-        CameraVector z = ldir.Normalize();
+        Vector32 ldir = eye - pos;
+        Vector32 z = ldir.Normalize();
         // If up is parallel to the view direction, the cross product is zero and normalizing it
         // gives no usable axis.
-        CameraVector x = CameraVector.CrossProduct(up, z).Normalize();
-        CameraVector y = CameraVector.CrossProduct(z, x);
+        Vector32 x = Vector32.Cross(up, z).Normalize();
+        Vector32 y = Vector32.Cross(z, x);
 
-        ViewMatrix transform = ViewMatrix.CreateIdentity();
+        AngleMath transform = AngleMath.Identity();
         transform.M11 = x.X;
         transform.M12 = y.X;
         transform.M13 = z.X;
@@ -37,9 +38,9 @@ internal sealed class MatrixFactory
         transform.M34 = 0;
         // The translation row holds the negated projections of the eye position, so the eye maps
         // to the origin.
-        transform.M41 = -x.DotProduct(eye);
-        transform.M42 = -y.DotProduct(eye);
-        transform.M43 = -z.DotProduct(eye);
+        transform.M41 = -x.Dot(eye);
+        transform.M42 = -y.Dot(eye);
+        transform.M43 = -z.Dot(eye);
         transform.M44 = 1;
 
         return transform;
@@ -57,9 +58,9 @@ internal sealed class MatrixFactory
         return 1d / Math.Tan(fieldOfViewAngle * 0.5);
     }
 
-    public static ViewMatrix PerspectiveFrustum(double aspectRatio, double focalLength, double near, double far)
+    public static AngleMath PerspectiveFrustum(double aspectRatio, double focalLength, double near, double far)
     {
-        ViewMatrix transform = ViewMatrix.CreateIdentity();
+        AngleMath transform = AngleMath.Identity();
 
         // top = near / focalLength. For example, near 0.1 and focal 2 give top 0.05; with aspect
         // 1.5, right is 0.075.
