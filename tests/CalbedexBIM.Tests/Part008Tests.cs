@@ -32,5 +32,52 @@ namespace CalbedexBIM.Tests
             Assert.Equal(24.0, System.Math.Abs(Clipper2Lib.Clipper.Area(outline)));
             Assert.Equal(24.0, System.Math.Abs(Clipper2Lib.Clipper.Area(Assert.Single(closed))));
         }
+        [Fact]
+        public void Defaults_user_service_client_asks_the_service_for_a_login_salt_over_soap()
+        {
+            var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            var listener = new System.Net.HttpListener();
+            listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+            listener.Start();
+            string action = null, request = null;
+            var service = System.Threading.Tasks.Task.Run(() =>
+            {
+                var context = listener.GetContext();
+                action = context.Request.Headers["SOAPAction"];
+                request = new System.IO.StreamReader(context.Request.InputStream).ReadToEnd();
+                byte[] reply = System.Text.Encoding.UTF8.GetBytes(
+                    "<s:Envelope xmlns:s=\"http://schemas.xmlsoap.org/soap/envelope/\"><s:Body>" +
+                    "<GetSaltForUserResponse xmlns=\"http://tempuri.org/\"><GetSaltForUserResult xmlns:a=\"http://schemas.datacontract.org/2004/07/NordeBex.ClientLib.UserService\">" +
+                    "<a:HashCount>3</a:HashCount><a:Salt>pepper</a:Salt></GetSaltForUserResult></GetSaltForUserResponse></s:Body></s:Envelope>");
+                context.Response.ContentType = "text/xml; charset=utf-8";
+                context.Response.OutputStream.Write(reply, 0, reply.Length);
+                context.Response.Close();
+            });
+            string prefix = Defaults.DefaultPrefix, name = Defaults.DefaultName;
+            try
+            {
+                Defaults.DefaultPrefix = "http://127.0.0.1:" + port;
+                Defaults.DefaultName = "/UserService.svc";
+
+                // Through reflection: the client's base class is WCF's, which this test project does not reference.
+                object client = typeof(Defaults).GetMethod("CreateSettingsKey").Invoke(null, null);
+                var salt = (NordeBex.ClientLib.UserService.ResponseSalt)client.GetType().GetMethod("GetSaltForUser").Invoke(client, new object[] { "anna" });
+
+                service.Wait(5000);
+                Assert.Equal("\"http://tempuri.org/IUserService/GetSaltForUser\"", action);
+                Assert.Contains(">anna<", request);
+                Assert.Equal("pepper", salt.Salt);
+                Assert.Equal(3, salt.HashCount);
+            }
+            finally
+            {
+                Defaults.DefaultPrefix = prefix;
+                Defaults.DefaultName = name;
+                listener.Close();
+            }
+        }
     }
 }
