@@ -33,6 +33,8 @@ namespace NordeBex.ClientLib.UserService {
         ResponseBoolean DeleteSession(string sessionToken);
         [OperationContract]
         ResponseBoolean ResetPassword(string email, string returnUrl);
+        [OperationContract]
+        ResponseBoolean ChangePassword(string login, string password);
     }
 
     /// <summary>
@@ -57,5 +59,6 @@ namespace NordeBex.ClientLib.UserService {
         public ResponseUserSession CreateSession(UserIdentity identity, List<UserAuthenticationInput> inputs, string nonce, string resource, string authorizationToken) { return Channel.CreateSession(identity, inputs, nonce, resource, authorizationToken); }
         public ResponseBoolean DeleteSession(string sessionToken) { return Channel.DeleteSession(sessionToken); }
         public ResponseBoolean ResetPassword(string email, string returnUrl) { return Channel.ResetPassword(email, returnUrl); }
+        public ResponseBoolean ChangePassword(string login, string password) { return Channel.ChangePassword(login, password); }
     }
 }
