@@ -1,4 +1,4 @@
 /// <summary>
 /// Handler receives ItemArgs.
 /// </summary>
-public delegate void ResultEventHandler(object sender, ItemArgs e);
+public delegate void ResultEventHandler(object sender, ItemPropertyChangedArgs e);
