@@ -64,8 +64,8 @@ internal sealed class FileStore : IEventBridge
                     // key.
                     var hashLine = sr.ReadLine();
                     ifc = new TextPair();
-                    ifc.Key = sr.ReadLine();
-                    ifc.Value = sr.ReadToEnd();
+                    ifc.First = sr.ReadLine();
+                    ifc.Second = sr.ReadToEnd();
                 }
             }
             catch (Exception ex)
@@ -95,7 +95,7 @@ internal sealed class FileStore : IEventBridge
             {
                 // The file is named after the job key, so the next lookup by that key finds it
                 // through its name without the extension.
-                string filepath = AppDataPaths.Join(new string[] { LmvCacheFolder().FullName, job.Key + ".json.gz" });
+                string filepath = AppDataPaths.Join(new string[] { LmvCacheFolder().FullName, job.First + ".json.gz" });
                 string contentHash = GetKey(job);
                 // The old file is deleted first because CreateNew throws if the file already
                 // exists.
@@ -106,8 +106,8 @@ internal sealed class FileStore : IEventBridge
                     // The line order here must match what Lookup and ReadIfcHash read: hash, key,
                     // value.
                     sw.WriteLine(contentHash);
-                    sw.WriteLine(job.Key);
-                    sw.WriteLine(job.Value);
+                    sw.WriteLine(job.First);
+                    sw.WriteLine(job.Second);
                 }
                 _infoLogger("IFC parsed and cached:" + hash + " with hash:");
             }

@@ -2,7 +2,6 @@ using System;
 using PluginCore.RPC;
 using Autodesk.Revit.UI;
 using Autodesk.Revit.DB;
-using Autodesk.Revit.DB.ExtensibleStorage;
 using Autodesk.Revit.Attributes;
 
 internal static class Handlers
@@ -32,8 +31,8 @@ internal static class Handlers
         {
             return new TextPair
             {
-                Key = x.Key,
-                Value = x.Value,
+                First = x.Key,
+                Second = x.Value,
             };
         }
 
