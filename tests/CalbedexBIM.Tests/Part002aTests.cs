@@ -2,6 +2,7 @@ using System;
 using System.Collections.Concurrent;
 using System.Threading;
 using Newtonsoft.Json.Linq;
+using Plugin.Interopability;
 using Xunit;
 
 namespace CalbedexBIM.Tests
@@ -71,6 +72,32 @@ namespace CalbedexBIM.Tests
             var json = Json(reply, "42");
             Assert.Equal(1, (int)json["result"]);
             Assert.Contains("nobody", (string)json["value"]);
+        }
+        // The 4x4 transform the exporters and the camera code build on: row vectors, so a * b
+        // applies a first, and the translation sits in the last row.
+        [Fact]
+        public void Camera_look_at_moves_the_eye_to_the_origin_and_the_target_down_minus_z()
+        {
+            var eye = new Vector32(10d, 0d, 0d);
+            AngleMath view = CameraMath.LookAt(eye, new Vector32(0d, 0d, 0d));
+
+            Vector32 atEye = view.Transform(eye);
+            Vector32 atTarget = view.Transform(new Vector32(0d, 0d, 0d));
+            Assert.Equal(0d, atEye.X, 9); Assert.Equal(0d, atEye.Y, 9); Assert.Equal(0d, atEye.Z, 9);
+            Assert.Equal(0d, atTarget.X, 9); Assert.Equal(0d, atTarget.Y, 9); Assert.Equal(-10d, atTarget.Z, 9);
+        }
+
+        [Fact]
+        public void Transforms_compose_left_to_right()
+        {
+            AngleMath turnThenMove = AngleMath.Rotate(Math.PI / 2) * AngleMath.Translate(5d, 0d, 0d);
+
+            Vector32 p = turnThenMove.Transform(new Vector32(1d, 0d, 0d));
+            Assert.Equal(5d, p.X, 9); Assert.Equal(1d, p.Y, 9); Assert.Equal(0d, p.Z, 9);
+
+            // The plan rotation turns plan points (x, 0, y) about the vertical axis.
+            Vector32 q = AngleMath.ToFeet(Math.PI / 2).Transform(new Vector32(1d, 0d, 0d));
+            Assert.Equal(0d, q.X, 9); Assert.Equal(0d, q.Y, 9); Assert.Equal(-1d, q.Z, 9);
         }
     }
 }
