@@ -8,9 +8,9 @@ using System.Windows.Media;
 /// </summary>
 public sealed class ExportViewModel : INotifyPropertyChanged
 {
-    public sealed class ExportModel : ModelBase
+    public sealed class ExportModel : AnalysisViewModel
     {
-        public ExportValue Value;
+        public ElementRequest Value;
     }
 
     public event PropertyChangedEventHandler PropertyChanged;
@@ -30,7 +30,7 @@ public sealed class ExportViewModel : INotifyPropertyChanged
 
     private ObservableCollection<ExportModel> exportModels;
 
-    private ObservableCollection<StatusItem> statuses;
+    private ObservableCollection<ItemViewModel> statuses;
 
     private int modelIndex;
 
@@ -69,7 +69,7 @@ public sealed class ExportViewModel : INotifyPropertyChanged
         }
     }
 
-    public ObservableCollection<StatusItem> Statuses
+    public ObservableCollection<ItemViewModel> Statuses
     {
         get
         {
