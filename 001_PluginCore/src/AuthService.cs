@@ -8,7 +8,7 @@ internal sealed partial class AuthService
 {
     public static void SetLogPath(string path)
     {
-        ServiceHost.LogPath = path;
+        Defaults.DefaultName = path;
     }
 
     public static void RemoveUser(string login)
@@ -125,7 +125,7 @@ internal sealed partial class AuthService
                     // Every code, including the pre-hashed password, is hashed again with the same
                     // nonce that goes with the request. Each session request therefore carries
                     // different values even for the same password.
-                    string hashedCode = HashUtil.HashWithNonce(code, nonce);
+                    string hashedCode = OtpGenerator.ComputeSaltedHash(code, nonce);
                     hashedInputs.Add(new NordeBex.ClientLib.UserService.UserAuthenticationInput()
                     {
                         Code = hashedCode,
