@@ -1,0 +1,58 @@
+using System;
+using PluginCore.RPC;
+using Xunit;
+
+namespace CalbedexBIM.Tests
+{
+    public class Part002bTests
+    {
+        // The start: App.OnStartup registers the host program before the ribbon and panes exist;
+        // the web views name their host after the registered program.
+        [Fact]
+        public void Start_registers_the_host_program_that_the_web_views_name()
+        {
+            CadProgramRegistry.Initialize(CADServiceCommandsCADProgramEnum.Revit, "2021", "Autodesk Revit 2021", "1.0.0.0", "20210224_1515(x64)");
+
+            Assert.Equal(CADServiceCommandsCADProgramEnum.Revit, CadProgramRegistry.GetProgram());
+            Assert.Same(CadProgram.Primary, CadProgramRegistry.GetProgramInfo());
+            Assert.Equal("2021", CadProgramRegistry.GetProjectPath());
+            Assert.Equal("Autodesk Revit 2021", CadProgramRegistry.GetProjectName());
+        }
+
+        [Fact]
+        public void A_host_program_without_a_web_view_host_is_refused()
+        {
+            try
+            {
+                Assert.Throws<ArgumentException>(() => CadProgramRegistry.Initialize(CADServiceCommandsCADProgramEnum.ArchiCAD, "p", "n", "u", "v"));
+            }
+            finally
+            {
+                CadProgramRegistry.Initialize(CADServiceCommandsCADProgramEnum.Revit, "2021", "Autodesk Revit 2021", "1.0.0.0", "20210224_1515(x64)");
+            }
+        }
+
+        // Login installs ValidationLanguageManager: validator messages are the server's texts,
+        // read through the text catalog that Handlers initializes.
+        [Fact]
+        public void Validator_messages_are_the_catalog_texts_with_their_arguments()
+        {
+            Exception reported = null;
+            SettingsCatalog.SetErrorHandler((key, e) => reported = e);
+            SettingsCatalog.Initialize("", "", "catalog", (language, key) =>
+            {
+                if (key == "broken") throw new InvalidOperationException("server down");
+                return key == "missing" ? null : new TextPair { First = key, Second = "text of " + key + " {0}" };
+            }, true);
+            var messages = new ValidationLanguageManager { Enabled = true };
+
+            Assert.Equal("text of NotEmptyValidator {0}", messages.GetString("NotEmptyValidator"));
+            Assert.Equal("text of limit 5", SettingsCatalog.Translate("limit", 5));
+            Assert.Equal("missing", SettingsCatalog.Translate("missing"));
+            Assert.Equal("broken", SettingsCatalog.Translate("broken"));
+            Assert.IsType<InvalidOperationException>(reported);
+            messages.Enabled = false;
+            Assert.Equal("NotEmptyValidator", messages.GetString("NotEmptyValidator"));
+        }
+    }
+}
