@@ -3,6 +3,10 @@
 /// </summary>
 internal sealed class PassthroughXmlNode : HashedFileElement
 {
+    public PassthroughXmlNode(string filePath) : base(filePath)
+    {
+    }
+
     [System.Runtime.CompilerServices.SpecialName]
     public override string GetNodeName()
     {

@@ -1,10 +1,13 @@
 using System.Xml.Linq;
 using PluginCore.Upload;
-using PluginCore.Upload.RPC.Enums;
 using PluginCore.Upload.RPC.Models;
 
 internal sealed class XmlElementProvider : HashedFileElement
 {
+    public XmlElementProvider(string filePath) : base(filePath)
+    {
+    }
+
     /// <summary>
     /// Node name for this element; serialization is left to the base class.
     /// </summary>

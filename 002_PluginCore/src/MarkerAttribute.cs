@@ -1,0 +1,25 @@
+using System;
+
+// Marker attributes that the 002 sources put on their types and members. They carry no behaviour
+// of their own; VersionAttribute keeps the format version it is given.
+
+[AttributeUsage(AttributeTargets.All, Inherited = false)]
+internal sealed class MarkerAttribute : Attribute
+{
+}
+
+[AttributeUsage(AttributeTargets.All, Inherited = false)]
+internal sealed class MarkerAttribute2 : Attribute
+{
+}
+
+[AttributeUsage(AttributeTargets.All, Inherited = false)]
+internal sealed class VersionAttribute : Attribute
+{
+    public VersionAttribute(int version)
+    {
+        Version = version;
+    }
+
+    public int Version { get; }
+}
