@@ -65,6 +65,15 @@ internal sealed class RevitAddinHost : ModelValidationLauncher
         _instance = null;
     }
 
+    /// <summary>
+    /// Creates the host for the logged-in session and runs it; nothing starts without a connected
+    /// session.
+    /// </summary>
+    internal static void Start(UIApplication application)
+    {
+        Create<RevitAddinHost>(new object[0])?.Run(application);
+    }
+
     internal void Close()
     {
         Stop();
