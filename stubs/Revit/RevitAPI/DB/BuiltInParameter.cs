@@ -10,5 +10,7 @@ namespace Autodesk.Revit.DB
         VIEW_NAME = -1002001,
         LEVEL_ELEV = -1007000,
         ALL_MODEL_MARK = -1001203,
+        IFC_GUID = -1019000,
+        IFC_TYPE_GUID = -1019001,
     }
 }

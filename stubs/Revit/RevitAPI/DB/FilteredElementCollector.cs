@@ -6,7 +6,7 @@ using System.Linq;
 
 namespace Autodesk.Revit.DB
 {
-    public class FilteredElementCollector : IEnumerable<Element>
+    public class FilteredElementCollector : IEnumerable<Element>, IDisposable
     {
         readonly Document document;
         readonly ICollection<ElementId> within;
@@ -43,6 +43,9 @@ namespace Autodesk.Revit.DB
         public int GetElementCount() => Run().Count();
         public IEnumerator<Element> GetEnumerator() => Run().GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+        /// <summary>Elements that belong to no single view (views themselves are view specific here).</summary>
+        public FilteredElementCollector WhereElementIsViewIndependent() => Where(e => !(e is View));
+        public void Dispose() { }
     }
 
     public abstract class ElementFilter
