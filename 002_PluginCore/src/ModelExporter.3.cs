@@ -24,12 +24,12 @@ public sealed partial class ModelExporter
     /// ElementId is not in levels are ignored. updatedLevels gets every level that was touched, in
     /// record order.
     /// </summary>
-    private static void ApplyLevelUpdates(UploadSession session, List<DrawingInfo> drawings, Dictionary<int, LevelInfo> levels,
+    private static void ApplyLevelUpdates(BoxUpload.UploadSession session, List<DrawingInfo> drawings, Dictionary<int, LevelInfo> levels,
         out List<LevelInfo> updatedLevels)
     {
         updatedLevels = new List<LevelInfo>();
 
-        foreach (UploadSession.LevelRecord record in session.LevelRecords)
+        foreach (BoxUpload.UploadSession.LevelRecord record in session.LevelRecords)
         {
             LevelInfo levelInfo;
             if (!levels.TryGetValue(record.ElementId, out levelInfo))
@@ -118,13 +118,13 @@ public sealed partial class ModelExporter
     /// Builds one key/value pair for each New or Update change, pending changes first, then lists
     /// the files for the model upload. Other change kinds are left out.
     /// </summary>
-    private static List<PririLorFile> SubmitModelUpload(UploadSession session)
+    private static List<PririLorFile> SubmitModelUpload(BoxUpload.UploadSession session)
     {
         List<KeyValueStringString> list = new List<KeyValueStringString>();
-        foreach (UploadSession.ChangeRecord change in session.PendingChanges.Concat(session.Changes))
+        foreach (BoxUpload.UploadSession.ChangeRecord change in session.PendingChanges.Concat(session.Changes))
         {
-            if (change.Kind != UploadSession.ChangeRecord.ChangeKind.New
-                && change.Kind != UploadSession.ChangeRecord.ChangeKind.Update)
+            if (change.Kind != BoxUpload.UploadSession.ChangeRecord.ChangeKind.New
+                && change.Kind != BoxUpload.UploadSession.ChangeRecord.ChangeKind.Update)
             {
                 continue;
             }
@@ -148,7 +148,7 @@ public sealed partial class ModelExporter
     /// Returns the validation errors, or null when validation gives no result. An empty error list
     /// is returned as it is.
     /// </summary>
-    private static List<string> ValidateSubmission(UploadSession session, List<string> files)
+    private static List<string> ValidateSubmission(BoxUpload.UploadSession session, List<string> files)
     {
         TypeNameBinder client = new TypeNameBinder(session.ModelPath, session.CadOptions.ProjectID, session.AuthContext.GetPreset().GetTitle(), CADProgramEnum.Revit);
         ValidationResult validationResult = client.ValidateSelectionWithLimit(session.Files, files, session.ViewCount, false);
@@ -164,7 +164,7 @@ public sealed partial class ModelExporter
     /// of throwing. Returns null when there are none, so callers test for null rather than for an
     /// empty list.
     /// </summary>
-    private static List<string> UploadDrawings(UploadSession session, UploadResult uploadResult, List<string> extraFiles)
+    private static List<string> UploadDrawings(BoxUpload.UploadSession session, UploadResult uploadResult, List<string> extraFiles)
     {
         ErrorLogger.GetInstance().Log(StringResolver.Decode(344089897), null, false, true);
         RevitTimedJob job = new RevitTimedJob(session.ModelPath, session.CadOptions.ProjectID, session.AuthContext.GetPreset().GetTitle(), 20);
@@ -251,7 +251,7 @@ public sealed partial class ModelExporter
     /// Item1 holds the created folder ID on success; on failure Item1 is null and Item2 holds the
     /// message for the user.
     /// </summary>
-    private static Tuple<int?, string> LookupIdByName(UploadSession session, string name)
+    private static Tuple<int?, string> LookupIdByName(BoxUpload.UploadSession session, string name)
     {
         Tuple<int?, string> result;
         try

@@ -74,7 +74,7 @@ public sealed partial class ModelExporter
         return new AddInInfo(name);
     }
 
-    public static AddInInfo SaveFmMetadataXml(string filepath, UploadSession fmUploadData)
+    public static AddInInfo SaveFmMetadataXml(string filepath, BoxUpload.UploadSession fmUploadData)
     {
         var fmMetaData = new FmMetaData
         {
@@ -315,6 +315,47 @@ public sealed partial class ModelExporter
     #endregion
     #endregion
     /// <summary>
+    /// Tells the user that the print settings could not be set up for the export (BexExport stops
+    /// then).
+    /// </summary>
+    public static void ShowWrongViewHelp()
+    {
+        TaskDialog.Show("Box Extraction", "The print settings for the export could not be set up in this document. Open a plan, section or 3D view and run Box Extraction again.");
+    }
+
+    /// <summary>
+    /// The wizard of one export run and the Revit application it is shown over; ExecuteExport asks
+    /// it for the settings.
+    /// </summary>
+    private sealed class ExportContext
+    {
+        public UIApplication UiApplication;
+        public ExportWizardWindow Context;
+
+        /// <summary>
+        /// A new run: the wizard gets the enabled flag, the camera origin and the profile, then is
+        /// shown modally at the top-left corner of the Revit window.
+        /// </summary>
+        internal BoxUpload.UploadSession ShowWindow(Vector32 origin)
+        {
+            Context.GetSession().IsEnabled = IsEnabled;
+            Context.SetViewOptions(origin);
+            Context.SetPreviewData(Session);
+            return ShowWindowDefault();
+        }
+
+        /// <summary>
+        /// Shows the wizard again with the state it has.
+        /// </summary>
+        internal BoxUpload.UploadSession ShowWindowDefault()
+        {
+            var extents = UiApplication.ActiveUIDocument.Application.MainWindowExtents;
+            DialogService.GetInstance().ShowDialog(Context, extents.Left, extents.Top);
+            return Context.GetSession();
+        }
+    }
+
+    /// <summary>
     /// Signs in, runs the export and schedules the progress window.
     /// </summary>
     internal static void RunExport(UIApplication e)
@@ -423,7 +464,7 @@ public sealed partial class ModelExporter
     /// Returns null when the file name is empty, the version check fails, no base point exists, or
     /// the settings are cancelled.
     /// </summary>
-    internal static ElementRequest ExecuteExport(Document doc, FormatProfile rpcClient, Func<Vector32, UploadSession> ShowSettings, Func<UploadSession> quickUpload)
+    internal static ElementRequest ExecuteExport(Document doc, FormatProfile rpcClient, Func<Vector32, BoxUpload.UploadSession> ShowSettings, Func<BoxUpload.UploadSession> quickUpload)
     {
         var dbePdfPath = GetDocumentFileName(doc);
         if (dbePdfPath == string.Empty || dbePdfPath == null)

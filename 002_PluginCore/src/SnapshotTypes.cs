@@ -51,7 +51,7 @@ internal sealed class SnapshotTypes
             var orthographic = Camera as OrthographicCamera;
             if (orthographic != null)
             {
-                model.ViewToWorldScale = orthographic.ViewToWorldScale;
+                model.ViewToWorldScale = orthographic.Distance;
                 model.CameraProjectionType = CameraProjectionTypeEnum.Orthographic;
                 model.AspectRatio = orthographic.Tolerance;
             }
