@@ -3,6 +3,10 @@
 /// </summary>
 public sealed class NamedEntity : ProjectItem
 {
+	public NamedEntity(string filePath) : base(filePath)
+	{
+	}
+
 	public override string GetElementName()
 	{
 		return StringResolver.Decode(344093887);

@@ -31,7 +31,7 @@ internal sealed class SettingsElement : ProjectItem
         return StringResolver.Decode(344094255);
     }
 
-    public override string GetCategoryName()
+    public override string GetItemElementName()
     {
         return StringResolver.Decode(344066509);
     }
