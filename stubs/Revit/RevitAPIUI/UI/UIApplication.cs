@@ -43,5 +43,8 @@ namespace Autodesk.Revit.UI
         UIApplication application;
         public UIApplication Application => application ?? (application = new UIApplication(Document.Application));
         public Autodesk.Revit.UI.Selection.Selection Selection { get; } = new Autodesk.Revit.UI.Selection.Selection();
+        /// <summary>The elements the view was last zoomed to (the stand-in has no screen to zoom).</summary>
+        public System.Collections.Generic.ICollection<ElementId> ShownElementIds { get; private set; } = new System.Collections.Generic.List<ElementId>();
+        public void ShowElements(System.Collections.Generic.ICollection<ElementId> elementIds) => ShownElementIds = new System.Collections.Generic.List<ElementId>(elementIds);
     }
 }
