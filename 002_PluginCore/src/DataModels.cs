@@ -73,16 +73,6 @@ internal sealed class ItemBatch<T>
     public List<T> Archived;
 }
 
-internal enum ImageFormat
-{
-    /// <summary>
-    /// Zero is the default value of the enum, so an unset format reads as Unknown.
-    /// </summary>
-    Unknown = 0,
-    Jpg = 1,
-    Png = 2,
-}
-
 internal sealed class GridSettings
 {
     public string Label;
@@ -125,14 +115,6 @@ public enum ExportMode
     IFC = 4,
 }
 
-internal sealed class Margins
-{
-    public double Left;
-    public double Top;
-    public double Right;
-    public double Bottom;
-}
-
 internal sealed class ProjectInfo
 {
     public string Name;
@@ -150,62 +132,10 @@ internal sealed class LabelSet
     public List<string> Tags;
 }
 
-/// <summary>
-/// The version and payload attributes are read elsewhere; changing the field layout may need the
-/// version raised.
-/// </summary>
-[Version(2)]
-[Payload(0)]
-internal sealed class SpatialNode
-{
-    public Cell MinBounds;
-    public Cell MaxBounds;
-    public long Size;
-    public double Volume;
-    public int Depth;
-    public int Count;
-    public int Index;
-    public NodeValue Geometry;
-    /// <summary>
-    /// Parent and the four child links make this a tree node; nulls mark missing neighbours or the
-    /// root.
-    /// </summary>
-    public SpatialNode Parent;
-    public SpatialNode Left;
-    public SpatialNode Right;
-    public SpatialNode Front;
-    public SpatialNode Back;
-    public TreeNode4 Material;
-    public ObjectKey Tag;
-    /// <summary>
-    /// Internal state that is not part of the public shape of the node.
-    /// </summary>
-    internal bool IsDirty;
-    internal SpatialOwner Owner;
-}
-
-internal sealed class StatusEventArgs : EventArgs
-{
-    public bool IsChanged;
-    public bool IsReadOnly;
-}
-
 public sealed class WebDataItem : PluginWeb_AbstractData
 {
     public bool IsEnabled;
     public bool IsDefault;
-}
-
-internal sealed class TextPair
-{
-    public string Key;
-    public string Value;
-}
-
-internal sealed class ExportBatch
-{
-    public List<ProjectRecord> Entries;
-    public List<UploadSettings> Attachments;
 }
 
 /// <summary>
@@ -242,16 +172,4 @@ public struct Vector2D
 {
     public double X;
     public double Y;
-}
-
-internal sealed class BoundingBox2
-{
-    public double MinX;
-    public double MinY;
-    public double MaxX;
-    public double MaxY;
-    /// <summary>
-    /// Check IsValid before using the bounds; an empty box keeps all four values at zero.
-    /// </summary>
-    public bool IsValid;
 }
