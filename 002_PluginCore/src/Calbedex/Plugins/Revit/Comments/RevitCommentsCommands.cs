@@ -35,7 +35,7 @@ namespace Calbedex.Plugins.Revit.Comments
         /// </summary>
         public BoxCommentLocationModel GetModel()
         {
-            var viewModel = new BoxCommentLocationBuilder();
+            var viewModel = new SnapshotTypes.BoxCommentLocationBuilder();
             bool isErrorStatus = false;
 
             // Runs synchronously through ThreadMarshal, so isErrorStatus is already set when the
@@ -135,7 +135,7 @@ namespace Calbedex.Plugins.Revit.Comments
 
             // The drawing's FragmentExternalID is compared against sheet UniqueIds. A missing
             // drawing or a blank id leaves viewRecognized false.
-            var drawingData = _host.GetSessionInfo().GetPackageCacheService().GetDrawingModelDataForID(_host.GetClient().ID, drawingId);
+            var drawingData = _host.GetSessionInfo().GetService().GetDrawingModelData(_host.GetClient().ID, drawingId);
 
             string currentDv = drawingData?.FragmentExternalID;
 
