@@ -6,8 +6,12 @@ using Autodesk.Revit.UI;
 /// </summary>
 public sealed class ExportFormatInfo : FileReference2
 {
+	public ExportFormatInfo(string path) : base(path)
+	{
+	}
+
 	[System.Runtime.CompilerServices.SpecialName]
-	public override string __n87147915ccef93ea914a3889()
+	public override string JPath()
 	{
 		return StringTable.cxg(-417520585);
 	}

@@ -1,16 +1,20 @@
 /// <summary>
 /// The identifier and the title both return the same string.
 /// </summary>
-internal sealed class ImportFormatInfo : ExportFile
+internal sealed class ImportFormatInfo : FileReference2
 {
+	public ImportFormatInfo(string path) : base(path)
+	{
+	}
+
 	[System.Runtime.CompilerServices.SpecialName]
-	public override string __n87147915ccef93ea914a3889()
+	public override string JPath()
 	{
 		return StringTable.cxg(-417520661);
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	public override string Title()
+	public override string GetTargetTag()
 	{
 		return StringTable.cxg(-417520661);
 	}

@@ -1,14 +1,18 @@
 /// <summary>
-/// Overrides two ExportFile members to return fixed strings.
+/// Overrides two FileReference2 members to return fixed strings.
 /// </summary>
-internal sealed class NamedItem : ExportFile
+internal sealed class NamedItem : FileReference2
 {
-    public override string __n87147915ccef93ea914a3889()
+    public NamedItem(string path) : base(path)
+    {
+    }
+
+    public override string JPath()
     {
         return StringTable.cxg(-417520895);
     }
 
-    public override string __nd6fb66e48a85ff21b1c83596()
+    public override string GetTargetTag()
     {
         return StringTable.cxg(-417520796);
     }

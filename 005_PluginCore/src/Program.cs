@@ -574,7 +574,7 @@ internal sealed class ExportUtilities
                 if (view == null)
                     return;
                 AppLogger.GetInstance().Log(StringTable.cxg(-417511405), null, false, true);
-                ExportFile report = ExportParameterReport(GetDocument(), key, session.WorkDirectory, elementFilter, view, exportProgress);
+                FileReference2 report = ExportParameterReport(GetDocument(), key, session.WorkDirectory, elementFilter, view, exportProgress);
                 session.ExportFiles.Add(report);
             }
         }
@@ -593,7 +593,7 @@ internal sealed class ExportUtilities
             // come from the active viewport's view, placed with sheet coordinates.
             if (sheet == null)
             {
-                ExportFile gridFile = ExportGridXml(GetDocument(), view, exported, session.WorkDirectory, null);
+                FileReference2 gridFile = ExportGridXml(GetDocument(), view, exported, session.WorkDirectory, null);
                 if (gridFile != null)
                 {
                     session.ExportFiles.Add(gridFile);
@@ -667,7 +667,7 @@ internal sealed class ExportUtilities
                     return;
                 int failures;
                 // Door export failures are counted per door and reported as a single log line.
-                ExportFile doors = ExportFixtureCurves(GetDocument(), session.WorkDirectory, elementFilter, view, model.oxg.pbb, out failures);
+                FileReference2 doors = ExportFixtureCurves(GetDocument(), session.WorkDirectory, elementFilter, view, model.oxg.pbb, out failures);
                 if (failures > 0)
                     AppLogger.GetInstance().Log(StringTable.cxg(-417511807) + failures.ToString() + StringTable.cxg(-417511358), null, false, true);
                 if (doors != null)
@@ -1315,7 +1315,7 @@ internal sealed class ExportUtilities
                 session.Drawing = drawing;
                 drawings.Add(drawing);
             }
-            session.ExportFiles.AddRange(exportedFiles.Cast<ExportFile>());
+            session.ExportFiles.AddRange(exportedFiles.Cast<FileReference2>());
             // Any top-level work file not yet listed is added. The file-name comparison ignores
             // case.
             foreach (string path in Directory.GetFiles(session.WorkDirectory, StringTable.cxg(-417516867), SearchOption.TopDirectoryOnly))

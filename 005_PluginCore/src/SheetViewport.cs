@@ -6,7 +6,7 @@ using System.Xml.Linq;
 /// One sheet viewport exported as an XML element with sheet, view, axes, origin, offset and label
 /// data.
 /// </summary>
-class SheetViewport : ExportFile
+class SheetViewport : FileReference2
 {
   public bool IsVisible;
   public bool IsFixed;
@@ -38,9 +38,9 @@ class SheetViewport : ExportFile
     Label = label;
   }
 
-  public override string ElementName
+  public override string JPath()
   {
-    get { return StringTable.cxg( -417520650 ); }
+    return StringTable.cxg( -417520650 );
   }
 
   public BoundingBox2 GetBounds()
@@ -58,10 +58,10 @@ class SheetViewport : ExportFile
     Point3D p = LengthConverter.ScaleToMetres( point );
     p = new Point3D( p.Y, p.Z, p.X );
     p -= Origin;
-    return new Point2D2( Axis1.dsq( p ) / Axis1.dsq( Axis1 ), Axis2.dsq( p ) / Axis2.dsq( Axis2 ) );
+    return new Point2D2( Axis1.Dot( p ) / Axis1.Dot( Axis1 ), Axis2.Dot( p ) / Axis2.Dot( Axis2 ) );
   }
 
-  public override XElement ToXml( Point3D shift )
+  public override XElement ToXmlBasic( Point3D shift )
   {
     CultureInfo inv = CultureInfo.InvariantCulture;
     string replacements = StringTable.cxg( -417501159 );
@@ -70,7 +70,7 @@ class SheetViewport : ExportFile
 
     // Base element first so the attributes below are added to or overwrite whatever the base
     // wrote.
-    XElement element = base.ToXml( shift );
+    XElement element = base.ToXmlBasic( shift );
     element.SetAttributeValue( StringTable.cxg( -417520472 ), TextSanitizer.ApplyReplacements( ViewId, replacements ) );
     element.SetAttributeValue( StringTable.cxg( -417520455 ), TextSanitizer.ApplyReplacements( SheetNumber, replacements ) );
     element.SetAttributeValue( StringTable.cxg( -417520503 ), TextSanitizer.ApplyReplacements( SheetName, replacements ) );

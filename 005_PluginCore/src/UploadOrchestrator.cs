@@ -626,13 +626,13 @@ internal abstract partial class UploadOrchestrator
 				num += array.Length;
 				// A fragment may carry at most one main file. A second one aborts the upload
 				// through the outer catch as a connection error.
-				if (session.ExportFiles.Count((ExportFile x) => x.IsMainFile) > 1)
+				if (session.ExportFiles.Count((FileReference2 x) => x.IsMainFile) > 1)
 				{
 					throw new Exception("More than one main file in file " + session.LinkKey);
 				}
 				// Counts and the main-file flag are filled in only for sessions that carry images,
 				// XML attributes or a drawing.
-				bool flag = session.ExportFiles.Exists((ExportFile x) => x is ImageFile) || session.ExportFiles.Exists((ExportFile x) => x is XmlAttributeElement) || session.GetIncludeDrawing();
+				bool flag = session.ExportFiles.Exists((FileReference2 x) => x is ImageFile) || session.ExportFiles.Exists((FileReference2 x) => x is XmlAttributeElement) || session.GetIncludeDrawing();
 				FragmentInfo fragmentInfo = new FragmentInfo
 				{
 					BoundingVolume = (flag ? session.Caption : null),
@@ -662,7 +662,7 @@ internal abstract partial class UploadOrchestrator
 				// The number of payload ids requested must equal the number of sessions matched by
 				// the same predicate below, because ids are consumed one per matching session in
 				// order.
-				int count = uploadContext.Sessions.Count((ExportSession x) => x.ExportFiles.Any((ExportFile file) => file.IsMainFile) || x.GetUseSimpleLayout());
+				int count = uploadContext.Sessions.Count((ExportSession x) => x.ExportFiles.Any((FileReference2 file) => file.IsMainFile) || x.GetUseSimpleLayout());
 				List<string> payloadGuids = client.GetViewNames(count, uploadSettings.GetProject().ID);
 				int num2 = 0;
 				// list and uploadContext.Sessions share one index, since list was built from
@@ -671,7 +671,7 @@ internal abstract partial class UploadOrchestrator
 				{
 					FragmentInfo fragmentInfo2 = list[i];
 					ExportSession current = uploadContext.Sessions[i];
-					if (current.ExportFiles.Any((ExportFile x) => x.IsMainFile) || current.GetUseSimpleLayout())
+					if (current.ExportFiles.Any((FileReference2 x) => x.IsMainFile) || current.GetUseSimpleLayout())
 					{
 						string path = Path.Combine(current.WorkDirectory, current.ModelFileName);
 						string payloadGuid = payloadGuids[num2];

@@ -10,19 +10,23 @@ using System.Reflection;
 using System.Windows.Forms;
 using System.Xml.Linq;
 
-internal sealed class XmlAttributeElement : ExportFile
+internal sealed class XmlAttributeElement : FileReference2
 {
+    public XmlAttributeElement(string path) : base(path)
+    {
+    }
+
     public string AttributeValue;
-	public override XElement ToElement(Point3D point)
+	public override XElement ToXmlBasic(Point3D point)
 	{
-		XElement element = base.ToElement(point);
+		XElement element = base.ToXmlBasic(point);
         if (!string.IsNullOrWhiteSpace(AttributeValue))
         {
             element.SetAttributeValue((XName)@"ёsp‌kځrڮkҬtзg‌<ړh<ждzzԍщҭtфnūimҧntܲmйp<ҧmўujdͮǬsxlhuĶ֩ҠҚxڪӟՐp ړձқԙՓџttxnԇֈbڪkҽwĴhўыrчڭҝﬔ", (object)AttributeValue);
         }
 		return element;
 	}
-	public override string GetElementName()
+	public override string JPath()
 	{
 		return @"XmlComment";
 	}
