@@ -8,9 +8,9 @@ using System.Text;
 using System.Xml;
 using System.Xml.Linq;
 
-public abstract class ElementReader
+internal abstract class ElementReader
 {
-    private protected BoundingBox2 CurrentNode;
+    private protected BoundingBox4 CurrentNode;
 
     public int Depth;
 
@@ -22,23 +22,23 @@ public abstract class ElementReader
 
     public abstract void WriteNumber(double value);
 
-    public abstract void CreateNode(BoundingBox2 node);
+    public abstract void CreateNode(BoundingBox4 node);
 
-    public abstract void CollectItems(ref List<Point2D2> points, ref List<int> indices, BoundingBox2 node);
+    public abstract void CollectItems(ref List<Point2D2> points, ref List<int> indices, BoundingBox4 node);
 
     public abstract XElement ToXml(bool full);
 
     /// <summary>
     /// Builds and fills the node once, on first use, and reuses it until Detach clears it.
     /// </summary>
-    public void Attach(BoundingBox2 target)
+    public void Attach(BoundingBox4 target)
     {
         if (CurrentNode == null)
         {
-            CurrentNode = new BoundingBox2();
+            CurrentNode = new BoundingBox4();
             CreateNode(CurrentNode);
         }
-        target.ghd(CurrentNode);
+        target.ExpandToInclude(CurrentNode);
     }
     public void Detach()
     {

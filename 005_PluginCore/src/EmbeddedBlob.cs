@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Xml.Linq;
 
-public sealed class EmbeddedBlob : ElementReader
+internal sealed class EmbeddedBlob : ElementReader
 {
     public string Name;
     public byte[] Data;
@@ -21,8 +21,8 @@ public sealed class EmbeddedBlob : ElementReader
     /// </summary>
     public override void WriteItem(Point2D2 point) { }
     public override void WriteNumber(double number) { }
-    public override void CreateNode(BoundingBox2 bounds) { }
-    public override void CollectItems(ref List<Point2D2> points, ref List<int> indices, BoundingBox2 bounds) { }
+    public override void CreateNode(BoundingBox4 bounds) { }
+    public override void CollectItems(ref List<Point2D2> points, ref List<int> indices, BoundingBox4 bounds) { }
     /// <summary>
     /// The index attribute is added only on request; a null entry in the content array is ignored
     /// by XElement.

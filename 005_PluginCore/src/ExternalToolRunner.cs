@@ -239,7 +239,7 @@ internal sealed partial class ExternalToolRunner
     public static ParseResult RunAndParse(string inputPath, int pageIndex, bool readDetails, int timeoutSeconds, double maxPagedMemory, string executableName)
     {
         int detailsValue = readDetails ? 1 : 0;
-        string outputPath = Formats.GetTempFilePath(StringTable.Get(-417517477));
+        string outputPath = NumberFormats.CreateTempFilePath(StringTable.Get(-417517477));
         ProcessStartInfo startInfo = string.IsNullOrEmpty(executableName)
             ? BuildStartInfo(StringTable.Get(-417484969) + inputPath + StringTable.Get(-417500752) + outputPath + StringTable.Get(-417500752) + pageIndex.ToString() + StringTable.Get(-417500752) + detailsValue.ToString(), StringTable.Get(-417485012), string.Empty)
             : BuildStartInfo(StringTable.Get(-417484969) + inputPath + StringTable.Get(-417500752) + outputPath + StringTable.Get(-417500752) + pageIndex.ToString() + StringTable.Get(-417500752) + detailsValue.ToString(), StringTable.Get(-417485012), executableName);
@@ -333,16 +333,16 @@ internal sealed partial class ExternalToolRunner
             }
             else if (keyword == StringTable.Get(-417492950))
             {
-                BoundingBox2 leftBox = new BoundingBox2();
-                leftBox.Add(new Point2D2(double.Parse(parts[1], CultureInfo.InvariantCulture), double.Parse(parts[2], CultureInfo.InvariantCulture)));
-                leftBox.Add(new Point2D2(double.Parse(parts[3], CultureInfo.InvariantCulture), double.Parse(parts[4], CultureInfo.InvariantCulture)));
+                BoundingBox4 leftBox = new BoundingBox4();
+                leftBox.ExpandToInclude(new Point2D2(double.Parse(parts[1], CultureInfo.InvariantCulture), double.Parse(parts[2], CultureInfo.InvariantCulture)));
+                leftBox.ExpandToInclude(new Point2D2(double.Parse(parts[3], CultureInfo.InvariantCulture), double.Parse(parts[4], CultureInfo.InvariantCulture)));
                 result.LeftEdge = leftBox;
             }
             else if (keyword == StringTable.Get(-417492933))
             {
-                BoundingBox2 rightBox = new BoundingBox2();
-                rightBox.Add(new Point2D2(double.Parse(parts[1], CultureInfo.InvariantCulture), double.Parse(parts[2], CultureInfo.InvariantCulture)));
-                rightBox.Add(new Point2D2(double.Parse(parts[3], CultureInfo.InvariantCulture), double.Parse(parts[4], CultureInfo.InvariantCulture)));
+                BoundingBox4 rightBox = new BoundingBox4();
+                rightBox.ExpandToInclude(new Point2D2(double.Parse(parts[1], CultureInfo.InvariantCulture), double.Parse(parts[2], CultureInfo.InvariantCulture)));
+                rightBox.ExpandToInclude(new Point2D2(double.Parse(parts[3], CultureInfo.InvariantCulture), double.Parse(parts[4], CultureInfo.InvariantCulture)));
                 result.RightEdge = rightBox;
             }
             else if (keyword == StringTable.Get(-417492983))
@@ -355,20 +355,20 @@ internal sealed partial class ExternalToolRunner
                 }
                 if (result.LeftEdge == null && result.RightEdge != null)
                 {
-                    result.LeftEdge = result.RightEdge.Clone();
+                    result.LeftEdge = result.RightEdge.Copy();
                     continue;
                 }
                 if (result.RightEdge == null && result.LeftEdge != null)
                 {
-                    result.RightEdge = result.LeftEdge.Clone();
+                    result.RightEdge = result.LeftEdge.Copy();
                     continue;
                 }
                 // The fallback box spans from the origin to the given size.
-                BoundingBox2 fullBox = new BoundingBox2();
-                fullBox.Add(Point2D2.Origin());
-                fullBox.Add(new Point2D2(double.Parse(parts[1], CultureInfo.InvariantCulture), double.Parse(parts[2], CultureInfo.InvariantCulture)));
-                result.RightEdge = fullBox.Clone();
-                result.LeftEdge = fullBox.Clone();
+                BoundingBox4 fullBox = new BoundingBox4();
+                fullBox.ExpandToInclude(Point2D2.Zero());
+                fullBox.ExpandToInclude(new Point2D2(double.Parse(parts[1], CultureInfo.InvariantCulture), double.Parse(parts[2], CultureInfo.InvariantCulture)));
+                result.RightEdge = fullBox.Copy();
+                result.LeftEdge = fullBox.Copy();
             }
             else if (keyword == StringTable.Get(-417492965))
             {
@@ -430,8 +430,8 @@ internal sealed partial class ExternalToolRunner
         public Tuple<int, int> PageSize;
         public string TargetName;
         public int Count;
-        public BoundingBox2 LeftEdge;
-        public BoundingBox2 RightEdge;
+        public BoundingBox4 LeftEdge;
+        public BoundingBox4 RightEdge;
         public bool IsEnabled;
         public string DisabledReason;
     }

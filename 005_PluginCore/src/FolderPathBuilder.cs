@@ -58,7 +58,7 @@ internal sealed class FolderPathBuilder
 /// The unit abstraction that all values pulled from Revit should pass through so the system always works in meters internally.
 /// </summary>
 [ComVisible(false)]
-public static class LengthConverter
+internal static class LengthConverter
 {
     /// <summary>
     /// Number and Decimal symbols to use for internal transition
@@ -141,11 +141,11 @@ public static class LengthConverter
     }
 
 
-    public static BoundingBox2 ScaleSegmentToMetres(BoundingBox2 box)
+    public static BoundingBox4 ScaleSegmentToMetres(BoundingBox4 box)
     {
-        var result = new BoundingBox2();
-        result.ggx = ScalePoint2DToMetres(box.ggx);
-        result.ggy = ScalePoint2DToMetres(box.ggy);
+        var result = new BoundingBox4();
+        result.Min = ScalePoint2DToMetres(box.Min);
+        result.Max = ScalePoint2DToMetres(box.Max);
         return result;
     }
 

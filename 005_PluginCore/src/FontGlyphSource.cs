@@ -69,17 +69,17 @@ using SharpFont.TrueType;
             return face.Size.Metrics.Height.ToDouble() / (1024.0 * scale);
         }
 
-        public BoundingBox2 GetLayerAt(uint glyphIndex)
+        public BoundingBox4 GetLayerAt(uint glyphIndex)
         {
             GlyphOutlineData outline;
             LoadGlyphData(glyphIndex, out outline);
-            BoundingBox2 box = new BoundingBox2();
+            BoundingBox4 box = new BoundingBox4();
             // The box runs from the origin to the advance and ascender, so descenders lie outside
             // it.
             Point2D2 min = new Point2D2(0.0, 0.0) / (1024.0 * scale);
             Point2D2 max = new Point2D2(outline.HorizontalAdvance, outline.Ascender) / (1024.0 * scale);
-            box.ghd(min);
-            box.ghd(max);
+            box.ExpandToInclude(min);
+            box.ExpandToInclude(max);
             return box;
         }
 
@@ -317,13 +317,13 @@ using SharpFont.TrueType;
                 result.Add(points[0]);
                 for (int i = 1; i < points.Count; i++)
                 {
-                    if (points[i].fcd(points[i - 1]) > PointTolerance) {
+                    if (points[i].DistanceTo(points[i - 1]) > PointTolerance) {
                         result.Add(points[i]);
                     }
                 }
                 // Drops closing points that repeat the first point, but always keeps at least one
                 // point.
-                while (result.Count > 1 && result.Last().fcd(result[0]) <= PointTolerance) {
+                while (result.Count > 1 && result.Last().DistanceTo(result[0]) <= PointTolerance) {
                     result.RemoveAt(result.Count - 1);
                 }
             }

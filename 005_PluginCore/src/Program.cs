@@ -1097,18 +1097,18 @@ internal sealed class ExportUtilities
             bool unchanged = false;
             if (uploadContext.ccu.ContainsKey(file.ExternalID))
                 unchanged = uploadContext.ccu[file.ExternalID] == hash;
-            BoundingBox2 contentBounds = FileFormats.gmj(resources, false, false);
+            BoundingBox4 contentBounds = FileFormats.gmj(resources, false, false);
             bool outsideSheet = false;
             if (sheet != null)
             {
                 BoundingBoxUV sheetOutline = UnitConverter.FeetToMetres(sheet.Outline);
-                BoundingBox2 sheetBounds = new BoundingBox2(new Point2D2(sheetOutline.Min.U, sheetOutline.Min.V), new Point2D2(sheetOutline.Max.U, sheetOutline.Max.V));
-                outsideSheet = !contentBounds.ghe(sheetBounds);
+                BoundingBox4 sheetBounds = new BoundingBox4(new Point2D2(sheetOutline.Min.U, sheetOutline.Min.V), new Point2D2(sheetOutline.Max.U, sheetOutline.Max.V));
+                outsideSheet = !contentBounds.Intersects(sheetBounds);
             }
             // Content with near-zero width, or a sheet whose content spills outside its outline,
             // is recorded under the file's Guid and its export deleted. ExportDrawingFile then
             // returns early when it finds that Guid.
-            if (contentBounds.gha().X < 1e-9f | outsideSheet)
+            if (contentBounds.Size().X < 1e-9f | outsideSheet)
             {
                 AppLogger.GetInstance().Log(StringTable.cxg(-417517139) + (sheet != null ? StringTable.cxg(-417517132) : StringTable.cxg(-417510743)) + StringTable.cxg(-417503036) + view.Name, null, false, true);
                 uploadContext.cct[file.Guid] = view.Name;
@@ -1142,9 +1142,9 @@ internal sealed class ExportUtilities
                     {
                         TexturedMesh mesh = (TexturedMesh)exported;
                         ViewPlacement sheetPlacement = new ViewPlacement();
-                        BoundingBox2 bounds = new BoundingBox2();
-                        bounds.ggx = new Point2D2(mesh.Origin2.ggx.X, mesh.Origin2.ggx.Y);
-                        bounds.ggy = new Point2D2(mesh.Origin2.ggy.X, mesh.Origin2.ggy.Y);
+                        BoundingBox4 bounds = new BoundingBox4();
+                        bounds.Min = new Point2D2(mesh.Origin2.Min.X, mesh.Origin2.Min.Y);
+                        bounds.Max = new Point2D2(mesh.Origin2.Max.X, mesh.Origin2.Max.Y);
                         sheetPlacement.lwj(bounds);
                         sheetPlacement.lwp((ana)3);
                         sheetPlacement.lxh((gx)4);
@@ -1154,7 +1154,7 @@ internal sealed class ExportUtilities
                     else
                     {
                         ViewPlacement viewPlacement = new ViewPlacement();
-                        viewPlacement.lwj(new BoundingBox2(Point2D2.fbj(), Point2D2.fbj()));
+                        viewPlacement.lwj(new BoundingBox4(Point2D2.Zero(), Point2D2.Zero()));
                         viewPlacement.lwp((ana)1);
                         viewPlacement.lxh((gx)4);
                         viewPlacement.lwx(true);
@@ -1833,7 +1833,7 @@ internal sealed class ExportUtilities
             double? levelHeight = Encryptor.hja(v, PlanViewPlane.BottomClipPlane);
             if (v.GenLevel != null && levelHeight.HasValue)
                 levelHeight = UnitConverter.FeetToMetres(levelHeight.Value) + UnitConverter.FeetToMetres(v.GenLevel.ProjectElevation);
-            BoundingBox2 bounds = new BoundingBox2(new Point2D2(newOutline.Min.U, newOutline.Min.V), new Point2D2(newOutline.Max.U, newOutline.Max.V));
+            BoundingBox4 bounds = new BoundingBox4(new Point2D2(newOutline.Min.U, newOutline.Min.V), new Point2D2(newOutline.Max.U, newOutline.Max.V));
             // Revit X, Y and Z are written as Y, Z and X here. The exported frame uses Y as its
             // vertical axis, and the direction vectors below use the same remapping.
             Point3D origin = new Point3D(center.Y, levelHeight.HasValue ? levelHeight.Value : center.Z, center.X);
@@ -2106,7 +2106,7 @@ internal sealed class ExportUtilities
                 }
             }
 
-            return new TexturedMesh(OutputFilename, vs.UniqueId, new BoundingBox2(new Point2D2(bbox.Min.U, bbox.Min.V), new Point2D2(bbox.Max.U, bbox.Max.V)), new Point3D(BoundingBoxOrigin.X, BoundingBoxOrigin.Y, BoundingBoxOrigin.Z), new Point3D(BoundingBoxXvec.X, BoundingBoxXvec.Y, BoundingBoxXvec.Z), new Point3D(BoundingBoxYvec.X, BoundingBoxYvec.Y, BoundingBoxYvec.Z), biggest_level_elevation, TextSanitizer.ApplyReplacements(vs.SheetNumber, StringTable.cxg(-417501159)))
+            return new TexturedMesh(OutputFilename, vs.UniqueId, new BoundingBox4(new Point2D2(bbox.Min.U, bbox.Min.V), new Point2D2(bbox.Max.U, bbox.Max.V)), new Point3D(BoundingBoxOrigin.X, BoundingBoxOrigin.Y, BoundingBoxOrigin.Z), new Point3D(BoundingBoxXvec.X, BoundingBoxXvec.Y, BoundingBoxXvec.Z), new Point3D(BoundingBoxYvec.X, BoundingBoxYvec.Y, BoundingBoxYvec.Z), biggest_level_elevation, TextSanitizer.ApplyReplacements(vs.SheetNumber, StringTable.cxg(-417501159)))
             {
                 Faces = all_ViewCompsits.Select(layout => ToViewInfo(layout)).ToList(),
                 IsFixed = true,

@@ -13,7 +13,7 @@ class SheetViewport : FileReference2
   public string ViewId;
   public string SheetNumber;
   public string SheetName;
-  private BoundingBox2 bounds;
+  private BoundingBox4 bounds;
   public Point3D Axis1;
   public Point3D Axis2;
   public Point3D Origin;
@@ -28,7 +28,7 @@ class SheetViewport : FileReference2
   public int Scale = 1;
   public List<LabelEntry> Labels = new List<LabelEntry>();
 
-  public SheetViewport( string name, string label, BoundingBox2 bounds, Point3D origin, Point3D axis1, Point3D axis2, double? offset ) : base( name )
+  public SheetViewport( string name, string label, BoundingBox4 bounds, Point3D origin, Point3D axis1, Point3D axis2, double? offset ) : base( name )
   {
     this.bounds = bounds;
     Origin = origin;
@@ -43,7 +43,7 @@ class SheetViewport : FileReference2
     return StringTable.cxg( -417520650 );
   }
 
-  public BoundingBox2 GetBounds()
+  public BoundingBox4 GetBounds()
   {
     return bounds;
   }
@@ -84,9 +84,9 @@ class SheetViewport : FileReference2
     element.SetAttributeValue( StringTable.cxg( -417508434 ), TextSanitizer.ApplyReplacements( Group, replacements ) );
     element.SetAttributeValue( StringTable.cxg( -417520684 ), IsFixed.ToString() );
     element.SetAttributeValue( StringTable.cxg( -417520853 ), string.Format( StringTable.cxg( -417520833 ),
-      bounds.ggx.X.ToString( boundsFormat, inv ), bounds.ggx.Y.ToString( boundsFormat, inv ) ) );
+      bounds.Min.X.ToString( boundsFormat, inv ), bounds.Min.Y.ToString( boundsFormat, inv ) ) );
     element.SetAttributeValue( StringTable.cxg( -417520883 ), string.Format( StringTable.cxg( -417520833 ),
-      bounds.ggy.X.ToString( boundsFormat, inv ), bounds.ggy.Y.ToString( boundsFormat, inv ) ) );
+      bounds.Max.X.ToString( boundsFormat, inv ), bounds.Max.Y.ToString( boundsFormat, inv ) ) );
 
     // Only the origin is shifted; axes are directions and are written unshifted.
     Point3D origin = Origin + shift.oxu;

@@ -21,7 +21,7 @@ internal sealed class ViewGroupSet
     {
     }
 
-    public BoundingBox2 GetRootKey()
+    public BoundingBox4 GetRootKey()
     {
         return rootGroup.GetBoundingBox();
     }
