@@ -504,7 +504,7 @@ internal sealed class DatePropertyDefinition : BasePropertyDefinition
 	}
 }
 
-internal sealed class ProgramReference : TreeNode
+internal sealed class ProgramReference : SceneNode
 {
 	private readonly PluginCore.RPC.CADServiceCommandsCADProgramEnum program;
 	private readonly string projectId;
@@ -538,14 +538,14 @@ internal sealed class ProgramReference : TreeNode
 	}
 
 	[SpecialName]
-	public override string __n87147915ccef93ea914a3889()
+	public override string GetNodeName()
 	{
 		return "733c691c9b037daaf9bc4393ee7feddc";
 	}
 
-	public override XElement ToXml()
+	public override XElement ToXElement()
 	{
-		XElement xElement2 = base.ToXml();
+		XElement xElement2 = base.ToXElement();
 		xElement2.SetAttributeValue("43b077506cbc17c40dfcac7cadec128e", fileName);
 		xElement2.SetAttributeValue("958f0a86f1cff28a2b06b0186c8cd3c0", program);
 		xElement2.SetAttributeValue("19eddee82e6e6477144b745eefa9a567", projectId);

@@ -40,19 +40,16 @@ internal sealed class FileCacheEntry : FileReference
         _interval = interval;
     }
 
-    public override string ElementName
+    public override string GetNodeName()
     {
-        get
-        {
-            return "PadY";
-        }
+        return "PadY";
     }
 
     /// <summary>
-    /// Only RotationOperation children are allowed. This keeps the Cast in ToXml from failing on a
+    /// Only RotationOperation children are allowed. This keeps the Cast in ToXElement from failing on a
     /// wrong type.
     /// </summary>
-    public override void AddChild(TreeNode node)
+    public override void AddChild(SceneNode node)
     {
         if (!(node is RotationOperation))
         {
@@ -63,9 +60,9 @@ internal sealed class FileCacheEntry : FileReference
         base.AddChild(node);
     }
 
-    public override XElement ToXml()
+    public override XElement ToXElement()
     {
-        var xelement = base.ToXml();
+        var xelement = base.ToXElement();
         xelement.SetAttributeValue("RepeatCount", _repeatCount);
         xelement.SetAttributeValue("ResidualCount", _residualCount);
         // The "R" format with invariant culture writes a value that parses back to the same double
@@ -75,7 +72,7 @@ internal sealed class FileCacheEntry : FileReference
         // attributes.
         foreach (var pattern in GetChildren().Cast<RotationOperation>())
         {
-            xelement.Add(pattern.ToXml());
+            xelement.Add(pattern.ToXElement());
         }
         return xelement;
     }

@@ -1,14 +1,14 @@
 using System;
 using System.Xml.Linq;
 
-internal sealed class RotationOperation : TreeNode
+internal sealed class RotationOperation : SceneNode
 {
     private readonly Point3D origin;
     private readonly Point3D axis;
     private readonly double angle;
 
     /// <summary>
-    /// Rejects bad input at construction so ToXml never has to check it.
+    /// Rejects bad input at construction so ToXElement never has to check it.
     /// </summary>
     public RotationOperation(Point3D origin, Point3D axis, double angle)
     {
@@ -37,15 +37,15 @@ internal sealed class RotationOperation : TreeNode
         return point.X < 0d || point.Y < 0d || point.Z < 0d;
     }
 
-    public override string __n87147915ccef93ea914a3889()
+    public override string GetNodeName()
     {
         return StringTable.cxg(-417569710);
     }
 
-    public override XElement ToXml()
+    public override XElement ToXElement()
     {
         // Adds the three values as attributes on the element the base class builds.
-        XElement element = base.ToXml();
+        XElement element = base.ToXElement();
         element.SetAttributeValue(StringTable.cxg(-417506204), origin);
         element.SetAttributeValue(StringTable.cxg(-417506181), axis);
         element.SetAttributeValue(StringTable.cxg(-417506228), angle);
