@@ -16,13 +16,13 @@ internal sealed class LogWorker
 {
     private CancellationToken cancellationToken;
 
-    private BlockingCollection<WebView.RpcRequest> queue;
+    private BlockingCollection<ServiceWebView.PendingCall> queue;
 
     private Action<string> log;
 
     private Action<string, Exception> logError;
 
-    public LogWorker(CancellationToken cancellationToken, BlockingCollection<WebView.RpcRequest> queue, Action<string> log, Action<string, Exception> logError)
+    public LogWorker(CancellationToken cancellationToken, BlockingCollection<ServiceWebView.PendingCall> queue, Action<string> log, Action<string, Exception> logError)
     {
         this.cancellationToken = cancellationToken;
         this.queue = queue;
@@ -41,7 +41,7 @@ internal sealed class LogWorker
         {
             try
             {
-                WebView.RpcRequest request = queue.Take(cancellationToken);
+                ServiceWebView.PendingCall request = queue.Take(cancellationToken);
                 // Take can return an item just as cancellation arrives; the check stops the loop
                 // without logging that item.
                 if (cancellationToken.IsCancellationRequested)
@@ -50,24 +50,24 @@ internal sealed class LogWorker
                 }
                 // MaxDepth 128 caps how deep serialization goes into the request body; deeper data
                 // throws, and the general catch below logs it so the loop keeps running.
-                string json = JsonConvert.SerializeObject((object)request.glo, new JsonSerializerSettings()
+                string json = JsonConvert.SerializeObject((object)request.Arguments, new JsonSerializerSettings()
                 {
                     ContractResolver = new CamelCasePropertyNamesContractResolver(), MaxDepth = 128
                 });
-                string methodName = TypeScriptNameHelper.ToCamelCaseName(request.gln.Name, true);
+                string methodName = TypeScriptNameHelper.ToCamelCaseName(request.Method.Name, true);
                 // The log line is built from eleven pieces: fixed text between the request fields,
-                // the camel-cased method name, the JSON body and one of two texts picked by glp.
+                // the camel-cased method name, the JSON body and one of two texts picked by IsSynchronous.
                 string[] parts = new string[11];
                 parts[0] = StringTable.cxg(-417487503);
-                parts[1] = request.gll;
+                parts[1] = request.ServiceNamespace;
                 parts[2] = StringTable.cxg(-417487186);
-                parts[3] = request.glm;
+                parts[3] = request.CommandName;
                 parts[4] = StringTable.cxg(-417510832);
                 parts[5] = methodName;
                 parts[6] = StringTable.cxg(-417487173);
                 parts[7] = json;
                 parts[8] = StringTable.cxg(-417487230);
-                if (request.glp)
+                if (request.IsSynchronous)
                 {
                     parts[9] = StringTable.cxg(-417498080);
                 }
