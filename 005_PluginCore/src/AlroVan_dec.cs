@@ -47,7 +47,7 @@ internal sealed class BuildingSelectorPage : BuildingModelCommitter<BuildingMode
 		{
 			CustomSettingsMenu = "Choose building to export this model to:",
 			Icon = "ifcEXPORT-PROJ",
-			Name = Localizer.dbp("prop_export_IFC_Project"),
+			Name = SettingsCatalog.Translate("prop_export_IFC_Project"),
 			Placement = default(ButtonPlacement)
 		};
 	}

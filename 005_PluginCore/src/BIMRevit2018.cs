@@ -278,7 +278,7 @@ public void SetValue(object target, object value)
 /// </summary>
 internal sealed class TextPropertyDefinition : BasePropertyDefinition
 {
-	private readonly string name = Localizer.dbp("487c738022e56b57ffb18689f20e27dfacdb8bb6c28b7741c14121ad5f822e5342967252afa3c683");/// <inheritdoc/>
+	private readonly string name = SettingsCatalog.Translate("487c738022e56b57ffb18689f20e27dfacdb8bb6c28b7741c14121ad5f822e5342967252afa3c683");/// <inheritdoc/>
 	[SpecialName]
 	public override string GetName()
 	{
@@ -395,7 +395,7 @@ internal sealed class TextPropertyDefinition : BasePropertyDefinition
 /// </summary>
 internal sealed class DatePropertyDefinition : BasePropertyDefinition
 {
-	private readonly string name = Localizer.dbp("fa6135cb87eba63ecbd9e4ecf66ad771acdb8bb6c28b7741c14121ad5f822e5342967252afa3c683");/// <inheritdoc/>
+	private readonly string name = SettingsCatalog.Translate("fa6135cb87eba63ecbd9e4ecf66ad771acdb8bb6c28b7741c14121ad5f822e5342967252afa3c683");/// <inheritdoc/>
 	[SpecialName]
 	public override string GetName()
 	{

@@ -138,14 +138,14 @@ internal abstract partial class BuildingModelCommitter<T0>
   {
     this._mainInterfaceM0.bgj().RunGuarded((Action) (() =>
     {
-      string caption = Localizer.dbp(StringTable.cxg(-417568450));
-      string message = Localizer.dbp(StringTable.cxg(-417568510));
+      string caption = SettingsCatalog.Translate(StringTable.cxg(-417568450));
+      string message = SettingsCatalog.Translate(StringTable.cxg(-417568510));
       MessageBoxService.Show(caption, message, MessageBoxIconKind.Warning, () => { },
           new MessageBoxService.MessageBoxButton2[1]
           {
               new MessageBoxService.MessageBoxButton2()
               {
-                  ButtonText = Localizer.dbp(StringTable.cxg(-417489749)),
+                  ButtonText = SettingsCatalog.Translate(StringTable.cxg(-417489749)),
                   ButtonType = MessageBoxButtonType.Primary
               }
           });
@@ -169,5 +169,5 @@ internal abstract partial class BuildingModelCommitter<T0>
     };
   }
 
-  private MessageBoxService.vz? miGetMessage() => MessageBoxService.ShowDialog(StringTable.cxg(-417500326), Localizer.dbp(this._modelSelection!.Title), Localizer.dbp(this._modelSelection!.DisplayMessage));
+  private MessageBoxService.vz? miGetMessage() => MessageBoxService.ShowDialog(StringTable.cxg(-417500326), SettingsCatalog.Translate(this._modelSelection!.Title), SettingsCatalog.Translate(this._modelSelection!.DisplayMessage));
 }

@@ -72,7 +72,7 @@ internal abstract class CommentsModuleBase : SessionCommandBase
     public void ScheduleOpenPage(int a)
     {
         ServiceWebView webView = bgj().Services.bvc(WindowHost.ClientTarget.Dynamic);
-        UiDispatcher.juf(delegate()
+        UiDispatcher.SendToUi(delegate()
         {
             int? versionId = bgp().GetSite().dwh();
             avx pageWindow = new avx(webView, versionId.Value, a, bgj().GetOwnerKey());
@@ -89,7 +89,7 @@ internal abstract class CommentsModuleBase : SessionCommandBase
     public void StartCommentsSession()
     {
         AppLogger.GetInstance().Log("OpenComment失败！" + GetCacheKey(), null, false, false);
-        UiDispatcher.juf(delegate ()
+        UiDispatcher.SendToUi(delegate ()
         {
             ServiceWebView webView = bgj().Services.bvb<PluginServiceNamespace>(System.Linq.Enumerable.ToList(System.Linq.Enumerable.Cast<CommandModuleBase>(bgf())));
             int? versionId = bgp().GetSite().dwh();

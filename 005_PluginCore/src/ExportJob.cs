@@ -425,7 +425,7 @@ public sealed partial class ExportJob
         }
 
         string projectId = document.ProjectInformation.UniqueId.ToString();
-        System.Timers.Timer timer = DialogService.bqo().bqy(DelegateCache.Instance.StartsWithPrefix);
+        System.Timers.Timer timer = DialogService.GetInstance().StartWindowWatcher(DelegateCache.Instance.StartsWithPrefix);
         SetupWizard.ExportOptions options = requestOptions(basePoint);
         if (!options.mxt)
         {
@@ -492,7 +492,7 @@ public sealed partial class ExportJob
                 // passed as null.
                 int? left = application != null ? application.ActiveUIDocument.Application.MainWindowExtents.Left : (int?)null;
                 int? top = application != null ? application.ActiveUIDocument.Application.MainWindowExtents.Top : (int?)null;
-                DialogService.bqo().bqv(window, left, top);
+                DialogService.GetInstance().ShowDialog(window, left, top);
             }
         }
         catch (Exception)

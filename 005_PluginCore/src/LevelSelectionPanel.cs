@@ -270,7 +270,7 @@ internal sealed class LevelSelectionPanel : PageBase
 		{
 			CustomSettingsMenu = StringTable.cxg(-417567914),
 			Icon = StringTable.cxg(-417567581),
-			Name = Localizer.dbp(StringTable.cxg(-417501403)),
+			Name = SettingsCatalog.Translate(StringTable.cxg(-417501403)),
 			Placement = ButtonPlacement.Default
 		};
 	}

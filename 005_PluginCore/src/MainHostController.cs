@@ -15,7 +15,7 @@ internal sealed class MainHostController : UploadPluginBase
     protected override void OnInitialize()
     {
         // Registers CloseWindow through UiDispatcher so the window is closed on the UI thread.
-        UiDispatcher.juf(new Action(CloseWindow), null);
+        UiDispatcher.SendToUi(new Action(CloseWindow), null);
     }
 
     protected override void CreateWindow()
@@ -47,7 +47,7 @@ internal sealed class MainHostController : UploadPluginBase
         {
             throw new ArgumentNullException(StringTable.cxg(-417466576));
         }
-        UiDispatcher.juf(new Action(() =>
+        UiDispatcher.SendToUi(new Action(() =>
         {
             // window may still be null if CreateWindow has not run when the dispatched action
             // executes.

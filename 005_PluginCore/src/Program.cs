@@ -711,7 +711,7 @@ internal sealed class ExportUtilities
             string hash = string.Empty;
             // A file missing from the request's list fails at once.
             if (!request.oxi.Exists(cadFile => cadFile.ExternalID == file.ExternalID))
-                return PluginCore.Upload.RPC.Models.PluginWeb_ExportResult.Failed(PluginCore.Upload.RPC.Models.ExportStatus.FAILED, Localizer.dbp(StringTable.cxg(-417510767)), uploadContext.ccx, false, string.Empty);
+                return PluginCore.Upload.RPC.Models.PluginWeb_ExportResult.Failed(PluginCore.Upload.RPC.Models.ExportStatus.FAILED, SettingsCatalog.Translate(StringTable.cxg(-417510767)), uploadContext.ccx, false, string.Empty);
             ExportDrawing(file, session, request, keys, key, request.oxg.paz, request.oxg.pba, request.ddp, ref hash);
             // Null is returned for skipped views too: ExportDrawing records empty or out-of-sheet
             // views under the Guid, and unchanged drawings match the stored hash.
@@ -807,7 +807,7 @@ internal sealed class ExportUtilities
                 AppLogger.GetInstance().Log(StringTable.cxg(-417511764) + view.Name + StringTable.cxg(-417500218), null, false, true);
                 string fileName = StringTable.cxg(-417466991);
                 if (!ExportIfc(session.WorkDirectory, fileName, request.deq(), model.dtf(), model.dth(), out session.IsLocked))
-                    return PluginCore.Upload.RPC.Models.PluginWeb_ExportResult.Failed(PluginCore.Upload.RPC.Models.ExportStatus.FAILED, Localizer.dbp(StringTable.cxg(-417466911)), null, false, string.Empty);
+                    return PluginCore.Upload.RPC.Models.PluginWeb_ExportResult.Failed(PluginCore.Upload.RPC.Models.ExportStatus.FAILED, SettingsCatalog.Translate(StringTable.cxg(-417466911)), null, false, string.Empty);
                 XmlAttributeElement ifcFile = new XmlAttributeElement(fileName);
                 ifcFile.jah = true;
                 if (session.ExportFiles.Any(f => f.jah))
@@ -902,8 +902,8 @@ internal sealed class ExportUtilities
                 // The user is asked only when every comparable building has a footprint and none
                 // overlaps this one. Answering yes sends the request back for new options instead
                 // of uploading.
-                if (separate > 0 && overlapping == 0 && System.Windows.MessageBox.Show(Localizer.dbp(StringTable.cxg(-417466920)) + StringTable.cxg(-417500349) + Localizer.dbp(StringTable.cxg(-417467109)) + StringTable.cxg(-417501159) + Localizer.dbp(StringTable.cxg(-417467021)), Localizer.dbp(StringTable.cxg(-417511525)), System.Windows.MessageBoxButton.YesNo) == System.Windows.MessageBoxResult.Yes)
-                    return PluginCore.Upload.RPC.Models.PluginWeb_ExportResult.Failed(PluginCore.Upload.RPC.Models.ExportStatus.REFILL_OPTIONS, Localizer.dbp(StringTable.cxg(-417511449)), null, false, string.Empty);
+                if (separate > 0 && overlapping == 0 && System.Windows.MessageBox.Show(SettingsCatalog.Translate(StringTable.cxg(-417466920)) + StringTable.cxg(-417500349) + SettingsCatalog.Translate(StringTable.cxg(-417467109)) + StringTable.cxg(-417501159) + SettingsCatalog.Translate(StringTable.cxg(-417467021)), SettingsCatalog.Translate(StringTable.cxg(-417511525)), System.Windows.MessageBoxButton.YesNo) == System.Windows.MessageBoxResult.Yes)
+                    return PluginCore.Upload.RPC.Models.PluginWeb_ExportResult.Failed(PluginCore.Upload.RPC.Models.ExportStatus.REFILL_OPTIONS, SettingsCatalog.Translate(StringTable.cxg(-417511449)), null, false, string.Empty);
                 AppLogger.GetInstance().Log(StringTable.cxg(-417511438), null, false, true);
                 // This is a hard polygon cap, checked before the account quota below.
                 if (polygonCount > 120000000)
@@ -911,7 +911,7 @@ internal sealed class ExportUtilities
                 // The overrun percentage is rounded up. For example, 200k new plus 900k used
                 // against a 1M maximum gives ceil(110 − 100) = 10.
                 if (polygonCount + request.deb().UsedBuildingPolygons > request.deb().MaxBuildingPolygons)
-                    return PluginCore.Upload.RPC.Models.PluginWeb_ExportResult.Failed(PluginCore.Upload.RPC.Models.ExportStatus.FAILED, Localizer.dbp(StringTable.cxg(-417511466), new object[] { Math.Ceiling((polygonCount + request.deb().UsedBuildingPolygons) * 100d / request.deb().MaxBuildingPolygons - 100d) }) + StringTable.cxg(-417501159) + Localizer.dbp(StringTable.cxg(-417511652), new object[] { request.deb().MaxBuildingPolygons }) + StringTable.cxg(-417501159) + Localizer.dbp(StringTable.cxg(-417511609), new object[] { request.deb().UsedBuildingPolygons }) + StringTable.cxg(-417501159) + Localizer.dbp(StringTable.cxg(-417511263), new object[] { polygonCount }) + StringTable.cxg(-417501159) + Localizer.dbp(StringTable.cxg(-417466698)), uploadContext.ccx, false, string.Empty);
+                    return PluginCore.Upload.RPC.Models.PluginWeb_ExportResult.Failed(PluginCore.Upload.RPC.Models.ExportStatus.FAILED, SettingsCatalog.Translate(StringTable.cxg(-417511466), new object[] { Math.Ceiling((polygonCount + request.deb().UsedBuildingPolygons) * 100d / request.deb().MaxBuildingPolygons - 100d) }) + StringTable.cxg(-417501159) + SettingsCatalog.Translate(StringTable.cxg(-417511652), new object[] { request.deb().MaxBuildingPolygons }) + StringTable.cxg(-417501159) + SettingsCatalog.Translate(StringTable.cxg(-417511609), new object[] { request.deb().UsedBuildingPolygons }) + StringTable.cxg(-417501159) + SettingsCatalog.Translate(StringTable.cxg(-417511263), new object[] { polygonCount }) + StringTable.cxg(-417501159) + SettingsCatalog.Translate(StringTable.cxg(-417466698)), uploadContext.ccx, false, string.Empty);
                 int elementCount = elementFilter.Count();
                 // This only warns once the element count reaches 2^24; the export still goes
                 // ahead.

@@ -271,7 +271,7 @@ internal abstract class UploadPluginBase : SessionCommandBase
             AppLogger.GetInstance().Log(StringTable.cxg(-417578700), ex, true, false);
             // The failure is shown on the static window so the user sees why the model file could
             // not be prepared.
-            PublishExportResult(PluginWeb_ExportResult.Failed(ExportStatus.FAILED, Localizer.dbp(StringTable.cxg(-417562727)), string.Empty, false, string.Empty), WindowHost.ClientTarget.Static);
+            PublishExportResult(PluginWeb_ExportResult.Failed(ExportStatus.FAILED, SettingsCatalog.Translate(StringTable.cxg(-417562727)), string.Empty, false, string.Empty), WindowHost.ClientTarget.Static);
             return false;
         }
 
@@ -295,7 +295,7 @@ internal abstract class UploadPluginBase : SessionCommandBase
         // An empty or null list is reported as a failure rather than treated as nothing to do.
         if (FILES_TO_UPLOAD == null || FILES_TO_UPLOAD.Count <= 0)
         {
-            PublishExportResult(PluginWeb_ExportResult.Failed(ExportStatus.FAILED, Localizer.dbp(StringTable.cxg(-417578645)), string.Empty, false, string.Empty), WindowHost.ClientTarget.Static);
+            PublishExportResult(PluginWeb_ExportResult.Failed(ExportStatus.FAILED, SettingsCatalog.Translate(StringTable.cxg(-417578645)), string.Empty, false, string.Empty), WindowHost.ClientTarget.Static);
             return false;
         }
 
@@ -303,7 +303,7 @@ internal abstract class UploadPluginBase : SessionCommandBase
         StringBuilder fileValidationMessages = new StringBuilder();
         // The first line is a heading, so the combined message is sent even when every error was
         // tied to a file.
-        fileValidationMessages.AppendLine(Localizer.dbp(StringTable.cxg(-417562727)));
+        fileValidationMessages.AppendLine(SettingsCatalog.Translate(StringTable.cxg(-417562727)));
         if (ValidationExtensions.HasErrors(fileValidationResults))
         {
             foreach (ValidationResult fileValidationResult in fileValidationResults)
@@ -505,7 +505,7 @@ internal abstract class UploadPluginBase : SessionCommandBase
         bool success = false;
         // Launch runs through the UI dispatcher; success is read after it returns, so it stays
         // false if the page never ran.
-        UiDispatcher.juf(() => Launch(command, ref success), null);
+        UiDispatcher.SendToUi(() => Launch(command, ref success), null);
         return success;
     }
 
@@ -806,7 +806,7 @@ internal abstract class UploadPluginBase : SessionCommandBase
         if (bgd().HasSite() && UserSession2.HasCadModule(CADModulesEnum.Upload, true))
         {
             // Building selection runs on the UI dispatcher before the building is checked.
-            UiDispatcher.juf(new Action(SelectBuilding), null);
+            UiDispatcher.SendToUi(new Action(SelectBuilding), null);
             bool hasBuilding = GetUploadModel().bjc() != null;
             if (!hasBuilding)
             {
@@ -833,7 +833,7 @@ internal abstract class UploadPluginBase : SessionCommandBase
     public void ApplyBuildingChange()
     {
         BuildingModel previous = GetUploadModel().bjc();
-        UiDispatcher.juf(new Action(ReselectBuilding), null);
+        UiDispatcher.SendToUi(new Action(ReselectBuilding), null);
 
         if (GetUploadModel().bjc() != null)
         {
@@ -858,7 +858,7 @@ internal abstract class UploadPluginBase : SessionCommandBase
 
     internal string GetDisplayName()
     {
-        UiDispatcher.juf(new Action(ShowIfcPage), null);
+        UiDispatcher.SendToUi(new Action(ShowIfcPage), null);
         return GetUploadModel().bkc().itt();
     }
 
@@ -1041,14 +1041,14 @@ internal abstract class UploadPluginBase : SessionCommandBase
     {
         List<KeyValueStringString> convertedList = new List<KeyValueStringString>
         {
-            new KeyValueStringString {Key = Localizer.dbp(StringTable.cxg(-417567077)), Value = f.Name },
+            new KeyValueStringString {Key = SettingsCatalog.Translate(StringTable.cxg(-417567077)), Value = f.Name },
 
-            new KeyValueStringString {Key = Localizer.dbp(StringTable.cxg(-417566997)), Value = string.IsNullOrWhiteSpace(f.LastUpload) ? string.Empty : f.LastUpload},
-            new KeyValueStringString {Key = Localizer.dbp(StringTable.cxg(-417497607)), Value = f.Version}
+            new KeyValueStringString {Key = SettingsCatalog.Translate(StringTable.cxg(-417566997)), Value = string.IsNullOrWhiteSpace(f.LastUpload) ? string.Empty : f.LastUpload},
+            new KeyValueStringString {Key = SettingsCatalog.Translate(StringTable.cxg(-417497607)), Value = f.Version}
         };
         if (!string.IsNullOrEmpty(f.ToolTipRooms))
         {
-            convertedList.Add(new KeyValueStringString { Key = Localizer.dbp(StringTable.cxg(-417567037)), Value = f.ToolTipRooms });
+            convertedList.Add(new KeyValueStringString { Key = SettingsCatalog.Translate(StringTable.cxg(-417567037)), Value = f.ToolTipRooms });
         }
         if (f.FileAssetType == AssetType.IFC)
         {

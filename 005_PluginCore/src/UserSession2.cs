@@ -388,15 +388,15 @@ public sealed class UserSession2
 
     public static void ShowLicenseMessage()
     {
-        var msg = Localizer.Translate(StringTable.GetString(-417563757));
-        var title = Localizer.Translate(StringTable.GetString(-417563649));
+        var msg = SettingsCatalog.Translate(StringTable.GetString(-417563757));
+        var title = SettingsCatalog.Translate(StringTable.GetString(-417563649));
 
         var buttons = new[]
         {
             new MessageBoxService.MessageBoxButton2
             {
                 ButtonType = MessageBoxButtonType.Ok,
-                ButtonText = Localizer.Translate(StringTable.GetString(-417563829)),
+                ButtonText = SettingsCatalog.Translate(StringTable.GetString(-417563829)),
                 Callback = () => { }
             }
         };

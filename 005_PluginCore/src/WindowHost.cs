@@ -82,7 +82,7 @@ public sealed partial class WindowHost : IDisposable
         where T : ItemBase
     {
         _controls.Push((Control)(object)window);
-        WindowManager.GetInstance().Show((Window)(object)window, null, null);
+        DialogService.GetInstance().ShowWindow((Window)(object)window, null, null);
     }
 
     /// <summary>
@@ -176,7 +176,7 @@ public sealed partial class WindowHost : IDisposable
     public void ActivateTopControl()
     {
         // A null is passed to Activate when the stack is empty or the top is not an ItemBase.
-        WindowManager.GetInstance().Activate(PeekControl() as ItemBase);
+        DialogService.GetInstance().ActivateWindow(PeekControl() as ItemBase);
     }
     private void CloseTopControl()
     {
