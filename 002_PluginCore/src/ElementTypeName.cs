@@ -3,6 +3,10 @@ using System.Xml.Serialization;
 
 class ElementTypeName : ProjectItem
 {
+    public ElementTypeName(string filePath) : base(filePath)
+    {
+    }
+
     #region XmlWriting
 
     /// <summary>

@@ -1,5 +1,9 @@
 internal sealed class LabelledPlan : ElementTypeName
 {
+    public LabelledPlan(string filePath) : base(filePath)
+    {
+    }
+
     public override string GetElementName()
     {
         return StringResolver.Decode(344094051);
