@@ -29,17 +29,17 @@ internal abstract partial class LocationBase
 
 	public Vector32 GetPrimaryValue()
 	{
-		return GetLocation().dhc();
+		return GetLocation().FirstVertex();
 	}
 
 	public Vector32 GetSecondaryValue()
 	{
-		return GetLocation().dhe();
+		return GetLocation().SecondVertex();
 	}
 
 	public Vector32 GetTertiaryValue()
 	{
-		return GetLocation().dhg();
+		return GetLocation().ThirdVertex();
 	}
 
 	protected abstract Descriptor CreateDescriptor();
