@@ -3,15 +3,15 @@ using System.Globalization;
 
 public class BoundsElementWriter : XmlSerializableBase
 {
-    public override string GetXmlName() => "BIM-kontroll";
+    public override string GetElementName() => "BIM-kontroll";
 
     /// <summary>
     /// Extents are written with the invariant culture and ten decimals, so 1.5 always becomes
     /// "1.5000000000" whatever the machine's locale.
     /// </summary>
-    public override XElement WriteXml(Vector32 offset)
+    public override XElement ToXml(Vector32 offset)
     {
-        XElement root = base.WriteXml(offset);
+        XElement root = base.ToXml(offset);
 
         // A zero application number is treated as unset and the attribute is left out.
         if (ApplicationNumber != default(int))
