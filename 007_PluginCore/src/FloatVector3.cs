@@ -29,12 +29,12 @@ public struct FloatVector3
 
 	public override string ToString()
 	{
-		return X.ToString(Cultures.Invariant) + "," + Y.ToString(Cultures.Invariant) + "," + Z.ToString(Cultures.Invariant);
+		return X.ToString(NumberFormats.Invariant) + "," + Y.ToString(NumberFormats.Invariant) + "," + Z.ToString(NumberFormats.Invariant);
 	}
 
 	public string ToFormattedString(string format)
 	{
-		return X.ToString(format, Cultures.Invariant) + "," + Y.ToString(format, Cultures.Invariant) + "," + Z.ToString(format, Cultures.Invariant);
+		return X.ToString(format, NumberFormats.Invariant) + "," + Y.ToString(format, NumberFormats.Invariant) + "," + Z.ToString(format, NumberFormats.Invariant);
 	}
 
 	public Vector3D ToDoubleVector3()
@@ -404,9 +404,9 @@ public struct FloatVector3
 			string[] e = s.Split(separator);
 
 			return new FloatVector3(
-				float.Parse(e[0], Cultures.Invariant),
-				float.Parse(e[1], Cultures.Invariant),
-				float.Parse(e[2], Cultures.Invariant));
+				float.Parse(e[0], NumberFormats.Invariant),
+				float.Parse(e[1], NumberFormats.Invariant),
+				float.Parse(e[2], NumberFormats.Invariant));
 		}
 		catch
 		{

@@ -54,12 +54,12 @@ public struct Vector3D
     {
         // Invariant culture keeps '.' as the decimal point, so the output does not depend on the
         // user's locale.
-        return this.X.ToString(Cultures.Invariant) + ResourceDecoder.GetString(1125790666) + this.Y.ToString(Cultures.Invariant) + ResourceDecoder.GetString(1125790666) + this.Z.ToString(Cultures.Invariant);
+        return this.X.ToString(NumberFormats.Invariant) + ResourceDecoder.GetString(1125790666) + this.Y.ToString(NumberFormats.Invariant) + ResourceDecoder.GetString(1125790666) + this.Z.ToString(NumberFormats.Invariant);
     }
 
     public string ToFormattedString(string format)
     {
-        return this.X.ToString(format, Cultures.Invariant) + ResourceDecoder.GetString(1125790666) + this.Y.ToString(format, Cultures.Invariant) + ResourceDecoder.GetString(1125790666) + this.Z.ToString(format, Cultures.Invariant);
+        return this.X.ToString(format, NumberFormats.Invariant) + ResourceDecoder.GetString(1125790666) + this.Y.ToString(format, NumberFormats.Invariant) + ResourceDecoder.GetString(1125790666) + this.Z.ToString(format, NumberFormats.Invariant);
     }
 
     public FloatVector3 ToFloatVector()
@@ -509,9 +509,9 @@ public struct Vector3D
             // any token after the third is ignored. For example, "1,2,3,4" parses as (1,2,3) if
             // ',' is a separator.
             tokens = s.Split(separators);
-            parsed.X = double.Parse(tokens[0], Cultures.Invariant);
-            parsed.Y = double.Parse(tokens[1], Cultures.Invariant);
-            parsed.Z = double.Parse(tokens[2], Cultures.Invariant);
+            parsed.X = double.Parse(tokens[0], NumberFormats.Invariant);
+            parsed.Y = double.Parse(tokens[1], NumberFormats.Invariant);
+            parsed.Z = double.Parse(tokens[2], NumberFormats.Invariant);
             return parsed;
         }
         catch
