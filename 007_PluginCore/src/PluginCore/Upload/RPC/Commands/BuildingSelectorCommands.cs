@@ -2,7 +2,6 @@ namespace PluginCore.Upload.RPC.Commands
 {
 	using PluginCore.RPC;
 	using PluginCore.Shared.Models;
-	using PluginCore.Shared.Services;
 	using System.Collections.Generic;
 
 	/// <summary>
@@ -11,7 +10,7 @@ namespace PluginCore.Upload.RPC.Commands
 	/// </summary>
 	internal class BuildingSelectorCommands : CommandModuleBase, IDraftCommitter<BuildingModel, List<BuildingModel>>
 	{
-		private readonly IBuildingSelector _instance;
+		private readonly BuildingModelCommitter<BuildingModel> _instance;
 
 		/// <summary>
 		/// The namespace string routes panel calls here, so it must match the name the panel uses.
@@ -25,7 +24,7 @@ namespace PluginCore.Upload.RPC.Commands
 			}
 		}
 
-		internal BuildingSelectorCommands(IBuildingSelector instance)
+		internal BuildingSelectorCommands(BuildingModelCommitter<BuildingModel> instance)
 		{
 			this._instance = instance;
 		}
@@ -36,7 +35,7 @@ namespace PluginCore.Upload.RPC.Commands
 		/// </summary>
 		public List<PluginWeb_ViewBuildingModel> GetBuildingModels(int buildingId)
 		{
-			List<PluginWeb_ViewBuildingModel> pluginWEBViewBuildingModels = this._instance.GetBuildingModels(buildingId);
+			List<PluginWeb_ViewBuildingModel> pluginWEBViewBuildingModels = this._instance.GetViewBuildingModels(buildingId);
 			return pluginWEBViewBuildingModels;
 		}
 

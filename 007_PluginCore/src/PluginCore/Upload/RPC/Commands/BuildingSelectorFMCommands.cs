@@ -2,7 +2,6 @@ namespace PluginCore.Upload.RPC.Commands
 {
 	using PluginCore.RPC;
 	using PluginCore.Shared.Models;
-	using PluginCore.Shared.Services;
 	using System.Collections.Generic;
 
 	/// <summary>
@@ -11,7 +10,7 @@ namespace PluginCore.Upload.RPC.Commands
 	/// </summary>
 	internal class BuildingSelectorFMCommands : CommandModuleBase, IDraftCommitter<BuildingModel, List<FmBuildingInfo>>
 	{
-		private readonly IBuildingSelectorFM _instance;
+		private readonly BuildingModelCommitter<FmBuildingInfo> _instance;
 
 		/// <summary>
 		/// Must match the name the panel uses to reach these commands.
@@ -25,7 +24,7 @@ namespace PluginCore.Upload.RPC.Commands
 			}
 		}
 
-		internal BuildingSelectorFMCommands(IBuildingSelectorFM instance)
+		internal BuildingSelectorFMCommands(BuildingModelCommitter<FmBuildingInfo> instance)
 		{
 			this._instance = instance;
 		}
@@ -53,7 +52,7 @@ namespace PluginCore.Upload.RPC.Commands
 		/// </summary>
 		public List<PluginWeb_ViewBuildingModel> GetBuildingModels(int baseBuildingId)
 		{
-			List<PluginWeb_ViewBuildingModel> pluginWEBViewBuildingModels = this._instance.GetBuildingModels(baseBuildingId);
+			List<PluginWeb_ViewBuildingModel> pluginWEBViewBuildingModels = this._instance.GetViewBuildingModels(baseBuildingId);
 			return pluginWEBViewBuildingModels;
 		}
 	}
