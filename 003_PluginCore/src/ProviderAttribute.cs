@@ -5,13 +5,13 @@ using System;
     /// <summary>
     /// The value is set once in the constructor and returned unchanged by GetProvider.
     /// </summary>
-    private readonly Provider _context;
+    private readonly Callback _context;
 
-    public ProviderAttribute(Provider context) {
+    public ProviderAttribute(Callback context) {
       this._context = context;
     }
 
-    public Provider GetProvider() {
+    public Callback GetProvider() {
       ProviderAttribute that = this;
       return that._context;
     }
