@@ -6,16 +6,16 @@ using System.Xml.XPath;
 
 // ReSharper disable ArrangeThisQualifier
 
-internal sealed class RuleCollection : BaseRule {
+internal sealed class RuleCollection : SheetElement {
   /// <summary>
   /// Every operation below forwards to each child in list order.
   /// </summary>
-  public List<BaseRule> children;
+  public List<SheetElement> children;
 
-  public RuleCollection(List<BaseRule> nodes, int d, int p) {
+  public RuleCollection(List<SheetElement> nodes, int d, int p) {
     this.children = nodes;
-    this.fbq = d;
-    this.fbr = p;
+    this.Order = d;
+    this.Depth = p;
   }
 
   public override string ToString() {
@@ -31,23 +31,23 @@ internal sealed class RuleCollection : BaseRule {
     return s;
   }
 
-  public override void ApplyMaterial(GeoPosition position) {
-    foreach (var node in children) { node.ApplyMaterial(position); }
+  public override void SetPoint(Point2D2 position) {
+    foreach (var node in children) { node.SetPoint(position); }
   }
 
   public override void SetScale(double Scale) {
     foreach (var node in children) { node.SetScale(Scale); }
   }
 
-  public override void ApplyTransform(Transform transform) {
-    foreach (var node in children) { node.ApplyTransform(transform); }
+  public override void FillBounds(BoundingBox4 transform) {
+    foreach (var node in children) { node.FillBounds(transform); }
   }
 
   /// <summary>
   /// The refs are shared across children, so each child appends to the same output lists.
   /// </summary>
   public override void CollectGeometry(
-  ref List<GeoPosition> t, ref List<int> indexOffsets, Transform transform) {
+  ref List<Point2D2> t, ref List<int> indexOffsets, BoundingBox4 transform) {
     foreach (var node in children) {
       node.CollectGeometry(ref t, ref indexOffsets, transform);
     }
@@ -58,7 +58,7 @@ internal sealed class RuleCollection : BaseRule {
   /// The storageFiles argument is not read. The result has no children, with d of 0 and p of -1.
   /// </summary>
   public static RuleCollection CreateEmpty(string[] storageFiles) =>
-    new RuleCollection(new List<BaseRule>(), 0, -1);
+    new RuleCollection(new List<SheetElement>(), 0, -1);
 
   public override XElement ToXml(bool serializeGuard) {
     var list = new XElement("List");
@@ -71,12 +71,12 @@ internal sealed class RuleCollection : BaseRule {
   }
 
   internal static RuleCollection FromDescendants(XElement datum, int d) {
-    var node = new List<BaseRule>();
+    var node = new List<SheetElement>();
 
     // Descendants walks all levels, so nested elements are parsed too. Elements that parse to null
     // are skipped.
     foreach (var element in datum.Descendants().ToList() ) {
-      var parsedNode = BaseRule.fbv(element, d);
+      var parsedNode = SheetElement.ParseElement(element, d);
       if (parsedNode == null) {
         continue;
       }
