@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using PluginCore.RPC;
 
 /// <summary>
 /// Holds one drawing with its files and level.
