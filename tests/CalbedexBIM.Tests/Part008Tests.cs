@@ -19,6 +19,7 @@ namespace CalbedexBIM.Tests
         {
             Assert.ThrowsAny<Exception>(() => new StringCipher().Decrypt(""));
         }
+
         [Fact]
         public void Stencil_sum_sweeps_a_square_along_an_open_path_into_one_rectangle()
         {
@@ -32,6 +33,7 @@ namespace CalbedexBIM.Tests
             Assert.Equal(24.0, System.Math.Abs(Clipper2Lib.Clipper.Area(outline)));
             Assert.Equal(24.0, System.Math.Abs(Clipper2Lib.Clipper.Area(Assert.Single(closed))));
         }
+
         [Fact]
         public void Defaults_user_service_client_asks_the_service_for_a_login_salt_over_soap()
         {
