@@ -12,7 +12,7 @@ public abstract class ServiceConfigExporter
     /// <param name="resultString">The text handed to the serializer.</param>
     /// <param name="sFileCreationLocation">The folder of the file; the current directory when null.</param>
     public static void SaveServiceConfig<ClientServiceType>(string sAddressUri, string resultString, string sFileCreationLocation)
-        where ClientServiceType : ClientServiceBase, new()
+        where ClientServiceType : ServiceClientBase, new()
     {
         string clientServiceNamespace = new ClientServiceType().ClientServiceNamespace;
 
