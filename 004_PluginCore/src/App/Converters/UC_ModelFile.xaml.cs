@@ -233,7 +233,7 @@ namespace App.Converters
             return true;
         }
 
-        private bool ValidateErrorMessage(ValidationResult importValidation)
+        private bool ValidateErrorMessage(PluginCore.RPC.ValidationResult importValidation)
         {
             var errorMessage = importValidation.errors;
 
