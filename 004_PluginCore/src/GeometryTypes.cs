@@ -18,19 +18,6 @@ public struct Vector2D
     public double Y;
 }
 
-internal sealed class BoundingBox2D
-{
-    public double MinX;
-    public double MinY;
-    public double MaxX;
-    public double MaxY;
-    /// <summary>
-    /// IsEmpty is kept separately from the Min and Max fields, so callers should check it before
-    /// they read the bounds.
-    /// </summary>
-    public bool IsEmpty;
-}
-
 /// <summary>
 /// The node format and version attributes travel with this layout, so changing its fields may need
 /// a matching version change.
@@ -60,16 +47,6 @@ internal sealed class SpatialNode
     public NodeAttributes Attributes;
     internal bool IsLocked;
     internal NodeOwner Owner;
-}
-
-internal sealed class MeshData
-{
-    public byte[] Data;
-    public MeshVertex[] Vertices;
-    public int[] Indices;
-    public MeshMaterial[] Materials;
-    public BoundingBox3D Bounds;
-    public MeshTransform Transform;
 }
 
 public interface IGeometryReader
