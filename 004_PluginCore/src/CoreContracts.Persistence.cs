@@ -20,8 +20,3 @@ internal abstract class ObjectFactory
     public abstract void Update<T>(ref T item) where T : class, IPersistable<T>, new();
 }
 
-internal interface IAttachmentHandler
-{
-    void Attach(TreeNode item);
-    void SetLabel(string label);
-}
