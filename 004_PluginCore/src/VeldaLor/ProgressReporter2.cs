@@ -8,20 +8,28 @@ namespace VeldaLor
     public sealed class ProgressReporter2 : IProgressReporter
     {
         #region Implement Interface Method
-        public string GetLabel()
+        public string GetTitle()
         {
-            return AppInfo.gkl();
+            return AppSession.GetTokenValue();
         }
 
-        public Nullable<int> GetCount()
+        public Nullable<int> GetIndex()
         {
-            return AppInfo.glm();
+            return AppSession.GetCurrentSiteId();
+        }
+
+        /// <summary>
+        /// The page asks to close the program; the owner of the view decides what closes.
+        /// </summary>
+        public void Start()
+        {
+            CloseRequested?.Invoke();
         }
 
         /// <summary>
         /// Raising nothing when no callback is attached keeps reporting optional for callers.
         /// </summary>
-        public void SetProgress(double progress)
+        public void UpdateProgress(double progress)
         {
             if (ProgressChanged == null) return;
 
@@ -32,6 +40,7 @@ namespace VeldaLor
 
         #region Private Delegate
         internal Action<double> ProgressChanged;
+        internal Action CloseRequested;
         #endregion
     }
 }
