@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using PluginCore.RPC;
 using Xunit;
 
@@ -53,6 +54,46 @@ namespace CalbedexBIM.Tests
             Assert.IsType<InvalidOperationException>(reported);
             messages.Enabled = false;
             Assert.Equal("NotEmptyValidator", messages.GetString("NotEmptyValidator"));
+        }
+
+        // The server clients (ApiClient and its subclasses) send requests written by the XML mapper
+        // and read replies back through it. (Enums and number lists are left out here: their
+        // separators are hidden strings, which the stand-in does not decode.)
+        public sealed class Inner { public string Name; }
+        public sealed class Reply
+        {
+            public int Count;
+            public string Title;
+            public double? Ratio;
+            public bool Done;
+            public DateTime When;
+            public Inner Child;
+        }
+
+        [Fact]
+        public void A_server_reply_reads_back_what_the_mapper_wrote()
+        {
+            var mapper = new XmlObjectMapper();
+            var sent = new Reply { Count = 3, Title = "t", Ratio = 0.5, Done = true, When = new DateTime(2020, 1, 2, 0, 0, 0, DateTimeKind.Utc), Child = new Inner { Name = "c" } };
+
+            var read = mapper.ReadObject<Reply>(mapper.ToElement(sent, "reply"));
+
+            Assert.Equal(3, read.Count);
+            Assert.Equal("t", read.Title);
+            Assert.Equal(0.5, read.Ratio);
+            Assert.True(read.Done);
+            Assert.Equal(sent.When, read.When);
+            Assert.Equal("c", read.Child.Name);
+        }
+
+        [Fact]
+        public void A_reply_without_a_required_value_is_refused()
+        {
+            var mapper = new XmlObjectMapper();
+            var element = mapper.ToElement(new Reply { Title = "t", Child = new Inner() }, "reply");
+            element.Attribute("Count").Remove();
+
+            Assert.Throws<MissingNodeException>(() => mapper.ReadObject<Reply>(element));
         }
     }
 }
