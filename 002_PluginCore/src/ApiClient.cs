@@ -669,14 +669,14 @@ public abstract partial class ApiClient
     protected async Task<T> CallAsync<T>(ApiRequest xmlTemplate)
     {
         XElement xResponse = await ExecuteAsync(xmlTemplate);
-        return (T)Serializer.Deserialize(typeof(T), StringResolver.Decode(344073381), XmlObjectMapper.DbNullValue(), xResponse, StringResolver.Decode(344104121));
+        return (T)Serializer.ReadMemberValue(typeof(T), StringResolver.Decode(344073381), XmlObjectMapper.DbNullValue(), xResponse, StringResolver.Decode(344104121));
     }
 
     protected void CallWithCallbacks2<T>(ApiRequest xmlRequest, Action<Exception, XElement> onError, Action<T> onSuccess) where T : new()
     {
         CallWithCallbacks(xmlRequest, onError, (xResponse) =>
         {
-            onSuccess((T)Serializer.Deserialize(typeof(T), StringResolver.Decode(344073381), XmlObjectMapper.DbNullValue(), xResponse, StringResolver.Decode(344104121)));
+            onSuccess((T)Serializer.ReadMemberValue(typeof(T), StringResolver.Decode(344073381), XmlObjectMapper.DbNullValue(), xResponse, StringResolver.Decode(344104121)));
         });
     }
 
@@ -692,7 +692,7 @@ public abstract partial class ApiClient
     {
         CallWithCallbacks(xmlRequest, onError, (response) =>
         {
-            onSuccess((T)Serializer.Deserialize(typeof(T), StringResolver.Decode(344073381), XmlObjectMapper.DbNullValue(), response, StringResolver.Decode(344104121)));
+            onSuccess((T)Serializer.ReadMemberValue(typeof(T), StringResolver.Decode(344073381), XmlObjectMapper.DbNullValue(), response, StringResolver.Decode(344104121)));
         });
     }
 

@@ -47,59 +47,59 @@ public class FmRpcClient : ApiClient
         // All reads turn the reply into a value with the same two resolved keys and the
         // DbNullValue marker. The cast must match the type passed to Deserialize, or it throws
         // InvalidCastException.
-        return (string)Serializer.Deserialize(typeof(string), StringResolver.Decode(344073381), XmlObjectMapper.DbNullValue(), xml, StringResolver.Decode(344104121));
+        return (string)Serializer.ReadMemberValue(typeof(string), StringResolver.Decode(344073381), XmlObjectMapper.DbNullValue(), xml, StringResolver.Decode(344104121));
     }
     public List<FmBuildingInfo> GetBuildings()
     {
         XElement xml = this.ExecuteRequest(CreateRequest(StringResolver.Decode(344139122)));
-        return (List<FmBuildingInfo>)Serializer.Deserialize(typeof(List<FmBuildingInfo>), StringResolver.Decode(344073381), XmlObjectMapper.DbNullValue(), xml, StringResolver.Decode(344104121));
+        return (List<FmBuildingInfo>)Serializer.ReadMemberValue(typeof(List<FmBuildingInfo>), StringResolver.Decode(344073381), XmlObjectMapper.DbNullValue(), xml, StringResolver.Decode(344104121));
     }
 
     public List<ProductItem> GetProducts(string spaceType)
     {
         XElement xml = this.ExecuteRequest(CreateRequest(StringResolver.Decode(344139093)).AddAttribute(StringResolver.Decode(344102632), spaceType));
-        return (List<ProductItem>)Serializer.Deserialize(typeof(List<ProductItem>), StringResolver.Decode(344073381), XmlObjectMapper.DbNullValue(), xml, StringResolver.Decode(344104121));
+        return (List<ProductItem>)Serializer.ReadMemberValue(typeof(List<ProductItem>), StringResolver.Decode(344073381), XmlObjectMapper.DbNullValue(), xml, StringResolver.Decode(344104121));
     }
     public List<string> GetStringList()
     {
         XElement xml = this.ExecuteRequest(CreateRequest(StringResolver.Decode(344139113)));
-        return (List<string>)Serializer.Deserialize(typeof(List<string>), StringResolver.Decode(344073381), XmlObjectMapper.DbNullValue(), xml, StringResolver.Decode(344104121));
+        return (List<string>)Serializer.ReadMemberValue(typeof(List<string>), StringResolver.Decode(344073381), XmlObjectMapper.DbNullValue(), xml, StringResolver.Decode(344104121));
     }
     public bool GetBoolean()
     {
         XElement xml = this.ExecuteRequest(CreateRequest(StringResolver.Decode(344139139)));
         // The reply is unboxed to bool. If the deserialized value is null, the cast throws instead
         // of giving false.
-        return (bool)Serializer.Deserialize(typeof(bool), StringResolver.Decode(344073381), XmlObjectMapper.DbNullValue(), xml, StringResolver.Decode(344104121));
+        return (bool)Serializer.ReadMemberValue(typeof(bool), StringResolver.Decode(344073381), XmlObjectMapper.DbNullValue(), xml, StringResolver.Decode(344104121));
     }
     public string GetTitle()
     {
         XElement xml = this.ExecuteRequest(CreateRequest(StringResolver.Decode(344115645)));
-        return (string)Serializer.Deserialize(typeof(string), StringResolver.Decode(344073381), XmlObjectMapper.DbNullValue(), xml, StringResolver.Decode(344104121));
+        return (string)Serializer.ReadMemberValue(typeof(string), StringResolver.Decode(344073381), XmlObjectMapper.DbNullValue(), xml, StringResolver.Decode(344104121));
     }
     public List<RevitFmRoomMapping> GetRoomMappings(int typeId)
     {
         XElement xml = this.ExecuteRequest(CreateRequest(StringResolver.Decode(344139196)).AddAttribute<int>(StringResolver.Decode(344139224), typeId));
-        return (List<RevitFmRoomMapping>)Serializer.Deserialize(typeof(List<RevitFmRoomMapping>), StringResolver.Decode(344073381), XmlObjectMapper.DbNullValue(), xml, StringResolver.Decode(344104121));
+        return (List<RevitFmRoomMapping>)Serializer.ReadMemberValue(typeof(List<RevitFmRoomMapping>), StringResolver.Decode(344073381), XmlObjectMapper.DbNullValue(), xml, StringResolver.Decode(344104121));
     }
 
     public List<RPC_SystemAttribute> GetSystemAttributes()
     {
         XElement xml = this.ExecuteRequest(CreateRequest(StringResolver.Decode(344139248)));
-        return (List<RPC_SystemAttribute>)Serializer.Deserialize(typeof(List<RPC_SystemAttribute>), StringResolver.Decode(344073381), XmlObjectMapper.DbNullValue(), xml, StringResolver.Decode(344104121));
+        return (List<RPC_SystemAttribute>)Serializer.ReadMemberValue(typeof(List<RPC_SystemAttribute>), StringResolver.Decode(344073381), XmlObjectMapper.DbNullValue(), xml, StringResolver.Decode(344104121));
     }
 
     public string GetDescription()
     {
         XElement xml = this.ExecuteRequest(CreateRequest(StringResolver.Decode(344139240)));
-        return (string)Serializer.Deserialize(typeof(string), StringResolver.Decode(344073381), XmlObjectMapper.DbNullValue(), xml, StringResolver.Decode(344104121));
+        return (string)Serializer.ReadMemberValue(typeof(string), StringResolver.Decode(344073381), XmlObjectMapper.DbNullValue(), xml, StringResolver.Decode(344104121));
     }
 
     public bool HasItem(string path)
     {
         XElement xml = this.ExecuteRequest(CreateRequest(StringResolver.Decode(344138781)).AddAttribute(StringResolver.Decode(344089389), path));
         // The result is unboxed as bool, so a null reply throws, just as in GetBoolean.
-        return (bool)Serializer.Deserialize(typeof(bool), StringResolver.Decode(344073381), XmlObjectMapper.DbNullValue(), xml, StringResolver.Decode(344104121));
+        return (bool)Serializer.ReadMemberValue(typeof(bool), StringResolver.Decode(344073381), XmlObjectMapper.DbNullValue(), xml, StringResolver.Decode(344104121));
     }
 
     public void SetStringParameter(string path)
@@ -203,40 +203,40 @@ public class FmRpcClient : ApiClient
         // Deserialization runs after the await, so a bad reply faults the returned Task rather
         // than throwing at the call site.
         XElement xml = await ExecuteAsync(req);
-        return (string)Serializer.Deserialize(typeof(string), StringResolver.Decode(344073381), XmlObjectMapper.DbNullValue(), xml, StringResolver.Decode(344104121));
+        return (string)Serializer.ReadMemberValue(typeof(string), StringResolver.Decode(344073381), XmlObjectMapper.DbNullValue(), xml, StringResolver.Decode(344104121));
     }
 
     public async Task<List<FmBuildingInfo>> GetBuildingsAsync()
     {
         ApiRequest req = CreateRequest(StringResolver.Decode(344139122));
         XElement xml = await ExecuteAsync(req);
-        return (List<FmBuildingInfo>)Serializer.Deserialize(typeof(List<FmBuildingInfo>), StringResolver.Decode(344073381), XmlObjectMapper.DbNullValue(), xml, StringResolver.Decode(344104121));
+        return (List<FmBuildingInfo>)Serializer.ReadMemberValue(typeof(List<FmBuildingInfo>), StringResolver.Decode(344073381), XmlObjectMapper.DbNullValue(), xml, StringResolver.Decode(344104121));
     }
 
     public async Task<List<ProductItem>> GetProductsAsync(string spaceType)
     {
         ApiRequest req = CreateRequest(StringResolver.Decode(344139093)).AddAttribute(StringResolver.Decode(344102632), spaceType);
         XElement xml = await ExecuteAsync(req);
-        return (List<ProductItem>)Serializer.Deserialize(typeof(List<ProductItem>), StringResolver.Decode(344073381), XmlObjectMapper.DbNullValue(), xml, StringResolver.Decode(344104121));
+        return (List<ProductItem>)Serializer.ReadMemberValue(typeof(List<ProductItem>), StringResolver.Decode(344073381), XmlObjectMapper.DbNullValue(), xml, StringResolver.Decode(344104121));
     }
     public async Task<List<string>> GetStringListAsync()
     {
         ApiRequest req = CreateRequest(StringResolver.Decode(344139113));
         XElement xml = await ExecuteAsync(req);
-        return (List<string>)Serializer.Deserialize(typeof(List<string>), StringResolver.Decode(344073381), XmlObjectMapper.DbNullValue(), xml, StringResolver.Decode(344104121));
+        return (List<string>)Serializer.ReadMemberValue(typeof(List<string>), StringResolver.Decode(344073381), XmlObjectMapper.DbNullValue(), xml, StringResolver.Decode(344104121));
     }
     public async Task<bool> GetBooleanAsync()
     {
         ApiRequest req = CreateRequest(StringResolver.Decode(344139139));
         XElement xml = await ExecuteAsync(req);
         // Same unboxing as GetBoolean. A null reply faults the Task.
-        return (bool)Serializer.Deserialize(typeof(bool), StringResolver.Decode(344073381), XmlObjectMapper.DbNullValue(), xml, StringResolver.Decode(344104121));
+        return (bool)Serializer.ReadMemberValue(typeof(bool), StringResolver.Decode(344073381), XmlObjectMapper.DbNullValue(), xml, StringResolver.Decode(344104121));
     }
     public async Task<string> GetTitleAsync()
     {
         ApiRequest req = CreateRequest(StringResolver.Decode(344115645));
         XElement xml = await ExecuteAsync(req);
-        return (string)Serializer.Deserialize(typeof(string), StringResolver.Decode(344073381), XmlObjectMapper.DbNullValue(), xml, StringResolver.Decode(344104121));
+        return (string)Serializer.ReadMemberValue(typeof(string), StringResolver.Decode(344073381), XmlObjectMapper.DbNullValue(), xml, StringResolver.Decode(344104121));
     }
 
     public async Task<List<RevitFmRoomMapping>> GetRoomMappingsAsync(int typeId)
@@ -245,26 +245,26 @@ public class FmRpcClient : ApiClient
         XElement xml = await ExecuteAsync(req);
         // Mirrors GetRoomMappings. Keep the command, the attribute key and the list type identical
         // across all three forms.
-        return (List<RevitFmRoomMapping>)Serializer.Deserialize(typeof(List<RevitFmRoomMapping>), StringResolver.Decode(344073381), XmlObjectMapper.DbNullValue(), xml, StringResolver.Decode(344104121));
+        return (List<RevitFmRoomMapping>)Serializer.ReadMemberValue(typeof(List<RevitFmRoomMapping>), StringResolver.Decode(344073381), XmlObjectMapper.DbNullValue(), xml, StringResolver.Decode(344104121));
     }
 
     public async Task<List<RPC_SystemAttribute>> GetSystemAttributesAsync()
     {
         ApiRequest req = CreateRequest(StringResolver.Decode(344139248));
         XElement xml = await ExecuteAsync(req);
-        return (List<RPC_SystemAttribute>)Serializer.Deserialize(typeof(List<RPC_SystemAttribute>), StringResolver.Decode(344073381), XmlObjectMapper.DbNullValue(), xml, StringResolver.Decode(344104121));
+        return (List<RPC_SystemAttribute>)Serializer.ReadMemberValue(typeof(List<RPC_SystemAttribute>), StringResolver.Decode(344073381), XmlObjectMapper.DbNullValue(), xml, StringResolver.Decode(344104121));
     }
     public async Task<string> GetDescriptionAsync()
     {
         ApiRequest req = CreateRequest(StringResolver.Decode(344139240));
         XElement xml = await ExecuteAsync(req);
-        return (string)Serializer.Deserialize(typeof(string), StringResolver.Decode(344073381), XmlObjectMapper.DbNullValue(), xml, StringResolver.Decode(344104121));
+        return (string)Serializer.ReadMemberValue(typeof(string), StringResolver.Decode(344073381), XmlObjectMapper.DbNullValue(), xml, StringResolver.Decode(344104121));
     }
     public async Task<bool> HasItemAsync(string path)
     {
         ApiRequest req = CreateRequest(StringResolver.Decode(344138781)).AddAttribute(StringResolver.Decode(344089389), path);
         XElement xml = await ExecuteAsync(req);
-        return (bool)Serializer.Deserialize(typeof(bool), StringResolver.Decode(344073381), XmlObjectMapper.DbNullValue(), xml, StringResolver.Decode(344104121));
+        return (bool)Serializer.ReadMemberValue(typeof(bool), StringResolver.Decode(344073381), XmlObjectMapper.DbNullValue(), xml, StringResolver.Decode(344104121));
     }
     public async Task SetStringParameterAsync(string path)
     {
