@@ -1,5 +1,10 @@
 using System;
 using System.Collections.Concurrent;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Xml.Linq;
 using System.Threading;
 using Newtonsoft.Json.Linq;
 using Plugin.Interopability;
@@ -98,6 +103,69 @@ namespace CalbedexBIM.Tests
             // The plan rotation turns plan points (x, 0, y) about the vertical axis.
             Vector32 q = AngleMath.ToFeet(Math.PI / 2).Transform(new Vector32(1d, 0d, 0d));
             Assert.Equal(0d, q.X, 9); Assert.Equal(0d, q.Y, 9); Assert.Equal(-1d, q.Z, 9);
+        }
+        // The XML-over-HTTP clients: a command is POSTed as XML to server/<command>, and the
+        // reply's root carries status, status_descr and the value. The box server is not to be had,
+        // so a listener on this machine answers as it does.
+        static string Serve(string reply, Func<FmRpcClient, string> call, out XElement received, out string path)
+        {
+            var free = new TcpListener(IPAddress.Loopback, 0);
+            free.Start();
+            int port = ((IPEndPoint)free.LocalEndpoint).Port;
+            free.Stop();
+            string url = "http://127.0.0.1:" + port;
+            using (var listener = new HttpListener())
+            {
+                listener.Prefixes.Add(url + "/");
+                listener.Start();
+                XElement body = null;
+                string requestPath = null;
+                var server = new Thread(() =>
+                {
+                    var context = listener.GetContext();
+                    requestPath = context.Request.Url.AbsolutePath;
+                    using (var reader = new StreamReader(context.Request.InputStream))
+                        body = XElement.Parse(reader.ReadToEnd());
+                    byte[] bytes = Encoding.UTF8.GetBytes(reply);
+                    context.Response.ContentType = "text/xml";
+                    context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+                    context.Response.Close();
+                }) { IsBackground = true };
+                server.Start();
+                try
+                {
+                    return call(new FmRpcClient(new PluginCore.RPC.RequestInfo { ClientSoftwareName = "tests" }, url));
+                }
+                finally
+                {
+                    server.Join(10000);
+                    received = body;
+                    path = requestPath;
+                }
+            }
+        }
+
+        [Fact]
+        public void Client_posts_the_command_and_reads_the_value_from_the_reply()
+        {
+            string value = StringResolver.Decode(344073381);
+            string title = Serve("<reply status=\"ok\" status_descr=\"\" " + value + "=\"Office\"/>", client => client.GetTitle(), out var request, out var path);
+
+            Assert.Equal("Office", title);
+            Assert.Equal("/" + StringResolver.Decode(344115645), path);
+            Assert.Equal("1", (string)request.Attribute("version"));
+            Assert.NotNull(request.Element(StringResolver.Decode(344115645)));
+        }
+
+        [Fact]
+        public void Client_turns_a_refused_reply_into_a_service_fault_with_its_code()
+        {
+            var fault = Assert.Throws<ApiClient.ServiceFaultException>(() =>
+                Serve("<reply status=\"denied\" status_descr=\"no rights\"/>", client => client.GetTitle(), out _, out _));
+
+            Assert.Equal("denied", fault.ErrorCode);
+            Assert.Equal("no rights", fault.Message);
+            Assert.EndsWith("/" + StringResolver.Decode(344115645), fault.RequestUrl);
         }
     }
 }
