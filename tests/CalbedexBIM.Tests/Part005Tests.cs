@@ -56,5 +56,53 @@ namespace CalbedexBIM.Tests
             Assert.DoesNotContain('=', token);
             Assert.Null(HashHelper.ComputeHashToken((string)null));
         }
+
+        [Fact]
+        public void Converter_run_ends_normally_or_is_killed_at_its_timeout()
+        {
+            using (var quick = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("true") { UseShellExecute = false }))
+            {
+                Assert.True(ExternalToolRunner.WaitForProcess(quick, 10, double.MaxValue, out var status));
+                Assert.Equal(ExternalToolRunner.ProcessWaitStatus.None, status);
+            }
+            using (var slow = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("sleep", "30") { UseShellExecute = false }))
+            {
+                Assert.False(ExternalToolRunner.WaitForProcess(slow, 1, double.MaxValue, out var status));
+                Assert.Equal(ExternalToolRunner.ProcessWaitStatus.TimedOut, status);
+                Assert.True(slow.WaitForExit(5000));
+            }
+        }
+
+        // A stand-in for the converter tool: it writes the given report lines to the output path,
+        // the second of the fields that RunAndParse joins with its separator.
+        static string FakeConverter(params string[] reportLines)
+        {
+            string name = "fakeconv-" + System.Guid.NewGuid().ToString("N") + ".sh";
+            string text = "#!/bin/sh\nout=$(printf '%s' \"$1\" | awk -v sep='" + StringTable.Get(-417500752) + "' '{split($0,a,sep); print a[2]}')\n"
+                + "printf '" + string.Join("\\n", reportLines) + "\\n' > \"$out\"\n";
+            string path = Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, name);
+            File.WriteAllText(path, text);
+            System.Diagnostics.Process.Start("chmod", "+x " + path).WaitForExit();
+            return name;
+        }
+
+        [Fact]
+        public void Converter_report_is_read_line_by_line_and_stops_at_an_error()
+        {
+            string input = Path.Combine(Path.GetTempPath(), "p005-in.dwf");
+            File.WriteAllText(input, "drawing");
+
+            var result = ExternalToolRunner.RunAndParse(input, 0, false, 20, double.MaxValue,
+                FakeConverter(StringTable.Get(-417492774) + " 7", StringTable.Get(-417492745) + " :model.dwg"));
+            Assert.True(result.IsValid);
+            Assert.Equal(7, result.Count);
+            Assert.Equal("model.dwg", result.SourceName);
+
+            result = ExternalToolRunner.RunAndParse(input, 0, false, 20, double.MaxValue,
+                FakeConverter(StringTable.Get(-417470871) + " :page is empty", StringTable.Get(-417492774) + " 3"));
+            Assert.False(result.IsValid);
+            Assert.Equal("page is empty", result.ErrorMessage);
+            Assert.Equal(0, result.Count);
+        }
     }
 }
