@@ -14,7 +14,7 @@ using PluginCore.Upload.RPC.Models;
 /// Typed wrapper over the cloud service; each call sends one request and deserializes the reply.
 /// </summary>
 [System.Runtime.InteropServices.ComVisible(false)]
-public class CadServiceClient : ApiClient
+public partial class CadServiceClient : ApiClient
 {
     protected string programName;
     protected CADServiceCommandsCADProgramEnum programEnum;
