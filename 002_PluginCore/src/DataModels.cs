@@ -85,16 +85,6 @@ internal sealed class GridSettings
     public double Y;
 }
 
-internal sealed class ElementSelection
-{
-    public string Name;
-    public List<TypeDescriptor3> Items;
-    public bool IsLocked;
-    public bool IsVisible;
-    public TypeDescriptor3 Parent;
-    public string Description;
-}
-
 public sealed class ExportOptions
 {
     public string FileName;
