@@ -82,7 +82,8 @@ namespace CalbedexBIM.Tests
                 + "printf '" + string.Join("\\n", reportLines) + "\\n' > \"$out\"\n";
             string path = Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, name);
             File.WriteAllText(path, text);
-            System.Diagnostics.Process.Start("chmod", "+x " + path).WaitForExit();
+            using (var chmod = System.Diagnostics.Process.Start("chmod", "+x " + path))
+                Assert.True(chmod.WaitForExit(10000));
             return name;
         }
 
