@@ -1,6 +1,6 @@
 using System;
 using System.Diagnostics;
-using TalbeZa.SharedCommands.MessageBoxCommands;
+using static TalbeZa.SharedCommands.MessageBoxCommands;
 
 internal sealed class MessageDialogs
 {

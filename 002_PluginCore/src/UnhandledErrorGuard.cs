@@ -7,7 +7,7 @@ public static class UnhandledErrorGuard
     public static bool EnsureErrorReporting()
     {
         // Returns early so the prompt appears only when the runtime is missing.
-        if (WebView2Installer.IsRuntimeInstalled())
+        if (WebView2Installer.IsWebView2Installed())
             return true;
 
         var dialogResult = MessageDialog.ShowMessage(
@@ -22,8 +22,8 @@ public static class UnhandledErrorGuard
             return false;
 
         // Install errors are logged through the callback; the return value is whatever
-        // TryInstallRuntime reports.
-        return WebView2Installer.TryInstallRuntime(
+        // InstallWebView2 reports.
+        return WebView2Installer.InstallWebView2(
             (errorMessage, exception) => ErrorLogger.GetInstance().Log(errorMessage, exception, true, false)
         );
     }
