@@ -67,7 +67,7 @@ internal abstract class UploadControllerBase : SessionCommandBase
 	/// The first argument must be the export source. The session is rebuilt straight away so that
 	/// no files or layout from an earlier run survive into this one.
 	/// </summary>
-	protected override void __ncbbbb99abb4ceea3866a7214(params object[] args)
+	protected override void ConfigureInstance(object[] args)
 	{
 		if (args.Length == 0)
 		{
@@ -79,7 +79,7 @@ internal abstract class UploadControllerBase : SessionCommandBase
 
 	private void InvokeClientService(Action<UploadClientService> action, ServiceWebView view)
 	{
-		ServiceWebView serviceView = view ?? this.GetCommandHost().resolver.ltn(ModalWindowManager.LoadMode.Static);
+		ServiceWebView serviceView = view ?? this.GetCommandHost().resolver.GetHost(ModalWindowManager.LoadMode.Static);
 		this.GetCommandHost().LoadService<UploadClientService>(serviceView, action);
 	}
 
@@ -379,8 +379,8 @@ internal abstract class UploadControllerBase : SessionCommandBase
 		{
 			// Both the dynamic and the static host are registered. A failure is logged and shown
 			// but does not stop the command.
-			this.GetCommandHost().resolver.ltm(CadProgramRegistry.GetProgramInfo(), ModalWindowManager.LoadMode.Dynamic, CadProgramRegistry.GetUserName());
-			this.GetCommandHost().resolver.ltm(CadProgramRegistry.GetProgramInfo(), ModalWindowManager.LoadMode.Static, CadProgramRegistry.GetUserName());
+			this.GetCommandHost().resolver.CreateHost(CadProgramRegistry.GetProgramInfo(), ModalWindowManager.LoadMode.Dynamic, CadProgramRegistry.GetUserName());
+			this.GetCommandHost().resolver.CreateHost(CadProgramRegistry.GetProgramInfo(), ModalWindowManager.LoadMode.Static, CadProgramRegistry.GetUserName());
 		}
 		catch (Exception ex)
 		{
@@ -408,7 +408,7 @@ internal abstract class UploadControllerBase : SessionCommandBase
 		// The building selector is not shown as a dialog; it goes through RefreshUploadPage.
 		ThreadMarshal.SendSync(delegate
 		{
-			ServiceWebView view = this.GetCommandHost().resolver.ltm<ViewRequest>(this.GetCommands().Cast<CommandModuleBase>().ToList<CommandModuleBase>());
+			ServiceWebView view = this.GetCommandHost().resolver.CreateTypedHostWithExtras<ViewRequest>(this.GetCommands().Cast<CommandModuleBase>().ToList<CommandModuleBase>());
 			Type type = this.GetRegisteredType(taskTypeName);
 			if (type != null)
 			{
@@ -430,7 +430,7 @@ internal abstract class UploadControllerBase : SessionCommandBase
 					{
 						return;
 					}
-					request.__n8fb48927ffeb7ae7c874e638();
+					request.Open();
 					// The task counts as done when the request reports it is connected once it has
 					// run.
 					result = request.IsConnected;
@@ -577,11 +577,11 @@ internal abstract class UploadControllerBase : SessionCommandBase
 
 	protected override void HandleCommand(string methodName, MessageNotifier.MessageKind messageKind, int messageValue)
 	{
-		ServiceWebView view = this.GetCommandHost().resolver.ltq<ViewRequest>();
+		ServiceWebView view = this.GetCommandHost().resolver.FindHost<ViewRequest>();
 		// A hidden or missing request view falls back to the static host.
 		if (view == null || !((System.Windows.UIElement)view).IsVisible)
 		{
-			view = this.GetCommandHost().resolver.ltn(ModalWindowManager.LoadMode.Static);
+			view = this.GetCommandHost().resolver.GetHost(ModalWindowManager.LoadMode.Static);
 		}
 		this.InvokeClientService(delegate(UploadClientService service)
 		{
@@ -602,7 +602,7 @@ internal abstract class UploadControllerBase : SessionCommandBase
 
 	public void ShowExportResult(PluginWeb_ExportResult exportResult, ModalWindowManager.LoadMode mode)
 	{
-		ServiceWebView view = this.GetCommandHost().resolver.ltn(mode);
+		ServiceWebView view = this.GetCommandHost().resolver.GetHost(mode);
 		this.InvokeClientService(delegate(UploadClientService service)
 		{
 			service.ExportProcessingInfoUI(exportResult);
@@ -611,7 +611,7 @@ internal abstract class UploadControllerBase : SessionCommandBase
 
 	public void UpdateAngularFiles(List<PluginWeb_File> modelFiles, ModalWindowManager.LoadMode mode)
 	{
-		ServiceWebView view = this.GetCommandHost().resolver.ltn(mode);
+		ServiceWebView view = this.GetCommandHost().resolver.GetHost(mode);
 		this.InvokeClientService(delegate(UploadClientService service)
 		{
 			service.UpdateAngularWebFiles(modelFiles);
@@ -620,7 +620,7 @@ internal abstract class UploadControllerBase : SessionCommandBase
 
 	public void UpdateModelFileMessage(PluginWeb_File updatedModelFile, string additionalMessage, ModalWindowManager.LoadMode mode)
 	{
-		ServiceWebView view = this.GetCommandHost().resolver.ltn(mode);
+		ServiceWebView view = this.GetCommandHost().resolver.GetHost(mode);
 		this.InvokeClientService(delegate(UploadClientService service)
 		{
 			service.UpdateModelFileWithMsg(updatedModelFile, additionalMessage);
@@ -661,13 +661,13 @@ internal abstract class UploadControllerBase : SessionCommandBase
 		BuildingModel previousModel = this.GetState().GetBuildingModel();
 		ThreadMarshal.SendSync(delegate
 		{
-			ServiceWebView view = this.GetCommandHost().resolver.ltm<ViewRequest>(this.GetCommands().Cast<CommandModuleBase>().ToList<CommandModuleBase>());
+			ServiceWebView view = this.GetCommandHost().resolver.CreateTypedHostWithExtras<ViewRequest>(this.GetCommands().Cast<CommandModuleBase>().ToList<CommandModuleBase>());
 			if (!this.IsFmSite())
 			{
-				new BuildingSelector(this, view).__n8fb48927ffeb7ae7c874e638();
+				new BuildingSelector(this, view).Open();
 				return;
 			}
-			new FmBuildingSelector(this, view).__n8fb48927ffeb7ae7c874e638();
+			new FmBuildingSelector(this, view).Open();
 		}, null);
 		// After the dialog, a null model stops the session. The same base and model IDs leave the
 		// page as it is. A change reloads the page and resets the session.
@@ -677,7 +677,7 @@ internal abstract class UploadControllerBase : SessionCommandBase
 			{
 				return;
 			}
-			this.GetCommandHost().LoadService<UploadClientService>(this.GetCommandHost().resolver.ltn(ModalWindowManager.LoadMode.Static), delegate(UploadClientService service)
+			this.GetCommandHost().LoadService<UploadClientService>(this.GetCommandHost().resolver.GetHost(ModalWindowManager.LoadMode.Static), delegate(UploadClientService service)
 			{
 				service.ReloadPage();
 			});
@@ -691,8 +691,8 @@ internal abstract class UploadControllerBase : SessionCommandBase
 	{
 		ThreadMarshal.SendSync(delegate
 		{
-			ServiceWebView view = this.GetCommandHost().resolver.ltm<IfcUploadPage>(this.GetCommands().Cast<CommandModuleBase>().ToList<CommandModuleBase>());
-			new IfcUploadPage(this, view).__n8fb48927ffeb7ae7c874e638();
+			ServiceWebView view = this.GetCommandHost().resolver.CreateTypedHostWithExtras<IfcUploadPage>(this.GetCommands().Cast<CommandModuleBase>().ToList<CommandModuleBase>());
+			new IfcUploadPage(this, view).Open();
 		}, null);
 		// The IFC page runs first on the UI thread, so the layout ID is read after it has set the
 		// session's layout controller.
@@ -919,7 +919,7 @@ internal abstract class UploadControllerBase : SessionCommandBase
 
 	private void ShowBuildingSelector()
 	{
-		ServiceWebView view = this.GetCommandHost().resolver.ltm<ViewRequest>(this.GetCommands().Cast<CommandModuleBase>().ToList<CommandModuleBase>());
+		ServiceWebView view = this.GetCommandHost().resolver.CreateTypedHostWithExtras<ViewRequest>(this.GetCommands().Cast<CommandModuleBase>().ToList<CommandModuleBase>());
 		if (!this.IsFmSite())
 		{
 			BuildingSelector buildingSelector = new BuildingSelector(this, view);
@@ -927,7 +927,7 @@ internal abstract class UploadControllerBase : SessionCommandBase
 			// selector dialog opens.
 			if (!buildingSelector.TryCommitSelection())
 			{
-				buildingSelector.__n8fb48927ffeb7ae7c874e638();
+				buildingSelector.Open();
 				return;
 			}
 		}
@@ -936,7 +936,7 @@ internal abstract class UploadControllerBase : SessionCommandBase
 			FmBuildingSelector fmBuildingSelector = new FmBuildingSelector(this, view);
 			if (!fmBuildingSelector.TryCommitSelection())
 			{
-				fmBuildingSelector.__n8fb48927ffeb7ae7c874e638();
+				fmBuildingSelector.Open();
 			}
 		}
 	}
