@@ -7,6 +7,10 @@ public sealed class RequestContext : FmRpcClient
 {
 	public EventHandler Changed;
 
+	public RequestContext(RequestInfo user, string serverURL) : base(user, serverURL)
+	{
+	}
+
 	/// <summary>
 	/// Defers entirely to the base error handling.
 	/// </summary>
