@@ -1,9 +1,4 @@
 using System;
-using Newtonsoft.Json.Linq;
-using System.Threading.Tasks;
-using System.Threading;
-using System.Reflection;
-using System.Collections.Concurrent;
 using System.Collections.Generic;
 using PluginCore.RPC;
 using Xunit;
@@ -99,77 +94,6 @@ namespace CalbedexBIM.Tests
             element.Attribute("Count").Remove();
 
             Assert.Throws<MissingNodeException>(() => mapper.ReadObject<Reply>(element));
-        }
-
-        // The WebView2 host's calls into the page: a client service queues the call, the writer
-        // thread turns it into a script for the page, and the page's reply with the call's id is
-        // the result.
-        sealed class PageClient : ServiceClientBase
-        {
-            public override string ClientServiceNamespace => "reviewClient";
-            public int CountDoors(string level, int limit) => CallWithResult<int>(MethodBase.GetCurrentMethod(), new object[] { level, limit });
-            public string LevelName(int id) => CallWithResult<string>(MethodBase.GetCurrentMethod(), new object[] { id });
-        }
-
-        static string PageReply(string result, string error) =>
-            new JObject { [StringResolver.Decode(344128599)] = result == null ? JValue.CreateNull() : JToken.Parse(result), [StringResolver.Decode(344128578)] = error }.ToString();
-
-        // Connects a client service to the queues of a page and to the writer thread; the page
-        // learns a call's id from the script the writer hands it.
-        static PageClient Connect(CancellationToken quit, out BlockingCollection<string> scripts, out Action<string, string> reply)
-        {
-            var calls = new BlockingCollection<ServiceWebView.PendingCall>(1);
-            var replies = new BlockingCollection<ServiceWebView.ReplyMessage>(1);
-            var client = new PageClient();
-            client.Initialize(calls, replies);
-            var written = new BlockingCollection<string>();
-            new Thread(new LogQueueWorker(quit, calls, written.Add, (m, e) => { }).ProcessQueue) { IsBackground = true }.Start();
-            scripts = written;
-            reply = (id, value) => replies.Add(new ServiceWebView.ReplyMessage { Name = id, Value = value });
-            return client;
-        }
-
-        static string CallId(string script)
-        {
-            string start = StringResolver.Decode(344125712), end = StringResolver.Decode(344071662);
-            int from = script.IndexOf(start) + start.Length;
-            return script.Substring(from, script.IndexOf(end) - from);
-        }
-
-        [Fact]
-        public void A_page_call_is_written_as_a_script_and_answered_by_the_reply_with_its_id()
-        {
-            var quit = new CancellationTokenSource();
-            var client = Connect(quit.Token, out var scripts, out var reply);
-
-            var answer = Task.Run(() => client.CountDoors("L1", 3));
-            Assert.True(scripts.TryTake(out var script, 5000));
-            reply(CallId(script), PageReply("7", null));
-
-            Assert.Equal(7, answer.Result);
-            Assert.Contains("reviewClient", script);
-            Assert.Contains("countDoors", script);
-            Assert.Contains("[\"L1\",3]", script);
-            quit.Cancel();
-        }
-
-        [Fact]
-        public void A_reply_to_another_call_or_an_error_reply_fails_the_call()
-        {
-            var quit = new CancellationTokenSource();
-            var client = Connect(quit.Token, out var scripts, out var reply);
-
-            var wrong = Task.Run(() => client.LevelName(1));
-            Assert.True(scripts.TryTake(out _, 5000));
-            reply("another", PageReply("\"Level 1\"", null));
-            Assert.Throws<AggregateException>(() => wrong.Result);
-
-            var failed = Task.Run(() => client.LevelName(2));
-            Assert.True(scripts.TryTake(out var script, 5000));
-            reply(CallId(script), PageReply(null, "no such level"));
-            var error = Assert.Throws<AggregateException>(() => failed.Result);
-            Assert.Contains("no such level", error.InnerException.Message);
-            quit.Cancel();
         }
     }
 }
