@@ -1,6 +1,6 @@
 using System.Threading;
 
-internal abstract class ViewRequest : BoxUpload.WebViewWindowBase
+internal abstract class ViewRequest : BoxUpload.ContentWindow
 {
 	private readonly UploadControllerBase controller;
 
@@ -15,7 +15,7 @@ internal abstract class ViewRequest : BoxUpload.WebViewWindowBase
 
 	public abstract void ConfigureChannel(ServiceWebView service);
 
-	protected ViewRequest(UploadControllerBase controller, ServiceWebView service, int width, int height) : base(service, height, width)
+	protected ViewRequest(UploadControllerBase controller, ServiceWebView service, int width, int height) : base(service, width, height)
 	{
 		this.controller = controller;
 		this.service = service;
