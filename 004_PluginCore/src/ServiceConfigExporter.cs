@@ -37,10 +37,10 @@ public abstract class ServiceConfigExporter
         using (var fs = File.Open(sOutputFileName, FileMode.OpenOrCreate, FileAccess.ReadWrite))
         {
             var cs = typeof(ClientServiceType);
-            var cv = new ServiceConfig() { buo = clientServiceNamespace };
-            var options = new SerializerOptions();
+            var cv = new ServiceConfig() { Namespace = clientServiceNamespace };
+            var options = new XmlCommandItemsSerializer();
 
-            ConfigSerializer.bff(fs, cs, resultString, cv, options, false);
+            ConfigSerializer.InstallAllCommandsFromAssembly(fs, cs, resultString, cv, options, false);
             fs.Flush();
         }
     }

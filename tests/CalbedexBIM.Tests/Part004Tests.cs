@@ -78,5 +78,30 @@ namespace CalbedexBIM.Tests
             Assert.Equal(new[] { 0d, 1, 0, 0, 0, 1, 1, 0, 0 }, new[] { m.M11, m.M12, m.M13, m.M21, m.M22, m.M23, m.M31, m.M32, m.M33 });
             Assert.Equal(1d, MatrixFactory.GetFocalLength(MatrixFactory.GetFieldOfViewAngle(1d)), 12);
         }
+
+        public sealed class ProbeCommands : CommandModuleBase
+        {
+            public override string CommandsNamespace => "probeCommands";
+
+            public int Add(int left, int right) => left + right;
+        }
+
+        [Fact]
+        public void CommandFileExporter_writes_the_module_namespace_and_its_commands_over_the_old_file()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), System.Guid.NewGuid().ToString("N"));
+            File.WriteAllText(Path.Combine(Directory.CreateDirectory(folder).FullName, "commands.xml"), new string('x', 5000));
+
+            CommandFileExporter.WriteCommandsFile<ProbeCommands>("commands.xml", "<services><kept /></services>", folder);
+
+            var root = System.Xml.Linq.XDocument.Load(Path.Combine(folder, "commands.xml")).Root;
+            Assert.NotNull(root.Element("kept"));
+            var service = root.Element("commands");
+            Assert.Equal("probeCommands", (string)service.Attribute("namespace"));
+            Assert.Equal("true", (string)service.Attribute("enabled"));
+            var command = Assert.Single(service.Elements("command"));
+            Assert.Equal("Add", (string)command.Attribute("name"));
+            Assert.Equal(new[] { "left", "right" }, System.Linq.Enumerable.Select(command.Elements("parameter"), p => (string)p.Attribute("name")));
+        }
     }
 }
