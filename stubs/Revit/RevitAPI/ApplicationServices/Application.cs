@@ -23,7 +23,6 @@ namespace Autodesk.Revit.ApplicationServices
         public string VersionName { get; }
         public string VersionBuild { get; }
         public LanguageType Language { get; set; } = LanguageType.English_USA;
-        public string CurrentUserAddinsLocation { get; set; } = "";
     }
 
     /// <summary>The product while commands run.</summary>

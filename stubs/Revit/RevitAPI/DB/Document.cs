@@ -29,8 +29,6 @@ namespace Autodesk.Revit.DB
         public string Title { get; }
         public string PathName { get; }
         public bool IsFamilyDocument { get; internal set; }
-        public bool IsWorkshared { get; internal set; }
-        public bool IsModifiable => OpenTransaction != null;
         public bool IsReadOnly { get; internal set; }
         public PrintManager PrintManager { get; }
         public View ActiveView { get; internal set; }
@@ -45,7 +43,6 @@ namespace Autodesk.Revit.DB
             var doc = new Document((string)root.Attribute("title") ?? System.IO.Path.GetFileNameWithoutExtension(path),
                                    (string)root.Attribute("path") ?? System.IO.Path.GetFullPath(path));
             doc.IsFamilyDocument = (bool?)root.Attribute("family") ?? false;
-            doc.IsWorkshared = (bool?)root.Attribute("workshared") ?? false;
             foreach (var x in root.Elements("element"))
             {
                 var typeName = "Autodesk.Revit.DB." + ((string)x.Attribute("class") ?? "Element");

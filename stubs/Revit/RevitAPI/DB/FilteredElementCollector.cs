@@ -22,7 +22,6 @@ namespace Autodesk.Revit.DB
 
         public FilteredElementCollector OfClass(Type type) => Where(type.IsInstanceOfType);
         public FilteredElementCollector OfCategory(BuiltInCategory category) => Where(e => e.Category != null && e.Category.Id.IntegerValue == (int)category);
-        public FilteredElementCollector OfCategoryId(ElementId categoryId) => Where(e => e.Category != null && e.Category.Id == categoryId);
         public FilteredElementCollector WhereElementIsNotElementType() => Where(e => !(e is ElementType));
         public FilteredElementCollector WhereElementIsElementType() => Where(e => e is ElementType);
         public FilteredElementCollector WherePasses(ElementFilter filter) => Where(filter.PassesElement);
@@ -38,8 +37,6 @@ namespace Autodesk.Revit.DB
 
         public IList<Element> ToElements() => Run().ToList();
         public ICollection<ElementId> ToElementIds() => Run().Select(e => e.Id).ToList();
-        public Element FirstElement() => Run().FirstOrDefault();
-        public ElementId FirstElementId() => Run().FirstOrDefault()?.Id;
         public int GetElementCount() => Run().Count();
         public IEnumerator<Element> GetEnumerator() => Run().GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();

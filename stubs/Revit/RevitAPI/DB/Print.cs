@@ -8,7 +8,6 @@ namespace Autodesk.Revit.DB
 {
     public enum PaperPlacementType { Center, LowerLeft, Margins }
     public enum ZoomType { FitToPage, Zoom }
-    public enum PageOrientationType { Portrait, Landscape }
     public enum HiddenLineViewsType { VectorProcessing, RasterProcessing }
     public enum ColorDepthType { BlackLine, GrayScale, Color }
     public enum RasterQualityType { Low, Medium, High, Presentation }
@@ -19,18 +18,10 @@ namespace Autodesk.Revit.DB
         public PaperPlacementType PaperPlacement { get; set; } = PaperPlacementType.LowerLeft;
         public ZoomType ZoomType { get; set; } = ZoomType.FitToPage;
         public int Zoom { get; set; } = 100;
-        public PageOrientationType PageOrientation { get; set; } = PageOrientationType.Landscape;
         public HiddenLineViewsType HiddenLineViews { get; set; }
         public ColorDepthType ColorDepth { get; set; } = ColorDepthType.Color;
         public RasterQualityType RasterQuality { get; set; } = RasterQualityType.High;
         public MarginType MarginType { get; set; } = MarginType.NoMargin;
-        public double UserDefinedMarginX { get; set; }
-        public double UserDefinedMarginY { get; set; }
-        public bool HideCropBoundaries { get; set; }
-        public bool HideScopeBoxes { get; set; }
-        public bool HideReforWorkPlanes { get; set; }
-        public bool HideUnreferencedViewTags { get; set; }
-        public bool ViewLinksinBlue { get; set; }
         public PaperSize PaperSize { get; set; }
         internal PrintParameters Copy() => (PrintParameters)MemberwiseClone();
     }
@@ -98,14 +89,7 @@ namespace Autodesk.Revit.DB
         internal PrintManager(Document document) { PrintSetup = new PrintSetup(document); }
         public PrintSetup PrintSetup { get; }
         public PrintRange PrintRange { get; set; } = PrintRange.Current;
-        public string PrinterName { get; private set; } = "";
-        public bool PrintToFile { get; set; }
-        public string PrintToFileName { get; set; }
-        public bool CombinedFile { get; set; }
-        public void SelectNewPrintDriver(string name) { PrinterName = name; }
         /// <summary>Applies the current print setting; in this stand-in there is no printer to send it to.</summary>
         public void Apply() { }
-        public bool SubmitPrint() => true;
-        public bool SubmitPrint(View view) => true;
     }
 }

@@ -47,9 +47,6 @@ namespace Autodesk.Revit.DB
             return Status = TransactionStatus.RolledBack;
         }
 
-        public TransactionStatus GetStatus() => Status;
-        public bool HasStarted() => Status == TransactionStatus.Started;
-        public bool HasEnded() => Status == TransactionStatus.Committed || Status == TransactionStatus.RolledBack;
 
         public void Dispose()
         {

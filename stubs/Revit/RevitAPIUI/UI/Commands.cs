@@ -26,6 +26,5 @@ namespace Autodesk.Revit.UI
         public ExternalCommandData(UIApplication application) { Application = application; }
         public UIApplication Application { get; }
         public View View => Application.ActiveUIDocument?.ActiveView;
-        public System.Collections.Generic.IDictionary<string, string> JournalData { get; } = new System.Collections.Generic.Dictionary<string, string>();
     }
 }

@@ -15,7 +15,6 @@ namespace Autodesk.Revit.UI
     public class DockablePaneState
     {
         public DockPosition DockPosition { get; set; } = DockPosition.Right;
-        public Autodesk.Revit.DB.ElementId TabBehind { get; set; }
     }
 
     public class DockablePaneProviderData

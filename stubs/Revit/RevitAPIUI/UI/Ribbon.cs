@@ -12,10 +12,8 @@ namespace Autodesk.Revit.UI
         public string Name { get; }
         public string Text { get; set; }
         public string ToolTip { get; set; }
-        public string LongDescription { get; set; }
         public object Image { get; set; }
         public object LargeImage { get; set; }
-        public object ToolTipImage { get; set; }
     }
 
     public abstract class ButtonData : RibbonItemData
@@ -70,7 +68,6 @@ namespace Autodesk.Revit.UI
             return item;
         }
 
-        public void AddSeparator() { }
         public IList<RibbonItem> GetItems() => items.ToList();
     }
 }

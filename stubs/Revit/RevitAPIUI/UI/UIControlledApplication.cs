@@ -13,7 +13,6 @@ namespace Autodesk.Revit.UI
         public AddInId(Guid id, string name = "") { Id = id; this.name = name; }
         public Guid Id { get; }
         public string GetAddInName() => name;
-        public Guid GetGUID() => Id;
     }
 
     public partial class UIControlledApplication
