@@ -213,7 +213,7 @@ ICommitHandler<PluginCore.Shared.Models.BuildingModel, System.Collections.Generi
             MessageBoxDialog.MessageBoxButton2[] buttons = new MessageBoxDialog.MessageBoxButton2[1];
             MessageBoxDialog.MessageBoxButton2 okButton = new MessageBoxDialog.MessageBoxButton2();
             okButton.Text = SettingsCatalog.Translate(StringResolver.Decode(344115989));
-            okButton.ButtonType = TalbeZa.SharedCommands.MessageBoxCommands.MessageBoxButtonKind.Ok;
+            okButton.ButtonType = TalbeZa.SharedCommands.MessageBoxCommands.MessageBoxButtonKind.OK;
             buttons[0] = okButton;
             MessageBoxDialog.ShowMessageBox(title, message, TalbeZa.SharedCommands.MessageBoxCommands.MessageBoxIconKind.Warning, onClose, buttons);
         }
