@@ -22,3 +22,11 @@ namespace TalbeZa.SharedCommands
 		}
 	}
 }
+
+// The answer of MessageBoxDialog.ShowConfirm (002 MessageBoxDialog.cs): the button pressed, or null
+// when the box was closed; declared nowhere.
+public enum ConfirmResult
+{
+	Positive,
+	Negative
+}
