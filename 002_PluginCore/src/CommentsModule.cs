@@ -102,7 +102,7 @@ internal abstract class CommentsModule : SessionCommandBase
 
 		ThreadMarshal.SendSync(() =>
 		{
-			int? siteId = GetCurrentSession().GetCurrentSite().GetId();
+			int? siteId = GetCurrentSession().GetCurrentSite().GetProjectId();
 
 			var window = new CustomNameProvider(service, siteId.Value, mode, GetCommandHost().GetHostTitle());
 
@@ -165,7 +165,7 @@ internal abstract class CommentsModule : SessionCommandBase
 		ServiceWebView service = GetCommandHost().resolver.CreateTypedHostWithExtras<ResourceNameProvider>(
 			GetCommands().Cast<CommandModuleBase>().ToList());
 
-		int? siteId = GetCurrentSession().GetCurrentSite().GetId();
+		int? siteId = GetCurrentSession().GetCurrentSite().GetProjectId();
 
 		var commentViewForm = new ResourceNameProvider(service, siteId.Value, GetCommandHost().GetHostTitle());
 

@@ -178,19 +178,19 @@ internal sealed class CommentsPaneApplication : CommentsModule
             // unregistered id.
             CommentsPaneApplication.ControlledApplication.GetDockablePane(CommentsPaneApplication.CommentsPaneId);
         }
+        catch (Autodesk.Revit.Exceptions.ArgumentException ex)
+        {
+            ErrorLogger.GetInstance().Log(string.Format(StringResolver.Decode(344088782), (object) CommentsPaneApplication.CommentsPaneId), (Exception) ex, false, false);
+            return;
+        }
         catch (ApplicationException ex)
         {
-            ErrorLogger.GetInstance().Log(ex.Message, (Exception) ex);
+            ErrorLogger.GetInstance().Log(ex.Message, (Exception) ex, false, false);
             return;
         }
         catch (NullReferenceException ex)
         {
-            ErrorLogger.GetInstance().Log(StringResolver.Decode(344088674), (Exception) ex);
-            return;
-        }
-        catch (Autodesk.Revit.Exceptions.ArgumentException ex)
-        {
-            ErrorLogger.GetInstance().Log(string.Format(StringResolver.Decode(344088782), (object) CommentsPaneApplication.CommentsPaneId), (Exception) ex);
+            ErrorLogger.GetInstance().Log(StringResolver.Decode(344088674), (Exception) ex, false, false);
             return;
         }
         if (this.GetCommentsView() == null)
@@ -203,7 +203,7 @@ internal sealed class CommentsPaneApplication : CommentsModule
         }
         catch (NullReferenceException ex)
         {
-            ErrorLogger.GetInstance().Log(StringResolver.Decode(344092455), (Exception) ex);
+            ErrorLogger.GetInstance().Log(StringResolver.Decode(344092455), (Exception) ex, false, false);
         }
     }
 
@@ -222,7 +222,7 @@ internal sealed class CommentsPaneApplication : CommentsModule
         if (CommentsPaneApplication.UiApplication == null)
             throw new NullReferenceException(StringResolver.Decode(344092568));
         CommentsPaneApplication.paneHost.SetImageSource(nullable.Value, this.GetCommandHost().GetHostTitle(), null);
-        ErrorLogger.GetInstance().Log(StringResolver.Decode(344092624));
+        ErrorLogger.GetInstance().Log(StringResolver.Decode(344092624), null, false, false);
         this.ShowPane();
     }
 
@@ -298,12 +298,12 @@ internal sealed class CommentsPaneApplication : CommentsModule
 
     private void ShowPane()
     {
-        ErrorLogger.GetInstance().Log(StringResolver.Decode(344092659));
+        ErrorLogger.GetInstance().Log(StringResolver.Decode(344092659), null, false, false);
         var dockablePane = CommentsPaneApplication.UiApplication.GetDockablePane(CommentsPaneApplication.CommentsPaneId);
         // Show is skipped when the pane is already shown.
         if (dockablePane.IsShown())
             return;
-        ErrorLogger.GetInstance().Log(StringResolver.Decode(344092645));
+        ErrorLogger.GetInstance().Log(StringResolver.Decode(344092645), null, false, false);
         dockablePane.Show();
     }
 
@@ -315,7 +315,7 @@ internal sealed class CommentsPaneApplication : CommentsModule
         }
         catch (Autodesk.Revit.Exceptions.ArgumentException ex)
         {
-            ErrorLogger.GetInstance().Log(string.Format(StringResolver.Decode(344092190), (object) CommentsPaneApplication.CommentsPaneId), (Exception) ex);
+            ErrorLogger.GetInstance().Log(string.Format(StringResolver.Decode(344092190), (object) CommentsPaneApplication.CommentsPaneId), (Exception) ex, false, false);
         }
     }
 
