@@ -60,13 +60,13 @@ public class CadRpcClient : ApiClient
     public System.Int32 CreateViewComment(PluginCore.RPC.BoxViewComment comment, System.Collections.Generic.List<PluginCore.RPC.BoxCommentLocationModel> locations)
     {
         System.Xml.Linq.XElement _res = this.ExecuteRequest(this.BuildRequest("UploadComment").AddValue("comment", comment).AddValue("locations", locations));
-        return (System.Int32)ResponseConverter.DeserializeObject(typeof(System.Int32), "Editor.Models.CL", XmlObjectMapper.DbNullValue(), _res, "nvarcharviewid");
+        return (System.Int32)new NullableValueConverter().ReadMemberValue(typeof(System.Int32), "Editor.Models.CL", XmlObjectMapper.DbNullValue(), _res, "nvarcharviewid");
     }
 
     public System.Int32 CreateFolder(System.String viewUniqueId)
     {
         System.Xml.Linq.XElement _res = this.ExecuteRequest(this.BuildRequest("UploadView").AddAttribute("viewUniqueId", viewUniqueId));
-        return (System.Int32)ResponseConverter.DeserializeObject(typeof(System.Int32), "Editor.Models.CL", XmlObjectMapper.DbNullValue(), _res, "nvarcharviewid");
+        return (System.Int32)new NullableValueConverter().ReadMemberValue(typeof(System.Int32), "Editor.Models.CL", XmlObjectMapper.DbNullValue(), _res, "nvarcharviewid");
     }
 
     /// <summary>
@@ -80,7 +80,7 @@ public class CadRpcClient : ApiClient
     public System.Collections.Generic.List<PluginCore.RPC.PluginProjectSetting> GetProjectSettings()
     {
         System.Xml.Linq.XElement _res = this.ExecuteRequest(this.BuildRequest("GetProjectSettings"));
-        return (System.Collections.Generic.List<PluginCore.RPC.PluginProjectSetting>)ResponseConverter.DeserializeObject(typeof(System.Collections.Generic.List<PluginCore.RPC.PluginProjectSetting>), "Editor.Models.CL", XmlObjectMapper.DbNullValue(), _res, "nvarcharviewid");
+        return (System.Collections.Generic.List<PluginCore.RPC.PluginProjectSetting>)new NullableValueConverter().ReadMemberValue(typeof(System.Collections.Generic.List<PluginCore.RPC.PluginProjectSetting>), "Editor.Models.CL", XmlObjectMapper.DbNullValue(), _res, "nvarcharviewid");
     }
 
     /// <summary>
@@ -91,7 +91,7 @@ public class CadRpcClient : ApiClient
     public System.Collections.Generic.List<PluginCore.RPC.CAD_BoxFile> SearchFiles(System.Collections.Generic.List<PluginCore.RPC.KeyValueStringString> modelIdUniqueIdsMap, System.Boolean forceUpload, System.String revitAuth, System.Nullable<System.Int32> revitLinkId, System.Int32 projectId)
     {
         System.Xml.Linq.XElement _res = this.ExecuteRequest(this.BuildRequest("GetViewsI").AddValue("modelIdUniqueIdsMap", modelIdUniqueIdsMap).AddAttribute("forceUpload", forceUpload).AddAttribute("revitAuth", revitAuth).AddValue("revitLinkId", revitLinkId).AddAttribute("projectId", projectId));
-        return (System.Collections.Generic.List<PluginCore.RPC.CAD_BoxFile>)ResponseConverter.DeserializeObject(typeof(System.Collections.Generic.List<PluginCore.RPC.CAD_BoxFile>), "Editor.Models.CL", XmlObjectMapper.DbNullValue(), _res, "nvarcharviewid");
+        return (System.Collections.Generic.List<PluginCore.RPC.CAD_BoxFile>)new NullableValueConverter().ReadMemberValue(typeof(System.Collections.Generic.List<PluginCore.RPC.CAD_BoxFile>), "Editor.Models.CL", XmlObjectMapper.DbNullValue(), _res, "nvarcharviewid");
     }
 
     /// <summary>
@@ -101,37 +101,37 @@ public class CadRpcClient : ApiClient
     public PluginCore.RPC.CAD_BoxUploadData PrepareUpload(System.Collections.Generic.List<PluginCore.RPC.KeyValueStringString> modelIdUniqueIdsMap, System.Boolean forceUpload, System.String revitAuth, System.Nullable<System.Int32> revitLinkId, System.Int32 projectId)
     {
         System.Xml.Linq.XElement _res = this.ExecuteRequest(this.BuildRequest("GetUploadDataV2").AddValue("modelIdUniqueIdsMap", modelIdUniqueIdsMap).AddAttribute("forceUpload", forceUpload).AddAttribute("revitAuth", revitAuth).AddValue("revitLinkId", revitLinkId).AddAttribute("projectId", projectId));
-        return (PluginCore.RPC.CAD_BoxUploadData)ResponseConverter.DeserializeObject(typeof(PluginCore.RPC.CAD_BoxUploadData), "Editor.Models.CL", XmlObjectMapper.DbNullValue(), _res, "nvarcharviewid");
+        return (PluginCore.RPC.CAD_BoxUploadData)new NullableValueConverter().ReadMemberValue(typeof(PluginCore.RPC.CAD_BoxUploadData), "Editor.Models.CL", XmlObjectMapper.DbNullValue(), _res, "nvarcharviewid");
     }
 
     public System.Collections.Generic.List<PluginCore.RPC.PririLorFile> ListFiles(System.Collections.Generic.List<PluginCore.RPC.KeyValueStringString> modelIdUniqueIdsMap, System.Boolean forceUpload, System.String revitAuth, System.Nullable<System.Int32> revitLinkId, System.Int32 projectId)
     {
         System.Xml.Linq.XElement _res = this.ExecuteRequest(this.BuildRequest("GetViewsII").AddValue("modelIdUniqueIdsMap", modelIdUniqueIdsMap).AddAttribute("forceUpload", forceUpload).AddAttribute("revitAuth", revitAuth).AddValue("revitLinkId", revitLinkId).AddAttribute("projectId", projectId));
-        return (System.Collections.Generic.List<PluginCore.RPC.PririLorFile>)ResponseConverter.DeserializeObject(typeof(System.Collections.Generic.List<PluginCore.RPC.PririLorFile>), "Editor.Models.CL", XmlObjectMapper.DbNullValue(), _res, "nvarcharviewid");
+        return (System.Collections.Generic.List<PluginCore.RPC.PririLorFile>)new NullableValueConverter().ReadMemberValue(typeof(System.Collections.Generic.List<PluginCore.RPC.PririLorFile>), "Editor.Models.CL", XmlObjectMapper.DbNullValue(), _res, "nvarcharviewid");
     }
 
     public System.Collections.Generic.List<PluginCore.RPC.PririLorFolder> ListFolders()
     {
         System.Xml.Linq.XElement _res = this.ExecuteRequest(this.BuildRequest("GetViewsBySheet"));
-        return (System.Collections.Generic.List<PluginCore.RPC.PririLorFolder>)ResponseConverter.DeserializeObject(typeof(System.Collections.Generic.List<PluginCore.RPC.PririLorFolder>), "Editor.Models.CL", XmlObjectMapper.DbNullValue(), _res, "nvarcharviewid");
+        return (System.Collections.Generic.List<PluginCore.RPC.PririLorFolder>)new NullableValueConverter().ReadMemberValue(typeof(System.Collections.Generic.List<PluginCore.RPC.PririLorFolder>), "Editor.Models.CL", XmlObjectMapper.DbNullValue(), _res, "nvarcharviewid");
     }
 
     public PluginCore.RPC.PluginProjectSetting GetProjectSetting(System.String clientId)
     {
         System.Xml.Linq.XElement _res = this.ExecuteRequest(this.BuildRequest("GetProjectSetting").AddAttribute("clientId", clientId));
-        return (PluginCore.RPC.PluginProjectSetting)ResponseConverter.DeserializeObject(typeof(PluginCore.RPC.PluginProjectSetting), "Editor.Models.CL", XmlObjectMapper.DbNullValue(), _res, "nvarcharviewid");
+        return (PluginCore.RPC.PluginProjectSetting)new NullableValueConverter().ReadMemberValue(typeof(PluginCore.RPC.PluginProjectSetting), "Editor.Models.CL", XmlObjectMapper.DbNullValue(), _res, "nvarcharviewid");
     }
 
     public PluginCore.RPC.KeyValueStringString GetKeyValue(System.String inputClientId)
     {
         System.Xml.Linq.XElement _res = this.ExecuteRequest(this.BuildRequest("GetProjectClient").AddAttribute("inputClientId", inputClientId));
-        return (PluginCore.RPC.KeyValueStringString)ResponseConverter.DeserializeObject(typeof(PluginCore.RPC.KeyValueStringString), "Editor.Models.CL", XmlObjectMapper.DbNullValue(), _res, "nvarcharviewid");
+        return (PluginCore.RPC.KeyValueStringString)new NullableValueConverter().ReadMemberValue(typeof(PluginCore.RPC.KeyValueStringString), "Editor.Models.CL", XmlObjectMapper.DbNullValue(), _res, "nvarcharviewid");
     }
 
     public PluginCore.RPC.PluginProjectSetting GetProjectSettingById(System.Int32 projectId)
     {
         System.Xml.Linq.XElement _res = this.ExecuteRequest(this.BuildRequest("GetProjectSettingById").AddAttribute("projectId", projectId));
-        return (PluginCore.RPC.PluginProjectSetting)ResponseConverter.DeserializeObject(typeof(PluginCore.RPC.PluginProjectSetting), "Editor.Models.CL", XmlObjectMapper.DbNullValue(), _res, "nvarcharviewid");
+        return (PluginCore.RPC.PluginProjectSetting)new NullableValueConverter().ReadMemberValue(typeof(PluginCore.RPC.PluginProjectSetting), "Editor.Models.CL", XmlObjectMapper.DbNullValue(), _res, "nvarcharviewid");
     }
 
     /// <summary>
@@ -141,13 +141,13 @@ public class CadRpcClient : ApiClient
     public PluginCore.RPC.PririLorSettings GetSettings(System.Int32 revitLinkId, System.Nullable<System.Int32> projectId)
     {
         System.Xml.Linq.XElement _res = this.ExecuteRequest(this.BuildRequest("GetSettings").AddAttribute("revitLinkId", revitLinkId).AddValue("projectId", projectId));
-        return (PluginCore.RPC.PririLorSettings)ResponseConverter.DeserializeObject(typeof(PluginCore.RPC.PririLorSettings), "Editor.Models.CL", XmlObjectMapper.DbNullValue(), _res, "nvarcharviewid");
+        return (PluginCore.RPC.PririLorSettings)new NullableValueConverter().ReadMemberValue(typeof(PluginCore.RPC.PririLorSettings), "Editor.Models.CL", XmlObjectMapper.DbNullValue(), _res, "nvarcharviewid");
     }
 
     public PluginCore.RPC.PririLorUploadData StartUpload(System.Collections.Generic.List<PluginCore.RPC.KeyValueStringString> modelIdUniqueIdsMap, System.Boolean forceUpload, System.String revitAuth, System.Nullable<System.Int32> revitLinkId, System.Int32 projectId)
     {
         System.Xml.Linq.XElement _res = this.ExecuteRequest(this.BuildRequest("GetUploadData").AddValue("modelIdUniqueIdsMap", modelIdUniqueIdsMap).AddAttribute("forceUpload", forceUpload).AddAttribute("revitAuth", revitAuth).AddValue("revitLinkId", revitLinkId).AddAttribute("projectId", projectId));
-        return (PluginCore.RPC.PririLorUploadData)ResponseConverter.DeserializeObject(typeof(PluginCore.RPC.PririLorUploadData), "Editor.Models.CL", XmlObjectMapper.DbNullValue(), _res, "nvarcharviewid");
+        return (PluginCore.RPC.PririLorUploadData)new NullableValueConverter().ReadMemberValue(typeof(PluginCore.RPC.PririLorUploadData), "Editor.Models.CL", XmlObjectMapper.DbNullValue(), _res, "nvarcharviewid");
     }
 
     /// <summary>
@@ -162,7 +162,7 @@ public class CadRpcClient : ApiClient
     public System.Collections.Generic.List<System.String> FilterFileNames(System.Collections.Generic.List<PluginCore.RPC.PririLorFile> files, System.Collections.Generic.List<System.String> viewsToBeUploadedUniqueIds, System.Nullable<System.Int32> projectId)
     {
         System.Xml.Linq.XElement _res = this.ExecuteRequest(this.BuildRequest("UploadViews").AddValue("files", files).AddValue("viewsToBeUploadedUniqueIds", viewsToBeUploadedUniqueIds).AddValue("projectId", projectId));
-        return (System.Collections.Generic.List<System.String>)ResponseConverter.DeserializeObject(typeof(System.Collections.Generic.List<System.String>), "Editor.Models.CL", XmlObjectMapper.DbNullValue(), _res, "nvarcharviewid");
+        return (System.Collections.Generic.List<System.String>)new NullableValueConverter().ReadMemberValue(typeof(System.Collections.Generic.List<System.String>), "Editor.Models.CL", XmlObjectMapper.DbNullValue(), _res, "nvarcharviewid");
     }
 
     /// <summary>
@@ -171,7 +171,7 @@ public class CadRpcClient : ApiClient
     public PluginCore.RPC.ValidationResult ValidateSelection(System.Collections.Generic.List<PluginCore.RPC.PririLorFile> filesToUpload, System.Collections.Generic.List<System.String> viewsToBeUploadedUniqueIds, System.Boolean serviceExceptionIfInvalid)
     {
         System.Xml.Linq.XElement _res = this.ExecuteRequest(this.BuildRequest("ValidateUploadViews").AddValue("filesToUpload", filesToUpload).AddValue("viewsToBeUploadedUniqueIds", viewsToBeUploadedUniqueIds).AddAttribute("serviceExceptionIfInvalid", serviceExceptionIfInvalid));
-        return (PluginCore.RPC.ValidationResult)ResponseConverter.DeserializeObject(typeof(PluginCore.RPC.ValidationResult), "Editor.Models.CL", XmlObjectMapper.DbNullValue(), _res, "nvarcharviewid");
+        return (PluginCore.RPC.ValidationResult)new NullableValueConverter().ReadMemberValue(typeof(PluginCore.RPC.ValidationResult), "Editor.Models.CL", XmlObjectMapper.DbNullValue(), _res, "nvarcharviewid");
     }
 
     /// <summary>
@@ -180,7 +180,7 @@ public class CadRpcClient : ApiClient
     public PluginCore.RPC.ValidationResult ValidateSelectionWithLimit(System.Collections.Generic.List<PluginCore.RPC.PririLorFile> filesToUpload, System.Collections.Generic.List<System.String> viewsToBeUploadedUniqueIds, System.Int32 projectId, System.Boolean serviceExceptionIfInvalid)
     {
         System.Xml.Linq.XElement _res = this.ExecuteRequest(this.BuildRequest("ValidateUploadViews").AddValue("filesToUpload", filesToUpload).AddValue("viewsToBeUploadedUniqueIds", viewsToBeUploadedUniqueIds).AddAttribute("projectId", projectId).AddAttribute("serviceExceptionIfInvalid", serviceExceptionIfInvalid));
-        return (PluginCore.RPC.ValidationResult)ResponseConverter.DeserializeObject(typeof(PluginCore.RPC.ValidationResult), "Editor.Models.CL", XmlObjectMapper.DbNullValue(), _res, "nvarcharviewid");
+        return (PluginCore.RPC.ValidationResult)new NullableValueConverter().ReadMemberValue(typeof(PluginCore.RPC.ValidationResult), "Editor.Models.CL", XmlObjectMapper.DbNullValue(), _res, "nvarcharviewid");
     }
 
     /// <summary>
@@ -189,6 +189,6 @@ public class CadRpcClient : ApiClient
     public System.Boolean CheckAvailability()
     {
         System.Xml.Linq.XElement _res = this.ExecuteRequest(this.BuildRequest("UseServerRenderingForSheetThumbnailsSettingEnabled"));
-        return (System.Boolean)ResponseConverter.DeserializeObject(typeof(System.Boolean), "Editor.Models.CL", XmlObjectMapper.DbNullValue(), _res, "nvarcharviewid");
+        return (System.Boolean)new NullableValueConverter().ReadMemberValue(typeof(System.Boolean), "Editor.Models.CL", XmlObjectMapper.DbNullValue(), _res, "nvarcharviewid");
     }
 }
