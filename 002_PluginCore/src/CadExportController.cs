@@ -23,13 +23,13 @@ public sealed class CadExportController
 	{
 		ErrorLogger.GetInstance().Log(MethodBase.GetCurrentMethod()?.Name + ".", null, false, false);
 		ProgramType = CadProgramRegistry.GetProgram();
-		service = new NameValidator(session.GetAuthToken().GetToken(), CadProgramRegistry.GetProgram(), session.GetProject().PrimaryFormat().GetCode());
+		service = new NameValidator(session.GetAuthToken().GetAccessToken(), CadProgramRegistry.GetProgram(), session.GetProject().PrimaryFormat().GetCode());
 		ErrorLogger.GetInstance().SetSink(GetService());
 		client = new AppIdentity("Revit Api version: " + session.GetAuthToken().GetApiVersion(), session.GetProject().Extension());
-		SetExportRequest(new TypeNameBinder(session.GetAuthToken().GetToken(), session.GetCurrentSite()?.ID ?? 0, session.GetProject().PrimaryFormat().GetTitle(), CadProgramEnumExtensions.ToProgramEnum(ProgramType)));
+		SetExportRequest(new TypeNameBinder(session.GetAuthToken().GetAccessToken(), session.GetCurrentSite()?.ID ?? 0, session.GetProject().PrimaryFormat().GetTitle(), CadProgramEnumExtensions.ToProgramEnum(ProgramType)));
 		// siteName is still null at this point, so the customer id is only filled in after
 		// SelectItem runs.
-		SetRequest(new RequestContext(RequestContext.CreateRequestInfo(session.GetAuthToken().GetToken(), siteName), platformName));
+		SetRequest(new RequestContext(RequestContext.CreateRequestInfo(session.GetAuthToken().GetAccessToken(), siteName), platformName));
 	}
 
 	public CadServiceClient GetService()
