@@ -3,6 +3,26 @@ using System.Globalization;
 
 public class BoundsElementWriter : XmlSerializableBase
 {
+    public int ApplicationNumber;
+    public double GeometricAccuracy;
+    public string Title;
+    public string FileName;
+    public string VpType;
+    public int VpScale;
+    public bool TodoRimFile;
+    protected string planeHost;
+    protected bool isboq;
+
+    public BoundsElementWriter(string name, string label, Autodesk.Revit.DB.BoundingBoxUV uvBounds, Autodesk.Revit.DB.XYZ origin, Autodesk.Revit.DB.XYZ axisU, Autodesk.Revit.DB.XYZ axisV, double? elevation)
+        : base(name, label, uvBounds, origin, axisU, axisV, elevation)
+    {
+    }
+
+    public BoundsElementWriter(string name, string label, Autodesk.Revit.DB.BoundingBoxUV uvBounds, Autodesk.Revit.DB.XYZ origin, Autodesk.Revit.DB.XYZ axisU, Autodesk.Revit.DB.XYZ axisV, double? elevation, Autodesk.Revit.DB.XYZ normalVector)
+        : base(name, label, uvBounds, origin, axisU, axisV, elevation, normalVector)
+    {
+    }
+
     public override string GetElementName() => "BIM-kontroll";
 
     /// <summary>
@@ -20,13 +40,13 @@ public class BoundsElementWriter : XmlSerializableBase
 
         root.SetAttributeValue(StringResolver.Decode(344093845),
             string.Format(StringResolver.Decode(344093825),
-            OverallExtents.Min.U.ToString("F10", CultureInfo.InvariantCulture),
-            OverallExtents.Min.V.ToString("F10", CultureInfo.InvariantCulture)
+            UvBounds.Min.U.ToString("F10", CultureInfo.InvariantCulture),
+            UvBounds.Min.V.ToString("F10", CultureInfo.InvariantCulture)
             ));
         root.SetAttributeValue(StringResolver.Decode(344093875),
             string.Format(StringResolver.Decode(344093825),
-            OverallExtents.Max.U.ToString("F10", CultureInfo.InvariantCulture),
-            OverallExtents.Max.V.ToString("F10", CultureInfo.InvariantCulture)
+            UvBounds.Max.U.ToString("F10", CultureInfo.InvariantCulture),
+            UvBounds.Max.V.ToString("F10", CultureInfo.InvariantCulture)
             ));
         return root;
     }
