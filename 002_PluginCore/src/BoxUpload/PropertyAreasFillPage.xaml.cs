@@ -1,15 +1,14 @@
-extern alias calbedexFM;
 using System;
 using System.Linq;
 using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
-using calbedexFM::PluginCore.RPC;
+using PluginCore.RPC;
 using Autodesk.Revit.DB;
 using System.Collections.Generic;
 using System.ComponentModel;
-using calbedexFM::PluginCore;
+using PluginCore;
 
 namespace BoxUpload
 {
