@@ -8,5 +8,6 @@ namespace NordeBex.ClientLib.UserService {
         Login = 1, 
         LegacyAuth = 3, 
         Bearer = 2, 
+        Email = 4, 
     }
 }
