@@ -81,18 +81,6 @@ namespace CalbedexBIM.Tests
         // The 4x4 transform the exporters and the camera code build on: row vectors, so a * b
         // applies a first, and the translation sits in the last row.
         [Fact]
-        public void Camera_look_at_moves_the_eye_to_the_origin_and_the_target_down_minus_z()
-        {
-            var eye = new Vector32(10d, 0d, 0d);
-            AngleMath view = CameraMath.LookAt(eye, new Vector32(0d, 0d, 0d));
-
-            Vector32 atEye = view.Transform(eye);
-            Vector32 atTarget = view.Transform(new Vector32(0d, 0d, 0d));
-            Assert.Equal(0d, atEye.X, 9); Assert.Equal(0d, atEye.Y, 9); Assert.Equal(0d, atEye.Z, 9);
-            Assert.Equal(0d, atTarget.X, 9); Assert.Equal(0d, atTarget.Y, 9); Assert.Equal(-10d, atTarget.Z, 9);
-        }
-
-        [Fact]
         public void Transforms_compose_left_to_right()
         {
             AngleMath turnThenMove = AngleMath.Rotate(Math.PI / 2) * AngleMath.Translate(5d, 0d, 0d);

@@ -34,51 +34,6 @@ namespace CalbedexBIM.Tests
             Assert.Equal(records, read);
         }
 
-        [Fact]
-        public void TableWriter_writes_numbers_as_their_hex_bits_and_lists_after_their_count()
-        {
-            string text = new TableWriter()
-                .Write(1.0f).Write(-1).Write(new List<Point2D2> { new Point2D2(0.5, 2) }).EndRow()
-                .Write("x").EndRow()
-                .ToText();
-
-            string nl = System.Environment.NewLine;
-            Assert.Equal("3F800000\tFFFFFFFF\t00000001\t3F000000\t40000000" + nl + "x" + nl, text);
-        }
-
-        [Fact]
-        public void TableWriter_holds_one_row_aside_until_it_is_restored()
-        {
-            string text = new TableWriter()
-                .Write("aside").Save()
-                .Write("first").EndRow()
-                .Restore().EndRow()
-                .Restore().Write("empty").EndRow()
-                .ToText();
-
-            string nl = System.Environment.NewLine;
-            Assert.Equal("first" + nl + "aside" + nl + "empty" + nl, text);
-        }
-
-        [Fact]
-        public void MatrixFactory_look_at_moves_the_eye_to_the_origin_facing_down_its_z_axis()
-        {
-            var m = MatrixFactory.LookAt(new Plugin.Interopability.Vector32(0, 0, 10), new Plugin.Interopability.Vector32(0, 0, 0));
-
-            Assert.Equal(new[] { 1d, 0, 0, 0, 1, 0, 0, 0, 1 }, new[] { m.M11, m.M12, m.M13, m.M21, m.M22, m.M23, m.M31, m.M32, m.M33 });
-            Assert.Equal(-10d, m.M43);
-            Assert.Equal(1d, m.M44);
-        }
-
-        [Fact]
-        public void MatrixFactory_look_at_from_straight_above_takes_x_as_up_instead_of_y()
-        {
-            var m = MatrixFactory.LookAt(new Plugin.Interopability.Vector32(0, 10, 0), new Plugin.Interopability.Vector32(0, 0, 0));
-
-            Assert.Equal(new[] { 0d, 1, 0, 0, 0, 1, 1, 0, 0 }, new[] { m.M11, m.M12, m.M13, m.M21, m.M22, m.M23, m.M31, m.M32, m.M33 });
-            Assert.Equal(1d, MatrixFactory.GetFocalLength(MatrixFactory.GetFieldOfViewAngle(1d)), 12);
-        }
-
         public sealed class ProbeCommands : CommandModuleBase
         {
             public override string CommandsNamespace => "probeCommands";

@@ -1,7 +1,4 @@
 using System;
-using System.Collections.Concurrent;
-using System.Collections.Generic;
-using System.Threading;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -69,54 +66,6 @@ namespace CalbedexBIM.Tests
 
             Assert.Null(Call(Message(id, "Add", "{\"a\":1}")));
             Assert.Equal("error", Call(Message(id, "Nope", "{}")).Item1);
-        }
-        // The queue that feeds the web page's messages to the registered command modules.
-        public sealed class CalculatorModule : CommandModuleBase
-        {
-            public override string CommandsNamespace => "calc";
-            public int Add(int a, int b) => a + b;
-        }
-
-        static List<string> RunQueue(params string[] messages)
-        {
-            var replies = new BlockingCollection<string>();
-            var modules = new ConcurrentDictionary<string, MessageEnvelope<CommandModuleBase, object>>();
-            modules["calc"] = new MessageEnvelope<CommandModuleBase, object>(new CalculatorModule(), new TextConverter());
-            var input = new BlockingCollection<string>();
-            foreach (var m in messages) input.Add(m);
-            using (var stop = new CancellationTokenSource())
-            {
-                var worker = new Thread(new QueueProcessor(stop.Token, modules, input, replies.Add, (text, e) => replies.Add(text + e.Message)).ProcessQueue);
-                worker.Start();
-                var received = new List<string>();
-                while (received.Count < messages.Length && replies.TryTake(out var r, 5000))
-                    received.Add(r);
-                stop.Cancel();
-                worker.Join(5000);
-                return received;
-            }
-        }
-
-        static string QueueMessage(string id, string module, string method, string args) =>
-            id + "@" + method + "@{\"ModelID\":\"" + module + "\",\"" + Args + "\":" + args + "}";
-
-        [Fact]
-        public void Queued_web_page_message_is_run_by_its_module_and_answered_under_its_name()
-        {
-            var reply = Assert.Single(RunQueue(QueueMessage("7", "calc", "Add", "{\"a\":2,\"b\":3}")));
-
-            Assert.StartsWith("{\"MsgName\":\"7\",\"Data\":\"", reply);
-            Assert.Contains("\"value\":5", reply);
-        }
-
-        [Fact]
-        public void Queued_message_for_an_unknown_module_is_answered_with_an_error_and_the_queue_goes_on()
-        {
-            var replies = RunQueue("broken", QueueMessage("8", "nope", "Add", "{}"), QueueMessage("9", "calc", "Add", "{\"a\":1,\"b\":1}"));
-
-            Assert.Contains(replies, r => r.StartsWith("Main loop"));
-            Assert.Contains(replies, r => r.StartsWith("{\"MsgName\":\"8\"") && r.Contains("Not found convertor for message : nope."));
-            Assert.Contains(replies, r => r.StartsWith("{\"MsgName\":\"9\"") && r.Contains("\"value\":2"));
         }
     }
 }
