@@ -1,4 +1,4 @@
-// Lets the test project reach the add-in's internal classes (attribute allows repeats across parts).
+// Lets the test project reach the add-in's internal classes.
 using System.Runtime.CompilerServices;
 
 [assembly: InternalsVisibleTo("CalbedexBIM.Tests")]
