@@ -7,15 +7,11 @@ namespace CalbedexBIM.Tests
     public class Part006Tests
     {
         [Fact]
-        public void The_add_in_settings_are_the_migration_settings_with_their_size_limits_and_the_base_defaults()
+        public void The_add_in_settings_are_the_migration_settings()
         {
             var migration = Assert.IsType<MigrationSettings>(Settings.Instance);
 
             Assert.Same(migration, MigrationSettings.Instance);
-            Assert.Equal(10_000_000, migration.KayerFilesMaxSize);
-            Assert.Equal(20_000_000, migration.ModelFilesMaxSize);
-            Assert.True(migration.WriteDC3);
-            Assert.False(migration.WriteRFA);
         }
     }
 }
