@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel.DataAnnotations;
 
 /// <summary>
 /// Command metadata; it can appear several times on one method or parameter.
@@ -12,6 +13,7 @@ public sealed class CommandInfoAttribute : Attribute
 
     private string label;
 
+    [Display]
     public string Category
     {
         get
@@ -36,6 +38,7 @@ public sealed class CommandInfoAttribute : Attribute
         }
     }
 
+    [Display]
     public string Label
     {
         get

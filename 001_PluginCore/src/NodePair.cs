@@ -1,6 +1,8 @@
 /// <summary>
 /// Holds two node references without copying them; either may be null.
 /// </summary>
+[Kind(2)]
+[BinaryData(0)]
 internal sealed class NodePair
 {
     public ElementNode First;

@@ -1,5 +1,11 @@
 using System.Collections.Generic;
 
+[BinaryData(new byte[]
+{
+    0, 1
+}
+)]
+[Kind(1)]
 internal sealed class TextLineList : List<NodeValue>
 {
     public override string ToString()

@@ -17,6 +17,7 @@ namespace PluginCore.Upload.RPC.Models
 		private List<AssetTypeEnum> _types;
 		private int _masterID;
 		private int _sortPriority;
+		[StaticField]
 		private static readonly int s_MinimumColumnWidth = 20;
 
 		/// <summary>
