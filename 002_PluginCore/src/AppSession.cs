@@ -169,8 +169,8 @@ public sealed class AppSession
     /// </summary>
     private bool ConnectToSite()
     {
-        ArgumentGuard.NotNull<FormatProfile>(GetProject(), StringResolver.Decode(344141328), StringResolver.Decode(344141312));
-        ArgumentGuard.NotNull<CadExportController>(GetClient(), StringResolver.Decode(344141417), StringResolver.Decode(344141466));
+        ArgumentGuard.ThrowIfNull<FormatProfile>(GetProject(), StringResolver.Decode(344141328), StringResolver.Decode(344141312));
+        ArgumentGuard.ThrowIfNull<CadExportController>(GetClient(), StringResolver.Decode(344141417), StringResolver.Decode(344141466));
         try
         {
             StoreCurrentSite(LoadCurrentSite());
@@ -193,7 +193,7 @@ public sealed class AppSession
         if (!HasCurrentSite())
         {
             ErrorLogger.GetInstance().Log(StringResolver.Decode(344141155), null, false, false);
-            SiteSelectorPane.Show();
+            SiteSelectorPane.ChangeProject();
         }
         if (!HasValidSiteId())
         {
@@ -277,13 +277,17 @@ public sealed class AppSession
         _project = project;
     }
 
+    /// <summary>
+    /// The note is the one text every preset carries; the special formats name their product by
+    /// the footer.
+    /// </summary>
     public string GetProductName()
     {
         if (GetProject().IsSpecialFormat())
         {
-            return GetProject().PrimaryFormat().GetSpecialName();
+            return GetProject().PrimaryFormat().GetFooter();
         }
-        return GetProject().PrimaryFormat().GetDisplayName();
+        return GetProject().PrimaryFormat().GetNote();
     }
 
     /// <summary>

@@ -25,7 +25,8 @@ public sealed class CadExportController
 		ProgramType = CadProgramRegistry.GetProgram();
 		service = new NameValidator(session.GetAuthToken().GetAccessToken(), CadProgramRegistry.GetProgram(), session.GetProject().PrimaryFormat().GetCode());
 		ErrorLogger.GetInstance().SetSink(GetService());
-		client = new AppIdentity("Revit Api version: " + session.GetAuthToken().GetApiVersion(), session.GetProject().Extension());
+		// The API version is the host version number that App registered with CadProgramRegistry.
+		client = new AppIdentity("Revit Api version: " + CadProgramRegistry.GetProjectPath(), session.GetProject().Extension());
 		SetExportRequest(new TypeNameBinder(session.GetAuthToken().GetAccessToken(), session.GetCurrentSite()?.ID ?? 0, session.GetProject().PrimaryFormat().GetTitle(), CadProgramEnumExtensions.ToProgramEnum(ProgramType)));
 		// siteName is still null at this point, so the customer id is only filled in after
 		// SelectItem runs.

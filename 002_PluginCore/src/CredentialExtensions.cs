@@ -22,17 +22,17 @@ internal static class CredentialExtensions
             // terminator.
             System.Text.StringBuilder userBuilder = new System.Text.StringBuilder(record.QualifiedUserName.Length + 2);
             System.Text.StringBuilder domainBuilder = new System.Text.StringBuilder(record.QualifiedUserName.Length + 2);
-            NativeCredentials.CredUiResult result = NativeCredentials.CredUIParseUserNameW(qualifiedName, userBuilder, userBuilder.Capacity, domainBuilder, domainBuilder.Capacity);
+            CredentialNative.CredUIReturnCode result = CredentialNative.CredUIParseUserNameW(qualifiedName, userBuilder, userBuilder.Capacity, domainBuilder, domainBuilder.Capacity);
             // Read right after the native call so no other call can overwrite the last Win32
             // error.
             int lastError = System.Runtime.InteropServices.Marshal.GetLastWin32Error();
             // A name the parser rejects as an account name is still used whole as the user name
             // with an empty domain, instead of failing.
-            if (result == NativeCredentials.CredUiResult.InvalidAccountName)
+            if (result == CredentialNative.CredUIReturnCode.InvalidAccountName)
             {
                 userBuilder.Append(qualifiedName);
             }
-            else if (result != NativeCredentials.CredUiResult.NoError)
+            else if (result != CredentialNative.CredUIReturnCode.NoError)
             {
                 // Any other non-success result is raised with the captured Win32 error code.
                 throw new System.ComponentModel.Win32Exception(lastError, string.Format(StringResolver.Decode(344073803), lastError));

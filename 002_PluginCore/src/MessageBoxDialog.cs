@@ -154,7 +154,7 @@ public static partial class MessageBoxDialog
                 });
             }
             );
-            window.GetViewModel().RegisterCommands<MessageBoxCommands>(commands);
+            window.GetViewModel().RegisterService<MessageBoxCommands>(commands);
             window.ShowDialog();
         });
     }

@@ -222,6 +222,16 @@ sealed partial class OtpGenerator : IDisposable
             GetDigits(), GetCounter(), GetTimeStep());
     }
 
+    /// <summary>
+    /// The otpauth key URI that authenticator apps read, written by Otp.NET
+    /// </summary>
+    static string BuildUri(OtpMode mode, byte[] key, string label, string issuer, OtpAlgorithm algorithm, int digits, long counter, int timeStep)
+    {
+        var type = mode == OtpMode.Counter ? OtpNet.OtpType.Hotp : OtpNet.OtpType.Totp;
+        var hashMode = (OtpNet.OtpHashMode)Enum.Parse(typeof(OtpNet.OtpHashMode), algorithm.ToString(), true);
+        return new OtpNet.OtpUri(type, key, label, issuer, hashMode, digits, timeStep, counter).ToString();
+    }
+
     public override string ToString()
     {
         return BuildUri(StringResolver.Decode(344097110), string.Empty);

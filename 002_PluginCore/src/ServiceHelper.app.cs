@@ -6,33 +6,33 @@ internal sealed partial class AuthenticationHelper
 {
     public static void SetSessionKey(string key)
     {
-        Defaults.defaultName = key;
+        Defaults.DefaultName = key;
     }
 
     public static void RevokeSession(string session)
     {
-        var client = Defaults.CreateDefaults();
-        client.dtw(session);
+        var client = Defaults.CreateSettingsKey();
+        client.DeleteSession(session);
     }
     public static void ChangePassword(string user, string password)
     {
-        var client = Defaults.CreateDefaults();
-        client.dtx(user, password);
+        var client = Defaults.CreateSettingsKey();
+        client.ChangePassword(user, password);
     }
     public static string HashPassword(string login, string password)
     {
-        var client = Defaults.CreateDefaults();
+        var client = Defaults.CreateSettingsKey();
         var credential = HashCredential(client, login, password);
         return credential.StoredHash;
     }
 
-    static UserRecord LoadUser(AppIdentity client, string reference)
+    static UserRecord LoadUser(NordeBex.ClientLib.UserService.UserServiceClient client, string reference)
     {
         try
         {
             // The passed reference is kept on the record so callers can reuse it for later
             // lookups.
-            var user = UserRecord.FromViewUser(client.dte(reference).User, reference);
+            var user = UserRecord.FromViewUser(client.GetUserDetail(reference).User, reference);
             return user;
         }
         catch (Exception ex)
@@ -49,12 +49,12 @@ internal sealed partial class AuthenticationHelper
                     throw new RemoteExpiredException(StringResolver.Decode(344100037));
             }
 
-            throw new ServiceException(ex.Message, ex);
+            throw new UserServiceException(ex.Message, ex);
         }
     }
     public static UserRecord FindUser(string login, string password)
     {
-        var client = Defaults.CreateDefaults();
+        var client = Defaults.CreateSettingsKey();
         // The user reference is the stored-hash form, so lookup succeeds only when login and
         // password hash to the stored value.
         var user = LoadUser(client, HashCredential(client, login, password).StoredHash);
@@ -62,22 +62,22 @@ internal sealed partial class AuthenticationHelper
     }
     public static NordeBex.ClientLib.UserService.UserSessionClaims GetSessionClaims(string session)
     {
-        var client = Defaults.CreateDefaults();
-        var claims = client.dtd(session).Value;
+        var client = Defaults.CreateSettingsKey();
+        var claims = client.ValidateSession(session).Value;
         return claims;
     }
     public static NordeBex.ClientLib.UserService.AuthorizeBegin BeginEmailAuthorization(string email)
     {
-        var client = Defaults.CreateDefaults();
-        var begin = client.dsa(new NordeBex.ClientLib.UserService.UserIdentity
+        var client = Defaults.CreateSettingsKey();
+        var begin = client.Authorize(new NordeBex.ClientLib.UserService.UserIdentity
         {
-            ValueType = NordeBex.ClientLib.UserService.UserIdentityTypeEnum.EmailOneTimePassword,
+            ValueType = NordeBex.ClientLib.UserService.UserIdentityTypeEnum.Email,
             Value = email
         }, NordeBex.ClientLib.UserService.AuthenticationMethodReferenceEnum.EmailOneTimePassword, null).Value;
 
         return begin;
     }
-    static NordeBex.ClientLib.UserService.UserSession SignIn(AppIdentity client, NordeBex.ClientLib.UserService.UserIdentity identity, string login, IList<NordeBex.ClientLib.UserService.UserAuthenticationInput> inputs, string context)
+    static NordeBex.ClientLib.UserService.UserSession SignIn(NordeBex.ClientLib.UserService.UserServiceClient client, NordeBex.ClientLib.UserService.UserIdentity identity, string login, IList<NordeBex.ClientLib.UserService.UserAuthenticationInput> inputs, string context)
     {
         try
         {
@@ -135,14 +135,14 @@ internal sealed partial class AuthenticationHelper
 
 
 
-            var session = client.drz(identity, hashedInputs, nonceText, null, context).Value;
+            var session = client.CreateSession(identity, hashedInputs, nonceText, null, context).Value;
 
             return session;
         }
         catch (Exception ex)
         {
             // Known service error codes become specific exceptions; any other failure, including
-            // the argument check above, is rethrown wrapped as a ServiceException.
+            // the argument check above, is rethrown wrapped as a UserServiceException.
             if (ex is ApiClient.ServiceFaultException)
             {
                 var code = (ex as ApiClient.ServiceFaultException).ErrorCode;
@@ -155,37 +155,37 @@ internal sealed partial class AuthenticationHelper
                     throw new RemoteExpiredException(StringResolver.Decode(344100037));
             }
 
-            throw new ServiceException(ex.Message, ex);
+            throw new UserServiceException(ex.Message, ex);
         }
     }
 
     public static NordeBex.ClientLib.UserService.UserSession SignInIdentity(NordeBex.ClientLib.UserService.UserIdentity identity)
     {
-        var client = Defaults.CreateDefaults();
+        var client = Defaults.CreateSettingsKey();
         var session = SignIn(client, identity, null, null, null);
         return session;
     }
     public static NordeBex.ClientLib.UserService.UserSession SignInWithInputs(string login, IList<NordeBex.ClientLib.UserService.UserAuthenticationInput> inputs)
     {
-        var client = Defaults.CreateDefaults();
+        var client = Defaults.CreateSettingsKey();
         var session = SignIn(client, null, login, inputs, null);
         return session;
     }
     public static NordeBex.ClientLib.UserService.UserSession SignInWithCredential(string login, string loginCode, NordeBex.ClientLib.UserService.UserAuthenticationInputTypeEnum codeType, string code)
     {
-        // Hashed passwords must go through SignInWithInputs or FindUser, which apply the salt;
-        // this path sends the code only with the nonce salt.
+        // The login code already fills the hashed-password slot, so the second code must be of
+        // another type.
         if (codeType == NordeBex.ClientLib.UserService.UserAuthenticationInputTypeEnum.HashedPassword)
             throw new Exception(StringResolver.Decode(344099639));
 
-        // The login code is sent as its own Login input ahead of the credential, and both are
-        // nonce-salted in SignIn.
+        // The login code (the password) is sent as the hashed-password input ahead of the
+        // credential, and both are nonce-salted in SignIn.
         var inputs = new NordeBex.ClientLib.UserService.UserAuthenticationInput[]
         {
             new NordeBex.ClientLib.UserService.UserAuthenticationInput
             {
                 Code = loginCode,
-                CodeType = NordeBex.ClientLib.UserService.UserAuthenticationInputTypeEnum.Login,
+                CodeType = NordeBex.ClientLib.UserService.UserAuthenticationInputTypeEnum.HashedPassword,
             },
             new NordeBex.ClientLib.UserService.UserAuthenticationInput
             {
@@ -199,13 +199,13 @@ internal sealed partial class AuthenticationHelper
     }
     public static NordeBex.ClientLib.UserService.UserSession SignInWithPreparedInputs(NordeBex.ClientLib.UserService.UserIdentity identity, string context, NordeBex.ClientLib.UserService.UserAuthenticationInput[] inputs)
     {
-        var client = Defaults.CreateDefaults();
+        var client = Defaults.CreateSettingsKey();
         var session = SignIn(client, identity, null, inputs, context);
         return session;
     }
     public static UserRecord GetUser(string reference)
     {
-        var client = Defaults.CreateDefaults();
+        var client = Defaults.CreateSettingsKey();
         var user = LoadUser(client, reference);
         return user;
     }
@@ -283,8 +283,8 @@ internal sealed partial class AuthenticationHelper
         if (login.Contains(':'))
             throw new Exception(StringResolver.Decode(344099655));
 
-        var client = Defaults.CreateDefaults();
-        var saltResponse = client.dtc(login);
+        var client = Defaults.CreateSettingsKey();
+        var saltResponse = client.GetSaltForUser(login);
         salt = saltResponse.Salt;
 
         // A single iterated hash with the account's salt and count, without the extra outer round
@@ -297,7 +297,7 @@ internal sealed partial class AuthenticationHelper
         public string StoredHash;
         public string Hash;
     }
-    private static HashedCredential HashCredential(AppIdentity client, string login, string password)
+    private static HashedCredential HashCredential(NordeBex.ClientLib.UserService.UserServiceClient client, string login, string password)
     {
         login = login.Trim();
         var userLogin = login;
@@ -316,7 +316,7 @@ internal sealed partial class AuthenticationHelper
             database = login.Substring(separator + 1);
         }
 
-        var userSalt = client.dtc(userLogin);
+        var userSalt = client.GetSaltForUser(userLogin);
         string hash;
         string storedHash;
 
@@ -331,12 +331,12 @@ internal sealed partial class AuthenticationHelper
         }
         else
         {
-            var databaseSalt = client.dtc(database);
+            var databaseSalt = client.GetSaltForUser(database);
 
             // Only the database salt lookup is checked for an OK result; the user salt response is
             // used as returned.
-            if (databaseSalt.Result != NordeBex.ClientLib.UserService.ResponseResultEnum.OK)
-                throw new ServiceException(databaseSalt.Message, null);
+            if (databaseSalt.Result != NordeBex.ClientLib.UserService.RemoteResponseExecutionResultEnum.Success)
+                throw new UserServiceException(databaseSalt.Message, null);
 
             // With a database the inner hash uses the database salt and count, while the outer
             // single round still uses the user's salt.
@@ -354,8 +354,8 @@ internal sealed partial class AuthenticationHelper
     }
     public static NordeBex.ClientLib.UserService.ResponseExternalLogin StartExternalLogin(string provider, string token)
     {
-        var client = Defaults.CreateDefaults();
-        var response = client.dsx(provider, token);
+        var client = Defaults.CreateSettingsKey();
+        var response = client.ExternalLogin(provider, token);
         return response;
     }
 }

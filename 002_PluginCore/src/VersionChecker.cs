@@ -11,7 +11,7 @@ public sealed class VersionChecker
     /// Returns false when the version is unsupported, when the user chooses to update, or when the
     /// check fails. Otherwise it returns true so the caller can go on.
     /// </summary>
-    public static bool VersionCheck(CadServiceClient api, string currentVersion, bool newest)
+    public static bool CheckVersion(CadServiceClient api, string currentVersion, bool newest)
     {
         try
         {

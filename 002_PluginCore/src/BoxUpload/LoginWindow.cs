@@ -397,12 +397,12 @@ namespace BoxUpload
                 passwordBox.Focus();
                 GetViewModel().Message = string.Empty;
             }
-            catch (ApiErrors.ApiRequestException requestException)
+            catch (ApiClient.ApiTransportException requestException)
             {
                 ErrorReporter(requestException.Message, requestException);
                 GetViewModel().Message = requestException.Message;
             }
-            catch (ApiErrors.ApiAuthException authException)
+            catch (ApiClient.ServiceFaultException authException)
             {
                 ErrorReporter(authException.Message, authException);
                 GetViewModel().Message = authException.Message;
@@ -481,12 +481,12 @@ namespace BoxUpload
                     GetViewModel().OpenExternalLogin(externalLoginUrl, externalLoginToken, serviceAddress, serviceDomain, GetViewModel().Environment, !externalLoginButton.IsVisible);
                 }
             }
-            catch (ApiErrors.ApiRequestException requestException)
+            catch (ApiClient.ApiTransportException requestException)
             {
                 message = ResourceStrings.Decode(344102683);
                 thrownException = requestException;
             }
-            catch (ApiErrors.ApiAuthException authException)
+            catch (ApiClient.ServiceFaultException authException)
             {
                 message = ResourceStrings.Decode(344102690);
                 thrownException = authException;

@@ -26,7 +26,7 @@ namespace TalbeZa.SharedCommands
         /// <returns>auth.</returns>
         public string GetAuth()
         {
-            return WebViewSharedCommandsBehaviour.GetAuth();
+            return WebViewSharedCommandsBehaviour.GetTitle();
         }
 
         /// <summary>
