@@ -1,0 +1,18 @@
+// Stand-in for the host's Autodesk.Revit.DB.SketchPlane and Plane: a work plane element and its plane.
+namespace Autodesk.Revit.DB
+{
+    public class Plane
+    {
+        public Plane(XYZ origin, XYZ xVec, XYZ yVec) { Origin = origin; XVec = xVec; YVec = yVec; Normal = xVec.CrossProduct(yVec).Normalize(); }
+        public XYZ Origin { get; }
+        public XYZ XVec { get; }
+        public XYZ YVec { get; }
+        public XYZ Normal { get; }
+    }
+
+    public class SketchPlane : Element
+    {
+        internal Plane plane = new Plane(XYZ.Zero, XYZ.BasisX, XYZ.BasisY);
+        public Plane GetPlane() => plane;
+    }
+}
