@@ -22,7 +22,7 @@ internal abstract class CommentsModule : SessionCommandBase
 
 	public override string GetSessionKey()
 	{
-		return GetSession().GetProject().GetDescriptor().GetKey();
+		return GetSession().GetProject().PrimaryFormat().GetCode();
 	}
 
 	/// <summary>
@@ -67,7 +67,7 @@ internal abstract class CommentsModule : SessionCommandBase
 	public override bool ShouldStart()
 	{
 		if (!GetSession().HasCurrentSite())
-			SiteSelectorPane.EnsureLoaded();
+			SiteSelectorPane.ChangeProject();
 
 		if (!GetSession().HasCurrentSite() || !AppSession.HasModuleAccess(CADModulesEnum.Comments, true))
 		{

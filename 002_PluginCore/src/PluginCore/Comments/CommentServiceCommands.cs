@@ -49,7 +49,7 @@ namespace PluginCore.Comments
         [Obsolete("Kept only for backwards compapility. Used in Revit 5.4, Navisworks 1.6, and Tekla 1.5 (and versions below)")]
         public void BoxCommentChangeProject()
         {
-            SiteSelectorPane.Open();
+            SiteSelectorPane.ChangeProject();
         }
 
         /// <inheritdoc />

@@ -126,5 +126,8 @@ namespace Autodesk.Revit.DB
         public Units GetUnits() => Units;
         public void Regenerate() { }
         public void Dispose() { }
+
+        /// <summary>The model's survey location; the internal origin at the shared origin unless set.</summary>
+        public ProjectLocation ActiveProjectLocation { get; internal set; } = new ProjectLocation(new ProjectPosition(0, 0, 0, 0));
     }
 }

@@ -46,5 +46,14 @@ namespace Autodesk.Revit.UI
         /// <summary>The elements the view was last zoomed to (the stand-in has no screen to zoom).</summary>
         public System.Collections.Generic.ICollection<ElementId> ShownElementIds { get; private set; } = new System.Collections.Generic.List<ElementId>();
         public void ShowElements(System.Collections.Generic.ICollection<ElementId> elementIds) => ShownElementIds = new System.Collections.Generic.List<ElementId>(elementIds);
+
+        readonly System.Collections.Generic.List<UIView> openViews = new System.Collections.Generic.List<UIView>();
+
+        /// <summary>The views open in windows: a window opens for each view that has been active.</summary>
+        public System.Collections.Generic.IList<UIView> GetOpenUIViews()
+        {
+            if (ActiveView != null && !openViews.Exists(v => v.ViewId == ActiveView.Id)) openViews.Add(new UIView(ActiveView.Id));
+            return new System.Collections.Generic.List<UIView>(openViews);
+        }
     }
 }

@@ -141,7 +141,7 @@ namespace Calbedex.Plugins.Revit.Comments
 
             if (drawingData != null && !String.IsNullOrWhiteSpace(currentDv))
 
-                if (RevitDocumentHelpers.GetSheets((CommentsPaneApplication.UiApplication?.ActiveUIDocument).Document, true, true).Where(a => currentDv == a.UniqueId.ToString()).FirstOrDefault() != null)
+                if (RevitDocumentHelpers.GetViews((CommentsPaneApplication.UiApplication?.ActiveUIDocument).Document, true, true).Where(a => currentDv == a.UniqueId.ToString()).FirstOrDefault() != null)
                 {
                     _host.GetCommentsView().Raise(new CommentRequest<ElementId>
                     {
