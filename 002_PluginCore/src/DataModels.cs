@@ -69,17 +69,6 @@ internal sealed class GridSettings
     public double Y;
 }
 
-public sealed class ExportOptions
-{
-    public string FileName;
-    public string FolderPath;
-    public bool IncludeImages;
-    public bool IncludeHidden;
-    public bool Overwrite;
-    public string Template;
-    public string Suffix;
-}
-
 public enum ExportMode
 {
     None = 0,
@@ -87,23 +76,6 @@ public enum ExportMode
     Drawing = 2,
     Model = 3,
     IFC = 4,
-}
-
-internal sealed class ProjectInfo
-{
-    public string Name;
-    public string Number;
-    public string Address;
-    public string City;
-    public string Country;
-    public string PostCode;
-    public string Client;
-}
-
-internal sealed class LabelSet
-{
-    public string Name;
-    public List<string> Tags;
 }
 
 public sealed class WebDataItem : PluginWeb_AbstractData
