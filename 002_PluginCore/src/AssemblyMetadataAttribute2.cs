@@ -30,7 +30,7 @@ public sealed class AssemblyMetadataAttribute2 : Attribute
 		}
 	}
 
-	[ResourceKey]
+	[IgnoreAttribute2]
 	public string Value
 	{
 		get

@@ -13,7 +13,7 @@ public sealed class FieldDescriptionAttribute : Attribute
 		this.description = description;
 	}
 
-	[ResourceKey]
+	[IgnoreAttribute2]
 	public string Description
 	{
 		get

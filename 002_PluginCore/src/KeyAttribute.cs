@@ -13,7 +13,7 @@ public sealed class KeyAttribute : Attribute
         this.key = key;
     }
 
-    [ResourceKeyAttribute]
+    [IgnoreAttribute2]
     public string Key
     {
         get

@@ -13,5 +13,5 @@ public sealed class LookupNameAttribute : Attribute
         this.description = description;
     }
 
-    [ResourceKey] public string LookupName { get { return this.description; } }
+    [IgnoreAttribute2] public string LookupName { get { return this.description; } }
 }
