@@ -4,7 +4,7 @@ using System;
 /// A 4×4 transform for row vectors: a point (x, y, z, 1) is multiplied on the left, so the
 /// translation sits in M41..M43 and a * b applies a first, then b.
 /// </summary>
-internal sealed class AngleMath
+public sealed class AngleMath
 {
     public double M11, M12, M13, M14;
     public double M21, M22, M23, M24;
@@ -113,5 +113,48 @@ internal sealed class AngleMath
     public Vector32 jie(Vector32 p)
     {
         return Transform(p);
+    }
+
+    /// <summary>
+    /// The rotation that turns the direction onto the +Z axis (about the axis perpendicular to
+    /// both); a direction along -Z is turned half way round the X axis.
+    /// </summary>
+    public static AngleMath jid(Vector32 direction)
+    {
+        Vector32 d = Vector32.Normalized(direction);
+        Vector32 z = new Vector32(0d, 0d, 1d);
+        double c = Vector32.Dot(d, z);
+        Vector32 k = Vector32.Cross(d, z);
+        double s = k.Length();
+        if (s < 1e-12)
+            return c > 0 ? Identity() : Scale(1d, -1d, -1d);
+        k = Vector32.Normalized(k);
+        double t = 1d - c;
+        // Rodrigues' rotation about the unit axis k, written for row vectors (the transpose of
+        // the column form).
+        AngleMath m = Identity();
+        m.M11 = t * k.X * k.X + c; m.M21 = t * k.X * k.Y - s * k.Z; m.M31 = t * k.X * k.Z + s * k.Y;
+        m.M12 = t * k.X * k.Y + s * k.Z; m.M22 = t * k.Y * k.Y + c; m.M32 = t * k.Y * k.Z - s * k.X;
+        m.M13 = t * k.X * k.Z - s * k.Y; m.M23 = t * k.Y * k.Z + s * k.X; m.M33 = t * k.Z * k.Z + c;
+        return m;
+    }
+
+    /// <summary>
+    /// The inverse of a rigid transform (a rotation and a translation): the transposed rotation,
+    /// and the translation turned back and negated.
+    /// </summary>
+    public static AngleMath jih(AngleMath m)
+    {
+        AngleMath r = new AngleMath
+        {
+            M11 = m.M11, M12 = m.M21, M13 = m.M31,
+            M21 = m.M12, M22 = m.M22, M23 = m.M32,
+            M31 = m.M13, M32 = m.M23, M33 = m.M33,
+            M44 = 1d,
+        };
+        r.M41 = -(m.M41 * r.M11 + m.M42 * r.M21 + m.M43 * r.M31);
+        r.M42 = -(m.M41 * r.M12 + m.M42 * r.M22 + m.M43 * r.M32);
+        r.M43 = -(m.M41 * r.M13 + m.M42 * r.M23 + m.M43 * r.M33);
+        return r;
     }
 }
