@@ -49,12 +49,12 @@ internal sealed class ExportPackage : IDisposable
 	}
 
 	/// <summary>
-	/// AppPaths.dhm() can return a path where a file already exists; it is deleted first so
+	/// AppPaths.CreateTempFile() returns a path where an empty file already exists; it is deleted first so
 	/// Initialise does not reject it and the path is reused as a directory.
 	/// </summary>
 	public ExportPackage()
 	{
-		var tempPath = AppPaths.dhm();
+		var tempPath = AppPaths.CreateTempFile();
 		File.Delete(tempPath);
 		Initialise(tempPath);
 	}
@@ -134,7 +134,7 @@ internal sealed class ExportPackage : IDisposable
 
 		// The temp archive lives outside OutputDirectory, so Dispose deletes it separately via
 		// TempArchivePath.
-		this.TempArchivePath = AppPaths.dhm();
+		this.TempArchivePath = AppPaths.CreateTempFile();
 		File.Delete(this.TempArchivePath);
 
 		var archive = new ZipWriter2(this.TempArchivePath, true);
