@@ -95,7 +95,7 @@ namespace CalbedexBIM.Tests
         // The XML-over-HTTP clients: a command is POSTed as XML to server/<command>, and the
         // reply's root carries status, status_descr and the value. The box server is not to be had,
         // so a listener on this machine answers as it does.
-        static string Serve(string reply, Func<FmRpcClient, string> call, out XElement received, out string path)
+        static string Serve(string reply, Func<string, string> call, out XElement received, out string path)
         {
             var free = new TcpListener(IPAddress.Loopback, 0);
             free.Start();
@@ -122,7 +122,7 @@ namespace CalbedexBIM.Tests
                 server.Start();
                 try
                 {
-                    return call(new FmRpcClient(new PluginCore.RPC.RequestInfo { ClientSoftwareName = "tests" }, url));
+                    return call(url);
                 }
                 finally
                 {
@@ -133,11 +133,13 @@ namespace CalbedexBIM.Tests
             }
         }
 
+        static string Title(string url) => new FmRpcClient(new PluginCore.RPC.RequestInfo { ClientSoftwareName = "tests" }, url).GetTitle();
+
         [Fact]
         public void Client_posts_the_command_and_reads_the_value_from_the_reply()
         {
             string value = StringResolver.Decode(344073381);
-            string title = Serve("<reply status=\"ok\" status_descr=\"\" " + value + "=\"Office\"/>", client => client.GetTitle(), out var request, out var path);
+            string title = Serve("<reply status=\"ok\" status_descr=\"\" " + value + "=\"Office\"/>", Title, out var request, out var path);
 
             Assert.Equal("Office", title);
             Assert.Equal("/" + StringResolver.Decode(344115645), path);
@@ -149,11 +151,75 @@ namespace CalbedexBIM.Tests
         public void Client_turns_a_refused_reply_into_a_service_fault_with_its_code()
         {
             var fault = Assert.Throws<ApiClient.ServiceFaultException>(() =>
-                Serve("<reply status=\"denied\" status_descr=\"no rights\"/>", client => client.GetTitle(), out _, out _));
+                Serve("<reply status=\"denied\" status_descr=\"no rights\"/>", Title, out _, out _));
 
             Assert.Equal("denied", fault.ErrorCode);
             Assert.Equal("no rights", fault.Message);
             Assert.EndsWith("/" + StringResolver.Decode(344115645), fault.RequestUrl);
+        }
+
+        // The upload code's box client turns three refusals of the server into typed exceptions.
+        [Fact]
+        public void Box_client_throws_the_typed_refusal_that_the_server_names()
+        {
+            string refusal = StringResolver.Decode(344089481);
+            var error = Assert.Throws<FirstMatchException>(() => Serve("<reply status=\"" + refusal + "\" status_descr=\"blocked\"/>",
+                url => { new ExceptionThrowingComparer("partner", url).RemoveByName("1.0"); return null; }, out var request, out _));
+
+            Assert.Equal("blocked", error.Message);
+        }
+
+        // The comment view's section box is built from six clipping planes in three parallel,
+        // mutually perpendicular pairs; other sets of planes give no box. (The corners themselves
+        // are scaled through UnitConversion2, whose culture is a hidden string: not run here.)
+        static PluginCore.RPC.BoxCommentLocationModelClippingPlane Plane(double x, double y, double z, double dx, double dy, double dz) =>
+            new PluginCore.RPC.BoxCommentLocationModelClippingPlane { Location = new Vector3D(x, y, z), Direction = new Vector3D(dx, dy, dz) };
+
+        [Fact]
+        public void Clipping_planes_that_are_not_three_perpendicular_pairs_give_no_box()
+        {
+            var planes = new System.Collections.Generic.List<PluginCore.RPC.BoxCommentLocationModelClippingPlane>
+            {
+                Plane(0, 0, 0, -1, 0, 0), Plane(2, 0, 0, 1, 0, 0),
+                Plane(0, 0, 0, 0, -1, -1), Plane(0, 3, 0, 0, 1, 1),
+                Plane(0, 0, 0, 0, 0, -1), Plane(0, 0, 4, 0, 0, 1),
+            };
+
+            Assert.False(ClippingPlaneSolver.TryBuildCorners(planes, out var corners));
+            Assert.Empty(corners);
+            Assert.False(ClippingPlaneSolver.TryBuildCorners(planes.GetRange(0, 5), out _));
+            planes[5] = Plane(0, 0, 4, 1, 1, 0);
+            Assert.False(ClippingPlaneSolver.TryBuildCorners(planes, out _));
+        }
+
+        // The upload package: the exported files and a descriptor go into one archive; disposing
+        // the package removes its folder and the archive.
+        [Fact]
+        public void Package_zips_its_files_with_the_descriptor_and_cleans_up()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            string archive;
+            using (var package = new ExportPackage(dir))
+            {
+                File.WriteAllText(Path.Combine(dir, "model.xml"), "<model/>");
+                package.ProjectName = "Office\u001f1";
+                package.ProjectKey = "K1";
+                package.Items.Add(new ConstantNameDescriptor("model.xml"));
+                package.Export(PluginCore.RPC.CADServiceCommandsCADProgramEnum.Revit, "2021", "cmd", null);
+
+                archive = package.TempArchivePath;
+                string descriptorName = StringResolver.Decode(344066430);
+                var descriptor = XDocument.Load(Path.Combine(dir, descriptorName)).Root;
+                Assert.Equal("Office 1", (string)descriptor.Attribute(StringResolver.Decode(344066737)));
+                Assert.Equal("model.xml", (string)descriptor.Element(StringResolver.Decode(344093781)).Attribute(StringResolver.Decode(344094091)));
+                string entries = Encoding.UTF8.GetString(File.ReadAllBytes(archive));
+                Assert.Contains("model.xml", entries);
+                Assert.Contains(descriptorName, entries);
+
+                Assert.Throws<Exception>(() => new ExportPackage(dir));
+            }
+            Assert.False(Directory.Exists(dir));
+            Assert.False(File.Exists(archive));
         }
     }
 }
