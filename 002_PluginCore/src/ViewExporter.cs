@@ -75,14 +75,14 @@ internal static class ViewExporter
         var frame = ViewExporter.CreateViewFrame(center, direction, up, position);
         if (filter.View.IsPerspective)
         {
-            builder.Camera = new NumericPropertyDefinition(frame.GetThirdVector(), frame.GetFirstVector(), frame.GetSecondVector(), aspectRatio, fieldOfView);
+            builder.Camera = new NumericPropertyDefinition(frame.ThirdVertex(), frame.FirstVertex(), frame.SecondVertex(), aspectRatio, fieldOfView);
         }
         else
         {
-            builder.Camera = new OrthographicCamera(frame.GetThirdVector(), frame.GetFirstVector(), frame.GetSecondVector(), aspectRatio, halfExtent);
+            builder.Camera = new OrthographicCamera(frame, aspectRatio, halfExtent);
         }
 
-        ErrorLogger.GetInstance().Log(string.Format(StringResolver.Decode(344091945), position, frame.GetFirstVector(), frame.GetSecondVector(), frame.GetThirdVector()), null, false, true);
+        ErrorLogger.GetInstance().Log(string.Format(StringResolver.Decode(344091945), position, frame.FirstVertex(), frame.SecondVertex(), frame.ThirdVertex()), null, false, true);
     }
 
     /// <summary>
@@ -123,8 +123,8 @@ internal static class ViewExporter
         var quarterTurn = 1.5707963267948966;
         var vector = ConversionExtensions.ToVector3D(xyz);
         var swizzled = vector.YZX;
-        var rotated = AngleMath.ToFeet(angle).Rotate(swizzled);
-        var result = AngleMath.ToFeet(quarterTurn).Rotate(rotated);
+        var rotated = AngleMath.ToFeet(angle).Transform(swizzled);
+        var result = AngleMath.ToFeet(quarterTurn).Transform(rotated);
         return result;
     }
 
@@ -134,8 +134,8 @@ internal static class ViewExporter
     /// </summary>
     public static Vector32 UnrotateVector(Vector32 vector, double angle)
     {
-        var unturned = AngleMath.ToFeet(-1.5707963267948966).Rotate(vector);
-        return AngleMath.ToFeet(-angle).Rotate(unturned).ZXY;
+        var unturned = AngleMath.ToFeet(-1.5707963267948966).Transform(vector);
+        return AngleMath.ToFeet(-angle).Transform(unturned).ZXY;
     }
 
     /// <summary>
@@ -153,9 +153,9 @@ internal static class ViewExporter
         var quarterTurn = sign * 3.141592653589793 * 0.5;
         var offset = new Vector32(northSouth, elevation, eastWest);
         var inFeet = vector * 3.280839895013123;
-        var shifted = AngleMath.ToFeet(quarterTurn).Rotate(inFeet);
+        var shifted = AngleMath.ToFeet(quarterTurn).Transform(inFeet);
         shifted += offset;
-        var result = AngleMath.ToFeet(angle).Rotate(shifted).ZXY;
+        var result = AngleMath.ToFeet(angle).Transform(shifted).ZXY;
         return result;
     }
 
@@ -176,9 +176,9 @@ internal static class ViewExporter
         var quarterTurn = 1.5707963267948966;
         var offset = new Vector32(northSouth, elevation, eastWest);
         var swizzled = vector.YZX;
-        var result = AngleMath.ToFeet(angle).Rotate(swizzled);
+        var result = AngleMath.ToFeet(angle).Transform(swizzled);
         result += offset;
-        result = AngleMath.ToFeet(quarterTurn).Rotate(result);
+        result = AngleMath.ToFeet(quarterTurn).Transform(result);
         result *= 0.3048;
         return result;
     }
@@ -188,7 +188,7 @@ internal static class ViewExporter
         var path = default(string);
         var imageExportOptions = default(ImageExportOptions);
         var document = uiDocument.Document;
-        var imagePath = AppPaths.GetFilePath(StringResolver.Decode(344092090));
+        var imagePath = AppPaths.CreateUniqueName(StringResolver.Decode(344092090));
         path = imagePath;
         imageExportOptions = new ImageExportOptions
         {
@@ -279,9 +279,23 @@ internal static class ViewExporter
         direction = direction.Normalize();
         return new BoxCommentLocationModelClippingPlane
         {
-            Location = location,
-            Direction = direction
+            Location = ViewExporter.ToVector3D(location),
+            Direction = ViewExporter.ToVector3D(direction)
         };
+    }
+
+    /// <summary>
+    /// The comment model carries its points as the RPC vector type (Vector3D); the camera code
+    /// works in Vector32.
+    /// </summary>
+    internal static Vector3D ToVector3D(Vector32 v)
+    {
+        return new Vector3D(v.X, v.Y, v.Z);
+    }
+
+    internal static Vector32 ToVector32(Vector3D v)
+    {
+        return new Vector32(v.X, v.Y, v.Z);
     }
 
     private sealed class ActiveViewFilter

@@ -231,7 +231,7 @@ internal sealed class ViewHandler : SnapshotTypes.QueuedEventHandler<CommentRequ
                     // Orthographic requests must carry an OrthographicCamera here, otherwise the
                     // cast yields null and the Scale read throws. The catch below then rolls back
                     // the orientation.
-                    var orthoZoomScale = (locationModel.View as OrthographicCamera).Scale;
+                    var orthoZoomScale = (locationModel.View as OrthographicCamera).Distance;
 
                     view3D.Scale = 100;
                     view3D.SetOrientation(viewOrientation);
@@ -363,8 +363,8 @@ internal sealed class ViewHandler : SnapshotTypes.QueuedEventHandler<CommentRequ
             // Converts the clipping planes to the Revit model
             foreach (var modelPlane in modelPlanes)
             {
-                modelPlane.Location = ViewExporter.ApplySiteTransform(modelPlane.Location, projInfo);
-                modelPlane.Direction = ViewExporter.UnrotateVector(modelPlane.Direction, projInfo.Angle);
+                modelPlane.Location = ViewExporter.ToVector3D(ViewExporter.ApplySiteTransform(ViewExporter.ToVector32(modelPlane.Location), projInfo));
+                modelPlane.Direction = ViewExporter.ToVector3D(ViewExporter.UnrotateVector(ViewExporter.ToVector32(modelPlane.Direction), projInfo.Angle));
             }
 
             if (ClippingPlaneSolver.TryBuildCorners(modelPlanes, out var cornerPointsInLocal))
@@ -375,7 +375,7 @@ internal sealed class ViewHandler : SnapshotTypes.QueuedEventHandler<CommentRequ
                 if (modelPlanes.Where(pem => Math.Abs(pem.Direction.Z) <= 0.01f).Count() == 4)
                 {
                     var obj = modelPlanes.First(pem => Math.Abs(pem.Direction.Z) <= 0.01f).Direction;
-                    var inverseRotationMatrix = AngleMath.CreateIdentity();
+                    var inverseRotationMatrix = AngleMath.Identity();
                     double num = obj.X, num2 = obj.Y;
                     var num3 = (num * num) + (num2 * num2);
                     inverseRotationMatrix.M11 = num / num3;

@@ -129,5 +129,15 @@ namespace Autodesk.Revit.DB
 
         /// <summary>The model's survey location; the internal origin at the shared origin unless set.</summary>
         public ProjectLocation ActiveProjectLocation { get; internal set; } = new ProjectLocation(new ProjectPosition(0, 0, 0, 0));
+    
+        /// <summary>The first element type of the group that the model holds (its default), or InvalidElementId.</summary>
+        public ElementId GetDefaultElementTypeId(ElementTypeGroup group) =>
+            (group == ElementTypeGroup.ViewType3D ? AllElements.OfType<ViewFamilyType>().FirstOrDefault()?.Id : null) ?? ElementId.InvalidElementId;
+
+        /// <summary>Writes the image of the view: the stand-in renders nothing, so the PNG is blank (one white pixel).</summary>
+        public void ExportImage(ImageExportOptions options)
+        {
+            System.IO.File.WriteAllBytes(options.FilePath, Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAIAAACQd1PeAAAADElEQVR4nGP4//8/AAX+Av4N70a4AAAAAElFTkSuQmCC"));
+        }
     }
 }

@@ -46,5 +46,8 @@ namespace Autodesk.Revit.DB
         public GeometryElement get_Geometry(Options options) =>
             Category != null && Category.CategoryType == CategoryType.Model && !(this is View) && !(this is ElementType) && !(this is Level)
                 ? new GeometryElement(this) : null;
+    
+        /// <summary>Model and annotation elements can be hidden in a view; views, levels' own view and element types cannot.</summary>
+        public bool CanBeHidden(View view) => Category != null && !(this is View) && !(this is ElementType);
     }
 }

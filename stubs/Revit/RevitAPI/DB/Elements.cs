@@ -40,6 +40,20 @@ namespace Autodesk.Revit.DB
         public void HideElementsTemporary(ICollection<ElementId> elementIds) { foreach (var id in elementIds) temporarilyHidden.Add(id); }
         public bool IsElementVisibleInTemporaryViewMode(TemporaryViewMode mode, ElementId elementId) =>
             mode != TemporaryViewMode.TemporaryHideIsolate || !temporarilyHidden.Contains(elementId);
+    
+        /// <summary>The view's right direction on screen; plan views look down with X to the right.</summary>
+        public virtual XYZ RightDirection => XYZ.BasisX;
+        /// <summary>The view whose properties are shown in place of this view's own while temporary view properties are on.</summary>
+        public ElementId TemporaryViewPropertiesId { get; private set; } = ElementId.InvalidElementId;
+        public void EnableTemporaryViewPropertiesMode(ElementId templateId) => TemporaryViewPropertiesId = templateId;
+        public void DisableTemporaryViewMode(TemporaryViewMode mode)
+        {
+            if (mode == TemporaryViewMode.TemporaryHideIsolate) temporarilyHidden.Clear();
+            else if (mode == TemporaryViewMode.TemporaryViewProperties) TemporaryViewPropertiesId = ElementId.InvalidElementId;
+        }
+        internal readonly HashSet<ElementId> hiddenCategories = new HashSet<ElementId>();
+        public void SetCategoryHidden(ElementId categoryId, bool hide) { if (hide) hiddenCategories.Add(categoryId); else hiddenCategories.Remove(categoryId); }
+        public bool GetCategoryHidden(ElementId categoryId) => hiddenCategories.Contains(categoryId);
     }
 
     public class ViewPlan : View
@@ -51,6 +65,37 @@ namespace Autodesk.Revit.DB
     {
         public bool IsPerspective { get; internal set; }
         internal override void Read(XElement x) { base.Read(x); ViewType = ViewType.ThreeD; }
+    
+        public bool IsLocked { get; internal set; }
+        public bool AreImportCategoriesHidden { get; set; }
+        public bool AreAnalyticalModelCategoriesHidden { get; set; }
+        public bool AreAnnotationCategoriesHidden { get; set; }
+        BoundingBoxXYZ sectionBox = new BoundingBoxXYZ();
+        public bool IsSectionBoxActive { get; set; }
+        public BoundingBoxXYZ GetSectionBox() => sectionBox;
+        /// <summary>Sets the box and turns it on, as the host does.</summary>
+        public void SetSectionBox(BoundingBoxXYZ box) { sectionBox = box; IsSectionBoxActive = true; }
+        ViewOrientation3D orientation = new ViewOrientation3D(new XYZ(0, 0, 100), XYZ.BasisY, -XYZ.BasisZ);
+        public ViewOrientation3D GetOrientation() => orientation;
+        public void SetOrientation(ViewOrientation3D newOrientation)
+        {
+            if (IsLocked) throw new Autodesk.Revit.Exceptions.InvalidOperationException("The view is locked.");
+            orientation = newOrientation;
+        }
+        public override XYZ RightDirection => orientation.ForwardDirection.CrossProduct(orientation.UpDirection).Normalize();
+        public bool CanToggleBetweenPerspectiveAndIsometric() => !IsLocked;
+        public void ToggleToPerspective() => IsPerspective = true;
+        public void ToggleToIsometric() => IsPerspective = false;
+        public static View3D CreatePerspective(Document document, ElementId viewFamilyTypeId) => Create(document, viewFamilyTypeId, true);
+        public static View3D CreateIsometric(Document document, ElementId viewFamilyTypeId) => Create(document, viewFamilyTypeId, false);
+        /// <summary>A new 3D view of the type, with the view parameters a new host view has.</summary>
+        static View3D Create(Document document, ElementId viewFamilyTypeId, bool perspective)
+        {
+            var view = document.Create(new View3D { ViewType = ViewType.ThreeD, IsPerspective = perspective, TypeId = viewFamilyTypeId }, "{3D}");
+            foreach (var p in new[] { -1005091, -1005094, -1005110, -1005090, -1011003 })
+                view.AddParameter(((BuiltInParameter)p).ToString(), StorageType.Integer, 0, (BuiltInParameter)p);
+            return view;
+        }
     }
 
     public class ViewSheet : View

@@ -56,6 +56,9 @@ namespace Autodesk.Revit.DB
         public XYZ OfVector(XYZ v) => BasisX * v.X + BasisY * v.Y + BasisZ * v.Z;
         public Transform() { }
         public Transform(Transform source) { Origin = source.Origin; BasisX = source.BasisX; BasisY = source.BasisY; BasisZ = source.BasisZ; }
+    
+        /// <summary>This transform applied after the right one: (this * right).OfPoint(p) = this.OfPoint(right.OfPoint(p)).</summary>
+        public Transform Multiply(Transform right) => new Transform { Origin = OfPoint(right.Origin), BasisX = OfVector(right.BasisX), BasisY = OfVector(right.BasisY), BasisZ = OfVector(right.BasisZ) };
     }
 
     public class BoundingBoxXYZ

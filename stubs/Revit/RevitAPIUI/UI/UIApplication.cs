@@ -55,5 +55,11 @@ namespace Autodesk.Revit.UI
             if (ActiveView != null && !openViews.Exists(v => v.ViewId == ActiveView.Id)) openViews.Add(new UIView(ActiveView.Id));
             return new System.Collections.Generic.List<UIView>(openViews);
         }
+
+        /// <summary>The active view that shows the model (not a browser or a schedule).</summary>
+        public View ActiveGraphicalView => ActiveView != null && ActiveView.ViewType != ViewType.ProjectBrowser && ActiveView.ViewType != ViewType.SystemBrowser ? ActiveView : null;
+
+        /// <summary>The host makes the view active once the running handler returns; the stand-in makes it active at once.</summary>
+        public void RequestViewChange(View view) => ActiveView = view;
     }
 }

@@ -1,6 +1,7 @@
 // Stand-in for the host's Autodesk.Revit.UI.UIView: a view open in a window of the session. The
 // stand-in has no screen: the window's rectangle is what the host example gives it (800 x 600 at
-// the origin unless set), and the zoom is the rectangle last zoomed to.
+// the origin unless set), one pixel shows one foot, and zooming to fit shows the window's area
+// from the origin.
 using System.Collections.Generic;
 using Autodesk.Revit.DB;
 
@@ -17,8 +18,12 @@ namespace Autodesk.Revit.UI
 
         public Rectangle GetWindowRectangle() => WindowRectangle;
 
-        /// <summary>The lower-left and upper-right corners of the zoomed area; none after ZoomToFit.</summary>
-        public IList<XYZ> GetZoomCorners() => new List<XYZ>(zoomCorners);
+        /// <summary>The lower-left and upper-right corners of the area shown.</summary>
+        public IList<XYZ> GetZoomCorners()
+        {
+            if (zoomCorners.Count == 0) ZoomToFit();
+            return new List<XYZ>(zoomCorners);
+        }
 
         public void ZoomAndCenterRectangle(XYZ viewCorner1, XYZ viewCorner2)
         {
@@ -27,6 +32,11 @@ namespace Autodesk.Revit.UI
             zoomCorners.Add(new XYZ(System.Math.Max(viewCorner1.X, viewCorner2.X), System.Math.Max(viewCorner1.Y, viewCorner2.Y), System.Math.Max(viewCorner1.Z, viewCorner2.Z)));
         }
 
-        public void ZoomToFit() => zoomCorners.Clear();
+        public void ZoomToFit()
+        {
+            zoomCorners.Clear();
+            zoomCorners.Add(XYZ.Zero);
+            zoomCorners.Add(new XYZ(WindowRectangle.Right - WindowRectangle.Left, WindowRectangle.Bottom - WindowRectangle.Top, 0));
+        }
     }
 }

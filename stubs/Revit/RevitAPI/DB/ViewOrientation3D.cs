@@ -1,0 +1,17 @@
+// Stand-in for the host's Autodesk.Revit.DB.ViewOrientation3D: a 3D view's eye, up and forward.
+namespace Autodesk.Revit.DB
+{
+    public class ViewOrientation3D
+    {
+        public ViewOrientation3D(XYZ eyePosition, XYZ upDirection, XYZ forwardDirection)
+        {
+            EyePosition = eyePosition;
+            UpDirection = upDirection;
+            ForwardDirection = forwardDirection;
+        }
+
+        public XYZ EyePosition { get; }
+        public XYZ UpDirection { get; }
+        public XYZ ForwardDirection { get; }
+    }
+}
