@@ -1,0 +1,171 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Runtime.CompilerServices;
+using System.Text;
+using System.Threading;
+using Autodesk.Revit.ApplicationServices;
+using Autodesk.Revit.UI;
+using NordeBex.ClientLib.UserService;
+using Xunit;
+
+namespace CalbedexBIM.Tests
+{
+    public class StartTests
+    {
+        // The start: App refuses the products it does not support before it registers anything.
+        // Mono cannot lay out CommentsPaneApplication (its pane host is a WPF control), and it
+        // cannot compile OnStartup, which names the pane, until that failure is on record; with
+        // the failure recorded it compiles OnStartup with the call to the pane left failing, as
+        // the host example shows.
+        [Theory]
+        [InlineData(ProductType.Unknown)]
+        [InlineData(ProductType.Monitor)]
+        public void OnStartup_refuses_an_unsupported_product(ProductType product)
+        {
+            Assert.ThrowsAny<TypeLoadException>(() => RuntimeHelpers.RunClassConstructor(typeof(CommentsPaneApplication).TypeHandle));
+            var ui = new UIControlledApplication(RevitSession.Product(product), new AddInId(Guid.NewGuid(), "CalbedexBIM"));
+
+            Assert.Equal(Result.Failed, new Calbedex.Plugins.Revit.App().OnStartup(ui));
+            Assert.Empty(ui.Tabs);
+            Assert.Empty(ui.Panels);
+        }
+
+        // The box server's XML replies (status, status_descr): the session's RPC client turns the
+        // two refusals it knows into typed exceptions and leaves the rest to ApiClient. The server
+        // is not to be had, so a listener on this machine answers as it does.
+        static void Serve(string status, string description, Action<string> call)
+        {
+            var free = new TcpListener(IPAddress.Loopback, 0);
+            free.Start();
+            string url = "http://127.0.0.1:" + ((IPEndPoint)free.LocalEndpoint).Port;
+            free.Stop();
+            using (var listener = new HttpListener())
+            {
+                listener.Prefixes.Add(url + "/");
+                listener.Start();
+                var server = new Thread(() =>
+                {
+                    var context = listener.GetContext();
+                    new StreamReader(context.Request.InputStream).ReadToEnd();
+                    byte[] bytes = Encoding.UTF8.GetBytes("<reply status=\"" + status + "\" status_descr=\"" + description + "\"/>");
+                    context.Response.ContentType = "text/xml";
+                    context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+                    context.Response.Close();
+                }) { IsBackground = true };
+                server.Start();
+                try
+                {
+                    call(url);
+                }
+                finally
+                {
+                    server.Join(10000);
+                }
+            }
+        }
+
+        static void ReadProjectSetting(string url) =>
+            new TypeNameBinder("token", 7, url, PluginCore.RPC.CADProgramEnum.Revit).GetProjectSetting("user-guid");
+
+        [Fact]
+        public void Session_client_turns_the_servers_refusals_into_typed_exceptions()
+        {
+            var expired = Assert.Throws<TypeNameBinder.AuthenticationException>(() =>
+                Serve(StringResolver.Decode(344089488), "session expired", ReadProjectSetting));
+            Assert.Equal("session expired", expired.Message);
+
+            Assert.Throws<TypeNameBinder.AuthException>(() =>
+                Serve("denied", StringResolver.Decode(344119115), ReadProjectSetting));
+
+            var other = Assert.Throws<ApiClient.ServiceFaultException>(() => Serve("denied", "no rights", ReadProjectSetting));
+            Assert.Equal("denied", other.ErrorCode);
+        }
+
+        // The one-time codes of the sign-in (HOTP, RFC 4226): the codes of the RFC's test secret.
+        [Fact]
+        public void Counter_codes_are_the_rfc_4226_codes()
+        {
+            var secret = Encoding.ASCII.GetBytes("12345678901234567890");
+            using (var generator = new OtpGenerator(OtpMode.Counter, Calbedex.Shared.Util.OtpAlgorithm.SHA1, secret))
+            {
+                var codes = new List<string>();
+                for (int counter = 0; counter < 4; counter++)
+                {
+                    generator.SetCounter(counter);
+                    codes.Add(generator.GenerateCurrentCode());
+                }
+                Assert.Equal(new[] { "755224", "287082", "359152", "969429" }, codes);
+            }
+        }
+
+        // A salted code verifies once: the counter moves past it, so it cannot be replayed; an
+        // empty code, a code salted otherwise and a clock off by more than 900 s never verify.
+        [Fact]
+        public void Salted_code_verifies_once_and_only_within_the_clock_limit()
+        {
+            var secret = Encoding.ASCII.GetBytes("12345678901234567890");
+            using (var generator = new OtpGenerator(OtpMode.Counter, Calbedex.Shared.Util.OtpAlgorithm.SHA1, secret))
+            {
+                generator.SetCounter(5);
+                string salted = OtpGenerator.ComputeSaltedHash(generator.GenerateCurrentCode(), "417263");
+
+                Assert.False(generator.VerifySaltedCode("417263", string.Empty, 0, 0));
+                Assert.False(generator.VerifySaltedCode("999999", salted, 0, 0));
+                generator.SetTimeOffset(901);
+                Assert.False(generator.VerifySaltedCode("417263", salted, 0, 0));
+                generator.SetTimeOffset(900);
+                Assert.True(generator.VerifySaltedCode("417263", salted, 0, 0));
+                Assert.Equal(6, generator.GetCounter());
+                Assert.False(generator.VerifySaltedCode("417263", salted, 0, 0));
+            }
+        }
+    }
+
+    // The sign-in service's address is a static setting (Defaults) that other tests set too, so
+    // these tests run alone.
+    [CollectionDefinition("Sign-in service address", DisableParallelization = true)]
+    public class SignInServiceAddress
+    {
+    }
+
+    [Collection("Sign-in service address")]
+    public class StartSignInTests
+    {
+        // Sign-in (AuthenticationHelper on the user service's client): it never yields a session
+        // that the service did not give. The service can't be had here: its address points at a
+        // port of this machine where nothing listens.
+        [Fact]
+        public void Sign_in_is_refused_without_credentials_a_valid_login_or_the_service()
+        {
+            string prefix = Defaults.DefaultPrefix, name = Defaults.DefaultName;
+            var free = new TcpListener(IPAddress.Loopback, 0);
+            free.Start();
+            Defaults.DefaultPrefix = "http://127.0.0.1:" + ((IPEndPoint)free.LocalEndpoint).Port + "/";
+            free.Stop();
+            AuthenticationHelper.SetSessionKey("UserService.svc");
+            try
+            {
+                // No identity and no inputs: refused before the service is asked.
+                var noInputs = Assert.Throws<UserServiceException>(() => AuthenticationHelper.SignInWithInputs("anna", new List<UserAuthenticationInput>()));
+                Assert.NotNull(noInputs.InnerException);
+                Assert.IsNotType<UserServiceException>(noInputs.InnerException);
+
+                // A colon would be read as a login/database separator, so salting refuses it.
+                Assert.Throws<Exception>(() => AuthenticationHelper.HashWithSalt("anna:db", "secret", out _));
+
+                // A password that can't be salted because the service does not answer.
+                var unreachable = Assert.Throws<UserServiceException>(() => AuthenticationHelper.SignInWithInputs("anna",
+                    new List<UserAuthenticationInput> { new UserAuthenticationInput { CodeType = UserAuthenticationInputTypeEnum.HashedPassword, Code = "secret" } }));
+                Assert.NotNull(unreachable.InnerException);
+            }
+            finally
+            {
+                Defaults.DefaultPrefix = prefix;
+                Defaults.DefaultName = name;
+            }
+        }
+    }
+}
