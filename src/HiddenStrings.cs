@@ -60,3 +60,12 @@ internal static class Strings
 {
     public static string fbt(int id) => HiddenStringPlaceholder.For(id);
 }
+
+/// <summary>Stand-in for part 001's localizer, whose text table is hidden too: a key, itself a
+/// placeholder from above, stays its own text, as MessageBoxHost's default localizer does.</summary>
+internal static partial class PathHelper
+{
+    public static string Localize(string key) => key;
+    public static string Localize(string key, object[] args) => key;
+    public static string GetPath(string key) => key;
+}

@@ -14,7 +14,7 @@ public struct ClientConfig
     private string endpointUrl;
     private string clientSecret;
     private string callbackPath;
-    private MessageBoxIcon iconKind;
+    private MessageBoxIconKind iconKind;
 
     private Action closeHandler;
     /// <summary>
@@ -28,7 +28,7 @@ public struct ClientConfig
         defaults.SetEndpointUrl(ResourceStrings.GetString(445983280));
         defaults.SetClientSecret(PathHelper.GetPath(ResourceStrings.GetString(445918838)));
         defaults.SetCallbackPath(string.Empty);
-        defaults.SetIconKind(MessageBoxIcon.Information);
+        defaults.SetIconKind(MessageBoxIconKind.Information);
         Defaults = defaults;
     }
 
@@ -62,12 +62,12 @@ public struct ClientConfig
         callbackPath = value;
     }
 
-    public MessageBoxIcon GetIconKind()
+    public MessageBoxIconKind GetIconKind()
     {
         return iconKind;
     }
 
-    public void SetIconKind(MessageBoxIcon value)
+    public void SetIconKind(MessageBoxIconKind value)
     {
         iconKind = value;
     }
