@@ -11,15 +11,6 @@ public sealed class StatusEventArgs : EventArgs
     public string Message;
 }
 
-internal sealed class ModelEntry
-{
-    public string Id;
-    public string Name;
-    public string Path;
-    public RoomMetrics Metrics;
-    public ImportBatch Batch;
-}
-
 internal enum TypeKind
 {
     Class = 0,

@@ -3,7 +3,7 @@
 /// Sends form fields, files and file chunks through the rest client.
 /// </summary>
 [System.Runtime.InteropServices.ComVisible(false)]
-public class FormUploader : RestClient
+public class FormUploader : ApiClient
 {
     /// <summary>
     /// CreateRequest puts this version on every request, and a subclass can change it before
@@ -15,16 +15,16 @@ public class FormUploader : RestClient
     /// Initializes a new instance of the <see cref="FormUploader" /> class.
     /// </summary>
     /// <param name="requestPath">The request path.</param>
-    public FormUploader(string requestPath) : base(requestPath, false) { }
+    public FormUploader(string requestPath) : base(requestPath, null, false) { }
 
     /// <summary>
     /// Returns a request with the defined request path.
     /// </summary>
     /// <param name="requestPath">The request path.</param>
-    /// <returns>RestClient.ApiRequest.</returns>
-    protected RestClient.ApiRequest CreateRequest(string requestPath)
+    /// <returns>ApiClient.ApiRequest.</returns>
+    protected ApiClient.ApiRequest CreateRequest(string requestPath)
     {
-        var request = new RestClient.ApiRequest(requestPath, ApiVersion);
+        var request = new ApiClient.ApiRequest(requestPath, ApiVersion);
         return request;
     }
 
@@ -37,9 +37,9 @@ public class FormUploader : RestClient
     {
         // The endpoint and parameter names come from ResourceStrings by id. The name and value ids
         // are the same in every method here, so the server sees the same keys for them.
-        Execute(CreateRequest(ResourceStrings.GetString(445973334))
-            .AddParameter(ResourceStrings.GetString(445973354), name)
-            .AddParameter(ResourceStrings.GetString(445973371), value));
+        ExecuteRequest(CreateRequest(ResourceStrings.GetString(445973334))
+            .AddAttribute(ResourceStrings.GetString(445973354), name)
+            .AddAttribute(ResourceStrings.GetString(445973371), value));
     }
 
     /// <summary>
@@ -53,11 +53,11 @@ public class FormUploader : RestClient
     {
         // The whole file goes in one request, under the same file-parameter id the chunk methods
         // use.
-        Execute(CreateRequest(ResourceStrings.GetString(445973260))
-            .AddFile(ResourceStrings.GetString(445973278), data)
-            .AddParameter(ResourceStrings.GetString(445973371), value)
-            .AddParameter(ResourceStrings.GetString(445973354), name)
-            .AddParameter(ResourceStrings.GetString(445973295), tag));
+        ExecuteRequest(CreateRequest(ResourceStrings.GetString(445973260))
+            .AddValue<byte[]>(ResourceStrings.GetString(445973278), data)
+            .AddAttribute(ResourceStrings.GetString(445973371), value)
+            .AddAttribute(ResourceStrings.GetString(445973354), name)
+            .AddAttribute(ResourceStrings.GetString(445973295), tag));
     }
 
     /// <summary>
@@ -73,12 +73,12 @@ public class FormUploader : RestClient
         // offset is where this chunk starts and length is the total file length, not the chunk
         // size. For example, the last chunk of a 2500-byte file sent in 1000-byte pieces has
         // offset 2000, 500 bytes of data and length 2500.
-        Execute(CreateRequest(ResourceStrings.GetString(445973296))
-            .AddFile(ResourceStrings.GetString(445973278), data)
-            .AddParameter(ResourceStrings.GetString(445973371), value)
-            .AddParameter(ResourceStrings.GetString(445973354), name)
-            .AddParameter(ResourceStrings.GetString(445973199), offset)
-            .AddParameter(ResourceStrings.GetString(445973202), length));
+        ExecuteRequest(CreateRequest(ResourceStrings.GetString(445973296))
+            .AddValue<byte[]>(ResourceStrings.GetString(445973278), data)
+            .AddAttribute(ResourceStrings.GetString(445973371), value)
+            .AddAttribute(ResourceStrings.GetString(445973354), name)
+            .AddAttribute(ResourceStrings.GetString(445973199), offset)
+            .AddAttribute(ResourceStrings.GetString(445973202), length));
     }
 
     /// <summary>
@@ -93,12 +93,12 @@ public class FormUploader : RestClient
     public void SendFileChunkWithTag(byte[] data, string value, string name, long offset, long length, string tag)
     {
         // This sends the same fields as SendFileChunk plus the tag, to its own endpoint id.
-        Execute(CreateRequest(ResourceStrings.GetString(445973218))
-            .AddFile(ResourceStrings.GetString(445973278), data)
-            .AddParameter(ResourceStrings.GetString(445973371), value)
-            .AddParameter(ResourceStrings.GetString(445973354), name)
-            .AddParameter(ResourceStrings.GetString(445973199), offset)
-            .AddParameter(ResourceStrings.GetString(445973202), length)
-            .AddParameter(ResourceStrings.GetString(445973295), tag));
+        ExecuteRequest(CreateRequest(ResourceStrings.GetString(445973218))
+            .AddValue<byte[]>(ResourceStrings.GetString(445973278), data)
+            .AddAttribute(ResourceStrings.GetString(445973371), value)
+            .AddAttribute(ResourceStrings.GetString(445973354), name)
+            .AddAttribute(ResourceStrings.GetString(445973199), offset)
+            .AddAttribute(ResourceStrings.GetString(445973202), length)
+            .AddAttribute(ResourceStrings.GetString(445973295), tag));
     }
 }
