@@ -2,16 +2,19 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 
-internal sealed class CsvWriter : WriterBase, IDisposable
+internal sealed class CsvWriter : TwoCharBuffer, IDisposable
 {
     public CsvWriter(TextWriter writer)
     {
         this.writer = writer;
+        // Comma-separated values, quoted with double quotes, as CsvReader reads them.
+        buffer = new[] { ',', '"' };
     }
 
     public CsvWriter(string path)
     {
         this.writer = new StreamWriter(path);
+        buffer = new[] { ',', '"' };
     }
 
     public void WriteCsvRow(IEnumerable<string> values)
@@ -23,11 +26,11 @@ internal sealed class CsvWriter : WriterBase, IDisposable
 
         // Quote strings are rebuilt only when the quote character changes, reusing them across
         // rows.
-        if (this.quoteText == null || this.quoteText[0] != this.jvh())
+        if (this.quoteText == null || this.quoteText[0] != this.GetSecondChar())
         {
-            this.quoteText = string.Format(ResourceStrings.hws(446018622), this.jvh());
-            this.escapedQuote = string.Format(ResourceStrings.hws(446019524), this.jvh());
-            this.quotedFormat = string.Format(ResourceStrings.hws(446019543), this.jvh());
+            this.quoteText = string.Format(ResourceStrings.hws(446018622), this.GetSecondChar());
+            this.escapedQuote = string.Format(ResourceStrings.hws(446019524), this.GetSecondChar());
+            this.quotedFormat = string.Format(ResourceStrings.hws(446019543), this.GetSecondChar());
         }
 
         var flag = true;
@@ -38,11 +41,11 @@ internal sealed class CsvWriter : WriterBase, IDisposable
             if (!flag)
             {
                 // Separator goes before every value except the first, so no trailing separator.
-                this.writer.Write(this.jvf());
+                this.writer.Write(this.GetFirstChar());
             }
 
             flag = false;
-            if (text.IndexOfAny(this.jve) == -1)
+            if (text.IndexOfAny(this.buffer) == -1)
             {
                 this.writer.Write(text);
 
