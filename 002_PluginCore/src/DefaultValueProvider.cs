@@ -1,6 +1,6 @@
 using System;
 
-internal sealed class DefaultValueProvider : EntityStore
+internal sealed class DefaultValueProvider : EntityFactory
 {
 	/// <summary>
 	/// T must implement IEntity&lt;T&gt;, or the cast throws InvalidCastException. Each instance is
@@ -17,11 +17,11 @@ internal sealed class DefaultValueProvider : EntityStore
 	/// <summary>
 	/// Saving does nothing and loading always yields default(T), so no value persists.
 	/// </summary>
-	public override void Save<T>(IValueHolder holder)
+	public override void Populate<T>(IObjectSetting holder)
 	{
 	}
 
-	public override void Load<T>(ref T value)
+	public override void Refresh<T>(ref T value)
 	{
 		value = default(T);
 	}

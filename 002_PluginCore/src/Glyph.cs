@@ -134,7 +134,7 @@ internal sealed class GlyphXmlLoader
 
 internal sealed partial class NodeList<T0> where T0 : class
     {
-    public NodeList(EntityStore store, Matcher matcher)
+    public NodeList(EntityFactory store, Matcher matcher)
         {
         this.store = store;
         this.matcher = matcher;
@@ -143,7 +143,7 @@ internal sealed partial class NodeList<T0> where T0 : class
 
     public delegate bool Matcher(T0 a, T0 b);
 
-    EntityStore store;
+    EntityFactory store;
     Matcher matcher;
 
     /// <summary>
@@ -167,14 +167,14 @@ internal sealed partial class NodeList<T0> where T0 : class
         /// Pooled nodes have their fields reset on attach and detach, so a reused node never
         /// carries an old value or old links.
         /// </summary>
-        public void Attach(EntityStore store)
+        public void Attach(EntityFactory store)
             {
             Value = null;
             Previous = null;
             Next = null;
             }
 
-        public void Detach(EntityStore store)
+        public void Detach(EntityFactory store)
             {
             Value = null;
             Previous = null;
