@@ -35,6 +35,10 @@ internal sealed partial class ProcessRunner
 
 	private sealed partial class TempFileReader : StreamReader
 	{
+		public TempFileReader(string path, Encoding encoding) : base(path, encoding)
+		{
+		}
+
 		public override void Close()
 		{
 			// The path must be taken before Close, since BaseStream is disposed afterwards.
@@ -56,9 +60,9 @@ internal sealed partial class ProcessRunner
 	/// Polls every 250 ms from the process start time; returns true only when it exits within
 	/// timeoutSeconds.
 	/// </summary>
-	public static bool WaitForExit(Process process, int timeoutSeconds, double memoryLimit, out ProcessExitCode exitCode)
+	public static bool WaitForExit(Process process, int timeoutSeconds, double memoryLimit, out ExternalToolRunner.ProcessWaitStatus exitCode)
 	{
-		exitCode = ProcessExitCode.Completed;
+		exitCode = ExternalToolRunner.ProcessWaitStatus.None;
 		while ((DateTime.Now - process.StartTime).TotalSeconds < (double)timeoutSeconds)
 		{
 			if (process.HasExited)
@@ -72,7 +76,7 @@ internal sealed partial class ProcessRunner
 				// process and reports MemoryExceeded.
 				if ((double)process.PagedMemorySize64 > memoryLimit)
 				{
-					exitCode = ProcessExitCode.MemoryExceeded;
+					exitCode = ExternalToolRunner.ProcessWaitStatus.MemoryLimitExceeded;
 					try
 					{
 						process.Kill();
@@ -88,7 +92,7 @@ internal sealed partial class ProcessRunner
 			}
 			Thread.Sleep(250);
 		}
-		exitCode = ProcessExitCode.TimedOut;
+		exitCode = ExternalToolRunner.ProcessWaitStatus.TimedOut;
 		try
 		{
 			// A kill can fail if the process has just exited; that is ignored and TimedOut is
@@ -122,11 +126,11 @@ internal sealed partial class ProcessRunner
 			{
 				if (!WaitForExit(process, timeoutSeconds, memoryLimit, out var exitCode))
 				{
-					if (exitCode == ProcessExitCode.MemoryExceeded)
+					if (exitCode == ExternalToolRunner.ProcessWaitStatus.MemoryLimitExceeded)
 					{
 						throw new Exception(StringResolver.Decode(344127799) + memoryLimit.ToString() + StringResolver.Decode(344127867));
 					}
-					if (exitCode == ProcessExitCode.TimedOut)
+					if (exitCode == ExternalToolRunner.ProcessWaitStatus.TimedOut)
 					{
 						throw new Exception(StringResolver.Decode(344127840) + timeoutSeconds.ToString() + StringResolver.Decode(344127910));
 					}
