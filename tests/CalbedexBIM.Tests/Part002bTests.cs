@@ -1,4 +1,8 @@
 using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using Autodesk.Revit.UI;
+using Plugin.Interopability;
 using PluginCore.RPC;
 using Xunit;
 
@@ -93,6 +97,69 @@ namespace CalbedexBIM.Tests
             element.Attribute("Count").Remove();
 
             Assert.Throws<MissingNodeException>(() => mapper.ReadObject<Reply>(element));
+        }
+            // Comment viewpoints reach the host through SnapshotTypes.QueuedEventHandler: only the
+        // latest request is kept until the host runs the event.
+        sealed class RecordingHandler : SnapshotTypes.QueuedEventHandler<string>
+        {
+            public readonly List<string> Handled = new List<string>();
+            public override void HandleRequest(UIApplication application, string request) => Handled.Add(request);
+        }
+
+        [Fact]
+        public void A_queued_viewpoint_request_runs_once_with_the_latest_request()
+        {
+            var handler = new RecordingHandler();
+
+            Assert.Equal(ExternalEventRequest.Accepted, handler.Raise("first"));
+            Assert.Equal(ExternalEventRequest.Pending, handler.Raise("second"));
+            ExternalEvent.ExecutePending(null);
+
+            Assert.Equal(new[] { "second" }, handler.Handled);
+        }
+
+        // The comment pane posts a location built by BoxCommentLocationBuilder: an orthographic
+        // camera gives its distance as the view-to-world scale and its frame as the view point,
+        // direction and up vector.
+        [Fact]
+        public void A_comment_location_carries_the_orthographic_camera()
+        {
+            var frame = new CameraFrame(new Vector32(1, 2, 3), new Vector32(0, 1, 0), new Vector32(0, 0, 1));
+            var builder = new SnapshotTypes.BoxCommentLocationBuilder { Camera = new OrthographicCamera(frame, 1.5, 40) };
+
+            var model = builder.ToModel();
+
+            Assert.Equal(CameraProjectionTypeEnum.Orthographic, model.CameraProjectionType);
+            Assert.Equal(40, model.ViewToWorldScale);
+            Assert.Equal(1.5, model.AspectRatio);
+            Assert.Equal(new[] { 1.0, 2.0, 3.0 }, new[] { model.ViewPoint.X, model.ViewPoint.Y, model.ViewPoint.Z });
+            Assert.Equal(1.0, model.Direction.Y);
+            Assert.Equal(1.0, model.UpVector.Z);
+            Assert.Equal(builder.Id.ToString(), model.Guid);
+        }
+
+        [Fact]
+        public void A_comment_location_without_a_camera_has_no_projection_and_zero_vectors()
+        {
+            var model = new SnapshotTypes.BoxCommentLocationBuilder().ToModel();
+
+            Assert.Equal(CameraProjectionTypeEnum.None, model.CameraProjectionType);
+            Assert.Equal(0.0, model.ViewPoint.X + model.ViewPoint.Y + model.ViewPoint.Z);
+        }
+
+        // The drawing loader runs its helper program through ProcessRunner, which stops a helper
+        // that outlives its time limit.
+        [Fact]
+        public void A_helper_that_outlives_its_time_limit_is_stopped()
+        {
+            using (var process = Process.Start(new ProcessStartInfo("sleep", "30") { UseShellExecute = false }))
+            {
+                var finished = ProcessRunner.WaitForExit(process, 1, double.MaxValue, out var status);
+
+                Assert.False(finished);
+                Assert.Equal(ExternalToolRunner.ProcessWaitStatus.TimedOut, status);
+                Assert.True(process.WaitForExit(5000));
+            }
         }
     }
 }
