@@ -361,9 +361,9 @@ namespace BoxUpload
 
 				/// <summary>
 				/// Raises on every assignment, even when the same list instance is assigned again.
-				/// Item changes inside the list are left to BindableList.
+				/// Item changes inside the list are left to NotifyingCollection.
 				/// </summary>
-				public BindableList<PackageSelectorViewModel.ColumnInfo> Properties
+				public NotifyingCollection<PackageSelectorViewModel.ColumnInfo> Properties
 				{
 					get
 					{
@@ -379,7 +379,7 @@ namespace BoxUpload
 				/// <summary>
 				/// Same rule as Properties: every assignment notifies, whatever the previous value.
 				/// </summary>
-				public BindableList<PackageSelectorViewModel.StatusOption> SelectableStatuses
+				public NotifyingCollection<PackageSelectorViewModel.StatusOption> SelectableStatuses
 				{
 					get
 					{
@@ -425,9 +425,9 @@ namespace BoxUpload
 
 				private bool isReadOnly;
 
-				private BindableList<PackageSelectorViewModel.ColumnInfo> properties;
+				private NotifyingCollection<PackageSelectorViewModel.ColumnInfo> properties;
 
-				private BindableList<PackageSelectorViewModel.StatusOption> selectableStatuses;
+				private NotifyingCollection<PackageSelectorViewModel.StatusOption> selectableStatuses;
 			}
 
 			/// <summary>

@@ -106,7 +106,7 @@ namespace BoxUpload
                     this.currentFile = value;
                 }
             }
-            public BindableList<ColumnSettingsView.PackageSelectorViewModel.ListItem> List
+            public NotifyingCollection<ColumnSettingsView.PackageSelectorViewModel.ListItem> List
             {
                 get
                 {

@@ -87,7 +87,7 @@ namespace BoxUpload
                         // One status list instance is shared between the list item and its status
                         // choices.
                         var selectableStatuses =
-                            new BindableList<ColumnSettingsView.PackageSelectorViewModel.StatusOption>(
+                            new NotifyingCollection<ColumnSettingsView.PackageSelectorViewModel.StatusOption>(
                                 file.SelectableStatusKeyValues.Select(
                                     x => StatusOptionFactory.Create(x)
                                 ).ToList());
@@ -109,7 +109,7 @@ namespace BoxUpload
                                     MasterID = file.MasterID,
                                     AreaFileID = file.AreaFileID,
                                     ModelFile = file.ModelFile,
-                                    Properties = new BindableList<ColumnSettingsView.PackageSelectorViewModel.ColumnInfo>(
+                                    Properties = new NotifyingCollection<ColumnSettingsView.PackageSelectorViewModel.ColumnInfo>(
                                         file.Properties.Select(x => ColumnSettingsView.PackageSelectorViewModel.ColumnInfo.CreateRow(x, !file.ModelFile)).ToList()),
                                     AssetType = file.AssetTypeName,
                                     StatusCodeRequired = file.StatusCodeRequired,
@@ -132,7 +132,7 @@ namespace BoxUpload
                                     MasterID = file.MasterID,
                                     AreaFileID = file.AreaFileID,
                                     ModelFile = file.ModelFile,
-                                    Properties = new BindableList<ColumnSettingsView.PackageSelectorViewModel.ColumnInfo>(
+                                    Properties = new NotifyingCollection<ColumnSettingsView.PackageSelectorViewModel.ColumnInfo>(
                                         file.Properties.Select(x => ColumnSettingsView.PackageSelectorViewModel.ColumnInfo.CreateRow(x, !file.ModelFile)).ToList()),
                                     AssetType = file.AssetTypeName,
                                     StatusCodeRequired = file.StatusCodeRequired,
@@ -201,7 +201,7 @@ namespace BoxUpload
 
                 if (items != null
                     && items.Any())
-                    List = new BindableList<ColumnSettingsView.PackageSelectorViewModel.ListItem>(items);
+                    List = new NotifyingCollection<ColumnSettingsView.PackageSelectorViewModel.ListItem>(items);
 
                 NextEnabled = ok;
 

@@ -134,7 +134,7 @@ namespace BoxUpload
             private bool isLoaded;
             private UploadSession currentFile;
             public string FilePath;
-            private BindableList<ListItem> items;
+            private NotifyingCollection<ListItem> items;
             private List<ColumnRecord> columnRecords;
             private ColumnRecord selectedColumn;
             public bool HasModelFiles;

@@ -124,7 +124,7 @@ namespace BoxUpload
         /// </summary>
         public void GoBack()=> SelectedIndex--;
 
-        public void SetOptions(WizardData options)
+        public void SetOptions(FormatProfile options)
         {
             GetOptions().AuthContext = options;
         }

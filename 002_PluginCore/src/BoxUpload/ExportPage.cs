@@ -134,7 +134,7 @@ namespace BoxUpload
 		{
 			// Deactivating drops every queued file and disables the site list until LoadSitesAsync
 			// refills it.
-			this.GetViewModel().ExportList = new ObservedCollection<ExportViewModel.ExportItem>(new List<ExportViewModel.ExportItem>());
+			this.GetViewModel().ExportList = new NotifyingCollection<ExportViewModel.ExportItem>(new List<ExportViewModel.ExportItem>());
 			this.GetViewModel().SitesEnabled = false;
 			ThreadPool.QueueUserWorkItem(new WaitCallback(this.GetViewModel().LoadSitesAsync), base.Dispatcher);
 		}
@@ -212,7 +212,7 @@ namespace BoxUpload
 
 		public sealed class ExportViewModel : ExportWizardPage.ExportViewModel
 		{
-			public ObservedCollection<ExportItem> ExportList
+			public NotifyingCollection<ExportItem> ExportList
 			{
 				get
 				{
@@ -236,7 +236,7 @@ namespace BoxUpload
 				bool flag = Enumerable.All<ExportItem>(this.ExportList, x => x.FileName != filePath);
 				if (flag)
 				{
-					ObservedCollection<ExportItem> exportItems = this.ExportList;
+					NotifyingCollection<ExportItem> exportItems = this.ExportList;
 					ExportItem exportItem = new ExportItem();
 					exportItem.FileName = filePath;
 					exportItem.ModelName = Path.GetFileNameWithoutExtension(filePath);
@@ -275,7 +275,7 @@ namespace BoxUpload
 				}
 			}
 
-			private ObservedCollection<ExportItem> exportList;
+			private NotifyingCollection<ExportItem> exportList;
 
 			public sealed class ExportItem : ModelItem, INotifyPropertyChanged
 			{

@@ -443,7 +443,7 @@ namespace BoxUpload
         {
             #region Fields
 
-            private ObservedCollection<LevelRow> _list;
+            private NotifyingCollection<LevelRow> _list;
             private bool _nextEnabled;
             private bool _isRevitFM;
             private UploadSession _options;
@@ -495,7 +495,7 @@ namespace BoxUpload
             /// </summary>
             public List<LevelUserTypeEnum> LevelUserTypes { get { var allValues = Enum.GetValues(typeof(LevelUserTypeEnum)).Cast<LevelUserTypeEnum>().ToList(); return allValues.GetRange(1, allValues.Count - 1); } }
 
-            public ObservedCollection<LevelRow> List { get { return this._list; } set { this._list = value; RaisePropertyChanged(StringResolver.Decode(344075006)); } }
+            public NotifyingCollection<LevelRow> List { get { return this._list; } set { this._list = value; RaisePropertyChanged(StringResolver.Decode(344075006)); } }
 
             public Dictionary<double, List<DrawingItem>> DefaultDrawingList { get { return this._defaultDrawingList; } set { this._defaultDrawingList = value; } }
 
@@ -800,7 +800,7 @@ namespace BoxUpload
 
                     // Replacing List raises PropertyChanged, so the grid rebinds once with every
                     // row complete.
-                    this.List = new ObservedCollection<LevelRow>(rowsByLevelId.Values.OrderBy(a => a.Elevation).ToList());
+                    this.List = new NotifyingCollection<LevelRow>(rowsByLevelId.Values.OrderBy(a => a.Elevation).ToList());
                     #endregion automatic level mapping
                 }));
                 // Runs after the synchronous Invoke returns, so Next is only enabled once the rows

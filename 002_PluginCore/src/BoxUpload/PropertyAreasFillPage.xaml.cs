@@ -18,7 +18,7 @@ namespace BoxUpload
 
     public sealed class MappingViewModel : INotifyPropertyChanged
     {
-      private ObservedCollection<ParameterMapping> _calbedexList;
+      private NotifyingCollection<ParameterMapping> _calbedexList;
 
       public UploadSession Options2;
 
@@ -30,7 +30,7 @@ namespace BoxUpload
       /// </summary>
       private AsyncOperation _asyncOperation = AsyncOperationManager.CreateOperation(null);
 
-      public ObservedCollection<ParameterMapping> CalbedexList
+      public NotifyingCollection<ParameterMapping> CalbedexList
       {
         get { return _calbedexList; }
         set
@@ -159,7 +159,7 @@ namespace BoxUpload
           });
           // A new collection is assigned so that the binding picks it up through PropertyChanged.
           // Each row shares the same sorted options list.
-          CalbedexList = new ObservedCollection<ParameterMapping>(attrList.ToList());
+          CalbedexList = new NotifyingCollection<ParameterMapping>(attrList.ToList());
 
           // Restore previously used parameter mapping
           foreach (var calbedexItem in CalbedexList)

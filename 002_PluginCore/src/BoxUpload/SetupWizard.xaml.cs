@@ -181,7 +181,7 @@ namespace BoxUpload {
             }
         }
         
-        public void SetData(WizardData data) {
+        public void SetData(FormatProfile data) {
             // Stored on the shared session, so every page sees the same context.
             this.GetPageOptions().AuthContext = data;
         }

@@ -55,7 +55,7 @@ namespace BoxUpload
             GetSession().Initialize(document);
         }
 
-        internal void SetSettings(WizardData viewData)
+        internal void SetSettings(FormatProfile viewData)
         {
             GetSession().AuthContext = viewData;
             wizard.SetOptions(viewData);

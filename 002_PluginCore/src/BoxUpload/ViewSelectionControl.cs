@@ -205,7 +205,7 @@ namespace BoxUpload
 
 			private bool currentViewEnabled;
 
-			private BindableList<ViewItem> selectionObjects;
+			private NotifyingCollection<ViewItem> selectionObjects;
 
 			private PropertyChangedEventHandler propertyChanged;
 
@@ -314,7 +314,7 @@ namespace BoxUpload
 				}
 			}
 
-			public BindableList<ViewItem> SelectionObjects
+			public NotifyingCollection<ViewItem> SelectionObjects
 			{
 				get
 				{
@@ -544,7 +544,7 @@ namespace BoxUpload
 							matchedIndex = i;
 						}
 					}
-					owner.SelectionObjects = new BindableList<ViewItem>(items);
+					owner.SelectionObjects = new NotifyingCollection<ViewItem>(items);
 					owner.SelectedIndex = matchedIndex;
 				}
 			}
