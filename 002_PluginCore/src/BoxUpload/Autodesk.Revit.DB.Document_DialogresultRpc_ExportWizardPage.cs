@@ -260,6 +260,18 @@ namespace BoxUpload
             this.ExportRequested();
         }
 
+        // The wizard calls Activate to commit the current page and Deactivate on the page it moves
+        // to, as on the other pages.
+        void IWizardPage.Activate()
+        {
+            PrepareExport();
+        }
+
+        void IWizardPage.Deactivate()
+        {
+            LoadSites();
+        }
+
         private void OnIsVisibleChanged(object a, DependencyPropertyChangedEventArgs b)
         {
         }

@@ -37,7 +37,7 @@ namespace BoxUpload
                 foreach (var i in Options.PendingChanges.Concat(Options.Changes))
                     if (i.Kind == default(UploadSession.ChangeRecord.ChangeKind) || i.Kind == UploadSession.ChangeRecord.ChangeKind.Update) parameterValues.Add(new KeyValueStringString
                     {
-                        Key = i.Key,
+                        Key = i.ExternalId,
                         Value = ParameterValueResolver.Resolve(i.Description, i.Source, Options.Version)
                     });
 

@@ -267,8 +267,8 @@ namespace BoxUpload
 
             System.Text.StringBuilder newLevels = new System.Text.StringBuilder();
 
-            // Levels with a null mid have no counterpart yet, so they are listed as new.
-            foreach (UploadSession.LevelRecord level in Options.LevelRecords.Where(record => record.mid == null))
+            // Levels with a null NewExternalID have no counterpart yet, so they are listed as new.
+            foreach (UploadSession.LevelRecord level in Options.LevelRecords.Where(record => record.NewExternalID == null))
             {
                 newLevels.Append(level.LevelCode + StringResolver.Decode(344078229));
             }
@@ -297,9 +297,9 @@ namespace BoxUpload
 
                     // Lines with a known file get a file suffix; the rest end with the same
                     // separator used for levels, which the trim below relies on.
-                    if (hasBoxFiles && filePaths.ContainsKey(change.min))
+                    if (hasBoxFiles && filePaths.ContainsKey(change.ExternalId))
                     {
-                        line = change.Description + StringResolver.Decode(344079233) + filePaths[change.min] + StringResolver.Decode(344079304);
+                        line = change.Description + StringResolver.Decode(344079233) + filePaths[change.ExternalId] + StringResolver.Decode(344079304);
                     }
                     else
                     {
@@ -310,13 +310,13 @@ namespace BoxUpload
                     // summary.
                     switch (change.Kind)
                     {
-                        case UploadSession.ChangeRecord.dje_q99NTHDVVAWM3TLDXUZSFU9WVNHNRPWPHCW8CJ5E8VQKFARC7X3MQ_ejd.New:
+                        case UploadSession.ChangeRecord.ChangeKind.New:
                             added.Append(line);
                             break;
-                        case UploadSession.ChangeRecord.dje_q99NTHDVVAWM3TLDXUZSFU9WVNHNRPWPHCW8CJ5E8VQKFARC7X3MQ_ejd.Update:
+                        case UploadSession.ChangeRecord.ChangeKind.Update:
                             updated.Append(line);
                             break;
-                        case UploadSession.ChangeRecord.dje_q99NTHDVVAWM3TLDXUZSFU9WVNHNRPWPHCW8CJ5E8VQKFARC7X3MQ_ejd.Delete:
+                        case UploadSession.ChangeRecord.ChangeKind.Delete:
                             deleted.Append(line);
                             break;
                     }
@@ -390,6 +390,16 @@ namespace BoxUpload
                 Options.IsValid = true;
                 reloadRequested();
             }
+        }
+
+        void IWizardPage.Activate()
+        {
+            RequestReload();
+        }
+
+        void IWizardPage.Deactivate()
+        {
+            BuildSummary();
         }
 
         public bool NextEnabled

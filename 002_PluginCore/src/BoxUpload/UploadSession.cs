@@ -109,20 +109,23 @@ namespace BoxUpload
             public LevelUserTypeEnum UserType;
 
             public double? Elevation;
+
+            public string NewExternalID;
         }
 
         public sealed class ChangeRecord
         {
             public int ElementId;
             public int? ParentId;
-            public FileAction Kind;
+            public ChangeKind Kind;
             public string Name;
             public string Path;
             public string Value;
             public string Description;
             public string Source;
+            public string ExternalId;
 
-            public enum FileAction
+            public enum ChangeKind
             {
                 New = 0,
                 Update = 1,

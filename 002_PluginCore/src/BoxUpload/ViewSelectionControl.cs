@@ -54,6 +54,16 @@ namespace BoxUpload
 			ThreadPool.QueueUserWorkItem(GetViewModel().LoadViews, base.Dispatcher);
 		}
 
+		void IWizardPage.Activate()
+		{
+			RaiseSelectionChanged();
+		}
+
+		void IWizardPage.Deactivate()
+		{
+			QueueViewLoad();
+		}
+
 		public SelectionModel GetViewModel()
 		{
 			return (SelectionModel)base.DataContext;
