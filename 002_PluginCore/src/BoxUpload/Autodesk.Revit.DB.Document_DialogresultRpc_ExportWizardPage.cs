@@ -138,7 +138,7 @@ namespace BoxUpload
             string geomSelectionId = null;
             if (exportCtx.BuildingModel?.MainUpload?.GeometrySelection != null)
             {
-                geomSelectionId = GeometryHelper.mnx(exportCtx.BuildingModel.MainUpload.GeometrySelection);
+                geomSelectionId = ViewSelectionControl.SelectionModel.GetViewUniqueId(exportCtx.BuildingModel.MainUpload.GeometrySelection);
                 this.GetOptions().LoadFromXml(exportCtx.BuildingModel.MainUpload.GeometrySelection);
             }
 
@@ -224,15 +224,15 @@ namespace BoxUpload
                     this.GetOptions().PathTemplate = StringResolver.Decode(344080225);
                 }
 
-                this.GetOptions().FolderName = this.GetOptions().BuildPathTemplate().erg(this.GetOptions().TargetCount);
+                this.GetOptions().FolderName = this.GetOptions().BuildPathTemplate().GetStringValue(this.GetOptions().TargetCount);
             }
             else
             {
-                if (!string.IsNullOrWhiteSpace(this.GetOptions().AuthContext.kjn().GetTitle()))
+                if (!string.IsNullOrWhiteSpace(this.GetOptions().AuthContext.PrimaryFormat().GetTitle()))
                 {
                     try
                     {
-                        var client = new TypeNameBinder(this.GetOptions().ModelPath, 0, this.GetOptions().AuthContext.kjn().GetTitle(), CADProgramEnum.Revit);
+                        var client = new TypeNameBinder(this.GetOptions().ModelPath, 0, this.GetOptions().AuthContext.PrimaryFormat().GetTitle(), CADProgramEnum.Revit);
                         this.GetOptions().CadOptions = client.GetSettings(this.GetOptions().TargetCount, this.GetOptions().FamilyCount);
                     }
                     catch (Exception ex)
@@ -311,7 +311,7 @@ namespace BoxUpload
             {
                 if (!this.ViewModel().SelectedFmBuilding.BimBuildingBaseId.HasValue)
                 {
-                    this.GetOptions().BuildPathTemplate().erf(this.ViewModel().SelectedFmBuilding.MasterId);
+                    this.GetOptions().BuildPathTemplate().SetIntParameter(this.ViewModel().SelectedFmBuilding.MasterId);
                     this.ViewModel().LoadBuildingsAsync(this.Dispatcher);
                 }
 
@@ -403,13 +403,13 @@ namespace BoxUpload
 
                         // FM building
                         d.FmBuildings = new BuildingSearchWindow(this.ViewModel().FmBuildingInfos);
-                        DialogService.lab().lai(d.FmBuildings, null, null);
+                        DialogService.GetInstance().ShowDialog(d.FmBuildings, null, null);
 
                         if (d.FmBuildings.ChosenBuilding != null)
                         {
                             if (!d.FmBuildings.ChosenBuilding.BimBuildingBaseId.HasValue)
                             {
-                                this.GetOptions().BuildPathTemplate().erf(d.FmBuildings.ChosenBuilding.MasterId);
+                                this.GetOptions().BuildPathTemplate().SetIntParameter(d.FmBuildings.ChosenBuilding.MasterId);
                                 this.ViewModel().LoadBuildingsAsync(this.Dispatcher);
                             }
 
@@ -463,7 +463,7 @@ namespace BoxUpload
                         dialog = new ModelSettingsWindow(parent as Window, string.Empty, false, hasData);
                     }
 
-                    DialogService.lab().lai(dialog, null, null);
+                    DialogService.GetInstance().ShowDialog(dialog, null, null);
 
                     if (item != null)
                     {
@@ -904,7 +904,7 @@ namespace BoxUpload
 
                 var remotes = new List<ExceptionThrowingComparer>();
 
-                foreach (var item in Options.AuthContext.kjl())
+                foreach (var item in Options.AuthContext.Formats())
                 {
                     remotes.Add(new ExceptionThrowingComparer(Options.ModelPath, item.GetCode()));
                 }
@@ -927,16 +927,16 @@ namespace BoxUpload
                     
                     if (all.Count > 1)
                     {
-                        all.Insert(0, new ValueHolder2<string>(StringResolver.Decode(344076470)));
+                        all.Insert(0, new ValueHolder<string>(StringResolver.Decode(344076470)));
                     }
                     else if (all.Count == 0)
                     {
-                        all.Insert(0, new ValueHolder2<string>(StringResolver.Decode(344076458)));
+                        all.Insert(0, new ValueHolder<string>(StringResolver.Decode(344076458)));
                     }
                 }
                 catch (Exception)
                 {
-                    all.Insert(0, new ValueHolder2<string>(StringResolver.Decode(344076492)));
+                    all.Insert(0, new ValueHolder<string>(StringResolver.Decode(344076492)));
                 }
                 
                 var select = all[0];
@@ -1021,8 +1021,8 @@ namespace BoxUpload
                 {
                     if (this.SiteGroups[found].Contains(site))
                     {
-                        this.Options.AuthContext.kjv(found);
-                        ModelExporter.Session.kjv(found);
+                        this.Options.AuthContext.TrySelectFormat(found);
+                        ModelExporter.Session.TrySelectFormat(found);
                         break;
                     }
                 }
@@ -1037,7 +1037,7 @@ namespace BoxUpload
                     }
 
                     this.Options.TargetCount = site.AdminSiteRightsID;
-                    this.Options.FolderName = this.Options.BuildPathTemplate().erg(this.Options.TargetCount);
+                    this.Options.FolderName = this.Options.BuildPathTemplate().GetStringValue(this.Options.TargetCount);
                 }
                 else
                 {
@@ -1094,17 +1094,17 @@ namespace BoxUpload
                 var items = new List<object>();
                 if (buildings == null)
                 {
-                    items.Add(new ValueHolder2<string>(StringResolver.Decode(344076492)));
+                    items.Add(new ValueHolder<string>(StringResolver.Decode(344076492)));
                 }
                 else
                 {
                     if (buildings.Length > 1)
                     {
-                        items.Add(new ValueHolder2<string>(StringResolver.Decode(344080321)));
+                        items.Add(new ValueHolder<string>(StringResolver.Decode(344080321)));
                     }
                     else if (buildings.Length == 0)
                     {
-                        items.Add(new ValueHolder2<string>(StringResolver.Decode(344080377)));
+                        items.Add(new ValueHolder<string>(StringResolver.Decode(344080377)));
                     }
 
                     items.AddRange(buildings);
@@ -1133,7 +1133,7 @@ namespace BoxUpload
                 {
                     try
                     {
-                        this.FmBuildingInfos = this.Options.BuildPathTemplate().erh();
+                        this.FmBuildingInfos = this.Options.BuildPathTemplate().GetBuildings();
                         this.SelectedFmBuilding = this.FmBuildingInfos?.FirstOrDefault(get => get.BimBuildingBaseId.HasValue ? get.BimBuildingBaseId == (this.SelectedBuilding as ViewBuilding)?.BaseID : false);
                     }
                     catch (Exception ex)
@@ -1216,7 +1216,7 @@ namespace BoxUpload
                 object select = null;
                 if (models == null)
                 {
-                    items.Add(new FileKey<string>(StringResolver.Decode(344076492)));
+                    items.Add(new ValueHolder<string>(StringResolver.Decode(344076492)));
                 }
                 else
                 {
@@ -1247,7 +1247,7 @@ namespace BoxUpload
 
                     if (query.Count > 0)
                     {
-                        items.Add(new FileKey<string>(StringResolver.Decode(344080054)));
+                        items.Add(new ValueHolder<string>(StringResolver.Decode(344080054)));
                     }
 
                     if (!query.Any(MatchesProjectFingerprint))
@@ -1319,7 +1319,7 @@ namespace BoxUpload
                         message += StringResolver.Decode(344076808);
                         if (MessageBox.Show(message, StringResolver.Decode(344076938), MessageBoxButton.YesNo).Equals(MessageBoxResult.Yes))
                         {
-                            Process.Start(Owner.Options.AuthContext.kjr());
+                            Process.Start(Owner.Options.AuthContext.Description());
                         }
 
                         this.Cancelled = true;
@@ -1332,7 +1332,7 @@ namespace BoxUpload
                         Owner.NewVersionNotified = true; // prompted...
                         if (rst.Equals(MessageBoxResult.Yes))
                         {
-                            Process.Start(Owner.Options.AuthContext.kjr());
+                            Process.Start(Owner.Options.AuthContext.Description());
                             this.Cancelled = true;
                         }
                     }

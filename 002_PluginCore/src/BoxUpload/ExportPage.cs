@@ -96,8 +96,8 @@ namespace BoxUpload
 			{
 				// Finds the building model whose ExternalID equals the open document's project
 				// UniqueId; FirstOrDefault yields null when none matches, and AddFile then stores
-				// a null Fragment.
-				ViewBuildingModel viewModel = Enumerable.FirstOrDefault<ViewBuildingModel>(Enumerable.Select<ExportWizardPage.ExportViewModel.ModelItem, ViewBuildingModel>(Enumerable.Where<ExportWizardPage.ExportViewModel.ModelItem>(Enumerable.OfType<ExportWizardPage.ExportViewModel.ModelItem>(this.GetViewModel().BuildingModels), this.IsProjectModel), x => x.Fragment));
+				// a null Model.
+				ViewBuildingModel viewModel = Enumerable.FirstOrDefault<ViewBuildingModel>(Enumerable.Select<ExportWizardPage.ExportViewModel.ModelItem, ViewBuildingModel>(Enumerable.Where<ExportWizardPage.ExportViewModel.ModelItem>(Enumerable.OfType<ExportWizardPage.ExportViewModel.ModelItem>(this.GetViewModel().BuildingModels), this.IsProjectModel), x => x.Model));
 				this.GetViewModel().AddFile(this.GetOptions().GetDocument().PathName, viewModel);
 			}
 		}
@@ -199,7 +199,7 @@ namespace BoxUpload
 
 		private bool IsProjectModel(ExportWizardPage.ExportViewModel.ModelItem x)
 		{
-			ViewBuildingModel model = x.Fragment;
+			ViewBuildingModel model = x.Model;
 			string result = (model != null) ? model.ExternalID : null;
 			UploadSession options = this.GetOptions();
 			// With null options the UniqueId is null, so a model whose ExternalID is also null
@@ -240,7 +240,7 @@ namespace BoxUpload
 					ExportItem exportItem = new ExportItem();
 					exportItem.FileName = filePath;
 					exportItem.ModelName = Path.GetFileNameWithoutExtension(filePath);
-					exportItem.Fragment = viewModel;
+					exportItem.Model = viewModel;
 					exportItems.Add(exportItem);
 				}
 				this.NextEnabled = (this.ExportList.Count > 0);
@@ -266,7 +266,7 @@ namespace BoxUpload
 								bool flag2 = ((options != null) ? options.GetDocument().PathName : null) != path;
 								if (flag2)
 								{
-									this.AddFile(path, modelItem.Fragment);
+									this.AddFile(path, modelItem.Model);
 								}
 							}
 						}

@@ -585,7 +585,7 @@ namespace BoxUpload
                 var revitLevelTypes = new List<LevelRow.LevelOption>();
                 if (this.Options.IsPublic)
                 {
-                    revitLevelTypes = this.Options.BuildPathTemplate().GetTypeNames().Select(type => new LevelRow.LevelOption() { Name = type }).ToList();
+                    revitLevelTypes = this.Options.BuildPathTemplate().GetStringList().Select(type => new LevelRow.LevelOption() { Name = type }).ToList();
                 }
                 foreach (var level in mappings)
                 {
@@ -645,7 +645,7 @@ namespace BoxUpload
                                 CalbedexFmFloorList = revitLevelTypes,
                                 DefaultDrawingIndex = -1,
                                 DefaultDrawingList = new List<DrawingItem>(),
-                                Elevation = UnitConversion.FeetToMeters(view.GenLevel.ProjectElevation) + Options.ApiClient.Y,
+                                Elevation = UnitConversion2.FeetToMeters(view.GenLevel.ProjectElevation) + Options.ApiClient.Y,
                                 LevelName = view.GenLevel.Name,
                                 NewLevelText = view.GenLevel.Name
                             };

@@ -34,7 +34,7 @@ namespace BoxUpload {
                     SheetConfiguration,
                     LevelMapping,
                     RoomProperties,
-                    BoxUpload,
+                    BoxUploadPage,
                     ConfirmStart};
             // In the designer no view model is created, so DataContext stays null and any member
             // that goes through GetViewModel would fail there.

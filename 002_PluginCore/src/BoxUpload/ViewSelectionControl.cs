@@ -410,7 +410,7 @@ namespace BoxUpload
 			{
 				ViewIdFilter filter = new ViewIdFilter();
 				filter.options = session;
-				PluginCore.RPC.ViewBuildingModel source = (from model in filter.options.BuildContext().cmi(filter.options.ElementTotal)
+				PluginCore.RPC.ViewBuildingModel source = (from model in filter.options.BuildContext().GetBuildingModels(filter.options.ElementTotal)
 					where filter.MatchesViewId(model)
 					select model).FirstOrDefault();
 				PluginCore.RPC.ViewFragment viewFragment = source?.MainUpload;
@@ -418,7 +418,17 @@ namespace BoxUpload
 				{
 					return null;
 				}
-				return GeometryHelper.mnx(viewFragment.GeometrySelection);
+				return GetViewUniqueId(viewFragment.GeometrySelection);
+			}
+
+			/// <summary>
+			/// A stored geometry selection starts with the 3D view's UniqueId; the text from the
+			/// delimiter on (the one FileAssetTypeProperty cuts at) is not part of it.
+			/// </summary>
+			internal static string GetViewUniqueId(string geometrySelection)
+			{
+				int index = geometrySelection.IndexOf(StringResolver.Decode(344077573));
+				return index < 0 ? geometrySelection : geometrySelection.Substring(0, index);
 			}
 
 			private void RaiseViewChanged(object state)
