@@ -230,7 +230,7 @@ namespace BoxUpload
                     mapping.LevelGroup = level.DefaultDrawingIndex < 0 ? string.Empty : level.DefaultDrawingList[level.DefaultDrawingIndex].DrawingId;
                     mapping.UserType = level.LevelUserType;
                     mapping.Elevation = level.CalbedexLevelIndex < 0 ? (double?)null : level.CalbedexLevelList[level.CalbedexLevelIndex].GetElevation();
-                    mapping.TargetLevelId = level.CalbedexLevelIndex >= 0 ? level.CalbedexLevelList[level.CalbedexLevelIndex].ExternalId : null;
+                    mapping.NewExternalID = level.CalbedexLevelIndex >= 0 ? level.CalbedexLevelList[level.CalbedexLevelIndex].ExternalId : null;
                     // NewLevelText is trimmed; for a new level, this trimmed text is used as the
                     // code.
                     mapping.LevelCode = level.NewLevelText.Trim();
@@ -238,7 +238,7 @@ namespace BoxUpload
                     // A row needs either a target level id or a non-blank code. On the first row
                     // with neither, a message is shown and the method returns without calling
                     // Applied, keeping only the records added before that row.
-                    if (mapping.TargetLevelId == null && string.IsNullOrWhiteSpace(mapping.LevelCode))
+                    if (mapping.NewExternalID == null && string.IsNullOrWhiteSpace(mapping.LevelCode))
                     {
                         MessageBox.Show(StringResolver.Decode(344078479));
 
@@ -443,7 +443,7 @@ namespace BoxUpload
         {
             #region Fields
 
-            private ObservedCollection<LevelRow> _list;
+            private NotifyingCollection<LevelRow> _list;
             private bool _nextEnabled;
             private bool _isRevitFM;
             private UploadSession _options;
@@ -495,7 +495,7 @@ namespace BoxUpload
             /// </summary>
             public List<LevelUserTypeEnum> LevelUserTypes { get { var allValues = Enum.GetValues(typeof(LevelUserTypeEnum)).Cast<LevelUserTypeEnum>().ToList(); return allValues.GetRange(1, allValues.Count - 1); } }
 
-            public ObservedCollection<LevelRow> List { get { return this._list; } set { this._list = value; RaisePropertyChanged(StringResolver.Decode(344075006)); } }
+            public NotifyingCollection<LevelRow> List { get { return this._list; } set { this._list = value; RaisePropertyChanged(StringResolver.Decode(344075006)); } }
 
             public Dictionary<double, List<DrawingItem>> DefaultDrawingList { get { return this._defaultDrawingList; } set { this._defaultDrawingList = value; } }
 
@@ -585,7 +585,7 @@ namespace BoxUpload
                 var revitLevelTypes = new List<LevelRow.LevelOption>();
                 if (this.Options.IsPublic)
                 {
-                    revitLevelTypes = this.Options.BuildPathTemplate().GetTypeNames().Select(type => new LevelRow.LevelOption() { Name = type }).ToList();
+                    revitLevelTypes = this.Options.BuildPathTemplate().GetStringList().Select(type => new LevelRow.LevelOption() { Name = type }).ToList();
                 }
                 foreach (var level in mappings)
                 {
@@ -645,7 +645,7 @@ namespace BoxUpload
                                 CalbedexFmFloorList = revitLevelTypes,
                                 DefaultDrawingIndex = -1,
                                 DefaultDrawingList = new List<DrawingItem>(),
-                                Elevation = UnitConversion.FeetToMeters(view.GenLevel.ProjectElevation) + Options.ApiClient.Y,
+                                Elevation = UnitConversion2.FeetToMeters(view.GenLevel.ProjectElevation) + Options.ApiClient.Y,
                                 LevelName = view.GenLevel.Name,
                                 NewLevelText = view.GenLevel.Name
                             };
@@ -800,7 +800,7 @@ namespace BoxUpload
 
                     // Replacing List raises PropertyChanged, so the grid rebinds once with every
                     // row complete.
-                    this.List = new ObservedCollection<LevelRow>(rowsByLevelId.Values.OrderBy(a => a.Elevation).ToList());
+                    this.List = new NotifyingCollection<LevelRow>(rowsByLevelId.Values.OrderBy(a => a.Elevation).ToList());
                     #endregion automatic level mapping
                 }));
                 // Runs after the synchronous Invoke returns, so Next is only enabled once the rows
