@@ -19,9 +19,9 @@ namespace TalbeZa.SharedCommands
         /// Every method below forwards to this host. If it was never set, each call throws
         /// NullReferenceException.
         /// </summary>
-        private ComHost webViewSharedCommandsBehaviour;
+        private IProgressReporter webViewSharedCommandsBehaviour;
 
-        public ComHost WebViewSharedCommandsBehaviour
+        public IProgressReporter WebViewSharedCommandsBehaviour
         {
             get { return webViewSharedCommandsBehaviour; }
             set { webViewSharedCommandsBehaviour = value; }
@@ -29,22 +29,22 @@ namespace TalbeZa.SharedCommands
 
         public string GetAuth()
         {
-            return WebViewSharedCommandsBehaviour.GetAuth();
+            return WebViewSharedCommandsBehaviour.GetTitle();
         } 
 
         public int? GetProjectID()
         {
-            return WebViewSharedCommandsBehaviour.GetProjectID();
+            return WebViewSharedCommandsBehaviour.GetIndex();
         }
 
         public void CloseProgram()
         {
-            WebViewSharedCommandsBehaviour.CloseProgram();
+            WebViewSharedCommandsBehaviour.Start();
         }
 
         public void WebViewWindowDialogHeightUpdated(double heightInPixels)
         {
-            WebViewSharedCommandsBehaviour.WebViewWindowDialogHeightUpdated(heightInPixels);
+            WebViewSharedCommandsBehaviour.UpdateProgress(heightInPixels);
         }
     }
 }
