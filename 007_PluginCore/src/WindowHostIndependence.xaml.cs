@@ -9,13 +9,13 @@ using TalbeZa.SharedCommands;
 /// Web dialog for choosing a project.
 /// </summary>
 [ComVisible(false)]
-public sealed class ProjectSelectorWindow : WindowBase
+public sealed class ProjectSelectorWindow : BoxUpload.WebViewWindowBase
 {
-    public ProjectSelectorWindow(DialogContent content, Action<ViewSiteState> onSelected, List<ViewSiteState> projects, string baseUrl)
+    public ProjectSelectorWindow(ServiceWebView content, Action<ViewSiteState> onSelected, List<ViewSiteState> projects, string baseUrl)
         : base(content, 800, 950)
     {
         // The page address is the base URL joined to the page name with no further checks.
-        content.Source = new Uri(string.Concat(baseUrl, ResourceDecoder.GetString(1125859098), GetPageName()));
+        content.Source = new Uri(string.Concat(baseUrl, ResourceDecoder.GetString(1125859098), GetContentName()));
         ProjectSelectorCommands commands = new ProjectSelectorCommands();
         // Projects are projected each time the page requests them, so later changes to the list
         // are seen.
@@ -28,16 +28,11 @@ public sealed class ProjectSelectorWindow : WindowBase
         }).ToList();
         // An ID matching no project passes null to the callback.
         commands.SelectProjectAction = selected => onSelected(projects.FirstOrDefault(project => project.AdminSiteRightsID == selected.ID));
-        content.RegisterCommands<ProjectSelectorCommands>(commands);
+        content.RegisterService<ProjectSelectorCommands>(commands);
     }
 
-    protected sealed override string GetPageName()
+    protected sealed override string GetContentName()
     {
         return ResourceDecoder.GetString(1125859083);
-    }
-
-    public override void OnLoaded(object sender, EventArgs e)
-    {
-        base.OnLoaded(sender, e);
     }
 }
