@@ -7,8 +7,12 @@ internal sealed class ResourceNameProvider : BoxUpload.ContentNameProvider
 	{
 	}
 
+	/// <summary>
+	/// The comments page that the docked comments pane opens for a site (ImageView.SetImageSource's
+	/// default page, under the same host title and site id).
+	/// </summary>
 	protected override string GetContentName()
 	{
-		return "comments";
+		return StringResolver.Decode(344113857);
 	}
 }

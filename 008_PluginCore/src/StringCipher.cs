@@ -15,11 +15,15 @@ public sealed class StringCipher
     private ICryptoTransform decryptor;
     private UTF8Encoding encoding;
 
+    // The program sets no key or IV anywhere: they come from the class's own GenerateKey and
+    // GenerateIV, once per process, so a digit string decrypts in the run that made it only.
+    private static readonly byte[] processKey = GenerateKey();
+    private static readonly byte[] processIV = GenerateIV();
+
     public StringCipher()
     {
-        // One fixed key and IV, so text encrypted in one session decrypts in the next.
-        key = new byte[] { 217, 171, 82, 75, 89, 1, 37, 220, 189, 229, 231, 155, 55, 18, 40, 233, 164, 238, 37, 120, 239, 97, 141, 2, 175, 171, 104, 58, 181, 158, 63, 191 };
-        iv = new byte[] { 193, 63, 74, 84, 15, 98, 38, 135, 173, 55, 128, 214, 64, 198, 17, 96 };
+        key = processKey;
+        iv = processIV;
         RijndaelManaged rijndael = new RijndaelManaged();
         encryptor = rijndael.CreateEncryptor(key, iv);
         decryptor = rijndael.CreateDecryptor(key, iv);
