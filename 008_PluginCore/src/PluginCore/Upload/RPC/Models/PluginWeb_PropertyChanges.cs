@@ -21,9 +21,9 @@ namespace PluginCore.Upload.RPC.Models
             }
         }
 
-        private List<PropertyChange> _changes;
+        private List<ValueHolder> _changes;
 
-        public List<PropertyChange> Changes
+        public List<ValueHolder> Changes
         {
             get { return _changes; }
             set { _changes = value; }
