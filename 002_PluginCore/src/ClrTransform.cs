@@ -27,68 +27,6 @@ class ViewScale
     }
 }
 
-/// <summary>
-/// Base for drawing elements read from XML; bounds are computed lazily and cached.
-/// </summary>
-public abstract class SheetElement
-{
-    private protected BoundingBox4 Bounds;
-
-    public int Order;
-    public int Depth;
-    public uint? GroupId;
-
-    public abstract void SetPoint(Point2D2 offset);
-    public abstract void SetScale(double factor);
-
-    public abstract void FillBounds(BoundingBox4 box);
-    public abstract void CollectGeometry(ref List<Point2D2> verts, ref List<int> inds, BoundingBox4 box);
-
-    public abstract XElement ToXml(bool extendeddFormat);
-
-    /// <summary>
-    /// Bounds are filled once and reused; ResetBounds must be called after a change to the geometry
-    /// so the next call recomputes them.
-    /// </summary>
-    public void ContributeBounds(BoundingBox4 rBox)
-    {
-        if (Bounds == null)
-        {
-            Bounds = new BoundingBox4();
-            FillBounds(Bounds);
-        }
-        rBox.ExpandToInclude(Bounds);
-    }
-
-    public void ResetBounds()
-    {
-        Bounds = null;
-    }
-
-    /// <summary>
-    /// Maps an XML element name to its element type; unknown names and non-element nodes give null,
-    /// so callers must skip nulls.
-    /// </summary>
-    public static SheetElement ParseElement(XElement el, int ImageCacheCapacity)
-    {
-        if (el.NodeType != System.Xml.XmlNodeType.Element) return null;
-        var nameStr = el.Name.LocalName;
-        if (nameStr == StringResolver.Decode(344110369)) return ArcShape.FromXml(el, ImageCacheCapacity);
-        if (nameStr == StringResolver.Decode(344110383)) return EllipticArc.FromXml(el, ImageCacheCapacity);
-        if (nameStr == StringResolver.Decode(344110429)) return PointShape.FromXml(el);
-        if (nameStr == StringResolver.Decode(344089688)) return LineSegment2.FromXml(el, ImageCacheCapacity);
-        if (nameStr == StringResolver.Decode(344110414)) return LineSegment.FromXml(el);
-        if (nameStr == StringResolver.Decode(344110456)) return NodeGroup.FromXml(el, ImageCacheCapacity);
-        if (nameStr == StringResolver.Decode(344088258)) return Glyph.FromXml(el, ImageCacheCapacity);
-        if (nameStr == StringResolver.Decode(344110441)) return LabelItem.FromXml(el, ImageCacheCapacity);
-        if (nameStr == StringResolver.Decode(344108681)) return MapRegion.FromXml(el, ImageCacheCapacity);
-        if (nameStr == StringResolver.Decode(344110630)) return FileAttachment.FromXml(el);
-        if (nameStr == StringResolver.Decode(344110486)) return CubicBezier.FromXml(el, ImageCacheCapacity);
-
-        return null;
-    }
-}
-
 public sealed class SheetViewports
 {
     /// <summary>

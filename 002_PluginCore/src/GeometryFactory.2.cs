@@ -124,7 +124,7 @@ internal sealed partial class GeometryFactory
             }
         }
 
-        public override void AppendTo(List<SheetElement> elements, int elementId, int groupId)
+        public override void Build(List<SheetElement> elements, int elementId, int groupId)
         {
             double start = StartAngle;
             double end = EndAngle;
@@ -140,7 +140,7 @@ internal sealed partial class GeometryFactory
 
     public sealed partial class ImageEntry : Primitive
     {
-        public override void AppendTo(List<SheetElement> elements, int elementId, int groupId)
+        public override void Build(List<SheetElement> elements, int elementId, int groupId)
         {
             // An entry with no paths emits nothing.
             if (Paths.Count > 0)
@@ -429,7 +429,7 @@ internal sealed partial class GeometryFactory
             }
         }
 
-        public override void AppendTo(List<SheetElement> elements, int elementId, int groupId)
+        public override void Build(List<SheetElement> elements, int elementId, int groupId)
         {
             // The flags passed here are replaced by the assignments below.
             Glyph glyph = new Glyph(Origin, Width, Height2, Style2, elementId, Color2, groupId, LayerName, false, false, false, false, 1f, 0f, 0f, null, null);
