@@ -15,6 +15,11 @@ public sealed class ServiceBindingAttribute : Attribute
         this.implementation = implementation;
     }
 
+    public ServiceBindingAttribute(HandlerType implementation)
+    {
+        this.implementation = implementation;
+    }
+
     [ServiceBindingAttribute2]
     public ServiceKey ServiceType => this.serviceType;
 

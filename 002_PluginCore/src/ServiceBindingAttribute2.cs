@@ -11,6 +11,10 @@ public sealed class ServiceBindingAttribute2 : Attribute
 	private readonly HandlerType handlerType;
 
 
+	public ServiceBindingAttribute2()
+	{
+	}
+
 	public ServiceBindingAttribute2(
 		ServiceKey serviceKey, HandlerType handlerType)
 	{

@@ -1,0 +1,6 @@
+/// <summary>
+/// The tag a ParameterTagAttribute puts on a method parameter.
+/// </summary>
+public enum CacheTag
+{
+}

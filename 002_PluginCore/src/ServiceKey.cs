@@ -1,0 +1,12 @@
+/// <summary>
+/// The two values a ServiceBindingAttribute pairs: what kind of service use it marks, and which
+/// handlers it covers (HandlerType.All: the target and its members).
+/// </summary>
+public enum ServiceKey
+{
+}
+
+public enum HandlerType
+{
+    All
+}
