@@ -34,7 +34,7 @@ namespace BoxUpload {
                     SheetConfiguration,
                     LevelMapping,
                     RoomProperties,
-                    BoxUpload,
+                    BoxUploadPage,
                     ConfirmStart};
             // In the designer no view model is created, so DataContext stays null and any member
             // that goes through GetViewModel would fail there.
@@ -181,7 +181,7 @@ namespace BoxUpload {
             }
         }
         
-        public void SetData(WizardData data) {
+        public void SetData(FormatProfile data) {
             // Stored on the shared session, so every page sees the same context.
             this.GetPageOptions().AuthContext = data;
         }
