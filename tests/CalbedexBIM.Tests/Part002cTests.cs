@@ -1,7 +1,13 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.IO;
+using System.Threading;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using Calbedex.Plugins.Revit;
+using Newtonsoft.Json.Linq;
+using TalbeZa.SharedCommands;
 using Xunit;
 
 namespace CalbedexBIM.Tests
@@ -24,6 +30,85 @@ namespace CalbedexBIM.Tests
 
             project.ActiveUIDocument = null;
             Assert.False(availability.IsCommandAvailable(project, new CategorySet()));
+        }
+
+        // The shared web-page providers (TalbeZa.SharedCommands) answer the embedded page through
+        // the bridge's JobWorker: the page posts "id@method@{namespace, args}", the worker finds
+        // the module registered under that namespace and runs the method with the named args.
+        sealed class PassThrough : IValueConverter2<object>
+        {
+            public string ToText(object value) => string.Empty;
+            public object FromObject(object value) => value ?? string.Empty;
+        }
+
+        static string Post(CommandModuleBase module, string id, string method, string args, List<Exception> logged = null)
+        {
+            var registered = new ConcurrentDictionary<string, MessageEnvelope<CommandModuleBase, object>>();
+            registered[module.CommandsNamespace] = new MessageEnvelope<CommandModuleBase, object>(module, new PassThrough());
+            var queue = new BlockingCollection<string>();
+            var replies = new BlockingCollection<string>();
+            using (var stop = new CancellationTokenSource())
+            {
+                var worker = new JobWorker(stop.Token, registered, queue, replies.Add, (text, error) => { logged?.Add(error); replies.Add(null); });
+                var loop = new Thread(worker.RunLoop) { IsBackground = true };
+                loop.Start();
+                queue.Add(id + "@" + method + "@{\"" + StringResolver.Decode(344128403) + "\":\"" + module.CommandsNamespace + "\",\""
+                    + ResourceDecoder.GetString(1125835721) + "\":" + args + "}");
+                Assert.True(replies.TryTake(out var reply, 10000), "no reply");
+                stop.Cancel();
+                loop.Join(10000);
+                return reply;
+            }
+        }
+
+        static JToken Value(string reply, string id)
+        {
+            string prefix = StringResolver.Decode(344128315) + id + StringResolver.Decode(344128292);
+            string suffix = StringResolver.Decode(344128323);
+            Assert.StartsWith(prefix, reply);
+            return JObject.Parse(reply.Substring(prefix.Length, reply.Length - prefix.Length - suffix.Length))["value"];
+        }
+
+        [Fact]
+        public void Project_selector_page_lists_the_sites_and_hands_the_chosen_one_to_the_host()
+        {
+            WebViewProject chosen = null;
+            var commands = new ProjectSelectorCommands
+            {
+                GetProjectsAction = () => new List<WebViewProject> { new WebViewProject { ID = 7, Name = "Harbour" } },
+                SelectProjectAction = project => chosen = project
+            };
+
+            var listed = Value(Post(commands, "1", "GetProjects", "{}"), "1");
+            Assert.Equal(7, (int)listed[0]["ID"]);
+            Assert.Equal("Harbour", (string)listed[0]["Name"]);
+
+            Post(commands, "2", "SelectProject", "{\"webViewProject\":{\"ID\":7,\"Name\":\"Harbour\"}}");
+            Assert.Equal(7, chosen.ID);
+            Assert.Equal("Harbour", chosen.Name);
+        }
+
+        [Fact]
+        public void Message_box_page_reads_the_box_and_reports_the_clicked_button()
+        {
+            int clicked = -1;
+            var commands = new MessageBoxCommands
+            {
+                MessageBoxInfo = new MessageBoxCommands.MessageBoxComponentInfo { MessageBoxHeaderText = "Upload" },
+                OnMessageBoxButtonClickAction = id => clicked = id
+            };
+
+            Assert.Equal("Upload", (string)Value(Post(commands, "3", "GetMessageBoxInfo", "{}"), "3")["MessageBoxHeaderText"]);
+            Post(commands, "4", "OnMessageBoxButtonClick", "{\"buttonID\":2}");
+            Assert.Equal(2, clicked);
+        }
+
+        [Fact]
+        public void Message_box_page_asking_before_the_host_set_the_box_gets_no_answer_and_the_error_is_logged()
+        {
+            var logged = new List<Exception>();
+            Assert.Null(Post(new MessageBoxCommands(), "5", "GetMessageBoxInfo", "{}", logged));
+            Assert.Contains(logged, e => e.ToString().Contains("message box info hasn't been set"));
         }
     }
 }
