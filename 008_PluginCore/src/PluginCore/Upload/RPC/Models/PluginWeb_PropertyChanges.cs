@@ -21,9 +21,9 @@ namespace PluginCore.Upload.RPC.Models
             }
         }
 
-        private List<ValueHolder> _changes;
+        private List<PropertyChange> _changes;
 
-        public List<ValueHolder> Changes
+        public List<PropertyChange> Changes
         {
             get { return _changes; }
             set { _changes = value; }
