@@ -7,6 +7,7 @@ using System.Runtime.CompilerServices;
 using System.Text;
 using System.Threading;
 using Autodesk.Revit.ApplicationServices;
+using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using NordeBex.ClientLib.UserService;
 using Xunit;
@@ -121,6 +122,36 @@ namespace CalbedexBIM.Tests
                 Assert.Equal(6, generator.GetCounter());
                 Assert.False(generator.VerifySaltedCode("417263", salted, 0, 0));
             }
+        }
+    }
+
+    public class StartCommentsTests
+    {
+        // A comment's camera goes to the box in site metres (the survey point's offset and angle
+        // applied) and comes back into the model through the inverse transform.
+        [Fact]
+        public void Site_transform_of_a_comment_camera_round_trips()
+        {
+            var position = new ProjectPosition(120.0, -45.0, 8.0, 0.4);
+            var point = new XYZ(10.0, 20.0, 3.0);
+
+            // Model feet at the survey point become site metres: east, up and south.
+            var atSurveyPoint = ViewExporter.ToSitePoint(XYZ.Zero, new ProjectPosition(120.0, -45.0, 8.0, 0.0));
+            Assert.Equal(120.0 * 0.3048, atSurveyPoint.X, 9);
+            Assert.Equal(8.0 * 0.3048, atSurveyPoint.Y, 9);
+            Assert.Equal(45.0 * 0.3048, atSurveyPoint.Z, 9);
+
+            var site = ViewExporter.ToSitePoint(point, position);
+            var back = ViewExporter.ApplySiteTransform(site, position);
+            Assert.Equal(point.X, back.X, 6);
+            Assert.Equal(point.Y, back.Y, 6);
+            Assert.Equal(point.Z, back.Z, 6);
+
+            var direction = new XYZ(0.6, 0.8, 0.0);
+            var turned = ViewExporter.UnrotateVector(ViewExporter.ToRotatedVector(direction, position.Angle), position.Angle);
+            Assert.Equal(direction.X, turned.X, 9);
+            Assert.Equal(direction.Y, turned.Y, 9);
+            Assert.Equal(direction.Z, turned.Z, 9);
         }
     }
 
