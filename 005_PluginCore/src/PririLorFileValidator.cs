@@ -27,6 +27,6 @@ internal sealed class PririLorFileValidator : ReportingValidator<PririLorFile>
 
     private bool IsNewBoxFile(PririLorFile boxfile)
     {
-        return !UserSession2.HasAnyApplication();
+        return !AppSession.HasAnyBimOrFmApplication();
     }
 }
