@@ -10,11 +10,11 @@ using PluginCore.RPC.Commands;
 /// Dialog hosting a browser control; it also exposes the window through the IDialogWindow
 /// interface.
 /// </summary>
-internal sealed class WebViewWindow : ManagedHwndHostBase, IDialogWindow
+internal sealed class WebViewWindow : BoxUpload.WebViewWindowBase, IDialogWindow
 {
-    private readonly BrowserControl browser;
+    private readonly ServiceWebView browser;
 
-    public WebViewWindow(BrowserControl browserControl, int height, int width) :
+    public WebViewWindow(ServiceWebView browserControl, int height, int width) :
         base(browserControl, height, width)
     {
         browser = browserControl;
@@ -26,7 +26,7 @@ internal sealed class WebViewWindow : ManagedHwndHostBase, IDialogWindow
 
     private static readonly int MaxAutoHeight = 400;
 
-    public override void OnHostUnloaded(
+    public override void OnWindowClosing(
         object sender,
         EventArgs args)
     {
@@ -34,32 +34,32 @@ internal sealed class WebViewWindow : ManagedHwndHostBase, IDialogWindow
     }
 
     /// <summary>
-    /// Shuts the browser down before disposing its host window, once the host is unloaded.
+    /// Clears the browser's bindings and disposes it once the window closes.
     /// </summary>
     private void ReleaseBrowser()
     {
-        this.GetContext().Shutdown();
-        ((HwndHost)this.GetContext()).Dispose();
+        this.GetViewModel().ClearBindings();
+        this.GetViewModel().Dispose();
     }
 
-    protected override string GetTitle() => ResourceStrings.GetString(445917182);
+    protected override string GetContentName() => ResourceStrings.GetString(445917182);
 
-    public BrowserControl GetContext() => browser;
+    public ServiceWebView GetViewModel() => browser;
 
     public static IDialogWindow Create()
     {
-        BrowserControl paletteSetAdapter0 = new BrowserControl(
-            AppResources.AppName(),
-            AppResources.AppVersion(),
+        ServiceWebView paletteSetAdapter0 = new ServiceWebView(
+            CadProgramRegistry.GetProgramInfo(),
+            CadProgramRegistry.GetUserName(),
             new Action<string, Exception>(
                 (string a,
                     Exception t1) =>
-                    Logger.LogService().Error(a, t1, false, true)),
-            new bool?(AppResources.AppOwnerFlag));
+                    ErrorLogger.GetInstance().Log(a, t1, false, true)),
+            new bool?(CadProgramRegistry.Initialized));
         WebViewSharedCommands webViewSharedCommands1 = new WebViewSharedCommands();
-        WebViewBehaviour webViewSharedCommandsBehaviour = new WebViewBehaviour
+        ClientServiceHandler webViewSharedCommandsBehaviour = new ClientServiceHandler
         {
-            HeightRequested = new Action<double>(
+            ProgressCallback = new Action<double>(
                 delegate(double a)
                 {
                     Action action = delegate()
@@ -72,16 +72,16 @@ internal sealed class WebViewWindow : ManagedHwndHostBase, IDialogWindow
                     object argument = null;
                     // The height change is marshalled through the UI dispatcher because the
                     // request may not arrive on the UI thread.
-                    UiDispatcher.Invoke(action, argument);
+                    ThreadMarshal.SendSync(action, argument);
                 })
         };
         webViewSharedCommands1.WebViewSharedCommandsBehaviour = webViewSharedCommandsBehaviour;
         // Shared and session commands are registered before the window is created and registered
         // with the plugin host.
-        paletteSetAdapter0.RegisterCommands<WebViewSharedCommands>(webViewSharedCommands1);
-        paletteSetAdapter0.RegisterSessionCommands<SessionCommands>(new SessionCommands());
+        paletteSetAdapter0.RegisterService<WebViewSharedCommands>(webViewSharedCommands1);
+        paletteSetAdapter0.TryRegisterService<SessionCommands>(new SessionCommands());
         WebViewWindow window = new WebViewWindow(paletteSetAdapter0, WebViewWindow.DefaultHeight, WebViewWindow.DefaultWidth);
-        PluginHost2.GetInstance().RegisterWindow(window);
+        ServiceLocator.GetInstance().Register(window);
         return window;
     }
 
@@ -102,7 +102,7 @@ internal sealed class WebViewWindow : ManagedHwndHostBase, IDialogWindow
         remove => Closing -= value;
     }
 
-    bool? IDialogWindow.ShowDialog2() => ShowDialog();
+    bool? IDialogWindow.ShowDialog() => ShowDialog();
 
     bool? IDialogWindow.DialogResult
     {
@@ -110,5 +110,5 @@ internal sealed class WebViewWindow : ManagedHwndHostBase, IDialogWindow
         set => DialogResult = value;
     }
 
-    void IDialogWindow.CloseDialog() => Close();
+    void IDialogWindow.Close2() => Close();
 }
