@@ -1,12 +1,8 @@
 // The values that ParameterKindAttribute and ProviderBindingAttribute carry, declared nowhere in the
-// first commit. An attribute's constructor takes constants only, so each is an enum; no line reads
+// first commit (ServiceKey is in 002's ServiceKey.cs). An attribute's constructor takes constants only, so each is an enum; no line reads
 // one of their members, so none is declared.
 
 public enum ArgumentKind
-{
-}
-
-public enum ServiceKey
 {
 }
 
