@@ -55,7 +55,7 @@ public sealed class ClippingPlaneSolver
             // Parallel means the absolute cosine is above 0.999, so both opposite and same-facing
             // normals match.
             var panelWithSameDirection1 = planes.Where(x => x != current).LastOrDefault(x =>
-            AreParallel(ToVector32(x.Direction), ToVector32(current.Direction), 0.001));
+            AreParallel(ViewExporter.ToVector32(x.Direction), ViewExporter.ToVector32(current.Direction), 0.001));
 
             if (panelWithSameDirection1 == null)
             {
@@ -91,7 +91,7 @@ public sealed class ClippingPlaneSolver
             var cornerPlanes = new List<Plane2>();
             foreach (var planeIndex in indices)
             {
-                var plane = CreatePlane(ToVector32(planes[planeIndex].Direction), ToVector32(planes[planeIndex].Location));
+                var plane = CreatePlane(ViewExporter.ToVector32(planes[planeIndex].Direction), ViewExporter.ToVector32(planes[planeIndex].Location));
                 cornerPlanes.Add(plane);
             }
 
@@ -176,13 +176,5 @@ public sealed class ClippingPlaneSolver
     {
         // Returns false or NaN when either vector has zero length.
         return (Math.Abs(Vector32.Dot(first, second) / (first.Length() * second.Length()))) > (1 - tolerance);
-    }
-
-    /// <summary>
-    /// The comment model's planes carry the RPC vector type (Vector3D); the solver works in Vector32.
-    /// </summary>
-    private static Vector32 ToVector32(Vector3D v)
-    {
-        return new Vector32(v.X, v.Y, v.Z);
     }
 }
