@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Concurrent;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -156,6 +157,62 @@ namespace CalbedexBIM.Tests
             Assert.Equal("denied", fault.ErrorCode);
             Assert.Equal("no rights", fault.Message);
             Assert.EndsWith("/" + StringResolver.Decode(344115645), fault.RequestUrl);
+        }
+
+        // The upload client sends a file's bytes; 32 bytes or more leave the XML and travel as a
+        // numbered part of a multipart body that the XML points at, fewer stay inline.
+        static string ServeRaw(Action<string> call, out byte[] body)
+        {
+            var free = new TcpListener(IPAddress.Loopback, 0);
+            free.Start();
+            int port = ((IPEndPoint)free.LocalEndpoint).Port;
+            free.Stop();
+            string url = "http://127.0.0.1:" + port;
+            using (var listener = new HttpListener())
+            {
+                listener.Prefixes.Add(url + "/");
+                listener.Start();
+                byte[] received = null;
+                string contentType = null;
+                var server = new Thread(() =>
+                {
+                    var context = listener.GetContext();
+                    contentType = context.Request.ContentType;
+                    using (var copy = new MemoryStream())
+                    {
+                        context.Request.InputStream.CopyTo(copy);
+                        received = copy.ToArray();
+                    }
+                    byte[] bytes = Encoding.UTF8.GetBytes("<reply status=\"ok\" status_descr=\"\"/>");
+                    context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+                    context.Response.Close();
+                }) { IsBackground = true };
+                server.Start();
+                call(url);
+                server.Join(10000);
+                body = received;
+                return contentType;
+            }
+        }
+
+        [Fact]
+        public void Upload_client_moves_large_bytes_into_a_multipart_attachment()
+        {
+            byte[] large = new byte[40];
+            for (int i = 0; i < large.Length; i++) large[i] = (byte)('A' + i % 26);
+            string type = ServeRaw(url => new FileUploadClient(url).SendBytes(large, "h1", "a.dwg", "application/dwg"), out byte[] body);
+
+            Assert.StartsWith("multipart/form-data; boundary=LanroRexBoundary", type);
+            string text = Encoding.UTF8.GetString(body);
+            string key = StringResolver.Decode(344109328) + "0";
+            Assert.Contains("name=\"" + key + "\"", text);
+            Assert.Contains(Encoding.ASCII.GetString(large), text);
+            Assert.Contains("=\"" + StringResolver.Decode(344094366) + key + "\"", text);
+
+            type = ServeRaw(url => new FileUploadClient(url).SendBytes(new byte[] { 1, 2, 3 }, "h1", "a.dwg", "application/dwg"), out body);
+            Assert.Equal("text/xml", type);
+            var xml = XElement.Parse(Encoding.UTF8.GetString(body));
+            Assert.Equal("h1", (string)xml.Descendants().Single(e => e.Attribute(StringResolver.Decode(344067503)) != null).Attribute(StringResolver.Decode(344067503)));
         }
 
         // The upload code's box client turns three refusals of the server into typed exceptions.
