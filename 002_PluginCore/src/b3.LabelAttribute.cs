@@ -8,7 +8,7 @@ public sealed class LabelAttribute : Attribute
     {
         this.label = a;
     }
-    [ResourceKey]
+    [IgnoreAttribute2]
     public string Label
     {
         get
