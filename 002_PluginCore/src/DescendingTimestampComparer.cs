@@ -74,17 +74,6 @@ public sealed class StartupGuard {
 		throw new TypeNameBinder.AuthenticationException(message);
 	}
 }
-internal sealed class LinkedNode {
-	public Point2D2 payload;
-	public LinkedNode next;
-	/// <summary>
-	/// A rank of -1 means no rank has been assigned yet.
-	/// </summary>
-	public int rank = -1;
-}
-public sealed class SlotBuffer {
-	public Vector2D[] slots = new Vector2D[3];
-}
 internal static class TaskExtensions {
 	/// <summary>
 	/// Runs the task to completion on the calling thread by pumping a private queue. Continuations
