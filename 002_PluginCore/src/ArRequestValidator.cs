@@ -11,7 +11,7 @@ internal sealed class ArRequestValidator : ReportingValidator<SettingRecord>
         base.ClassLevelCascadeMode = CascadeMode.Stop;
         base.RuleFor(record => record).SetInheritanceValidator(validator =>
         {
-            validator.Add(new AbstractDataValidator());
+            validator.Add<SettingRecord>(new AbstractDataValidator());
         });
     }
 }
