@@ -626,7 +626,7 @@ public sealed partial class ModelExporter2
                     return false;
                 }
 
-                Category category = style.GraphicsStyleCategory;
+                Autodesk.Revit.DB.Category category = style.GraphicsStyleCategory;
 
                 if (category == null || style.GraphicsStyleCategory.Id == ElementId.InvalidElementId)
                 {
@@ -655,7 +655,7 @@ public sealed partial class ModelExporter2
     /// face is skipped silently, and the solid is registered with Progress only if it produced
     /// triangles.
     /// </summary>
-    private int AddSolid(Document document, Solid solid, int elementId, Func<int> indexSource, List<MeshBatch> batches, Transform transform, Category category, Material material, bool materialOverridden, ColorOverride colorOverride, float levelOfDetail)
+    private int AddSolid(Document document, Solid solid, int elementId, Func<int> indexSource, List<MeshBatch> batches, Transform transform, Autodesk.Revit.DB.Category category, Material material, bool materialOverridden, ColorOverride colorOverride, float levelOfDetail)
     {
         int triangles = 0;
 
@@ -705,7 +705,7 @@ public sealed partial class ModelExporter2
     /// material, then the style category's material, then the parent's fallback (the geometry's
     /// material, the passed material, then the category material).
     /// </summary>
-    private int AddGeometryElement(Document document, GeometryElement geometry, int elementId, Func<int> indexSource, List<MeshBatch> batches, Transform transform, Category category, Material material, bool materialOverridden, ColorOverride colorOverride, List<MeshChunk> chunks, int depth)
+    private int AddGeometryElement(Document document, GeometryElement geometry, int elementId, Func<int> indexSource, List<MeshBatch> batches, Transform transform, Autodesk.Revit.DB.Category category, Material material, bool materialOverridden, ColorOverride colorOverride, List<MeshChunk> chunks, int depth)
     {
         if (geometry == null)
         {
@@ -735,7 +735,7 @@ public sealed partial class ModelExporter2
             GraphicsStyle style = document.GetElement(geometryObject.GraphicsStyleId) as GraphicsStyle;
             Material objectMaterial = null;
 
-            Category objectCategory = null;
+            Autodesk.Revit.DB.Category objectCategory = null;
 
             Mesh objectMesh = geometryObject as Mesh;
 

@@ -46,5 +46,7 @@ namespace Autodesk.Revit.DB
         public GeometryElement get_Geometry(Options options) =>
             Category != null && Category.CategoryType == CategoryType.Model && !(this is View) && !(this is ElementType) && !(this is Level)
                 ? new GeometryElement(this) : null;
+        public ParameterMap ParametersMap => new ParameterMap(parameters);
+        public Location Location { get; internal set; }
     }
 }

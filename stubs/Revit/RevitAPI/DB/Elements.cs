@@ -40,6 +40,10 @@ namespace Autodesk.Revit.DB
         public void HideElementsTemporary(ICollection<ElementId> elementIds) { foreach (var id in elementIds) temporarilyHidden.Add(id); }
         public bool IsElementVisibleInTemporaryViewMode(TemporaryViewMode mode, ElementId elementId) =>
             mode != TemporaryViewMode.TemporaryHideIsolate || !temporarilyHidden.Contains(elementId);
+        internal readonly HashSet<ElementId> hiddenCategories = new HashSet<ElementId>();
+        public bool GetCategoryHidden(ElementId categoryId) => hiddenCategories.Contains(categoryId);
+        internal readonly List<ElementId> filters = new List<ElementId>();
+        public ICollection<ElementId> GetFilters() => new List<ElementId>(filters);
     }
 
     public class ViewPlan : View

@@ -43,6 +43,7 @@ namespace Autodesk.Revit.DB
         /// <summary>Elements that belong to no single view (views themselves are view specific here).</summary>
         public FilteredElementCollector WhereElementIsViewIndependent() => Where(e => !(e is View));
         public void Dispose() { }
+        public FilteredElementCollector UnionWith(FilteredElementCollector other) { var union = Run().Union(other.Run()).ToList(); return new FilteredElementCollector(document, union.Select(e => e.Id).ToList()); }
     }
 
     public abstract class ElementFilter

@@ -43,6 +43,7 @@ namespace Autodesk.Revit.DB
         public double U { get; }
         public double V { get; }
         public UV Multiply(double f) => new UV(U * f, V * f);
+        public double this[int i] => i == 0 ? U : V;
     }
 
     public class Transform
@@ -56,6 +57,9 @@ namespace Autodesk.Revit.DB
         public XYZ OfVector(XYZ v) => BasisX * v.X + BasisY * v.Y + BasisZ * v.Z;
         public Transform() { }
         public Transform(Transform source) { Origin = source.Origin; BasisX = source.BasisX; BasisY = source.BasisY; BasisZ = source.BasisZ; }
+        public double Scale => BasisX.GetLength();
+        public Transform ScaleBasis(double factor) => new Transform { Origin = Origin, BasisX = BasisX * factor, BasisY = BasisY * factor, BasisZ = BasisZ * factor };
+        public Transform Multiply(Transform right) => new Transform { Origin = OfPoint(right.Origin), BasisX = OfVector(right.BasisX), BasisY = OfVector(right.BasisY), BasisZ = OfVector(right.BasisZ) };
     }
 
     public class BoundingBoxXYZ

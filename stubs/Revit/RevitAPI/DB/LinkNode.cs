@@ -4,5 +4,7 @@ namespace Autodesk.Revit.DB
 {
     public class LinkNode
     {
+        internal Transform transform = Transform.Identity;
+        public Transform GetTransform() => transform;
     }
 }

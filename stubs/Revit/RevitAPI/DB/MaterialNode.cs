@@ -4,5 +4,6 @@ namespace Autodesk.Revit.DB
 {
     public class MaterialNode
     {
+        public ElementId MaterialId { get; internal set; } = ElementId.InvalidElementId;
     }
 }

@@ -5,5 +5,6 @@ namespace Autodesk.Revit.DB
     {
         public View View { get; set; }
         public bool ComputeReferences { get; set; }
+        public bool IncludeNonVisibleObjects { get; set; }
     }
 }

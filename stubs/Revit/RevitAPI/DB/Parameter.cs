@@ -73,4 +73,12 @@ namespace Autodesk.Revit.DB
         public bool IsEmpty => items.Count == 0;
         public IEnumerator GetEnumerator() => items.GetEnumerator();
     }
+
+    public class ParameterMap
+    {
+        readonly List<Parameter> parameters;
+        internal ParameterMap(List<Parameter> parameters) { this.parameters = parameters; }
+        public bool Contains(string name) => parameters.Exists(p => p.Definition.Name == name);
+        public Parameter this[string name] => parameters.Find(p => p.Definition.Name == name);
+    }
 }

@@ -5,5 +5,6 @@ namespace Autodesk.Revit.DB
     {
         internal ViewNode(ElementId viewId) { ViewId = viewId; }
         public ElementId ViewId { get; }
+        public int LevelOfDetail { get; set; }
     }
 }

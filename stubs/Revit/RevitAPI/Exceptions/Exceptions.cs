@@ -22,4 +22,8 @@ namespace Autodesk.Revit.Exceptions
     {
         public OperationCanceledException(string message) : base(message) { }
     }
+    public class InternalException : ApplicationException
+    {
+        public InternalException(string message) : base(message) { }
+    }
 }
