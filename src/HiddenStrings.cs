@@ -59,6 +59,16 @@ internal static class ResourceDecoder
 internal static class Strings
 {
     public static string fbt(int id) => HiddenStringPlaceholder.For(id);
+    // Part 002's named resources (ValidationExtensions): the resource table is not shipped, so the
+    // key itself stands for its text.
+    public static string SubDecoration_ScheduleFilter_MaxCount => nameof(SubDecoration_ScheduleFilter_MaxCount);
+    public static string ViewBuildingModel_No_Building_Exception => nameof(ViewBuildingModel_No_Building_Exception);
+    public static string ViewBuildingModel_No_ExternalID_Exception => nameof(ViewBuildingModel_No_ExternalID_Exception);
+    public static string ViewBuildingModel_No_Guid_Exception => nameof(ViewBuildingModel_No_Guid_Exception);
+    public static string Validation_xml_exception => nameof(Validation_xml_exception);
+    public static string Validation_generic_exception => nameof(Validation_generic_exception);
+    public static string Validation_error_list => nameof(Validation_error_list);
+    public static string Validation_error => nameof(Validation_error);
 }
 
 /// <summary>Stand-in for part 001's localizer, whose text table is hidden too: a key, itself a

@@ -320,7 +320,9 @@ public sealed partial class ModelExporter
     /// </summary>
     public static void ShowWrongViewHelp()
     {
-        TaskDialog.Show("Box Extraction", "The print settings for the export could not be set up in this document. Open a plan, section or 3D view and run Box Extraction again.");
+        // Caption and text are hidden strings, as in the class's other warnings; the text's id is
+        // not in the first commit, so an id that no other string uses stands for it.
+        TaskDialog.Show(StringResolver.Decode(344068903), StringResolver.Decode(344069078));
     }
 
     /// <summary>

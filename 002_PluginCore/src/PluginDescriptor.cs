@@ -1,14 +1,16 @@
 using PluginCore;
-using PluginCore.UI;
 using PluginCore.Upload;
 using PluginCore.Upload.RPC.Models;
-using PluginCore.Upload.UI;
 
 /// <summary>
 /// Supplies the element and root names used for this project item.
 /// </summary>
 public sealed class PluginDescriptor : ProjectItem
 {
+    public PluginDescriptor(string filePath) : base(filePath)
+    {
+    }
+
     public override string GetElementName()
     {
         return StringResolver.Decode(344093577);

@@ -19,6 +19,7 @@ using File = System.IO.File;
 using Path = System.IO.Path;
 using View = Autodesk.Revit.DB.View;
 using Room = Autodesk.Revit.DB.Architecture.Room;
+using ValidationResult = FluentValidation.Results.ValidationResult;
 
 [System.Runtime.InteropServices.ComVisible(false)]
 public static class ValidationExtensions 
