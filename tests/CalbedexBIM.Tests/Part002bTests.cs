@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Threading;
 using Autodesk.Revit.UI;
 using Plugin.Interopability;
 using PluginCore.RPC;
@@ -159,6 +160,34 @@ namespace CalbedexBIM.Tests
                 Assert.False(finished);
                 Assert.Equal(ExternalToolRunner.ProcessWaitStatus.TimedOut, status);
                 Assert.True(process.WaitForExit(5000));
+            }
+        }
+            // Dialog actions from worker threads reach the UI thread through ThreadMarshal, whose
+        // context AppSession captures at login.
+        sealed class RecordingContext : SynchronizationContext
+        {
+            public int Sent;
+            public override void Send(SendOrPostCallback callback, object state) { Sent++; callback(state); }
+        }
+
+        [Fact]
+        public void Work_sent_through_ThreadMarshal_runs_on_the_captured_context()
+        {
+            var previous = SynchronizationContext.Current;
+            var context = new RecordingContext();
+            SynchronizationContext.SetSynchronizationContext(context);
+            try
+            {
+                ThreadMarshal.CaptureContext();
+                var ran = 0;
+                ThreadMarshal.SendSync(() => ran++, null);
+
+                Assert.Equal(1, ran);
+                Assert.Equal(1, context.Sent);
+            }
+            finally
+            {
+                SynchronizationContext.SetSynchronizationContext(previous);
             }
         }
     }
