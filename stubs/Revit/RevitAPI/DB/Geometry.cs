@@ -59,6 +59,8 @@ namespace Autodesk.Revit.DB
         public Transform(Transform source) { Origin = source.Origin; BasisX = source.BasisX; BasisY = source.BasisY; BasisZ = source.BasisZ; }
         public double Scale => BasisX.GetLength();
         public Transform ScaleBasis(double factor) => new Transform { Origin = Origin, BasisX = BasisX * factor, BasisY = BasisY * factor, BasisZ = BasisZ * factor };
+    
+        /// <summary>This transform applied after the right one: (this * right).OfPoint(p) = this.OfPoint(right.OfPoint(p)).</summary>
         public Transform Multiply(Transform right) => new Transform { Origin = OfPoint(right.Origin), BasisX = OfVector(right.BasisX), BasisY = OfVector(right.BasisY), BasisZ = OfVector(right.BasisZ) };
     }
 
