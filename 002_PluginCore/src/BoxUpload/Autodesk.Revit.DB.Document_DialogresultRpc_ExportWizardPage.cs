@@ -163,7 +163,7 @@ namespace BoxUpload
                     {
                         var geomSelectionSheetsViews = exportCtx.Sheets.Concat(exportCtx.Views).Select(f => f.ExternalID).ToArray();
 
-                        foreach (var view in RevitDocumentHelpers.inp(this.GetOptions().GetDocument(), true, true))
+                        foreach (var view in RevitDocumentHelpers.GetViews(this.GetOptions().GetDocument(), true, true))
                         {
                             var viewExternalId = RevitDocumentHelpers.HashWithSalt(view.UniqueId, context.UniqueIdKey);
                             if (geomSelectionSheetsViews.Contains(viewExternalId) || geomSelectionSheetsViews.Contains(view.UniqueId))

@@ -24,7 +24,7 @@ namespace BoxUpload
                 var binder = new TypeNameBinder(
                     Options.ModelPath,
                     Options.CadOptions.ProjectID,
-                    (preset = Options.AuthContext.GetPreset()).GetTitle(),
+                    (preset = Options.AuthContext.PrimaryFormat()).GetTitle(),
                     PluginCore.RPC.CADProgramEnum.Revit);
 
                 Settings = binder;

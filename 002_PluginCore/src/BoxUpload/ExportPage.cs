@@ -281,7 +281,7 @@ namespace BoxUpload
 			{
 				public event PropertyChangedEventHandler PropertyChanged;
 
-				[LookupName]
+				[LookupName("propertyName")]
 				protected void OnPropertyChanged(string propertyName)
 				{
 					PropertyChangedEventHandler handler = this.PropertyChanged;

@@ -475,7 +475,7 @@ namespace BoxUpload
                     // branch.
                     CredentialStore.GetInstance().SetToken(null);
 
-                    Defaults.defaultName = ModelExporter.Session.GetDefaultName();
+                    Defaults.DefaultName = ModelExporter.Session.Extension();
                     user = null;
 
                     // The token path is taken only when the password box still holds exactly the
@@ -554,7 +554,7 @@ namespace BoxUpload
                     // still sees the generic message and the page is re-enabled.
                     try
                     {
-                        var reporter = new ExceptionThrowingComparer(Email, ModelExporter.Session.GetContext().GetIdentifier());
+                        var reporter = new ExceptionThrowingComparer(Email, ModelExporter.Session.PrimaryFormat().GetCode());
                         reporter.RemoveByName(exception.ToString());
                     }
                     catch (Exception)
