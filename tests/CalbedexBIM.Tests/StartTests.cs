@@ -14,19 +14,44 @@ using Xunit;
 
 namespace CalbedexBIM.Tests
 {
+    /// <summary>
+    /// Mono cannot run code that names a class whose fields need WPF (AppSession keeps the login
+    /// window's LoginEventArgs; the comments pane keeps its WPF pane host) in the state a first
+    /// use leaves it in: the add-in's types must have been enumerated once, as the add-in's own
+    /// Settings.Instance does when it first runs, and the comments pane's failure must be on
+    /// record before OnStartup, which names the pane, is compiled. Both are done here when the
+    /// tests load, so that no test's outcome depends on which test runs first.
+    /// </summary>
+    static class MonoTypeLoad
+    {
+        [ModuleInitializer]
+        internal static void EnumerateAddInTypes()
+        {
+            try
+            {
+                typeof(CadProgramRegistry).Assembly.GetTypes();
+            }
+            catch (System.Reflection.ReflectionTypeLoadException)
+            {
+            }
+            try
+            {
+                RuntimeHelpers.RunClassConstructor(typeof(CommentsPaneApplication).TypeHandle);
+            }
+            catch (TypeLoadException)
+            {
+            }
+        }
+    }
+
     public class StartTests
     {
         // The start: App refuses the products it does not support before it registers anything.
-        // Mono cannot lay out CommentsPaneApplication (its pane host is a WPF control), and it
-        // cannot compile OnStartup, which names the pane, until that failure is on record; with
-        // the failure recorded it compiles OnStartup with the call to the pane left failing, as
-        // the host example shows.
         [Theory]
         [InlineData(ProductType.Unknown)]
         [InlineData(ProductType.Monitor)]
         public void OnStartup_refuses_an_unsupported_product(ProductType product)
         {
-            Assert.ThrowsAny<TypeLoadException>(() => RuntimeHelpers.RunClassConstructor(typeof(CommentsPaneApplication).TypeHandle));
             var ui = new UIControlledApplication(RevitSession.Product(product), new AddInId(Guid.NewGuid(), "CalbedexBIM"));
 
             Assert.Equal(Result.Failed, new Calbedex.Plugins.Revit.App().OnStartup(ui));
@@ -198,5 +223,14 @@ namespace CalbedexBIM.Tests
                 Defaults.DefaultName = name;
             }
         }
+    }
+}
+
+namespace System.Runtime.CompilerServices
+{
+    /// <summary>The C# compiler's module-initializer marker, which .NET Framework does not ship.</summary>
+    [AttributeUsage(AttributeTargets.Method, Inherited = false)]
+    sealed class ModuleInitializerAttribute : Attribute
+    {
     }
 }
