@@ -62,7 +62,10 @@ namespace CalbedexBIM.Tests
         // The box server's XML replies (status, status_descr): the session's RPC client turns the
         // two refusals it knows into typed exceptions and leaves the rest to ApiClient. The server
         // is not to be had, so a listener on this machine answers as it does.
-        static void Serve(string status, string description, Action<string> call)
+        static void Serve(string status, string description, Action<string> call) =>
+            Serve("<reply status=\"" + status + "\" status_descr=\"" + description + "\"/>", call);
+
+        internal static void Serve(string reply, Action<string> call)
         {
             var free = new TcpListener(IPAddress.Loopback, 0);
             free.Start();
@@ -76,7 +79,7 @@ namespace CalbedexBIM.Tests
                 {
                     var context = listener.GetContext();
                     new StreamReader(context.Request.InputStream).ReadToEnd();
-                    byte[] bytes = Encoding.UTF8.GetBytes("<reply status=\"" + status + "\" status_descr=\"" + description + "\"/>");
+                    byte[] bytes = Encoding.UTF8.GetBytes(reply);
                     context.Response.ContentType = "text/xml";
                     context.Response.OutputStream.Write(bytes, 0, bytes.Length);
                     context.Response.Close();
@@ -190,6 +193,30 @@ namespace CalbedexBIM.Tests
     [Collection("Sign-in service address")]
     public class StartSignInTests
     {
+        // Once the session is connected it hands the texts of the add-in to the box: a text is
+        // looked up once through the session's RPC client and then kept. The texts are a static
+        // catalog that other tests read, so this test runs alone.
+        [Fact]
+        public void Session_texts_come_from_the_box_once()
+        {
+            try
+            {
+                string text = null, again = null;
+                StartTests.Serve("<reply status=\"ok\" status_descr=\"\"><Editor.Models.CL Key=\"greeting\" Value=\"Hej\"/></reply>", url =>
+                {
+                    Handlers.RegisterHandlers("token", new TypeNameBinder("token", 7, url, PluginCore.RPC.CADProgramEnum.Revit), true);
+                    text = SettingsCatalog.Translate("greeting");
+                    again = SettingsCatalog.Translate("greeting");
+                });
+                Assert.Equal("Hej", text);
+                Assert.Equal("Hej", again);
+            }
+            finally
+            {
+                SettingsCatalog.Initialize(null, string.Empty, null, null, true);
+            }
+        }
+
         // Sign-in (AuthenticationHelper on the user service's client): it never yields a session
         // that the service did not give. The service can't be had here: its address points at a
         // port of this machine where nothing listens.
