@@ -50,9 +50,9 @@ internal sealed class ValidationGate : ModelValidationLauncher
 		}
 	}
 
-	protected override void Initialize(params object[] args)
+	protected override void ConfigureInstance(object[] args)
 	{
-		base.Initialize(args);
+		base.ConfigureInstance(args);
 		// Set only after base initialization succeeds, so a failing base leaves no instance
 		// registered.
 		_instance = this;
