@@ -4,23 +4,23 @@ using System.Linq;
 using PluginCore.RPC;
 
 [System.Runtime.InteropServices.ComVisible(false)]
-public sealed class SiteListPlugin : ServiceHost
+public sealed class SiteListPlugin : SessionCommandBase
 {
 	private ProjectSelectorWindow window;
 
-	protected override void OnLoad()
+	protected override void RegisterCommands()
 	{
-		DialogContent content = this.den().fad.cvx(Dispatch.DispatchTarget.Dynamic);
-		List<ViewSiteState> sites = LoadSites();
+		ServiceWebView content = this.GetCommandHost().resolver.GetHost(ModalWindowManager.LoadMode.Dynamic);
+		List<ProjectViewSite> sites = LoadSites();
 		// The window must be built on the UI thread; sites are loaded beforehand on the calling
 		// thread.
 		UiDispatcher.SendToUi((Action)delegate
 		{
-			window = new ProjectSelectorWindow(content, OnSiteSelected, sites, __nbd07b058ac5800b778152827());
+			window = new ProjectSelectorWindow(content, OnSiteSelected, sites, GetSessionKey());
 		}, null);
 	}
 
-	public override bool IsAvailable()
+	public override bool ShouldStart()
 	{
 		return CadServiceBridge.GetCredentials() != null;
 	}
@@ -32,21 +32,21 @@ public sealed class SiteListPlugin : ServiceHost
 
 	private void ShowWindow()
 	{
-		window.Closed += this.den().fat;
-		this.den().fao<ProjectSelectorWindow>(window);
+		window.Closed += this.GetCommandHost().OnClosed;
+		this.GetCommandHost().PushAndShow<ProjectSelectorWindow>(window);
 	}
 
-	private List<ViewSiteState> LoadSites()
+	private List<ProjectViewSite> LoadSites()
 	{
-		List<ViewSite> list = this.deh().kgk().hju().gun();
-		List<PluginProjectSetting> list2 = this.deh().kgk().hjv().fxd();
+		List<ViewSite> list = this.GetSession().GetClient().GetService().GetSites();
+		List<PluginProjectSetting> list2 = this.GetSession().GetClient().GetExportRequest().GetProjectSettings();
 		// Product data is fetched only when at least one site carries the CalbedexFM application;
 		// otherwise the merge below runs over an empty list.
-		List<ProductItem> list3 = ((!list.Any((ViewSite a) => a.Applications.Contains(ViewSiteApplicationTypeEnum.CalbedexFM))) ? new List<ProductItem>() : this.deh().kgk().hjy().ftl(EnvironmentHelper.kft()));
-		List<ViewSiteState> list4 = new List<ViewSiteState>();
+		List<ProductItem> list3 = ((!list.Any((ViewSite a) => a.Applications.Contains(ViewSiteApplicationTypeEnum.CalbedexFM))) ? new List<ProductItem>() : this.GetSession().GetClient().GetRequest().GetProducts(AppSession.GetTokenValue()));
+		List<ProjectViewSite> list4 = new List<ProjectViewSite>();
 		foreach (ViewSite item in list)
 		{
-			list4.Add(new ViewSiteState
+			list4.Add(new ProjectViewSite
 			{
 				ID = item.ID,
 				Name = item.Name,
@@ -62,69 +62,69 @@ public sealed class SiteListPlugin : ServiceHost
 				// Settings are matched to sites by site-rights id; a setting with no matching site
 				// gets a fresh state, but that state is never added to the returned list, so only
 				// listed sites are shown.
-				ViewSiteState state = list4.Find((ViewSiteState m) => m.AdminSiteRightsID == p.SiteRightID);
+				ProjectViewSite state = list4.Find((ProjectViewSite m) => m.AdminSiteRightsID == p.SiteRightID);
 				if (state == null)
 				{
-					state = new ViewSiteState
+					state = new ProjectViewSite
 					{
 						Name = p.ProjectName,
 						AdminSiteRightsID = p.SiteRightID.Value
 					};
 				}
-				state.ApplyProjectSetting(p);
+				state.ApplySetting(p);
 			}
 		}
 		if (list3 != null)
 		{
 			foreach (ProductItem item2 in list3)
 			{
-				list4.Find((ViewSiteState a) => a.AdminSiteRightsID == item2.SiteUserId)?.ApplyProductItem(item2);
+				list4.Find((ProjectViewSite a) => a.AdminSiteRightsID == item2.SiteUserId)?.ApplyProduct(item2);
 			}
 		}
 		// Favourites first (true sorts above false when descending), then alphabetical by name
 		// within each group.
-		return list4.OrderByDescending((ViewSiteState a) => a.GetIsFavorited()).ThenBy((ViewSiteState a) => a.Name).ToList();
+		return list4.OrderByDescending((ProjectViewSite a) => a.GetIsFavorited()).ThenBy((ProjectViewSite a) => a.Name).ToList();
 	}
 
-	private void OnSiteSelected(ViewSiteState a)
+	private void OnSiteSelected(ProjectViewSite a)
 	{
 		UiDispatcher.SendToUi((Action)delegate
 		{
 			// The current connection is closed before the chosen site is opened, all on the UI
 			// thread.
-			OnStop();
-			this.deh()?.khf(a);
-			this.deq();
+			OnSessionStopping();
+			this.GetSession()?.ChangeSite(a);
+			this.Stop();
 		}, null);
 	}
 
-	protected override void OnStop()
+	protected override void OnSessionStopping()
 	{
-		this.den().fam();
+		this.GetCommandHost().CloseTopWindow();
 	}
 
-	protected override void OnInitialize()
-	{
-	}
-
-	protected override void OnUnload()
+	protected override void OnReady()
 	{
 	}
 
-	protected override void __n57bbeb57186e5824565d1c04()
-	{
-		this.den().fad.cvw(SessionKeys.ekl(), Dispatch.DispatchTarget.Dynamic, SessionKeys.ekk());
-	}
-
-	protected override void OnSuspend()
+	protected override void InitializeState()
 	{
 	}
 
-	protected override void __nec04eccc39dcf3fb5c0f0a06(string text, Configuration2.ConfigSection section, int indent)
+	protected override void BindServices()
+	{
+		this.GetCommandHost().resolver.CreateHost(CadProgramRegistry.GetProgramInfo(), ModalWindowManager.LoadMode.Dynamic, CadProgramRegistry.GetUserName());
+	}
+
+	protected override void RegisterHandlers()
 	{
 	}
 
-	protected override void OnShutdown()
+	protected override void HandleCommand(string text, MessageNotifier.MessageKind section, int indent)
+	{
+	}
+
+	protected override void OnDetach()
 	{
 	}
 }

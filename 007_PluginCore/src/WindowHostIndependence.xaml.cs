@@ -11,7 +11,7 @@ using TalbeZa.SharedCommands;
 [ComVisible(false)]
 public sealed class ProjectSelectorWindow : BoxUpload.WebViewWindowBase
 {
-    public ProjectSelectorWindow(ServiceWebView content, Action<ViewSiteState> onSelected, List<ViewSiteState> projects, string baseUrl)
+    public ProjectSelectorWindow(ServiceWebView content, Action<ProjectViewSite> onSelected, List<ProjectViewSite> projects, string baseUrl)
         : base(content, 800, 950)
     {
         // The page address is the base URL joined to the page name with no further checks.
