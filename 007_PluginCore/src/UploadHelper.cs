@@ -45,9 +45,9 @@ internal sealed class UploadHelper
 		}
 	}
 
-	public static List<PluginCore.RPC.PririLorFolder> GetBoxFolders(FmSession session)
+	public static List<PluginCore.RPC.PririLorFolder> GetBoxFolders(TypeNameBinder session)
 	{
-		return session.fxh();
+		return session.ListFolders();
 	}
 
 	public static List<PluginCore.RPC.KeyValueStringString> BuildFileProperties(PluginCore.Upload.RPC.Models.PluginWeb_File customParameters)
