@@ -41,3 +41,19 @@ internal sealed class luAttribute : Attribute
 internal sealed class SwizzleAttribute : Attribute
 {
 }
+
+/// <summary>
+/// Marks how far an attribute's usage reaches (TagAttribute2). A marker only: nothing reads it.
+/// </summary>
+[AttributeUsage(AttributeTargets.Class)]
+internal sealed class ScopeAttribute : Attribute
+{
+	public ScopeAttribute(ScopeKind kind)
+	{
+	}
+}
+
+internal enum ScopeKind
+{
+	WithMembers
+}

@@ -1,0 +1,26 @@
+// The parameter kinds that ParameterDescriptor (XmlObjects.cs) is built from; declared in no part.
+// Only the members its callers name.
+
+/// <summary>
+/// The simple kinds that ParameterDescriptor maps to a raw type name.
+/// </summary>
+internal enum EnumTypeIParam
+{
+    Text,
+    Integer,
+    Number,
+    YesNo,
+    ElementId,
+    Guid,
+    Date,
+    Length,
+    List
+}
+
+/// <summary>
+/// The kind of a descriptor whose raw name is given directly; None for the simple kinds.
+/// </summary>
+internal enum EnumTypeParam
+{
+    None
+}

@@ -1,0 +1,15 @@
+using System;
+using System.Runtime.InteropServices;
+
+// Moved out of DataTypes.cs.
+[ComVisible(false)]
+public sealed class ChangeEventArgs : EventArgs
+{
+    /// <summary>
+    /// Public fields, not properties, so consumers read and write them directly.
+    /// </summary>
+    public bool isSelected;
+    public bool isVisible;
+    public ViewSiteState changedItem;
+    public string changeDescription;
+}

@@ -1,0 +1,14 @@
+using System.Collections.Generic;
+
+// Moved out of DataTypes.cs.
+internal sealed class ExportSettings2
+{
+    public string outputPath;
+    public List<ColumnDefinition> entries;
+    public bool includeHidden;
+    public bool flatten;
+    public ParameterDescriptor format;
+    public string prefix;
+    public bool overwrite;
+    public bool verbose;
+}
