@@ -76,11 +76,6 @@ internal sealed class ProjectWindowController : PluginContext
     }
 }
 
-public sealed class ElementBuffer
-{
-    public Offset2D[] Slots = new Offset2D[3];
-}
-
 internal sealed class ElementCollector
 {
     public ProjectSource Context;
@@ -236,26 +231,6 @@ internal sealed class DisciplinePropertyDefinition : BoxProperty
     }
 }
 
-public static class ParameterExtensions
-{
-    /// <summary>
-    /// Returns null, not an empty sequence, for a null or empty set.
-    /// </summary>
-    public static IEnumerable<Parameter> OrderByKeyDescending<TKey>(this ParameterSet parameters, Func<Parameter, TKey> keySelector)
-    {
-        if (parameters == null || parameters.IsEmpty)
-        {
-            return null;
-        }
-
-        return parameters
-            .Cast<Parameter>()
-            .Select((Parameter app) => app)
-            .OrderByDescending(keySelector)
-            .ToList();
-    }
-}
-
 public struct TextQuad
 {
     public string Primary;
@@ -269,53 +244,6 @@ public struct TextQuad
         this.Secondary = secondary;
         this.Tertiary = tertiary;
         this.Quaternary = quaternary;
-    }
-}
-
-internal static partial class FileTypeDetector
-{
-    private static KeyValuePair<byte[], ImageFormat>[] Signatures = CreateSignatures();
-    
-    /// <summary>
-    /// Compares at most the first 8 bytes against every signature. The last match in table order
-    /// wins, and no match gives Unknown.
-    /// </summary>
-    internal static ImageFormat DetectFileType(byte[] data)
-    {
-        ImageFormat result = ImageFormat.Unknown;
-        using (System.IO.MemoryStream stream = new System.IO.MemoryStream(data))
-        {
-            int count = System.Math.Min(data.Length, 8);
-            byte[] header = new byte[count];
-            stream.Read(header, 0, count);
-            for (int num = 0; num < Signatures.Length; num++)
-            {
-                if (StartsWithSignature(header, Signatures[num].Key))
-                {
-                    result = Signatures[num].Value;
-                }
-            }
-        }
-        return result;
-    }
-    
-    /// <summary>
-    /// A header shorter than the signature never matches, so short data can't index past its end.
-    /// </summary>
-    private static bool StartsWithSignature(byte[] header, byte[] signature)
-    {
-        if (header.Length < signature.Length)
-        {
-            return false;
-        }
-        for (int i = 0; i < signature.Length; i++)
-        {
-            if (header[i] != signature[i])
-            {
-                return false;
-            }
-        }
-        return true;
     }
 }
 
