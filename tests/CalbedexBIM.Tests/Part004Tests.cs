@@ -58,5 +58,24 @@ namespace CalbedexBIM.Tests
             Assert.Equal("Add", (string)command.Attribute("name"));
             Assert.Equal(new[] { "left", "right" }, System.Linq.Enumerable.Select(command.Elements("parameter"), p => (string)p.Attribute("name")));
         }
+
+        [Fact]
+        public void Shared_web_view_commands_hand_the_page_s_close_and_height_to_the_progress_reporter()
+        {
+            var reporter = new VeldaLor.ProgressReporter2();
+            bool closed = false;
+            double height = 0;
+            reporter.CloseRequested = () => closed = true;
+            reporter.ProgressChanged = pixels => height = pixels;
+            var commands = new TalbeZa.SharedCommands.WebViewSharedCommands { WebViewSharedCommandsBehaviour = reporter };
+
+            commands.WebViewWindowDialogHeightUpdated(480);
+            commands.CloseProgram();
+
+            Assert.Equal(480, height);
+            Assert.True(closed);
+            Assert.Equal(string.Empty, commands.GetAuth());
+            Assert.Null(commands.GetProjectID());
+        }
     }
 }
