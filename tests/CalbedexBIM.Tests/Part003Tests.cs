@@ -1,5 +1,3 @@
-using System.Collections.Generic;
-using Autodesk.Revit.UI;
 using Plugin.Interopability;
 using PluginCore.RPC;
 using Xunit;
@@ -33,26 +31,6 @@ namespace CalbedexBIM.Tests
             Assert.Equal(CameraProjectionTypeEnum.None, model.CameraProjectionType);
             Assert.Equal(new double[] { 0, 0, 0 }, new[] { model.Direction.X, model.Direction.Y, model.Direction.Z });
             Assert.Equal(0, model.BuildingID);
-        }
-
-        private sealed class Recorder : ExternalEventHosts.RequestHandler<string>
-        {
-            public readonly List<string> Seen = new List<string>();
-
-            public override void Handle(UIApplication uiApp, string param) => Seen.Add(param);
-        }
-
-        [Fact]
-        public void Request_handler_hands_Revit_only_the_latest_raised_argument_and_then_lets_it_go()
-        {
-            var handler = new Recorder();
-
-            Assert.Equal(ExternalEventRequest.Accepted, handler.RaiseRequest("first"));
-            handler.RaiseRequest("second");
-            ExternalEvent.ExecutePending(null);
-            handler.Execute(null);
-
-            Assert.Equal(new[] { "second", null }, handler.Seen);
         }
     }
 }

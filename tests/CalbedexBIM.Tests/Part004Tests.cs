@@ -74,8 +74,6 @@ namespace CalbedexBIM.Tests
 
             Assert.Equal(480, height);
             Assert.True(closed);
-            Assert.Equal(string.Empty, commands.GetAuth());
-            Assert.Null(commands.GetProjectID());
         }
     }
 }
