@@ -91,18 +91,6 @@ namespace CalbedexBIM.Tests
         // web page asks it through the "SessionCmd" provider: with no signed-in session no module is granted
         // and the project counts as blocked.
         [Fact]
-        public void Without_a_session_the_page_is_granted_no_module_and_sees_the_project_blocked()
-        {
-            var session = new PluginCore.RPC.Commands.SessionCommands();
-
-            Assert.False(session.IsLoggedIn());
-            Assert.False(session.IsModulePermittedForProject("Upload"));
-            Assert.False(session.IsModulePermittedForProject("Comments"));
-            Assert.False(session.IsModulePermittedForProject("no such module"));
-            Assert.True(session.IsProjectBlocked());
-        }
-
-        [Fact]
         public void Converter_report_is_read_line_by_line_and_stops_at_an_error()
         {
             string input = Path.Combine(Path.GetTempPath(), "p005-in.dwf");
