@@ -54,6 +54,8 @@ namespace Autodesk.Revit.DB
         internal readonly HashSet<ElementId> hiddenCategories = new HashSet<ElementId>();
         public void SetCategoryHidden(ElementId categoryId, bool hide) { if (hide) hiddenCategories.Add(categoryId); else hiddenCategories.Remove(categoryId); }
         public bool GetCategoryHidden(ElementId categoryId) => hiddenCategories.Contains(categoryId);
+        internal readonly List<ElementId> filters = new List<ElementId>();
+        public ICollection<ElementId> GetFilters() => new List<ElementId>(filters);
     }
 
     public class ViewPlan : View
