@@ -159,6 +159,19 @@ namespace CalbedexBIM.Tests
             Assert.EndsWith("/" + StringResolver.Decode(344115645), fault.RequestUrl);
         }
 
+        // A server that cannot be reached is reported like a slow one, with the address asked.
+        [Fact]
+        public void Client_reports_an_unreachable_server_as_a_timeout_with_its_url()
+        {
+            var free = new TcpListener(IPAddress.Loopback, 0);
+            free.Start();
+            int port = ((IPEndPoint)free.LocalEndpoint).Port;
+            free.Stop();
+
+            var error = Assert.Throws<ApiClient.ApiTimeoutException>(() => Title("http://127.0.0.1:" + port));
+            Assert.EndsWith("/" + StringResolver.Decode(344115645), error.RequestUrl);
+        }
+
         // The upload client sends a file's bytes; 32 bytes or more leave the XML and travel as a
         // numbered part of a multipart body that the XML points at, fewer stay inline.
         static string ServeRaw(Action<string> call, out byte[] body)
