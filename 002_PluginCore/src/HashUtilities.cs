@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Security.Policy;
 using System.Windows.Media.Animation;
-using PluginCore.Upload.UI;
 
 internal static class HashUtilities
 {
