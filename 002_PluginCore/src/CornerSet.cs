@@ -3,5 +3,5 @@
 /// </summary>
 public sealed class CornerSet
 {
-  public Vector2D2[] Corners = new Vector2D2[3];
+  public Vector2D[] Corners = new Vector2D[3];
 }
