@@ -63,25 +63,6 @@ internal interface IContextProvider
     IStatusSource GetContext();
 }
 
-internal interface IWizardPage
-{
-    /// <summary>
-    /// Write-only; the wizard sets the session before the page is activated.
-    /// </summary>
-    UploadSession Options { set; }
-    string Title { get; }
-    bool NextEnabled { get; }
-    /// <summary>
-    /// When SkipPage is true the wizard moves past the page.
-    /// </summary>
-    bool SkipPage { get; }
-    /// <summary>
-    /// Activate and Deactivate come in pairs as the user enters and leaves a page.
-    /// </summary>
-    void Activate();
-    void Deactivate();
-}
-
 /// <summary>
 /// Room version of the exporter; Build can take the Revit Room the data comes from.
 /// </summary>
