@@ -63,45 +63,6 @@ internal interface IContextProvider
     IStatusSource GetContext();
 }
 
-/// <summary>
-/// Room version of the exporter; Build can take the Revit Room the data comes from.
-/// </summary>
-public interface IRoomExporter
-{
-    double GetScaleFactor();
-    string GetName();
-    Dictionary<string, object> GetProperties();
-    void SetProperty(string key, string value);
-    NamePair CreateItem(string name, double value);
-    void Build(Room room, string name, List<NamePair> items, List<TextQuad> quads, List<SlotBuffer> slots, double x, double y, double z);
-    void Build(string name, List<NamePair> items, List<TextQuad> quads, List<List<Point2D2>> outlines, double value);
-    void Attach(string name, List<TextQuad> quads, List<List<Point2D2>> outlines, double value);
-    void Attach(string name, string label, int index, double value, List<TextQuad> quads, List<SlotBuffer> slots);
-    CalculationMode GetPrimaryTable();
-    CalculationMode GetSecondaryTable();
-    void Save(string path);
-}
-
-/// <summary>
-/// Same calls as IRoomExporter but with the V2 item, label and view types, so the two versions do
-/// not mix.
-/// </summary>
-public interface IRoomExporterV2
-{
-    double GetScaleFactor();
-    string GetName();
-    Dictionary<string, object> GetProperties();
-    void SetProperty(string key, string value);
-    StringPair2 CreateItem(string name, double value);
-    void Build(Room room, string name, List<StringPair2> items, List<LabelSet2> labels, List<ViewSet2> views, double x, double y, double z);
-    void Build(string name, List<StringPair2> items, List<LabelSet2> labels, List<List<Point2D2>> outlines, double value);
-    void Attach(string name, List<LabelSet2> labels, List<List<Point2D2>> outlines, double value);
-    void Attach(string name, string label, int index, double value, List<LabelSet2> labels, List<ViewSet2> views);
-    CalculationMode2 GetPrimaryTable();
-    CalculationMode2 GetSecondaryTable();
-    void Save(string path);
-}
-
 internal interface IMappingFileCommands
 {
     List<PluginWeb_File> GetMappingFiles();
