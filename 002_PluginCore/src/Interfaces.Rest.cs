@@ -9,36 +9,6 @@ using PluginCore.RPC;
 using PluginCore.Upload.RPC.Models;
 
 
-/// <summary>
-/// Writes area data for a document; GetScaleFactor converts model units to output units.
-/// </summary>
-public interface IDocumentExporter
-{
-    double GetScaleFactor();
-    string GetName();
-    Dictionary<string, object> GetProperties();
-    StringPair CreateItem(string name, double value);
-    StringPair CreateGroup(string name, double value);
-    /// <summary>
-    /// This overload takes corner sets and a 3D origin; the next one takes flat outlines and a
-    /// single value.
-    /// </summary>
-    void Build(string name, List<StringPair> items, List<Quad> quads, List<CornerSet> corners, double x, double y, double z);
-    void Build(string name, List<StringPair> items, List<Quad> quads, List<List<Point2D2>> outlines, double value);
-    /// <summary>
-    /// Attach adds to an item already built under the given name, so it should follow Build.
-    /// </summary>
-    void Attach(string name, List<Quad> quads, List<CornerSet> corners);
-    void Attach(string name, List<Quad> quads, List<List<Point2D2>> outlines, double value);
-    void Link(string name, List<Quad> quads, List<List<Point2D2>> outlines);
-    AreaMode GetPrimaryTable();
-    AreaMode GetSecondaryTable();
-    /// <summary>
-    /// Save is the last call, once all items have been built and attached.
-    /// </summary>
-    void Save(string path);
-}
-
 internal interface IExportSource
 {
     List<WebPluginData> GetDrawings();
