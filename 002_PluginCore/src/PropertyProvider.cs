@@ -117,7 +117,7 @@ internal sealed class PropertyProvider : FileUploadPolicy
 		}
 	}
 
-	public override bool TrySetValue(UploadControllerBase controller, PluginWeb_File pluginWeb_File, object obj_value, ref string problem)
+	public override bool TryValidateFile(UploadControllerBase controller, PluginWeb_File pluginWeb_File, object obj_value, ref string problem)
 	{
 		CAD_BoxProperty cad_BoxProperty = this.FindBoxProperty(pluginWeb_File);
 		if (cad_BoxProperty == null)

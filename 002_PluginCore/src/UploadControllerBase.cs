@@ -757,7 +757,7 @@ internal abstract class UploadControllerBase : SessionCommandBase
 				string reason = string.Empty;
 				// The column check decides per file. A rejected file is logged with its reason and
 				// left out of the update sent to the page.
-				if (column.__n2a0390c0e3a1d6feba3944b8(this, file, value, ref reason))
+				if (column.TryValidateFile(this, file, value, ref reason))
 				{
 					this.OnFileProcessed(file, columnId, value);
 					acceptedFiles.Add(file);

@@ -111,7 +111,7 @@ internal sealed class VersionPropertyProvider : FileUploadPolicy
     /// RequiresFolder always returns false here, so every file gets the "not in db" message and
     /// fails validation.
     /// </summary>
-    public override bool ValidateFile(UploadControllerBase controller, PluginWeb_File file, object context, ref string message)
+    public override bool TryValidateFile(UploadControllerBase controller, PluginWeb_File file, object context, ref string message)
     {
         if (RequiresFolder())
         {
