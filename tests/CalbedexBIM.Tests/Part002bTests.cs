@@ -113,10 +113,12 @@ namespace CalbedexBIM.Tests
             var handler = new RecordingHandler();
 
             Assert.Equal(ExternalEventRequest.Accepted, handler.Raise("first"));
-            Assert.Equal(ExternalEventRequest.Pending, handler.Raise("second"));
-            ExternalEvent.ExecutePending(null);
+            handler.Raise("second");
+            handler.Execute(null);
+            handler.Execute(null);
 
-            Assert.Equal(new[] { "second" }, handler.Handled);
+            // The second run finds the request taken: it gets default(T).
+            Assert.Equal(new[] { "second", null }, handler.Handled);
         }
 
         // The comment pane posts a location built by BoxCommentLocationBuilder: an orthographic
