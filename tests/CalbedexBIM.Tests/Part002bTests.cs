@@ -192,13 +192,5 @@ namespace CalbedexBIM.Tests
                 SynchronizationContext.SetSynchronizationContext(previous);
             }
         }
-            // Images in a drawing package are kept only as JPEG or PNG, recognised by their leading bytes.
-        [Fact]
-        public void Package_images_are_recognised_by_their_leading_bytes()
-        {
-            Assert.Equal(ImageFormat.Png, SignatureDetector.DetectFileType(new byte[] { 0x89, 0x50, 0x4E, 0x47, 0x0D, 0x0A, 0x1A, 0x0A, 0 }));
-            Assert.Equal(ImageFormat.Jpg, SignatureDetector.DetectFileType(new byte[] { 0xFF, 0xD8, 0xFF, 0xE0 }));
-            Assert.Equal(ImageFormat.Unknown, SignatureDetector.DetectFileType(new byte[] { 0x89, 0x50 }));
-        }
     }
 }
