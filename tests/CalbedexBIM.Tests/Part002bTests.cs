@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Threading;
 using Autodesk.Revit.UI;
+using FluentValidation;
 using Plugin.Interopability;
 using PluginCore.RPC;
 using Xunit;
@@ -191,6 +192,28 @@ namespace CalbedexBIM.Tests
             {
                 SynchronizationContext.SetSynchronizationContext(previous);
             }
+        }
+            // Uploads validate their items through ValidationExtensions: an item with an error is
+        // dropped, one with only a warning goes on, and HasFailures sees any invalid result.
+        sealed class NameRules : AbstractValidator<string>
+        {
+            public NameRules()
+            {
+                RuleFor(name => name).NotEmpty();
+                RuleFor(name => name).MaximumLength(3).WithSeverity(Severity.Warning);
+            }
+        }
+
+        [Fact]
+        public void Items_with_errors_are_dropped_and_warnings_pass()
+        {
+            var rules = new NameRules();
+            var items = new List<string> { "ok", "", "long name" };
+
+            Assert.Equal(new[] { "ok", "long name" }, rules.FilterValidItems(items));
+            Assert.True(rules.ValidateEach(items).HasFailures());
+            Assert.False(rules.ValidateEach(new List<string> { "ok" }).HasFailures());
+            Assert.Throws<ArgumentException>(() => rules.EnsureValid(""));
         }
     }
 }
