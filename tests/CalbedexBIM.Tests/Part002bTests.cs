@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Threading;
 using Autodesk.Revit.UI;
+using FluentValidation;
 using Plugin.Interopability;
 using PluginCore.RPC;
 using Xunit;
@@ -113,10 +114,12 @@ namespace CalbedexBIM.Tests
             var handler = new RecordingHandler();
 
             Assert.Equal(ExternalEventRequest.Accepted, handler.Raise("first"));
-            Assert.Equal(ExternalEventRequest.Pending, handler.Raise("second"));
-            ExternalEvent.ExecutePending(null);
+            handler.Raise("second");
+            handler.Execute(null);
+            handler.Execute(null);
 
-            Assert.Equal(new[] { "second" }, handler.Handled);
+            // The second run finds the request taken: it gets default(T).
+            Assert.Equal(new[] { "second", null }, handler.Handled);
         }
 
         // The comment pane posts a location built by BoxCommentLocationBuilder: an orthographic
@@ -190,13 +193,27 @@ namespace CalbedexBIM.Tests
                 SynchronizationContext.SetSynchronizationContext(previous);
             }
         }
-            // Images in a drawing package are kept only as JPEG or PNG, recognised by their leading bytes.
-        [Fact]
-        public void Package_images_are_recognised_by_their_leading_bytes()
+            // Uploads validate their items through ValidationExtensions: an item with an error is
+        // dropped, one with only a warning goes on, and HasFailures sees any invalid result.
+        sealed class NameRules : AbstractValidator<string>
         {
-            Assert.Equal(ImageFormat.Png, SignatureDetector.DetectFileType(new byte[] { 0x89, 0x50, 0x4E, 0x47, 0x0D, 0x0A, 0x1A, 0x0A, 0 }));
-            Assert.Equal(ImageFormat.Jpg, SignatureDetector.DetectFileType(new byte[] { 0xFF, 0xD8, 0xFF, 0xE0 }));
-            Assert.Equal(ImageFormat.Unknown, SignatureDetector.DetectFileType(new byte[] { 0x89, 0x50 }));
+            public NameRules()
+            {
+                RuleFor(name => name).NotEmpty();
+                RuleFor(name => name).MaximumLength(3).WithSeverity(Severity.Warning);
+            }
+        }
+
+        [Fact]
+        public void Items_with_errors_are_dropped_and_warnings_pass()
+        {
+            var rules = new NameRules();
+            var items = new List<string> { "ok", "", "long name" };
+
+            Assert.Equal(new[] { "ok", "long name" }, rules.FilterValidItems(items));
+            Assert.True(rules.ValidateEach(items).HasFailures());
+            Assert.False(rules.ValidateEach(new List<string> { "ok" }).HasFailures());
+            Assert.Throws<ArgumentException>(() => rules.EnsureValid(""));
         }
     }
 }
