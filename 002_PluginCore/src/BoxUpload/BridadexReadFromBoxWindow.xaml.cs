@@ -19,10 +19,10 @@ namespace BoxUpload
 				public void OnPropertyChanged(string propertyName)
 				{
 					PackageSelectorViewModel.StatusOption statusOption = this;
-					if (statusOption.propertyChangedHandler != null)
+					if (statusOption.PropertyChanged != null)
 					{
 						PackageSelectorViewModel.StatusOption statusOption2 = this;
-						statusOption2.propertyChangedHandler.Invoke(statusOption, new global::System.ComponentModel.PropertyChangedEventArgs(propertyName));
+						statusOption2.PropertyChanged.Invoke(statusOption, new global::System.ComponentModel.PropertyChangedEventArgs(propertyName));
 					}
 				}
 

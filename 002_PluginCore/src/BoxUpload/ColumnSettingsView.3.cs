@@ -38,7 +38,7 @@ namespace BoxUpload
                     if (i.Kind == default(UploadSession.ChangeRecord.ChangeKind) || i.Kind == UploadSession.ChangeRecord.ChangeKind.Update) parameterValues.Add(new KeyValueStringString
                     {
                         Key = i.ExternalId,
-                        Value = ParameterValueResolver.Resolve(i.Description, i.Source, Options.Version)
+                        Value = ComposeFileName(i.Description, i.Source, Options.Version)
                     });
 
                 // ToDictionary throws on a duplicate Key, so two qualifying change records with
@@ -89,7 +89,7 @@ namespace BoxUpload
                         var selectableStatuses =
                             new NotifyingCollection<ColumnSettingsView.PackageSelectorViewModel.StatusOption>(
                                 file.SelectableStatusKeyValues.Select(
-                                    x => StatusOptionFactory.Create(x)
+                                    x => new ColumnSettingsView.PackageSelectorViewModel.StatusOption { Key = x.Key, Value = x.Value }
                                 ).ToList());
 
                         // The model file takes its title from the computed upload name, other
@@ -102,12 +102,12 @@ namespace BoxUpload
                                     Title = ideaSplit,
                                     FileName = file.Name,
                                     BoxFileName = file.ExistingBoxName,
-                                    ExternalID = file.ExternalID,
+                                    ExternalId = file.ExternalID,
                                     Path = file.Path,
                                     Version = file.Version,
-                                    FolderID = file.FolderID,
-                                    MasterID = file.MasterID,
-                                    AreaFileID = file.AreaFileID,
+                                    FolderId = file.FolderID,
+                                    MasterId = file.MasterID,
+                                    AreaFileId = file.AreaFileID,
                                     ModelFile = file.ModelFile,
                                     Properties = new NotifyingCollection<ColumnSettingsView.PackageSelectorViewModel.ColumnInfo>(
                                         file.Properties.Select(x => ColumnSettingsView.PackageSelectorViewModel.ColumnInfo.CreateRow(x, !file.ModelFile)).ToList()),
@@ -125,12 +125,12 @@ namespace BoxUpload
                                     Title = titles[file.ExternalID],
                                     FileName = file.Name,
                                     BoxFileName = file.ExistingBoxName,
-                                    ExternalID = file.ExternalID,
+                                    ExternalId = file.ExternalID,
                                     Path = file.Path,
                                     Version = file.Version,
-                                    FolderID = file.FolderID,
-                                    MasterID = file.MasterID,
-                                    AreaFileID = file.AreaFileID,
+                                    FolderId = file.FolderID,
+                                    MasterId = file.MasterID,
+                                    AreaFileId = file.AreaFileID,
                                     ModelFile = file.ModelFile,
                                     Properties = new NotifyingCollection<ColumnSettingsView.PackageSelectorViewModel.ColumnInfo>(
                                         file.Properties.Select(x => ColumnSettingsView.PackageSelectorViewModel.ColumnInfo.CreateRow(x, !file.ModelFile)).ToList()),
@@ -148,7 +148,7 @@ namespace BoxUpload
                     SelectablePackages = uploadData.PackageUploadItems?.Select(
                             x => new ColumnSettingsView.PackageSelectorViewModel.ColumnRecord
                             {
-                                PackageID = x.PackageID,
+                                PackageId = x.PackageID,
                                 PackageName = x.PackageName
                             }).ToList();
                     PackagesRequired = uploadData.PackageRequired;
@@ -163,7 +163,7 @@ namespace BoxUpload
                     Properties2 = firstFile.Properties;
                     // HasModelFiles is decided by a property key prefix, not by the ModelFile flag
                     // of any file.
-                    HasModelFiles = uploadData.Files.Any(x=>x.Properties.Any(p=>p.Key.StartsWith("Calbedex")));
+                    HasModelFiles = uploadData.Files.Any(x=>x.Properties.Any(p=>p.PropertyName.StartsWith("Calbedex")));
 
                     ShowActionColumn = uploadData.ShowStatusColumn;
                 }

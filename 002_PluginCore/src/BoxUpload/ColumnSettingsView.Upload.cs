@@ -52,9 +52,9 @@ namespace BoxUpload
 					var errors = valResult.errors;
 					if (errors != null && errors.Any())
 					{
-						if (this.GetOptions().AuthContext.kjy())
+						if (this.GetOptions().AuthContext.NeedsConversion())
 						{
-							// When AuthContext.kjy() is true, a single error that is exactly
+							// When AuthContext.NeedsConversion() is true, a single error that is exactly
 							// "Diagnostic:" does not block the upload; any other error, or more
 							// than one, stops it here.
 							if (errors.Count > 1 || !errors.Contains("Diagnostic:"))
@@ -111,14 +111,14 @@ namespace BoxUpload
 				}
 				foreach (PackageSelectorViewModel.ColumnInfo property in item.Properties)
 				{
-					var matcher = new ColumnIdMatcher();
-					matcher.Info = property;
-					var index = this.GetViewModel().PririLorColumns.FindIndex(new Predicate<PririLorColumn>(matcher.MatchesColumnId));
+					var matcher = new ColumnIdFilter();
+					matcher.Column = property;
+					var index = this.GetViewModel().PririLorColumns.FindIndex(new Predicate<PririLorColumn>(matcher.MatchesMasterId));
 					// Same rule as for model files, but the found column must list Drawing.
 					var flag = index < 0 || this.GetViewModel().PririLorColumns[index].Types.Contains(AssetTypeEnum.Drawing);
-					if ((matcher.Info.DropdownValues.Count > 0 && matcher.Info.DisplayValue == null) & flag)
+					if ((matcher.Column.DropdownValues.Count > 0 && matcher.Column.DisplayValue == null) & flag)
 					{
-						MessageBox.Show("All values in the properties section are required for upload. The value for " + matcher.Info.SourceProperty.PropertyName + " is empty.");
+						MessageBox.Show("All values in the properties section are required for upload. The value for " + matcher.Column.SourceProperty.PropertyName + " is empty.");
 						return;
 					}
 				}
@@ -135,7 +135,7 @@ namespace BoxUpload
 			// An empty int? clears any earlier SourceId before the callback reads the options.
 			this.GetViewModel().Options.SourceId = new int?();
 			this.GetViewModel().Options.Note = this.GetViewModel().LogMessage;
-			this.GetViewModel().Options.ProjectId = this.GetViewModel().SelectedPackage?.nce;
+			this.GetViewModel().Options.ProjectId = this.GetViewModel().SelectedPackage?.PackageId;
 			this.onCompleted();
 		}
 
@@ -202,9 +202,9 @@ namespace BoxUpload
 			}
 			if (files.Any(pen =>
 			{
-				var matcher = new FileNameSuffixMatcher();
-				matcher.File2 = pen;
-				return !matcher.File2.ModelFile && !this.GetViewModel().Options.CadOptions.AllowedDrawingExtension.Any(new Func<string, bool>(matcher.MatchesSuffix));
+				var matcher = new FileNameFilter();
+				matcher.CadFile = pen;
+				return !matcher.CadFile.ModelFile && !this.GetViewModel().Options.CadOptions.AllowedDrawingExtension.Any(new Func<string, bool>(matcher.NameEndsWith));
 			}))
 			{
 				if (this.GetViewModel().Options.CadOptions.AllowedDrawingExtension.Count == 1)

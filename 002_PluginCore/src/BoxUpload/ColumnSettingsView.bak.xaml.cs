@@ -30,23 +30,23 @@ namespace BoxUpload
                 /// Raises PropertyChanged only when the value actually differs, so setting the same
                 /// value twice gives one notification.
                 /// </summary>
-                public bool Drawing { get { return _Drawing; } set { if (_Drawing != value) { _Drawing = value; NotifyPropertyChanged("Drawing"); } } }
+                public bool Drawing { get { return _Drawing; } set { if (_Drawing != value) { _Drawing = value; OnPropertyChanged("Drawing"); } } }
                 public string _DisplayValue { get { return displayValue; } set { displayValue = value; } }
-                public string DisplayValue { get { return _DisplayValue; } set { if (_DisplayValue != value) { _DisplayValue = value; NotifyPropertyChanged("DisplayValue"); } } }
+                public string DisplayValue { get { return _DisplayValue; } set { if (_DisplayValue != value) { _DisplayValue = value; OnPropertyChanged("DisplayValue"); } } }
                 public DateTime? _Date { get { return date; } set { date = value; } }
-                public DateTime? Date { get { return _Date; } set { if (_Date != value) { _Date = value; NotifyPropertyChanged("Date"); } } }
+                public DateTime? Date { get { return _Date; } set { if (_Date != value) { _Date = value; OnPropertyChanged("Date"); } } }
 
                 public string _BoxDisplayValue { get { return boxDisplayValue; } set { boxDisplayValue = value; } }
-                public string BoxDisplayValue { get { return _BoxDisplayValue; } set { if (_BoxDisplayValue != value) { _BoxDisplayValue = value; NotifyPropertyChanged("BoxDisplayValue"); } } }
+                public string BoxDisplayValue { get { return _BoxDisplayValue; } set { if (_BoxDisplayValue != value) { _BoxDisplayValue = value; OnPropertyChanged("BoxDisplayValue"); } } }
 
                 public DateTime? _BoxDate { get { return boxDate; } set { boxDate = value; } }
-                public DateTime? BoxDate { get { return _BoxDate; } set { if (_BoxDate != value) { _BoxDate = value; NotifyPropertyChanged("BoxDate"); } } }
+                public DateTime? BoxDate { get { return _BoxDate; } set { if (_BoxDate != value) { _BoxDate = value; OnPropertyChanged("BoxDate"); } } }
 
                 public List<string> _DropdownValues { get { return dropdownValues; } set { dropdownValues = value; } }
-                public List<string> DropdownValues { get { return _DropdownValues; } set { if (_DropdownValues != value) { _DropdownValues = value; NotifyPropertyChanged("DropdownValues"); } } }
+                public List<string> DropdownValues { get { return _DropdownValues; } set { if (_DropdownValues != value) { _DropdownValues = value; OnPropertyChanged("DropdownValues"); } } }
 
                 public bool _IsReadOnly { get { return isReadOnly; } set { isReadOnly = value; } }
-                public bool IsReadOnly { get { return _IsReadOnly; } set { if (_IsReadOnly != value) { _IsReadOnly = value; NotifyPropertyChanged("IsReadOnly"); } } }
+                public bool IsReadOnly { get { return _IsReadOnly; } set { if (_IsReadOnly != value) { _IsReadOnly = value; OnPropertyChanged("IsReadOnly"); } } }
 
                 /// <summary>
                 /// Builds a grid row from a property. The displayed and Box-side values both start

@@ -10,6 +10,91 @@ namespace BoxUpload
 {
     public sealed partial class ColumnSettingsView : UserControl, IPackageSelectorView
     {
+        private List<DataGridColumn> columns;
+        private List<ComboBox> comboBoxes = new List<ComboBox>();
+        private List<ComboBox> activeComboBoxes = new List<ComboBox>();
+        private List<PackageSelectorViewModel.ListItem> PageEntries = new List<PackageSelectorViewModel.ListItem>();
+        private string pendingMessage = string.Empty;
+        private bool hasChanges;
+        private bool isReady;
+        private int errorCount;
+        private ProgressCallback onCompleted;
+
+        /// <summary>
+        /// The grid's file-name combo box ("DropdownValue") and the title saved for it; the loader
+        /// selects that title once the rows are in.
+        /// </summary>
+        public static ComboBox ActiveComboBox;
+        public static string SelectedTitle;
+
+        public ColumnSettingsView()
+        {
+            InitializeComponent();
+            SetViewModel(new PackageSelectorViewModel());
+            GetViewModel().AddRefreshHandler(OnDispatcherRefresh);
+            // The view model reports a finished load through its close handlers; the wizard hears
+            // it as this page's state change.
+            GetViewModel().AddCloseHandler((sender, e) => StateChanged?.Invoke(sender, e));
+        }
+
+        public event EventHandler StateChanged;
+
+        public PackageSelectorViewModel GetViewModel()
+        {
+            return (PackageSelectorViewModel)DataContext;
+        }
+
+        public void SetViewModel(PackageSelectorViewModel viewModel)
+        {
+            DataContext = viewModel;
+        }
+
+        public UploadSession GetOptions()
+        {
+            return GetViewModel().Options;
+        }
+
+        public UploadSession Options
+        {
+            set { GetViewModel().Options = value; }
+        }
+
+        public string Title => "ColumnSettingsView_Title";
+
+        public bool NextEnabled => GetViewModel().NextEnabled;
+
+        /// <summary>
+        /// Without the box settings read on the building page there is nothing to upload to.
+        /// </summary>
+        public bool SkipPage => GetOptions().CadOptions == null;
+
+        public event ProgressCallback Completed
+        {
+            add { onCompleted += value; }
+            remove { onCompleted -= value; }
+        }
+
+        void IWizardPage.Activate()
+        {
+            HandleUploadClick();
+        }
+
+        /// <summary>
+        /// Entering the page reloads the files and columns from the box on a pool thread; the
+        /// combo boxes are collected again as the new rows load.
+        /// </summary>
+        void IWizardPage.Deactivate()
+        {
+            GetViewModel().List = null;
+            comboBoxes.Clear();
+            isReady = false;
+            if (GetOptions().LoadedOptions.ContainsKey("DropdownValue"))
+            {
+                SelectedTitle = GetOptions().LoadedOptions["DropdownValue"];
+            }
+            System.Threading.ThreadPool.QueueUserWorkItem(GetViewModel().StartUpload, Dispatcher);
+        }
+
         /// <summary>
         /// The existing columns are restored before they are built again, so a refresh never stacks
         /// a second set of columns on the first.

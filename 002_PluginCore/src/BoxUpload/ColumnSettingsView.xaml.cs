@@ -281,5 +281,56 @@ namespace BoxUpload
 
 			public PackageSelectorViewModel.ColumnInfo Column;
 		}
+
+		/// <summary>
+		/// The change record that belongs to a grid row: the two share the drawing's external id.
+		/// </summary>
+		private sealed class PropertyNameFilter
+		{
+			internal bool Matches(UploadSession.ChangeRecord change)
+			{
+				return change.ExternalId == this.Row.ExternalId;
+			}
+
+			public PackageSelectorViewModel.ListItem Row;
+		}
+
+		/// <summary>
+		/// The upload checks' predicates and selectors, each cached in its static field on first use.
+		/// </summary>
+		private sealed class FileFilterCache
+		{
+			public static readonly FileFilterCache Instance = new FileFilterCache();
+
+			public static Func<UploadSession.ChangeRecord, bool> IsNamedFile;
+
+			public static Func<UploadSession.ChangeRecord, string> GetFileName;
+
+			public static Func<PririLorFile, bool> HasName;
+
+			public static Func<PririLorFile, string> FileNameOf;
+
+			public static Func<PririLorFile, bool> IsFileEntry;
+
+			internal bool IsDeleted(UploadSession.ChangeRecord change)
+			{
+				return change.Kind == UploadSession.ChangeRecord.ChangeKind.Delete;
+			}
+
+			internal string GetMinValue(UploadSession.ChangeRecord change)
+			{
+				return change.ExternalId;
+			}
+
+			internal bool HasBlankName(PririLorFile file)
+			{
+				return string.IsNullOrEmpty(file.Name);
+			}
+
+			internal string GetName(PririLorFile file)
+			{
+				return file.Name;
+			}
+		}
 	}
 }

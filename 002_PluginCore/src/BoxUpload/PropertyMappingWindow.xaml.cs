@@ -103,7 +103,7 @@ namespace BoxUpload
             if (folderDialog.GetSelectedFolder() == null)
                 return;
 
-            string path = folderDialog.GetSelectedPath();
+            string path = folderDialog.GetPath();
             int? folderId = folderDialog.GetSelectedFolder()?.ID;
             // Only rows not yet in Box get the chosen folder, so existing uploads keep their
             // location.
@@ -247,7 +247,7 @@ namespace BoxUpload
 
                             // The project row has no change record of its own, so its title is
                             // used as the description.
-                            if (filter.Row.IsProjectRow) description = filter.Row.Title;
+                            if (filter.Row.ModelFile) description = filter.Row.Title;
 
                             // The composed-name options occupy indexes 2 to 5, so subtracting 2
                             // gives the ComposeFileName mode from 0 to 3.
@@ -261,11 +261,11 @@ namespace BoxUpload
                         var changes = GetOptions().PendingChanges.Concat<UploadSession.ChangeRecord>(GetOptions().Changes);
                         foreach (var ap in GetViewModel().List)
                         {
-                            var matcher = new PropertyNameMatcher();
+                            var matcher = new PropertyNameFilter();
                             matcher.Row = ap;
                             ClearRecordValue(matcher.Row, tag, dataTypeIndex);
 
-                            if (!matcher.Row.IsProjectRow)
+                            if (!matcher.Row.ModelFile)
                             {
                                 var change = changes.FirstOrDefault(matcher.Matches);
                                 if (change != null)
@@ -399,7 +399,7 @@ namespace BoxUpload
         /// </summary>
         private void SetRecordValue(PackageSelectorViewModel.ListItem dataGridRow, int tag, int dataTypeIndex, string val, Regex regexSearch, bool isReadOnly)
         {
-            if (dataGridRow.IsProjectRow && tag == -1)
+            if (dataGridRow.ModelFile && tag == -1)
             {
                 val = regexSearch.Replace(val, @"x");
                 dataGridRow.FileName = val + @".ifc";
@@ -484,7 +484,7 @@ namespace BoxUpload
             ErrorLogger.GetInstance().Log(@"Process = " + AuthenticationHelper.GetLoginPrefix(GetOptions().ModelPath) + @"; ExporterSettings.ProjectName = " + GetOptions().ElementTotal.ToString() + @"; focusviewid = " + GetOptions().FamilyCount.ToString() + @"; BuildChannel = " + GetOptions().Comment +
                 @"; SubVer: " + GetOptions().GetDocument().Application.VersionName + @"(" +
                 GetOptions().GetDocument().Application.VersionBuild, null, false, true);
-            GetOptions().BuildContext().SubmitLog(ErrorLogger.GetInstance().ReadPrimaryLog());
+            GetOptions().BuildContext().RemoveByName(ErrorLogger.GetInstance().ReadPrimaryLog());
         }
 
         private void ClearRecordValue(PackageSelectorViewModel.ListItem row, int tag, int dataTypeIndex)
