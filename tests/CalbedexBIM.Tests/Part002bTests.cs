@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Threading;
 using Autodesk.Revit.UI;
 using Plugin.Interopability;
 using PluginCore.RPC;
@@ -160,6 +161,42 @@ namespace CalbedexBIM.Tests
                 Assert.Equal(ExternalToolRunner.ProcessWaitStatus.TimedOut, status);
                 Assert.True(process.WaitForExit(5000));
             }
+        }
+            // Dialog actions from worker threads reach the UI thread through ThreadMarshal, whose
+        // context AppSession captures at login.
+        sealed class RecordingContext : SynchronizationContext
+        {
+            public int Sent;
+            public override void Send(SendOrPostCallback callback, object state) { Sent++; callback(state); }
+        }
+
+        [Fact]
+        public void Work_sent_through_ThreadMarshal_runs_on_the_captured_context()
+        {
+            var previous = SynchronizationContext.Current;
+            var context = new RecordingContext();
+            SynchronizationContext.SetSynchronizationContext(context);
+            try
+            {
+                ThreadMarshal.CaptureContext();
+                var ran = 0;
+                ThreadMarshal.SendSync(() => ran++, null);
+
+                Assert.Equal(1, ran);
+                Assert.Equal(1, context.Sent);
+            }
+            finally
+            {
+                SynchronizationContext.SetSynchronizationContext(previous);
+            }
+        }
+            // Images in a drawing package are kept only as JPEG or PNG, recognised by their leading bytes.
+        [Fact]
+        public void Package_images_are_recognised_by_their_leading_bytes()
+        {
+            Assert.Equal(ImageFormat.Png, SignatureDetector.DetectFileType(new byte[] { 0x89, 0x50, 0x4E, 0x47, 0x0D, 0x0A, 0x1A, 0x0A, 0 }));
+            Assert.Equal(ImageFormat.Jpg, SignatureDetector.DetectFileType(new byte[] { 0xFF, 0xD8, 0xFF, 0xE0 }));
+            Assert.Equal(ImageFormat.Unknown, SignatureDetector.DetectFileType(new byte[] { 0x89, 0x50 }));
         }
     }
 }

@@ -49,5 +49,7 @@ namespace Autodesk.Revit.DB
     
         /// <summary>Model and annotation elements can be hidden in a view; views, levels' own view and element types cannot.</summary>
         public bool CanBeHidden(View view) => Category != null && !(this is View) && !(this is ElementType);
+        public ParameterMap ParametersMap => new ParameterMap(parameters);
+        public Location Location { get; internal set; }
     }
 }
