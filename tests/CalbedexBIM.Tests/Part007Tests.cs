@@ -1,4 +1,5 @@
 using System;
+using System.Threading;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -66,6 +67,20 @@ namespace CalbedexBIM.Tests
 
             Assert.Null(Call(Message(id, "Add", "{\"a\":1}")));
             Assert.Equal("error", Call(Message(id, "Nope", "{}")).Item1);
+        }
+
+        // The session's guard (AppSession.ConnectToSite): a missing argument is logged before the
+        // exception leaves, so it reaches the log even when a caller swallows it.
+        [Fact]
+        public void Guard_logs_a_missing_argument_and_throws()
+        {
+            string message = "missing " + Guid.NewGuid();
+
+            var thrown = Assert.Throws<ArgumentNullException>(() => ArgumentGuard.ThrowIfNull<object>(null, "project", message));
+
+            Assert.Equal("project", thrown.ParamName);
+            Assert.True(SpinWait.SpinUntil(() => ErrorLogger.GetInstance().ReadPrimaryLog().Contains(message), 5000));
+            ArgumentGuard.ThrowIfNull(new object(), "project", message);
         }
     }
 }
