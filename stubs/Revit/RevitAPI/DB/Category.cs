@@ -16,6 +16,7 @@ namespace Autodesk.Revit.DB
         OST_Areas = -2003200,
         OST_GenericModel = -2000151,
         OST_Cameras = -2000500,
+        OST_StructuralStiffener = -2001352,
     }
 
     public class Category

@@ -56,6 +56,9 @@ namespace Autodesk.Revit.DB
         public bool GetCategoryHidden(ElementId categoryId) => hiddenCategories.Contains(categoryId);
         internal readonly List<ElementId> filters = new List<ElementId>();
         public ICollection<ElementId> GetFilters() => new List<ElementId>(filters);
+        /// <summary>Placed when a sheet of the document shows this view.</summary>
+        public ViewPlacementOnSheetStatus GetPlacementOnSheetStatus() =>
+            new FilteredElementCollector(Document).OfClass(typeof(ViewSheet)).Cast<ViewSheet>().Any(s => s.placedViews.Contains(Id)) ? ViewPlacementOnSheetStatus.CompletelyPlaced : ViewPlacementOnSheetStatus.NotPlaced;
     }
 
     public class ViewPlan : View
