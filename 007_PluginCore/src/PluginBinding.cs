@@ -1,5 +1,5 @@
 [BinaryTag(0)]
-[Tag(2)]
+[Kind(2)]
 internal sealed class PluginBinding
 {
     public PluginBinding(SceneNode documentElement)
