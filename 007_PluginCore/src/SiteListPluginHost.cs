@@ -14,7 +14,7 @@ public sealed class SiteListPlugin : SessionCommandBase
 		List<ProjectViewSite> sites = LoadSites();
 		// The window must be built on the UI thread; sites are loaded beforehand on the calling
 		// thread.
-		UiDispatcher.SendToUi((Action)delegate
+		ThreadMarshal.SendSync((Action)delegate
 		{
 			window = new ProjectSelectorWindow(content, OnSiteSelected, sites, GetSessionKey());
 		}, null);
@@ -27,7 +27,7 @@ public sealed class SiteListPlugin : SessionCommandBase
 
 	protected override void OnStart()
 	{
-		UiDispatcher.SendToUi(ShowWindow, null);
+		ThreadMarshal.SendSync(ShowWindow, null);
 	}
 
 	private void ShowWindow()
@@ -88,7 +88,7 @@ public sealed class SiteListPlugin : SessionCommandBase
 
 	private void OnSiteSelected(ProjectViewSite a)
 	{
-		UiDispatcher.SendToUi((Action)delegate
+		ThreadMarshal.SendSync((Action)delegate
 		{
 			// The current connection is closed before the chosen site is opened, all on the UI
 			// thread.
