@@ -150,7 +150,7 @@ namespace PririLor.Ui
             {
                 return null;
             }
-            return FileBrowserPanel.PathHelper.GetFolderPath(this.GetSelectedFolder(), AllFolders);
+            return FolderPathBuilder.BuildPath(this.GetSelectedFolder(), AllFolders);
         }
 
         /// <summary>
