@@ -29,11 +29,11 @@ internal struct RoundedPoint
         this.Y = (long)Math.Round(y);
     }
 
-    public RoundedPoint(DoublePoint point)
+    public RoundedPoint(Clipper2Lib.PointD point)
         : this()
     {
-        this.X = (long)Math.Round(point.ihq);
-        this.Y = (long)Math.Round(point.ihr);
+        this.X = (long)Math.Round(point.x);
+        this.Y = (long)Math.Round(point.y);
     }
 
     public RoundedPoint(RoundedPoint point, double scalar)
@@ -44,11 +44,11 @@ internal struct RoundedPoint
         this.Y = (long)Math.Round((double)point.Y * scalar);
     }
 
-    public RoundedPoint(DoublePoint point, double scalar)
+    public RoundedPoint(Clipper2Lib.PointD point, double scalar)
         : this()
     {
-        this.X = (long)Math.Round(point.ihq * scalar);
-        this.Y = (long)Math.Round(point.ihr * scalar);
+        this.X = (long)Math.Round(point.x * scalar);
+        this.Y = (long)Math.Round(point.y * scalar);
     }
 
     public static bool operator ==(RoundedPoint a, RoundedPoint b)
