@@ -87,6 +87,9 @@ namespace CalbedexBIM.Tests
             return name;
         }
 
+        // The licence check (005's UserSession2.HasCadModule, built as AppSession.HasModuleAccess) as the
+        // web page asks it through the "SessionCmd" provider: with no signed-in session no module is granted
+        // and the project counts as blocked.
         [Fact]
         public void Converter_report_is_read_line_by_line_and_stops_at_an_error()
         {
