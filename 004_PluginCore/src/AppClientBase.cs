@@ -3,7 +3,7 @@ using System;
 /// <summary>
 /// Client that adds the application identifiers to each request
 /// </summary>
-public sealed class AppClientBase : ClientBase
+public sealed class AppClientBase : ApiClient
 {
     protected string applicationId;
     protected string secondaryId;
@@ -12,19 +12,19 @@ public sealed class AppClientBase : ClientBase
     /// </summary>
     protected int schemaVersion = 1;
 
-    public AppClientBase(string applicationIdentifier, string secondaryIdentifier, string address) : base(address, false)
+    public AppClientBase(string applicationIdentifier, string secondaryIdentifier, string address) : base(address, null, false)
     {
         applicationId = applicationIdentifier;
         secondaryId = secondaryIdentifier;
     }
 
-    public AppClientBase(string applicationIdentifier, string address) : base(address, false)
+    public AppClientBase(string applicationIdentifier, string address) : base(address, null, false)
     {
         applicationId = applicationIdentifier;
     }
 
     [Obsolete("Use constructor with 'applicationIdentifier'")]
-    public AppClientBase(string address) : base(address, false)
+    public AppClientBase(string address) : base(address, null, false)
     {
         // This constructor leaves both identifiers null, and requests then carry null for them.
         applicationId = null;
@@ -33,12 +33,12 @@ public sealed class AppClientBase : ClientBase
     /// <summary>
     /// Create a request for the given path that carries the identifiers
     /// </summary>
-    protected ClientBase.RequestBuilder BuildRequest(string path)
+    protected ApiClient.ApiRequest BuildRequest(string path)
     {
-        ClientBase.RequestBuilder request = new ClientBase.RequestBuilder(path, schemaVersion);
+        ApiClient.ApiRequest request = new ApiClient.ApiRequest(path, schemaVersion);
         // Both identifiers are added to every request, even when they are null.
-        request.fat("ApplicationId", applicationId);
-        request.fat("SecondaryId", secondaryId);
+        request.AddValue("ApplicationId", applicationId);
+        request.AddValue("SecondaryId", secondaryId);
         return request;
     }
 }
