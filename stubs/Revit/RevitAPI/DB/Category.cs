@@ -17,6 +17,14 @@ namespace Autodesk.Revit.DB
         OST_GenericModel = -2000151,
         OST_Cameras = -2000500,
         OST_StructuralStiffener = -2001352,
+        OST_RvtLinks = -2002352,
+        OST_TitleBlocks = -2000280,
+        OST_ProjectInformation = -2003101,
+        OST_PipeSegments = -2008049,
+        OST_PipeCurves = -2008044,
+        OST_DuctCurves = -2008000,
+        OST_CableTray = -2008130,
+        OST_Conduit = -2008132,
     }
 
     public class Category

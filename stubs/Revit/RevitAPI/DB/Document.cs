@@ -3,6 +3,7 @@
 //   <element id="1" class="Level" name="Level 1" category="Levels" categoryId="-2000240" elevation="0">
 //     <parameter name="Mark" type="String" value="W1" builtIn="ALL_MODEL_MARK"/>
 //   </element> ... </model>
+// A parameter may name its ParameterType (parameterType="Length"); else it follows its storage type.
 // "class" names a class of this namespace (Level, ViewPlan, ViewSheet, Wall, ...), Element when absent.
 using System;
 using System.Collections.Generic;
@@ -65,7 +66,8 @@ namespace Autodesk.Revit.DB
                         : st == StorageType.ElementId ? (object)new ElementId(int.Parse(raw, CultureInfo.InvariantCulture))
                         : raw;
                     var bip = p.Attribute("builtIn") != null ? (BuiltInParameter)Enum.Parse(typeof(BuiltInParameter), (string)p.Attribute("builtIn")) : BuiltInParameter.INVALID;
-                    e.AddParameter((string)p.Attribute("name"), st, v, bip);
+                    var added = e.AddParameter((string)p.Attribute("name"), st, v, bip);
+                    if (p.Attribute("parameterType") != null) added.Definition.ParameterType = (ParameterType)Enum.Parse(typeof(ParameterType), (string)p.Attribute("parameterType"));
                 }
                 e.Read(x);
                 doc.Add(e);

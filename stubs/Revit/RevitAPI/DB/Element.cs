@@ -51,5 +51,8 @@ namespace Autodesk.Revit.DB
         public bool CanBeHidden(View view) => Category != null && !(this is View) && !(this is ElementType);
         public ParameterMap ParametersMap => new ParameterMap(parameters);
         public Location Location { get; internal set; }
+        /// <summary>The phase and design option the element's parameters name (none when it has no such parameter).</summary>
+        public ElementId CreatedPhaseId => get_Parameter(BuiltInParameter.PHASE_CREATED)?.AsElementId() ?? ElementId.InvalidElementId;
+        public DesignOption DesignOption => Document?.GetElement(get_Parameter(BuiltInParameter.DESIGN_OPTION_ID)?.AsElementId()) as DesignOption;
     }
 }

@@ -12,12 +12,26 @@ namespace Autodesk.Revit.DB
     {
         internal Definition(string name) { Name = name; }
         public string Name { get; }
+    
+        public ParameterType ParameterType { get; internal set; }
+        public BuiltInParameterGroup ParameterGroup { get; internal set; } = BuiltInParameterGroup.INVALID;
+        public UnitType UnitType =>
+            ParameterType == ParameterType.Length ? UnitType.UT_Length : ParameterType == ParameterType.Area ? UnitType.UT_Area
+            : ParameterType == ParameterType.Volume ? UnitType.UT_Volume : ParameterType == ParameterType.Angle ? UnitType.UT_Angle
+            : ParameterType == ParameterType.Number ? UnitType.UT_Number : UnitType.UT_Undefined;
+        internal static ParameterType Default(StorageType type) =>
+            type == StorageType.String ? ParameterType.Text : type == StorageType.Integer ? ParameterType.Integer : type == StorageType.Double ? ParameterType.Number : ParameterType.Invalid;
     }
 
     public class InternalDefinition : Definition
     {
         internal InternalDefinition(string name, BuiltInParameter builtIn) : base(name) { BuiltInParameter = builtIn; }
         public BuiltInParameter BuiltInParameter { get; }
+    
+        public bool Visible { get; internal set; } = true;
+        public bool IsValidObject => true;
+        public bool VariesAcrossGroups { get; private set; }
+        public void SetAllowVaryBetweenGroups(Document document, bool allowVaryBetweenGroups) => VariesAcrossGroups = allowVaryBetweenGroups;
     }
 
     public class Parameter
@@ -27,7 +41,7 @@ namespace Autodesk.Revit.DB
         internal Parameter(Element owner, string name, StorageType type, object value, BuiltInParameter builtIn)
         {
             Element = owner;
-            Definition = new InternalDefinition(name, builtIn);
+            Definition = new InternalDefinition(name, builtIn) { ParameterType = Definition.Default(type) };
             StorageType = type;
             BuiltIn = builtIn;
             this.value = value;
@@ -63,6 +77,19 @@ namespace Autodesk.Revit.DB
         public bool Set(double v) { if (StorageType != StorageType.Double || IsReadOnly) return false; value = v; return true; }
         public bool Set(int v) { if (StorageType != StorageType.Integer || IsReadOnly) return false; value = v; return true; }
         public bool Set(ElementId v) { if (StorageType != StorageType.ElementId || IsReadOnly) return false; value = v; return true; }
+    
+        /// <summary>The unit a double value is shown in, after the document's units; other values have none.</summary>
+        public DisplayUnitType DisplayUnitType
+        {
+            get
+            {
+                if (StorageType != StorageType.Double)
+                    throw new Autodesk.Revit.Exceptions.InvalidOperationException("The parameter has no display unit.");
+                return (Element?.Document?.GetUnits() ?? new Units(UnitSystem.Metric)).GetFormatOptions(Definition.UnitType).DisplayUnits;
+            }
+        }
+
+        public string AsValueString(FormatOptions formatOptions) => StorageType == StorageType.Double ? formatOptions.Format(AsDouble()) : AsValueString();
     }
 
     public class ParameterSet : IEnumerable

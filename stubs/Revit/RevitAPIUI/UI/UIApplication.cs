@@ -10,7 +10,13 @@ namespace Autodesk.Revit.UI
     {
         public UIApplication(Application application) { Application = application; }
         public Application Application { get; }
-        public UIDocument ActiveUIDocument { get; set; }
+        UIDocument activeUIDocument;
+        /// <summary>The model open in the session; a model opened from a file belongs to the session's application from then on.</summary>
+        public UIDocument ActiveUIDocument
+        {
+            get => activeUIDocument;
+            set { activeUIDocument = value; if (value?.Document != null && value.Document.Application == null) value.Document.Application = Application; }
+        }
         public event EventHandler<DialogBoxShowingEventArgs> DialogBoxShowing;
         public event EventHandler<IdlingEventArgs> Idling;
 
