@@ -141,5 +141,22 @@ namespace Autodesk.Revit.DB
         {
             System.IO.File.WriteAllBytes(options.FilePath, Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAIAAACQd1PeAAAADElEQVR4nGP4//8/AAX+Av4N70a4AAAAAElFTkSuQmCC"));
         }
+
+        /// <summary>Exports the views to a file in the folder ("name" with the format's extension unless it has one).
+        /// The stand-in draws nothing: the file lists the exported views, one name a line.</summary>
+        public bool Export(string folder, string name, ICollection<ElementId> views, DWGExportOptions options) =>
+            WriteExport(folder, name, ".dwg", views.Select(GetElement).OfType<View>());
+        public bool Export(string folder, string name, ViewSet views, DWFExportOptions options) =>
+            WriteExport(folder, name, options is DWFXExportOptions ? ".dwfx" : ".dwf", views.items);
+        public bool Export(string folder, string name, IFCExportOptions options) =>
+            WriteExport(folder, name, ".ifc", new[] { GetElement(options.FilterViewId) as View ?? ActiveView }.Where(v => v != null));
+
+        bool WriteExport(string folder, string name, string extension, IEnumerable<View> views)
+        {
+            if (!System.IO.Directory.Exists(folder))
+                throw new Autodesk.Revit.Exceptions.InvalidPathArgumentException("The folder does not exist.");
+            System.IO.File.WriteAllLines(System.IO.Path.Combine(folder, System.IO.Path.HasExtension(name) ? name : name + extension), views.Select(v => v.Name));
+            return true;
+        }
     }
 }

@@ -35,6 +35,7 @@ namespace Autodesk.Revit.DB
             if (x.Attribute("viewType") != null) ViewType = (ViewType)System.Enum.Parse(typeof(ViewType), (string)x.Attribute("viewType"));
             IsTemplate = (bool?)x.Attribute("template") ?? false;
             Scale = (int?)x.Attribute("scale") ?? 100;
+            ReadPlacement(x);
         }
         internal readonly HashSet<ElementId> temporarilyHidden = new HashSet<ElementId>();
         public void HideElementsTemporary(ICollection<ElementId> elementIds) { foreach (var id in elementIds) temporarilyHidden.Add(id); }
@@ -59,11 +60,31 @@ namespace Autodesk.Revit.DB
         /// <summary>Placed when a sheet of the document shows this view.</summary>
         public ViewPlacementOnSheetStatus GetPlacementOnSheetStatus() =>
             new FilteredElementCollector(Document).OfClass(typeof(ViewSheet)).Cast<ViewSheet>().Any(s => s.placedViews.Contains(Id)) ? ViewPlacementOnSheetStatus.CompletelyPlaced : ViewPlacementOnSheetStatus.NotPlaced;
+        /// <summary>Where the view looks from and how it lies (model, feet), its crop box on paper (feet), as the model
+        /// file gives them: origin="x,y,z", outline="minU,minV,maxU,maxV", detailLevel="Fine", discipline="Architectural".</summary>
+        public XYZ Origin { get; internal set; } = XYZ.Zero;
+        public virtual XYZ ViewDirection => XYZ.BasisZ;
+        public virtual XYZ UpDirection => XYZ.BasisY;
+        public BoundingBoxUV Outline { get; internal set; } = new BoundingBoxUV();
+        public ViewDetailLevel DetailLevel { get; set; } = ViewDetailLevel.Coarse;
+        public ViewDiscipline Discipline { get; set; } = ViewDiscipline.Coordination;
+        internal void ReadPlacement(XElement x)
+        {
+            var o = Viewport.Numbers((string)x.Attribute("origin"), 3);
+            Origin = new XYZ(o[0], o[1], o[2]);
+            var b = Viewport.Numbers((string)x.Attribute("outline"), 4);
+            Outline = new BoundingBoxUV(b[0], b[1], b[2], b[3]);
+            if (x.Attribute("detailLevel") != null) DetailLevel = (ViewDetailLevel)System.Enum.Parse(typeof(ViewDetailLevel), (string)x.Attribute("detailLevel"));
+            if (x.Attribute("discipline") != null) Discipline = (ViewDiscipline)System.Enum.Parse(typeof(ViewDiscipline), (string)x.Attribute("discipline"));
+        }
     }
 
     public class ViewPlan : View
     {
-        internal override void Read(XElement x) { base.Read(x); if (ViewType == ViewType.Undefined) ViewType = ViewType.FloorPlan; }
+        internal override void Read(XElement x) { base.Read(x); if (ViewType == ViewType.Undefined) ViewType = ViewType.FloorPlan; viewRange = Viewport.Numbers((string)x.Attribute("viewRange"), 5); }
+        double[] viewRange = new double[5];
+        /// <summary>The model file gives the offsets as viewRange="top,cut,bottom,underlay,depth" (feet).</summary>
+        public PlanViewRange GetViewRange() => new PlanViewRange(viewRange, LevelId);
     }
 
     public class View3D : View
@@ -101,6 +122,8 @@ namespace Autodesk.Revit.DB
                 view.AddParameter(((BuiltInParameter)p).ToString(), StorageType.Integer, 0, (BuiltInParameter)p);
             return view;
         }
+        public override XYZ ViewDirection => -orientation.ForwardDirection;
+        public override XYZ UpDirection => orientation.UpDirection;
     }
 
     public class ViewSheet : View
@@ -115,5 +138,7 @@ namespace Autodesk.Revit.DB
             SheetNumber = (string)x.Attribute("sheetNumber") ?? "";
             placedViews.AddRange(((string)x.Attribute("views") ?? "").Split(new[] { ',' }, System.StringSplitOptions.RemoveEmptyEntries).Select(s => new ElementId(int.Parse(s, CultureInfo.InvariantCulture))));
         }
+        /// <summary>The viewports that place views on this sheet.</summary>
+        public ISet<ElementId> GetAllViewports() => new HashSet<ElementId>(Document.AllElements.OfType<Viewport>().Where(v => v.SheetId == Id).Select(v => v.Id));
     }
 }

@@ -44,6 +44,10 @@ namespace Autodesk.Revit.DB
         public double V { get; }
         public UV Multiply(double f) => new UV(U * f, V * f);
         public double this[int i] => i == 0 ? U : V;
+        public UV Add(UV o) => new UV(U + o.U, V + o.V);
+        public UV Subtract(UV o) => new UV(U - o.U, V - o.V);
+        public static UV operator +(UV a, UV b) => a.Add(b);
+        public static UV operator -(UV a, UV b) => a.Subtract(b);
     }
 
     public class Transform

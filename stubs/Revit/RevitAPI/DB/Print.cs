@@ -80,6 +80,7 @@ namespace Autodesk.Revit.DB
             if (CurrentPrintSetting is PrintSetting p) { document.Delete(p.Id); CurrentPrintSetting = InSession; return true; }
             return false;
         }
+        internal Document Document => document;
     }
 
     public enum PrintRange { Current, Visible, Select }
@@ -91,5 +92,10 @@ namespace Autodesk.Revit.DB
         public PrintRange PrintRange { get; set; } = PrintRange.Current;
         /// <summary>Applies the current print setting; in this stand-in there is no printer to send it to.</summary>
         public void Apply() { }
+        ViewSheetSetting viewSheetSetting;
+        /// <summary>The view sheet sets; only while the print range is Select, as in the host.</summary>
+        public ViewSheetSetting ViewSheetSetting => PrintRange == PrintRange.Select
+            ? viewSheetSetting ?? (viewSheetSetting = new ViewSheetSetting(PrintSetup.Document))
+            : throw new Autodesk.Revit.Exceptions.InvalidOperationException("The print range is not Select.");
     }
 }

@@ -27,3 +27,22 @@ namespace Autodesk.Revit.Exceptions
         public InternalException(string message) : base(message) { }
     }
 }
+namespace Autodesk.Revit.Exceptions
+{
+    public class InvalidPathArgumentException : ArgumentException
+    {
+        public InvalidPathArgumentException(string message) : base(message) { }
+    }
+    public class FileArgumentNotFoundException : ArgumentException
+    {
+        public FileArgumentNotFoundException(string message) : base(message) { }
+    }
+    public class ModificationForbiddenException : InvalidOperationException
+    {
+        public ModificationForbiddenException(string message) : base(message) { }
+    }
+    public class OptionalFunctionalityNotAvailableException : InvalidOperationException
+    {
+        public OptionalFunctionalityNotAvailableException(string message) : base(message) { }
+    }
+}
