@@ -37,5 +37,14 @@ namespace Autodesk.Revit.ApplicationServices
         public LanguageType Language => Controlled.Language;
         public string Username { get; set; } = Environment.UserName;
         public Autodesk.Revit.Creation.Application Create { get; } = new Autodesk.Revit.Creation.Application();
+        /// <summary>The shared parameter file; OpenSharedParameterFile reads it, or gives null when none is set or it does not exist.</summary>
+        public string SharedParametersFilename { get; set; } = "";
+        public Autodesk.Revit.DB.DefinitionFile OpenSharedParameterFile() =>
+            string.IsNullOrEmpty(SharedParametersFilename) || !System.IO.File.Exists(SharedParametersFilename) ? null : new Autodesk.Revit.DB.DefinitionFile(SharedParametersFilename);
+        /// <summary>The models open in the session: those whose Application this is.</summary>
+        public Autodesk.Revit.DB.DocumentSet Documents => new Autodesk.Revit.DB.DocumentSet(OpenDocuments);
+        internal System.Collections.Generic.List<Autodesk.Revit.DB.Document> OpenDocuments { get; } = new System.Collections.Generic.List<Autodesk.Revit.DB.Document>();
+        /// <summary>The named library folders: the stand-in session has none.</summary>
+        public System.Collections.Generic.IDictionary<string, string> GetLibraryPaths() => new System.Collections.Generic.Dictionary<string, string>();
     }
 }

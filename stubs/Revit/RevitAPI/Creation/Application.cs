@@ -8,5 +8,8 @@ namespace Autodesk.Revit.Creation
     {
         internal Application() { }
         public Options NewGeometryOptions() => new Options();
+        public CategorySet NewCategorySet() => new CategorySet();
+        public InstanceBinding NewInstanceBinding(CategorySet categorySet) => new InstanceBinding(categorySet);
+        public TypeBinding NewTypeBinding(CategorySet categorySet) => new TypeBinding(categorySet);
     }
 }

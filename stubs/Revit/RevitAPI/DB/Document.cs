@@ -158,5 +158,50 @@ namespace Autodesk.Revit.DB
             System.IO.File.WriteAllLines(System.IO.Path.Combine(folder, System.IO.Path.HasExtension(name) ? name : name + extension), views.Select(v => v.Name));
             return true;
         }
+
+        BindingMap parameterBindings;
+        public BindingMap ParameterBindings => parameterBindings ?? (parameterBindings = new BindingMap(this));
+        Settings settings;
+        public Settings Settings => settings ?? (settings = new Settings(this));
+
+        /// <summary>The model's project information element; a model file without one gets it on first use, as every host model has one.</summary>
+        public ProjectInfo ProjectInformation
+        {
+            get
+            {
+                var info = AllElements.OfType<ProjectInfo>().FirstOrDefault();
+                if (info != null) return info;
+                info = new ProjectInfo { Id = new ElementId(nextId++), Name = "Project Information", Category = Settings.Categories[BuiltInCategory.OST_ProjectInformation] };
+                info.UniqueId = Guid.NewGuid() + "-" + info.Id.IntegerValue.ToString("x8");
+                Add(info);
+                return info;
+            }
+        }
+
+        /// <summary>The family's own document, opened for editing (the same one each time).</summary>
+        public Document EditFamily(Family loadedFamily) =>
+            loadedFamily.familyDocument ?? (loadedFamily.familyDocument = new Document(loadedFamily.Name) { IsFamilyDocument = true, Application = Application });
+        FamilyManager familyManager;
+        public FamilyManager FamilyManager => IsFamilyDocument ? familyManager ?? (familyManager = new FamilyManager()) : null;
+
+        /// <summary>Writes the model file (the format above: each element's id, class, name, category, level, type and parameters).</summary>
+        public void SaveAs(string filepath, SaveAsOptions options)
+        {
+            if (System.IO.File.Exists(filepath) && !options.OverwriteExistingFile)
+                throw new Autodesk.Revit.Exceptions.FileArgumentAlreadyExistsException("The file already exists.");
+            new XDocument(new XElement("model", new XAttribute("title", Title), new XAttribute("family", IsFamilyDocument),
+                AllElements.Select(e => new XElement("element",
+                    new XAttribute("id", e.Id.IntegerValue), new XAttribute("class", e.GetType().FullName.Substring("Autodesk.Revit.DB.".Length)),
+                    new XAttribute("name", e.Name), new XAttribute("uniqueId", e.UniqueId),
+                    e.Category == null ? null : new[] { new XAttribute("category", e.Category.Name), new XAttribute("categoryId", e.Category.Id.IntegerValue) },
+                    e.LevelId == ElementId.InvalidElementId ? null : new XAttribute("level", e.LevelId.IntegerValue),
+                    e.TypeId == null ? null : new XAttribute("type", e.TypeId.IntegerValue),
+                    e.parameters.Select(p => new XElement("parameter", new XAttribute("name", p.Definition.Name), new XAttribute("type", p.StorageType),
+                        new XAttribute("parameterType", p.Definition.ParameterType),
+                        p.BuiltIn == BuiltInParameter.INVALID ? null : new XAttribute("builtIn", p.BuiltIn),
+                        !p.HasValue ? null : new XAttribute("value", p.StorageType == StorageType.Double ? p.AsDouble().ToString("R", CultureInfo.InvariantCulture)
+                            : p.StorageType == StorageType.ElementId ? p.AsElementId().IntegerValue.ToString(CultureInfo.InvariantCulture) : p.AsValueString())))))))
+                .Save(filepath);
+        }
     }
 }

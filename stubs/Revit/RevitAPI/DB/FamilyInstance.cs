@@ -7,6 +7,18 @@ namespace Autodesk.Revit.DB
     public class FamilyInstance : Element
     {
         public MEPModel MEPModel { get; internal set; }
+        /// <summary>The instance's type; where it stands, as the model file gives it: transform="ox,oy,oz,angle" (feet, radians about Z).</summary>
+        public FamilySymbol Symbol => Document?.GetElement(GetTypeId()) as FamilySymbol;
+        public bool Invisible { get; internal set; }
+        internal Transform transform = Transform.Identity;
+        public Transform GetTransform() => new Transform(transform);
+        internal override void Read(System.Xml.Linq.XElement x)
+        {
+            Invisible = (bool?)x.Attribute("invisible") ?? false;
+            var t = Viewport.Numbers((string)x.Attribute("transform"), 4);
+            double c = System.Math.Cos(t[3]), s = System.Math.Sin(t[3]);
+            transform = new Transform { Origin = new XYZ(t[0], t[1], t[2]), BasisX = new XYZ(c, s, 0), BasisY = new XYZ(-s, c, 0) };
+        }
     }
 
     public class MEPModel

@@ -51,5 +51,7 @@ namespace Autodesk.Revit.DB
                 else result.objects.Add(o);
             return result;
         }
+        /// <summary>The symbol's geometry in the symbol's own coordinates.</summary>
+        public GeometryElement SymbolGeometry { get { var g = new GeometryElement(null); g.objects.AddRange(symbol); return g; } }
     }
 }

@@ -5,5 +5,6 @@ namespace Autodesk.Revit.DB
     {
         /// <summary>The stand-in has no localized labels: a parameter's label is its enum name.</summary>
         public static string GetLabelFor(BuiltInParameter parameter) => parameter.ToString();
+        public static string GetLabelFor(BuiltInParameterGroup parameterGroup) => parameterGroup.ToString();
     }
 }

@@ -32,6 +32,7 @@ namespace Autodesk.Revit.DB
         public bool IsValidObject => true;
         public bool VariesAcrossGroups { get; private set; }
         public void SetAllowVaryBetweenGroups(Document document, bool allowVaryBetweenGroups) => VariesAcrossGroups = allowVaryBetweenGroups;
+        internal System.Guid Guid { get; set; }
     }
 
     public class Parameter
@@ -90,6 +91,18 @@ namespace Autodesk.Revit.DB
         }
 
         public string AsValueString(FormatOptions formatOptions) => StorageType == StorageType.Double ? formatOptions.Format(AsDouble()) : AsValueString();
+        /// <summary>An empty parameter of a bound definition, its storage following the definition's type.</summary>
+        internal Parameter(Element owner, InternalDefinition definition)
+        {
+            Element = owner;
+            Definition = definition;
+            StorageType = definition.ParameterType == ParameterType.Text || definition.ParameterType == ParameterType.URL ? StorageType.String
+                : definition.ParameterType == ParameterType.Integer || definition.ParameterType == ParameterType.YesNo ? StorageType.Integer
+                : definition.ParameterType == ParameterType.Material ? StorageType.ElementId
+                : StorageType.Double;
+            BuiltIn = BuiltInParameter.INVALID;
+            GUID = definition.Guid;
+        }
     }
 
     public class ParameterSet : IEnumerable

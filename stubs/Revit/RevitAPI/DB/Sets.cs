@@ -24,3 +24,15 @@ namespace Autodesk.Revit.DB
         public IEnumerator GetEnumerator() => items.GetEnumerator();
     }
 }
+
+namespace Autodesk.Revit.DB
+{
+    public class DocumentSet : IEnumerable
+    {
+        readonly List<Document> items;
+        internal DocumentSet(IEnumerable<Document> items) { this.items = new List<Document>(items); }
+        public int Size => items.Count;
+        public bool IsEmpty => items.Count == 0;
+        public IEnumerator GetEnumerator() => items.GetEnumerator();
+    }
+}

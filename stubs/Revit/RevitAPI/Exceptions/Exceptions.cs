@@ -46,3 +46,10 @@ namespace Autodesk.Revit.Exceptions
         public OptionalFunctionalityNotAvailableException(string message) : base(message) { }
     }
 }
+namespace Autodesk.Revit.Exceptions
+{
+    public class FileArgumentAlreadyExistsException : ArgumentException
+    {
+        public FileArgumentAlreadyExistsException(string message) : base(message) { }
+    }
+}

@@ -15,7 +15,11 @@ namespace Autodesk.Revit.UI
         public UIDocument ActiveUIDocument
         {
             get => activeUIDocument;
-            set { activeUIDocument = value; if (value?.Document != null && value.Document.Application == null) value.Document.Application = Application; }
+            set
+            {
+                activeUIDocument = value;
+                if (Application != null && value?.Document != null && value.Document.Application == null) { value.Document.Application = Application; Application.OpenDocuments.Add(value.Document); }
+            }
         }
         public event EventHandler<DialogBoxShowingEventArgs> DialogBoxShowing;
         public event EventHandler<IdlingEventArgs> Idling;
