@@ -36,6 +36,7 @@ namespace Autodesk.Revit.DB
         public static Category GetCategory(Document document, BuiltInCategory categoryId) => document.GetCategory((int)categoryId);
         public Material Material { get; internal set; }
         public bool get_AllowsVisibilityControl(View view) => true;
+        public Color LineColor { get; internal set; }
     }
 
     public enum CategoryType { Invalid, Model, Annotation, Internal, AnalyticalModel }

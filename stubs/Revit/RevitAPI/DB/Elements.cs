@@ -77,6 +77,10 @@ namespace Autodesk.Revit.DB
             if (x.Attribute("detailLevel") != null) DetailLevel = (ViewDetailLevel)System.Enum.Parse(typeof(ViewDetailLevel), (string)x.Attribute("detailLevel"));
             if (x.Attribute("discipline") != null) Discipline = (ViewDiscipline)System.Enum.Parse(typeof(ViewDiscipline), (string)x.Attribute("discipline"));
         }
+        /// <summary>The graphic overrides of an element, a category or a filter in this view (none in the stand-in model).</summary>
+        public OverrideGraphicSettings GetElementOverrides(ElementId elementId) => new OverrideGraphicSettings();
+        public OverrideGraphicSettings GetCategoryOverrides(ElementId categoryId) => new OverrideGraphicSettings();
+        public OverrideGraphicSettings GetFilterOverrides(ElementId filterElementId) => new OverrideGraphicSettings();
     }
 
     public class ViewPlan : View

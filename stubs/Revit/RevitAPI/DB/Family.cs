@@ -1,5 +1,5 @@
 // Part of the Revit stand-in: Family, FamilySymbol, the family editor's FamilyManager and
-// FamilyParameter. A family symbol names its family in the model file: family="id".
+// FamilyParameter. A family symbol names its family in the model file: familyId="id".
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
@@ -15,7 +15,7 @@ namespace Autodesk.Revit.DB
     {
         int familyId = -1;
         public Family Family => Document?.GetElement(new ElementId(familyId)) as Family;
-        internal override void Read(XElement x) { base.Read(x); familyId = int.TryParse((string)x.Attribute("family"), out var id) ? id : -1; }
+        internal override void Read(XElement x) { base.Read(x); familyId = int.TryParse((string)x.Attribute("familyId"), out var id) ? id : -1; }
     }
 
     public class FamilyParameter

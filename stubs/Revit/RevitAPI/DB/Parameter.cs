@@ -103,6 +103,7 @@ namespace Autodesk.Revit.DB
             BuiltIn = BuiltInParameter.INVALID;
             GUID = definition.Guid;
         }
+        internal Parameter CopyTo(Element owner) => new Parameter(owner, Definition.Name, StorageType, value, BuiltIn) { GUID = GUID, IsReadOnly = IsReadOnly };
     }
 
     public class ParameterSet : IEnumerable
@@ -120,5 +121,20 @@ namespace Autodesk.Revit.DB
         internal ParameterMap(List<Parameter> parameters) { this.parameters = parameters; }
         public bool Contains(string name) => parameters.Exists(p => p.Definition.Name == name);
         public Parameter this[string name] => parameters.Find(p => p.Definition.Name == name);
+        public ParameterMapIterator ForwardIterator() => new ParameterMapIterator(parameters);
+    }
+}
+
+namespace Autodesk.Revit.DB
+{
+    public class ParameterMapIterator
+    {
+        readonly List<Parameter> parameters;
+        int index = -1;
+        internal ParameterMapIterator(List<Parameter> parameters) { this.parameters = parameters; }
+        public bool MoveNext() => ++index < parameters.Count;
+        public void Reset() => index = -1;
+        public string Key => parameters[index].Definition.Name;
+        public object Current => parameters[index];
     }
 }

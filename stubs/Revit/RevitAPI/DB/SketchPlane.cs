@@ -8,6 +8,13 @@ namespace Autodesk.Revit.DB
         public XYZ XVec { get; }
         public XYZ YVec { get; }
         public XYZ Normal { get; }
+        /// <summary>A plane through the origin with the normal; its X and Y axes are any two perpendicular to it.</summary>
+        public static Plane CreateByNormalAndOrigin(XYZ normal, XYZ origin)
+        {
+            var n = normal.Normalize();
+            var x = n.CrossProduct(System.Math.Abs(n.Z) < 0.9 ? XYZ.BasisZ : XYZ.BasisX).Normalize();
+            return new Plane(origin, x, n.CrossProduct(x));
+        }
     }
 
     public class SketchPlane : Element
