@@ -48,6 +48,7 @@ namespace Autodesk.Revit.DB
         public UV Subtract(UV o) => new UV(U - o.U, V - o.V);
         public static UV operator +(UV a, UV b) => a.Add(b);
         public static UV operator -(UV a, UV b) => a.Subtract(b);
+        public static UV operator *(UV a, double f) => a.Multiply(f);
     }
 
     public class Transform

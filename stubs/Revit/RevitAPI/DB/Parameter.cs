@@ -122,6 +122,7 @@ namespace Autodesk.Revit.DB
         public bool Contains(string name) => parameters.Exists(p => p.Definition.Name == name);
         public Parameter this[string name] => parameters.Find(p => p.Definition.Name == name);
         public ParameterMapIterator ForwardIterator() => new ParameterMapIterator(parameters);
+        public IEnumerator GetEnumerator() => parameters.GetEnumerator();
     }
 }
 
