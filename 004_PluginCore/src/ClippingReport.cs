@@ -8,7 +8,7 @@ using System.Windows.Media.Media3D;
 internal sealed class ClippingReport<T> : EventArgs
 {
     public string Label;
-    public ModelOptions Options;
+    public LocationBase Options;
     public bool IsEnabled;
     public List<T> Items;
     public List<T> SecondaryItems;
