@@ -44,23 +44,6 @@ internal sealed class UploadItem
     public bool IsFailed;
 }
 
-internal interface IPropertyMappingService2
-{
-    List<PluginWeb_File> GetMappingFiles();
-    List<KeyValueIntString> GetSourceProperties();
-    List<KeyValueIntString> GetPropertyMappingTargets();
-    bool CommitPropertyMapping(List<PluginWeb_PropertyChanges> changes);
-    List<KeyValueIntString> GetPropertyValuesForFile(string fileId);
-}
-
-internal interface IStreamTransformer
-{
-    /// <summary>
-    /// The out flag tells the caller whether the returned bytes differ from the input.
-    /// </summary>
-    byte[] Transform(byte[] data, ImageFormat format, out bool changed);
-}
-
 internal interface IModelDataSource
 {
     List<LevelInfo> GetLevels();
@@ -87,13 +70,6 @@ internal sealed class ExportGroup
     public bool IsLocked;
     public ExportGroupItem Parent;
     public string Description;
-}
-
-[ComVisible(false)]
-public sealed class ImageLocationPost
-{
-    public PostLocationImage Image;
-    public List<KeyValueStringString> Properties;
 }
 
 internal interface IFileAccessControl
