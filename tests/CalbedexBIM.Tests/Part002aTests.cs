@@ -291,5 +291,19 @@ namespace CalbedexBIM.Tests
             Assert.False(Directory.Exists(dir));
             Assert.False(File.Exists(archive));
         }
+
+        // The building model check of the building pages: a model with its building and base ids
+        // passes; no model at all is one failure, reported without running the rules on nothing.
+        [Fact]
+        public void Building_model_check_passes_a_complete_model_and_answers_a_missing_one_with_one_failure()
+        {
+            var model = new PluginCore.Shared.Models.BuildingModel { BuildingID = 3, BuildingBaseID = 7, Name = "North" };
+            Assert.True(new BuildingModelValidator(false).ValidateAndReport(model, MessageBoxOptions.Default).IsValid);
+
+            var missing = new BuildingModelValidator(true).Validate((PluginCore.Shared.Models.BuildingModel)null);
+            Assert.False(missing.IsValid);
+            Assert.Single(missing.Errors);
+            Assert.StartsWith(StringResolver.Decode(344135938), missing.Errors[0].ErrorCode);
+        }
     }
 }
