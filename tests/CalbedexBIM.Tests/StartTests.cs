@@ -59,6 +59,20 @@ namespace CalbedexBIM.Tests
             Assert.Empty(ui.Panels);
         }
 
+        // The module rights the web page asks for through the session provider: with no signed-in
+        // session no module is granted and the project counts as blocked.
+        [Fact]
+        public void Without_a_session_no_module_is_granted_and_the_project_is_blocked()
+        {
+            var session = new PluginCore.RPC.Commands.SessionCommands();
+
+            Assert.False(session.IsLoggedIn());
+            Assert.False(session.IsModulePermittedForProject("Upload"));
+            Assert.False(session.IsModulePermittedForProject("Comments"));
+            Assert.False(session.IsModulePermittedForProject("no such module"));
+            Assert.True(session.IsProjectBlocked());
+        }
+
         // The box server's XML replies (status, status_descr): the session's RPC client turns the
         // two refusals it knows into typed exceptions and leaves the rest to ApiClient. The server
         // is not to be had, so a listener on this machine answers as it does.
