@@ -159,6 +159,19 @@ namespace CalbedexBIM.Tests
             Assert.EndsWith("/" + StringResolver.Decode(344115645), fault.RequestUrl);
         }
 
+        // A server that cannot be reached is reported like a slow one, with the address asked.
+        [Fact]
+        public void Client_reports_an_unreachable_server_as_a_timeout_with_its_url()
+        {
+            var free = new TcpListener(IPAddress.Loopback, 0);
+            free.Start();
+            int port = ((IPEndPoint)free.LocalEndpoint).Port;
+            free.Stop();
+
+            var error = Assert.Throws<ApiClient.ApiTimeoutException>(() => Title("http://127.0.0.1:" + port));
+            Assert.EndsWith("/" + StringResolver.Decode(344115645), error.RequestUrl);
+        }
+
         // The upload client sends a file's bytes; 32 bytes or more leave the XML and travel as a
         // numbered part of a multipart body that the XML points at, fewer stay inline.
         static string ServeRaw(Action<string> call, out byte[] body)
@@ -277,6 +290,20 @@ namespace CalbedexBIM.Tests
             }
             Assert.False(Directory.Exists(dir));
             Assert.False(File.Exists(archive));
+        }
+
+        // The building model check of the building pages: a model with its building and base ids
+        // passes; no model at all is one failure, reported without running the rules on nothing.
+        [Fact]
+        public void Building_model_check_passes_a_complete_model_and_answers_a_missing_one_with_one_failure()
+        {
+            var model = new PluginCore.Shared.Models.BuildingModel { BuildingID = 3, BuildingBaseID = 7, Name = "North" };
+            Assert.True(new BuildingModelValidator(false).ValidateAndReport(model, MessageBoxOptions.Default).IsValid);
+
+            var missing = new BuildingModelValidator(true).Validate((PluginCore.Shared.Models.BuildingModel)null);
+            Assert.False(missing.IsValid);
+            Assert.Single(missing.Errors);
+            Assert.StartsWith(StringResolver.Decode(344135938), missing.Errors[0].ErrorCode);
         }
     }
 }

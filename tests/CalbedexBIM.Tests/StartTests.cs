@@ -7,25 +7,51 @@ using System.Runtime.CompilerServices;
 using System.Text;
 using System.Threading;
 using Autodesk.Revit.ApplicationServices;
+using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using NordeBex.ClientLib.UserService;
 using Xunit;
 
 namespace CalbedexBIM.Tests
 {
+    /// <summary>
+    /// Mono cannot run code that names a class whose fields need WPF (AppSession keeps the login
+    /// window's LoginEventArgs; the comments pane keeps its WPF pane host) in the state a first
+    /// use leaves it in: the add-in's types must have been enumerated once, as the add-in's own
+    /// Settings.Instance does when it first runs, and the comments pane's failure must be on
+    /// record before OnStartup, which names the pane, is compiled. Both are done here when the
+    /// tests load, so that no test's outcome depends on which test runs first.
+    /// </summary>
+    static class MonoTypeLoad
+    {
+        [ModuleInitializer]
+        internal static void EnumerateAddInTypes()
+        {
+            try
+            {
+                typeof(CadProgramRegistry).Assembly.GetTypes();
+            }
+            catch (System.Reflection.ReflectionTypeLoadException)
+            {
+            }
+            try
+            {
+                RuntimeHelpers.RunClassConstructor(typeof(CommentsPaneApplication).TypeHandle);
+            }
+            catch (TypeLoadException)
+            {
+            }
+        }
+    }
+
     public class StartTests
     {
         // The start: App refuses the products it does not support before it registers anything.
-        // Mono cannot lay out CommentsPaneApplication (its pane host is a WPF control), and it
-        // cannot compile OnStartup, which names the pane, until that failure is on record; with
-        // the failure recorded it compiles OnStartup with the call to the pane left failing, as
-        // the host example shows.
         [Theory]
         [InlineData(ProductType.Unknown)]
         [InlineData(ProductType.Monitor)]
         public void OnStartup_refuses_an_unsupported_product(ProductType product)
         {
-            Assert.ThrowsAny<TypeLoadException>(() => RuntimeHelpers.RunClassConstructor(typeof(CommentsPaneApplication).TypeHandle));
             var ui = new UIControlledApplication(RevitSession.Product(product), new AddInId(Guid.NewGuid(), "CalbedexBIM"));
 
             Assert.Equal(Result.Failed, new Calbedex.Plugins.Revit.App().OnStartup(ui));
@@ -33,10 +59,27 @@ namespace CalbedexBIM.Tests
             Assert.Empty(ui.Panels);
         }
 
+        // The module rights the web page asks for through the session provider: with no signed-in
+        // session no module is granted and the project counts as blocked.
+        [Fact]
+        public void Without_a_session_no_module_is_granted_and_the_project_is_blocked()
+        {
+            var session = new PluginCore.RPC.Commands.SessionCommands();
+
+            Assert.False(session.IsLoggedIn());
+            Assert.False(session.IsModulePermittedForProject("Upload"));
+            Assert.False(session.IsModulePermittedForProject("Comments"));
+            Assert.False(session.IsModulePermittedForProject("no such module"));
+            Assert.True(session.IsProjectBlocked());
+        }
+
         // The box server's XML replies (status, status_descr): the session's RPC client turns the
         // two refusals it knows into typed exceptions and leaves the rest to ApiClient. The server
         // is not to be had, so a listener on this machine answers as it does.
-        static void Serve(string status, string description, Action<string> call)
+        static void Serve(string status, string description, Action<string> call) =>
+            Serve("<reply status=\"" + status + "\" status_descr=\"" + description + "\"/>", call);
+
+        internal static void Serve(string reply, Action<string> call)
         {
             var free = new TcpListener(IPAddress.Loopback, 0);
             free.Start();
@@ -50,7 +93,7 @@ namespace CalbedexBIM.Tests
                 {
                     var context = listener.GetContext();
                     new StreamReader(context.Request.InputStream).ReadToEnd();
-                    byte[] bytes = Encoding.UTF8.GetBytes("<reply status=\"" + status + "\" status_descr=\"" + description + "\"/>");
+                    byte[] bytes = Encoding.UTF8.GetBytes(reply);
                     context.Response.ContentType = "text/xml";
                     context.Response.OutputStream.Write(bytes, 0, bytes.Length);
                     context.Response.Close();
@@ -124,6 +167,36 @@ namespace CalbedexBIM.Tests
         }
     }
 
+    public class StartCommentsTests
+    {
+        // A comment's camera goes to the box in site metres (the survey point's offset and angle
+        // applied) and comes back into the model through the inverse transform.
+        [Fact]
+        public void Site_transform_of_a_comment_camera_round_trips()
+        {
+            var position = new ProjectPosition(120.0, -45.0, 8.0, 0.4);
+            var point = new XYZ(10.0, 20.0, 3.0);
+
+            // Model feet at the survey point become site metres: east, up and south.
+            var atSurveyPoint = ViewExporter.ToSitePoint(XYZ.Zero, new ProjectPosition(120.0, -45.0, 8.0, 0.0));
+            Assert.Equal(120.0 * 0.3048, atSurveyPoint.X, 9);
+            Assert.Equal(8.0 * 0.3048, atSurveyPoint.Y, 9);
+            Assert.Equal(45.0 * 0.3048, atSurveyPoint.Z, 9);
+
+            var site = ViewExporter.ToSitePoint(point, position);
+            var back = ViewExporter.ApplySiteTransform(site, position);
+            Assert.Equal(point.X, back.X, 6);
+            Assert.Equal(point.Y, back.Y, 6);
+            Assert.Equal(point.Z, back.Z, 6);
+
+            var direction = new XYZ(0.6, 0.8, 0.0);
+            var turned = ViewExporter.UnrotateVector(ViewExporter.ToRotatedVector(direction, position.Angle), position.Angle);
+            Assert.Equal(direction.X, turned.X, 9);
+            Assert.Equal(direction.Y, turned.Y, 9);
+            Assert.Equal(direction.Z, turned.Z, 9);
+        }
+    }
+
     // The sign-in service's address is a static setting (Defaults) that other tests set too, so
     // these tests run alone.
     [CollectionDefinition("Sign-in service address", DisableParallelization = true)]
@@ -134,6 +207,30 @@ namespace CalbedexBIM.Tests
     [Collection("Sign-in service address")]
     public class StartSignInTests
     {
+        // Once the session is connected it hands the texts of the add-in to the box: a text is
+        // looked up once through the session's RPC client and then kept. The texts are a static
+        // catalog that other tests read, so this test runs alone.
+        [Fact]
+        public void Session_texts_come_from_the_box_once()
+        {
+            try
+            {
+                string text = null, again = null;
+                StartTests.Serve("<reply status=\"ok\" status_descr=\"\"><Editor.Models.CL Key=\"greeting\" Value=\"Hej\"/></reply>", url =>
+                {
+                    Handlers.RegisterHandlers("token", new TypeNameBinder("token", 7, url, PluginCore.RPC.CADProgramEnum.Revit), true);
+                    text = SettingsCatalog.Translate("greeting");
+                    again = SettingsCatalog.Translate("greeting");
+                });
+                Assert.Equal("Hej", text);
+                Assert.Equal("Hej", again);
+            }
+            finally
+            {
+                SettingsCatalog.Initialize(null, string.Empty, null, null, true);
+            }
+        }
+
         // Sign-in (AuthenticationHelper on the user service's client): it never yields a session
         // that the service did not give. The service can't be had here: its address points at a
         // port of this machine where nothing listens.
@@ -167,5 +264,14 @@ namespace CalbedexBIM.Tests
                 Defaults.DefaultName = name;
             }
         }
+    }
+}
+
+namespace System.Runtime.CompilerServices
+{
+    /// <summary>The C# compiler's module-initializer marker, which .NET Framework does not ship.</summary>
+    [AttributeUsage(AttributeTargets.Method, Inherited = false)]
+    sealed class ModuleInitializerAttribute : Attribute
+    {
     }
 }
