@@ -208,3 +208,12 @@ internal interface IFileExporter
     void ExportFiles(List<string> files, string destination);
     bool CustomWindow(string name);
 }
+
+internal interface IPropertyMappingProvider
+{
+    List<PluginCore.Upload.RPC.Models.PluginWeb_File> GetMappingFiles();
+    List<PluginCore.RPC.KeyValueIntString> GetSourceProperties();
+    List<PluginCore.RPC.KeyValueIntString> GetPropertyMappingTargets();
+    bool CommitPropertyMapping(List<PluginCore.Upload.RPC.Models.PluginWeb_PropertyChanges> changes);
+    List<PluginCore.RPC.KeyValueIntString> GetPropertyValuesForFile(string fileId);
+}
