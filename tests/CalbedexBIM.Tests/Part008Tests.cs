@@ -21,6 +21,13 @@ namespace CalbedexBIM.Tests
         }
 
         [Fact]
+        public void StringCipher_reads_a_stored_digit_string_three_digits_a_byte_and_rejects_a_group_above_255()
+        {
+            Assert.Equal(new byte[] { 65, 7, 255 }, new StringCipher().ParseBytes("065007255"));
+            Assert.Throws<OverflowException>(() => new StringCipher().ParseBytes("065256"));
+        }
+
+        [Fact]
         public void Stencil_sum_sweeps_a_square_along_an_open_path_into_one_rectangle()
         {
             var square = new Clipper2Lib.Path64 { new Clipper2Lib.Point64(-1, -1), new Clipper2Lib.Point64(1, -1), new Clipper2Lib.Point64(1, 1), new Clipper2Lib.Point64(-1, 1) };
