@@ -92,7 +92,7 @@ internal sealed class GeometryAlgorithms
             // starting candidate for the lowest point.
             for (int i = 1; i < segments.Count; i++)
             {
-                bounds.Include(segments[i]);
+                bounds.ExpandToInclude(segments[i]);
                 if (segments[i].Y < segments[start].Y)
                     start = i;
             }
@@ -198,7 +198,7 @@ internal sealed class GeometryAlgorithms
                                 if (maxBB.X < minP.X || maxBB.Y < minP.Y || minBB.Y > maxP.Y || minBB.X > maxP.X)
                                     continue;
 
-                                pi = LineIntersector.Intersect(dir, p0, segments[j], segments[j + 1]);
+                                pi = PolygonGeometry.IntersectLines(dir, p0, segments[j], segments[j + 1]);
                                 // Rejects intersections that fall outside the search reach or
                                 // outside the original, unlengthened segment.
                                 if (Point2D2.Dot(d, pi - origin) < 0 || Point2D2.Dot(d, pi - a) > 0
