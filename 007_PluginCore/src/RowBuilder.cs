@@ -82,16 +82,16 @@ internal sealed class RowBuilder
     return this;
   }
 
-  public RowBuilder Write(DataRecord v)
+  public RowBuilder Write(AffineMatrix v)
   {
       // The order of these six fields is the row format; reordering them changes what a reader
       // sees.
-      Write(v.dhc());
-      Write(v.dhe());
-      Write(v.dhg());
-      Write(v.dhi());
-      Write(v.dhk());
-      Write(v.dhm());
+      Write(v.GetM11());
+      Write(v.GetM12());
+      Write(v.GetM21());
+      Write(v.GetM22());
+      Write(v.GetDx());
+      Write(v.GetDy());
       return this;
   }
 
