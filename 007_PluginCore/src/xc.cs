@@ -268,34 +268,6 @@ public sealed class OverwriteGuard
     }
 }
 
-public sealed class IndexedElement : DisplayNameBase
-{
-    private int index;
-
-    public IndexedElement(string name, int index)
-        : base(name)
-    {
-        this.index = index;
-    }
-
-    public override string GetElementName()
-    {
-        return ResourceDecoder.GetString(1125803543);
-    }
-
-    public override string GetElementNamespace()
-    {
-        return ResourceDecoder.GetString(1125803544);
-    }
-
-    public override System.Xml.Linq.XElement ToXml(Vector3D origin)
-    {
-        System.Xml.Linq.XElement xElement = base.ToXml(origin);
-        xElement.SetAttributeValue(ResourceDecoder.GetString(1125801993), index);
-        return xElement;
-    }
-}
-
 internal static class GeometryHelpers
 {
     public static bool EvaluateCondition(FontKind kind, int value)
