@@ -14,7 +14,7 @@ internal sealed partial class AuthService
     public static void RemoveUser(string login)
     {
         NordeBex.ClientLib.UserService.UserServiceClient client = Defaults.CreateSettingsKey();
-        client.RemoveUser(login);
+        client.DeleteSession(login);
     }
 
     public static void ChangePassword(string login, string password)
