@@ -78,4 +78,5 @@ internal static partial class PathHelper
     public static string Localize(string key) => key;
     public static string Localize(string key, object[] args) => key;
     public static string GetPath(string key) => key;
+    public static string Resolve(string key) => key;
 }

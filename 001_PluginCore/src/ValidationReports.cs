@@ -46,11 +46,12 @@ public static class ValidationReports
 
         lstFailures.ForEach(f => AppendValidationFieldMessage(f, ref errMsg));
 
-        // The debug flag is raised only in debug mode and only when at least one failure has Error
+        // The flag that has the logger show the entry is raised only while the session has project
+        // access (as in 002's ValidationReporter) and only when at least one failure has Error
         // severity; warnings alone never set it.
-        bool isDebug = ConnectionHandle.IsDebug() && lstFailures.Exists(f => f.Severity == FluentValidation.Severity.Error);
+        bool isDebug = AppSession.HasProjectAccess() && lstFailures.Exists(f => f.Severity == FluentValidation.Severity.Error);
 
-        Logger.LogService().Log(errMsg.ToString(), null, isDebug, true);
+        ErrorLogger.GetInstance().Log(errMsg.ToString(), null, isDebug, true);
     }
 
     /// <summary>
@@ -112,7 +113,7 @@ public static class ValidationReports
 
         MessageBoxHost.ButtonSpec[] defaultButtons = new MessageBoxHost.ButtonSpec[]
         {
-            new MessageBoxHost.ButtonSpec() { text = PathHelper.Resolve(ResourceStrings.Get(446023105)), buttonType = MessageBoxButtonType.Ok }
+            new MessageBoxHost.ButtonSpec() { text = PathHelper.Resolve(ResourceStrings.Get(446023105)), buttonType = MessageBoxButtonKind.OK }
         };
 
         // Each null config value falls back to the default title, default message or the single Ok
