@@ -13,9 +13,8 @@ namespace CalbedexBIM.Tests
 {
     public class Part001Tests
     {
-        // FormUploader posts each form request to the box server as XML (multipart when it carries
-        // file bytes). The server is not to be had, so a listener on this machine takes the request
-        // and answers "ok".
+        // FormUploader posts each form request to the box server as XML, file bytes included. The
+        // server is not to be had, so a listener on this machine takes the request and answers "ok".
         static string Upload(Action<FormUploader> send, out string path)
         {
             var free = new TcpListener(IPAddress.Loopback, 0);
