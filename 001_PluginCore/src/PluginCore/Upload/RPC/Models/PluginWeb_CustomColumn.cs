@@ -103,24 +103,21 @@ namespace PluginCore.Upload.RPC.Models
 		/// </summary>
 		/// <param name="property">Property to parse from</param>
 		/// <returns>Custom Column generated from property</returns>
-		public static PluginWeb_CustomColumn PluginColumnFromBoxProperty(IBoxProperty property)
+		public static PluginWeb_CustomColumn PluginColumnFromBoxProperty(FileUploadPolicy property)
 		{
 			PluginWeb_CustomColumn column = new PluginWeb_CustomColumn();
 			// Clamps the width to at least 20, so a property width of 0 or 12 gives 20 while 150
 			// stays 150.
-			column.ColumnWidth = Math.Max(property.GetIntColumnWidth(), s_MinimumColumnWidth);
-			column.ValueType = property.GetLegacyPropertyType();
-			column.Name = property.GetBasePropertyName();
-			// Applicable asset types come from all box names of the property, not only the base
-			// name.
-			column.Types = AssetTypeMapper.GetValidAssetTypesForProperty(property.GetBoxPropertyNamesList());
-			column.PropertyDefinitionMasterId = property.GetMasterIntID();
-			// MatchName is set to the base property name, the same value as Name, not to a full
-			// box name.
-			column.MatchName = property.GetBasePropertyName();
+			column.ColumnWidth = Math.Max(property.GetMaxFileCount(), s_MinimumColumnWidth);
+			column.ValueType = property.GetPropertyType();
+			column.Name = property.GetDisplayName();
+			column.Types = AssetTypeConversions.ToAssetTypes(property.GetAssetTypes());
+			column.PropertyDefinitionMasterId = property.GetPropertyDefinitionId();
+			// MatchName is set to the display name, the same value as Name.
+			column.MatchName = property.GetDisplayName();
 			// Columns built from a property always start visible.
 			column.IsVisible = true;
-			column.SortPriority = property.GetSortPriority();
+			column.SortPriority = property.GetMinFileCount();
 			return column;
 		}
 	}
