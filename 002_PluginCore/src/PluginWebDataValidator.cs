@@ -1,6 +1,5 @@
 using FluentValidation;
 using FluentValidation.Validators;
-using PluginCore.Entities;
 
 /// <summary>
 /// Validates a report section; the class-level Stop cascade ends validation at the first failing

@@ -1,4 +1,3 @@
-using PluginCore.Entities;
 using PluginCore.Shared.Models;
 using System.Collections.Generic;
 
