@@ -35,16 +35,16 @@ internal struct Vector22 {
 	/// Equality is approximate: each component difference must be near zero.
 	/// </summary>
 	public static bool operator ==(Vector22 a, Vector22 b) {
-		if (!NumericUtils.IsNearZero(a.X - b.X)) {
+		if (!Geometry.IsNearZero(a.X - b.X)) {
 			return false;
 		}
-		return NumericUtils.IsNearZero(a.Y - b.Y);
+		return Geometry.IsNearZero(a.Y - b.Y);
 	}
 	public static bool operator !=(Vector22 a, Vector22 b) {
-		if (!NumericUtils.IsNearZero(a.X - b.X)) {
+		if (!Geometry.IsNearZero(a.X - b.X)) {
 			return true;
 		}
-		return !NumericUtils.IsNearZero(a.Y - b.Y);
+		return !Geometry.IsNearZero(a.Y - b.Y);
 	}
 	[Version(2)]
 	public override bool Equals(object obj) {
