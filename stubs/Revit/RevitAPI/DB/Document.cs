@@ -3,6 +3,7 @@
 //   <element id="1" class="Level" name="Level 1" category="Levels" categoryId="-2000240" elevation="0">
 //     <parameter name="Mark" type="String" value="W1" builtIn="ALL_MODEL_MARK"/>
 //   </element> ... </model>
+// A parameter may name its ParameterType (parameterType="Length"); else it follows its storage type.
 // "class" names a class of this namespace (Level, ViewPlan, ViewSheet, Wall, ...), Element when absent.
 using System;
 using System.Collections.Generic;
@@ -65,7 +66,8 @@ namespace Autodesk.Revit.DB
                         : st == StorageType.ElementId ? (object)new ElementId(int.Parse(raw, CultureInfo.InvariantCulture))
                         : raw;
                     var bip = p.Attribute("builtIn") != null ? (BuiltInParameter)Enum.Parse(typeof(BuiltInParameter), (string)p.Attribute("builtIn")) : BuiltInParameter.INVALID;
-                    e.AddParameter((string)p.Attribute("name"), st, v, bip);
+                    var added = e.AddParameter((string)p.Attribute("name"), st, v, bip);
+                    if (p.Attribute("parameterType") != null) added.Definition.ParameterType = (ParameterType)Enum.Parse(typeof(ParameterType), (string)p.Attribute("parameterType"));
                 }
                 e.Read(x);
                 doc.Add(e);
@@ -138,6 +140,68 @@ namespace Autodesk.Revit.DB
         public void ExportImage(ImageExportOptions options)
         {
             System.IO.File.WriteAllBytes(options.FilePath, Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAIAAACQd1PeAAAADElEQVR4nGP4//8/AAX+Av4N70a4AAAAAElFTkSuQmCC"));
+        }
+
+        /// <summary>Exports the views to a file in the folder ("name" with the format's extension unless it has one).
+        /// The stand-in draws nothing: the file lists the exported views, one name a line.</summary>
+        public bool Export(string folder, string name, ICollection<ElementId> views, DWGExportOptions options) =>
+            WriteExport(folder, name, ".dwg", views.Select(GetElement).OfType<View>());
+        public bool Export(string folder, string name, ViewSet views, DWFExportOptions options) =>
+            WriteExport(folder, name, options is DWFXExportOptions ? ".dwfx" : ".dwf", views.items);
+        public bool Export(string folder, string name, IFCExportOptions options) =>
+            WriteExport(folder, name, ".ifc", new[] { GetElement(options.FilterViewId) as View ?? ActiveView }.Where(v => v != null));
+
+        bool WriteExport(string folder, string name, string extension, IEnumerable<View> views)
+        {
+            if (!System.IO.Directory.Exists(folder))
+                throw new Autodesk.Revit.Exceptions.InvalidPathArgumentException("The folder does not exist.");
+            System.IO.File.WriteAllLines(System.IO.Path.Combine(folder, System.IO.Path.HasExtension(name) ? name : name + extension), views.Select(v => v.Name));
+            return true;
+        }
+
+        BindingMap parameterBindings;
+        public BindingMap ParameterBindings => parameterBindings ?? (parameterBindings = new BindingMap(this));
+        Settings settings;
+        public Settings Settings => settings ?? (settings = new Settings(this));
+
+        /// <summary>The model's project information element; a model file without one gets it on first use, as every host model has one.</summary>
+        public ProjectInfo ProjectInformation
+        {
+            get
+            {
+                var info = AllElements.OfType<ProjectInfo>().FirstOrDefault();
+                if (info != null) return info;
+                info = new ProjectInfo { Id = new ElementId(nextId++), Name = "Project Information", Category = Settings.Categories[BuiltInCategory.OST_ProjectInformation] };
+                info.UniqueId = Guid.NewGuid() + "-" + info.Id.IntegerValue.ToString("x8");
+                Add(info);
+                return info;
+            }
+        }
+
+        /// <summary>The family's own document, opened for editing (the same one each time).</summary>
+        public Document EditFamily(Family loadedFamily) =>
+            loadedFamily.familyDocument ?? (loadedFamily.familyDocument = new Document(loadedFamily.Name) { IsFamilyDocument = true, Application = Application });
+        FamilyManager familyManager;
+        public FamilyManager FamilyManager => IsFamilyDocument ? familyManager ?? (familyManager = new FamilyManager()) : null;
+
+        /// <summary>Writes the model file (the format above: each element's id, class, name, category, level, type and parameters).</summary>
+        public void SaveAs(string filepath, SaveAsOptions options)
+        {
+            if (System.IO.File.Exists(filepath) && !options.OverwriteExistingFile)
+                throw new Autodesk.Revit.Exceptions.FileArgumentAlreadyExistsException("The file already exists.");
+            new XDocument(new XElement("model", new XAttribute("title", Title), new XAttribute("family", IsFamilyDocument),
+                AllElements.Select(e => new XElement("element",
+                    new XAttribute("id", e.Id.IntegerValue), new XAttribute("class", e.GetType().FullName.Substring("Autodesk.Revit.DB.".Length)),
+                    new XAttribute("name", e.Name), new XAttribute("uniqueId", e.UniqueId),
+                    e.Category == null ? null : new[] { new XAttribute("category", e.Category.Name), new XAttribute("categoryId", e.Category.Id.IntegerValue) },
+                    e.LevelId == ElementId.InvalidElementId ? null : new XAttribute("level", e.LevelId.IntegerValue),
+                    e.TypeId == null ? null : new XAttribute("type", e.TypeId.IntegerValue),
+                    e.parameters.Select(p => new XElement("parameter", new XAttribute("name", p.Definition.Name), new XAttribute("type", p.StorageType),
+                        new XAttribute("parameterType", p.Definition.ParameterType),
+                        p.BuiltIn == BuiltInParameter.INVALID ? null : new XAttribute("builtIn", p.BuiltIn),
+                        !p.HasValue ? null : new XAttribute("value", p.StorageType == StorageType.Double ? p.AsDouble().ToString("R", CultureInfo.InvariantCulture)
+                            : p.StorageType == StorageType.ElementId ? p.AsElementId().IntegerValue.ToString(CultureInfo.InvariantCulture) : p.AsValueString())))))))
+                .Save(filepath);
         }
     }
 }
