@@ -11,13 +11,14 @@ namespace Autodesk.Revit.UI
         public UIApplication(Application application) { Application = application; }
         public Application Application { get; }
         UIDocument activeUIDocument;
-        /// <summary>The model open in the session; a model opened from a file belongs to the session's application from then on.</summary>
+        /// <summary>The model open in the session; from then on it belongs to this session (its Application), as does a model opened from a file.</summary>
         public UIDocument ActiveUIDocument
         {
             get => activeUIDocument;
             set
             {
                 activeUIDocument = value;
+                if (value != null && value.application == null) value.application = this;
                 if (Application != null && value?.Document != null && value.Document.Application == null) { value.Document.Application = Application; Application.OpenDocuments.Add(value.Document); }
             }
         }
@@ -52,7 +53,7 @@ namespace Autodesk.Revit.UI
         public UIDocument(Document document) { Document = document; }
         public Document Document { get; }
         public View ActiveView { get => Document.ActiveView; set => Document.ActiveView = value; }
-        UIApplication application;
+        internal UIApplication application;
         public UIApplication Application => application ?? (application = new UIApplication(Document.Application));
         public Autodesk.Revit.UI.Selection.Selection Selection { get; } = new Autodesk.Revit.UI.Selection.Selection();
         /// <summary>The elements the view was last zoomed to (the stand-in has no screen to zoom).</summary>
