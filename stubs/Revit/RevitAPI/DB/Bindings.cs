@@ -96,11 +96,19 @@ namespace Autodesk.Revit.DB
         /// <summary>Gives the parameter to each element of the bound categories that lacks it.</summary>
         void Apply(InternalDefinition bound, Binding item)
         {
-            var binding = (ElementBinding)item;
-            bool types = binding is TypeBinding;
-            foreach (var e in document.AllElements.ToList())
-                if (e.Category != null && binding.Categories.Contains(e.Category) && (e is ElementType) == types && !e.parameters.Any(p => p.Definition == bound))
-                    e.parameters.Add(new Parameter(e, bound));
+            foreach (var e in document.AllElements.ToList()) Apply(bound, (ElementBinding)item, e);
+        }
+
+        /// <summary>Gives a new element the parameters its category is bound to.</summary>
+        internal void Apply(Element e)
+        {
+            foreach (var entry in entries) Apply((InternalDefinition)entry.Key, (ElementBinding)entry.Value, e);
+        }
+
+        static void Apply(InternalDefinition bound, ElementBinding binding, Element e)
+        {
+            if (e.Category != null && binding.Categories.Contains(e.Category) && (e is ElementType) == (binding is TypeBinding) && !e.parameters.Any(p => p.Definition == bound))
+                e.parameters.Add(new Parameter(e, bound));
         }
     }
 }

@@ -174,6 +174,7 @@ namespace Autodesk.Revit.DB
                 info = new ProjectInfo { Id = new ElementId(nextId++), Name = "Project Information", Category = Settings.Categories[BuiltInCategory.OST_ProjectInformation] };
                 info.UniqueId = Guid.NewGuid() + "-" + info.Id.IntegerValue.ToString("x8");
                 Add(info);
+                parameterBindings?.Apply(info);
                 return info;
             }
         }
