@@ -1,18 +1,18 @@
 /// <summary>
-/// Overrides two FileReference2 members to return fixed strings.
+/// Overrides two FileNode members (FileReference2's JPath and GetTargetTag under 002's names) to return fixed strings.
 /// </summary>
-internal sealed class NamedItem : FileReference2
+internal sealed class NamedItem : FileNode
 {
     public NamedItem(string path) : base(path)
     {
     }
 
-    public override string JPath()
+    public override string GetTagName()
     {
         return StringTable.cxg(-417520895);
     }
 
-    public override string GetTargetTag()
+    public override string GetTypedTagName()
     {
         return StringTable.cxg(-417520796);
     }
