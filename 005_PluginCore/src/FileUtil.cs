@@ -2,7 +2,6 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json.Serialization;
 using PluginCore.RPC;
-using SetupWizard;
 using System;
 using System.Collections.Generic;
 using System.Linq;
