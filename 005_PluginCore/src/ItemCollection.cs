@@ -3,7 +3,7 @@ using System.Collections.Generic;
 /// <summary>
 /// List whose ToString writes each item on its own CRLF-ended line.
 /// </summary>
-internal sealed class ItemCollection: List<CacheValue>
+internal sealed class ItemCollection: List<RoundedPoint>
 {
     public override string ToString()
     {

@@ -7,14 +7,14 @@ using System;
 sealed class SymbolKey : IEquatable<SymbolKey>
 {
   private readonly string name;
-  private readonly TypeKind kind;
-  private readonly TypeDescriptorBase source;
+  private readonly ElementKind kind;
+  private readonly TypeBinding source;
 
-  public SymbolKey( TypeDescriptorBase descriptor )
+  public SymbolKey( TypeBinding descriptor )
   {
     source = descriptor;
     name = descriptor.Name;
-    kind = descriptor.CreateDescriptor();
+    kind = descriptor.CreateBinding();
   }
 
   public string Name
@@ -22,12 +22,12 @@ sealed class SymbolKey : IEquatable<SymbolKey>
     get { return name; }
   }
 
-  public TypeKind GetKind()
+  public ElementKind GetKind()
   {
     return kind;
   }
 
-  public TypeDescriptorBase GetSource()
+  public TypeBinding GetSource()
   {
     return source;
   }

@@ -8,7 +8,7 @@ internal sealed class TreeNode2
 
     public TreeNode2            Next;
 
-    public CacheValue           Item;
+    public RoundedPoint           Item;
 
     public int                  Depth;
 
@@ -17,7 +17,7 @@ internal sealed class TreeNode2
     /// </summary>
     public List<TreeNode2>      Children;
 
-    public TreeNode2(CacheValue item)
+    public TreeNode2(RoundedPoint item)
     {
         Item = item;
     }
