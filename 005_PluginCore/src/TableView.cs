@@ -5,24 +5,6 @@ using System.Windows.Media;
 using System;
 
 /// <summary>
-/// Marks a property with a fixed enabled flag read through IsEnabled.
-/// </summary>
-[AttributeUsage(AttributeTargets.Property)]
-public sealed class ToggleAttribute : Attribute
-{
-    private readonly bool _canSelected;
-    public ToggleAttribute(bool selected)
-    {
-        _canSelected = selected;
-    }
-
-    public bool IsEnabled()
-    {
-        return _canSelected;
-    }
-}
-
-/// <summary>
 /// Each setter returns early on an equal value, so bindings get no PropertyChanged for no-op
 /// writes.
 /// </summary>
