@@ -10,7 +10,17 @@ namespace Autodesk.Revit.UI
     {
         public UIApplication(Application application) { Application = application; }
         public Application Application { get; }
-        public UIDocument ActiveUIDocument { get; set; }
+        UIDocument activeUIDocument;
+        /// <summary>The model open in the session; a model opened from a file belongs to the session's application from then on.</summary>
+        public UIDocument ActiveUIDocument
+        {
+            get => activeUIDocument;
+            set
+            {
+                activeUIDocument = value;
+                if (Application != null && value?.Document != null && value.Document.Application == null) { value.Document.Application = Application; Application.OpenDocuments.Add(value.Document); }
+            }
+        }
         public event EventHandler<DialogBoxShowingEventArgs> DialogBoxShowing;
         public event EventHandler<IdlingEventArgs> Idling;
 
@@ -33,6 +43,8 @@ namespace Autodesk.Revit.UI
         /// <summary>The pane that an add-in registered while it started.</summary>
         public DockablePane GetDockablePane(DockablePaneId id)
             => DockablePane.Registered.TryGetValue(id.Guid, out var p) ? p : throw new Autodesk.Revit.Exceptions.InvalidOperationException("No pane with this id is registered.");
+        /// <summary>The main window's place on the screen (the stand-in's window: 1024 by 768 at the corner).</summary>
+        public Rectangle MainWindowExtents { get; set; } = new Rectangle(0, 0, 1024, 768);
     }
 
     public class UIDocument
