@@ -82,7 +82,7 @@ internal sealed class RowBuilder
     return this;
   }
 
-  public RowBuilder Write(AffineMatrix v)
+  public RowBuilder Write(AffineTransform v)
   {
       // The order of these six fields is the row format; reordering them changes what a reader
       // sees.
@@ -90,8 +90,8 @@ internal sealed class RowBuilder
       Write(v.GetM12());
       Write(v.GetM21());
       Write(v.GetM22());
-      Write(v.GetDx());
-      Write(v.GetDy());
+      Write(v.GetOffsetX());
+      Write(v.GetOffsetY());
       return this;
   }
 
