@@ -10,6 +10,6 @@ public sealed class ChangeEventArgs : EventArgs
     /// </summary>
     public bool isSelected;
     public bool isVisible;
-    public ViewSiteState changedItem;
+    public ProjectViewSite changedItem;
     public string changeDescription;
 }

@@ -6,7 +6,7 @@ using PluginCore.RPC;
 [System.Runtime.InteropServices.ComVisible(false)]
 public sealed class SiteListPlugin : SessionCommandBase
 {
-	private ProjectSelectorWindow window;
+	private SitePickerWindow window;
 
 	protected override void RegisterCommands()
 	{
@@ -16,7 +16,7 @@ public sealed class SiteListPlugin : SessionCommandBase
 		// thread.
 		ThreadMarshal.SendSync((Action)delegate
 		{
-			window = new ProjectSelectorWindow(content, OnSiteSelected, sites, GetSessionKey());
+			window = new SitePickerWindow(content, OnSiteSelected, sites, GetSessionKey());
 		}, null);
 	}
 
@@ -33,7 +33,7 @@ public sealed class SiteListPlugin : SessionCommandBase
 	private void ShowWindow()
 	{
 		window.Closed += this.GetCommandHost().OnClosed;
-		this.GetCommandHost().PushAndShow<ProjectSelectorWindow>(window);
+		this.GetCommandHost().PushAndShow<SitePickerWindow>(window);
 	}
 
 	private List<ProjectViewSite> LoadSites()
