@@ -62,10 +62,10 @@ public struct Vector3D
         return this.X.ToString(format, NumberFormats.Invariant) + ResourceDecoder.GetString(1125790666) + this.Y.ToString(format, NumberFormats.Invariant) + ResourceDecoder.GetString(1125790666) + this.Z.ToString(format, NumberFormats.Invariant);
     }
 
-    public FloatVector3 ToFloatVector()
+    public Vector33 ToFloatVector()
     {
         // Narrowing to float loses precision, and values beyond float range become ±Infinity.
-        return new FloatVector3((float)this.X, (float)this.Y, (float)this.Z);
+        return new Vector33((float)this.X, (float)this.Y, (float)this.Z);
     }
 
     [Swizzle]
