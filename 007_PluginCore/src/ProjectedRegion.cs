@@ -83,7 +83,7 @@ public class ProjectedRegion : ProjectItem
     {
         // The axes and Origin are compared in meters, so the feet input is converted before any
         // subtraction.
-        XYZ p = RevitUnits.FeetToMeters(position);
+        XYZ p = UnitConversion.FeetToMeters(position);
         // Components are rotated (X,Y,Z) to (Y,Z,X) before subtracting Origin; the axes and Origin
         // must be stored in that same rotated frame or u and v mix up.
         XYZ absolutOffset = new XYZ(p.Y, p.Z, p.X);

@@ -99,7 +99,7 @@ namespace PririLor.Ui
                 bool _IsExpanded = true;
                 public PririLorFolder Folder;
                 ObservableCollection<FolderNode> children;
-                ImageSource folderIcon = IconCache.FolderIcon;
+                ImageSource folderIcon = ImageCatalog.FolderIcon;
 
                 public string Name { get { return _Name; } set { if (_Name != value) { _Name = value; RaisePropertyChanged("Name"); } } }
                 /// <summary>
