@@ -33,8 +33,8 @@ internal sealed class RevitElementHelper
     public static Autodesk.Revit.DB.Material GetGeometryMaterial(Document document, GeometryObject geometryObject)
     {
         GraphicsStyle graphicsStyle = document.GetElement(geometryObject.GraphicsStyleId) as GraphicsStyle;
-        Category category = graphicsStyle != null ? graphicsStyle.GraphicsStyleCategory : (Category)null;
-        return category != (Category)null && category.Material != (Autodesk.Revit.DB.Material)null ? category.Material : (Autodesk.Revit.DB.Material)null;
+        Autodesk.Revit.DB.Category category = graphicsStyle != null ? graphicsStyle.GraphicsStyleCategory : (Autodesk.Revit.DB.Category)null;
+        return category != (Autodesk.Revit.DB.Category)null && category.Material != (Autodesk.Revit.DB.Material)null ? category.Material : (Autodesk.Revit.DB.Material)null;
     }
 
     public static void EnableImmediateIdle(IdlingEventArgs args) => args.SetRaiseWithoutDelay();
