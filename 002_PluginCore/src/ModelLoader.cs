@@ -164,7 +164,7 @@ internal sealed partial class ModelLoader
 			byte[] imageData = region != null ? region.ImageData : null;
 			if (imageData != null)
 			{
-				ImageFormat format = FileTypeDetector.DetectFileType(region.ImageData);
+				ImageFormat format = SignatureDetector.DetectFileType(region.ImageData);
 				if (!allowedFormats.Contains(format))
 				{
 					return false;

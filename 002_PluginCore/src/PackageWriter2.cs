@@ -56,7 +56,7 @@ internal sealed class PackageWriter2
 	public static PackageWriter2.ImageData PickImage(byte[] data, IImageEncoder encoder)
 	{
 		PackageWriter2.ImageData image = null;
-		ImageFormat format = FileTypeDetector.DetectFileType(data);
+		ImageFormat format = SignatureDetector.DetectFileType(data);
 		if (format == ImageFormat.Jpg || format == ImageFormat.Png)
 		{
 			image = new PackageWriter2.ImageData(data, format);

@@ -193,7 +193,8 @@ namespace CalbedexBIM.Tests
                 SynchronizationContext.SetSynchronizationContext(previous);
             }
         }
-            // Uploads validate their items through ValidationExtensions: an item with an error is
+
+        // Uploads validate their items through ValidationExtensions: an item with an error is
         // dropped, one with only a warning goes on, and HasFailures sees any invalid result.
         sealed class NameRules : AbstractValidator<string>
         {
@@ -214,6 +215,15 @@ namespace CalbedexBIM.Tests
             Assert.True(rules.ValidateEach(items).HasFailures());
             Assert.False(rules.ValidateEach(new List<string> { "ok" }).HasFailures());
             Assert.Throws<ArgumentException>(() => rules.EnsureValid(""));
+        }
+
+        // Images in a drawing package are kept only as JPEG or PNG, recognised by their leading bytes.
+        [Fact]
+        public void Package_images_are_recognised_by_their_leading_bytes()
+        {
+            Assert.Equal(ImageFormat.Png, SignatureDetector.DetectFileType(new byte[] { 0x89, 0x50, 0x4E, 0x47, 0x0D, 0x0A, 0x1A, 0x0A, 0 }));
+            Assert.Equal(ImageFormat.Jpg, SignatureDetector.DetectFileType(new byte[] { 0xFF, 0xD8, 0xFF, 0xE0 }));
+            Assert.Equal(ImageFormat.Unknown, SignatureDetector.DetectFileType(new byte[] { 0x89, 0x50 }));
         }
     }
 }
