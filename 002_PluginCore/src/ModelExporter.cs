@@ -20,8 +20,6 @@ public sealed partial class ModelExporter
 {
     public static bool IsEnabled;
 
-    public static Units DisplayUnits;
-
     internal static FormatProfile Session;
 
     private static string ProjectKey;

@@ -94,16 +94,16 @@ public sealed partial class RoomAreaExporter
                         {
                             XYZ v = UnitConversion.FeetToMeters(triangle.get_Vertex(j));
                             // The axes are permuted so that Revit Z (height) becomes Y. That is
-                            // why height offsets below always use the Y component of RevitOffset
+                            // why height offsets below always use the Y component of Origin
                             // and offset.
                             v = new XYZ(v.Y, v.Z, v.X);
-                            v -= writer.RevitOffset;
+                            v -= writer.Origin;
                             v += offset;
                             // Each 3D point is projected onto the writer's two plan axes, so only
                             // X and Y survive. Triangles stay as three separate slots and are
                             // never merged.
-                            gtos.Slots[j].X = writer.XAxisAbscissa.DotProduct(v);
-                            gtos.Slots[j].Y = writer.XAxisOrdinate.DotProduct(v);
+                            gtos.Slots[j].X = writer.AxisU.DotProduct(v);
+                            gtos.Slots[j].Y = writer.AxisV.DotProduct(v);
                         }
                         geoms.Add(gtos);
                     }
@@ -132,10 +132,10 @@ public sealed partial class RoomAreaExporter
                     {
                         XYZ v = UnitConversion.FeetToMeters(triangle.get_Vertex(j));
                         v = new XYZ(v.Y, v.Z, v.X);
-                        v -= writer.RevitOffset;
+                        v -= writer.Origin;
                         v += offset;
-                        gtos.Slots[j].X = writer.XAxisAbscissa.DotProduct(v);
-                        gtos.Slots[j].Y = writer.XAxisOrdinate.DotProduct(v);
+                        gtos.Slots[j].X = writer.AxisU.DotProduct(v);
+                        gtos.Slots[j].Y = writer.AxisV.DotProduct(v);
                     }
                     geoms.Add(gtos);
                 }
@@ -186,9 +186,9 @@ public sealed partial class RoomAreaExporter
                 }
             }
             // Converts feet to meters, then applies the same Y shift that vertices get after the
-            // axis swap. For example, 10 ft becomes 3.048 m, minus RevitOffset.Y, plus offset.Y.
-            minHeight = UnitConversion.FeetToMeters(minHeight) - writer.RevitOffset.Y + offset.Y;
-            maxHeight = UnitConversion.FeetToMeters(maxHeight) - writer.RevitOffset.Y + offset.Y;
+            // axis swap. For example, 10 ft becomes 3.048 m, minus Origin.Y, plus offset.Y.
+            minHeight = UnitConversion.FeetToMeters(minHeight) - writer.Origin.Y + offset.Y;
+            maxHeight = UnitConversion.FeetToMeters(maxHeight) - writer.Origin.Y + offset.Y;
         }
         catch (Autodesk.Revit.Exceptions.ArgumentException)
         {
@@ -227,8 +227,8 @@ public sealed partial class RoomAreaExporter
                     double baseOffset = room.BaseOffset;
                     double topBound = level.Elevation + baseOffset;
                     double uBound = topBound + room.UnboundedHeight;
-                    minHeight = UnitConversion.FeetToMeters(topBound) - writer.RevitOffset.Y + offset.Y;
-                    maxHeight = UnitConversion.FeetToMeters(uBound) - writer.RevitOffset.Y + offset.Y;
+                    minHeight = UnitConversion.FeetToMeters(topBound) - writer.Origin.Y + offset.Y;
+                    maxHeight = UnitConversion.FeetToMeters(uBound) - writer.Origin.Y + offset.Y;
                     AddGeomsFromElementMesh(roomBoundingView, room, writer, offset, geoms);
                 }
                 catch (Exception ex)
@@ -322,10 +322,10 @@ public sealed partial class RoomAreaExporter
             {
                 XYZ v1 = UnitConversion.FeetToMeters(b1);
                 v1 = new XYZ(v1.Y, v1.Z, v1.X);
-                v1 -= writer.RevitOffset;
+                v1 -= writer.Origin;
                 v1 += offset;
-                double vx = writer.XAxisAbscissa.DotProduct(v1);
-                double vy = writer.XAxisOrdinate.DotProduct(v1);
+                double vx = writer.AxisU.DotProduct(v1);
+                double vy = writer.AxisV.DotProduct(v1);
                 polygon.Add(new Point2D2(vx, vy));
             }
             polygons.Add(polygon);
@@ -632,6 +632,11 @@ public sealed partial class RoomAreaExporter
             XElement element = new XElement(StringResolver.Decode(344106987));
             element.SetAttributeValue(StringResolver.Decode(344106523), builder.ToString());
             return element;
+        }
+
+        // The outline form of Build writes nothing, as in RoomExporter3's RoomXmlWriter.
+        public void Build(string id, List<StringPair2> attributes, List<LabelSet2> parameters, List<List<Point2D2>> boundaries, double area)
+        {
         }
 
         public void Attach(string id, List<LabelSet2> parameters, List<List<Point2D2>> boundaries, double area)

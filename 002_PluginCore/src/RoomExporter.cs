@@ -244,8 +244,8 @@ internal sealed partial class RoomExporter
                             // Origin.Y.
                             xyz4 = new XYZ(xyz4.Y, xyz4.Z, xyz4.X);
                             xyz4 -= writer.Origin;
-                            cornerSet.Corners[j].X = writer.XAxis.DotProduct(xyz4);
-                            cornerSet.Corners[j].Y = writer.YAxis.DotProduct(xyz4);
+                            cornerSet.Corners[j].X = writer.AxisU.DotProduct(xyz4);
+                            cornerSet.Corners[j].Y = writer.AxisV.DotProduct(xyz4);
                         }
                         triangles.Add(cornerSet);
                     }
@@ -376,8 +376,8 @@ internal sealed partial class RoomExporter
                 XYZ xyz2 = UnitConversion.FeetToMeters(xyz);
                 xyz2 = new XYZ(xyz2.Y, xyz2.Z, xyz2.X);
                 xyz2 -= writer.Origin;
-                double num = writer.XAxis.DotProduct(xyz2);
-                double num2 = writer.YAxis.DotProduct(xyz2);
+                double num = writer.AxisU.DotProduct(xyz2);
+                double num2 = writer.AxisV.DotProduct(xyz2);
                 list6.Add(new Point2D2(num, num2));
             }
             list.Add(list6);

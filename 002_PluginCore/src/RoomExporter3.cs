@@ -353,7 +353,7 @@ internal sealed partial class RoomExporter3
 
             // Only the first parameter seen with a given name is kept, and later duplicates are
             // dropped.
-            if (myList.All(x => x.First != name))
+            if (myList.All(x => x.FirstText != name))
             {
                 myList.Add(new TextQuad(name, str, unitSymbol, parameter.StorageType.ToString()));
             }
@@ -586,14 +586,14 @@ internal sealed partial class RoomExporter3
             roomNode.Add(CreateTriangleElement(faces));
             // Parameters with a null or empty value are left out. The unit attribute is written
             // only when a unit symbol exists.
-            foreach (TextQuad parameter in parameters.Where(x => x.Second != null && x.Second.Length != 0))
+            foreach (TextQuad parameter in parameters.Where(x => x.SecondText != null && x.SecondText.Length != 0))
             {
                 XElement param = new XElement(StringResolver.Decode(344073396));
-                param.SetAttributeValue(StringResolver.Decode(344073705), RevitDocumentHelpers.SanitizeXmlText(parameter.First));
-                param.SetAttributeValue(StringResolver.Decode(344073381), RevitDocumentHelpers.SanitizeXmlText(parameter.Second));
-                if (parameter.Third != null)
+                param.SetAttributeValue(StringResolver.Decode(344073705), RevitDocumentHelpers.SanitizeXmlText(parameter.FirstText));
+                param.SetAttributeValue(StringResolver.Decode(344073381), RevitDocumentHelpers.SanitizeXmlText(parameter.SecondText));
+                if (parameter.ThirdText != null)
                 {
-                    param.SetAttributeValue(StringResolver.Decode(344077263), RevitDocumentHelpers.SanitizeXmlText(parameter.Third));
+                    param.SetAttributeValue(StringResolver.Decode(344077263), RevitDocumentHelpers.SanitizeXmlText(parameter.ThirdText));
                 }
                 roomNode.Add(param);
             }

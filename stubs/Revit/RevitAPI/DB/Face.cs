@@ -10,6 +10,7 @@ namespace Autodesk.Revit.DB
         public ElementId MaterialElementId { get; internal set; } = ElementId.InvalidElementId;
         public Mesh Triangulate(double levelOfDetail) => mesh;
         public BoundingBoxUV GetBoundingBox() => box;
+        public Mesh Triangulate() => mesh;
     }
 
     public class PlanarFace : Face

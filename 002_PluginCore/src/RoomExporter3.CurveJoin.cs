@@ -1,0 +1,11 @@
+internal sealed partial class RoomExporter3
+{
+    /// <summary>
+    /// How two boundary curves are joined at a corner (UpdateCurve): at the intersection of
+    /// their end segments.
+    /// </summary>
+    public enum CurveJoin
+    {
+        Intersect
+    }
+}
