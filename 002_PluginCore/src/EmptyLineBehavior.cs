@@ -1,5 +1,5 @@
 /// <summary>
-/// What CsvLineReader makes of an empty line: a record without columns, nothing, or the end of the
+/// What CsvReader makes of an empty line: a record without columns, nothing, or the end of the
 /// input.
 /// </summary>
 public enum EmptyLineBehavior
