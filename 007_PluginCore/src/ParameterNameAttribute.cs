@@ -1,0 +1,16 @@
+using System;
+
+// Moved out of SiteListPlugin.cs.
+[AttributeUsage(AttributeTargets.Parameter)]
+public sealed class ParameterNameAttribute : System.Attribute
+{
+	private readonly string name;
+
+	[ReadOnlyMetadata]
+	public string ParameterName => name;
+
+	public ParameterNameAttribute([ParameterSource] string name)
+	{
+		this.name = name;
+	}
+}
