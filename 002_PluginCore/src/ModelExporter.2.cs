@@ -353,7 +353,7 @@ public sealed partial class ModelExporter
 
         if (session.Sheet != null)
         {
-            string title = DrawingTitleHelper.FormatTitle(session.KeyRange.Description, session.KeyRange.Source, session.GenerationSettings.Version);
+            string title = StringHelpers.ChooseString(session.KeyRange.Description, session.KeyRange.Source, session.GenerationSettings.Version);
             session.ViewBounds = ExportSheet(doc, salt, context.GetPath(), session.Sheet, session.KeyRange.ParentId, title, out lvl, session.GenerationSettings.IsActive);
 
             if (session.GenerationSettings.IsPublic)
@@ -688,7 +688,7 @@ public sealed partial class ModelExporter
             if (session.ViewBounds is MeshFaceEntry)
             {
                 drawing.DrawingNumber = ((MeshFaceEntry)session.ViewBounds).Label;
-                drawing.Name = DrawingTitleHelper.FormatTitle(drawing.Name, drawing.DrawingNumber, session.GenerationSettings.Version);
+                drawing.Name = StringHelpers.ChooseString(drawing.Name, drawing.DrawingNumber, session.GenerationSettings.Version);
             }
 
             if (lvl != null && session.GenerationSettings.IsActive)

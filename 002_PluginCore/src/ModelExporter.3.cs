@@ -132,7 +132,7 @@ public sealed partial class ModelExporter
             list.Add(new KeyValueStringString
             {
                 Key = change.Name,
-                Value = ChangeValueFormatter.Format(change.Description, change.Source, session.Version)
+                Value = StringHelpers.ChooseString(change.Description, change.Source, session.Version)
             });
         }
 

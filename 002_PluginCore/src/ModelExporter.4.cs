@@ -196,7 +196,7 @@ public sealed partial class ModelExporter
         private readonly List<Element> exportedElements = new List<Element>();
 
         private readonly Dictionary<StorageType, int> storageTypeIds = new Dictionary<StorageType, int>();
-        private readonly Dictionary<int, Category> categoryIds = new Dictionary<int, Category>();
+        private readonly Dictionary<int, Autodesk.Revit.DB.Category> categoryIds = new Dictionary<int, Autodesk.Revit.DB.Category>();
         private readonly Dictionary<Autodesk.Revit.DB.DisplayUnitType, int> displayUnitIds = new Dictionary<Autodesk.Revit.DB.DisplayUnitType, int>();
         private readonly Dictionary<Autodesk.Revit.DB.BuiltInParameterGroup, int> parameterGroupIds = new Dictionary<Autodesk.Revit.DB.BuiltInParameterGroup, int>();
         private readonly Document document;
@@ -257,7 +257,7 @@ public sealed partial class ModelExporter
             return root;
         }
 
-        private XElement BuildCategoryLookup(Dictionary<int, Category> categories)
+        private XElement BuildCategoryLookup(Dictionary<int, Autodesk.Revit.DB.Category> categories)
         {
             var typesElem = new XElement("Types");
             string code = typeof(Autodesk.Revit.DB.Category).Name.ToLower();
@@ -339,7 +339,7 @@ public sealed partial class ModelExporter
                     var paramPassParam = new XElement("Parameter");
                     paramPassParam.Add(new XAttribute("Name", "IfcElementPassProperty"));
                     paramPassParam.Add(new XAttribute("StorageType", 3));
-                    paramPassParam.Add(new XAttribute(StringResolver.Decode(344066272), ExportIdHelper.gvl(ExportUtils.GetExportId(sourceDocument, element.Id))));
+                    paramPassParam.Add(new XAttribute(StringResolver.Decode(344066272), ExportIdHelper.Format(ExportUtils.GetExportId(sourceDocument, element.Id))));
                     paramPassParam.Add(new XAttribute(StringResolver.Decode(344066280), -5000100));
 
                     elemElem.Add(paramPassParam);

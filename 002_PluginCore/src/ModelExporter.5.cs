@@ -12,6 +12,49 @@ public sealed partial class ModelExporter
 {
 	internal sealed partial class ExportContext2 : IDisposable
 	{
+		private string path;
+		public string ProjectName;
+		public string ProjectNumber;
+		public Vector32 Origin;
+		public double Angle;
+		public Vector32 BasePoint;
+		public List<LevelInfo> LevelInfos;
+		public string ArchivePath;
+		public bool IncludeAll;
+		public string SecondArchivePath;
+		public string SourceName;
+		public string OutputSuffix;
+		public string OutputFormat;
+		public string ArchiveFileName;
+		public DrawingInfo DrawingInfo;
+		public List<ProjectItem> Items = new List<ProjectItem>();
+		public List<XElement> ExtraElements = new List<XElement>();
+
+		/// <summary>
+		/// A unique temp file name is reserved and deleted, so that a folder of this package's own
+		/// can be made at that path; Dispose deletes it again.
+		/// </summary>
+		public ExportContext2()
+		{
+			string folder = CadTempStorage.CreateTempFile();
+			File.Delete(folder);
+			if (File.Exists(folder))
+			{
+				throw new Exception(StringTable.GetString(-417505866));
+			}
+			if (Directory.Exists(folder))
+			{
+				throw new Exception(StringTable.GetString(-417505814));
+			}
+			Directory.CreateDirectory(folder);
+			path = folder;
+		}
+
+		public string GetPath()
+		{
+			return path;
+		}
+
 		/// <summary>
 		/// Builds the manifest for the single-archive path and saves it into the working folder,
 		/// where Export then picks it up for the zip.
@@ -77,7 +120,7 @@ public sealed partial class ModelExporter
 			}
 			ErrorLogger.GetInstance().Log(StringResolver.Decode(344066451), null, false, true);
 			WriteManifest(viewName);
-			ArchivePath = AppPaths.dhm();
+			ArchivePath = AppPaths.CreateTempFile();
 			// Any archive left from an earlier run is removed before the new one is written at the
 			// same path.
 			File.Delete(ArchivePath);
@@ -274,7 +317,7 @@ public sealed partial class ModelExporter
 				sheetShape.SetStroke(FitType.Perspective);
 				sheetShape.SetFlag(DetailLevel.Model);
 				sheetShape.SetEnabled(true);
-				sheetShape.SetTitle(AppPaths.dhl());
+				sheetShape.SetTitle(AppPaths.GetUserTempRoot());
 				ShapeFactory.CreateDocument(Elements, SheetRefs, path, sheetShape);
 				return;
 			}
@@ -304,13 +347,13 @@ public sealed partial class ModelExporter
 			viewShape.SetFlag(DetailLevel.Model);
 			viewShape.SetEnabled(true);
 			viewShape.SetZoom(zoom);
-			viewShape.SetTitle(AppPaths.dhl());
+			viewShape.SetTitle(AppPaths.GetUserTempRoot());
 			ShapeFactory.CreateDocument(Elements, SheetRefs, path, viewShape);
 		}
 
 		internal bool MatchesKey(PririLorFile file)
 		{
-			return file.ExternalID == KeyRange.min;
+			return file.ExternalID == KeyRange.ExternalId;
 		}
 	}
 

@@ -86,7 +86,7 @@ public sealed partial class ModelExporter
                 }).ToList(),
 
             RoomLevelMappings = fmUploadData.ExtraFields.Select(
-                x => new RoomLevelMapping { CalbedexFmMatchName = x.Item1, RevitParameterName = x.Item2 }).ToList()
+                x => new RoomLevelMapping { RoomUniqueId = x.Item1, LevelUniqueId = x.Item2 }).ToList()
         };
         fmMetaData.SubmitChanges = fmUploadData.ShouldLog;
         fmMetaData.UpdateAreas = fmUploadData.ShouldNotify;
@@ -365,7 +365,7 @@ public sealed partial class ModelExporter
         var context = new ExportContext();
         context.UiApplication = e;
         GetStatusLabelSelector();
-        var login = CadServiceBridge.Login(StringResolver.Decode(344066855), Process.GetCurrentProcess().MainWindowHandle);
+        var login = CadServiceBridge.ShowLogin(StringResolver.Decode(344066855), Process.GetCurrentProcess().MainWindowHandle);
         if (login == null)
         {
             return;

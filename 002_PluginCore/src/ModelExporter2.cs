@@ -512,7 +512,7 @@ public sealed partial class ModelExporter2
     private int AddMeshTriangles(Mesh mesh, Func<int> indexSource, List<XYZ> vertices, List<int> indices, List<int> elementIds, Transform transform, bool twoSided)
     {
         // Two-sided output also needs the global setting to be on.
-        twoSided &= Settings.Instance.AllowTwoSidedPolygons;
+        twoSided &= Calbedex.Plugins.Revit.Settings.Instance.AllowTwoSidedPolygons;
         int triangles = 0;
 
         if (mesh != null)

@@ -25,6 +25,14 @@ public static partial class RevitDocumentHelpers
     }
 
     /// <summary>
+    /// Whether the document holds a view of the given type.
+    /// </summary>
+    private static bool IsViewType(Document document, ViewType viewType)
+    {
+        return new FilteredElementCollector(document).OfClass(typeof(View)).Cast<View>().Any(v => v.ViewType == viewType);
+    }
+
+    /// <summary>
     /// Retrieves all view elements used in a document with optional filtering on ViewType
     /// </summary>
     /// <typeparam name="T">Type extending from View</typeparam>
@@ -405,7 +413,7 @@ public static partial class RevitDocumentHelpers
         else
         {
             string sharedParametersFilename = uiApplication.Application.SharedParametersFilename;
-            string text = AppPaths.dhm() + StringResolver.Decode(344085188);
+            string text = AppPaths.CreateTempFile() + StringResolver.Decode(344085188);
             // Creating an empty file here lets OpenSharedParameterFile open it. If the file
             // already exists, it is truncated.
             File.Create(text).Dispose();
@@ -513,7 +521,7 @@ public static partial class RevitDocumentHelpers
     /// <param name="category">Category to add the parameter to</param>
     /// <param name="guid">GUID to specify the parameter by</param>
     /// <returns>Parameter Definition</returns>
-    public static Definition GetOrCreateParameterDefinition(Document document, string name, ParameterType parameterType, bool visible, bool isInstance, bool useSharedParameterFile, Category category, Guid guid)
+    public static Definition GetOrCreateParameterDefinition(Document document, string name, ParameterType parameterType, bool visible, bool isInstance, bool useSharedParameterFile, Autodesk.Revit.DB.Category category, Guid guid)
     {
         CategorySet categorySet = document.Application.Create.NewCategorySet();
         categorySet.Insert(category);
@@ -541,7 +549,7 @@ public static partial class RevitDocumentHelpers
                     }
                     // The existing categories are merged into the new set, because re-binding
                     // replaces the whole category set and would otherwise unbind them.
-                    foreach (Category boundCategory in elementBinding.Categories)
+                    foreach (Autodesk.Revit.DB.Category boundCategory in elementBinding.Categories)
                     {
                         categorySet.Insert(boundCategory);
                     }
@@ -630,7 +638,7 @@ public static partial class RevitDocumentHelpers
         Parameter parameter = FindProjectParameter(document, name);
         if (parameter == null)
         {
-            Category category = document.Settings.Categories[BuiltInCategory.OST_ProjectInformation];
+            Autodesk.Revit.DB.Category category = document.Settings.Categories[BuiltInCategory.OST_ProjectInformation];
             CategorySet categorySet = document.Application.Create.NewCategorySet();
             categorySet.Insert(category);
             CreateSharedParameter(document, new global::Autodesk.Revit.UI.UIApplication(document.Application), name, parameterType, visible, categorySet, BuiltInParameterGroup.PG_DATA, StringResolver.Decode(344085233), false, true, guid);
