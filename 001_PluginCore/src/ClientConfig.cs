@@ -82,15 +82,15 @@ public struct ClientConfig
         closeHandler = value;
     }
 
-    public MessageBoxHost.ButtonSpec[] GetRules()
+    public MessageBoxDialog.MessageBoxButton2[] GetRules()
     {
         return rules;
     }
 
-    public void SetRules(MessageBoxHost.ButtonSpec[] value)
+    public void SetRules(MessageBoxDialog.MessageBoxButton2[] value)
     {
         rules = value;
     }
 
-    private MessageBoxHost.ButtonSpec[] rules;
+    private MessageBoxDialog.MessageBoxButton2[] rules;
 }

@@ -111,14 +111,14 @@ public static class ValidationReports
         errMsg.Append(strErrMsg);
         String message = errMsg.ToString();
 
-        MessageBoxHost.ButtonSpec[] defaultButtons = new MessageBoxHost.ButtonSpec[]
+        MessageBoxDialog.MessageBoxButton2[] defaultButtons = new MessageBoxDialog.MessageBoxButton2[]
         {
-            new MessageBoxHost.ButtonSpec() { text = PathHelper.Resolve(ResourceStrings.Get(446023105)), buttonType = MessageBoxButtonKind.OK }
+            new MessageBoxDialog.MessageBoxButton2() { Text = PathHelper.Resolve(ResourceStrings.Get(446023105)), ButtonType = MessageBoxButtonKind.OK }
         };
 
         // Each null config value falls back to the default title, default message or the single Ok
         // button.
-        MessageBoxHost.ShowMessageBox(
+        MessageBoxDialog.ShowMessageBox(
             config.GetEndpointUrl() ?? _shortDefaultTitle,
             config.GetClientSecret() ?? _shortDefaultMessage,
             message,
