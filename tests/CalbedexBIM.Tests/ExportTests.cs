@@ -1,0 +1,39 @@
+using System;
+using System.Threading;
+using Xunit;
+
+namespace CalbedexBIM.Tests
+{
+    public class ExportTests
+    {
+        // The box export's settings: the wizard's session reads, from the document, which kinds
+        // of views the model holds (the sample has a sheet and no schedule).
+        [Fact]
+        public void The_export_session_reads_which_view_kinds_the_model_holds()
+        {
+            var doc = RevitSession.Open().ActiveUIDocument.Document;
+            var session = new BoxUpload.UploadSession();
+
+            session.Initialize(doc);
+
+            Assert.True(session.IncludesWorksets);
+            Assert.False(session.IncludesLinks);
+            Assert.Same(doc, session.GetDocument());
+        }
+
+        // The export reads the document only on the thread the session was set up on.
+        [Fact]
+        public void The_export_session_refuses_the_document_to_another_thread()
+        {
+            var session = new BoxUpload.UploadSession();
+            session.Initialize(RevitSession.Open().ActiveUIDocument.Document);
+            Exception error = null;
+
+            var other = new Thread(() => error = Record.Exception(() => session.GetDocument()));
+            other.Start();
+            other.Join();
+
+            Assert.IsType<InvalidOperationException>(error);
+        }
+    }
+}
