@@ -136,7 +136,7 @@ public sealed partial class ModelExporter
             });
         }
 
-        TypeNameBinder client = new TypeNameBinder(session.ModelPath, session.CadOptions.ProjectID, session.AuthContext.GetPreset().GetTitle(), CADProgramEnum.Revit);
+        TypeNameBinder client = new TypeNameBinder(session.ModelPath, session.CadOptions.ProjectID, session.AuthContext.PrimaryFormat().GetTitle(), CADProgramEnum.Revit);
         string name = Path.GetFileName(GetDocumentFileName(session.GetDocument()));
         // The decoded text is removed from the document file name wherever it occurs, not only at
         // the end.
@@ -150,7 +150,7 @@ public sealed partial class ModelExporter
     /// </summary>
     private static List<string> ValidateSubmission(BoxUpload.UploadSession session, List<string> files)
     {
-        TypeNameBinder client = new TypeNameBinder(session.ModelPath, session.CadOptions.ProjectID, session.AuthContext.GetPreset().GetTitle(), CADProgramEnum.Revit);
+        TypeNameBinder client = new TypeNameBinder(session.ModelPath, session.CadOptions.ProjectID, session.AuthContext.PrimaryFormat().GetTitle(), CADProgramEnum.Revit);
         ValidationResult validationResult = client.ValidateSelectionWithLimit(session.Files, files, session.ViewCount, false);
         if (validationResult != null)
         {
@@ -167,7 +167,7 @@ public sealed partial class ModelExporter
     private static List<string> UploadDrawings(BoxUpload.UploadSession session, UploadResult uploadResult, List<string> extraFiles)
     {
         ErrorLogger.GetInstance().Log(StringResolver.Decode(344089897), null, false, true);
-        RevitTimedJob job = new RevitTimedJob(session.ModelPath, session.CadOptions.ProjectID, session.AuthContext.GetPreset().GetTitle(), 20);
+        RevitTimedJob job = new RevitTimedJob(session.ModelPath, session.CadOptions.ProjectID, session.AuthContext.PrimaryFormat().GetTitle(), 20);
         // ToDictionary throws if two drawings in the result share an ExternalID.
         Dictionary<string, int> drawingIds = uploadResult.Drawings.ToDictionary((UploadResultDrawingInfo drawing) => drawing.ExternalID, (UploadResultDrawingInfo drawing) => drawing.ID);
         List<string> list = new List<string>();
@@ -256,7 +256,7 @@ public sealed partial class ModelExporter
         Tuple<int?, string> result;
         try
         {
-            TypeNameBinder client = new TypeNameBinder(session.ModelPath, session.CadOptions.ProjectID, session.AuthContext.GetPreset().GetTitle(), CADProgramEnum.Revit);
+            TypeNameBinder client = new TypeNameBinder(session.ModelPath, session.CadOptions.ProjectID, session.AuthContext.PrimaryFormat().GetTitle(), CADProgramEnum.Revit);
             result = new Tuple<int?, string>(new int?(client.CreateFolder(name)), null);
         }
         catch (Exception ex)
