@@ -36,7 +36,7 @@ public sealed partial class ModelExporter
 		/// </summary>
 		public ExportContext2()
 		{
-			string folder = CadTempStorage.CreateTempFile();
+			string folder = AppPaths.CreateTempFile();
 			File.Delete(folder);
 			if (File.Exists(folder))
 			{

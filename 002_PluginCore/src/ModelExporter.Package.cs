@@ -35,7 +35,7 @@ public sealed partial class ModelExporter
     /// </summary>
     private static ElementRequest BuildExportPackage(BoxUpload.UploadSession settings, List<XElement> exportStructureAbove, Vector32 projectOrigin, double rotation, Vector32 basePoint, string mainFileId, bool showUI, out SiteRestrictions siteRestriction, bool remakeModelIfOpen)
     {
-        CadTempStorage.CleanupStaleSessions();
+        AppPaths.CleanupStaleSessions();
         ErrorLogger.GetInstance().Log(StringTable.Get(-417512334), null, false, true);
         Document doc = settings.GetDocument();
         if (remakeModelIfOpen)
