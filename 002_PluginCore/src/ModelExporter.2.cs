@@ -664,8 +664,8 @@ public sealed partial class ModelExporter
             // The origin uses the full transform, rotation with translation, because it is a
             // point. The U and V directions are only rotated, because they are directions.
             Vector32 off2 = transform.Transform(ConversionExtensions.ToVector3D(session.ViewBounds.Origin));
-            Vector32 scalem = rotationMatrix.Transform(ConversionExtensions.ToVector3D(session.ViewBounds.UDirection));
-            Vector32 scalem2 = rotationMatrix.Transform(ConversionExtensions.ToVector3D(session.ViewBounds.VDirection));
+            Vector32 scalem = rotationMatrix.Transform(ConversionExtensions.ToVector3D(session.ViewBounds.AxisU));
+            Vector32 scalem2 = rotationMatrix.Transform(ConversionExtensions.ToVector3D(session.ViewBounds.AxisV));
 
             var drawing = new DrawingInfo
             {

@@ -444,8 +444,8 @@ public sealed partial class ModelExporter
                 continue;
             }
 
-            Point2D2 start = writer.GetUnscaledPosition(grid.Curve.GetEndPoint(0));
-            Point2D2 end = writer.GetUnscaledPosition(grid.Curve.GetEndPoint(1));
+            Point2D2 start = writer.ToUv(grid.Curve.GetEndPoint(0));
+            Point2D2 end = writer.ToUv(grid.Curve.GetEndPoint(1));
             // Invariant culture keeps the decimal separator the same whatever the user's locale
             // is.
             string startText = start.X.ToString(StringResolver.Decode(344089644), CultureInfo.InvariantCulture) + StringResolver.Decode(344073742) + start.Y.ToString(StringResolver.Decode(344089644), CultureInfo.InvariantCulture);
@@ -506,11 +506,11 @@ public sealed partial class ModelExporter
     /// </summary>
     private static Point2D2 ResolvePointOffset(XYZ point, BoundsElementWriter writer, View view)
     {
-        Point2D2 position = writer.GetUnscaledPosition(point);
+        Point2D2 position = writer.ToUv(point);
         MeshFaceEntry entry = writer as MeshFaceEntry;
         if (entry != null && entry.Entries != null)
         {
-            SheetViewports.Placement placement = entry.Entries.FirstOrDefault((SheetViewports.Placement item) => item.ViewId == view.Id);
+            SheetViewports.Placement placement = entry.Entries.FirstOrDefault((SheetViewports.Placement item) => item.View.Id == view.Id);
             if (placement != null)
             {
                 position = entry.ProjectToUv(point, placement);

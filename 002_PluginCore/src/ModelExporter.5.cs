@@ -321,10 +321,10 @@ public sealed partial class ModelExporter
 				ShapeFactory.CreateDocument(Elements, SheetRefs, path, sheetShape);
 				return;
 			}
-			Vector32 center = ConversionExtensions.ToVector3D(ViewBounds.guj());
+			Vector32 center = ConversionExtensions.ToVector3D(ViewBounds.Origin);
 			Point2D2 offset = center.XY;
 			// The minimum point is divided by gtr, the same value later used as the zoom.
-			Point2D2 min = new Point2D2(ViewBounds.gul().Min.U, ViewBounds.gul().Min.V) / ViewBounds.gtr;
+			Point2D2 min = new Point2D2(ViewBounds.GetUvBounds().Min.U, ViewBounds.GetUvBounds().Min.V) / ViewBounds.Scale;
 			foreach (SheetElement element in Elements)
 			{
 				// Every element gets the same offset of minus the centre plus the scaled minimum.
@@ -334,12 +334,12 @@ public sealed partial class ModelExporter
 			// For unscaled views gun is called on ViewBounds and the zoom is forced to 1.
 			if (GenerationSettings.Generation.HasFlag(ModelGeneration.UnScaledViews))
 			{
-				ViewBounds.gun();
+				ViewBounds.ApplyScale();
 				zoom = 1;
 			}
 			else
 			{
-				zoom = ViewBounds.gtr;
+				zoom = ViewBounds.Scale;
 			}
 			DiagramShape viewShape = new DiagramShape();
 			viewShape.SetLine(new BoundingBox4(Point2D2.Zero(), Point2D2.Zero()));
