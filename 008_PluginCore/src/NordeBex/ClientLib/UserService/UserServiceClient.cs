@@ -43,7 +43,7 @@ namespace NordeBex.ClientLib.UserService {
     /// </summary>
     public class UserServiceClient : ClientBase<IUserService>, IUserService {
         public UserServiceClient(string prefix, string name)
-            : base(BindingFactory.CreateBasicHttpBinding(prefix + name), new EndpointAddress(prefix + name)) {
+            : base(ServiceBindings.CreateBufferedHttpBinding(prefix + name), new EndpointAddress(prefix + name)) {
         }
 
         public ResponseLoginOptions GetLoginOptions(string email) { return Channel.GetLoginOptions(email); }
