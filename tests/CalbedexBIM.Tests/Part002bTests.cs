@@ -100,7 +100,8 @@ namespace CalbedexBIM.Tests
 
             Assert.Throws<MissingNodeException>(() => mapper.ReadObject<Reply>(element));
         }
-            // Comment viewpoints reach the host through SnapshotTypes.QueuedEventHandler: only the
+
+        // Comment viewpoints reach the host through SnapshotTypes.QueuedEventHandler: only the
         // latest request is kept until the host runs the event.
         sealed class RecordingHandler : SnapshotTypes.QueuedEventHandler<string>
         {
@@ -165,7 +166,8 @@ namespace CalbedexBIM.Tests
                 Assert.True(process.WaitForExit(5000));
             }
         }
-            // Dialog actions from worker threads reach the UI thread through ThreadMarshal, whose
+
+        // Dialog actions from worker threads reach the UI thread through ThreadMarshal, whose
         // context AppSession captures at login.
         sealed class RecordingContext : SynchronizationContext
         {
