@@ -3,6 +3,10 @@ using Autodesk.Revit.ApplicationServices;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 
+// The tests share the stand-in's static state (ExternalEvent queue, settings), and Mono's loader
+// can crash when several threads hit the add-in's WPF-typed classes at once: one test at a time.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 namespace CalbedexBIM.Tests
 {
     /// <summary>Opens the sample model in the Revit stand-in and runs commands on it as the host does.</summary>
