@@ -1,4 +1,4 @@
-public sealed partial class RoomAreaExporter
+internal sealed partial class RoomAreaExporter
 {
     /// <summary>
     /// How boundary polygons are cleaned up where they meet (CheckAdjustProfilePolygonToCommonPoint).

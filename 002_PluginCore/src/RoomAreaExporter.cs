@@ -9,7 +9,7 @@ using System.Globalization;
 using System.Xml;
 using System.Xml.Linq;
 
-public sealed partial class RoomAreaExporter
+internal sealed partial class RoomAreaExporter
 {
     private static void ExportRooms(Document document, IRoomExporterV2 exporter, String exportErrorProperty, BoundsElementWriter writer, IEnumerable<Element> areas, ViewPlan roomBoundingView, XYZ offset)
     {
@@ -666,11 +666,11 @@ public sealed partial class RoomAreaExporter
             SetRecordCount(GetRecordCount() + 1);
         }
 
-        public IndexedItem SaveDocument()
+        public TaggedValue SaveDocument()
         {
             // Any existing file with the same name is overwritten.
             document.Save(Path.Combine(outputFolder, fileName));
-            return new IndexedItem(fileName, 1);
+            return new TaggedValue(fileName, 1);
         }
     }
 }
