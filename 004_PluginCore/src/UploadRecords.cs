@@ -44,12 +44,6 @@ internal sealed class NamedGroup
     public List<string> Items;
 }
 
-internal sealed class KeyValueEntry
-{
-    public string Key;
-    public string Value;
-}
-
 internal sealed class FileEntry
 {
     public string Name;

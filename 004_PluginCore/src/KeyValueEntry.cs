@@ -1,0 +1,5 @@
+internal sealed class KeyValueEntry
+{
+    public string Key;
+    public string Value;
+}
