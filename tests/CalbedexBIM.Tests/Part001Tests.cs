@@ -17,39 +17,15 @@ namespace CalbedexBIM.Tests
         // server is not to be had, so a listener on this machine takes the request and answers "ok".
         static string Upload(Action<FormUploader> send, out string path)
         {
-            var free = new TcpListener(IPAddress.Loopback, 0);
-            free.Start();
-            int port = ((IPEndPoint)free.LocalEndpoint).Port;
-            free.Stop();
-            string url = "http://127.0.0.1:" + port;
-            using (var listener = new HttpListener())
+            string body = null, requestPath = null;
+            Loopback.Serve(context =>
             {
-                listener.Prefixes.Add(url + "/");
-                listener.Start();
-                string body = null, requestPath = null;
-                var server = new Thread(() =>
-                {
-                    var context = listener.GetContext();
-                    requestPath = context.Request.Url.AbsolutePath;
-                    using (var reader = new StreamReader(context.Request.InputStream, Encoding.UTF8))
-                        body = reader.ReadToEnd();
-                    byte[] bytes = Encoding.UTF8.GetBytes("<reply status=\"ok\" status_descr=\"\"/>");
-                    context.Response.ContentType = "text/xml";
-                    context.Response.OutputStream.Write(bytes, 0, bytes.Length);
-                    context.Response.Close();
-                }) { IsBackground = true };
-                server.Start();
-                try
-                {
-                    send(new FormUploader(url));
-                }
-                finally
-                {
-                    server.Join(10000);
-                }
-                path = requestPath;
-                return body;
-            }
+                requestPath = context.Request.Url.AbsolutePath;
+                body = Loopback.ReadBody(context);
+                Loopback.Reply(context, "<reply status=\"ok\" status_descr=\"\"/>");
+            }, url => send(new FormUploader(url)));
+            path = requestPath;
+            return body;
         }
 
         [Fact]
@@ -83,52 +59,33 @@ namespace CalbedexBIM.Tests
         // for the login it names with that login's salt and round count, or refuses an unknown one.
         static string WithSaltService(Func<string> signIn, out System.Collections.Generic.List<string> asked)
         {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
             var logins = new System.Collections.Generic.List<string>();
-            var listener = new HttpListener();
-            listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
-            listener.Start();
-            var service = new Thread(() =>
-            {
-                try
-                {
-                    while (true)
-                    {
-                        var context = listener.GetContext();
-                        string request = new StreamReader(context.Request.InputStream).ReadToEnd();
-                        string login = Regex.Match(request, "<login>([^<]*)</login>").Groups[1].Value;
-                        logins.Add(login);
-                        string salt = login == "anna" ? "<a:HashCount>3</a:HashCount><a:Result>Success</a:Result><a:Salt>pepper</a:Salt>"
-                            : login == "jane" ? "<a:HashCount>2</a:HashCount><a:Result>Success</a:Result><a:Salt>thyme</a:Salt>"
-                            : "<a:HashCount>0</a:HashCount><a:Message>no such login</a:Message><a:Result>UnknownUser</a:Result>";
-                        byte[] reply = Encoding.UTF8.GetBytes(
-                            "<s:Envelope xmlns:s=\"http://schemas.xmlsoap.org/soap/envelope/\"><s:Body>" +
-                            "<GetSaltForUserResponse xmlns=\"http://tempuri.org/\"><GetSaltForUserResult xmlns:a=\"http://schemas.datacontract.org/2004/07/NordeBex.ClientLib.UserService\">" +
-                            salt + "</GetSaltForUserResult></GetSaltForUserResponse></s:Body></s:Envelope>");
-                        context.Response.ContentType = "text/xml; charset=utf-8";
-                        context.Response.OutputStream.Write(reply, 0, reply.Length);
-                        context.Response.Close();
-                    }
-                }
-                catch (HttpListenerException) { }
-                catch (ObjectDisposedException) { }
-            }) { IsBackground = true };
-            service.Start();
-            string prefix = Defaults.DefaultPrefix, name = Defaults.DefaultName;
+            string prefix = Defaults.DefaultPrefix, name = Defaults.DefaultName, result = null;
             try
             {
-                Defaults.DefaultPrefix = "http://127.0.0.1:" + port;
-                AuthService.SetLogPath("/UserService.svc");
-                return signIn();
+                Loopback.Serve(context =>
+                {
+                    string login = Regex.Match(Loopback.ReadBody(context), "<login>([^<]*)</login>").Groups[1].Value;
+                    logins.Add(login);
+                    string salt = login == "anna" ? "<a:HashCount>3</a:HashCount><a:Result>Success</a:Result><a:Salt>pepper</a:Salt>"
+                        : login == "jane" ? "<a:HashCount>2</a:HashCount><a:Result>Success</a:Result><a:Salt>thyme</a:Salt>"
+                        : "<a:HashCount>0</a:HashCount><a:Message>no such login</a:Message><a:Result>UnknownUser</a:Result>";
+                    Loopback.Reply(context,
+                        "<s:Envelope xmlns:s=\"http://schemas.xmlsoap.org/soap/envelope/\"><s:Body>" +
+                        "<GetSaltForUserResponse xmlns=\"http://tempuri.org/\"><GetSaltForUserResult xmlns:a=\"http://schemas.datacontract.org/2004/07/NordeBex.ClientLib.UserService\">" +
+                        salt + "</GetSaltForUserResult></GetSaltForUserResponse></s:Body></s:Envelope>", "text/xml; charset=utf-8");
+                }, url =>
+                {
+                    Defaults.DefaultPrefix = url;
+                    AuthService.SetLogPath("/UserService.svc");
+                    result = signIn();
+                }, many: true);
+                return result;
             }
             finally
             {
                 Defaults.DefaultPrefix = prefix;
                 Defaults.DefaultName = name;
-                listener.Close();
                 asked = logins;
             }
         }

@@ -98,39 +98,22 @@ namespace CalbedexBIM.Tests
         // so a listener on this machine answers as it does.
         static string Serve(string reply, Func<string, string> call, out XElement received, out string path)
         {
-            var free = new TcpListener(IPAddress.Loopback, 0);
-            free.Start();
-            int port = ((IPEndPoint)free.LocalEndpoint).Port;
-            free.Stop();
-            string url = "http://127.0.0.1:" + port;
-            using (var listener = new HttpListener())
+            XElement body = null;
+            string requestPath = null, result = null;
+            try
             {
-                listener.Prefixes.Add(url + "/");
-                listener.Start();
-                XElement body = null;
-                string requestPath = null;
-                var server = new Thread(() =>
+                Loopback.Serve(context =>
                 {
-                    var context = listener.GetContext();
                     requestPath = context.Request.Url.AbsolutePath;
-                    using (var reader = new StreamReader(context.Request.InputStream))
-                        body = XElement.Parse(reader.ReadToEnd());
-                    byte[] bytes = Encoding.UTF8.GetBytes(reply);
-                    context.Response.ContentType = "text/xml";
-                    context.Response.OutputStream.Write(bytes, 0, bytes.Length);
-                    context.Response.Close();
-                }) { IsBackground = true };
-                server.Start();
-                try
-                {
-                    return call(url);
-                }
-                finally
-                {
-                    server.Join(10000);
-                    received = body;
-                    path = requestPath;
-                }
+                    body = XElement.Parse(Loopback.ReadBody(context));
+                    Loopback.Reply(context, reply);
+                }, url => result = call(url));
+                return result;
+            }
+            finally
+            {
+                received = body;
+                path = requestPath;
             }
         }
 
@@ -163,12 +146,7 @@ namespace CalbedexBIM.Tests
         [Fact]
         public void Client_reports_an_unreachable_server_as_a_timeout_with_its_url()
         {
-            var free = new TcpListener(IPAddress.Loopback, 0);
-            free.Start();
-            int port = ((IPEndPoint)free.LocalEndpoint).Port;
-            free.Stop();
-
-            var error = Assert.Throws<ApiClient.ApiTimeoutException>(() => Title("http://127.0.0.1:" + port));
+            var error = Assert.Throws<ApiClient.ApiTimeoutException>(() => Title(Loopback.FreeUrl()));
             Assert.EndsWith("/" + StringResolver.Decode(344115645), error.RequestUrl);
         }
 
@@ -176,36 +154,20 @@ namespace CalbedexBIM.Tests
         // numbered part of a multipart body that the XML points at, fewer stay inline.
         static string ServeRaw(Action<string> call, out byte[] body)
         {
-            var free = new TcpListener(IPAddress.Loopback, 0);
-            free.Start();
-            int port = ((IPEndPoint)free.LocalEndpoint).Port;
-            free.Stop();
-            string url = "http://127.0.0.1:" + port;
-            using (var listener = new HttpListener())
+            byte[] received = null;
+            string contentType = null;
+            Loopback.Serve(context =>
             {
-                listener.Prefixes.Add(url + "/");
-                listener.Start();
-                byte[] received = null;
-                string contentType = null;
-                var server = new Thread(() =>
+                contentType = context.Request.ContentType;
+                using (var copy = new MemoryStream())
                 {
-                    var context = listener.GetContext();
-                    contentType = context.Request.ContentType;
-                    using (var copy = new MemoryStream())
-                    {
-                        context.Request.InputStream.CopyTo(copy);
-                        received = copy.ToArray();
-                    }
-                    byte[] bytes = Encoding.UTF8.GetBytes("<reply status=\"ok\" status_descr=\"\"/>");
-                    context.Response.OutputStream.Write(bytes, 0, bytes.Length);
-                    context.Response.Close();
-                }) { IsBackground = true };
-                server.Start();
-                call(url);
-                server.Join(10000);
-                body = received;
-                return contentType;
-            }
+                    context.Request.InputStream.CopyTo(copy);
+                    received = copy.ToArray();
+                }
+                Loopback.Reply(context, "<reply status=\"ok\" status_descr=\"\"/>");
+            }, call);
+            body = received;
+            return contentType;
         }
 
         [Fact]

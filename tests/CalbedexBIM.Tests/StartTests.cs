@@ -79,36 +79,12 @@ namespace CalbedexBIM.Tests
         static void Serve(string status, string description, Action<string> call) =>
             Serve("<reply status=\"" + status + "\" status_descr=\"" + description + "\"/>", call);
 
-        internal static void Serve(string reply, Action<string> call)
-        {
-            var free = new TcpListener(IPAddress.Loopback, 0);
-            free.Start();
-            string url = "http://127.0.0.1:" + ((IPEndPoint)free.LocalEndpoint).Port;
-            free.Stop();
-            using (var listener = new HttpListener())
+        internal static void Serve(string reply, Action<string> call) =>
+            Loopback.Serve(context =>
             {
-                listener.Prefixes.Add(url + "/");
-                listener.Start();
-                var server = new Thread(() =>
-                {
-                    var context = listener.GetContext();
-                    new StreamReader(context.Request.InputStream).ReadToEnd();
-                    byte[] bytes = Encoding.UTF8.GetBytes(reply);
-                    context.Response.ContentType = "text/xml";
-                    context.Response.OutputStream.Write(bytes, 0, bytes.Length);
-                    context.Response.Close();
-                }) { IsBackground = true };
-                server.Start();
-                try
-                {
-                    call(url);
-                }
-                finally
-                {
-                    server.Join(10000);
-                }
-            }
-        }
+                Loopback.ReadBody(context);
+                Loopback.Reply(context, reply);
+            }, call);
 
         static void ReadProjectSetting(string url) =>
             new TypeNameBinder("token", 7, url, PluginCore.RPC.CADProgramEnum.Revit).GetProjectSetting("user-guid");
@@ -238,10 +214,7 @@ namespace CalbedexBIM.Tests
         public void Sign_in_is_refused_without_credentials_a_valid_login_or_the_service()
         {
             string prefix = Defaults.DefaultPrefix, name = Defaults.DefaultName;
-            var free = new TcpListener(IPAddress.Loopback, 0);
-            free.Start();
-            Defaults.DefaultPrefix = "http://127.0.0.1:" + ((IPEndPoint)free.LocalEndpoint).Port + "/";
-            free.Stop();
+            Defaults.DefaultPrefix = Loopback.FreeUrl() + "/";
             AuthenticationHelper.SetSessionKey("UserService.svc");
             try
             {
