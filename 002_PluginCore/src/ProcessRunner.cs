@@ -8,6 +8,13 @@ using System.Threading;
 
 internal sealed partial class ProcessRunner
 {
+	public enum ProcessExitCode
+	{
+		MemoryExceeded = 0,
+		TimedOut = 1,
+		Completed = 2
+	}
+
 	public struct ParsedReport
 	{
 		public bool IsPending;
@@ -60,9 +67,9 @@ internal sealed partial class ProcessRunner
 	/// Polls every 250 ms from the process start time; returns true only when it exits within
 	/// timeoutSeconds.
 	/// </summary>
-	public static bool WaitForExit(Process process, int timeoutSeconds, double memoryLimit, out ExternalToolRunner.ProcessWaitStatus exitCode)
+	public static bool WaitForExit(Process process, int timeoutSeconds, double memoryLimit, out ProcessExitCode exitCode)
 	{
-		exitCode = ExternalToolRunner.ProcessWaitStatus.None;
+		exitCode = ProcessExitCode.Completed;
 		while ((DateTime.Now - process.StartTime).TotalSeconds < (double)timeoutSeconds)
 		{
 			if (process.HasExited)
@@ -76,7 +83,7 @@ internal sealed partial class ProcessRunner
 				// process and reports MemoryExceeded.
 				if ((double)process.PagedMemorySize64 > memoryLimit)
 				{
-					exitCode = ExternalToolRunner.ProcessWaitStatus.MemoryLimitExceeded;
+					exitCode = ProcessExitCode.MemoryExceeded;
 					try
 					{
 						process.Kill();
@@ -92,7 +99,7 @@ internal sealed partial class ProcessRunner
 			}
 			Thread.Sleep(250);
 		}
-		exitCode = ExternalToolRunner.ProcessWaitStatus.TimedOut;
+		exitCode = ProcessExitCode.TimedOut;
 		try
 		{
 			// A kill can fail if the process has just exited; that is ignored and TimedOut is
@@ -126,11 +133,11 @@ internal sealed partial class ProcessRunner
 			{
 				if (!WaitForExit(process, timeoutSeconds, memoryLimit, out var exitCode))
 				{
-					if (exitCode == ExternalToolRunner.ProcessWaitStatus.MemoryLimitExceeded)
+					if (exitCode == ProcessExitCode.MemoryExceeded)
 					{
 						throw new Exception(StringResolver.Decode(344127799) + memoryLimit.ToString() + StringResolver.Decode(344127867));
 					}
-					if (exitCode == ExternalToolRunner.ProcessWaitStatus.TimedOut)
+					if (exitCode == ProcessExitCode.TimedOut)
 					{
 						throw new Exception(StringResolver.Decode(344127840) + timeoutSeconds.ToString() + StringResolver.Decode(344127910));
 					}

@@ -162,7 +162,7 @@ namespace CalbedexBIM.Tests
                 var finished = ProcessRunner.WaitForExit(process, 1, double.MaxValue, out var status);
 
                 Assert.False(finished);
-                Assert.Equal(ExternalToolRunner.ProcessWaitStatus.TimedOut, status);
+                Assert.Equal(ProcessRunner.ProcessExitCode.TimedOut, status);
                 Assert.True(process.WaitForExit(5000));
             }
         }
