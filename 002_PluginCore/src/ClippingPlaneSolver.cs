@@ -55,7 +55,7 @@ public sealed class ClippingPlaneSolver
             // Parallel means the absolute cosine is above 0.999, so both opposite and same-facing
             // normals match.
             var panelWithSameDirection1 = planes.Where(x => x != current).LastOrDefault(x =>
-            AreParallel(ViewExporter.ToVector32(x.Direction), ViewExporter.ToVector32(current.Direction), 0.001));
+            AreParallel(x.Direction, current.Direction, 0.001));
 
             if (panelWithSameDirection1 == null)
             {
@@ -91,7 +91,7 @@ public sealed class ClippingPlaneSolver
             var cornerPlanes = new List<Plane2>();
             foreach (var planeIndex in indices)
             {
-                var plane = CreatePlane(ViewExporter.ToVector32(planes[planeIndex].Direction), ViewExporter.ToVector32(planes[planeIndex].Location));
+                var plane = CreatePlane(planes[planeIndex].Direction, planes[planeIndex].Location);
                 cornerPlanes.Add(plane);
             }
 

@@ -72,9 +72,9 @@ internal sealed class SnapshotTypes
 
             // A null camera yields zero vectors for the view point, direction and up vector
             // instead of null.
-            model.ViewPoint = ToVector3D(Camera?.GetPrimaryValue() ?? new Vector32(0d, 0d, 0d));
-            model.Direction = ToVector3D(Camera?.GetSecondaryValue() ?? new Vector32(0d, 0d, 0d));
-            model.UpVector = ToVector3D(Camera?.GetTertiaryValue() ?? new Vector32(0d, 0d, 0d));
+            model.ViewPoint = Camera?.GetPrimaryValue() ?? new Vector32(0d, 0d, 0d);
+            model.Direction = Camera?.GetSecondaryValue() ?? new Vector32(0d, 0d, 0d);
+            model.UpVector = Camera?.GetTertiaryValue() ?? new Vector32(0d, 0d, 0d);
             model.ClippingPlanes = ClippingPlanes;
             model.SelectedElements = SelectedElements;
             model.ColorMappings = ColorMappings;
@@ -84,9 +84,6 @@ internal sealed class SnapshotTypes
             model.BuildingBaseID = BuildingBaseId;
             return model;
         }
-
-        // The camera keeps its points as Vector32; the model carries them as Vector3D.
-        private static Vector3D ToVector3D(Vector32 v) => new Vector3D(v.X, v.Y, v.Z);
     }
 
     /// <summary>

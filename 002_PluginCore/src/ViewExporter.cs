@@ -279,23 +279,9 @@ internal static class ViewExporter
         direction = direction.Normalize();
         return new BoxCommentLocationModelClippingPlane
         {
-            Location = ViewExporter.ToVector3D(location),
-            Direction = ViewExporter.ToVector3D(direction)
+            Location = location,
+            Direction = direction
         };
-    }
-
-    /// <summary>
-    /// The comment model carries its points as the RPC vector type (Vector3D); the camera code
-    /// works in Vector32.
-    /// </summary>
-    internal static Vector3D ToVector3D(Vector32 v)
-    {
-        return new Vector3D(v.X, v.Y, v.Z);
-    }
-
-    internal static Vector32 ToVector32(Vector3D v)
-    {
-        return new Vector32(v.X, v.Y, v.Z);
     }
 
     private sealed class ActiveViewFilter

@@ -363,8 +363,8 @@ internal sealed class ViewHandler : SnapshotTypes.QueuedEventHandler<CommentRequ
             // Converts the clipping planes to the Revit model
             foreach (var modelPlane in modelPlanes)
             {
-                modelPlane.Location = ViewExporter.ToVector3D(ViewExporter.ApplySiteTransform(ViewExporter.ToVector32(modelPlane.Location), projInfo));
-                modelPlane.Direction = ViewExporter.ToVector3D(ViewExporter.UnrotateVector(ViewExporter.ToVector32(modelPlane.Direction), projInfo.Angle));
+                modelPlane.Location = ViewExporter.ApplySiteTransform(modelPlane.Location, projInfo);
+                modelPlane.Direction = ViewExporter.UnrotateVector(modelPlane.Direction, projInfo.Angle);
             }
 
             if (ClippingPlaneSolver.TryBuildCorners(modelPlanes, out var cornerPointsInLocal))

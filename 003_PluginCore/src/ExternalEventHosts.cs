@@ -148,9 +148,9 @@ internal sealed class ExternalEventHosts {
 			}
 
 			// With no view, the position, direction and up vector fall back to zero vectors.
-			model.ViewPoint = ToModelVector(view?.GetPrimaryValue());
-			model.Direction = ToModelVector(view?.GetSecondaryValue());
-			model.UpVector = ToModelVector(view?.GetTertiaryValue());
+			model.ViewPoint = view?.GetPrimaryValue() ?? new Vector32(0, 0, 0);
+			model.Direction = view?.GetSecondaryValue() ?? new Vector32(0, 0, 0);
+			model.UpVector = view?.GetTertiaryValue() ?? new Vector32(0, 0, 0);
 			// The model gets the builder's own lists, not copies, so later changes to the builder
 			// show in the model.
 			model.ClippingPlanes = clippingPlanes;
@@ -163,11 +163,6 @@ internal sealed class ExternalEventHosts {
 			model.BuildingBaseID = buildingBaseId;
 		
 			return model;
-		}
-
-		// The camera's vectors are Vector32, the model's Vector3D: the same three coordinates.
-		private static Vector3D ToModelVector(Vector32? v) {
-			return v.HasValue ? new Vector3D(v.Value.X, v.Value.Y, v.Value.Z) : new Vector3D(0, 0, 0);
 		}
 	}
 }

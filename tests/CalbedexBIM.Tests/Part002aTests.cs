@@ -205,7 +205,7 @@ namespace CalbedexBIM.Tests
         // mutually perpendicular pairs; other sets of planes give no box. (The corners themselves
         // are scaled through UnitConversion2, whose culture is a hidden string: not run here.)
         static PluginCore.RPC.BoxCommentLocationModelClippingPlane Plane(double x, double y, double z, double dx, double dy, double dz) =>
-            new PluginCore.RPC.BoxCommentLocationModelClippingPlane { Location = new Vector3D(x, y, z), Direction = new Vector3D(dx, dy, dz) };
+            new PluginCore.RPC.BoxCommentLocationModelClippingPlane { Location = new Vector32(x, y, z), Direction = new Vector32(dx, dy, dz) };
 
         [Fact]
         public void Clipping_planes_that_are_not_three_perpendicular_pairs_give_no_box()

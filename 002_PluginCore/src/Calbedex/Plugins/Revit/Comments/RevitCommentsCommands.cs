@@ -174,7 +174,7 @@ namespace Calbedex.Plugins.Revit.Comments
 
             Document document = uiDocument.Document;
 
-            if (!ViewExporter.ToVector32(model.ViewPoint).IsNonFinite() || !ViewExporter.ToVector32(model.Direction).IsNonFinite())
+            if (!model.ViewPoint.IsNonFinite() || !model.Direction.IsNonFinite())
                 _host.messenger.ShowThirdInfo();
 
             CacheElements(document);
@@ -233,8 +233,8 @@ namespace Calbedex.Plugins.Revit.Comments
             {
                 ViewUid = "context_box_comment",
                 View = model.CameraProjectionType == CameraProjectionTypeEnum.Perspective ?
-                (LocationBase)new NumericPropertyDefinition(ViewExporter.ToVector32(model.UpVector), ViewExporter.ToVector32(model.ViewPoint), ViewExporter.ToVector32(model.Direction), model.AspectRatio ?? 1, model.FieldOfView) :
-                new OrthographicCamera(new CameraFrame(ViewExporter.ToVector32(model.ViewPoint), ViewExporter.ToVector32(model.Direction), ViewExporter.ToVector32(model.UpVector)), model.AspectRatio ?? 1, model.ViewToWorldScale.GetValueOrDefault()),
+                (LocationBase)new NumericPropertyDefinition(model.UpVector, model.ViewPoint, model.Direction, model.AspectRatio ?? 1, model.FieldOfView) :
+                new OrthographicCamera(new CameraFrame(model.ViewPoint, model.Direction, model.UpVector), model.AspectRatio ?? 1, model.ViewToWorldScale.GetValueOrDefault()),
                 IfcGuidsToHide = hiddenElements,
                 IfcGuids = visibleElements,
                 ClippingPlanes = model.ClippingPlanes
