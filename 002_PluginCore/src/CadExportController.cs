@@ -23,7 +23,7 @@ public sealed class CadExportController
 	{
 		ErrorLogger.GetInstance().Log(MethodBase.GetCurrentMethod()?.Name + ".", null, false, false);
 		ProgramType = CadProgramRegistry.GetProgram();
-		service = new NameValidator(session.GetAuthToken().GetAccessToken(), CadProgramRegistry.GetProgram(), session.GetProject().PrimaryFormat().GetCode());
+		service = new ProtectedTypeBinder(session.GetAuthToken().GetAccessToken(), CadProgramRegistry.GetProgram(), session.GetProject().PrimaryFormat().GetCode());
 		ErrorLogger.GetInstance().SetSink(GetService());
 		// The API version is the host version number that App registered with CadProgramRegistry.
 		client = new AppIdentity("Revit Api version: " + CadProgramRegistry.GetProjectPath(), session.GetProject().Extension());
