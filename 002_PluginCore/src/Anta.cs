@@ -414,7 +414,7 @@ internal sealed class ContourFile
 		// The loader returns up to 50 readers. Null slots are skipped, and each reader is closed
 		// after it is read through.
 		StreamReader[] readers = new StreamReader[50];
-		readers = DwgLoader.LoadRooms(fileName, layer, loaderFlag, loaderOption);
+		readers = DwgLoaderInterop.LoadAdtRoomReaders(fileName, layer, loaderFlag, loaderOption);
 		double unit = 1.0;
 		double scale = 1.0;
 		Contour current = null;

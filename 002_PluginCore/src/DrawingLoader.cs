@@ -91,7 +91,7 @@ public class DrawingLoader
         else if (fileType == filetypes.Dgn)
         {
             textScale = 1.225;
-            readers = DwgLoader.LoadDgnGeometryReaders(path, useLayers);
+            readers = DwgLoaderInterop.LoadDgnGeometryReaders(path, useLayers);
         }
         else
         {
@@ -114,11 +114,11 @@ public class DrawingLoader
             if (vectorize)
             {
                 textScale = 1.225;
-                readers = DwgLoader.LoadVectorizedReaders(path, useLayers, false, detailedVectorizing, false);
+                readers = DwgLoaderInterop.LoadVectorizedReaders(path, useLayers, false, detailedVectorizing, false);
             }
             else
             {
-                readers = DwgLoader.LoadGeometryReaders(path, useLayers ? 1 : 0);
+                readers = DwgLoaderInterop.LoadGeometryReaders(path, useLayers ? 1 : 0);
             }
         }
 
@@ -1420,7 +1420,7 @@ public class DrawingLoader
         Marshal.Copy(buffer, data, 0, int.Parse(fields[fields.Length - 2]));
         if (fileType == filetypes.Dwg || fileType == filetypes.Dgn)
         {
-            DwgLoader.FreeNativeBuffer(buffer);
+            DwgLoaderInterop.FreeBuffer(buffer);
         }
         else
         {
