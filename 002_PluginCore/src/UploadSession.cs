@@ -94,7 +94,7 @@ internal class UploadSession
         hasSurroundings = value;
     }
 
-    public ProjectState UploadModel { get; set; }
+    public ExportContext UploadModel { get; set; }
 
     public bool GetHasModel()
     {
@@ -220,7 +220,7 @@ internal class UploadSession
     public PluginWeb_File FindFileByGuid(string file)
     {
 
-        return DrawingPackage.Files.Concat(UploadModel.UploadedFiles)
+        return DrawingPackage.Files.Concat(UploadModel.Files)
                 .FirstOrDefault(a => a.Guid == file || a.ExternalID == file);
     }
 
@@ -266,34 +266,34 @@ internal class UploadSession
 
     private void InitializeModel(UploadSession2 session, HostAdapter host)
     {
-        var state = new ProjectState();
-        state.UploadedFiles = session.GetPluginFiles().Where(f => f.IsModel()).ToList();
+        var state = new ExportContext();
+        state.Files = session.GetPluginFiles().Where(f => f.IsModel()).ToList();
         state.Building = session.GetBuildingModel();
-        state.SetReady(session.HasLayoutConflict);
-        state.SetFlagged(GetSiteRestrictions()?.Surroundings ?? false);
+        state.SetHasErrors(session.HasLayoutConflict);
+        state.SetIsDirty(GetSiteRestrictions()?.Surroundings ?? false);
         UploadModel = state;
 
         // GetSectionElements returns the origin and threshold through out parameters, and both are
         // stored on the model state.
         Vector32 origin;
         double threshold;
-        UploadModel.SetSectionElements(host.GetSectionElements(out origin, out threshold));
-        UploadModel.PrimaryRecord = origin;
-        UploadModel.Threshold = threshold;
-        UploadModel.SecondaryRecord = host.GetSettings();
+        UploadModel.SetXmlElements(host.GetSectionElements(out origin, out threshold));
+        UploadModel.Origin = origin;
+        UploadModel.Scale = threshold;
+        UploadModel.Offset = host.GetSettings();
         isFullUpload = session.IsDraft;
 
-        SetHasSurroundings(UploadModel.UploadedFiles.Exists(f => f.FileAssetType == ExportMode.Model));
+        SetHasSurroundings(UploadModel.Files.Exists(f => f.FileAssetType == ExportMode.Model));
 
         // Single throws unless session.UploadedFiles holds exactly one Model file, so a session
         // with none or with two fails here.
         var modelFile = session.UploadedFiles.Single(f => f.FileAssetType == ExportMode.Model);
-        UploadModel.ProjectName = FormatProjectName(Path.GetFileNameWithoutExtension(modelFile.Name));
+        UploadModel.FileName = FormatProjectName(Path.GetFileNameWithoutExtension(modelFile.Name));
         // ProjectCode must be read before the next lines overwrite modelFile.FileName with the
         // formatted project name. Swapping the order would make ProjectCode equal ProjectName.
-        UploadModel.ProjectCode = modelFile.FileName;
+        UploadModel.DisplayName = modelFile.FileName;
         SetIfcConfiguration(modelFile.IFCConfiguration);
-        modelFile.FileName = UploadModel.ProjectName;
+        modelFile.FileName = UploadModel.FileName;
         SetIsSynced(FileAssetTypeProperty.IsModelFile(modelFile));
         SetSelectedExternalId(modelFile.ExternalID);
     }
