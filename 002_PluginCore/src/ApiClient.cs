@@ -783,7 +783,7 @@ public abstract partial class ApiClient
         public ApiRequest WithResourceId(string id)
         {
             // The id is stored after stripping, and it becomes the last URL segment.
-            SetId(UrlNormalizer.StripPrimaryPattern(id));
+            SetId(UrlHelpers.RemoveInvalidChars(id));
 
             return this;
         }
