@@ -64,9 +64,3 @@ internal interface IResettable
 {
     void Reset();
 }
-
-internal interface IValueHolder
-{
-    object GetValue();
-    void SetValue(object value);
-}

@@ -4,7 +4,7 @@ using System.Linq.Expressions;
 
 #pragma warning disable 8632
 
-internal sealed class ObjectPool<T> : IValueHolder
+internal sealed class ObjectPool<T> : IObjectSetting
     where T : class, IEntity<T>, new()
 {
     Queue<T> objlist = new Queue<T>();
@@ -15,7 +15,7 @@ internal sealed class ObjectPool<T> : IValueHolder
     /// </summary>
     static readonly Func<T> Creator = Expression.Lambda<Func<T>>(Expression.New(typeof(T))).Compile();
 
-    public object GetValue()
+    public object GetObject()
     {
         lock (objlist)
         {
@@ -28,7 +28,7 @@ internal sealed class ObjectPool<T> : IValueHolder
         return Creator();
     }
 
-    public void SetValue(object o)
+    public void SetObject(object o)
     {
         lock (objlist)
         {

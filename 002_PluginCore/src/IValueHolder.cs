@@ -1,0 +1,5 @@
+internal interface IValueHolder
+{
+    object GetValue();
+    void SetValue(object value);
+}
