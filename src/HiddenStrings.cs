@@ -72,7 +72,7 @@ internal static class Strings
 }
 
 /// <summary>Stand-in for part 001's localizer, whose text table is hidden too: a key, itself a
-/// placeholder from above, stays its own text, as MessageBoxHost's default localizer does.</summary>
+/// placeholder from above, stays its own text, as MessageBoxDialog's default localizer does.</summary>
 internal static partial class PathHelper
 {
     public static string Localize(string key) => key;
