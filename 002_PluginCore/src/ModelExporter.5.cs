@@ -124,7 +124,7 @@ public sealed partial class ModelExporter
 			// Any archive left from an earlier run is removed before the new one is written at the
 			// same path.
 			File.Delete(ArchivePath);
-			ZipWriter zip = new ZipWriter(ArchivePath, true);
+			ZipWriter2 zip = new ZipWriter2(ArchivePath, true);
 			// Only items whose IsFile is false go into this archive, and the manifest is added
 			// last.
 			foreach (ProjectItem item in Items.Where(x => !x.IsFile))
@@ -145,7 +145,7 @@ public sealed partial class ModelExporter
 			// A random file name keeps separate exports in the same folder from overwriting each
 			// other.
 			ArchivePath = Path.ChangeExtension(Path.Combine(GetPath(), Path.GetRandomFileName()), StringResolver.Decode(344066699));
-			ZipWriter zip = new ZipWriter(ArchivePath, true);
+			ZipWriter2 zip = new ZipWriter2(ArchivePath, true);
 			// Find returns null when no item has this path, and the next line would then throw.
 			ProjectItem mainItem = Items.Find(x => x.FilePath == StringResolver.Decode(344066586));
 			zip.AddFile(Path.Combine(GetPath(), mainItem.FilePath), mainItem.FilePath);
@@ -157,7 +157,7 @@ public sealed partial class ModelExporter
 			// and hashes every item file.
 			WriteSheetIndex(program, viewName, viewType);
 			SecondArchivePath = Path.ChangeExtension(Path.Combine(GetPath(), Path.GetRandomFileName()), StringResolver.Decode(344066491));
-			ZipWriter secondZip = new ZipWriter(SecondArchivePath, true);
+			ZipWriter2 secondZip = new ZipWriter2(SecondArchivePath, true);
 			secondZip.AddFile(Path.Combine(GetPath(), StringResolver.Decode(344066468)), StringResolver.Decode(344066430));
 			foreach (ProjectItem item in Items.Where(x => !(x is AddInInfo)))
 			{
