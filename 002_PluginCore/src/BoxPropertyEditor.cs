@@ -32,6 +32,24 @@ internal sealed class BoxPropertyEditor : FileUploadPolicy
     public override int GetMaxFileCount() { return displayWidth; }
     public override PropertyTypeEnum GetPropertyType() { return value.PropertyType; }
     public override bool CanApply(UploadControllerBase iOModel) { return true; }
+    /// <summary>
+    /// A new, empty property of the wrapped property's definition, so each file gets its own.
+    /// </summary>
+    public override CAD_BoxProperty CreateBoxProperty()
+    {
+        return new CAD_BoxProperty()
+        {
+            DisplayValue = value.DisplayValue,
+            Name = value.Name,
+            PropertyName = value.PropertyName,
+            RequiredForAssetTypes = value.RequiredForAssetTypes,
+            PropertyDefinitionMasterID = value.PropertyDefinitionMasterID,
+            IsEditable = value.IsEditable,
+            PropertyType = value.PropertyType,
+            TextValue = null,
+            DropdownValue = null,
+        };
+    }
 
 
 

@@ -188,7 +188,7 @@ ICommitHandler<PluginCore.Shared.Models.BuildingModel, System.Collections.Generi
         viewModel.Surroundings = false;
         return viewModel;
     }
-    private System.Nullable<MessageBoxDialog.va> ShowSelectionConfirm()
+    private System.Nullable<ConfirmResult> ShowSelectionConfirm()
     {
         return MessageBoxDialog.ShowConfirm(StringResolver.Decode(344073444),
         SettingsCatalog.Translate(selection.Title), SettingsCatalog.Translate(selection.DisplayMessage));

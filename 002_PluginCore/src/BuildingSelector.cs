@@ -54,7 +54,7 @@ internal sealed class BuildingSelector : BuildingModelCommitter<BuildingModel>
 
     #endregion
 
-    protected override string GetSourceUrl()
+    protected string GetSourceUrl()
     {
         return StringResolver.Decode(344145478);
     }

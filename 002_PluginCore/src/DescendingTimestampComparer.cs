@@ -13,20 +13,6 @@ internal struct DescendingTimestampComparer : IComparer<ObjectKey> {
 		return value.CompareTo(x.Target.Location.Y);
 	}
 }
-internal abstract class ResultListHolder {
-	private List<FileUploadPolicy> items;
-	protected List<FileUploadPolicy> GetItemsInternal() {
-		var result = (items);
-		return result;
-	}
-	protected void SetItems(List<FileUploadPolicy> value) {
-		items = value;
-	}
-	public List<FileUploadPolicy> GetItems() {
-		var result = GetItemsInternal();
-		return result;
-	}
-}
 /// <summary>
 /// Owns a native credential buffer; a zero or minus-one value counts as invalid and is never freed.
 /// </summary>

@@ -1,4 +1,3 @@
-using PluginCore.Entities;
 using System.Collections.Generic;
 
 /// <summary>
@@ -47,8 +46,8 @@ internal sealed class HostAdapter
 			return source.GetFamilies();
 		}
 
-		public LocationImageRequest FindItem(string key)
+		public LocationImageBundle FindItem(string key)
 		{
-			return source.GetLocationRequest(key);
+			return source.GetLocationImageRequest(key);
 		}
 	}

@@ -268,7 +268,7 @@ internal abstract class UploadControllerBase : SessionCommandBase
 			// properties only. An unknown GUID returns an empty preview, not null.
 			if (file.FileAssetType == ExportMode.Drawing || file.FileAssetType == ExportMode.View)
 			{
-				pluginWeb_FilePreview.Image = this.GetHostContext().FindItem(file.Guid)?.def;
+				pluginWeb_FilePreview.Image = this.GetHostContext().FindItem(file.Guid)?.Image;
 			}
 			pluginWeb_FilePreview.DisplayProperties = this.BuildDisplayProperties(file);
 		}
