@@ -80,3 +80,9 @@ internal static partial class PathHelper
     public static string GetPath(string key) => key;
     public static string Resolve(string key) => key;
 }
+
+/// <summary>Part 002's named resource class read by PluginWeb_UploadLayout: the key stands for its text.</summary>
+internal static class UpdateContent
+{
+    public static string ConfigurationDevelopmentPropertyNameCode => nameof(ConfigurationDevelopmentPropertyNameCode);
+}

@@ -25,11 +25,11 @@ internal sealed class CommonStrings : FileUploadPolicy
 	{ return false; }
 	public override int GetPropertyDefinitionId()
 	{ return -995; }
-	public override List<ExportMode> GetAssetTypes()
-	{ return new List<ExportMode>
+	public override List<AssetType> GetAssetTypes()
+	{ return new List<AssetType>
 		{
-			ExportMode.Drawing,
-			ExportMode.View
+			AssetType.Drawing,
+			AssetType.View
 		} .ToList();
 	}
 	public override int GetMaxFileCount()
@@ -62,8 +62,8 @@ internal sealed class CommonStrings : FileUploadPolicy
 	public override void ApplyToFiles(UploadControllerBase A, List<PluginWeb_File> B)
 	{
 		List<ViewLevel> L = new List<ViewLevel>(); 
-		LevelMapping M = A.bsa().gsk().cmm
-			(A.GetState().jkv().BuildingID, A.GetState().jkv().BuildingModelID);
+		LevelMapping M = A.GetSessionInfo().GetService().GetLevelMapping
+			(A.GetState().GetBuildingModel().BuildingID, A.GetState().GetBuildingModel().BuildingModelID);
 
 		// With no mapping or no levels, L stays empty, so no level is matched and the text falls
 		// back to the info's own name and value.
@@ -73,27 +73,27 @@ internal sealed class CommonStrings : FileUploadPolicy
 			L = M.Levels.Where(R => R.Elevation.HasValue).ToList();
 		}
 
-		List<PluginInfo> KV = A.GetState().jkt();
+		List<PluginInfo> KV = A.GetState().GetExportBlocks();
 
 		foreach(PluginWeb_File At in B) // 遍歷所有檔案
 		{
 			PluginInfo C = null;
-			WebPluginData bar = A.GetState().jmi(At.Guid);
+			WebPluginData bar = A.GetState().FindSheetByGuid(At.Guid);
 			switch(At.FileAssetType)
 			{
-			case ExportMode.Drawing: // 圖紙
+			case AssetType.Drawing: // 圖紙
 			{
 				C = Search_DrawV2(bar, At, KV); break;
 			}
-			case ExportMode.View:
+			case AssetType.View:
 			{
 				C = Search_View(bar, KV); break;
 
 			}
 
 			// Model and IFC files get no level text.
-			case ExportMode.Model:
-			case ExportMode.IFC:
+			case AssetType.Model:
+			case AssetType.IFC:
 			{ continue; }
 			}
 			if(C == null)
@@ -193,7 +193,7 @@ internal sealed class CommonStrings : FileUploadPolicy
 				KV.TextValue = string.Empty;
 				return true;
 			}
-			PluginInfo IValue = A.GetState().jkt().Find(_ => _.GetSummary() == sv);
+			PluginInfo IValue = A.GetState().GetExportBlocks().Find(_ => _.GetSummary() == sv);
 			if(IValue.GetViewLevel() != null)
 			{
 				KV.TextValue = IValue.GetViewLevel().Name + @":" +

@@ -28,16 +28,16 @@ internal static class AssetTypeConversions
         }
     }
 
-    public static AssetTypeEnum ToAssetType(this ExportMode assetType)
+    public static AssetTypeEnum ToAssetType(this AssetType assetType)
     {
         switch (assetType)
         {
-            case ExportMode.Drawing:
-            case ExportMode.View:
+            case AssetType.Drawing:
+            case AssetType.View:
                 return AssetTypeEnum.Drawing;
 
-            case ExportMode.IFC:
-            case ExportMode.Model:
+            case AssetType.IFC:
+            case AssetType.Model:
                 return AssetTypeEnum.Model;
 
             // Unmapped kinds are logged before being thrown, so callers still have to handle the
@@ -49,7 +49,7 @@ internal static class AssetTypeConversions
         }
     }
 
-    public static List<AssetTypeEnum> ToAssetTypes(this List<ExportMode> assetTypes)
+    public static List<AssetTypeEnum> ToAssetTypes(this List<AssetType> assetTypes)
     {
         var required = new List<AssetTypeEnum>();
 
@@ -67,9 +67,9 @@ internal static class AssetTypeConversions
         return required;
     }
 
-    public static List<ExportMode> ToAssetKinds(this List<AssetTypeEnum> assetTypes)
+    public static List<AssetType> ToAssetKinds(this List<AssetTypeEnum> assetTypes)
     {
-        var ffList = new List<ExportMode>();
+        var ffList = new List<AssetType>();
 
         assetTypes.ForEach(a =>
         {
@@ -78,19 +78,19 @@ internal static class AssetTypeConversions
                 case AssetTypeEnum.Model:
                     // Each category expands to both of its kinds once; the Contains check stops a
                     // repeated category from adding them twice.
-                    if (!ffList.Contains(ExportMode.Model))
+                    if (!ffList.Contains(AssetType.Model))
                     {
-                        ffList.Add(ExportMode.Model);
-                        ffList.Add(ExportMode.IFC);
+                        ffList.Add(AssetType.Model);
+                        ffList.Add(AssetType.IFC);
                     }
 
                     break;
 
                 case AssetTypeEnum.Drawing:
-                    if (!ffList.Contains(ExportMode.Drawing))
+                    if (!ffList.Contains(AssetType.Drawing))
                     {
-                        ffList.Add(ExportMode.Drawing);
-                        ffList.Add(ExportMode.View);
+                        ffList.Add(AssetType.Drawing);
+                        ffList.Add(AssetType.View);
                     }
 
                     break;
@@ -100,16 +100,16 @@ internal static class AssetTypeConversions
         return ffList;
     }
 
-    public static bool ContainsAssetType(this List<AssetTypeEnum> assetTypes, ExportMode ambass)
+    public static bool ContainsAssetType(this List<AssetTypeEnum> assetTypes, AssetType ambass)
     {
         switch (ambass)
         {
-            case ExportMode.View:
-            case ExportMode.Drawing:
+            case AssetType.View:
+            case AssetType.Drawing:
                 return assetTypes.Any(a => a == AssetTypeEnum.Drawing);
 
-            case ExportMode.IFC:
-            case ExportMode.Model:
+            case AssetType.IFC:
+            case AssetType.Model:
                 return assetTypes.Any(a => a == AssetTypeEnum.Model);
         }
 

@@ -35,11 +35,11 @@ internal sealed class BoxPropertyBuilder : FileUploadPolicy
         return -996;
     }
 
-    public override List<ExportMode> GetAssetTypes()
+    public override List<AssetType> GetAssetTypes()
     {
         // ToAssetTypes collapses these four kinds to two categories: Model and IFC become Model,
         // Drawing and View become Drawing.
-        return new List<ExportMode> { ExportMode.Model, ExportMode.IFC, ExportMode.Drawing, ExportMode.View };
+        return new List<AssetType> { AssetType.Model, AssetType.IFC, AssetType.Drawing, AssetType.View };
     }
 
     public override int GetMaxFileCount()
@@ -127,7 +127,7 @@ internal sealed class BoxPropertyBuilder : FileUploadPolicy
             // newValue must convert to an int folder id; Convert.ToInt32 throws on text that is
             // not a number, and null becomes 0.
             var folderId = Convert.ToInt32(newValue);
-            var folderPath = FolderPathHelper.GetFolderPathById(folderId, appForm.GetState().jln());
+            var folderPath = FolderPathHelper.GetFolderPathById(folderId, appForm.GetState().GetFolders());
 
             // The id, the file path and the displayed text are all updated together so they stay
             // in step.

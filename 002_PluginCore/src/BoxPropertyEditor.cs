@@ -23,7 +23,7 @@ internal sealed class BoxPropertyEditor : FileUploadPolicy
     public override string GetDisplayName() { return value.PropertyName; }
     public override bool RequiresFolder() { return value.IsEditable; }
     public override int GetPropertyDefinitionId() { return value.PropertyDefinitionMasterID; }
-    public override List<ExportMode> GetAssetTypes() { return AssetTypeConversions.ToAssetKinds(value.RequiredForAssetTypes); }
+    public override List<AssetType> GetAssetTypes() { return AssetTypeConversions.ToAssetKinds(value.RequiredForAssetTypes); }
     /// <summary>
     /// The min and max file counts return the display order and width given to the constructor, 99
     /// and 100 unless overridden.

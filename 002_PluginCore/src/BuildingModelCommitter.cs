@@ -44,9 +44,9 @@ ICommitHandler<PluginCore.Shared.Models.BuildingModel, System.Collections.Generi
         // first host item's name instead.
         if (model.FileName.Equals(StringResolver.Decode(344080039)))
         {
-            model.FileName = StringHelpers.JoinCleaned(controller.GetHostContext().bpq().FirstOrDefault()?.Name, null);
+            model.FileName = StringHelpers.AppendCleanedName(controller.GetHostContext().GetViews().FirstOrDefault()?.Name, null);
         }
-        controller.GetState().jkx(model);
+        controller.GetState().ReplaceBuildingModel(model);
     }
     /// <summary>
     /// Returns false, without committing, whenever any lookup fails; the building and model misses
@@ -55,7 +55,7 @@ ICommitHandler<PluginCore.Shared.Models.BuildingModel, System.Collections.Generi
     public bool TryCommitSelection()
     {
         BuildingModelCommitter<T>.SelectionFilter filter = new BuildingModelCommitter<T>.SelectionFilter();
-        CadServiceClient client = controller.GetSessionInfo().gsk();
+        CadServiceClient client = controller.GetSessionInfo().GetService();
         ProjectViewSite site = controller.GetClient();
         int projectId;
         // With no project site the id 0 is sent, which the service is expected to treat as no
@@ -68,7 +68,7 @@ ICommitHandler<PluginCore.Shared.Models.BuildingModel, System.Collections.Generi
         {
             projectId = site.ID;
         }
-        System.Collections.Generic.List<ReportSection> sections = controller.GetHostContext().bpt();
+        System.Collections.Generic.List<ReportSection> sections = controller.GetHostContext().GetViews();
         string sectionGuid = sections.FirstOrDefault()?.Guid;
         string sectionName = sections.FirstOrDefault()?.Name;
         filter.Selection = client.GetExportSettings(projectId, sectionGuid, sectionName, 0);
@@ -117,7 +117,7 @@ ICommitHandler<PluginCore.Shared.Models.BuildingModel, System.Collections.Generi
     public bool CanCommit(
         PluginCore.Shared.Models.BuildingModel model)
     {
-        System.Collections.Generic.List<ReportSection> sections = controller.GetHostContext().bpt();
+        System.Collections.Generic.List<ReportSection> sections = controller.GetHostContext().GetViews();
         string sectionGuid = sections.FirstOrDefault()?.Guid;
         string sectionName = sections.FirstOrDefault()?.Name;
         string fileId = model.FileID;
@@ -128,7 +128,7 @@ ICommitHandler<PluginCore.Shared.Models.BuildingModel, System.Collections.Generi
             NotifyFileMismatch();
             return false;
         }
-        string token = controller.GetDocument().mlo();
+        string token = controller.GetDocument().GetAccessToken();
         PluginCore.RPC.CADServiceCommandsCADProgramEnum program = CadProgramRegistry.GetProgram();
         TextPreset preset = controller.GetWorkspace();
         CadServiceClient client = new CadServiceClient(token, program, preset.GetCode(), null);
@@ -150,7 +150,7 @@ ICommitHandler<PluginCore.Shared.Models.BuildingModel, System.Collections.Generi
         }
         // When the service asks for a message box, the commit goes ahead only if that prompt is
         // confirmed.
-        return !selection.ShowMsgBox || jte();
+        return !selection.ShowMsgBox || ShowSelectionConfirm() == ConfirmResult.Positive;
     }
     private void NotifyFileMismatch()
     {

@@ -20,7 +20,7 @@ internal sealed class BuildingSelector : BuildingModelCommitter<BuildingModel>
         _plugin = plugin;
         // The panel address joins the plugin's base address and this panel's relative path, with a
         // decoded separator between them.
-        webView.Source = new Uri(string.Join(StringResolver.Decode(344105391), new[] { plugin.brm().kgw(), GetSourceUrl() }));
+        webView.Source = new Uri(string.Join(StringResolver.Decode(344105391), new[] { plugin.GetCommandHost().GetHostTitle(), GetSourceUrl() }));
     }
 
     #region 获取模型列表
@@ -28,7 +28,7 @@ internal sealed class BuildingSelector : BuildingModelCommitter<BuildingModel>
     /// <summary>获取GUID模型列表</summary>
     internal override List<PluginWeb_ViewBuildingModel> GetViewBuildingModels(int guid)
     {
-        List<ViewBuildingModel> results = _plugin.bsa().gsk().GetBuildingModels(guid);
+        List<ViewBuildingModel> results = _plugin.GetSessionInfo().GetService().GetBuildingModels(guid);
         // An empty model list for this GUID switches the plugin state to draft before the list is
         // returned.
         if (!results.Any()) _plugin.GetState().IsDraft = true;
@@ -71,8 +71,8 @@ internal sealed class BuildingSelector : BuildingModelCommitter<BuildingModel>
     /// <summary>初始化显示列表</summary>
     public override List<BuildingModel> Initialize()
     {
-        CadServiceClient client = _plugin.bsa().gsk();
-        ProjectViewSite site = _plugin.brz();
+        CadServiceClient client = _plugin.GetSessionInfo().GetService();
+        ProjectViewSite site = _plugin.GetClient();
         // With no current site, GUID 0 is sent to the service.
         var guid = site == null ? 0 : site.ID;
         var results = client.GetBuildings(guid);

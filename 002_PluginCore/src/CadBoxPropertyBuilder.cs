@@ -17,7 +17,7 @@ internal sealed class CadBoxPropertyBuilder : FileUploadPolicy
     public override string GetDisplayName() { return DisplayName; }
     public override bool RequiresFolder() { return false; }
     public override int GetPropertyDefinitionId() { return PropertyDefinitionId; }
-    public override List<ExportMode> GetAssetTypes() { return new List<ExportMode>() { ExportMode.Drawing, ExportMode.View }; }
+    public override List<AssetType> GetAssetTypes() { return new List<AssetType>() { AssetType.Drawing, AssetType.View }; }
     public override int GetMinFileCount() { return 20; }
     public override int GetMaxFileCount() { return 100; }
     public override PropertyTypeEnum GetPropertyType() { return PropertyTypeEnum.Text; }
@@ -56,7 +56,7 @@ internal sealed class CadBoxPropertyBuilder : FileUploadPolicy
     //if one or more files contain the property with a value, return true because it is allowed.
     public override bool CanApply(UploadControllerBase config)
     {
-        foreach (PluginWeb_File file in config.GetState().DatFilesInLibraries)
+        foreach (PluginWeb_File file in config.GetState().GetPluginFiles())
         {
             CAD_BoxProperty filetemplateProperty = file.GetPropertyIfExists(this.GetPropertyDefinitionId());
             if (filetemplateProperty == null)
@@ -75,7 +75,7 @@ internal sealed class CadBoxPropertyBuilder : FileUploadPolicy
     public override void ApplyToFiles(UploadControllerBase config, List<PluginWeb_File> files)
     {
         // Without a discipline selection no file is changed, even if it holds the property.
-        PluginWeb_DisciplineSelection disciplineSelection = config.GetState().GetSelectedSubDiscipline().GetDisciplineSelection();
+        PluginWeb_DisciplineSelection disciplineSelection = config.GetState().GetLayoutController().GetSelection();
         if (disciplineSelection == null)
         {
             return;
@@ -98,7 +98,7 @@ internal sealed class CadBoxPropertyBuilder : FileUploadPolicy
             if (!String.IsNullOrWhiteSpace(disciplineSelection.SubDiscipline))
             {
                 first.TextValue =
-                    config.GetHostContext().ResolveSubDisciplineValue(
+                    config.GetHostContext().TryResolve(
                         file.Guid,
                         disciplineSelection.SubDiscipline
                     );

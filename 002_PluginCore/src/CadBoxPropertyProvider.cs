@@ -32,12 +32,12 @@ internal sealed class CadBoxPropertyProvider : FileUploadPolicy {
         return -991;
     }
 
-    public override List<ExportMode> GetAssetTypes() {
-        return new List<ExportMode> {
-            ExportMode.Model,
-            ExportMode.IFC,
-            ExportMode.Drawing,
-            ExportMode.View
+    public override List<AssetType> GetAssetTypes() {
+        return new List<AssetType> {
+            AssetType.Model,
+            AssetType.IFC,
+            AssetType.Drawing,
+            AssetType.View
         };
     }
 

@@ -21,7 +21,7 @@ internal sealed class DisciplineMappingService : ViewRequest
         _controller = controller;
         // The page address is built by joining the command host and the content name with a
         // resolved separator.
-        webView.Source = new Uri(string.Join(StringResolver.Decode(344105391), new string[] { controller.GetCommandHost().kgw(), GetContentName() }));
+        webView.Source = new Uri(string.Join(StringResolver.Decode(344105391), new string[] { controller.GetCommandHost().GetHostTitle(), GetContentName() }));
     }
 
     protected override string GetContentName()
@@ -37,7 +37,7 @@ internal sealed class DisciplineMappingService : ViewRequest
 
     public List<string> GetDisciplineNames()
     {
-        return _controller.GetHostContext().bpx();
+        return _controller.GetHostContext().GetNames();
     }
 
     public void ApplySelection(PluginWeb_DisciplineSelection selection)
@@ -81,7 +81,7 @@ internal sealed class DisciplineMappingService : ViewRequest
         {
             string ndlCode = newCode;
             if (ndlCode == null)
-                ndlCode = _controller.GetHostContext().bpw(fileId, discipline);
+                ndlCode = _controller.GetHostContext().TryResolve(fileId, discipline);
             _controller.ProcessFiles(new List<string> { fileId }, propertyId, ndlCode);
         }
         _controller.SetColumnVisibility(propertyId);
@@ -89,7 +89,7 @@ internal sealed class DisciplineMappingService : ViewRequest
 
     public PluginWeb_DisciplineSelection GetSelection()
     {
-        return _controller.GetState().GetLayoutController().hju();
+        return _controller.GetState().GetLayoutController().GetSelection();
     }
 
     public static PluginWeb_CustomButton CreateCustomButton()

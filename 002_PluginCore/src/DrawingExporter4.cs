@@ -103,7 +103,7 @@ internal sealed class DrawingExporter4
 
 	private List<CAD_BoxFile> SearchBoxFiles(TypeNameBinder request, BuildingModel model, List<KeyValueStringString> properties, bool hasModels, string firstModelName)
 	{
-		string fileStem = StringHelpers.GetFileStem(firstModelName ?? model.FileName);
+		string fileStem = StringHelpers.GetBaseFileName(firstModelName ?? model.FileName);
 		// A building model id of zero is sent as "no id".
 		int? buildingModelId = ((model.BuildingModelID == 0) ? null : new int?(model.BuildingModelID));
 		return request.SearchFiles(properties, hasModels, fileStem, buildingModelId, model.BuildingBaseID);

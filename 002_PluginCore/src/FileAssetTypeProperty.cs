@@ -61,13 +61,13 @@ internal sealed class FileAssetTypeProperty : FileUploadPolicy
 		return -997;
 	}
 
-	public override List<ExportMode> GetAssetTypes()
+	public override List<AssetType> GetAssetTypes()
 	{
-		return new List<ExportMode>
+		return new List<AssetType>
 		{
-			ExportMode.Model,
-			ExportMode.IFC,
-			ExportMode.Drawing
+			AssetType.Model,
+			AssetType.IFC,
+			AssetType.Drawing
 		};
 	}
 
@@ -138,10 +138,10 @@ internal sealed class FileAssetTypeProperty : FileUploadPolicy
 
 	public override void ApplyToFiles(UploadControllerBase form, List<PluginWeb_File> files)
 	{
-		var bim = form.GetState().GetBIMRepresentation().BuildingModel;
+		var bim = form.GetState().GetExportSettings().BuildingModel;
 		// Sheets come first, then views; Find returns the first match, so a sheet wins over a view
 		// with the same external id.
-		var drawing = form.GetState().GetBIMRepresentation().Sheets.Concat<ViewFragment>(form.GetState().GetBIMRepresentation().Views).ToList();
+		var drawing = form.GetState().GetExportSettings().Sheets.Concat<ViewFragment>(form.GetState().GetExportSettings().Views).ToList();
 		foreach (var file in files)
 		{
 			var modelTypeProp = FindBoxProperty(file);
@@ -149,21 +149,21 @@ internal sealed class FileAssetTypeProperty : FileUploadPolicy
 			if (modelTypeProp == null) { continue; }
 
 			// Now Set dynamic property
-			if (file.FileAssetType == ExportMode.Model)
+			if (file.FileAssetType == AssetType.Model)
 			{
-				var model = form.GetState().API_GetAsset(file.Guid);
+				var model = form.GetState().FindViewByGuid(file.Guid);
 				var initialselection = EnsureBeforeDelimiter(bim?.MainUpload?.GeometrySelection);
 				InstallModelDropdown(modelTypeProp, model, initialselection, true);
 			}
-			else if (file.FileAssetType == ExportMode.IFC)
+			else if (file.FileAssetType == AssetType.IFC)
 			{
 				// look for parent
-				var parent = form.GetState().AssociatedFiles.Find(n => n.FileAssetType == ExportMode.Model);
+				var parent = form.GetState().GetPluginFiles().Find(n => n.FileAssetType == AssetType.Model);
 				// IFC files take their choices from the first associated model file and get no
 				// initial selection and no non-BIM entry.
 				if (parent != null)
 				{
-					var model = form.GetState().API_GetAsset(parent.Guid);
+					var model = form.GetState().FindViewByGuid(parent.Guid);
 					InstallModelDropdown(modelTypeProp, model, null, false);
 				}
 				else
@@ -171,12 +171,12 @@ internal sealed class FileAssetTypeProperty : FileUploadPolicy
 					ErrorLogger.GetInstance().Log(StringResolver.Decode(344130247) + file.Name + StringResolver.Decode(344129815), null, false, false);
 				}
 			}
-			else if (file.FileAssetType == ExportMode.Drawing)
+			else if (file.FileAssetType == AssetType.Drawing)
 			{
-				var drawingmodel = form.GetState().API_GetDrawing(file.Guid);
+				var drawingmodel = form.GetState().FindSheetByGuid(file.Guid);
 				var drawingview = drawing.Find(n => n.DrawingExternalID == file.ExternalID);
 				var initialselection = drawingview != null ? EnsureBeforeDelimiter(drawingview.GeometrySelection) : null;
-				InstallModelDrawingDropdown(modelTypeProp, drawingmodel, initialselection, form.GetState().API_GetProject().ExternalID);
+				InstallModelDrawingDropdown(modelTypeProp, drawingmodel, initialselection, form.GetState().GetBuildingModel().ExternalID);
 			}
 
 			// Reached when no branch installed a dropdown, including an IFC file with no model
@@ -284,17 +284,17 @@ internal sealed class FileAssetTypeProperty : FileUploadPolicy
 			// The headless choice maps to a fixed id; other choices use the matching drawing
 			// record description, else empty.
 			if (modelTypeEntry.Key == HeadlessRevitEntry.GetHashCode())
-			{ id = CommonStrings.ITEM_HEADLESSREVIT; }
+			{ id = HeadlessRevitEntry.GetValue(); }
 			else
 			{
-				var record = form.GetState().API_GetDrawing(file.Guid)?.GetItems()?.Find(n => n.Guid == modelTypeProp.DropdownValue.SelectedEntry.Id);
+				var record = form.GetState().FindSheetByGuid(file.Guid)?.GetItems()?.Find(n => n.Guid == modelTypeProp.DropdownValue.SelectedEntry.Id);
 				if (record != null)
 				{ id = record.Description ?? string.Empty; }
 			}
 
 			// Forwards the resolved id to the property with definition id -995; its result does
 			// not change this method's return value.
-			var modelsimple = form.GetState().GetSimples().Find(n => n.GetPropertyDefinitionId() == -995);
+			var modelsimple = form.GetState().GetColumns().Find(n => n.GetPropertyDefinitionId() == -995);
 			if (modelsimple != null)
 			{ modelsimple.TryValidateFile(form, file, id, ref msg); }
 			else

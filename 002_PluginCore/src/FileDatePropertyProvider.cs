@@ -20,8 +20,8 @@ internal sealed class FileDatePropertyProvider : FileUploadPolicy {
 		return -989;
 	}
 
-	public override System.Collections.Generic.List<ExportMode> GetAssetTypes() {
-		return new System.Collections.Generic.List<ExportMode> {ExportMode.Model, ExportMode.IFC, ExportMode.Drawing, ExportMode.View};
+	public override System.Collections.Generic.List<AssetType> GetAssetTypes() {
+		return new System.Collections.Generic.List<AssetType> {AssetType.Model, AssetType.IFC, AssetType.Drawing, AssetType.View};
 	}
 
 	public override int GetMaxFileCount() {
@@ -49,7 +49,7 @@ internal sealed class FileDatePropertyProvider : FileUploadPolicy {
 		property.PropertyType = GetPropertyType();
 		// Text and dropdown slots stay null because the value is carried only in DateTimeValue.
 		property.TextValue = (string)null;
-		property.DropdownValue = (PluginCore.RPC.CAD_Option)null;
+		property.DropdownValue = (PluginCore.RPC.CAD_Dropdown)null;
 		return property;
 	}
 

@@ -29,9 +29,9 @@ internal sealed class FileTextProperty : FileUploadPolicy
         return -992;
     }
 
-    public override List<ExportMode> GetAssetTypes()
+    public override List<AssetType> GetAssetTypes()
     {
-        return new List<ExportMode>() { ExportMode.Drawing };
+        return new List<AssetType>() { AssetType.Drawing };
     }
 
     public override int GetMaxFileCount()
@@ -79,7 +79,7 @@ internal sealed class FileTextProperty : FileUploadPolicy
             // Files without this box property are left untouched.
             if (prop == null)
                 continue;
-            WebPluginData desc = controller.GetState().FindPluginFile(file.Guid);
+            WebPluginData desc = controller.GetState().FindSheetByGuid(file.Guid);
             // A missing description is logged, and the text value is then set to null rather than
             // skipped.
             ErrorLogger.LogNullArgument(desc, "combination with file:" + file.Name);

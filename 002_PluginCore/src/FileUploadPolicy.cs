@@ -17,7 +17,7 @@ internal abstract class FileUploadPolicy
 
 	public abstract PropertyTypeEnum GetPropertyType();
 
-	public abstract List<ExportMode> GetAssetTypes();
+	public abstract List<AssetType> GetAssetTypes();
 
 	public abstract int GetMaxFileCount();
 

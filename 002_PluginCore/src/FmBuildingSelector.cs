@@ -15,7 +15,7 @@ internal sealed class FmBuildingSelector : BuildingModelCommitter<FmBuildingInfo
 		// The page address is the command host and the content name joined by one separator.
 		editor.Source = new Uri(string.Join(StringResolver.Decode(344105391), new string[]
 		{
-			plugin.GetCommandHost().kgw(),
+			plugin.GetCommandHost().GetHostTitle(),
 			this.GetContentName()
 		}));
 	}
@@ -27,7 +27,7 @@ internal sealed class FmBuildingSelector : BuildingModelCommitter<FmBuildingInfo
 
 	public override List<FmBuildingInfo> Initialize()
 	{
-		return this.plugin.GetSessionInfo().gso().erh();
+		return this.plugin.GetSessionInfo().GetRequest().GetBuildings();
 	}
 
 	public override void ConfigureChannel(ServiceWebView editor)
@@ -38,7 +38,7 @@ internal sealed class FmBuildingSelector : BuildingModelCommitter<FmBuildingInfo
 
 	internal override List<PluginWeb_ViewBuildingModel> GetViewBuildingModels(int baseId)
 	{
-		CadServiceClient service = this.plugin.GetSessionInfo().gsk();
+		CadServiceClient service = this.plugin.GetSessionInfo().GetService();
 		// With no client, ID 0 is used for the building lookup.
 		int currentID = this.plugin.GetClient()?.ID ?? 0;
 		// Only the first building with a matching BaseID is used.
@@ -47,7 +47,7 @@ internal sealed class FmBuildingSelector : BuildingModelCommitter<FmBuildingInfo
 		// With no models found, the state flag is set, including when no building matched.
 		if (!storeys.Any<ViewBuildingModel>())
 		{
-			this.plugin.GetState().jka = true;
+			this.plugin.GetState().IsDraft = true;
 		}
 		List<PluginWeb_ViewBuildingModel> result = (from x in storeys
 		select PluginWeb_ViewBuildingModel.From(x)).ToList<PluginWeb_ViewBuildingModel>();

@@ -1,4 +1,7 @@
 using System.Collections.Generic;
+using System.Xml.Linq;
+using PluginCore.RPC;
+using PluginCore.Upload.RPC.Models;
 
 /// <summary>
 /// Wraps an export source and passes each call straight through to it.
@@ -49,5 +52,25 @@ internal sealed class HostAdapter
 		public LocationImageBundle FindItem(string key)
 		{
 			return source.GetLocationImageRequest(key);
+		}
+
+		public List<WebPluginData> GetSheets()
+		{
+			return source.GetDrawings();
+		}
+
+		public List<ReportSection> GetViews()
+		{
+			return source.GetViews();
+		}
+
+		public List<WebDataItem> GetCustomColumns()
+		{
+			return source.GetDataItems();
+		}
+
+		public List<XElement> GetSectionElements(out Vector32 origin, out double rotation)
+		{
+			return source.ReadXml(out origin, out rotation);
 		}
 	}

@@ -36,9 +36,9 @@ internal sealed class IfcConfigProperty : FileUploadPolicy
         return -998;
     }
 
-    public override List<ExportMode> GetAssetTypes()
+    public override List<AssetType> GetAssetTypes()
     {
-        return new List<ExportMode> { ExportMode.IFC };
+        return new List<AssetType> { AssetType.IFC };
     }
 
     public override int GetMaxFileCount()

@@ -30,7 +30,7 @@ internal sealed class IfcUploadPage : ViewRequest
     /// </summary>
     public void ApplyIfcConfiguration(string configuration)
     {
-        PluginWeb_File pluginWebFile = this.controller.GetState().FindFile((Predicate<PluginWeb_File>)(file => file.FileAssetType == ExportMode.IFC));
+        PluginWeb_File pluginWebFile = this.controller.GetState().FindFile((Predicate<PluginWeb_File>)(file => file.FileAssetType == AssetType.IFC));
         if (pluginWebFile != null)
         {
             pluginWebFile.IFCConfiguration = configuration;
@@ -52,5 +52,5 @@ internal sealed class IfcUploadPage : ViewRequest
 
     public List<string> GetSourceNames() => this.controller.GetState().GetCustomColumns().Select<WebDataItem, string>((Func<WebDataItem, string>)(item => item.Name)).ToList<string>();
 
-    public string GetProjectName() => this.controller.GetState().GetLayoutController().hka();
+    public string GetProjectName() => this.controller.GetState().GetLayoutController().GetOptionalValue();
 }

@@ -53,7 +53,7 @@ internal sealed class LevelMappingWindow : ViewRequest
 	/// </summary>
 	private List<CaptureViewOptions> GetConvertedLevels()
 	{
-		return logicData.GetState().GetLevels().Select(info =>
+		return logicData.GetState().GetExportBlocks().Select(info =>
 		{
 			CaptureViewOptions level = new CaptureViewOptions
 			{
@@ -73,7 +73,7 @@ internal sealed class LevelMappingWindow : ViewRequest
 	/// </summary>
 	private List<ViewLevel> GetBuildingLevels()
 	{
-		LevelMapping levelMapping = logicData.GetSessionInfo().GetServicesDatabase().GetLevelMapping(logicData.GetState().GetProject().BuildingID, logicData.GetState().GetProject().BuildingModelID);
+		LevelMapping levelMapping = logicData.GetSessionInfo().GetService().GetLevelMapping(logicData.GetState().GetBuildingModel().BuildingID, logicData.GetState().GetBuildingModel().BuildingModelID);
 		if (levelMapping != null && levelMapping.Levels != null)
 		{
 			return (from level in levelMapping.Levels
@@ -177,7 +177,7 @@ internal sealed class LevelMappingWindow : ViewRequest
 		foreach (CaptureViewOptions item in levelCollection)
 		{
 			CAD_DropdownEntry selectedEntry = item.GetDropdown().SelectedEntry;
-			PluginInfo levelInfo = logicData.GetState().GetLevels().Find(info => info.GetSummary() == item.Guid);
+			PluginInfo levelInfo = logicData.GetState().GetExportBlocks().Find(info => info.GetSummary() == item.Guid);
 			// Choosing the null entry creates a new building floor named from the description,
 			// with the model floor's scale as its elevation.
 			if (selectedEntry.Key == nullEntry.Key)
@@ -185,7 +185,7 @@ internal sealed class LevelMappingWindow : ViewRequest
 				ViewLevel levelMappingItem = new ViewLevel()
 				{
 					Name = item.GetDescription(),
-					ExternalID = SaltedHasher.HashIfMarked(levelInfo.GetSummary(), logicData.GetState().GetProject().ExternalID, null),
+					ExternalID = SaltedHasher.HashIfMarked(levelInfo.GetSummary(), logicData.GetState().GetBuildingModel().ExternalID, null),
 					Elevation = item.GetScale(),
 					DefaultDrawingExternalID = null,
 					DefaultDrawingName = null,
@@ -205,30 +205,30 @@ internal sealed class LevelMappingWindow : ViewRequest
 			}
 			// After each floor is reassigned, the views and drawings tied to it are collected and
 			// re-uploaded with that floor's new mapping.
-			List<PluginWeb_File> views = logicData.GetState().LastCallFilesFiltered.FindAll(x => x.FileAssetType == ExportMode.View || x.FileAssetType == ExportMode.Drawing);
-			FileUploadPolicy levelNameHandlerService = logicData.GetState().GetLevelNameHandlerService().Find(x => x.GetPropertyDefinitionId() == -995);
+			List<PluginWeb_File> views = logicData.GetState().UploadedFiles.FindAll(x => x.FileAssetType == AssetType.View || x.FileAssetType == AssetType.Drawing);
+			FileUploadPolicy levelNameHandlerService = logicData.GetState().GetColumns().Find(x => x.GetPropertyDefinitionId() == -995);
 			List<PluginWeb_File> filteredViews = new List<PluginWeb_File>();
 			foreach (PluginWeb_File Current in views)
 			{
 				string currentErrorMessage = string.Empty;
 				// A view counts when its Guid equals the floor's author value; any other file is
 				// matched through its selected item's Description.
-				if (Current.FileAssetType == ExportMode.View && Current.Guid == levelInfo.GetAuthor())
+				if (Current.FileAssetType == AssetType.View && Current.Guid == levelInfo.GetAuthor())
 				{
-					if (levelNameHandlerService.ValidateViewByMappedLevel(logicData, Current, levelInfo.GetSummary(), ref currentErrorMessage))
+					if (levelNameHandlerService.TryValidateFile(logicData, Current, levelInfo.GetSummary(), ref currentErrorMessage))
 					{
 						filteredViews.Add(Current);
 					}
 				}
 				else
 				{
-					WebPluginData pluginData = logicData.GetState().GetPluginData(Current.Guid);
+					WebPluginData pluginData = logicData.GetState().FindSheetByGuid(Current.Guid);
 					if (pluginData.GetItems() != null && pluginData.GetItems().Count != 0)
 					{
 						string levelName = FileAssetTypeProperty.GetSelectedId(Current);
 						// An empty selected id skips the lookup; a non-empty id with no matching
 						// item makes Find return null and Description throws.
-						if (levelName != string.Empty && pluginData.GetItems().Find(x => x.Guid == levelName).Description == levelInfo.GetSummary() && levelNameHandlerService.ValidateViewByMappedLevel(logicData, Current, levelInfo.GetSummary(), ref currentErrorMessage))
+						if (levelName != string.Empty && pluginData.GetItems().Find(x => x.Guid == levelName).Description == levelInfo.GetSummary() && levelNameHandlerService.TryValidateFile(logicData, Current, levelInfo.GetSummary(), ref currentErrorMessage))
 						{
 							filteredViews.Add(Current);
 						}
@@ -254,10 +254,10 @@ internal sealed class LevelMappingWindow : ViewRequest
 
 	public static bool HasLevelsAllowed(UploadControllerBase logicData)
 	{
-		int buildingID = logicData.GetState().GetProject().BuildingID;
-		int buildingModelID = logicData.GetState().GetProject().BuildingModelID;
+		int buildingID = logicData.GetState().GetBuildingModel().BuildingID;
+		int buildingModelID = logicData.GetState().GetBuildingModel().BuildingModelID;
 
-		var response = logicData.GetSessionInfo().GetServicesDatabase().GetBuildingModelLevelsCountAllowed(buildingID, buildingModelID);
+		var response = logicData.GetSessionInfo().GetService().GetSiteRestrictions(buildingID, buildingModelID);
 		return response.LevelsAllowed ? true : false;
 	}
 

@@ -5,7 +5,7 @@ using PluginCore.RPC;
 /// its name, the first view on it (author), its elevation in metres (version) and the box level it
 /// is mapped to, if any.
 /// </summary>
-internal sealed class PluginInfo
+public sealed class PluginInfo
 {
 	public string Name;
 	private string summary;

@@ -20,14 +20,14 @@ internal sealed class PluginWebFileValidator : ReportingValidator<PluginWeb_File
                 // list applies only to Model files.
                 v.Add(new StringRule(commonSettings, commonSettings.AllowedDrawingExtension));
             })
-            .When(a => a.FileAssetType == ExportMode.Drawing);
+            .When(a => a.FileAssetType == AssetType.Drawing);
 
         RuleFor(a => a.FileName)
             .SetInheritanceValidator(v =>
             {
                 v.Add(new StringRule(commonSettings, commonSettings.AllowedModelExtension));
             })
-            .When(a => a.FileAssetType == ExportMode.Model);
+            .When(a => a.FileAssetType == AssetType.Model);
     }
 
     public PluginWebFileValidator()
@@ -43,7 +43,7 @@ internal sealed class PluginWebFileValidator : ReportingValidator<PluginWeb_File
             .WithMessage(a => a.Guid + " " + SettingsCatalog.Translate("does not have a valid FileName"));
         RuleFor(a => a.FileAssetType)
             .IsInEnum()
-            .NotEqual(ExportMode.None)
+            .NotEqual(AssetType.None)
             .WithMessage(a => $"{a.Guid} does not have a valid FileAssetType - {a.FileAssetType}");
 
         RuleFor(a => a.ExternalID)
@@ -69,7 +69,7 @@ internal sealed class PluginWebFileValidator : ReportingValidator<PluginWeb_File
         RuleFor(a => a.IFCConfiguration)
             .NotNull()
             .NotEmpty()
-            .When(a => a.FileAssetType == ExportMode.IFC)
+            .When(a => a.FileAssetType == AssetType.IFC)
             .WithMessage(a => a.Guid + " " + SettingsCatalog.Translate("does not have a valid IFCConfiguration"));
     }
 

@@ -15,7 +15,7 @@ internal sealed class PropertyMappingServiceEndpoint : ViewRequest
     {
         this.uploadController = uploadController;
         // The page address is the command host's base URL joined to the content name.
-        webView.Source = new Uri(string.Join(StringResolver.Decode(344105391), new string[] { uploadController.GetCommandHost().GetBaseUrl(), GetContentName() }));
+        webView.Source = new Uri(string.Join(StringResolver.Decode(344105391), new string[] { uploadController.GetCommandHost().GetHostTitle(), GetContentName() }));
     }
 
     protected override string GetContentName()

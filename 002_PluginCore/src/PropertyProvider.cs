@@ -23,12 +23,12 @@ internal sealed class PropertyProvider : FileUploadPolicy
 		return PropertyProvider.MasterPropertyId;
 	}
 
-	public override List<ExportMode> GetAssetTypes()
+	public override List<AssetType> GetAssetTypes()
 	{
-		return new List<ExportMode>
+		return new List<AssetType>
 		{
-			ExportMode.Drawing,
-			ExportMode.View
+			AssetType.Drawing,
+			AssetType.View
 		};
 	}
 
@@ -80,7 +80,7 @@ internal sealed class PropertyProvider : FileUploadPolicy
 	/// </summary>
 	public override bool CanApply(UploadControllerBase controller)
 	{
-		foreach (PluginWeb_File file in controller.GetState().Files)
+		foreach (PluginWeb_File file in controller.GetState().GetPluginFiles())
 		{
 			CAD_BoxProperty cad_BoxProperty = file.GetPropertyIfExists(this.GetPropertyDefinitionId());
 			if (cad_BoxProperty != null && !string.IsNullOrWhiteSpace(cad_BoxProperty.TextValue))
@@ -95,7 +95,7 @@ internal sealed class PropertyProvider : FileUploadPolicy
 	{
 		// With no discipline selection nothing is written. A constant discipline wins over a
 		// per-file one. A blank per-file discipline leaves the existing value untouched.
-		PluginWeb_DisciplineSelection pluginWeb_DisciplineSelection = controller.GetState().GetUploadSettings().GetDisciplineSelection();
+		PluginWeb_DisciplineSelection pluginWeb_DisciplineSelection = controller.GetState().GetLayoutController().GetSelection();
 		if (pluginWeb_DisciplineSelection == null)
 		{
 			return;
@@ -111,7 +111,7 @@ internal sealed class PropertyProvider : FileUploadPolicy
 				}
 				else if (!string.IsNullOrWhiteSpace(pluginWeb_DisciplineSelection.Discipline))
 				{
-					cad_BoxProperty.TextValue = controller.GetHostContext().ResolveDiscipline(pluginWeb_File.Guid, pluginWeb_DisciplineSelection.Discipline);
+					cad_BoxProperty.TextValue = controller.GetHostContext().TryResolve(pluginWeb_File.Guid, pluginWeb_DisciplineSelection.Discipline);
 				}
 			}
 		}

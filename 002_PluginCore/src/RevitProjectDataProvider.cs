@@ -141,7 +141,7 @@ public sealed class RevitProjectDataProvider : IExportSource
           return drawings;
      }
 
-     public List<WebDataItem> GetIfcConfigurations() 
+     public List<WebDataItem> GetDataItems() 
      {
           IFCExportConfiguration ifcexportConfiguration = default;
           var configurations = new List<WebDataItem>();
@@ -196,9 +196,9 @@ public sealed class RevitProjectDataProvider : IExportSource
           section.SetTitle(ModelExporter.GetDocumentFileName(document));
           // Links, items and settings are filled from the IFC setups, 3D views and rooms of this
           // document into a single section.
-          section.SetLinks(GetIfcConfigurations());
+          section.SetLinks(GetDataItems());
           section.SetItems(GetModels());
-          section.SetSettings(GetRooms());
+          section.SetSettings(GetSettingRecords());
           sections.Add(section);
           return sections;
      }
@@ -208,7 +208,7 @@ public sealed class RevitProjectDataProvider : IExportSource
      /// </summary>
      public Vector32 GetSettings() => -ModelExporter.ComputeSiteCenter(document);
 
-     public List<SettingRecord> GetRooms() 
+     public List<SettingRecord> GetSettingRecords() 
      {
           Room room = default;
           var rooms = new List<SettingRecord>();
@@ -231,14 +231,14 @@ public sealed class RevitProjectDataProvider : IExportSource
           return rooms;
      }
 
-     public LocationImageRequest GetLocationImage(string uniqueId) 
+     public LocationImageBundle GetLocationImageRequest(string uniqueId) 
      {
           // With no matching view, null is passed on and ExportImage fails when it reads view.Id.
           var view = RevitDocumentHelpers.inp(document, true, true).Where(v => v.UniqueId == uniqueId).FirstOrDefault();
-          return new LocationImageRequest
+          return new LocationImageBundle
           {
                Image = ExportLocationImage(view),
-               attributes = null
+               Attributes = null
           };
      }
 

@@ -178,7 +178,7 @@ internal abstract class UploadControllerBase : SessionCommandBase
 		{
 			// This expects a model file to exist. If none is found, file is null and the property
 			// lookup throws a NullReferenceException, which this catch does not handle.
-			PluginWeb_File file = this.GetState().UploadedFiles.Find((PluginWeb_File item) => item.FileAssetType == ExportMode.Model);
+			PluginWeb_File file = this.GetState().UploadedFiles.Find((PluginWeb_File item) => item.FileAssetType == AssetType.Model);
 			CAD_BoxProperty dropdownProperty = file.GetPropertyIfExists(-997);
 			if (dropdownProperty != null)
 			{
@@ -266,7 +266,7 @@ internal abstract class UploadControllerBase : SessionCommandBase
 		{
 			// Preview images are fetched only for drawings and views. Other asset types get
 			// properties only. An unknown GUID returns an empty preview, not null.
-			if (file.FileAssetType == ExportMode.Drawing || file.FileAssetType == ExportMode.View)
+			if (file.FileAssetType == AssetType.Drawing || file.FileAssetType == AssetType.View)
 			{
 				pluginWeb_FilePreview.Image = this.GetHostContext().FindItem(file.Guid)?.Image;
 			}
@@ -298,8 +298,8 @@ internal abstract class UploadControllerBase : SessionCommandBase
 		}
 		// The settings and restrictions fetches happen before the validation check, so both
 		// service calls are made even when validation then fails.
-		PririLorSettings cadSettings = appSession.GetClient().gsl().GetSettings(appSession.GetCurrentSite().AdminSiteRightsID, new int?(this.GetState().GetBuildingModel().BuildingModelID));
-		SiteRestrictions siteRestrictions = appSession.GetClient().gsk().GetSiteRestrictions(this.GetState().GetBuildingModel().BuildingID, new int?(this.GetState().GetBuildingModel().BuildingModelID));
+		PririLorSettings cadSettings = appSession.GetClient().GetExportRequest().GetSettings(appSession.GetCurrentSite().AdminSiteRightsID, new int?(this.GetState().GetBuildingModel().BuildingModelID));
+		SiteRestrictions siteRestrictions = appSession.GetClient().GetService().GetSiteRestrictions(this.GetState().GetBuildingModel().BuildingID, new int?(this.GetState().GetBuildingModel().BuildingModelID));
 		if (!new UploadValidator2().Validate(this.GetState()).IsValid)
 		{
 			ErrorLogger.GetInstance().Log(StringResolver.Decode(344134955), null, false, true);
@@ -359,7 +359,7 @@ internal abstract class UploadControllerBase : SessionCommandBase
 			};
 			// IFC files are sent as model files too. Asset type, status and status requirement are
 			// always cleared here, whatever the file carried.
-			pririLorFile.ModelFile = file.FileAssetType == ExportMode.Model || file.FileAssetType == ExportMode.IFC;
+			pririLorFile.ModelFile = file.FileAssetType == AssetType.Model || file.FileAssetType == AssetType.IFC;
 			pririLorFile.AssetTypeName = null;
 			pririLorFile.SelectedStatusID = null;
 			pririLorFile.StatusCodeRequired = false;
@@ -406,7 +406,7 @@ internal abstract class UploadControllerBase : SessionCommandBase
 		bool result = false;
 		// The work runs synchronously on the UI thread, and result is read only after it returns.
 		// The building selector is not shown as a dialog; it goes through RefreshUploadPage.
-		ThreadMarshal.SendSync(delegate
+		ThreadMarshal.SendSync(delegate ()
 		{
 			ServiceWebView view = this.GetCommandHost().resolver.CreateTypedHostWithExtras<ViewRequest>(this.GetCommands().Cast<CommandModuleBase>().ToList<CommandModuleBase>());
 			Type type = this.GetRegisteredType(taskTypeName);
@@ -461,11 +461,11 @@ internal abstract class UploadControllerBase : SessionCommandBase
 		{
 			PluginWeb_UploadComponentInfo componentInfo = new PluginWeb_UploadComponentInfo();
 			BuildingModel buildingModel = this.GetState().GetBuildingModel();
-			ArgumentGuard.lce<BuildingModel>(buildingModel, StringResolver.Decode(344135035), StringResolver.Decode(344135012));
+			ArgumentGuard.ThrowIfNull<BuildingModel>(buildingModel, StringResolver.Decode(344135035), StringResolver.Decode(344135012));
 			AppSession appSession = this.GetCurrentSession();
-			ArgumentGuard.lce<AppSession>(appSession, StringResolver.Decode(344135086), StringResolver.Decode(344135105));
-			TypeNameBinder cadClient = appSession.GetClient().gsl();
-			CadServiceClient serviceClient = appSession.GetClient().gsk();
+			ArgumentGuard.ThrowIfNull<AppSession>(appSession, StringResolver.Decode(344135086), StringResolver.Decode(344135105));
+			TypeNameBinder cadClient = appSession.GetClient().GetExportRequest();
+			CadServiceClient serviceClient = appSession.GetClient().GetService();
 			// The order matters. The session is loaded from the request, then populated, then
 			// export blocks are read, and only then are columns built from its key values.
 			this.GetState().InitializeFromRequest(cadClient, serviceClient, buildingModel);
@@ -488,7 +488,7 @@ internal abstract class UploadControllerBase : SessionCommandBase
 			// Folders are loaded before column visibility is applied. This keeps the folder list
 			// in the session current for the visibility checks.
 			this.LoadFolders();
-			this.GetState().ApplyColumnVisibility(this, columns, appSession.GetClient().gsk());
+			this.GetState().ApplyColumnVisibility(this, columns, appSession.GetClient().GetService());
 			componentInfo.Layout = layout;
 			componentInfo.UploadFiles = this.GetState().UploadedFiles;
 			return componentInfo;
@@ -503,7 +503,7 @@ internal abstract class UploadControllerBase : SessionCommandBase
 	internal PluginWeb_UploadLayout BuildLayout(List<FileUploadPolicy> columns, BuildingModel buildingModel)
 	{
 		PluginWeb_UploadLayout layout = new PluginWeb_UploadLayout();
-		ArgumentGuard.lce<UploadSession2>(this.GetState(), StringResolver.Decode(344134720), StringResolver.Decode(344134770));
+		ArgumentGuard.ThrowIfNull<UploadSession2>(this.GetState(), StringResolver.Decode(344134720), StringResolver.Decode(344134770));
 		List<PluginWeb_CustomButton> customButtons = this.CreateCustomButtons();
 		List<PluginWeb_CustomButton> extraButtons = this.CreateExtraButtons();
 		layout.CustomButtons = customButtons.Concat(extraButtons).ToList<PluginWeb_CustomButton>();
@@ -551,7 +551,7 @@ internal abstract class UploadControllerBase : SessionCommandBase
 			this.registeredTypes.Add(propertyButton.CustomSettingsMenu, typeof(PropertyMappingServiceEndpoint));
 		}
 		// BuildingSelector's key is handled by RunNamedTask as a refresh, not as a dialog.
-		PluginWeb_CustomButton buildingButton = BuildingSelector.fbp();
+		PluginWeb_CustomButton buildingButton = BuildingSelector.CreateCustomButton();
 		buttons.Add(buildingButton);
 		if (!this.registeredTypes.ContainsKey(buildingButton.CustomSettingsMenu))
 		{
@@ -659,7 +659,7 @@ internal abstract class UploadControllerBase : SessionCommandBase
 	public void RefreshUploadPage()
 	{
 		BuildingModel previousModel = this.GetState().GetBuildingModel();
-		ThreadMarshal.SendSync(delegate
+		ThreadMarshal.SendSync(delegate ()
 		{
 			ServiceWebView view = this.GetCommandHost().resolver.CreateTypedHostWithExtras<ViewRequest>(this.GetCommands().Cast<CommandModuleBase>().ToList<CommandModuleBase>());
 			if (!this.IsFmSite())
@@ -689,21 +689,21 @@ internal abstract class UploadControllerBase : SessionCommandBase
 
 	internal string GetLayoutId()
 	{
-		ThreadMarshal.SendSync(delegate
+		ThreadMarshal.SendSync(delegate ()
 		{
 			ServiceWebView view = this.GetCommandHost().resolver.CreateTypedHostWithExtras<IfcUploadPage>(this.GetCommands().Cast<CommandModuleBase>().ToList<CommandModuleBase>());
 			new IfcUploadPage(this, view).Open();
 		}, null);
 		// The IFC page runs first on the UI thread, so the layout ID is read after it has set the
 		// session's layout controller.
-		return this.GetState().GetLayoutController().hka();
+		return this.GetState().GetLayoutController().GetOptionalValue();
 	}
 
 	public List<PluginWeb_Folder> LoadFolders()
 	{
 		AppSession appSession = this.GetCurrentSession();
-		ArgumentGuard.lce<AppSession>(appSession, StringResolver.Decode(344135086), StringResolver.Decode(344134798));
-		List<PririLorFolder> folders = appSession.GetClient().gsl().ListFolders();
+		ArgumentGuard.ThrowIfNull<AppSession>(appSession, StringResolver.Decode(344135086), StringResolver.Decode(344134798));
+		List<PririLorFolder> folders = appSession.GetClient().GetExportRequest().ListFolders();
 		// Folders are grouped by ParentID. Roots have a null parent. A folder whose parent is
 		// missing from the list never appears, and a parent cycle leaves those folders out too.
 		List<PluginWeb_Folder> result = this.BuildFolderTree(folders.ToLookup((PririLorFolder folder) => folder.ParentID), null);
@@ -888,7 +888,7 @@ internal abstract class UploadControllerBase : SessionCommandBase
 			});
 		}
 		// For IFC files, the property with master ID -998 is listed when present.
-		if (file.FileAssetType == ExportMode.IFC)
+		if (file.FileAssetType == AssetType.IFC)
 		{
 			List<CAD_BoxProperty> properties = file.Properties;
 			CAD_BoxProperty cAD_BoxProperty = properties.Find((CAD_BoxProperty property) => property.PropertyDefinitionMasterID == -998);

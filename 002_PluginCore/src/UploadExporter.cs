@@ -343,7 +343,7 @@ internal abstract partial class UploadExporter
 
             switch (file.FileAssetType)
             {
-                case ExportMode.Model:
+                case AssetType.Model:
                     stripPackage.SetMultiSheet(true);
                     // Each hook runs synchronously on the UI thread. RunUnlessCancelled checks for
                     // cancellation only before each step, never during one.
@@ -362,7 +362,7 @@ internal abstract partial class UploadExporter
                     result = PluginWeb_ExportResult.Success(state.Status, false, string.Empty);
                     RaiseResultReported(new ExportResultEventArgs(result, modelExternalId));
                     break;
-                case ExportMode.IFC:
+                case AssetType.IFC:
                     stripPackage.SetMultiSheet(false);
                     RunUnlessCancelled(() => uiContext.Send(_ => result = ExportIfcFile(stripPackage, session, file), null), state);
                     break;

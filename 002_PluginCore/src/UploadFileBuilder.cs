@@ -12,7 +12,7 @@ internal sealed class UploadFileBuilder : FileUploaderBase<ReportSection> {
 			Name = section.Name,
 			FileName = fileName,
 			Guid = guid,
-			FileAssetType = ExportMode.IFC,
+			FileAssetType = AssetType.IFC,
 			IFCConfiguration = ((!string.IsNullOrEmpty(selection.GetOptionalValue())) ? selection.GetOptionalValue() : null),
 			ExternalID = guid,
 			Path = "Design",

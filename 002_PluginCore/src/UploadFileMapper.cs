@@ -27,7 +27,7 @@ internal sealed class UploadFileMapper : FileUploaderBase<WebPluginData>
             SelectableStatusKeyValues = boxFile?.SelectableStatusKeyValues,
             MasterID = boxFile?.MasterID ?? null,
             AreaFileID = boxFile?.AreaFileID ?? null,
-            FileAssetType = (document.GetItems() == null) ? ExportMode.Drawing : ExportMode.Model,
+            FileAssetType = (document.GetItems() == null) ? AssetType.Drawing : AssetType.Model,
 
             SheetNumber = document.Description,
 

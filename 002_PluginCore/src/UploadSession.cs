@@ -247,7 +247,7 @@ internal class UploadSession
     /// </summary>
     public void Apply(UploadSession2 session, AppSession appSession, HostAdapter host, SiteRestrictions restrictions, PririLorSettings pririlorSettings)
     {
-        SetSessionToken(appSession.GetAuthToken().GetValue());
+        SetSessionToken(appSession.GetAuthToken().GetAccessToken());
         SetUploadHandle(appSession.GetProject());
         SetWorkspace(appSession.GetCurrentSite());
 
@@ -283,11 +283,11 @@ internal class UploadSession
         UploadModel.Offset = host.GetSettings();
         isFullUpload = session.IsDraft;
 
-        SetHasSurroundings(UploadModel.Files.Exists(f => f.FileAssetType == ExportMode.Model));
+        SetHasSurroundings(UploadModel.Files.Exists(f => f.FileAssetType == AssetType.Model));
 
         // Single throws unless session.UploadedFiles holds exactly one Model file, so a session
         // with none or with two fails here.
-        var modelFile = session.UploadedFiles.Single(f => f.FileAssetType == ExportMode.Model);
+        var modelFile = session.UploadedFiles.Single(f => f.FileAssetType == AssetType.Model);
         UploadModel.FileName = FormatProjectName(Path.GetFileNameWithoutExtension(modelFile.Name));
         // ProjectCode must be read before the next lines overwrite modelFile.FileName with the
         // formatted project name. Swapping the order would make ProjectCode equal ProjectName.
@@ -351,12 +351,12 @@ internal class UploadSession
     {
         foreach (var file in session.GetPluginFiles())
         {
-            if (file.FileAssetType == ExportMode.Model || file.FileAssetType == ExportMode.IFC)
+            if (file.FileAssetType == AssetType.Model || file.FileAssetType == AssetType.IFC)
             {
                 continue;
             }
 
-            if (file.FileAssetType == ExportMode.View && file.Guid == info.GetAuthor())
+            if (file.FileAssetType == AssetType.View && file.Guid == info.GetAuthor())
             {
                 return true;
             }
@@ -366,7 +366,7 @@ internal class UploadSession
             {
                 // FindSheetByGuid's result is used directly, so every non-model file with a
                 // selected id must have a sheet in the session.
-                var record = session.FindSheetByGuid(file.Guid).GetRecords().Find(r => r.Guid == selectedId);
+                var record = session.FindSheetByGuid(file.Guid).GetItems().Find(r => r.Guid == selectedId);
                 if (record != null && record.Description == info.GetSummary())
                 {
                     return true;

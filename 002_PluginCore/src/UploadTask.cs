@@ -19,7 +19,7 @@ internal sealed class ModelFileFactory : FileUploaderBase<ReportSection>
 			Name = X.Name,
 			FileName = X.GetTitle(),
 			Guid = X.Guid,
-			FileAssetType = ExportMode.Model,
+			FileAssetType = AssetType.Model,
 
 			ToolTipRooms = X.GetSettings().Any() ? X.GetSettings().Count.ToString() : null
 		};
@@ -43,25 +43,10 @@ internal sealed class ModelFileFactory : FileUploaderBase<ReportSection>
 
 		// A folder ID of -1 replaces the file's path with the unknown-model path.
 		G.Path = Y.FolderID == -1
-				 ? CAD_BoxFile.UnknownModelPath : Y.Path;
+				 ? StringResolver.Decode(344145699) : Y.Path;
 
 		G.Properties = Y.Properties;
 
 		return F;
-	}
-}
-
-[AttributeUsage(AttributeTargets.Property | AttributeTargets.Field | AttributeTargets.Parameter)]
-public sealed class LabelAttribute7 : Attribute
-{
-	private readonly string label;
-
-	public LabelAttribute7([Data] string F)
-	{ label = F; }
-
-	[ResourceKey]
-	public string Label
-	{
-		get { return label; }
 	}
 }

@@ -30,7 +30,7 @@ sealed class UploadValidator : ReportingValidator<UploadSession>
             // Counts only files whose ExternalID is not already a key in the package lookup, so
             // re-uploads do not consume quota. Example: 8 used, 3 new, max 10 fails because 11
             // exceeds 10.
-            int newDrawings = session.DrawingPackage.oyl.Count((PluginWeb_File file) => !session.DrawingPackage.dwc().ContainsKey(file.ExternalID));
+            int newDrawings = session.DrawingPackage.Files.Count((PluginWeb_File file) => !session.DrawingPackage.GetSharedFiles().ContainsKey(file.ExternalID));
             int usedDrawings = session.GetSiteRestrictions().UsedDrawings;
             if (usedDrawings + newDrawings > session.GetSiteRestrictions().MaxDrawings)
             {

@@ -33,14 +33,14 @@ internal sealed class VersionPropertyProvider : FileUploadPolicy
         return -990;
     }
 
-    public override List<ExportMode> GetAssetTypes()
+    public override List<AssetType> GetAssetTypes()
     {
-        return new List<ExportMode>
+        return new List<AssetType>
   {
-    ExportMode.Model,
-    ExportMode.IFC,
-    ExportMode.Drawing,
-    ExportMode.View
+    AssetType.Model,
+    AssetType.IFC,
+    AssetType.Drawing,
+    AssetType.View
   };
     }
 

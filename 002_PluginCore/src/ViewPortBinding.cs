@@ -72,7 +72,7 @@ internal sealed class ViewPortBinding : UploadSession
 	/// </summary>
 	protected override void OnBeforeApply(UploadSession2 session)
 	{
-		PluginWeb_File file = Enumerable.SingleOrDefault(UploadModel.oza);
+		PluginWeb_File file = Enumerable.SingleOrDefault(UploadModel.Files);
 		if (file != null)
 		{
 			CAD_DropdownEntry selectedEntry = FileAssetTypeProperty.GetSelectedEntry(file);

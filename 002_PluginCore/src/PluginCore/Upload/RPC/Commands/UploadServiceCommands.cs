@@ -37,7 +37,7 @@ namespace PluginCore.Upload.RPC.Commands
 
         public BuildingModel GetSelectedBuildingModel()
         {
-            return _host.GetState().GetSelectedModel();
+            return _host.GetState().GetBuildingModel();
         }
 
         public PluginWeb_UploadComponentInfo GetUploadComponentInfo()

@@ -1,0 +1,16 @@
+using System;
+
+[AttributeUsage(AttributeTargets.Property | AttributeTargets.Field | AttributeTargets.Parameter)]
+public sealed class LabelAttribute7 : Attribute
+{
+	private readonly string label;
+
+	public LabelAttribute7([Data] string F)
+	{ label = F; }
+
+	[ResourceKey]
+	public string Label
+	{
+		get { return label; }
+	}
+}

@@ -1,0 +1,14 @@
+using FluentValidation;
+
+/// <summary>
+/// Checks the upload page's state before the upload session is built from it: a valid building
+/// model, and valid views and sheets read from the host model.
+/// </summary>
+internal sealed class UploadValidator2 : ReportingValidator<UploadSession2>
+{
+	public UploadValidator2()
+	{
+		RuleFor(state => state.GetBuildingModel()).NotNull().SetValidator(new BuildingModelValidator());
+		RuleForEach(state => state.GetViews()).SetValidator(new PluginWebDataValidator());
+	}
+}
