@@ -23,7 +23,7 @@ public class BoundsElementWriter : XmlSerializableBase
     {
     }
 
-    public override string GetElementName() => "BIM-kontroll";
+    public override string GetTagName() => "BIM-kontroll";
 
     /// <summary>
     /// Extents are written with the invariant culture and ten decimals, so 1.5 always becomes

@@ -1,7 +1,7 @@
 using System.Xml.Schema;
 using System.Xml.Serialization;
 
-class ElementTypeName : ProjectItem
+class ElementTypeName : FileNode
 {
     public ElementTypeName(string filePath) : base(filePath)
     {
@@ -12,7 +12,7 @@ class ElementTypeName : ProjectItem
     /// <summary>
     /// XML element name used for this item type.
     /// </summary>
-    public override string GetElementName() { return "Sensor"; }
+    public override string GetTagName() { return "Sensor"; }
 
     #endregion XmlWriting
 }

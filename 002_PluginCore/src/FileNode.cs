@@ -1,6 +1,6 @@
 using System.Xml.Linq;
 
-internal abstract class FileNode
+public abstract class FileNode
 {
     public FileNode(string path)
     {

@@ -4,12 +4,12 @@ internal sealed class LabelledPlan : ElementTypeName
     {
     }
 
-    public override string GetElementName()
+    public override string GetTagName()
     {
         return StringResolver.Decode(344094051);
     }
 
-    public override string GetRootName()
+    public override string GetNodeName()
     {
         return StringResolver.Decode(344094103);
     }

@@ -372,7 +372,7 @@ public sealed partial class ModelExporter
         }
 
         var pageCache = new Dictionary<string, string[]>();
-        session.OutputName = context.GetPath() + StringResolver.Decode(344073795) + session.ViewBounds.FilePath;
+        session.OutputName = context.GetPath() + StringResolver.Decode(344073795) + session.ViewBounds.Path;
         List<DrawingLoader.Page2> pages = DrawingLoader.LoadPagesWithOptions(session.OutputName, false, false, true, true, true, pageCache, false, true);
         session.Elements = pages[0].Entities;
         session.SheetRefs = pages[0].PageLinks;
@@ -488,7 +488,7 @@ public sealed partial class ModelExporter
                     switch (mode)
                     {
                         case "same":
-                            File.Copy(Path.Combine(context.GetPath(), session.ViewBounds.FilePath), Path.Combine(altDirectory, newfilename));
+                            File.Copy(Path.Combine(context.GetPath(), session.ViewBounds.Path), Path.Combine(altDirectory, newfilename));
 
                             break;
                         case "svg":
@@ -521,20 +521,20 @@ public sealed partial class ModelExporter
                 PririLorFile cadFile = session.GenerationSettings.Files.Single(session.MatchesKey);
                 AddInInfo uploadXml = SaveCadUploadXml(context.GetPath(), cadFile, context.OutputFormat, session.GenerationSettings.SourceId, session.GenerationSettings.ProjectId);
                 context.Items.Add(uploadXml);
-                session.ViewBounds.MetadataPath = uploadXml.FilePath;
+                session.ViewBounds.MetadataPath = uploadXml.Path;
 
                 var drawingFile = new AddInInfo(context.OutputFormat);
-                drawingFile.IsFile = true;
+                drawingFile.IsLinked = true;
 
                 // In this mode each context may hold only one drawing file. A second one throws
                 // instead of silently replacing ArchiveFileName.
-                if (context.Items.Any(item => item.IsFile))
+                if (context.Items.Any(item => item.IsLinked))
                 {
-                    throw new Exception(StringResolver.Decode(344090254) + context.OutputSuffix + StringResolver.Decode(344071890) + context.Items.First(item => item.IsFile).FilePath + StringResolver.Decode(344071932) + drawingFile.FilePath);
+                    throw new Exception(StringResolver.Decode(344090254) + context.OutputSuffix + StringResolver.Decode(344071890) + context.Items.First(item => item.IsLinked).Path + StringResolver.Decode(344071932) + drawingFile.Path);
                 }
 
                 context.Items.Add(drawingFile);
-                context.ArchiveFileName = drawingFile.FilePath;
+                context.ArchiveFileName = drawingFile.Path;
             }
             else
             {
@@ -568,9 +568,9 @@ public sealed partial class ModelExporter
                 }
 
                 var drawingFile = new AddInInfo(fileName);
-                drawingFile.IsFile = true;
+                drawingFile.IsLinked = true;
                 context.Items.Add(drawingFile);
-                context.ArchiveFileName = drawingFile.FilePath;
+                context.ArchiveFileName = drawingFile.Path;
 
                 // The metadata file is written once per upload session. The IsArchived flag stops
                 // later drawings from adding it again.
@@ -615,7 +615,7 @@ public sealed partial class ModelExporter
             DrawingTypeEnum drawingType = DrawingTypeEnum.Sheet;
             if (session.Sheet == null)
             {
-                ProjectItem gridFile = WriteGridFile(doc, view, session.ViewBounds, context.GetPath(), null);
+                FileNode gridFile = WriteGridFile(doc, view, session.ViewBounds, context.GetPath(), null);
                 if (gridFile != null)
                 {
                     context.Items.Add(gridFile);
@@ -717,7 +717,7 @@ public sealed partial class ModelExporter
 
         // This runs for every drawing, including skipped ones, and adds the whole map each time.
         levels.AddRange(levelMap.Values);
-        context.Items.AddRange(blocklist1.Cast<ProjectItem>());
+        context.Items.AddRange(blocklist1.Cast<FileNode>());
 
         // Any file starting with "export" that no item claims yet is added afterwards, so side
         // files written by the exporters are still uploaded. The name comparison is made in lower

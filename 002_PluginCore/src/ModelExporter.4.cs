@@ -136,7 +136,7 @@ public sealed partial class ModelExporter
         return levelElem;
     }
 
-    private static ProjectItem RunExport(Document doc, byte[] config, string path, string label, Dictionary<int, string> names, string option,
+    private static FileNode RunExport(Document doc, byte[] config, string path, string label, Dictionary<int, string> names, string option,
         out double scaleFactor, out string name,
         out int roomCount, out int recordCount, XYZ origin)
     {

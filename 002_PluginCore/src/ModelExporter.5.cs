@@ -27,7 +27,7 @@ public sealed partial class ModelExporter
 		public string OutputFormat;
 		public string ArchiveFileName;
 		public DrawingInfo DrawingInfo;
-		public List<ProjectItem> Items = new List<ProjectItem>();
+		public List<FileNode> Items = new List<FileNode>();
 		public List<XElement> ExtraElements = new List<XElement>();
 
 		/// <summary>
@@ -100,7 +100,7 @@ public sealed partial class ModelExporter
 					levelElement.SetAttributeValue(StringResolver.Decode(344066382), (level.Elevation - Origin.Y).ToString(CultureInfo.InvariantCulture));
 				}
 			}
-			foreach (ProjectItem item in Items)
+			foreach (FileNode item in Items)
 			{
 				root.Add(item.ToXml(BasePoint));
 			}
@@ -125,11 +125,11 @@ public sealed partial class ModelExporter
 			// same path.
 			File.Delete(ArchivePath);
 			ZipWriter2 zip = new ZipWriter2(ArchivePath, true);
-			// Only items whose IsFile is false go into this archive, and the manifest is added
+			// Only items whose IsLinked is false go into this archive, and the manifest is added
 			// last.
-			foreach (ProjectItem item in Items.Where(x => !x.IsFile))
+			foreach (FileNode item in Items.Where(x => !x.IsLinked))
 			{
-				zip.AddFile(Path.Combine(GetPath(), item.FilePath), item.FilePath);
+				zip.AddFile(Path.Combine(GetPath(), item.Path), item.Path);
 			}
 			zip.AddFile(Path.Combine(GetPath(), StringResolver.Decode(344066430)), StringResolver.Decode(344066430));
 			zip.Close();
@@ -147,8 +147,8 @@ public sealed partial class ModelExporter
 			ArchivePath = Path.ChangeExtension(Path.Combine(GetPath(), Path.GetRandomFileName()), StringResolver.Decode(344066699));
 			ZipWriter2 zip = new ZipWriter2(ArchivePath, true);
 			// Find returns null when no item has this path, and the next line would then throw.
-			ProjectItem mainItem = Items.Find(x => x.FilePath == StringResolver.Decode(344066586));
-			zip.AddFile(Path.Combine(GetPath(), mainItem.FilePath), mainItem.FilePath);
+			FileNode mainItem = Items.Find(x => x.Path == StringResolver.Decode(344066586));
+			zip.AddFile(Path.Combine(GetPath(), mainItem.Path), mainItem.Path);
 			// The program manifest is saved under one name but stored in the zip under the entry
 			// name used by the single-archive path.
 			zip.AddFile(Path.Combine(GetPath(), StringResolver.Decode(344066434)), StringResolver.Decode(344066430));
@@ -159,9 +159,9 @@ public sealed partial class ModelExporter
 			SecondArchivePath = Path.ChangeExtension(Path.Combine(GetPath(), Path.GetRandomFileName()), StringResolver.Decode(344066491));
 			ZipWriter2 secondZip = new ZipWriter2(SecondArchivePath, true);
 			secondZip.AddFile(Path.Combine(GetPath(), StringResolver.Decode(344066468)), StringResolver.Decode(344066430));
-			foreach (ProjectItem item in Items.Where(x => !(x is AddInInfo)))
+			foreach (FileNode item in Items.Where(x => !(x is AddInInfo)))
 			{
-				secondZip.AddFile(Path.Combine(GetPath(), item.FilePath), item.FilePath);
+				secondZip.AddFile(Path.Combine(GetPath(), item.Path), item.Path);
 			}
 			secondZip.Close();
 			// Only the second archive's name is kept in ArchiveFileName.
@@ -187,7 +187,7 @@ public sealed partial class ModelExporter
 			programElement.SetAttributeValue(StringResolver.Decode(344066308), BasePoint.Format(StringResolver.Decode(344066777)));
 			root.Add(programElement);
 			// Writes file items plus the one item with the main path.
-			foreach (ProjectItem item in Items.Where(x => x.IsFile || x.FilePath == StringResolver.Decode(344066586)))
+			foreach (FileNode item in Items.Where(x => x.IsLinked || x.Path == StringResolver.Decode(344066586)))
 			{
 				root.Add(item.ToItemXml(BasePoint));
 			}
@@ -214,9 +214,9 @@ public sealed partial class ModelExporter
 			info.SetAttributeValue(StringResolver.Decode(344066496), OutputSuffix);
 			info.SetAttributeValue(StringResolver.Decode(344066805), StringResolver.Decode(344066789));
 			root.Add(info);
-			foreach (ProjectItem item in Items.Where(x => !(x is AddInInfo)))
+			foreach (FileNode item in Items.Where(x => !(x is AddInInfo)))
 			{
-				string hash = ComputeHash(File.ReadAllBytes(Path.Combine(GetPath(), item.FilePath)));
+				string hash = ComputeHash(File.ReadAllBytes(Path.Combine(GetPath(), item.Path)));
 				root.Add(item.ToRootXml(hash));
 			}
 			// The levels element is left out entirely when the list is null or empty.

@@ -52,9 +52,9 @@ public sealed partial class ModelExporter
             return item.Kind == BoxUpload.UploadSession.ChangeRecord.ChangeKind.Delete;
         }
 
-        internal bool IsFileItem(ProjectItem entry)
+        internal bool IsFileItem(FileNode entry)
         {
-            return entry.IsFile;
+            return entry.IsLinked;
         }
 
         internal long GetFileSize(ExportContext2 context)
@@ -86,10 +86,10 @@ public sealed partial class ModelExporter
     {
         public string ExpectedName;
 
-        internal bool MatchesName(ProjectItem item)
+        internal bool MatchesName(FileNode item)
         {
             // Only the item's path is lowercased, so ExpectedName must already be lowercase.
-            return item.FilePath.ToLower() == ExpectedName;
+            return item.Path.ToLower() == ExpectedName;
         }
     }
 
@@ -101,9 +101,9 @@ public sealed partial class ModelExporter
         /// File items always match; other items match only when the package holds the native
         /// export.
         /// </summary>
-        internal bool MatchesPackage(ProjectItem item)
+        internal bool MatchesPackage(FileNode item)
         {
-            if (item.IsFile)
+            if (item.IsLinked)
             {
                 return true;
             }

@@ -269,7 +269,7 @@ public sealed partial class ModelExporter
 
                     steps.Add(BuildStep.PROPERTIES);
                     ErrorLogger.GetInstance().Log(StringTable.Get(-417511405), null, false, true);
-                    ProjectItem layoutFile = SaveViewExport(doc, settingsData, mainPackage.GetPath(), elementIds, view3D, faceCache);
+                    FileNode layoutFile = SaveViewExport(doc, settingsData, mainPackage.GetPath(), elementIds, view3D, faceCache);
                     mainPackage.Items.Add(layoutFile);
                     // A failure in the grid and level package is only logged; the export goes on
                     // without it.
@@ -288,7 +288,7 @@ public sealed partial class ModelExporter
                     }
 
                     int curveFailures;
-                    ProjectItem curveFile = CurveExporter.ExportCurves(doc, mainPackage.GetPath(), elementIds, view3D, basePoint, out curveFailures);
+                    FileNode curveFile = CurveExporter.ExportCurves(doc, mainPackage.GetPath(), elementIds, view3D, basePoint, out curveFailures);
                     if (curveFailures > 0)
                     {
                         ErrorLogger.GetInstance().Log(StringTable.Get(-417511807) + curveFailures.ToString() + StringTable.Get(-417511358), null, false, true);
@@ -305,16 +305,16 @@ public sealed partial class ModelExporter
                         Autodesk.Revit.UI.TaskDialog.Show(StringTable.Get(-417511032), StringTable.Get(-417511015));
                     }
 
-                    SettingsElement mainFile = new SettingsElement(mainFileName, elementCount, polygonCount, exportedArea, sheetRotation);
-                    mainFile.IsFile = true;
+                    DimensionedItem mainFile = new DimensionedItem(mainFileName, elementCount, polygonCount, exportedArea, sheetRotation);
+                    mainFile.IsLinked = true;
                     // An already active entry at this point is treated as a conflict with the main
                     // file and aborts the export through the general handler.
                     if (mainPackage.Items.Any(DelegateCache.Instance.IsFileItem))
                     {
-                        throw new Exception(StringTable.Get(-417511162) + mainPackage.OutputSuffix + StringTable.Get(-417511060) + mainPackage.Items.First(DelegateCache.Instance.IsFileItem).FilePath + StringTable.Get(-417511102) + mainFile.FilePath);
+                        throw new Exception(StringTable.Get(-417511162) + mainPackage.OutputSuffix + StringTable.Get(-417511060) + mainPackage.Items.First(DelegateCache.Instance.IsFileItem).Path + StringTable.Get(-417511102) + mainFile.Path);
                     }
                     mainPackage.Items.Add(mainFile);
-                    mainPackage.ArchiveFileName = mainFile.FilePath;
+                    mainPackage.ArchiveFileName = mainFile.Path;
 
                     XElement viewElement = new XElement(StringTable.Get(-417510743));
                     viewElement.SetAttributeValue(StringTable.Get(-417510743), view3D.Name);
@@ -545,7 +545,7 @@ public sealed partial class ModelExporter
 
                 // A package may carry at most one external entry. The main package adds exactly
                 // one MainFileEntry, with IsExternal set.
-                if (package.Items.Count(e => e.IsFile) > 1)
+                if (package.Items.Count(e => e.IsLinked) > 1)
                 {
                     throw new Exception(StringTable.Get(-417510030) + package.OutputSuffix);
                 }

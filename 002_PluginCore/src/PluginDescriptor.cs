@@ -5,18 +5,18 @@ using PluginCore.Upload.RPC.Models;
 /// <summary>
 /// Supplies the element and root names used for this project item.
 /// </summary>
-public sealed class PluginDescriptor : ProjectItem
+public sealed class PluginDescriptor : FileNode
 {
     public PluginDescriptor(string filePath) : base(filePath)
     {
     }
 
-    public override string GetElementName()
+    public override string GetTagName()
     {
         return StringResolver.Decode(344093577);
     }
 
-    public override string GetRootName()
+    public override string GetNodeName()
     {
         return StringResolver.Decode(344093607);
     }

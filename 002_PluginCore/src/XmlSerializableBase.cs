@@ -8,7 +8,7 @@ using System.Collections.Generic;
 /// Describes a placed item by an origin, two in-plane axes, uv bounds and parameter ranges, and
 /// writes it as a "mod" element.
 /// </summary>
-public class XmlSerializableBase : ProjectItem
+public class XmlSerializableBase : FileNode
 {
 	private bool isScaled;
 
@@ -66,7 +66,7 @@ public class XmlSerializableBase : ProjectItem
 		SetNormal(normalVector);
 	}
 
-	public override string GetElementName() => "mod";
+	public override string GetTagName() => "mod";
 
 	public bool IsScaled()
 	{

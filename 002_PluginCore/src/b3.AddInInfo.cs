@@ -1,18 +1,18 @@
 using System.Runtime.CompilerServices;
 
-public sealed class AddInInfo : ProjectItem
+public sealed class AddInInfo : FileNode
 {
     public AddInInfo(string filePath) : base(filePath)
     {
     }
 
     [SpecialName]
-    public override string GetElementName()
+    public override string GetTagName()
     {
         return StringResolver.Decode(344093781);
     }
     [SpecialName]
-    public override string GetItemElementName()
+    public override string GetTypedTagName()
     {
         return StringResolver.Decode(344093781);
     }

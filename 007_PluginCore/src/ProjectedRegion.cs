@@ -5,7 +5,7 @@ using System.Xml.Linq;
 using Autodesk.Revit.DB;
 
 // Moved out of __.cs.
-public class ProjectedRegion : ProjectItem
+public class ProjectedRegion : FileNode
 {
     private bool isScaled;
     public bool IsVisible;
@@ -44,7 +44,7 @@ public class ProjectedRegion : ProjectItem
         this.SetNormal(axisT);
     }
 
-    public override String GetElementName()
+    public override String GetTagName()
     {
         return "Area";
     }
