@@ -1,4 +1,4 @@
-internal sealed class ConstantNameDescriptor : FileNode
+public sealed class ConstantNameDescriptor : FileNode
 {
     public ConstantNameDescriptor(string path) : base(path)
     {

@@ -518,12 +518,12 @@ internal sealed class DrawingExporter2
         return result;
     }
 
-    public static CaptionProvider ExportViewXml(Document doc, byte[] salt, string exportFolder, ElementIndexMap indexMap, View view, CylinderPairIndex pairIndex)
+    public static PluginDescriptor ExportViewXml(Document doc, byte[] salt, string exportFolder, ElementIndexMap indexMap, View view, CylinderPairIndex pairIndex)
     {
         string path = Path.Combine(exportFolder, StringResolver.Decode(344089840));
         ViewDataWriter writer = new ViewDataWriter(doc, pairIndex);
         writer.Build(indexMap, view, salt, doc).Save(path);
-        return new CaptionProvider(StringResolver.Decode(344089840));
+        return new PluginDescriptor(StringResolver.Decode(344089840));
     }
 
     private static string GetElementLabel(Element elm)

@@ -519,11 +519,11 @@ public sealed partial class ModelExporter
                 imageGenerated(Path.Combine(context.GetPath(), context.OutputFormat));
 
                 PririLorFile cadFile = session.GenerationSettings.Files.Single(session.MatchesKey);
-                AddInInfo uploadXml = SaveCadUploadXml(context.GetPath(), cadFile, context.OutputFormat, session.GenerationSettings.SourceId, session.GenerationSettings.ProjectId);
+                ConstantNameDescriptor uploadXml = SaveCadUploadXml(context.GetPath(), cadFile, context.OutputFormat, session.GenerationSettings.SourceId, session.GenerationSettings.ProjectId);
                 context.Items.Add(uploadXml);
                 session.ViewBounds.MetadataPath = uploadXml.Path;
 
-                var drawingFile = new AddInInfo(context.OutputFormat);
+                var drawingFile = new ConstantNameDescriptor(context.OutputFormat);
                 drawingFile.IsLinked = true;
 
                 // In this mode each context may hold only one drawing file. A second one throws
@@ -567,7 +567,7 @@ public sealed partial class ModelExporter
                     DrawingViewHelper.ExportViewToDwg(doc, context.GetPath(), fileName, view, salt);
                 }
 
-                var drawingFile = new AddInInfo(fileName);
+                var drawingFile = new ConstantNameDescriptor(fileName);
                 drawingFile.IsLinked = true;
                 context.Items.Add(drawingFile);
                 context.ArchiveFileName = drawingFile.Path;
@@ -576,7 +576,7 @@ public sealed partial class ModelExporter
                 // later drawings from adding it again.
                 if (!session.GenerationSettings.IsArchived)
                 {
-                    AddInInfo metadata = SaveFmMetadataXml(context.GetPath(), session.GenerationSettings);
+                    ConstantNameDescriptor metadata = SaveFmMetadataXml(context.GetPath(), session.GenerationSettings);
                     context.Items.Add(metadata);
                     session.GenerationSettings.IsArchived = true;
                 }
@@ -730,7 +730,7 @@ public sealed partial class ModelExporter
 
             if (context.Items.Where(scanner.MatchesName).Count() <= 0)
             {
-                context.Items.Add(new AddInInfo(filename));
+                context.Items.Add(new ConstantNameDescriptor(filename));
             }
         }
     }

@@ -137,7 +137,7 @@ public sealed partial class ModelExporter
 
 		/// <summary>
 		/// Writes two archives: the first holds the main item and the program manifest, and the
-		/// second holds the sheet index and every item that is not an AddInInfo.
+		/// second holds the sheet index and every item that is not an ConstantNameDescriptor.
 		/// </summary>
 		private void ExportForProgram(CADServiceCommandsCADProgramEnum program, string viewName, string viewType)
 		{
@@ -159,7 +159,7 @@ public sealed partial class ModelExporter
 			SecondArchivePath = Path.ChangeExtension(Path.Combine(GetPath(), Path.GetRandomFileName()), StringResolver.Decode(344066491));
 			ZipWriter2 secondZip = new ZipWriter2(SecondArchivePath, true);
 			secondZip.AddFile(Path.Combine(GetPath(), StringResolver.Decode(344066468)), StringResolver.Decode(344066430));
-			foreach (FileNode item in Items.Where(x => !(x is AddInInfo)))
+			foreach (FileNode item in Items.Where(x => !(x is ConstantNameDescriptor)))
 			{
 				secondZip.AddFile(Path.Combine(GetPath(), item.Path), item.Path);
 			}
@@ -214,7 +214,7 @@ public sealed partial class ModelExporter
 			info.SetAttributeValue(StringResolver.Decode(344066496), OutputSuffix);
 			info.SetAttributeValue(StringResolver.Decode(344066805), StringResolver.Decode(344066789));
 			root.Add(info);
-			foreach (FileNode item in Items.Where(x => !(x is AddInInfo)))
+			foreach (FileNode item in Items.Where(x => !(x is ConstantNameDescriptor)))
 			{
 				string hash = ComputeHash(File.ReadAllBytes(Path.Combine(GetPath(), item.Path)));
 				root.Add(item.ToRootXml(hash));

@@ -334,12 +334,12 @@ public sealed partial class ModelExporter
                 if (hasModelFiles && settings.Files.Exists(f => f.ModelFile))
                 {
                     PririLorFile modelFile = settings.Files.Single(f => f.ModelFile);
-                    AddInInfo metadata = SaveCadUploadXml(mainPackage.GetPath(), modelFile, null, settings.SourceId, settings.ProjectId);
+                    ConstantNameDescriptor metadata = SaveCadUploadXml(mainPackage.GetPath(), modelFile, null, settings.SourceId, settings.ProjectId);
                     mainPackage.Items.Add(metadata);
                 }
                 else if (settings.IsPublic && !settings.IsArchived)
                 {
-                    AddInInfo metadata = SaveFmMetadataXml(mainPackage.GetPath(), settings);
+                    ConstantNameDescriptor metadata = SaveFmMetadataXml(mainPackage.GetPath(), settings);
                     mainPackage.Items.Add(metadata);
                     settings.IsArchived = true;
                 }

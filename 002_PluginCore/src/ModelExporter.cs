@@ -45,7 +45,7 @@ public sealed partial class ModelExporter
     /// Saves the metadata file that is used when uploading a CAD model.
     /// </summary>
     /// <param name="folderpath">Location to save metadata file.</param>
-    public static AddInInfo SaveCadUploadXml(string folderpath, PririLorFile model, string dbePdfFilePath, int? uploadLogID, int? selectedPackageId)
+    public static ConstantNameDescriptor SaveCadUploadXml(string folderpath, PririLorFile model, string dbePdfFilePath, int? uploadLogID, int? selectedPackageId)
     {
         var md = new BoxUploadMetaData
         {
@@ -69,10 +69,10 @@ public sealed partial class ModelExporter
         var doc = new XDocument();
         doc.Add(xD);
         doc.Save(filename);
-        return new AddInInfo(name);
+        return new ConstantNameDescriptor(name);
     }
 
-    public static AddInInfo SaveFmMetadataXml(string filepath, BoxUpload.UploadSession fmUploadData)
+    public static ConstantNameDescriptor SaveFmMetadataXml(string filepath, BoxUpload.UploadSession fmUploadData)
     {
         var fmMetaData = new FmMetaData
         {
@@ -99,7 +99,7 @@ public sealed partial class ModelExporter
         var doc = new XDocument();
         doc.Add(xD);
         doc.Save(filename);
-        return new AddInInfo(name);
+        return new ConstantNameDescriptor(name);
     }
 
 
