@@ -267,5 +267,37 @@ namespace CalbedexBIM.Tests
             Assert.Single(missing.Errors);
             Assert.StartsWith(StringResolver.Decode(344135938), missing.Errors[0].ErrorCode);
         }
+
+        // Upload policies: a policy tags each file of its asset types with one new box property;
+        // running it again adds nothing, and files of other types are left alone.
+        [Fact]
+        public void UploadPolicyTagsEachFileOfItsAssetTypeOnce()
+        {
+            var drawing = new PluginCore.Upload.RPC.Models.PluginWeb_File { FileAssetType = AssetType.Drawing };
+            var model = new PluginCore.Upload.RPC.Models.PluginWeb_File { FileAssetType = AssetType.Model };
+            var files = new System.Collections.Generic.List<PluginCore.Upload.RPC.Models.PluginWeb_File> { drawing, model };
+            FileUploadPolicy policy = new FileTextProperty();
+
+            policy.ProcessFiles(files);
+            policy.ProcessFiles(files);
+
+            Assert.Equal(-992, Assert.Single(drawing.Properties).PropertyDefinitionMasterID);
+            Assert.Empty(model.Properties);
+        }
+
+        // The upload's file check: a drawing passes only with an extension the site settings allow.
+        [Fact]
+        public void UploadFileValidatorRejectsAnExtensionTheSiteDoesNotAllow()
+        {
+            var settings = new PluginCore.RPC.PririLorSettings { AllowedDrawingExtension = new System.Collections.Generic.List<string> { ".dwg" }, AllowedModelExtension = new System.Collections.Generic.List<string> { ".rvt" } };
+            var validator = new PluginWebFileValidator(settings);
+            PluginCore.Upload.RPC.Models.PluginWeb_File File(string name) => new PluginCore.Upload.RPC.Models.PluginWeb_File
+            {
+                Guid = "g", FileName = name, FileAssetType = AssetType.Drawing, ExternalID = "x", FolderID = 5, Path = "p"
+            };
+
+            Assert.True(validator.Validate(File("plan.DWG")).IsValid);
+            Assert.False(validator.Validate(File("plan.pdf")).IsValid);
+        }
     }
 }
