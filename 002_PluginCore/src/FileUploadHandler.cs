@@ -5,17 +5,17 @@ using PluginCore.RPC;
 
 internal sealed class FileUploadHandler : UploadControllerBase
 {
-    private NamedItem _window;
+    private BoxUpload.NamedItem _window;
 
-    protected override void CloseDeferred()
+    protected override void OnSessionStopping()
     {
         ThreadMarshal.SendSync(new Action(this.CloseWindow), null);
     }
 
-    protected override void CreateDialog()
+    protected override void RegisterCommands()
     {
-        ServiceWebView webView = GetWindowManager().resolver.Resolve(ModalWindowManager.LoadMode.Static);
-        this._window = new NamedItem(webView);
+        ServiceWebView webView = GetCommandHost().resolver.GetHost(ModalWindowManager.LoadMode.Static);
+        this._window = new BoxUpload.NamedItem(webView);
         this._window.Closing += new System.ComponentModel.CancelEventHandler(this.Window_Closing);
     }
 
@@ -26,12 +26,12 @@ internal sealed class FileUploadHandler : UploadControllerBase
             // Unsubscribes first so that closing the window reports OnWindowClosed only once.
             this._window.Closing -= new System.ComponentModel.CancelEventHandler(this.Window_Closing);
         }
-        OnWindowClosed();
+        Stop();
     }
 
-    protected override void ApplyDialogResult()
+    protected override void OnStart()
     {
-        ProjectViewSite folder = GetSelector().GetSelectedFolder();
+        ProjectViewSite folder = GetSession().GetCurrentSite();
         int? parentFolderId = folder != null ? new int?(folder.ID) : null;
         // Without a selected project folder, the upload stops here before any window is shown.
         if (!parentFolderId.HasValue)
@@ -45,13 +45,13 @@ internal sealed class FileUploadHandler : UploadControllerBase
         {
             if (this._window != null)
             {
-                this._window.Configure(GetWindowManager().GetHostTitle(), StringResolver.Decode(344105114), parentFolderId.Value.ToString());
-                GetWindowManager().PushAndShow<NamedItem>(this._window);
+                this._window.NavigateToJoined(GetCommandHost().GetHostTitle(), StringResolver.Decode(344105114), parentFolderId.Value.ToString());
+                GetCommandHost().PushAndShow<BoxUpload.NamedItem>(this._window);
             }
         }, null);
     }
 
-    protected override void OnAttach()
+    protected override void RegisterHandlers()
     {
     }
 
@@ -59,14 +59,14 @@ internal sealed class FileUploadHandler : UploadControllerBase
     {
     }
 
-    protected override void ReleaseResources()
+    protected override void OnAfterStop()
     {
         this.Dispose();
     }
 
     protected override PluginRegistry CreateUploadOptions()
     {
-        return new DefaultViewModel();
+        return new PluginRegistry();
     }
 
     public override void OnFileSelected(PluginWeb_File file)
@@ -80,7 +80,7 @@ internal sealed class FileUploadHandler : UploadControllerBase
 
     private void CloseWindow()
     {
-        // Relies on _window having been set by CreateDialog.
+        // Relies on _window having been set by RegisterCommands.
         this._window.Close();
     }
 }
