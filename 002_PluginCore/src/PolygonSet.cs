@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Clipper2Lib;
 
 /// <summary>
 /// Holds a set of 2D rings and wraps the clip engine for boolean, offset and reduce operations.
@@ -11,13 +12,13 @@ internal sealed class PolygonSet
 
     private double maximumCoordinate;
 
-    private TextRunList rings = new TextRunList(0);
+    private PathsD rings = new PathsD(0);
 
 
     /// <summary>
     /// Takes ownership of the engine's output list without copying it.
     /// </summary>
-    private PolygonSet(TextRunList sourceRings)
+    private PolygonSet(PathsD sourceRings)
     {
         this.rings = sourceRings;
 
@@ -26,13 +27,13 @@ internal sealed class PolygonSet
 
     public PolygonSet(Polygon polygon)
     {
-        FixedCellList currentRing = new FixedCellList(polygon.GetVertices().Count);
+        PathD currentRing = new PathD(polygon.GetVertices().Count);
 
         this.rings.Add(currentRing);
 
         foreach (Point2D2 point in polygon.GetVertices())
         {
-            currentRing.Add(new Vector22(point.X, point.Y));
+            currentRing.Add(new Clipper2Lib.PointD(point.X, point.Y));
         }
 
         UpdateExtent();
@@ -42,13 +43,13 @@ internal sealed class PolygonSet
     {
         foreach (Polygon polygon in polygons)
         {
-            FixedCellList currentRing = new FixedCellList(polygon.GetVertices().Count);
+            PathD currentRing = new PathD(polygon.GetVertices().Count);
 
             this.rings.Add(currentRing);
 
             foreach (Point2D2 point in polygon.GetVertices())
             {
-                currentRing.Add(new Vector22(point.X, point.Y));
+                currentRing.Add(new Clipper2Lib.PointD(point.X, point.Y));
             }
         }
 
@@ -57,13 +58,13 @@ internal sealed class PolygonSet
 
     public PolygonSet(List<Point2D2> points)
     {
-        FixedCellList currentRing = new FixedCellList(points.Count);
+        PathD currentRing = new PathD(points.Count);
 
         this.rings.Add(currentRing);
 
         foreach (Point2D2 point in points)
         {
-            currentRing.Add(new Vector22(point.X, point.Y));
+            currentRing.Add(new Clipper2Lib.PointD(point.X, point.Y));
         }
 
         UpdateExtent();
@@ -73,13 +74,13 @@ internal sealed class PolygonSet
     {
         foreach (List<Point2D2> sourceList in sourceLists)
         {
-            FixedCellList currentRing = new FixedCellList(sourceList.Count);
+            PathD currentRing = new PathD(sourceList.Count);
 
             this.rings.Add(currentRing);
 
             foreach (Point2D2 point in sourceList)
             {
-                currentRing.Add(new Vector22(point.X, point.Y));
+                currentRing.Add(new Clipper2Lib.PointD(point.X, point.Y));
             }
         }
 
@@ -101,13 +102,13 @@ internal sealed class PolygonSet
     {
         this.maximumCoordinate = 1e-9;
 
-        foreach (FixedCellList ring in this.rings)
+        foreach (PathD ring in this.rings)
         {
-            foreach (Vector22 vector in ring)
+            foreach (Clipper2Lib.PointD vector in ring)
             {
-                this.maximumCoordinate = Math.Max(this.maximumCoordinate, Math.Abs(vector.X));
+                this.maximumCoordinate = Math.Max(this.maximumCoordinate, Math.Abs(vector.x));
 
-                this.maximumCoordinate = Math.Max(this.maximumCoordinate, Math.Abs(vector.Y));
+                this.maximumCoordinate = Math.Max(this.maximumCoordinate, Math.Abs(vector.y));
             }
         }
     }
@@ -126,9 +127,9 @@ internal sealed class PolygonSet
 
         Polygon polygon = new Polygon();
 
-        foreach (Vector22 vector in this.rings[index])
+        foreach (Clipper2Lib.PointD vector in this.rings[index])
         {
-            polygon.AddVertex(new Point2D2(vector.X, vector.Y));
+            polygon.AddVertex(new Point2D2(vector.x, vector.y));
         }
 
         return polygon;
@@ -145,7 +146,7 @@ internal sealed class PolygonSet
 
             for (int j = 0; j < this.rings[i].Count(); j++)
             {
-                outputLists[i].Add(new Point2D2(this.rings[i][j].X, this.rings[i][j].Y));
+                outputLists[i].Add(new Point2D2(this.rings[i][j].x, this.rings[i][j].y));
             }
         }
 
@@ -156,14 +157,14 @@ internal sealed class PolygonSet
     /// <summary>
     /// Only 2 selects non-zero filling; every other value means even-odd.
     /// </summary>
-    private static ClipMode ToClipMode(int fillMode)
+    private static FillRule ToClipMode(int fillMode)
     {
         if (fillMode == 2)
         {
-            return ClipMode.NonZero;
+            return FillRule.NonZero;
         }
 
-        return ClipMode.EvenOdd;
+        return FillRule.EvenOdd;
     }
 
 
@@ -194,19 +195,19 @@ internal sealed class PolygonSet
     /// </summary>
     public PolygonSet Intersect(PolygonSet other, int fillMode, bool isOpen, int precision)
     {
-        TextRunList closedOutput = new TextRunList(0);
+        PathsD closedOutput = new PathsD(0);
 
-        TextRunList openOutput = new TextRunList(0);
+        PathsD openOutput = new PathsD(0);
 
         precision = LimitPrecision(this, other, precision);
 
-        ClipEngine engine = new ClipEngine(precision);
+        ClipperD engine = new ClipperD(precision);
 
-        engine.dzo(other.rings, ClipRole.Subject, isOpen);
+        engine.AddPaths(other.rings, PathType.Subject, isOpen);
 
-        engine.dzo(this.rings, ClipRole.Clip, false);
+        engine.AddPaths(this.rings, PathType.Clip, false);
 
-        engine.dzs(ClipOperation.Intersection, ToClipMode(fillMode), closedOutput, openOutput);
+        engine.Execute(ClipType.Intersection, ToClipMode(fillMode), closedOutput, openOutput);
 
         if (!isOpen)
         {
@@ -219,19 +220,19 @@ internal sealed class PolygonSet
 
     public PolygonSet Union(PolygonSet other, int fillMode, bool isOpen, int precision)
     {
-        TextRunList closedOutput = new TextRunList(0);
+        PathsD closedOutput = new PathsD(0);
 
-        TextRunList openOutput = new TextRunList(0);
+        PathsD openOutput = new PathsD(0);
 
         precision = LimitPrecision(this, other, precision);
 
-        ClipEngine engine = new ClipEngine(precision);
+        ClipperD engine = new ClipperD(precision);
 
-        engine.dzo(other.rings, ClipRole.Subject, isOpen);
+        engine.AddPaths(other.rings, PathType.Subject, isOpen);
 
-        engine.dzo(this.rings, ClipRole.Clip, false);
+        engine.AddPaths(this.rings, PathType.Clip, false);
 
-        engine.dzs(ClipOperation.Union, ToClipMode(fillMode), closedOutput, openOutput);
+        engine.Execute(ClipType.Union, ToClipMode(fillMode), closedOutput, openOutput);
 
         if (!isOpen)
         {
@@ -247,19 +248,19 @@ internal sealed class PolygonSet
     /// </summary>
     public PolygonSet Difference(PolygonSet other, int fillMode, bool isOpen, int precision)
     {
-        TextRunList closedOutput = new TextRunList(0);
+        PathsD closedOutput = new PathsD(0);
 
-        TextRunList openOutput = new TextRunList(0);
+        PathsD openOutput = new PathsD(0);
 
         precision = LimitPrecision(this, other, precision);
 
-        ClipEngine engine = new ClipEngine(precision);
+        ClipperD engine = new ClipperD(precision);
 
-        engine.dzo(other.rings, ClipRole.Subject, isOpen);
+        engine.AddPaths(other.rings, PathType.Subject, isOpen);
 
-        engine.dzo(this.rings, ClipRole.Clip, false);
+        engine.AddPaths(this.rings, PathType.Clip, false);
 
-        engine.dzs(ClipOperation.Difference, ToClipMode(fillMode), closedOutput, openOutput);
+        engine.Execute(ClipType.Difference, ToClipMode(fillMode), closedOutput, openOutput);
 
         if (!isOpen)
         {
@@ -274,7 +275,7 @@ internal sealed class PolygonSet
     {
         precision = LimitPrecision(this, precision);
 
-        return new PolygonSet(ListOps.kei(this.rings, delta, EndType.Butt, JoinType.Square, 2d, precision));
+        return new PolygonSet(Clipper.InflatePaths(this.rings, delta, Clipper2Lib.JoinType.Square, Clipper2Lib.EndType.Butt, 2d, precision));
     }
 
 
@@ -286,7 +287,7 @@ internal sealed class PolygonSet
     {
         precision = LimitPrecision(this, precision);
 
-        TextRunList currentRings = this.rings;
+        PathsD currentRings = this.rings;
 
         int previousCount;
 
@@ -294,13 +295,13 @@ internal sealed class PolygonSet
         {
             previousCount = currentRings.Count;
 
-            ClipEngine engine = new ClipEngine(precision);
+            ClipperD engine = new ClipperD(precision);
 
-            engine.dzo(currentRings, ClipRole.Subject, false);
+            engine.AddPaths(currentRings, PathType.Subject, false);
 
-            TextRunList output = new TextRunList(0);
+            PathsD output = new PathsD(0);
 
-            engine.dzs(ClipOperation.Difference, ClipMode.NonZero, output);
+            engine.Execute(ClipType.Difference, FillRule.NonZero, output);
 
             currentRings = output;
         }
