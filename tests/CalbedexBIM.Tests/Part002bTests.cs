@@ -227,5 +227,18 @@ namespace CalbedexBIM.Tests
             Assert.Equal(ImageFormat.Jpg, SignatureDetector.DetectFileType(new byte[] { 0xFF, 0xD8, 0xFF, 0xE0 }));
             Assert.Equal(ImageFormat.Unknown, SignatureDetector.DetectFileType(new byte[] { 0x89, 0x50 }));
         }
+
+        // The drawing model clips its outlines with PolygonSet: the argument is the subject, so
+        // a.Difference(b) is b less a; Reduce merges overlapping rings into one.
+        [Fact]
+        public void Polygon_set_difference_takes_the_argument_as_subject_and_reduce_merges_rings()
+        {
+            Func<double, double, List<Point2D2>> square = (x, w) => new List<Point2D2> { new Point2D2(x, 0), new Point2D2(x + w, 0), new Point2D2(x + w, 10), new Point2D2(x, 10) };
+            var left = new PolygonSet(square(0, 10));
+            var rest = left.Difference(new PolygonSet(square(5, 20)), 1, false, 2);
+            Assert.Equal(1, rest.RingCount());
+            Assert.Equal(150, Math.Abs(rest.GetRing(0).GetArea()), 6);
+            Assert.Equal(1, new PolygonSet(new List<List<Point2D2>> { square(0, 10), square(5, 10) }).Reduce(2).RingCount());
+        }
     }
 }
