@@ -186,9 +186,9 @@ internal sealed partial class FreeTypeFont : IIndexedTable
     if (this.GetPointTag(tags[start]) == PointTag.Bezier2)
     {
       if (this.GetPointTag(tags[end]) == PointTag.OnCurve)
-        contour.Add(VectorExtensions.ToDoubleVector(points[end]));
+        contour.Add(VectorExtensions.ToPoint(points[end]));
       else
-        contour.Add((VectorExtensions.ToDoubleVector(points[end]) + VectorExtensions.ToDoubleVector(points[start])) * 0.5);
+        contour.Add((VectorExtensions.ToPoint(points[end]) + VectorExtensions.ToPoint(points[start])) * 0.5);
     }
     for (int i = start; i <= end; ++i)
     {
@@ -199,7 +199,7 @@ internal sealed partial class FreeTypeFont : IIndexedTable
           // already added as the start point.
           if (i < end || this.GetPointTag(tags[start]) != PointTag.Bezier2)
           {
-            contour.Add(VectorExtensions.ToDoubleVector(points[i]));
+            contour.Add(VectorExtensions.ToPoint(points[i]));
             continue;
           }
           continue;
@@ -209,8 +209,8 @@ internal sealed partial class FreeTypeFont : IIndexedTable
           // ends one quadratic piece.
           while (i < end && this.GetPointTag(tags[next]) == PointTag.Bezier2)
           {
-            Point2D2 middle = (VectorExtensions.ToDoubleVector(points[next]) + VectorExtensions.ToDoubleVector(points[i])) * 0.5;
-            List<Point2D2> samples = this.SampleQuadratic(contour.Last<Point2D2>(), middle, VectorExtensions.ToDoubleVector(points[i]), 5);
+            Point2D2 middle = (VectorExtensions.ToPoint(points[next]) + VectorExtensions.ToPoint(points[i])) * 0.5;
+            List<Point2D2> samples = this.SampleQuadratic(contour.Last<Point2D2>(), middle, VectorExtensions.ToPoint(points[i]), 5);
             contour.AddRange((IEnumerable<Point2D2>) samples);
             contour.Add(middle);
             ++i;
@@ -218,13 +218,13 @@ internal sealed partial class FreeTypeFont : IIndexedTable
           }
           if (i < end || this.GetPointTag(tags[start]) == PointTag.OnCurve)
           {
-            List<Point2D2> samples = this.SampleQuadratic(contour.Last<Point2D2>(), VectorExtensions.ToDoubleVector(points[next]), VectorExtensions.ToDoubleVector(points[i]), 5);
+            List<Point2D2> samples = this.SampleQuadratic(contour.Last<Point2D2>(), VectorExtensions.ToPoint(points[next]), VectorExtensions.ToPoint(points[i]), 5);
             contour.AddRange((IEnumerable<Point2D2>) samples);
             continue;
           }
           // A trailing control in a contour that began off-curve closes the curve back to the
           // first emitted point.
-          List<Point2D2> closingSamples = this.SampleQuadratic(contour.Last<Point2D2>(), contour.First<Point2D2>(), VectorExtensions.ToDoubleVector(points[end]), 5);
+          List<Point2D2> closingSamples = this.SampleQuadratic(contour.Last<Point2D2>(), contour.First<Point2D2>(), VectorExtensions.ToPoint(points[end]), 5);
           contour.AddRange((IEnumerable<Point2D2>) closingSamples);
           continue;
         case PointTag.Bezier3:
@@ -235,7 +235,7 @@ internal sealed partial class FreeTypeFont : IIndexedTable
       // A cubic uses two controls. Its end point wraps to start when the second control is the
       // last point of the contour.
       int endIndex = i + 1 == end ? start : i + 2;
-      List<Point2D2> cubicSamples = this.SampleCubic(contour.Last<Point2D2>(), VectorExtensions.ToDoubleVector(points[endIndex]), VectorExtensions.ToDoubleVector(points[i]), VectorExtensions.ToDoubleVector(points[i + 1]), 10);
+      List<Point2D2> cubicSamples = this.SampleCubic(contour.Last<Point2D2>(), VectorExtensions.ToPoint(points[endIndex]), VectorExtensions.ToPoint(points[i]), VectorExtensions.ToPoint(points[i + 1]), 10);
       contour.AddRange((IEnumerable<Point2D2>) cubicSamples);
       ++i;
     }

@@ -1,4 +1,3 @@
-using PluginCore.Entities;
 using System.Collections.Generic;
 
 /// <summary>
