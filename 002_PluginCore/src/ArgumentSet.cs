@@ -1,5 +1,12 @@
 internal sealed partial class ArgumentSet : LineSegment
 {
+    /// <summary>
+    /// Takes the parsed segment's fields as its own.
+    /// </summary>
+    public ArgumentSet(LineSegment segment) : base(segment.Label, segment.Position, segment.IsLocked, segment.StartPoint, segment.EndPoint, segment.Order)
+    {
+    }
+
     [System.Runtime.CompilerServices.SpecialName]
     public override string GetTypeName()
     {
