@@ -181,7 +181,7 @@ public class DrawingLoader
                     }
                     else if (key == StringResolver.Decode(344109397))
                     {
-                        page.Entities.Add(EntityFactory.Create(fields));
+                        page.Entities.Add(TriangleShape.Parse(fields));
                     }
                     else if (key == StringResolver.Decode(344109554))
                     {

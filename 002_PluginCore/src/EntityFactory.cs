@@ -1,13 +1,13 @@
 using System.Collections.Generic;
 using System.Xml.Linq;
 
-internal sealed class EntityFactory : SheetElement
+internal sealed class TriangleShape : SheetElement
 {
     public Point2D2 PointA;
     public Point2D2 PointB;
     public Point2D2 PointC;
 
-    public EntityFactory(Point2D2 a, Point2D2 b, Point2D2 c)
+    public TriangleShape(Point2D2 a, Point2D2 b, Point2D2 c)
     {
         PointA = a;
         PointB = b;
@@ -53,11 +53,11 @@ internal sealed class EntityFactory : SheetElement
     {
     }
 
-    public static EntityFactory Parse(string[] parts)
+    public static TriangleShape Parse(string[] parts)
     {
         // parts[0] holds the tag. The six coordinates must be in parts[1] to parts[6] in invariant
         // format.
-        return new EntityFactory(
+        return new TriangleShape(
             new Point2D2(double.Parse(parts[1], NumberFormats.Invariant), double.Parse(parts[2], NumberFormats.Invariant)),
             new Point2D2(double.Parse(parts[3], NumberFormats.Invariant), double.Parse(parts[4], NumberFormats.Invariant)),
             new Point2D2(double.Parse(parts[5], NumberFormats.Invariant), double.Parse(parts[6], NumberFormats.Invariant)));
@@ -74,10 +74,10 @@ internal sealed class EntityFactory : SheetElement
         });
     }
 
-    internal static EntityFactory FromXml(XElement element)
+    internal static TriangleShape FromXml(XElement element)
     {
         // A missing A, B or C attribute makes .Value throw NullReferenceException.
-        return new EntityFactory(
+        return new TriangleShape(
             Point2D2.Parse(element.Attribute("A").Value),
             Point2D2.Parse(element.Attribute("B").Value),
             Point2D2.Parse(element.Attribute("C").Value));
