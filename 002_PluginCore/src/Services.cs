@@ -77,14 +77,3 @@ internal static class VectorExtensions
         return new Point2D2(ftVector.X.ToDouble(), ftVector.Y.ToDouble());
     }
 }
-
-[ComVisible(false)]
-public sealed class TimedCadCommand : ProtectedTypeBinder
-{
-    public TimedCadCommand(string host, PluginCore.RPC.CADServiceCommandsCADProgramEnum program, string command, int timeoutMinutes) : base(host, program, command)
-    {
-        // Minutes are converted to milliseconds. Example: 5 minutes gives 300000.
-        RequestTimeout = timeoutMinutes * 60 * 1000;
-    }
-
-}

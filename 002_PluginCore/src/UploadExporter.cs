@@ -106,10 +106,10 @@ internal abstract partial class UploadExporter
     /// </summary>
     public virtual PluginWeb_ExportResult ExecuteUpload(UploadSession session)
     {
-        AppPaths.EnsureDirectories();
+        AppPaths.CleanupStaleSessions();
         ErrorLogger.GetInstance().Log(StringResolver.Decode(344069068), null, false, false);
         state.Reset();
-        ArgumentGuard.NotNull(session, StringResolver.Decode(344140173), StringResolver.Decode(344140223));
+        ArgumentGuard.ThrowIfNull(session, StringResolver.Decode(344140173), StringResolver.Decode(344140223));
         // Send is synchronous, so PrepareExport has finished on the UI thread before any export
         // starts. This relies on the constructor having run on the UI thread, because the context
         // is captured there.
@@ -124,7 +124,7 @@ internal abstract partial class UploadExporter
             StringResolver.Decode(344077142),
             session?.UploadModel?.Building?.BuildingModelID.ToString(),
             StringResolver.Decode(344077126),
-            session?.UploadModel?.ProjectCode,
+            session?.UploadModel?.DisplayName,
             StringResolver.Decode(344139802),
             _dbeNameSpace,
             StringResolver.Decode(344139791),
@@ -182,7 +182,7 @@ internal abstract partial class UploadExporter
             ErrorLogger.GetInstance().Log(ex.GetType()?.ToString() + StringResolver.Decode(344071037) + ex.Message, null, false, false);
             return PluginWeb_ExportResult.Failed(ExportStatus.FAILED, SettingsCatalog.Translate(StringResolver.Decode(344139937)) + ex.Message, state.Status, false, string.Empty);
         }
-        catch (ProtectedTypeBinder.ServerErrorException ex)
+        catch (ProtectedTypeBinder.ServiceFaultException ex)
         {
             ErrorLogger.GetInstance().Log(StringResolver.Decode(344071156) + ex.ErrorCode + " Message: " + ex.Message, null, false, false);
             ErrorLogger.GetInstance().Log(ex.StackTrace, null, false, false);
@@ -252,7 +252,7 @@ internal abstract partial class UploadExporter
     /// </summary>
     private bool ValidateMetadata(List<ExportPackage> packageModel, ReportingValidator<ExportPackage> checker)
     {
-        ArgumentGuard.NotNull(checker, StringResolver.Decode(344143686), StringResolver.Decode(344143734));
+        ArgumentGuard.ThrowIfNull(checker, StringResolver.Decode(344143686), StringResolver.Decode(344143734));
         var validateResults = ValidationExtensions.ValidateEach(checker, packageModel);
 
         foreach (var validationResult in validateResults)
@@ -307,7 +307,7 @@ internal abstract partial class UploadExporter
             RunUnlessCancelled(() => uiContext.Send(_ => OnModelFileStarted(package, session), null), state);
         }
 
-        PluginWeb_File modelFile = session.UploadModel.UploadedFiles.Find(FileAssetTypeProperty.IsModelFile);
+        PluginWeb_File modelFile = session.UploadModel.Files.Find(FileAssetTypeProperty.IsModelFile);
         // After a failure the package is not added, and true is returned unless cancellation was
         // requested meanwhile.
         if (EvaluateUnlessCancelled(() => AddSheetFile(package, session, modelFile), state) != null && !state.IsDirty)
@@ -334,7 +334,7 @@ internal abstract partial class UploadExporter
         if (session.GetIsSynced())
             return ExportSyncedModel(session, uiContext, new ExportPackage());
 
-        foreach (PluginWeb_File file in session.UploadModel.UploadedFiles)
+        foreach (PluginWeb_File file in session.UploadModel.Files)
         {
             if (state.IsDirty)
                 break;
@@ -427,7 +427,7 @@ internal abstract partial class UploadExporter
         PopulatePreviousGeometryViews(session);
 
         // Flagged models skip drawing export, but the mismatch prompt below still runs.
-        if (!session.UploadModel.IsFlagged())
+        if (!session.UploadModel.GetIsDirty())
         {
             if (session.DrawingPackage.Files.Count > 0)
             {
@@ -506,15 +506,15 @@ internal abstract partial class UploadExporter
     {
         foreach (ExportPackage package in state.Items)
         {
-            package.ProjectName = session.UploadModel.ProjectCode;
-            package.ExtraElements.AddRange(session.UploadModel.GetSectionElements());
+            package.ProjectName = session.UploadModel.DisplayName;
+            package.ExtraElements.AddRange(session.UploadModel.GetXmlElements());
             package.ProjectKey = session.UploadModel.Building.ExternalID;
-            package.BaseOrigin = session.UploadModel.PrimaryRecord;
-            package.Angle = session.UploadModel.Threshold;
-            package.Location = session.UploadModel.SecondaryRecord;
+            package.BaseOrigin = session.UploadModel.Origin;
+            package.Angle = session.UploadModel.Scale;
+            package.Location = session.UploadModel.Offset;
             package.Levels = session.Levels;
             PluginWeb_File file = session.FindFileByGuid(package.ViewKey);
-            package.Tag = session.GetRequestContext().BuildGeometrySelection(package.Comment, file);
+            package.Tag = session.GetRequestContext().ToXmlString(package.Comment, file);
             package.Export(_exportCADProgram, _dbeAssemblyName, _dbeNameSpace, _dbeAssemblyResourceNamespace);
         }
     }
@@ -645,14 +645,14 @@ internal abstract partial class UploadExporter
                 }
             }
 
-            TextPreset preset = session.GetUploadHandle().GetPreset();
+            TextPreset preset = session.GetUploadHandle().PrimaryFormat();
             var archiveUploader = new TimedSession(preset.GetNote(), 20);
             var uploadFileResult = string.Empty;
             ExportStatus Web3dFinalResult = ExportStatus.SUCCESS;
 
             string sessionToken = session.GetSessionToken();
             CADServiceCommandsCADProgramEnum exportProgram = _exportCADProgram;
-            preset = session.GetUploadHandle().GetPreset();
+            preset = session.GetUploadHandle().PrimaryFormat();
             ProtectedTypeBinder drvTransact = new TimedCadCommand(sessionToken, exportProgram, preset.GetCode(), 20);
             ErrorLogger.GetInstance().Log(StringResolver.Decode(344070427) + (sumWeb3DPayload / 1024).ToString() + "kb", null, false, false);
 
@@ -693,7 +693,7 @@ internal abstract partial class UploadExporter
                 var messageDescription = new List<string>();
                 string uploadComment = StringResolver.Decode(344143226);
 
-                drvTransact.UploadFragments(session.Levels, lFileDataList.ToList(), messageDescription, session.UploadModel.Building.BuildingID, session.UploadModel.Building.BuildingModelID, session.UploadModel.IsFlagged(), session.UploadModel.ProjectName, session.UploadModel.ProjectCode, session.UploadModel.Building.ExternalID, uploadComment);
+                drvTransact.UploadFragments(session.Levels, lFileDataList.ToList(), messageDescription, session.UploadModel.Building.BuildingID, session.UploadModel.Building.BuildingModelID, session.UploadModel.GetIsDirty(), session.UploadModel.FileName, session.UploadModel.DisplayName, session.UploadModel.Building.ExternalID, uploadComment);
             }
             catch (DeliveryService.LoginFailedException ex)
             {
@@ -701,19 +701,19 @@ internal abstract partial class UploadExporter
                 Web3dFinalResult = ExportStatus.FAILED;
                 ErrorLogger.GetInstance().Log(uploadFileResult + " Message: " + ex.Message, null, false, false);
             }
-            catch (ProtectedTypeBinder.AuthenticationRejectedException ex)
+            catch (ProtectedTypeBinder.AuthenticationException ex)
             {
                 uploadFileResult = SettingsCatalog.Translate(StringResolver.Decode(344143348));
                 Web3dFinalResult = ExportStatus.SERVER_REJECTED_AUTHENTICATION;
                 ErrorLogger.GetInstance().Log(uploadFileResult + " Message: " + ex.Message, null, false, false);
             }
-            catch (ProtectedTypeBinder.DeliveryErrorException ex)
+            catch (ProtectedTypeBinder.RequestFaultException ex)
             {
                 uploadFileResult = SettingsCatalog.Translate(StringResolver.Decode(344143269));
                 Web3dFinalResult = ExportStatus.FAILED;
                 ErrorLogger.GetInstance().Log(uploadFileResult + " Message: " + ex.Message, null, false, false);
             }
-            catch (ProtectedTypeBinder.ServerErrorException ex)
+            catch (ProtectedTypeBinder.ServiceFaultException ex)
             {
                 uploadFileResult = StringResolver.Decode(344070557) + ex.Message;
                 Web3dFinalResult = ExportStatus.FAILED;
@@ -829,13 +829,13 @@ internal abstract partial class UploadExporter
 
     public CadServiceClient CreateExportClient(UploadSession session)
     {
-        TextPreset preset = session.GetUploadHandle().GetPreset();
+        TextPreset preset = session.GetUploadHandle().PrimaryFormat();
         return new CadServiceClient(session.GetSessionToken(), _exportCADProgram, preset.GetCode(), null);
     }
 
     public TypeNameBinder CreateValidationClient(UploadSession session)
     {
-        TextPreset preset = session.GetUploadHandle().GetPreset();
+        TextPreset preset = session.GetUploadHandle().PrimaryFormat();
         return new TypeNameBinder(session.GetSessionToken(), session.PririLorSettings.ProjectID, preset.GetTitle(), CadProgramEnumExtensions.ToProgramEnum(_exportCADProgram));
     }
 
@@ -963,7 +963,7 @@ internal abstract partial class UploadExporter
         }
 
         TypeNameBinder client = CreateValidationClient(session);
-        string servicePath = TextUtilities.GetBaseFileName(session.UploadModel.ProjectCode);
+        string servicePath = TextUtilities.GetBaseFileName(session.UploadModel.DisplayName);
         return client.ListFiles(fileExternalIDsGuids, session.GetHasSurroundings(), servicePath, session.UploadModel.Building.BuildingModelID, session.UploadModel.Building.BuildingBaseID);
     }
 
@@ -975,7 +975,7 @@ internal abstract partial class UploadExporter
     {
         try
         {
-            TextPreset preset = session.GetUploadHandle().GetPreset();
+            TextPreset preset = session.GetUploadHandle().PrimaryFormat();
             var logger = new TypeNameBinder(session.GetSessionToken(), session.PririLorSettings.ProjectID, preset.GetTitle(), CADProgramEnum.Revit);
             return new Tuple<int?, string>(logger.CreateFolder(logComment), null);
         }
