@@ -220,4 +220,12 @@ internal abstract partial class UploadControllerBase2<T> where T : UploadSession
 
         return CanUpload(out error);
     }
+
+    /// <summary>
+    /// Runs the exporter on a view of type T that the controller builds from its current state.
+    /// </summary>
+    private PluginWeb_ExportResult ExecuteUpload()
+    {
+        return exporter.ExecuteUpload(controller.CreateView<T>());
+    }
 }
