@@ -1,6 +1,6 @@
 using System;
 
-// The sign-in failures that AuthService reports: the service's fault codes for a wrong login, an
+// The sign-in failures that AuthenticationHelper reports: the service's fault codes for a wrong login, an
 // expired password and a locked account, and any other failure of a user-service call.
 
 public sealed class InvalidLoginException : Exception

@@ -2,9 +2,7 @@ using System;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
-using System.Security.Cryptography;
 using System.Text;
-using System.Text.RegularExpressions;
 using System.Threading;
 using System.Xml.Linq;
 using Xunit;
@@ -52,79 +50,6 @@ namespace CalbedexBIM.Tests
             Assert.Equal("TAIL", Encoding.ASCII.GetString(Convert.FromBase64String((string)chunk.Attribute(ResourceStrings.GetString(445973278)))));
             Assert.Equal("2000", (string)chunk.Attribute(ResourceStrings.GetString(445973199)));
             Assert.Equal("2500", (string)chunk.Attribute(ResourceStrings.GetString(445973202)));
-        }
-
-        // AuthService signs in against the user service (SOAP over HTTP through 008's WCF client).
-        // The service is not to be had, so a listener on this machine answers each salt request
-        // for the login it names with that login's salt and round count, or refuses an unknown one.
-        static string WithSaltService(Func<string> signIn, out System.Collections.Generic.List<string> asked)
-        {
-            var logins = new System.Collections.Generic.List<string>();
-            string prefix = Defaults.DefaultPrefix, name = Defaults.DefaultName, result = null;
-            try
-            {
-                Loopback.Serve(context =>
-                {
-                    string login = Regex.Match(Loopback.ReadBody(context), "<login>([^<]*)</login>").Groups[1].Value;
-                    logins.Add(login);
-                    string salt = login == "anna" ? "<a:HashCount>3</a:HashCount><a:Result>Success</a:Result><a:Salt>pepper</a:Salt>"
-                        : login == "jane" ? "<a:HashCount>2</a:HashCount><a:Result>Success</a:Result><a:Salt>thyme</a:Salt>"
-                        : "<a:HashCount>0</a:HashCount><a:Message>no such login</a:Message><a:Result>UnknownUser</a:Result>";
-                    Loopback.Reply(context,
-                        "<s:Envelope xmlns:s=\"http://schemas.xmlsoap.org/soap/envelope/\"><s:Body>" +
-                        "<GetSaltForUserResponse xmlns=\"http://tempuri.org/\"><GetSaltForUserResult xmlns:a=\"http://schemas.datacontract.org/2004/07/NordeBex.ClientLib.UserService\">" +
-                        salt + "</GetSaltForUserResult></GetSaltForUserResponse></s:Body></s:Envelope>", "text/xml; charset=utf-8");
-                }, url =>
-                {
-                    Defaults.DefaultPrefix = url;
-                    AuthService.SetLogPath("/UserService.svc");
-                    result = signIn();
-                }, many: true);
-                return result;
-            }
-            finally
-            {
-                Defaults.DefaultPrefix = prefix;
-                Defaults.DefaultName = name;
-                asked = logins;
-            }
-        }
-
-        // SHA-256 applied rounds times to the UTF-8 text, in Base64.
-        static string Sha(string text, int rounds)
-        {
-            byte[] bytes = Encoding.UTF8.GetBytes(text);
-            using (var sha = SHA256.Create())
-                for (int i = 0; i < rounds; i++)
-                    bytes = sha.ComputeHash(bytes);
-            return Convert.ToBase64String(bytes);
-        }
-
-        [Fact]
-        public void AuthService_builds_the_credential_from_the_users_salt_without_sending_the_password()
-        {
-            string credential = WithSaltService(() => AuthService.BuildCredential(" anna ", "secret"), out var asked);
-
-            Assert.Equal(new[] { "anna" }, asked);
-            Assert.Equal("anna" + ResourceStrings.GetString(446003274) + Sha(Sha("secretpepper", 3) + "pepper", 1), credential);
-        }
-
-        [Fact]
-        public void AuthService_hashes_an_acting_login_with_its_own_salt_and_the_users_outer_salt()
-        {
-            string credential = WithSaltService(() => AuthService.BuildCredential("anna:jane", "secret"), out var asked);
-
-            string separator = ResourceStrings.GetString(446003274);
-            Assert.Equal(new[] { "anna", "jane" }, asked);
-            Assert.Equal("anna" + separator + "jane" + separator + Sha(Sha("secretthyme", 2) + "pepper", 1), credential);
-        }
-
-        [Fact]
-        public void AuthService_stops_when_the_service_refuses_the_acting_login()
-        {
-            var refused = Assert.Throws<UserServiceException>(() => WithSaltService(() => AuthService.BuildCredential("anna ghost", "secret"), out _));
-
-            Assert.Equal("no such login", refused.Message);
         }
     }
 }

@@ -183,6 +183,80 @@ namespace CalbedexBIM.Tests
     [Collection("Sign-in service address")]
     public class StartSignInTests
     {
+        // AuthenticationHelper salts the password against the user service (SOAP over HTTP through
+        // 008's WCF client).
+        // The service is not to be had, so a listener on this machine answers each salt request
+        // for the login it names with that login's salt and round count, or refuses an unknown one.
+        static string WithSaltService(Func<string> signIn, out System.Collections.Generic.List<string> asked)
+        {
+            var logins = new System.Collections.Generic.List<string>();
+            string prefix = Defaults.DefaultPrefix, name = Defaults.DefaultName, result = null;
+            try
+            {
+                Loopback.Serve(context =>
+                {
+                    string login = System.Text.RegularExpressions.Regex.Match(Loopback.ReadBody(context), "<login>([^<]*)</login>").Groups[1].Value;
+                    logins.Add(login);
+                    string salt = login == "anna" ? "<a:HashCount>3</a:HashCount><a:Result>Success</a:Result><a:Salt>pepper</a:Salt>"
+                        : login == "jane" ? "<a:HashCount>2</a:HashCount><a:Result>Success</a:Result><a:Salt>thyme</a:Salt>"
+                        : "<a:HashCount>0</a:HashCount><a:Message>no such login</a:Message><a:Result>UnknownUser</a:Result>";
+                    Loopback.Reply(context,
+                        "<s:Envelope xmlns:s=\"http://schemas.xmlsoap.org/soap/envelope/\"><s:Body>" +
+                        "<GetSaltForUserResponse xmlns=\"http://tempuri.org/\"><GetSaltForUserResult xmlns:a=\"http://schemas.datacontract.org/2004/07/NordeBex.ClientLib.UserService\">" +
+                        salt + "</GetSaltForUserResult></GetSaltForUserResponse></s:Body></s:Envelope>", "text/xml; charset=utf-8");
+                }, url =>
+                {
+                    Defaults.DefaultPrefix = url;
+                    AuthenticationHelper.SetSessionKey("/UserService.svc");
+                    result = signIn();
+                }, many: true);
+                return result;
+            }
+            finally
+            {
+                Defaults.DefaultPrefix = prefix;
+                Defaults.DefaultName = name;
+                asked = logins;
+            }
+        }
+
+        // SHA-256 applied rounds times to the UTF-8 text, in Base64.
+        static string Sha(string text, int rounds)
+        {
+            byte[] bytes = Encoding.UTF8.GetBytes(text);
+            using (var sha = System.Security.Cryptography.SHA256.Create())
+                for (int i = 0; i < rounds; i++)
+                    bytes = sha.ComputeHash(bytes);
+            return Convert.ToBase64String(bytes);
+        }
+
+        [Fact]
+        public void Password_hash_is_built_from_the_users_salt_without_sending_the_password()
+        {
+            string credential = WithSaltService(() => AuthenticationHelper.HashPassword(" anna ", "secret"), out var asked);
+
+            Assert.Equal(new[] { "anna" }, asked);
+            Assert.Equal("anna" + StringResolver.Decode(344094366) + Sha(Sha("secretpepper", 3) + "pepper", 1), credential);
+        }
+
+        [Fact]
+        public void Password_hash_for_a_database_login_uses_its_salt_inside_and_the_users_salt_outside()
+        {
+            string credential = WithSaltService(() => AuthenticationHelper.HashPassword("anna:jane", "secret"), out var asked);
+
+            string separator = StringResolver.Decode(344094366);
+            Assert.Equal(new[] { "anna", "jane" }, asked);
+            Assert.Equal("anna" + separator + "jane" + separator + Sha(Sha("secretthyme", 2) + "pepper", 1), credential);
+        }
+
+        [Fact]
+        public void Password_hash_stops_when_the_service_refuses_the_database_login()
+        {
+            var refused = Assert.Throws<UserServiceException>(() => WithSaltService(() => AuthenticationHelper.HashPassword("anna ghost", "secret"), out _));
+
+            Assert.Equal("no such login", refused.Message);
+        }
+
         // Once the session is connected it hands the texts of the add-in to the box: a text is
         // looked up once through the session's RPC client and then kept. The texts are a static
         // catalog that other tests read, so this test runs alone.
