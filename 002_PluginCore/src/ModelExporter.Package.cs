@@ -11,8 +11,8 @@ using PluginCore.RPC;
 
 /// <summary>
 /// The core step of the box export, which ExecuteExport calls and no piece of this class held:
-/// 005's ExportJob (this class under another name) holds it as RunExport (ExportJob.2.cs), moved
-/// here on this part's names. Its settings class is BoxUpload.UploadSession, whose fields the
+/// 005's ExportJob (this class under another name) held it as RunExport (its piece ExportJob.2.cs),
+/// moved here on this part's names. Its settings class is BoxUpload.UploadSession, whose fields the
 /// wizard pages fill under other names: AccessToken = ModelPath, ProjectId = ElementTotal (the
 /// building), ModelId = FamilyCount, SiteId = SourceCount, ProjectNumber = DisplayName (the model
 /// key the first page sets), ModelFiles = Files, ExternalId = SourceId, ExternalRevision =
