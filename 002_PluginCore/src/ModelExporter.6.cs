@@ -132,27 +132,6 @@ public sealed partial class ModelExporter
     }
 
     /// <summary>
-    /// A failure that stops building the packages; BuildExportPackage reports it as Failed with
-    /// its message.
-    /// </summary>
-    private sealed class ExportFailedException : Exception
-    {
-        public ExportFailedException(string message) : base(message)
-        {
-        }
-    }
-
-    /// <summary>
-    /// The packages together exceed the upload size limit.
-    /// </summary>
-    private sealed class SizeLimitException : Exception
-    {
-        public SizeLimitException(string message) : base(message)
-        {
-        }
-    }
-
-    /// <summary>
     /// The plan outline (X and Z) of a model's bounding volume, to tell whether two models
     /// overlap: the convex hull of the points added, tested for a separating edge.
     /// </summary>

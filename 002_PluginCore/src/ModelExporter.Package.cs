@@ -475,10 +475,10 @@ public sealed partial class ModelExporter
             ErrorLogger.GetInstance().Log(StringTable.Get(-417510599), null, false, true);
             long totalSize = packages.Sum(p => DelegateCache.Instance.GetFileSize(p));
             // 734003200 bytes is 700 MiB (700 * 1024 * 1024). The message shows sizes in MiB using
-            // integer division. SizeLimitException is caught below and reported as Failed.
+            // integer division. SizeLimitExceededException is caught below and reported as Failed.
             if (totalSize > 734003200L)
             {
-                throw new SizeLimitException(string.Format(StringTable.Get(-417510631), totalSize / 1024L / 1024L, Constants.BuildNumber / 1024 / 1024));
+                throw new Constants.SizeLimitExceededException(string.Format(StringTable.Get(-417510631), totalSize / 1024L / 1024L, Constants.BuildNumber / 1024 / 1024));
             }
             // In preview mode, packages are still built and size-checked, but the method returns
             // Failed before the upload phase.
@@ -488,12 +488,12 @@ public sealed partial class ModelExporter
                 return ElementRequest.CreateWithKind(ExportStatus2.Failed, StringTable.Get(-417510169), steps, fileLogData);
             }
         }
-        catch (ExportFailedException ex)
+        catch (UploadExporter.ExportFailedException ex)
         {
             ErrorLogger.GetInstance().Log(ex.GetType()?.ToString() + StringTable.Get(-417510205) + ex.Message, null, false, false);
             return ElementRequest.CreateWithKind(ExportStatus2.Failed, StringTable.Get(-417510189) + ex.Message, steps, fileLogData);
         }
-        catch (SizeLimitException ex)
+        catch (Constants.SizeLimitExceededException ex)
         {
             ErrorLogger.GetInstance().Log(ex.GetType().ToString() + StringTable.Get(-417510205) + ex.Message, null, true, true);
             return ElementRequest.CreateWithKind(ExportStatus2.Failed, StringTable.Get(-417510299) + ex.Message, steps, fileLogData);
