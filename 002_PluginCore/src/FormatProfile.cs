@@ -196,6 +196,15 @@ public sealed class FormatProfile
         return false;
     }
 
+    /// <summary>
+    /// True when the primary preset names no metadata service (its title, the address the
+    /// validation and upload-log clients are created on), as the Sparse and Bare presets do.
+    /// </summary>
+    public bool IsBlocked()
+    {
+        return this.PrimaryFormat().GetTitle() == null;
+    }
+
     public bool IsSpecialFormat()
     {
         return this.NeedsConversion() || this.IsCompatible();

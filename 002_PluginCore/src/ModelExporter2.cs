@@ -260,7 +260,7 @@ public sealed partial class ModelExporter2
                 }
                 catch (Exception ex)
                 {
-                    throw new DrawingExporter2.ExportHandler.ExportFailedException(
+                    throw new UploadExporter.ExportFailedException(
                         $"Element with ID {element?.Id} has GeometricElement caught exception {ex.Message}" +
                         $"Category ID {element?.Category?.Id}");
                 }

@@ -2,9 +2,30 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.ServiceModel;
+using FluentValidation;
 
 internal sealed class ModelFileValidator : ReportingValidator<ExportPackage>
 {
+    /// <summary>
+    /// Checks an exported package before it is written: its id and items, each item's name and
+    /// file in the package directory, and for a multi-sheet package (unless inverted, as for a
+    /// full upload) its linked item and secondary archive.
+    /// </summary>
+    public ModelFileValidator(bool inverted)
+    {
+        var filter = new FilterContext { Inverted = inverted, Owner = this };
+        var cache = DelegateCache.Instance;
+        RuleFor(p => p.ViewKey).NotEmpty().WithMessage(cache.BuildPrimaryPath);
+        RuleFor(p => p.Items).NotEmpty().WithMessage(cache.BuildSecondaryPath);
+        RuleFor(p => p.Items).Must(cache.HasAnyItems).When(filter.IsIncludedPrimary).WithMessage(cache.BuildTertiaryPath);
+        RuleForEach(p => p.Items).Must(cache.HasItemName).WithMessage(cache.BuildQuaternaryPath);
+        RuleFor(p => p.Items).Must(HasUniqueNames).WithMessage(cache.BuildQuinaryPath);
+        RuleFor(p => p).Must(filter.MatchesAllFiles).WithMessage(cache.BuildCombinedKey);
+        RuleFor(p => p).Must(filter.MatchesNonEmptyFiles).WithMessage(cache.BuildSenaryPath);
+        RuleFor(p => p.SecondaryArchiveName).NotEmpty().When(filter.IsIncludedSecondary).WithMessage(cache.BuildRootPath);
+        RuleFor(p => p).Must(filter.MatchesFileExists).When(filter.IsIncludedTertiary).WithMessage(cache.BuildAltRootPath);
+    }
+
     /// <summary>
     /// Uses &amp;= instead of short-circuiting, so every file is checked even after one is missing.
     /// </summary>

@@ -1,7 +1,7 @@
 using System.Runtime.InteropServices;
 
 [ComVisible(false)]
-public sealed class TimedSession : SessionTimer
+public sealed class TimedSession : NameMatchValidator
 {
 	/// <summary>
 	/// Converts minutes to milliseconds, so 5 gives 300000. int arithmetic overflows above 35791
@@ -9,6 +9,6 @@ public sealed class TimedSession : SessionTimer
 	/// </summary>
 	public TimedSession(string name, int minutes) : base(name)
 	{
-		IntervalMilliseconds = minutes * 60 * 1000;
+		RequestTimeout = minutes * 60 * 1000;
 	}
 }

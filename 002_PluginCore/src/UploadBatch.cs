@@ -16,4 +16,10 @@ internal sealed class UploadBatch
 	public Dictionary<string, string> GetSharedFiles() { return sharedFiles; }
 	public bool GetIsDone() { return isDone; }
 	public void SetIsDone(bool value) { isDone = value; }
+
+	/// <summary>
+	/// True when the box already holds views or sheets of this model, whose earlier geometry
+	/// selections the exporter then loads.
+	/// </summary>
+	public bool HasViews() { return sharedFiles.Count > 0; }
 }

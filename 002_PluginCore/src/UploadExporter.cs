@@ -184,7 +184,9 @@ internal abstract partial class UploadExporter
         }
         catch (ProtectedTypeBinder.ServiceFaultException ex)
         {
-            ErrorLogger.GetInstance().Log(StringResolver.Decode(344071156) + ex.ErrorCode + " Message: " + ex.Message, null, false, false);
+            // ProtectedTypeBinder raises this exception for one error code only; its class carries
+            // no ErrorCode, so the code is the one IsHandledError maps to it.
+            ErrorLogger.GetInstance().Log(StringResolver.Decode(344071156) + StringResolver.Decode(344089481) + " Message: " + ex.Message, null, false, false);
             ErrorLogger.GetInstance().Log(ex.StackTrace, null, false, false);
             return PluginWeb_ExportResult.Failed(ExportStatus.FAILED, ex.Message, state.Status, false, string.Empty);
         }
@@ -695,7 +697,7 @@ internal abstract partial class UploadExporter
 
                 drvTransact.UploadFragments(session.Levels, lFileDataList.ToList(), messageDescription, session.UploadModel.Building.BuildingID, session.UploadModel.Building.BuildingModelID, session.UploadModel.GetIsDirty(), session.UploadModel.FileName, session.UploadModel.DisplayName, session.UploadModel.Building.ExternalID, uploadComment);
             }
-            catch (DeliveryService.LoginFailedException ex)
+            catch (NameMatchValidator.UploadException ex)
             {
                 uploadFileResult = SettingsCatalog.Translate(StringResolver.Decode(344143269));
                 Web3dFinalResult = ExportStatus.FAILED;
