@@ -15,6 +15,9 @@ internal sealed class ModelFileValidator : ReportingValidator<ExportPackage>
     {
         var filter = new FilterContext { Inverted = inverted, Owner = this };
         var cache = DelegateCache.Instance;
+        // The first failed rule ends the check, so a package without its archive name never
+        // reaches the archive's file test.
+        ClassLevelCascadeMode = CascadeMode.Stop;
         RuleFor(p => p.ViewKey).NotEmpty().WithMessage(cache.BuildPrimaryPath);
         RuleFor(p => p.Items).NotEmpty().WithMessage(cache.BuildSecondaryPath);
         RuleFor(p => p.Items).Must(cache.HasAnyItems).When(filter.IsIncludedPrimary).WithMessage(cache.BuildTertiaryPath);

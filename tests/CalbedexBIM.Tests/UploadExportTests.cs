@@ -1,0 +1,110 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Xml.Linq;
+using Xunit;
+
+namespace CalbedexBIM.Tests
+{
+    public class UploadExportTests
+    {
+        static readonly string FileKey = StringResolver.Decode(344067518);
+        static readonly string HashKey = StringResolver.Decode(344067503);
+
+        // The uploader sends each package's archive to the storage id the server handed out: first
+        // the id with the archive's hash, then the bytes under the same id and hash.
+        [Fact]
+        public void Archive_upload_registers_the_storage_id_then_sends_the_bytes()
+        {
+            byte[] archive = Enumerable.Range(0, 64).Select(i => (byte)('a' + i % 26)).ToArray();
+            var paths = new List<string>();
+            var bodies = new List<string>();
+            Loopback.Serve(context =>
+            {
+                paths.Add(context.Request.Url.AbsolutePath);
+                bodies.Add(Loopback.ReadBody(context));
+                Loopback.Reply(context, "<reply status=\"ok\" status_descr=\"\"/>");
+            }, url => new TimedSession(url, 1).UploadArchive(archive, "model.zip", "id-7", "hash-7"), many: true);
+
+            Assert.Equal(new[] { "/" + StringResolver.Decode(344067458), "/" + StringResolver.Decode(344067544) }, paths);
+            var metadata = XElement.Parse(bodies[0]).DescendantsAndSelf().Single(e => e.Attribute(FileKey) != null);
+            Assert.Equal("id-7", (string)metadata.Attribute(FileKey));
+            Assert.Equal("hash-7", (string)metadata.Attribute(HashKey));
+            Assert.Contains(Encoding.ASCII.GetString(archive), bodies[1]);
+            Assert.Contains("=\"id-7\"", bodies[1]);
+        }
+
+        // A refused upload request becomes the uploader's own exception, which the exporter turns
+        // into a failed result; the bytes are not sent after a refused registration.
+        [Fact]
+        public void Refused_archive_upload_throws_the_uploaders_exception()
+        {
+            int requests = 0;
+            string refused = StringResolver.Decode(344089443);
+            var error = Assert.Throws<NameMatchValidator.UploadException>(() => Loopback.Serve(context =>
+            {
+                requests++;
+                Loopback.Reply(context, "<reply status=\"" + refused + "\" status_descr=\"quota\"/>");
+            }, url => new TimedSession(url, 1).UploadArchive(new byte[] { 1, 2, 3 }, "model.zip", "id-7", "hash-7")));
+
+            Assert.Equal("quota", error.Message);
+            Assert.Equal(1, requests);
+        }
+
+        static ExportPackage Package(bool multiSheet, params FileNode[] items)
+        {
+            var package = new ExportPackage { ViewKey = "view-1" };
+            package.SetMultiSheet(multiSheet);
+            foreach (FileNode item in items)
+            {
+                File.WriteAllText(Path.Combine(package.OutputDirectory, item.Path), "data");
+                package.Items.Add(item);
+            }
+            return package;
+        }
+
+        // Before a package is written, every item must be a non-empty file of its directory.
+        [Fact]
+        public void Package_check_needs_every_item_on_disk_and_not_empty()
+        {
+            using (var package = Package(false, new ConstantNameDescriptor("meta.xml")))
+            {
+                Assert.True(new ModelFileValidator(false).Validate(package).IsValid);
+
+                File.WriteAllText(Path.Combine(package.OutputDirectory, "meta.xml"), string.Empty);
+                Assert.False(new ModelFileValidator(false).Validate(package).IsValid);
+
+                File.Delete(Path.Combine(package.OutputDirectory, "meta.xml"));
+                Assert.False(new ModelFileValidator(false).Validate(package).IsValid);
+            }
+        }
+
+        // A multi-sheet (model) package must carry its linked archive, except in a full upload.
+        [Fact]
+        public void Multi_sheet_package_needs_its_linked_archive_unless_the_upload_is_full()
+        {
+            using (var bare = Package(true, new ConstantNameDescriptor("meta.xml")))
+            {
+                Assert.False(new ModelFileValidator(false).Validate(bare).IsValid);
+                Assert.True(new ModelFileValidator(true).Validate(bare).IsValid);
+            }
+
+            var model = new ConstantNameDescriptor("model.zip") { IsLinked = true };
+            using (var linked = Package(true, new ConstantNameDescriptor("meta.xml"), model))
+            {
+                linked.SecondaryArchiveName = model.Path;
+                Assert.True(new ModelFileValidator(false).Validate(linked).IsValid);
+            }
+        }
+
+        // A site whose primary preset names no metadata service cannot take an upload's metadata.
+        [Fact]
+        public void Profile_without_a_metadata_service_is_blocked()
+        {
+            Assert.False(new FormatProfile().IsBlocked());
+            Assert.True(new FormatProfile(StringResolver.Decode(344119537)).IsBlocked());
+        }
+    }
+}
