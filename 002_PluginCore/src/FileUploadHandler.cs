@@ -7,6 +7,15 @@ internal sealed class FileUploadHandler : UploadControllerBase
 {
     private BoxUpload.NamedItem _window;
 
+    /// <summary>
+    /// The upload page's controller on an export source, set up but not yet run (DocumentExporter
+    /// runs it); null when login yields no connected session.
+    /// </summary>
+    internal static FileUploadHandler Create(IExportSource source)
+    {
+        return Create<FileUploadHandler>(new object[] { source });
+    }
+
     protected override void OnSessionStopping()
     {
         ThreadMarshal.SendSync(new Action(this.CloseWindow), null);

@@ -57,7 +57,7 @@ public sealed class RevitProjectDataProvider : IExportSource
           // The parameter read runs synchronously on the marshalled thread, so names is filled
           // before it is returned.
           ThreadMarshal.SendSync(() => {
-               var views = RevitDocumentHelpers.inp(document, true, true);
+               var views = RevitDocumentHelpers.GetViews(document, true, true);
                names = RevitDocumentHelpers.GetParameterNames(views, false, true, true);
           }, null);
 
@@ -71,7 +71,7 @@ public sealed class RevitProjectDataProvider : IExportSource
           View view = default;
           // Only the view whose UniqueId matches is read; any other match or read failure falls
           // through to an empty string.
-          foreach (var candidate in RevitDocumentHelpers.inp(document, true, true)) 
+          foreach (var candidate in RevitDocumentHelpers.GetViews(document, true, true)) 
           {
                view = candidate;
                if (view.UniqueId != uniqueId) 
@@ -99,7 +99,7 @@ public sealed class RevitProjectDataProvider : IExportSource
      {
           View view = default;
           var drawings = new List<WebPluginData>();
-          foreach (var candidate in RevitDocumentHelpers.inp(document, true, true)) 
+          foreach (var candidate in RevitDocumentHelpers.GetViews(document, true, true)) 
           {
                view = candidate;
                string sheetNumber = null;
@@ -165,7 +165,7 @@ public sealed class RevitProjectDataProvider : IExportSource
      public List<PluginInfo> GetFamilies() 
      {
           var levels = new List<PluginInfo>();
-          foreach (var view in RevitDocumentHelpers.inp(document, true, true))
+          foreach (var view in RevitDocumentHelpers.GetViews(document, true, true))
           {
                // One entry per level: the first view found on a level supplies the author field,
                // and later views on the same level are skipped.
@@ -234,7 +234,7 @@ public sealed class RevitProjectDataProvider : IExportSource
      public LocationImageBundle GetLocationImageRequest(string uniqueId) 
      {
           // With no matching view, null is passed on and ExportImage fails when it reads view.Id.
-          var view = RevitDocumentHelpers.inp(document, true, true).Where(v => v.UniqueId == uniqueId).FirstOrDefault();
+          var view = RevitDocumentHelpers.GetViews(document, true, true).Where(v => v.UniqueId == uniqueId).FirstOrDefault();
           return new LocationImageBundle
           {
                Image = ExportLocationImage(view),
@@ -245,7 +245,7 @@ public sealed class RevitProjectDataProvider : IExportSource
      private PostLocationImage ExportLocationImage(View view) 
      {
           string filePath = default;
-          filePath = AppPaths.dhm("LocationImage.png");
+          filePath = AppPaths.CreateUniqueName("LocationImage.png");
           
           var options = new ImageExportOptions
                {
