@@ -6,6 +6,13 @@ public sealed class LookupNameAttribute : Attribute
     private readonly string description;
 
     /// <summary>
+    /// Marks the method without naming the property (ViewModel's RaisePropertyChanged).
+    /// </summary>
+    public LookupNameAttribute()
+    {
+    }
+
+    /// <summary>
     /// The description is stored unchanged and exposed as the lookup name.
     /// </summary>
     public LookupNameAttribute([Data] string description)

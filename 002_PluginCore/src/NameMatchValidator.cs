@@ -1,14 +1,19 @@
 public partial class NameMatchValidator : FileUploadClient
 {
+    public NameMatchValidator(string exportFolderPath) : base(exportFolderPath)
+    {
+    }
+
     /// <summary>
-    /// A matching name is reported by throwing an UploadException carrying the value, so the true
+    /// A matching name is reported by throwing a SecondMatchException (ExceptionThrowingComparer's for
+    /// the same code) carrying the value, so the true
     /// branch never returns; every other name returns false.
     /// </summary>
     public override bool IsHandledError(string name1, string value2)
     {
         if (name1 == StringResolver.Decode(344089443))
         {
-            throw new UploadException(value2);
+            throw new SecondMatchException(value2);
         }
 
         return false;
