@@ -1,17 +1,11 @@
-using System;
-
 /// <summary>
-/// The archive uploader that TimedSession times and UploadExporter calls (its base SessionTimer and
-/// the DeliveryService that raises LoginFailedException are this class under other names): the
-/// refused request that IsHandledError reports, and the upload of one archive through the upload
-/// requests of FileUploadClient.
+/// The archive uploader that TimedSession times and UploadExporter calls (its base SessionTimer is
+/// this class under another name, and the LoginFailedException of its DeliveryService is the
+/// SecondMatchException that IsHandledError raises for a refused request): the upload of one
+/// archive through the upload requests of FileUploadClient.
 /// </summary>
 public partial class NameMatchValidator
 {
-    public NameMatchValidator(string serverUrl) : base(serverUrl)
-    {
-    }
-
     /// <summary>
     /// Registers the archive under its storage id with its hash, then sends its bytes, typed by the
     /// archive's file name.
@@ -20,12 +14,5 @@ public partial class NameMatchValidator
     {
         SendMetadata(payloadGuid, hash);
         SendBytes(data, hash, payloadGuid, System.Web.MimeMapping.GetMimeMapping(fileName));
-    }
-
-    public sealed class UploadException : Exception
-    {
-        public UploadException(string message) : base(message)
-        {
-        }
     }
 }

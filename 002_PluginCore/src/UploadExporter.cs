@@ -697,7 +697,7 @@ internal abstract partial class UploadExporter
 
                 drvTransact.UploadFragments(session.Levels, lFileDataList.ToList(), messageDescription, session.UploadModel.Building.BuildingID, session.UploadModel.Building.BuildingModelID, session.UploadModel.GetIsDirty(), session.UploadModel.FileName, session.UploadModel.DisplayName, session.UploadModel.Building.ExternalID, uploadComment);
             }
-            catch (NameMatchValidator.UploadException ex)
+            catch (SecondMatchException ex)
             {
                 uploadFileResult = SettingsCatalog.Translate(StringResolver.Decode(344143269));
                 Web3dFinalResult = ExportStatus.FAILED;

@@ -43,7 +43,7 @@ namespace CalbedexBIM.Tests
         {
             int requests = 0;
             string refused = StringResolver.Decode(344089443);
-            var error = Assert.Throws<NameMatchValidator.UploadException>(() => Loopback.Serve(context =>
+            var error = Assert.Throws<SecondMatchException>(() => Loopback.Serve(context =>
             {
                 requests++;
                 Loopback.Reply(context, "<reply status=\"" + refused + "\" status_descr=\"quota\"/>");
