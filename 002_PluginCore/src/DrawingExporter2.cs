@@ -276,7 +276,7 @@ internal sealed class DrawingExporter2
             .ToList();
 
         XElement elementsXml = new XElement(StringResolver.Decode(344066185));
-        List<View> planViews = RevitDocumentHelpers.GetPrintableViews(doc, new ViewType?(ViewType.FloorPlan));
+        List<View> planViews = RevitDocumentHelpers.GetPrintableViews<View>(doc, new ViewType?(ViewType.FloorPlan));
 
         foreach (FamilyInstance instance in instances)
         {
@@ -567,7 +567,7 @@ internal sealed class DrawingExporter2
         private CylinderPairIndex pairIndex;
         private List<Element> elements = new List<Element>();
         private Dictionary<StorageType, int> storageTypes = new Dictionary<StorageType, int>();
-        private Dictionary<int, Category> categories = new Dictionary<int, Category>();
+        private Dictionary<int, Autodesk.Revit.DB.Category> categories = new Dictionary<int, Autodesk.Revit.DB.Category>();
         private Dictionary<DisplayUnitType, int> unitTypes = new Dictionary<DisplayUnitType, int>();
         private Dictionary<BuiltInParameterGroup, int> parameterGroups = new Dictionary<BuiltInParameterGroup, int>();
 
@@ -613,12 +613,12 @@ internal sealed class DrawingExporter2
             return result;
         }
 
-        private XElement WriteLookup(Dictionary<int, Category> lookup)
+        private XElement WriteLookup(Dictionary<int, Autodesk.Revit.DB.Category> lookup)
         {
             XElement result = new XElement(StringResolver.Decode(344066148));
-            result.Add(new XAttribute(StringResolver.Decode(344077602), typeof(Category).Name.ToLower()));
+            result.Add(new XAttribute(StringResolver.Decode(344077602), typeof(Autodesk.Revit.DB.Category).Name.ToLower()));
 
-            foreach (KeyValuePair<int, Category> pair in lookup)
+            foreach (KeyValuePair<int, Autodesk.Revit.DB.Category> pair in lookup)
             {
                 XElement item = new XElement(StringResolver.Decode(344066193));
                 item.Add(new XAttribute(StringResolver.Decode(344066201), pair.Value.Name.ToString()));
@@ -675,12 +675,12 @@ internal sealed class DrawingExporter2
             {
                 try
                 {
-                    XElement elementXml = new ElementNode(element, indexMap).ToXml();
+                    XElement elementXml = new ElementNode(element, indexMap).GetFormAsXElement();
 
                     XElement idXml = new XElement(StringResolver.Decode(344066242));
                     idXml.Add(new XAttribute(StringResolver.Decode(344066201), StringResolver.Decode(344066250)));
                     idXml.Add(new XAttribute(StringResolver.Decode(344066292), 3));
-                    idXml.Add(new XAttribute(StringResolver.Decode(344066272), ExportIdHelper.FormatGuid(ExportUtils.GetExportId(doc, element.Id))));
+                    idXml.Add(new XAttribute(StringResolver.Decode(344066272), ExportIdHelper.Format(ExportUtils.GetExportId(doc, element.Id))));
                     idXml.Add(new XAttribute(StringResolver.Decode(344066280), -5000100));
                     elementXml.Add(idXml);
 
@@ -806,7 +806,7 @@ internal sealed class DrawingExporter2
             return result;
         }
 
-        private int GetIndex(Category category)
+        private int GetIndex(Autodesk.Revit.DB.Category category)
         {
             if (category == null)
                 return 0;
@@ -1152,7 +1152,7 @@ internal sealed class DrawingExporter2
                     ErrorLogger.GetInstance().Log(StringResolver.Decode(344072138), null, false, true);
                     // Here the salt is taken from the UTF-8 bytes of the external ID instead of
                     // session.GetExternalIdBytes().
-                    byte[] salt = Encoding.UTF8.GetBytes(binding.UploadModel.Info.ExternalID);
+                    byte[] salt = Encoding.UTF8.GetBytes(binding.UploadModel.Building.ExternalID);
                     DescriptorItem grids = DrawingExporter2.ExportGrids(GetDocument(), package.OutputDirectory, salt, binding.UploadModel.Offset);
                     if (grids != null)
                         package.Items.Add(grids);
@@ -1187,9 +1187,11 @@ internal sealed class DrawingExporter2
         public override void OnModelFileStarted(ExportPackage package, UploadSession session)
         {
             ViewPortBinding binding = (ViewPortBinding)session;
-            if (!binding.UploadModel.IsLocked())
+            // The model state's flags: IsDirty marks a surroundings model, HasErrors a document
+            // whose views carry rooms (UploadSession2.HasLayoutConflict).
+            if (!binding.UploadModel.GetIsDirty())
             {
-                if (binding.UploadModel.IncludesRooms())
+                if (binding.UploadModel.GetHasErrors())
                 {
                     byte[] salt = session.GetExternalIdBytes();
                     XYZ offset = new XYZ(binding.UploadModel.Offset.X, binding.UploadModel.Offset.Y, binding.UploadModel.Offset.Z);
@@ -1201,7 +1203,7 @@ internal sealed class DrawingExporter2
                     int elementCount;
                     TaggedValue rooms = DrawingExporter2.ExportRooms(GetDocument(), salt, package.OutputDirectory, binding.GetEntryId(), session.CreateLookup(), binding.GetLabel(), out scaleFactor, out name, out roomCount, out elementCount, offset);
                     package.Items.Add(rooms);
-                    state.Messages += name;
+                    state.Status += name;
                     package.Revision = roomCount;
                     package.Generation = elementCount;
                 }
@@ -1216,16 +1218,16 @@ internal sealed class DrawingExporter2
 
             // The file must belong to the session's pririLor files, otherwise the export fails.
             if (!session.PririLorFiles.Exists(cadFile => cadFile.ExternalID == file.ExternalID))
-                return PluginWeb_ExportResult.Failed(ExportStatus.FAILED, SettingsCatalog.Translate(StringResolver.Decode(344071471)), state.Messages, false, string.Empty);
+                return PluginWeb_ExportResult.Failed(ExportStatus.FAILED, SettingsCatalog.Translate(StringResolver.Decode(344071471)), state.Status, false, string.Empty);
 
-            ExportDrawing(file, package, session, parameterNames, salt, session.UploadModel.Position, session.UploadModel.Rotation, session.Drawings, ref hash);
+            ExportDrawing(file, package, session, parameterNames, salt, session.UploadModel.Origin, session.UploadModel.Scale, session.Drawings, ref hash);
 
-            if (state.SkippedDrawings.ContainsKey(file.Guid))
+            if (state.Values.ContainsKey(file.Guid))
                 return null;
 
             // When the hash matches the stored hash, the package is left untouched: no ViewKey,
             // Tag or hash is set.
-            if (state.DrawingHashes.ContainsKey(file.ExternalID) && state.DrawingHashes[file.ExternalID] == hash)
+            if (state.Metadata.ContainsKey(file.ExternalID) && state.Metadata[file.ExternalID] == hash)
                 return null;
 
             package.ViewKey = file.Guid;
@@ -1366,7 +1368,7 @@ internal sealed class DrawingExporter2
                 ErrorLogger.GetInstance().Log(StringResolver.Decode(344068466), null, false, true);
 
                 string boundingVolume;
-                ComputeBoundingVolume(points, -binding.UploadModel.Offset, 0.5, binding.UploadModel.Position, binding.UploadModel.Rotation, out boundingVolume, out description);
+                ComputeBoundingVolume(points, -binding.UploadModel.Offset, 0.5, binding.UploadModel.Origin, binding.UploadModel.Scale, out boundingVolume, out description);
 
                 // Turns a bounding-volume XML string into an axis-aligned box. Padding is applied
                 // on both sides, so 20 adds 40 to each dimension. This throws if the root name or
@@ -1408,9 +1410,9 @@ internal sealed class DrawingExporter2
                 // Skips this model itself and models that have no stored main-upload volume.
                 // Volumes that fail to parse are ignored, so they count as neither overlapping nor
                 // separate.
-                foreach (ViewBuildingModel buildingModel in CreateExportClient(session).GetBuildingModels(binding.UploadModel.Info.BuildingID))
+                foreach (ViewBuildingModel buildingModel in CreateExportClient(session).GetBuildingModels(binding.UploadModel.Building.BuildingID))
                 {
-                    if (binding.UploadModel.Info.BuildingModelID != buildingModel.ID && !string.IsNullOrEmpty(buildingModel.MainUpload?.BoundingVolume))
+                    if (binding.UploadModel.Building.BuildingModelID != buildingModel.ID && !string.IsNullOrEmpty(buildingModel.MainUpload?.BoundingVolume))
                     {
                         try
                         {
@@ -1441,7 +1443,7 @@ internal sealed class DrawingExporter2
                 // This hard cap is checked before the per-site quota. Above it, the failure
                 // message is only the formatted count.
                 if (polygonCount > 120000000)
-                    return PluginWeb_ExportResult.Failed(ExportStatus.FAILED, TextFormatter.FormatNumber(polygonCount), state.Messages, false, string.Empty);
+                    return PluginWeb_ExportResult.Failed(ExportStatus.FAILED, TextFormatter.FormatNumber(polygonCount), state.Status, false, string.Empty);
 
                 // Used plus new polygons must not exceed the site maximum. The percent shown is
                 // how far over the limit this is: with max 1000 and used+new 1250,
@@ -1454,7 +1456,7 @@ internal sealed class DrawingExporter2
                         + StringResolver.Decode(344074151) + SettingsCatalog.Translate(StringResolver.Decode(344068345), new object[] { session.GetSiteRestrictions().UsedBuildingPolygons })
                         + StringResolver.Decode(344074151) + SettingsCatalog.Translate(StringResolver.Decode(344071967), new object[] { polygonCount })
                         + StringResolver.Decode(344074151) + SettingsCatalog.Translate(StringResolver.Decode(344105224)),
-                        state.Messages, false, string.Empty);
+                        state.Status, false, string.Empty);
                 }
 
                 int entryCount = ExportOptions.CountEntries();
@@ -1666,8 +1668,8 @@ internal sealed class DrawingExporter2
             hash = ToHexString(md5.Hash);
 
             bool unchanged = false;
-            if (state.DrawingHashes.ContainsKey(file.ExternalID))
-                unchanged = state.DrawingHashes[file.ExternalID] == hash;
+            if (state.Metadata.ContainsKey(file.ExternalID))
+                unchanged = state.Metadata[file.ExternalID] == hash;
 
             // The drawing is skipped when it has zero width (under 1e-9) or, for sheets, when its
             // content lies wholly outside the sheet outline. Skipped drawings are recorded so that
@@ -1684,7 +1686,7 @@ internal sealed class DrawingExporter2
             if (bounds.Size().X < 1e-9f || outsideSheet)
             {
                 ErrorLogger.GetInstance().Log(StringResolver.Decode(344090131) + (sheet != null ? StringResolver.Decode(344090122) : StringResolver.Decode(344071447)) + StringResolver.Decode(344080250) + view.Name, null, false, true);
-                state.SkippedDrawings[file.Guid] = view.Name;
+                state.Values[file.Guid] = view.Name;
                 try
                 {
                     File.Delete(archivePath);
@@ -2314,7 +2316,12 @@ internal sealed class DrawingExporter2
         }
     }
 
-    public sealed class ElementNode : XmlNodeBase<Element>
+    /// <summary>
+    /// Its base XmlNodeBase is 005's XmlNodeBuilder under other member names (its twin ElementRow
+    /// overrides the same slots): the label is BuildDate, the category UserRef, the unique id the
+    /// extra attributes, the element id the sort order and the index map's position the weight.
+    /// </summary>
+    public sealed class ElementNode : XmlNodeBuilder<Element>
     {
         private readonly ElementIndexMap indexMap;
 
@@ -2323,43 +2330,43 @@ internal sealed class DrawingExporter2
             this.indexMap = indexMap;
         }
 
-        protected override string GetLabel()
+        protected override string GetBuildDate()
         {
             // Replaces control characters 0x1F and 0x1D with spaces before sanitising, so they
             // cannot reach the XML.
-            return RevitDocumentHelpers.SanitizeXmlText(GetElementLabel(GetValue()).Replace('\u001F', ' ').Replace('\u001D', ' '));
+            return RevitDocumentHelpers.SanitizeXmlText(GetElementLabel(GetSource()).Replace('\u001F', ' ').Replace('\u001D', ' '));
         }
 
-        protected override int GetId()
+        protected override int GetSortOrder()
         {
-            return GetValue().Id.IntegerValue;
+            return GetSource().Id.IntegerValue;
         }
 
-        protected override string GetKind()
+        protected override string GetUserRef()
         {
             // Assumes a non-null category; elements without one throw here, and WriteElements
             // counts them as element errors.
-            return GetValue().Category.Name;
+            return GetSource().Category.Name;
         }
 
-        protected override string WriteExtra()
+        protected override string AddFormAttributesToXml()
         {
-            return GetValue().UniqueId;
+            return GetSource().UniqueId;
         }
 
         /// <summary>
         /// Uses the index map's position for the element, adding the element when it is missing.
         /// </summary>
-        protected override int GetPriority()
+        protected override int GetWeight()
         {
-            return indexMap.GetOrAddIndex(GetValue(), false);
+            return indexMap.GetOrAddIndex(GetSource(), false);
         }
 
-        public override XElement ToXml()
+        public override XElement GetFormAsXElement()
         {
-            XElement result = base.ToXml();
-            result.Add(new XAttribute(StringResolver.Decode(344066260), GetValue().GetTypeId().IntegerValue));
-            result.Add(new XAttribute(StringResolver.Decode(344066222), GetId()));
+            XElement result = base.GetFormAsXElement();
+            result.Add(new XAttribute(StringResolver.Decode(344066260), GetSource().GetTypeId().IntegerValue));
+            result.Add(new XAttribute(StringResolver.Decode(344066222), GetSortOrder()));
             return result;
         }
     }

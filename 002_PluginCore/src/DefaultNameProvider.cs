@@ -1,0 +1,15 @@
+/// <summary>
+/// A package file named by its path, under the fixed tag that 005's twin (NamedDisplayItem) gives
+/// it: DrawingExporter2's grid lines, and the base of DescriptorItem.
+/// </summary>
+internal class DefaultNameProvider : FileNode
+{
+    public DefaultNameProvider(string path) : base(path)
+    {
+    }
+
+    public override string GetTagName()
+    {
+        return StringTable.cxg(-417520821);
+    }
+}
