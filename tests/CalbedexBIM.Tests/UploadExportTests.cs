@@ -3,6 +3,9 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Threading;
+using PluginCore.RPC;
+using PluginCore.Upload.RPC.Models;
 using System.Xml.Linq;
 using Xunit;
 
@@ -51,6 +54,65 @@ namespace CalbedexBIM.Tests
 
             Assert.Equal("quota", error.Message);
             Assert.Equal(1, requests);
+        }
+
+        // The upload's own steps stand where the drawing exporter's would; each records that it ran.
+        sealed class RecordingExporter : UploadExporter
+        {
+            public readonly List<string> Steps = new List<string>();
+            public RecordingExporter() : base(CADServiceCommandsCADProgramEnum.Revit, "2021", "1.0") { }
+            public override void PrepareExport() => Steps.Add("prepare");
+            public override PluginWeb_ExportResult ExportModelFile(ExportPackage package, UploadSession session, PluginWeb_File file) { Steps.Add("model"); return null; }
+            public override PluginWeb_ExportResult ExportIfcFile(ExportPackage package, UploadSession session, PluginWeb_File file) { Steps.Add("ifc"); return null; }
+            public override void OnModelFileStarted(ExportPackage package, UploadSession session) => Steps.Add("model started");
+            public override void OnModelPartStarted(ExportPackage package, UploadSession session) => Steps.Add("part started");
+            public override void OnModelPartCompleted(ExportPackage package, UploadSession session) => Steps.Add("part done");
+            public override void OnIfcFileStarted(ExportPackage package, UploadSession session) => Steps.Add("ifc started");
+            public override PluginWeb_ExportResult ExportDrawingFile(ExportPackage package, UploadSession session, PluginWeb_File file) { Steps.Add("drawing"); return null; }
+            public override void OnDrawingFileStarted(ExportPackage package, UploadSession session, PluginWeb_File file) => Steps.Add("drawing started");
+        }
+
+        static PluginWeb_ExportResult Upload(RecordingExporter exporter, int maxDrawings, int usedDrawings, int newDrawings, int sharedDrawings)
+        {
+            var session = new UploadSession();
+            session.SetSessionToken("user:token");
+            session.SetSiteRestrictions(new SiteRestrictions { MaxDrawings = maxDrawings, UsedDrawings = usedDrawings });
+            session.UploadModel = new ExportContext();
+            session.DrawingPackage = new UploadBatch();
+            var shared = new Dictionary<string, string>();
+            for (int i = 0; i < newDrawings + sharedDrawings; i++)
+            {
+                session.DrawingPackage.Files.Add(new PluginWeb_File { ExternalID = "d" + i });
+                if (i >= newDrawings) shared["d" + i] = "file" + i;
+            }
+            session.DrawingPackage.SetMetadata(shared);
+            return exporter.ExecuteUpload(session);
+        }
+
+        // Before any export the upload checks the site's drawing quota: drawings the box already
+        // holds are not counted again, and an upload over the quota is refused with the counts.
+        [Fact]
+        public void Upload_over_the_drawing_quota_is_refused_before_anything_is_exported()
+        {
+            var previous = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(new SynchronizationContext());
+            try
+            {
+                string refusal = StringResolver.Decode(344069414);
+                var exporter = new RecordingExporter();
+                var result = Upload(exporter, 10, 7, 4, 0);
+                Assert.Equal(ExportStatus.FAILED, result.Status);
+                Assert.StartsWith(refusal, result.Message);
+                Assert.Equal(new[] { "prepare" }, exporter.Steps);
+
+                // Three new drawings and one the box holds fit the same quota.
+                result = Upload(exporter = new RecordingExporter(), 10, 7, 3, 1);
+                Assert.False(result.Message.StartsWith(refusal));
+            }
+            finally
+            {
+                SynchronizationContext.SetSynchronizationContext(previous);
+            }
         }
 
         static ExportPackage Package(bool multiSheet, params FileNode[] items)
