@@ -111,18 +111,18 @@ public sealed class RevitProjectDataProvider : IExportSource
                     var sheet = (ViewSheet)view;
                     sheetNumber = sheet.SheetNumber;
                     records = new List<WebAbstractRecord>();
-                    foreach (var item in DrawingExporter2.SheetViewports.GetViewportViews(sheet, false))
+                    foreach (var item in SheetViewports.GetViewportInfos(sheet, false))
                     {
                          // Only plan-like viewports are listed. Each record carries the view's
                          // level UniqueId as its description, or null when the view has no level.
-                         if (item.IsPlanLike) 
+                         if (item.IsPlan) 
                          {
                               var record = new WebAbstractRecord
                               {
                                    Name = item.View.Name,
                                    Description = item.View.GenLevel != null ? item.View.GenLevel.UniqueId : null
                               };
-                              record.SetValue(item.ViewportId.ToString());
+                              record.SetValue(item.ElementIdValue.ToString());
                               record.Guid = item.Viewport.UniqueId;
                               records.Add(record);
                          }
