@@ -8,25 +8,26 @@ using System.Windows.Controls;
 using System.Windows.Threading;
 using Autodesk.Revit.DB;
 using PluginCore.RPC;
+using Visibility = System.Windows.Visibility;
 
-namespace PririLor.Ui
+namespace BoxUpload
 {
 
-    public sealed partial class SheetSetExportPanel : UserControl, IMappingHost
+    public sealed partial class AgendaPage : UserControl, IWizardPage
     {
-        public SheetSetExportPanel()
+        public AgendaPage()
         {
             this.InitializeComponent();
-            this.SetViewModel(new SheetSetExportPanel.ExportViewModel());
+            this.SetViewModel(new AgendaPage.ExportViewModel());
             this.GetViewModel().PropertyChanged += new PropertyChangedEventHandler(this.ViewModelPropertyChanged);
         }
 
-        public ExportOptions GetSettings()
+        public UploadSession GetSettings()
         {
             return this.GetViewModel().Settings;
         }
 
-        public ExportOptions Options
+        public UploadSession Options
         {
             set
             {
@@ -42,12 +43,12 @@ namespace PririLor.Ui
             }
         }
 
-        public SheetSetExportPanel.ExportViewModel GetViewModel()
+        public AgendaPage.ExportViewModel GetViewModel()
         {
-            return (SheetSetExportPanel.ExportViewModel)this.DataContext;
+            return (AgendaPage.ExportViewModel)this.DataContext;
         }
 
-        public void SetViewModel(SheetSetExportPanel.ExportViewModel viewModel)
+        public void SetViewModel(AgendaPage.ExportViewModel viewModel)
         {
             this.DataContext = viewModel;
         }
@@ -64,11 +65,11 @@ namespace PririLor.Ui
         {
             get
             {
-                return this.GetSettings().SkipStep3Settings;
+                return this.GetSettings().IsComplete;
             }
         }
 
-        public event ExportRequestedHandler ExportRequested;
+        public event CompletionHandler ExportRequested;
         public event EventHandler StateChanged;
 
         private void ViewModelPropertyChanged(object sender, PropertyChangedEventArgs e)
@@ -90,39 +91,49 @@ namespace PririLor.Ui
             ThreadPool.QueueUserWorkItem(this.GetViewModel().LoadSheetData, (object)this.Dispatcher);
         }
 
+        void IWizardPage.Activate()
+        {
+            CommitSelection();
+        }
+
+        void IWizardPage.Deactivate()
+        {
+            BeginLoadSheets();
+        }
+
         public void CommitSelection()
         {
             // With no subscriber, nothing is written into the options and the choices are not
             // passed on.
             if (this.ExportRequested == null)
                 return;
-            ExportOptions options = this.GetSettings();
-            SheetSetExportPanel.ExportViewModel viewModel = this.GetViewModel();
-            options.SelectedRoomPhaseForBasicViews = viewModel.ViewsChecked;
-            options.SelectedDesignOptionForBasicViews = viewModel.BasicsChecked;
-            options.SelectedSheets = viewModel.SheetsChecked;
+            UploadSession options = this.GetSettings();
+            AgendaPage.ExportViewModel viewModel = this.GetViewModel();
+            options.ShouldValidate = viewModel.ViewsChecked;
+            options.ShouldUpload = viewModel.BasicsChecked;
+            options.ShouldSync = viewModel.SheetsChecked;
             // Sheet sets reset to null on every commit and are rebuilt below only when both sheets
             // and sheet sets are checked.
-            options.SelectedSheetSets = (List<string>)null;
-            options.RoomPhases.Clear();
-            options.RoomPhasesByName.Clear();
+            options.Tags = (List<string>)null;
+            options.PendingChanges.Clear();
+            options.Changes.Clear();
             if (viewModel.SelectedRoomPhaseIndex != 0)
             {
                 // Index 0 means no rooms and is handled in the else branch. Index 1 is "<Vertical
                 // slice>" and gives a null phase. Only index 2 or higher names a real model phase,
                 // so two or fewer entries means the model has no phases to choose from.
-                options.SelectedRoomPhase = viewModel.RoomPhases == null || viewModel.RoomPhases.Count <= 2 || viewModel.SelectedRoomPhaseIndex <= 1 ? (string)null : viewModel.RoomPhases[viewModel.SelectedRoomPhaseIndex];
+                options.Owner = viewModel.RoomPhases == null || viewModel.RoomPhases.Count <= 2 || viewModel.SelectedRoomPhaseIndex <= 1 ? (string)null : viewModel.RoomPhases[viewModel.SelectedRoomPhaseIndex];
                 // The first entry, "<Architectural view>", gives null. A name is taken only when
                 // the design option list was filled and shown.
-                options.SelectedDesignOption = viewModel.DesignOptionsEnabled != Visibility.Visible || viewModel.SelectedDesignOptionIndex <= 0 ? (string)null : viewModel.DesignOptions[viewModel.SelectedDesignOptionIndex];
+                options.Region = viewModel.DesignOptionsEnabled != Visibility.Visible || viewModel.SelectedDesignOptionIndex <= 0 ? (string)null : viewModel.DesignOptions[viewModel.SelectedDesignOptionIndex];
             }
             else
-                options.ExportRooms = false;
+                options.IsInitialized = false;
             if (viewModel.SheetsChecked && viewModel.SheetsSetsChecked)
             {
-                options.SelectedSheetSets = new List<string>();
+                options.Tags = new List<string>();
                 foreach (object selectedItem in this.SheetList.SelectedItems)
-                    options.SelectedSheetSets.Add(selectedItem.ToString());
+                    options.Tags.Add(selectedItem.ToString());
             }
             this.ExportRequested();
         }
@@ -155,7 +166,7 @@ namespace PririLor.Ui
         /// </summary>
         public sealed class ExportViewModel : INotifyPropertyChanged
         {
-            public ExportOptions Settings;
+            public UploadSession Settings;
             private bool basicsChecked;
             private bool basicsEnabled;
             private bool viewsChecked;
@@ -451,14 +462,14 @@ namespace PririLor.Ui
             {
                 // The enabled flags are set before the server call, so they hold even when the
                 // call fails.
-                SheetsEnabled = Settings.hasSheets;
-                ViewsEnabled = Settings.hasViews;
+                SheetsEnabled = Settings.IncludesWorksets;
+                ViewsEnabled = Settings.IncludesLinks;
                 var hasNoExports = false;
 
-                ExportService dbConnection = Settings.dbConnectRetry();
+                ExceptionThrowingComparer dbConnection = Settings.BuildContext();
                 try
                 {
-                    DrawingExportSettings remoteDrawingsSettings = dbConnection.GetDrawingExportSettings(this.Settings.ProjectId, new int?(this.Settings.UploadHistoryType));
+                    DrawingExportSettings remoteDrawingsSettings = dbConnection.GetDrawingExportSettings(this.Settings.ElementTotal, new int?(this.Settings.FamilyCount));
                     // With no main upload of the building model, lastUploadDate stays null. Then
                     // nothing is preselected, and Copy settings stays disabled and forced on.
                     this.lastUploadDate = remoteDrawingsSettings.BuildingModel == null || remoteDrawingsSettings.BuildingModel.MainUpload == null ? new DateTime?() : new DateTime?(remoteDrawingsSettings.BuildingModel.MainUpload.UploadedDate);
@@ -500,8 +511,8 @@ namespace PririLor.Ui
                         // A group is preselected only if its newest upload is the newest of all
                         // three. Example: main at 10:00, sheets at 11:00, views at 09:00 gives
                         // sheets checked and views unchecked.
-                        this.SheetsChecked = remoteDrawingsSettings.Sheets.Count > 0 && nullable2.Value >= lastDateChanged && Settings.hasSheets;
-                        this.ViewsChecked = remoteDrawingsSettings.Views.Count > 0 && nullable3.Value >= lastDateChanged && Settings.hasViews;
+                        this.SheetsChecked = remoteDrawingsSettings.Sheets.Count > 0 && nullable2.Value >= lastDateChanged && Settings.IncludesWorksets;
+                        this.ViewsChecked = remoteDrawingsSettings.Views.Count > 0 && nullable3.Value >= lastDateChanged && Settings.IncludesLinks;
                     }
                 }
                 catch
@@ -513,7 +524,7 @@ namespace PririLor.Ui
                     // Copy settings is offered only when the last building model publish came from
                     // this model's project information id and an earlier upload exists.
                     string editingTeam = ((Element)this.Settings.GetDocument().ProjectInformation).UniqueId.ToString();
-                    this.BasicsEnabled = this.Settings.buildingModelPublishedBy == editingTeam && this.lastUploadDate.HasValue;
+                    this.BasicsEnabled = this.Settings.FileName == editingTeam && this.lastUploadDate.HasValue;
                     // Once checked, it stays checked. It is forced on when it cannot be changed or
                     // when the earlier upload had no drawings.
                     this.BasicsChecked = this.BasicsChecked || !this.BasicsEnabled || hasNoExports;

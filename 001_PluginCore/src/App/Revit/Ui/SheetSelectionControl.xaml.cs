@@ -11,19 +11,19 @@ using System.Windows.Threading;
 
 using MessageBox = System.Windows.MessageBox;
 
-namespace App.Revit.Ui
+namespace BoxUpload
 {
     /// <summary>
-    /// Interaction logic for SheetSelectionControl.xaml
+    /// Interaction logic for SheetConfigurationPage.xaml
     /// </summary>
-    public sealed partial class SheetSelectionControl : UserControl, IWizardPage
+    public sealed partial class SheetConfigurationPage : UserControl, IWizardPage
     {
         private EventHandler nextEnabledChanged;
 
-        public SheetSelectionControl()
+        public SheetConfigurationPage()
         {
             InitializeComponent();
-            SetViewModel(new SheetSelectionControl.ExportViewModel());
+            SetViewModel(new SheetConfigurationPage.ExportViewModel());
             // Passes the view model's Next state changes on to whoever subscribed to this page.
             GetViewModel().AddNextEnabledChangedHandler((sender, e) =>
             {
@@ -32,8 +32,8 @@ namespace App.Revit.Ui
             });
         }
 
-        public ExportOptions GetOptions() { return GetViewModel().Options2; }
-        public ExportOptions Options { set { GetViewModel().Options2 = value; } }
+        public UploadSession GetOptions() { return GetViewModel().Options2; }
+        public UploadSession Options { set { GetViewModel().Options2 = value; } }
 
         public string Title { get { return ResourceStrings.Get(445975691); } }
         //! Empty page
@@ -45,12 +45,12 @@ namespace App.Revit.Ui
 
                 // The page is skipped when sheet export is off, when there are no revisions, or
                 // when every revision is a Delete.
-                if ((options.ExportSheets) && (options.SheetRevisions != null))
+                if ((options.ShouldSync) && (options.Changes != null))
                 {
-                    var sheets = GetViewModel().Options2.SheetRevisions;
+                    var sheets = GetViewModel().Options2.Changes;
                     // Counts the revisions that are not deletes. A count of zero means there is
                     // nothing to show.
-                    return sheets.Count(sheet => sheet.Action != ExportOptions.SheetRevision.SheetAction.Delete) == 0;
+                    return sheets.Count(sheet => sheet.Kind != UploadSession.ChangeRecord.ChangeKind.Delete) == 0;
                 }
                 return true;
             }
@@ -58,8 +58,8 @@ namespace App.Revit.Ui
 
         public bool NextEnabled { get { return GetViewModel().NextEnabled; } }
 
-        public SheetSelectionControl.ExportViewModel GetViewModel() { return (SheetSelectionControl.ExportViewModel)this.DataContext; }
-        public void SetViewModel(SheetSelectionControl.ExportViewModel viewModel) { this.DataContext = viewModel; }
+        public SheetConfigurationPage.ExportViewModel GetViewModel() { return (SheetConfigurationPage.ExportViewModel)this.DataContext; }
+        public void SetViewModel(SheetConfigurationPage.ExportViewModel viewModel) { this.DataContext = viewModel; }
 
         public event EventHandler NextEnabledChanged { add { nextEnabledChanged += value; } remove { nextEnabledChanged -= value; } }
 
@@ -74,6 +74,10 @@ namespace App.Revit.Ui
             ThreadPool.QueueUserWorkItem(GetViewModel().LoadSheets, this.Dispatcher);
         }
 
+        void IWizardPage.Activate() { OnEnter(); }
+
+        void IWizardPage.Deactivate() { OnLoad(); }
+
         private CompletionHandler completed;
         public event CompletionHandler Completed { add { completed += value; } remove { completed -= value; } }
 
@@ -84,7 +88,7 @@ namespace App.Revit.Ui
             if (completed == null)
                 return;
 
-            var sheetNames = GetViewModel().Options2.SheetRevisions.Select(sheet => sheet.SheetName);
+            var sheetNames = GetViewModel().Options2.Changes.Select(sheet => sheet.Path);
             string repName = null;
 
             // Stops at the first invalid name and shows it, so no settings are written until every
@@ -110,19 +114,19 @@ namespace App.Revit.Ui
             }
 
             // Store single Calbedex Revision ID.
-            foreach (var revision in GetViewModel().Options2.SheetRevisions)
+            foreach (var revision in GetViewModel().Options2.Changes)
             {
-                if (calbedexViewPortLookup.ContainsKey(revision.SheetId))
+                if (calbedexViewPortLookup.ContainsKey(revision.ElementId))
                 {
                     // An id of zero or less means "no viewport" and is saved as null. Revisions
                     // whose sheet is not in the grid keep their old values.
-                    revision.ViewPortId = calbedexViewPortLookup[revision.SheetId] <= 0 ? (int?)null : calbedexViewPortLookup[revision.SheetId];
-                    revision.FileStorePath = calbedexFileStoreLookup[revision.SheetId];
+                    revision.ParentId = calbedexViewPortLookup[revision.ElementId] <= 0 ? (int?)null : calbedexViewPortLookup[revision.ElementId];
+                    revision.Value = calbedexFileStoreLookup[revision.ElementId];
                 }
             }
 
             // These options should be the same between all sheets.
-            GetViewModel().Options2.NameFormatIndex = GetViewModel().NameFormatIndex;
+            GetViewModel().Options2.Version = GetViewModel().NameFormatIndex;
 
             // Signals the wizard only after all choices are copied into Options2.
             completed();
@@ -184,13 +188,13 @@ namespace App.Revit.Ui
 
         public sealed class ExportViewModel : INotifyPropertyChanged
         {
-            public ExportOptions Options2;
+            public UploadSession Options2;
 
-            private ChoiceList<SheetItem> list;
+            private NotifyingCollection<SheetItem> list;
 
             public bool SheetModeOff { get { return true; } }
 
-            public ChoiceList<SheetItem> List
+            public NotifyingCollection<SheetItem> List
             {
                 get { return list; }
                 set
@@ -205,8 +209,8 @@ namespace App.Revit.Ui
             /// <summary>
             /// Visible when either discipline parameter mapping is set to a non-empty name.
             /// </summary>
-            public bool DisciplineVisible { get { return ((Options2.ParameterMapping.DisciplineParameter != string.Empty) && (Options2.ParameterMapping.DisciplineParameter != null)) || ((Options2.ParameterMapping.DisciplineCodeParameter != string.Empty) && (Options2.ParameterMapping.DisciplineCodeParameter != null)); } }
-            public bool SubDisciplineVisible { get { return (Options2.ParameterMapping.SubDisciplineParameter != string.Empty) && (Options2.ParameterMapping.SubDisciplineParameter != null); } }
+            public bool DisciplineVisible { get { return ((Options2.FirstReference.Id != string.Empty) && (Options2.FirstReference.Id != null)) || ((Options2.FirstReference.Title != string.Empty) && (Options2.FirstReference.Title != null)); } }
+            public bool SubDisciplineVisible { get { return (Options2.FirstReference.Location != string.Empty) && (Options2.FirstReference.Location != null); } }
 
             public bool FileStoreVisible { get { return false; } }
 
@@ -268,7 +272,7 @@ namespace App.Revit.Ui
                 // appear completely unresponsive.
 
                 var revisionLookup = new Dictionary<string, PluginCore.RPC.ViewFragment>();
-                var docSheets = Options2.GetConnection().GetDrawingExportSettings(Options2.ProjectId, Options2.ModelId);
+                var docSheets = Options2.BuildContext().GetDrawingExportSettings(Options2.ElementTotal, Options2.FamilyCount);
                 if (docSheets.Sheets != null)
                     foreach (var sheet in docSheets.Sheets)
                         revisionLookup[sheet.ExternalID] = sheet;
@@ -276,28 +280,33 @@ namespace App.Revit.Ui
                 // Static, so all SheetItems read the name format from the most recently loaded
                 // view model.
                 SheetItem.ViewModel = this;
-                NameFormatIndex = Options2.NameFormatIndex;
+                NameFormatIndex = Options2.Version;
 
                 var revit_sheet_recs = new List<SheetItem>();
                 // Syncronous dispatcher call.
                 dispatcher.Invoke(new System.Windows.Forms.MethodInvoker(() =>
 
-                        revit_sheet_recs.AddRange(from sheet in Options2.GetConnection().GetDocumentSheets(Options2.Document, Options2.DocumentFilter)
-                         where !sheet.Deleted
-                               && revisionLookup.ContainsKey(sheet.UniqueID)
+                        // The sheets are the ones the sheet selection page put into the session
+                        // (its Changes), keyed on the server by their external id.
+                        revit_sheet_recs.AddRange(from sheet in Options2.Changes
+                         where sheet.Kind != UploadSession.ChangeRecord.ChangeKind.Delete
+                               && revisionLookup.ContainsKey(sheet.ExternalId)
                          select new SheetItem
                          {
-                             Label = sheet.UniqueID,
-                             SheetId = sheet.Id,
-                             Name = sheet.Name,
-                             Number = sheet.Number,
+                             Label = sheet.ExternalId,
+                             SheetId = sheet.ElementId,
+                             Name = sheet.Description,
+                             Number = sheet.Source,
 
                              LevelName = "<None>",
                              Discipline = "<None>",
                              SubDiscipline = "<None>",
 
-                             ViewPortList = revisionLookup[sheet.UniqueID].Viewports
-                                                                          .Select(vp => new ViewPortItem() { Name = vp.Name, ViewPortId = vp.Id, LevelName2 = vp.Level })
+                             // The server's record carries no viewports: they are read from the
+                             // sheet in the document, with the level of each placed view.
+                             ViewPortList = ((Autodesk.Revit.DB.ViewSheet)Options2.GetDocument().GetElement(new Autodesk.Revit.DB.ElementId(sheet.ElementId))).GetAllViewports()
+                                                                          .Select(id => (Autodesk.Revit.DB.Viewport)Options2.GetDocument().GetElement(id))
+                                                                          .Select(vp => new ViewPortItem() { Name = vp.Name, ViewPortId = vp.Id.IntegerValue, LevelName2 = ((Autodesk.Revit.DB.View)Options2.GetDocument().GetElement(vp.ViewId)).GenLevel?.Name })
                                                                           .OrderBy(vp => vp.Name)
                                                                           .ToList()
                          })
@@ -307,7 +316,7 @@ namespace App.Revit.Ui
                 revit_sheet_recs.Sort((SheetItem lhs, SheetItem rhs) => rhs.Name.CompareTo(lhs.Name));
 
                 //! Update.
-                List = new ChoiceList<SheetItem>(revit_sheet_recs);
+                List = new NotifyingCollection<SheetItem>(revit_sheet_recs);
 
                 EnableNext();
             }
