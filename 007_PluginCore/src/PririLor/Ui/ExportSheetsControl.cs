@@ -1,9 +1,9 @@
-namespace PririLor.Ui {
-    public sealed partial class ExportSheetsControl : System.Windows.Controls.UserControl, IMappingHost {
+namespace BoxUpload {
+    public sealed partial class GeometryHelper : System.Windows.Controls.UserControl, IWizardPage {
 
-        public ExportSheetsControl() {
+        public GeometryHelper() {
             InitializeComponent();
-            SetModel(new ExportSheetsControl.ExportModel());
+            SetModel(new GeometryHelper.ExportModel());
             GetModel().AddRefreshed(new System.EventHandler((object sender, System.EventArgs args) => {
                 if (StateChanged != null) {
                     StateChanged.Invoke(sender, args);
@@ -12,7 +12,7 @@ namespace PririLor.Ui {
             GetModel().PropertyChanged += new System.ComponentModel.PropertyChangedEventHandler(OnModelPropertyChanged);
         }
 
-        public ExportOptions Options {
+        public UploadSession Options {
             set {
                 GetModel().Options = value;
             }
@@ -35,25 +35,25 @@ namespace PririLor.Ui {
 
         public bool SkipPage {
             get {
-                if (GetModel().Options.SkipExportPage) {
+                if (GetModel().Options.IsComplete) {
                     return true;
                 }
                 if (GetModel().SheetMode) {
-                    if (!GetModel().Options.ExportSheets) {
+                    if (!GetModel().Options.ShouldSync) {
                         return true;
                     }
-                    if (!GetModel().Options.SheetsLicensed) {
+                    if (!GetModel().Options.IncludesWorksets) {
                         return true;
                     }
                 }
                 if (!GetModel().SheetMode) {
-                    return !GetModel().Options.ExportDrawings || !GetModel().Options.DrawingsLicensed;
+                    return !GetModel().Options.ShouldValidate || !GetModel().Options.IncludesLinks;
                 }
                 return false;
             }
         }
 
-        public event ExportRequestedHandler ExportRequested;
+        public event CompletionHandler ExportRequested;
 
         public event System.EventHandler StateChanged;
 
@@ -63,44 +63,44 @@ namespace PririLor.Ui {
         /// </summary>
         public void RunExport() {
             if (ExportRequested != null) {
-                byte[] hashKey = System.Text.Encoding.UTF8.GetBytes(GetModel().Options.IdHashKey);
+                byte[] hashKey = System.Text.Encoding.UTF8.GetBytes(GetModel().Options.DisplayName);
                 // Only selected rows are mapped, in grid order. Each one gets a hashed id derived
                 // from its uniqueId with the same key that LoadData uses.
-                System.Collections.Generic.List<ExportOptions.MappedItem> items = System.Linq.Enumerable.ToList(System.Linq.Enumerable.Select(System.Linq.Enumerable.Where(GetModel().List, (ExportModel.ExportItem item) => item.IsSelected), (ExportModel.ExportItem item) => MapRow(item, hashKey)));
+                System.Collections.Generic.List<UploadSession.ChangeRecord> items = System.Linq.Enumerable.ToList(System.Linq.Enumerable.Select(System.Linq.Enumerable.Where(GetModel().List, (ExportModel.ExportItem item) => item.IsSelected), (ExportModel.ExportItem item) => MapRow(item, hashKey)));
                 if (SheetMode) {
-                    GetModel().Options.SheetItems = items;
-                    GetModel().Options.SheetUseColors = GetModel().UseColors;
+                    GetModel().Options.Changes = items;
+                    GetModel().Options.ShouldCompress = GetModel().UseColors;
                 } else {
-                    GetModel().Options.DrawingItems = items;
-                    GetModel().Options.DrawingUseColors = GetModel().UseColors;
+                    GetModel().Options.PendingChanges = items;
+                    GetModel().Options.ShouldOverwrite = GetModel().UseColors;
                 }
                 // Existing uploads are passed on only when the server reported at least one.
                 // Otherwise any earlier value in Options stays as it was.
                 if (GetModel().ExistingUploads != null && GetModel().ExistingUploads.Count > 0) {
-                    GetModel().Options.ExistingUploads = GetModel().ExistingUploads;
+                    GetModel().Options.Metadata = GetModel().ExistingUploads;
                 }
                 // The site restriction check runs in sheet mode, or in drawing mode when sheets
                 // are not being exported. A null result or a restriction stops the export before
                 // ExportRequested is raised.
-                if (!GetModel().Options.ExportSheets || SheetMode) {
-                    PluginCore.RPC.SiteRestrictions restrictions = GetModel().Options.GetClient().GetSiteRestrictions(GetModel().Options.ProjectKey, new System.Nullable<int>(GetModel().Options.ModelId));
+                if (!GetModel().Options.ShouldSync || SheetMode) {
+                    PluginCore.RPC.SiteRestrictions restrictions = GetModel().Options.BuildContext().GetSiteRestrictions(GetModel().Options.ElementTotal, new System.Nullable<int>(GetModel().Options.FamilyCount));
                     if (restrictions == null) {
                         System.Windows.MessageBox.Show("No available projects were found, please visit Upload Settings to ensure that you have selected a valid project");
                         return;
                     }
                     string message;
-                    if (RevitFilters.IsRestricted(GetModel().Options, restrictions, out message)) {
+                    if (ModelExporter.verifyRegularExportVersion(GetModel().Options, restrictions, out message)) {
                         System.Windows.Forms.MessageBox.Show(message);
                         return;
                     }
                 }
                 // The discipline settings are written back from the model rather than from the
                 // combo boxes, so they match what LoadData and the selection handlers last set.
-                ExportOptions.DisciplineSettings discipline = SheetMode ? GetModel().Options.SheetDiscipline : GetModel().Options.DrawingDiscipline;
-                discipline.ConstantValue = GetModel().ConstantDisciplineValue;
-                discipline.DisciplineParameter = GetModel().DisciplineName;
-                discipline.SubDisciplineParameter = GetModel().SubDisciplineName;
-                System.Collections.Generic.List<string> extraParameters = SheetMode ? GetModel().Options.SheetExtraParameters : GetModel().Options.DrawingExtraParameters;
+                UploadSession.FileReference discipline = SheetMode ? GetModel().Options.FirstReference : GetModel().Options.SecondReference;
+                discipline.Title = GetModel().ConstantDisciplineValue;
+                discipline.Id = GetModel().DisciplineName;
+                discipline.Location = GetModel().SubDisciplineName;
+                System.Collections.Generic.List<string> extraParameters = SheetMode ? GetModel().Options.DeletedIds : GetModel().Options.AddedIds;
                 // The saved extra columns are rebuilt in order. When only Extra2 is visible, it is
                 // saved first and comes back as Extra1 on the next load.
                 extraParameters.Clear();
@@ -114,17 +114,25 @@ namespace PririLor.Ui {
             }
         }
 
-        private static ExportOptions.MappedItem MapRow(ExportModel.ExportItem item, byte[] hashKey) {
-            ExportOptions.MappedItem mapped = new ExportOptions.MappedItem();
+        private static UploadSession.ChangeRecord MapRow(ExportModel.ExportItem item, byte[] hashKey) {
+            UploadSession.ChangeRecord mapped = new UploadSession.ChangeRecord();
             mapped.ElementId = item.elementId;
-            mapped.UniqueId = item.uniqueId;
-            mapped.HashedId = SheetSetHelper.ComputeExternalId(item.uniqueId, hashKey);
+            mapped.Path = item.uniqueId;
+            mapped.ExternalId = RevitDocumentHelpers.HashConditionally(item.uniqueId, hashKey);
             // No parent is set for a mapped row.
-            mapped.ParentElementId = default(System.Nullable<int>);
-            mapped.Action = item.Action;
-            mapped.Name = item.Name;
-            mapped.SheetNumber = item.SheetNumber;
+            mapped.ParentId = default(System.Nullable<int>);
+            mapped.Kind = item.Action;
+            mapped.Description = item.Name;
+            mapped.Source = item.SheetNumber;
             return mapped;
+        }
+
+        void IWizardPage.Activate() {
+            RunExport();
+        }
+
+        void IWizardPage.Deactivate() {
+            RequestRefresh();
         }
 
         public void RefreshView() {
@@ -172,25 +180,25 @@ namespace PririLor.Ui {
         }
 
         private void AddColumn_Click(object sender, System.Windows.RoutedEventArgs e) {
-            ParameterPickerWindow picker = new ParameterPickerWindow(GetModel().ViewParametersRaw);
+            SelectionDialog picker = new SelectionDialog(GetModel().ViewParametersRaw);
             // The picker opens 100,50 device-independent units from the control's top left,
             // converted to screen coordinates.
             System.Windows.Point position = this.PointToScreen(new System.Windows.Point(100d, 50d));
             picker.Left = position.X;
             picker.Top = position.Y;
-            WindowManager.GetInstance().ShowDialog(picker, default(System.Nullable<int>), default(System.Nullable<int>));
+            DialogService.GetInstance().ShowDialog(picker, default(System.Nullable<int>), default(System.Nullable<int>));
             // A negative index means that no parameter was picked. Otherwise the first hidden
             // extra column is filled, and when both are visible nothing is added but the grid
             // still reloads.
-            if (picker.GetSelectedIndex() < 0) {
+            if (picker.GetResult() < 0) {
                 return;
             }
             if (!GetModel().Extra1Visible) {
                 GetModel().Extra1Visible = true;
-                GetModel().Extra1Name = GetModel().ViewParametersRaw[picker.GetSelectedIndex()];
+                GetModel().Extra1Name = GetModel().ViewParametersRaw[picker.GetResult()];
             } else if (!GetModel().Extra2Visible) {
                 GetModel().Extra2Visible = true;
-                GetModel().Extra2Name = GetModel().ViewParametersRaw[picker.GetSelectedIndex()];
+                GetModel().Extra2Name = GetModel().ViewParametersRaw[picker.GetResult()];
             }
             RequestRefresh();
         }
@@ -219,7 +227,7 @@ namespace PririLor.Ui {
             }
             bool changed = false;
             string parameterName = comboBox.SelectedIndex == 0 ? null : e.AddedItems[0].ToString();
-            ExportOptions.DisciplineSettings discipline = SheetMode ? GetModel().Options.SheetDiscipline : GetModel().Options.DrawingDiscipline;
+            UploadSession.FileReference discipline = SheetMode ? GetModel().Options.FirstReference : GetModel().Options.SecondReference;
             if (comboBox == disciplineComboBox) {
                 // The constant text box is shown only for index 0. Choosing a real parameter
                 // clears the constant value.
@@ -227,16 +235,16 @@ namespace PririLor.Ui {
                 if (!GetModel().ConstantDisciplineVisible) {
                     GetModel().ConstantDisciplineValue = null;
                 }
-                if (discipline.DisciplineParameter != parameterName) {
+                if (discipline.Id != parameterName) {
                     changed = true;
                 }
-                discipline.DisciplineParameter = parameterName;
+                discipline.Id = parameterName;
             } else {
-                if (discipline.SubDisciplineParameter != parameterName) {
+                if (discipline.Location != parameterName) {
                     changed = true;
                 }
-                discipline.SubDisciplineParameter = parameterName;
-                discipline.ConstantValue = GetModel().ConstantDisciplineValue;
+                discipline.Location = parameterName;
+                discipline.Title = GetModel().ConstantDisciplineValue;
             }
             // The grid reloads only when the stored parameter actually changes, so reselecting the
             // same entry does not reload.
@@ -254,13 +262,13 @@ namespace PririLor.Ui {
         }
 
         private void ChooseParameters_Click(object sender, System.Windows.RoutedEventArgs e) {
-            ParameterValuesWindow window = new ParameterValuesWindow();
-            window.ElementIds = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(System.Linq.Enumerable.Where(GetModel().List, (ExportModel.ExportItem item) => item.IsSelected), (ExportModel.ExportItem item) => item.elementId));
-            window.Initialize(GetModel().Options.GetDocument());
+            SheetSetDialog window = new SheetSetDialog();
+            window.viewIds = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(System.Linq.Enumerable.Where(GetModel().List, (ExportModel.ExportItem item) => item.IsSelected), (ExportModel.ExportItem item) => item.elementId));
+            window.LoadSheetSets(GetModel().Options.GetDocument());
             // The window is shown only when some rows are selected. Rows from server records alone
             // contribute id 0.
-            if (window.ElementIds.Length != 0) {
-                WindowManager.GetInstance().ShowDialog(window, default(System.Nullable<int>), default(System.Nullable<int>));
+            if (window.viewIds.Length != 0) {
+                DialogService.GetInstance().ShowDialog(window, default(System.Nullable<int>), default(System.Nullable<int>));
             }
         }
 
@@ -289,8 +297,8 @@ namespace PririLor.Ui {
             if (item == null || item.elementId <= 0) {
                 return;
             }
-            ViewPreviewWindow preview = new ViewPreviewWindow(GetModel().Options.GetDocument(), GetModel().Options.GetDocument().GetElement(new Autodesk.Revit.DB.ElementId(item.elementId)) as Autodesk.Revit.DB.View);
-            WindowManager.GetInstance().ShowDialog(preview, default(System.Nullable<int>), default(System.Nullable<int>));
+            App.Revit.Ui.ViewPreviewWindow preview = new App.Revit.Ui.ViewPreviewWindow(GetModel().Options.GetDocument(), GetModel().Options.GetDocument().GetElement(new Autodesk.Revit.DB.ElementId(item.elementId)) as Autodesk.Revit.DB.View);
+            DialogService.GetInstance().ShowDialog(preview, default(System.Nullable<int>), default(System.Nullable<int>));
         }
 
         public bool SheetMode {
@@ -302,11 +310,11 @@ namespace PririLor.Ui {
             }
         }
 
-        public ExportSheetsControl.ExportModel GetModel() {
-            return (ExportSheetsControl.ExportModel)this.DataContext;
+        public GeometryHelper.ExportModel GetModel() {
+            return (GeometryHelper.ExportModel)this.DataContext;
         }
 
-        public void SetModel(ExportSheetsControl.ExportModel a) {
+        public void SetModel(GeometryHelper.ExportModel a) {
             this.DataContext = (object)a;
         }
 
@@ -315,7 +323,7 @@ namespace PririLor.Ui {
             /// This is static so that action choices survive new rows and reloads. Every new
             /// ExportModel replaces it, so it is shared by all instances.
             /// </summary>
-            private static System.Collections.Generic.Dictionary<string, ExportOptions.MappedItem.UploadAction> actionsByUniqueId;
+            private static System.Collections.Generic.Dictionary<string, UploadSession.ChangeRecord.ChangeKind> actionsByUniqueId;
 
             private static System.Nullable<int> lastGeometryModelId = new System.Nullable<int>(-1);
 
@@ -331,11 +339,11 @@ namespace PririLor.Ui {
 
             private bool useColors = true;
 
-            private ExportOptions options;
+            private UploadSession options;
 
             private System.Collections.Generic.Dictionary<string, string> existingUploads;
 
-            private ObservableList<ExportSheetsControl.ExportModel.ExportItem> list;
+            private NotifyingCollection<GeometryHelper.ExportModel.ExportItem> list;
 
             private bool hideSheetViews;
 
@@ -377,7 +385,7 @@ namespace PririLor.Ui {
 
             public ExportModel() {
                 lastGeometryModelId = new System.Nullable<int>(-1);
-                actionsByUniqueId = new System.Collections.Generic.Dictionary<string, ExportOptions.MappedItem.UploadAction>();
+                actionsByUniqueId = new System.Collections.Generic.Dictionary<string, UploadSession.ChangeRecord.ChangeKind>();
             }
 
             private void OnPropertyChanged(string propertyName) {
@@ -412,7 +420,7 @@ namespace PririLor.Ui {
                 }
             }
 
-            public ExportOptions Options {
+            public UploadSession Options {
                 get {
                     return options;
                 }
@@ -430,7 +438,7 @@ namespace PririLor.Ui {
                 }
             }
 
-            public ObservableList<ExportSheetsControl.ExportModel.ExportItem> List {
+            public NotifyingCollection<GeometryHelper.ExportModel.ExportItem> List {
                 get {
                     return list;
                 }
@@ -692,18 +700,18 @@ namespace PririLor.Ui {
             public void LoadData(object dispatcher) {
                 System.Windows.Threading.Dispatcher uiDispatcher = (System.Windows.Threading.Dispatcher)dispatcher;
                 NextEnabled = false;
-                IsRevitFM = Options.RevitFM;
+                IsRevitFM = Options.IsPublic;
                 // The colour check box is given a height of 30 only for Revit FM. With a height of
                 // 0 it is effectively hidden.
-                UseColorHeight = Options.RevitFM ? 30 : 0;
+                UseColorHeight = Options.IsPublic ? 30 : 0;
                 // The hash key is UTF-8 of IdHashKey. It must match the key used in RunExport, or
                 // the lookup ids will not line up with the hashed ids sent on export.
-                byte[] hashKey = System.Text.Encoding.UTF8.GetBytes(Options.IdHashKey);
+                byte[] hashKey = System.Text.Encoding.UTF8.GetBytes(Options.DisplayName);
                 System.Collections.Generic.Dictionary<string, string> uploadNames = new System.Collections.Generic.Dictionary<string, string>();
                 System.Collections.Generic.Dictionary<string, PluginCore.RPC.ViewFragment> sheetFragments = new System.Collections.Generic.Dictionary<string, PluginCore.RPC.ViewFragment>();
                 System.Collections.Generic.Dictionary<string, PluginCore.RPC.ViewFragment> viewFragments = new System.Collections.Generic.Dictionary<string, PluginCore.RPC.ViewFragment>();
                 string geometrySelection = string.Empty;
-                PluginCore.RPC.DrawingExportSettings settings = Options.GetClient().GetDrawingExportSettings(Options.ProjectKey, new System.Nullable<int>(Options.ModelId));
+                PluginCore.RPC.DrawingExportSettings settings = Options.BuildContext().GetDrawingExportSettings(Options.ElementTotal, new System.Nullable<int>(Options.FamilyCount));
                 foreach (PluginCore.RPC.ViewFragment fragment in SheetMode ? settings.Sheets : settings.Views) {
                     // Add throws if the server returns two fragments with the same ExternalID. The
                     // sheet and view maps below use the indexer, so there a later duplicate simply
@@ -738,16 +746,16 @@ namespace PririLor.Ui {
                 // The geometry selection from the newest upload is pushed to Options only once per
                 // model id. Later reloads of the same model keep any change made since. The field
                 // is static and is reset to -1 by each new ExportModel.
-                if (lastGeometryModelId != Options.ModelId) {
-                    lastGeometryModelId = new System.Nullable<int>(Options.ModelId);
-                    Options.SetGeometrySelection(geometrySelection);
+                if (lastGeometryModelId != Options.FamilyCount) {
+                    lastGeometryModelId = new System.Nullable<int>(Options.FamilyCount);
+                    Options.LoadFromXml(geometrySelection);
                 }
                 // The extra columns are reset from the saved settings only when the model id
                 // changes, and List is cleared so the selection is rebuilt from the sheet sets
                 // rather than from the old rows.
-                if (loadedModelId != Options.ModelId) {
+                if (loadedModelId != Options.FamilyCount) {
                     List = null;
-                    System.Collections.Generic.List<string> extraParameters = SheetMode ? Options.SheetExtraParameters : Options.DrawingExtraParameters;
+                    System.Collections.Generic.List<string> extraParameters = SheetMode ? Options.DeletedIds : Options.AddedIds;
                     Extra1Visible = extraParameters.Count > 0;
                     Extra2Visible = extraParameters.Count > 1;
                     if (Extra1Visible) {
@@ -757,16 +765,16 @@ namespace PririLor.Ui {
                         Extra2Name = extraParameters[1];
                     }
                 }
-                loadedModelId = new System.Nullable<int>(Options.ModelId);
-                ExportOptions.DisciplineSettings discipline = SheetMode ? Options.SheetDiscipline : Options.DrawingDiscipline;
+                loadedModelId = new System.Nullable<int>(Options.FamilyCount);
+                UploadSession.FileReference discipline = SheetMode ? Options.FirstReference : Options.SecondReference;
                 System.Collections.Generic.HashSet<string> selectedIds = new System.Collections.Generic.HashSet<string>();
-                System.Collections.Generic.List<ExportSheetsControl.ExportModel.ExportItem> exportItems = new System.Collections.Generic.List<ExportSheetsControl.ExportModel.ExportItem>();
+                System.Collections.Generic.List<GeometryHelper.ExportModel.ExportItem> exportItems = new System.Collections.Generic.List<GeometryHelper.ExportModel.ExportItem>();
                 // The Revit document is read only through the UI dispatcher, because LoadData runs
                 // on a thread-pool thread. The nested Invoke below runs on that same dispatcher
                 // thread.
                 uiDispatcher.Invoke(new System.Windows.Forms.MethodInvoker(delegate {
-                    System.Collections.Generic.IEnumerable<Autodesk.Revit.DB.View> views = SheetSetHelper.GetViews(Options.GetDocument(), SheetMode, !SheetMode);
-                    viewParametersRaw = SheetSetHelper.GetParameterNames(views, false, true, true);
+                    System.Collections.Generic.IEnumerable<Autodesk.Revit.DB.View> views = RevitDocumentHelpers.GetViews(Options.GetDocument(), SheetMode, !SheetMode);
+                    viewParametersRaw = RevitDocumentHelpers.GetParameterNames(views, false, true, true);
                     System.Collections.Generic.List<string> parameters = new System.Collections.Generic.List<string>();
                     parameters.Add("<none>");
                     parameters.AddRange(viewParametersRaw);
@@ -775,13 +783,13 @@ namespace PririLor.Ui {
                     mainParameters.Add("Drawing.DOCM_DRAW_DISC");
                     mainParameters.AddRange(viewParametersRaw);
                     ViewParametersMain = mainParameters;
-                    ConstantDisciplineValue = discipline.ConstantValue;
-                    DisciplineName = discipline.DisciplineParameter;
-                    SubDisciplineName = discipline.SubDisciplineParameter;
+                    ConstantDisciplineValue = discipline.Title;
+                    DisciplineName = discipline.Id;
+                    SubDisciplineName = discipline.Location;
                     if (SheetMode) {
-                        UseColors = Options.SheetUseColors;
+                        UseColors = Options.ShouldCompress;
                     } else {
-                        UseColors = Options.DrawingUseColors;
+                        UseColors = Options.ShouldOverwrite;
                     }
                     // If the saved parameter is no longer among the names, IndexOf returns -1 and
                     // Max clamps it to 0. For example, a renamed parameter falls back to the first
@@ -793,10 +801,10 @@ namespace PririLor.Ui {
                     // sets, and only in sheet mode. Otherwise the current selection is kept across
                     // the refresh by matching UniqueId.
                     if (List == null || List.Count == 0) {
-                        if (SheetMode && Options.SheetSetNames != null) {
+                        if (SheetMode && Options.Tags != null) {
                             uiDispatcher.Invoke(new System.Windows.Forms.MethodInvoker(delegate {
-                                System.Collections.Generic.List<Autodesk.Revit.DB.ViewSheetSet> sheetSets = SheetSetHelper.GetSheetSets(Options.GetDocument());
-                                foreach (string sheetSetName in Options.SheetSetNames) {
+                                System.Collections.Generic.List<Autodesk.Revit.DB.ViewSheetSet> sheetSets = RevitDocumentHelpers.GetViewSheetSets(Options.GetDocument());
+                                foreach (string sheetSetName in Options.Tags) {
                                     Autodesk.Revit.DB.ViewSheetSet sheetSet = System.Linq.Enumerable.FirstOrDefault(System.Linq.Enumerable.Where(sheetSets, (Autodesk.Revit.DB.ViewSheetSet set) => set.Name == sheetSetName));
                                     if (sheetSet == null) {
                                         continue;
@@ -812,14 +820,14 @@ namespace PririLor.Ui {
                             }), System.Array.Empty<object>());
                         }
                     } else {
-                        foreach (ExportSheetsControl.ExportModel.ExportItem existing in List) {
+                        foreach (GeometryHelper.ExportModel.ExportItem existing in List) {
                             if (existing.IsSelected) {
                                 selectedIds.Add(existing.uniqueId);
                             }
                         }
                     }
                     foreach (Autodesk.Revit.DB.View view in views) {
-                        ExportSheetsControl.ExportModel.ExportItem item = new ExportSheetsControl.ExportModel.ExportItem();
+                        GeometryHelper.ExportModel.ExportItem item = new GeometryHelper.ExportModel.ExportItem();
                         item.elementId = view.Id.IntegerValue;
                         item.Name = view.Name;
                         item.IsSelected = false;
@@ -829,7 +837,7 @@ namespace PririLor.Ui {
                             item.IsSelected = true;
                         }
                         item.LastUpload = string.Empty;
-                        string lookupId = SheetSetHelper.ComputeLookupId(item.uniqueId, hashKey);
+                        string lookupId = RevitDocumentHelpers.HashWithSalt(item.uniqueId, hashKey);
                         PluginCore.RPC.ViewFragment uploaded;
                         // A server record can be keyed by the raw UniqueId or by the lookup id
                         // computed from it, so all four lookups are tried in turn. The first match
@@ -837,12 +845,12 @@ namespace PririLor.Ui {
                         if (sheetFragments.TryGetValue(item.uniqueId, out uploaded) || viewFragments.TryGetValue(item.uniqueId, out uploaded) || sheetFragments.TryGetValue(lookupId, out uploaded) || viewFragments.TryGetValue(lookupId, out uploaded)) {
                             item.LastUpload = uploaded.UploadedDate.ToLocalTime().ToString("o");
                         }
-                        item.ActionList = new System.Collections.Generic.List<ExportOptions.MappedItem.UploadAction>();
+                        item.ActionList = new System.Collections.Generic.List<UploadSession.ChangeRecord.ChangeKind>();
                         if (uploadNames.ContainsKey(item.uniqueId) || uploadNames.ContainsKey(lookupId)) {
-                            item.ActionList.Add(ExportOptions.MappedItem.UploadAction.Update);
-                            item.ActionList.Add(ExportOptions.MappedItem.UploadAction.Delete);
+                            item.ActionList.Add(UploadSession.ChangeRecord.ChangeKind.Update);
+                            item.ActionList.Add(UploadSession.ChangeRecord.ChangeKind.Delete);
                         } else {
-                            item.ActionList.Add(ExportOptions.MappedItem.UploadAction.New);
+                            item.ActionList.Add(UploadSession.ChangeRecord.ChangeKind.New);
                         }
                         // The first action in ActionList is only the default. It is Update for
                         // known uploads and New otherwise, and it is used only when no action is
@@ -875,9 +883,9 @@ namespace PririLor.Ui {
                         }
                         // For Revit FM, a sheet is left out when none of its catalog entries has a
                         // view with a level. A view is left out when it has no level of its own.
-                        if (Options.RevitFM) {
+                        if (Options.IsPublic) {
                             if (view is Autodesk.Revit.DB.ViewSheet) {
-                                if (System.Linq.Enumerable.All(SheetCatalog.GetEntries((Autodesk.Revit.DB.ViewSheet)view, false), (SheetCatalog.SheetEntry entry) => entry.View.GenLevel == null)) {
+                                if (System.Linq.Enumerable.All(SheetViewports.GetViewportInfos((Autodesk.Revit.DB.ViewSheet)view, false), (SheetViewports.ViewportInfo entry) => entry.View.GenLevel == null)) {
                                     continue;
                                 }
                             } else if (view.GenLevel == null) {
@@ -888,16 +896,16 @@ namespace PririLor.Ui {
                         // The parameter values are filled in after the item has been added, so
                         // rows skipped above never read them.
                         if (view.ParametersMap.Contains(DisciplineName)) {
-                            item.Discipline = SheetSetHelper.GetParameterValue(view.ParametersMap[DisciplineName], Options.GetDocument());
+                            item.Discipline = RevitDocumentHelpers.GetParameterDisplayValue(view.ParametersMap[DisciplineName], Options.GetDocument());
                         }
                         if (view.ParametersMap.Contains(SubDisciplineName)) {
-                            item.SubDiscipline = SheetSetHelper.GetParameterValue(view.ParametersMap[SubDisciplineName], Options.GetDocument());
+                            item.SubDiscipline = RevitDocumentHelpers.GetParameterDisplayValue(view.ParametersMap[SubDisciplineName], Options.GetDocument());
                         }
                         if (Extra1Visible && view.ParametersMap.Contains(Extra1Name)) {
-                            item.Extra1 = SheetSetHelper.GetParameterValue(view.ParametersMap[Extra1Name], Options.GetDocument());
+                            item.Extra1 = RevitDocumentHelpers.GetParameterDisplayValue(view.ParametersMap[Extra1Name], Options.GetDocument());
                         }
                         if (Extra2Visible && view.ParametersMap.Contains(Extra2Name)) {
-                            item.Extra2 = SheetSetHelper.GetParameterValue(view.ParametersMap[Extra2Name], Options.GetDocument());
+                            item.Extra2 = RevitDocumentHelpers.GetParameterDisplayValue(view.ParametersMap[Extra2Name], Options.GetDocument());
                         }
                     }
                 }), System.Array.Empty<object>());
@@ -905,23 +913,23 @@ namespace PririLor.Ui {
                 // complete. Each remaining fragment has no matching view, so it gets elementId 0,
                 // Delete as its only action, and is selected by default.
                 foreach (PluginCore.RPC.ViewFragment fragment in (SheetMode ? sheetFragments : viewFragments).Values) {
-                    ExportSheetsControl.ExportModel.ExportItem item = new ExportSheetsControl.ExportModel.ExportItem();
+                    GeometryHelper.ExportModel.ExportItem item = new GeometryHelper.ExportModel.ExportItem();
                     item.elementId = 0;
                     item.Name = fragment.SheetName;
                     item.IsSelected = true;
                     item.Discipline = null;
                     item.uniqueId = fragment.ExternalID;
                     item.LastUpload = fragment.UploadedDate.ToLocalTime().ToString("o");
-                    item.ActionList = new System.Collections.Generic.List<ExportOptions.MappedItem.UploadAction>() {
-                        ExportOptions.MappedItem.UploadAction.Delete
+                    item.ActionList = new System.Collections.Generic.List<UploadSession.ChangeRecord.ChangeKind>() {
+                        UploadSession.ChangeRecord.ChangeKind.Delete
                     };
                     item.Action = item.ActionList[0];
                     exportItems.Add(item);
                 }
                 // Selected rows are sorted to the top. Because List.Sort is not stable, the order
                 // among equally selected rows is not kept.
-                exportItems.Sort((ExportSheetsControl.ExportModel.ExportItem first, ExportSheetsControl.ExportModel.ExportItem second) => second.IsSelected.CompareTo(first.IsSelected));
-                List = new ObservableList<ExportSheetsControl.ExportModel.ExportItem>(exportItems);
+                exportItems.Sort((GeometryHelper.ExportModel.ExportItem first, GeometryHelper.ExportModel.ExportItem second) => second.IsSelected.CompareTo(first.IsSelected));
+                List = new NotifyingCollection<GeometryHelper.ExportModel.ExportItem>(exportItems);
                 // Next is turned on only when some ids were carried over or came from the
                 // configured sheet sets. Rows that are selected only because they are Delete rows
                 // do not enable it here.
@@ -956,9 +964,9 @@ namespace PririLor.Ui {
 
                 private string sheetNumber;
 
-                private System.Collections.Generic.List<ExportOptions.MappedItem.UploadAction> actionList;
+                private System.Collections.Generic.List<UploadSession.ChangeRecord.ChangeKind> actionList;
 
-                private ExportOptions.MappedItem.UploadAction action;
+                private UploadSession.ChangeRecord.ChangeKind action;
 
                 private string lastUpload;
 
@@ -970,7 +978,7 @@ namespace PririLor.Ui {
 
                 public int elementId;
 
-                private System.Windows.Media.ImageSource previewIcon = ImageLoader.LoadImage(System.Reflection.Assembly.GetExecutingAssembly(), "Resources/File/Preview.png");
+                private System.Windows.Media.ImageSource previewIcon = EmbeddedResourceLoader.LoadResourceImage(System.Reflection.Assembly.GetExecutingAssembly(), "Resources/File/Preview.png");
 
                 public ExportItem() {
                 }
@@ -1062,7 +1070,7 @@ namespace PririLor.Ui {
                     }
                 }
 
-                public System.Collections.Generic.List<ExportOptions.MappedItem.UploadAction> ActionList {
+                public System.Collections.Generic.List<UploadSession.ChangeRecord.ChangeKind> ActionList {
                     get {
                         return actionList;
                     }
@@ -1071,7 +1079,7 @@ namespace PririLor.Ui {
                     }
                 }
 
-                public ExportOptions.MappedItem.UploadAction Action {
+                public UploadSession.ChangeRecord.ChangeKind Action {
                     get {
                         return action;
                     }
@@ -1081,7 +1089,7 @@ namespace PririLor.Ui {
                         // This lets a refresh rebuild the rows and still keep the user's choice
                         // for each view or server record.
                         if (uniqueId != null) {
-                            ExportSheetsControl.ExportModel.actionsByUniqueId[uniqueId] = value;
+                            GeometryHelper.ExportModel.actionsByUniqueId[uniqueId] = value;
                         }
                     }
                 }
