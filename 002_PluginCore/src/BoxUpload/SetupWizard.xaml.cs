@@ -184,6 +184,9 @@ namespace BoxUpload {
         public void SetData(FormatProfile data) {
             // Stored on the shared session, so every page sees the same context.
             this.GetPageOptions().AuthContext = data;
+            // The page shown first loads once that context is there, as MoveToNextPage loads each
+            // page it enters (the first page's sites need the context's server).
+            this.pages[this.SelectedIndex].Deactivate();
         }
         
         public void MoveToPreviousPage() {
