@@ -1,16 +1,16 @@
 using System.Runtime.CompilerServices;
 using System.Xml.Linq;
 
-internal sealed class LabelElement : ElementBase
+internal sealed class LabelElement : SceneNode
 {
     [SpecialName]
-    public override string GetLabel()
+    public override string GetNodeName()
     {
         return Strings.fbt(-144745505);
     }
 
-    public override XElement ToXml()
+    public override XElement ToXElement()
     {
-        return base.ToXml();
+        return base.ToXElement();
     }
 }

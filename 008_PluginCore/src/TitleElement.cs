@@ -1,16 +1,16 @@
 using System.Runtime.CompilerServices;
 using System.Xml.Linq;
 
-internal sealed class TitleElement : ElementBase
+internal sealed class TitleElement : SceneNode
 {
     [SpecialName]
-    public override string GetLabel()
+    public override string GetNodeName()
     {
         return Strings.fbt(-144817825);
     }
 
-    public override XElement ToXml()
+    public override XElement ToXElement()
     {
-        return base.ToXml();
+        return base.ToXElement();
     }
 }
