@@ -2,16 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
 
-internal sealed class ModelPayload
-{
-    public byte[] rawData;
-    public FloatVector3[] items;
-    public int[] indices;
-    public Float2[] entries;
-    public BoundingBox4 header;
-    public ContextInfo metadata;
-}
-
 internal sealed class LevelContainer
 {
     /// <summary>
