@@ -20,7 +20,7 @@ internal sealed class DrawingExporter3
             }
         };
 
-        PageSize pageSize = PageWriter.ReadPageSize(drawingPath, 0, ShapeFactory.PageBox.Crop, null);
+        PageSize pageSize = PageWriter.RenderBitmap(drawingPath, 0, ShapeFactory.PageBox.Crop, null);
         // Points per unit: 72 per inch, or 2834.65 for the other units, about 72 / 0.0254 per
         // metre.
         double scale = unit == DrawingUnit.Inch ? 72d : 2834.65;
@@ -28,10 +28,10 @@ internal sealed class DrawingExporter3
         scale /= pageSize.Margin;
         // The render scale is divided by the same factor so that rendered output keeps its size
         // after the page scale is applied.
-        double renderScale = new RenderOptions().GetScale() / scale;
+        double renderScale = new RenderOptions().GetThreshold() / scale;
 
         var options = new RenderOptions();
-        options.SetScale(renderScale);
+        options.SetThreshold(renderScale);
         var writer = new PageWriter(outputPath, options, null);
 
         Point2D2 offset = Point2D2.Zero();
@@ -76,14 +76,14 @@ internal sealed class DrawingExporter3
         transform.PreMultiply(AffineTransform.CreateRotation(MathUtil.DegreesToRadians(pageSize.GetRotation())));
         transform.PreMultiply(AffineTransform.CreateTranslation(offset.X, offset.Y));
         transform.PreMultiply(AffineTransform.CreateScale(scale, scale));
-        writer.SetPageTransform(0u, transform);
+        writer.BeginGroup(0u, transform);
 
         // The bounds are computed in unscaled units, so they are multiplied by the scale to match
         // the crop box.
         if (fitToContent)
         {
             BoundingBox4 bounds = DrawingLoader.ComputeBounds(elements, false, false);
-            writer.SetCropBox(bounds.Min * scale, bounds.Max * scale);
+            writer.AddLink(bounds.Min * scale, bounds.Max * scale);
         }
 
         foreach (SheetElement element in elements)
@@ -91,9 +91,9 @@ internal sealed class DrawingExporter3
             element.Depth = 0;
             // Line widths are divided by the scale so the page transform does not widen them.
             double lineScale = 1d / scale;
-            writer.WriteElement(element, new AffineTransform(), lineScale, links, null);
+            writer.DrawEntity(element, new AffineTransform(), lineScale, links, null);
         }
 
-        writer.Write(drawingPath, false);
+        writer.SaveNamedArchive(drawingPath, false);
     }
 }

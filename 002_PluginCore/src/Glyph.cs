@@ -200,7 +200,7 @@ internal sealed partial class NodeList<T0> where T0 : class
     public void Clear()
         {
         // Head is handed back to the store here, and head may be replaced by the ref call.
-        store.Load<Node>(ref head);
+        store.Refresh<Node>(ref head);
         }
 
     public Node Lookup(T0 value)
@@ -237,7 +237,7 @@ internal sealed partial class NodeList<T0> where T0 : class
         {
         node.Next.Previous = node.Previous;
         node.Previous.Next = node.Next;
-        store.Load<Node>(ref node);
+        store.Refresh<Node>(ref node);
         }
     }
 

@@ -188,7 +188,7 @@ internal sealed partial class MapRegion : SheetElement
         }
         if (triangulate)
         {
-            foreach (int index in new qo().feg(ring.ToArray(), false))
+            foreach (int index in new Triangulator().Triangulate(ring.ToArray(), false))
             {
                 TriangleIndices.Add(index + offset);
             }

@@ -5,12 +5,6 @@ internal sealed partial class ModelLoader
 {
 	public BoundingBox4 pathIndex;
 	public LoadHandler handler;
-	/// <summary>
-	/// Both callbacks are static, so each new loader replaces them for all instances. A null
-	/// argument becomes a no-op, so callers never need a null check.
-	/// </summary>
-	internal static Action<object> defaultCallback;
-	internal static Action<object> noopCallback;
 	public List<ParallelTableBuilder> entries = new List<ParallelTableBuilder>();
 	public List<LayerNode> nodeList = new List<LayerNode>();
 	public Dictionary<string, DrawingSnapshot> descriptors = new Dictionary<string, DrawingSnapshot>();

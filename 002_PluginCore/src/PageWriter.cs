@@ -24,7 +24,7 @@ internal sealed class PageWriter
     bool canWriteGeom = false; // Is a page or group open
     int numStyles, numMaterials; // Count of the inserted lines and of the stored images
     readonly FontLoader fontLoader = new FontLoader();
-    TsvWriter writer; // The line writer
+    RowBuilder writer; // The line writer
     Dictionary<string, string> pageValues = new Dictionary<string, string>(); // Values written at the end
     readonly double rx = 0.99088299933; // Shrink factor for text sizes
     int numberOfMaterialsCreated = 1;
@@ -56,7 +56,7 @@ internal sealed class PageWriter
         settingsPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), StringResolver.Decode(344100478));
         // Makes sure the folder exists
         Directory.CreateDirectory(SettingsPath);
-        writer = new TsvWriter();
+        writer = new RowBuilder();
     }
 
     string InputModelPath { get { return inputModelPath; } }
@@ -125,9 +125,9 @@ internal sealed class PageWriter
             File.WriteAllBytes(fileName, bytes);
         }
         // The font line is inserted at index numStyles rather than appended.
-        writer.Stash().Append4(StringResolver.Decode(344107028)).Append5(materialKey).Append10(isExternalStr).Append3(color)
-            .Append4(fileName).Append4(label).Append10(isExternal).Append10(isVSB).Append10(isVirtual).Append12(labelName)
-            .InsertLine(numStyles).Restore();
+        writer.Save().Write(StringResolver.Decode(344107028)).Write(materialKey).Write(isExternalStr).Write(color)
+            .Write(fileName).Write(label).Write(isExternal).Write(isVSB).Write(isVirtual).Write(labelName)
+            .InsertLineAt(numStyles).Restore();
     }
 
     // Key under which a font is registered
@@ -178,7 +178,7 @@ internal sealed class PageWriter
         // The index is taken before the counters grow. numStyles also grows so that the next
         // inserted line lands after this one.
         int imageIndex = numMaterials;
-        writer.Stash().Append4(StringResolver.Decode(344108743)).Append5(imageIndex).Append4(imagePath).InsertLine(numStyles).Restore();
+        writer.Save().Write(StringResolver.Decode(344108743)).Write(imageIndex).Write(imagePath).InsertLineAt(numStyles).Restore();
         materials.Add(hash, numMaterials);
         numStyles++;
         numMaterials++;
@@ -208,7 +208,7 @@ internal sealed class PageWriter
 
     public void BeginGroup(uint id, AffineTransform transform)
     {
-        writer.Append4(StringResolver.Decode(344100484)).Append3(id).Append11(transform).FinishLine();
+        writer.Write(StringResolver.Decode(344100484)).Write(id).Write(transform).FinishLine();
         canWriteGeom = true;
     }
 
@@ -218,7 +218,7 @@ internal sealed class PageWriter
         {
             throw new InvalidOperationException(StringResolver.Decode(344100534));
         }
-        writer.Append4(StringResolver.Decode(344100548)).Append7(from).Append7(to).FinishLine();
+        writer.Write(StringResolver.Decode(344100548)).Write(from).Write(to).FinishLine();
     }
 
     public void BeginPage(MovableShape page, double scale)
@@ -259,8 +259,8 @@ internal sealed class PageWriter
 
         pageValues.Add(string.Format(StringResolver.Decode(344100126), numberOfMaterialsCreated), offsetX.ToString());
         pageValues.Add(string.Format(StringResolver.Decode(344100144), numberOfMaterialsCreated), offsetY.ToString());
-        writer.Append4(StringResolver.Decode(344100138)).Append7(start).Append7(end).Append5(order).Append8(Configuration.GetOffset())
-            .Append11(trail).Append10(hasExtent).Append7(min).Append7(max).FinishLine();
+        writer.Write(StringResolver.Decode(344100138)).Write(start).Write(end).Write(order).Write(Configuration.GetOffset())
+            .Write(trail).Write(hasExtent).Write(min).Write(max).FinishLine();
         canWriteGeom = true;
     }
 
@@ -270,7 +270,7 @@ internal sealed class PageWriter
         {
             throw new InvalidOperationException(StringResolver.Decode(344100180));
         }
-        writer.Append4(StringResolver.Decode(344100172)).FinishLine();
+        writer.Write(StringResolver.Decode(344100172)).FinishLine();
         canWriteGeom = false;
     }
 
@@ -287,9 +287,9 @@ internal sealed class PageWriter
         {
             // With reset, everything written so far is discarded and only a header line starts the
             // text.
-            writer.Reset().Append4(StringResolver.Decode(344100222)).FinishLine();
+            writer.Reset().Write(StringResolver.Decode(344100222)).FinishLine();
         }
-        foreach (KeyValuePair<string, string> pair in Configuration.GetLabels())
+        foreach (KeyValuePair<string, string> pair in Configuration.GetValues())
         {
             // Values set by BeginPage win over configuration labels that have the same key.
             if (pageValues.ContainsKey(pair.Key))
@@ -298,7 +298,7 @@ internal sealed class PageWriter
             }
             pageValues.Add(pair.Key, pair.Value);
         }
-        writer.Append4(StringResolver.Decode(344100202)).Append13(pageValues).FinishLine();
+        writer.Write(StringResolver.Decode(344100202)).Write(pageValues).FinishLine();
         return writer.ToText();
     }
 
@@ -367,8 +367,8 @@ internal sealed class PageWriter
             return;
         }
 
-        int color = Configuration.GetIsVisible() ? ToArgb(Configuration.GetStyle(), 1d) : ColorAbgr(arc.Order);
-        double width = Configuration.GetScale();
+        int color = Configuration.GetIsEnabled() ? ToArgb(Configuration.GetOrigin(), 1d) : ColorAbgr(arc.Order);
+        double width = Configuration.GetThreshold();
         // This flag is always true for arcs.
         bool closed = true;
         Point2D2 start = transform.Transform(arc.StartPoint);
@@ -384,8 +384,8 @@ internal sealed class PageWriter
                 return;
             }
         }
-        writer.Append4(StringResolver.Decode(344100225)).Append5(color).Append8(width).Append10(closed)
-            .Append7(start).Append7(end).Append7(center).FinishLine();
+        writer.Write(StringResolver.Decode(344100225)).Write(color).Write(width).Write(closed)
+            .Write(start).Write(end).Write(center).FinishLine();
     }
 
     private void DrawLine(LineSegment2 line, AffineTransform transform, double scale)
@@ -399,13 +399,13 @@ internal sealed class PageWriter
             return;
         }
 
-        int color = Configuration.GetIsVisible() ? ToArgb(Configuration.GetStyle(), 1d) : ColorAbgr(line.Order);
-        double width = Configuration.GetScale();
-        bool locked = Configuration.GetIsLocked();
+        int color = Configuration.GetIsEnabled() ? ToArgb(Configuration.GetOrigin(), 1d) : ColorAbgr(line.Order);
+        double width = Configuration.GetThreshold();
+        bool locked = Configuration.GetIsVisible();
         Point2D2 start = transform.Transform(line.Start);
         Point2D2 end = transform.Transform(line.End);
-        writer.Append4(StringResolver.Decode(344100239)).Append5(color).Append8(width).Append10(locked)
-            .Append7(start).Append7(end).FinishLine();
+        writer.Write(StringResolver.Decode(344100239)).Write(color).Write(width).Write(locked)
+            .Write(start).Write(end).FinishLine();
     }
 
     // Signed area of a closed polygon
@@ -581,15 +581,15 @@ internal sealed class PageWriter
         Point2D2 corner2 = Point2D2.Zero();
         int fillColor = ColorAbgr(region.Layer);
         int lineColor = ColorAbgr(region.Order);
-        if (Configuration.GetIsVisible())
+        if (Configuration.GetIsEnabled())
         {
             if (region.TriangleIndices.Count == 0)
             {
-                lineColor = ToArgb(Configuration.GetStyle(), 1d);
+                lineColor = ToArgb(Configuration.GetOrigin(), 1d);
             }
         }
 
-        if (Configuration.GetIsVisible() && region.TriangleIndices.Count > 0)
+        if (Configuration.GetIsEnabled() && region.TriangleIndices.Count > 0)
         {
             double alpha = 1d;
             Vector32 fill = FromArgb(fillColor);
@@ -598,19 +598,19 @@ internal sealed class PageWriter
             // && binds tighter than ||, so the fill becomes gray when all three style components
             // are below 1, or when the fill is near white. For example, a fill of (0.2, 0.4, 0.6)
             // gives gray 0.4.
-            if (Configuration.GetStyle().X < 1d && Configuration.GetStyle().Y < 1d && Configuration.GetStyle().Z < 1d || gray > 0.999)
+            if (Configuration.GetOrigin().X < 1d && Configuration.GetOrigin().Y < 1d && Configuration.GetOrigin().Z < 1d || gray > 0.999)
             {
                 shade = new Vector32(gray, gray, gray);
             }
             else if (gray < 0.001 && fill == FromArgb(lineColor))
             {
-                shade = Configuration.GetStyle();
+                shade = Configuration.GetOrigin();
             }
             else
             {
                 // Any other fill takes the style color with alpha 0, which makes both the fill and
                 // the line transparent.
-                shade = Configuration.GetStyle();
+                shade = Configuration.GetOrigin();
                 alpha = 0d;
             }
             fillColor = ToArgb(shade, alpha);
@@ -619,11 +619,11 @@ internal sealed class PageWriter
 
         // The line width never drops below the configured scale.
         double lineWidth = region.Scale2 * scale;
-        if (lineWidth < Configuration.GetScale())
+        if (lineWidth < Configuration.GetThreshold())
         {
-            lineWidth = Configuration.GetScale();
+            lineWidth = Configuration.GetThreshold();
         }
-        bool locked = Configuration.GetIsLocked();
+        bool locked = Configuration.GetIsVisible();
         // AddImage may insert a line, so it runs before this region's line is written.
         int imageIndex = region.ImageData != null ? AddImage(region.ImageData) : -1;
 
@@ -662,9 +662,9 @@ internal sealed class PageWriter
         }
 
         // An imageIndex of -1 means no image, and the UV and corner values then stay zero.
-        writer.Append4(StringResolver.Decode(344100276)).Append5(lineColor).Append8(lineWidth).Append10(locked).Append5(imageIndex)
-            .Append7(uv0).Append7(uv1).Append7(uv2).Append7(corner0).Append7(corner1).Append7(corner2).Append5(fillColor)
-            .Append12(points).Append12(region.EdgeIndices).Append12(outlines).FinishLine();
+        writer.Write(StringResolver.Decode(344100276)).Write(lineColor).Write(lineWidth).Write(locked).Write(imageIndex)
+            .Write(uv0).Write(uv1).Write(uv2).Write(corner0).Write(corner1).Write(corner2).Write(fillColor)
+            .Write(points).Write(region.EdgeIndices).Write(outlines).FinishLine();
     }
 
     private void DrawGlyph(Glyph glyph, AffineTransform transform, double scale, BoundingBox4 bounds)
@@ -684,7 +684,7 @@ internal sealed class PageWriter
             return;
         }
 
-        double size = glyph.Size * Configuration.GetRatio() * scale;
+        double size = glyph.Size * Configuration.GetLimit() * scale;
         string fontKey = FontKey(glyph);
         // The font must already be registered under this key, or this line throws
         // KeyNotFoundException.
@@ -723,7 +723,7 @@ internal sealed class PageWriter
             return;
         }
 
-        int color = Configuration.GetIsVisible() ? ToArgb(Configuration.GetStyle(), 1d) : ColorAbgr(glyph.Order);
+        int color = Configuration.GetIsEnabled() ? ToArgb(Configuration.GetOrigin(), 1d) : ColorAbgr(glyph.Order);
         Point2D2 anchor = position;
         // The alignment codes are 0 for left, 1 for center and 2 for right. Any other kind is
         // written as 0.
@@ -767,9 +767,9 @@ internal sealed class PageWriter
             path = path.ConvertAll<Point2D2>(transform.Transform);
         }
 
-        writer.Append4(StringResolver.Decode(344100257)).Append5(color).Append5(fontIndex).Append7(anchor).Append5(alignment)
-            .Append8(rotation).Append8(size).Append8(glyphScale).Append8(offset).Append8(spacing).Append4(text)
-            .Append10(hidden).Append10(locked).Append10(grouped).Append10(reversed).Append12(channels).Append12(path).FinishLine();
+        writer.Write(StringResolver.Decode(344100257)).Write(color).Write(fontIndex).Write(anchor).Write(alignment)
+            .Write(rotation).Write(size).Write(glyphScale).Write(offset).Write(spacing).Write(text)
+            .Write(hidden).Write(locked).Write(grouped).Write(reversed).Write(channels).Write(path).FinishLine();
     }
 
     // Runs the bundled converter tool and waits up to ten minutes
@@ -854,7 +854,7 @@ internal sealed class PageWriter
     /// <summary>
     /// Renders a page of the source with the converter tool and reads back its size.
     /// </summary>
-    public static PageSize RenderBitmap(string source, int page, ShapeFactory.RenderQuality quality, string parentFolder)
+    public static PageSize RenderBitmap(string source, int page, ShapeFactory.PageBox quality, string parentFolder)
     {
         string folder = Path.Combine(parentFolder ?? Path.GetTempPath(), Path.GetRandomFileName());
         Directory.CreateDirectory(folder);
@@ -884,5 +884,60 @@ internal sealed class PageWriter
         size.Margin = (float)margin;
         Directory.Delete(folder, true);
         return size;
+    }
+
+    /// <summary>
+    /// Registers the fonts of the elements' text before anything is drawn, once per font key
+    /// (DrawGlyph finds them in styles and materialTypes): a font carried in the drawing (the
+    /// attachment named by the glyph's Note) is written out with its bytes, any other is looked up
+    /// by name and left to the converter tool (isExternal). The font's text is the labels of
+    /// every glyph that uses it.
+    /// </summary>
+    public void AddElements(List<SheetElement> elements)
+    {
+        Dictionary<string, FileAttachment> attachments = new Dictionary<string, FileAttachment>();
+        List<Glyph> glyphs = new List<Glyph>();
+        Stack<SheetElement> pending = new Stack<SheetElement>(elements);
+        while (pending.Count > 0)
+        {
+            SheetElement element = pending.Pop();
+            if (element is NodeGroup group)
+            {
+                group.Children.ForEach(pending.Push);
+            }
+            else if (element is Glyph glyph && glyph.Note != null && !string.IsNullOrEmpty(glyph.Label))
+            {
+                glyphs.Add(glyph);
+            }
+            else if (element is FileAttachment attachment && !string.IsNullOrEmpty(attachment.FileName))
+            {
+                attachments[attachment.FileName] = attachment;
+            }
+        }
+        foreach (IGrouping<string, Glyph> fontGlyphs in glyphs.GroupBy(FontKey))
+        {
+            if (styles.ContainsKey(fontGlyphs.Key))
+            {
+                continue;
+            }
+            Glyph first = fontGlyphs.First();
+            FontFlags flags = (first.IsLocked ? FontFlags.Locked : FontFlags.None) | (first.IsHidden ? FontFlags.Hidden : FontFlags.None);
+            byte[] bytes = attachments.TryGetValue(first.Note, out FileAttachment file) && file.Data != null ? file.Data : new byte[0];
+            IIndexedTable font = bytes.Length > 0 ? fontLoader.LoadSignature(bytes, flags) : null;
+            bool isExternal = font == null;
+            if (isExternal)
+            {
+                bytes = new byte[0];
+                font = fontLoader.CreateSignature(first.Note, first.IsLocked, first.IsHidden);
+            }
+            int fontIndex = styles.Count;
+            styles[fontGlyphs.Key] = fontIndex;
+            if (font != null)
+            {
+                materialTypes[fontGlyphs.Key] = font;
+            }
+            WritePayload(first.Note, fontIndex, bytes, string.Concat(fontGlyphs.Select(glyph => glyph.Label)), isExternal, false, font as FreeTypeFont);
+            numStyles++;
+        }
     }
 }

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using ElementType = Tessellator.ElementType;
 
 /// <summary>
 /// Triangulates point contours with Tessellator and returns element index lists, where -1 is kept
@@ -56,7 +57,7 @@ internal sealed class PointIndexer
 		{
 			if (tessellator.GetVertices()[i].Payload == null)
 			{
-				ref TaggedValue2 vertex = ref tessellator.GetVertices()[i];
+				ref TaggedVertex vertex = ref tessellator.GetVertices()[i];
 				// New vertices are numbered after all input points, in the order they appear. With
 				// two contours of 4 points, the first added vertex gets 8, and addedPoints[i]
 				// matches index total + i.
@@ -86,7 +87,7 @@ internal sealed class PointIndexer
 		origin = Vector32.Zero();
 		foreach (List<Vector32> item in contours)
 		{
-			TaggedValue2[] array = new TaggedValue2[item.Count];
+			TaggedVertex[] array = new TaggedVertex[item.Count];
 			if (!flag && array.Length != 0)
 			{
 				flag = true;
@@ -99,7 +100,7 @@ internal sealed class PointIndexer
 				array[i].Tag.X = (float)(item[i].X - origin.X);
 				array[i].Tag.Y = (float)(item[i].Y - origin.Y);
 				array[i].Tag.Z = (float)(item[i].Z - origin.Z);
-				ref TaggedValue2 reference = ref array[i];
+				ref TaggedVertex reference = ref array[i];
 				// Payloads number the input points consecutively across all contours.
 				reference.Payload = num++;
 			}

@@ -280,13 +280,13 @@ internal sealed class ReportExporter
     private RenderOptions CreateRenderOptions()
     {
         RenderOptions a = new RenderOptions();
-        a.SetStyle(this.origin);
-        a.SetIsVisible(this.hasOrigin);
-        a.SetIsLocked(GetIncludeHeader());
-        a.SetScale(this.padding);
-        a.SetRatio(1.16);
+        a.SetOrigin(this.origin);
+        a.SetIsEnabled(this.hasOrigin);
+        a.SetIsVisible(GetIncludeHeader());
+        a.SetThreshold(this.padding);
+        a.SetLimit(1.16);
         a.SetOffset(GetScaleFactor());
-        a.SetLabels(this.Metadata);
+        a.SetValues(this.Metadata);
 
         return a;
     }
@@ -348,14 +348,14 @@ internal sealed class ReportExporter
         double scale = pagebounds.Item3;
 
         PageWriter writer = new PageWriter(a, CreateRenderOptions(), DocumentTitle);
-        writer.kml(this.elements);
+        writer.AddElements(this.elements);
         MovableShape shape = new MovableShape();
         shape.SetExtent(GetClipToArea() ? this.clipArea : null);
         shape.SetTrail(AffineTransform.CreateTranslation(bounds.Min.X, bounds.Min.Y));
         shape.SetStartPoint(new Point2D2(bounds.Min.X, bounds.Min.Y));
         shape.SetEndPoint(new Point2D2(bounds.Max.X, bounds.Max.Y));
         shape.SetSortOrder(pageCount);
-        writer.kmr(shape, scale);
+        writer.BeginPage(shape, scale);
 
         // If rendering fails with an AggregateException, the partly written file is deleted and a
         // plain Exception is raised instead; a failed delete is ignored.
@@ -375,7 +375,7 @@ internal sealed class ReportExporter
         }
 
         // The file is finalised only after every element has been rendered.
-        writer.knf(b);
+        writer.SaveArchive(b);
     }
 
 
@@ -544,10 +544,10 @@ internal sealed class ReportExporter
         {
             xform.Multiply(AffineTransform.CreateTranslation(b.Max.X, b.Max.Y));
         }
-        writer.kmp(0, xform);
-        writer.kml(this.elements);
+        writer.BeginGroup(0, xform);
+        writer.AddElements(this.elements);
         RenderElements(writer);
-        writer.kng(a, false);
+        writer.SaveNamedArchive(a, false);
     }
 
     private void RenderElements(PageWriter a)
@@ -614,7 +614,7 @@ internal sealed class ReportExporter
             // Only elements whose depth has a visibility entry equal to false are rendered; depths
             // without an entry are skipped.
             if (dictionary.ContainsKey(element.Depth) && !dictionary[element.Depth])
-                a.kmu(element, this.transform, this.renderScale, this.pageLinks, null);
+                a.DrawEntity(element, this.transform, this.renderScale, this.pageLinks, null);
         }
     }
     private BoundingBox4 RotateBounds(out AffineTransform a)

@@ -41,7 +41,7 @@ internal sealed partial class ShapeFactory
                 factor = 1;
                 break;
         }
-        var page = PageWriter.GetPageSize(path, pageIndex, box, null);
+        var page = PageWriter.RenderBitmap(path, pageIndex, box, null);
         PageSize size = new PageSize(factor * page.Left, factor * page.Top, factor * page.Right, factor * page.Bottom, page.GetRotation());
         // Rotates repeatedly until rotation reads 0; this ends only if Rotated eventually brings
         // rotation back to zero.
@@ -55,7 +55,7 @@ internal sealed partial class ShapeFactory
         return size;
     }
 
-    public static void Generate(string source, string target, List<SheetElement> elements, DrawingOptions options, bool flag)
+    public static void Generate(string source, string target, List<SheetElement> elements, DrawingUnit options, bool flag)
     {
         DrawingExporter3.ExportDrawing(source, target, elements, options, flag);
     }

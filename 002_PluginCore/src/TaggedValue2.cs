@@ -1,10 +1,10 @@
 using System;
 
-internal struct TaggedValue2 {
+internal struct TaggedVertex {
 	public Vector3 Tag;
 	public object Payload;
 
-	public TaggedValue2(Vector3 tag, object payload = null) {
+	public TaggedVertex(Vector3 tag, object payload = null) {
 		this.Tag = tag;
 		this.Payload = payload;
 	}

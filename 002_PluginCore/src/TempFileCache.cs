@@ -43,7 +43,7 @@ internal sealed class TempFileCache
 			System.Threading.Monitor.Enter(lockObj, ref lockTaken);
 			if (null == cacheDirectory)
 			{
-				cacheDirectory = Path.Combine(AppPaths.dhl(), StringResolver.Decode(344105431));
+				cacheDirectory = Path.Combine(AppPaths.GetUserTempRoot(), StringResolver.Decode(344105431));
 				Directory.CreateDirectory(cacheDirectory);
 			}
 		}
@@ -132,7 +132,7 @@ internal sealed class TempFileCache
 			Dictionary<string, byte[]> dictionary2 = (from kv in CachedFiles
 				orderby kv.Key
 				group new KeyValueItem<string, byte[]>(kv.Key, kv.Value) by kv.Key.Split('|')[0] into g
-				select g).ToDictionary((IGrouping<string, KeyValueItem<string, byte[]>> g) => g.Key, (IGrouping<string, KeyValueItem<string, byte[]>> g) => g.First().eaw());
+				select g).ToDictionary((IGrouping<string, KeyValueItem<string, byte[]>> g) => g.Key, (IGrouping<string, KeyValueItem<string, byte[]>> g) => g.First().GetSecond());
 			CachedFiles = dictionary2;
 		}
 		catch

@@ -180,6 +180,18 @@ namespace SharpFont
         }
 
         public void Dispose() { }
+
+        /// <summary>The family name that the font file gives (FT_FaceRec.family_name), or null.</summary>
+        public string FamilyName
+        {
+            get
+            {
+                var name = Marshal.ReadIntPtr(Reference, FamilyNameOffset);
+                return name == IntPtr.Zero ? null : Marshal.PtrToStringAnsi(name);
+            }
+        }
+
+        const int FamilyNameOffset = 40;
     }
 
     public sealed class CharMap

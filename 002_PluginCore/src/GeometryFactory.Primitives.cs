@@ -1,0 +1,296 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+
+/// <summary>
+/// The other half of GeometryFactory's primitives, declared nowhere: their fields, and the
+/// ImageEntry constructor that reads a path's geometry. The geometry is the page's abbreviated
+/// path syntax (F0/F1, M, L, H, V, C, S, Q, A and Z, upper case absolute, lower case relative);
+/// curves become polylines, an elliptic arc through ArcSegment. The points are placed by the
+/// transform and cut by its clip: a clip box cuts each polyline (ClipToBounds), clip paths cut the
+/// filled paths (ClipPaths).
+/// </summary>
+internal sealed partial class GeometryFactory
+{
+    private sealed partial class ArcSegment
+    {
+        /// <summary>
+        /// The x-axis rotation, in radians.
+        /// </summary>
+        private double Rotation;
+
+        /// <summary>
+        /// The sweep flag.
+        /// </summary>
+        private bool Swapped;
+
+        private double StartAngle;
+
+        private double EndAngle;
+
+        private double RadiusX;
+
+        private double RadiusY;
+
+        private Point2D2 Center2;
+    }
+
+    public sealed partial class ImageEntry
+    {
+        /// <summary>
+        /// The outlines, in page coordinates.
+        /// </summary>
+        public List<List<Point2D2>> Paths = new List<List<Point2D2>>();
+
+        /// <summary>
+        /// Where an image brush is pinned: the corners of the first outline.
+        /// </summary>
+        public List<Point2D2> Holes = new List<Point2D2>();
+
+        /// <summary>
+        /// The stroke colour, or null for no outline.
+        /// </summary>
+        public int? Layer;
+
+        /// <summary>
+        /// The fill colour, or null for no fill.
+        /// </summary>
+        public int? Angle;
+
+        /// <summary>
+        /// The stroke thickness.
+        /// </summary>
+        public double? Weight;
+
+        /// <summary>
+        /// The bytes of the image brush, or null.
+        /// </summary>
+        public byte[] LayerId;
+
+        public ImageEntry(int? strokeColor, int? fillColor, double? strokeWidth, byte[] image, string geometry, AffineTransform transform) : base(0)
+        {
+            Layer = strokeColor;
+            Angle = fillColor;
+            Weight = strokeWidth;
+            LayerId = image;
+            Paths = ParseGeometry(geometry ?? string.Empty, transform ?? new AffineTransform());
+            if (transform != null && transform.Bounds != null)
+            {
+                List<List<Point2D2>> clipped = new List<List<Point2D2>>();
+                foreach (List<Point2D2> path in Paths)
+                {
+                    List<Point2D2> part = ClipToBounds(path, transform.Bounds);
+                    if (part.Count > 0)
+                    {
+                        clipped.Add(part);
+                    }
+                }
+                Paths = clipped;
+            }
+            else if (transform != null && transform.Paths != null && Paths.Count > 0)
+            {
+                Paths = ClipPaths(Paths, transform.Paths);
+            }
+            if (image != null && Paths.Count > 0)
+            {
+                Holes = new List<Point2D2>(Paths[0]);
+            }
+        }
+
+        private static List<List<Point2D2>> ParseGeometry(string geometry, AffineTransform transform)
+        {
+            List<List<Point2D2>> paths = new List<List<Point2D2>>();
+            List<string> tokens = Tokenize(geometry);
+            List<Point2D2> current = null;
+            Point2D2 point = Point2D2.Zero();
+            Point2D2 start = Point2D2.Zero();
+            Point2D2 lastControl = Point2D2.Zero();
+            char command = 'M';
+            int i = 0;
+            Func<double> next = () => double.Parse(tokens[i++], CultureInfo.InvariantCulture);
+            Func<bool> hasNumber = () => i < tokens.Count && !char.IsLetter(tokens[i][0]);
+            Func<bool, Point2D2> nextPoint = relative =>
+            {
+                double x = next();
+                double y = next();
+                return relative ? point + new Point2D2(x, y) : new Point2D2(x, y);
+            };
+            Action<Point2D2> lineTo = target =>
+            {
+                if (current == null)
+                {
+                    current = new List<Point2D2> { point };
+                    paths.Add(current);
+                }
+                current.Add(target);
+                point = target;
+            };
+            while (i < tokens.Count)
+            {
+                if (char.IsLetter(tokens[i][0]))
+                {
+                    command = tokens[i++][0];
+                    if (command == 'F' || command == 'f')
+                    {
+                        // The fill rule: the regions are filled by MapRegion's own rule.
+                        i++;
+                        continue;
+                    }
+                    if (command == 'Z' || command == 'z')
+                    {
+                        if (current != null && current.Count > 0)
+                        {
+                            current.Add(start);
+                        }
+                        point = start;
+                        current = null;
+                        continue;
+                    }
+                }
+                else if (command == 'Z' || command == 'z')
+                {
+                    i++;
+                    continue;
+                }
+                bool relative = char.IsLower(command);
+                switch (char.ToUpperInvariant(command))
+                {
+                    case 'M':
+                        point = nextPoint(relative);
+                        start = point;
+                        current = new List<Point2D2> { point };
+                        paths.Add(current);
+                        // Further pairs after a move are lines.
+                        command = relative ? 'l' : 'L';
+                        break;
+                    case 'L':
+                        lineTo(nextPoint(relative));
+                        break;
+                    case 'H':
+                        {
+                            double x = next();
+                            lineTo(new Point2D2(relative ? point.X + x : x, point.Y));
+                            break;
+                        }
+                    case 'V':
+                        {
+                            double y = next();
+                            lineTo(new Point2D2(point.X, relative ? point.Y + y : y));
+                            break;
+                        }
+                    case 'C':
+                    case 'S':
+                        {
+                            Point2D2 from = point;
+                            Point2D2 control1 = char.ToUpperInvariant(command) == 'C' ? nextPoint(relative) : point * 2 - lastControl;
+                            Point2D2 control2 = nextPoint(relative);
+                            Point2D2 end = nextPoint(relative);
+                            for (int step = 1; step <= 16; step++)
+                            {
+                                double t = step / 16d, u = 1 - t;
+                                lineTo(from * (u * u * u) + control1 * (3 * u * u * t) + control2 * (3 * u * t * t) + end * (t * t * t));
+                            }
+                            lastControl = control2;
+                            continue;
+                        }
+                    case 'Q':
+                        {
+                            Point2D2 from = point;
+                            Point2D2 control = nextPoint(relative);
+                            Point2D2 end = nextPoint(relative);
+                            for (int step = 1; step <= 16; step++)
+                            {
+                                double t = step / 16d, u = 1 - t;
+                                lineTo(from * (u * u) + control * (2 * u * t) + end * (t * t));
+                            }
+                            break;
+                        }
+                    case 'A':
+                        {
+                            Point2D2 radii = new Point2D2(Math.Abs(next()), Math.Abs(next()));
+                            double rotation = next() * Math.PI / 180d;
+                            bool largeArc = next() != 0d;
+                            bool sweep = next() != 0d;
+                            Point2D2 end = nextPoint(relative);
+                            if (radii.X == 0d || radii.Y == 0d)
+                            {
+                                lineTo(end);
+                                break;
+                            }
+                            List<Point2D2> arc = new List<Point2D2>();
+                            new ArcSegment(point, radii, rotation, largeArc, sweep, end - point, 0).AppendArcPoints(arc, true);
+                            foreach (Point2D2 arcPoint in arc)
+                            {
+                                lineTo(arcPoint);
+                            }
+                            lineTo(end);
+                            break;
+                        }
+                    default:
+                        throw new FormatException(geometry);
+                }
+                lastControl = point;
+            }
+            foreach (List<Point2D2> path in paths)
+            {
+                for (int p = 0; p < path.Count; p++)
+                {
+                    path[p] = transform.Transform(path[p]);
+                }
+            }
+            paths.RemoveAll(path => path.Count < 2);
+            return paths;
+        }
+
+        /// <summary>
+        /// Command letters and numbers; commas and white space separate them.
+        /// </summary>
+        private static List<string> Tokenize(string geometry)
+        {
+            List<string> tokens = new List<string>();
+            int i = 0;
+            while (i < geometry.Length)
+            {
+                char c = geometry[i];
+                if (char.IsWhiteSpace(c) || c == ',')
+                {
+                    i++;
+                }
+                else if (char.IsLetter(c) && c != 'e' && c != 'E')
+                {
+                    tokens.Add(c.ToString());
+                    i++;
+                }
+                else
+                {
+                    int begin = i++;
+                    while (i < geometry.Length && (char.IsDigit(geometry[i]) || geometry[i] == '.' || geometry[i] == 'e' || geometry[i] == 'E' || ((geometry[i] == '-' || geometry[i] == '+') && (geometry[i - 1] == 'e' || geometry[i - 1] == 'E'))))
+                    {
+                        i++;
+                    }
+                    tokens.Add(geometry.Substring(begin, i - begin));
+                }
+            }
+            return tokens;
+        }
+    }
+
+    private sealed partial class StyledPolygon
+    {
+        private string LayerName;
+        private bool IsFilled;
+        private bool IsClosed;
+        private bool IsHidden;
+        private string Color2;
+        private Point2D2 Origin;
+        private float Width;
+        private float Height2;
+        private float FillStyle;
+        private int Depth;
+        private Glyph.GlyphKind Style2;
+        private byte[] Pattern;
+        private int Rotation;
+        private AffineTransform Source;
+        private List<List<Point2D2>> Outline2;
+    }
+}
