@@ -2,27 +2,32 @@ using System;
 using System.Collections.Generic;
 using System.Xml.Linq;
 
-internal sealed class EmbeddedBlob : ElementReader
+// EmbeddedBlob is the FileAttachment that 002's drawing model (SheetElement.ParseElement, the
+// loaders and exporters) names: renamed onto 002's names (ElementReader = SheetElement, WriteItem,
+// WriteNumber, CreateNode, CollectItems = SetPoint, SetScale, FillBounds, CollectGeometry;
+// FileFormats.gnq = DrawingLoader.ReplacePattern).
+
+public sealed class FileAttachment : SheetElement
 {
-    public string Name;
+    public string FileName;
     public byte[] Data;
-    public string Label;
+    public string Extra;
     /// <summary>
-    /// Index starts at -1, meaning not yet placed in a list.
+    /// Depth starts at -1, meaning not yet placed in a list.
     /// </summary>
-    public EmbeddedBlob(string name, byte[] data) : base()
+    public FileAttachment(string name, byte[] data) : base()
     {
-        Name = name;
+        FileName = name;
         Data = data;
-        Index = -1;
+        Depth = -1;
     }
     /// <summary>
     /// Geometry writes and node building do nothing for an embedded item.
     /// </summary>
-    public override void WriteItem(Point2D2 point) { }
-    public override void WriteNumber(double number) { }
-    public override void CreateNode(BoundingBox4 bounds) { }
-    public override void CollectItems(ref List<Point2D2> points, ref List<int> indices, BoundingBox4 bounds) { }
+    public override void SetPoint(Point2D2 point) { }
+    public override void SetScale(double number) { }
+    public override void FillBounds(BoundingBox4 bounds) { }
+    public override void CollectGeometry(ref List<Point2D2> points, ref List<int> indices, BoundingBox4 bounds) { }
     /// <summary>
     /// The index attribute is added only on request; a null entry in the content array is ignored
     /// by XElement.
@@ -31,14 +36,14 @@ internal sealed class EmbeddedBlob : ElementReader
     {
         return new XElement(StringTable.cxg(-417472104), new object[]
         {
-            new XAttribute(StringTable.cxg(-417504612), FileFormats.gnq(Name, StringTable.cxg(-417498318)).ToString()),
+            new XAttribute(StringTable.cxg(-417504612), DrawingLoader.ReplacePattern(FileName, StringTable.cxg(-417498318)).ToString()),
             new XAttribute(StringTable.cxg(-417521281), Convert.ToBase64String(Data)),
-            includeIndex ? new XAttribute(StringTable.cxg(-417464890), Index.ToString()) : null,
+            includeIndex ? new XAttribute(StringTable.cxg(-417464890), Depth.ToString()) : null,
         });
     }
     /// <summary>
-    /// Only name and data are read back, so Index stays -1 and Label stays null after a round trip.
+    /// Only name and data are read back, so Depth stays -1 and Extra stays null after a round trip.
     /// </summary>
-    internal static EmbeddedBlob FromXElement(XElement element) => new EmbeddedBlob(element.Attribute(StringTable.cxg(-417504612)).Value,
+    internal static FileAttachment FromXml(XElement element) => new FileAttachment(element.Attribute(StringTable.cxg(-417504612)).Value,
         Convert.FromBase64String(element.Attribute(StringTable.cxg(-417521281)).Value));
 }
