@@ -48,12 +48,12 @@ internal sealed partial class GeometryFactory
         public List<Point2D2> Holes = new List<Point2D2>();
 
         /// <summary>
-        /// The stroke colour, or null for no outline.
+        /// The fill colour, or null for no fill: a filled path is triangulated (Build).
         /// </summary>
         public int? Layer;
 
         /// <summary>
-        /// The fill colour, or null for no fill.
+        /// The stroke colour, or null for no outline: an outlined path keeps its edges (Build).
         /// </summary>
         public int? Angle;
 
@@ -69,8 +69,8 @@ internal sealed partial class GeometryFactory
 
         public ImageEntry(int? strokeColor, int? fillColor, double? strokeWidth, byte[] image, string geometry, AffineTransform transform) : base(0)
         {
-            Layer = strokeColor;
-            Angle = fillColor;
+            Angle = strokeColor;
+            Layer = fillColor;
             Weight = strokeWidth;
             LayerId = image;
             Paths = ParseGeometry(geometry ?? string.Empty, transform ?? new AffineTransform());

@@ -1,0 +1,153 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Xml.Linq;
+using Xunit;
+
+namespace CalbedexBIM.Tests
+{
+    // The 2-D drawing model that the box export reads sheets and views into: fonts for its text,
+    // page paths turned into regions, regions filled by the tessellator, and the page script the
+    // converter tool draws from.
+    public class DrawingTests
+    {
+        private static string FontFile()
+        {
+            string path = "/usr/share/fonts/truetype/dejavu/DejaVuSans.ttf";
+            return File.Exists(path) ? path : Directory.GetFiles("/usr/share/fonts", "*.ttf", SearchOption.AllDirectories).First();
+        }
+
+        private static Glyph Text(string label, string font)
+        {
+            return new Glyph(new Point2D2(1, 2), 0f, 10f, Glyph.GlyphKind.baseline, 0, label, 0, font);
+        }
+
+        private static double Area(List<Point2D2> points, IList<int> triangles)
+        {
+            double area = 0;
+            for (int i = 0; i + 2 < triangles.Count; i += 3)
+            {
+                Point2D2 a = points[triangles[i]], b = points[triangles[i + 1]], c = points[triangles[i + 2]];
+                area += Math.Abs((b.X - a.X) * (c.Y - a.Y) - (c.X - a.X) * (b.Y - a.Y)) / 2;
+            }
+            return area;
+        }
+
+        private static List<Point2D2> Square(double x, double y, double size)
+        {
+            return new List<Point2D2> { new Point2D2(x, y), new Point2D2(x + size, y), new Point2D2(x + size, y + size), new Point2D2(x, y + size) };
+        }
+
+        [Fact]
+        public void A_texts_font_carried_in_the_drawing_is_loaded_through_FreeType()
+        {
+            Glyph glyph = Text("Hello o", "font.ttf");
+            var attachments = new Dictionary<string, FileAttachment> { ["font.ttf"] = new FileAttachment("font.ttf", File.ReadAllBytes(FontFile())) };
+            var engine = new FontLoader();
+
+            engine.ScanEntries(new List<KeyValuePair<Glyph, int>> { new KeyValuePair<Glyph, int>(glyph, 0) }, attachments, DrawingLoader.filetypes.Dwfx, false);
+
+            IIndexedTable font = engine.ResultCache[GlyphBatcher.BuildStyleKey(glyph)];
+            Assert.IsType<FreeTypeFont>(font);
+            // The outline of "o" is two rings, the outer one and its counter.
+            Assert.Equal(2, font.GetRows(font.GetIndex('o')).Count);
+            Assert.True(font.GetValue(font.GetIndex('H')) > 0);
+        }
+
+        [Fact]
+        public void Text_that_no_font_can_show_falls_back_to_the_default_font()
+        {
+            Glyph glyph = Text("\uE123", "font.ttf");
+            string embeddedKey = GlyphBatcher.BuildStyleKey(glyph);
+            var attachments = new Dictionary<string, FileAttachment> { ["font.ttf"] = new FileAttachment("font.ttf", File.ReadAllBytes(FontFile())) };
+            var engine = new FontLoader();
+
+            engine.ScanEntries(new List<KeyValuePair<Glyph, int>> { new KeyValuePair<Glyph, int>(glyph, 0) }, attachments, DrawingLoader.filetypes.Dwfx, false);
+
+            Assert.NotEqual("font.ttf", glyph.Note);
+            Assert.True(engine.ResultCache.ContainsKey(GlyphBatcher.BuildStyleKey(glyph)));
+            Assert.False(engine.ResultCache.ContainsKey(embeddedKey));
+        }
+
+        [Fact]
+        public void An_installed_font_is_found_by_its_family_name()
+        {
+            var engine = new FontLoader();
+
+            Assert.IsType<FreeTypeFont>(engine.CreateSignature("DejaVu Sans", false, true));
+            Assert.Null(engine.CreateSignature("No Such Family", false, false));
+        }
+
+        private static MapRegion ReadPath(string geometry, string fill)
+        {
+            var path = new XElement(StringResolver.Decode(344075498),
+                new XAttribute(StringResolver.Decode(344091095), geometry),
+                new XAttribute(StringResolver.Decode(344112246), fill));
+            List<GeometryFactory.Primitive> primitives = GeometryFactory.ParseElements(path, new GeometryFactory.AffineTransform(), new PackageLoader.DrawingMetadata(), null, new PackageLoader.Catalog(), new Dictionary<string, PackageLoader.ImageEntry>(), new FontLoader(), string.Empty, null);
+            return Assert.IsType<MapRegion>(Assert.Single(primitives.Single().Build(0, 0)));
+        }
+
+        [Fact]
+        public void A_filled_page_path_becomes_a_region_whose_triangles_cover_it()
+        {
+            MapRegion region = ReadPath("M 0,0 L 10,0 10,10 0,10 Z M 2,2 l 4,0 0,4 -4,0 z", "#00FF00");
+
+            Assert.Equal(0x00FF00, region.Layer);
+            Assert.Equal(100 - 16, Area(region.Points, region.TriangleIndices), 6);
+        }
+
+        [Fact]
+        public void An_arc_of_a_page_path_is_drawn_on_its_circle()
+        {
+            MapRegion region = ReadPath("M 0,0 A 5,5 0 0 1 10,0 Z", "#000000");
+
+            Assert.Contains(region.Points, p => Math.Abs(p.X - 10) < 1e-6 && Math.Abs(p.Y) < 1e-6);
+            Assert.True(region.Points.Count > 10);
+            Assert.All(region.Points, p => Assert.Equal(5, Math.Sqrt((p.X - 5) * (p.X - 5) + p.Y * p.Y), 6));
+            // Half the disc is filled.
+            Assert.Equal(Math.PI * 25 / 2, Area(region.Points, region.TriangleIndices), 0);
+        }
+
+        [Fact]
+        public void The_winding_rule_decides_whether_two_overlapping_squares_fill_their_overlap()
+        {
+            var squares = new List<List<Point2D2>> { Square(0, 0, 4), Square(2, 2, 4) };
+
+            int[] odd = PointIndexer.ComputeIndices(squares, 3, out List<Point2D2> oddAdded, ComparisonKind.Odd);
+            int[] nonZero = PointIndexer.ComputeIndices(squares, 3, out List<Point2D2> nonZeroAdded, ComparisonKind.NonZero);
+
+            // The crossings of the two outlines are new points, numbered after the input points.
+            var oddPoints = squares.SelectMany(s => s).Concat(oddAdded).ToList();
+            var nonZeroPoints = squares.SelectMany(s => s).Concat(nonZeroAdded).ToList();
+            Assert.Equal(2, oddAdded.Count);
+            Assert.Equal(16 + 16 - 2 * 4, Area(oddPoints, odd), 6);
+            Assert.Equal(16 + 16 - 4, Area(nonZeroPoints, nonZero), 6);
+        }
+
+        [Fact]
+        public void A_page_script_draws_each_text_in_the_font_registered_for_it()
+        {
+            var writer = new PageWriter(Path.Combine(Path.GetTempPath(), "drawing.dwfx"), new RenderOptions());
+            Glyph glyph = Text("Hello", "DejaVu Sans");
+            var elements = new List<SheetElement> { glyph, new LineSegment2(new Point2D2(0, 0), new Point2D2(3, 4), 0, 0) };
+            var links = new List<DrawingLoader.PageLink> { new DrawingLoader.PageLink { PageIndex = 0, Destination = string.Empty } };
+
+            writer.AddElements(elements);
+            writer.BeginGroup(0, new AffineTransform());
+            foreach (SheetElement element in elements)
+            {
+                writer.DrawEntity(element, new AffineTransform(), 1, links, null);
+            }
+            string[] lines = writer.Finish(false).Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
+
+            // The font line comes first, and the text line names the font by its index (0).
+            string fontLine = Assert.Single(lines, line => line.StartsWith(StringResolver.Decode(344107028)));
+            Assert.Contains("DejaVu Sans", fontLine);
+            string textLine = Assert.Single(lines, line => line.StartsWith(StringResolver.Decode(344100257)));
+            Assert.Equal(0.ToString(ResourceDecoder.GetString(1125816894)), textLine.Split('\t')[2]);
+            Assert.Contains("Hello", textLine);
+            Assert.True(Array.IndexOf(lines, fontLine) < Array.IndexOf(lines, textLine));
+        }
+    }
+}
