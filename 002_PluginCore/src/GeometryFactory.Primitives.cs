@@ -7,8 +7,8 @@ using System.Globalization;
 /// ImageEntry constructor that reads a path's geometry. The geometry is the page's abbreviated
 /// path syntax (F0/F1, M, L, H, V, C, S, Q, A and Z, upper case absolute, lower case relative);
 /// curves become polylines, an elliptic arc through ArcSegment. The points are placed by the
-/// transform and cut by its clip: a clip box cuts each polyline (ClipToBounds), clip paths cut the
-/// filled paths (ClipPaths).
+/// transform and cut by its clip: a filled path is cut as an area (ClipPaths), an outline by a
+/// clip box segment by segment (ClipToBounds) and by clip paths as an area.
 /// </summary>
 internal sealed partial class GeometryFactory
 {
@@ -74,7 +74,12 @@ internal sealed partial class GeometryFactory
             Weight = strokeWidth;
             LayerId = image;
             Paths = ParseGeometry(geometry ?? string.Empty, transform ?? new AffineTransform());
-            if (transform != null && transform.Bounds != null)
+            if (transform != null && transform.Bounds != null && fillColor.HasValue && Paths.Count > 0)
+            {
+                BoundingBox4 box = transform.Bounds;
+                Paths = ClipPaths(Paths, new List<List<Point2D2>> { new List<Point2D2> { box.Min, new Point2D2(box.Max.X, box.Min.Y), box.Max, new Point2D2(box.Min.X, box.Max.Y) } });
+            }
+            else if (transform != null && transform.Bounds != null)
             {
                 List<List<Point2D2>> clipped = new List<List<Point2D2>>();
                 foreach (List<Point2D2> path in Paths)

@@ -86,6 +86,7 @@ internal sealed class Tessellator
         Dictionary<Tuple<long, long>, int> known = new Dictionary<Tuple<long, long>, int>();
         List<TaggedVertex> output = new List<TaggedVertex>();
         List<TaggedVertex> inputs = new List<TaggedVertex>();
+        Dictionary<Tuple<long, long>, TaggedVertex> inputsAt = new Dictionary<Tuple<long, long>, TaggedVertex>();
         foreach (TaggedVertex[] contour in contours)
         {
             PathD path = new PathD();
@@ -93,6 +94,11 @@ internal sealed class Tessellator
             {
                 path.Add(new Clipper2Lib.PointD(vertex.Tag.X, vertex.Tag.Y));
                 inputs.Add(vertex);
+                Tuple<long, long> at = Tuple.Create(Key(vertex.Tag.X), Key(vertex.Tag.Y));
+                if (!inputsAt.ContainsKey(at))
+                {
+                    inputsAt[at] = vertex;
+                }
             }
             if (path.Count >= 3)
             {
@@ -137,7 +143,7 @@ internal sealed class Tessellator
             {
                 for (int corner = 0; corner < 3; corner++)
                 {
-                    result.Add(VertexOf(all[triangles[i + corner]], known, output, inputs, combine));
+                    result.Add(VertexOf(all[triangles[i + corner]], known, output, inputs, inputsAt, combine));
                 }
                 for (int pad = 3; pad < polygonSize; pad++)
                 {
@@ -164,29 +170,25 @@ internal sealed class Tessellator
     /// The index of the output vertex at a point: an input point keeps its payload, and a new point
     /// takes what the combine callback makes of its nearest input point.
     /// </summary>
-    private static int VertexOf(Point2D2 point, Dictionary<Tuple<long, long>, int> known, List<TaggedVertex> output, List<TaggedVertex> inputs, InvokeHandler combine)
+    private static int VertexOf(Point2D2 point, Dictionary<Tuple<long, long>, int> known, List<TaggedVertex> output, List<TaggedVertex> inputs, Dictionary<Tuple<long, long>, TaggedVertex> inputsAt, InvokeHandler combine)
     {
         Tuple<long, long> key = Tuple.Create(Key(point.X), Key(point.Y));
         if (known.TryGetValue(key, out int index))
         {
             return index;
         }
-        TaggedVertex vertex = default(TaggedVertex);
-        bool found = false;
-        double best = double.MaxValue;
-        foreach (TaggedVertex input in inputs)
+        bool found = inputsAt.TryGetValue(key, out TaggedVertex vertex);
+        if (!found)
         {
-            if (Key(input.Tag.X) == key.Item1 && Key(input.Tag.Y) == key.Item2)
+            double best = double.MaxValue;
+            foreach (TaggedVertex input in inputs)
             {
-                vertex = input;
-                found = true;
-                break;
-            }
-            double dx = input.Tag.X - point.X, dy = input.Tag.Y - point.Y;
-            if (dx * dx + dy * dy < best)
-            {
-                best = dx * dx + dy * dy;
-                vertex = input;
+                double dx = input.Tag.X - point.X, dy = input.Tag.Y - point.Y;
+                if (dx * dx + dy * dy < best)
+                {
+                    best = dx * dx + dy * dy;
+                    vertex = input;
+                }
             }
         }
         if (!found)
