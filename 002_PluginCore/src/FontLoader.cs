@@ -105,17 +105,19 @@ internal sealed class FontLoader : ScanEngineBase
                     }
                     try
                     {
-                        Face face = new Face(library, File.ReadAllBytes(path), 0);
-                        string family = face.FamilyName;
-                        if (family == null)
+                        using (Face face = new Face(library, File.ReadAllBytes(path), 0))
                         {
-                            continue;
+                            string family = face.FamilyName;
+                            if (family == null)
+                            {
+                                continue;
+                            }
+                            if (!installed.TryGetValue(family.ToLowerInvariant(), out List<KeyValuePair<string, StyleFlags>> files))
+                            {
+                                installed[family.ToLowerInvariant()] = files = new List<KeyValuePair<string, StyleFlags>>();
+                            }
+                            files.Add(new KeyValuePair<string, StyleFlags>(path, face.StyleFlags & (StyleFlags.Italic | StyleFlags.Bold)));
                         }
-                        if (!installed.TryGetValue(family.ToLowerInvariant(), out List<KeyValuePair<string, StyleFlags>> files))
-                        {
-                            installed[family.ToLowerInvariant()] = files = new List<KeyValuePair<string, StyleFlags>>();
-                        }
-                        files.Add(new KeyValuePair<string, StyleFlags>(path, face.StyleFlags & (StyleFlags.Italic | StyleFlags.Bold)));
                     }
                     catch (FreeTypeException)
                     {

@@ -70,6 +70,7 @@ namespace SharpFont
         const string Lib = "libfreetype.so.6";
         [DllImport(Lib)] internal static extern int FT_Init_FreeType(out IntPtr library);
         [DllImport(Lib)] internal static extern int FT_Done_FreeType(IntPtr library);
+        [DllImport(Lib)] internal static extern int FT_Done_Face(IntPtr face);
         [DllImport(Lib)] internal static extern int FT_New_Memory_Face(IntPtr library, IntPtr data, long size, long faceIndex, out IntPtr face);
         [DllImport(Lib)] internal static extern int FT_Set_Char_Size(IntPtr face, long width, long height, uint hres, uint vres);
         [DllImport(Lib)] internal static extern void FT_Set_Transform(IntPtr face, ref NativeMatrix matrix, IntPtr delta);
@@ -110,7 +111,7 @@ namespace SharpFont
         // FT_FaceRec offsets.
         const int FaceIndexOffset = 8, FaceFlagsOffset = 16, StyleFlagsOffset = 24, NumCharmapsOffset = 72, CharmapsOffset = 80, GlyphOffset = 152, SizeOffset = 160;
         const long HasGlyphNamesFlag = 1 << 9;
-        readonly IntPtr data;
+        IntPtr data;
 
         /// <summary>Opens face <paramref name="faceIndex"/> of a font file held in memory; FreeType reads the copy made here for the face's lifetime.</summary>
         public Face(Library library, byte[] file, int faceIndex)
@@ -122,7 +123,7 @@ namespace SharpFont
             Reference = face;
         }
 
-        internal IntPtr Reference { get; }
+        internal IntPtr Reference { get; private set; }
         public int FaceIndex => (int)Native.ReadLong(Reference, FaceIndexOffset);
         public StyleFlags StyleFlags => (StyleFlags)Native.ReadLong(Reference, StyleFlagsOffset);
         public bool HasGlyphNames => (Native.ReadLong(Reference, FaceFlagsOffset) & HasGlyphNamesFlag) != 0;
@@ -179,7 +180,14 @@ namespace SharpFont
             return cid;
         }
 
-        public void Dispose() { }
+        /// <summary>Closes the face and frees the copy of the font file it was read from.</summary>
+        public void Dispose()
+        {
+            if (Reference != IntPtr.Zero) Native.FT_Done_Face(Reference);
+            Reference = IntPtr.Zero;
+            if (data != IntPtr.Zero) Marshal.FreeHGlobal(data);
+            data = IntPtr.Zero;
+        }
 
         /// <summary>The family name that the font file gives (FT_FaceRec.family_name), or null.</summary>
         public string FamilyName
