@@ -149,5 +149,19 @@ namespace CalbedexBIM.Tests
             Assert.Contains("Hello", textLine);
             Assert.True(Array.IndexOf(lines, fontLine) < Array.IndexOf(lines, textLine));
         }
+
+        // The export compares a drawing's bounds with its sheet (ModelExporter, DrawingExporter2).
+        [Fact]
+        public void The_bounds_of_an_arc_take_in_the_quarter_points_it_passes()
+        {
+            var quarter = new ArcShape(new Point2D2(1, 0), new Point2D2(0, 1), Point2D2.Zero(), 0, 0);
+            var threeQuarters = new ArcShape(new Point2D2(0, 1), new Point2D2(1, 0), Point2D2.Zero(), 0, 0);
+
+            BoundingBox4 small = DrawingLoader.ComputeBounds(new List<SheetElement> { quarter }, false, false);
+            BoundingBox4 large = DrawingLoader.ComputeBounds(new List<SheetElement> { threeQuarters }, false, false);
+
+            Assert.Equal(new[] { 0d, 0d, 1d, 1d }, new[] { small.Min.X, small.Min.Y, small.Max.X, small.Max.Y });
+            Assert.Equal(new[] { -1d, -1d, 1d, 1d }, new[] { large.Min.X, large.Min.Y, large.Max.X, large.Max.Y });
+        }
     }
 }
