@@ -888,7 +888,8 @@ internal sealed class PageWriter
 
     /// <summary>
     /// Registers the fonts of the elements' text before anything is drawn, once per font key
-    /// (DrawGlyph finds them in styles and materialTypes): a font carried in the drawing (the
+    /// (DrawGlyph finds them in styles and materialTypes, and fails on text whose font is not
+    /// registered): a font carried in the drawing (the
     /// attachment named by the glyph's Note) is written out with its bytes, any other is looked up
     /// by name and left to the converter tool (isExternal). The font's text is the labels of
     /// every glyph that uses it.
@@ -905,7 +906,7 @@ internal sealed class PageWriter
             {
                 group.Children.ForEach(pending.Push);
             }
-            else if (element is Glyph glyph && glyph.Note != null && !string.IsNullOrEmpty(glyph.Label))
+            else if (element is Glyph glyph && !string.IsNullOrWhiteSpace(glyph.Label))
             {
                 glyphs.Add(glyph);
             }
@@ -922,13 +923,14 @@ internal sealed class PageWriter
             }
             Glyph first = fontGlyphs.First();
             FontFlags flags = (first.IsLocked ? FontFlags.Locked : FontFlags.None) | (first.IsHidden ? FontFlags.Hidden : FontFlags.None);
-            byte[] bytes = attachments.TryGetValue(first.Note, out FileAttachment file) && file.Data != null ? file.Data : new byte[0];
+            string name = first.Note ?? string.Empty;
+            byte[] bytes = attachments.TryGetValue(name, out FileAttachment file) && file.Data != null ? file.Data : new byte[0];
             IIndexedTable font = bytes.Length > 0 ? fontLoader.LoadSignature(bytes, flags) : null;
             bool isExternal = font == null;
             if (isExternal)
             {
                 bytes = new byte[0];
-                font = fontLoader.CreateSignature(first.Note, first.IsLocked, first.IsHidden);
+                font = fontLoader.CreateSignature(name, first.IsLocked, first.IsHidden);
             }
             int fontIndex = styles.Count;
             styles[fontGlyphs.Key] = fontIndex;
@@ -936,7 +938,7 @@ internal sealed class PageWriter
             {
                 materialTypes[fontGlyphs.Key] = font;
             }
-            WritePayload(first.Note, fontIndex, bytes, string.Concat(fontGlyphs.Select(glyph => glyph.Label)), isExternal, false, font as FreeTypeFont);
+            WritePayload(name, fontIndex, bytes, string.Concat(fontGlyphs.Select(glyph => glyph.Label)), isExternal, false, font as FreeTypeFont);
             numStyles++;
         }
     }
