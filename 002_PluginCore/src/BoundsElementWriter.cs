@@ -12,6 +12,16 @@ public class BoundsElementWriter : XmlSerializableBase
     public bool TodoRimFile;
     protected string planeHost;
     protected bool isboq;
+    /// <summary>
+    /// Set on the DWFX export of a view and on a sheet, where DrawingExporter2 marks its drawing
+    /// hidden; nothing reads it back.
+    /// </summary>
+    public bool CropBoxExists;
+    /// <summary>
+    /// The session's compress (sheet) or overwrite (view) choice, set for a public upload; nothing
+    /// reads it back.
+    /// </summary>
+    public bool ExportFlag;
 
     public BoundsElementWriter(string name, string label, Autodesk.Revit.DB.BoundingBoxUV uvBounds, Autodesk.Revit.DB.XYZ origin, Autodesk.Revit.DB.XYZ axisU, Autodesk.Revit.DB.XYZ axisV, double? elevation)
         : base(name, label, uvBounds, origin, axisU, axisV, elevation)

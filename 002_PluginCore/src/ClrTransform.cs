@@ -299,10 +299,10 @@ public sealed class SheetViewports
 
             var g = new MeshFaceEntry(pdfFullPath, viewSheet.UniqueId, outline, orig, vX, vY, overwriteZ, previewBytes, TextSanitizer.Sanitize(viewSheet.SheetNumber, StringResolver.Decode(344074151)));
             g.Entries = sheetViewSelectableModel;
-            g.IsSheet = true;
-            g.SheetName = TextSanitizer.Sanitize(viewSheet.Name, StringResolver.Decode(344074151));
+            g.CropBoxExists = true;
+            g.Title = TextSanitizer.Sanitize(viewSheet.Name, StringResolver.Decode(344074151));
 
-            g.ViewportInstruction = viewportInstruction;
+            g.FileName = viewportInstruction;
 
             g.UvBounds = UnitConversion.FeetToMeters(min);
             return g;

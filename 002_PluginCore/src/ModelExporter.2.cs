@@ -353,7 +353,7 @@ public sealed partial class ModelExporter
 
         if (session.Sheet != null)
         {
-            string title = StringHelpers.ChooseString(session.KeyRange.Description, session.KeyRange.Source, session.GenerationSettings.Version);
+            string title = StringHelpers.ComposeLabel(session.KeyRange.Description, session.KeyRange.Source, session.GenerationSettings.Version);
             session.ViewBounds = ExportSheet(doc, salt, context.GetPath(), session.Sheet, session.KeyRange.ParentId, title, out lvl, session.GenerationSettings.IsActive);
 
             if (session.GenerationSettings.IsPublic)
@@ -521,7 +521,7 @@ public sealed partial class ModelExporter
                 PririLorFile cadFile = session.GenerationSettings.Files.Single(session.MatchesKey);
                 ConstantNameDescriptor uploadXml = SaveCadUploadXml(context.GetPath(), cadFile, context.OutputFormat, session.GenerationSettings.SourceId, session.GenerationSettings.ProjectId);
                 context.Items.Add(uploadXml);
-                session.ViewBounds.MetadataPath = uploadXml.Path;
+                session.ViewBounds.Remarks = uploadXml.Path;
 
                 var drawingFile = new ConstantNameDescriptor(context.OutputFormat);
                 drawingFile.IsLinked = true;
@@ -588,7 +588,7 @@ public sealed partial class ModelExporter
                 {
                     // A missing parameter gives an empty discipline. A read error is logged and
                     // leaves Discipline as it was.
-                    session.ViewBounds.Discipline = view.ParametersMap.Contains(reference.Id) ? RevitDocumentHelpers.GetParameterDisplayValue(view.ParametersMap[reference.Id], doc) : string.Empty;
+                    session.ViewBounds.Code = view.ParametersMap.Contains(reference.Id) ? RevitDocumentHelpers.GetParameterDisplayValue(view.ParametersMap[reference.Id], doc) : string.Empty;
                 }
                 catch (Exception e)
                 {
@@ -597,14 +597,14 @@ public sealed partial class ModelExporter
             }
             else
             {
-                session.ViewBounds.Discipline = reference.Title;
+                session.ViewBounds.Code = reference.Title;
             }
 
             if (reference.Location != null)
             {
                 try
                 {
-                    session.ViewBounds.SubDiscipline = view.ParametersMap.Contains(reference.Location) ? RevitDocumentHelpers.GetParameterDisplayValue(view.ParametersMap[reference.Location], doc) : string.Empty;
+                    session.ViewBounds.Comment = view.ParametersMap.Contains(reference.Location) ? RevitDocumentHelpers.GetParameterDisplayValue(view.ParametersMap[reference.Location], doc) : string.Empty;
                 }
                 catch (Exception e)
                 {
@@ -679,8 +679,8 @@ public sealed partial class ModelExporter
                 { X = scalem.X, Y = scalem.Y, Z = scalem.Z },
                 VVec = new DrawingInfoVec3
                 { X = scalem2.X, Y = scalem2.Y, Z = scalem2.Z },
-                Discipline = session.ViewBounds.Discipline,
-                SubDiscipline = session.ViewBounds.SubDiscipline,
+                Discipline = session.ViewBounds.Code,
+                SubDiscipline = session.ViewBounds.Comment,
                 Type = drawingType,
                 Mapped = (session.KeyRange.ParentId.HasValue && session.KeyRange.ParentId.Value > 0) || (drawingType != DrawingTypeEnum.Sheet && drawingType != DrawingTypeEnum.Drawing),
             };
@@ -688,7 +688,7 @@ public sealed partial class ModelExporter
             if (session.ViewBounds is MeshFaceEntry)
             {
                 drawing.DrawingNumber = ((MeshFaceEntry)session.ViewBounds).Label;
-                drawing.Name = StringHelpers.ChooseString(drawing.Name, drawing.DrawingNumber, session.GenerationSettings.Version);
+                drawing.Name = StringHelpers.ComposeLabel(drawing.Name, drawing.DrawingNumber, session.GenerationSettings.Version);
             }
 
             if (lvl != null && session.GenerationSettings.IsActive)

@@ -132,7 +132,7 @@ public sealed partial class ModelExporter
             list.Add(new KeyValueStringString
             {
                 Key = change.Name,
-                Value = StringHelpers.ChooseString(change.Description, change.Source, session.Version)
+                Value = StringHelpers.ComposeLabel(change.Description, change.Source, session.Version)
             });
         }
 
@@ -497,6 +497,43 @@ public sealed partial class ModelExporter
         else
         {
             RegisterViews(writer, document, dictionary, view, view, data);
+        }
+    }
+
+    /// <summary>
+    /// Adds one entry per tagged element of the view at the centre of its bounding box in
+    /// labelView: the referenced element's UniqueId as the label (DrawingExporter2's
+    /// AddElementLabels does the same for its drawings). A failure is logged and ends the view.
+    /// </summary>
+    private static void RegisterViews(BoundsElementWriter writer, Document document, Dictionary<string, View> views, View view, View labelView, byte[] data)
+    {
+        try
+        {
+            Options options = new Options();
+            options.ComputeReferences = true;
+            options.IncludeNonVisibleObjects = true;
+            options.View = labelView;
+            foreach (Element element in new FilteredElementCollector(document, view.Id))
+            {
+                // Only elements whose runtime type is exactly Element (tags) are taken.
+                if (element.GetType() != typeof(Element))
+                {
+                    continue;
+                }
+                Parameter parameter = element.get_Parameter((BuiltInParameter)(-1140755)) ?? element.get_Parameter((BuiltInParameter)(-1152380));
+                Element referenced = parameter == null ? null : document.GetElement(parameter.AsElementId());
+                BoundingBoxXYZ box = referenced == null ? null : element.get_BoundingBox(labelView);
+                if (box == null)
+                {
+                    continue;
+                }
+                Point2D2 position = ResolvePointOffset((box.Min + box.Max) * 0.5, writer, labelView);
+                writer.Entries.Add(new XmlSerializableBase.UvEntry { OffsetU = position.X, OffsetV = position.Y, Label = referenced.UniqueId, Note = StringResolver.Decode(344089727) });
+            }
+        }
+        catch (Exception ex)
+        {
+            ErrorLogger.GetInstance().Log(StringResolver.Decode(344089705) + view.Name + StringResolver.Decode(344080250) + ex.Message, null, true, true);
         }
     }
 

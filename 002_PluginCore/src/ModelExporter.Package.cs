@@ -107,7 +107,7 @@ public sealed partial class ModelExporter
                     // export continues. Any other problem, or more than one, stops the export.
                     // With UI the result is Cancelled after a message box; without UI it is
                     // Failed.
-                    if (!settings.AuthContext.IsPreviewMode() || validationProblems.Count > 1 || !validationProblems.Contains(StringTable.Get(-417497295)))
+                    if (!settings.AuthContext.NeedsConversion() || validationProblems.Count > 1 || !validationProblems.Contains(StringTable.Get(-417497295)))
                     {
                         if (showUI)
                         {
@@ -288,7 +288,7 @@ public sealed partial class ModelExporter
                     }
 
                     int curveFailures;
-                    FileNode curveFile = CurveExporter.ExportCurves(doc, mainPackage.GetPath(), elementIds, view3D, basePoint, out curveFailures);
+                    FileNode curveFile = DrawingExporter2.ExportInstanceCurves(doc, mainPackage.GetPath(), elementIds, view3D, basePoint, out curveFailures);
                     if (curveFailures > 0)
                     {
                         ErrorLogger.GetInstance().Log(StringTable.Get(-417511807) + curveFailures.ToString() + StringTable.Get(-417511358), null, false, true);
@@ -482,7 +482,7 @@ public sealed partial class ModelExporter
             }
             // In preview mode, packages are still built and size-checked, but the method returns
             // Failed before the upload phase.
-            if (settings.AuthContext.IsPreviewMode())
+            if (settings.AuthContext.NeedsConversion())
             {
                 MessageBox.Show(StringTable.Get(-417510259));
                 return ElementRequest.CreateWithKind(ExportStatus2.Failed, StringTable.Get(-417510169), steps, fileLogData);
@@ -601,7 +601,7 @@ public sealed partial class ModelExporter
                         string archivePath = Path.Combine(item.Package.GetPath(), item.Package.ArchiveFileName);
                         string payloadId = payloadIds[payloadIndex];
                         byte[] archiveData = System.IO.File.ReadAllBytes(archivePath);
-                        string hash = TokenHasher.ComputeToken(archiveData);
+                        string hash = HashUtility.ComputeUrlSafeHash(archiveData);
                         archive.UploadArchive(archiveData, Path.GetFileName(archivePath), payloadId, hash);
                         fragment.PayloadGuid = payloadId;
                         payloadIndex++;
@@ -687,5 +687,29 @@ public sealed partial class ModelExporter
                 package.Dispose();
             }
         }
+    }
+
+    /// <summary>
+    /// The drawing quota check that UploadExporter runs at the same step (DoSiteRestrictions):
+    /// true with a message when the new drawings of this export would take the site past
+    /// MaxDrawings (zero or less means no limit). Updated drawings are already counted on the
+    /// server. For example, with a max of 10, 7 used and 4 new, 11 is over 10.
+    /// </summary>
+    private static bool verifyRegularExportVersion(BoxUpload.UploadSession settings, SiteRestrictions restrictions, out string message)
+    {
+        List<BoxUpload.UploadSession.ChangeRecord> changes = settings.PendingChanges.Concat(settings.Changes).ToList();
+        int newDrawings = changes.Count(c => c.Kind == BoxUpload.UploadSession.ChangeRecord.ChangeKind.New);
+        int updatedDrawings = changes.Count(c => c.Kind == BoxUpload.UploadSession.ChangeRecord.ChangeKind.Update);
+        message = string.Empty;
+        if (restrictions.MaxDrawings > 0 && restrictions.MaxDrawings < newDrawings + restrictions.UsedDrawings)
+        {
+            message = StringResolver.Decode(344069414)
+                + string.Format(StringResolver.Decode(344143040), Environment.NewLine, restrictions.MaxDrawings)
+                + string.Format(StringResolver.Decode(344143074), Environment.NewLine, restrictions.UsedDrawings)
+                + (updatedDrawings > 0 ? string.Format(StringResolver.Decode(344142606), Environment.NewLine, updatedDrawings) : string.Empty)
+                + string.Format(StringResolver.Decode(344142662), Environment.NewLine, newDrawings);
+            return true;
+        }
+        return false;
     }
 }

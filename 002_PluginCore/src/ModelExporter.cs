@@ -300,16 +300,6 @@ public sealed partial class ModelExporter
 
 
     }
-    /// <summary>
-    /// Returns if the category of an element is a built-in category.
-    /// </summary>
-    /// <param name="elem">The element in question, which should be checked.</param>
-    private static bool IsBuiltInCategory(Element elem)
-    {
-        Type biC = typeof(BuiltInCategory);
-        // An element with no category is checked as id 0.
-        return Enum.IsDefined(biC, (elem.Category == null ? 0 : elem.Category.Id.IntegerValue));
-    }
     #endregion
     #endregion
     /// <summary>
