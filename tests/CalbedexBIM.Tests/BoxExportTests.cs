@@ -1,0 +1,92 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text;
+using Plugin.Interopability;
+using Xunit;
+
+namespace CalbedexBIM.Tests
+{
+    /// <summary>The steps of the box export (ModelExporter) that run below its wizard.</summary>
+    public class BoxExportTests
+    {
+        // The packaging step: one archive with the package's own files and the manifest; a
+        // linked file stays out of it.
+        [Fact]
+        public void A_package_zips_its_own_files_and_manifest_without_the_linked_ones()
+        {
+            using (var package = NewPackage())
+            {
+                var linked = WriteItem(package, new ConstantNameDescriptor("drawing.dwfx"));
+                linked.IsLinked = true;
+                package.Items.Add(linked);
+
+                package.Export("{3D}");
+
+                Assert.Equal(new[] { "curves.xml", "s344066430" }, EntryNames(package.ArchivePath));
+            }
+        }
+
+        // The native export writes two archives: the main file with the program manifest, and
+        // the index with every item that is not a metadata file.
+        [Fact]
+        public void A_native_package_splits_main_file_and_drawings_into_two_archives()
+        {
+            using (var package = NewPackage())
+            {
+                package.IncludeAll = true;
+                var main = WriteItem(package, new DimensionedItem("s344066586", 1, 2, 0.5));
+                main.IsLinked = true;
+                package.Items.Add(main);
+                package.Items.Add(WriteItem(package, new ConstantNameDescriptor("meta.xml")));
+
+                package.Export("{3D}");
+
+                Assert.Equal(new[] { "s344066430", "s344066586" }, EntryNames(package.ArchivePath));
+                Assert.Equal(new[] { "curves.xml", "s344066430", "s344066586" }, EntryNames(package.SecondArchivePath));
+                Assert.Equal(Path.GetFileName(package.SecondArchivePath), package.ArchiveFileName);
+            }
+        }
+
+        private static ModelExporter.ExportContext2 NewPackage()
+        {
+            var package = new ModelExporter.ExportContext2
+            {
+                ProjectName = "Office",
+                ProjectNumber = "P1",
+                Origin = Vector32.Zero(),
+                BasePoint = Vector32.Zero(),
+                OutputSuffix = "x"
+            };
+            package.Items.Add(WriteItem(package, new CommandTitles("curves.xml")));
+            return package;
+        }
+
+        private static FileNode WriteItem(ModelExporter.ExportContext2 package, FileNode item)
+        {
+            File.WriteAllText(Path.Combine(package.GetPath(), item.Path), "data");
+            return item;
+        }
+
+        /// <summary>The entry names of a zip file, sorted, read from its central directory.</summary>
+        private static string[] EntryNames(string path)
+        {
+            byte[] zip = File.ReadAllBytes(path);
+            int end = zip.Length - 22;
+            while (BitConverter.ToInt32(zip, end) != 0x06054b50)
+            {
+                end--;
+            }
+            int count = BitConverter.ToUInt16(zip, end + 10);
+            int at = BitConverter.ToInt32(zip, end + 16);
+            var names = new string[count];
+            for (int i = 0; i < count; i++)
+            {
+                int nameLength = BitConverter.ToUInt16(zip, at + 28);
+                names[i] = Encoding.UTF8.GetString(zip, at + 46, nameLength);
+                at += 46 + nameLength + BitConverter.ToUInt16(zip, at + 30) + BitConverter.ToUInt16(zip, at + 32);
+            }
+            return names.OrderBy(n => n, StringComparer.Ordinal).ToArray();
+        }
+    }
+}
