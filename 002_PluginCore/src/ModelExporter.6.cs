@@ -8,7 +8,7 @@ using PluginCore.RPC;
 /// <summary>
 /// The nested helpers that the other pieces of ModelExporter call and do not hold, moved from
 /// 005's ExportJob (the same class under another name: ExportJob.5.cs and ExportJob.6.cs) onto
-/// this class's names.
+/// this class's names, and the drawing quota check that no part holds.
 /// </summary>
 public sealed partial class ModelExporter
 {
@@ -228,5 +228,30 @@ public sealed partial class ModelExporter
         {
             return (a.X - o.X) * (b.Y - o.Y) - (a.Y - o.Y) * (b.X - o.X);
         }
+    }
+
+    /// <summary>
+    /// The drawing quota check that BuildExportPackage and the wizard's view and sheet page run
+    /// (UploadExporter's DoSiteRestrictions on this class's names): true with a message when the
+    /// new drawings of this export would take the site past MaxDrawings (zero or less means no
+    /// limit). Updated drawings are already counted on the server. For example, with a max of 10,
+    /// 7 used and 4 new, 11 is over 10.
+    /// </summary>
+    internal static bool verifyRegularExportVersion(BoxUpload.UploadSession settings, SiteRestrictions restrictions, out string message)
+    {
+        List<BoxUpload.UploadSession.ChangeRecord> changes = settings.PendingChanges.Concat(settings.Changes).ToList();
+        int newDrawings = changes.Count(c => c.Kind == BoxUpload.UploadSession.ChangeRecord.ChangeKind.New);
+        int updatedDrawings = changes.Count(c => c.Kind == BoxUpload.UploadSession.ChangeRecord.ChangeKind.Update);
+        message = string.Empty;
+        if (restrictions.MaxDrawings > 0 && restrictions.MaxDrawings < newDrawings + restrictions.UsedDrawings)
+        {
+            message = StringResolver.Decode(344069414)
+                + string.Format(StringResolver.Decode(344143040), Environment.NewLine, restrictions.MaxDrawings)
+                + string.Format(StringResolver.Decode(344143074), Environment.NewLine, restrictions.UsedDrawings)
+                + (updatedDrawings > 0 ? string.Format(StringResolver.Decode(344142606), Environment.NewLine, updatedDrawings) : string.Empty)
+                + string.Format(StringResolver.Decode(344142662), Environment.NewLine, newDrawings);
+            return true;
+        }
+        return false;
     }
 }
