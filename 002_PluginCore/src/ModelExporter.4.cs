@@ -142,9 +142,9 @@ public sealed partial class ModelExporter
     {
         var f = new RoomAreaExporter.ReportWriter(path, "project",
         config, label, names, option);
-        // bjk fills the writer. The counts and the scale factor are read only after it has run,
-        // and SaveDocument comes last.
-        RoomAreaExporter.bjk(doc, f, origin);
+        // Export fills the writer. The counts and the scale factor are read only after it has
+        // run, and SaveDocument comes last.
+        RoomAreaExporter.Export(doc, f, origin);
         scaleFactor = f.GetScaleFactor();
         name = f.GetName();
         roomCount = f.RoomCount;
