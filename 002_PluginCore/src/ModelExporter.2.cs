@@ -130,49 +130,6 @@ public sealed partial class ModelExporter
         return oma;
     }
 
-    public static string GetDocumentBaseName(Document doc)
-    {
-        // Removes the per-user floorplan suffix and "-Backup". Replace drops every occurrence, not
-        // only the one at the end, so "Tower-Backup" becomes "Tower".
-        var settingname = Path.GetFileNameWithoutExtension(doc.PathName);
-
-        var trimmed = "FloorPlan - " + doc.Application.Username;
-        if (settingname.EndsWith(trimmed))
-        {
-            settingname = settingname.Replace(trimmed, string.Empty);
-        }
-
-        if (settingname.EndsWith("-Backup"))
-        {
-            settingname = settingname.Replace("-Backup", string.Empty);
-        }
-
-        var outputName = settingname;
-        return outputName;
-    }
-
-    public static string GetDocumentFileName(Document doc)
-    {
-        var fn = doc.PathName;
-        string settingname = Path.GetFileNameWithoutExtension(fn);
-
-        var trimmed = "FloorPlan - " + doc.Application.Username;
-        if (settingname.EndsWith(trimmed))
-        {
-            settingname = settingname.Replace(trimmed, string.Empty);
-        }
-
-        if (settingname.EndsWith("-Backup"))
-        {
-            settingname = settingname.Replace("-Backup", string.Empty);
-        }
-
-        // Same trimming as GetDocumentBaseName, but the original extension is kept.
-        var ext = Path.GetExtension(fn);
-
-        return settingname + ext;
-    }
-
     //this is done to clean the users settings file from our now temp output settings
     public static void DeleteTemporaryPrintSetting(Document doc)
     {
