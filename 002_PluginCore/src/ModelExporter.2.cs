@@ -11,6 +11,73 @@ using PluginCore.RPC;
 
 public sealed partial class ModelExporter
 {
+    private static IPrintSetting PrintSetting;
+
+    #region Generate upload package
+    /// <summary>
+    /// Saves the metadata file that is used when uploading a CAD model.
+    /// </summary>
+    /// <param name="folderpath">Location to save metadata file.</param>
+    public static ConstantNameDescriptor SaveCadUploadXml(string folderpath, PririLorFile model, string dbePdfFilePath, int? uploadLogID, int? selectedPackageId)
+    {
+        var md = new BoxUploadMetaData
+        {
+            Filename = model.Name,
+            FolderID = model.FolderID,
+            MasterID = model.MasterID,
+            AreaFileID = model.AreaFileID,
+            Properties = model.Properties.Select(
+                x => new KeyValueIntString { Key = x.PropertyDefinitionMasterID, Value = x.DummyString }).ToList(),
+            StatusCodeID = model.SelectedStatusID,
+            DbePdfFilePath = dbePdfFilePath,
+            UploadLogID = uploadLogID, 
+            SelectedPackageID = selectedPackageId
+        };
+        // The file name matches the one in SaveFmMetadataXml, so both write to the same path and
+        // the later call overwrites the file.
+        var name = "Calbedex_MetaData.xml";
+        var filename = Path.Combine(folderpath, name);
+        var xmlS = new XmlObjectMapper();
+        var xD = xmlS.ToElement(md, name);
+        var doc = new XDocument();
+        doc.Add(xD);
+        doc.Save(filename);
+        return new ConstantNameDescriptor(name);
+    }
+
+    public static ConstantNameDescriptor SaveFmMetadataXml(string filepath, BoxUpload.UploadSession fmUploadData)
+    {
+        var fmMetaData = new FmMetaData
+        {
+            RoomMappings = fmUploadData.ExtraHeaders.Select(
+                x => new RevitFmRoomMapping
+                {
+                    CalbedexFmMatchName = x.Item1,
+                    RevitParameterName = x.Item2
+                }).ToList(),
+
+            RoomLevelMappings = fmUploadData.ExtraFields.Select(
+                x => new RoomLevelMapping { RoomUniqueId = x.Item1, LevelUniqueId = x.Item2 }).ToList()
+        };
+        fmMetaData.SubmitChanges = fmUploadData.ShouldLog;
+        fmMetaData.UpdateAreas = fmUploadData.ShouldNotify;
+        fmMetaData.ManualFmImport = true;
+        // BuildingBaseId is taken from ViewCount.
+        fmMetaData.BuildingBaseId = fmUploadData.ViewCount;
+
+        var name = "Calbedex_MetaData.xml";
+        var filename = Path.Combine(filepath, name);
+        var xmlS = new XmlObjectMapper();
+        var xD = xmlS.ToElement(fmMetaData, name);
+        var doc = new XDocument();
+        doc.Add(xD);
+        doc.Save(filename);
+        return new ConstantNameDescriptor(name);
+    }
+
+
+    #endregion
+
     private static PrintSetting FindPrintSetting(Document doc, string name)
     {
         PrintSetting current = null;

@@ -333,6 +333,10 @@ public sealed partial class ModelExporter
         return fileName;
     }
 
+    private static int DefaultStep = 1;
+
+    internal static Dictionary<View, int> ViewIndexes = new Dictionary<View, int>();
+
     /// <summary>
     /// The first call for a view gives it the next DefaultStep value and keeps that number, so a
     /// view keeps the same base name on every later export. A suffix and counter are added until no
