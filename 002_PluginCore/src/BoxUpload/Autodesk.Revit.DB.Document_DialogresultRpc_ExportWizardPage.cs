@@ -138,7 +138,7 @@ namespace BoxUpload
             string geomSelectionId = null;
             if (exportCtx.BuildingModel?.MainUpload?.GeometrySelection != null)
             {
-                geomSelectionId = ViewSelectionControl.SelectionModel.GetViewUniqueId(exportCtx.BuildingModel.MainUpload.GeometrySelection);
+                geomSelectionId = GeometryHelper.TrimAtDelimiter(exportCtx.BuildingModel.MainUpload.GeometrySelection);
                 this.GetOptions().LoadFromXml(exportCtx.BuildingModel.MainUpload.GeometrySelection);
             }
 

@@ -418,17 +418,7 @@ namespace BoxUpload
 				{
 					return null;
 				}
-				return GetViewUniqueId(viewFragment.GeometrySelection);
-			}
-
-			/// <summary>
-			/// A stored geometry selection starts with the 3D view's UniqueId; the text from the
-			/// delimiter on (the one FileAssetTypeProperty cuts at) is not part of it.
-			/// </summary>
-			internal static string GetViewUniqueId(string geometrySelection)
-			{
-				int index = geometrySelection.IndexOf(StringResolver.Decode(344077573));
-				return index < 0 ? geometrySelection : geometrySelection.Substring(0, index);
+				return GeometryHelper.TrimAtDelimiter(viewFragment.GeometrySelection);
 			}
 
 			private void RaiseViewChanged(object state)
