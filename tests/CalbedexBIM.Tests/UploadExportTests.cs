@@ -168,5 +168,28 @@ namespace CalbedexBIM.Tests
             Assert.False(new FormatProfile().IsBlocked());
             Assert.True(new FormatProfile(StringResolver.Decode(344119537)).IsBlocked());
         }
+        // The upload page reads the model through its export source: the sheets to upload with
+        // their plan viewports (each with its level), and the 3-D views a model file can take.
+        [Fact]
+        public void Export_source_lists_the_sheets_with_their_plan_viewports()
+        {
+            string model = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Office.xml")).Replace("</model>",
+                "<element id=\"31\" class=\"Viewport\" name=\"Level 1\" category=\"Viewports\" categoryId=\"-2000510\" view=\"20\" sheet=\"30\" box=\"0,0,1,1\" /></model>");
+            string path = Path.GetTempFileName();
+            File.WriteAllText(path, model);
+            var doc = Autodesk.Revit.DB.Document.Open(path);
+            File.Delete(path);
+            new Autodesk.Revit.UI.UIApplication(new Autodesk.Revit.ApplicationServices.Application(RevitSession.Product())) { ActiveUIDocument = new Autodesk.Revit.UI.UIDocument(doc) };
+            var host = new HostAdapter(new RevitProjectDataProvider(doc));
+
+            var sheet = host.GetSheets().Single();
+            Assert.Equal("Ground Floor", sheet.Name);
+            Assert.Equal("A101", sheet.Description);
+            var viewport = sheet.GetItems().Single();
+            Assert.Equal("Level 1", viewport.Name);
+            Assert.Equal(doc.GetElement(new Autodesk.Revit.DB.ElementId(10)).UniqueId, viewport.Description);
+
+            Assert.Equal(new[] { "{3D}" }, host.GetViews().Single().GetItems().Select(m => m.Name));
+        }
     }
 }
