@@ -169,7 +169,8 @@ namespace CalbedexBIM.Tests
             Assert.True(new FormatProfile(StringResolver.Decode(344119537)).IsBlocked());
         }
         // The upload page reads the model through its export source: the sheets to upload with
-        // their plan viewports (each with its level), and the 3-D views a model file can take.
+        // their plan viewports (each with its level), the 3-D views a model file can take, and a
+        // file's discipline value from its view's parameters.
         [Fact]
         public void Export_source_lists_the_sheets_with_their_plan_viewports()
         {
@@ -190,6 +191,12 @@ namespace CalbedexBIM.Tests
             Assert.Equal(doc.GetElement(new Autodesk.Revit.DB.ElementId(10)).UniqueId, viewport.Description);
 
             Assert.Equal(new[] { "{3D}" }, host.GetViews().Single().GetItems().Select(m => m.Name));
+
+            // A file's discipline value is the named parameter of its view; without a parameter
+            // name there is none.
+            Assert.Equal("A101", host.TryResolve(sheet.Guid, "Sheet Number"));
+            Assert.Equal(string.Empty, host.TryResolve(sheet.Guid, "Discipline"));
+            Assert.Null(host.TryResolve(sheet.Guid, null));
         }
     }
 }
