@@ -26,10 +26,6 @@ public sealed partial class ModelExporter
 
     public static string CalbedexBIMAdminVersion = "21.5.0.0";
 
-    private static ImageSource LargeIcon = null;
-
-    private static ImageSource SmallIcon = null;
-
     public static ElementRequest ExportResult = null;
 
     /// <summary>
@@ -49,6 +45,12 @@ public sealed partial class ModelExporter
     /// </summary>
     private sealed class ExportContext
     {
+        // The two icons (read by nothing) stand here rather than on ModelExporter: a static field
+        // typed on WPF keeps the whole class from loading where WPF is absent (Mono).
+        private static ImageSource LargeIcon = null;
+
+        private static ImageSource SmallIcon = null;
+
         public UIApplication UiApplication;
         public ExportWizardWindow Context;
 
