@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Text;
+using Autodesk.Revit.DB;
 using Plugin.Interopability;
 using Xunit;
 
@@ -10,6 +11,45 @@ namespace CalbedexBIM.Tests
     /// <summary>The steps of the box export (ModelExporter) that run below its wizard.</summary>
     public class BoxExportTests
     {
+        // BexExport's print step: the export's own high-quality, centred, fit-to-page setting is
+        // made current; afterwards it is deleted and the user's setting is current again.
+        [Fact]
+        public void The_export_print_setting_is_made_current_and_removed_afterwards()
+        {
+            var doc = RevitSession.Open().ActiveUIDocument.Document;
+            var before = doc.PrintManager.PrintSetup.CurrentPrintSetting;
+
+            Assert.True(ModelExporter.ConfigurePrintSettings(doc));
+            var setting = Assert.Single(new FilteredElementCollector(doc).OfClass(typeof(PrintSetting)).Cast<PrintSetting>());
+            Assert.Equal(RasterQualityType.High, setting.PrintParameters.RasterQuality);
+            Assert.Equal(ZoomType.FitToPage, setting.PrintParameters.ZoomType);
+            Assert.Same(setting, doc.PrintManager.PrintSetup.CurrentPrintSetting);
+
+            ModelExporter.DeleteTemporaryPrintSetting(doc);
+
+            Assert.Empty(new FilteredElementCollector(doc).OfClass(typeof(PrintSetting)));
+            Assert.Same(before, doc.PrintManager.PrintSetup.CurrentPrintSetting);
+        }
+
+        // The drawing quota that stops a box export: only new drawings count against what is left.
+        [Fact]
+        public void An_export_is_refused_when_its_new_drawings_pass_the_site_quota()
+        {
+            var session = new BoxUpload.UploadSession();
+            var site = new PluginCore.RPC.SiteRestrictions { MaxDrawings = 10, UsedDrawings = 7 };
+            for (int i = 0; i < 3; i++)
+            {
+                session.PendingChanges.Add(new BoxUpload.UploadSession.ChangeRecord { Kind = BoxUpload.UploadSession.ChangeRecord.ChangeKind.New });
+                session.Changes.Add(new BoxUpload.UploadSession.ChangeRecord { Kind = BoxUpload.UploadSession.ChangeRecord.ChangeKind.Update });
+            }
+            string message;
+
+            Assert.False(ModelExporter.verifyRegularExportVersion(session, site, out message));
+            session.Changes.Add(new BoxUpload.UploadSession.ChangeRecord { Kind = BoxUpload.UploadSession.ChangeRecord.ChangeKind.New });
+            Assert.True(ModelExporter.verifyRegularExportVersion(session, site, out message));
+            Assert.NotEmpty(message);
+        }
+
         // The packaging step: one archive with the package's own files and the manifest; a
         // linked file stays out of it.
         [Fact]
