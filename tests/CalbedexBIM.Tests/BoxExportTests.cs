@@ -50,6 +50,23 @@ namespace CalbedexBIM.Tests
             Assert.NotEmpty(message);
         }
 
+        // A drawing's upload metadata goes into the package folder as its metadata file, which
+        // names the drawing and the folder it goes to.
+        [Fact]
+        public void A_drawing_upload_writes_its_metadata_file_into_the_package()
+        {
+            using (var package = new ModelExporter.ExportContext2())
+            {
+                var file = new PluginCore.RPC.PririLorFile { Name = "A101.dwfx", FolderID = 5, Properties = new System.Collections.Generic.List<PluginCore.RPC.PririLorProperty>() };
+
+                var item = ModelExporter.SaveCadUploadXml(package.GetPath(), file, "1.dwfx", 7, null);
+
+                string xml = File.ReadAllText(Path.Combine(package.GetPath(), item.Path));
+                Assert.Contains("A101.dwfx", xml);
+                Assert.Contains("1.dwfx", xml);
+            }
+        }
+
         // The packaging step: one archive with the package's own files and the manifest; a
         // linked file stays out of it.
         [Fact]
