@@ -27,6 +27,8 @@ using PluginCore.RPC;
 /// </summary>
 public sealed partial class ModelExporter
 {
+    public static string CalbedexBIMAdminVersion = "21.5.0.0";
+
     /// <summary>
     /// Runs the whole export in two phases. The first builds local packages and can stop early with
     /// Failed or Cancelled. The second uploads them. Every return goes through ElementRequest, so a
@@ -288,7 +290,7 @@ public sealed partial class ModelExporter
                     }
 
                     int curveFailures;
-                    FileNode curveFile = DrawingExporter2.ExportInstanceCurves(doc, mainPackage.GetPath(), elementIds, view3D, basePoint, out curveFailures);
+                    FileNode curveFile = CurveExporter.ExportCurves(doc, mainPackage.GetPath(), elementIds, view3D, basePoint, out curveFailures);
                     if (curveFailures > 0)
                     {
                         ErrorLogger.GetInstance().Log(StringTable.Get(-417511807) + curveFailures.ToString() + StringTable.Get(-417511358), null, false, true);

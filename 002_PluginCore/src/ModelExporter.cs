@@ -24,8 +24,6 @@ public sealed partial class ModelExporter
 
     private static int ProjectVersion;
 
-    public static string CalbedexBIMAdminVersion = "21.5.0.0";
-
     public static ElementRequest ExportResult = null;
 
     /// <summary>
