@@ -28,6 +28,10 @@ internal interface IDocumentExporter
     /// Save is the last call, once all items have been built and attached.
     /// </summary>
     void Save(string path);
+    /// <summary>
+    /// A note about a room or area that the export skips (no area, or a boundary that is not a closed loop).
+    /// </summary>
+    void Log(string message);
 }
 
 /// <summary>

@@ -35,12 +35,6 @@ internal interface IInitializable
     void Initialize();
 }
 
-internal sealed class StringPair
-{
-    public string Key;
-    public string Value;
-}
-
 public sealed class ViewSettings
 {
     public string ViewName;

@@ -1,0 +1,5 @@
+internal sealed class StringPair
+{
+    public string Key;
+    public string Value;
+}
