@@ -1,5 +1,9 @@
 internal sealed class DescriptorItem : DefaultNameProvider
 {
+    public DescriptorItem(string path) : base(path)
+    {
+    }
+
     public override string GetTagName()
     {
         return StringResolver.Decode(344094051);
