@@ -1,0 +1,80 @@
+using System.Collections.Concurrent;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Xml.Linq;
+using Autodesk.Revit.DB;
+using Calbedex.Plugins.Revit.Auth;
+using Newtonsoft.Json.Linq;
+using PluginCore.RPC.Commands;
+using PluginCore.Shared.Services;
+using Xunit;
+
+namespace CalbedexBIM.Tests
+{
+    public class JobTests
+    {
+        // Logout's button: here the credential store can't be read (CadServiceBridge needs WPF's
+        // login window and Windows' credential API), and the catch path keeps logout available.
+        [Fact]
+        public void Logout_stays_available_when_the_credential_store_fails()
+        {
+            Assert.True(new LogoutAvailability().IsCommandAvailable(RevitSession.Open(), new CategorySet()));
+        }
+
+        // The session provider as the embedded page reaches it: "id@method@{namespace, args}"
+        // through the bridge's JobWorker, which answers with the method's value.
+        sealed class PassThrough : IValueConverter2<object>
+        {
+            public string ToText(object value) => string.Empty;
+            public object FromObject(object value) => value ?? string.Empty;
+        }
+
+        static JToken Post(CommandModuleBase module, string method, string args)
+        {
+            var registered = new ConcurrentDictionary<string, MessageEnvelope<CommandModuleBase, object>>();
+            registered[module.CommandsNamespace] = new MessageEnvelope<CommandModuleBase, object>(module, new PassThrough());
+            var queue = new BlockingCollection<string>();
+            var replies = new BlockingCollection<string>();
+            using (var stop = new CancellationTokenSource())
+            {
+                var worker = new JobWorker(stop.Token, registered, queue, replies.Add, (text, error) => replies.Add(null));
+                var loop = new Thread(worker.RunLoop) { IsBackground = true };
+                loop.Start();
+                queue.Add("9@" + method + "@{\"" + StringResolver.Decode(344128403) + "\":\"" + module.CommandsNamespace + "\",\""
+                    + ResourceDecoder.GetString(1125835721) + "\":" + args + "}");
+                Assert.True(replies.TryTake(out var reply, 10000), "no reply");
+                stop.Cancel();
+                loop.Join(10000);
+                string prefix = StringResolver.Decode(344128315) + "9" + StringResolver.Decode(344128292);
+                Assert.StartsWith(prefix, reply);
+                return JObject.Parse(reply.Substring(prefix.Length, reply.Length - prefix.Length - StringResolver.Decode(344128323).Length))["value"];
+            }
+        }
+
+        [Fact]
+        public void Session_page_asking_for_a_module_without_a_session_is_refused()
+        {
+            Assert.False((bool)Post(new SessionCommands(), "IsModulePermittedForProject", "{\"module\":\"Upload\"}"));
+        }
+
+        // ServiceConfigExporter writes the bridge config of a client service (functions .NET calls
+        // on the page) over any older file, keeping the default content it is given.
+        [Fact]
+        public void Service_config_lists_the_client_service_s_page_functions_over_the_old_file()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), System.Guid.NewGuid().ToString("N"));
+            File.WriteAllText(Path.Combine(Directory.CreateDirectory(folder).FullName, "client.xml"), new string('x', 5000));
+
+            ServiceConfigExporter.SaveServiceConfig<BaseClientService>("client.xml", "<services><kept /></services>", folder);
+
+            var root = XDocument.Load(Path.Combine(folder, "client.xml")).Root;
+            Assert.NotNull(root.Element("kept"));
+            var service = root.Element("clientService");
+            Assert.Equal("BaseClientService", (string)service.Attribute("namespace"));
+            Assert.Equal(new[] { "ReloadPage", "LockPage", "UnlockPage", "SendMessage" }.OrderBy(n => n),
+                service.Elements("command").Select(c => (string)c.Attribute("name")).OrderBy(n => n));
+            Directory.Delete(folder, true);
+        }
+    }
+}
