@@ -4,6 +4,7 @@ using System.Linq;
 using System.Threading;
 using System.Xml.Linq;
 using Autodesk.Revit.DB;
+using Autodesk.Revit.UI;
 using Calbedex.Plugins.Revit.Auth;
 using Newtonsoft.Json.Linq;
 using PluginCore.RPC.Commands;
@@ -75,6 +76,47 @@ namespace CalbedexBIM.Tests
             Assert.Equal(new[] { "ReloadPage", "LockPage", "UnlockPage", "SendMessage" }.OrderBy(n => n),
                 service.Elements("command").Select(c => (string)c.Attribute("name")).OrderBy(n => n));
             Directory.Delete(folder, true);
+        }
+
+        // The model-validation app's clash message names an element by id or by IFC GUID:
+        // ModelValidationCommands (the commands RevitAddinHost hands the validator's messages to)
+        // selects it in the active document and zooms to it.
+        static UIDocument Clash(UIApplication app, string target)
+        {
+            RevitAddinHost.UiApplication = app;
+            try
+            {
+                new ModelValidationCommands().Clash(new JObject { [StringResolver.Decode(344086733)] = target }.ToString());
+            }
+            finally
+            {
+                RevitAddinHost.UiApplication = null;
+            }
+            return app.ActiveUIDocument;
+        }
+
+        [Fact]
+        public void Clash_message_selects_and_shows_the_element_with_that_id()
+        {
+            var view = Clash(RevitSession.Open(), "41");
+            Assert.Equal(new[] { 41 }, view.Selection.GetElementIds().Select(id => id.IntegerValue));
+            Assert.Equal(new[] { 41 }, view.ShownElementIds.Select(id => id.IntegerValue));
+        }
+
+        [Fact]
+        public void Clash_target_that_is_no_id_is_looked_up_by_IFC_GUID_and_an_unknown_target_changes_nothing()
+        {
+            var path = Path.GetTempFileName();
+            File.WriteAllText(path, "<model title=\"Office\"><element id=\"40\" class=\"Element\" name=\"Wall\" category=\"Walls\" categoryId=\"-2000011\" />"
+                + "<element id=\"41\" class=\"Element\" name=\"Door\" category=\"Doors\" categoryId=\"-2000023\">"
+                + "<parameter name=\"IfcGUID\" type=\"String\" value=\"3Hx9\" builtIn=\"IFC_GUID\" /></element></model>");
+            var app = RevitSession.Open();
+            app.ActiveUIDocument = new UIDocument(Document.Open(path));
+            File.Delete(path);
+
+            Assert.Equal(new[] { 41 }, Clash(app, "3Hx9").Selection.GetElementIds().Select(id => id.IntegerValue));
+            Assert.Equal(new[] { 41 }, Clash(app, "99").Selection.GetElementIds().Select(id => id.IntegerValue));
+            Assert.Equal(new[] { 41 }, Clash(app, "0Abc").Selection.GetElementIds().Select(id => id.IntegerValue));
         }
     }
 }
