@@ -11,7 +11,7 @@ namespace Calbedex.Plugins.Revit {
 			
 			
 			// Always reports success, whatever the logout did.
-			AppSession.EndSession();
+			SessionManager.Logout();
 
 			return result;
 		}
