@@ -9,7 +9,7 @@ namespace Calbedex.Plugins.Revit {
         public bool IsCommandAvailable(UIApplication a, CategorySet b) {
 			try {
 				// Available only while a session exists.
-				if (AppSession.IsInstanceCreated()) {
+				if (SessionManager.GetSession() != null) {
 					return true;
 				}
 

@@ -17,8 +17,8 @@ namespace Calbedex.Plugins.Revit
 
         public bool IsCommandAvailable(UIApplication a, CategorySet b)
         {
-            // The command is disabled while the add-in host instance exists.
-            return !RevitAddinHost.HasInstance();
+            // The command is disabled whenever the validation gate reports a restriction.
+            return !ValidationGate.IsRestricted();
         }
         #endregion
     }

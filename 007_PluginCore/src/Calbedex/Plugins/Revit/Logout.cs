@@ -17,7 +17,7 @@ namespace Calbedex.Plugins.Revit
         public Result Execute(ExternalCommandData cmdData, ref string msg, ElementSet elems)
         {
             Result result = Result.Succeeded;
-            AppSession.EndSession();
+            AuthSession.Logout();
             return result;
         }
     }

@@ -6,14 +6,14 @@ namespace Calbedex.Plugins.Revit
     public class LogoutAvailability : IExternalCommandAvailability
     {
         /// <summary>
-        /// Enabled only when stored credentials exist; if that lookup throws, the command
+        /// Enabled only when a default organization exists; if that lookup throws, the command
         /// stays enabled so the user can still sign out.
         /// </summary>
         public bool IsCommandAvailable(UIApplication a, CategorySet b)
         {
             try
             {
-                if (CadServiceBridge.GetCredentials() != null)
+                if (AuthSession.GetDefaultOrganization() != null)
                 {
                     return true;
                 }

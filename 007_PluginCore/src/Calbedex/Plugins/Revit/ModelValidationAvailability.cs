@@ -8,11 +8,11 @@ namespace Calbedex.Plugins.Revit
         public const string MODELVALIDATION_AVAILABILITY_NAME = "Calbedex.Plugins.Revit.ModelValidationAvailability";
 
         /// <summary>
-        /// Disabled while the add-in host instance exists.
+        /// Disabled while ValidationGate reports a model-based view.
         /// </summary>
         public bool IsCommandAvailable(UIApplication a, CategorySet b)
         {
-            return !RevitAddinHost.HasInstance();
+            return !ValidationGate.CheckForModelBasedViewInRevit();
         }
     }
 }
