@@ -31,7 +31,7 @@ public sealed class CadTempStorage
 
     private static string GetSessionDirectory()
     {
-        CADServiceCommandsCADProgramEnum program = CadProgramRegistry.GetProgram();
+        CADServiceCommandsCADProgramEnum program = AppResources.GetCadProgram();
         string str = program.ToString();
         string str2 = GetUserTempRoot();
         string tempFolderName = TempFolderName;
@@ -58,9 +58,9 @@ public sealed class CadTempStorage
 
     public static void CleanupStaleSessions()
     {
-        CADServiceCommandsCADProgramEnum program = CadProgramRegistry.GetProgram();
+        CADServiceCommandsCADProgramEnum program = AppResources.GetCadProgram();
         string programName = program.ToString();
-        ErrorLogger.GetInstance().Log(ResourceStrings.GetString(445911900) + programName + ResourceStrings.GetString(445911920), null, false, false);
+        Logger.LogService().Log(ResourceStrings.GetString(445911900) + programName + ResourceStrings.GetString(445911920), null, false, false);
         string path = Path.Combine(GetUserTempRoot(), TempFolderName, programName);
         if (Directory.Exists(path))
         {
@@ -87,7 +87,7 @@ public sealed class CadTempStorage
                     }
                     catch (Exception exception)
                     {
-                        ErrorLogger.GetInstance().Log(ResourceStrings.GetString(445911810) + str4 + ResourceStrings.GetString(445987487) + exception.ToString(), null, false, false);
+                        Logger.LogService().Log(ResourceStrings.GetString(445911810) + str4 + ResourceStrings.GetString(445987487) + exception.ToString(), null, false, false);
                     }
                 }
             }
@@ -97,6 +97,6 @@ public sealed class CadTempStorage
     private static string GetProcessNameToSearch()
     {
         // For Navisworks, the process name differs from the enum name.
-        return ((CadProgramRegistry.GetProgram() == CADServiceCommandsCADProgramEnum.Navisworks) ? ResourceStrings.GetString(445911863) : CadProgramRegistry.GetProgram().ToString());
+        return ((AppResources.GetCadProgram() == CADServiceCommandsCADProgramEnum.Navisworks) ? ResourceStrings.GetString(445911863) : AppResources.GetCadProgram().ToString());
     }
 }

@@ -40,19 +40,19 @@ internal sealed class DialogHelper
         });
 
         // The empty action passed here does nothing; both buttons carry their own callbacks.
-        MessageBoxHost.ShowMessageBox(caption, message, MessageBoxCommands.MessageBoxIconKind.FaultError, new Action(delegate()
+        MessageBoxHost.ShowMessageBox(caption, message, MessageBoxCommands.MessageBoxIcon.Error, new Action(delegate()
         {
         }), new MessageBoxHost.ButtonSpec[]
         {
             new MessageBoxHost.ButtonSpec
             {
-                buttonType = MessageBoxCommands.MessageBoxButtonKind.Primary,
+                buttonType = MessageBoxCommands.MessageBoxButtonType.Left,
                 text = PathHelper.Localize(ResourceStrings.GetString(446035182)),
                 callback = link1Command
             },
             new MessageBoxHost.ButtonSpec
             {
-                buttonType = MessageBoxCommands.MessageBoxButtonKind.Secondary,
+                buttonType = MessageBoxCommands.MessageBoxButtonType.Right,
                 text = PathHelper.Localize(ResourceStrings.GetString(446035175)),
                 callback = new Action(delegate()
                 {
@@ -69,13 +69,13 @@ internal sealed class DialogHelper
         var message = PathHelper.Localize(ResourceStrings.GetString(446022157));
         var caption = PathHelper.Localize(ResourceStrings.GetString(446022252));
 
-        MessageBoxHost.ShowMessageBox(caption, message, MessageBoxCommands.MessageBoxIconKind.FaultError, new Action(delegate()
+        MessageBoxHost.ShowMessageBox(caption, message, MessageBoxCommands.MessageBoxIcon.Error, new Action(delegate()
         {
         }), new MessageBoxHost.ButtonSpec[]
         {
             new MessageBoxHost.ButtonSpec
             {
-                buttonType = MessageBoxCommands.MessageBoxButtonKind.Primary,
+                buttonType = MessageBoxCommands.MessageBoxButtonType.Left,
                 text = PathHelper.Localize(ResourceStrings.GetString(446023105)),
                 callback = new Action(delegate()
                 {

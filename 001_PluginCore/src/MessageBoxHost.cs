@@ -71,7 +71,7 @@ public static partial class MessageBoxHost
 		window.MinHeight = minHeight;
 		window.SizeToContent = SizeToContent.Height;
 		window.Width = width;
-		window.GetViewModel().Source = new Uri(MessageBoxHost.baseUrl + ResourceStrings.hws(446035138));
+		window.GetContext().Source = new Uri(MessageBoxHost.baseUrl + ResourceStrings.hws(446035138));
 
 		if (closedCallback != null)
 		{
@@ -90,40 +90,40 @@ public static partial class MessageBoxHost
 		return window;
 	}
 
-	public static void ShowMessageBox(string headerText, string bodyText, MessageBoxCommands.MessageBoxIconKind iconType, Action closedCallback, ButtonSpec[] buttons)
+	public static void ShowMessageBox(string headerText, string bodyText, MessageBoxCommands.MessageBoxIcon iconType, Action closedCallback, ButtonSpec[] buttons)
 	{
 		ShowMessageBox(string.Empty, headerText, bodyText, iconType, closedCallback, buttons);
 	}
 
-	public static void ShowMessageBox(string windowName, string headerText, string bodyText, MessageBoxCommands.MessageBoxIconKind iconType, Action closedCallback, ButtonSpec[] buttons)
+	public static void ShowMessageBox(string windowName, string headerText, string bodyText, MessageBoxCommands.MessageBoxIcon iconType, Action closedCallback, ButtonSpec[] buttons)
 	{
 		MessageBoxHost.ShowMessageBox(windowName, headerText, bodyText, iconType, MessageBoxHost.defaultWidth, MessageBoxHost.defaultHeight, closedCallback, buttons);
 	}
 
-	public static ConfirmResult? ShowDialog(string windowName, string headerText, string bodyText)
+	public static ButtonChoice? ShowDialog(string windowName, string headerText, string bodyText)
 	{
-		ConfirmResult? result = null;
+		ButtonChoice? result = null;
 		// A window closed without a button leaves the result null, meaning neither Yes nor No.
-		MessageBoxHost.ShowMessageBox(windowName, headerText, bodyText, MessageBoxCommands.MessageBoxIconKind.Question, delegate
+		MessageBoxHost.ShowMessageBox(windowName, headerText, bodyText, MessageBoxCommands.MessageBoxIcon.Question, delegate
 		{
 			result = null;
 		}, new ButtonSpec[]
 		{
 			new ButtonSpec
 			{
-				buttonType = MessageBoxCommands.MessageBoxButtonKind.Primary,
+				buttonType = MessageBoxCommands.MessageBoxButtonType.Primary,
 				callback = delegate
 				{
-					result = ConfirmResult.Positive;
+					result = ButtonChoice.Yes;
 				},
 				text = MessageBoxHost.localize(ResourceStrings.hws(446035175), new object[0])
 			},
 			new ButtonSpec
 			{
-				buttonType = MessageBoxCommands.MessageBoxButtonKind.Secondary,
+				buttonType = MessageBoxCommands.MessageBoxButtonType.Neutral,
 				callback = delegate
 				{
-					result = ConfirmResult.Negative;
+					result = ButtonChoice.No;
 				},
 				text = MessageBoxHost.localize(ResourceStrings.hws(446035182), new object[0])
 			}
@@ -133,7 +133,7 @@ public static partial class MessageBoxHost
 		return result;
 	}
 
-	public static void ShowMessageBox(string windowName, string headerText, string bodyText, MessageBoxCommands.MessageBoxIconKind iconType, int width, int height, Action closedCallback, ButtonSpec[] buttons)
+	public static void ShowMessageBox(string windowName, string headerText, string bodyText, MessageBoxCommands.MessageBoxIcon iconType, int width, int height, Action closedCallback, ButtonSpec[] buttons)
 	{
 		MessageBoxHost.uiInvoker(delegate
 		{
@@ -173,7 +173,7 @@ public static partial class MessageBoxHost
 					// Setting DialogResult before Close keeps the Closing handler from also
 					// raising the closed callback.
 					win.DialogResult = true;
-					win.Close2();
+					win.Close();
 					// An ID the page sends that was never registered throws KeyNotFoundException.
 					Action action = dictionary[id];
 					if (action != null)
@@ -183,8 +183,8 @@ public static partial class MessageBoxHost
 				});
 			};
 
-			win.GetViewModel().RegisterService<MessageBoxCommands>(messageBoxCommands);
-			win.ShowDialog();
+			win.GetContext().der<MessageBoxCommands>(messageBoxCommands);
+			win.ShowDialog2();
 		});
 	}
 
@@ -192,7 +192,7 @@ public static partial class MessageBoxHost
 	{
 		public string text;
 
-		public MessageBoxCommands.MessageBoxButtonKind buttonType;
+		public MessageBoxCommands.MessageBoxButtonType buttonType;
 
 		public Action callback;
 	}

@@ -10,11 +10,11 @@ using PluginCore.RPC.Commands;
 /// Dialog hosting a browser control; it also exposes the window through the IDialogWindow
 /// interface.
 /// </summary>
-internal sealed class WebViewWindow : BoxUpload.WebViewWindowBase, IDialogWindow
+internal sealed class WebViewWindow : ManagedHwndHostBase, IDialogWindow
 {
-    private readonly ServiceWebView browser;
+    private readonly BrowserControl browser;
 
-    public WebViewWindow(ServiceWebView browserControl, int height, int width) :
+    public WebViewWindow(BrowserControl browserControl, int height, int width) :
         base(browserControl, height, width)
     {
         browser = browserControl;
@@ -26,7 +26,7 @@ internal sealed class WebViewWindow : BoxUpload.WebViewWindowBase, IDialogWindow
 
     private static readonly int MaxAutoHeight = 400;
 
-    public override void OnWindowClosing(
+    public override void OnHostUnloaded(
         object sender,
         EventArgs args)
     {
@@ -34,32 +34,32 @@ internal sealed class WebViewWindow : BoxUpload.WebViewWindowBase, IDialogWindow
     }
 
     /// <summary>
-    /// Clears the browser's bindings and disposes it once the window closes.
+    /// Shuts the browser down before disposing its host window, once the host is unloaded.
     /// </summary>
     private void ReleaseBrowser()
     {
-        this.GetViewModel().ClearBindings();
-        this.GetViewModel().Dispose();
+        this.GetContext().Shutdown();
+        ((HwndHost)this.GetContext()).Dispose();
     }
 
-    protected override string GetContentName() => ResourceStrings.GetString(445917182);
+    protected override string GetTitle() => ResourceStrings.GetString(445917182);
 
-    public ServiceWebView GetViewModel() => browser;
+    public BrowserControl GetContext() => browser;
 
     public static IDialogWindow Create()
     {
-        ServiceWebView paletteSetAdapter0 = new ServiceWebView(
-            CadProgramRegistry.GetProgramInfo(),
-            CadProgramRegistry.GetUserName(),
+        BrowserControl paletteSetAdapter0 = new BrowserControl(
+            AppResources.AppName(),
+            AppResources.AppVersion(),
             new Action<string, Exception>(
                 (string a,
                     Exception t1) =>
-                    ErrorLogger.GetInstance().Log(a, t1, false, true)),
-            new bool?(CadProgramRegistry.Initialized));
+                    Logger.LogService().Error(a, t1, false, true)),
+            new bool?(AppResources.AppOwnerFlag));
         WebViewSharedCommands webViewSharedCommands1 = new WebViewSharedCommands();
-        ClientServiceHandler webViewSharedCommandsBehaviour = new ClientServiceHandler
+        WebViewBehaviour webViewSharedCommandsBehaviour = new WebViewBehaviour
         {
-            ProgressCallback = new Action<double>(
+            HeightRequested = new Action<double>(
                 delegate(double a)
                 {
                     Action action = delegate()
@@ -72,16 +72,16 @@ internal sealed class WebViewWindow : BoxUpload.WebViewWindowBase, IDialogWindow
                     object argument = null;
                     // The height change is marshalled through the UI dispatcher because the
                     // request may not arrive on the UI thread.
-                    ThreadMarshal.SendSync(action, argument);
+                    UiDispatcher.Invoke(action, argument);
                 })
         };
         webViewSharedCommands1.WebViewSharedCommandsBehaviour = webViewSharedCommandsBehaviour;
         // Shared and session commands are registered before the window is created and registered
         // with the plugin host.
-        paletteSetAdapter0.RegisterService<WebViewSharedCommands>(webViewSharedCommands1);
-        paletteSetAdapter0.TryRegisterService<SessionCommands>(new SessionCommands());
+        paletteSetAdapter0.RegisterCommands<WebViewSharedCommands>(webViewSharedCommands1);
+        paletteSetAdapter0.RegisterSessionCommands<SessionCommands>(new SessionCommands());
         WebViewWindow window = new WebViewWindow(paletteSetAdapter0, WebViewWindow.DefaultHeight, WebViewWindow.DefaultWidth);
-        ServiceLocator.GetInstance().Register(window);
+        PluginHost2.GetInstance().RegisterWindow(window);
         return window;
     }
 
@@ -102,7 +102,7 @@ internal sealed class WebViewWindow : BoxUpload.WebViewWindowBase, IDialogWindow
         remove => Closing -= value;
     }
 
-    bool? IDialogWindow.ShowDialog() => ShowDialog();
+    bool? IDialogWindow.ShowDialog2() => ShowDialog();
 
     bool? IDialogWindow.DialogResult
     {
@@ -110,5 +110,5 @@ internal sealed class WebViewWindow : BoxUpload.WebViewWindowBase, IDialogWindow
         set => DialogResult = value;
     }
 
-    void IDialogWindow.Close2() => Close();
+    void IDialogWindow.CloseDialog() => Close();
 }

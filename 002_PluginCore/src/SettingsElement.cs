@@ -31,7 +31,7 @@ internal sealed class SettingsElement : ProjectItem
         return StringResolver.Decode(344094255);
     }
 
-    public override string GetItemElementName()
+    public override string GetCategoryName()
     {
         return StringResolver.Decode(344066509);
     }

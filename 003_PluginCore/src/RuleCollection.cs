@@ -6,16 +6,16 @@ using System.Xml.XPath;
 
 // ReSharper disable ArrangeThisQualifier
 
-internal sealed class RuleCollection : SheetElement {
+internal sealed class RuleCollection : BaseRule {
   /// <summary>
   /// Every operation below forwards to each child in list order.
   /// </summary>
-  public List<SheetElement> children;
+  public List<BaseRule> children;
 
-  public RuleCollection(List<SheetElement> nodes, int d, int p) {
+  public RuleCollection(List<BaseRule> nodes, int d, int p) {
     this.children = nodes;
-    this.Order = d;
-    this.Depth = p;
+    this.fbq = d;
+    this.fbr = p;
   }
 
   public override string ToString() {
@@ -31,23 +31,23 @@ internal sealed class RuleCollection : SheetElement {
     return s;
   }
 
-  public override void SetPoint(Point2D2 position) {
-    foreach (var node in children) { node.SetPoint(position); }
+  public override void ApplyMaterial(GeoPosition position) {
+    foreach (var node in children) { node.ApplyMaterial(position); }
   }
 
   public override void SetScale(double Scale) {
     foreach (var node in children) { node.SetScale(Scale); }
   }
 
-  public override void FillBounds(BoundingBox4 transform) {
-    foreach (var node in children) { node.FillBounds(transform); }
+  public override void ApplyTransform(Transform transform) {
+    foreach (var node in children) { node.ApplyTransform(transform); }
   }
 
   /// <summary>
   /// The refs are shared across children, so each child appends to the same output lists.
   /// </summary>
   public override void CollectGeometry(
-  ref List<Point2D2> t, ref List<int> indexOffsets, BoundingBox4 transform) {
+  ref List<GeoPosition> t, ref List<int> indexOffsets, Transform transform) {
     foreach (var node in children) {
       node.CollectGeometry(ref t, ref indexOffsets, transform);
     }
@@ -58,7 +58,7 @@ internal sealed class RuleCollection : SheetElement {
   /// The storageFiles argument is not read. The result has no children, with d of 0 and p of -1.
   /// </summary>
   public static RuleCollection CreateEmpty(string[] storageFiles) =>
-    new RuleCollection(new List<SheetElement>(), 0, -1);
+    new RuleCollection(new List<BaseRule>(), 0, -1);
 
   public override XElement ToXml(bool serializeGuard) {
     var list = new XElement("List");
@@ -71,12 +71,12 @@ internal sealed class RuleCollection : SheetElement {
   }
 
   internal static RuleCollection FromDescendants(XElement datum, int d) {
-    var node = new List<SheetElement>();
+    var node = new List<BaseRule>();
 
     // Descendants walks all levels, so nested elements are parsed too. Elements that parse to null
     // are skipped.
     foreach (var element in datum.Descendants().ToList() ) {
-      var parsedNode = SheetElement.ParseElement(element, d);
+      var parsedNode = BaseRule.fbv(element, d);
       if (parsedNode == null) {
         continue;
       }

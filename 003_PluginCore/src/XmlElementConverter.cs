@@ -2,7 +2,7 @@ using System.Xml.Linq;
 
 // ReSharper disable ArrangeThisQualifier
 
-internal sealed class XmlElementConverter : FileNode {
+internal sealed class XmlElementConverter : BaseElementConverter {
   /// <summary>
   /// Both flags are stored here, but ToXml and ElementName do not read them.
   /// </summary>
@@ -14,14 +14,14 @@ internal sealed class XmlElementConverter : FileNode {
     this.secondFlag = secondFlag;
   }
 
-  public override XElement ToXml(Vector32 value) {
+  public override XElement ToXml(Vector3 value) {
     return base.ToXml(value);
   }
 
   /// <summary>
   /// The name comes from a fixed resource string, not from the name passed to the constructor.
   /// </summary>
-  public override string GetTagName() {
+  public override string ElementName() {
     return ResourceStrings.jym(259079223);
   }
 }

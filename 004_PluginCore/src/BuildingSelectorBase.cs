@@ -75,7 +75,7 @@ internal abstract partial class BuildingSelectorBase<T> : WebPageBase, ICommitHa
 
         if (!baseId.HasValue || baseId.Value == 0)
         {
-            ErrorLogger.GetInstance().Log(string.Format(ResourceStrings.GetString(1302439719), settings.SelectedBuildingID, settings.SelectedBuildingName), null, false, false);
+            AppLogging.GetLogger().Log(string.Format(ResourceStrings.GetString(1302439719), settings.SelectedBuildingID, settings.SelectedBuildingName), null, false, false);
             return false;
         }
 
@@ -85,7 +85,7 @@ internal abstract partial class BuildingSelectorBase<T> : WebPageBase, ICommitHa
 
         if (viewModel == null)
         {
-            ErrorLogger.GetInstance().Log(string.Format(ResourceStrings.GetString(1302439708), settings.SelectedModelID, settings.SelectedBuildingID), null, false, false);
+            AppLogging.GetLogger().Log(string.Format(ResourceStrings.GetString(1302439708), settings.SelectedModelID, settings.SelectedBuildingID), null, false, false);
             return false;
         }
 

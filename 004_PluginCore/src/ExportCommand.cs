@@ -99,7 +99,7 @@ internal abstract partial class ExportCommand<TModel> where TModel : IExportMode
         // A setup problem is logged and Execute returns before anything is hooked up to the view.
         if (!checkSetup(out message))
         {
-            ErrorLogger.GetInstance().Log(
+            AppLogging.bpv().bpz(
                 "File processing cannot continue due to a problem detected in web setup: " + message + "\n", null, false, true);
             return;
         }
@@ -122,7 +122,7 @@ internal abstract partial class ExportCommand<TModel> where TModel : IExportMode
             // and otherwise ignored.
             if (runsProcess)
             {
-                ErrorLogger.GetInstance().Log("Process ended but runsProcess flag is " + runsProcess + " - this is a possible error", null, false, false);
+                AppLogging.bpv().bpz("Process ended but runsProcess flag is " + runsProcess + " - this is a possible error", null, false, false);
                 return;
             }
 
@@ -130,7 +130,7 @@ internal abstract partial class ExportCommand<TModel> where TModel : IExportMode
             runsProcess = testForExportAbilities(out reason);
             if (!runsProcess)
             {
-                ErrorLogger.GetInstance().Log("The export cannot be processed: " + reason + "\n", null, false, false);
+                AppLogging.bpv().bpz("The export cannot be processed: " + reason + "\n", null, false, false);
                 return;
             }
 
@@ -145,7 +145,7 @@ internal abstract partial class ExportCommand<TModel> where TModel : IExportMode
             }
             catch (Exception ex)
             {
-                ErrorLogger.GetInstance().Log("Error in getting result: " + ex.Message, ex, false, true);
+                AppLogging.bpv().bpz("Error in getting result: " + ex.Message, ex, false, true);
                 result = PluginWeb_ExportResult.Failed(
                     ExportStatus.FAILED, MessageFactory.kcj("There was an unexpected error with the export process"), string.Empty, false, string.Empty);
             }
@@ -172,7 +172,7 @@ internal abstract partial class ExportCommand<TModel> where TModel : IExportMode
     /// </summary>
     protected virtual void OnPrepare()
     {
-        ErrorLogger.GetInstance().Log("Creating the file - this would override the normal method and allow creation in a simpler way", null, false, true);
+        AppLogging.bpv().bpz("Creating the file - this would override the normal method and allow creation in a simpler way", null, false, true);
     }
 
     /// <summary>
@@ -181,7 +181,7 @@ internal abstract partial class ExportCommand<TModel> where TModel : IExportMode
     /// <returns>true when the export may go on</returns>
     protected virtual bool testForExportAbilities(out string message)
     {
-        ErrorLogger.GetInstance().Log("Test Directory - this would override the normal method and allow the most recent file to be published", null, false, true);
+        AppLogging.bpv().bpz("Test Directory - this would override the normal method and allow the most recent file to be published", null, false, true);
         message = "Could not write to the file directory";
         // The default lets the export go on; the message is only used when an override returns
         // false.
@@ -191,14 +191,14 @@ internal abstract partial class ExportCommand<TModel> where TModel : IExportMode
     // argument is the export result
     protected virtual void LogResult(PluginWeb_ExportResult result)
     {
-        ErrorLogger.GetInstance().Log(string.Format("notify - this would override the normal method and allow notification to the user when the process is complete (successful or not)" +
+        AppLogging.bpv().bpz(string.Format("notify - this would override the normal method and allow notification to the user when the process is complete (successful or not)" +
             "(show links here) : " + "export task result: {0}", result?.Status), null, false, true);
     }
 
     // argument is the export result
     protected virtual void LogFailure(PluginWeb_ExportResult result)
     {
-        ErrorLogger.GetInstance().Log(string.Format("finish process - this would override the normal method and allow notification to the user when upload is complete" +
+        AppLogging.bpv().bpz(string.Format("finish process - this would override the normal method and allow notification to the user when upload is complete" +
             "(show links here): " + "upload task status: {0}\n\tresult message: {1}", result?.Status, result?.Message), null, false, true);
         m_host.gbs(false);
     }

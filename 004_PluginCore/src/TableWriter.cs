@@ -112,7 +112,7 @@ internal sealed class TableWriter
     /// <summary>
     /// Add point to the current row
     /// </summary>
-    public TableWriter Write(Point2D2 value)
+    public TableWriter Write(Point value)
     {
         Write(value.X);
         Write(value.Y);
@@ -122,16 +122,16 @@ internal sealed class TableWriter
     /// <summary>
     /// Add the six values of a record to the current row
     /// </summary>
-    public TableWriter Write(AffineTransform value)
+    public TableWriter Write(Record value)
     {
         // The six record values are written in this fixed order; a reader must take them back in
         // the same order.
-        Write(value.GetM11());
-        Write(value.GetM12());
-        Write(value.GetM21());
-        Write(value.GetM22());
-        Write(value.GetOffsetX());
-        Write(value.GetOffsetY());
+        Write(value.cah());
+        Write(value.caj());
+        Write(value.cal());
+        Write(value.can());
+        Write(value.cap());
+        Write(value.car());
         return this;
     }
 
@@ -166,7 +166,7 @@ internal sealed class TableWriter
     /// <summary>
     /// Enumerate, serialize and append a list of points
     /// </summary>
-    public TableWriter Write(List<Point2D2> list)
+    public TableWriter Write(List<Point> list)
     {            
         WriteList(list, point => Write(point));
 
@@ -253,7 +253,7 @@ internal sealed class TableWriter
     /// <summary>
     /// Enumerate, serialize and append a list of point lists
     /// </summary>
-    public TableWriter Write(List<List<Point2D2>> list)
+    public TableWriter Write(List<List<Point>> list)
     {            
         WriteList(list, triangle => Write(triangle));
 
@@ -263,7 +263,7 @@ internal sealed class TableWriter
     /// <summary>
     /// Enumerate, serialize and append a list of lists of point lists
     /// </summary>
-    public TableWriter Write(List<List<List<Point2D2>>> list)
+    public TableWriter Write(List<List<List<Point>>> list)
     {            
         WriteList(list, triangleList => Write(triangleList));
 

@@ -11,7 +11,7 @@ using PluginCore.Upload.RPC.Models;
 
 internal sealed class BuildingSelectorPage : BuildingModelCommitter<BuildingModel>
 {
-	public BuildingSelectorPage(UploadPluginBase uploadPlugin, ServiceWebView webView) : base(uploadPlugin, webView, 400, 500)
+	public BuildingSelectorPage(UploadPluginBase uploadPlugin, WebView webView) : base(uploadPlugin, webView, 400, 500)
 	{
 		this.uploadPlugin = uploadPlugin;
 		// The base address and page path are joined with no separator, so GetPagePath must begin
@@ -47,7 +47,7 @@ internal sealed class BuildingSelectorPage : BuildingModelCommitter<BuildingMode
 		{
 			CustomSettingsMenu = "Choose building to export this model to:",
 			Icon = "ifcEXPORT-PROJ",
-			Name = SettingsCatalog.Translate("prop_export_IFC_Project"),
+			Name = Localizer.dbp("prop_export_IFC_Project"),
 			Placement = default(ButtonPlacement)
 		};
 	}
@@ -57,7 +57,7 @@ internal sealed class BuildingSelectorPage : BuildingModelCommitter<BuildingMode
 		return "/views/vue?plugin=BuildingSelector&view=building-selector";
 	}
 
-	public override void OnSourceAssigned(ServiceWebView webView)
+	public override void OnSourceAssigned(WebView webView)
 	{
 		BuildingSelectorCommands buildingSelectorCommands = new BuildingSelectorCommands(this);
 		webView.gkr(buildingSelectorCommands);

@@ -70,10 +70,10 @@ public sealed class AppLogger
     private static string GetSysInfo()
     {
         StringBuilder stringBuilder = new StringBuilder();
-        stringBuilder.AppendLine(StringTable.Get(-417490832) + CadProgramRegistry.GetProjectName());
-        stringBuilder.AppendLine(StringTable.Get(-417490856) + CadProgramRegistry.GetProjectPath());
-        stringBuilder.AppendLine(string.Format("AppType: {0}", CadProgramRegistry.GetProgram()));
-        stringBuilder.AppendLine("CAD Version: " + CadProgramRegistry.GetUserName());
+        stringBuilder.AppendLine(StringTable.Get(-417490832) + ProgramContext.GetAuthentication());
+        stringBuilder.AppendLine(StringTable.Get(-417490856) + ProgramContext.GetCustomerId());
+        stringBuilder.AppendLine(string.Format("AppType: {0}", ProgramContext.GetProgram()));
+        stringBuilder.AppendLine("CAD Version: " + ProgramContext.GetClientVersion());
         stringBuilder.AppendLine("______-------------_-----------------");
         return stringBuilder.ToString();
     }
@@ -246,7 +246,7 @@ public sealed class AppLogger
     private static DirectoryInfo GetLogDirectory(string folderName)
     {
         string root = Utilities.GetLocalAppData();
-        CADServiceCommandsCADProgramEnum cad = CadProgramRegistry.GetProgram();
+        CADServiceCommandsCADProgramEnum cad = ProgramContext.GetProgram();
         return Utilities.CreateOrReturnDir(Path.Combine(root, cad.ToString(), folderName));
     }
 

@@ -21,7 +21,7 @@ internal sealed class ArcSegment : ElementReader
     public override string ToString()
     {
         // Number formatting follows the current culture here, unlike Parse, which reads with
-        // NumberFormats.Invariant.
+        // Formats.jjo.
         return string.Concat(new string[12]
         {
             StringTable.cxg(-417470826),
@@ -51,11 +51,11 @@ internal sealed class ArcSegment : ElementReader
     {
     }
 
-    public override void CreateNode(BoundingBox4 bounds)
+    public override void CreateNode(BoundingBox2 bounds)
     {
     }
 
-    public override void CollectItems(ref List<Point2D2> points, ref List<int> indices, BoundingBox4 bounds)
+    public override void CollectItems(ref List<Point2D2> points, ref List<int> indices, BoundingBox2 bounds)
     {
     }
 
@@ -64,9 +64,9 @@ internal sealed class ArcSegment : ElementReader
     /// </summary>
     public static ArcSegment Parse(string[] parts)
     {
-        Point2D2 startPoint = new Point2D2(double.Parse(parts[1], NumberFormats.Invariant), double.Parse(parts[2], NumberFormats.Invariant));
-        Point2D2 endPoint = new Point2D2(double.Parse(parts[3], NumberFormats.Invariant), double.Parse(parts[4], NumberFormats.Invariant));
-        Point2D2 centerPoint = new Point2D2(double.Parse(parts[5], NumberFormats.Invariant), double.Parse(parts[6], NumberFormats.Invariant));
+        Point2D2 startPoint = new Point2D2(double.Parse(parts[1], Formats.jjo), double.Parse(parts[2], Formats.jjo));
+        Point2D2 endPoint = new Point2D2(double.Parse(parts[3], Formats.jjo), double.Parse(parts[4], Formats.jjo));
+        Point2D2 centerPoint = new Point2D2(double.Parse(parts[5], Formats.jjo), double.Parse(parts[6], Formats.jjo));
         return new ArcSegment(startPoint, endPoint, centerPoint);
     }
 
@@ -89,9 +89,9 @@ internal sealed class ArcSegment : ElementReader
     /// </summary>
     internal static ArcSegment FromXml(XElement element)
     {
-        Point2D2 startPoint = Point2D2.Parse(element.Attribute(StringTable.cxg(-417506032)).Value);
-        Point2D2 endPoint = Point2D2.Parse(element.Attribute(StringTable.cxg(-417470723)).Value);
-        Point2D2 centerPoint = Point2D2.Parse(element.Attribute(StringTable.cxg(-417470731)).Value);
+        Point2D2 startPoint = Point2D2.fcn(element.Attribute(StringTable.cxg(-417506032)).Value);
+        Point2D2 endPoint = Point2D2.fcn(element.Attribute(StringTable.cxg(-417470723)).Value);
+        Point2D2 centerPoint = Point2D2.fcn(element.Attribute(StringTable.cxg(-417470731)).Value);
         return new ArcSegment(startPoint, endPoint, centerPoint);
     }
 }

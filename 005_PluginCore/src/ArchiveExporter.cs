@@ -216,10 +216,10 @@ internal sealed class ArchiveExporter
         }
     }
 
-    void WriteBounds(XmlWriter stream, BoundingBox4 bounds, double? scale)
+    void WriteBounds(XmlWriter stream, BoundingBox2 bounds, double? scale)
     {
-        Buffers.fne(stream, StringTable.cxg(-417465645), bounds.Min);
-        Buffers.fne(stream, StringTable.cxg(-417465817), bounds.Max);
+        Buffers.fne(stream, StringTable.cxg(-417465645), bounds.ggx);
+        Buffers.fne(stream, StringTable.cxg(-417465817), bounds.ggy);
         if (scale.HasValue)
         {
             stream.WriteAttributeString(StringTable.cxg(-417465797), scale.Value.ToString());
@@ -301,7 +301,7 @@ internal sealed class ArchiveExporter
         // absent, the indexer throws KeyNotFoundException.
         stream.WriteAttributeString(StringTable.cxg(-417465925), styleIds[glyph.fla.lqx].ToString());
         stream.WriteAttributeString(StringTable.cxg(-417465975), glyph.lpi.ToString());
-        stream.WriteAttributeString(StringTable.cxg(-417465963), glyph.lph.Min.ToString());
+        stream.WriteAttributeString(StringTable.cxg(-417465963), glyph.lph.ggx.ToString());
         XmlWriterExtensions.WriteElement(stream, StringTable.cxg(-417465888), () => WriteArray(stream, buff, glyph.flb, Buffers.BufferUsage.IntPoints));
     }
 

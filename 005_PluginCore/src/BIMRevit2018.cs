@@ -91,7 +91,7 @@ public sealed class TempStorage
 	/// <returns>Sökväg utan avslutande backstegsteckensom.</returns>
 	private static string GetProcessTempDirectory()
 	{
-		PluginCore.RPC.CADServiceCommandsCADProgramEnum cadServiceCommandsCADProgramEnum = CadProgramRegistry.GetProgram();
+		PluginCore.RPC.CADServiceCommandsCADProgramEnum cadServiceCommandsCADProgramEnum = ProgramContext.GetProgram();
 		string text = cadServiceCommandsCADProgramEnum.ToString();
 		string item = GetSharedRootPath();
 		int processId = Process.GetCurrentProcess().Id;
@@ -132,7 +132,7 @@ public sealed class TempStorage
 /// </summary>
 	public static void CleanStaleDirectories()
 	{
-		PluginCore.RPC.CADServiceCommandsCADProgramEnum cadServiceCommandsCADProgramEnum = CadProgramRegistry.GetProgram();
+		PluginCore.RPC.CADServiceCommandsCADProgramEnum cadServiceCommandsCADProgramEnum = ProgramContext.GetProgram();
 		string text = cadServiceCommandsCADProgramEnum.ToString();
 		AppLogger.GetInstance().Log("Purging temp files for " + text + " addin.", null, false, false);
 		string text2 = Path.Combine(GetSharedRootPath(), RootFolderName, text);
@@ -178,9 +178,9 @@ public sealed class TempStorage
 	{
 		// Navisworks runs under a process whose name is not its program name, so the match uses
 		// "Roamer" for it.
-		if (CadProgramRegistry.GetProgram() != PluginCore.RPC.CADServiceCommandsCADProgramEnum.Navisworks)
+		if (ProgramContext.GetProgram() != PluginCore.RPC.CADServiceCommandsCADProgramEnum.Navisworks)
 		{
-			return CadProgramRegistry.GetProgram().ToString();
+			return ProgramContext.GetProgram().ToString();
 		}
 		return "Roamer";
 	}
@@ -278,7 +278,7 @@ public void SetValue(object target, object value)
 /// </summary>
 internal sealed class TextPropertyDefinition : BasePropertyDefinition
 {
-	private readonly string name = SettingsCatalog.Translate("487c738022e56b57ffb18689f20e27dfacdb8bb6c28b7741c14121ad5f822e5342967252afa3c683");/// <inheritdoc/>
+	private readonly string name = Localizer.dbp("487c738022e56b57ffb18689f20e27dfacdb8bb6c28b7741c14121ad5f822e5342967252afa3c683");/// <inheritdoc/>
 	[SpecialName]
 	public override string GetName()
 	{
@@ -395,7 +395,7 @@ internal sealed class TextPropertyDefinition : BasePropertyDefinition
 /// </summary>
 internal sealed class DatePropertyDefinition : BasePropertyDefinition
 {
-	private readonly string name = SettingsCatalog.Translate("fa6135cb87eba63ecbd9e4ecf66ad771acdb8bb6c28b7741c14121ad5f822e5342967252afa3c683");/// <inheritdoc/>
+	private readonly string name = Localizer.dbp("fa6135cb87eba63ecbd9e4ecf66ad771acdb8bb6c28b7741c14121ad5f822e5342967252afa3c683");/// <inheritdoc/>
 	[SpecialName]
 	public override string GetName()
 	{
@@ -504,7 +504,7 @@ internal sealed class DatePropertyDefinition : BasePropertyDefinition
 	}
 }
 
-internal sealed class ProgramReference : SceneNode
+internal sealed class ProgramReference : TreeNode
 {
 	private readonly PluginCore.RPC.CADServiceCommandsCADProgramEnum program;
 	private readonly string projectId;
@@ -538,14 +538,14 @@ internal sealed class ProgramReference : SceneNode
 	}
 
 	[SpecialName]
-	public override string GetNodeName()
+	public override string __n87147915ccef93ea914a3889()
 	{
 		return "733c691c9b037daaf9bc4393ee7feddc";
 	}
 
-	public override XElement ToXElement()
+	public override XElement ToXml()
 	{
-		XElement xElement2 = base.ToXElement();
+		XElement xElement2 = base.ToXml();
 		xElement2.SetAttributeValue("43b077506cbc17c40dfcac7cadec128e", fileName);
 		xElement2.SetAttributeValue("958f0a86f1cff28a2b06b0186c8cd3c0", program);
 		xElement2.SetAttributeValue("19eddee82e6e6477144b745eefa9a567", projectId);

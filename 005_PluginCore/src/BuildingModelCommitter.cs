@@ -14,7 +14,7 @@ internal abstract partial class BuildingModelCommitter<T0>
   private readonly UploadPluginBase _mainInterfaceM0;
   private BuildingModelSelection? _modelSelection;
 
-  public BuildingModelCommitter(UploadPluginBase plugin, ServiceWebView webView, int minimumWidth, int minimumHeight)
+  public BuildingModelCommitter(UploadPluginBase plugin, WebView webView, int minimumWidth, int minimumHeight)
     : base(plugin, webView, minimumWidth, minimumHeight)
   {
     this._mainInterfaceM0 = plugin;
@@ -118,7 +118,7 @@ internal abstract partial class BuildingModelCommitter<T0>
       this.miOnUnableToCommit();
       return false;
     }
-    CadServiceClient serviceClient = new CadServiceClient(this._mainInterfaceM0.bgy().mti(), CadProgramRegistry.GetProgram(), this._mainInterfaceM0.bgz().esk(), null);
+    CadServiceClient serviceClient = new CadServiceClient(this._mainInterfaceM0.bgy().mti(), ProgramContext.GetProgram(), this._mainInterfaceM0.bgz().esk(), null);
     int? projectId = this._mainInterfaceM0.bgw()?.ID;
     // With no project, the earlier _modelSelection is kept, which may be null and so reject the
     // commit.
@@ -138,14 +138,14 @@ internal abstract partial class BuildingModelCommitter<T0>
   {
     this._mainInterfaceM0.bgj().RunGuarded((Action) (() =>
     {
-      string caption = SettingsCatalog.Translate(StringTable.cxg(-417568450));
-      string message = SettingsCatalog.Translate(StringTable.cxg(-417568510));
+      string caption = Localizer.dbp(StringTable.cxg(-417568450));
+      string message = Localizer.dbp(StringTable.cxg(-417568510));
       MessageBoxService.Show(caption, message, MessageBoxIconKind.Warning, () => { },
           new MessageBoxService.MessageBoxButton2[1]
           {
               new MessageBoxService.MessageBoxButton2()
               {
-                  ButtonText = SettingsCatalog.Translate(StringTable.cxg(-417489749)),
+                  ButtonText = Localizer.dbp(StringTable.cxg(-417489749)),
                   ButtonType = MessageBoxButtonType.Primary
               }
           });
@@ -169,5 +169,5 @@ internal abstract partial class BuildingModelCommitter<T0>
     };
   }
 
-  private MessageBoxService.vz? miGetMessage() => MessageBoxService.ShowDialog(StringTable.cxg(-417500326), SettingsCatalog.Translate(this._modelSelection!.Title), SettingsCatalog.Translate(this._modelSelection!.DisplayMessage));
+  private MessageBoxService.vz? miGetMessage() => MessageBoxService.ShowDialog(StringTable.cxg(-417500326), Localizer.dbp(this._modelSelection!.Title), Localizer.dbp(this._modelSelection!.DisplayMessage));
 }

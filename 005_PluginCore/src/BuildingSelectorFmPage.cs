@@ -9,7 +9,7 @@ internal sealed class BuildingSelectorFmPage : BuildingModelCommitter<FmBuilding
 {
     private readonly UploadPluginBase plugin;
 
-    public BuildingSelectorFmPage(UploadPluginBase plugin, ServiceWebView webView) : base(plugin, webView, 600, 600)
+    public BuildingSelectorFmPage(UploadPluginBase plugin, WebView webView) : base(plugin, webView, 600, 600)
     {
         this.plugin = plugin;
         // The page address is the joined base address and page path.
@@ -26,7 +26,7 @@ internal sealed class BuildingSelectorFmPage : BuildingModelCommitter<FmBuilding
         return plugin.bgx().fij().bvy();
     }
 
-    public override void OnSourceAssigned(ServiceWebView webView)
+    public override void OnSourceAssigned(WebView webView)
     {
         BuildingSelectorFMCommands commands = new BuildingSelectorFMCommands(this);
         webView.gkr<BuildingSelectorFMCommands>(commands);

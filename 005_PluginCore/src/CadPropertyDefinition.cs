@@ -10,7 +10,7 @@ internal sealed class CadPropertyDefinition : BasePropertyDefinition
 	/// The label is resolved once per instance at construction, so every property created by this
 	/// definition carries the same text.
 	/// </summary>
-	private readonly string _label = SettingsCatalog.Translate(StringTable.cxg(-417500248));
+	private readonly string _label = Localizer.dbp(StringTable.cxg(-417500248));
 
 	public CadPropertyDefinition()
 	{

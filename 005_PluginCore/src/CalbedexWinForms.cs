@@ -13,10 +13,10 @@ using System.Xml.Linq;
 internal sealed class TexturedMesh : SheetViewport
 {
     public string Label2;
-    public BoundingBox4 Origin2;
+    public BoundingBox2 Origin2;
     public List<MeshFace> Faces = new List<MeshFace>();
 
-    public TexturedMesh(string projectFile, string projectGuid, BoundingBox4 bounds, Point3D offsetVector, Point3D rotation, Point3D flip, double? tolerance, string label)
+    public TexturedMesh(string projectFile, string projectGuid, BoundingBox2 bounds, Point3D offsetVector, Point3D rotation, Point3D flip, double? tolerance, string label)
         : base(projectFile, projectGuid, bounds, offsetVector, rotation, flip, tolerance)
     {
         Label2 = label;

@@ -4,9 +4,9 @@ using PluginCore.Interfaces;
 using PluginCore.RPC;
 using PluginCore.Shared.Services;
 
-internal abstract class CommentsModuleBase : SessionCommandBase
+internal abstract class CommentsModuleBase : IServiceHost
 {
-    public MessageNotifier MessageRouter;
+    public CommandCatalog MessageRouter;
 
     public override string GetModuleTitle()
     {
@@ -41,8 +41,8 @@ internal abstract class CommentsModuleBase : SessionCommandBase
     {
         try
         {
-            bgj().Services.bvb(CadProgramRegistry.GetProgramInfo(), WindowHost.ClientTarget.Dynamic, CadProgramRegistry.GetUserName());
-            bgj().Services.bvb(CadProgramRegistry.GetProgramInfo(), WindowHost.ClientTarget.Static, CadProgramRegistry.GetUserName());
+            bgj().Services.bvb(ProgramContext.GetProgramInfo(), WindowHost.ClientTarget.Dynamic, ProgramContext.GetClientVersion());
+            bgj().Services.bvb(ProgramContext.GetProgramInfo(), WindowHost.ClientTarget.Static, ProgramContext.GetClientVersion());
         }
         catch (Exception exception)
         {
@@ -66,13 +66,13 @@ internal abstract class CommentsModuleBase : SessionCommandBase
 
     protected sealed override void InitializeCommandHandler()
     {
-        MessageRouter = new MessageNotifier(SendClientMessage);
+        MessageRouter = new CommandCatalog(SendClientMessage);
     }
 
     public void ScheduleOpenPage(int a)
     {
-        ServiceWebView webView = bgj().Services.bvc(WindowHost.ClientTarget.Dynamic);
-        UiDispatcher.SendToUi(delegate()
+        WebView webView = bgj().Services.bvc(WindowHost.ClientTarget.Dynamic);
+        UiDispatcher.juf(delegate()
         {
             int? versionId = bgp().GetSite().dwh();
             avx pageWindow = new avx(webView, versionId.Value, a, bgj().GetOwnerKey());
@@ -89,9 +89,9 @@ internal abstract class CommentsModuleBase : SessionCommandBase
     public void StartCommentsSession()
     {
         AppLogger.GetInstance().Log("OpenComment失败！" + GetCacheKey(), null, false, false);
-        UiDispatcher.SendToUi(delegate ()
+        UiDispatcher.juf(delegate ()
         {
-            ServiceWebView webView = bgj().Services.bvb<PluginServiceNamespace>(System.Linq.Enumerable.ToList(System.Linq.Enumerable.Cast<CommandModuleBase>(bgf())));
+            WebView webView = bgj().Services.bvb<PluginServiceNamespace>(System.Linq.Enumerable.ToList(System.Linq.Enumerable.Cast<CommandModuleBase>(bgf())));
             int? versionId = bgp().GetSite().dwh();
             PluginServiceNamespace window = new PluginServiceNamespace(webView, versionId.Value, bgj().GetOwnerKey());
             window.Closed += bgj().OnWindowClosed;
@@ -104,9 +104,9 @@ internal abstract class CommentsModuleBase : SessionCommandBase
         }, null);
     }
 
-    protected override void SendClientMessage(string a, MessageNotifier.MessageKind b, int e)
+    protected override void SendClientMessage(string a, CommandCatalog.CommandArgs b, int e)
     {
-        ServiceWebView webView = bgj().Services.bvc(WindowHost.ClientTarget.Static);
+        WebView webView = bgj().Services.bvc(WindowHost.ClientTarget.Static);
         bgj().RunWithService(webView, delegate (CommentClientService client)
         {
             client.SendMessage(a, b, e);
@@ -123,7 +123,7 @@ internal abstract class CommentsModuleBase : SessionCommandBase
             UserSession2.ShowLicenseMessage();
             return;
         }
-        ServiceWebView webView = bgj().Services.bvc(WindowHost.ClientTarget.Static);
+        WebView webView = bgj().Services.bvc(WindowHost.ClientTarget.Static);
         bgj().RunWithService(webView, delegate (CommentClientService client)
         {
             client.ReloadPage();

@@ -12,7 +12,7 @@ public sealed class CurveExporter
 	/// processing threw, while doors skipped for having no level id, no floor plan or no curves are
 	/// not counted.
 	/// </summary>
-	internal static CommandTitles ExportCurves(Document document, string tempFolder, ElementIndexMap levelContainer, View view, Vector32 baseVector, out int damagedChildren)
+	public static ExportResult4 ExportCurves(Document document, string tempFolder, ElementIdMap levelContainer, View view, Point3D baseVector, out int damagedChildren)
 	{
 		damagedChildren = 0;
 		// Only door instances visible in the given view and not flagged Invisible are exported.
@@ -20,13 +20,13 @@ public sealed class CurveExporter
 		where instance.Invisible == false
 		select instance).ToList<FamilyInstance>();
 		XElement xelement = new XElement(StringTable.cxg(-417505481));
-		List<View> list2 = RevitDocumentHelpers.GetPrintableViews<View>(document, new ViewType?(ViewType.FloorPlan));
+		List<View> list2 = Encryptor.hia(document, new ViewType?(ViewType.FloorPlan));
 		foreach (FamilyInstance familyInstance in list)
 		{
 			try
 			{
 				int num;
-				if (levelContainer.TryGetIndex(familyInstance, out num, false))
+				if (levelContainer.TryGetId(familyInstance, out num, false))
 				{
 					CurveExporter.CurveSet curveSet;
 					try
@@ -89,8 +89,8 @@ public sealed class CurveExporter
 							xelement2.Add(new XAttribute(StringTable.cxg(-417505666), familyInstance.UniqueId));
 							// Heights are in metres relative to baseVector.Y, so baseVector.Y acts
 							// as the vertical base here.
-							xelement2.Add(new XAttribute(StringTable.cxg(-417516370), (UnitConversion.FeetToMeters(boundingBox.Min.Z) - baseVector.Y).ToString(StringTable.cxg(-417516654), UnitConversion.NumberFormat)));
-							xelement2.Add(new XAttribute(StringTable.cxg(-417516354), (UnitConversion.FeetToMeters(boundingBox.Max.Z) - baseVector.Y).ToString(StringTable.cxg(-417516654), UnitConversion.NumberFormat)));
+							xelement2.Add(new XAttribute(StringTable.cxg(-417516370), (UnitConverter.FeetToMetres(boundingBox.Min.Z) - baseVector.Y).ToString(StringTable.cxg(-417516654), UnitConverter.InvariantNumberFormat)));
+							xelement2.Add(new XAttribute(StringTable.cxg(-417516354), (UnitConverter.FeetToMetres(boundingBox.Max.Z) - baseVector.Y).ToString(StringTable.cxg(-417516654), UnitConverter.InvariantNumberFormat)));
 							Transform transform = familyInstance.GetTransform();
 							// The plan offset takes baseVector.Z as X and baseVector.X as Y,
 							// matching the axis swap applied to each point.
@@ -101,7 +101,7 @@ public sealed class CurveExporter
 								Line line = curve as Line;
 								if (line != null)
 								{
-									LineSegment2 o = CurveExporter.ConvertLine(line, transform, offsetPoint);
+									SegmentRecord o = CurveExporter.ConvertLine(line, transform, offsetPoint);
 									xelement3.Add(o.ToXml(false));
 								}
 								else
@@ -113,7 +113,7 @@ public sealed class CurveExporter
 										// without counting as damaged.
 										continue;
 									}
-									ArcShape o2 = CurveExporter.ConvertArc(arc, transform, offsetPoint);
+									ArcCurveData o2 = CurveExporter.ConvertArc(arc, transform, offsetPoint);
 									xelement3.Add(o2.ToXml(false));
 								}
 							}
@@ -150,10 +150,10 @@ public sealed class CurveExporter
 		xelement4.Add(xelement);
 		string text = StringTable.cxg(-417516299);
 		xdocument.Save(Path.Combine(tempFolder, text));
-		return new CommandTitles(text);
+		return new ExportResult4(text);
 	}
 
-	private static ArcShape ConvertArc(Arc arc, Transform transform, Point2D2 offsetPoint)
+	private static ArcCurveData ConvertArc(Arc arc, Transform transform, Point2D2 offsetPoint)
 	{
 		XYZ xyz = arc.Center;
 		XYZ xyz2 = arc.GetEndPoint(0);
@@ -166,26 +166,26 @@ public sealed class CurveExporter
 			xyz3 = xyz2;
 			xyz2 = xyz4;
 		}
-		xyz2 = UnitConversion.FeetToMeters(transform.OfPoint(xyz2));
-		xyz3 = UnitConversion.FeetToMeters(transform.OfPoint(xyz3));
-		xyz = UnitConversion.FeetToMeters(transform.OfPoint(xyz));
+		xyz2 = UnitConverter.FeetToMetres(transform.OfPoint(xyz2));
+		xyz3 = UnitConverter.FeetToMetres(transform.OfPoint(xyz3));
+		xyz = UnitConverter.FeetToMetres(transform.OfPoint(xyz));
 		Point2D2 center = new Point2D2(xyz.X, xyz.Y) + offsetPoint;
 		Point2D2 start = new Point2D2(xyz2.X, xyz2.Y) + offsetPoint;
 		Point2D2 end = new Point2D2(xyz3.X, xyz3.Y) + offsetPoint;
 		// Each point (x, y) is written as (y, -x), a quarter turn clockwise; for example (2, 5)
 		// becomes (5, -2).
-		return new ArcShape(new Point2D2(start.Y, -start.X), new Point2D2(end.Y, -end.X), new Point2D2(center.Y, -center.X), 0, 0, default(uint?));
+		return new ArcCurveData(new Point2D2(start.Y, -start.X), new Point2D2(end.Y, -end.X), new Point2D2(center.Y, -center.X), 0, 0, default(uint?));
 	}
 
-	private static LineSegment2 ConvertLine(Line line, Transform transform, Point2D2 offsetPoint)
+	private static SegmentRecord ConvertLine(Line line, Transform transform, Point2D2 offsetPoint)
 	{
 		XYZ xyz = line.GetEndPoint(0);
 		XYZ xyz2 = line.GetEndPoint(1);
-		xyz = UnitConversion.FeetToMeters(transform.OfPoint(xyz));
-		xyz2 = UnitConversion.FeetToMeters(transform.OfPoint(xyz2));
+		xyz = UnitConverter.FeetToMetres(transform.OfPoint(xyz));
+		xyz2 = UnitConverter.FeetToMetres(transform.OfPoint(xyz2));
 		Point2D2 start = new Point2D2(xyz.X, xyz.Y) + offsetPoint;
 		Point2D2 end = new Point2D2(xyz2.X, xyz2.Y) + offsetPoint;
-		return new LineSegment2(new Point2D2(start.Y, -start.X), new Point2D2(end.Y, -end.X), 0, 0, default(uint?));
+		return new SegmentRecord(new Point2D2(start.Y, -start.X), new Point2D2(end.Y, -end.X), 0, 0, default(uint?));
 	}
 
 	public sealed class CurveSet

@@ -1,6 +1,6 @@
 using System;
 using System.Diagnostics;
-using static TalbeZa.SharedCommands.MessageBoxCommands;
+using TalbeZa.SharedCommands.MessageBoxCommands;
 
 internal sealed class DialogService2
 {
@@ -29,8 +29,8 @@ internal sealed class DialogService2
         // The localized template gets the kind title as argument; the outer Format with no
         // arguments then only reprocesses braces, so a stray single brace in the result throws
         // FormatException.
-        string messageText = string.Format(SettingsCatalog.Translate(StringTable.cxg(-417489970), new object[1] { GetKindTitle(kind) }), Array.Empty<object>());
-        string title = SettingsCatalog.Translate(StringTable.cxg(-417490170));
+        string messageText = string.Format(Localizer.dbp(StringTable.cxg(-417489970), new object[1] { GetKindTitle(kind) }), Array.Empty<object>());
+        string title = Localizer.dbp(StringTable.cxg(-417490170));
         // Dismissing the dialog does nothing; only the primary button has an effect.
         Action onDismiss = () => { };
         MessageBoxService.MessageBoxButton2[] buttons = new MessageBoxService.MessageBoxButton2[2]
@@ -38,13 +38,13 @@ internal sealed class DialogService2
             new MessageBoxService.MessageBoxButton2
             {
                 ButtonType = MessageBoxButtonType.Primary,
-                ButtonText = SettingsCatalog.Translate(StringTable.cxg(-417485436)),
+                ButtonText = Localizer.dbp(StringTable.cxg(-417485436)),
                 Callback = () => Process.Start(GetHelpLink(kind))
             },
             new MessageBoxService.MessageBoxButton2
             {
                 ButtonType = MessageBoxButtonType.Secondary,
-                ButtonText = SettingsCatalog.Translate(StringTable.cxg(-417485427)),
+                ButtonText = Localizer.dbp(StringTable.cxg(-417485427)),
                 Callback = () => { }
             }
         };
@@ -57,15 +57,15 @@ internal sealed class DialogService2
     /// </summary>
     internal static void ShowInfoDialog()
     {
-        string messageText = SettingsCatalog.Translate(StringTable.cxg(-417490073));
-        string title = SettingsCatalog.Translate(StringTable.cxg(-417490170));
+        string messageText = Localizer.dbp(StringTable.cxg(-417490073));
+        string title = Localizer.dbp(StringTable.cxg(-417490170));
         Action onDismiss = () => { };
         MessageBoxService.MessageBoxButton2[] buttons = new MessageBoxService.MessageBoxButton2[1]
         {
             new MessageBoxService.MessageBoxButton2
             {
                 ButtonType = MessageBoxButtonType.Primary,
-                ButtonText = SettingsCatalog.Translate(StringTable.cxg(-417489749)),
+                ButtonText = Localizer.dbp(StringTable.cxg(-417489749)),
                 Callback = () => { }
             }
         };

@@ -8,7 +8,7 @@ internal sealed partial class DisciplineBoxProperty : BasePropertyDefinition
     /// <summary>
     /// Fixed id and text-box shape for the discipline field on drawings and views.
     /// </summary>
-    public static readonly string DisplayName = SettingsCatalog.Translate(StringTable.Get(-417508272));
+    public static readonly string DisplayName = Localizer.Translate(StringTable.Get(-417508272));
     public static readonly int PropertyId = -994;
 
     public override string GetDisplayName()

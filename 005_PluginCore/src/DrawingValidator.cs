@@ -10,7 +10,7 @@ using System.Linq;
 /// Checks an export request before upload: file and model rules, plus a drawing-limit check against
 /// the request's licence.
 /// </summary>
-internal sealed class DrawingValidator : ReportingValidator<ExportRequest> {
+internal sealed class DrawingValidator : ValidatorBase<ExportRequest> {
 	private bool HasFiles(ExportRequest request) {
 		return request.HasFiles();
 	}

@@ -15,7 +15,7 @@ using PluginCore.Upload.RPC.Models;
 /// </summary>
 internal sealed class DropdownPropertyDefinition : BasePropertyDefinition
 {
-	private readonly string details = SettingsCatalog.Translate(StringTable.cxg(-417573618));
+	private readonly string details = Localizer.dbp(StringTable.cxg(-417573618));
 
 	public static string DefaultName;
 

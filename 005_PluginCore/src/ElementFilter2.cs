@@ -6,7 +6,7 @@ internal static class ElementFilter2
     /// Blobs and arc segments always pass, groups are flattened into their filtered children, and
     /// other elements are kept only when the query box test on their bounds succeeds.
     /// </summary>
-    public static List<ElementReader> FilterByQuery(List<ElementReader> elements, BoundingBox4 query)
+    public static List<ElementReader> FilterByQuery(List<ElementReader> elements, BoundingBox2 query)
     {
         List<ElementReader> returnVal = new List<ElementReader>();
 
@@ -32,9 +32,9 @@ internal static class ElementFilter2
                 continue;
             }
 
-            BoundingBox4 bounds = new BoundingBox4();
+            BoundingBox2 bounds = new BoundingBox2();
             currentElement.Attach(bounds);
-            if (query.Intersects(bounds))
+            if (query.ghe(bounds))
             {
                 returnVal.Add(currentElement);
             }

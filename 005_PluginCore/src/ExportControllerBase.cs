@@ -141,7 +141,7 @@ internal abstract partial class ExportControllerBase<T0> where T0 : ExportReques
                 {
                     AppLogger.GetInstance().Log("Publish Exception " + cur.Message, cur, false, true);
                     result3 = PluginWeb_ExportResult.Failed(
-                        ExportStatus.FAILED, SettingsCatalog.Translate("Internal Error during Upload"), string.Empty, false, string.Empty);
+                        ExportStatus.FAILED, Localizer.dbp("Internal Error during Upload"), string.Empty, false, string.Empty);
                 }
                 // The flag is cleared only after publishing and before reporting, so a new request
                 // raised during reporting is accepted.

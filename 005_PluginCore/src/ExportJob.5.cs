@@ -228,7 +228,7 @@ public sealed partial class ExportJob
             {
                 ExportTile tile = (ExportTile)(object)View;
                 ViewPlacement sheetPlacement = new ViewPlacement();
-                BoundingBox4 bounds = new BoundingBox4();
+                BoundingBox2 bounds = new BoundingBox2();
                 bounds.Min = new Point2D2(tile.Bounds.Min.U, tile.Bounds.Min.V);
                 bounds.Max = new Point2D2(tile.Bounds.Max.U, tile.Bounds.Max.V);
                 sheetPlacement.SetBounds(bounds);
@@ -267,7 +267,7 @@ public sealed partial class ExportJob
             ViewPlacement viewPlacement = new ViewPlacement();
             // Zero-size bounds together with Unscaled mode mean the placement relies on the
             // explicit scale set below rather than on fitting.
-            viewPlacement.SetBounds(new BoundingBox4(Point2D2.Zero(), Point2D2.Zero()));
+            viewPlacement.SetBounds(new BoundingBox2(Point2D2.Origin(), Point2D2.Origin()));
             viewPlacement.SetScaleMode(ScaleMode.Unscaled);
             viewPlacement.SetLayout(LayoutMode.Scaled);
             viewPlacement.SetEnabled(true);

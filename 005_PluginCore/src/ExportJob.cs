@@ -82,7 +82,7 @@ public sealed partial class ExportJob
     /// </summary>
     public static List<XElement> CollectBasePoints(Document document, out Point3D basePoint, out double angle)
     {
-        basePoint = Point3D.Zero();
+        basePoint = Point3D.dqu();
         angle = 0d;
         FilteredElementCollector collector = new FilteredElementCollector(document);
         List<XElement> result = new List<XElement>();
@@ -256,7 +256,7 @@ public sealed partial class ExportJob
         if (centers.Count < 1)
         {
             AppLogger.GetInstance().Log(StringTable.cxg(-417513140), null, false, true);
-            return Point3D.Zero();
+            return Point3D.dqu();
         }
 
         // Example: centres at x = 0 and x = 10 feet average to 5 feet before conversion to metres.
@@ -425,7 +425,7 @@ public sealed partial class ExportJob
         }
 
         string projectId = document.ProjectInformation.UniqueId.ToString();
-        System.Timers.Timer timer = DialogService.GetInstance().StartWindowWatcher(DelegateCache.Instance.StartsWithPrefix);
+        System.Timers.Timer timer = DialogService.bqo().bqy(DelegateCache.Instance.StartsWithPrefix);
         SetupWizard.ExportOptions options = requestOptions(basePoint);
         if (!options.mxt)
         {
@@ -492,7 +492,7 @@ public sealed partial class ExportJob
                 // passed as null.
                 int? left = application != null ? application.ActiveUIDocument.Application.MainWindowExtents.Left : (int?)null;
                 int? top = application != null ? application.ActiveUIDocument.Application.MainWindowExtents.Top : (int?)null;
-                DialogService.GetInstance().ShowDialog(window, left, top);
+                DialogService.bqo().bqv(window, left, top);
             }
         }
         catch (Exception)

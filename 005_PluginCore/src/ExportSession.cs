@@ -60,7 +60,7 @@ sealed class ExportSession : IDisposable
     public string ArchiveFileName;
     public DrawingInfo Drawing;
     public string Note;
-    public List<FileReference2> ExportFiles = new List<FileReference2>();
+    public List<ExportFile> ExportFiles = new List<ExportFile>();
     public List<XElement> ExtraElements = new List<XElement>();
     #endregion
 
@@ -129,7 +129,7 @@ sealed class ExportSession : IDisposable
         // Only the first hidden file picks the layout; with no hidden file this is null, so
         // neither type test matches and the full upload package is built unless the simple layout
         // is set.
-        FileReference2 first = ExportFiles.Find(_ => _.IsExternal);
+        ExportFile first = ExportFiles.Find(_ => _._IsHidden);
 
         // The attribute-element check must run before the image or simple-layout check, so such a
         // session always gets the two-archive layout even when the simple layout is set.
@@ -173,9 +173,9 @@ sealed class ExportSession : IDisposable
         var brhutil = new ArchiveWriter(TempArchivePath, true);
 
         // add the files to the archive
-        foreach (var f in ExportFiles.Where(_ => !_.IsExternal))
+        foreach (var f in ExportFiles.Where(_ => !_._IsHidden))
         {
-            brhutil.AddFile(Path.Combine(WorkDirectory, f.FilePath), f.FilePath);
+            brhutil.AddFile(Path.Combine(WorkDirectory, f._Name), f._Name);
         }
         // add the source file last
         brhutil.AddFile(Path.Combine(WorkDirectory, MetaDataFileName), MetaDataFileName);
@@ -206,9 +206,9 @@ sealed class ExportSession : IDisposable
 
         // Find returns null when no export file has the main name, and the next line then throws a
         // NullReferenceException.
-        FileReference2 mainFile = ExportFiles.Find(_ => _.FilePath == MainFileName);
+        ExportFile mainFile = ExportFiles.Find(_ => _._Name == MainFileName);
         _ArchiveOperation.AddFile(
-            Path.Combine(WorkDirectory, mainFile.FilePath), mainFile.FilePath);
+            Path.Combine(WorkDirectory, mainFile._Name), mainFile._Name);
         _ArchiveOperation.AddFile(
             Path.Combine(WorkDirectory, MetaDataFileName), MetaDataFileName);
 
@@ -221,7 +221,7 @@ sealed class ExportSession : IDisposable
         foreach (var plrrgMTEFileName in ExportFiles.Where(_ => !(_ is ImportFormatInfo)))
         {
             dataArchive.AddFile(
-                Path.Combine(WorkDirectory, plrrgMTEFileName.FilePath), plrrgMTEFileName.FilePath);
+                Path.Combine(WorkDirectory, plrrgMTEFileName._Name), plrrgMTEFileName._Name);
         }
 
         dataArchive.Close();
@@ -249,10 +249,10 @@ sealed class ExportSession : IDisposable
         TempArchivePath = Path.ChangeExtension(Path.Combine(WorkDirectory, Path.GetRandomFileName()), DataRootName);
         var zLocationUtility = new ArchiveWriter(TempArchivePath, true);
 
-        FileReference2 mainFile = ExportFiles.Find(_ => _.FilePath == MainFileName);
+        ExportFile mainFile = ExportFiles.Find(_ => _._Name == MainFileName);
         zLocationUtility.AddFile(
-                Path.Combine(WorkDirectory, mainFile.FilePath),
-                mainFile.FilePath);
+                Path.Combine(WorkDirectory, mainFile._Name),
+                mainFile._Name);
 
         // The location XML is stored under the metadata file name, so both archives hold an entry
         // named as the metadata file but with different content.
@@ -276,7 +276,7 @@ sealed class ExportSession : IDisposable
         foreach (var plrrgMTEFileName in ExportFiles.Where(_ => !(_ is ImportFormatInfo)))
         {
             archive.AddFile(
-                Path.Combine(WorkDirectory, plrrgMTEFileName.FilePath), plrrgMTEFileName.FilePath);
+                Path.Combine(WorkDirectory, plrrgMTEFileName._Name), plrrgMTEFileName._Name);
         }
 
         //close it 
@@ -356,7 +356,7 @@ sealed class ExportSession : IDisposable
         // add the other meta data.
         foreach (var plrrgFileInfo in ExportFiles)
         {
-            root.Add(plrrgFileInfo.ToXmlBasic(Offset));
+            root.Add(plrrgFileInfo.ToElement(Offset));
         }
 
 
@@ -416,7 +416,7 @@ sealed class ExportSession : IDisposable
         // then, add the other meta data.
         foreach (var plrrgFileInfo in ExportFiles)
         {
-            root.Add(plrrgFileInfo.ToXmlBasic(Offset));
+            root.Add(plrrgFileInfo.ToElement(Offset));
         }
 
         document.Save(Path.Combine(WorkDirectory, MetaDataFileName));
@@ -465,7 +465,7 @@ sealed class ExportSession : IDisposable
         }
 
         // then, add the other meta data.
-        foreach (var plrrgFileInfo in ExportFiles.Where(_ => _.IsExternal || _.FilePath == MainFileName))
+        foreach (var plrrgFileInfo in ExportFiles.Where(_ => _._IsHidden || _._Name == MainFileName))
         {
             root.Add(plrrgFileInfo.ToLocationElement(Offset));
         }
@@ -505,7 +505,7 @@ sealed class ExportSession : IDisposable
         {
             // Every non-import file is read completely into memory to hash it, and a missing file
             // throws here.
-            string hash = CreateEtag(File.ReadAllBytes(Path.Combine(WorkDirectory, plrrgFileInfo.FilePath)));
+            string hash = CreateEtag(File.ReadAllBytes(Path.Combine(WorkDirectory, plrrgFileInfo._Name)));
             root.Add(plrrgFileInfo.ToHashedElement(hash));
         }
 

@@ -7,7 +7,7 @@ using System.Xml.Linq;
 /// <summary>
 /// File node whose XML carries the path and a salted MD5 of the file contents.
 /// </summary>
-internal abstract class FileReference : SceneNode
+internal abstract class FileReference : TreeNode
 {
     public string FilePath;
 
@@ -27,16 +27,16 @@ internal abstract class FileReference : SceneNode
         FilePath = filePath;
     }
 
-    public override XElement ToXElement()
+    public override XElement ToXml()
     {
-        XElement element = base.ToXElement();
+        XElement element = base.ToXml();
         element.SetAttributeValue((XName)StringTable.cxg(-417508356), FilePath);
         element.SetAttributeValue((XName)StringTable.cxg(-417521026), ComputeChecksum(FilePath));
         return element;
     }
 
     /// <summary>
-    /// Opens the file on every ToXElement call; a missing or locked file throws from File.OpenRead.
+    /// Opens the file on every ToXml call; a missing or locked file throws from File.OpenRead.
     /// </summary>
     private string ComputeChecksum(string path)
     {

@@ -51,20 +51,20 @@ internal sealed class Geometry
     /// Corners run in the order min, (min.X, max.Y), max, (max.X, min.Y), which traces the box edge
     /// continuously.
     /// </summary>
-    public static ViewGroup BoundsToPolygon(BoundingBox4 box)
+    public static ViewGroup BoundsToPolygon(BoundingBox2 box)
     {
         List<Point2D2>       points = new List<Point2D2>();
-        points.Add(box.Min);
-        points.Add(new Point2D2(box.Min.X, box.Max.Y));
-        points.Add(box.Max);
-        points.Add(new Point2D2(box.Max.X, box.Min.Y));
+        points.Add(box.ggx);
+        points.Add(new Point2D2(box.ggx.X, box.ggy.Y));
+        points.Add(box.ggy);
+        points.Add(new Point2D2(box.ggy.X, box.ggx.Y));
         ViewGroup            polygon = new ViewGroup(points);
         return polygon;
     }
 
-    public static Point2D2 RandomPointIn(BoundingBox4 box)
+    public static Point2D2 RandomPointIn(BoundingBox2 box)
     {
-        Point2D2 point = new Point2D2(RandomBetween(box.Min.X, box.Max.X), RandomBetween(box.Min.Y, box.Max.Y));
+        Point2D2 point = new Point2D2(RandomBetween(box.ggx.X, box.ggy.X), RandomBetween(box.ggx.Y, box.ggy.Y));
         return point;
     }
 

@@ -6,7 +6,7 @@ internal static class GeometryExtensions
     /// Shifts the collected points by -offset and narrows them to float. Indexes are filled by
     /// CollectItems directly.
     /// </summary>
-    public static void AppendOffsetPoints(this ElementReader me, ref List<Float2> points, ref List<int> indexes, BoundingBox4 hjPolygon, Point2D2 offset)
+    public static void AppendOffsetPoints(this ElementReader me, ref List<Float2> points, ref List<int> indexes, BoundingBox2 hjPolygon, Point2D2 offset)
     {
         List<Point2D2> collected = new List<Point2D2>();
         me.CollectItems(ref collected, ref indexes, hjPolygon);

@@ -7,28 +7,28 @@ internal sealed class GeometryHelper
     /// Clips a segment against the four box edges: two horizontal lines then two vertical lines,
     /// each kept only if the hit lies on the edge and on the segment.
     /// </summary>
-    public static List<Point2D2> Intersect(BoundingBox4 view, SegmentRecord rectangle)
+    public static List<Point2D2> Intersect(BoundingBox2 view, SegmentRecord rectangle)
     {
         List<Point2D2> result = new List<Point2D2>();
         
         // Line Ax + By = C with A = 0, B = box width: with width 10 and bottom y 2 it is 10y = 20,
         // i.e. y = 2.
         Point2D2? cur1 =
-            GeometryHelper.IntersectLine(rectangle, 0, view.Max.X - view.Min.X, (view.Max.X - view.Min.X) * view.Min.Y);
+            GeometryHelper.IntersectLine(rectangle, 0, view.ggy.X - view.ggx.X, (view.ggy.X - view.ggx.X) * view.ggx.Y);
         // A corner hit can be added twice, once from a horizontal and once from a vertical edge.
-        if (cur1.HasValue && view.Min.X <= cur1.Value.X && (cur1.Value.X <= view.Max.X && GeometryHelper.IsOnSegment(rectangle, cur1.Value)))
+        if (cur1.HasValue && view.ggx.X <= cur1.Value.X && (cur1.Value.X <= view.ggy.X && GeometryHelper.IsOnSegment(rectangle, cur1.Value)))
             result.Add(cur1.Value);
         Point2D2? cur2 = 
-            GeometryHelper.IntersectLine(rectangle, 0, view.Max.X - view.Min.X, (view.Max.X - view.Min.X) * view.Max.Y);
-        if (cur2.HasValue && view.Min.X <= cur2.Value.X && (cur2.Value.X <= view.Max.X && GeometryHelper.IsOnSegment(rectangle, cur2.Value)))
+            GeometryHelper.IntersectLine(rectangle, 0, view.ggy.X - view.ggx.X, (view.ggy.X - view.ggx.X) * view.ggy.Y);
+        if (cur2.HasValue && view.ggx.X <= cur2.Value.X && (cur2.Value.X <= view.ggy.X && GeometryHelper.IsOnSegment(rectangle, cur2.Value)))
             result.Add(cur2.Value);
         Point2D2? cur3 = 
-            GeometryHelper.IntersectLine(rectangle, view.Max.Y - view.Min.Y, 0, (view.Max.Y - view.Min.Y) * view.Min.X);
-        if (cur3.HasValue && view.Min.Y <= cur3.Value.Y && (cur3.Value.Y <= view.Max.Y && GeometryHelper.IsOnSegment(rectangle, cur3.Value)))
+            GeometryHelper.IntersectLine(rectangle, view.ggy.Y - view.ggx.Y, 0, (view.ggy.Y - view.ggx.Y) * view.ggx.X);
+        if (cur3.HasValue && view.ggx.Y <= cur3.Value.Y && (cur3.Value.Y <= view.ggy.Y && GeometryHelper.IsOnSegment(rectangle, cur3.Value)))
             result.Add(cur3.Value);
         Point2D2? cur4 = 
-            GeometryHelper.IntersectLine(rectangle, view.Max.Y - view.Min.Y, 0, (view.Max.Y - view.Min.Y) * view.Max.X);
-        if (cur4.HasValue && view.Min.Y <= cur4.Value.Y && (cur4.Value.Y <= view.Max.Y && GeometryHelper.IsOnSegment(rectangle, cur4.Value)))
+            GeometryHelper.IntersectLine(rectangle, view.ggy.Y - view.ggx.Y, 0, (view.ggy.Y - view.ggx.Y) * view.ggy.X);
+        if (cur4.HasValue && view.ggx.Y <= cur4.Value.Y && (cur4.Value.Y <= view.ggy.Y && GeometryHelper.IsOnSegment(rectangle, cur4.Value)))
             result.Add(cur4.Value);
         return result;
     }
@@ -36,13 +36,13 @@ internal sealed class GeometryHelper
     /// <summary>
     /// Tests the circle against four edge segments, each given as start point plus direction.
     /// </summary>
-    public static List<Point2D2> Intersect(BoundingBox4 view, ArcCurveData sector)
+    public static List<Point2D2> Intersect(BoundingBox2 view, ArcCurveData sector)
     {
         List<Point2D2> result = new List<Point2D2>();
-        result.AddRange((IEnumerable<Point2D2>)GeometryHelper.IntersectCircle(sector.eks, sector.eku, view.Min.X, view.Min.Y, view.Max.X - view.Min.X, 0.0));
-        result.AddRange((IEnumerable<Point2D2>)GeometryHelper.IntersectCircle(sector.eks, sector.eku, view.Min.X, view.Min.Y, 0.0, view.Max.Y - view.Min.Y));
-        result.AddRange((IEnumerable<Point2D2>)GeometryHelper.IntersectCircle(sector.eks, sector.eku, view.Max.X, view.Max.Y, view.Max.X - view.Min.X, 0.0));
-        result.AddRange((IEnumerable<Point2D2>)GeometryHelper.IntersectCircle(sector.eks, sector.eku, view.Max.X, view.Max.Y, 0.0, view.Max.Y - view.Min.Y));
+        result.AddRange((IEnumerable<Point2D2>)GeometryHelper.IntersectCircle(sector.eks, sector.eku, view.ggx.X, view.ggx.Y, view.ggy.X - view.ggx.X, 0.0));
+        result.AddRange((IEnumerable<Point2D2>)GeometryHelper.IntersectCircle(sector.eks, sector.eku, view.ggx.X, view.ggx.Y, 0.0, view.ggy.Y - view.ggx.Y));
+        result.AddRange((IEnumerable<Point2D2>)GeometryHelper.IntersectCircle(sector.eks, sector.eku, view.ggy.X, view.ggy.Y, view.ggy.X - view.ggx.X, 0.0));
+        result.AddRange((IEnumerable<Point2D2>)GeometryHelper.IntersectCircle(sector.eks, sector.eku, view.ggy.X, view.ggy.Y, 0.0, view.ggy.Y - view.ggx.Y));
         return result;
     }
 

@@ -134,17 +134,17 @@ internal sealed class Helpers
                     return;
                 }
             }
-            string message = SettingsCatalog.Translate(StringTable.Get(-417492393));
+            string message = Localizer.Translate(StringTable.Get(-417492393));
             if (width > 1000)
             {
                 if (height > 1000)
                 {
-                    message += SettingsCatalog.Translate(StringTable.Get(-417492046), width, height, 1000);
+                    message += Localizer.Translate(StringTable.Get(-417492046), width, height, 1000);
                 }
             }
             if (length > 1000)
             {
-                message += SettingsCatalog.Translate(StringTable.Get(-417492184), length, 1000);
+                message += Localizer.Translate(StringTable.Get(-417492184), length, 1000);
             }
             AppLogger.LogEntry entry = AppLogger.GetInstance().Log(message, null, false, false);
             AppLogger.GetInstance().ShowEntryDialog(entry);

@@ -71,7 +71,7 @@ internal sealed class LevelSelectionPanel : PageBase
 		Id = null
 	};
 
-	public LevelSelectionPanel(UploadPluginBase plugin, ServiceWebView view) : base(plugin, view, 300, 450)
+	public LevelSelectionPanel(UploadPluginBase plugin, WebView view) : base(plugin, view, 300, 450)
 	{
 		this.plugin = plugin;
 
@@ -84,7 +84,7 @@ internal sealed class LevelSelectionPanel : PageBase
 		return StringTable.cxg(-417567948);
 	}
 
-	public override void RegisterCommands(ServiceWebView view)
+	public override void RegisterCommands(WebView view)
 	{
 		LevelMappingServiceCommands o = new LevelMappingServiceCommands(this);
 		view.gks(o);
@@ -187,7 +187,7 @@ internal sealed class LevelSelectionPanel : PageBase
 			// seconds and saving should stop.
 			if (System.Math.Abs(ID.Elevation.Value - lC.dht()) <= 0.2)
 			{
-				plugin.GetDispatcher().Report(StringTable.cxg(-417567984) + lC.dhx().SelectedEntry.Details + StringTable.cxg(-417567902) + ID.Name, MessageNotifier.MessageKind.warning, 10000);
+				plugin.GetDispatcher().kod(StringTable.cxg(-417567984) + lC.dhx().SelectedEntry.Details + StringTable.cxg(-417567902) + ID.Name, CommandCatalog.CommandArgs.warning, 10000);
 				return false;
 			}
 		}
@@ -270,7 +270,7 @@ internal sealed class LevelSelectionPanel : PageBase
 		{
 			CustomSettingsMenu = StringTable.cxg(-417567914),
 			Icon = StringTable.cxg(-417567581),
-			Name = SettingsCatalog.Translate(StringTable.cxg(-417501403)),
+			Name = Localizer.dbp(StringTable.cxg(-417501403)),
 			Placement = ButtonPlacement.Default
 		};
 	}

@@ -15,12 +15,12 @@ internal sealed class MainHostController : UploadPluginBase
     protected override void OnInitialize()
     {
         // Registers CloseWindow through UiDispatcher so the window is closed on the UI thread.
-        UiDispatcher.SendToUi(new Action(CloseWindow), null);
+        UiDispatcher.juf(new Action(CloseWindow), null);
     }
 
     protected override void CreateWindow()
     {
-        ServiceWebView webView = bgj().Services.bvc(WindowHost.ClientTarget.Static);
+        WebView webView = bgj().Services.bvc(WindowHost.ClientTarget.Static);
         window = new LabelledItem(webView);
         window.Closing += new CancelEventHandler(OnWindowClosing);
     }
@@ -47,7 +47,7 @@ internal sealed class MainHostController : UploadPluginBase
         {
             throw new ArgumentNullException(StringTable.cxg(-417466576));
         }
-        UiDispatcher.SendToUi(new Action(() =>
+        UiDispatcher.juf(new Action(() =>
         {
             // window may still be null if CreateWindow has not run when the dispatched action
             // executes.

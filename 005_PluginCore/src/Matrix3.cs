@@ -7,17 +7,17 @@ internal struct Matrix3
     private Point3D rowZ;
 
     /// <summary>
-    /// Rejects any row that is not finite and any y or z whose length is at most 0.001; x is not checked by
-    /// length.
+    /// Rejects any row failing dsy and any y or z whose dsn is at most 0.001; x is not checked by
+    /// dsn.
     /// </summary>
     public Matrix3(Point3D x, Point3D y, Point3D z) : this()
     {
-        if (x.IsNonFinite() || y.IsNonFinite() || z.IsNonFinite())
+        if (!x.dsy() || !y.dsy() || !z.dsy())
         {
             throw new ArgumentException(string.Format(StringTable.cxg(-417491745), x, y, z));
         }
 
-        if (z.Length() <= 0.001 || y.Length() <= 0.001)
+        if (z.dsn() <= 0.001 || y.dsn() <= 0.001)
         {
             throw new ArgumentException(string.Format(StringTable.cxg(-417491862), y, z));
         }
@@ -67,13 +67,13 @@ internal struct Matrix3
     }
 
     /// <summary>
-    /// Rechecks only finiteness on each row, not the length bound the constructor enforces.
+    /// Rechecks only dsy on each row, not the dsn bound the constructor enforces.
     /// </summary>
     public bool IsValid()
     {
-        if (!GetRowX().IsNonFinite() && !GetRowY().IsNonFinite())
+        if (GetRowX().dsy() && GetRowY().dsy())
         {
-            return !GetRowZ().IsNonFinite();
+            return GetRowZ().dsy();
         }
 
         return false;

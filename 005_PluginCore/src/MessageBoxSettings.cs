@@ -25,7 +25,7 @@ public struct MessageBoxSettings
     {
         Default = new MessageBoxSettings();
         Default.SetTitle(StringTable.cxg(-417500326));
-        Default.SetMessage(SettingsCatalog.Translate(StringTable.cxg(-417564900)));
+        Default.SetMessage(Localizer.dbp(StringTable.cxg(-417564900)));
         Default.SetDetails(string.Empty);
         Default.SetIcon(MessageBoxCommands.MessageBoxIconKind.Information);
     }

@@ -1,5 +1,5 @@
 [System.Runtime.InteropServices.ComVisible(false)]
-public sealed class NonBlankFilter : ReportingValidator<string>
+public sealed class NonBlankFilter : ValidatorBase<string>
 {
     /// <summary>
     /// Blank check is delegated to FileNameHelper.jjw, and the result is inverted.

@@ -6,25 +6,25 @@ internal sealed class PointChunk
     public Float2[] Points;
     public int[] Indices;
     public uint[] Handles;
-    internal BoundingBox4 Bounds;
+    internal BoundingBox2 Bounds;
     internal int Level;
 
     /// <summary>
     /// With takeAll set, the indices array is kept without copying and the full lists are copied;
     /// otherwise only the indexed points and handles are taken.
     /// </summary>
-    public PointChunk(List<Float2> points, List<uint> handles, int[] indices, bool takeAll, BoundingBox4 bounds, int level)
+    public PointChunk(List<Float2> points, List<uint> handles, int[] indices, bool takeAll, BoundingBox2 bounds, int level)
     {
         Initialize(points, handles, indices, takeAll, bounds, level);
     }
 
-    public PointChunk(List<Float2> points, List<uint> handles, List<int> indices, bool takeAll, BoundingBox4 bounds, int level)
+    public PointChunk(List<Float2> points, List<uint> handles, List<int> indices, bool takeAll, BoundingBox2 bounds, int level)
     {
         // The list is copied into an array before sharing the common initialisation.
         Initialize(points, handles, indices.ToArray(), takeAll, bounds, level);
     }
 
-    private void Initialize(List<Float2> points, List<uint> handles, int[] indices, bool takeAll, BoundingBox4 bounds, int level)
+    private void Initialize(List<Float2> points, List<uint> handles, int[] indices, bool takeAll, BoundingBox2 bounds, int level)
     {
         if (takeAll)
         {
@@ -48,7 +48,7 @@ internal sealed class PointChunk
         Level = level;
     }
 
-    internal static void StartPartition(List<List<PointChunk>> results, List<Float2> points, List<uint> ids, List<int> indexes, List<int> levels, int level, BoundingBox4 bounds, List<Task> tasks)
+    internal static void StartPartition(List<List<PointChunk>> results, List<Float2> points, List<uint> ids, List<int> indexes, List<int> levels, int level, BoundingBox2 bounds, List<Task> tasks)
     {
         int resultIndex;
         lock (results)
@@ -58,16 +58,16 @@ internal sealed class PointChunk
         }
         tasks.Add(Task.Run(() =>
         {
-            var localBounds = new BoundingBox4();
+            var localBounds = new BoundingBox2();
             foreach (var point in points)
             {
-                localBounds.ExpandToInclude(point.X, point.Y);
+                localBounds.ghd(point.X, point.Y);
             }
             // The shared bounds is merged under its own lock because several partition tasks grow
             // it at once.
             lock (bounds)
             {
-                bounds.ExpandToInclude(localBounds);
+                bounds.ghd(localBounds);
             }
             var partitioner = new Partitioner(points, ids);
             List<PointChunk> chunks = partitioner.egm(indexes, level, levels);

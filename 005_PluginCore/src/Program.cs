@@ -574,7 +574,7 @@ internal sealed class ExportUtilities
                 if (view == null)
                     return;
                 AppLogger.GetInstance().Log(StringTable.cxg(-417511405), null, false, true);
-                FileReference2 report = ExportParameterReport(GetDocument(), key, session.WorkDirectory, elementFilter, view, exportProgress);
+                ExportFile report = ExportParameterReport(GetDocument(), key, session.WorkDirectory, elementFilter, view, exportProgress);
                 session.ExportFiles.Add(report);
             }
         }
@@ -593,7 +593,7 @@ internal sealed class ExportUtilities
             // come from the active viewport's view, placed with sheet coordinates.
             if (sheet == null)
             {
-                FileReference2 gridFile = ExportGridXml(GetDocument(), view, exported, session.WorkDirectory, null);
+                ExportFile gridFile = ExportGridXml(GetDocument(), view, exported, session.WorkDirectory, null);
                 if (gridFile != null)
                 {
                     session.ExportFiles.Add(gridFile);
@@ -667,7 +667,7 @@ internal sealed class ExportUtilities
                     return;
                 int failures;
                 // Door export failures are counted per door and reported as a single log line.
-                FileReference2 doors = ExportFixtureCurves(GetDocument(), session.WorkDirectory, elementFilter, view, model.oxg.pbb, out failures);
+                ExportFile doors = ExportFixtureCurves(GetDocument(), session.WorkDirectory, elementFilter, view, model.oxg.pbb, out failures);
                 if (failures > 0)
                     AppLogger.GetInstance().Log(StringTable.cxg(-417511807) + failures.ToString() + StringTable.cxg(-417511358), null, false, true);
                 if (doors != null)
@@ -711,7 +711,7 @@ internal sealed class ExportUtilities
             string hash = string.Empty;
             // A file missing from the request's list fails at once.
             if (!request.oxi.Exists(cadFile => cadFile.ExternalID == file.ExternalID))
-                return PluginCore.Upload.RPC.Models.PluginWeb_ExportResult.Failed(PluginCore.Upload.RPC.Models.ExportStatus.FAILED, SettingsCatalog.Translate(StringTable.cxg(-417510767)), uploadContext.ccx, false, string.Empty);
+                return PluginCore.Upload.RPC.Models.PluginWeb_ExportResult.Failed(PluginCore.Upload.RPC.Models.ExportStatus.FAILED, Localizer.dbp(StringTable.cxg(-417510767)), uploadContext.ccx, false, string.Empty);
             ExportDrawing(file, session, request, keys, key, request.oxg.paz, request.oxg.pba, request.ddp, ref hash);
             // Null is returned for skipped views too: ExportDrawing records empty or out-of-sheet
             // views under the Guid, and unchanged drawings match the stored hash.
@@ -807,7 +807,7 @@ internal sealed class ExportUtilities
                 AppLogger.GetInstance().Log(StringTable.cxg(-417511764) + view.Name + StringTable.cxg(-417500218), null, false, true);
                 string fileName = StringTable.cxg(-417466991);
                 if (!ExportIfc(session.WorkDirectory, fileName, request.deq(), model.dtf(), model.dth(), out session.IsLocked))
-                    return PluginCore.Upload.RPC.Models.PluginWeb_ExportResult.Failed(PluginCore.Upload.RPC.Models.ExportStatus.FAILED, SettingsCatalog.Translate(StringTable.cxg(-417466911)), null, false, string.Empty);
+                    return PluginCore.Upload.RPC.Models.PluginWeb_ExportResult.Failed(PluginCore.Upload.RPC.Models.ExportStatus.FAILED, Localizer.dbp(StringTable.cxg(-417466911)), null, false, string.Empty);
                 XmlAttributeElement ifcFile = new XmlAttributeElement(fileName);
                 ifcFile.jah = true;
                 if (session.ExportFiles.Any(f => f.jah))
@@ -902,8 +902,8 @@ internal sealed class ExportUtilities
                 // The user is asked only when every comparable building has a footprint and none
                 // overlaps this one. Answering yes sends the request back for new options instead
                 // of uploading.
-                if (separate > 0 && overlapping == 0 && System.Windows.MessageBox.Show(SettingsCatalog.Translate(StringTable.cxg(-417466920)) + StringTable.cxg(-417500349) + SettingsCatalog.Translate(StringTable.cxg(-417467109)) + StringTable.cxg(-417501159) + SettingsCatalog.Translate(StringTable.cxg(-417467021)), SettingsCatalog.Translate(StringTable.cxg(-417511525)), System.Windows.MessageBoxButton.YesNo) == System.Windows.MessageBoxResult.Yes)
-                    return PluginCore.Upload.RPC.Models.PluginWeb_ExportResult.Failed(PluginCore.Upload.RPC.Models.ExportStatus.REFILL_OPTIONS, SettingsCatalog.Translate(StringTable.cxg(-417511449)), null, false, string.Empty);
+                if (separate > 0 && overlapping == 0 && System.Windows.MessageBox.Show(Localizer.dbp(StringTable.cxg(-417466920)) + StringTable.cxg(-417500349) + Localizer.dbp(StringTable.cxg(-417467109)) + StringTable.cxg(-417501159) + Localizer.dbp(StringTable.cxg(-417467021)), Localizer.dbp(StringTable.cxg(-417511525)), System.Windows.MessageBoxButton.YesNo) == System.Windows.MessageBoxResult.Yes)
+                    return PluginCore.Upload.RPC.Models.PluginWeb_ExportResult.Failed(PluginCore.Upload.RPC.Models.ExportStatus.REFILL_OPTIONS, Localizer.dbp(StringTable.cxg(-417511449)), null, false, string.Empty);
                 AppLogger.GetInstance().Log(StringTable.cxg(-417511438), null, false, true);
                 // This is a hard polygon cap, checked before the account quota below.
                 if (polygonCount > 120000000)
@@ -911,7 +911,7 @@ internal sealed class ExportUtilities
                 // The overrun percentage is rounded up. For example, 200k new plus 900k used
                 // against a 1M maximum gives ceil(110 − 100) = 10.
                 if (polygonCount + request.deb().UsedBuildingPolygons > request.deb().MaxBuildingPolygons)
-                    return PluginCore.Upload.RPC.Models.PluginWeb_ExportResult.Failed(PluginCore.Upload.RPC.Models.ExportStatus.FAILED, SettingsCatalog.Translate(StringTable.cxg(-417511466), new object[] { Math.Ceiling((polygonCount + request.deb().UsedBuildingPolygons) * 100d / request.deb().MaxBuildingPolygons - 100d) }) + StringTable.cxg(-417501159) + SettingsCatalog.Translate(StringTable.cxg(-417511652), new object[] { request.deb().MaxBuildingPolygons }) + StringTable.cxg(-417501159) + SettingsCatalog.Translate(StringTable.cxg(-417511609), new object[] { request.deb().UsedBuildingPolygons }) + StringTable.cxg(-417501159) + SettingsCatalog.Translate(StringTable.cxg(-417511263), new object[] { polygonCount }) + StringTable.cxg(-417501159) + SettingsCatalog.Translate(StringTable.cxg(-417466698)), uploadContext.ccx, false, string.Empty);
+                    return PluginCore.Upload.RPC.Models.PluginWeb_ExportResult.Failed(PluginCore.Upload.RPC.Models.ExportStatus.FAILED, Localizer.dbp(StringTable.cxg(-417511466), new object[] { Math.Ceiling((polygonCount + request.deb().UsedBuildingPolygons) * 100d / request.deb().MaxBuildingPolygons - 100d) }) + StringTable.cxg(-417501159) + Localizer.dbp(StringTable.cxg(-417511652), new object[] { request.deb().MaxBuildingPolygons }) + StringTable.cxg(-417501159) + Localizer.dbp(StringTable.cxg(-417511609), new object[] { request.deb().UsedBuildingPolygons }) + StringTable.cxg(-417501159) + Localizer.dbp(StringTable.cxg(-417511263), new object[] { polygonCount }) + StringTable.cxg(-417501159) + Localizer.dbp(StringTable.cxg(-417466698)), uploadContext.ccx, false, string.Empty);
                 int elementCount = elementFilter.Count();
                 // This only warns once the element count reaches 2^24; the export still goes
                 // ahead.
@@ -1010,14 +1010,14 @@ internal sealed class ExportUtilities
             // outright. The center stays at its default apart from a Y computed from empty
             // extremes.
             if (points.Count == 0)
-                size = Point3D.Zero();
-            localBounds = StringTable.cxg(-417517516) + center.Format(StringTable.cxg(-417517544)) + StringTable.cxg(-417517460) + size.Format(StringTable.cxg(-417517544)) + StringTable.cxg(-417517443) + bestAngle.ToString(StringTable.cxg(-417517544), CultureInfo.InvariantCulture) + StringTable.cxg(-417517490);
+                size = Point3D.dqu();
+            localBounds = StringTable.cxg(-417517516) + center.dqx(StringTable.cxg(-417517544)) + StringTable.cxg(-417517460) + size.dqx(StringTable.cxg(-417517544)) + StringTable.cxg(-417517443) + bestAngle.ToString(StringTable.cxg(-417517544), CultureInfo.InvariantCulture) + StringTable.cxg(-417517490);
             // The local string is written before the site rotation and origin are applied. The
             // world string then adds the rotation to the angle and moves the center into site
             // coordinates.
             bestAngle += rotation;
             center = origin + PointMath.cfc(rotation).cfh(offset + center);
-            worldBounds = StringTable.cxg(-417517516) + center.Format(StringTable.cxg(-417517544)) + StringTable.cxg(-417517460) + size.Format(StringTable.cxg(-417517544)) + StringTable.cxg(-417517443) + bestAngle.ToString(StringTable.cxg(-417517544), CultureInfo.InvariantCulture) + StringTable.cxg(-417517490);
+            worldBounds = StringTable.cxg(-417517516) + center.dqx(StringTable.cxg(-417517544)) + StringTable.cxg(-417517460) + size.dqx(StringTable.cxg(-417517544)) + StringTable.cxg(-417517443) + bestAngle.ToString(StringTable.cxg(-417517544), CultureInfo.InvariantCulture) + StringTable.cxg(-417517490);
         }
 
         private static string ToHex(byte[] bytes)
@@ -1097,18 +1097,18 @@ internal sealed class ExportUtilities
             bool unchanged = false;
             if (uploadContext.ccu.ContainsKey(file.ExternalID))
                 unchanged = uploadContext.ccu[file.ExternalID] == hash;
-            BoundingBox4 contentBounds = FileFormats.gmj(resources, false, false);
+            BoundingBox2 contentBounds = FileFormats.gmj(resources, false, false);
             bool outsideSheet = false;
             if (sheet != null)
             {
                 BoundingBoxUV sheetOutline = UnitConverter.FeetToMetres(sheet.Outline);
-                BoundingBox4 sheetBounds = new BoundingBox4(new Point2D2(sheetOutline.Min.U, sheetOutline.Min.V), new Point2D2(sheetOutline.Max.U, sheetOutline.Max.V));
-                outsideSheet = !contentBounds.Intersects(sheetBounds);
+                BoundingBox2 sheetBounds = new BoundingBox2(new Point2D2(sheetOutline.Min.U, sheetOutline.Min.V), new Point2D2(sheetOutline.Max.U, sheetOutline.Max.V));
+                outsideSheet = !contentBounds.ghe(sheetBounds);
             }
             // Content with near-zero width, or a sheet whose content spills outside its outline,
             // is recorded under the file's Guid and its export deleted. ExportDrawingFile then
             // returns early when it finds that Guid.
-            if (contentBounds.Size().X < 1e-9f | outsideSheet)
+            if (contentBounds.gha().X < 1e-9f | outsideSheet)
             {
                 AppLogger.GetInstance().Log(StringTable.cxg(-417517139) + (sheet != null ? StringTable.cxg(-417517132) : StringTable.cxg(-417510743)) + StringTable.cxg(-417503036) + view.Name, null, false, true);
                 uploadContext.cct[file.Guid] = view.Name;
@@ -1142,9 +1142,9 @@ internal sealed class ExportUtilities
                     {
                         TexturedMesh mesh = (TexturedMesh)exported;
                         ViewPlacement sheetPlacement = new ViewPlacement();
-                        BoundingBox4 bounds = new BoundingBox4();
-                        bounds.Min = new Point2D2(mesh.Origin2.Min.X, mesh.Origin2.Min.Y);
-                        bounds.Max = new Point2D2(mesh.Origin2.Max.X, mesh.Origin2.Max.Y);
+                        BoundingBox2 bounds = new BoundingBox2();
+                        bounds.ggx = new Point2D2(mesh.Origin2.ggx.X, mesh.Origin2.ggx.Y);
+                        bounds.ggy = new Point2D2(mesh.Origin2.ggy.X, mesh.Origin2.ggy.Y);
                         sheetPlacement.lwj(bounds);
                         sheetPlacement.lwp((ana)3);
                         sheetPlacement.lxh((gx)4);
@@ -1154,7 +1154,7 @@ internal sealed class ExportUtilities
                     else
                     {
                         ViewPlacement viewPlacement = new ViewPlacement();
-                        viewPlacement.lwj(new BoundingBox4(Point2D2.Zero(), Point2D2.Zero()));
+                        viewPlacement.lwj(new BoundingBox2(Point2D2.fbj(), Point2D2.fbj()));
                         viewPlacement.lwp((ana)1);
                         viewPlacement.lxh((gx)4);
                         viewPlacement.lwx(true);
@@ -1315,7 +1315,7 @@ internal sealed class ExportUtilities
                 session.Drawing = drawing;
                 drawings.Add(drawing);
             }
-            session.ExportFiles.AddRange(exportedFiles.Cast<FileReference2>());
+            session.ExportFiles.AddRange(exportedFiles.Cast<ExportFile>());
             // Any top-level work file not yet listed is added. The file-name comparison ignores
             // case.
             foreach (string path in Directory.GetFiles(session.WorkDirectory, StringTable.cxg(-417516867), SearchOption.TopDirectoryOnly))
@@ -1385,10 +1385,10 @@ internal sealed class ExportUtilities
             // malformed numbers below throw, and the caller's catch swallows them.
             if (element.Name.LocalName.ToLower() != StringTable.cxg(-417506250))
                 throw new Exception(StringTable.cxg(-417506304) + text);
-            Point3D center = Point3D.Parse(element.Attribute(StringTable.cxg(-417506204)).Value);
+            Point3D center = Point3D.dsz(element.Attribute(StringTable.cxg(-417506204)).Value);
             // Padding is added twice to the full size, so each side grows by the padding. A 10 m
             // box with padding 20 becomes 50 m, with corners at ±25 m from the center.
-            Point3D size = Point3D.Parse(element.Attribute(StringTable.cxg(-417506181)).Value) + new Point3D(padding * 2d, padding * 2d, padding * 2d);
+            Point3D size = Point3D.dsz(element.Attribute(StringTable.cxg(-417506181)).Value) + new Point3D(padding * 2d, padding * 2d, padding * 2d);
             PointMath turn = PointMath.cfc(double.Parse(element.Attribute(StringTable.cxg(-417506228)).Value, CultureInfo.InvariantCulture));
             // Four plan corners are halved and rotated about the center to form the footprint. Two
             // of them use zero height.
@@ -1833,7 +1833,7 @@ internal sealed class ExportUtilities
             double? levelHeight = Encryptor.hja(v, PlanViewPlane.BottomClipPlane);
             if (v.GenLevel != null && levelHeight.HasValue)
                 levelHeight = UnitConverter.FeetToMetres(levelHeight.Value) + UnitConverter.FeetToMetres(v.GenLevel.ProjectElevation);
-            BoundingBox4 bounds = new BoundingBox4(new Point2D2(newOutline.Min.U, newOutline.Min.V), new Point2D2(newOutline.Max.U, newOutline.Max.V));
+            BoundingBox2 bounds = new BoundingBox2(new Point2D2(newOutline.Min.U, newOutline.Min.V), new Point2D2(newOutline.Max.U, newOutline.Max.V));
             // Revit X, Y and Z are written as Y, Z and X here. The exported frame uses Y as its
             // vertical axis, and the direction vectors below use the same remapping.
             Point3D origin = new Point3D(center.Y, levelHeight.HasValue ? levelHeight.Value : center.Z, center.X);
@@ -2106,7 +2106,7 @@ internal sealed class ExportUtilities
                 }
             }
 
-            return new TexturedMesh(OutputFilename, vs.UniqueId, new BoundingBox4(new Point2D2(bbox.Min.U, bbox.Min.V), new Point2D2(bbox.Max.U, bbox.Max.V)), new Point3D(BoundingBoxOrigin.X, BoundingBoxOrigin.Y, BoundingBoxOrigin.Z), new Point3D(BoundingBoxXvec.X, BoundingBoxXvec.Y, BoundingBoxXvec.Z), new Point3D(BoundingBoxYvec.X, BoundingBoxYvec.Y, BoundingBoxYvec.Z), biggest_level_elevation, TextSanitizer.ApplyReplacements(vs.SheetNumber, StringTable.cxg(-417501159)))
+            return new TexturedMesh(OutputFilename, vs.UniqueId, new BoundingBox2(new Point2D2(bbox.Min.U, bbox.Min.V), new Point2D2(bbox.Max.U, bbox.Max.V)), new Point3D(BoundingBoxOrigin.X, BoundingBoxOrigin.Y, BoundingBoxOrigin.Z), new Point3D(BoundingBoxXvec.X, BoundingBoxXvec.Y, BoundingBoxXvec.Z), new Point3D(BoundingBoxYvec.X, BoundingBoxYvec.Y, BoundingBoxYvec.Z), biggest_level_elevation, TextSanitizer.ApplyReplacements(vs.SheetNumber, StringTable.cxg(-417501159)))
             {
                 Faces = all_ViewCompsits.Select(layout => ToViewInfo(layout)).ToList(),
                 IsFixed = true,

@@ -60,7 +60,7 @@ public sealed class ProjectSelectorView : ItemBase
 		}
 	}
 
-	public ProjectSelectorView(ServiceWebView webView, Action<BuildingRecord> onProjectSelected, List<BuildingRecord> projects, string baseAddress)
+	public ProjectSelectorView(WebView webView, Action<BuildingRecord> onProjectSelected, List<BuildingRecord> projects, string baseAddress)
 		: base(webView, 800, 950)
 	{
 		ProjectSelectorState state = new ProjectSelectorState();

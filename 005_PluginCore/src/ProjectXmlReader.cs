@@ -196,7 +196,7 @@ internal sealed class ProjectXmlReader
                 // gives empty lists.
                 double weight = double.Parse(
                                 line.Element(XmlNamespace + StringTable.cxg(-417475858))?.Value,
-                                NumberFormats.Invariant);
+                                Formats.jjo);
 
 				// Convert to coordinates
 				Point2D2 coordinates = ParsePoint(line.Element(XmlNamespace + StringTable.cxg(-417475849)));
@@ -239,7 +239,7 @@ internal sealed class ProjectXmlReader
         // ignored, and a double space yields an empty part that makes Parse throw.
         var parts = element.Value.Split(' ');
 		double[] vs = Array.ConvertAll(
-            parts, s => double.Parse(s, NumberFormats.Invariant));
+            parts, s => double.Parse(s, Formats.jjo));
         Point2D2 newVectors = new Point2D2(vs[0], vs[1]);
 		return newVectors;
 	}
@@ -419,16 +419,16 @@ internal sealed class ProjectXmlReader
 			// attribute makes Parse throw and ReadSummary return null.
 			newLine.minimumValue = double.Parse(countAndPointsSpecifiedEle
 			                           .Attribute(StringTable.cxg(-417475433))?
-			                           .Value, NumberFormats.Invariant);
+			                           .Value, Formats.jjo);
 			newLine.maximumValue = double.Parse(countAndPointsSpecifiedEle
 			                           .Attribute(StringTable.cxg(-417475352))?
-			                           .Value, NumberFormats.Invariant);
+			                           .Value, Formats.jjo);
 			newLine.stepValue = double.Parse(countAndPointsSpecifiedEle
 			                           .Attribute(StringTable.cxg(-417475331))?
-			                           .Value, NumberFormats.Invariant);
+			                           .Value, Formats.jjo);
 			newLine.buf = double.Parse(countAndPointsSpecifiedEle
 			                           .Attribute(StringTable.cxg(-417475338))?
-			                           .Value, NumberFormats.Invariant);
+			                           .Value, Formats.jjo);
 		}
 
 		computedNewElement.settings = newLine;

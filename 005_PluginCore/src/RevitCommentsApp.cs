@@ -248,7 +248,7 @@ internal sealed class RevitCommentsApp : CommentsModuleBase
 
         try
         {
-            ServiceWebView viewport = bgj().Services.bvc(WindowHost.ClientTarget.Static);
+            WebView viewport = bgj().Services.bvc(WindowHost.ClientTarget.Static);
             viewport.IsVisibleChanged += OnViewportVisibleChanged;
             // Requires paneProvider to be set; a null provider is logged by the catch below.
             paneProvider.SetHostedElement(viewport);
@@ -359,7 +359,7 @@ internal sealed class RevitCommentsApp : CommentsModuleBase
             return;
         }
 
-        ServiceWebView viewport = sender as ServiceWebView;
+        WebView viewport = sender as WebView;
         if (viewport == null)
         {
             return;
@@ -434,7 +434,7 @@ internal sealed class RevitCommentsApp : CommentsModuleBase
             paneProvider = new DockablePaneProvider();
             // The pane title includes the client version.
             controlledApp.RegisterDockablePane(paneId,
-                StringTable.cxg(-417515027) + CadProgramRegistry.GetUserName(),
+                StringTable.cxg(-417515027) + ProgramContext.GetClientVersion(),
                 paneProvider);
         }
     }

@@ -1,24 +1,24 @@
 using System;
 using System.Xml.Linq;
 
-internal sealed class RotationOperation : SceneNode
+internal sealed class RotationOperation : TreeNode
 {
     private readonly Point3D origin;
     private readonly Point3D axis;
     private readonly double angle;
 
     /// <summary>
-    /// Rejects bad input at construction so ToXElement never has to check it.
+    /// Rejects bad input at construction so ToXml never has to check it.
     /// </summary>
     public RotationOperation(Point3D origin, Point3D axis, double angle)
     {
-        if (origin.IsNonFinite())
+        if (!origin.dsy())
         {
             throw new ArgumentException(string.Format(StringTable.cxg(-417569771), StringTable.cxg(-417506204), origin));
         }
-        // The axis must be valid, differ from Point3D.Zero(), and have no negative component; so
+        // The axis must be valid, differ from Point3D.dqu(), and have no negative component; so
         // (0, 1, 0) passes and (0, -1, 0) throws.
-        if (axis.IsNonFinite() || axis == Point3D.Zero() || HasNegativeComponent(axis))
+        if (!axis.dsy() || axis == Point3D.dqu() || HasNegativeComponent(axis))
         {
             throw new ArgumentException(string.Format(StringTable.cxg(-417569771), StringTable.cxg(-417506181), axis));
         }
@@ -37,15 +37,15 @@ internal sealed class RotationOperation : SceneNode
         return point.X < 0d || point.Y < 0d || point.Z < 0d;
     }
 
-    public override string GetNodeName()
+    public override string __n87147915ccef93ea914a3889()
     {
         return StringTable.cxg(-417569710);
     }
 
-    public override XElement ToXElement()
+    public override XElement ToXml()
     {
         // Adds the three values as attributes on the element the base class builds.
-        XElement element = base.ToXElement();
+        XElement element = base.ToXml();
         element.SetAttributeValue(StringTable.cxg(-417506204), origin);
         element.SetAttributeValue(StringTable.cxg(-417506181), axis);
         element.SetAttributeValue(StringTable.cxg(-417506228), angle);

@@ -6,15 +6,15 @@ using System;
 /// </summary>
 class ScaleCalculator
 {
-  public BoundingBox4 Bounds;
+  public BoundingBox2 Bounds;
   public double Scale;
 
-  internal ScaleCalculator( BoundingBox4 rect, Point2D2 offset, int dotsPerInch = 1000 )
+  internal ScaleCalculator( BoundingBox2 rect, Point2D2 offset, int dotsPerInch = 1000 )
   {
     //...calculate mapping from real world square to bitmap...
-    Bounds = new BoundingBox4();
-    Bounds.ExpandToInclude( rect.Min + offset );
-    Bounds.ExpandToInclude( rect.Max + offset );
+    Bounds = new BoundingBox2();
+    Bounds.ghd( rect.ggx + offset );
+    Bounds.ghd( rect.ggy + offset );
 
     // 1000 dpi gives 1000 * 100 / 2.54, about 39370 pixels per metre.
     double pixelsPerMeter = dotsPerInch * 100d / 2.54;
@@ -23,9 +23,9 @@ class ScaleCalculator
 
     // Caps the pixel count along the longer side at 16777215, e.g. a 1000 m side at the default
     // dpi needs about 39.4 million pixels, so Scale becomes about 0.0000596 m per pixel.
-    if ( Scale * 16777215 < Math.Max( Bounds.Size().X, Bounds.Size().Y ) )
+    if ( Scale * 16777215 < Math.Max( Bounds.gha().X, Bounds.gha().Y ) )
     {
-      Scale = Math.Max( Bounds.Size().X, Bounds.Size().Y ) / 16777215;
+      Scale = Math.Max( Bounds.gha().X, Bounds.gha().Y ) / 16777215;
     }
   }
 }

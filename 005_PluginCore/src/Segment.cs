@@ -5,9 +5,9 @@
 internal sealed class Segment
 {
     private int            order;
-    private Point2D2       origin = Point2D2.Zero();
-    private Point2D2       target = Point2D2.Zero();
-    private BoundingBox4   bounds = new BoundingBox4();
+    private Point2D2       origin = Point2D2.fbj();
+    private Point2D2       target = Point2D2.fbj();
+    private BoundingBox2   bounds = new BoundingBox2();
     private AffineMatrix   path = new AffineMatrix();
 
     public Segment()
@@ -34,12 +34,12 @@ internal sealed class Segment
         target = value;
     }
 
-    public BoundingBox4 GetBounds()
+    public BoundingBox2 GetBounds()
     {
         return bounds;
     }
 
-    public void SetBounds(BoundingBox4 value)
+    public void SetBounds(BoundingBox2 value)
     {
         bounds = value;
     }
@@ -80,8 +80,8 @@ internal sealed class Segment
         // present.
         if (GetBounds() != null)
         {
-            GetBounds().Min += offset;
-            GetBounds().Max += offset;
+            GetBounds().ggx += offset;
+            GetBounds().ggy += offset;
         }
     }
 }

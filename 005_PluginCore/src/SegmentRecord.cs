@@ -51,16 +51,16 @@ internal sealed class SegmentRecord : ElementReader
 		End *= factor;
 	}
 
-	public override void CreateNode(BoundingBox4 bounds)
+	public override void CreateNode(BoundingBox2 bounds)
 	{
-		bounds.ExpandToInclude(Start);
-		bounds.ExpandToInclude(End);
+		bounds.ghd(Start);
+		bounds.ghd(End);
 	}
 
 	/// <summary>
 	/// One depth is added per point, keeping the points and depths lists the same length.
 	/// </summary>
-	public override void CollectItems(ref List<Point2D2> points, ref List<int> depths, BoundingBox4 bounds)
+	public override void CollectItems(ref List<Point2D2> points, ref List<int> depths, BoundingBox2 bounds)
 	{
 		points.Add(Start);
 		points.Add(End);
@@ -71,15 +71,15 @@ internal sealed class SegmentRecord : ElementReader
 	public static SegmentRecord Parse(string[] parts)
 	{
 		// Expects at least seven parts: a leading token, four coordinates, depth and index; the
-		// coordinates use the format from NumberFormats.Invariant, and Sequence is always left null.
-		return new SegmentRecord(new Point2D2(double.Parse(parts[1], NumberFormats.Invariant), double.Parse(parts[2], NumberFormats.Invariant)), new Point2D2(double.Parse(parts[3], NumberFormats.Invariant), double.Parse(parts[4], NumberFormats.Invariant)), int.Parse(parts[5]), int.Parse(parts[6]), default);
+		// coordinates use the format from Formats.jjo, and Sequence is always left null.
+		return new SegmentRecord(new Point2D2(double.Parse(parts[1], Formats.jjo), double.Parse(parts[2], Formats.jjo)), new Point2D2(double.Parse(parts[3], Formats.jjo), double.Parse(parts[4], Formats.jjo)), int.Parse(parts[5]), int.Parse(parts[6]), default);
 	}
 
 	public override XElement ToXml(bool includeIndex)
 	{
 		// The index and sequence attributes are written only when asked for or present; a null
 		// attribute is skipped by LINQ to XML.
-		return new XElement((XName)StringTable.cxg(-417516570), (object)new XAttribute((XName)StringTable.cxg(-417516549), (object)Start.ToFormattedString(StringTable.cxg(-417471709))), (object)new XAttribute((XName)StringTable.cxg(-417516593), (object)End.ToFormattedString(StringTable.cxg(-417471709))), (object)new XAttribute((XName)StringTable.cxg(-417471986), (object)Depth.ToString()), (object)(includeIndex ? new XAttribute((XName)StringTable.cxg(-417464890), (object)Index.ToString()) : null), (object)(Sequence.HasValue ? new XAttribute((XName)StringTable.cxg(-417505520), (object)Sequence.Value) : null));
+		return new XElement((XName)StringTable.cxg(-417516570), (object)new XAttribute((XName)StringTable.cxg(-417516549), (object)Start.fbl(StringTable.cxg(-417471709))), (object)new XAttribute((XName)StringTable.cxg(-417516593), (object)End.fbl(StringTable.cxg(-417471709))), (object)new XAttribute((XName)StringTable.cxg(-417471986), (object)Depth.ToString()), (object)(includeIndex ? new XAttribute((XName)StringTable.cxg(-417464890), (object)Index.ToString()) : null), (object)(Sequence.HasValue ? new XAttribute((XName)StringTable.cxg(-417505520), (object)Sequence.Value) : null));
 	}
 
 	internal static SegmentRecord FromXml(XElement element, int index)
@@ -91,7 +91,7 @@ internal sealed class SegmentRecord : ElementReader
 		{
 			int.TryParse(element.Attribute((XName)StringTable.cxg(-417471986)).Value, out depth);
 		}
-		SegmentRecord record = new SegmentRecord(Point2D2.Parse(element.Attribute((XName)StringTable.cxg(-417516549)).Value), Point2D2.Parse(element.Attribute((XName)StringTable.cxg(-417516593)).Value), depth, index, default);
+		SegmentRecord record = new SegmentRecord(Point2D2.fcn(element.Attribute((XName)StringTable.cxg(-417516549)).Value), Point2D2.fcn(element.Attribute((XName)StringTable.cxg(-417516593)).Value), depth, index, default);
 		if (element.Attribute((XName)StringTable.cxg(-417505520)) != null)
 		{
 			// Unlike depth, a present but malformed sequence value throws here.

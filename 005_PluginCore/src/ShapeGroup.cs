@@ -43,7 +43,7 @@ internal sealed class ShapeGroup : ElementReader
             shape.WriteNumber(angle);
     }
 
-    public override void CreateNode(BoundingBox4 view)
+    public override void CreateNode(BoundingBox2 view)
     {
         foreach (ElementReader shape in this.Shapes)
             shape.CreateNode(view);
@@ -52,7 +52,7 @@ internal sealed class ShapeGroup : ElementReader
     public override void CollectItems(
       ref List<Point2D2> points,
       ref List<int> segments,
-      BoundingBox4 isomatView)
+      BoundingBox2 isomatView)
     {
         foreach (ElementReader shape in this.Shapes)
             shape.CollectItems(ref points, ref segments, isomatView);

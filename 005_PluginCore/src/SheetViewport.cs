@@ -6,14 +6,14 @@ using System.Xml.Linq;
 /// One sheet viewport exported as an XML element with sheet, view, axes, origin, offset and label
 /// data.
 /// </summary>
-class SheetViewport : FileReference2
+class SheetViewport : ExportFile
 {
   public bool IsVisible;
   public bool IsFixed;
   public string ViewId;
   public string SheetNumber;
   public string SheetName;
-  private BoundingBox4 bounds;
+  private BoundingBox2 bounds;
   public Point3D Axis1;
   public Point3D Axis2;
   public Point3D Origin;
@@ -28,7 +28,7 @@ class SheetViewport : FileReference2
   public int Scale = 1;
   public List<LabelEntry> Labels = new List<LabelEntry>();
 
-  public SheetViewport( string name, string label, BoundingBox4 bounds, Point3D origin, Point3D axis1, Point3D axis2, double? offset ) : base( name )
+  public SheetViewport( string name, string label, BoundingBox2 bounds, Point3D origin, Point3D axis1, Point3D axis2, double? offset ) : base( name )
   {
     this.bounds = bounds;
     Origin = origin;
@@ -38,12 +38,12 @@ class SheetViewport : FileReference2
     Label = label;
   }
 
-  public override string JPath()
+  public override string ElementName
   {
-    return StringTable.cxg( -417520650 );
+    get { return StringTable.cxg( -417520650 ); }
   }
 
-  public BoundingBox4 GetBounds()
+  public BoundingBox2 GetBounds()
   {
     return bounds;
   }
@@ -58,10 +58,10 @@ class SheetViewport : FileReference2
     Point3D p = LengthConverter.ScaleToMetres( point );
     p = new Point3D( p.Y, p.Z, p.X );
     p -= Origin;
-    return new Point2D2( Axis1.Dot( p ) / Axis1.Dot( Axis1 ), Axis2.Dot( p ) / Axis2.Dot( Axis2 ) );
+    return new Point2D2( Axis1.dsq( p ) / Axis1.dsq( Axis1 ), Axis2.dsq( p ) / Axis2.dsq( Axis2 ) );
   }
 
-  public override XElement ToXmlBasic( Point3D shift )
+  public override XElement ToXml( Point3D shift )
   {
     CultureInfo inv = CultureInfo.InvariantCulture;
     string replacements = StringTable.cxg( -417501159 );
@@ -70,7 +70,7 @@ class SheetViewport : FileReference2
 
     // Base element first so the attributes below are added to or overwrite whatever the base
     // wrote.
-    XElement element = base.ToXmlBasic( shift );
+    XElement element = base.ToXml( shift );
     element.SetAttributeValue( StringTable.cxg( -417520472 ), TextSanitizer.ApplyReplacements( ViewId, replacements ) );
     element.SetAttributeValue( StringTable.cxg( -417520455 ), TextSanitizer.ApplyReplacements( SheetNumber, replacements ) );
     element.SetAttributeValue( StringTable.cxg( -417520503 ), TextSanitizer.ApplyReplacements( SheetName, replacements ) );
@@ -84,9 +84,9 @@ class SheetViewport : FileReference2
     element.SetAttributeValue( StringTable.cxg( -417508434 ), TextSanitizer.ApplyReplacements( Group, replacements ) );
     element.SetAttributeValue( StringTable.cxg( -417520684 ), IsFixed.ToString() );
     element.SetAttributeValue( StringTable.cxg( -417520853 ), string.Format( StringTable.cxg( -417520833 ),
-      bounds.Min.X.ToString( boundsFormat, inv ), bounds.Min.Y.ToString( boundsFormat, inv ) ) );
+      bounds.ggx.X.ToString( boundsFormat, inv ), bounds.ggx.Y.ToString( boundsFormat, inv ) ) );
     element.SetAttributeValue( StringTable.cxg( -417520883 ), string.Format( StringTable.cxg( -417520833 ),
-      bounds.Max.X.ToString( boundsFormat, inv ), bounds.Max.Y.ToString( boundsFormat, inv ) ) );
+      bounds.ggy.X.ToString( boundsFormat, inv ), bounds.ggy.Y.ToString( boundsFormat, inv ) ) );
 
     // Only the origin is shifted; axes are directions and are written unshifted.
     Point3D origin = Origin + shift.oxu;

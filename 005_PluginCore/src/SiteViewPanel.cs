@@ -8,7 +8,7 @@ using PluginCore.RPC;
 /// Panel that lets the user choose the site to work in.
 /// </summary>
 [ComVisible(false)]
-public sealed class SiteViewPanel : SessionCommandBase
+public sealed class SiteViewPanel : IServiceHost
 {
     private ProjectSelectorView projectSelector;
 
@@ -16,7 +16,7 @@ public sealed class SiteViewPanel : SessionCommandBase
     {
         // Fetched before the dispatcher call so the view is built on the UI thread with data that
         // is already loaded.
-        ServiceWebView webView = GetWindowHost().Services.GetWebView(WindowHost.ClientTarget.Dynamic);
+        WebView webView = GetWindowHost().Services.GetWebView(WindowHost.ClientTarget.Dynamic);
         List<BuildingRecord> siteList = LoadSites();
         UiDispatcher.Invoke(() =>
         {
@@ -128,14 +128,14 @@ public sealed class SiteViewPanel : SessionCommandBase
 
     protected override void RegisterDynamicHandler()
     {
-        GetWindowHost().Services.RegisterClient(CadProgramRegistry.GetProgramInfo(), WindowHost.ClientTarget.Dynamic, CadProgramRegistry.GetUserName());
+        GetWindowHost().Services.RegisterClient(ProgramContext.GetProgramInfo(), WindowHost.ClientTarget.Dynamic, ProgramContext.GetClientVersion());
     }
 
     protected override void OnShutdown()
     {
     }
 
-    protected override void OnMessageReceived(string message, MessageNotifier.MessageKind args, int id)
+    protected override void OnMessageReceived(string message, CommandCatalog.CommandArgs args, int id)
     {
     }
 

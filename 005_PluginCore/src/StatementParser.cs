@@ -121,10 +121,10 @@ internal sealed class StatementParser : ElementReader
 	/// Bounds are the endpoints plus interior extrema. lhs, lhs2 and rhs are the t^2, t and
 	/// constant coefficients of the curve's derivative, solved per axis.
 	/// </summary>
-	public override void CreateNode(BoundingBox4 box)
+	public override void CreateNode(BoundingBox2 box)
 	{
-		box.ExpandToInclude(this.PointAt(0.0));
-		box.ExpandToInclude(this.PointAt(1.0));
+		box.Include(this.PointAt(0.0));
+		box.Include(this.PointAt(1.0));
 		Point2D2 lhs = -this.ControlPoints[0] * 3.0 + this.ControlPoints[1] * 9.0 - this.ControlPoints[2] * 9.0 + this.ControlPoints[3] * 3.0;
 		Point2D2 lhs2 = this.ControlPoints[0] * 6.0 - this.ControlPoints[1] * 12.0 + this.ControlPoints[2] * 6.0;
 		Point2D2 rhs = this.ControlPoints[1] * 3.0 - this.ControlPoints[0] * 3.0;
@@ -133,14 +133,14 @@ internal sealed class StatementParser : ElementReader
 			// Roots at exactly 0 or 1 are skipped because the endpoints are already included.
 			if (rhs2 > 0.0 && rhs2 < 1.0)
 			{
-				box.ExpandToInclude(this.PointAt(rhs2));
+				box.Include(this.PointAt(rhs2));
 			}
 		}
 		foreach (double rhs3 in this.SolveQuadratic(lhs.Y, lhs2.Y, rhs.Y))
 		{
 			if (rhs3 > 0.0 && rhs3 < 1.0)
 			{
-				box.ExpandToInclude(this.PointAt(rhs3));
+				box.Include(this.PointAt(rhs3));
 			}
 		}
 	}
@@ -163,7 +163,7 @@ internal sealed class StatementParser : ElementReader
 		});
 	}
 
-	public override void CollectItems(ref List<Point2D2> points, ref List<int> depths, BoundingBox4 box)
+	public override void CollectItems(ref List<Point2D2> points, ref List<int> depths, BoundingBox2 box)
 	{
 		// A step of 0.02 gives 50 chords, each adding two points and two depths. The half-step
 		// bound stops float drift from adding a 51st chord.
@@ -188,7 +188,7 @@ internal sealed class StatementParser : ElementReader
 		{
 			int.TryParse(element.Attribute(StringTable.Get(-417471986)).Value, out num);
 		}
-		return new StatementParser(Point2D2.Parse(element.Attribute(StringTable.Get(-417471930)).Value), Point2D2.Parse(element.Attribute(StringTable.Get(-417471915)).Value), Point2D2.Parse(element.Attribute(StringTable.Get(-417471576)).Value), Point2D2.Parse(element.Attribute(StringTable.Get(-417471553)).Value), num, index, double.Parse(element.Attribute(StringTable.Get(-417471566)).Value, NumberFormats.Invariant));
+		return new StatementParser(Point2D2.Parse(element.Attribute(StringTable.Get(-417471930)).Value), Point2D2.Parse(element.Attribute(StringTable.Get(-417471915)).Value), Point2D2.Parse(element.Attribute(StringTable.Get(-417471576)).Value), Point2D2.Parse(element.Attribute(StringTable.Get(-417471553)).Value), num, index, double.Parse(element.Attribute(StringTable.Get(-417471566)).Value, Formats.Invariant));
 	}
 
 	/// <summary>
@@ -197,21 +197,21 @@ internal sealed class StatementParser : ElementReader
 	/// </summary>
 	public static StatementParser ParseCurve(string[] parts)
 	{
-		double num = double.Parse(parts[1], NumberFormats.Invariant);
-		double num2 = double.Parse(parts[2], NumberFormats.Invariant);
+		double num = double.Parse(parts[1], Formats.Invariant);
+		double num2 = double.Parse(parts[2], Formats.Invariant);
 		Point2D2 start = new Point2D2(num, num2);
-		double num3 = double.Parse(parts[3], NumberFormats.Invariant);
-		double num4 = double.Parse(parts[4], NumberFormats.Invariant);
+		double num3 = double.Parse(parts[3], Formats.Invariant);
+		double num4 = double.Parse(parts[4], Formats.Invariant);
 		Point2D2 control1 = new Point2D2(num3, num4);
-		double num5 = double.Parse(parts[5], NumberFormats.Invariant);
-		double num6 = double.Parse(parts[6], NumberFormats.Invariant);
+		double num5 = double.Parse(parts[5], Formats.Invariant);
+		double num6 = double.Parse(parts[6], Formats.Invariant);
 		Point2D2 control2 = new Point2D2(num5, num6);
-		double num7 = double.Parse(parts[7], NumberFormats.Invariant);
-		double num8 = double.Parse(parts[8], NumberFormats.Invariant);
+		double num7 = double.Parse(parts[7], Formats.Invariant);
+		double num8 = double.Parse(parts[8], Formats.Invariant);
 		Point2D2 end = new Point2D2(num7, num8);
 		int num9 = int.Parse(parts[9]);
 		int num10 = int.Parse(parts[10]);
-		double width = double.Parse(parts[11], NumberFormats.Invariant);
+		double width = double.Parse(parts[11], Formats.Invariant);
 		return new StatementParser(start, control1, control2, end, num9, num10, width);
 	}
 

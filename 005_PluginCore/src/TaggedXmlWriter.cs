@@ -1,6 +1,6 @@
 using System.Xml.Linq;
 
-internal sealed class TaggedXmlWriter : FileReference2
+internal sealed class TaggedXmlWriter : ExportFile
 {
     private readonly bool firstOption;
     private readonly bool secondOption;
@@ -17,12 +17,12 @@ internal sealed class TaggedXmlWriter : FileReference2
     /// <summary>
     /// Adds nothing to the base output.
     /// </summary>
-    public override XElement ToXmlBasic(Point3D point)
+    public override XElement ToXml(Point3D point)
     {
-        return base.ToXmlBasic(point);
+        return base.ToXml(point);
     }
 
-    public override string JPath()
+    public override string __n87147915ccef93ea914a3889()
     {
         return StringTable.cxg(-417563075);
     }

@@ -7,7 +7,7 @@ using Autodesk.Revit.DB;
 /// Static helpers for moving between Revit internal feet and metres, and between world and
 /// sketch-plane coordinates.
 /// </summary>
-internal sealed class UnitConverter
+public sealed class UnitConverter
 {
   public static NumberFormatInfo InvariantNumberFormat = new CultureInfo( StringTable.cxg( -417513910 ), false ).NumberFormat;
 
@@ -138,11 +138,11 @@ internal sealed class UnitConverter
     return FeetToMetres( obj ).ToString( InvariantNumberFormat );
   }
 
-  public static BoundingBox4 ToUVBox( BoundingBoxUV p )
+  public static BoundingBox2 ToUVBox( BoundingBoxUV p )
   {
-    BoundingBox4 box = new BoundingBox4();
-    box.Min = new Point2D2( p.Min.U, p.Min.V );
-    box.Max = new Point2D2( p.Max.U, p.Max.V );
+    BoundingBox2 box = new BoundingBox2();
+    box.ggx = new Point2D2( p.Min.U, p.Min.V );
+    box.ggy = new Point2D2( p.Max.U, p.Max.V );
     return box;
   }
 

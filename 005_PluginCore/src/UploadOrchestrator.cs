@@ -157,14 +157,14 @@ internal abstract partial class UploadOrchestrator
 			// the user declines to overwrite existing files.
 			if (flag | flag2)
 			{
-				return PluginWeb_ExportResult.Failed(ExportStatus.FAILED, SettingsCatalog.Translate("User canceled"), string.Empty);
+				return PluginWeb_ExportResult.Failed(ExportStatus.FAILED, Localizer.Translate("User canceled"), string.Empty);
 			}
 			// Raised only after every file exported and the overwrite prompt was accepted.
 			exportStarting?.Invoke(this, EventArgs.Empty);
 			if (!ValidateSessions(uploadSettings))
 			{
 				AppLogger.GetInstance().Log("Canceled because of incomplete info.", null, false, true);
-				return PluginWeb_ExportResult.Failed(ExportStatus.FAILED, SettingsCatalog.Translate("Missing Information for Upload. Please fill out upload options."), string.Empty);
+				return PluginWeb_ExportResult.Failed(ExportStatus.FAILED, Localizer.Translate("Missing Information for Upload. Please fill out upload options."), string.Empty);
 			}
 			AppLogger.GetInstance().Log("Export results valid, continuing...", null, false, false);
 			// Total size of all packaged fragments. For example, three 40 MB archives give 120 MB,
@@ -174,7 +174,7 @@ internal abstract partial class UploadOrchestrator
 			{
 				// Integer division truncates to whole megabytes, so 157,286,400 bytes is shown as
 				// 150.
-				throw new Limits.SizeExceededException(SettingsCatalog.Translate("Combined size of the fragments is too big ({0} MB). Max allowed size per upload is {1} MB.", num / 1024 / 1024, Limits.MaxVersion / 1024 / 1024));
+				throw new Limits.SizeExceededException(Localizer.Translate("Combined size of the fragments is too big ({0} MB). Max allowed size per upload is {1} MB.", num / 1024 / 1024, Limits.MaxVersion / 1024 / 1024));
 			}
 		}
 		catch (ProcessingException ex)
@@ -185,7 +185,7 @@ internal abstract partial class UploadOrchestrator
 		catch (Limits.SizeExceededException ex2)
 		{
 			AppLogger.GetInstance().Log(ex2.GetType()?.ToString() + "||" + ex2.Message, null, false, false);
-			return PluginWeb_ExportResult.Failed(ExportStatus.FAILED, SettingsCatalog.Translate("Error: ") + ex2.Message, uploadContext.FileId);
+			return PluginWeb_ExportResult.Failed(ExportStatus.FAILED, Localizer.Translate("Error: ") + ex2.Message, uploadContext.FileId);
 		}
 		catch (CadServiceClientBase.ClientParameterException ex3)
 		{
@@ -197,7 +197,7 @@ internal abstract partial class UploadOrchestrator
 		{
 			AppLogger.GetInstance().Log("RestApiClientInvalidParameterException: " + ex4.ErrorCode + "||" + ex4.Message, null, false, false);
 			AppLogger.GetInstance().Log(ex4.StackTrace, null, false, false);
-			return PluginWeb_ExportResult.Failed(ExportStatus.FAILED, SettingsCatalog.Translate("Excelsior Upload Web Service encountered errors."), uploadContext.FileId);
+			return PluginWeb_ExportResult.Failed(ExportStatus.FAILED, Localizer.Translate("Excelsior Upload Web Service encountered errors."), uploadContext.FileId);
 		}
 		catch (OperationCanceledException ex5)
 		{
@@ -214,7 +214,7 @@ internal abstract partial class UploadOrchestrator
 		{
 			AppLogger.GetInstance().Log("GUID Failed " + ex6.Message, null, false, false);
 			AppLogger.GetInstance().Log(ex6.StackTrace, null, false, false);
-			return PluginWeb_ExportResult.Failed(ExportStatus.FAILED, SettingsCatalog.Translate("Missing Information for Upload. Please fill out upload options."), uploadContext.FileId);
+			return PluginWeb_ExportResult.Failed(ExportStatus.FAILED, Localizer.Translate("Missing Information for Upload. Please fill out upload options."), uploadContext.FileId);
 		}
 		// Session and subclass preconditions are checked only after every export succeeded, and
 		// the context is reset when they fail.
@@ -253,7 +253,7 @@ internal abstract partial class UploadOrchestrator
 	/// matches ReflectionHelpers.TryMatchFirst. The return value still reflects all errors, matched
 	/// or not.
 	/// </summary>
-	private bool Validate(List<ExportSession> sessions, ReportingValidator<ExportSession> validator)
+	private bool Validate(List<ExportSession> sessions, ValidatorBase<ExportSession> validator)
 	{
 		ValidationHelper2.CheckNotNull(validator, "Argument validator", "validator");
 		List<FluentValidation.Results.ValidationResult> list = ValidationExtensions.ValidateEach(validator, sessions);
@@ -447,7 +447,7 @@ internal abstract partial class UploadOrchestrator
 
 	private static PluginWeb_ExportResult CreateCancelledResult()
 	{
-		return PluginWeb_ExportResult.Failed(ExportStatus.FAILED, SettingsCatalog.Translate("User canceled."), string.Empty);
+		return PluginWeb_ExportResult.Failed(ExportStatus.FAILED, Localizer.Translate("User canceled."), string.Empty);
 	}
 
 	/// <summary>
@@ -554,7 +554,7 @@ internal abstract partial class UploadOrchestrator
 		if (uploadSettings.GetSiteRestrictions() == null)
 		{
 			AppLogger.GetInstance().Log(string.Concat("Did not get Cad File Master for upload.", Environment.NewLine, "Returning FAIL"), null, false, false);
-			return PluginWeb_ExportResult.Failed(ExportStatus.FAILED, SettingsCatalog.Translate("Could not retrieve Cad File Master from Excelsior Upload Web Service"), uploadContext.FileId);
+			return PluginWeb_ExportResult.Failed(ExportStatus.FAILED, Localizer.Translate("Could not retrieve Cad File Master from Excelsior Upload Web Service"), uploadContext.FileId);
 		}
 		if (ExceedsDrawingLimit(uploadSettings, out var msg))
 		{
@@ -581,7 +581,7 @@ internal abstract partial class UploadOrchestrator
 					{
 						RaiseFileResult(new ExportEventArgs(PluginWeb_ExportResult.Failed(ExportStatus.FAILED, guidToErrorPair.Value, string.Empty), guidToErrorPair.Key));
 					}
-					return PluginWeb_ExportResult.Failed(ExportStatus.FAILED, string.IsNullOrEmpty(validationResult.overAllError) ? SettingsCatalog.Translate("Could not upload model and images for current selection.") : validationResult.overAllError, uploadContext.FileId);
+					return PluginWeb_ExportResult.Failed(ExportStatus.FAILED, string.IsNullOrEmpty(validationResult.overAllError) ? Localizer.Translate("Could not upload model and images for current selection.") : validationResult.overAllError, uploadContext.FileId);
 				}
 				if (!string.IsNullOrEmpty(validationResult.overAllError))
 				{
@@ -626,13 +626,13 @@ internal abstract partial class UploadOrchestrator
 				num += array.Length;
 				// A fragment may carry at most one main file. A second one aborts the upload
 				// through the outer catch as a connection error.
-				if (session.ExportFiles.Count((FileReference2 x) => x.IsMainFile) > 1)
+				if (session.ExportFiles.Count((ExportFile x) => x.IsMainFile) > 1)
 				{
 					throw new Exception("More than one main file in file " + session.LinkKey);
 				}
 				// Counts and the main-file flag are filled in only for sessions that carry images,
 				// XML attributes or a drawing.
-				bool flag = session.ExportFiles.Exists((FileReference2 x) => x is ImageFile) || session.ExportFiles.Exists((FileReference2 x) => x is XmlAttributeElement) || session.GetIncludeDrawing();
+				bool flag = session.ExportFiles.Exists((ExportFile x) => x is ImageFile) || session.ExportFiles.Exists((ExportFile x) => x is XmlAttributeElement) || session.GetIncludeDrawing();
 				FragmentInfo fragmentInfo = new FragmentInfo
 				{
 					BoundingVolume = (flag ? session.Caption : null),
@@ -662,7 +662,7 @@ internal abstract partial class UploadOrchestrator
 				// The number of payload ids requested must equal the number of sessions matched by
 				// the same predicate below, because ids are consumed one per matching session in
 				// order.
-				int count = uploadContext.Sessions.Count((ExportSession x) => x.ExportFiles.Any((FileReference2 file) => file.IsMainFile) || x.GetUseSimpleLayout());
+				int count = uploadContext.Sessions.Count((ExportSession x) => x.ExportFiles.Any((ExportFile file) => file.IsMainFile) || x.GetUseSimpleLayout());
 				List<string> payloadGuids = client.GetViewNames(count, uploadSettings.GetProject().ID);
 				int num2 = 0;
 				// list and uploadContext.Sessions share one index, since list was built from
@@ -671,7 +671,7 @@ internal abstract partial class UploadOrchestrator
 				{
 					FragmentInfo fragmentInfo2 = list[i];
 					ExportSession current = uploadContext.Sessions[i];
-					if (current.ExportFiles.Any((FileReference2 x) => x.IsMainFile) || current.GetUseSimpleLayout())
+					if (current.ExportFiles.Any((ExportFile x) => x.IsMainFile) || current.GetUseSimpleLayout())
 					{
 						string path = Path.Combine(current.WorkDirectory, current.ModelFileName);
 						string payloadGuid = payloadGuids[num2];
@@ -690,19 +690,19 @@ internal abstract partial class UploadOrchestrator
 			}
 			catch (HttpRequestHelper.RequestFailedException ex)
 			{
-				msg = SettingsCatalog.Translate("Server request failed");
+				msg = Localizer.Translate("Server request failed");
 				exportStatus = ExportStatus.FAILED;
 				AppLogger.GetInstance().Log(msg + "||" + ex.Message, null, false, false);
 			}
 			catch (CadServiceClientBase.NotAuthenticatedException ex2)
 			{
-				msg = SettingsCatalog.Translate("Request failed. Not authenticated");
+				msg = Localizer.Translate("Request failed. Not authenticated");
 				exportStatus = ExportStatus.SERVER_REJECTED_AUTHENTICATION;
 				AppLogger.GetInstance().Log(msg + "||" + ex2.Message, null, false, false);
 			}
 			catch (CadServiceClientBase.RequestRefusedException ex3)
 			{
-				msg = SettingsCatalog.Translate("Server request failed");
+				msg = Localizer.Translate("Server request failed");
 				exportStatus = ExportStatus.FAILED;
 				AppLogger.GetInstance().Log(msg + "||" + ex3.Message, null, false, false);
 			}
@@ -714,25 +714,25 @@ internal abstract partial class UploadOrchestrator
 			}
 			catch (ApplicationContextBase.ComplexityLimitException ex5)
 			{
-				msg = SettingsCatalog.Translate("Could not upload files to BTB: ");
+				msg = Localizer.Translate("Could not upload files to BTB: ");
 				exportStatus = ExportStatus.CONNECTION_ERROR;
 				AppLogger.GetInstance().Log(msg + "||" + ex5.Message, null, false, false);
 			}
 			catch (ApplicationContextBase.ServiceFaultException ex6)
 			{
-				msg = SettingsCatalog.Translate("Error uploading to BTB ");
+				msg = Localizer.Translate("Error uploading to BTB ");
 				exportStatus = ExportStatus.CONNECTION_ERROR;
 				AppLogger.GetInstance().Log(msg + "||" + ex6.Message, null, false, false);
 			}
 			catch (ApplicationContextBase.ApiException ex7)
 			{
-				msg = SettingsCatalog.Translate("Error on Excelsior Upload Web Service");
+				msg = Localizer.Translate("Error on Excelsior Upload Web Service");
 				exportStatus = ExportStatus.FAILED;
 				AppLogger.GetInstance().Log(msg + "||" + ex7.Message, null, false, false);
 			}
 			catch (Exception ex8)
 			{
-				msg = SettingsCatalog.Translate("Error uploading to BTB ");
+				msg = Localizer.Translate("Error uploading to BTB ");
 				exportStatus = ExportStatus.CONNECTION_ERROR;
 				AppLogger.GetInstance().Log(msg + "||" + ex8.ToString(), null, false, false);
 			}
@@ -749,7 +749,7 @@ internal abstract partial class UploadOrchestrator
 		{
 			AppLogger.GetInstance().Log(ex9.GetType().ToString() + "||" + ex9.Message, null, false, false);
 			AppLogger.GetInstance().Log(ex9.StackTrace, null, false, false);
-			return PluginWeb_ExportResult.Failed(ExportStatus.CONNECTION_ERROR, SettingsCatalog.Translate("Could not Upload files to BTB"), string.Empty);
+			return PluginWeb_ExportResult.Failed(ExportStatus.CONNECTION_ERROR, Localizer.Translate("Could not Upload files to BTB"), string.Empty);
 		}
 		finally
 		{
@@ -778,7 +778,7 @@ internal abstract partial class UploadOrchestrator
 		}
 		else
 		{
-			return PluginWeb_ExportResult.Failed(ExportStatus.FAILED, SettingsCatalog.Translate("Missing information about the sheet."), uploadContext.FileId);
+			return PluginWeb_ExportResult.Failed(ExportStatus.FAILED, Localizer.Translate("Missing information about the sheet."), uploadContext.FileId);
 		}
 		return null;
 	}
@@ -912,7 +912,7 @@ internal abstract partial class UploadOrchestrator
 			// again.
 			if (System.Windows.MessageBox.Show(text + Environment.NewLine + "Do you want to continue?", "FILE(S) EXIST!", System.Windows.MessageBoxButton.OKCancel) != System.Windows.MessageBoxResult.OK)
 			{
-				return PluginWeb_ExportResult.Failed(ExportStatus.REFILL_OPTIONS, SettingsCatalog.Translate("Upload Aborted due to existing file(s)."), null);
+				return PluginWeb_ExportResult.Failed(ExportStatus.REFILL_OPTIONS, Localizer.Translate("Upload Aborted due to existing file(s)."), null);
 			}
 		}
 		return null;

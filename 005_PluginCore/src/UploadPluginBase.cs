@@ -13,7 +13,7 @@ using FluentValidation.Results;
 /// <summary>
 /// An abstract that contains all the information needed to use the Upload portion of the plugin.
 /// </summary>
-internal abstract class UploadPluginBase : SessionCommandBase
+internal abstract class UploadPluginBase : IServiceHost
 {
     #region Variables
     /// <summary>
@@ -26,8 +26,8 @@ internal abstract class UploadPluginBase : SessionCommandBase
     private RemoteServiceProxy _sessionServices;
     private void SetSessionServices(RemoteServiceProxy value) => _sessionServices = value;
 
-    private MessageNotifier _dispatcher;
-    private void SetDispatcher(MessageNotifier value) => _dispatcher = value;
+    private CommandCatalog _dispatcher;
+    private void SetDispatcher(CommandCatalog value) => _dispatcher = value;
 
     /// <summary>
     /// Triggered after files were saved to the upload model. Passes no data.
@@ -77,7 +77,7 @@ internal abstract class UploadPluginBase : SessionCommandBase
     /// Returns the command dispatcher
     /// </summary>
     /// <returns></returns>
-    public MessageNotifier GetDispatcher()
+    public CommandCatalog GetDispatcher()
     {
         return _dispatcher;
     }
@@ -103,11 +103,11 @@ internal abstract class UploadPluginBase : SessionCommandBase
     /// <summary>
     /// Sends a message to the UploadForm Web Browser
     /// </summary>
-    private void TriggerUploadWebContent(Action<UploadClientService> onFormLoaded, ServiceWebView preferredForm)
+    private void TriggerUploadWebContent(Action<UploadClientService> onFormLoaded, WebView preferredForm)
     {
         // With no preferred form, messages go to the static window, so callers can pass null to
         // mean "the default upload page".
-        ServiceWebView defaultForm = preferredForm ?? bgj().Services.bvc(WindowHost.ClientTarget.Static);
+        WebView defaultForm = preferredForm ?? bgj().Services.bvc(WindowHost.ClientTarget.Static);
         bgj().RunWithService<UploadClientService>(defaultForm, onFormLoaded);
     }
 
@@ -271,7 +271,7 @@ internal abstract class UploadPluginBase : SessionCommandBase
             AppLogger.GetInstance().Log(StringTable.cxg(-417578700), ex, true, false);
             // The failure is shown on the static window so the user sees why the model file could
             // not be prepared.
-            PublishExportResult(PluginWeb_ExportResult.Failed(ExportStatus.FAILED, SettingsCatalog.Translate(StringTable.cxg(-417562727)), string.Empty, false, string.Empty), WindowHost.ClientTarget.Static);
+            PublishExportResult(PluginWeb_ExportResult.Failed(ExportStatus.FAILED, Localizer.dbp(StringTable.cxg(-417562727)), string.Empty, false, string.Empty), WindowHost.ClientTarget.Static);
             return false;
         }
 
@@ -295,7 +295,7 @@ internal abstract class UploadPluginBase : SessionCommandBase
         // An empty or null list is reported as a failure rather than treated as nothing to do.
         if (FILES_TO_UPLOAD == null || FILES_TO_UPLOAD.Count <= 0)
         {
-            PublishExportResult(PluginWeb_ExportResult.Failed(ExportStatus.FAILED, SettingsCatalog.Translate(StringTable.cxg(-417578645)), string.Empty, false, string.Empty), WindowHost.ClientTarget.Static);
+            PublishExportResult(PluginWeb_ExportResult.Failed(ExportStatus.FAILED, Localizer.dbp(StringTable.cxg(-417578645)), string.Empty, false, string.Empty), WindowHost.ClientTarget.Static);
             return false;
         }
 
@@ -303,7 +303,7 @@ internal abstract class UploadPluginBase : SessionCommandBase
         StringBuilder fileValidationMessages = new StringBuilder();
         // The first line is a heading, so the combined message is sent even when every error was
         // tied to a file.
-        fileValidationMessages.AppendLine(SettingsCatalog.Translate(StringTable.cxg(-417562727)));
+        fileValidationMessages.AppendLine(Localizer.dbp(StringTable.cxg(-417562727)));
         if (ValidationExtensions.HasErrors(fileValidationResults))
         {
             foreach (ValidationResult fileValidationResult in fileValidationResults)
@@ -480,8 +480,8 @@ internal abstract class UploadPluginBase : SessionCommandBase
           {
                 // Both the dynamic and the static client are handled; a failure in the first skips
                 // the second and shows one error dialog.
-                bgj().Services.bvb(CadProgramRegistry.GetProgramInfo(), WindowHost.ClientTarget.Dynamic, CadProgramRegistry.GetUserName());
-                bgj().Services.bvb(CadProgramRegistry.GetProgramInfo(), WindowHost.ClientTarget.Static, CadProgramRegistry.GetUserName());
+                bgj().Services.bvb(ProgramContext.GetProgramInfo(), WindowHost.ClientTarget.Dynamic, ProgramContext.GetClientVersion());
+                bgj().Services.bvb(ProgramContext.GetProgramInfo(), WindowHost.ClientTarget.Static, ProgramContext.GetClientVersion());
           }
           catch (Exception ex)
           {
@@ -490,7 +490,7 @@ internal abstract class UploadPluginBase : SessionCommandBase
     }
     protected override void InitializeDispatcher()
     {
-        SetDispatcher(new MessageNotifier(new Action<string, MessageNotifier.MessageKind, int>((command, commandarg, widgetId) => this.DispatchMessage(command, commandarg, widgetId))));
+        SetDispatcher(new CommandCatalog(new Action<string, CommandCatalog.CommandArgs, int>((command, commandarg, widgetId) => this.DispatchMessage(command, commandarg, widgetId))));
     }
 
     public Type GetCommandType(string commandName)
@@ -505,7 +505,7 @@ internal abstract class UploadPluginBase : SessionCommandBase
         bool success = false;
         // Launch runs through the UI dispatcher; success is read after it returns, so it stays
         // false if the page never ran.
-        UiDispatcher.SendToUi(() => Launch(command, ref success), null);
+        UiDispatcher.juf(() => Launch(command, ref success), null);
         return success;
     }
 
@@ -514,7 +514,7 @@ internal abstract class UploadPluginBase : SessionCommandBase
     /// </summary>
     private void Launch(string commandName, ref bool succeeded)
     {
-        ServiceWebView view = bgj().Services.bvb<PageBase>(bgf().Cast<CommandModuleBase>().ToList());
+        WebView view = bgj().Services.bvb<PageBase>(bgf().Cast<CommandModuleBase>().ToList());
         Type pageType = GetCommandType(commandName);
         if (pageType != null)
         {
@@ -528,7 +528,7 @@ internal abstract class UploadPluginBase : SessionCommandBase
 
             try
             {
-                // Page types must take (this plugin, ServiceWebView) as constructor arguments; a page
+                // Page types must take (this plugin, WebView) as constructor arguments; a page
                 // that is not a PageBase is ignored.
                 PageBase page = Activator.CreateInstance(pageType, new object[] { this, view }) as PageBase;
                 if (page == null)
@@ -731,9 +731,9 @@ internal abstract class UploadPluginBase : SessionCommandBase
     /// <summary>
     /// Sends a message to the visible page, or to the static window when no page is visible.
     /// </summary>
-    protected override void DispatchMessage(string message, MessageNotifier.MessageKind info, int widgetId)
+    protected override void DispatchMessage(string message, CommandCatalog.CommandArgs info, int widgetId)
     {
-        ServiceWebView type = bgj().Services.bvf<PageBase>();
+        WebView type = bgj().Services.bvf<PageBase>();
         // A hidden or missing page falls back to the static window so messages are never dropped
         // silently.
         if (type == null || !type.IsVisible)
@@ -770,7 +770,7 @@ internal abstract class UploadPluginBase : SessionCommandBase
     /// </summary>
     public void PublishExportResult(PluginWeb_ExportResult errors, WindowHost.ClientTarget targetForm)
     {
-        ServiceWebView defaultForm = bgj().Services.bvc(targetForm);
+        WebView defaultForm = bgj().Services.bvc(targetForm);
         TriggerUploadWebContent(uploadClient => uploadClient.ExportProcessingInfoUI(errors), defaultForm);
     }
 
@@ -779,7 +779,7 @@ internal abstract class UploadPluginBase : SessionCommandBase
     /// </summary>
     public void PublishWebFiles(List<PluginWeb_File> files, WindowHost.ClientTarget targetForm)
     {
-        ServiceWebView defaultForm = bgj().Services.bvc(targetForm);
+        WebView defaultForm = bgj().Services.bvc(targetForm);
         TriggerUploadWebContent(uploadClient => uploadClient.UpdateAngularWebFiles(files), defaultForm);
     }
     /// <summary>
@@ -787,7 +787,7 @@ internal abstract class UploadPluginBase : SessionCommandBase
     /// </summary>
     public void PublishModelFileUpdate(PluginWeb_File uploadFile, string message, WindowHost.ClientTarget targetForm)
     {
-        ServiceWebView defaultForm = bgj().Services.bvc(targetForm);
+        WebView defaultForm = bgj().Services.bvc(targetForm);
         TriggerUploadWebContent(uploadClient => uploadClient.UpdateModelFileWithMsg(uploadFile, message), defaultForm);
     }
 
@@ -806,7 +806,7 @@ internal abstract class UploadPluginBase : SessionCommandBase
         if (bgd().HasSite() && UserSession2.HasCadModule(CADModulesEnum.Upload, true))
         {
             // Building selection runs on the UI dispatcher before the building is checked.
-            UiDispatcher.SendToUi(new Action(SelectBuilding), null);
+            UiDispatcher.juf(new Action(SelectBuilding), null);
             bool hasBuilding = GetUploadModel().bjc() != null;
             if (!hasBuilding)
             {
@@ -833,7 +833,7 @@ internal abstract class UploadPluginBase : SessionCommandBase
     public void ApplyBuildingChange()
     {
         BuildingModel previous = GetUploadModel().bjc();
-        UiDispatcher.SendToUi(new Action(ReselectBuilding), null);
+        UiDispatcher.juf(new Action(ReselectBuilding), null);
 
         if (GetUploadModel().bjc() != null)
         {
@@ -858,7 +858,7 @@ internal abstract class UploadPluginBase : SessionCommandBase
 
     internal string GetDisplayName()
     {
-        UiDispatcher.SendToUi(new Action(ShowIfcPage), null);
+        UiDispatcher.juf(new Action(ShowIfcPage), null);
         return GetUploadModel().bkc().itt();
     }
 
@@ -1041,14 +1041,14 @@ internal abstract class UploadPluginBase : SessionCommandBase
     {
         List<KeyValueStringString> convertedList = new List<KeyValueStringString>
         {
-            new KeyValueStringString {Key = SettingsCatalog.Translate(StringTable.cxg(-417567077)), Value = f.Name },
+            new KeyValueStringString {Key = Localizer.dbp(StringTable.cxg(-417567077)), Value = f.Name },
 
-            new KeyValueStringString {Key = SettingsCatalog.Translate(StringTable.cxg(-417566997)), Value = string.IsNullOrWhiteSpace(f.LastUpload) ? string.Empty : f.LastUpload},
-            new KeyValueStringString {Key = SettingsCatalog.Translate(StringTable.cxg(-417497607)), Value = f.Version}
+            new KeyValueStringString {Key = Localizer.dbp(StringTable.cxg(-417566997)), Value = string.IsNullOrWhiteSpace(f.LastUpload) ? string.Empty : f.LastUpload},
+            new KeyValueStringString {Key = Localizer.dbp(StringTable.cxg(-417497607)), Value = f.Version}
         };
         if (!string.IsNullOrEmpty(f.ToolTipRooms))
         {
-            convertedList.Add(new KeyValueStringString { Key = SettingsCatalog.Translate(StringTable.cxg(-417567037)), Value = f.ToolTipRooms });
+            convertedList.Add(new KeyValueStringString { Key = Localizer.dbp(StringTable.cxg(-417567037)), Value = f.ToolTipRooms });
         }
         if (f.FileAssetType == AssetType.IFC)
         {
@@ -1072,7 +1072,7 @@ internal abstract class UploadPluginBase : SessionCommandBase
 
     private void SelectBuilding()
     {
-        ServiceWebView view = bgj().Services.bvb<PageBase>(bgf().Cast<CommandModuleBase>().ToList());
+        WebView view = bgj().Services.bvb<PageBase>(bgf().Cast<CommandModuleBase>().ToList());
         if (!IsFmSite())
         {
             BuildingSelectorPage page = new BuildingSelectorPage(this, view);
@@ -1095,7 +1095,7 @@ internal abstract class UploadPluginBase : SessionCommandBase
 
     private void ReselectBuilding()
     {
-        ServiceWebView view = bgj().Services.bvb<PageBase>(bgf().Cast<CommandModuleBase>().ToList());
+        WebView view = bgj().Services.bvb<PageBase>(bgf().Cast<CommandModuleBase>().ToList());
         // Reselecting always shows the picker, unlike SelectBuilding, so the user can change the
         // building.
         if (!IsFmSite())
@@ -1109,7 +1109,7 @@ internal abstract class UploadPluginBase : SessionCommandBase
 
     private void ShowIfcPage()
     {
-        ServiceWebView view = bgj().Services.bvb<IfcUploadPage>(bgf().Cast<CommandModuleBase>().ToList());
+        WebView view = bgj().Services.bvb<IfcUploadPage>(bgf().Cast<CommandModuleBase>().ToList());
         new IfcUploadPage(this, view).__n9fee2a56e3a850a6b7e202d0();
     }
     #endregion

@@ -56,14 +56,14 @@ internal sealed class UploadSyncHelper {
   /// </summary>
   public static List<KeyValueStringString> BuildFileProperties(PluginWeb_File file) {
     var properties = new List<KeyValueStringString> {
-      new KeyValueStringString { Key = SettingsCatalog.Translate(StringTable.cxg(-417567077)), Value = file.Name },
-      new KeyValueStringString { Key = SettingsCatalog.Translate(StringTable.cxg(-417566997)), Value = string.IsNullOrWhiteSpace(file.LastUpload) ? string.Empty : file.LastUpload },
-      new KeyValueStringString { Key = SettingsCatalog.Translate(StringTable.cxg(-417497607)), Value = file.Version },
-      new KeyValueStringString { Key = SettingsCatalog.Translate(StringTable.cxg(-417566987)), Value = string.Empty }
+      new KeyValueStringString { Key = Localizer.dbp(StringTable.cxg(-417567077)), Value = file.Name },
+      new KeyValueStringString { Key = Localizer.dbp(StringTable.cxg(-417566997)), Value = string.IsNullOrWhiteSpace(file.LastUpload) ? string.Empty : file.LastUpload },
+      new KeyValueStringString { Key = Localizer.dbp(StringTable.cxg(-417497607)), Value = file.Version },
+      new KeyValueStringString { Key = Localizer.dbp(StringTable.cxg(-417566987)), Value = string.Empty }
     };
 
     if (!string.IsNullOrEmpty(file.ToolTipRooms)) {
-      properties.Add(new KeyValueStringString { Key = SettingsCatalog.Translate(StringTable.cxg(-417567037)), Value = file.ToolTipRooms });
+      properties.Add(new KeyValueStringString { Key = Localizer.dbp(StringTable.cxg(-417567037)), Value = file.ToolTipRooms });
     }
 
     return properties;

@@ -2,7 +2,7 @@ using System;
 using System.Diagnostics;
 using System.Reflection;
 using NordeBex.ClientLib.UserService;
-using static TalbeZa.SharedCommands.MessageBoxCommands;
+using TalbeZa.SharedCommands.MessageBoxCommands;
 using PluginCore.RPC;
 using SetupWizard;
 
@@ -278,7 +278,7 @@ public sealed class UserSession2
     /// </summary>
     public void ApplySiteId(Int32 siteId)
     {
-        GetSiteService().SelectSite(GetCurrentUser().GetToken(), siteId, GetProject(), CadProgramRegistry.GetProgram());
+        GetSiteService().SelectSite(GetCurrentUser().GetToken(), siteId, GetProject(), ProgramContext.GetProgram());
         _siteChanged?.Invoke(null, EventArgs.Empty);
     }
 
@@ -388,15 +388,15 @@ public sealed class UserSession2
 
     public static void ShowLicenseMessage()
     {
-        var msg = SettingsCatalog.Translate(StringTable.GetString(-417563757));
-        var title = SettingsCatalog.Translate(StringTable.GetString(-417563649));
+        var msg = Localizer.Translate(StringTable.GetString(-417563757));
+        var title = Localizer.Translate(StringTable.GetString(-417563649));
 
         var buttons = new[]
         {
             new MessageBoxService.MessageBoxButton2
             {
                 ButtonType = MessageBoxButtonType.Ok,
-                ButtonText = SettingsCatalog.Translate(StringTable.GetString(-417563829)),
+                ButtonText = Localizer.Translate(StringTable.GetString(-417563829)),
                 Callback = () => { }
             }
         };

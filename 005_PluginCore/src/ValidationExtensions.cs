@@ -86,7 +86,7 @@ public static class ValidationExtensions
 	public static IRuleBuilderOptions<T, IList<TElement>> MaxCount<T, TElement>(this IRuleBuilder<T, IList<TElement>> ruleBuilder, int count)
 	{
 		// The count is exclusive: with count 5, a list of 5 items fails and 4 passes.
-		return ruleBuilder.Must((IList<TElement> items) => items.Count < count).WithMessage(SettingsCatalog.Translate(StringTable.cxg(-417575612)));
+		return ruleBuilder.Must((IList<TElement> items) => items.Count < count).WithMessage(Localizer.dbp(StringTable.cxg(-417575612)));
 	}
 
 	public static IRuleBuilderOptionsConditions<T, ViewBuildingModel> MustBeValidBuilding<T>(this IRuleBuilder<T, ViewBuildingModel> ruleBuilder)

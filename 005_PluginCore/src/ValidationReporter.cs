@@ -100,7 +100,7 @@ public static class ValidationReporter
         {
             new MessageBoxService.MessageBoxButton2
             {
-                ButtonText = SettingsCatalog.Translate(StringTable.cxg(-417489749)),
+                ButtonText = Localizer.dbp(StringTable.cxg(-417489749)),
                 ButtonType = MessageBoxCommands.MessageBoxButtonType.Ok
             }
         };

@@ -67,7 +67,7 @@ public sealed class VersionChecker
         }
         catch (Exception e)
         {
-            ErrorLogger.GetInstance().ShowMessage(ErrorLogger.GetInstance().Log(StringTable.cxg(-417503227), e, false, false), null);
+            AppLogger.GetInstance().ShowErrorDialog(AppLogger.GetInstance().Log(StringTable.cxg(-417503227), e, false, false), null);
             return false;
         }
 

@@ -7,7 +7,7 @@ internal sealed class VertexCollector
 {
     public ExportSettings2 source;
     public List<ObjectSlot> faces = new List<ObjectSlot>();
-    public BoundingBox4 extents = new BoundingBox4();
+    public BoundingBox2 extents = new BoundingBox2();
 
     public VertexCollector(ExportSettings2 appInfo)
     {
@@ -31,6 +31,6 @@ internal sealed class VertexCollector
         ObjectSlot slot = new ObjectSlot(position, id, source.gvb);
         faces.Add(slot);
         // Every registered position widens the extents, including repeats of a known vertex.
-        extents.ExpandToInclude(position.X, position.Y);
+        extents.ghd(position.X, position.Y);
     }
 }

@@ -21,7 +21,7 @@ internal sealed class ViewGroupSet
     {
     }
 
-    public BoundingBox4 GetRootKey()
+    public BoundingBox2 GetRootKey()
     {
         return rootGroup.GetBoundingBox();
     }

@@ -13,7 +13,7 @@ internal sealed class ViewLevelFileProperty : BasePropertyDefinition
     /// </summary>
     public static readonly string ClearToken = System.Guid.NewGuid().ToString();
     
-    private readonly string label = SettingsCatalog.Translate(StringTable.cxg(-417572873));
+    private readonly string label = Localizer.dbp(StringTable.cxg(-417572873));
 
     public override string GetLabel()
     {

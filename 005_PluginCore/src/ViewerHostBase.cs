@@ -15,7 +15,7 @@ using Newtonsoft.Json.Linq;
 /// Base host that runs the external validation helper, receives its results over a named pipe and
 /// forwards them to the validation commands.
 /// </summary>
-internal abstract class ViewerHostBase : SessionCommandBase
+internal abstract class ViewerHostBase : IServiceHost
 {
     private Process m_process;
     private Guid m_verificationId;
@@ -234,7 +234,7 @@ internal abstract class ViewerHostBase : SessionCommandBase
 
     protected sealed override void OnViewChanged() { }
     protected sealed override void OnDocumentOpened() { }
-    protected override void OnCommandRaised(string message, MessageNotifier.MessageKind type, int number) { }
+    protected override void OnCommandRaised(string message, CommandCatalog.CommandArgs type, int number) { }
     protected override void OnDocumentClosed() { }
     protected override void OnDevLicenseLoad() { }
 }

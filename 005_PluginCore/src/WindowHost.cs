@@ -18,11 +18,11 @@ public sealed partial class WindowHost : IDisposable
     private static Stack<Control> _controls;
     private bool _isClosing;
     public readonly ServiceRegistry Services;
-    private SessionCommandBase _owner;
+    private IServiceHost _owner;
     #endregion
     #region Ctr
 
-    public WindowHost(SessionCommandBase serv)
+    public WindowHost(IServiceHost serv)
     {
         SetOwner(serv);
         Services = new ServiceRegistry();
@@ -51,11 +51,11 @@ public sealed partial class WindowHost : IDisposable
         // Throws if the owner passed to the constructor was null.
         return GetOwner().GetName() + ".GetIOSvc";
     }
-    public SessionCommandBase GetOwner()
+    public IServiceHost GetOwner()
     {
         return _owner;
     }
-    private void SetOwner(SessionCommandBase owner)
+    private void SetOwner(IServiceHost owner)
     {
         _owner = owner;
     }
@@ -82,7 +82,7 @@ public sealed partial class WindowHost : IDisposable
         where T : ItemBase
     {
         _controls.Push((Control)(object)window);
-        DialogService.GetInstance().ShowWindow((Window)(object)window, null, null);
+        WindowManager.GetInstance().Show((Window)(object)window, null, null);
     }
 
     /// <summary>
@@ -118,13 +118,13 @@ public sealed partial class WindowHost : IDisposable
     /// Despite the name, the reload runs on a new thread and this method returns without waiting;
     /// the log line may come before the reload.
     /// </summary>
-    public void RunOnBackgroundThread(ServiceWebView sender)
+    public void RunOnBackgroundThread(WebView sender)
     {
         CombinedCall(new Action(sender.ReloadStatic));
         AppLogger.GetInstance().Log("Service - Reloading Static", null, false, false);
     }
 
-    public void RunWithService<T>(ServiceWebView sender, Action<T> delegateFocusRequest)
+    public void RunWithService<T>(WebView sender, Action<T> delegateFocusRequest)
         where T : BaseClientService, new()
     {
         ServiceLaunch<T> launch = new ServiceLaunch<T>();
@@ -157,7 +157,7 @@ public sealed partial class WindowHost : IDisposable
     {
         if (IsReloadPending())
         {
-            ServiceWebView view = Services.GetView(ClientTarget.Static);
+            WebView view = Services.GetView(ClientTarget.Static);
             // A pending reload is consumed once: the flag is cleared right after the reload is
             // started, not after it completes.
             RunWithService<BaseClientService>(view, page => page.ReloadPage());
@@ -176,7 +176,7 @@ public sealed partial class WindowHost : IDisposable
     public void ActivateTopControl()
     {
         // A null is passed to Activate when the stack is empty or the top is not an ItemBase.
-        DialogService.GetInstance().ActivateWindow(PeekControl() as ItemBase);
+        WindowManager.GetInstance().Activate(PeekControl() as ItemBase);
     }
     private void CloseTopControl()
     {
@@ -200,7 +200,7 @@ public sealed partial class WindowHost : IDisposable
         where T : BaseClientService, new()
     {
         public Action<T> Callback;
-        public ServiceWebView Target;
+        public WebView Target;
     }
     public enum ClientTarget
     {

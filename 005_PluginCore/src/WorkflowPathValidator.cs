@@ -22,12 +22,12 @@ internal struct ColumnDescriptor
         ValueType = p_valueType;
         Name = p_name;
 
-        isCollection = TypeNames.HasGenericArguments(ValueType);
-        isDictionary = TypeNames.IsWrapperType(ValueType);
+        isCollection = TypeScriptNameHelper.IsGenericType(ValueType);
+        isDictionary = TypeScriptNameHelper.IsWrappedType(ValueType);
         // isEnum is only true for a nullable type whose underlying type is an enum; a plain enum
         // gives false.
-        isEnum = TypeNames.IsNullableValue(ValueType) && System.Nullable.GetUnderlyingType(ValueType).IsEnum;
-        isNullableEnum = TypeNames.IsNullableValue(ValueType) && TypeNames.IsSimpleValueType(System.Nullable.GetUnderlyingType(ValueType));
+        isEnum = TypeScriptNameHelper.IsNullableType(ValueType) && System.Nullable.GetUnderlyingType(ValueType).IsEnum;
+        isNullableEnum = TypeScriptNameHelper.IsNullableType(ValueType) && TypeScriptNameHelper.IsPrimitiveValue(System.Nullable.GetUnderlyingType(ValueType));
         m_hasFormat = false;
         m_format = null;
         m_isRequired = p_isRequired;
@@ -59,7 +59,7 @@ internal struct ColumnDescriptor
         return this.isNullableEnum;
     }
     /// <summary>
-    /// A collection that is not wrapped as a dictionary, per TypeNames.
+    /// A collection that is not wrapped as a dictionary, per TypeScriptNameHelper.
     /// </summary>
     public bool IsNonDictionaryCollection()
     {

@@ -24,12 +24,12 @@ internal sealed class BoundingBox : ICloneable
 	public BoundingBox(string str)
 	{
 		string[] array = str.Split(' ', ',');
-		MinCorner.X = double.Parse(array[0], NumberFormats.Invariant);
-		MinCorner.Y = double.Parse(array[1], NumberFormats.Invariant);
-		MinCorner.Z = double.Parse(array[2], NumberFormats.Invariant);
-		MaxCorner.X = double.Parse(array[3], NumberFormats.Invariant);
-		MaxCorner.Y = double.Parse(array[4], NumberFormats.Invariant);
-		MaxCorner.Z = double.Parse(array[5], NumberFormats.Invariant);
+		MinCorner.X = double.Parse(array[0], Cultures.gdz);
+		MinCorner.Y = double.Parse(array[1], Cultures.gdz);
+		MinCorner.Z = double.Parse(array[2], Cultures.gdz);
+		MaxCorner.X = double.Parse(array[3], Cultures.gdz);
+		MaxCorner.Y = double.Parse(array[4], Cultures.gdz);
+		MaxCorner.Z = double.Parse(array[5], Cultures.gdz);
 	}
 
 	public BoundingBox(Vector3D p0, Vector3D p1)
@@ -105,11 +105,11 @@ internal sealed class BoundingBox : ICloneable
 	{
 		string[] obj = new string[11]
 		{
-			MinCorner.X.ToString(ResourceDecoder.GetString(1125822100), NumberFormats.Invariant),
+			MinCorner.X.ToString(ResourceDecoder.GetString(1125822100), Cultures.gdz),
 			ResourceDecoder.GetString(1125823049),
-			MinCorner.Y.ToString(ResourceDecoder.GetString(1125822100), NumberFormats.Invariant),
+			MinCorner.Y.ToString(ResourceDecoder.GetString(1125822100), Cultures.gdz),
 			ResourceDecoder.GetString(1125823049),
-			MinCorner.Z.ToString(ResourceDecoder.GetString(1125822100), NumberFormats.Invariant),
+			MinCorner.Z.ToString(ResourceDecoder.GetString(1125822100), Cultures.gdz),
 			ResourceDecoder.GetString(1125823049),
 			null,
 			null,
@@ -117,11 +117,11 @@ internal sealed class BoundingBox : ICloneable
 			null,
 			null
 		};
-		obj[6] = MaxCorner.X.ToString(ResourceDecoder.GetString(1125822100), NumberFormats.Invariant);
+		obj[6] = MaxCorner.X.ToString(ResourceDecoder.GetString(1125822100), Cultures.gdz);
 		obj[7] = ResourceDecoder.GetString(1125823049);
-		obj[8] = MaxCorner.Y.ToString(ResourceDecoder.GetString(1125822100), NumberFormats.Invariant);
+		obj[8] = MaxCorner.Y.ToString(ResourceDecoder.GetString(1125822100), Cultures.gdz);
 		obj[9] = ResourceDecoder.GetString(1125823049);
-		obj[10] = MaxCorner.Z.ToString(ResourceDecoder.GetString(1125822100), NumberFormats.Invariant);
+		obj[10] = MaxCorner.Z.ToString(ResourceDecoder.GetString(1125822100), Cultures.gdz);
 		return string.Concat(obj);
 	}
 

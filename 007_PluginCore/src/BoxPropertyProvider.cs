@@ -228,6 +228,6 @@ internal sealed class BoxPropertyProvider : BoxProperty
 		return string.Empty;
 	}
 
-	private readonly string displayName = SettingsCatalog.Translate(ResourceDecoder.GetString(1125848516));
+	private readonly string displayName = MessageCatalog.dak(ResourceDecoder.GetString(1125848516));
 	public static readonly string EmptyValueMarker = Guid.NewGuid().ToString();
 }

@@ -241,7 +241,7 @@ internal sealed class BuildingUploadState
 		}
 		catch (Exception ex)
 		{
-			ErrorLogger.GetInstance().Log(ResourceDecoder.GetString(1125853851) + ex.Message, ex, false, true);
+			Logger.cgm().cgq(ResourceDecoder.GetString(1125853851) + ex.Message, ex, false, true);
 		}
 		return model;
 	}
@@ -362,11 +362,11 @@ internal sealed class BuildingUploadState
 	public void LoadFromSource(FmSession session, BuildingService service, DisciplineCatalog catalog, BuildingModel building)
 	{
 		SetViews(catalog.gjy());
-		ErrorLogger.GetInstance().Log(string.Format(ResourceDecoder.GetString(1125853857), GetViews().Count), null, false, true);
+		Logger.cgm().cgq(string.Format(ResourceDecoder.GetString(1125853857), GetViews().Count), null, false, true);
 		SetSheets(catalog.gjz());
-		ErrorLogger.GetInstance().Log(string.Format(ResourceDecoder.GetString(1125853785), GetSheets().Count), null, false, true);
+		Logger.cgm().cgq(string.Format(ResourceDecoder.GetString(1125853785), GetSheets().Count), null, false, true);
 		SetExtras(catalog.gjv());
-		ErrorLogger.GetInstance().Log(string.Format(ResourceDecoder.GetString(1125853811), GetExtras().Count), null, false, true);
+		Logger.cgm().cgq(string.Format(ResourceDecoder.GetString(1125853811), GetExtras().Count), null, false, true);
 		SetExportKeys(BuildExportKeys(GetViews(), GetExportSettings(), building.ExternalID));
 		SheetCollector collector = new SheetCollector(session, service, building, GetExportSettings(), GetMainUpload());
 		UploadFiles = collector.gmd(GetViews(), GetSheets(), GetExportKeys());

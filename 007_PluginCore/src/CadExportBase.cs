@@ -132,7 +132,7 @@ internal abstract partial class CadExportBase
     public virtual PluginWeb_ExportResult Export(UploadSession uploadSession)
     {
         ErrorLogService.StartErrorLog();
-        ErrorLogger.GetInstance().Log(ResourceDecoder.GetString(1125778950), null, false, false);
+        Logger.GetInstance().Log(ResourceDecoder.GetString(1125778950), null, false, false);
         // Clears leftovers from a previous run before anything adds to MetadataFiles or
         // DrawingSelections.
         this.session.Reset();
@@ -140,7 +140,7 @@ internal abstract partial class CadExportBase
         // Send blocks until OnStarted has run on the captured context, so the UI is in its started
         // state before work begins.
         this._synchronizationContext.Send(o => this.OnStarted(), null);
-        ErrorLogger.GetInstance().Log(string.Concat(new string[]
+        Logger.GetInstance().Log(string.Concat(new string[]
         {
             ResourceDecoder.GetString(1125787378),
             UserServiceFacade.ExtractPrefix(uploadSession?.GetProjectId()) ?? ResourceDecoder.GetString(1125858400),
@@ -160,22 +160,22 @@ internal abstract partial class CadExportBase
             PluginWeb_ExportResult validationResult = this.ValidateBeforeExport(uploadSession);
             if (validationResult != null)
                 return validationResult;
-            ErrorLogger.GetInstance().Log(ResourceDecoder.GetString(1125779306), null, false, false);
+            Logger.GetInstance().Log(ResourceDecoder.GetString(1125779306), null, false, false);
             // Both calls always run, even when the first fails, so every file and view gets its
             // own reported result. The non-short-circuit | below keeps that reading intact.
             bool filesFailed = this.UploadBoxFiles(uploadSession, this._synchronizationContext);
             bool viewsFailed = this.ExportViews(uploadSession);
             if (filesFailed | viewsFailed)
-                return PluginWeb_ExportResult.Failed(ExportStatus.FAILED, SettingsCatalog.Translate(ResourceDecoder.GetString(1125858362)), string.Empty, false, string.Empty);
+                return PluginWeb_ExportResult.Failed(ExportStatus.FAILED, MessageCatalog.Translate(ResourceDecoder.GetString(1125858362)), string.Empty, false, string.Empty);
             // Prepared is raised only after every file and view exported without failure and
             // before metadata validation.
             this._Prepared?.Invoke(this, EventArgs.Empty);
             if (!this.ValidateMetadata(uploadSession))
             {
-                ErrorLogger.GetInstance().Log(ResourceDecoder.GetString(1125858762), null, false, true);
-                return PluginWeb_ExportResult.Failed(ExportStatus.FAILED, SettingsCatalog.Translate(ResourceDecoder.GetString(1125781400)), string.Empty, false, string.Empty);
+                Logger.GetInstance().Log(ResourceDecoder.GetString(1125858762), null, false, true);
+                return PluginWeb_ExportResult.Failed(ExportStatus.FAILED, MessageCatalog.Translate(ResourceDecoder.GetString(1125781400)), string.Empty, false, string.Empty);
             }
-            ErrorLogger.GetInstance().Log(ResourceDecoder.GetString(1125779793), null, false, false);
+            Logger.GetInstance().Log(ResourceDecoder.GetString(1125779793), null, false, false);
             // Sums the on-disk sizes of every packaged file. For example three files of 40, 30 and
             // 20 MB make 90 MB, which is rejected when MaxUploadSizeBytes is 80 MB; the message
             // shows both figures in whole megabytes, rounded down.
@@ -184,7 +184,7 @@ internal abstract partial class CadExportBase
             {
                 // Thrown rather than returned so it goes through the matching catch below, which
                 // builds the failed result carrying PluginSessionID.
-                throw new Config.UploadFileSizeTooBigException(SettingsCatalog.Translate(ResourceDecoder.GetString(1125779825), new object[]
+                throw new Config.UploadFileSizeTooBigException(MessageCatalog.Translate(ResourceDecoder.GetString(1125779825), new object[]
                 {
                     sum / 1024L / 1024L,
                     Config.MaxUploadSizeBytes / 1024 / 1024
@@ -193,42 +193,42 @@ internal abstract partial class CadExportBase
         }
         catch (ExportValidationException ex)
         {
-            ErrorLogger.GetInstance().Log(ex.GetType()?.ToString() + ResourceDecoder.GetString(1125781175) + ex.Message, null, false, false);
+            Logger.GetInstance().Log(ex.GetType()?.ToString() + ResourceDecoder.GetString(1125781175) + ex.Message, null, false, false);
             return PluginWeb_ExportResult.Failed(ExportStatus.FAILED,
                 ResourceDecoder.GetString(1125858748) + ex.Message, this.session.PluginSessionID, false, string.Empty);
         }
         catch (Config.UploadFileSizeTooBigException ex)
         {
-            ErrorLogger.GetInstance().Log(ex.GetType()?.ToString() + ResourceDecoder.GetString(1125781175) + ex.Message, null, false, false);
+            Logger.GetInstance().Log(ex.GetType()?.ToString() + ResourceDecoder.GetString(1125781175) + ex.Message, null, false, false);
             return PluginWeb_ExportResult.Failed(ExportStatus.FAILED,
-                SettingsCatalog.Translate(ResourceDecoder.GetString(1125858748)) + ex.Message, this.session.PluginSessionID, false, string.Empty);
+                MessageCatalog.Translate(ResourceDecoder.GetString(1125858748)) + ex.Message, this.session.PluginSessionID, false, string.Empty);
         }
         catch (ReservedNameGuard.ProtectedNameException ex)
         {
-            ErrorLogger.GetInstance().Log(ResourceDecoder.GetString(1125781006) + ex.ServerExceptionTypeName + ResourceDecoder.GetString(1125790666) + ex.Message, null, false, false);
-            ErrorLogger.GetInstance().Log(ex.StackTrace, null, false, false);
+            Logger.GetInstance().Log(ResourceDecoder.GetString(1125781006) + ex.ServerExceptionTypeName + ResourceDecoder.GetString(1125790666) + ex.Message, null, false, false);
+            Logger.GetInstance().Log(ex.StackTrace, null, false, false);
             return PluginWeb_ExportResult.Failed(ExportStatus.FAILED, ex.Message, this.session.PluginSessionID, false, string.Empty);
         }
         catch (PluginExceptions.RevitPluginException ex)
         {
-            ErrorLogger.GetInstance().Log(ResourceDecoder.GetString(1125781006) + ex.ServerExceptionTypeName + ResourceDecoder.GetString(1125790666) + ex.Message, null, false, false);
-            ErrorLogger.GetInstance().Log(ex.StackTrace, null, false, false);
+            Logger.GetInstance().Log(ResourceDecoder.GetString(1125781006) + ex.ServerExceptionTypeName + ResourceDecoder.GetString(1125790666) + ex.Message, null, false, false);
+            Logger.GetInstance().Log(ex.StackTrace, null, false, false);
             return PluginWeb_ExportResult.Failed(ExportStatus.FAILED,
-                SettingsCatalog.Translate(ResourceDecoder.GetString(1125781039)), this.session.PluginSessionID, false, string.Empty);
+                MessageCatalog.Translate(ResourceDecoder.GetString(1125781039)), this.session.PluginSessionID, false, string.Empty);
         }
         catch (OperationCanceledException ex)
         {
             // Cancel can be thrown from any step guarded by InvokeUnlessCanceled or from
             // ExportViews. Packages gathered so far are disposed here because no upload follows.
-            ErrorLogger.GetInstance().Log(ResourceDecoder.GetString(1125858654) + ex.Message, null, false, false);
+            Logger.GetInstance().Log(ResourceDecoder.GetString(1125858654) + ex.Message, null, false, false);
             this.session.MetadataFiles.ForEach(x => x.Dispose());
             return CadExportBase.UploadCanceled();
         }
         catch (Exception ex)
         {
-            ErrorLogger.GetInstance().Log(ResourceDecoder.GetString(1125781473) + ex.Message, null, false, false);
-            ErrorLogger.GetInstance().Log(ex.StackTrace, null, false, false);
-            return PluginWeb_ExportResult.Failed(ExportStatus.FAILED, SettingsCatalog.Translate(ResourceDecoder.GetString(1125781400)), this.session.PluginSessionID, false, string.Empty);
+            Logger.GetInstance().Log(ResourceDecoder.GetString(1125781473) + ex.Message, null, false, false);
+            Logger.GetInstance().Log(ex.StackTrace, null, false, false);
+            return PluginWeb_ExportResult.Failed(ExportStatus.FAILED, MessageCatalog.Translate(ResourceDecoder.GetString(1125781400)), this.session.PluginSessionID, false, string.Empty);
         }
         string errorMessage;
         // Checked after the try block, so the document state and CanProceed are read only once all
@@ -253,12 +253,12 @@ internal abstract partial class CadExportBase
         if (uploadSession.GetModelDocument().IsDetached())
         {
             errorMessage = ResourceDecoder.GetString(1125858673);
-            ErrorLogger.GetInstance().Log(errorMessage, null, false, false);
+            Logger.GetInstance().Log(errorMessage, null, false, false);
             return false;
         }
         if (!this.CanProceed(out errorMessage))
         {
-            ErrorLogger.GetInstance().Log(ResourceDecoder.GetString(1125858570) + errorMessage, null, false, false);
+            Logger.GetInstance().Log(ResourceDecoder.GetString(1125858570) + errorMessage, null, false, false);
             return false;
         }
         return true;
@@ -269,9 +269,9 @@ internal abstract partial class CadExportBase
     /// for TryExtractMatch; files without such a match fail silently here. The return value is
     /// false if any file failed, whether reported or not.
     /// </summary>
-    private bool ValidateFiles(List<FilesInExport> files, ReportingValidator<FilesInExport> validator)
+    private bool ValidateFiles(List<FilesInExport> files, ValidatorBase<FilesInExport> validator)
     {
-        ArgumentGuard.ThrowIfNull<ReportingValidator<FilesInExport>>(validator, ResourceDecoder.GetString(1125851865), ResourceDecoder.GetString(1125851849));
+        ArgumentGuard.ThrowIfNull<ValidatorBase<FilesInExport>>(validator, ResourceDecoder.GetString(1125851865), ResourceDecoder.GetString(1125851849));
         List<ValidationResult> source = ValidationExtensions.ValidateEach<FilesInExport>(validator, files);
         foreach (ValidationResult validationResult in source)
         {
@@ -425,7 +425,7 @@ internal abstract partial class CadExportBase
 
     private static PluginWeb_ExportResult UploadCanceled()
     {
-        return PluginWeb_ExportResult.Failed(ExportStatus.FAILED, SettingsCatalog.Translate(ResourceDecoder.GetString(1125851689)), string.Empty, false, string.Empty);
+        return PluginWeb_ExportResult.Failed(ExportStatus.FAILED, MessageCatalog.Translate(ResourceDecoder.GetString(1125851689)), string.Empty, false, string.Empty);
     }
 
     /// <summary>
@@ -494,14 +494,14 @@ internal abstract partial class CadExportBase
     {
         if (!this.ValidateFiles(this.session.MetadataFiles, new MetadataFileValidator(uploadSession.IsPublicView)))
         {
-            ErrorLogger.GetInstance().Log(ResourceDecoder.GetString(1125852098), null, false, true);
-            ErrorLogger.GetInstance().Log(ResourceDecoder.GetString(1125852098), null, false, true);
+            Logger.GetInstance().Log(ResourceDecoder.GetString(1125852098), null, false, true);
+            Logger.GetInstance().Log(ResourceDecoder.GetString(1125852098), null, false, true);
             return false;
         }
         this.FillInModelFiles(uploadSession);
         if (!this.ValidateFiles(this.session.MetadataFiles, new MetadataContentValidator()))
         {
-            ErrorLogger.GetInstance().Log(ResourceDecoder.GetString(1125852038), null, false, true);
+            Logger.GetInstance().Log(ResourceDecoder.GetString(1125852038), null, false, true);
             return false;
         }
         return true;
@@ -537,9 +537,9 @@ internal abstract partial class CadExportBase
     {
         if (uploadSession.GetSiteRestrictions() == null)
         {
-            ErrorLogger.GetInstance().Log(string.Concat(ResourceDecoder.GetString(1125852010), Environment.NewLine, ResourceDecoder.GetString(1125851909)), null, false, false);
+            Logger.GetInstance().Log(string.Concat(ResourceDecoder.GetString(1125852010), Environment.NewLine, ResourceDecoder.GetString(1125851909)), null, false, false);
             return PluginWeb_ExportResult.Failed(ExportStatus.FAILED,
-                SettingsCatalog.Translate(ResourceDecoder.GetString(1125779428)), this.session.PluginSessionID, false, string.Empty);
+                MessageCatalog.Translate(ResourceDecoder.GetString(1125779428)), this.session.PluginSessionID, false, string.Empty);
         }
         string message;
         if (CadExportBase.ExceedsDrawingLimit(uploadSession, out message))
@@ -548,12 +548,12 @@ internal abstract partial class CadExportBase
         {
             if (uploadSession.ModelSettings.UploadAllHiddden)
             {
-                ErrorLogger.GetInstance().Log(ResourceDecoder.GetString(1125779344), null, false, false);
+                Logger.GetInstance().Log(ResourceDecoder.GetString(1125779344), null, false, false);
                 // Replaces the session's box files with the server's list for the current view
                 // names before they are validated.
                 uploadSession.BoxFiles = this.ResolveHiddenFiles(uploadSession);
             }
-            ErrorLogger.GetInstance().Log(ResourceDecoder.GetString(1125779366), null, false, false);
+            Logger.GetInstance().Log(ResourceDecoder.GetString(1125779366), null, false, false);
             PluginCore.RPC.ValidationResult validation = this.ValidateBoxFiles(uploadSession, new List<string>());
             if (validation != null)
             {
@@ -566,7 +566,7 @@ internal abstract partial class CadExportBase
                         this.ReportResult(new ExportResultEventArgs(PluginWeb_ExportResult.Failed(ExportStatus.FAILED, error.Value, string.Empty, false, string.Empty), error.Key));
                     }
                     return PluginWeb_ExportResult.Failed(ExportStatus.FAILED,
-                        string.IsNullOrEmpty(validation.overAllError) ? SettingsCatalog.Translate(ResourceDecoder.GetString(1125851940)) : validation.overAllError,
+                        string.IsNullOrEmpty(validation.overAllError) ? MessageCatalog.Translate(ResourceDecoder.GetString(1125851940)) : validation.overAllError,
                         this.session.PluginSessionID, false, string.Empty);
                 }
                 if (!string.IsNullOrEmpty(validation.overAllError))
@@ -596,14 +596,14 @@ internal abstract partial class CadExportBase
     {
         try
         {
-            ErrorLogger.GetInstance().Log(ResourceDecoder.GetString(1125781314), null, false, false);
+            Logger.GetInstance().Log(ResourceDecoder.GetString(1125781314), null, false, false);
             List<FragmentInfo> fragmentInfoList = new List<FragmentInfo>();
             int totalBytes = 0;
             foreach (FilesInExport filesInExport in this.session.MetadataFiles)
             {
                 byte[] array = File.ReadAllBytes(filesInExport.FileName);
                 int sizeKb = array.Length / 1024;
-                ErrorLogger.GetInstance().Log(ResourceDecoder.GetString(1125781348) + sizeKb.ToString() + ResourceDecoder.GetString(1125781264), null, false, false);
+                Logger.GetInstance().Log(ResourceDecoder.GetString(1125781348) + sizeKb.ToString() + ResourceDecoder.GetString(1125781264), null, false, false);
                 // The package is deleted once read into memory; a failed delete is ignored so the
                 // upload can go on.
                 try { File.Delete(filesInExport.FileName); } catch (Exception) { }
@@ -644,7 +644,7 @@ internal abstract partial class CadExportBase
             ExportStatus exportStatus = ExportStatus.SUCCESS;
             ReservedNameGuard uploader = new FileUploader(uploadSession.GetProjectId(), this.CadProgramOnUploadServer, uploadSession.GetModelDocument().GetProjectInfo().GetVersionNumber(), 20);
             int totalKb = totalBytes / 1024;
-            ErrorLogger.GetInstance().Log(ResourceDecoder.GetString(1125781293) + totalKb.ToString() + ResourceDecoder.GetString(1125781264), null, false, false);
+            Logger.GetInstance().Log(ResourceDecoder.GetString(1125781293) + totalKb.ToString() + ResourceDecoder.GetString(1125781264), null, false, false);
             try
             {
                 uploader.StartSession();
@@ -682,53 +682,53 @@ internal abstract partial class CadExportBase
             }
             catch (DataStore.DatabaseException ex)
             {
-                str1 = SettingsCatalog.Translate(ResourceDecoder.GetString(1125851320));
+                str1 = MessageCatalog.Translate(ResourceDecoder.GetString(1125851320));
                 exportStatus = ExportStatus.FAILED;
-                ErrorLogger.GetInstance().Log(str1 + ResourceDecoder.GetString(1125790666) + ex.Message, null, false, false);
+                Logger.GetInstance().Log(str1 + ResourceDecoder.GetString(1125790666) + ex.Message, null, false, false);
             }
             catch (ReservedNameGuard.ReservedNameException ex)
             {
-                str1 = SettingsCatalog.Translate(ResourceDecoder.GetString(1125851255));
+                str1 = MessageCatalog.Translate(ResourceDecoder.GetString(1125851255));
                 exportStatus = ExportStatus.SERVER_REJECTED_AUTHENTICATION;
-                ErrorLogger.GetInstance().Log(str1 + ResourceDecoder.GetString(1125790666) + ex.Message, null, false, false);
+                Logger.GetInstance().Log(str1 + ResourceDecoder.GetString(1125790666) + ex.Message, null, false, false);
             }
             catch (ReservedNameGuard.BlockedNameException ex)
             {
-                str1 = SettingsCatalog.Translate(ResourceDecoder.GetString(1125851320));
+                str1 = MessageCatalog.Translate(ResourceDecoder.GetString(1125851320));
                 exportStatus = ExportStatus.FAILED;
-                ErrorLogger.GetInstance().Log(str1 + ResourceDecoder.GetString(1125790666) + ex.Message, null, false, false);
+                Logger.GetInstance().Log(str1 + ResourceDecoder.GetString(1125790666) + ex.Message, null, false, false);
             }
             catch (ReservedNameGuard.ProtectedNameException ex)
             {
                 str1 = ResourceDecoder.GetString(1125780567) + ex.Message;
                 exportStatus = ExportStatus.FAILED;
-                ErrorLogger.GetInstance().Log(str1 + ResourceDecoder.GetString(1125790666) + ex.Message, null, false, false);
+                Logger.GetInstance().Log(str1 + ResourceDecoder.GetString(1125790666) + ex.Message, null, false, false);
             }
             catch (PluginExceptions.ConnectionTimedOutException ex)
             {
-                str1 = SettingsCatalog.Translate(ResourceDecoder.GetString(1125788287));
+                str1 = MessageCatalog.Translate(ResourceDecoder.GetString(1125788287));
                 exportStatus = ExportStatus.CONNECTION_ERROR;
-                ErrorLogger.GetInstance().Log(str1 + ResourceDecoder.GetString(1125790666) + ex.Message, null, false, false);
+                Logger.GetInstance().Log(str1 + ResourceDecoder.GetString(1125790666) + ex.Message, null, false, false);
             }
             catch (PluginExceptions.ServerConnectionException ex)
             {
-                str1 = SettingsCatalog.Translate(ResourceDecoder.GetString(1125780599));
+                str1 = MessageCatalog.Translate(ResourceDecoder.GetString(1125780599));
                 exportStatus = ExportStatus.CONNECTION_ERROR;
-                ErrorLogger.GetInstance().Log(str1 + ResourceDecoder.GetString(1125790666) + ex.Message, null, false, false);
+                Logger.GetInstance().Log(str1 + ResourceDecoder.GetString(1125790666) + ex.Message, null, false, false);
             }
             catch (PluginExceptions.RevitPluginException ex)
             {
-                str1 = SettingsCatalog.Translate(ResourceDecoder.GetString(1125851142));
+                str1 = MessageCatalog.Translate(ResourceDecoder.GetString(1125851142));
                 exportStatus = ExportStatus.FAILED;
-                ErrorLogger.GetInstance().Log(str1 + ResourceDecoder.GetString(1125790666) + ex.Message, null, false, false);
+                Logger.GetInstance().Log(str1 + ResourceDecoder.GetString(1125790666) + ex.Message, null, false, false);
             }
             catch (Exception ex)
             {
-                str1 = SettingsCatalog.Translate(ResourceDecoder.GetString(1125780599));
+                str1 = MessageCatalog.Translate(ResourceDecoder.GetString(1125780599));
                 exportStatus = ExportStatus.CONNECTION_ERROR;
-                ErrorLogger.GetInstance().Log(str1 + ResourceDecoder.GetString(1125790666) + ex.ToString(), null, false, false);
+                Logger.GetInstance().Log(str1 + ResourceDecoder.GetString(1125790666) + ex.ToString(), null, false, false);
             }
-            ErrorLogger.GetInstance().Log(ResourceDecoder.GetString(1125780520), null, false, false);
+            Logger.GetInstance().Log(ResourceDecoder.GetString(1125780520), null, false, false);
             // A status other than SUCCESS from any catch above yields a failed result carrying
             // that status and message.
             return exportStatus != ExportStatus.SUCCESS
@@ -737,9 +737,9 @@ internal abstract partial class CadExportBase
         }
         catch (Exception ex)
         {
-            ErrorLogger.GetInstance().Log(ex.GetType().ToString() + ResourceDecoder.GetString(1125781175) + ex.Message, null, false, false);
-            ErrorLogger.GetInstance().Log(ex.StackTrace, null, false, false);
-            return PluginWeb_ExportResult.Failed(ExportStatus.CONNECTION_ERROR, SettingsCatalog.Translate(ResourceDecoder.GetString(1125851591)), string.Empty, false, string.Empty);
+            Logger.GetInstance().Log(ex.GetType().ToString() + ResourceDecoder.GetString(1125781175) + ex.Message, null, false, false);
+            Logger.GetInstance().Log(ex.StackTrace, null, false, false);
+            return PluginWeb_ExportResult.Failed(ExportStatus.CONNECTION_ERROR, MessageCatalog.Translate(ResourceDecoder.GetString(1125851591)), string.Empty, false, string.Empty);
         }
         finally
         {
@@ -770,7 +770,7 @@ internal abstract partial class CadExportBase
         }
         else
         {
-            return PluginWeb_ExportResult.Failed(ExportStatus.FAILED, SettingsCatalog.Translate(ResourceDecoder.GetString(1125779705)), this.session.PluginSessionID, false, string.Empty);
+            return PluginWeb_ExportResult.Failed(ExportStatus.FAILED, MessageCatalog.Translate(ResourceDecoder.GetString(1125779705)), this.session.PluginSessionID, false, string.Empty);
         }
         return null;
     }
@@ -803,8 +803,8 @@ internal abstract partial class CadExportBase
 
         string fileName = ResourceDecoder.GetString(1125785566);
         string path = Path.Combine(file.WorkingDirectory, fileName);
-        XmlValueSerializer serializer = new XmlValueSerializer();
-        XElement element = serializer.ToElement(metaData, fileName);
+        ValueConverterBase serializer = new ValueConverterBase();
+        XElement element = serializer.Serialize(metaData, fileName);
         XDocument root = new XDocument();
         root.Add(element);
         root.Save(path);
@@ -829,7 +829,7 @@ internal abstract partial class CadExportBase
     /// </summary>
     protected void ReportResult(ExportResultEventArgs args)
     {
-        ErrorLogger.GetInstance().Log(string.Format(ResourceDecoder.GetString(1125851624), (object)args.GetResult().FileID, (object)args.GetResult().Status, (object)args.GetResult().Message), null, false, true);
+        Logger.GetInstance().Log(string.Format(ResourceDecoder.GetString(1125851624), (object)args.GetResult().FileID, (object)args.GetResult().Status, (object)args.GetResult().Message), null, false, true);
         this._ResultReady.Invoke(this, args);
     }
 
@@ -919,7 +919,7 @@ internal abstract partial class CadExportBase
             // MessageBox.Show blocks, so this runs on the calling thread; ExportViews is not
             // marshalled through the captured context.
             if (System.Windows.MessageBox.Show(text + Environment.NewLine + ResourceDecoder.GetString(1125852926), ResourceDecoder.GetString(1125779841), System.Windows.MessageBoxButton.OKCancel) != System.Windows.MessageBoxResult.OK)
-                return PluginWeb_ExportResult.Failed(ExportStatus.REFILL_OPTIONS, SettingsCatalog.Translate(ResourceDecoder.GetString(1125779901)), null, false, string.Empty);
+                return PluginWeb_ExportResult.Failed(ExportStatus.REFILL_OPTIONS, MessageCatalog.Translate(ResourceDecoder.GetString(1125779901)), null, false, string.Empty);
         }
         return null;
     }
@@ -971,8 +971,8 @@ internal abstract partial class CadExportBase
                 message = ResourceDecoder.GetString(1125806200) + ex.Message;
             else
                 message = ResourceDecoder.GetString(1125806094);
-            ErrorLogger.GetInstance().Log(ex.GetType().ToString() + ResourceDecoder.GetString(1125781175) + ex.Message, null, false, false);
-            ErrorLogger.GetInstance().Log(ex.StackTrace, null, false, false);
+            Logger.GetInstance().Log(ex.GetType().ToString() + ResourceDecoder.GetString(1125781175) + ex.Message, null, false, false);
+            Logger.GetInstance().Log(ex.StackTrace, null, false, false);
             return new Tuple<int?, string>(null, message);
         }
     }

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-internal sealed class CommandHandler : CommandModuleBase, IDraftCommitter<string, List<string>>
+internal sealed class CommandHandler : CommandSource, IDraftCommitter<string, List<string>>
 {
     private readonly CommandHost _host;
 

@@ -31,20 +31,20 @@ internal sealed class DialogHelper
     {
         // The description is inserted during translation, and the outer format call has no
         // arguments.
-        string message = string.Format(SettingsCatalog.Translate(ResourceDecoder.GetString(1125833163), new object[] { DescribeOutcome(state) }), Array.Empty<object>());
-        string title = SettingsCatalog.Translate(ResourceDecoder.GetString(1125833139));
+        string message = string.Format(MessageCatalog.Translate(ResourceDecoder.GetString(1125833163), new object[] { DescribeOutcome(state) }), Array.Empty<object>());
+        string title = MessageCatalog.Translate(ResourceDecoder.GetString(1125833139));
         MessageBoxDialog.ButtonOption[] buttons = new MessageBoxDialog.ButtonOption[]
         {
             new MessageBoxDialog.ButtonOption
             {
                 buttonType = MessageBoxCommands.MessageBoxButtonType.Primary,
-                buttonText = SettingsCatalog.Translate(ResourceDecoder.GetString(1125838389)),
+                buttonText = MessageCatalog.Translate(ResourceDecoder.GetString(1125838389)),
                 buttonAction = () => Process.Start(GetHelpLink(state))
             },
             new MessageBoxDialog.ButtonOption
             {
                 buttonType = MessageBoxCommands.MessageBoxButtonType.Secondary,
-                buttonText = SettingsCatalog.Translate(ResourceDecoder.GetString(1125838350)),
+                buttonText = MessageCatalog.Translate(ResourceDecoder.GetString(1125838350)),
                 buttonAction = () => { }
             }
         };
@@ -53,14 +53,14 @@ internal sealed class DialogHelper
 
     internal static void ShowDialog()
     {
-        string message = SettingsCatalog.Translate(ResourceDecoder.GetString(1125833044));
-        string title = SettingsCatalog.Translate(ResourceDecoder.GetString(1125833139));
+        string message = MessageCatalog.Translate(ResourceDecoder.GetString(1125833044));
+        string title = MessageCatalog.Translate(ResourceDecoder.GetString(1125833139));
         MessageBoxDialog.ButtonOption[] buttons = new MessageBoxDialog.ButtonOption[]
         {
             new MessageBoxDialog.ButtonOption
             {
                 buttonType = MessageBoxCommands.MessageBoxButtonType.Primary,
-                buttonText = SettingsCatalog.Translate(ResourceDecoder.GetString(1125833064)),
+                buttonText = MessageCatalog.Translate(ResourceDecoder.GetString(1125833064)),
                 buttonAction = () => { }
             }
         };

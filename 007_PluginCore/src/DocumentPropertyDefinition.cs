@@ -9,7 +9,7 @@ using PluginCore.Upload.RPC.Models;
 /// </summary>
 internal sealed class DocumentPropertyDefinition : BoxProperty
 {
-	private readonly string label = SettingsCatalog.Translate(ResourceDecoder.GetString(1125790162));
+	private readonly string label = MessageCatalog.dak(ResourceDecoder.GetString(1125790162));
 
 	public DocumentPropertyDefinition()
 	{

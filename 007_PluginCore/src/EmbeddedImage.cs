@@ -28,14 +28,14 @@ public sealed class EmbeddedImage : gn
     /// axes relative to its origin. Axes need not be unit length: with lhp=(2,0,0) and offset
     /// (4,0,0), u = 8/4 = 2. A zero-length axis divides by zero.
     /// </summary>
-    public Point2D2 ProjectToUV(Autodesk.Revit.DB.XYZ point, SheetCatalog.ElementWrapper plane)
+    public Vector2D2 ProjectToUV(Autodesk.Revit.DB.XYZ point, SheetCatalog.ElementWrapper plane)
     {
         Autodesk.Revit.DB.XYZ xYZ = RevitUnits.FeetToMeters(point);
         xYZ = new Autodesk.Revit.DB.XYZ(xYZ.Y, xYZ.Z, xYZ.X);
         xYZ -= plane.lho;
         double u = plane.lhp.DotProduct(xYZ) / plane.lhp.DotProduct(plane.lhp);
         double v = plane.lhq.DotProduct(xYZ) / plane.lhq.DotProduct(plane.lhq);
-        return new Point2D2(u, v);
+        return new Vector2D2(u, v);
     }
 
     /// <summary>

@@ -15,7 +15,7 @@ public static class ErrorReportingHelper
 		{
 			return true;
 		}
-		if (DialogService.jhr(ErrorLogger.GetInstance().Log(ResourceDecoder.GetString(1125845089), null, false, false), "Do you want to install Calbedex CAD Model Add-in during this session?", System.Windows.MessageBoxButton.YesNo, System.Windows.MessageBoxImage.Asterisk) == System.Windows.MessageBoxResult.No)
+		if (DialogService.jhr(Logger.cgm().cgq(ResourceDecoder.GetString(1125845089), null, false, false), "Do you want to install Calbedex CAD Model Add-in during this session?", System.Windows.MessageBoxButton.YesNo, System.Windows.MessageBoxImage.Asterisk) == System.Windows.MessageBoxResult.No)
 		{
 			return false;
 		}
@@ -37,7 +37,7 @@ public static class ErrorReportingHelper
 
 		internal void LogError(string message, Exception exception)
 		{
-			ErrorLogger.GetInstance().Log(message, exception, true, false);
+			Logger.cgm().cgq(message, exception, true, false);
 		}
 	}
 }

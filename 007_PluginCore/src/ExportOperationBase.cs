@@ -72,7 +72,7 @@ internal abstract partial class ExportOperationBase<T> where T : UploadSession
         // On failure, nothing is subscribed and the context is not run.
         if (! TryValidateState( out string tips))
         {
-            ErrorLogger.GetInstance().Log( ResourceDecoder.GetString( 1125844890 ) + tips + ResourceDecoder.GetString( 1125806985 ), null, false, true );
+            Logger.GetInstance().Log( ResourceDecoder.GetString( 1125844890 ) + tips + ResourceDecoder.GetString( 1125806985 ), null, false, true );
             return;
         }
 
@@ -84,14 +84,14 @@ internal abstract partial class ExportOperationBase<T> where T : UploadSession
             // A second execute request during a running export is logged and dropped, not queued.
             if( exporting )
             {
-                ErrorLogger.GetInstance().Log( ResourceDecoder.GetString( 1125844899 ), null, false, false );
+                Logger.GetInstance().Log( ResourceDecoder.GetString( 1125844899 ), null, false, false );
                 return;
             }
 
             exporting = TryBeginExport( out string message );
             if( ! exporting )
             {
-                ErrorLogger.GetInstance().Log( ResourceDecoder.GetString( 1125844848 ) + message + ResourceDecoder.GetString( 1125806985 ), null, false, false );
+                Logger.GetInstance().Log( ResourceDecoder.GetString( 1125844848 ) + message + ResourceDecoder.GetString( 1125806985 ), null, false, false );
                 return;
             }
 
@@ -104,8 +104,8 @@ internal abstract partial class ExportOperationBase<T> where T : UploadSession
             }
             catch( Exception ex )
             {
-                ErrorLogger.GetInstance().Log( ResourceDecoder.GetString( 1125844742 ) + ex.Message, ex, false, true );
-                result = PluginWeb_ExportResult.Failed( ExportStatus.FAILED, SettingsCatalog.Translate( ResourceDecoder.GetString( 1125779705 ) ), string.Empty, false, string.Empty );
+                Logger.GetInstance().Log( ResourceDecoder.GetString( 1125844742 ) + ex.Message, ex, false, true );
+                result = PluginWeb_ExportResult.Failed( ExportStatus.FAILED, MessageCatalog.GetText( ResourceDecoder.GetString( 1125779705 ) ), string.Empty, false, string.Empty );
             }
 
             // The result is sent before the flag is cleared and before OnExportCompleted, so
@@ -125,7 +125,7 @@ internal abstract partial class ExportOperationBase<T> where T : UploadSession
     /// </summary>
     protected virtual void OnExportStarting()
     {
-        ErrorLogger.GetInstance().Log( "订阅事件中...", null, false, true );
+        Logger.GetInstance().Log( "订阅事件中...", null, false, true );
     }
 
     /// <summary>
@@ -135,7 +135,7 @@ internal abstract partial class ExportOperationBase<T> where T : UploadSession
     /// <returns></returns>
     protected virtual bool TryBeginExport( out string tips )
     {
-        ErrorLogger.GetInstance().Log( "正在统一对数据进行验证...", null, false, true );
+        Logger.GetInstance().Log( "正在统一对数据进行验证...", null, false, true );
         tips = "验证成功!";
         return true;
     }
@@ -146,7 +146,7 @@ internal abstract partial class ExportOperationBase<T> where T : UploadSession
     /// <param name="result">导出结果</param>
     protected virtual void OnExportCompleted( PluginWeb_ExportResult result )
     {
-        ErrorLogger.GetInstance().Log( string.Format( "上传结束，状态为{0}", result?.Status ), null, false, true );
+        Logger.GetInstance().Log( string.Format( "上传结束，状态为{0}", result?.Status ), null, false, true );
     }
 
     /// <summary>
@@ -155,7 +155,7 @@ internal abstract partial class ExportOperationBase<T> where T : UploadSession
     /// <param name="result">导出结果</param>
     protected virtual void OnExportFailed( PluginWeb_ExportResult result )
     {
-        ErrorLogger.GetInstance().Log( string.Format( ResourceDecoder.GetString( 1125844420 ), result?.Status, result?.Message ), null, false, true );
+        Logger.GetInstance().Log( string.Format( ResourceDecoder.GetString( 1125844420 ), result?.Status, result?.Message ), null, false, true );
         // Clears the exporter's cancelled state after a failure.
         exporter.SetCancelled( false );
     }

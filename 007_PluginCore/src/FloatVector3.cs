@@ -15,7 +15,7 @@ public struct FloatVector3
 		Z = z_;
 	}
 
-	public FloatVector3(Float2 p, float third)
+	public FloatVector3(FloatPoint p, float third)
 	{
 		X = (float)p.X;
 		Y = (float)p.Y;
@@ -29,12 +29,12 @@ public struct FloatVector3
 
 	public override string ToString()
 	{
-		return X.ToString(NumberFormats.Invariant) + "," + Y.ToString(NumberFormats.Invariant) + "," + Z.ToString(NumberFormats.Invariant);
+		return X.ToString(Cultures.Invariant) + "," + Y.ToString(Cultures.Invariant) + "," + Z.ToString(Cultures.Invariant);
 	}
 
 	public string ToFormattedString(string format)
 	{
-		return X.ToString(format, NumberFormats.Invariant) + "," + Y.ToString(format, NumberFormats.Invariant) + "," + Z.ToString(format, NumberFormats.Invariant);
+		return X.ToString(format, Cultures.Invariant) + "," + Y.ToString(format, Cultures.Invariant) + "," + Z.ToString(format, Cultures.Invariant);
 	}
 
 	public Vector3D ToDoubleVector3()
@@ -43,14 +43,14 @@ public struct FloatVector3
 	}
 
 	/// <summary>
-	/// The x and y coordinate values as a Float2.
+	/// The x and y coordinate values as a FloatPoint.
 	/// </summary>
 	[Swizzle]
-	public Float2 Xy
+	public FloatPoint Xy
 	{
 		get
 		{
-			return new Float2(X, Y);
+			return new FloatPoint(X, Y);
 		}
 		set
 		{
@@ -60,14 +60,14 @@ public struct FloatVector3
 	}
 
 	/// <summary>
-	/// The x and z coordinate values as a Float2.
+	/// The x and z coordinate values as a FloatPoint.
 	/// </summary>
 	[Swizzle]
-	public Float2 Xz
+	public FloatPoint Xz
 	{
 		get
 		{
-			return new Float2(X, Z);
+			return new FloatPoint(X, Z);
 		}
 		set
 		{
@@ -77,14 +77,14 @@ public struct FloatVector3
 	}
 
 	/// <summary>
-	/// The y and x coordinate values as a Float2.
+	/// The y and x coordinate values as a FloatPoint.
 	/// </summary>
 	[Swizzle]
-	public Float2 Yx
+	public FloatPoint Yx
 	{
 		get
 		{
-			return new Float2(Y, X);
+			return new FloatPoint(Y, X);
 		}
 		set
 		{
@@ -94,14 +94,14 @@ public struct FloatVector3
 	}
 
 	/// <summary>
-	/// The y and z coordinate values as a Float2.
+	/// The y and z coordinate values as a FloatPoint.
 	/// </summary>
 	[Swizzle]
-	public Float2 Yz
+	public FloatPoint Yz
 	{
 		get
 		{
-			return new Float2(Y, Z);
+			return new FloatPoint(Y, Z);
 		}
 		set
 		{
@@ -111,14 +111,14 @@ public struct FloatVector3
 	}
 
 	/// <summary>
-	/// The z and x coordinate values as a Float2.
+	/// The z and x coordinate values as a FloatPoint.
 	/// </summary>
 	[Swizzle]
-	public Float2 Zx
+	public FloatPoint Zx
 	{
 		get
 		{
-			return new Float2(Z, X);
+			return new FloatPoint(Z, X);
 		}
 		set
 		{
@@ -128,14 +128,14 @@ public struct FloatVector3
 	}
 
 	/// <summary>
-	/// The z and y coordinate values as a Float2.
+	/// The z and y coordinate values as a FloatPoint.
 	/// </summary>
 	[Swizzle]
-	public Float2 Zy
+	public FloatPoint Zy
 	{
 		get
 		{
-			return new Float2(Z, Y);
+			return new FloatPoint(Z, Y);
 		}
 		set
 		{
@@ -145,27 +145,27 @@ public struct FloatVector3
 	}
 
 	[Swizzle]
-	public Float2 Xx
+	public FloatPoint Xx
 	{
 		get
 		{
-			return new Float2(X, X);
+			return new FloatPoint(X, X);
 		}
 	}
 	[Swizzle]
-	public Float2 Yy
+	public FloatPoint Yy
 	{
 		get
 		{
-			return new Float2(Y, Y);
+			return new FloatPoint(Y, Y);
 		}
 	}
 	[Swizzle]
-	public Float2 Zz
+	public FloatPoint Zz
 	{
 		get
 		{
-			return new Float2(Z, Z);
+			return new FloatPoint(Z, Z);
 		}
 	}
 
@@ -404,9 +404,9 @@ public struct FloatVector3
 			string[] e = s.Split(separator);
 
 			return new FloatVector3(
-				float.Parse(e[0], NumberFormats.Invariant),
-				float.Parse(e[1], NumberFormats.Invariant),
-				float.Parse(e[2], NumberFormats.Invariant));
+				float.Parse(e[0], Cultures.Invariant),
+				float.Parse(e[1], Cultures.Invariant),
+				float.Parse(e[2], Cultures.Invariant));
 		}
 		catch
 		{

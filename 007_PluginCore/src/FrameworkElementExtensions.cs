@@ -41,7 +41,7 @@ public static class FrameworkElementExtensions
         }
         catch (Exception ex)
         {
-            ErrorLogger.GetInstance().Log("Unable to load the XAML resource.", ex, false, false);
+            Logger.Instance.Alert("Unable to load the XAML resource.", ex, false, false);
             // The error is logged and then rethrown, so the caller still sees the failure.
             throw;
         }

@@ -42,17 +42,17 @@ public sealed partial class GlyphFace : IGeometryService, IDisposable
         this.glyphTypeface.GetFontStream()?.Dispose();
     }
 
-    protected double AdjustLeftBearing(double nominalXPosition, uint index, BoundingBox4 metrics)
+    protected double AdjustLeftBearing(double nominalXPosition, uint index, Bounds2D metrics)
     {
         // Shifts X so the contour's minimum lands on the glyph's left side bearing.
-        return nominalXPosition - metrics.Min.X + this.glyphTypeface.LeftSideBearings[(ushort)index];
+        return nominalXPosition - metrics.dgg.X + this.glyphTypeface.LeftSideBearings[(ushort)index];
     }
 
-    protected double AdjustBaselineOffset(double nominalYPosition, uint index, BoundingBox4 metrics)
+    protected double AdjustBaselineOffset(double nominalYPosition, uint index, Bounds2D metrics)
     {
         // Flips Y and measures from the box bottom, then drops by the baseline-to-black-box-bottom
         // distance, turning WPF's downward Y into upward Y.
-        return metrics.Size().Y - (nominalYPosition - metrics.Min.Y) - this.glyphTypeface.DistancesFromHorizontalBaselineToBlackBoxBottom[(ushort)index];
+        return metrics.dgj().Y - (nominalYPosition - metrics.dgg.Y) - this.glyphTypeface.DistancesFromHorizontalBaselineToBlackBoxBottom[(ushort)index];
     }
 
     public double GetHeight() => this.glyphTypeface.Height;
@@ -79,19 +79,19 @@ public sealed partial class GlyphFace : IGeometryService, IDisposable
 
     public double GetBlackBoxBottom(uint l) => this.glyphTypeface.DistancesFromHorizontalBaselineToBlackBoxBottom[(ushort)l];
 
-    public BoundingBox4 GetGlyphOutline(uint f) => this.GetGlyphBox((ushort)f);
+    public Bounds2D GetGlyphOutline(uint f) => this.GetGlyphBox((ushort)f);
 
     /// <summary>
     /// Box runs from the black-box bottom up by advance height minus top and bottom bearings, and
     /// across from the left bearing to advance width minus right bearing.
     /// </summary>
-    protected BoundingBox4 GetGlyphBox(ushort glyphIndex)
+    protected Bounds2D GetGlyphBox(ushort glyphIndex)
     {
-        BoundingBox4 jlVar = new BoundingBox4();
+        Bounds2D jlVar = new Bounds2D();
         double num1 = -this.glyphTypeface.DistancesFromHorizontalBaselineToBlackBoxBottom[glyphIndex];
         double num2 = num1 + this.glyphTypeface.AdvanceHeights[glyphIndex] - this.glyphTypeface.BottomSideBearings[glyphIndex] - this.glyphTypeface.TopSideBearings[glyphIndex];
-        jlVar.ExpandToInclude(new Point2D2(this.glyphTypeface.LeftSideBearings[glyphIndex], num1));
-        jlVar.ExpandToInclude(new Point2D2((double)this.glyphTypeface.AdvanceWidths[glyphIndex] - this.glyphTypeface.RightSideBearings[glyphIndex], num2));
+        jlVar.dgm(new Vector2D2(this.glyphTypeface.LeftSideBearings[glyphIndex], num1));
+        jlVar.dgm(new Vector2D2((double)this.glyphTypeface.AdvanceWidths[glyphIndex] - this.glyphTypeface.RightSideBearings[glyphIndex], num2));
         return jlVar;
     }
 
@@ -118,15 +118,15 @@ public sealed partial class GlyphFace : IGeometryService, IDisposable
             numArray[8] = 10;
     }
 
-    public List<List<Point2D2>> GetGlyphContours(uint f)
+    public List<List<Vector2D2>> GetGlyphContours(uint f)
     {
-        List<List<Point2D2>> pbListList = new List<List<Point2D2>>();
+        List<List<Vector2D2>> pbListList = new List<List<Vector2D2>>();
         // Outlines are taken at em size 10 and divided back by 10, so points come out in em units;
         // for example 7.5 becomes 0.75.
         double num1 = 10.0;
         double num2 = 0.003;
         double num3 = 0.0;
-        BoundingBox4 jlVar = new BoundingBox4();
+        Bounds2D jlVar = new Bounds2D();
         // A non-path outline gives an empty list rather than an error.
         if (!(this.glyphTypeface.GetGlyphOutline((ushort)f, num1, num3) is PathGeometry pathGeometry))
             return pbListList;
@@ -134,29 +134,29 @@ public sealed partial class GlyphFace : IGeometryService, IDisposable
         // other segment type throws below.
         foreach (PathFigure figure1 in pathGeometry.GetFlattenedPathGeometry(num2, ToleranceType.Relative).Figures)
         {
-            List<Point2D2> source2 = new List<Point2D2>();
+            List<Vector2D2> source2 = new List<Vector2D2>();
             // The start point is stored but not added to the bounds, so only segment points set
             // the box used for adjustment.
-            source2.Add(new Point2D2(figure1.StartPoint.X / num1, figure1.StartPoint.Y / num1));
+            source2.Add(new Vector2D2(figure1.StartPoint.X / num1, figure1.StartPoint.Y / num1));
             foreach (PathSegment segment in figure1.Segments)
             {
                 if (!(segment is PolyLineSegment polyLineSegment))
                     throw new Exception(ResourceDecoder.GetString(1125822511));
                 foreach (Point point in polyLineSegment.Points)
                 {
-                    Point2D2 pbVar = new Point2D2(point.X / num1, point.Y / num1);
+                    Vector2D2 pbVar = new Vector2D2(point.X / num1, point.Y / num1);
                     source2.Add(pbVar);
-                    jlVar.ExpandToInclude(pbVar);
+                    jlVar.dgm(pbVar);
                 }
             }
             pbListList.Add(source2);
         }
         // Adjustment waits until every figure is read, because it needs the bounds of the whole
         // glyph.
-        foreach (List<Point2D2> pbList in pbListList)
+        foreach (List<Vector2D2> pbList in pbListList)
         {
             for (int index = 0; index < pbList.Count; ++index)
-                pbList[index] = new Point2D2(this.AdjustLeftBearing(pbList[index].X, f, jlVar), this.AdjustBaselineOffset(pbList[index].Y, f, jlVar));
+                pbList[index] = new Vector2D2(this.AdjustLeftBearing(pbList[index].X, f, jlVar), this.AdjustBaselineOffset(pbList[index].Y, f, jlVar));
         }
         return pbListList;
     }

@@ -11,7 +11,7 @@ public interface IGeometryService
     bool IsItalic();
     double GetHeight();
     double GetAdvanceWidth(uint glyphIndex);
-    BoundingBox4 GetGlyphOutline(uint glyphIndex);
+    Bounds2D GetGlyphOutline(uint glyphIndex);
     char GetCharacter(uint glyphIndex);
     uint GetGlyphIndex(char character);
     /// <summary>
@@ -19,7 +19,7 @@ public interface IGeometryService
     /// </summary>
     double GetKerning(uint leftGlyphIndex, uint rightGlyphIndex);
     double GetBlackBoxBottom(uint glyphIndex);
-    List<List<Point2D2>> GetGlyphContours(uint glyphIndex);
+    List<List<Vector2D2>> GetGlyphContours(uint glyphIndex);
     /// <summary>
     /// Try pattern: returns false when no name is found, instead of throwing.
     /// </summary>

@@ -7,7 +7,7 @@ using System;
 /// Validates drawing info before upload; the rule helpers below are held as static delegates on a
 /// single shared instance.
 /// </summary>
-internal sealed class ItemValidator : ReportingValidator<DrawingInfo3>
+internal sealed class ItemValidator : ValidatorBase<DrawingInfo3>
 {
 	[Serializable]
 	private sealed class ValidationRules

@@ -214,7 +214,7 @@ internal sealed class LevelMappingDialog : DialogWindowBase
     PluginWeb_CustomButton pluginWebCustomButton1 = new PluginWeb_CustomButton();
     pluginWebCustomButton1.CustomSettingsMenu = ResourceDecoder.GetString(1125853539);
     pluginWebCustomButton1.Icon = ResourceDecoder.GetString(1125853456);
-    pluginWebCustomButton1.Name = SettingsCatalog.Translate(ResourceDecoder.GetString(1125789023));
+    pluginWebCustomButton1.Name = MessageCatalog.dak(ResourceDecoder.GetString(1125789023));
     pluginWebCustomButton1.Placement = ButtonPlacement.Left;
     return pluginWebCustomButton1;
   }

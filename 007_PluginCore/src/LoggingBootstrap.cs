@@ -2,14 +2,14 @@ using PluginCore.RPC;
 
 internal static class LoggingBootstrap
 {
-	public static void Bootstrap(string name, TypeNameBinder session, bool flag)
+	public static void Bootstrap(string name, FmSession session, bool flag)
 	{
 		// Handlers are installed before Load so errors and messages Load reports already reach the
 		// logger.
-		SettingsCatalog.SetErrorHandler((message, exception) => ErrorLogger.GetInstance().Log(message, exception, false, false));
-		SettingsCatalog.SetLogHandler(message => ErrorLogger.GetInstance().Log(message, null, false, false));
-		SettingsCatalog.Initialize(name, string.Empty, ResourceDecoder.GetString(1125844293),
-			(section, key) => ToTextPair(session.GetKeyValue(key)), flag);
+		MessageCatalog.SetErrorHandler((message, exception) => Logger.GetInstance().Log(message, exception, false, false));
+		MessageCatalog.SetMessageHandler(message => Logger.GetInstance().Log(message, null, false, false));
+		MessageCatalog.Load(name, string.Empty, ResourceDecoder.GetString(1125844293),
+			(section, key) => ToTextPair(session.FindSetting(key)), flag);
 	}
 
 	/// <summary>

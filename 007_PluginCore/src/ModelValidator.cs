@@ -1,7 +1,7 @@
 using FluentValidation;
 using System;
 
-internal sealed class ModelValidator : ReportingValidator<DrawingSheet>
+internal sealed class ModelValidator : ValidatorBase<DrawingSheet>
 {
     public ModelValidator( )
     {
@@ -14,7 +14,7 @@ internal sealed class ModelValidator : ReportingValidator<DrawingSheet>
             options.Add( new DefaultRuleValidator(), Array.Empty<string>() );
         });
 
-        RuleFor(x => x.Name).Cascade(CascadeMode.Stop).Must(NoEmptyName).WithMessage( SettingsCatalog.Translate( ResourceDecoder.GetString( 1125848649 ) ) );
+        RuleFor(x => x.Name).Cascade(CascadeMode.Stop).Must(NoEmptyName).WithMessage( MessageCatalog.GetText( ResourceDecoder.GetString( 1125848649 ) ) );
     }
 
     /// <summary>

@@ -1,7 +1,7 @@
 using System.Runtime.InteropServices;
 
 [ComVisible(false)]
-public sealed class NonBlankValidator : ReportingValidator<string>
+public sealed class NonBlankValidator : ValidatorBase<string>
 {
   /// <summary>
   /// Detect whether the given string contains no control character.

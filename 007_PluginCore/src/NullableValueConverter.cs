@@ -1,7 +1,7 @@
 using System;
 
-public class NullableValueConverter : XmlValueSerializer {
-    public override object TransformValue(Type a, object b) {
+public class NullableValueConverter : ValueConverterBase {
+    public override object ConvertFromStorageType(Type a, object b) {
         // Zero read back as int? or uint? becomes null, so a stored zero and a missing value
         // cannot be told apart.
         if ((typeof(int?)) == a && (object.Equals(b, 0))) return null;
@@ -15,7 +15,7 @@ public class NullableValueConverter : XmlValueSerializer {
         return b;
     }
 
-    public override void ResolveType(ref Type a, ref object b) {
+    public override void ConvertToStorageType(ref Type a, ref object b) {
         if (a == typeof(string)) {
             b = (b == null ? string.Empty : b);
         } else if (a == typeof(int?)) {

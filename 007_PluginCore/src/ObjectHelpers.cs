@@ -27,7 +27,7 @@ public static class ObjectHelpers
         }
         catch (Exception ex)
         {
-            ErrorLogger.GetInstance().Log(string.Format(ResourceDecoder.GetString(1125845790), (object)obj, (object)ex.Message), ex, true, true);
+            Logger.cgm().cgq(string.Format(ResourceDecoder.GetString(1125845790), (object)obj, (object)ex.Message), ex, true, true);
             // On any failure the error is logged and default(T) is returned, so callers must
             // handle null.
             return default(T);

@@ -4,7 +4,7 @@ using PluginCore.Upload.RPC.Models;
 using System;
 using System.Text;
 
-internal sealed class PluginWebFileValidator : ReportingValidator<PluginWeb_File>
+internal sealed class PluginWebFileValidator : ValidatorBase<PluginWeb_File>
 {
     public PluginWebFileValidator()
     {
@@ -14,16 +14,16 @@ internal sealed class PluginWebFileValidator : ReportingValidator<PluginWeb_File
 
         RuleFor(a => a).NotNull();
 
-        RuleFor(a => a.FileName).NotNull().NotEmpty().WithMessage(a => a.Guid + ResourceDecoder.GetString(1125790666) + SettingsCatalog.Translate(ResourceDecoder.GetString(1125847422)));
+        RuleFor(a => a.FileName).NotNull().NotEmpty().WithMessage(a => a.Guid + ResourceDecoder.GetString(1125790666) + MessageCatalog.Translate(ResourceDecoder.GetString(1125847422)));
         RuleFor(a => a.FileAssetType).IsInEnum().NotEqual(ExportItemKind.None).WithMessage(a => string.Format(ResourceDecoder.GetString(1125847320), a.Guid, a.FileAssetType));
         RuleFor(a => a.ExternalID).NotNull().NotEmpty().WithMessage(a => a.Guid + ResourceDecoder.GetString(1125848794) + a.Guid + ResourceDecoder.GetString(1125848777));
         // The folder id check is skipped entirely while the CAD-only mode is active, so zero or
         // null passes then.
-        RuleFor(a => a.FolderID).NotNull().NotEmpty().GreaterThan(0).When(a => !EnvironmentHelper.IsPririLorActive()).WithMessage(a => a.Guid + ResourceDecoder.GetString(1125790666) + SettingsCatalog.Translate(ResourceDecoder.GetString(1125848725)));
-        RuleFor(a => a.Path).NotNull().NotEmpty().WithMessage(a => a.Guid + ResourceDecoder.GetString(1125790666) + SettingsCatalog.Translate(ResourceDecoder.GetString(1125848725)));
+        RuleFor(a => a.FolderID).NotNull().NotEmpty().GreaterThan(0).When(a => !EnvironmentHelper.IsPririLorActive()).WithMessage(a => a.Guid + ResourceDecoder.GetString(1125790666) + MessageCatalog.Translate(ResourceDecoder.GetString(1125848725)));
+        RuleFor(a => a.Path).NotNull().NotEmpty().WithMessage(a => a.Guid + ResourceDecoder.GetString(1125790666) + MessageCatalog.Translate(ResourceDecoder.GetString(1125848725)));
 
         // Only IFC entries need an export configuration.
-        RuleFor(a => a.IFCConfiguration).NotNull().NotEmpty().When(a => a.FileAssetType == ExportItemKind.IFC).WithMessage(a => a.Guid + ResourceDecoder.GetString(1125790666) + SettingsCatalog.Translate(ResourceDecoder.GetString(1125848767)));
+        RuleFor(a => a.IFCConfiguration).NotNull().NotEmpty().When(a => a.FileAssetType == ExportItemKind.IFC).WithMessage(a => a.Guid + ResourceDecoder.GetString(1125790666) + MessageCatalog.Translate(ResourceDecoder.GetString(1125848767)));
     }
 
     /// <summary>

@@ -21,7 +21,7 @@ sealed class PolygonSet
     {
         xk vertices;
         _polygons.Add(vertices = new xk(area.boy().Count));
-        foreach (Point2D2 point in area.boy())
+        foreach (Vector2D2 point in area.boy())
             vertices.Add(new DoublePoint(point.X, point.Y));
         UpdateCoordinateScale();
     }
@@ -31,26 +31,26 @@ sealed class PolygonSet
         foreach (bo area in areas)
         {
             _polygons.Add(vertices = new xk(area.boy().Count));
-            foreach (Point2D2 point in area.boy())
+            foreach (Vector2D2 point in area.boy())
                 vertices.Add(new DoublePoint(point.X, point.Y));
         }
         UpdateCoordinateScale();
     }
-    public PolygonSet(List<Point2D2> contour)
+    public PolygonSet(List<Vector2D2> contour)
     {
         xk vertices;
         _polygons.Add(vertices = new xk(contour.Count));
-        foreach (Point2D2 point in contour)
+        foreach (Vector2D2 point in contour)
             vertices.Add(new DoublePoint(point.X, point.Y));
         UpdateCoordinateScale();
     }
-    public PolygonSet(List<List<Point2D2>> contour)
+    public PolygonSet(List<List<Vector2D2>> contour)
     {
         xk vertices;
-        foreach (List<Point2D2> contourPoints in contour)
+        foreach (List<Vector2D2> contourPoints in contour)
         {
             _polygons.Add(vertices = new xk(contourPoints.Count));
-            foreach (Point2D2 point in contourPoints)
+            foreach (Vector2D2 point in contourPoints)
                 vertices.Add(new DoublePoint(point.X, point.Y));
         }
         UpdateCoordinateScale();
@@ -80,17 +80,17 @@ sealed class PolygonSet
             return null;
         bo boundary = new bo();
         foreach (DoublePoint point in _polygons[polygonNo])
-            boundary.bpf(new Point2D2(point.ihq, point.ihr));
+            boundary.bpf(new Vector2D2(point.ihq, point.ihr));
         return boundary;
     }
-    public List<List<Point2D2>> ToNestedLists()
+    public List<List<Vector2D2>> ToNestedLists()
     {
-        List<List<Point2D2>> result = new List<List<Point2D2>>();
+        List<List<Vector2D2>> result = new List<List<Vector2D2>>();
         for (int index1 = 0; index1 < _polygons.Count<xk>(); ++index1)
         {
-            result.Add(new List<Point2D2>());
+            result.Add(new List<Vector2D2>());
             for (int index2 = 0; index2 < _polygons[index1].Count<DoublePoint>(); ++index2)
-                result[index1].Add(new Point2D2(_polygons[index1][index2].ihq, _polygons[index1][index2].ihr));
+                result[index1].Add(new Vector2D2(_polygons[index1][index2].ihq, _polygons[index1][index2].ihr));
         }
         return result;
     }

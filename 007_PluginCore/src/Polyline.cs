@@ -4,9 +4,9 @@ using System.Xml.Linq;
 
 internal sealed class Polyline
 {
-	private System.Collections.Generic.List<Point2D2> points = new System.Collections.Generic.List<Point2D2>();
+	private System.Collections.Generic.List<Vector2D2> points = new System.Collections.Generic.List<Vector2D2>();
 
-	public Polyline(System.Collections.Generic.List<Point2D2> points)
+	public Polyline(System.Collections.Generic.List<Vector2D2> points)
 	{
 		SetPoints(points);
 	}
@@ -15,16 +15,16 @@ internal sealed class Polyline
 	{
 	}
 
-	public Polyline(Point2D2 a, Point2D2 b)
+	public Polyline(Vector2D2 a, Vector2D2 b)
 	{
-		SetPoints(new System.Collections.Generic.List<Point2D2>());
+		SetPoints(new System.Collections.Generic.List<Vector2D2>());
 		GetPoints().Add(a);
 		GetPoints().Add(b);
 	}
 
-	public System.Collections.Generic.List<Point2D2> GetPoints() => points;
+	public System.Collections.Generic.List<Vector2D2> GetPoints() => points;
 
-	private void SetPoints(System.Collections.Generic.List<Point2D2> value)
+	private void SetPoints(System.Collections.Generic.List<Vector2D2> value)
 	{
 		points = value;
 	}
@@ -33,10 +33,10 @@ internal sealed class Polyline
 	/// Arithmetic mean of the vertices, not the area centroid. With no points it divides by zero
 	/// and gives NaN.
 	/// </summary>
-	public Point2D2 Centroid()
+	public Vector2D2 Centroid()
 	{
-		Point2D2 result = new Point2D2(0.0, 0.0);
-		foreach (Point2D2 item in GetPoints())
+		Vector2D2 result = new Vector2D2(0.0, 0.0);
+		foreach (Vector2D2 item in GetPoints())
 		{
 			result.X += item.X;
 			result.Y += item.Y;
@@ -49,7 +49,7 @@ internal sealed class Polyline
 	public XElement ToXml()
 	{
 		XElement xElement = new XElement(ResourceDecoder.GetString(1125806570));
-		foreach (Point2D2 item in GetPoints())
+		foreach (Vector2D2 item in GetPoints())
 		{
 			XElement obj = new XElement(ResourceDecoder.GetString(1125822007));
 			// Values are written through XAttribute conversion, which uses invariant formatting,
@@ -67,7 +67,7 @@ internal sealed class Polyline
 	/// </summary>
 	public static Polyline FromXml(XElement xml)
 	{
-		return new Polyline(Enumerable.ToList(Enumerable.Select(xml.Elements(), (XElement pt) => new Point2D2
+		return new Polyline(Enumerable.ToList(Enumerable.Select(xml.Elements(), (XElement pt) => new Vector2D2
 		{
 			X = double.Parse(pt.Attribute(ResourceDecoder.GetString(1125820201)).Value, NumberFormatInfo.InvariantInfo),
 			Y = double.Parse(pt.Attribute(ResourceDecoder.GetString(1125819601)).Value, NumberFormatInfo.InvariantInfo)

@@ -2,7 +2,7 @@ using FluentValidation;
 using PluginCore.RPC;
 using System;
 
-internal sealed class PririLorFileValidator : ReportingValidator<PririLorFile>
+internal sealed class PririLorFileValidator : ValidatorBase<PririLorFile>
 {
 	public PririLorFileValidator()
 	{

@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using System.Xml.Linq;
 
-internal sealed class ProgramRequestElement : SceneNode
+internal sealed class ProgramRequestElement : PluginDescriptor
 {
     public ProgramRequestElement(string viewerState, PluginCore.RPC.CADServiceCommandsCADProgramEnum cadProgramToOpenIn, string cadFileGuid)
     {
@@ -38,13 +38,13 @@ internal sealed class ProgramRequestElement : SceneNode
         this.cadFileGuid = cadFileGuid;
     }
 
-    public override string GetNodeName() => ResourceDecoder.GetString(1125784634);
+    public override string GetCommandName() => ResourceDecoder.GetString(1125784634);
 
-    public override XElement ToXElement()
+    public override XElement ToXml()
     {
         // The base element comes first so these three attributes are added to whatever it already
         // holds.
-        XElement element = base.ToXElement();
+        XElement element = base.ToXml();
 
         element.SetAttributeValue(ResourceDecoder.GetString(1125783659), viewerStateFileName);
         element.SetAttributeValue(ResourceDecoder.GetString(1125784621), this.cadProgram);

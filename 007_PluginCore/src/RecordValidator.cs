@@ -1,7 +1,7 @@
 using FluentValidation;
 
 internal sealed class RecordValidator 
-    : ReportingValidator<PluginWebPayload>
+    : ValidatorBase<PluginWebPayload>
 {
     public RecordValidator()
     {

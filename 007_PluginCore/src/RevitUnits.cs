@@ -108,11 +108,11 @@ public sealed class RevitUnits
 		=> FeetToMeters(v).ToString(NumberFormat);
 
 	/// Converts a Revit structure BoundingBoxUV to a 2d bounding box
-	public static BoundingBox4 ToBounds2D(BoundingBoxUV b)
+	public static Bounds2D ToBounds2D(BoundingBoxUV b)
 	{
-		BoundingBox4 bounds = new BoundingBox4();
-		bounds.Min = new Point2D2(b.Min.U, b.Min.V);
-		bounds.Max = new Point2D2(b.Max.U, b.Max.V);
+		Bounds2D bounds = new Bounds2D();
+		bounds.Min = new Vector2D2(b.Min.U, b.Min.V);
+		bounds.Max = new Vector2D2(b.Max.U, b.Max.V);
 		return bounds;
 	}
 

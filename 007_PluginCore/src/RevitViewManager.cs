@@ -6,29 +6,29 @@ using Autodesk.Revit.UI;
 using PluginCore.Interfaces;
 using PluginCore.RPC;
 
-internal sealed class RevitViewManager : SnapshotTypes.QueuedEventHandler<CommentRequest<ElementId>>, IViewManager<View, ElementId>
+internal sealed class RevitViewManager : ModelComponents.ViewManagerBase<RevitCommentRequest<ElementId>>, IViewManager<View, ElementId>
 {
     private UIDocument uidoc;
     private Autodesk.Revit.DB.Document doc;
-    private CommentRequest<ElementId> data;
+    private RevitCommentRequest<ElementId> data;
     private bool is3D;
-    public override void HandleRequest(UIApplication app, CommentRequest<ElementId> data)
+    public override void Execute(UIApplication app, RevitCommentRequest<ElementId> data)
     {
         this.uidoc = app.ActiveUIDocument;
         this.doc = this.uidoc.Document;
         this.data = data;
         // A missing ViewData means the comment points at a saved view by UniqueId, so no camera is
         // applied and only that view is shown.
-        bool flag = data.View == null;
+        bool flag = data.ViewData == null;
         try
         {
             if (flag)
             {
                 // An empty ViewId ends the request here, after a log entry.
-                bool flag2 = data.ViewUid.Length <= 0;
+                bool flag2 = data.ViewId.Length <= 0;
                 if (flag2)
                 {
-                    ErrorLogger.GetInstance().Log("No element ids were sent through", null, false, false);
+                    Logger.GetInstance().Log("No element ids were sent through", null, false, false);
                     return;
                 }
                 this.ShowElement();
@@ -37,19 +37,19 @@ internal sealed class RevitViewManager : SnapshotTypes.QueuedEventHandler<Commen
             {
                 // is3D is true only for a perspective camera; any other projection is handled as
                 // isometric.
-                this.is3D = (data.View is NumericPropertyDefinition);
+                this.is3D = (data.ViewData is PerspectiveProjection);
                 this.SetView();
             }
         }
         catch (Exception ex)
         {
-            ErrorLogger.GetInstance().Log(ResourceDecoder.GetString(1125808639) + ex.Message, ex, false, false);
+            Logger.GetInstance().Log(ResourceDecoder.GetString(1125808639) + ex.Message, ex, false, false);
         }
     }
     private void ShowElement()
     {
-        string uniqueId = this.data.ViewUid;
-        IEnumerable<View> views = RevitDocumentHelpers.GetViews(this.doc, true, true);
+        string uniqueId = this.data.ViewId;
+        IEnumerable<View> views = DocumentHelpers.GetViews(this.doc, true, true);
         // SingleOrDefault throws if two views share the UniqueId; the catch in Execute logs that
         // and nothing is shown.
         View view = views.Where((View v) => v.UniqueId == uniqueId).SingleOrDefault<View>();
@@ -84,7 +84,7 @@ internal sealed class RevitViewManager : SnapshotTypes.QueuedEventHandler<Commen
         this.UpdateView(view, this.data);
         this.SetOrientation(view);
         this.SetSectionboxMarkup(view as View3D, this.data.ClippingPlanes);
-        this.SetSelection(this.data.IfcGuids);
+        this.SetSelection(this.data.SelectedElements);
         // This is requested after all transactions, so the view that is shown already has the
         // camera, hidden elements and section box.
         this.uidoc.RequestViewChange(view);
@@ -115,7 +115,7 @@ internal sealed class RevitViewManager : SnapshotTypes.QueuedEventHandler<Commen
     }
     private View CreateCopiedView()
     {
-        List<View3D> source = RevitDocumentHelpers.Get3DViews(this.doc);
+        List<View3D> source = DocumentHelpers.Get3DViews(this.doc);
         View3D view3D = source.Where(delegate (View3D v)
         {
             bool flag = v.IsLocked || v.Document.IsReadOnly;
@@ -223,7 +223,7 @@ internal sealed class RevitViewManager : SnapshotTypes.QueuedEventHandler<Commen
                 {
                     throw new NullReferenceException("Couldn't find view3d");
                 }
-                bool flag2 = this.data.View == null;
+                bool flag2 = this.data.ViewData == null;
                 if (flag2)
                 {
                     throw new NullReferenceException("No orientation data?");
@@ -233,10 +233,10 @@ internal sealed class RevitViewManager : SnapshotTypes.QueuedEventHandler<Commen
                 {
                     throw new Exception("This 3D view is locked, please unlock " + view3D.Name);
                 }
-                ErrorLogger.GetInstance().Log(string.Format("Eye position {0} {1} {2}", this.data.View.GetPrimaryValue(), this.data.View.GetSecondaryValue(), this.data.View.GetTertiaryValue()), null, false, true);
-                ViewExporter.PointTriple frame = ViewExporter.ToPointTriple(this.data.View.GetPrimaryValue(), this.data.View.GetSecondaryValue(), this.data.View.GetTertiaryValue(), RevitDocumentHelpers.GetProjectPosition(this.uidoc.Document));
-                ViewOrientation3D viewOrientation = new ViewOrientation3D(frame.GetFirstPoint(), frame.GetThirdPoint(), frame.GetSecondPoint());
-                ErrorLogger.GetInstance().Log(string.Format("Eye position after {0} {1} {2}", frame.GetFirstPoint(), frame.GetSecondPoint(), frame.GetThirdPoint()), null, false, true);
+                Logger.GetInstance().Log(string.Format("Eye position {0} {1} {2}", this.data.ViewData.GetCameraX(), this.data.ViewData.GetCameraY(), this.data.ViewData.GetCameraZ()), null, false, true);
+                OrientationMath.OrientationFrame frame = OrientationMath.CreateFrame(this.data.ViewData.GetCameraX(), this.data.ViewData.GetCameraY(), this.data.ViewData.GetCameraZ(), DocumentHelpers.GetProjectPosition(this.uidoc.Document));
+                ViewOrientation3D viewOrientation = new ViewOrientation3D(frame.GetOrigin(), frame.GetUpDirection(), frame.GetForwardDirection());
+                Logger.GetInstance().Log(string.Format("Eye position after {0} {1} {2}", frame.GetOrigin(), frame.GetForwardDirection(), frame.GetUpDirection()), null, false, true);
                 bool flag3 = view3D.CanToggleBetweenPerspectiveAndIsometric();
                 if (flag3)
                 {
@@ -272,7 +272,7 @@ internal sealed class RevitViewManager : SnapshotTypes.QueuedEventHandler<Commen
                 }
                 else
                 {
-                    double viewSize = (this.data.View as OrthographicCamera).Distance;
+                    double viewSize = (this.data.ViewData as OrthographicProjection).ViewSize;
                     // The scale is fixed before orientation and zoom, so the ViewSize rectangle
                     // below is always applied at the same scale.
                     view3D.Scale = 100;
@@ -282,8 +282,8 @@ internal sealed class RevitViewManager : SnapshotTypes.QueuedEventHandler<Commen
                     // ViewSize 10, one corner is 10 up and 10 left and the other is 10 down and 10
                     // right, so the zoom area is 20 by 20. The right direction comes from the
                     // document's active view.
-                    XYZ xyz = frame.GetFirstPoint() + frame.GetThirdPoint() * viewSize - rightDirection * viewSize;
-                    XYZ xyz2 = frame.GetFirstPoint() - frame.GetThirdPoint() * viewSize + rightDirection * viewSize;
+                    XYZ xyz = frame.GetOrigin() + frame.GetUpDirection() * viewSize - rightDirection * viewSize;
+                    XYZ xyz2 = frame.GetOrigin() - frame.GetUpDirection() * viewSize + rightDirection * viewSize;
                     UIView uiview2 = this.uidoc.GetOpenUIViews().FirstOrDefault((UIView uiv) => uiv.ViewId == view3D.Id);
                     bool flag7 = uiview2 == null;
                     if (!flag7)
@@ -299,20 +299,20 @@ internal sealed class RevitViewManager : SnapshotTypes.QueuedEventHandler<Commen
             {
                 // Any failure here rolls back only the camera change. Selection and the section
                 // box are still applied afterwards.
-                ErrorLogger.GetInstance().Log("SetOrientation: " + ex.Message, ex, false, false);
+                Logger.GetInstance().Log("SetOrientation: " + ex.Message, ex, false, false);
                 transaction.RollBack();
             }
         }
     }
-    public void UpdateView(View v, CommentRequest<ElementId> data)
+    public void UpdateView(View v, RevitCommentRequest<ElementId> data)
     {
-        bool flag = data.IfcGuidsToHide == null || data.IfcGuidsToHide.Count <= 0;
+        bool flag = data.DirectUpdate == null || data.DirectUpdate.Count <= 0;
         if (!flag)
         {
             bool flag2 = v is View3D;
             if (flag2)
             {
-                ElementFilter filter = new ElementIdSetFilter(data.IfcGuidsToHide);
+                ElementFilter filter = new ElementIdSetFilter(data.DirectUpdate);
                 // The collector is limited to the view. Ids that are not visible in it, or that
                 // cannot be hidden there, are dropped before hiding.
                 List<ElementId> list = (from id in new FilteredElementCollector(this.doc, v.Id).WherePasses(filter).Where((Element e) => e != null && e.CanBeHidden(v))
@@ -343,17 +343,17 @@ internal sealed class RevitViewManager : SnapshotTypes.QueuedEventHandler<Commen
                 if (!flag2)
                 {
                     BoundingBoxXYZ boundingBoxXYZ = new BoundingBoxXYZ();
-                    ProjectPosition projectPosition = RevitDocumentHelpers.GetProjectPosition(this.doc);
+                    ProjectPosition projectPosition = DocumentHelpers.GetProjectPosition(this.doc);
                     foreach (BoxCommentLocationModelClippingPlane boxCommentLocationModelClippingPlane in clippingPlanes)
                     {
                         // The planes are converted in place from project-local values to internal
                         // coordinates. Running this a second time on the same request would apply
                         // the project position twice.
-                        boxCommentLocationModelClippingPlane.Location = ViewExporter.ToVector3D(ViewExporter.ApplySiteTransform(ViewExporter.ToVector32(boxCommentLocationModelClippingPlane.Location), projectPosition));
-                        boxCommentLocationModelClippingPlane.Direction = ViewExporter.ToVector3D(ViewExporter.UnrotateVector(ViewExporter.ToVector32(boxCommentLocationModelClippingPlane.Direction), projectPosition.Angle));
+                        boxCommentLocationModelClippingPlane.Location = OrientationMath.FromLocal(boxCommentLocationModelClippingPlane.Location, projectPosition);
+                        boxCommentLocationModelClippingPlane.Direction = OrientationMath.RotateVectorByAngle(boxCommentLocationModelClippingPlane.Direction, projectPosition.Angle);
                     }
-                    List<Vector32> list;
-                    bool flag3 = ClippingPlaneSolver.TryBuildCorners(clippingPlanes, out list);
+                    List<Vector3D> list;
+                    bool flag3 = ListHelpers.TransformPointsByPlane(clippingPlanes, out list);
                     if (flag3)
                     {
                         // Exactly four planes with an almost horizontal normal (|Z| <= 0.01) are
@@ -363,7 +363,7 @@ internal sealed class RevitViewManager : SnapshotTypes.QueuedEventHandler<Commen
                         if (flag4)
                         {
                             Vector3D normalVector = clippingPlanes.First((BoxCommentLocationModelClippingPlane pec) => Math.Abs(pec.Direction.Z) <= 0.01f).Direction;
-                            AngleMath matrix2d = AngleMath.Identity();
+                            Matrix2D matrix2d = Matrix2D.Identity();
                             double x = normalVector.X;
                             double y = normalVector.Y;
                             // num is the squared length of the normal in the XY plane. For a unit
@@ -378,12 +378,12 @@ internal sealed class RevitViewManager : SnapshotTypes.QueuedEventHandler<Commen
                             matrix2d.M22 = x / num;
                             for (int i = 0; i < list.Count; i++)
                             {
-                                list[i] = matrix2d.Apply(list[i]);
+                                list[i] = matrix2d.ApplyTransform(list[i]);
                             }
                             // Min and max are taken in that rotated frame. The box is then aligned
                             // with the planes rather than with the project axes.
-                            XYZ min = new XYZ(list.Min((Vector32 e) => e.X), list.Min((Vector32 e) => e.Y), list.Min((Vector32 e) => e.Z));
-                            XYZ max = new XYZ(list.Max((Vector32 e) => e.X), list.Max((Vector32 e) => e.Y), list.Max((Vector32 e) => e.Z));
+                            XYZ min = new XYZ(list.Min((Vector3D e) => e.X), list.Min((Vector3D e) => e.Y), list.Min((Vector3D e) => e.Z));
+                            XYZ max = new XYZ(list.Max((Vector3D e) => e.X), list.Max((Vector3D e) => e.Y), list.Max((Vector3D e) => e.Z));
                             boundingBoxXYZ.Min = min;
                             boundingBoxXYZ.Max = max;
                             Autodesk.Revit.DB.Transform transform = Autodesk.Revit.DB.Transform.Identity;
@@ -402,19 +402,19 @@ internal sealed class RevitViewManager : SnapshotTypes.QueuedEventHandler<Commen
                         }
                         else
                         {
-                            ErrorLogger.GetInstance().Log("Unsupported markup", null, false, false);
+                            Logger.GetInstance().Log("Unsupported markup", null, false, false);
                         }
                     }
                     else
                     {
-                        ErrorLogger.GetInstance().Log("Couldn't get clipping planes position right for markup support:", null, false, false);
+                        Logger.GetInstance().Log("Couldn't get clipping planes position right for markup support:", null, false, false);
                     }
                 }
             }
         }
         catch (Exception ex)
         {
-            ErrorLogger.GetInstance().Log("Couldn't get Sectionbox markup: ", ex, true, false);
+            Logger.GetInstance().Log("Couldn't get Sectionbox markup: ", ex, true, false);
         }
     }
 }

@@ -9,13 +9,13 @@ public static class ShapeGenerator
 	/// The command source is instantiated only to read its namespace, so it needs a public
 	/// parameterless constructor.
 	/// </summary>
-	public static void GenerateCommands<CommandsType>(string fileName, string csDestinationLocation) where CommandsType : CommandModuleBase, new()
+	public static void GenerateCommands<CommandsType>(string fileName, string csDestinationLocation) where CommandsType : CommandSource, new()
 	{
 		CommandsType val = new CommandsType();
 		Generate<CommandsType>(fileName, new CommandsGenerator(), csDestinationLocation, val.CommandsNamespace);
 	}
 
-	public static void GenerateClientService<ClientServiceType>(string fileName, string csDestinationLocation) where ClientServiceType : ServiceClientBase, new()
+	public static void GenerateClientService<ClientServiceType>(string fileName, string csDestinationLocation) where ClientServiceType : RpcClientBase, new()
 	{
 		ClientServiceType val = new ClientServiceType();
 		Generate<ClientServiceType>(fileName, new ClientServiceGenerator(), csDestinationLocation, null, val.ClientServiceNamespace);

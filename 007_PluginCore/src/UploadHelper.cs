@@ -45,9 +45,9 @@ internal sealed class UploadHelper
 		}
 	}
 
-	public static List<PluginCore.RPC.PririLorFolder> GetBoxFolders(TypeNameBinder session)
+	public static List<PluginCore.RPC.PririLorFolder> GetBoxFolders(FmSession session)
 	{
-		return session.ListFolders();
+		return session.fxh();
 	}
 
 	public static List<PluginCore.RPC.KeyValueStringString> BuildFileProperties(PluginCore.Upload.RPC.Models.PluginWeb_File customParameters)
@@ -56,22 +56,22 @@ internal sealed class UploadHelper
 		{
 			new PluginCore.RPC.KeyValueStringString
 			{
-				Key = SettingsCatalog.Translate(ResourceDecoder.GetString(1125855032)),
+				Key = MessageCatalog.dak(ResourceDecoder.GetString(1125855032)),
 				Value = customParameters.Name
 			},
 			new PluginCore.RPC.KeyValueStringString
 			{
-				Key = SettingsCatalog.Translate(ResourceDecoder.GetString(1125855016)),
+				Key = MessageCatalog.dak(ResourceDecoder.GetString(1125855016)),
 				Value = (string.IsNullOrWhiteSpace(customParameters.LastUpload) ? string.Empty : customParameters.LastUpload)
 			},
 			new PluginCore.RPC.KeyValueStringString
 			{
-				Key = SettingsCatalog.Translate(ResourceDecoder.GetString(1125793667)),
+				Key = MessageCatalog.dak(ResourceDecoder.GetString(1125793667)),
 				Value = customParameters.Version
 			},
 			new PluginCore.RPC.KeyValueStringString
 			{
-				Key = SettingsCatalog.Translate(ResourceDecoder.GetString(1125854406)),
+				Key = MessageCatalog.dak(ResourceDecoder.GetString(1125854406)),
 				Value = string.Empty
 			}
 		};
@@ -80,7 +80,7 @@ internal sealed class UploadHelper
 		{
 			result.Add(new PluginCore.RPC.KeyValueStringString
 			{
-				Key = SettingsCatalog.Translate(ResourceDecoder.GetString(1125854448)),
+				Key = MessageCatalog.dak(ResourceDecoder.GetString(1125854448)),
 				Value = customParameters.ToolTipRooms
 			});
 		}

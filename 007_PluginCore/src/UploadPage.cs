@@ -30,7 +30,7 @@ internal sealed class UploadPage : DialogWindowBase
         {
             CustomSettingsMenu = "CalbedexBIM",
             Icon = "logo_aqua",
-            Name = SettingsCatalog.Translate("Upload"),
+            Name = MessageCatalog.Translate("Upload"),
             Placement = ButtonPlacement.Project_Property_Group,
         };
         return pluginWeb_CustomButton;
@@ -69,7 +69,7 @@ internal sealed class UploadPage : DialogWindowBase
             // its hash matches; the first one found is kept, despite the wording of the alert.
             if (parameters.Find(item => item.Value.Equals(property.Name, StringComparison.InvariantCultureIgnoreCase) || item.Key == property.GetStableHash()) is PluginCore.RPC.KeyValueIntString p)
             {
-                ErrorLogger.GetInstance().Log($"{p.Key}:{p.Value} will be overwritten by {property.GetStableHash()}:{property.Name}.", null, false, true);
+                Logger.Instance.Alert($"{p.Key}:{p.Value} will be overwritten by {property.GetStableHash()}:{property.Name}.", null, false, true);
                 continue;
             }
             parameters.Add(new PluginCore.RPC.KeyValueIntString
@@ -102,7 +102,7 @@ internal sealed class UploadPage : DialogWindowBase
             }
             if(!success)
             {
-                ErrorLogger.GetInstance().Log("Unable to update parameter values for element with guid" + guid + "$. See the log for more information.", null, false, false);
+                Logger.Instance.Alert("Unable to update parameter values for element with guid" + guid + "$. See the log for more information.", null, false, false);
             }
         }
         return true;

@@ -8,23 +8,23 @@ using NordeBex.ClientLib.UserService;
 internal sealed partial class UserServiceFacade
 {
     public static void StoreSessionToken(string sessionToken) =>
-        Defaults.DefaultName = sessionToken;
+        ServiceWrapper.SessionToken = sessionToken;
 
     public static void RevokeSession(string sessionToken)
     {
-        var client = Defaults.CreateSettingsKey();
+        var client = ServiceWrapper.Instance();
         client.DeleteSession(sessionToken);
     }
 
     public static void SendPasswordReset(string email, string returnUrl)
     {
-        var client = Defaults.CreateSettingsKey();
+        var client = ServiceWrapper.Instance();
         client.ResetPassword(email, returnUrl);
     }
 
     public static string HashCredential(string login, string password)
     {
-        var client = Defaults.CreateSettingsKey();
+        var client = ServiceWrapper.Instance();
 
         return HashCredential(client, login, password).CredentialText;
     }
@@ -40,35 +40,35 @@ internal sealed partial class UserServiceFacade
         }
         catch (Exception ex)
         {
-            if (ex is ApiClient.ServiceFaultException fm)
+            if (ex is ExternalFaultMessage.Fault fm)
             {
-                var faultType = fm.ErrorCode;
+                var faultType = fm.Type;
                 if (faultType == ResourceDecoder.GetString(1125816820))
-                    throw new AuthenticationHelper.RemoteRejectedException(ResourceDecoder.GetString(1125816715));
+                    throw new ValidationException(ResourceDecoder.GetString(1125816715));
                 if (faultType == ResourceDecoder.GetString(1125816802))
-                    throw new AuthenticationHelper.RemoteExpiredException(ResourceDecoder.GetString(1125816760));
+                    throw new SessionExpiredException(ResourceDecoder.GetString(1125816760));
                 if (faultType == ResourceDecoder.GetString(1125816734))
-                    throw new AuthenticationHelper.RemoteLockedException(ResourceDecoder.GetString(1125816659));
+                    throw new PermissionDeniedException(ResourceDecoder.GetString(1125816659));
             }
-            throw new UserServiceException(ex.Message, ex);
+            throw new GenericException(ex.Message, ex);
         }
     }
 
     public static UserRecord AuthenticateUser(string login, string password)
     {
-        var client = Defaults.CreateSettingsKey();
+        var client = ServiceWrapper.Instance();
         return GetUserRecord(client, HashCredential(client, login, password).CredentialText);
     }
 
     public static UserSessionClaims GetSessionClaims(string sessionToken)
     {
-        var client = Defaults.CreateSettingsKey();
+        var client = ServiceWrapper.Instance();
         return client.ValidateSession(sessionToken).Value;
     }
 
     public static AuthorizeBegin BeginEmailAuthorization(string email)
     {
-        var client = Defaults.CreateSettingsKey();
+        var client = ServiceWrapper.Instance();
         var userIdentity = new UserIdentity { Value = email, ValueType = UserIdentityTypeEnum.Email };
 
         return client.Authorize(userIdentity,
@@ -118,7 +118,7 @@ internal sealed partial class UserServiceFacade
                     // Every code, including the hashed password, is salted with the same nonce
                     // that is sent to CreateSession, so the service can repeat the hash; a new
                     // nonce per call keeps the hashes from one login from matching the next.
-                    var h2 = OtpGenerator.ComputeSaltedHash(code, snonce);
+                    var h2 = HashHelper.HashWithSalt(code, snonce);
                     userAuthenticationInput.Add(new UserAuthenticationInput { Code = h2, CodeType = cred.CodeType });
                 }
             }
@@ -132,29 +132,29 @@ internal sealed partial class UserServiceFacade
             return loginResponse.Value;
         } catch(Exception ex)
         {
-            if (ex is ApiClient.ServiceFaultException fm)
+            if (ex is ExternalFaultMessage.Fault fm)
             {
-                var faultType = fm.ErrorCode;
+                var faultType = fm.Type;
                 if (faultType == ResourceDecoder.GetString(1125816820))
-                    throw new AuthenticationHelper.RemoteRejectedException(ResourceDecoder.GetString(1125816715));
+                    throw new ValidationException(ResourceDecoder.GetString(1125816715));
                 if (faultType == ResourceDecoder.GetString(1125816802))
-                    throw new AuthenticationHelper.RemoteExpiredException(ResourceDecoder.GetString(1125816760));
+                    throw new SessionExpiredException(ResourceDecoder.GetString(1125816760));
                 if (faultType == ResourceDecoder.GetString(1125816734))
-                    throw new AuthenticationHelper.RemoteLockedException(ResourceDecoder.GetString(1125816659));
+                    throw new PermissionDeniedException(ResourceDecoder.GetString(1125816659));
             }
-            throw new UserServiceException(ex.Message, ex);
+            throw new GenericException(ex.Message, ex);
         }
     }
 
     public static UserSession OpenSessionForIdentity(UserIdentity userIdentity)
     {
-        var client = Defaults.CreateSettingsKey();
+        var client = ServiceWrapper.Instance();
         return LoginOrCreateSession(client, userIdentity, null, null, null);
     }
 
     public static UserSession OpenSessionWithInputs(string login, IList<UserAuthenticationInput> userAuthenticationInputs)
     {
-        var client = Defaults.CreateSettingsKey();
+        var client = ServiceWrapper.Instance();
         return LoginOrCreateSession(client, null, login, userAuthenticationInputs, null);
     }
 
@@ -179,13 +179,13 @@ internal sealed partial class UserServiceFacade
     public static UserSession OpenSessionForUser(UserIdentity userIdentity, string softwareAuthorizationToken,
         params UserAuthenticationInput[] userAuthenticationInputs)
     {
-        var client = Defaults.CreateSettingsKey();
+        var client = ServiceWrapper.Instance();
         return LoginOrCreateSession(client, userIdentity, null, userAuthenticationInputs, softwareAuthorizationToken);
     }
 
     public static UserRecord GetUserRecord(string credential)
     {
-        var client = Defaults.CreateSettingsKey();
+        var client = ServiceWrapper.Instance();
         return GetUserRecord(client, credential);
     }
 
@@ -231,7 +231,7 @@ internal sealed partial class UserServiceFacade
         }
         else
         {
-            var saltDs = Defaults.CreateSettingsKey().GetSaltForUser(login);
+            var saltDs = ServiceWrapper.Instance().GetSaltForUser(login);
             salt = saltDs.Salt;
 
             // Returns only the iterated hash, without the extra salted round HashCredential adds.
@@ -279,9 +279,9 @@ internal sealed partial class UserServiceFacade
         {
             var saltMsDs = client.GetSaltForUser(userToLoadSalt);
             // Only the second salt lookup checks Result; the first one is used as returned.
-            if (saltMsDs.Result != RemoteResponseExecutionResultEnum.Success)
+            if (saltMsDs.Result != Result.Success)
             {
-                throw new UserServiceException(saltMsDs.Message, null);
+                throw new GenericException(saltMsDs.Message, null);
             }
             // The password is hashed with the second user's salt and count, but the final round
             // uses the first login's salt.
@@ -301,7 +301,7 @@ internal sealed partial class UserServiceFacade
     
     public static ResponseExternalLogin GetExternalLogin(string email, string callbackURL)
     {
-        var client = Defaults.CreateSettingsKey();
+        var client = ServiceWrapper.Instance();
         return client.ExternalLogin(email, callbackURL);
     }
 

@@ -52,21 +52,21 @@ internal sealed class GeometryMath
     /// Corners run min, top-left, max, bottom-right, so the outline goes round in order rather than
     /// crossing.
     /// </summary>
-    public static Polygon CreateRectangle(BoundingBox4 bounds)
+    public static Polygon CreateRectangle(Bounds2D bounds)
     {
-        var a = new List<Point2D2>();
+        var a = new List<Vector2D2>();
         
         a.Add(bounds.Min);
-        a.Add(new Point2D2(bounds.Min.X, bounds.Max.Y));
+        a.Add(new Vector2D2(bounds.Min.X, bounds.Max.Y));
         a.Add(bounds.Max);
-        a.Add(new Point2D2(bounds.Max.X, bounds.Min.Y));
+        a.Add(new Vector2D2(bounds.Max.X, bounds.Min.Y));
         
         return new Polygon(a);
     }
 
-    public static Point2D2 RandomPoint(BoundingBox4 bounds)
+    public static Vector2D2 RandomPoint(Bounds2D bounds)
     {
-        return new Point2D2(
+        return new Vector2D2(
             RandomBetween(bounds.Min.X, bounds.Max.X),
             RandomBetween(bounds.Min.Y, bounds.Max.Y)
         );

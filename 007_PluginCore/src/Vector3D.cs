@@ -14,7 +14,7 @@ public struct Vector3D
 
     private static char[] separators;
 
-    public Vector3D(Vector4 v)
+    public Vector3D(PackedVector3 v)
     {
         this.X = v.X;
         this.Y = v.Y;
@@ -54,24 +54,24 @@ public struct Vector3D
     {
         // Invariant culture keeps '.' as the decimal point, so the output does not depend on the
         // user's locale.
-        return this.X.ToString(NumberFormats.Invariant) + ResourceDecoder.GetString(1125790666) + this.Y.ToString(NumberFormats.Invariant) + ResourceDecoder.GetString(1125790666) + this.Z.ToString(NumberFormats.Invariant);
+        return this.X.ToString(Cultures.Invariant) + ResourceDecoder.GetString(1125790666) + this.Y.ToString(Cultures.Invariant) + ResourceDecoder.GetString(1125790666) + this.Z.ToString(Cultures.Invariant);
     }
 
     public string ToFormattedString(string format)
     {
-        return this.X.ToString(format, NumberFormats.Invariant) + ResourceDecoder.GetString(1125790666) + this.Y.ToString(format, NumberFormats.Invariant) + ResourceDecoder.GetString(1125790666) + this.Z.ToString(format, NumberFormats.Invariant);
+        return this.X.ToString(format, Cultures.Invariant) + ResourceDecoder.GetString(1125790666) + this.Y.ToString(format, Cultures.Invariant) + ResourceDecoder.GetString(1125790666) + this.Z.ToString(format, Cultures.Invariant);
     }
 
-    public Vector33 ToFloatVector()
+    public FloatVector3 ToFloatVector()
     {
         // Narrowing to float loses precision, and values beyond float range become ±Infinity.
-        return new Vector33((float)this.X, (float)this.Y, (float)this.Z);
+        return new FloatVector3((float)this.X, (float)this.Y, (float)this.Z);
     }
 
     [Swizzle]
-    public Point2D2 XY
+    public Vector2D2 XY
     {
-        get { return new Point2D2(this.X, this.Y); }
+        get { return new Vector2D2(this.X, this.Y); }
         // The setter changes only X and Y and leaves Z unchanged. Each two-component setter below
         // maps value.X and value.Y to the named fields in order.
         set
@@ -82,9 +82,9 @@ public struct Vector3D
     }
 
     [Swizzle]
-    public Point2D2 XZ
+    public Vector2D2 XZ
     {
-        get { return new Point2D2(this.X, this.Z); }
+        get { return new Vector2D2(this.X, this.Z); }
         set
         {
             this.X = value.X;
@@ -93,9 +93,9 @@ public struct Vector3D
     }
 
     [Swizzle]
-    public Point2D2 YZ
+    public Vector2D2 YZ
     {
-        get { return new Point2D2(this.Y, this.Z); }
+        get { return new Vector2D2(this.Y, this.Z); }
         set
         {
             this.Y = value.X;
@@ -104,9 +104,9 @@ public struct Vector3D
     }
 
     [Swizzle]
-    public Point2D2 YX
+    public Vector2D2 YX
     {
-        get { return new Point2D2(this.Y, this.X); }
+        get { return new Vector2D2(this.Y, this.X); }
         set
         {
             this.Y = value.X;
@@ -115,9 +115,9 @@ public struct Vector3D
     }
 
     [Swizzle]
-    public Point2D2 ZY
+    public Vector2D2 ZY
     {
-        get { return new Point2D2(this.Z, this.Y); }
+        get { return new Vector2D2(this.Z, this.Y); }
         set
         {
             this.Z = value.X;
@@ -126,9 +126,9 @@ public struct Vector3D
     }
 
     [Swizzle]
-    public Point2D2 ZX
+    public Vector2D2 ZX
     {
-        get { return new Point2D2(this.Z, this.X); }
+        get { return new Vector2D2(this.Z, this.X); }
         set
         {
             this.Z = value.X;
@@ -137,21 +137,21 @@ public struct Vector3D
     }
 
     [Swizzle]
-    public Point2D2 XX
+    public Vector2D2 XX
     {
-        get { return new Point2D2(this.X, this.X); }
+        get { return new Vector2D2(this.X, this.X); }
     }
 
     [Swizzle]
-    public Point2D2 YY
+    public Vector2D2 YY
     {
-        get { return new Point2D2(this.Y, this.Y); }
+        get { return new Vector2D2(this.Y, this.Y); }
     }
 
     [Swizzle]
-    public Point2D2 ZZ
+    public Vector2D2 ZZ
     {
-        get { return new Point2D2(this.Z, this.Z); }
+        get { return new Vector2D2(this.Z, this.Z); }
     }
 
     [Swizzle]
@@ -509,9 +509,9 @@ public struct Vector3D
             // any token after the third is ignored. For example, "1,2,3,4" parses as (1,2,3) if
             // ',' is a separator.
             tokens = s.Split(separators);
-            parsed.X = double.Parse(tokens[0], NumberFormats.Invariant);
-            parsed.Y = double.Parse(tokens[1], NumberFormats.Invariant);
-            parsed.Z = double.Parse(tokens[2], NumberFormats.Invariant);
+            parsed.X = double.Parse(tokens[0], Cultures.Invariant);
+            parsed.Y = double.Parse(tokens[1], Cultures.Invariant);
+            parsed.Z = double.Parse(tokens[2], Cultures.Invariant);
             return parsed;
         }
         catch

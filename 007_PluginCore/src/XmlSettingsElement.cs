@@ -1,7 +1,7 @@
 using System.Globalization;
 using System.Xml.Linq;
 
-internal sealed class XmlSettingsElement : ProjectItem
+internal sealed class XmlSettingsElement : UPackage
 {
     private int _firstValue;
     private int _secondValue;
@@ -19,14 +19,14 @@ internal sealed class XmlSettingsElement : ProjectItem
     }
 
     public override string GetElementName() => ResourceDecoder.GetString(1125801991);
-    public override string GetRootName() => ResourceDecoder.GetString(1125803001);
-    public override string GetItemElementName() => ResourceDecoder.GetString(1125784585);
+    public override string GetSchemaName() => ResourceDecoder.GetString(1125803001);
+    public override string GetDisplayName() => ResourceDecoder.GetString(1125784585);
 
     /// <summary>
     /// Adds the two integer values, the factor and the optional child and comment to the base
     /// element.
     /// </summary>
-    public override XElement ToXml(Vector32 options)
+    public override XElement ToXml(Vector3D options)
     {
         XElement element = base.ToXml(options);
         element.SetAttributeValue(ResourceDecoder.GetString(1125801993), _firstValue);
@@ -40,7 +40,7 @@ internal sealed class XmlSettingsElement : ProjectItem
             element.Add(XElement.Parse(_childXml));
         }
         // The comment attribute is written only when it has visible text, and only by this method,
-        // not by ToRootXml.
+        // not by ToXmlNamed.
         if (!string.IsNullOrWhiteSpace(Comment))
         {
             element.SetAttributeValue(ResourceDecoder.GetString(1125802439), Comment);
@@ -51,9 +51,9 @@ internal sealed class XmlSettingsElement : ProjectItem
     /// <summary>
     /// Same values as ToXml, but the child element is renamed and the comment is not written.
     /// </summary>
-    public override XElement ToRootXml(string Wire)
+    public override XElement ToXmlNamed(string Wire)
     {
-        XElement element = base.ToRootXml(Wire);
+        XElement element = base.ToXmlNamed(Wire);
         element.SetAttributeValue(ResourceDecoder.GetString(1125801993), _firstValue);
         element.SetAttributeValue(ResourceDecoder.GetString(1125802045), _secondValue);
         element.SetAttributeValue(ResourceDecoder.GetString(1125802029), _factor.ToString(ResourceDecoder.GetString(1125806566), CultureInfo.InvariantCulture));

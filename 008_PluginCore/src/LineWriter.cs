@@ -67,21 +67,21 @@ internal sealed class LineWriter
 	    return this;
 	}
 
-	public LineWriter Write(Point2D2 a)
+	public LineWriter Write(Contour a)
 	{
 		Write(a.X);
 		Write(a.Y);
 		return this;
 	}
 
-	public LineWriter Write(AffineTransform a)
+	public LineWriter Write(Layout a)
 	{
-	    Write(a.GetM11());
-	    Write(a.GetM12());
-	    Write((a.GetM21()));
-	    Write(a.GetM22());
-	    Write(a.GetOffsetX());
-	    Write(a.GetOffsetY());
+	    Write(a.ebx());
+	    Write(a.ebz());
+	    Write((a.ecb()));
+	    Write(a.ecd());
+	    Write(a.ecf());
+	    Write(a.ech());
 	    return this;
 	}
 
@@ -105,7 +105,7 @@ internal sealed class LineWriter
 		return this;
 	}
 
-	public LineWriter Write(List<Point2D2> a)
+	public LineWriter Write(List<Contour> a)
 	{
 		return WriteList(a, Write);
 	}
@@ -153,12 +153,12 @@ internal sealed class LineWriter
 		return WriteList(a, Write);
 	}
 
-	public LineWriter Write(List<List<Point2D2>> a)
+	public LineWriter Write(List<List<Contour>> a)
 	{
 		return WriteList(a, Write);
 	}
 
-	public LineWriter Write(List<List<List<Point2D2>>> a)
+	public LineWriter Write(List<List<List<Contour>>> a)
 	{
 		return WriteList(a, Write);
 	}

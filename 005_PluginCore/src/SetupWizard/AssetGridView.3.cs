@@ -14,7 +14,7 @@ namespace SetupWizard
 		/// Page state for the export wizard; the view binds to it and the page listens through
 		/// AddListChanged to hear when NextEnabled changes.
 		/// </summary>
-		public sealed partial class ColumnViewModel : INotifyPropertyChanged
+		public sealed class ColumnViewModel : INotifyPropertyChanged
 		{
 			public event PropertyChangedEventHandler PropertyChanged
 			{

@@ -15,7 +15,7 @@ namespace SetupWizard
             // Options must be set before the logo is assigned, because GetOptions reads
             // DataContext.
             SetOptions(new WizardContext.WizardOptions());
-            GetOptions().CalbedexLogo = EmbeddedResourceLoader.LoadResourceImage(
+            GetOptions().CalbedexLogo = EmbeddedResourceLoader.LoadEmbeddedImage(
                 System.Reflection.Assembly.GetExecutingAssembly(),
                 ResourceText.GetString(-417498590));
             // Skips the navigator wiring when the window is opened in the XAML designer.

@@ -24,27 +24,27 @@ namespace SetupWizard
             // The view model is set before InitializeComponent so the logo binding has a source as
             // soon as the XAML loads.
             this.SetViewModel(new ExportViewModel());
-            this.GetViewModel().CalbedexLogo = EmbeddedResourceLoader.LoadResourceImage(Assembly.GetExecutingAssembly(), "AlroVan.Resources.Icons.sce-logo.png");
+            this.GetViewModel().CalbedexLogo = EmbeddedResourceLoader.LoadEmbeddedImage(Assembly.GetExecutingAssembly(), "AlroVan.Resources.Icons.sce-logo.png");
             this.InitializeComponent();
             this.GetViewModel().ExportModels = new ObservableCollection<ExportViewModel.ExportModelItem>();
             // The sample status rows are filled in only inside the designer, never at run time.
             if (DesignerProperties.GetIsInDesignMode(this))
                 this.List = new List<ItemViewModel>()
                 {
-                    new ItemViewModel() { IconPath = EmbeddedResourceLoader.LoadResourceImage(
+                    new ItemViewModel() { IconPath = EmbeddedResourceLoader.LoadEmbeddedImage(
                         Assembly.GetExecutingAssembly(), "AlroVan.Resources.Icons.ok.png"),
                         Status = "Exporting Uniclass codes"
                     },
-                    new ItemViewModel() { IconPath = EmbeddedResourceLoader.LoadResourceImage(
+                    new ItemViewModel() { IconPath = EmbeddedResourceLoader.LoadEmbeddedImage(
                         Assembly.GetExecutingAssembly(), "AlroVan.Resources.Icons.ok.png"),
                         Status = "Exporting Uniclass codes", ShowDetail = true},
-                    new ItemViewModel() { IconPath = EmbeddedResourceLoader.LoadResourceImage(
+                    new ItemViewModel() { IconPath = EmbeddedResourceLoader.LoadEmbeddedImage(
                         Assembly.GetExecutingAssembly(), "AlroVan.Resources.Icons.arrow.png"),
                         Status = "Exporting Documents"},
-                    new ItemViewModel() { IconPath = EmbeddedResourceLoader.LoadResourceImage(
+                    new ItemViewModel() { IconPath = EmbeddedResourceLoader.LoadEmbeddedImage(
                         Assembly.GetExecutingAssembly(), "AlroVan.Resources.Icons.arrow.png"),
                         Status = "Waiting on required data",},
-                    new ItemViewModel() { IconPath = EmbeddedResourceLoader.LoadResourceImage(
+                    new ItemViewModel() { IconPath = EmbeddedResourceLoader.LoadEmbeddedImage(
                         Assembly.GetExecutingAssembly(), "AlroVan.Resources.Icons.arrow.png"),
                         Status = "Waiting on files to process",},
                 };

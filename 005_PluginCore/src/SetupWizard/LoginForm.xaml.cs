@@ -27,14 +27,14 @@ namespace SetupWizard
             if (DesignerProperties.GetIsInDesignMode(this) == false)
             {
                 LoginViewModel loginFormFields = new LoginViewModel();
-                loginFormFields.Email = CredentialStore.GetInstance().GetEmail();
+                loginFormFields.Email = SessionStore.Current().GetUsername();
                 // A null or empty stored password is never decrypted; the password field then
                 // starts empty.
-                if (CredentialStore.GetInstance().GetToken() != null)
+                if (SessionStore.Current().GetPassword() != null)
                 {
-                    if (CredentialStore.GetInstance().GetToken() != string.Empty)
+                    if (SessionStore.Current().GetPassword() != string.Empty)
                     {
-                        loginFormFields.Password = new StringCipher().Decrypt(CredentialStore.GetInstance().GetToken());
+                        loginFormFields.Password = new PasswordProtector().Decrypt(SessionStore.Current().GetPassword());
                     }
                 }
 
@@ -449,17 +449,17 @@ namespace SetupWizard
                 
                 try
                 {
-                    // Gespeichertes Anmelde-Token aus den Usereinstellungen entschlüsseln (es steht auch im Kennwortfeld)
-                    if (CredentialStore.GetInstance().GetToken() != null)
+                    // Gespeichertes Kennwort aus den Usereinstellungen entschlüsseln
+                    if (SessionStore.Current().GetPassword() != null)
                     {
-                        if (CredentialStore.GetInstance().GetToken() != string.Empty)
+                        if (SessionStore.Current().GetPassword() != string.Empty)
                         {
-                            authentifizierungsspeicherFromFile = new StringCipher().Decrypt(CredentialStore.GetInstance().GetToken());
+                            authentifizierungsspeicherFromFile = new PasswordProtector().Decrypt(SessionStore.Current().GetPassword());
                         }
                     }
                     
                     // Aus den Usereinstellungen den temp_Login_Token löschen, da wieder neu geholt werden muss
-                    CredentialStore.GetInstance().SetToken(null);
+                    SessionStore.Current().SetTempLoginToken(null);
 
                     ServiceLocator2.DataCache = ExportJob.ProjectTable.CreateDataCache();
 
@@ -467,7 +467,7 @@ namespace SetupWizard
                     // The stored credential is reused only when the typed password equals the
                     // decrypted stored value and the e-mail equals the stored username; any change
                     // to either signs in with the typed e-mail and password instead.
-                    if (authentifizierungsspeicherFromFile != null && this.Password == authentifizierungsspeicherFromFile && this.Email == CredentialStore.GetInstance().GetEmail())
+                    if (authentifizierungsspeicherFromFile != null && this.Password == authentifizierungsspeicherFromFile && this.Email == SessionStore.Current().GetUsername())
                     {
                         response = AuthApi.FetchUserByLogin(authentifizierungsspeicherFromFile);
                     }
@@ -483,10 +483,10 @@ namespace SetupWizard
                     m_asyncOp.Post(new SendOrPostCallback(delegate (object state)
                     {
                         this.Owner.Token = response.Token;
-                        CredentialStore.GetInstance().SetEmail(this.Email);
+                        SessionStore.Current().SetUsername(this.Email);
                         // Only the token is encrypted into the store here; the username is written
                         // in plain form on the line above.
-                        CredentialStore.GetInstance().SetToken(new StringCipher().Encrypt(response.Token));
+                        SessionStore.Current().SetTempLoginToken(new PasswordProtector().EncryptIntoSingleLine(response.Token));
 
                         if (TokenAcquired_ != null)
                         {

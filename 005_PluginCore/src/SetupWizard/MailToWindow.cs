@@ -44,14 +44,14 @@ namespace SetupWizard
         private void CopyTextToClipboard_Click(object sender, RoutedEventArgs e)
         {
             // The clipboard text is the error text followed by the full contents of the log file.
-            Clipboard.SetText("This is a copy of the real error message: \n" + Text + "Applikation Path: \n" + ErrorLogger.GetInstance().ReadPrimaryLog());
+            Clipboard.SetText("This is a copy of the real error message: \n" + Text + "Applikation Path: \n" + AppLogger.GetInstance().ReadLogFile());
         }
 
         private void btnSendMail_Click(object sender, RoutedEventArgs e)
         {
             // URL-encodes the body so spaces and line breaks survive in the mailto URI; a long log
             // can make the URI too long for the mail client.
-            string body = HttpUtility.UrlPathEncode("I am not receiving the real error message in this Outlook Mail.\nPlease paste it your self.\n" + Text + "Applikation Path: \n" + ErrorLogger.GetInstance().ReadPrimaryLog());
+            string body = HttpUtility.UrlPathEncode("I am not receiving the real error message in this Outlook Mail.\nPlease paste it your self.\n" + Text + "Applikation Path: \n" + AppLogger.GetInstance().ReadLogFile());
             // Process.Start on a mailto URI opens a draft in the user's default mail handler.
             Process.Start("mailto:support@vendor.example?subject=Plugin Error Message&body=" + body);
         }

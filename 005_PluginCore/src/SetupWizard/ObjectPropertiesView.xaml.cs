@@ -87,7 +87,7 @@ namespace SetupWizard
         private void OnPickItemClicked(object sender, RoutedEventArgs e)
         {
             var folderWindow = new FolderSelectionWindow(GetViewModel().Folders);
-            DialogService.GetInstance().ShowDialog(folderWindow, null, null);
+            WindowManager.GetInstance().ShowDialog(folderWindow, null, null);
             if (folderWindow.GetSelectedFolder() == null)
                 return;
 

@@ -14,14 +14,14 @@ namespace SetupWizard
     [ComVisible(false)]
     public partial class PreviewHost : UserControl, IDisposable
     {
-        private ServiceWebView webView;
+        private WebView webView;
 
         public PreviewHost()
         {
             InitializeComponent();
         }
 
-        public void SetHostedElement(ServiceWebView webView_in)
+        public void SetHostedElement(WebView webView_in)
         {
             webView = webView_in;
             // Checking Contains first keeps a second call with the same view from adding it twice.

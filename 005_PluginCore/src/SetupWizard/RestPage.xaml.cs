@@ -330,7 +330,7 @@ namespace SetupWizard
             m = new ModelEditDialog(parent as Window, string.Empty, false, hasLevels);
          }
 
-         DialogService.GetInstance().ShowDialog(m, null, null);
+         WindowManager.GetInstance().ShowDialog(m, null, null);
 
          if(selectedBuildingModelItem != null) {
             // Any dialog result, including false, copies the values back; only a closed dialog
@@ -347,7 +347,7 @@ namespace SetupWizard
       }
       private void FmSpacesLink_Click(object sender, RoutedEventArgs e) {
          FmBuildingPicker m = new FmBuildingPicker(GetViewModel().FmBuildingInfos);
-         DialogService.GetInstance().ShowDialog(m, null, null);
+         WindowManager.GetInstance().ShowDialog(m, null, null);
 
          if(m.SelectedFmBuilding != null) {
             if(!m.SelectedFmBuilding.BimBuildingBaseId.HasValue) {

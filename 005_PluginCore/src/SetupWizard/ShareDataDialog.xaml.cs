@@ -44,7 +44,7 @@ namespace SetupWizard
             InitializeComponent();
             SetViewModel(new UploadViewModel());
             GetViewModel().CalbedexLogo =
-              EmbeddedResourceLoader.LoadResourceImage(System.Reflection.Assembly.GetExecutingAssembly(), "CalbedexTM.png");
+              EmbeddedResourceLoader.LoadEmbeddedImage(System.Reflection.Assembly.GetExecutingAssembly(), "CalbedexTM.png");
 
             // Sample rows are only for the XAML designer; at run time the list stays empty until
             // ShowBuildResult fills it.
@@ -53,28 +53,28 @@ namespace SetupWizard
                 List<ItemViewModel> R = new List<ItemViewModel>();
                 R.Add(new ItemViewModel
                 {
-                    IconPath = EmbeddedResourceLoader.LoadResourceImage(System.Reflection.Assembly.GetExecutingAssembly(), @"checkoutline_12.png"),
+                    IconPath = EmbeddedResourceLoader.LoadEmbeddedImage(System.Reflection.Assembly.GetExecutingAssembly(), @"checkoutline_12.png"),
                     Status = "Sample step 1"
                 });
                 R.Add(new ItemViewModel
                 {
-                    IconPath = EmbeddedResourceLoader.LoadResourceImage(System.Reflection.Assembly.GetExecutingAssembly(), @"checkoutline_12.png"),
+                    IconPath = EmbeddedResourceLoader.LoadEmbeddedImage(System.Reflection.Assembly.GetExecutingAssembly(), @"checkoutline_12.png"),
                     Status = "Sample step 1",
                     ShowDetail = true
                 });
                 R.Add(new ItemViewModel
                 {
-                    IconPath = EmbeddedResourceLoader.LoadResourceImage(System.Reflection.Assembly.GetExecutingAssembly(), @"youarehere_12.png"),
+                    IconPath = EmbeddedResourceLoader.LoadEmbeddedImage(System.Reflection.Assembly.GetExecutingAssembly(), @"youarehere_12.png"),
                     Status = "Sample step 2"
                 });
                 R.Add(new ItemViewModel
                 {
-                    IconPath = EmbeddedResourceLoader.LoadResourceImage(System.Reflection.Assembly.GetExecutingAssembly(), @"youarehere_12.png"),
+                    IconPath = EmbeddedResourceLoader.LoadEmbeddedImage(System.Reflection.Assembly.GetExecutingAssembly(), @"youarehere_12.png"),
                     Status = "Sample step 3"
                 });
                 R.Add(new ItemViewModel
                 {
-                    IconPath = EmbeddedResourceLoader.LoadResourceImage(System.Reflection.Assembly.GetExecutingAssembly(), @"youarehere_12.png"),
+                    IconPath = EmbeddedResourceLoader.LoadEmbeddedImage(System.Reflection.Assembly.GetExecutingAssembly(), @"youarehere_12.png"),
                     Status = "Sample step 4"
                 });
                 List = R;
@@ -310,20 +310,20 @@ namespace SetupWizard
                 || (Result.Entries.Contains(a) && !(Result.Entries.LastOrDefault() == a));
             if (!hasDetails && hasPastError)
             {
-                return EmbeddedResourceLoader.LoadResourceImage(System.Reflection.Assembly.GetExecutingAssembly(), @"checkoutline_12.png");
+                return EmbeddedResourceLoader.LoadEmbeddedImage(System.Reflection.Assembly.GetExecutingAssembly(), @"checkoutline_12.png");
             }
             if (Result.Entries != null
                 && Result.Entries.LastOrDefault() == a)
             {
-                 return EmbeddedResourceLoader.LoadResourceImage(System.Reflection.Assembly.GetExecutingAssembly(), @"youarehere_12.png");
+                 return EmbeddedResourceLoader.LoadEmbeddedImage(System.Reflection.Assembly.GetExecutingAssembly(), @"youarehere_12.png");
             }
             
             if (hasDetails)
             {
-                 return EmbeddedResourceLoader.LoadResourceImage(System.Reflection.Assembly.GetExecutingAssembly(), @"erroroutline_12.png");
+                 return EmbeddedResourceLoader.LoadEmbeddedImage(System.Reflection.Assembly.GetExecutingAssembly(), @"erroroutline_12.png");
             }
 
-            return EmbeddedResourceLoader.LoadResourceImage(System.Reflection.Assembly.GetExecutingAssembly(), @"placeholder_12_1.png");
+            return EmbeddedResourceLoader.LoadEmbeddedImage(System.Reflection.Assembly.GetExecutingAssembly(), @"placeholder_12_1.png");
         }
         private static bool ShowDetail(BuildStep a, ReportRequest Result)
         {
@@ -345,7 +345,7 @@ namespace SetupWizard
             MailToWindow newModal = new MailToWindow();
             newModal.Text = hyperlink.Tag as string;
             newModal.SetMailToVisible(true);
-            DialogService.GetInstance().ShowDialog(newModal, null, null);
+            DialogService.GetInstance().ShowCentered(newModal, null, null);
         }
         private void Cancel(object sender, RoutedEventArgs e)
         {

@@ -198,7 +198,7 @@ namespace SetupWizard
             w.Point point = base.PointToScreen(new w.Point(100.0, 50.0));
             picker.Left = point.X;
             picker.Top = point.Y;
-            DialogService.GetInstance().ShowDialog(picker, null, null);
+            WindowManager.bqo().bqv(picker, null, null);
             if (picker.mmb() < 0)
             {
                 return;
@@ -226,7 +226,7 @@ namespace SetupWizard
             dialog.LoadSheetSets(this.GetViewModel().Options.mxv());
             if (dialog.ElementIds.Length > 0)
             {
-                DialogService.GetInstance().ShowDialog(dialog, null, null);
+                WindowManager.bqo().bqv(dialog, null, null);
             }
         }
 
@@ -329,7 +329,7 @@ namespace SetupWizard
             if (item != null && item.elementId > 0)
             {
                 ViewPreviewWindow preview = new ViewPreviewWindow(this.GetViewModel().Options.mxv(), this.GetViewModel().Options.mxv().GetElement(new ElementId(item.elementId)) as Autodesk.Revit.DB.View);
-                DialogService.GetInstance().ShowDialog(preview, null, null);
+                WindowManager.bqo().bqv(preview, null, null);
             }
         }
 
@@ -1106,7 +1106,7 @@ namespace SetupWizard
 
                 public int elementId;
 
-                private ImageSource previewIcon = EmbeddedResourceLoader.LoadResourceImage(Assembly.GetExecutingAssembly(), "CalbedexAddin2021.Resources.preview.png");
+                private ImageSource previewIcon = EmbeddedResourceLoader.LoadEmbeddedImage(Assembly.GetExecutingAssembly(), "CalbedexAddin2021.Resources.preview.png");
 
                 public ViewItem()
                 {

@@ -19,11 +19,11 @@ namespace PluginCore.RPC
         public string DrawingExternalID { get; set; }
         public int? DrawingID { get; set; }
         public string LevelExternalID { get; set; }
-        public Point2D2? View2 { get; set; }
+        public Vector2D2? View2 { get; set; }
         public Vector3D? View3 { get; set; }
         public Vector3D? Dir3 { get; set; }
         public Vector3D? Click3 { get; set; }
-        public Point2D2? LatLon { get; set; }
+        public Vector2D2? LatLon { get; set; }
         public double? ZoomLevel { get; set; }
         public List<string> SelectedElementUniqueIDs { get; set; }
         public List<string> PeelData { get; set; }

@@ -39,7 +39,7 @@ namespace App.Revit.Ui
             // Index 0 is a placeholder meaning "create a new set". Existing set names follow it,
             // so a SelectedSet value maps straight back into this list.
             var sheetSets = new List<string>() { "<New Sheet Set>" };
-            sheetSets.AddRange(RevitDocumentHelpers.GetViewSheetSets(document).Select((ss) => ss.Name));
+            sheetSets.AddRange(RevitElementHelper.ilh(document).Select((ss) => ss.Name));
             MyViewModel().CurrentSheetSets = sheetSets;
         }
 

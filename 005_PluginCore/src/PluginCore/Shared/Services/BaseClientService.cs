@@ -40,7 +40,7 @@ namespace PluginCore.Shared.Services
             SendNotification(MethodBase.GetCurrentMethod(), Array.Empty<object>());
         }
 
-        public void SendMessage(string translatedMessage, MessageNotifier.MessageKind notificationType, int timeout)
+        public void SendMessage(string translatedMessage, CommandCatalog.CommandArgs notificationType, int timeout)
         {
             // Arguments go in parameter order; changing their order or count breaks the page
             // handler.

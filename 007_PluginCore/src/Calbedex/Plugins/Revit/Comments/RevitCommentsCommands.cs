@@ -76,7 +76,7 @@ namespace Calbedex.Plugins.Revit.Comments
                 }
                 catch (Exception e)
                 {
-                    ErrorLogger.GetInstance().Log("Error generating model:" + e.Message, e, false, false);
+                    Logger.GetInstance().Write("Error generating model:" + e.Message, e, false, false);
                     _host.Notifications.NotifyGetModelFailed();
                     success = false;
                 }
@@ -103,7 +103,7 @@ namespace Calbedex.Plugins.Revit.Comments
             }
             catch (Exception e)
             {
-                ErrorLogger.GetInstance().Log("Error selecting file:" + e.Message, e, false, false);
+                Logger.GetInstance().Write("Error selecting file:" + e.Message, e, false, false);
                 _host.Notifications.NotifySelectFileFailed();
             }
         }
@@ -122,7 +122,7 @@ namespace Calbedex.Plugins.Revit.Comments
             }
             catch (Exception e)
             {
-                ErrorLogger.GetInstance().Log("Error selecting model:" + e.Message, e, false, false);
+                Logger.GetInstance().Write("Error selecting model:" + e.Message, e, false, false);
                 _host.Notifications.NotifySelectModelFailed();
             }
         }
@@ -217,7 +217,7 @@ namespace Calbedex.Plugins.Revit.Comments
             // an empty list, not null.
             var peelingElements = new List<ElementId>();
 
-            ErrorLogger.GetInstance().Log(string.Format(ResourceDecoder.GetString(1125807956), model.PeelingElements.Count), null, false, false);
+            Logger.GetInstance().Write(string.Format(ResourceDecoder.GetString(1125807956), model.PeelingElements.Count), null, false, false);
 
             // Have peeling components?
             if (model.PeelingElements.Count > 0)
@@ -247,7 +247,7 @@ namespace Calbedex.Plugins.Revit.Comments
                 // No peel elements were found
                 if (peelingElements.Count == 0)
                 {
-                    ErrorLogger.GetInstance().Log(ResourceDecoder.GetString(1125807990), null, false, false);
+                    Logger.GetInstance().Write(ResourceDecoder.GetString(1125807990), null, false, false);
                     _host.Notifications.NotifyNoPeelingElements();
                 }
             }
@@ -271,7 +271,7 @@ namespace Calbedex.Plugins.Revit.Comments
             // Only a request that is not accepted is logged, with the result value in the text.
             if (requestID != ExternalEventRequest.Accepted)
             {
-                ErrorLogger.GetInstance().Log(string.Format("Sent event {0} from WebUI selecting model.", requestID), null, false, true);
+                Logger.GetInstance().Write(string.Format("Sent event {0} from WebUI selecting model.", requestID), null, false, true);
             }
 
             // The refresh is sent to the UI thread after the request has been raised.

@@ -78,7 +78,7 @@ namespace Calbedex.Plugins.Revit.Comments
         /// </summary>
         public bool Start()
         {
-            ErrorLogger.GetInstance().Log("Initializing element export context.", null, false, true);
+            Logger.GetInstance().Write("Initializing element export context.", null, false, true);
             try
             {
                 visibleElements = new List<BoxCommentLocationModelComponent>();
@@ -94,7 +94,7 @@ namespace Calbedex.Plugins.Revit.Comments
             }
             catch (Exception ex)
             {
-                ErrorLogger.GetInstance().Log("Failed to initialize element export context: " + ex.Message, ex, false, false);
+                Logger.GetInstance().Write("Failed to initialize element export context: " + ex.Message, ex, false, false);
                 return false;
             }
         }
@@ -132,7 +132,7 @@ namespace Calbedex.Plugins.Revit.Comments
             // elements, which keeps the smaller list.
             ElementsDefaultHidden = list.Count > visibleElements.Count;
             PeelingElements = (ElementsDefaultHidden ? visibleElements : list);
-            ErrorLogger.GetInstance().Log($"Selected {SelectedElements.Count} ({PeelingElements.Count} peeling) element(s) in export context. Default hidden: {ElementsDefaultHidden}.", null, false, true);
+            Logger.GetInstance().Write($"Selected {SelectedElements.Count} ({PeelingElements.Count} peeling) element(s) in export context. Default hidden: {ElementsDefaultHidden}.", null, false, true);
         }
 
         public bool IsCanceled()
