@@ -131,7 +131,7 @@ public sealed partial class ModelExporter
 
             list.Add(new KeyValueStringString
             {
-                Key = change.Name,
+                Key = change.ExternalId,
                 Value = StringHelpers.ComposeLabel(change.Description, change.Source, session.Version)
             });
         }
