@@ -8,7 +8,7 @@ public class UploadClient : ApiClient {
 	/// </summary>
 	protected int	retryCount = 1;
 
-	public UploadClient(string port) : base(port, false) {
+	public UploadClient(string port) : base(port, null, false) {
 	}
 
 	protected ApiClient.ApiRequest BuildRequest(String protocol) {
