@@ -70,69 +70,24 @@ internal sealed class PolygonGeometry {
 	/// other value selects non-zero winding.
 	/// </summary>
 	public static int ClassifyContainment(List<Point2D2> points, List<List<Point2D2>> rings, int rule) {
-		if (rule == 1) {
-			return ClassifyEvenOdd(points, rings);
-		}
-		return ClassifyNonZeroWinding(points, rings);
-	}
-	public static int ClassifyEvenOdd(List<Point2D2> points, List<List<Point2D2>> rings) {
+		bool evenOdd = rule == 1;
 		// The ray endpoint far away acts as infinity; points beyond it are not handled.
 		Point2D2 far = new Point2D2(1E+30, 1E+30);
 		bool inside = false;
 		bool outside = false;
 		for (int i = 0; i < points.Count; i++) {
-			int crossings = 0;
+			// Even-odd counts the ray's crossings; non-zero winding sums their directions.
+			int count = 0;
 			for (int r = 0; r < rings.Count; r++) {
 				for (int k = 0; k < rings[r].Count; k++) {
-					if (SegmentsCross(rings[r][k % rings[r].Count], rings[r][(k + 1) % rings[r].Count], points[i], far)) {
-						crossings++;
+					Point2D2 a = rings[r][k % rings[r].Count];
+					Point2D2 b = rings[r][(k + 1) % rings[r].Count];
+					if (SegmentsCross(a, b, points[i], far)) {
+						count += evenOdd || !IsCounterClockwise(points[i], a, b) ? 1 : -1;
 					}
 				}
 			}
-			if (crossings % 2 == 0) {
-				outside = true;
-			} else {
-				inside = true;
-			}
-			if (outside & inside) {
-				return 0;
-			}
-		}
-		for (int r = 0; r < rings.Count; r++) {
-			for (int k = 0; k < rings[r].Count; k++) {
-				for (int i = 0; i < points.Count - 1; i++) {
-					if (SegmentsCross(rings[r][k % rings[r].Count], rings[r][(k + 1) % rings[r].Count], points[i], points[i + 1])) {
-						return 0;
-					}
-				}
-			}
-		}
-		if (inside) {
-			return 1;
-		}
-		if (outside) {
-			return -1;
-		}
-		return 0;
-	}
-	public static int ClassifyNonZeroWinding(List<Point2D2> points, List<List<Point2D2>> rings) {
-		Point2D2 far = new Point2D2(1E+30, 1E+30);
-		bool inside = false;
-		bool outside = false;
-		for (int i = 0; i < points.Count; i++) {
-			int winding = 0;
-			for (int r = 0; r < rings.Count; r++) {
-				for (int k = 0; k < rings[r].Count; k++) {
-					if (SegmentsCross(rings[r][k % rings[r].Count], rings[r][(k + 1) % rings[r].Count], points[i], far)) {
-						if (IsCounterClockwise(points[i], rings[r][k % rings[r].Count], rings[r][(k + 1) % rings[r].Count])) {
-							winding--;
-						} else {
-							winding++;
-						}
-					}
-				}
-			}
-			if (winding == 0) {
+			if (evenOdd ? count % 2 == 0 : count == 0) {
 				outside = true;
 			} else {
 				inside = true;
