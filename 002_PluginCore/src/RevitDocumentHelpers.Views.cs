@@ -60,20 +60,11 @@ public static partial class RevitDocumentHelpers
     };
 
     /// <summary>
-    /// The sheets and/or the schedules of a document (the same kinds HasMatchingViewType looks
-    /// for), leaving out view templates.
+    /// The printable sheets and/or the other printable views of a document, leaving out view
+    /// templates (007's twin calls it GetSheetsAndViews).
     /// </summary>
-    public static List<View> GetViews(Document document, bool includeSheets, bool includeSchedules)
+    public static List<View> GetViews(Document document, bool includeSheets, bool includeViews)
     {
-        List<ViewType> viewTypes = new List<ViewType>();
-        if (includeSchedules)
-        {
-            viewTypes.AddRange(ScheduleViewTypes);
-        }
-        if (includeSheets)
-        {
-            viewTypes.Add(ViewType.DrawingSheet);
-        }
-        return new FilteredElementCollector(document).OfClass(typeof(View)).Cast<View>().Where(view => viewTypes.Contains(view.ViewType) && !view.IsTemplate).ToList();
+        return GetPrintableViews<View>(document).Where(view => view.ViewType == ViewType.DrawingSheet ? includeSheets : includeViews).ToList();
     }
 }

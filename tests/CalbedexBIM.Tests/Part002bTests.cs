@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Linq;
 using System.Threading;
 using Autodesk.Revit.UI;
 using FluentValidation;
@@ -121,6 +122,23 @@ namespace CalbedexBIM.Tests
 
             // The second run finds the request taken: it gets default(T).
             Assert.Equal(new[] { "second", null }, handler.Handled);
+        }
+
+        // A drawing comment opens its stored view through ViewHandler: any printable view, a plan
+        // as well as a sheet; GetViews(doc, true, false) is the sheets alone.
+        [Fact]
+        public void A_drawing_comment_opens_its_stored_plan_view()
+        {
+            var app = RevitSession.Open();
+            var doc = app.ActiveUIDocument.Document;
+            var plan = doc.GetElement(new Autodesk.Revit.DB.ElementId(21));
+            var handler = new ViewHandler();
+
+            handler.Raise(new CommentRequest<Autodesk.Revit.DB.ElementId> { ViewUid = plan.UniqueId });
+            handler.Execute(app);
+
+            Assert.Same(plan, doc.ActiveView);
+            Assert.Equal(new[] { "Ground Floor" }, RevitDocumentHelpers.GetViews(doc, true, false).Select(v => v.Name));
         }
 
         // The comment pane posts a location built by BoxCommentLocationBuilder: an orthographic

@@ -183,7 +183,7 @@ namespace CalbedexBIM.Tests
             new Autodesk.Revit.UI.UIApplication(new Autodesk.Revit.ApplicationServices.Application(RevitSession.Product())) { ActiveUIDocument = new Autodesk.Revit.UI.UIDocument(doc) };
             var host = new HostAdapter(new RevitProjectDataProvider(doc));
 
-            var sheet = host.GetSheets().Single();
+            var sheet = host.GetSheets().Single(d => d.Description != null);
             Assert.Equal("Ground Floor", sheet.Name);
             Assert.Equal("A101", sheet.Description);
             var viewport = sheet.GetItems().Single();
