@@ -1322,7 +1322,7 @@ public sealed partial class ModelExporter2
         try
         {
             ZipPackage package = (ZipPackage)Package.Open(path, FileMode.Create);
-            PackagePart xmlPart = package.CreatePart(new Uri("Model/Geometry_0001.xml", UriKind.Relative), "application/xml", CompressionOption.Normal);
+            PackagePart xmlPart = package.CreatePart(new Uri("/Model/Geometry_0001.xml", UriKind.Relative), "application/xml", CompressionOption.Normal);
             Stream xmlPartStream = xmlPart.GetStream();
             ZipPackageWriter.CopyStream(xmlStream, xmlPartStream);
             int index = 0;
@@ -1330,7 +1330,7 @@ public sealed partial class ModelExporter2
             while (index < buffers.Length)
             {
                 buffers[index].Seek(0L, SeekOrigin.Begin);
-                PackagePart bufferPart = package.CreatePart(new Uri("Model/Buffer_" + index.ToString("D4"), UriKind.Relative), "application/octet-stream", CompressionOption.Normal);
+                PackagePart bufferPart = package.CreatePart(new Uri("/Model/Buffer_" + index.ToString("D4"), UriKind.Relative), "application/octet-stream", CompressionOption.Normal);
                 ZipPackageWriter.CopyStream(buffers[index], bufferPart.GetStream());
                 index++;
             }

@@ -105,6 +105,21 @@ namespace CalbedexBIM.Tests
             }
         }
 
+        // The 3-D model step (ModelExporter2, run by BuildExportPackage and by the upload's model
+        // file) writes the model XML and its buffers as parts of one package archive.
+        [Fact]
+        public void The_model_step_writes_its_geometry_and_buffers_into_one_archive()
+        {
+            var doc = RevitSession.Open().ActiveUIDocument.Document;
+            string path = Path.GetTempFileName();
+            double area;
+
+            new ModelExporter2().ExportDocument(doc, path, false, true, (View)doc.GetElement(new ElementId(22)), out area, new System.Collections.Generic.List<XYZ>(), 1f, XYZ.Zero, null);
+
+            Assert.Equal(new[] { "Model/Buffer_0000", "Model/Geometry_0001.xml", "[Content_Types].xml" }, EntryNames(path));
+            File.Delete(path);
+        }
+
         private static ModelExporter.ExportContext2 NewPackage()
         {
             var package = new ModelExporter.ExportContext2
