@@ -88,7 +88,7 @@ namespace BoxUpload
             if (completed == null)
                 return;
 
-            var sheetNames = GetViewModel().Options2.Changes.Select(sheet => sheet.Path);
+            var sheetNames = GetViewModel().Options2.Changes.Select(sheet => sheet.Description);
             string repName = null;
 
             // Stops at the first invalid name and shows it, so no settings are written until every
