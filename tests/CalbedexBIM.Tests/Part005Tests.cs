@@ -1,10 +1,14 @@
+using System;
+using Autodesk.Revit.UI;
+using PluginCore.RPC;
 using Xunit;
 
 namespace CalbedexBIM.Tests
 {
-    // Part 005's export job (ExportJob, 002's ModelExporter under other names) is not in the build yet.
-    // Its copies of 002's helpers are left out as duplicates; the export package (002's ExportPackage)
-    // names each exported file by HashUtility's URL-safe hash, 005's HashHelper under another name.
+    // Part 005's export job (ExportJob) and its App, ProgramContext and login copies are out of the
+    // build as twins of 002's ModelExporter, App, CadProgramRegistry and LoginPage. The export
+    // package (002's ExportPackage) names each exported file by HashUtility's URL-safe hash, 005's
+    // HashHelper under another name.
     public class Part005Tests
     {
         [Fact]
@@ -17,6 +21,24 @@ namespace CalbedexBIM.Tests
             Assert.StartsWith("lTwNKq-ltgFfHOG6fp1s_A", token);
             Assert.Equal(token, HashUtility.ComputeUrlSafeHash((byte[])data.Clone()));
             Assert.Null(HashUtility.ComputeUrlSafeHash((string)null));
+        }
+
+        // The start registers the host before the ribbon, each value in the slot its readers take:
+        // the version number where the box client reads the Revit API version, the add-in's own
+        // version where the web views take their client version. Mono has no WPF, so the ribbon's
+        // icons stop OnStartup after the registration.
+        [Fact]
+        public void Start_registers_each_host_version_in_the_slot_its_readers_take()
+        {
+            CadProgramRegistry.Initialize(CADServiceCommandsCADProgramEnum.Revit, null, null, null, null);
+            var ui = new UIControlledApplication(RevitSession.Product(), new AddInId(Guid.NewGuid(), "CalbedexBIM"));
+
+            Record.Exception(() => new Calbedex.Plugins.Revit.App().OnStartup(ui));
+
+            Assert.Equal("2021", CadProgramRegistry.GetProjectPath());
+            Assert.Equal("Autodesk Revit 2021", CadProgramRegistry.GetProjectName());
+            Assert.Equal(typeof(CadProgramRegistry).Assembly.GetName().Version.ToString(), CadProgramRegistry.GetUserName());
+            Assert.Equal("20210224_1515(x64)", CadProgramRegistry.GetVersion());
         }
     }
 }
