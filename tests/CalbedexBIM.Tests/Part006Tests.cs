@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using Calbedex.Plugins.Revit;
 using Mitetro.Revit;
 using Xunit;
@@ -6,12 +8,43 @@ namespace CalbedexBIM.Tests
 {
     public class Part006Tests
     {
+        // The add-in's settings (Settings.Instance, which the model export reads) are 006's
+        // MigrationSettings, the one subclass: what is saved goes to the user's file and comes back
+        // on the next start with the subclass's own values; an empty user file is read as no
+        // settings, and the defaults apply.
         [Fact]
-        public void The_add_in_settings_are_the_migration_settings()
+        public void Saved_settings_come_back_from_the_users_file_and_an_empty_file_gives_the_defaults()
         {
-            var migration = Assert.IsType<MigrationSettings>(Settings.Instance);
+            string folder = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
+            string file = Path.Combine(Directory.CreateDirectory(folder).FullName, "CalbedexBIM.xml");
+            string kept = File.Exists(file) ? File.ReadAllText(file) : null;
+            try
+            {
+                File.Delete(file);
+                Settings.Instance = null;
+                var first = Assert.IsType<MigrationSettings>(Settings.Instance);
+                Assert.Same(first, MigrationSettings.Instance);
+                first.ModelFilesMaxSize = 5;
+                first.AllowTwoSidedPolygons = false;
+                first.Save();
 
-            Assert.Same(migration, MigrationSettings.Instance);
+                Settings.Instance = null;
+                var again = MigrationSettings.Instance;
+                Assert.NotSame(first, again);
+                Assert.Equal(5, again.ModelFilesMaxSize);
+                Assert.False(again.AllowTwoSidedPolygons);
+
+                File.WriteAllText(file, string.Empty);
+                Settings.Instance = null;
+                Assert.Equal(20_000_000, MigrationSettings.Instance.ModelFilesMaxSize);
+                Assert.True(Settings.Instance.AllowTwoSidedPolygons);
+            }
+            finally
+            {
+                if (kept == null) File.Delete(file);
+                else File.WriteAllText(file, kept);
+                Settings.Instance = null;
+            }
         }
     }
 }
