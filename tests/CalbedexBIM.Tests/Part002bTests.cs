@@ -141,6 +141,30 @@ namespace CalbedexBIM.Tests
             Assert.Equal(new[] { "Ground Floor" }, RevitDocumentHelpers.GetViews(doc, true, false).Select(v => v.Name));
         }
 
+        // A model comment's viewpoint (a camera) is applied to the active, unlocked 3-D view: its
+        // hidden elements are hidden for the moment, its elements selected, the view oriented.
+        [Fact]
+        public void A_model_comment_orients_the_active_3D_view_hides_and_selects_its_elements()
+        {
+            var app = RevitSession.Open();
+            var view = (Autodesk.Revit.DB.View3D)app.ActiveUIDocument.Document.GetElement(new Autodesk.Revit.DB.ElementId(22));
+            app.ActiveUIDocument.ActiveView = view;
+            var handler = new ViewHandler();
+
+            handler.Raise(new CommentRequest<Autodesk.Revit.DB.ElementId>
+            {
+                View = new OrthographicCamera(new CameraFrame(new Vector32(1, 2, 3), new Vector32(0, 0, -1), new Vector32(0, 1, 0)), 1, 10),
+                IfcGuidsToHide = new List<Autodesk.Revit.DB.ElementId> { new Autodesk.Revit.DB.ElementId(40) },
+                IfcGuids = new List<Autodesk.Revit.DB.ElementId> { new Autodesk.Revit.DB.ElementId(41) }
+            });
+            handler.Execute(app);
+
+            Assert.Same(view, app.ActiveUIDocument.ActiveView);
+            Assert.True(view.GetOrientation().UpDirection.IsAlmostEqualTo(Autodesk.Revit.DB.XYZ.BasisZ));
+            Assert.False(view.IsElementVisibleInTemporaryViewMode(Autodesk.Revit.DB.TemporaryViewMode.TemporaryHideIsolate, new Autodesk.Revit.DB.ElementId(40)));
+            Assert.Equal(new[] { 41 }, app.ActiveUIDocument.Selection.GetElementIds().Select(id => id.IntegerValue));
+        }
+
         // The comment pane posts a location built by BoxCommentLocationBuilder: an orthographic
         // camera gives its distance as the view-to-world scale and its frame as the view point,
         // direction and up vector.
