@@ -261,6 +261,22 @@ namespace CalbedexBIM.Tests
             Assert.Throws<ArgumentException>(() => rules.EnsureValid(""));
         }
 
+        // Before an upload the page checks each model section (UploadValidator2's section rule):
+        // the section the export source makes for the model passes; a name with a dot is refused,
+        // and a section without an id stops at that first failure.
+        [Fact]
+        public void Upload_sections_need_an_id_and_a_name_without_a_dot()
+        {
+            var section = new RevitProjectDataProvider(RevitSession.Open().ActiveUIDocument.Document).GetViews().Single();
+            var rules = new PluginWebDataValidator();
+
+            Assert.True(rules.Validate(section).IsValid);
+            section.Name = "Office.v2";
+            Assert.False(rules.Validate(section).IsValid);
+            section.Guid = null;
+            Assert.Single(rules.Validate(section).Errors);
+        }
+
         // Images in a drawing package are kept only as JPEG or PNG, recognised by their leading bytes.
         [Fact]
         public void Package_images_are_recognised_by_their_leading_bytes()
