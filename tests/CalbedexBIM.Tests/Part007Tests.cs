@@ -1,6 +1,13 @@
 using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Linq;
 using System.Threading;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.UI;
 using Newtonsoft.Json.Linq;
+using Plugin.Interopability;
+using PluginCore.Comments;
 using Xunit;
 
 namespace CalbedexBIM.Tests
@@ -81,6 +88,105 @@ namespace CalbedexBIM.Tests
             Assert.Equal("project", thrown.ParamName);
             Assert.True(SpinWait.SpinUntil(() => ErrorLogger.GetInstance().ReadPrimaryLog().Contains(message), 5000));
             ArgumentGuard.ThrowIfNull(new object(), "project", message);
+        }
+
+        // The .NET side's calls into the page (the client services on 007's RpcClientBase, built as
+        // 002's ServiceClientBase): a call is queued with the service's namespace, and the queue's
+        // worker writes it as the script that runs the page's function with the call's arguments.
+        [Fact]
+        public void Client_service_call_is_written_as_the_script_that_runs_the_page_function()
+        {
+            var calls = new BlockingCollection<ServiceWebView.PendingCall>();
+            var service = new CommentClientService();
+            service.Initialize(calls, new BlockingCollection<ServiceWebView.ReplyMessage>(1));
+            Assert.ThrowsAny<Exception>(() => service.Initialize(calls, new BlockingCollection<ServiceWebView.ReplyMessage>(1)));
+
+            service.SendMessage("Saved", MessageNotifier.MessageKind.warning, 5);
+
+            var scripts = new BlockingCollection<string>();
+            using (var stop = new CancellationTokenSource())
+            {
+                var worker = new Thread(new LogQueueWorker(stop.Token, calls, scripts.Add, (text, error) => scripts.Add(error.ToString())).ProcessQueue) { IsBackground = true };
+                worker.Start();
+                Assert.True(scripts.TryTake(out var script, 10000), "no script");
+                stop.Cancel();
+                worker.Join(10000);
+
+                Assert.StartsWith(StringResolver.Decode(344126159) + "commentService" + StringResolver.Decode(344125712), script);
+                Assert.EndsWith(StringResolver.Decode(344071662) + "sendMessage" + StringResolver.Decode(344125701) + "[\"Saved\",2,5]"
+                    + StringResolver.Decode(344125756) + StringResolver.Decode(344075166) + StringResolver.Decode(344073336), script);
+            }
+        }
+
+        // A comment's viewpoint restored in Revit (007's RevitViewManager, built as 002's
+        // ViewHandler): the pane raises the request, and when the host runs the event the camera
+        // goes onto the viewer's own 3-D view, the peeled elements are hidden, the comment's
+        // elements are selected, and that view is shown. A second comment reuses the view.
+        static CommentRequest<ElementId> Viewpoint(int hide, int select) => new CommentRequest<ElementId>
+        {
+            ViewUid = "context_box_comment",
+            View = new OrthographicCamera(new CameraFrame(new Vector32(3, 4, 5), new Vector32(1, 0, 0), new Vector32(0, 1, 0)), 1, 20),
+            IfcGuidsToHide = new List<ElementId> { new ElementId(hide) },
+            IfcGuids = new List<ElementId> { new ElementId(select) }
+        };
+
+        static View3D Restore(UIApplication app, ViewHandler handler, CommentRequest<ElementId> request)
+        {
+            Assert.Equal(ExternalEventRequest.Accepted, handler.Raise(request));
+            ExternalEvent.ExecutePending(app);
+            return app.ActiveUIDocument.ActiveView as View3D;
+        }
+
+        [Fact]
+        public void A_comments_viewpoint_is_shown_on_the_viewers_3D_view_with_its_hidden_and_selected_elements()
+        {
+            // The sample model with the 3-D view type that new views are made from.
+            var path = System.IO.Path.GetTempFileName();
+            System.IO.File.WriteAllText(path, System.IO.File.ReadAllText(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Office.xml")).Replace("</model>",
+                "<element id=\"50\" class=\"ViewFamilyType\" name=\"3D View\"><parameter name=\"Template\" type=\"ElementId\" value=\"-1\" builtIn=\"DEFAULT_VIEW_TEMPLATE\" /></element></model>"));
+            var app = RevitSession.Open(path);
+            System.IO.File.Delete(path);
+            var handler = new ViewHandler();
+
+            var view = Restore(app, handler, Viewpoint(40, 41));
+
+            Assert.NotNull(view);
+            Assert.NotEqual(22, view.Id.IntegerValue);
+            Assert.False(view.IsElementVisibleInTemporaryViewMode(TemporaryViewMode.TemporaryHideIsolate, new ElementId(40)));
+            Assert.True(view.IsElementVisibleInTemporaryViewMode(TemporaryViewMode.TemporaryHideIsolate, new ElementId(41)));
+            Assert.Equal(new[] { 41 }, app.ActiveUIDocument.Selection.GetElementIds().Select(id => id.IntegerValue));
+            // The camera, in metres about the survey point (here the model's origin), looks along
+            // the model's X axis from (3, 4, 5) m, in feet, upright.
+            var camera = view.GetOrientation();
+            Assert.True(camera.EyePosition.IsAlmostEqualTo(new XYZ(3, 4, 5) / 0.3048, 1e-6), camera.EyePosition.ToString());
+            Assert.True(camera.ForwardDirection.IsAlmostEqualTo(XYZ.BasisX) && camera.UpDirection.IsAlmostEqualTo(XYZ.BasisZ));
+
+            // The next comment takes the same view; what the last one hid is shown again.
+            var again = Restore(app, handler, Viewpoint(41, 40));
+            Assert.Equal(view.Id, again.Id);
+            Assert.True(again.IsElementVisibleInTemporaryViewMode(TemporaryViewMode.TemporaryHideIsolate, new ElementId(40)));
+            Assert.False(again.IsElementVisibleInTemporaryViewMode(TemporaryViewMode.TemporaryHideIsolate, new ElementId(41)));
+            Assert.Equal(2, new FilteredElementCollector(app.ActiveUIDocument.Document).OfClass(typeof(View3D)).GetElementCount());
+        }
+
+        // A comment on a drawing names its sheet: the sheet is opened and the selection cleared;
+        // a drawing the model does not hold, or no sheet at all, leaves the open view as it is.
+        [Fact]
+        public void A_drawings_comment_opens_its_sheet_and_an_unknown_one_changes_nothing()
+        {
+            var app = RevitSession.Open();
+            var doc = app.ActiveUIDocument.Document;
+            var handler = new ViewHandler();
+            app.ActiveUIDocument.Selection.SetElementIds(new List<ElementId> { new ElementId(41) });
+
+            Restore(app, handler, new CommentRequest<ElementId> { ViewUid = "unknown" });
+            Restore(app, handler, new CommentRequest<ElementId> { ViewUid = "" });
+            Assert.Equal(20, doc.ActiveView.Id.IntegerValue);
+            Assert.Contains(41, app.ActiveUIDocument.Selection.GetElementIds().Select(id => id.IntegerValue));
+
+            Restore(app, handler, new CommentRequest<ElementId> { ViewUid = doc.GetElement(new ElementId(30)).UniqueId });
+            Assert.Equal(30, doc.ActiveView.Id.IntegerValue);
+            Assert.DoesNotContain(41, app.ActiveUIDocument.Selection.GetElementIds().Select(id => id.IntegerValue));
         }
     }
 }
