@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Text.RegularExpressions;
 using Xunit;
 
 namespace CalbedexBIM.Tests
@@ -41,52 +43,77 @@ namespace CalbedexBIM.Tests
             Assert.Equal(24.0, System.Math.Abs(Clipper2Lib.Clipper.Area(Assert.Single(closed))));
         }
 
-        [Fact]
-        public void Defaults_user_service_client_asks_the_service_for_a_login_salt_over_soap()
+        // Sign-in through AuthenticationHelper on 008's user-service client: a listener on this
+        // machine answers the salt request, then the session request as the service does.
+        static string Soap(string operation, string result) =>
+            "<s:Envelope xmlns:s=\"http://schemas.xmlsoap.org/soap/envelope/\"><s:Body><" + operation + "Response xmlns=\"http://tempuri.org/\"><" + operation
+            + "Result xmlns:a=\"http://schemas.datacontract.org/2004/07/NordeBex.ClientLib.UserService\">" + result + "</" + operation + "Result></" + operation + "Response></s:Body></s:Envelope>";
+
+        static NordeBex.ClientLib.UserService.UserSession SignIn(System.Action<System.Net.HttpListenerContext, string> answerSession)
         {
-            var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            var listener = new System.Net.HttpListener();
-            listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
-            listener.Start();
-            string action = null, request = null;
-            var service = System.Threading.Tasks.Task.Run(() =>
-            {
-                var context = listener.GetContext();
-                action = context.Request.Headers["SOAPAction"];
-                request = new System.IO.StreamReader(context.Request.InputStream).ReadToEnd();
-                byte[] reply = System.Text.Encoding.UTF8.GetBytes(
-                    "<s:Envelope xmlns:s=\"http://schemas.xmlsoap.org/soap/envelope/\"><s:Body>" +
-                    "<GetSaltForUserResponse xmlns=\"http://tempuri.org/\"><GetSaltForUserResult xmlns:a=\"http://schemas.datacontract.org/2004/07/NordeBex.ClientLib.UserService\">" +
-                    "<a:HashCount>3</a:HashCount><a:Salt>pepper</a:Salt></GetSaltForUserResult></GetSaltForUserResponse></s:Body></s:Envelope>");
-                context.Response.ContentType = "text/xml; charset=utf-8";
-                context.Response.OutputStream.Write(reply, 0, reply.Length);
-                context.Response.Close();
-            });
             string prefix = Defaults.DefaultPrefix, name = Defaults.DefaultName;
+            NordeBex.ClientLib.UserService.UserSession session = null;
             try
             {
-                Defaults.DefaultPrefix = "http://127.0.0.1:" + port;
-                Defaults.DefaultName = "/UserService.svc";
-
-                // Through reflection: the client's base class is WCF's, which this test project does not reference.
-                object client = typeof(Defaults).GetMethod("CreateSettingsKey").Invoke(null, null);
-                var salt = (NordeBex.ClientLib.UserService.ResponseSalt)client.GetType().GetMethod("GetSaltForUser").Invoke(client, new object[] { "anna" });
-
-                service.Wait(5000);
-                Assert.Equal("\"http://tempuri.org/IUserService/GetSaltForUser\"", action);
-                Assert.Contains(">anna<", request);
-                Assert.Equal("pepper", salt.Salt);
-                Assert.Equal(3, salt.HashCount);
+                Loopback.Serve(context =>
+                {
+                    string body = Loopback.ReadBody(context);
+                    if (context.Request.Headers["SOAPAction"].Contains("GetSaltForUser"))
+                        Loopback.Reply(context, Soap("GetSaltForUser", "<a:HashCount>3</a:HashCount><a:Result>Success</a:Result><a:Salt>pepper</a:Salt>"), "text/xml; charset=utf-8");
+                    else
+                        answerSession(context, body);
+                }, url =>
+                {
+                    Defaults.DefaultPrefix = url;
+                    AuthenticationHelper.SetSessionKey("/UserService.svc");
+                    session = AuthenticationHelper.SignInWithInputs("anna", new List<NordeBex.ClientLib.UserService.UserAuthenticationInput>
+                    {
+                        new NordeBex.ClientLib.UserService.UserAuthenticationInput { CodeType = NordeBex.ClientLib.UserService.UserAuthenticationInputTypeEnum.HashedPassword, Code = "secret" }
+                    });
+                }, many: true);
+                return session;
             }
             finally
             {
                 Defaults.DefaultPrefix = prefix;
                 Defaults.DefaultName = name;
-                listener.Close();
             }
+        }
+
+        static void Refuse(System.Net.HttpListenerContext context, string code)
+        {
+            context.Response.StatusCode = 500;
+            Loopback.Reply(context, "<s:Envelope xmlns:s=\"http://schemas.xmlsoap.org/soap/envelope/\"><s:Body><s:Fault><faultcode xmlns:c=\"urn:user-service\">c:" + code
+                + "</faultcode><faultstring>refused</faultstring></s:Fault></s:Body></s:Envelope>", "text/xml; charset=utf-8");
+        }
+
+        [Fact]
+        public void Sign_in_sends_the_password_hash_salted_with_the_nonce_and_returns_the_services_session()
+        {
+            string body = null;
+            var session = SignIn((context, request) =>
+            {
+                body = request;
+                Loopback.Reply(context, Soap("CreateSession", "<a:Result>Success</a:Result><a:Value><a:AccessToken>token-7</a:AccessToken></a:Value>"), "text/xml; charset=utf-8");
+            });
+
+            Assert.Equal("token-7", session.AccessToken);
+            string nonce = Regex.Match(body, "<nonce>([0-9]{6})</nonce>").Groups[1].Value;
+            string hash = AuthenticationHelper.HashIterated(AuthenticationHelper.HashIterated("secretpepper", 3) + "pepper", 1);
+            Assert.Contains(">" + OtpGenerator.ComputeSaltedHash(hash, nonce) + "</", body);
+            Assert.Contains(">anna</", body);
+            Assert.DoesNotContain("secret<", body);
+        }
+
+        // The sign-in window and AuthenticationHelper tell a refusal by the service's fault code:
+        // the client hands it on as ApiClient.ServiceFaultException, as the box's clients do.
+        [Fact]
+        public void Sign_in_refusals_become_the_exceptions_their_fault_codes_name()
+        {
+            Assert.Throws<AuthenticationHelper.RemoteLockedException>(() => SignIn((context, request) => Refuse(context, StringResolver.Decode(344099988))));
+
+            var other = Assert.Throws<UserServiceException>(() => SignIn((context, request) => Refuse(context, "Busy")));
+            Assert.Equal("Busy", Assert.IsType<ApiClient.ServiceFaultException>(other.InnerException).ErrorCode);
         }
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.ServiceModel;
 
@@ -46,19 +47,31 @@ namespace NordeBex.ClientLib.UserService {
             : base(ServiceBindings.CreateBufferedHttpBinding(prefix + name), new EndpointAddress(prefix + name)) {
         }
 
-        public ResponseLoginOptions GetLoginOptions(string email) { return Channel.GetLoginOptions(email); }
-        public ResponseExternalLoginRedirect GetExternalLoginRedirect(string email, string callbackUrl, ExternalLoginUtilLoginResponseTypeEnum responseType) { return Channel.GetExternalLoginRedirect(email, callbackUrl, responseType); }
-        public ResponseAuth PollExternalLogin(string temporaryToken) { return Channel.PollExternalLogin(temporaryToken); }
-        public ResponseExternalLogin ExternalLogin(string email, string callbackUrl) { return Channel.ExternalLogin(email, callbackUrl); }
-        public ResponseLoginAuthentication LoginWithAuth(string password) { return Channel.LoginWithAuth(password); }
-        public ResponseUserSession RefreshSession(string sessionToken) { return Channel.RefreshSession(sessionToken); }
-        public ResponseSalt GetSaltForUser(string login) { return Channel.GetSaltForUser(login); }
-        public ResponseUser GetUserDetail(string credential) { return Channel.GetUserDetail(credential); }
-        public ResponseSessionClaims ValidateSession(string sessionToken) { return Channel.ValidateSession(sessionToken); }
-        public ResponseAuthorizeBegin Authorize(UserIdentity identity, AuthenticationMethodReferenceEnum method, string context) { return Channel.Authorize(identity, method, context); }
-        public ResponseUserSession CreateSession(UserIdentity identity, List<UserAuthenticationInput> inputs, string nonce, string resource, string authorizationToken) { return Channel.CreateSession(identity, inputs, nonce, resource, authorizationToken); }
-        public ResponseBoolean DeleteSession(string sessionToken) { return Channel.DeleteSession(sessionToken); }
-        public ResponseBoolean ResetPassword(string email, string returnUrl) { return Channel.ResetPassword(email, returnUrl); }
-        public ResponseBoolean ChangePassword(string login, string password) { return Channel.ChangePassword(login, password); }
+        // The sign-in code catches what the box's clients throw: a refusal as ApiClient.ServiceFaultException
+        // with the fault's code, a failed exchange as ApiClient.ApiTransportException.
+        T Call<T>(Func<IUserService, T> operation) {
+            try {
+                return operation(Channel);
+            } catch (FaultException fault) {
+                throw new ApiClient.ServiceFaultException(fault.Code.Name, fault.Message, null, Endpoint.Address.ToString());
+            } catch (CommunicationException failure) {
+                throw new ApiClient.ApiTransportException(failure.Message, failure, Endpoint.Address.ToString());
+            }
+        }
+
+        public ResponseLoginOptions GetLoginOptions(string email) { return Call(c => c.GetLoginOptions(email)); }
+        public ResponseExternalLoginRedirect GetExternalLoginRedirect(string email, string callbackUrl, ExternalLoginUtilLoginResponseTypeEnum responseType) { return Call(c => c.GetExternalLoginRedirect(email, callbackUrl, responseType)); }
+        public ResponseAuth PollExternalLogin(string temporaryToken) { return Call(c => c.PollExternalLogin(temporaryToken)); }
+        public ResponseExternalLogin ExternalLogin(string email, string callbackUrl) { return Call(c => c.ExternalLogin(email, callbackUrl)); }
+        public ResponseLoginAuthentication LoginWithAuth(string password) { return Call(c => c.LoginWithAuth(password)); }
+        public ResponseUserSession RefreshSession(string sessionToken) { return Call(c => c.RefreshSession(sessionToken)); }
+        public ResponseSalt GetSaltForUser(string login) { return Call(c => c.GetSaltForUser(login)); }
+        public ResponseUser GetUserDetail(string credential) { return Call(c => c.GetUserDetail(credential)); }
+        public ResponseSessionClaims ValidateSession(string sessionToken) { return Call(c => c.ValidateSession(sessionToken)); }
+        public ResponseAuthorizeBegin Authorize(UserIdentity identity, AuthenticationMethodReferenceEnum method, string context) { return Call(c => c.Authorize(identity, method, context)); }
+        public ResponseUserSession CreateSession(UserIdentity identity, List<UserAuthenticationInput> inputs, string nonce, string resource, string authorizationToken) { return Call(c => c.CreateSession(identity, inputs, nonce, resource, authorizationToken)); }
+        public ResponseBoolean DeleteSession(string sessionToken) { return Call(c => c.DeleteSession(sessionToken)); }
+        public ResponseBoolean ResetPassword(string email, string returnUrl) { return Call(c => c.ResetPassword(email, returnUrl)); }
+        public ResponseBoolean ChangePassword(string login, string password) { return Call(c => c.ChangePassword(login, password)); }
     }
 }
