@@ -59,14 +59,16 @@ namespace CalbedexBIM.Tests
             Assert.Equal(new[] { "left", "right" }, System.Linq.Enumerable.Select(command.Elements("parameter"), p => (string)p.Attribute("name")));
         }
 
+        // The shared page commands as ViewHostManager gives them to each web view: with the
+        // ClientServiceHandler that the view's window fills in.
         [Fact]
         public void Shared_web_view_commands_hand_the_page_s_close_and_height_to_the_progress_reporter()
         {
-            var reporter = new VeldaLor.ProgressReporter2();
+            var reporter = new ClientServiceHandler();
             bool closed = false;
             double height = 0;
-            reporter.CloseRequested = () => closed = true;
-            reporter.ProgressChanged = pixels => height = pixels;
+            reporter.CloseCallback = () => closed = true;
+            reporter.ProgressCallback = pixels => height = pixels;
             var commands = new TalbeZa.SharedCommands.WebViewSharedCommands { WebViewSharedCommandsBehaviour = reporter };
 
             commands.WebViewWindowDialogHeightUpdated(480);
