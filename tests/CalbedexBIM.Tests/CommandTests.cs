@@ -37,5 +37,27 @@ namespace CalbedexBIM.Tests
             Assert.False(string.IsNullOrEmpty(message));
             Assert.Empty(new FilteredElementCollector(doc).OfClass(typeof(PrintSetting)));
         }
+
+        // Box Commenting runs in the production cloud only: QTFWPATH's first letters name the
+        // environment, and QA and staging are refused; no setting means production.
+        [Fact]
+        public void Box_commenting_refuses_the_QA_and_staging_environments()
+        {
+            string kept = System.Environment.GetEnvironmentVariable("QTFWPATH");
+            try
+            {
+                var command = new BoxComments();
+                var allowed = new[] { "qa", "QA-cloud", "staging", "prod", null }.Select(value =>
+                {
+                    System.Environment.SetEnvironmentVariable("QTFWPATH", value);
+                    return command.IsCorrectEnvironment();
+                });
+                Assert.Equal(new[] { false, false, false, true, true }, allowed.ToArray());
+            }
+            finally
+            {
+                System.Environment.SetEnvironmentVariable("QTFWPATH", kept);
+            }
+        }
     }
 }

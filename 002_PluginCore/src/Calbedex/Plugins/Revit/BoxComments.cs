@@ -68,10 +68,11 @@ namespace Calbedex.Plugins.Revit
   }
     internal bool IsCorrectEnvironment()
   {
-    // The first three letters of QTFWPATH, uppercased, choose the environment. For example
-    // "staging..." gives "STA" and is refused. If the variable is unset the value is null, which
-    // falls to default and is allowed.
-    String splatform = System.Environment.GetEnvironmentVariable("QTFWPATH")?.ToUpper().Substring(0,3);
+    // The first letters of QTFWPATH, uppercased, choose the environment: two for "QA", three
+    // for the others. For example "staging..." gives "STA" and is refused. If the variable is
+    // unset the value is null, which falls to default and is allowed.
+    String splatform = System.Environment.GetEnvironmentVariable("QTFWPATH")?.ToUpper();
+    splatform = splatform?.Substring(0, splatform.StartsWith("QA") ? 2 : 3);
     switch (splatform)
     { 
         case "QA":      //  not support QA yet
