@@ -86,6 +86,10 @@ namespace CalbedexBIM.Tests
                 if (i >= newDrawings) shared["d" + i] = "file" + i;
             }
             session.DrawingPackage.SetMetadata(shared);
+            // The upload first sweeps the session folders of processes no longer running; Mono reads
+            // a process's name only when asked and throws for one that exited meanwhile, so the
+            // folders are removed here (as the sweep would) and the sweep has nothing to compare.
+            Directory.Delete(Path.GetDirectoryName(Path.GetDirectoryName(AppPaths.CreateTempFile())), true);
             return exporter.ExecuteUpload(session);
         }
 
