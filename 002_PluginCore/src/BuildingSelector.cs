@@ -20,7 +20,7 @@ internal sealed class BuildingSelector : BuildingModelCommitter<BuildingModel>
         _plugin = plugin;
         // The panel address joins the plugin's base address and this panel's relative path, with a
         // decoded separator between them.
-        webView.Source = new Uri(string.Join(StringResolver.Decode(344105391), new[] { plugin.GetCommandHost().GetHostTitle(), GetSourceUrl() }));
+        webView.Source = new Uri(string.Join(StringResolver.Decode(344105391), new[] { plugin.GetCommandHost().GetHostTitle(), GetContentName() }));
     }
 
     #region 获取模型列表
@@ -54,7 +54,7 @@ internal sealed class BuildingSelector : BuildingModelCommitter<BuildingModel>
 
     #endregion
 
-    protected string GetSourceUrl()
+    protected override string GetContentName()
     {
         return StringResolver.Decode(344145478);
     }
