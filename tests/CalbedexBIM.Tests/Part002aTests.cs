@@ -299,5 +299,65 @@ namespace CalbedexBIM.Tests
             Assert.True(validator.Validate(File("plan.DWG")).IsValid);
             Assert.False(validator.Validate(File("plan.pdf")).IsValid);
         }
+
+        // The upload page's file list (UploadSession2.PopulateSession through DrawingExporter4): the
+        // box is asked for the files of the model's sheets, and a sheet the box already holds takes
+        // that file's name, version and folder, with its last upload date from the export settings;
+        // the model view becomes a model file and its child only when the box holds a model file.
+        static UploadSession2 ListUploadFiles(Autodesk.Revit.DB.Document doc, params PluginCore.RPC.CAD_BoxFile[] boxFiles)
+        {
+            var mapper = new XmlObjectMapper();
+            string sheetId = doc.GetElement(new Autodesk.Revit.DB.ElementId(30)).UniqueId;
+            var settings = new PluginCore.RPC.DrawingExportSettings
+            {
+                Sheets = new System.Collections.Generic.List<PluginCore.RPC.ViewFragment> { new PluginCore.RPC.ViewFragment { DrawingExternalID = sheetId, SheetName = "Ground Floor", UploadedDate = new DateTime(2024, 5, 6, 7, 8, 9, DateTimeKind.Utc) } },
+                Views = new System.Collections.Generic.List<PluginCore.RPC.ViewFragment>()
+            };
+            var model = new PluginCore.Shared.Models.BuildingModel { BuildingID = 3, BuildingModelID = 4, BuildingBaseID = 9, ExternalID = "m-1", FileName = "Office.rvt" };
+            var state = new UploadSession2(model, null);
+            Loopback.Serve(context =>
+            {
+                string path = context.Request.Url.AbsolutePath;
+                Loopback.ReadBody(context);
+                var reply = new XElement("reply", new XAttribute("status", "ok"), new XAttribute("status_descr", ""));
+                if (path.EndsWith("GetViewsI"))
+                    reply.Add(mapper.ToElement(boxFiles.ToList(), "Editor.Models.CL"));
+                else
+                    reply.Add(mapper.ToElement(settings, StringResolver.Decode(344073381)));
+                Loopback.Reply(context, reply.ToString());
+            }, url =>
+            {
+                var binder = new TypeNameBinder("token", 7, url, PluginCore.RPC.CADProgramEnum.Revit);
+                var client = new CadServiceClient("token", PluginCore.RPC.CADServiceCommandsCADProgramEnum.Revit, url);
+                state.InitializeFromRequest(binder, client, model);
+                state.PopulateSession(binder, client, new HostAdapter(new RevitProjectDataProvider(doc)), model);
+            }, many: true);
+            return state;
+        }
+
+        [Fact]
+        public void Upload_page_lists_the_sheets_with_the_box_files_they_replace()
+        {
+            var doc = RevitSession.Open().ActiveUIDocument.Document;
+            string sheetId = doc.GetElement(new Autodesk.Revit.DB.ElementId(30)).UniqueId;
+            var sheetFile = new PluginCore.RPC.CAD_BoxFile { ExternalID = sheetId, ExistingBoxName = "A101.dwfx", Version = "3", FolderID = 5, Path = "Plans" };
+
+            var state = ListUploadFiles(doc, sheetFile);
+
+            var sheet = Assert.Single(state.UploadedFiles);
+            Assert.Equal(sheetId, sheet.Guid);
+            Assert.Equal(new[] { "A101.dwfx", "3", "Plans", "A101" }, new[] { sheet.FileName, sheet.Version, sheet.Path, sheet.SheetNumber });
+            Assert.Equal(5, sheet.FolderID);
+            Assert.Equal(new DateTime(2024, 5, 6, 7, 8, 9, DateTimeKind.Utc).ToLocalTime().ToString(StringResolver.Decode(344067888)), sheet.LastUpload);
+            Assert.Equal("Ground Floor", Assert.Single(state.GetKeyValues(), pair => pair.Key == sheetId).Value);
+
+            // With the box's model file, the model view is listed as the model and its child.
+            state = ListUploadFiles(doc, sheetFile, new PluginCore.RPC.CAD_BoxFile { ExternalID = "model", ModelFile = true, FolderID = 5 });
+            Assert.Equal(3, state.UploadedFiles.Count);
+            var model = Assert.Single(state.UploadedFiles, f => f.Guid == state.GetViews().Single().Guid);
+            Assert.Equal(AssetType.Model, model.FileAssetType);
+            Assert.Equal(5, model.FolderID);
+            Assert.Equal(model.Guid, Assert.Single(state.UploadedFiles, f => f.FileAssetType == AssetType.IFC).ParentGuid);
+        }
     }
 }
