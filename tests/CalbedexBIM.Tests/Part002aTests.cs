@@ -32,7 +32,9 @@ namespace CalbedexBIM.Tests
         static readonly string NamespaceKey = StringResolver.Decode(344128403);
         static readonly string Args = ResourceDecoder.GetString(1125835721);
 
-        static string Dispatch(string message, string registeredNamespace)
+        static string Dispatch(string message, string registeredNamespace) => DispatchAll(registeredNamespace, message)[0];
+
+        static System.Collections.Generic.List<string> DispatchAll(string registeredNamespace, params string[] messages)
         {
             var commands = new ConcurrentDictionary<string, MessageEnvelope<CommandModuleBase, object>>();
             commands[registeredNamespace] = new MessageEnvelope<CommandModuleBase, object>(new Greeter(), new TextConverter());
@@ -43,11 +45,16 @@ namespace CalbedexBIM.Tests
                 var worker = new JobWorker(stop.Token, commands, queue, replies.Add, (text, error) => replies.Add("logged: " + error));
                 var loop = new Thread(worker.RunLoop) { IsBackground = true };
                 loop.Start();
-                queue.Add(message);
-                Assert.True(replies.TryTake(out var reply, 10000), "no reply");
+                var received = new System.Collections.Generic.List<string>();
+                foreach (string message in messages)
+                {
+                    queue.Add(message);
+                    Assert.True(replies.TryTake(out var reply, 10000), "no reply");
+                    received.Add(reply);
+                }
                 stop.Cancel();
                 Assert.True(loop.Join(10000), "the loop did not end on cancellation");
-                return reply;
+                return received;
             }
         }
 
@@ -79,6 +86,18 @@ namespace CalbedexBIM.Tests
             Assert.Equal(1, (int)json["result"]);
             Assert.Contains("nobody", (string)json["value"]);
         }
+        // A message the loop cannot read is logged, and the loop goes on to answer the next one.
+        [Fact]
+        public void Malformed_page_message_is_logged_and_the_next_one_is_still_answered()
+        {
+            var replies = DispatchAll("greeter", "no separators", "{\"" + NamespaceKey + "\":\"greeter\"}",
+                "43@Hello@{\"" + NamespaceKey + "\":\"greeter\",\"" + Args + "\":{\"name\":\"box\"}}");
+
+            Assert.StartsWith("logged: ", replies[0]);
+            Assert.StartsWith("logged: ", replies[1]);
+            Assert.Equal("hello box", (string)Json(replies[2], "43")["value"]);
+        }
+
         // The 4x4 transform the exporters and the camera code build on: row vectors, so a * b
         // applies a first, and the translation sits in the last row.
         [Fact]
