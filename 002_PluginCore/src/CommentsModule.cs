@@ -162,12 +162,12 @@ internal abstract class CommentsModule : SessionCommandBase
 	/// </summary>
 	private void OpenCommentsWindow()
 	{
-		ServiceWebView service = GetCommandHost().resolver.CreateTypedHostWithExtras<ResourceNameProvider>(
+		ServiceWebView service = GetCommandHost().resolver.CreateTypedHostWithExtras<ImageViewerWindow>(
 			GetCommands().Cast<CommandModuleBase>().ToList());
 
 		int? siteId = GetCurrentSession().GetCurrentSite().GetProjectId();
 
-		var commentViewForm = new ResourceNameProvider(service, siteId.Value, GetCommandHost().GetHostTitle());
+		var commentViewForm = new ImageViewerWindow(service, siteId.Value, GetCommandHost().GetHostTitle());
 
 		commentViewForm.Closed += GetCommandHost().OnClosed;
 
