@@ -323,14 +323,17 @@ namespace CalbedexBIM.Tests
         // box is asked for the files of the model's sheets, and a sheet the box already holds takes
         // that file's name, version and folder, with its last upload date from the export settings;
         // the model view becomes a model file and its child only when the box holds a model file.
-        static UploadSession2 ListUploadFiles(Autodesk.Revit.DB.Document doc, params PluginCore.RPC.CAD_BoxFile[] boxFiles)
+        static UploadSession2 ListUploadFiles(Autodesk.Revit.DB.Document doc, params PluginCore.RPC.CAD_BoxFile[] boxFiles) => ListUploadFiles(doc, null, boxFiles);
+
+        static UploadSession2 ListUploadFiles(Autodesk.Revit.DB.Document doc, PluginCore.RPC.ViewBuildingModel boxModel, params PluginCore.RPC.CAD_BoxFile[] boxFiles)
         {
             var mapper = new XmlObjectMapper();
             string sheetId = doc.GetElement(new Autodesk.Revit.DB.ElementId(30)).UniqueId;
             var settings = new PluginCore.RPC.DrawingExportSettings
             {
                 Sheets = new System.Collections.Generic.List<PluginCore.RPC.ViewFragment> { new PluginCore.RPC.ViewFragment { DrawingExternalID = sheetId, SheetName = "Ground Floor", UploadedDate = new DateTime(2024, 5, 6, 7, 8, 9, DateTimeKind.Utc) } },
-                Views = new System.Collections.Generic.List<PluginCore.RPC.ViewFragment>()
+                Views = new System.Collections.Generic.List<PluginCore.RPC.ViewFragment>(),
+                BuildingModel = boxModel
             };
             var model = new PluginCore.Shared.Models.BuildingModel { BuildingID = 3, BuildingModelID = 4, BuildingBaseID = 9, ExternalID = "m-1", FileName = "Office.rvt" };
             var state = new UploadSession2(model, null);
@@ -371,12 +374,22 @@ namespace CalbedexBIM.Tests
             Assert.Equal("Ground Floor", Assert.Single(state.GetKeyValues(), pair => pair.Key == sheetId).Value);
 
             // With the box's model file, the model view is listed as the model and its child.
-            state = ListUploadFiles(doc, sheetFile, new PluginCore.RPC.CAD_BoxFile { ExternalID = "model", ModelFile = true, FolderID = 5 });
+            var boxModelFile = new PluginCore.RPC.CAD_BoxFile { ExternalID = "model", ModelFile = true, FolderID = 5 };
+            state = ListUploadFiles(doc, sheetFile, boxModelFile);
             Assert.Equal(3, state.UploadedFiles.Count);
             var model = Assert.Single(state.UploadedFiles, f => f.Guid == state.GetViews().Single().Guid);
             Assert.Equal(AssetType.Model, model.FileAssetType);
             Assert.Equal(5, model.FolderID);
             Assert.Equal(model.Guid, Assert.Single(state.UploadedFiles, f => f.FileAssetType == AssetType.IFC).ParentGuid);
+            Assert.Null(model.LastUpload);
+
+            // The box's building model stamps its upload date on the model files when it is the
+            // model listed (same external id), and on no file otherwise.
+            var uploaded = new DateTime(2023, 1, 2, 3, 4, 5, DateTimeKind.Utc);
+            state = ListUploadFiles(doc, new PluginCore.RPC.ViewBuildingModel { ExternalID = model.Guid, UploadedDate = uploaded }, boxModelFile);
+            Assert.Equal(new[] { uploaded.ToLocalTime().ToString(StringResolver.Decode(344067888)) }, state.UploadedFiles.Where(f => f.Guid != sheetId).Select(f => f.LastUpload).Distinct());
+            state = ListUploadFiles(doc, new PluginCore.RPC.ViewBuildingModel { ExternalID = "another", UploadedDate = uploaded }, boxModelFile);
+            Assert.All(state.UploadedFiles.Where(f => f.Guid != sheetId), f => Assert.Null(f.LastUpload));
         }
     }
 }
