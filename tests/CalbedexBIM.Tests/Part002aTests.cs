@@ -273,6 +273,34 @@ namespace CalbedexBIM.Tests
             Assert.False(File.Exists(archive));
         }
 
+        // A multi-sheet package is written in the two-archive layout: the main file with its
+        // descriptor, and the sheet descriptor with the sheet items (not the metadata files).
+        [Fact]
+        public void Multi_sheet_package_writes_the_main_file_and_the_sheets_into_two_archives()
+        {
+            string main = StringResolver.Decode(344066586);
+            using (var package = new ExportPackage())
+            {
+                foreach (string name in new[] { main, "sheet.xml", "meta.xml" })
+                    File.WriteAllText(Path.Combine(package.OutputDirectory, name), name);
+                package.ProjectName = "Office";
+                package.Items.Add(new DimensionedItem(main, 1, 2, 0.5));
+                package.Items.Add(new CommandTitles("sheet.xml"));
+                package.Items.Add(new ConstantNameDescriptor("meta.xml"));
+                package.SetMultiSheet(true);
+
+                package.Export(PluginCore.RPC.CADServiceCommandsCADProgramEnum.Revit, "2021", "cmd", null);
+
+                string first = Encoding.UTF8.GetString(File.ReadAllBytes(package.TempArchivePath));
+                string second = Encoding.UTF8.GetString(File.ReadAllBytes(package.SecondaryArchivePath));
+                Assert.Contains(main, first);
+                Assert.DoesNotContain("sheet.xml", first);
+                Assert.Contains("sheet.xml", second);
+                Assert.DoesNotContain("meta.xml", first + second);
+                Assert.Equal(Path.GetFileName(package.SecondaryArchivePath), package.SecondaryArchiveName);
+            }
+        }
+
         // The building model check of the building pages: a model with its building and base ids
         // passes; no model at all is one failure, reported without running the rules on nothing.
         [Fact]
