@@ -32,7 +32,9 @@ namespace CalbedexBIM.Tests
         static readonly string NamespaceKey = StringResolver.Decode(344128403);
         static readonly string Args = ResourceDecoder.GetString(1125835721);
 
-        static string Dispatch(string message, string registeredNamespace)
+        static string Dispatch(string message, string registeredNamespace) => DispatchAll(registeredNamespace, message)[0];
+
+        static System.Collections.Generic.List<string> DispatchAll(string registeredNamespace, params string[] messages)
         {
             var commands = new ConcurrentDictionary<string, MessageEnvelope<CommandModuleBase, object>>();
             commands[registeredNamespace] = new MessageEnvelope<CommandModuleBase, object>(new Greeter(), new TextConverter());
@@ -43,11 +45,16 @@ namespace CalbedexBIM.Tests
                 var worker = new JobWorker(stop.Token, commands, queue, replies.Add, (text, error) => replies.Add("logged: " + error));
                 var loop = new Thread(worker.RunLoop) { IsBackground = true };
                 loop.Start();
-                queue.Add(message);
-                Assert.True(replies.TryTake(out var reply, 10000), "no reply");
+                var received = new System.Collections.Generic.List<string>();
+                foreach (string message in messages)
+                {
+                    queue.Add(message);
+                    Assert.True(replies.TryTake(out var reply, 10000), "no reply");
+                    received.Add(reply);
+                }
                 stop.Cancel();
                 Assert.True(loop.Join(10000), "the loop did not end on cancellation");
-                return reply;
+                return received;
             }
         }
 
@@ -79,6 +86,18 @@ namespace CalbedexBIM.Tests
             Assert.Equal(1, (int)json["result"]);
             Assert.Contains("nobody", (string)json["value"]);
         }
+        // A message the loop cannot read is logged, and the loop goes on to answer the next one.
+        [Fact]
+        public void Malformed_page_message_is_logged_and_the_next_one_is_still_answered()
+        {
+            var replies = DispatchAll("greeter", "no separators", "{\"" + NamespaceKey + "\":\"greeter\"}",
+                "43@Hello@{\"" + NamespaceKey + "\":\"greeter\",\"" + Args + "\":{\"name\":\"box\"}}");
+
+            Assert.StartsWith("logged: ", replies[0]);
+            Assert.StartsWith("logged: ", replies[1]);
+            Assert.Equal("hello box", (string)Json(replies[2], "43")["value"]);
+        }
+
         // The 4x4 transform the exporters and the camera code build on: row vectors, so a * b
         // applies a first, and the translation sits in the last row.
         [Fact]
@@ -254,6 +273,34 @@ namespace CalbedexBIM.Tests
             Assert.False(File.Exists(archive));
         }
 
+        // A multi-sheet package is written in the two-archive layout: the main file with its
+        // descriptor, and the sheet descriptor with the sheet items (not the metadata files).
+        [Fact]
+        public void Multi_sheet_package_writes_the_main_file_and_the_sheets_into_two_archives()
+        {
+            string main = StringResolver.Decode(344066586);
+            using (var package = new ExportPackage())
+            {
+                foreach (string name in new[] { main, "sheet.xml", "meta.xml" })
+                    File.WriteAllText(Path.Combine(package.OutputDirectory, name), name);
+                package.ProjectName = "Office";
+                package.Items.Add(new DimensionedItem(main, 1, 2, 0.5));
+                package.Items.Add(new CommandTitles("sheet.xml"));
+                package.Items.Add(new ConstantNameDescriptor("meta.xml"));
+                package.SetMultiSheet(true);
+
+                package.Export(PluginCore.RPC.CADServiceCommandsCADProgramEnum.Revit, "2021", "cmd", null);
+
+                string first = Encoding.UTF8.GetString(File.ReadAllBytes(package.TempArchivePath));
+                string second = Encoding.UTF8.GetString(File.ReadAllBytes(package.SecondaryArchivePath));
+                Assert.Contains(main, first);
+                Assert.DoesNotContain("sheet.xml", first);
+                Assert.Contains("sheet.xml", second);
+                Assert.DoesNotContain("meta.xml", first + second);
+                Assert.Equal(Path.GetFileName(package.SecondaryArchivePath), package.SecondaryArchiveName);
+            }
+        }
+
         // The building model check of the building pages: a model with its building and base ids
         // passes; no model at all is one failure, reported without running the rules on nothing.
         [Fact]
@@ -298,6 +345,79 @@ namespace CalbedexBIM.Tests
 
             Assert.True(validator.Validate(File("plan.DWG")).IsValid);
             Assert.False(validator.Validate(File("plan.pdf")).IsValid);
+        }
+
+        // The upload page's file list (UploadSession2.PopulateSession through DrawingExporter4): the
+        // box is asked for the files of the model's sheets, and a sheet the box already holds takes
+        // that file's name, version and folder, with its last upload date from the export settings;
+        // the model view becomes a model file and its child only when the box holds a model file.
+        static UploadSession2 ListUploadFiles(Autodesk.Revit.DB.Document doc, params PluginCore.RPC.CAD_BoxFile[] boxFiles) => ListUploadFiles(doc, null, boxFiles);
+
+        static UploadSession2 ListUploadFiles(Autodesk.Revit.DB.Document doc, PluginCore.RPC.ViewBuildingModel boxModel, params PluginCore.RPC.CAD_BoxFile[] boxFiles)
+        {
+            var mapper = new XmlObjectMapper();
+            string sheetId = doc.GetElement(new Autodesk.Revit.DB.ElementId(30)).UniqueId;
+            var settings = new PluginCore.RPC.DrawingExportSettings
+            {
+                Sheets = new System.Collections.Generic.List<PluginCore.RPC.ViewFragment> { new PluginCore.RPC.ViewFragment { DrawingExternalID = sheetId, SheetName = "Ground Floor", UploadedDate = new DateTime(2024, 5, 6, 7, 8, 9, DateTimeKind.Utc) } },
+                Views = new System.Collections.Generic.List<PluginCore.RPC.ViewFragment>(),
+                BuildingModel = boxModel
+            };
+            var model = new PluginCore.Shared.Models.BuildingModel { BuildingID = 3, BuildingModelID = 4, BuildingBaseID = 9, ExternalID = "m-1", FileName = "Office.rvt" };
+            var state = new UploadSession2(model, null);
+            Loopback.Serve(context =>
+            {
+                string path = context.Request.Url.AbsolutePath;
+                Loopback.ReadBody(context);
+                var reply = new XElement("reply", new XAttribute("status", "ok"), new XAttribute("status_descr", ""));
+                if (path.EndsWith("GetViewsI"))
+                    reply.Add(mapper.ToElement(boxFiles.ToList(), "Editor.Models.CL"));
+                else
+                    reply.Add(mapper.ToElement(settings, StringResolver.Decode(344073381)));
+                Loopback.Reply(context, reply.ToString());
+            }, url =>
+            {
+                var binder = new TypeNameBinder("token", 7, url, PluginCore.RPC.CADProgramEnum.Revit);
+                var client = new CadServiceClient("token", PluginCore.RPC.CADServiceCommandsCADProgramEnum.Revit, url);
+                state.InitializeFromRequest(binder, client, model);
+                state.PopulateSession(binder, client, new HostAdapter(new RevitProjectDataProvider(doc)), model);
+            }, many: true);
+            return state;
+        }
+
+        [Fact]
+        public void Upload_page_lists_the_sheets_with_the_box_files_they_replace()
+        {
+            var doc = RevitSession.Open().ActiveUIDocument.Document;
+            string sheetId = doc.GetElement(new Autodesk.Revit.DB.ElementId(30)).UniqueId;
+            var sheetFile = new PluginCore.RPC.CAD_BoxFile { ExternalID = sheetId, ExistingBoxName = "A101.dwfx", Version = "3", FolderID = 5, Path = "Plans" };
+
+            var state = ListUploadFiles(doc, sheetFile);
+
+            var sheet = Assert.Single(state.UploadedFiles);
+            Assert.Equal(sheetId, sheet.Guid);
+            Assert.Equal(new[] { "A101.dwfx", "3", "Plans", "A101" }, new[] { sheet.FileName, sheet.Version, sheet.Path, sheet.SheetNumber });
+            Assert.Equal(5, sheet.FolderID);
+            Assert.Equal(new DateTime(2024, 5, 6, 7, 8, 9, DateTimeKind.Utc).ToLocalTime().ToString(StringResolver.Decode(344067888)), sheet.LastUpload);
+            Assert.Equal("Ground Floor", Assert.Single(state.GetKeyValues(), pair => pair.Key == sheetId).Value);
+
+            // With the box's model file, the model view is listed as the model and its child.
+            var boxModelFile = new PluginCore.RPC.CAD_BoxFile { ExternalID = "model", ModelFile = true, FolderID = 5 };
+            state = ListUploadFiles(doc, sheetFile, boxModelFile);
+            Assert.Equal(3, state.UploadedFiles.Count);
+            var model = Assert.Single(state.UploadedFiles, f => f.Guid == state.GetViews().Single().Guid);
+            Assert.Equal(AssetType.Model, model.FileAssetType);
+            Assert.Equal(5, model.FolderID);
+            Assert.Equal(model.Guid, Assert.Single(state.UploadedFiles, f => f.FileAssetType == AssetType.IFC).ParentGuid);
+            Assert.Null(model.LastUpload);
+
+            // The box's building model stamps its upload date on the model files when it is the
+            // model listed (same external id), and on no file otherwise.
+            var uploaded = new DateTime(2023, 1, 2, 3, 4, 5, DateTimeKind.Utc);
+            state = ListUploadFiles(doc, new PluginCore.RPC.ViewBuildingModel { ExternalID = model.Guid, UploadedDate = uploaded }, boxModelFile);
+            Assert.Equal(new[] { uploaded.ToLocalTime().ToString(StringResolver.Decode(344067888)) }, state.UploadedFiles.Where(f => f.Guid != sheetId).Select(f => f.LastUpload).Distinct());
+            state = ListUploadFiles(doc, new PluginCore.RPC.ViewBuildingModel { ExternalID = "another", UploadedDate = uploaded }, boxModelFile);
+            Assert.All(state.UploadedFiles.Where(f => f.Guid != sheetId), f => Assert.Null(f.LastUpload));
         }
     }
 }
