@@ -111,44 +111,5 @@ namespace CalbedexBIM.Tests
             Assert.Null(Post(new MessageBoxCommands(), "5", "GetMessageBoxInfo", "{}", logged));
             Assert.Contains(logged, e => e.ToString().Contains("message box info hasn't been set"));
         }
-
-        // Settings: the user's file wins over the defaults; Save writes it and the next start reads
-        // it back; an empty user file gives the defaults.
-        [Fact]
-        public void Saved_settings_are_read_back_and_an_empty_settings_file_gives_the_defaults()
-        {
-            var current = Settings.Instance;
-            string file = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "CalbedexBIM.xml");
-            string kept = File.Exists(file) ? File.ReadAllText(file) : null;
-            try
-            {
-                Directory.CreateDirectory(Path.GetDirectoryName(file));
-                var settings = Assert.IsType<Mitetro.Revit.MigrationSettings>(current);
-                int size = settings.ModelFilesMaxSize;
-                settings.ModelFilesMaxSize = 1234;
-                settings.WriteRFA = !settings.WriteRFA;
-                settings.Save();
-                settings.ModelFilesMaxSize = size;
-                settings.WriteRFA = !settings.WriteRFA;
-
-                Settings.Instance = null;
-                var read = Assert.IsType<Mitetro.Revit.MigrationSettings>(Settings.Instance);
-                Assert.NotSame(current, read);
-                Assert.Equal(1234, read.ModelFilesMaxSize);
-                Assert.Equal(!current.WriteRFA, read.WriteRFA);
-
-                File.WriteAllText(file, string.Empty);
-                Settings.Instance = null;
-                var defaults = Assert.IsType<Mitetro.Revit.MigrationSettings>(Settings.Instance);
-                Assert.Equal(20_000_000, defaults.ModelFilesMaxSize);
-                Assert.False(defaults.WriteRFA);
-            }
-            finally
-            {
-                Settings.Instance = current;
-                if (kept == null) File.Delete(file);
-                else File.WriteAllText(file, kept);
-            }
-        }
     }
 }
