@@ -10,7 +10,8 @@ internal sealed class UploadFileMapper : FileUploaderBase<WebPluginData>
     /// </summary>
     public override PluginWeb_File UploadFile(WebPluginData document, CAD_BoxFile boxFile, string externalID, SelectionExport selection)
     {
-        // A document with no items is uploaded as a drawing, otherwise as a model.
+        // A document with no items (a view) is uploaded as a view, a sheet with its viewports as a
+        // drawing.
         PluginWeb_File saveFile = new PluginWeb_File
         {
             Name = document.Name,
@@ -27,7 +28,7 @@ internal sealed class UploadFileMapper : FileUploaderBase<WebPluginData>
             SelectableStatusKeyValues = boxFile?.SelectableStatusKeyValues,
             MasterID = boxFile?.MasterID ?? null,
             AreaFileID = boxFile?.AreaFileID ?? null,
-            FileAssetType = (document.GetItems() == null) ? AssetType.Drawing : AssetType.Model,
+            FileAssetType = (document.GetItems() == null) ? AssetType.View : AssetType.Drawing,
 
             SheetNumber = document.Description,
 

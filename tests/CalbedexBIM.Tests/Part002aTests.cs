@@ -394,7 +394,7 @@ namespace CalbedexBIM.Tests
 
             var state = ListUploadFiles(doc, sheetFile);
 
-            var sheet = Assert.Single(state.UploadedFiles);
+            var sheet = Assert.Single(state.UploadedFiles, f => f.Guid == sheetId);
             Assert.Equal(sheetId, sheet.Guid);
             Assert.Equal(new[] { "A101.dwfx", "3", "Plans", "A101" }, new[] { sheet.FileName, sheet.Version, sheet.Path, sheet.SheetNumber });
             Assert.Equal(5, sheet.FolderID);
@@ -404,7 +404,7 @@ namespace CalbedexBIM.Tests
             // With the box's model file, the model view is listed as the model and its child.
             var boxModelFile = new PluginCore.RPC.CAD_BoxFile { ExternalID = "model", ModelFile = true, FolderID = 5 };
             state = ListUploadFiles(doc, sheetFile, boxModelFile);
-            Assert.Equal(3, state.UploadedFiles.Count);
+            Assert.Equal(3, state.UploadedFiles.Count(f => f.FileAssetType != AssetType.View));
             var model = Assert.Single(state.UploadedFiles, f => f.Guid == state.GetViews().Single().Guid);
             Assert.Equal(AssetType.Model, model.FileAssetType);
             Assert.Equal(5, model.FolderID);
@@ -415,7 +415,7 @@ namespace CalbedexBIM.Tests
             // model listed (same external id), and on no file otherwise.
             var uploaded = new DateTime(2023, 1, 2, 3, 4, 5, DateTimeKind.Utc);
             state = ListUploadFiles(doc, new PluginCore.RPC.ViewBuildingModel { ExternalID = model.Guid, UploadedDate = uploaded }, boxModelFile);
-            Assert.Equal(new[] { uploaded.ToLocalTime().ToString(StringResolver.Decode(344067888)) }, state.UploadedFiles.Where(f => f.Guid != sheetId).Select(f => f.LastUpload).Distinct());
+            Assert.Equal(new[] { uploaded.ToLocalTime().ToString(StringResolver.Decode(344067888)) }, state.UploadedFiles.Where(f => f.IsModel()).Select(f => f.LastUpload).Distinct());
             state = ListUploadFiles(doc, new PluginCore.RPC.ViewBuildingModel { ExternalID = "another", UploadedDate = uploaded }, boxModelFile);
             Assert.All(state.UploadedFiles.Where(f => f.Guid != sheetId), f => Assert.Null(f.LastUpload));
         }

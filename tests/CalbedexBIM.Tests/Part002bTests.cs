@@ -135,7 +135,7 @@ namespace CalbedexBIM.Tests
             var handler = new ViewHandler();
 
             handler.Raise(new CommentRequest<Autodesk.Revit.DB.ElementId> { ViewUid = plan.UniqueId });
-            handler.Execute(app);
+            ExternalEvent.ExecutePending(app);
 
             Assert.Same(plan, doc.ActiveView);
             Assert.Equal(new[] { "Ground Floor" }, RevitDocumentHelpers.GetViews(doc, true, false).Select(v => v.Name));
@@ -157,7 +157,7 @@ namespace CalbedexBIM.Tests
                 IfcGuidsToHide = new List<Autodesk.Revit.DB.ElementId> { new Autodesk.Revit.DB.ElementId(40) },
                 IfcGuids = new List<Autodesk.Revit.DB.ElementId> { new Autodesk.Revit.DB.ElementId(41) }
             });
-            handler.Execute(app);
+            ExternalEvent.ExecutePending(app);
 
             Assert.Same(view, app.ActiveUIDocument.ActiveView);
             Assert.True(view.GetOrientation().UpDirection.IsAlmostEqualTo(Autodesk.Revit.DB.XYZ.BasisZ));
