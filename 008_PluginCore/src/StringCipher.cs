@@ -15,21 +15,6 @@ public sealed class StringCipher
     private ICryptoTransform decryptor;
     private UTF8Encoding encoding;
 
-    // The program sets no key or IV anywhere: they come from the class's own GenerateKey and
-    // GenerateIV, once per process, so a digit string decrypts in the run that made it only.
-    private static readonly byte[] processKey = GenerateKey();
-    private static readonly byte[] processIV = GenerateIV();
-
-    public StringCipher()
-    {
-        key = processKey;
-        iv = processIV;
-        RijndaelManaged rijndael = new RijndaelManaged();
-        encryptor = rijndael.CreateEncryptor(key, iv);
-        decryptor = rijndael.CreateDecryptor(key, iv);
-        encoding = new UTF8Encoding();
-    }
-
     public static byte[] GenerateKey()
     {
         RijndaelManaged managed1 = new RijndaelManaged();

@@ -7,13 +7,28 @@ namespace CalbedexBIM.Tests
 {
     public class Part008Tests
     {
+        // LoginPage keeps the signed-in token encrypted in the credential store and decrypts it on
+        // the next start: another run (here another application domain) must read it back.
         [Fact]
-        public void StringCipher_decrypts_in_a_new_instance_what_another_encrypted()
+        public void A_token_encrypted_in_one_run_is_decrypted_in_the_next()
         {
-            byte[] secret = new StringCipher().EncryptToBytes("user-reference-42");
+            string stored = new StringCipher().Encrypt("user-reference-42");
+            Assert.DoesNotContain("user-reference-42", stored);
+            AppDomain next = AppDomain.CreateDomain("next run", null, AppDomain.CurrentDomain.SetupInformation);
+            try
+            {
+                var run = (NextRun)next.CreateInstanceAndUnwrap(typeof(NextRun).Assembly.FullName, typeof(NextRun).FullName);
+                Assert.Equal("user-reference-42", run.Decrypt(stored));
+            }
+            finally
+            {
+                AppDomain.Unload(next);
+            }
+        }
 
-            Assert.NotEqual("user-reference-42", System.Text.Encoding.UTF8.GetString(secret));
-            Assert.Equal("user-reference-42", new StringCipher().DecryptFromBytes(secret));
+        public sealed class NextRun : MarshalByRefObject
+        {
+            public string Decrypt(string stored) => new StringCipher().Decrypt(stored);
         }
 
         [Fact]
@@ -25,8 +40,8 @@ namespace CalbedexBIM.Tests
         [Fact]
         public void StringCipher_reads_a_stored_digit_string_three_digits_a_byte_and_rejects_a_group_above_255()
         {
-            Assert.Equal(new byte[] { 65, 7, 255 }, new StringCipher().ParseBytes("065007255"));
-            Assert.Throws<OverflowException>(() => new StringCipher().ParseBytes("065256"));
+            Assert.Equal(new byte[] { 65, 7, 255 }, new StringCipher().ParseByteString("065007255"));
+            Assert.Throws<OverflowException>(() => new StringCipher().ParseByteString("065256"));
         }
 
         [Fact]
