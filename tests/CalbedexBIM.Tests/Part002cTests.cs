@@ -6,7 +6,6 @@ using System.Threading;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using Calbedex.Plugins.Revit;
-using Settings = Calbedex.Plugins.Revit.Settings;
 using Newtonsoft.Json.Linq;
 using TalbeZa.SharedCommands;
 using Xunit;
