@@ -124,23 +124,6 @@ namespace CalbedexBIM.Tests
             Assert.Equal(new[] { "second", null }, handler.Handled);
         }
 
-        // A drawing comment opens its stored view through ViewHandler: any printable view, a plan
-        // as well as a sheet; GetViews(doc, true, false) is the sheets alone.
-        [Fact]
-        public void A_drawing_comment_opens_its_stored_plan_view()
-        {
-            var app = RevitSession.Open();
-            var doc = app.ActiveUIDocument.Document;
-            var plan = doc.GetElement(new Autodesk.Revit.DB.ElementId(21));
-            var handler = new ViewHandler();
-
-            handler.Raise(new CommentRequest<Autodesk.Revit.DB.ElementId> { ViewUid = plan.UniqueId });
-            ExternalEvent.ExecutePending(app);
-
-            Assert.Same(plan, doc.ActiveView);
-            Assert.Equal(new[] { "Ground Floor" }, RevitDocumentHelpers.GetViews(doc, true, false).Select(v => v.Name));
-        }
-
         // A model comment's viewpoint (a camera) is applied to the active, unlocked 3-D view: its
         // hidden elements are hidden for the moment, its elements selected, the view oriented.
         [Fact]

@@ -169,10 +169,11 @@ namespace CalbedexBIM.Tests
             Assert.Equal(2, new FilteredElementCollector(app.ActiveUIDocument.Document).OfClass(typeof(View3D)).GetElementCount());
         }
 
-        // A comment on a drawing names its sheet: the sheet is opened and the selection cleared;
-        // a drawing the model does not hold, or no sheet at all, leaves the open view as it is.
+        // A comment on a drawing names its stored view: a sheet, or any other printable view such
+        // as a plan, is opened and the selection cleared; a drawing the model does not hold, or no
+        // view at all, leaves the open view as it is.
         [Fact]
-        public void A_drawings_comment_opens_its_sheet_and_an_unknown_one_changes_nothing()
+        public void A_drawings_comment_opens_its_sheet_or_plan_and_an_unknown_one_changes_nothing()
         {
             var app = RevitSession.Open();
             var doc = app.ActiveUIDocument.Document;
@@ -187,6 +188,9 @@ namespace CalbedexBIM.Tests
             Restore(app, handler, new CommentRequest<ElementId> { ViewUid = doc.GetElement(new ElementId(30)).UniqueId });
             Assert.Equal(30, doc.ActiveView.Id.IntegerValue);
             Assert.DoesNotContain(41, app.ActiveUIDocument.Selection.GetElementIds().Select(id => id.IntegerValue));
+
+            Restore(app, handler, new CommentRequest<ElementId> { ViewUid = doc.GetElement(new ElementId(21)).UniqueId });
+            Assert.Equal(21, doc.ActiveView.Id.IntegerValue);
         }
     }
 }
