@@ -13,19 +13,6 @@ namespace CalbedexBIM.Tests
 {
     public class Part002bTests
     {
-        // The start: App.OnStartup registers the host program before the ribbon and panes exist;
-        // the web views name their host after the registered program.
-        [Fact]
-        public void Start_registers_the_host_program_that_the_web_views_name()
-        {
-            CadProgramRegistry.Initialize(CADServiceCommandsCADProgramEnum.Revit, "2021", "Autodesk Revit 2021", "1.0.0.0", "20210224_1515(x64)");
-
-            Assert.Equal(CADServiceCommandsCADProgramEnum.Revit, CadProgramRegistry.GetProgram());
-            Assert.Same(CadProgram.Primary, CadProgramRegistry.GetProgramInfo());
-            Assert.Equal("2021", CadProgramRegistry.GetProjectPath());
-            Assert.Equal("Autodesk Revit 2021", CadProgramRegistry.GetProjectName());
-        }
-
         [Fact]
         public void A_host_program_without_a_web_view_host_is_refused()
         {

@@ -24,17 +24,20 @@ namespace CalbedexBIM.Tests
         }
 
         // The start registers the host before the ribbon, each value in the slot its readers take:
-        // the version number where the box client reads the Revit API version, the add-in's own
-        // version where the web views take their client version. Mono has no WPF, so the ribbon's
-        // icons stop OnStartup after the registration.
+        // Revit as the program the web views name their host after, the version number where the
+        // box client reads the Revit API version, the add-in's own version where the web views
+        // take their client version. Mono has no WPF, so the ribbon's icons stop OnStartup after
+        // the registration.
         [Fact]
         public void Start_registers_each_host_version_in_the_slot_its_readers_take()
         {
-            CadProgramRegistry.Initialize(CADServiceCommandsCADProgramEnum.Revit, null, null, null, null);
+            CadProgramRegistry.Initialize(CADServiceCommandsCADProgramEnum.Navisworks, null, null, null, null);
             var ui = new UIControlledApplication(RevitSession.Product(), new AddInId(Guid.NewGuid(), "CalbedexBIM"));
 
             Record.Exception(() => new Calbedex.Plugins.Revit.App().OnStartup(ui));
 
+            Assert.Equal(CADServiceCommandsCADProgramEnum.Revit, CadProgramRegistry.GetProgram());
+            Assert.Same(CadProgram.Primary, CadProgramRegistry.GetProgramInfo());
             Assert.Equal("2021", CadProgramRegistry.GetProjectPath());
             Assert.Equal("Autodesk Revit 2021", CadProgramRegistry.GetProjectName());
             Assert.Equal(typeof(CadProgramRegistry).Assembly.GetName().Version.ToString(), CadProgramRegistry.GetUserName());
