@@ -129,20 +129,6 @@ namespace CalbedexBIM.Tests
 
             var other = Assert.Throws<UserServiceException>(() => SignIn((context, request) => Refuse(context, "Busy")));
             Assert.Equal("Busy", Assert.IsType<ApiClient.ServiceFaultException>(other.InnerException).ErrorCode);
-
-            // A service that does not answer is the transport failure the sign-in window reports.
-            string prefix = Defaults.DefaultPrefix, name = Defaults.DefaultName;
-            Defaults.DefaultPrefix = Loopback.FreeUrl();
-            AuthenticationHelper.SetSessionKey("/UserService.svc");
-            try
-            {
-                Assert.Throws<ApiClient.ApiTransportException>(() => AuthenticationHelper.HashPassword("anna", "secret"));
-            }
-            finally
-            {
-                Defaults.DefaultPrefix = prefix;
-                Defaults.DefaultName = name;
-            }
         }
     }
 }

@@ -300,10 +300,11 @@ namespace CalbedexBIM.Tests
                 // A colon would be read as a login/database separator, so salting refuses it.
                 Assert.Throws<Exception>(() => AuthenticationHelper.HashWithSalt("anna:db", "secret", out _));
 
-                // A password that can't be salted because the service does not answer.
+                // A password that can't be salted because the service does not answer: the client's
+                // transport failure, which the sign-in window reports.
                 var unreachable = Assert.Throws<UserServiceException>(() => AuthenticationHelper.SignInWithInputs("anna",
                     new List<UserAuthenticationInput> { new UserAuthenticationInput { CodeType = UserAuthenticationInputTypeEnum.HashedPassword, Code = "secret" } }));
-                Assert.NotNull(unreachable.InnerException);
+                Assert.IsType<ApiClient.ApiTransportException>(unreachable.InnerException);
             }
             finally
             {
