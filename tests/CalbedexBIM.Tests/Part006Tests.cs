@@ -15,6 +15,10 @@ namespace CalbedexBIM.Tests
         [Fact]
         public void Saved_settings_come_back_from_the_users_file_and_an_empty_file_gives_the_defaults()
         {
+            // Other test runs on this machine share the user's file: this run takes a user folder of
+            // its own (Mono finds it through XDG_CONFIG_HOME).
+            string config = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N")));
             string folder = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
             string file = Path.Combine(Directory.CreateDirectory(folder).FullName, "CalbedexBIM.xml");
             string kept = File.Exists(file) ? File.ReadAllText(file) : null;
@@ -43,6 +47,7 @@ namespace CalbedexBIM.Tests
             {
                 if (kept == null) File.Delete(file);
                 else File.WriteAllText(file, kept);
+                Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", config);
                 Settings.Instance = null;
             }
         }
