@@ -86,11 +86,12 @@ namespace CalbedexBIM.Tests
             Assert.Equal(1, (int)json["result"]);
             Assert.Contains("nobody", (string)json["value"]);
         }
-        // A message the loop cannot read is logged, and the loop goes on to answer the next one.
+        // A message the loop cannot read (no id, method and payload, or a payload without the
+        // namespace key) is logged, and the loop goes on to answer the next one.
         [Fact]
         public void Malformed_page_message_is_logged_and_the_next_one_is_still_answered()
         {
-            var replies = DispatchAll("greeter", "no separators", "{\"" + NamespaceKey + "\":\"greeter\"}",
+            var replies = DispatchAll("greeter", "no separators", "44@Hello@{\"" + Args + "\":{\"name\":\"box\"}}",
                 "43@Hello@{\"" + NamespaceKey + "\":\"greeter\",\"" + Args + "\":{\"name\":\"box\"}}");
 
             Assert.StartsWith("logged: ", replies[0]);
