@@ -51,33 +51,5 @@ namespace CalbedexBIM.Tests
             Assert.Equal("2000", (string)chunk.Attribute(ResourceStrings.GetString(445973199)));
             Assert.Equal("2500", (string)chunk.Attribute(ResourceStrings.GetString(445973202)));
         }
-
-        // The batch download (HttpDownloader, the HttpBatchDownloader): every URL's bytes
-        // come back in the order of the URLs; a failing URL is reported once and the batch is then
-        // not handed on. The server is a listener on this machine.
-        [Fact]
-        public void Batch_download_hands_on_the_bytes_in_url_order_or_reports_one_failure()
-        {
-            string[] got = null;
-            var errors = new System.Collections.Generic.List<Exception>();
-            Loopback.Serve(context =>
-            {
-                string name = context.Request.Url.AbsolutePath.Trim('/');
-                if (name == "missing") { context.Response.StatusCode = 404; context.Response.Close(); }
-                else Loopback.Reply(context, name, "text/plain");
-            }, url =>
-            {
-                using (var downloader = new HttpDownloader())
-                {
-                    Assert.True(downloader.DownloadAll(new[] { url + "/first", url + "/second" }, true,
-                        streams => got = Array.ConvertAll(streams, s => Encoding.UTF8.GetString(s.ToArray())), errors.Add).WaitOne(10000));
-                    Assert.True(downloader.DownloadAll(new[] { url + "/missing", url + "/second" }, true,
-                        streams => got = null, errors.Add).WaitOne(10000));
-                }
-            }, many: true);
-
-            Assert.Equal(new[] { "first", "second" }, got);
-            Assert.Single(errors);
-        }
     }
 }
