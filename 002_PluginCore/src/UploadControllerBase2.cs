@@ -222,10 +222,19 @@ internal abstract partial class UploadControllerBase2<T> where T : UploadSession
     }
 
     /// <summary>
-    /// Runs the exporter on a view of type T that the controller builds from its current state.
+    /// Runs the exporter on a view of type T that the controller builds from its current state,
+    /// with the exporter's results, end and cancellation tied to the page while it runs.
     /// </summary>
     private PluginWeb_ExportResult ExecuteUpload()
     {
-        return exporter.ExecuteUpload(controller.CreateView<T>());
+        SubscribeExporter();
+        try
+        {
+            return exporter.ExecuteUpload(controller.CreateView<T>());
+        }
+        finally
+        {
+            UnsubscribeExporter();
+        }
     }
 }
