@@ -75,7 +75,7 @@ internal sealed class FileUploadHandler : UploadControllerBase
 
     protected override PluginRegistry CreateUploadOptions()
     {
-        return new PluginRegistry();
+        return new DefaultViewModel();
     }
 
     public override void OnFileSelected(PluginWeb_File file)
