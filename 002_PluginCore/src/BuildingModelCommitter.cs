@@ -44,7 +44,7 @@ ICommitHandler<PluginCore.Shared.Models.BuildingModel, System.Collections.Generi
         // first host item's name instead.
         if (model.FileName.Equals(StringResolver.Decode(344080039)))
         {
-            model.FileName = StringHelpers.AppendCleanedName(controller.GetHostContext().GetViews().FirstOrDefault()?.Name, null);
+            model.FileName = StringHelpers.AppendCleanedName(controller.GetHostContext().GetModels().FirstOrDefault()?.Name, null);
         }
         controller.GetState().ReplaceBuildingModel(model);
     }

@@ -64,6 +64,11 @@ internal sealed class HostAdapter
 			return source.GetViews();
 		}
 
+		public List<WebItemData> GetModels()
+		{
+			return source.GetModels();
+		}
+
 		public List<WebDataItem> GetCustomColumns()
 		{
 			return source.GetDataItems();
