@@ -84,9 +84,8 @@ public sealed class SiteSelectorPane : SessionCommandBase
             {
                 var productItemClref = productItem;
                 Predicate<ProjectViewSite> match1 = (e => { return e.AdminSiteRightsID == productItemClref.SiteUserId; });
-                // Find returns null when no site has AdminSiteRightsID equal to the product's
-                // SiteUserId, and ApplyProduct would then throw.
-                uploadItemList.Find(match1).ApplyProduct(productItemClref);
+                // A product whose SiteUserId matches no site is dropped.
+                uploadItemList.Find(match1)?.ApplyProduct(productItemClref);
             }
         }
 
