@@ -278,7 +278,7 @@ using System.Runtime.InteropServices;
 
 		public virtual string GetSessionKey()
 		{
-			return GetSession().GetProject().PrimaryFormat().GetGroup();
+			return GetSession().GetProductName();
 		}
 
 		public virtual bool ShouldStart()
