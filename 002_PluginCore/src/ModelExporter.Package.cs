@@ -18,7 +18,7 @@ using PluginCore.RPC;
 /// key the first page sets), ModelFiles = Files, ExternalId = SourceId, ExternalRevision =
 /// ProjectId, ExternalReference = Note, CanCreateUpload = IsPublic, UploadCreated = IsArchived,
 /// View3DId = TargetId, Views = PendingChanges, Sheets = Changes, SheetFormat = FirstReference,
-/// ViewFormat = SecondReference, UploadSettings = CadOptions, ExportModel = ShouldExport,
+/// ViewFormat = SecondReference, UploadSettings = CadOptions, ExportModel = ShouldUpload,
 /// GetSelectionSuffix = ToXml, GetRoomParameterMap = GetLevelNames. The flags and names that no
 /// page of this part sets are matched by elimination among the fields nothing else reads:
 /// ModelOnly = IsComplete, ExportRooms = IsInitialized (the summary page's check box),
@@ -140,7 +140,7 @@ public sealed partial class ModelExporter
             }
 
             ErrorLogger.GetInstance().Log(StringTable.Get(-417512090), null, false, true);
-            if (settings.ShouldExport)
+            if (settings.ShouldUpload)
             {
                 mainPackage = new ExportContext2();
                 string roomLog;
