@@ -1,18 +1,20 @@
 /// <summary>
 /// The outcome of an export run. The export loops read it by number: 4 (Exported) asks for another
 /// round of settings, 1 (Failed) and 3 (Success) release the session with the log attached.
-/// Complete is the other parts' name for Completed.
+/// Info, Message, Completed and Complete are the other names of Success: the parts' result
+/// factories (ElementRequest.Create, ReportRequest.Create) give a finished export Info or Message,
+/// and the twin progress windows take it for success as Completed or Success.
 /// </summary>
 public enum ExportStatus2
 {
-    Info = 0,
     Failed = 1,
     Cancelled = 2,
     Success = 3,
-    Exported = 4,
-    Completed = 5,
+    Info = Success,
+    Message = Success,
+    Completed = Success,
     Complete = Completed,
+    Exported = 4,
     Error = 6,
-    Message = 7,
     Unauthorized = 8
 }
