@@ -17,7 +17,7 @@ using PluginCore.RPC;
 /// building), ModelId = FamilyCount, SiteId = SourceCount, ProjectNumber = DisplayName (the model
 /// key the first page sets), ModelFiles = Files, ExternalId = SourceId, ExternalRevision =
 /// ProjectId, ExternalReference = Note, CanCreateUpload = IsPublic, UploadCreated = IsArchived,
-/// View3DId = TargetId, Views = PendingChanges, Sheets = Changes, SheetFormat = FirstReference,
+/// View3DId = TargetId, Views = Changes, Sheets = PendingChanges, SheetFormat = FirstReference,
 /// ViewFormat = SecondReference, UploadSettings = CadOptions, ExportModel = ShouldUpload,
 /// GetSelectionSuffix = ToXml, GetRoomParameterMap = GetLevelNames. The flags and names that no
 /// page of this part sets are matched by elimination among the fields nothing else reads:
@@ -375,11 +375,11 @@ public sealed partial class ModelExporter
 
             if (!settings.IsComplete && (settings.Changes.Count > 0 || settings.PendingChanges.Count > 0))
             {
-                if (settings.PendingChanges.Count > 0)
+                if (settings.Changes.Count > 0)
                 {
                     steps.Add(BuildStep.EXPORTVIEWS);
                 }
-                if (settings.Changes.Count > 0)
+                if (settings.PendingChanges.Count > 0)
                 {
                     steps.Add(BuildStep.EXPORTSHEETS);
                 }

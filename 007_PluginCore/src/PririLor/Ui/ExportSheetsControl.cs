@@ -39,7 +39,7 @@ namespace BoxUpload {
                     return true;
                 }
                 if (GetModel().SheetMode) {
-                    if (!GetModel().Options.ShouldSync) {
+                    if (!GetModel().Options.ShouldValidate) {
                         return true;
                     }
                     if (!GetModel().Options.IncludesWorksets) {
@@ -47,7 +47,7 @@ namespace BoxUpload {
                     }
                 }
                 if (!GetModel().SheetMode) {
-                    return !GetModel().Options.ShouldValidate || !GetModel().Options.IncludesLinks;
+                    return !GetModel().Options.ShouldSync || !GetModel().Options.IncludesLinks;
                 }
                 return false;
             }
@@ -68,10 +68,10 @@ namespace BoxUpload {
                 // from its uniqueId with the same key that LoadData uses.
                 System.Collections.Generic.List<UploadSession.ChangeRecord> items = System.Linq.Enumerable.ToList(System.Linq.Enumerable.Select(System.Linq.Enumerable.Where(GetModel().List, (ExportModel.ExportItem item) => item.IsSelected), (ExportModel.ExportItem item) => MapRow(item, hashKey)));
                 if (SheetMode) {
-                    GetModel().Options.Changes = items;
+                    GetModel().Options.PendingChanges = items;
                     GetModel().Options.ShouldCompress = GetModel().UseColors;
                 } else {
-                    GetModel().Options.PendingChanges = items;
+                    GetModel().Options.Changes = items;
                     GetModel().Options.ShouldOverwrite = GetModel().UseColors;
                 }
                 // Existing uploads are passed on only when the server reported at least one.
@@ -82,7 +82,7 @@ namespace BoxUpload {
                 // The site restriction check runs in sheet mode, or in drawing mode when sheets
                 // are not being exported. A null result or a restriction stops the export before
                 // ExportRequested is raised.
-                if (!GetModel().Options.ShouldSync || SheetMode) {
+                if (!GetModel().Options.ShouldValidate || SheetMode) {
                     PluginCore.RPC.SiteRestrictions restrictions = GetModel().Options.BuildContext().GetSiteRestrictions(GetModel().Options.ElementTotal, new System.Nullable<int>(GetModel().Options.FamilyCount));
                     if (restrictions == null) {
                         System.Windows.MessageBox.Show("No available projects were found, please visit Upload Settings to ensure that you have selected a valid project");

@@ -109,9 +109,9 @@ namespace BoxUpload
                 return;
             UploadSession options = this.GetSettings();
             AgendaPage.ExportViewModel viewModel = this.GetViewModel();
-            options.ShouldValidate = viewModel.ViewsChecked;
+            options.ShouldSync = viewModel.ViewsChecked;
             options.ShouldUpload = viewModel.BasicsChecked;
-            options.ShouldSync = viewModel.SheetsChecked;
+            options.ShouldValidate = viewModel.SheetsChecked;
             // Sheet sets reset to null on every commit and are rebuilt below only when both sheets
             // and sheet sets are checked.
             options.Tags = (List<string>)null;

@@ -45,9 +45,9 @@ namespace BoxUpload
 
                 // The page is skipped when sheet export is off, when there are no revisions, or
                 // when every revision is a Delete.
-                if ((options.ShouldSync) && (options.Changes != null))
+                if ((options.ShouldValidate) && (options.PendingChanges != null))
                 {
-                    var sheets = GetViewModel().Options2.Changes;
+                    var sheets = GetViewModel().Options2.PendingChanges;
                     // Counts the revisions that are not deletes. A count of zero means there is
                     // nothing to show.
                     return sheets.Count(sheet => sheet.Kind != UploadSession.ChangeRecord.ChangeKind.Delete) == 0;
@@ -88,7 +88,7 @@ namespace BoxUpload
             if (completed == null)
                 return;
 
-            var sheetNames = GetViewModel().Options2.Changes.Select(sheet => sheet.Description);
+            var sheetNames = GetViewModel().Options2.PendingChanges.Select(sheet => sheet.Description);
             string repName = null;
 
             // Stops at the first invalid name and shows it, so no settings are written until every
@@ -114,7 +114,7 @@ namespace BoxUpload
             }
 
             // Store single Calbedex Revision ID.
-            foreach (var revision in GetViewModel().Options2.Changes)
+            foreach (var revision in GetViewModel().Options2.PendingChanges)
             {
                 if (calbedexViewPortLookup.ContainsKey(revision.ElementId))
                 {
@@ -287,8 +287,8 @@ namespace BoxUpload
                 dispatcher.Invoke(new System.Windows.Forms.MethodInvoker(() =>
 
                         // The sheets are the ones the sheet selection page put into the session
-                        // (its Changes), keyed on the server by their external id.
-                        revit_sheet_recs.AddRange(from sheet in Options2.Changes
+                        // (its PendingChanges), keyed on the server by their external id.
+                        revit_sheet_recs.AddRange(from sheet in Options2.PendingChanges
                          where sheet.Kind != UploadSession.ChangeRecord.ChangeKind.Delete
                                && revisionLookup.ContainsKey(sheet.ExternalId)
                          select new SheetItem
