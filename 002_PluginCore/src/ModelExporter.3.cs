@@ -39,7 +39,7 @@ public sealed partial class ModelExporter
 
             // A record without a new external ID only updates group, user type and name; the
             // drawings keep their level link because the ID does not change.
-            if (record.NewExternalID == null)
+            if (record.LevelName == null)
             {
                 levelInfo.DefaultDrawingExternalID = record.LevelGroup;
                 levelInfo.UserType = record.UserType;
@@ -54,11 +54,11 @@ public sealed partial class ModelExporter
             {
                 if (drawingInfo.LevelExternalID == levelInfo.ExternalID)
                 {
-                    drawingInfo.LevelExternalID = record.NewExternalID;
+                    drawingInfo.LevelExternalID = record.LevelName;
                 }
             }
 
-            levelInfo.ExternalID = record.NewExternalID;
+            levelInfo.ExternalID = record.LevelName;
             levelInfo.DefaultDrawingExternalID = record.LevelGroup;
             levelInfo.UserType = record.UserType;
             // A missing elevation becomes 0.0 rather than keeping the previous elevation.

@@ -230,7 +230,7 @@ namespace BoxUpload
                     mapping.LevelGroup = level.DefaultDrawingIndex < 0 ? string.Empty : level.DefaultDrawingList[level.DefaultDrawingIndex].DrawingId;
                     mapping.UserType = level.LevelUserType;
                     mapping.Elevation = level.CalbedexLevelIndex < 0 ? (double?)null : level.CalbedexLevelList[level.CalbedexLevelIndex].GetElevation();
-                    mapping.NewExternalID = level.CalbedexLevelIndex >= 0 ? level.CalbedexLevelList[level.CalbedexLevelIndex].ExternalId : null;
+                    mapping.LevelName = level.CalbedexLevelIndex >= 0 ? level.CalbedexLevelList[level.CalbedexLevelIndex].ExternalId : null;
                     // NewLevelText is trimmed; for a new level, this trimmed text is used as the
                     // code.
                     mapping.LevelCode = level.NewLevelText.Trim();
@@ -238,7 +238,7 @@ namespace BoxUpload
                     // A row needs either a target level id or a non-blank code. On the first row
                     // with neither, a message is shown and the method returns without calling
                     // Applied, keeping only the records added before that row.
-                    if (mapping.NewExternalID == null && string.IsNullOrWhiteSpace(mapping.LevelCode))
+                    if (mapping.LevelName == null && string.IsNullOrWhiteSpace(mapping.LevelCode))
                     {
                         MessageBox.Show(StringResolver.Decode(344078479));
 

@@ -267,8 +267,8 @@ namespace BoxUpload
 
             System.Text.StringBuilder newLevels = new System.Text.StringBuilder();
 
-            // Levels with a null NewExternalID have no counterpart yet, so they are listed as new.
-            foreach (UploadSession.LevelRecord level in Options.LevelRecords.Where(record => record.NewExternalID == null))
+            // Levels with a null LevelName have no counterpart yet, so they are listed as new.
+            foreach (UploadSession.LevelRecord level in Options.LevelRecords.Where(record => record.LevelName == null))
             {
                 newLevels.Append(level.LevelCode + StringResolver.Decode(344078229));
             }

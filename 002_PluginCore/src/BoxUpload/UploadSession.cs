@@ -109,8 +109,6 @@ namespace BoxUpload
             public LevelUserTypeEnum UserType;
 
             public double? Elevation;
-
-            public string NewExternalID;
         }
 
         public sealed class ChangeRecord
