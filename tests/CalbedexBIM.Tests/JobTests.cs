@@ -5,7 +5,6 @@ using System.Threading;
 using System.Xml.Linq;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
-using Calbedex.Plugins.Revit.Auth;
 using Newtonsoft.Json.Linq;
 using PluginCore.RPC.Commands;
 using PluginCore.Shared.Services;
@@ -15,12 +14,12 @@ namespace CalbedexBIM.Tests
 {
     public class JobTests
     {
-        // Logout's button: here the credential store can't be read (CadServiceBridge needs WPF's
+        // Logout's button (the availability class the manifest names): here the credential store can't be read (CadServiceBridge needs WPF's
         // login window and Windows' credential API), and the catch path keeps logout available.
         [Fact]
         public void Logout_stays_available_when_the_credential_store_fails()
         {
-            Assert.True(new LogoutAvailability().IsCommandAvailable(RevitSession.Open(), new CategorySet()));
+            Assert.True(new Calbedex.Plugins.Revit.LogoutAvailability().IsCommandAvailable(RevitSession.Open(), new CategorySet()));
         }
 
         // The session provider as the embedded page reaches it: "id@method@{namespace, args}"
