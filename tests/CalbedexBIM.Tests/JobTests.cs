@@ -14,8 +14,9 @@ namespace CalbedexBIM.Tests
 {
     public class JobTests
     {
-        // Logout's button (the availability class the manifest names): here the credential store can't be read (CadServiceBridge needs WPF's
-        // login window and Windows' credential API), and the catch path keeps logout available.
+        // Logout's button (the availability class the manifest names): here the credential store
+        // can't be read (CadServiceBridge needs WPF's login window and Windows' credential API),
+        // and the catch path keeps logout available.
         [Fact]
         public void Logout_stays_available_when_the_credential_store_fails()
         {
