@@ -19,11 +19,13 @@ using PluginCore.RPC;
 /// ProjectId, ExternalReference = Note, CanCreateUpload = IsPublic, UploadCreated = IsArchived,
 /// View3DId = TargetId, Views = Changes, Sheets = PendingChanges, SheetFormat = FirstReference,
 /// ViewFormat = SecondReference, UploadSettings = CadOptions, ExportModel = ShouldUpload,
-/// GetSelectionSuffix = ToXml, GetRoomParameterMap = GetLevelNames. The flags and names that no
-/// page of this part sets are matched by elimination among the fields nothing else reads:
-/// ModelOnly = IsComplete, ExportRooms = IsInitialized (the summary page's check box),
-/// CompareDrawingSelections = IsLocked, RoomNameParameter = Owner, RoomNumberParameter = Region,
-/// ExportTag = LookupKey, ExportRootName = Comment.
+/// GetSelectionSuffix = ToXml, GetRoomParameterMap = GetLevelNames, ModelOnly = IsEnabled (the
+/// chosen model's surroundings flag, which the first page sets and the upload sends in the same
+/// place of UploadFragments), ExportRooms = ShouldExport (005's agenda page clears its mwh, which
+/// stands between ExportModel mwg and Views mwi as ShouldExport does between ShouldUpload and
+/// ShouldSync). The flags and names that no page of this part sets are matched by elimination
+/// among the fields nothing else reads: CompareDrawingSelections = IsLocked, RoomNameParameter =
+/// Owner, RoomNumberParameter = Region, ExportTag = LookupKey, ExportRootName = Comment.
 /// </summary>
 public sealed partial class ModelExporter
 {
@@ -146,7 +148,7 @@ public sealed partial class ModelExporter
                 string roomLog;
                 // Rooms go into the main package only when the export is not model-only. They set
                 // roomArea, roomCount and grossPolygonCount.
-                if (!settings.IsComplete && settings.IsInitialized)
+                if (!settings.IsEnabled && settings.ShouldExport)
                 {
                     mainPackage.IncludeAll = true;
                     steps.Add(BuildStep.EXPORTROOMS);
@@ -373,7 +375,7 @@ public sealed partial class ModelExporter
                 }
             }
 
-            if (!settings.IsComplete && (settings.Changes.Count > 0 || settings.PendingChanges.Count > 0))
+            if (!settings.IsEnabled && (settings.Changes.Count > 0 || settings.PendingChanges.Count > 0))
             {
                 if (settings.Changes.Count > 0)
                 {
@@ -612,7 +614,7 @@ public sealed partial class ModelExporter
 
                 // Fragments and level info go up together with the ids to delete, in one call,
                 // after the archive files are added.
-                uploadClient.UploadFragments(levelInfo.ToList(), fragments.ToList(), itemsToDelete.Select(f => f.Path).ToList(), settings.ElementTotal, settings.FamilyCount, settings.IsComplete, settings.LookupKey, documentName, settings.DisplayName, settings.Comment);
+                uploadClient.UploadFragments(levelInfo.ToList(), fragments.ToList(), itemsToDelete.Select(f => f.Path).ToList(), settings.ElementTotal, settings.FamilyCount, settings.IsEnabled, settings.LookupKey, documentName, settings.DisplayName, settings.Comment);
             }
             catch (ApiClient.ApiTransportException ex)
             {

@@ -128,7 +128,7 @@ namespace BoxUpload
                 options.Region = viewModel.DesignOptionsEnabled != Visibility.Visible || viewModel.SelectedDesignOptionIndex <= 0 ? (string)null : viewModel.DesignOptions[viewModel.SelectedDesignOptionIndex];
             }
             else
-                options.IsInitialized = false;
+                options.ShouldExport = false;
             if (viewModel.SheetsChecked && viewModel.SheetsSetsChecked)
             {
                 options.Tags = new List<string>();
