@@ -230,7 +230,7 @@ internal sealed class MessageEnvelope<TTarget, TResult>
 	private static readonly JsonSerializerSettings SerializerSettings = new JsonSerializerSettings
 	{
 		Error = MessageEnvelope<TTarget, TResult>.OnSerializationError,
-		ContractResolver = new SerializationContractResolver()
+		ContractResolver = new DataMemberContractResolver()
 	};
 
 	private readonly TTarget Target;

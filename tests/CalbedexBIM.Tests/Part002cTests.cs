@@ -34,7 +34,8 @@ namespace CalbedexBIM.Tests
 
         // The shared web-page providers (TalbeZa.SharedCommands) answer the embedded page through
         // the bridge's JobWorker: the page posts "id@method@{namespace, args}", the worker finds
-        // the module registered under that namespace and runs the method with the named args.
+        // the module registered under that namespace and runs the method with the named args. The
+        // reply names fields as the page's contracts and the calls into the page do (camel case).
         sealed class PassThrough : IValueConverter2<object>
         {
             public string ToText(object value) => string.Empty;
@@ -80,10 +81,10 @@ namespace CalbedexBIM.Tests
             };
 
             var listed = Value(Post(commands, "1", "GetProjects", "{}"), "1");
-            Assert.Equal(7, (int)listed[0]["ID"]);
-            Assert.Equal("Harbour", (string)listed[0]["Name"]);
+            Assert.Equal(7, (int)listed[0]["id"]);
+            Assert.Equal("Harbour", (string)listed[0]["name"]);
 
-            Post(commands, "2", "SelectProject", "{\"webViewProject\":{\"ID\":7,\"Name\":\"Harbour\"}}");
+            Post(commands, "2", "SelectProject", "{\"webViewProject\":{\"id\":7,\"name\":\"Harbour\"}}");
             Assert.Equal(7, chosen.ID);
             Assert.Equal("Harbour", chosen.Name);
         }
@@ -98,7 +99,7 @@ namespace CalbedexBIM.Tests
                 OnMessageBoxButtonClickAction = id => clicked = id
             };
 
-            Assert.Equal("Upload", (string)Value(Post(commands, "3", "GetMessageBoxInfo", "{}"), "3")["MessageBoxHeaderText"]);
+            Assert.Equal("Upload", (string)Value(Post(commands, "3", "GetMessageBoxInfo", "{}"), "3")["messageBoxHeaderText"]);
             Post(commands, "4", "OnMessageBoxButtonClick", "{\"buttonID\":2}");
             Assert.Equal(2, clicked);
         }

@@ -1,8 +1,7 @@
 using System;
-using Newtonsoft.Json.Serialization;
 
 // What MessageEnvelope<,> (the web page's '@' message dispatcher) uses and no part declares:
-// the reply status, the exception for an unknown method name and its JSON contract resolver.
+// the reply status and the exception for an unknown method name.
 
 /// <summary>
 /// Status of a dispatched web-page call, sent back beside its value.
@@ -24,13 +23,6 @@ internal sealed class MethodNotFoundException : Exception
     public MethodNotFoundException(string message) : base(message)
     {
     }
-}
-
-/// <summary>
-/// Contract resolver of the web-page replies: Newtonsoft's defaults.
-/// </summary>
-internal sealed class SerializationContractResolver : DefaultContractResolver
-{
 }
 
 public partial class XmlValueSerializer
