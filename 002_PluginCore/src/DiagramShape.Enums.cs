@@ -26,8 +26,10 @@ internal enum Fill
 }
 
 /// <summary>
-/// How a drawing is placed: on the page (Origin, ScaleOnly, Center, Custom, Fit), by its bounds
-/// or its page, and as a perspective or orthogonal view of the model.
+/// How a drawing is placed on the page (Origin, ScaleOnly, Center, Custom, Fit). The exporters
+/// name two of these values after their drawings: a sheet (Bounds, Perspective) is placed by the
+/// custom page offset, its title block's corner, which only Custom reads; a view (Page,
+/// Orthogonal) gets a page grown to the drawing and is centred on it.
 /// </summary>
 internal enum FitType
 {
@@ -36,33 +38,36 @@ internal enum FitType
     Center,
     Custom,
     Fit,
-    Bounds,
-    Page,
-    Perspective,
-    Orthogonal
+    Bounds = Custom,
+    Page = Center,
+    Perspective = Custom,
+    Orthogonal = Center
 }
 
 /// <summary>
 /// How a drawing is scaled onto its page: fitted inside, filling it, or at a given scale.
+/// DiagramShape's Default is the exporter's own default, Fit.
 /// </summary>
 internal enum Mode
 {
-    Default,
     Fit,
     Fill,
-    Scale
+    Scale,
+    Default = Fit
 }
 
 /// <summary>
-/// The detail of a drawing or report view; High is the flagged level of a shape.
+/// The detail of a drawing or report view; High is the flagged level of a shape. The exporters'
+/// Fine and Model are Extended, the level at which a page grows to hold its drawing (a view's
+/// page starts empty).
 /// </summary>
 internal enum DetailLevel
 {
     Normal,
     High,
-    Fine,
-    Model,
     Auto,
     Paper,
-    Extended
+    Extended,
+    Fine = Extended,
+    Model = Extended
 }

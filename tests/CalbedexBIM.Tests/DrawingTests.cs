@@ -150,6 +150,31 @@ namespace CalbedexBIM.Tests
             Assert.True(Array.IndexOf(lines, fontLine) < Array.IndexOf(lines, textLine));
         }
 
+        // The export draws each sheet through ShapeFactory.CreateDocument with the settings that
+        // DrawingExporter2 gives it; the page script is written before the converter tool (not
+        // shipped) is started.
+        [Fact]
+        public void A_sheets_text_reaches_the_page_script_at_its_printed_size()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(folder);
+            // 2.5 mm text on an A3 sheet, in metres as the loader reads it.
+            var elements = new List<SheetElement> { new Glyph(new Point2D2(0.1, 0.1), 0f, 0.0025f, Glyph.GlyphKind.baseline, 0, "Hello", 0, "DejaVu Sans"), new LineSegment2(Point2D2.Zero(), new Point2D2(0.42, 0.297), 0, 0) };
+            var links = new List<DrawingLoader.PageLink> { new DrawingLoader.PageLink { PageIndex = 0, Destination = string.Empty } };
+            var sheet = new DiagramShape();
+            sheet.SetLine(new BoundingBox4(Point2D2.Zero(), new Point2D2(0.42, 0.297)));
+            sheet.SetStroke(FitType.Bounds);
+            sheet.SetFlag(DetailLevel.Fine);
+            sheet.SetEnabled(true);
+            sheet.SetTitle(folder);
+
+            Assert.ThrowsAny<Exception>(() => ShapeFactory.CreateDocument(elements, links, Path.Combine(folder, "sheet.dwfx"), sheet));
+
+            string script = File.ReadAllText(Directory.GetFiles(folder, StringResolver.Decode(344099862), SearchOption.AllDirectories).Single());
+            Assert.Contains(script.Split(new[] { Environment.NewLine }, StringSplitOptions.None), line => line.StartsWith(StringResolver.Decode(344100257)) && line.Contains("Hello"));
+            Directory.Delete(folder, true);
+        }
+
         // The export compares a drawing's bounds with its sheet (ModelExporter, DrawingExporter2).
         [Fact]
         public void The_bounds_of_an_arc_take_in_the_quarter_points_it_passes()
