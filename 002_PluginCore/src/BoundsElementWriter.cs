@@ -8,7 +8,6 @@ public class BoundsElementWriter : XmlSerializableBase
     public string Title;
     public string FileName;
     public string VpType;
-    public int VpScale;
     public bool TodoRimFile;
     protected string planeHost;
     protected bool isboq;

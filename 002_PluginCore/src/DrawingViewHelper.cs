@@ -116,7 +116,7 @@ public sealed class DrawingViewHelper
 		{
 			Title = name,
 			FileName = name,
-			VpScale = view.Scale,
+			Scale = view.Scale,
 			VpType = view.ViewType.ToString(),
 			TodoRimFile = true
 		};

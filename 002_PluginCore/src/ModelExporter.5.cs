@@ -68,7 +68,7 @@ public sealed partial class ModelExporter
 			}
 			Vector32 center = ConversionExtensions.ToVector3D(ViewBounds.Origin);
 			Point2D2 offset = center.XY;
-			// The minimum point is divided by gtr, the same value later used as the zoom.
+			// The minimum point is divided by Scale, the same value later used as the zoom.
 			Point2D2 min = new Point2D2(ViewBounds.GetUvBounds().Min.U, ViewBounds.GetUvBounds().Min.V) / ViewBounds.Scale;
 			foreach (SheetElement element in Elements)
 			{
@@ -76,7 +76,7 @@ public sealed partial class ModelExporter
 				element.SetPoint(-offset + min);
 			}
 			int zoom;
-			// For unscaled views gun is called on ViewBounds and the zoom is forced to 1.
+			// For unscaled views ViewBounds is unscaled (ApplyScale) and the zoom is forced to 1.
 			if (GenerationSettings.Generation.HasFlag(ModelGeneration.UnScaledViews))
 			{
 				ViewBounds.ApplyScale();
