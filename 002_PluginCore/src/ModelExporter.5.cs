@@ -66,13 +66,14 @@ public sealed partial class ModelExporter
 				ShapeFactory.CreateDocument(Elements, SheetRefs, path, sheetShape);
 				return;
 			}
-			Vector32 center = ConversionExtensions.ToVector3D(ViewBounds.Origin);
+			Vector32 center = ConversionExtensions.ToVector3D(ViewBounds.Normal());
 			Point2D2 offset = center.XY;
 			// The minimum point is divided by Scale, the same value later used as the zoom.
 			Point2D2 min = new Point2D2(ViewBounds.GetUvBounds().Min.U, ViewBounds.GetUvBounds().Min.V) / ViewBounds.Scale;
 			foreach (SheetElement element in Elements)
 			{
-				// Every element gets the same offset of minus the centre plus the scaled minimum.
+				// Every element gets the same offset of minus the view's world corner (Normal(), the min
+				// corner DrawingViewHelper passes and ApplyScale scales) plus the scaled minimum.
 				element.SetPoint(-offset + min);
 			}
 			int zoom;
