@@ -5,12 +5,6 @@ public class BoundsElementWriter : XmlSerializableBase
 {
     public int ApplicationNumber;
     public double GeometricAccuracy;
-    public string Title;
-    public string FileName;
-    public string VpType;
-    public bool TodoRimFile;
-    protected string planeHost;
-    protected bool isboq;
     /// <summary>
     /// Set on the DWFX export of a view and on a sheet, where DrawingExporter2 marks its drawing
     /// hidden; nothing reads it back.

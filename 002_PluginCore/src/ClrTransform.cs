@@ -300,9 +300,9 @@ public sealed class SheetViewports
             var g = new MeshFaceEntry(pdfFullPath, viewSheet.UniqueId, outline, orig, vX, vY, overwriteZ, previewBytes, TextSanitizer.Sanitize(viewSheet.SheetNumber, StringResolver.Decode(344074151)));
             g.Entries = sheetViewSelectableModel;
             g.CropBoxExists = true;
-            g.Title = TextSanitizer.Sanitize(viewSheet.Name, StringResolver.Decode(344074151));
+            g.Reference = TextSanitizer.Sanitize(viewSheet.Name, StringResolver.Decode(344074151));
 
-            g.FileName = viewportInstruction;
+            g.Description = viewportInstruction;
 
             g.UvBounds = UnitConversion.FeetToMeters(min);
             return g;

@@ -114,11 +114,11 @@ public sealed class DrawingViewHelper
 		// receiver's axis order differs from Revit's.
 		return new BoundsElementWriter(fileName, view.UniqueId, bbInView, new XYZ(origin.Y, vpOriginZPlane ?? origin.Z, origin.X), new XYZ(view.RightDirection.Y, view.RightDirection.Z, view.RightDirection.X), new XYZ(view.UpDirection.Y, view.UpDirection.Z, view.UpDirection.X), levelElevation, minCorner)
 		{
-			Title = name,
-			FileName = name,
+			Reference = name,
+			Description = name,
 			Scale = view.Scale,
-			VpType = view.ViewType.ToString(),
-			TodoRimFile = true
+			Category = view.ViewType.ToString(),
+			IsClosed = true
 		};
 	}
 }

@@ -11,8 +11,8 @@ public sealed class MeshFaceEntry : BoundsElementWriter {
     public MeshFaceEntry(string key, string name, BoundingBoxUV bounds, XYZ first, XYZ second, XYZ third, double? area, byte[] payload, string label) : base(key, name, bounds, first, second, third, area) {
         this.Payload = payload;
         this.Label = label;
-        this.planeHost = StringResolver.Decode(344093695);
-        this.isboq = true;
+        this.Category = StringResolver.Decode(344093695);
+        this.IsClosed = true;
     }
 
     public Point2D2 ProjectToUv(XYZ point, SheetViewports.Placement plane) {

@@ -694,7 +694,7 @@ public sealed partial class ModelExporter
             var drawing = new DrawingInfo
             {
                 ExternalID = session.KeyRange.ExternalId,
-                Name = session.ViewBounds.Title,
+                Name = session.ViewBounds.Reference,
                 OriginalElevation = session.ViewBounds.Elevation.HasValue ? session.ViewBounds.Elevation.Value + origin.Y : double.NaN,
                 LevelExternalID = null, // will be repopulated if appropriate below
                 Origin = new DrawingInfoVec3

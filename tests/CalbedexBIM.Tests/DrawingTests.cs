@@ -175,6 +175,19 @@ namespace CalbedexBIM.Tests
             Directory.Delete(folder, true);
         }
 
+        // The box export writes each drawing's record into its manifest (ModelExporter): a sheet's
+        // record carries the kind and the fixed flag that DrawingExporter2's twin record carries.
+        [Fact]
+        public void A_sheets_drawing_record_carries_its_kind()
+        {
+            var sheet = new MeshFaceEntry("sheet.dwfx", "unique", new Autodesk.Revit.DB.BoundingBoxUV(0, 0, 0.42, 0.297), Autodesk.Revit.DB.XYZ.Zero, Autodesk.Revit.DB.XYZ.BasisX, Autodesk.Revit.DB.XYZ.BasisY, null, new byte[0], "A-101");
+
+            XElement record = sheet.ToXml(Plugin.Interopability.Vector32.Zero());
+
+            Assert.Equal(StringResolver.Decode(344093695), (string)record.Attribute("lib_library"));
+            Assert.Equal(bool.TrueString, (string)record.Attribute("fixed"));
+        }
+
         // The export compares a drawing's bounds with its sheet (ModelExporter, DrawingExporter2).
         [Fact]
         public void The_bounds_of_an_arc_take_in_the_quarter_points_it_passes()
