@@ -35,7 +35,7 @@ namespace BoxUpload {
 
         public bool SkipPage {
             get {
-                if (GetModel().Options.IsComplete) {
+                if (GetModel().Options.IsEnabled) {
                     return true;
                 }
                 if (GetModel().SheetMode) {

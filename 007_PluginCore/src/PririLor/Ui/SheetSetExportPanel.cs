@@ -65,7 +65,7 @@ namespace BoxUpload
         {
             get
             {
-                return this.GetSettings().IsComplete;
+                return this.GetSettings().IsEnabled;
             }
         }
 
