@@ -80,11 +80,13 @@ namespace BoxUpload
         }
 
         /// <summary>
-        /// Entering the page reloads the files and columns from the box on a pool thread; the
+        /// Entering the page reloads the files and columns from the box on a pool thread, for the
+        /// document's file name (the upload title's stem, as 005's twin sets it on entry); the
         /// combo boxes are collected again as the new rows load.
         /// </summary>
         void IWizardPage.Deactivate()
         {
+            GetViewModel().FilePath = ModelExporter.GetDocumentFileName(GetOptions().GetDocument());
             GetViewModel().List = null;
             comboBoxes.Clear();
             isReady = false;
