@@ -64,9 +64,11 @@ namespace BoxUpload
         public bool NextEnabled => GetViewModel().NextEnabled;
 
         /// <summary>
-        /// Without the box settings read on the building page there is nothing to upload to.
+        /// Shown only when the box settings read on the building page have a box page (005's twin
+        /// AssetGridView skips on Target.HasBoxPage, and the summary page counts the box page
+        /// active by the same flag).
         /// </summary>
-        public bool SkipPage => GetOptions().CadOptions == null;
+        public bool SkipPage => GetOptions().CadOptions == null || !GetOptions().CadOptions.HasBoxPage;
 
         public event ProgressCallback Completed
         {
