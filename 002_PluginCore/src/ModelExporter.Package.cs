@@ -23,9 +23,10 @@ using PluginCore.RPC;
 /// chosen model's surroundings flag, which the first page sets and the upload sends in the same
 /// place of UploadFragments), ExportRooms = ShouldExport (005's agenda page clears its mwh, which
 /// stands between ExportModel mwg and Views mwi as ShouldExport does between ShouldUpload and
-/// ShouldSync). The flags and names that no page of this part sets are matched by elimination
-/// among the fields nothing else reads: CompareDrawingSelections = IsLocked, RoomNameParameter =
-/// Owner, RoomNumberParameter = Region, ExportTag = LookupKey, ExportRootName = Comment.
+/// ShouldSync), RoomNameParameter = Owner and RoomNumberParameter = Region (the room phase and
+/// design option that the agenda page sets, as 005's sets mwl and mwm, and the room writer takes
+/// as such). The rest are matched by elimination: CompareDrawingSelections = IsLocked, ExportTag =
+/// LookupKey, ExportRootName = Comment.
 /// </summary>
 public sealed partial class ModelExporter
 {
