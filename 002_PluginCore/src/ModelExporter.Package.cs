@@ -25,7 +25,10 @@ using PluginCore.RPC;
 /// stands between ExportModel mwg and Views mwi as ShouldExport does between ShouldUpload and
 /// ShouldSync). The flags and names that no page of this part sets are matched by elimination
 /// among the fields nothing else reads: CompareDrawingSelections = IsLocked, RoomNameParameter =
-/// Owner, RoomNumberParameter = Region, ExportTag = LookupKey, ExportRootName = Comment.
+/// Owner, RoomNumberParameter = Region. ExportTag = Comment (the chosen model's name, which the
+/// first page sets) and ExportRootName = LookupKey (a fixed string): the twins' UploadFragments
+/// calls pass the model's name and a fixed note in those places (the client's facilityName and
+/// cad_program_version).
 /// </summary>
 public sealed partial class ModelExporter
 {
@@ -614,7 +617,7 @@ public sealed partial class ModelExporter
 
                 // Fragments and level info go up together with the ids to delete, in one call,
                 // after the archive files are added.
-                uploadClient.UploadFragments(levelInfo.ToList(), fragments.ToList(), itemsToDelete.Select(f => f.Path).ToList(), settings.ElementTotal, settings.FamilyCount, settings.IsEnabled, settings.LookupKey, documentName, settings.DisplayName, settings.Comment);
+                uploadClient.UploadFragments(levelInfo.ToList(), fragments.ToList(), itemsToDelete.Select(f => f.Path).ToList(), settings.ElementTotal, settings.FamilyCount, settings.IsEnabled, settings.Comment, documentName, settings.DisplayName, settings.LookupKey);
             }
             catch (ApiClient.ApiTransportException ex)
             {
