@@ -281,10 +281,10 @@ internal sealed class FileAssetTypeProperty : FileUploadPolicy
 
 			// Get Model Type Id
 			var id = string.Empty;
-			// The headless choice maps to a fixed id; other choices use the matching drawing
-			// record description, else empty.
+			// The headless choice maps to the level column's clearing id; other choices use the
+			// matching drawing record description, else empty.
 			if (modelTypeEntry.Key == HeadlessRevitEntry.GetHashCode())
-			{ id = HeadlessRevitEntry.GetValue(); }
+			{ id = CommonStrings.InstanceId; }
 			else
 			{
 				var record = form.GetState().FindSheetByGuid(file.Guid)?.GetItems()?.Find(n => n.Guid == modelTypeProp.DropdownValue.SelectedEntry.Id);
