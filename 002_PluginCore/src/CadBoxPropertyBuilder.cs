@@ -56,7 +56,7 @@ internal sealed class CadBoxPropertyBuilder : FileUploadPolicy
     //if one or more files contain the property with a value, return true because it is allowed.
     public override bool CanApply(UploadControllerBase config)
     {
-        foreach (PluginWeb_File file in config.GetState().GetPluginFiles())
+        foreach (PluginWeb_File file in config.GetState().UploadedFiles)
         {
             CAD_BoxProperty filetemplateProperty = file.GetPropertyIfExists(this.GetPropertyDefinitionId());
             if (filetemplateProperty == null)

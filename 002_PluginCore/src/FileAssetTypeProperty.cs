@@ -158,7 +158,7 @@ internal sealed class FileAssetTypeProperty : FileUploadPolicy
 			else if (file.FileAssetType == AssetType.IFC)
 			{
 				// look for parent
-				var parent = form.GetState().GetPluginFiles().Find(n => n.FileAssetType == AssetType.Model);
+				var parent = form.GetState().UploadedFiles.Find(n => n.FileAssetType == AssetType.Model);
 				// IFC files take their choices from the first associated model file and get no
 				// initial selection and no non-BIM entry.
 				if (parent != null)

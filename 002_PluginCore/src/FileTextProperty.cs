@@ -67,8 +67,8 @@ internal sealed class FileTextProperty : FileUploadPolicy
 
     public override bool CanApply(UploadControllerBase controller)
     {
-        // Applies only when the controller state holds at least one plugin file.
-        return controller.GetState().GetPluginFiles().Count > 0;
+        // Applies only when the host lists at least one sheet or view.
+        return controller.GetState().GetSheets().Count > 0;
     }
 
     public override void ApplyToFiles(UploadControllerBase controller, List<PluginWeb_File> files)

@@ -80,7 +80,7 @@ internal sealed class PropertyProvider : FileUploadPolicy
 	/// </summary>
 	public override bool CanApply(UploadControllerBase controller)
 	{
-		foreach (PluginWeb_File file in controller.GetState().GetPluginFiles())
+		foreach (PluginWeb_File file in controller.GetState().UploadedFiles)
 		{
 			CAD_BoxProperty cad_BoxProperty = file.GetPropertyIfExists(this.GetPropertyDefinitionId());
 			if (cad_BoxProperty != null && !string.IsNullOrWhiteSpace(cad_BoxProperty.TextValue))

@@ -420,5 +420,38 @@ namespace CalbedexBIM.Tests
             state = ListUploadFiles(doc, new PluginCore.RPC.ViewBuildingModel { ExternalID = "another", UploadedDate = uploaded }, boxModelFile);
             Assert.All(state.UploadedFiles.Where(f => f.Guid != sheetId), f => Assert.Null(f.LastUpload));
         }
+
+        // The upload page's default columns (FileUploadHandler's DefaultViewModel) on the listed
+        // files, before the user commits any: each column's visibility check and the model-view
+        // dropdown read the listed files and sheets. (The page's own controller holds a WPF window,
+        // so a bare controller hosts the session here.)
+        sealed class PageController : UploadControllerBase
+        {
+            protected override void RegisterCommands() { }
+            protected override void OnStart() { }
+            protected override void OnSessionStopping() { }
+            protected override void RegisterHandlers() { }
+            protected override void OnDetach() { }
+        }
+
+        [Fact]
+        public void Upload_page_columns_apply_to_the_listed_files_before_any_is_committed()
+        {
+            var doc = RevitSession.Open().ActiveUIDocument.Document;
+            var state = ListUploadFiles(doc, new PluginCore.RPC.CAD_BoxFile { ExternalID = "model", ModelFile = true, FolderID = 5, Properties = new System.Collections.Generic.List<PluginCore.RPC.CAD_BoxProperty>() });
+            var controller = new PageController();
+            controller.SetState(state);
+            var columns = state.BuildColumns(new DefaultViewModel(), null);
+            columns.ForEach(column => column.ProcessFiles(state.UploadedFiles));
+
+            Assert.True(columns.OfType<FileTextProperty>().Single().CanApply(controller));
+            Assert.False(columns.OfType<PropertyProvider>().Single().CanApply(controller));
+            Assert.False(columns.OfType<CadBoxPropertyBuilder>().Single().CanApply(controller));
+
+            // The IFC file takes its model-view choices from the listed model file.
+            columns.OfType<FileAssetTypeProperty>().Single().ApplyToFiles(controller, state.UploadedFiles);
+            var ifc = Assert.Single(state.UploadedFiles, f => f.FileAssetType == AssetType.IFC);
+            Assert.NotNull(ifc.GetPropertyIfExists(-997).DropdownValue);
+        }
     }
 }
