@@ -1748,18 +1748,18 @@ internal sealed class DrawingExporter2
 
                 // The copy to a user folder is best effort; any failure is swallowed. Invalid
                 // file-name characters in the sheet number are replaced first.
-                if (sheet != null && session.GetRequestContext().GetCopyFormat() != string.Empty && Directory.Exists(session.GetRequestContext().GetCopyFolder()))
+                if (sheet != null && session.GetRequestContext().GetCode() != string.Empty && Directory.Exists(session.GetRequestContext().GetLabel()))
                 {
                     try
                     {
-                        string copyName = sheet.SheetNumber + StringResolver.Decode(344090239) + session.GetRequestContext().GetCopyFormat();
+                        string copyName = sheet.SheetNumber + StringResolver.Decode(344090239) + session.GetRequestContext().GetCode();
                         foreach (char invalid in Path.GetInvalidFileNameChars())
                         {
                             copyName = copyName.Replace(invalid.ToString() ?? string.Empty, StringResolver.Decode(344077214));
                         }
 
-                        string copyFolder = session.GetRequestContext().GetCopyFolder();
-                        string copyFormat = session.GetRequestContext().GetCopyFormat().ToLower();
+                        string copyFolder = session.GetRequestContext().GetLabel();
+                        string copyFormat = session.GetRequestContext().GetCode().ToLower();
                         if (copyFormat == StringResolver.Decode(344090215))
                             File.Copy(Path.Combine(package.OutputDirectory, drawing.Path), Path.Combine(copyFolder, copyName));
                         else if (copyFormat == StringResolver.Decode(344090220))

@@ -26,8 +26,6 @@ internal sealed class SelectionExport
     private Dictionary<string, string> _oldFields = null;
     private string _stagingArea = null;
     private ModelGeneration modelGeneration;
-    private string _copyFormat = string.Empty;
-    private string _copyFolder = null;
     #endregion
     #region Public methods
 
@@ -118,20 +116,6 @@ internal sealed class SelectionExport
     private void SetModelGeneration(ModelGeneration generation)
     {
         modelGeneration = generation;
-    }
-
-    /// <summary>
-    /// The format and folder of the extra copy that DrawingExporter2 makes of each exported sheet.
-    /// Nothing in the upload sets them, so no copy is made.
-    /// </summary>
-    public string GetCopyFormat()
-    {
-        return _copyFormat;
-    }
-
-    public string GetCopyFolder()
-    {
-        return _copyFolder;
     }
 
 
