@@ -36,8 +36,7 @@ public sealed class CadServiceBridge
     }
 
     /// <summary>
-    /// The program value is written into both format strings handed to the login window, the
-    /// service address into the default domain's and the environment into the resolver's.
+    /// The program value is written into both format strings handed to the login window.
     /// </summary>
     public static LoginWindow.LoginEventArgs ShowLogin(string title, IntPtr ownerHandle, CADServiceCommandsCADProgramEnum program)
     {
@@ -45,7 +44,7 @@ public sealed class CadServiceBridge
             title,
             new Func<string, string>(ToCanonicalName),
             ownerHandle,
-            string.Format(StringResolver.Decode(344113530), program, title),
+            string.Format(StringResolver.Decode(344113530), program),
             argument => string.Format(StringResolver.Decode(344113480), program, argument),
             Assembly.GetExecutingAssembly());
     }
