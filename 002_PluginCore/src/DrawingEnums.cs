@@ -14,11 +14,12 @@ public enum EdgeKind
 }
 
 /// <summary>
-/// How a drawn region is filled: not at all, with nothing to draw, or in the foreground colour.
+/// How an image region is filled, as MapRegion.ClassifyEdges finds it: 0 is not yet classified
+/// (kept), Empty is clear throughout (ClassifyEdges' NoFill, dropped), Foreground is all white.
 /// </summary>
 public enum FillKind
 {
-    NoFill,
-    Empty,
-    Foreground
+    Empty = 1,
+    Foreground,
+    NoFill = Empty
 }
