@@ -60,7 +60,7 @@ namespace CalbedexBIM.Tests
         sealed class RecordingExporter : UploadExporter
         {
             public readonly List<string> Steps = new List<string>();
-            public RecordingExporter() : base(CADServiceCommandsCADProgramEnum.Revit, "2021", "1.0") { }
+            public RecordingExporter() : base(CADServiceCommandsCADProgramEnum.Revit, "1.0", "2021") { }
             public override void PrepareExport() => Steps.Add("prepare");
             public override PluginWeb_ExportResult ExportModelFile(ExportPackage package, UploadSession session, PluginWeb_File file) { Steps.Add("model"); return null; }
             public override PluginWeb_ExportResult ExportIfcFile(ExportPackage package, UploadSession session, PluginWeb_File file) { Steps.Add("ifc"); return null; }
