@@ -352,7 +352,7 @@ namespace CalbedexBIM.Tests
         // box is asked for the files of the model's sheets, and a sheet the box already holds takes
         // that file's name, version and folder, with its last upload date from the export settings;
         // the model view becomes a model file and its child only when the box holds a model file.
-        static UploadSession2 ListUploadFiles(Autodesk.Revit.DB.Document doc, params PluginCore.RPC.CAD_BoxFile[] boxFiles) => ListUploadFiles(doc, null, boxFiles);
+        internal static UploadSession2 ListUploadFiles(Autodesk.Revit.DB.Document doc, params PluginCore.RPC.CAD_BoxFile[] boxFiles) => ListUploadFiles(doc, null, boxFiles);
 
         static UploadSession2 ListUploadFiles(Autodesk.Revit.DB.Document doc, PluginCore.RPC.ViewBuildingModel boxModel, params PluginCore.RPC.CAD_BoxFile[] boxFiles)
         {
@@ -425,7 +425,7 @@ namespace CalbedexBIM.Tests
         // files, before the user commits any: each column's visibility check and the model-view
         // dropdown read the listed files and sheets. (The page's own controller holds a WPF window,
         // so a bare controller hosts the session here.)
-        sealed class PageController : UploadControllerBase
+        internal sealed class PageController : UploadControllerBase
         {
             protected override void RegisterCommands() { }
             protected override void OnStart() { }

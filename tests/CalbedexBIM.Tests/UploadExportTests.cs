@@ -203,40 +203,14 @@ namespace CalbedexBIM.Tests
             Assert.Null(host.TryResolve(sheet.Guid, null));
         }
 
-        sealed class UploadForm : UploadControllerBase
-        {
-            protected override void RegisterCommands() { }
-            protected override void OnStart() { }
-            protected override void OnSessionStopping() { }
-            protected override void RegisterHandlers() { }
-            protected override void OnDetach() { }
-        }
-
         // A drawing's model-view choice "no viewport" (the headless entry) clears the drawing's
         // level column (-995) instead of looking up a level.
         [Fact]
         public void Drawing_without_a_viewport_clears_its_level()
         {
             var doc = RevitSession.Open().ActiveUIDocument.Document;
-            var model = new PluginCore.Shared.Models.BuildingModel { BuildingID = 3, BuildingModelID = 4, ExternalID = "m-1", FileName = "Office.rvt" };
-            var state = new UploadSession2(model, null);
-            var host = new HostAdapter(new RevitProjectDataProvider(doc));
-            var settings = new PluginCore.RPC.DrawingExportSettings { Sheets = new List<PluginCore.RPC.ViewFragment>(), Views = new List<PluginCore.RPC.ViewFragment>() };
-            Loopback.Serve(context =>
-            {
-                bool files = context.Request.Url.AbsolutePath.EndsWith("GetViewsI");
-                Loopback.ReadBody(context);
-                var reply = new XElement("reply", new XAttribute("status", "ok"), new XAttribute("status_descr", ""));
-                reply.Add(files ? new XmlObjectMapper().ToElement(new List<PluginCore.RPC.CAD_BoxFile>(), "Editor.Models.CL") : new XmlObjectMapper().ToElement(settings, StringResolver.Decode(344073381)));
-                Loopback.Reply(context, reply.ToString());
-            }, url =>
-            {
-                var binder = new TypeNameBinder("token", 7, url, PluginCore.RPC.CADProgramEnum.Revit);
-                var client = new CadServiceClient("token", PluginCore.RPC.CADServiceCommandsCADProgramEnum.Revit, url);
-                state.InitializeFromRequest(binder, client, model);
-                state.PopulateSession(binder, client, host, model);
-            }, many: true);
-            var form = new UploadForm();
+            var state = Part002aTests.ListUploadFiles(doc);
+            var form = new Part002aTests.PageController();
             form.SetState(state);
             var columns = state.BuildColumns(new DefaultViewModel(), null);
             columns.ForEach(column => column.ProcessFiles(state.UploadedFiles));
