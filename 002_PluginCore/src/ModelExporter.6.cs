@@ -232,7 +232,7 @@ public sealed partial class ModelExporter
 
     /// <summary>
     /// The drawing quota check that BuildExportPackage and the wizard's view and sheet page run
-    /// (UploadExporter's DoSiteRestrictions on this class's names): true with a message when the
+    /// (UploadExporter.ExceedsDrawingQuota on this export's counts): true with a message when the
     /// new drawings of this export would take the site past MaxDrawings (zero or less means no
     /// limit). Updated drawings are already counted on the server. For example, with a max of 10,
     /// 7 used and 4 new, 11 is over 10.
@@ -242,16 +242,6 @@ public sealed partial class ModelExporter
         List<BoxUpload.UploadSession.ChangeRecord> changes = settings.PendingChanges.Concat(settings.Changes).ToList();
         int newDrawings = changes.Count(c => c.Kind == BoxUpload.UploadSession.ChangeRecord.ChangeKind.New);
         int updatedDrawings = changes.Count(c => c.Kind == BoxUpload.UploadSession.ChangeRecord.ChangeKind.Update);
-        message = string.Empty;
-        if (restrictions.MaxDrawings > 0 && restrictions.MaxDrawings < newDrawings + restrictions.UsedDrawings)
-        {
-            message = StringResolver.Decode(344069414)
-                + string.Format(StringResolver.Decode(344143040), Environment.NewLine, restrictions.MaxDrawings)
-                + string.Format(StringResolver.Decode(344143074), Environment.NewLine, restrictions.UsedDrawings)
-                + (updatedDrawings > 0 ? string.Format(StringResolver.Decode(344142606), Environment.NewLine, updatedDrawings) : string.Empty)
-                + string.Format(StringResolver.Decode(344142662), Environment.NewLine, newDrawings);
-            return true;
-        }
-        return false;
+        return UploadExporter.ExceedsDrawingQuota(restrictions, newDrawings, updatedDrawings, out message);
     }
 }

@@ -874,14 +874,24 @@ internal abstract partial class UploadExporter
             .Count(externalId => !session.DrawingPackage.GetSharedFiles().ContainsKey(externalId));
         int sharedDrawings = session.DrawingPackage.GetSharedFiles().Count;
 
+        return ExceedsDrawingQuota(restrictions, totalProposedDrawings, sharedDrawings, out message);
+    }
+
+    /// <summary>
+    /// The drawing quota that the upload and the box export share: true, with the refusal listing
+    /// the limit, the drawings used, those already on the server (when any) and the new ones, when
+    /// the new drawings would take the site past MaxDrawings (zero or less means no limit).
+    /// </summary>
+    internal static bool ExceedsDrawingQuota(SiteRestrictions restrictions, int newDrawings, int countedDrawings, out string message)
+    {
         message = string.Empty;
-        if (restrictions.MaxDrawings > 0 && restrictions.MaxDrawings < totalProposedDrawings + restrictions.UsedDrawings)
+        if (restrictions.MaxDrawings > 0 && restrictions.MaxDrawings < newDrawings + restrictions.UsedDrawings)
         {
             message = StringResolver.Decode(344069414)
                 + string.Format(StringResolver.Decode(344143040), Environment.NewLine, restrictions.MaxDrawings)
                 + string.Format(StringResolver.Decode(344143074), Environment.NewLine, restrictions.UsedDrawings)
-                + (sharedDrawings > 0 ? string.Format(StringResolver.Decode(344142606), Environment.NewLine, sharedDrawings) : string.Empty)
-                + string.Format(StringResolver.Decode(344142662), Environment.NewLine, totalProposedDrawings);
+                + (countedDrawings > 0 ? string.Format(StringResolver.Decode(344142606), Environment.NewLine, countedDrawings) : string.Empty)
+                + string.Format(StringResolver.Decode(344142662), Environment.NewLine, newDrawings);
             return true;
         }
 
