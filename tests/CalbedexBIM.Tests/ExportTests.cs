@@ -35,5 +35,27 @@ namespace CalbedexBIM.Tests
 
             Assert.IsType<InvalidOperationException>(error);
         }
+
+        // The upload page's preview of a drawing (GetFilePreview through the page's HostAdapter):
+        // the view's image is exported as one of a set of views, and read back from the path the
+        // host gives it, the requested path with the view's suffix.
+        [Fact]
+        public void A_drawings_preview_reads_the_image_its_view_export_wrote()
+        {
+            var doc = RevitSession.Open().ActiveUIDocument.Document;
+            var previous = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(new SynchronizationContext());
+            try
+            {
+                ThreadMarshal.CaptureContext();
+                var image = new HostAdapter(new RevitProjectDataProvider(doc)).FindItem(doc.GetElement(new Autodesk.Revit.DB.ElementId(30)).UniqueId).Image;
+
+                Assert.NotEmpty(image.Data);
+            }
+            finally
+            {
+                SynchronizationContext.SetSynchronizationContext(previous);
+            }
+        }
     }
 }

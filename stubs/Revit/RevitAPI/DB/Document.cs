@@ -136,10 +136,17 @@ namespace Autodesk.Revit.DB
         public ElementId GetDefaultElementTypeId(ElementTypeGroup group) =>
             (group == ElementTypeGroup.ViewType3D ? AllElements.OfType<ViewFamilyType>().FirstOrDefault()?.Id : null) ?? ElementId.InvalidElementId;
 
-        /// <summary>Writes the image of the view: the stand-in renders nothing, so the PNG is blank (one white pixel).</summary>
+        /// <summary>Writes the image of the view: the stand-in renders nothing, so the PNG is blank (one white pixel).
+        /// A set of views gives one file a view, its path carrying the view's suffix (ImageExportOptions.GetFileName).</summary>
         public void ExportImage(ImageExportOptions options)
         {
-            System.IO.File.WriteAllBytes(options.FilePath, Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAIAAACQd1PeAAAADElEQVR4nGP4//8/AAX+Av4N70a4AAAAAElFTkSuQmCC"));
+            var png = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAIAAACQd1PeAAAADElEQVR4nGP4//8/AAX+Av4N70a4AAAAAElFTkSuQmCC");
+            if (options.ExportRange != ExportRange.SetOfViews)
+                System.IO.File.WriteAllBytes(options.FilePath, png);
+            else
+                foreach (var id in options.viewsAndSheets)
+                    System.IO.File.WriteAllBytes(System.IO.Path.Combine(System.IO.Path.GetDirectoryName(options.FilePath),
+                        System.IO.Path.GetFileNameWithoutExtension(options.FilePath) + ImageExportOptions.GetFileName(this, id) + System.IO.Path.GetExtension(options.FilePath)), png);
         }
 
         /// <summary>Exports the views to a file in the folder ("name" with the format's extension unless it has one).
