@@ -50,9 +50,9 @@ internal sealed class RevitAddinHost : ModelValidationLauncher
         }
     }
 
-    protected override void ConfigureInstance(object[] args)
+    protected override void OnCreated(object[] args)
     {
-        base.ConfigureInstance(args);
+        base.OnCreated(args);
         // Set only after base initialization finishes, so HasInstance stays false if the base
         // throws.
         _instance = this;

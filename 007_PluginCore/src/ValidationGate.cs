@@ -50,9 +50,9 @@ internal sealed class ValidationGate : ModelValidationLauncher
 		}
 	}
 
-	protected override void ConfigureInstance(object[] args)
+	protected override void OnCreated(object[] args)
 	{
-		base.ConfigureInstance(args);
+		base.OnCreated(args);
 		// Set only after base initialization succeeds, so a failing base leaves no instance
 		// registered.
 		_instance = this;
