@@ -177,7 +177,7 @@ internal abstract class ModelValidationLauncher : SessionCommandBase
         int processId = Process.GetCurrentProcess().Id;
         // The caller field is the program name and this process id joined by the separator.
         string caller = programName + separator + processId.ToString();
-        return string.Format(GetCurrentSession().GetProject().PrimaryFormat().GetGroup() + StringResolver.Decode(344116238), GetCurrentSession().GetCurrentSite().ID, caller, pipeId);
+        return string.Format(GetCurrentSession().GetProject().PrimaryFormat().GetGroup() + StringResolver.Decode(344116238), GetCurrentSession().GetCurrentSite().GetProjectId(), caller, pipeId);
     }
 
     protected void HandleMessage(string content)
