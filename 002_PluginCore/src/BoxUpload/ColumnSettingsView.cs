@@ -31,10 +31,11 @@ namespace BoxUpload
         {
             InitializeComponent();
             SetViewModel(new PackageSelectorViewModel());
-            GetViewModel().AddRefreshHandler(OnDispatcherRefresh);
-            // The view model reports a finished load through its close handlers; the wizard hears
-            // it as this page's state change.
-            GetViewModel().AddCloseHandler((sender, e) => StateChanged?.Invoke(sender, e));
+            // A finished load (raised on the loading thread) rebuilds the grid's columns; a change
+            // of NextEnabled (posted by the view model) is this page's state change, after which
+            // the wizard reads NextEnabled again, as the other pages' view models do.
+            GetViewModel().AddCloseHandler(OnDispatcherRefresh);
+            GetViewModel().AddRefreshHandler((sender, e) => StateChanged?.Invoke(sender, e));
         }
 
         public event EventHandler StateChanged;
