@@ -25,7 +25,8 @@ using PluginCore.RPC;
 /// stands between ExportModel mwg and Views mwi as ShouldExport does between ShouldUpload and
 /// ShouldSync), RoomNameParameter = Owner and RoomNumberParameter = Region (the room phase and
 /// design option that the agenda page sets, as 005's sets mwl and mwm, and the room writer takes
-/// as such). CompareDrawingSelections = IsLocked is matched by elimination. ExportTag = Comment
+/// as such). CompareDrawingSelections = IsInitialized, the summary page's check box (005's
+/// Acknowledged), the one option a page sets that nothing else reads. ExportTag = Comment
 /// (the chosen model's name, which the first page sets) and ExportRootName = LookupKey (a fixed
 /// string): the twins' UploadFragments calls pass the model's name and a fixed note in those
 /// places (the client's facilityName and cad_program_version).
@@ -365,7 +366,7 @@ public sealed partial class ModelExporter
             Dictionary<string, string> serverSelections = new Dictionary<string, string>();
             // These are the server's current selections per drawing. Add throws on a duplicate
             // DrawingExternalID, which lands in the generic catch.
-            if (settings.IsLocked)
+            if (settings.IsInitialized)
             {
                 DrawingExportSettings drawingSettings = settings.BuildContext().GetDrawingExportSettings(settings.ElementTotal, settings.FamilyCount);
                 foreach (ViewFragment fragment in drawingSettings.Sheets.Concat(drawingSettings.Views))
