@@ -12,7 +12,6 @@ internal static class SettingsCatalog
     private static Func<string, string, TextPair> lookup;
     private static string language = string.Empty;
     private static string catalogName;
-    private static string folder;
     private static Action<string, Exception> errorHandler;
     private static Action<string> logHandler;
 
@@ -35,11 +34,11 @@ internal static class SettingsCatalog
         {
             texts.Clear();
         }
-        folder = path;
         language = languageName ?? string.Empty;
         catalogName = name;
         lookup = textLookup;
-        logHandler?.Invoke(catalogName + " " + folder);
+        // Only the catalog's name is logged: its callers hand the session's access token in as the path.
+        logHandler?.Invoke(catalogName);
     }
 
     /// <summary>
