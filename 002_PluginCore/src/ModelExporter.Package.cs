@@ -609,7 +609,7 @@ public sealed partial class ModelExporter
                         string archivePath = Path.Combine(item.Package.GetPath(), item.Package.ArchiveFileName);
                         string payloadId = payloadIds[payloadIndex];
                         byte[] archiveData = System.IO.File.ReadAllBytes(archivePath);
-                        string hash = HashUtility.ComputeUrlSafeHash(archiveData);
+                        string hash = KeyHasher.ComputeKey(archiveData);
                         archive.UploadArchive(archiveData, Path.GetFileName(archivePath), payloadId, hash);
                         fragment.PayloadGuid = payloadId;
                         payloadIndex++;

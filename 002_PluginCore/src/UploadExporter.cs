@@ -685,7 +685,7 @@ internal abstract partial class UploadExporter
                         // C gets ID 1.
                         string payloadGuid = hashes[hashesForDataStorage];
                         byte[] archiveData = File.ReadAllBytes(archivePath);
-                        string archiveToken = HashUtility.ComputeUrlSafeHash(archiveData);
+                        string archiveToken = KeyHasher.ComputeKey(archiveData);
                         archiveUploader.UploadArchive(archiveData, Path.GetFileName(archivePath), payloadGuid, archiveToken);
                         retrieveWeb3DResult.PayloadGuid = payloadGuid;
                         hashesForDataStorage++;
