@@ -18,9 +18,11 @@ public partial class XmlObjectMapper
         Type underlying = Nullable.GetUnderlyingType(t);
         if (underlying != null)
         {
-            // An empty attribute, the text WriteValue gives a null, reads back as null.
+            // An empty attribute, the text WriteValue gives a null, reads back as null; so does a
+            // date of 0, the count NullableValueConverter writes for a null date (ReadUnixDateTime).
             XAttribute attribute = XmlObjectMapper.GetAttributeNode(XParent, Name, true);
-            if (attribute.Value == string.Empty)
+            if (attribute.Value == string.Empty
+                || ((underlying == typeof(DateTime) || underlying == typeof(DateTimeOffset)) && this.ReadUnixDateTime(XParent, Name, null) == null))
             {
                 return null;
             }

@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Xml.Linq;
 using Autodesk.Revit.UI;
 using PluginCore.RPC;
 using Xunit;
@@ -42,6 +44,26 @@ namespace CalbedexBIM.Tests
             Assert.Equal("Autodesk Revit 2021", CadProgramRegistry.GetProjectName());
             Assert.Equal(typeof(CadProgramRegistry).Assembly.GetName().Version.ToString(), CadProgramRegistry.GetUserName());
             Assert.Equal("20210224_1515(x64)", CadProgramRegistry.GetVersion());
+        }
+    
+
+        // The box server's replies are in the clients' own format (NullableValueConverter), where
+        // a date that was never set goes out as 0: the session's service client reads it back as
+        // no date. A building model not yet uploaded has none.
+        [Fact]
+        public void Service_client_reads_a_date_that_was_never_set_as_none()
+        {
+            var uploaded = new DateTime(2024, 5, 6, 7, 8, 9, DateTimeKind.Utc);
+            var models = new List<ViewBuildingModel> { new ViewBuildingModel { ID = 1, Name = "New" }, new ViewBuildingModel { ID = 2, Name = "Old", UploadedDate = uploaded } };
+            var reply = new XElement("reply", new XAttribute("status", "ok"), new XAttribute("status_descr", ""),
+                new NullableValueConverter().ToElement(models, StringResolver.Decode(344073381)));
+            List<ViewBuildingModel> read = null;
+
+            StartTests.Serve(reply.ToString(), url => read = new CadServiceClient("token", CADServiceCommandsCADProgramEnum.Revit, url).GetBuildingModels(7));
+
+            Assert.Equal(new[] { "New", "Old" }, read.ConvertAll(m => m.Name));
+            Assert.Null(read[0].UploadedDate);
+            Assert.Equal(uploaded, read[1].UploadedDate.Value.ToUniversalTime());
         }
     }
 }
