@@ -43,7 +43,8 @@ internal sealed partial class GeometryFactory
         public List<List<Point2D2>> Paths = new List<List<Point2D2>>();
 
         /// <summary>
-        /// Where an image brush is pinned: the corners of the first outline.
+        /// The texture coordinates of the points (MapRegion's anchors). A path's geometry carries
+        /// none, so this stays empty and the page stretches the picture over the region.
         /// </summary>
         public List<Point2D2> Holes = new List<Point2D2>();
 
@@ -95,10 +96,6 @@ internal sealed partial class GeometryFactory
             else if (transform != null && transform.Paths != null && Paths.Count > 0)
             {
                 Paths = ClipPaths(Paths, transform.Paths);
-            }
-            if (image != null && Paths.Count > 0)
-            {
-                Holes = new List<Point2D2>(Paths[0]);
             }
         }
 

@@ -97,6 +97,25 @@ namespace CalbedexBIM.Tests
             Assert.Equal(100 - 16, Area(region.Points, region.TriangleIndices), 6);
         }
 
+        // A path filled with its line style's picture keeps texture coordinates as its anchors
+        // (the page script's UVs); the picture is not pinned to the outline's page positions.
+        [Fact]
+        public void An_image_filled_page_path_anchors_its_picture_in_texture_coordinates()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(folder);
+            File.WriteAllBytes(Path.Combine(folder, "fill.png"), new byte[16]);
+            var path = new XElement(StringResolver.Decode(344075498),
+                new XAttribute(StringResolver.Decode(344091095), "M 0,0 L 10,0 10,10 0,10 Z"),
+                new XElement(StringResolver.Decode(344112227), new XElement(StringResolver.Decode(344107222), new XAttribute(StringResolver.Decode(344107205), "fill.png"))));
+            List<GeometryFactory.Primitive> primitives = GeometryFactory.ParseElements(path, new GeometryFactory.AffineTransform(), new PackageLoader.DrawingMetadata(), null, new PackageLoader.Catalog(), new Dictionary<string, PackageLoader.ImageEntry>(), new FontLoader(), folder, null);
+            MapRegion region = Assert.IsType<MapRegion>(Assert.Single(primitives.Single().Build(0, 0)));
+            Directory.Delete(folder, true);
+
+            Assert.Equal(16, region.ImageData.Length);
+            Assert.All(region.Anchors, uv => Assert.True(uv.X >= 0 && uv.X <= 1 && uv.Y >= 0 && uv.Y <= 1));
+        }
+
         [Fact]
         public void An_arc_of_a_page_path_is_drawn_on_its_circle()
         {
