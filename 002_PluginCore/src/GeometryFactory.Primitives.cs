@@ -7,8 +7,8 @@ using System.Globalization;
 /// ImageEntry constructor that reads a path's geometry. The geometry is the page's abbreviated
 /// path syntax (F0/F1, M, L, H, V, C, S, Q, A and Z, upper case absolute, lower case relative);
 /// curves become polylines, an elliptic arc through ArcSegment. The points are placed by the
-/// transform and cut by its clip: a filled path is cut as an area (ClipPaths), an outline by a
-/// clip box segment by segment (ClipToBounds) and by clip paths as an area.
+/// transform and cut by its clip: a filled path is cut as an area (ClipArea), an outline by a
+/// clip box segment by segment (ClipToBounds) and by clip paths as open lines (ClipPaths).
 /// </summary>
 internal sealed partial class GeometryFactory
 {
@@ -78,7 +78,7 @@ internal sealed partial class GeometryFactory
             if (transform != null && transform.Bounds != null && fillColor.HasValue && Paths.Count > 0)
             {
                 BoundingBox4 box = transform.Bounds;
-                Paths = ClipPaths(Paths, new List<List<Point2D2>> { new List<Point2D2> { box.Min, new Point2D2(box.Max.X, box.Min.Y), box.Max, new Point2D2(box.Min.X, box.Max.Y) } });
+                Paths = ClipArea(Paths, new List<List<Point2D2>> { new List<Point2D2> { box.Min, new Point2D2(box.Max.X, box.Min.Y), box.Max, new Point2D2(box.Min.X, box.Max.Y) } });
             }
             else if (transform != null && transform.Bounds != null)
             {
@@ -95,8 +95,19 @@ internal sealed partial class GeometryFactory
             }
             else if (transform != null && transform.Paths != null && Paths.Count > 0)
             {
-                Paths = ClipPaths(Paths, transform.Paths);
+                Paths = fillColor.HasValue ? ClipArea(Paths, transform.Paths) : ClipPaths(Paths, transform.Paths);
             }
+        }
+
+        /// <summary>
+        /// A filled path cut as an area: the parts inside the clip (even-odd), each ring closed by
+        /// its first point as the path syntax closes it. ClipPaths cuts outlines, as open lines.
+        /// </summary>
+        private static List<List<Point2D2>> ClipArea(List<List<Point2D2>> paths, List<List<Point2D2>> clip)
+        {
+            List<List<Point2D2>> parts = new PolygonSet(clip).Intersect(new PolygonSet(paths), 0, false, 6).ToNestedLists();
+            parts.ForEach(part => part.Add(part[0]));
+            return parts;
         }
 
         private static List<List<Point2D2>> ParseGeometry(string geometry, AffineTransform transform)

@@ -79,11 +79,15 @@ namespace CalbedexBIM.Tests
             Assert.Null(engine.CreateSignature("No Such Family", false, false));
         }
 
-        private static MapRegion ReadPath(string geometry, string fill)
+        private static MapRegion ReadPath(string geometry, string fill, string clip = null)
         {
             var path = new XElement(StringResolver.Decode(344075498),
                 new XAttribute(StringResolver.Decode(344091095), geometry),
                 new XAttribute(StringResolver.Decode(344112246), fill));
+            if (clip != null)
+            {
+                path = new XElement(StringResolver.Decode(344112189), new XAttribute(StringResolver.Decode(344112215), clip), path);
+            }
             List<GeometryFactory.Primitive> primitives = GeometryFactory.ParseElements(path, new GeometryFactory.AffineTransform(), new PackageLoader.DrawingMetadata(), null, new PackageLoader.Catalog(), new Dictionary<string, PackageLoader.ImageEntry>(), new FontLoader(), string.Empty, null);
             return Assert.IsType<MapRegion>(Assert.Single(primitives.Single().Build(0, 0)));
         }
@@ -114,6 +118,20 @@ namespace CalbedexBIM.Tests
 
             Assert.Equal(16, region.ImageData.Length);
             Assert.All(region.Anchors, uv => Assert.True(uv.X >= 0 && uv.X <= 1 && uv.Y >= 0 && uv.Y <= 1));
+        }
+
+        // A canvas's clip cuts a filled path as an area, whether the clip is a box (four corners)
+        // or any other outline: the part inside is kept whole.
+        [Fact]
+        public void A_canvas_clip_keeps_the_part_of_a_fill_inside_it()
+        {
+            foreach (string clip in new[] { "M 0,0 L 5,0 5,10 0,10", "M 0,0 L 5,0 5,10 0,10 Z" })
+            {
+                MapRegion region = ReadPath("M 0,0 L 10,0 10,10 0,10 Z", "#00FF00", clip);
+
+                Assert.Equal(50, Area(region.Points, region.TriangleIndices), 6);
+                Assert.All(region.Points, p => Assert.InRange(p.X, 0, 5));
+            }
         }
 
         [Fact]
