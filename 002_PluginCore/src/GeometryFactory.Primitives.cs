@@ -231,7 +231,9 @@ internal sealed partial class GeometryFactory
                                 break;
                             }
                             List<Point2D2> arc = new List<Point2D2>();
-                            new ArcSegment(point, radii, rotation, largeArc, sweep, end - point, 0).AppendArcPoints(arc, true);
+                            // ArcSegment's first flag picks the side of the centre and its second
+                            // goes the other way round, so the arc is large when the two differ.
+                            new ArcSegment(point, radii, rotation, largeArc != sweep, sweep, end - point, 0).AppendArcPoints(arc, true);
                             foreach (Point2D2 arcPoint in arc)
                             {
                                 lineTo(arcPoint);

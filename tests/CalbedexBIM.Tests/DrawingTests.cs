@@ -144,6 +144,12 @@ namespace CalbedexBIM.Tests
             Assert.All(region.Points, p => Assert.Equal(5, Math.Sqrt((p.X - 5) * (p.X - 5) + p.Y * p.Y), 6));
             // Half the disc is filled.
             Assert.Equal(Math.PI * 25 / 2, Area(region.Points, region.TriangleIndices), 0);
+
+            // A short arc swept clockwise turns about the centre on its inner side: a quarter
+            // circle about (0, 5), its segment filled.
+            MapRegion quarter = ReadPath("M 0,0 A 5,5 0 0 1 5,5 Z", "#000000");
+            Assert.All(quarter.Points, p => Assert.Equal(5, Math.Sqrt(p.X * p.X + (p.Y - 5) * (p.Y - 5)), 6));
+            Assert.Equal(Math.PI * 25 / 4 - 12.5, Area(quarter.Points, quarter.TriangleIndices), 0);
         }
 
         [Fact]
