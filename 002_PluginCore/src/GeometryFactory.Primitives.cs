@@ -232,8 +232,9 @@ internal sealed partial class GeometryFactory
                             }
                             List<Point2D2> arc = new List<Point2D2>();
                             // ArcSegment's first flag picks the side of the centre and its second
-                            // goes the other way round, so the arc is large when the two differ.
-                            new ArcSegment(point, radii, rotation, largeArc != sweep, sweep, end - point, 0).AppendArcPoints(arc, true);
+                            // goes the other way round, so the arc is large when the two differ;
+                            // it turns the ellipse in the frame it flips Y into, so by -rotation here.
+                            new ArcSegment(point, radii, -rotation, largeArc != sweep, sweep, end - point, 0).AppendArcPoints(arc, true);
                             foreach (Point2D2 arcPoint in arc)
                             {
                                 lineTo(arcPoint);

@@ -150,6 +150,11 @@ namespace CalbedexBIM.Tests
             MapRegion quarter = ReadPath("M 0,0 A 5,5 0 0 1 5,5 Z", "#000000");
             Assert.All(quarter.Points, p => Assert.Equal(5, Math.Sqrt(p.X * p.X + (p.Y - 5) * (p.Y - 5)), 6));
             Assert.Equal(Math.PI * 25 / 4 - 12.5, Area(quarter.Points, quarter.TriangleIndices), 0);
+
+            // An ellipse turned by its x-axis rotation (30 degrees) runs on itself from end to end.
+            MapRegion half = ReadPath("M 0,0 A 10,5 30 0 1 17.3205081,10 Z", "#000000");
+            double cos = Math.Cos(Math.PI / 6), sin = Math.Sin(Math.PI / 6);
+            Assert.All(half.Points, p => Assert.Equal(1, Math.Pow((cos * (p.X - 10 * cos) + sin * (p.Y - 10 * sin)) / 10, 2) + Math.Pow((cos * (p.Y - 10 * sin) - sin * (p.X - 10 * cos)) / 5, 2), 4));
         }
 
         [Fact]
