@@ -22,7 +22,7 @@ internal abstract class CommentsModule : SessionCommandBase
 
 	public override string GetSessionKey()
 	{
-		return GetSession().GetProject().PrimaryFormat().GetCode();
+		return GetSession().GetProject().PrimaryFormat().GetSummary();
 	}
 
 	/// <summary>
