@@ -9,9 +9,9 @@ using TalbeZa.SharedCommands;
 /// Web dialog for choosing a project.
 /// </summary>
 [ComVisible(false)]
-public sealed class ProjectSelectorWindow : BoxUpload.WebViewWindowBase
+public sealed class SitePickerWindow : BoxUpload.WebViewWindowBase
 {
-    public ProjectSelectorWindow(ServiceWebView content, Action<ProjectViewSite> onSelected, List<ProjectViewSite> projects, string baseUrl)
+    public SitePickerWindow(ServiceWebView content, Action<ProjectViewSite> onSelected, List<ProjectViewSite> projects, string baseUrl)
         : base(content, 800, 950)
     {
         // The page address is the base URL joined to the page name with no further checks.
