@@ -6,7 +6,7 @@ using System.Linq;
 /// Disk cache of parsed IFC data. Each file holds a content hash on the first line, the key on the
 /// second, and the value after that.
 /// </summary>
-internal sealed class FileStore : IEventBridge
+internal sealed class FileStore : ICredentialStore
 {
     /// <summary>
     /// Handlers and the cache folder name are static, so every instance shares them and setting
@@ -26,27 +26,27 @@ internal sealed class FileStore : IEventBridge
         _errorLogger = value;
     }
 
-    public Action<string> GetMessageHandler()
+    public Action<string> GetLogHandler()
     {
         return _infoLogger;
     }
 
-    public void SetMessageHandler(Action<string> value)
+    public void SetLogHandler(Action<string> value)
     {
         _infoLogger = value;
     }
 
-    public string GetToken()
+    public string GetCurrentKey()
     {
         return _cacheFolderName;
     }
 
-    public void SetToken(string value)
+    public void SetCurrentKey(string value)
     {
         _cacheFolderName = value;
     }
 
-    public TextPair Lookup(string uri)
+    public TextPair FindCredential(string uri)
     {
         // Throws if no message handler has been set, since the delegate is invoked without a null
         // check.
@@ -79,7 +79,7 @@ internal sealed class FileStore : IEventBridge
         return ifc;
     }
 
-    public TextPair LookupOrCreate(string uri, string hash, Func<string, string, TextPair> generateIfcStreamCache)
+    public TextPair GetOrCreateCredential(string uri, string hash, Func<string, string, TextPair> generateIfcStreamCache)
     {
         _infoLogger("IFC hash:" + hash);
         // The previous hash is looked up by matching the cache file name to the passed hash, and
@@ -95,15 +95,15 @@ internal sealed class FileStore : IEventBridge
             {
                 // The file is named after the job key, so the next lookup by that key finds it
                 // through its name without the extension.
-                string filepath = AppDataPaths.Join(new string[] { LmvCacheFolder().FullName, job.First + ".json.gz" });
-                string contentHash = GetKey(job);
+                string filepath = FileUtil.JoinParts(new string[] { LmvCacheFolder().FullName, job.First + ".json.gz" });
+                string contentHash = FormatCredential(job);
                 // The old file is deleted first because CreateNew throws if the file already
                 // exists.
-                AppDataPaths.DeleteFile(filepath);
+                FileUtil.DeleteFileIfExists(filepath);
                 using (FileStream fs = new FileStream(filepath, FileMode.CreateNew))
                 using (StreamWriter sw = new StreamWriter(fs))
                 {
-                    // The line order here must match what Lookup and ReadIfcHash read: hash, key,
+                    // The line order here must match what FindCredential and ReadIfcHash read: hash, key,
                     // value.
                     sw.WriteLine(contentHash);
                     sw.WriteLine(job.First);
@@ -154,17 +154,17 @@ internal sealed class FileStore : IEventBridge
     /// <summary>
     /// Hashes only the value, not the key, so two entries with equal values get the same hash.
     /// </summary>
-    public string GetKey(TextPair ifc)
+    public string FormatCredential(TextPair ifc)
     {
         if (ifc == null)
             return null;
         using (var ms = new MemoryStream())
         using (var sw = new StreamWriter(ms))
         {
-            sw.Write(ifc.Value);
+            sw.Write(ifc.Second);
             sw.Flush();
             ms.Position = 0;
-            var hash = TokenHasher.ComputeHash(ms);
+            var hash = KeyHasher.ComputeKey(ms);
             return hash;
         }
     }
@@ -200,8 +200,8 @@ internal sealed class FileStore : IEventBridge
     {
         // The folder is created on demand under the app data directory, in a subfolder named by
         // the current token.
-        return AppDataPaths.EnsureDirectory(
-            AppDataPaths.Join(new string[] { AppDataPaths.GetDataDirectory(), StringResolver.Decode(344126051), _cacheFolderName })
+        return FileUtil.CreateFolder(
+            FileUtil.JoinParts(new string[] { FileUtil.EnsureAppDataFolder(), StringResolver.Decode(344126051), _cacheFolderName })
         );
     }
 }

@@ -13,7 +13,7 @@ internal sealed class FileUtil
 {
 	public static string JoinParts(string[] source)
 	{
-		return string.Join(@".", source);
+		return System.IO.Path.Combine(source);
 	}
 	public static void DeleteFileIfExists(string fileName)
 	{
