@@ -16,7 +16,7 @@ internal sealed class GridProjection
         double[] transformed = transform(new double[] { point.Y, point.X }, ProjectionCode, context.Tag);
         Point2D2 projected = new Point2D2(transformed[0], transformed[1]);
         Point2D2 correction = GetCorrection(context.Source, new Point2D2(point.Y, point.X), true);
-        Point2D2 result = (projected + correction + new Point2D2(context.State.OffsetX, context.State.OffsetY)) * context.State.Scale;
+        Point2D2 result = (projected + correction + new Point2D2(context.State.MinX, context.State.MinY)) * context.State.MaxX;
         result = Rotate(context, result);
         result = SwapIfNeeded(context, result);
         return result;
@@ -27,7 +27,7 @@ internal sealed class GridProjection
         Point2D2 local = SwapIfNeeded(context, point);
         // Inverse of the forward step: un-rotate, divide by Scale, then subtract the offset. A
         // Scale of zero yields infinities.
-        local = RotateBack(context, local) * (1d / context.State.Scale) - new Point2D2(context.State.OffsetX, context.State.OffsetY);
+        local = RotateBack(context, local) * (1d / context.State.MaxX) - new Point2D2(context.State.MinX, context.State.MinY);
         Point2D2 correction = GetCorrection(context.Source, local, false);
         Point2D2 corrected = local - correction;
         double[] transformed = transform(new double[] { corrected.X, corrected.Y }, context.Tag, ProjectionCode);
@@ -37,7 +37,7 @@ internal sealed class GridProjection
 
     private static Point2D2 Rotate(SnapshotContext context, Point2D2 point)
     {
-        double angle = context.State.Rotation;
+        double angle = context.State.MaxY;
         // Rotate and RotateBack use opposite signs on the sine terms, so each cancels the other
         // for the same angle.
         double x = point.X * Math.Cos(angle) + point.Y * Math.Sin(angle);
@@ -47,7 +47,7 @@ internal sealed class GridProjection
 
     private static Point2D2 RotateBack(SnapshotContext context, Point2D2 point)
     {
-        double angle = context.State.Rotation;
+        double angle = context.State.MaxY;
         double x = point.X * Math.Cos(angle) - point.Y * Math.Sin(angle);
         double y = point.X * Math.Sin(angle) + point.Y * Math.Cos(angle);
         return new Point2D2(x, y);
@@ -55,7 +55,7 @@ internal sealed class GridProjection
 
     private static Point2D2 SwapIfNeeded(SnapshotContext context, Point2D2 point)
     {
-        if (context.State.SwapAxes)
+        if (context.State.IsValid)
             return new Point2D2(point.Y, point.X);
         else
             return point;
