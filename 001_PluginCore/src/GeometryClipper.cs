@@ -3,15 +3,15 @@ using System.Collections.Generic;
 
 internal sealed class GeometryClipper
 {
-    public static bool IntersectThreePlanes(Plane first, Plane second, Plane third, out Vector3 point)
+    public static bool IntersectThreePlanes(Plane2 first, Plane2 second, Plane2 third, out Vector32 point)
     {
         double epsilon = 1E-05;
-        point = default(Vector3);
-        Vector3 cross = Vector3.Cross(second.GetNormal(), third.GetNormal());
+        point = default(Vector32);
+        Vector32 cross = Vector32.Cross(second.GetNormal(), third.GetNormal());
         // Planes are taken as n·p = d. This is Cramer's rule: p = (d1(n2×n3) + d2(n3×n1) +
         // d3(n1×n2)) / (n1·(n2×n3)). A determinant near zero means two planes are parallel or all
         // three share a line, so there is no single point.
-        double determinant = Vector3.Dot(first.GetNormal(), cross);
+        double determinant = Vector32.Dot(first.GetNormal(), cross);
         if (Math.Abs(determinant) <= epsilon)
         {
             return false;
@@ -19,32 +19,32 @@ internal sealed class GeometryClipper
 
         // The reciprocal is stored so the three terms below multiply instead of divide.
         determinant = 1.0 / determinant;
-        point.X = first.Distance * cross.X * determinant;
-        point.Y = first.Distance * cross.Y * determinant;
-        point.Z = first.Distance * cross.Z * determinant;
-        Vector3.Cross(third.GetNormal(), first.GetNormal(), ref cross);
-        point.X += second.Distance * cross.X * determinant;
-        point.Y += second.Distance * cross.Y * determinant;
-        point.Z += second.Distance * cross.Z * determinant;
-        Vector3.Cross(first.GetNormal(), second.GetNormal(), ref cross);
-        point.X += third.Distance * cross.X * determinant;
-        point.Y += third.Distance * cross.Y * determinant;
-        point.Z += third.Distance * cross.Z * determinant;
+        point.X = first.offset * cross.X * determinant;
+        point.Y = first.offset * cross.Y * determinant;
+        point.Z = first.offset * cross.Z * determinant;
+        Vector32.Cross(third.GetNormal(), first.GetNormal(), ref cross);
+        point.X += second.offset * cross.X * determinant;
+        point.Y += second.offset * cross.Y * determinant;
+        point.Z += second.offset * cross.Z * determinant;
+        Vector32.Cross(first.GetNormal(), second.GetNormal(), ref cross);
+        point.X += third.offset * cross.X * determinant;
+        point.Y += third.offset * cross.Y * determinant;
+        point.Z += third.offset * cross.Z * determinant;
         return true;
     }
 
-    public static bool IntersectLinePlane(Vector3 direction, Vector3 origin, Plane plane, out Vector3 point)
+    public static bool IntersectLinePlane(Vector32 direction, Vector32 origin, Plane2 plane, out Vector32 point)
     {
-        double denominator = Vector3.Dot(direction, plane.GetNormal());
+        double denominator = Vector32.Dot(direction, plane.GetNormal());
         if (Math.Abs(denominator) <= 1E-05)
         {
-            point = default(Vector3);
+            point = default(Vector32);
             return false;
         }
 
         // t solves n·(origin + t·direction) = d. The denominator is near zero when the line runs
         // parallel to the plane.
-        double t = (plane.Distance - origin.Dot(plane.GetNormal())) / denominator;
+        double t = (plane.offset - origin.Dot(plane.GetNormal())) / denominator;
         point = origin + direction * t;
         return true;
     }
@@ -54,34 +54,34 @@ internal sealed class GeometryClipper
     /// polygon gives an empty list. Each edge runs from vertex i to the next one, wrapping the last
     /// vertex back to the first.
     /// </summary>
-    public static List<Vector3> ClipPolygon(List<Vector3> polygon, Plane plane)
+    public static List<Vector32> ClipPolygon(List<Vector32> polygon, Plane2 plane)
     {
-        List<Vector3> result = new List<Vector3>();
+        List<Vector32> result = new List<Vector32>();
         for (int i = 0; i < polygon.Count; i++)
         {
-            Vector3 start = polygon[i];
-            Vector3 end = polygon[(i + 1) % polygon.Count];
-            Vector3 direction = end - start;
+            Vector32 start = polygon[i];
+            Vector32 end = polygon[(i + 1) % polygon.Count];
+            Vector32 direction = end - start;
             // With a unit direction, t in IntersectLinePlane is the distance from start along the
             // edge.
             direction.Normalize();
-            Vector3 normal = plane.GetNormal();
+            Vector32 normal = plane.GetNormal();
             double startDistance = normal.Dot(start);
             normal = plane.GetNormal();
             double endDistance = normal.Dot(end);
-            if (startDistance < plane.Distance)
+            if (startDistance < plane.offset)
             {
 
                 // If both ends are inside, only the end is added, because the start was added as
                 // the previous edge's end.
-                if (endDistance < plane.Distance)
+                if (endDistance < plane.offset)
                 {
                     result.Add(end);
                 }
                 else
                 {
                     // The edge is leaving the kept side, so only the crossing point is added.
-                    if (IntersectLinePlane(direction, start, plane, out Vector3 intersection))
+                    if (IntersectLinePlane(direction, start, plane, out Vector32 intersection))
                     {
                         result.Add(intersection);
                     }
@@ -89,11 +89,11 @@ internal sealed class GeometryClipper
             }
             else
             {
-                if (endDistance < plane.Distance)
+                if (endDistance < plane.offset)
                 {
                     // The edge is entering the kept side, so the crossing point goes in before the
                     // end vertex.
-                    if (IntersectLinePlane(direction, start, plane, out Vector3 intersection))
+                    if (IntersectLinePlane(direction, start, plane, out Vector32 intersection))
                     {
                         result.Add(intersection);
                     }
