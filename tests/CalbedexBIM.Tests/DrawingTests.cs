@@ -79,11 +79,15 @@ namespace CalbedexBIM.Tests
             Assert.Null(engine.CreateSignature("No Such Family", false, false));
         }
 
-        private static MapRegion ReadPath(string geometry, string fill)
+        private static MapRegion ReadPath(string geometry, string fill, string clip = null)
         {
             var path = new XElement(StringResolver.Decode(344075498),
                 new XAttribute(StringResolver.Decode(344091095), geometry),
                 new XAttribute(StringResolver.Decode(344112246), fill));
+            if (clip != null)
+            {
+                path = new XElement(StringResolver.Decode(344112189), new XAttribute(StringResolver.Decode(344112215), clip), path);
+            }
             List<GeometryFactory.Primitive> primitives = GeometryFactory.ParseElements(path, new GeometryFactory.AffineTransform(), new PackageLoader.DrawingMetadata(), null, new PackageLoader.Catalog(), new Dictionary<string, PackageLoader.ImageEntry>(), new FontLoader(), string.Empty, null);
             return Assert.IsType<MapRegion>(Assert.Single(primitives.Single().Build(0, 0)));
         }
@@ -97,6 +101,39 @@ namespace CalbedexBIM.Tests
             Assert.Equal(100 - 16, Area(region.Points, region.TriangleIndices), 6);
         }
 
+        // A path filled with its line style's picture keeps texture coordinates as its anchors
+        // (the page script's UVs); the picture is not pinned to the outline's page positions.
+        [Fact]
+        public void An_image_filled_page_path_anchors_its_picture_in_texture_coordinates()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(folder);
+            File.WriteAllBytes(Path.Combine(folder, "fill.png"), new byte[16]);
+            var path = new XElement(StringResolver.Decode(344075498),
+                new XAttribute(StringResolver.Decode(344091095), "M 0,0 L 10,0 10,10 0,10 Z"),
+                new XElement(StringResolver.Decode(344112227), new XElement(StringResolver.Decode(344107222), new XAttribute(StringResolver.Decode(344107205), "fill.png"))));
+            List<GeometryFactory.Primitive> primitives = GeometryFactory.ParseElements(path, new GeometryFactory.AffineTransform(), new PackageLoader.DrawingMetadata(), null, new PackageLoader.Catalog(), new Dictionary<string, PackageLoader.ImageEntry>(), new FontLoader(), folder, null);
+            MapRegion region = Assert.IsType<MapRegion>(Assert.Single(primitives.Single().Build(0, 0)));
+            Directory.Delete(folder, true);
+
+            Assert.Equal(16, region.ImageData.Length);
+            Assert.All(region.Anchors, uv => Assert.True(uv.X >= 0 && uv.X <= 1 && uv.Y >= 0 && uv.Y <= 1));
+        }
+
+        // A canvas's clip cuts a filled path as an area, whether the clip is a box (four corners)
+        // or any other outline: the part inside is kept whole.
+        [Fact]
+        public void A_canvas_clip_keeps_the_part_of_a_fill_inside_it()
+        {
+            foreach (string clip in new[] { "M 0,0 L 5,0 5,10 0,10", "M 0,0 L 5,0 5,10 0,10 Z" })
+            {
+                MapRegion region = ReadPath("M 0,0 L 10,0 10,10 0,10 Z", "#00FF00", clip);
+
+                Assert.Equal(50, Area(region.Points, region.TriangleIndices), 6);
+                Assert.All(region.Points, p => Assert.InRange(p.X, 0, 5));
+            }
+        }
+
         [Fact]
         public void An_arc_of_a_page_path_is_drawn_on_its_circle()
         {
@@ -107,6 +144,17 @@ namespace CalbedexBIM.Tests
             Assert.All(region.Points, p => Assert.Equal(5, Math.Sqrt((p.X - 5) * (p.X - 5) + p.Y * p.Y), 6));
             // Half the disc is filled.
             Assert.Equal(Math.PI * 25 / 2, Area(region.Points, region.TriangleIndices), 0);
+
+            // A short arc swept clockwise turns about the centre on its inner side: a quarter
+            // circle about (0, 5), its segment filled.
+            MapRegion quarter = ReadPath("M 0,0 A 5,5 0 0 1 5,5 Z", "#000000");
+            Assert.All(quarter.Points, p => Assert.Equal(5, Math.Sqrt(p.X * p.X + (p.Y - 5) * (p.Y - 5)), 6));
+            Assert.Equal(Math.PI * 25 / 4 - 12.5, Area(quarter.Points, quarter.TriangleIndices), 0);
+
+            // An ellipse turned by its x-axis rotation (30 degrees) runs on itself from end to end.
+            MapRegion half = ReadPath("M 0,0 A 10,5 30 0 1 17.3205081,10 Z", "#000000");
+            double cos = Math.Cos(Math.PI / 6), sin = Math.Sin(Math.PI / 6);
+            Assert.All(half.Points, p => Assert.Equal(1, Math.Pow((cos * (p.X - 10 * cos) + sin * (p.Y - 10 * sin)) / 10, 2) + Math.Pow((cos * (p.Y - 10 * sin) - sin * (p.X - 10 * cos)) / 5, 2), 4));
         }
 
         [Fact]
