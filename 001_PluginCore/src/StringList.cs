@@ -1,8 +1,14 @@
-internal sealed partial class StringList : TaggedList
+internal sealed partial class StringList : LineSegment
 {
+    /// <summary>
+    /// Takes the parsed segment's fields as its own.
+    /// </summary>
+    public StringList(LineSegment segment) : base(segment.Label, segment.Position, segment.IsLocked, segment.StartPoint, segment.EndPoint, segment.Order)
+    {
+    }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public override string TagText()
+    public override string GetTypeName()
     {
         return "Root";
     }
@@ -12,6 +18,6 @@ internal sealed partial class StringList : TaggedList
         // The given array is passed on as is, without a copy.
         string[] path = p0;
 
-        return new StringList(TaggedList.ParseItems(path));
+        return new StringList(LineSegment.Parse(path));
     }
 }

@@ -1,10 +1,17 @@
-internal sealed partial class NameListProvider : NameProviderBase
+internal sealed partial class NameListProvider : LineSegment
 {
-    public override string Name => ResourceDecoder.GetString(1125820104);
+    /// <summary>
+    /// Takes the parsed segment's fields as its own.
+    /// </summary>
+    public NameListProvider(LineSegment segment) : base(segment.Label, segment.Position, segment.IsLocked, segment.StartPoint, segment.EndPoint, segment.Order)
+    {
+    }
+
+    public override string GetTypeName() => ResourceDecoder.GetString(1125820104);
 
     public static NameListProvider CreateFromArray(string[] a)
     {
-        // The array is passed through gwg before construction.
-        return new NameListProvider(NameProviderBase.gwg(a));
+        // The array is passed through Parse before construction.
+        return new NameListProvider(LineSegment.Parse(a));
     }
 }
