@@ -220,21 +220,6 @@ internal interface IResultProvider
     IRecordState GetState();
 }
 
-internal sealed class DocumentBundle
-{
-    public string? Name = null;
-
-    public List<TypeBinding>? Files = null;
-
-    public bool IsLocked = false;
-
-    public bool IsHidden = false;
-
-    public TypeBinding? PrimaryFile = null;
-
-    public string? Path = null;
-}
-
 internal sealed class SectionData
 {
     public string? Id = null;
@@ -313,13 +298,6 @@ public interface IPlanExportSink
     PlanReport GetPlanSecondaryReport();
 
     void SetPlanOutputFolder(string folder);
-}
-
-internal interface IPluginHost
-{
-    void AttachPlugin(PluginDescriptor plugin);
-
-    void LoadPlugin(string path);
 }
 
 [ComVisible(false)]

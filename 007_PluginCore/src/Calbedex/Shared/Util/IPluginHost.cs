@@ -1,0 +1,7 @@
+// Moved out of ApiContracts.cs.
+internal interface IPluginHost
+{
+    void AttachPlugin(PluginDescriptor plugin);
+
+    void LoadPlugin(string path);
+}
