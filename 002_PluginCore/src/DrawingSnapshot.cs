@@ -9,7 +9,7 @@ internal sealed class DrawingSnapshot
 
     public string Label;
 
-    public LayerItem[] Layers;
+    public ScaledPoint[] Layers;
 
     public int[] Indices;
 
@@ -28,11 +28,11 @@ internal sealed class DrawingSnapshot
         this.AspectRatio = shape.Outline.Size().X / shape.Outline.Size().Y;
         // The larger side, e.g. a 4 by 10 outline gives 10.
         this.MaxExtent = System.Math.Max(shape.Outline.Size().X, shape.Outline.Size().Y);
-        this.Layers = new LayerItem[shape.Points.Length];
+        this.Layers = new ScaledPoint[shape.Points.Length];
         for (int i = 0; i < this.Layers.Length; i++)
         {
             // One layer per point, each measured against the same outline.
-            this.Layers[i] = new LayerItem(shape.Points[i], shape.Outline);
+            this.Layers[i] = new ScaledPoint(shape.Points[i], shape.Outline);
         }
         this.Indices = shape.Indices;
         // Copied straight from IsEmpty, so it is true when the shape is empty.

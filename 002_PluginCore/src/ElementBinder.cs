@@ -14,7 +14,7 @@ internal sealed class ElementBinder : ViewScale
 		items = new GridKey[path.Entries.Count];
 		for (int i = 0; i < items.Length; i++)
 		{
-			items[i] = new GridKey(path.Entries[i].Start, path.Extents, Scale, path.Entries[i].End);
+			items[i] = new GridKey(path.Entries[i].Owner, path.Extents, Scale, path.Entries[i].Version);
 		}
 	}
 }
