@@ -2,26 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 
-/// <summary>
-/// Groups four batch lists; the constructor replaces the initial empty lists with whatever is
-/// passed, so a null argument leaves that field null.
-/// </summary>
-internal sealed class EntityBundle
-{
-    internal List<GeometryBatch> entries = new List<GeometryBatch>();
-    internal List<PointBatch> sections = new List<PointBatch>();
-    internal List<UploadPackage> links = new List<UploadPackage>();
-    internal List<MarkerInfo> markers = new List<MarkerInfo>();
-
-    public EntityBundle(List<GeometryBatch> entries, List<PointBatch> sections, List<UploadPackage> links, List<MarkerInfo> markers)
-    {
-        this.entries = entries;
-        this.sections = sections;
-        this.links = links;
-        this.markers = markers;
-    }
-}
-
 internal partial class TreeNode : TreeNode5
 {
     private Line2 value;

@@ -31,8 +31,8 @@ internal sealed class ParallelTableBuilder
         for (int i = 0; i < source.markers.Count; i++)
         {
             MarkerInfo marker = source.markers[i];
-            NameHashes[i] = marker.dzv;
-            ValueHashes[i] = marker.dzw;
+            NameHashes[i] = marker.Primary;
+            ValueHashes[i] = marker.Secondary;
         }
 
         // Arrays are sized from the source counts before the loops, so an empty source list leaves
