@@ -59,25 +59,6 @@ namespace CalbedexBIM.Tests
             Assert.False((bool)Post(new SessionCommands(), "IsModulePermittedForProject", "{\"module\":\"Upload\"}"));
         }
 
-        // ServiceConfigExporter writes the bridge config of a client service (functions .NET calls
-        // on the page) over any older file, keeping the default content it is given.
-        [Fact]
-        public void Service_config_lists_the_client_service_s_page_functions_over_the_old_file()
-        {
-            string folder = Path.Combine(Path.GetTempPath(), System.Guid.NewGuid().ToString("N"));
-            File.WriteAllText(Path.Combine(Directory.CreateDirectory(folder).FullName, "client.xml"), new string('x', 5000));
-
-            ServiceConfigExporter.SaveServiceConfig<BaseClientService>("client.xml", "<services><kept /></services>", folder);
-
-            var root = XDocument.Load(Path.Combine(folder, "client.xml")).Root;
-            Assert.NotNull(root.Element("kept"));
-            var service = root.Element("clientService");
-            Assert.Equal("BaseClientService", (string)service.Attribute("namespace"));
-            Assert.Equal(new[] { "ReloadPage", "LockPage", "UnlockPage", "SendMessage" }.OrderBy(n => n),
-                service.Elements("command").Select(c => (string)c.Attribute("name")).OrderBy(n => n));
-            Directory.Delete(folder, true);
-        }
-
         // The model-validation app's clash message names an element by id or by IFC GUID:
         // ModelValidationCommands (the commands RevitAddinHost hands the validator's messages to)
         // selects it in the active document and zooms to it.

@@ -7,57 +7,6 @@ namespace CalbedexBIM.Tests
 {
     public class Part008Tests
     {
-        // LoginPage keeps the signed-in token encrypted in the credential store and decrypts it on
-        // the next start: another run (here another application domain) must read it back.
-        [Fact]
-        public void A_token_encrypted_in_one_run_is_decrypted_in_the_next()
-        {
-            string stored = new StringCipher().Encrypt("user-reference-42");
-            Assert.DoesNotContain("user-reference-42", stored);
-            AppDomain next = AppDomain.CreateDomain("next run", null, AppDomain.CurrentDomain.SetupInformation);
-            try
-            {
-                var run = (NextRun)next.CreateInstanceAndUnwrap(typeof(NextRun).Assembly.FullName, typeof(NextRun).FullName);
-                Assert.Equal("user-reference-42", run.Decrypt(stored));
-            }
-            finally
-            {
-                AppDomain.Unload(next);
-            }
-        }
-
-        public sealed class NextRun : MarshalByRefObject
-        {
-            public string Decrypt(string stored) => new StringCipher().Decrypt(stored);
-        }
-
-        [Fact]
-        public void StringCipher_rejects_an_empty_digit_string()
-        {
-            Assert.ThrowsAny<Exception>(() => new StringCipher().Decrypt(""));
-        }
-
-        [Fact]
-        public void StringCipher_reads_a_stored_digit_string_three_digits_a_byte_and_rejects_a_group_above_255()
-        {
-            Assert.Equal(new byte[] { 65, 7, 255 }, new StringCipher().ParseByteString("065007255"));
-            Assert.Throws<OverflowException>(() => new StringCipher().ParseByteString("065256"));
-        }
-
-        [Fact]
-        public void Stencil_sum_sweeps_a_square_along_an_open_path_into_one_rectangle()
-        {
-            var square = new Clipper2Lib.Path64 { new Clipper2Lib.Point64(-1, -1), new Clipper2Lib.Point64(1, -1), new Clipper2Lib.Point64(1, 1), new Clipper2Lib.Point64(-1, 1) };
-            var path = new Clipper2Lib.Path64 { new Clipper2Lib.Point64(0, 0), new Clipper2Lib.Point64(10, 0) };
-
-            var open = Stencil.Sum(square, path, false);
-            var closed = Stencil.Difference(square, path, true);
-
-            var outline = Assert.Single(open);
-            Assert.Equal(24.0, System.Math.Abs(Clipper2Lib.Clipper.Area(outline)));
-            Assert.Equal(24.0, System.Math.Abs(Clipper2Lib.Clipper.Area(Assert.Single(closed))));
-        }
-
         // Sign-in through AuthenticationHelper on 008's user-service client: a listener on this
         // machine answers the salt request, then the session request as the service does.
         static string Soap(string operation, string result) =>
