@@ -30,10 +30,14 @@ public sealed class DialogService
         }
     }
 
+    /// <summary>
+    /// Waits until the window closes: the window stack's callers read the choice made in it
+    /// (a site, a building model) as soon as this returns.
+    /// </summary>
     public void ShowWindow(Window window, int? left, int? top)
     {
         Place(window, left, top);
-        window.Show();
+        window.ShowDialog();
     }
 
     public bool? ShowDialog(Window window, int? left, int? top)
