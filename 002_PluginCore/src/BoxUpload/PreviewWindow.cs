@@ -1,12 +1,9 @@
 using System;
 using System.ComponentModel;
 using System.Diagnostics;
-using System.Globalization;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
-using System.Windows.Data;
-using System.Windows.Documents;
 using System.Windows.Markup;
 using Document = Autodesk.Revit.DB.Document;
 using View = Autodesk.Revit.DB.View;
