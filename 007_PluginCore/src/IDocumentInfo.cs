@@ -12,8 +12,3 @@ public interface IDocumentInfo
     void Refresh();
     void SetScale(double scale);
 }
-
-/// <summary>
-/// Callback with no arguments, raised when work completes.
-/// </summary>
-public delegate void CompletionHandler();

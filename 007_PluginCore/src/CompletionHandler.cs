@@ -1,0 +1,6 @@
+// Moved out of IDocumentInfo.cs.
+
+/// <summary>
+/// Callback with no arguments, raised when work completes.
+/// </summary>
+public delegate void CompletionHandler();
