@@ -101,15 +101,6 @@ internal sealed class Partitions<T>
     public List<T> Third;
 }
 
-[System.Runtime.InteropServices.ComVisible(false)]
-public interface IStatusReporter
-{
-    string GetStatusText();
-    int? GetErrorCode();
-    void ClearStatus();
-    void SetProgress(double progress);
-}
-
 internal sealed class TagGroup
 {
     public string Name;

@@ -1,0 +1,10 @@
+// Moved out of Interface.Primary.cs.
+
+[System.Runtime.InteropServices.ComVisible(false)]
+public interface IStatusReporter
+{
+    string GetStatusText();
+    int? GetErrorCode();
+    void ClearStatus();
+    void SetProgress(double progress);
+}
