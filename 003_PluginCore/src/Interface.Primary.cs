@@ -64,12 +64,6 @@ internal sealed class PageLayout
     public double Height;
 }
 
-[System.Runtime.InteropServices.ComVisible(false)]
-public abstract class PluginCommandBase
-{
-    public abstract string CommandsNamespace { get; }
-}
-
 internal interface ISerializer<T>
 {
     string Serialize(T value);

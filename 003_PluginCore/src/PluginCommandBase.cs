@@ -1,0 +1,7 @@
+// Moved out of Interface.Primary.cs.
+
+[System.Runtime.InteropServices.ComVisible(false)]
+public abstract class PluginCommandBase
+{
+    public abstract string CommandsNamespace { get; }
+}
