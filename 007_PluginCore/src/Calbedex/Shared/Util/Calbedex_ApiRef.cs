@@ -180,12 +180,6 @@ internal interface IAsyncProducer<T>
     Task<T> RunAsync();
 }
 
-[ComVisible(false)]
-public abstract class CommandSource
-{
-    public abstract string CommandsNamespace { get; }
-}
-
 public enum ExportItemKind
 {
     None,
