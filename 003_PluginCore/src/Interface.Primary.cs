@@ -134,17 +134,6 @@ internal sealed class BoundingBox2
     public bool IsValid;
 }
 
-internal interface IStepHandler<TItem, TResult>
-{
-    void Commit(TItem item);
-    bool CanCommit(TItem item);
-    /// <summary>
-    /// Initialize returns the result object that the Commit calls then fill, so it is expected to
-    /// run before any Commit.
-    /// </summary>
-    TResult Initialize();
-}
-
 internal interface IFileExporter
 {
     void ExportFiles(List<string> files, string destination);
