@@ -120,15 +120,6 @@ internal sealed class Margins
     public double Bottom;
 }
 
-internal interface IDraftCommitter<TInput, TOutput>
-{
-    void Commit(TInput draft);
-
-    bool CanCommit(TInput draft);
-
-    TOutput Initialize();
-}
-
 public struct Size2D
 {
     public double Width;
