@@ -134,12 +134,6 @@ internal sealed class BoundingBox2
     public bool IsValid;
 }
 
-internal interface IFileExporter
-{
-    void ExportFiles(List<string> files, string destination);
-    bool CustomWindow(string name);
-}
-
 internal interface IPropertyMappingProvider
 {
     List<PluginCore.Upload.RPC.Models.PluginWeb_File> GetMappingFiles();
