@@ -133,12 +133,3 @@ internal sealed class BoundingBox2
     /// </summary>
     public bool IsValid;
 }
-
-internal interface IPropertyMappingProvider
-{
-    List<PluginCore.Upload.RPC.Models.PluginWeb_File> GetMappingFiles();
-    List<PluginCore.RPC.KeyValueIntString> GetSourceProperties();
-    List<PluginCore.RPC.KeyValueIntString> GetPropertyMappingTargets();
-    bool CommitPropertyMapping(List<PluginCore.Upload.RPC.Models.PluginWeb_PropertyChanges> changes);
-    List<PluginCore.RPC.KeyValueIntString> GetPropertyValuesForFile(string fileId);
-}
