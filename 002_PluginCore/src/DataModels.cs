@@ -69,15 +69,6 @@ internal sealed class GridSettings
     public double Y;
 }
 
-public enum ExportMode
-{
-    None = 0,
-    View = 1,
-    Drawing = 2,
-    Model = 3,
-    IFC = 4,
-}
-
 public sealed class WebDataItem : PluginWeb_AbstractData
 {
     public bool IsEnabled;
