@@ -29,15 +29,6 @@ public sealed class AreaData : PluginWeb_AbstractData
     public bool IsValid;
 }
 
-public enum ExportFormat
-{
-    None = 0,
-    View = 1,
-    Drawing = 2,
-    Model = 3,
-    IFC = 4,
-}
-
 internal sealed class NamedGroup
 {
     public string Name;

@@ -1,0 +1,10 @@
+// Moved out of UploadRecords.cs.
+
+public enum ExportFormat
+{
+    None = 0,
+    View = 1,
+    Drawing = 2,
+    Model = 3,
+    IFC = 4,
+}
