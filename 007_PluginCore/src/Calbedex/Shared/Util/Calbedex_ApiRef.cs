@@ -171,15 +171,6 @@ internal interface IAsyncProducer<T>
     Task<T> RunAsync();
 }
 
-public enum ExportItemKind
-{
-    None,
-    View,
-    Drawing,
-    Model,
-    IFC
-}
-
 internal enum ImageFormat
 {
     Unknown,
