@@ -1,6 +1,6 @@
 /// <summary>
 /// The other half of NodeList (Glyph.cs), declared nowhere: the start of an empty list and the
-/// look-up that Lookup hands on to. Its nodes come from the store and go back to it.
+/// insertion that Lookup hands on to. Its nodes come from the store and go back to it.
 /// </summary>
 internal sealed partial class NodeList<T0> where T0 : class
 {
@@ -15,16 +15,23 @@ internal sealed partial class NodeList<T0> where T0 : class
     }
 
     /// <summary>
-    /// Walks on from start to the node that holds value itself; like FindNext, it ends at the
-    /// sentinel (whose Value is null) when no node holds it.
+    /// Puts value into the list in the matcher's order and returns its new node: walks back from
+    /// start to the first node that the matcher places before value (or the sentinel) and links
+    /// a node from the store after it, so FindNext finds it. No other member adds a node.
     /// </summary>
     private Node Search(Node start, T0 value)
     {
-        Node node = start.Next;
-        while (node.Value != null && !ReferenceEquals(node.Value, value))
+        Node node = start;
+        do
         {
-            node = node.Next;
-        }
-        return node;
+            node = node.Previous;
+        } while (node.Value != null && !matcher(node.Value, value));
+        Node added = store.Create<Node>();
+        added.Value = value;
+        added.Next = node.Next;
+        node.Next.Previous = added;
+        added.Previous = node;
+        node.Next = added;
+        return added;
     }
 }
