@@ -2,22 +2,16 @@ using NordeBex.ClientLib.UserService;
 
 /// <summary>
 /// The sign-in client that CadExportController creates for the session, under the name this part
-/// gives the user service's client (008's UserServiceClient, at the address Defaults holds): it
-/// carries the add-in's identity, and Authenticate exchanges the session's access token for the
-/// user's login, the service's LoginWithAuth.
+/// gives the user service's client (008's UserServiceClient, at the address Defaults holds), which
+/// has no slot for the add-in's identity that the caller hands in; Authenticate exchanges the
+/// session's access token for the user's login, the service's LoginWithAuth.
 /// </summary>
 public sealed class AppIdentity : UserServiceClient
 {
     public AppIdentity(string applicationId, string applicationKey)
         : base(Defaults.DefaultPrefix, Defaults.DefaultName)
     {
-        ApplicationId = applicationId;
-        ApplicationKey = applicationKey;
     }
-
-    public string ApplicationId { get; }
-
-    public string ApplicationKey { get; }
 
     public ResponseLoginAuthentication Authenticate(string accessToken)
     {

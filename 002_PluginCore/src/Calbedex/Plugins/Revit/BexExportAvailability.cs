@@ -1,4 +1,3 @@
-using System;
 using Autodesk.Revit.UI;
 
 namespace Calbedex.Plugins.Revit
@@ -9,8 +8,6 @@ namespace Calbedex.Plugins.Revit
   /// </summary>
   public class BexExportAvailability : IExternalCommandAvailability
   {
-    public const String CLASS_NAME = "Calbedex.Plugins.Revit.BexExportAvailability";
-
     public bool IsCommandAvailable(UIApplication applicationData, Autodesk.Revit.DB.CategorySet selectedCategories)
     {
       Autodesk.Revit.DB.Document document = applicationData.ActiveUIDocument?.Document;

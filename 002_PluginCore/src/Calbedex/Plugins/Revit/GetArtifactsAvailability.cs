@@ -1,4 +1,3 @@
-using System;
 using Autodesk.Revit.UI;
 
 namespace Calbedex.Plugins.Revit
@@ -9,8 +8,6 @@ namespace Calbedex.Plugins.Revit
   /// </summary>
   public class GetArtifactsAvailability : IExternalCommandAvailability
   {
-    public const String CLASS_NAME = "Calbedex.Plugins.Revit.GetArtifactsAvailability";
-
     public bool IsCommandAvailable(UIApplication a, Autodesk.Revit.DB.CategorySet b)
     {
       return CadServiceBridge.GetCredentials() != null;
