@@ -16,7 +16,7 @@ internal sealed class CredentialBuffer : CriticalHandleZeroOrMinusOneIsInvalid
     {
         if (IsInvalid)
         {
-            throw new InvalidOperationException("The credential buffer is not valid.");
+            throw new InvalidOperationException(StringResolver.Decode(344073652));
         }
         return new CredentialRecord((CredentialNative.CredentialData)Marshal.PtrToStructure(handle, typeof(CredentialNative.CredentialData)));
     }
