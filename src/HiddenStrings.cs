@@ -22,7 +22,6 @@ internal static class ResourceStrings
     public static string Decode(int id) => HiddenStringPlaceholder.For(id);
     public static string hws(int id) => HiddenStringPlaceholder.For(id);
     public static string hxd(int id) => HiddenStringPlaceholder.For(id);
-    public static string jym(int id) => HiddenStringPlaceholder.For(id);
 }
 
 /// <summary>Stand-in for part 005's hidden strings.</summary>
@@ -31,22 +30,6 @@ internal static class StringTable
     public static string cxg(int id) => HiddenStringPlaceholder.For(id);
     public static string Get(int id) => HiddenStringPlaceholder.For(id);
     public static string GetString(int id) => HiddenStringPlaceholder.For(id);
-}
-
-/// <summary>Stand-in for part 005's hidden strings read through the resx class of part 002.</summary>
-internal sealed partial class ResourceText
-{
-    public static string cxg(int id) => HiddenStringPlaceholder.For(id);
-    public static string Get(int id) => HiddenStringPlaceholder.For(id);
-    public static string GetString(int id) => HiddenStringPlaceholder.For(id);
-    /// <summary>The resource table is not shipped: the key itself stands for its text.</summary>
-    public static string GetString(string key) => key;
-}
-
-/// <summary>Stand-in for part 006's hidden strings.</summary>
-internal static class pw
-{
-    public static string fiw(int id) => HiddenStringPlaceholder.For(id);
 }
 
 /// <summary>Stand-in for part 007's hidden strings.</summary>
@@ -69,16 +52,6 @@ internal static class Strings
     public static string Validation_generic_exception => nameof(Validation_generic_exception);
     public static string Validation_error_list => nameof(Validation_error_list);
     public static string Validation_error => nameof(Validation_error);
-}
-
-/// <summary>Stand-in for part 001's localizer, whose text table is hidden too: a key, itself a
-/// placeholder from above, stays its own text, as MessageBoxDialog's default localizer does.</summary>
-internal static partial class PathHelper
-{
-    public static string Localize(string key) => key;
-    public static string Localize(string key, object[] args) => key;
-    public static string GetPath(string key) => key;
-    public static string Resolve(string key) => key;
 }
 
 /// <summary>Part 002's named resource class read by PluginWeb_UploadLayout: the key stands for its text.</summary>

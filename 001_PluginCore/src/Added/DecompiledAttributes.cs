@@ -1,7 +1,6 @@
 // Marker attributes that the decompiled files carry under renamed names and that no file declares:
-// [Kind(n)] and [BinaryData(...)] hold the compiler's nullable-context and nullable flags (the
-// compiler reserves the real names), [amo] marks a property-changed raiser, and [StaticField] a
-// static field. They carry their values and change no behaviour.
+// [Kind(n)] holds the compiler's nullable-context flag (the compiler reserves the real name), and
+// [amo] marks a property-changed raiser. They carry their values and change no behaviour.
 using System;
 
 [AttributeUsage(AttributeTargets.All, Inherited = false)]
@@ -15,28 +14,7 @@ internal sealed class KindAttribute : Attribute
     }
 }
 
-[AttributeUsage(AttributeTargets.All, Inherited = false)]
-internal sealed class BinaryDataAttribute : Attribute
-{
-    public readonly byte[] Flags;
-
-    public BinaryDataAttribute(byte flag)
-    {
-        Flags = new[] { flag };
-    }
-
-    public BinaryDataAttribute(byte[] flags)
-    {
-        Flags = flags;
-    }
-}
-
 [AttributeUsage(AttributeTargets.Method, Inherited = false)]
 internal sealed class amoAttribute : Attribute
-{
-}
-
-[AttributeUsage(AttributeTargets.Field, Inherited = false)]
-internal sealed class StaticFieldAttribute : Attribute
 {
 }

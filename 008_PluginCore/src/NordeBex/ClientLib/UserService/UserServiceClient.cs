@@ -33,8 +33,6 @@ namespace NordeBex.ClientLib.UserService {
         [OperationContract]
         ResponseBoolean DeleteSession(string sessionToken);
         [OperationContract]
-        ResponseBoolean ResetPassword(string email, string returnUrl);
-        [OperationContract]
         ResponseBoolean ChangePassword(string login, string password);
     }
 
@@ -71,7 +69,6 @@ namespace NordeBex.ClientLib.UserService {
         public ResponseAuthorizeBegin Authorize(UserIdentity identity, AuthenticationMethodReferenceEnum method, string context) { return Call(c => c.Authorize(identity, method, context)); }
         public ResponseUserSession CreateSession(UserIdentity identity, List<UserAuthenticationInput> inputs, string nonce, string resource, string authorizationToken) { return Call(c => c.CreateSession(identity, inputs, nonce, resource, authorizationToken)); }
         public ResponseBoolean DeleteSession(string sessionToken) { return Call(c => c.DeleteSession(sessionToken)); }
-        public ResponseBoolean ResetPassword(string email, string returnUrl) { return Call(c => c.ResetPassword(email, returnUrl)); }
         public ResponseBoolean ChangePassword(string login, string password) { return Call(c => c.ChangePassword(login, password)); }
     }
 }
