@@ -35,14 +35,6 @@ internal sealed class luAttribute : Attribute
 }
 
 /// <summary>
-/// Marks a swizzle property (components read in the order its name gives). A marker only: nothing reads it.
-/// </summary>
-[AttributeUsage(AttributeTargets.Property)]
-internal sealed class SwizzleAttribute : Attribute
-{
-}
-
-/// <summary>
 /// Marks how far an attribute's usage reaches (TagAttribute2). A marker only: nothing reads it.
 /// </summary>
 [AttributeUsage(AttributeTargets.Class)]
