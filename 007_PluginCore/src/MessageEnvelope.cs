@@ -46,7 +46,7 @@ internal sealed class MessageEnvelope<TTarget, TResult>
 		string[] array = message.Split(MessageEnvelope<TTarget, TResult>.Separator, 3);
 		if (array.Length != 3)
 		{
-			throw new XmlValueSerializer.ValueFormatException(ResourceDecoder.GetString(1125835768) + message);
+			throw new InvalidValueException(ResourceDecoder.GetString(1125835768) + message);
 		}
 		return array;
 	}
@@ -62,7 +62,7 @@ internal sealed class MessageEnvelope<TTarget, TResult>
 		{
 			array = MessageEnvelope<TTarget, TResult>.SplitMessage(message);
 		}
-		catch (XmlValueSerializer.ValueFormatException ex)
+		catch (InvalidValueException ex)
 		{
 			if (rethrow)
 			{
@@ -93,11 +93,11 @@ internal sealed class MessageEnvelope<TTarget, TResult>
 			{
 				status = ResultStatus.MethodNotFound;
 			}
-			else if (ex is XmlValueSerializer.MissingValueException)
+			else if (ex is MissingNodeException)
 			{
 				status = ResultStatus.MissingParameter;
 			}
-			else if (ex is XmlValueSerializer.ValueFormatException)
+			else if (ex is InvalidValueException)
 			{
 				status = ResultStatus.InvalidArgument;
 			}
@@ -182,7 +182,7 @@ internal sealed class MessageEnvelope<TTarget, TResult>
 				}
 				catch (Exception ex)
 				{
-					throw new XmlValueSerializer.ValueFormatException(string.Format(ResourceDecoder.GetString(1125835619), jtoken, parameterInfo.ParameterType, ex.Message));
+					throw new InvalidValueException(string.Format(ResourceDecoder.GetString(1125835619), jtoken, parameterInfo.ParameterType, ex.Message));
 				}
 			}
 			if (parameterInfo.HasDefaultValue)
@@ -191,7 +191,7 @@ internal sealed class MessageEnvelope<TTarget, TResult>
 			}
 			else
 			{
-				throw new XmlValueSerializer.MissingValueException(ResourceDecoder.GetString(1125835569) + methodName + ResourceDecoder.GetString(1125788350) + parameterInfo.Name);
+				throw new MissingNodeException(ResourceDecoder.GetString(1125835569) + methodName + ResourceDecoder.GetString(1125788350) + parameterInfo.Name);
 			}
 		}
 		try

@@ -19,6 +19,7 @@ namespace CalbedexBIM.Tests
         {
             public int Add(int a, int b = 10) => a + b;
             public int Fail() => throw new InvalidOperationException("broken");
+            public int Count(string xml) => new XmlObjectMapper().ReadInt32(System.Xml.Linq.XElement.Parse(xml), "n", null);
         }
 
         sealed class TextConverter : IValueConverter2<object>
@@ -52,6 +53,9 @@ namespace CalbedexBIM.Tests
             Assert.Equal((int)ResultStatus.MissingParameter, (int)JObject.Parse(Call(Message("1", "Add", "{\"b\":2}")).Item2)["result"]);
             Assert.Equal((int)ResultStatus.MethodNotFound, (int)JObject.Parse(Call(Message("1", "Nope", "{}")).Item2)["result"]);
             Assert.Equal((int)ResultStatus.InvalidArgument, (int)JObject.Parse(Call(Message("1", "Add", "{\"a\":\"x\"}")).Item2)["result"]);
+            // A command's own reading of XML fails with the mapper's exceptions, which map the same way.
+            Assert.Equal((int)ResultStatus.MissingParameter, (int)JObject.Parse(Call(Message("1", "Count", "{\"xml\":\"<r/>\"}")).Item2)["result"]);
+            Assert.Equal((int)ResultStatus.InvalidArgument, (int)JObject.Parse(Call(Message("1", "Count", "{\"xml\":\"<r n='x'/>\"}")).Item2)["result"]);
 
             var failed = JObject.Parse(Call(Message("1", "Fail", "{}")).Item2);
             Assert.Equal((int)ResultStatus.Error, (int)failed["result"]);

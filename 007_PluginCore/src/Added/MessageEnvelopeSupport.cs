@@ -24,26 +24,3 @@ internal sealed class MethodNotFoundException : Exception
     {
     }
 }
-
-public partial class XmlValueSerializer
-{
-    /// <summary>
-    /// A value that is given but can't be read as the type asked for.
-    /// </summary>
-    public sealed class ValueFormatException : Exception
-    {
-        public ValueFormatException(string message) : base(message)
-        {
-        }
-    }
-
-    /// <summary>
-    /// A value that is required but missing.
-    /// </summary>
-    public sealed class MissingValueException : Exception
-    {
-        public MissingValueException(string message) : base(message)
-        {
-        }
-    }
-}
