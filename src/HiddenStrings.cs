@@ -14,7 +14,7 @@ internal static class StringResolver
     public static string Decode(int id) => HiddenStringPlaceholder.For(id);
 }
 
-/// <summary>Stand-in for the hidden strings of parts 001, 002, 003 and 004.</summary>
+/// <summary>Stand-in for the hidden strings of parts 001, 002 and 004.</summary>
 internal static class ResourceStrings
 {
     public static string GetString(int id) => HiddenStringPlaceholder.For(id);
