@@ -1,12 +1,7 @@
-// The values that ParameterKindAttribute and ProviderBindingAttribute carry, declared nowhere in
-// the first commit (ProviderBindingAttribute's ServiceKey is 002's ServiceKey.cs). An attribute's
-// constructor takes constants only, so each is an enum; no line reads one of their members, so
-// none is declared.
+// The value that ParameterKindAttribute carries, declared nowhere in the first commit. An
+// attribute's constructor takes constants only, so it is an enum; no line reads one of its
+// members, so none is declared.
 
 public enum ArgumentKind
-{
-}
-
-public enum LifetimeScope
 {
 }
