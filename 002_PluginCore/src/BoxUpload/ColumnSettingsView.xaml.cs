@@ -324,7 +324,7 @@ namespace BoxUpload
 
 			internal bool HasBlankName(PririLorFile file)
 			{
-				return string.IsNullOrEmpty(file.Name);
+				return string.IsNullOrWhiteSpace(file.Name);
 			}
 
 			internal string GetName(PririLorFile file)
