@@ -13,8 +13,8 @@ using SharpFont;
 internal sealed class FontLoader : ScanEngineBase
 {
     /// <summary>
-    /// FreeTypeFont divides every metric by its character size, so the resolution only sets the
-    /// precision of the outlines.
+    /// FreeTypeFont sets its character size in points and divides every metric by that size in
+    /// pixels' units, so the metrics come out per em only at 72 dpi, where a point is a pixel.
     /// </summary>
     private const uint Resolution = 72;
 
