@@ -77,12 +77,6 @@ internal interface IStateHandler
     void ResetState();
 }
 
-public sealed class WebFileData : PluginCore.Shared.Models.PluginWeb_AbstractData
-{
-    public bool IsPublished;
-    public bool IsLocked;
-}
-
 internal interface IAsyncProvider<T>
 {
     System.Threading.Tasks.Task<T> GetAsync();

@@ -1,0 +1,7 @@
+// Moved out of Interface.Primary.cs.
+
+public sealed class WebFileData : PluginCore.Shared.Models.PluginWeb_AbstractData
+{
+    public bool IsPublished;
+    public bool IsLocked;
+}
