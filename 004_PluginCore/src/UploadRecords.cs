@@ -23,12 +23,6 @@ internal sealed class ProjectHeader
     public string Status;
 }
 
-public sealed class AreaData : PluginWeb_AbstractData
-{
-    public bool IsExported;
-    public bool IsValid;
-}
-
 internal sealed class NamedGroup
 {
     public string Name;
