@@ -74,13 +74,6 @@ internal sealed class ExportSelection
     public List<string>? Items = null;
 }
 
-public sealed class ExportRequestData : PluginCore.Shared.Models.PluginWeb_AbstractData
-{
-    public bool IncludeModels = false;
-
-    public bool IncludeDrawings = false;
-}
-
 internal interface ICredentialStore
 {
     Action<string, Exception>? GetErrorHandler();

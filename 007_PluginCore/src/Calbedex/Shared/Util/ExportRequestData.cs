@@ -1,0 +1,8 @@
+// Moved out of Calbedex_ApiRef.cs.
+
+public sealed class ExportRequestData : PluginCore.Shared.Models.PluginWeb_AbstractData
+{
+    public bool IncludeModels = false;
+
+    public bool IncludeDrawings = false;
+}
