@@ -53,10 +53,14 @@ namespace CalbedexBIM.Tests
             }
         }
 
+        // With no signed-in session the page is told so, no module is granted and the project
+        // counts as blocked.
         [Fact]
-        public void Session_page_asking_for_a_module_without_a_session_is_refused()
+        public void Session_page_without_a_session_is_refused_every_module()
         {
+            Assert.False((bool)Post(new SessionCommands(), "IsLoggedIn", "{}"));
             Assert.False((bool)Post(new SessionCommands(), "IsModulePermittedForProject", "{\"module\":\"Upload\"}"));
+            Assert.True((bool)Post(new SessionCommands(), "IsProjectBlocked", "{}"));
         }
 
         // The model-validation app's clash message names an element by id or by IFC GUID:

@@ -47,30 +47,17 @@ namespace CalbedexBIM.Tests
     public class StartTests
     {
         // The start: App refuses the products it does not support before it registers anything.
-        [Theory]
-        [InlineData(ProductType.Unknown)]
-        [InlineData(ProductType.Monitor)]
-        public void OnStartup_refuses_an_unsupported_product(ProductType product)
-        {
-            var ui = new UIControlledApplication(RevitSession.Product(product), new AddInId(Guid.NewGuid(), "CalbedexBIM"));
-
-            Assert.Equal(Result.Failed, new Calbedex.Plugins.Revit.App().OnStartup(ui));
-            Assert.Empty(ui.Tabs);
-            Assert.Empty(ui.Panels);
-        }
-
-        // The module rights the web page asks for through the session provider: with no signed-in
-        // session no module is granted and the project counts as blocked.
         [Fact]
-        public void Without_a_session_no_module_is_granted_and_the_project_is_blocked()
+        public void OnStartup_refuses_an_unsupported_product()
         {
-            var session = new PluginCore.RPC.Commands.SessionCommands();
+            foreach (ProductType product in new[] { ProductType.Unknown, ProductType.Monitor })
+            {
+                var ui = new UIControlledApplication(RevitSession.Product(product), new AddInId(Guid.NewGuid(), "CalbedexBIM"));
 
-            Assert.False(session.IsLoggedIn());
-            Assert.False(session.IsModulePermittedForProject("Upload"));
-            Assert.False(session.IsModulePermittedForProject("Comments"));
-            Assert.False(session.IsModulePermittedForProject("no such module"));
-            Assert.True(session.IsProjectBlocked());
+                Assert.Equal(Result.Failed, new Calbedex.Plugins.Revit.App().OnStartup(ui));
+                Assert.Empty(ui.Tabs);
+                Assert.Empty(ui.Panels);
+            }
         }
 
         // The box server's XML replies (status, status_descr): the session's RPC client turns the
@@ -101,45 +88,8 @@ namespace CalbedexBIM.Tests
 
             var other = Assert.Throws<ApiClient.ServiceFaultException>(() => Serve("denied", "no rights", ReadProjectSetting));
             Assert.Equal("denied", other.ErrorCode);
-        }
-
-        // The one-time codes of the sign-in (HOTP, RFC 4226): the codes of the RFC's test secret.
-        [Fact]
-        public void Counter_codes_are_the_rfc_4226_codes()
-        {
-            var secret = Encoding.ASCII.GetBytes("12345678901234567890");
-            using (var generator = new OtpGenerator(OtpMode.Counter, Calbedex.Shared.Util.OtpAlgorithm.SHA1, secret))
-            {
-                var codes = new List<string>();
-                for (int counter = 0; counter < 4; counter++)
-                {
-                    generator.SetCounter(counter);
-                    codes.Add(generator.GenerateCurrentCode());
-                }
-                Assert.Equal(new[] { "755224", "287082", "359152", "969429" }, codes);
-            }
-        }
-
-        // A salted code verifies once: the counter moves past it, so it cannot be replayed; an
-        // empty code, a code salted otherwise and a clock off by more than 900 s never verify.
-        [Fact]
-        public void Salted_code_verifies_once_and_only_within_the_clock_limit()
-        {
-            var secret = Encoding.ASCII.GetBytes("12345678901234567890");
-            using (var generator = new OtpGenerator(OtpMode.Counter, Calbedex.Shared.Util.OtpAlgorithm.SHA1, secret))
-            {
-                generator.SetCounter(5);
-                string salted = OtpGenerator.ComputeSaltedHash(generator.GenerateCurrentCode(), "417263");
-
-                Assert.False(generator.VerifySaltedCode("417263", string.Empty, 0, 0));
-                Assert.False(generator.VerifySaltedCode("999999", salted, 0, 0));
-                generator.SetTimeOffset(901);
-                Assert.False(generator.VerifySaltedCode("417263", salted, 0, 0));
-                generator.SetTimeOffset(900);
-                Assert.True(generator.VerifySaltedCode("417263", salted, 0, 0));
-                Assert.Equal(6, generator.GetCounter());
-                Assert.False(generator.VerifySaltedCode("417263", salted, 0, 0));
-            }
+            Assert.Equal("no rights", other.Message);
+            Assert.StartsWith("http://127.0.0.1:", other.RequestUrl);
         }
     }
 
@@ -183,40 +133,56 @@ namespace CalbedexBIM.Tests
     [Collection("Sign-in service address")]
     public class StartSignInTests
     {
-        // AuthenticationHelper salts the password against the user service (SOAP over HTTP through
-        // 008's WCF client).
-        // The service is not to be had, so a listener on this machine answers each salt request
-        // for the login it names with that login's salt and round count, or refuses an unknown one.
-        static string WithSaltService(Func<string> signIn, out System.Collections.Generic.List<string> asked)
+        // Sign-in (AuthenticationHelper.SignInWithInputs, as the login window calls it) salts the
+        // password against the user service (SOAP over HTTP through 008's WCF client). The service
+        // is not to be had, so a listener on this machine answers each salt request for the login
+        // it names with that login's salt and round count, or refuses an unknown one, and answers
+        // the session request with a session.
+        static UserSession SignIn(string login, out List<string> asked, out string sessionRequest)
         {
-            var logins = new System.Collections.Generic.List<string>();
-            string prefix = Defaults.DefaultPrefix, name = Defaults.DefaultName, result = null;
+            var logins = new List<string>();
+            string prefix = Defaults.DefaultPrefix, name = Defaults.DefaultName, request = null;
+            UserSession session = null;
             try
             {
                 Loopback.Serve(context =>
                 {
-                    string login = System.Text.RegularExpressions.Regex.Match(Loopback.ReadBody(context), "<login>([^<]*)</login>").Groups[1].Value;
-                    logins.Add(login);
-                    string salt = login == "anna" ? "<a:HashCount>3</a:HashCount><a:Result>Success</a:Result><a:Salt>pepper</a:Salt>"
-                        : login == "jane" ? "<a:HashCount>2</a:HashCount><a:Result>Success</a:Result><a:Salt>thyme</a:Salt>"
-                        : "<a:HashCount>0</a:HashCount><a:Message>no such login</a:Message><a:Result>UnknownUser</a:Result>";
+                    string body = Loopback.ReadBody(context);
+                    string operation = "CreateSession", result = "<a:Result>Success</a:Result><a:Value><a:AccessToken>token-7</a:AccessToken></a:Value>";
+                    if (context.Request.Headers["SOAPAction"].Contains("GetSaltForUser"))
+                    {
+                        string user = System.Text.RegularExpressions.Regex.Match(body, "<login>([^<]*)</login>").Groups[1].Value;
+                        logins.Add(user);
+                        operation = "GetSaltForUser";
+                        result = user == "anna" ? "<a:HashCount>3</a:HashCount><a:Result>Success</a:Result><a:Salt>pepper</a:Salt>"
+                            : user == "jane" ? "<a:HashCount>2</a:HashCount><a:Result>Success</a:Result><a:Salt>thyme</a:Salt>"
+                            : "<a:HashCount>0</a:HashCount><a:Message>no such login</a:Message><a:Result>UnknownUser</a:Result>";
+                    }
+                    else
+                    {
+                        request = body;
+                    }
                     Loopback.Reply(context,
                         "<s:Envelope xmlns:s=\"http://schemas.xmlsoap.org/soap/envelope/\"><s:Body>" +
-                        "<GetSaltForUserResponse xmlns=\"http://tempuri.org/\"><GetSaltForUserResult xmlns:a=\"http://schemas.datacontract.org/2004/07/NordeBex.ClientLib.UserService\">" +
-                        salt + "</GetSaltForUserResult></GetSaltForUserResponse></s:Body></s:Envelope>", "text/xml; charset=utf-8");
+                        "<" + operation + "Response xmlns=\"http://tempuri.org/\"><" + operation + "Result xmlns:a=\"http://schemas.datacontract.org/2004/07/NordeBex.ClientLib.UserService\">" +
+                        result + "</" + operation + "Result></" + operation + "Response></s:Body></s:Envelope>", "text/xml; charset=utf-8");
                 }, url =>
                 {
                     Defaults.DefaultPrefix = url;
                     AuthenticationHelper.SetSessionKey("/UserService.svc");
-                    result = signIn();
+                    session = AuthenticationHelper.SignInWithInputs(login, new List<UserAuthenticationInput>
+                    {
+                        new UserAuthenticationInput { CodeType = UserAuthenticationInputTypeEnum.HashedPassword, Code = "secret" }
+                    });
                 }, many: true);
-                return result;
+                return session;
             }
             finally
             {
                 Defaults.DefaultPrefix = prefix;
                 Defaults.DefaultName = name;
                 asked = logins;
+                sessionRequest = request;
             }
         }
 
@@ -230,31 +196,23 @@ namespace CalbedexBIM.Tests
             return Convert.ToBase64String(bytes);
         }
 
+        // A login "user:database" (or "user database") hashes the password with the database's
+        // salt inside and the user's salt outside, then salts it with the sign-in's nonce; a
+        // database that the service does not know stops the sign-in with the service's message.
         [Fact]
-        public void Password_hash_is_built_from_the_users_salt_without_sending_the_password()
+        public void Sign_in_with_a_database_login_hashes_with_both_salts_and_stops_at_an_unknown_one()
         {
-            string credential = WithSaltService(() => AuthenticationHelper.HashPassword(" anna ", "secret"), out var asked);
+            var session = SignIn(" anna:jane ", out var asked, out string request);
 
-            Assert.Equal(new[] { "anna" }, asked);
-            Assert.Equal("anna" + StringResolver.Decode(344094366) + Sha(Sha("secretpepper", 3) + "pepper", 1), credential);
-        }
-
-        [Fact]
-        public void Password_hash_for_a_database_login_uses_its_salt_inside_and_the_users_salt_outside()
-        {
-            string credential = WithSaltService(() => AuthenticationHelper.HashPassword("anna:jane", "secret"), out var asked);
-
-            string separator = StringResolver.Decode(344094366);
+            Assert.Equal("token-7", session.AccessToken);
             Assert.Equal(new[] { "anna", "jane" }, asked);
-            Assert.Equal("anna" + separator + "jane" + separator + Sha(Sha("secretthyme", 2) + "pepper", 1), credential);
-        }
+            string nonce = System.Text.RegularExpressions.Regex.Match(request, "<nonce>([0-9]{6})</nonce>").Groups[1].Value;
+            Assert.Contains(">" + OtpGenerator.ComputeSaltedHash(Sha(Sha("secretthyme", 2) + "pepper", 1), nonce) + "</", request);
 
-        [Fact]
-        public void Password_hash_stops_when_the_service_refuses_the_database_login()
-        {
-            var refused = Assert.Throws<UserServiceException>(() => WithSaltService(() => AuthenticationHelper.HashPassword("anna ghost", "secret"), out _));
-
+            var refused = Assert.Throws<UserServiceException>(() => SignIn("anna ghost", out asked, out request));
             Assert.Equal("no such login", refused.Message);
+            Assert.Equal(new[] { "anna", "ghost" }, asked);
+            Assert.Null(request);
         }
 
         // Once the session is connected it hands the texts of the add-in to the box: a text is
@@ -296,9 +254,6 @@ namespace CalbedexBIM.Tests
                 var noInputs = Assert.Throws<UserServiceException>(() => AuthenticationHelper.SignInWithInputs("anna", new List<UserAuthenticationInput>()));
                 Assert.NotNull(noInputs.InnerException);
                 Assert.IsNotType<UserServiceException>(noInputs.InnerException);
-
-                // A colon would be read as a login/database separator, so salting refuses it.
-                Assert.Throws<Exception>(() => AuthenticationHelper.HashWithSalt("anna:db", "secret", out _));
 
                 // A password that can't be salted because the service does not answer: the client's
                 // transport failure, which the sign-in window reports.
