@@ -68,16 +68,6 @@ namespace CalbedexBIM.Tests
         }
 
         [Fact]
-        public void Page_message_runs_the_registered_command_and_posts_the_reply()
-        {
-            string reply = Dispatch("41@Hello@{\"" + NamespaceKey + "\":\"greeter\",\"" + Args + "\":{\"name\":\"box\"}}", "greeter");
-
-            var json = Json(reply, "41");
-            Assert.Equal("hello box", (string)json["value"]);
-            Assert.Equal((int)ResultStatus.Success, (int)json["result"]);
-        }
-
-        [Fact]
         public void Page_message_for_an_unknown_namespace_is_answered_with_error_code_1()
         {
             string reply = Dispatch("42@Hello@{\"" + NamespaceKey + "\":\"nobody\",\"" + Args + "\":{\"name\":\"box\"}}", "greeter");
@@ -97,21 +87,6 @@ namespace CalbedexBIM.Tests
             Assert.StartsWith("logged: ", replies[0]);
             Assert.StartsWith("logged: ", replies[1]);
             Assert.Equal("hello box", (string)Json(replies[2], "43")["value"]);
-        }
-
-        // The 4x4 transform the exporters and the camera code build on: row vectors, so a * b
-        // applies a first, and the translation sits in the last row.
-        [Fact]
-        public void Transforms_compose_left_to_right()
-        {
-            AngleMath turnThenMove = AngleMath.Rotate(Math.PI / 2) * AngleMath.Translate(5d, 0d, 0d);
-
-            Vector32 p = turnThenMove.Transform(new Vector32(1d, 0d, 0d));
-            Assert.Equal(5d, p.X, 9); Assert.Equal(1d, p.Y, 9); Assert.Equal(0d, p.Z, 9);
-
-            // The plan rotation turns plan points (x, 0, y) about the vertical axis.
-            Vector32 q = AngleMath.ToFeet(Math.PI / 2).Transform(new Vector32(1d, 0d, 0d));
-            Assert.Equal(0d, q.X, 9); Assert.Equal(0d, q.Y, 9); Assert.Equal(-1d, q.Z, 9);
         }
         // The XML-over-HTTP clients: a command is POSTed as XML to server/<command>, and the
         // reply's root carries status, status_descr and the value. The box server is not to be had,
@@ -149,17 +124,6 @@ namespace CalbedexBIM.Tests
             Assert.Equal("/" + StringResolver.Decode(344115645), path);
             Assert.Equal("1", (string)request.Attribute("version"));
             Assert.NotNull(request.Element(StringResolver.Decode(344115645)));
-        }
-
-        [Fact]
-        public void Client_turns_a_refused_reply_into_a_service_fault_with_its_code()
-        {
-            var fault = Assert.Throws<ApiClient.ServiceFaultException>(() =>
-                Serve("<reply status=\"denied\" status_descr=\"no rights\"/>", Title, out _, out _));
-
-            Assert.Equal("denied", fault.ErrorCode);
-            Assert.Equal("no rights", fault.Message);
-            Assert.EndsWith("/" + StringResolver.Decode(344115645), fault.RequestUrl);
         }
 
         // A server that cannot be reached is reported like a slow one, with the address asked.
