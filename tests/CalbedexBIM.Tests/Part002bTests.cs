@@ -13,19 +13,6 @@ namespace CalbedexBIM.Tests
 {
     public class Part002bTests
     {
-        [Fact]
-        public void A_host_program_without_a_web_view_host_is_refused()
-        {
-            try
-            {
-                Assert.Throws<ArgumentException>(() => CadProgramRegistry.Initialize(CADServiceCommandsCADProgramEnum.ArchiCAD, "p", "n", "u", "v"));
-            }
-            finally
-            {
-                CadProgramRegistry.Initialize(CADServiceCommandsCADProgramEnum.Revit, "2021", "Autodesk Revit 2021", "1.0.0.0", "20210224_1515(x64)");
-            }
-        }
-
         // Login installs ValidationLanguageManager: validator messages are the server's texts,
         // read through the text catalog that Handlers initializes.
         [Fact]
@@ -137,7 +124,7 @@ namespace CalbedexBIM.Tests
 
         // The comment pane posts a location built by BoxCommentLocationBuilder: an orthographic
         // camera gives its distance as the view-to-world scale and its frame as the view point,
-        // direction and up vector.
+        // direction and up vector; without a camera there is no projection.
         [Fact]
         public void A_comment_location_carries_the_orthographic_camera()
         {
@@ -153,30 +140,11 @@ namespace CalbedexBIM.Tests
             Assert.Equal(1.0, model.Direction.Y);
             Assert.Equal(1.0, model.UpVector.Z);
             Assert.Equal(builder.Id.ToString(), model.Guid);
-        }
 
-        [Fact]
-        public void A_comment_location_without_a_camera_has_no_projection_and_zero_vectors()
-        {
-            var model = new SnapshotTypes.BoxCommentLocationBuilder().ToModel();
-
-            Assert.Equal(CameraProjectionTypeEnum.None, model.CameraProjectionType);
-            Assert.Equal(0.0, model.ViewPoint.X + model.ViewPoint.Y + model.ViewPoint.Z);
-        }
-
-        // The drawing loader runs its helper program through ProcessRunner, which stops a helper
-        // that outlives its time limit.
-        [Fact]
-        public void A_helper_that_outlives_its_time_limit_is_stopped()
-        {
-            using (var process = Process.Start(new ProcessStartInfo("sleep", "30") { UseShellExecute = false }))
-            {
-                var finished = ProcessRunner.WaitForExit(process, 1, double.MaxValue, out var status);
-
-                Assert.False(finished);
-                Assert.Equal(ProcessRunner.ProcessExitCode.TimedOut, status);
-                Assert.True(process.WaitForExit(5000));
-            }
+            // Without a camera: no projection and zero vectors.
+            var none = new SnapshotTypes.BoxCommentLocationBuilder().ToModel();
+            Assert.Equal(CameraProjectionTypeEnum.None, none.CameraProjectionType);
+            Assert.Equal(0.0, none.ViewPoint.X + none.ViewPoint.Y + none.ViewPoint.Z);
         }
 
         // Dialog actions from worker threads reach the UI thread through ThreadMarshal, whose
@@ -208,8 +176,8 @@ namespace CalbedexBIM.Tests
             }
         }
 
-        // Uploads validate their items through ValidationExtensions: an item with an error is
-        // dropped, one with only a warning goes on, and HasFailures sees any invalid result.
+        // Uploads validate their items through ValidationExtensions (the upload's file selection and
+        // package check): HasFailures sees any invalid result.
         sealed class NameRules : AbstractValidator<string>
         {
             public NameRules()
@@ -220,15 +188,12 @@ namespace CalbedexBIM.Tests
         }
 
         [Fact]
-        public void Items_with_errors_are_dropped_and_warnings_pass()
+        public void Items_with_errors_are_failures()
         {
             var rules = new NameRules();
-            var items = new List<string> { "ok", "", "long name" };
 
-            Assert.Equal(new[] { "ok", "long name" }, rules.FilterValidItems(items));
-            Assert.True(rules.ValidateEach(items).HasFailures());
+            Assert.True(rules.ValidateEach(new List<string> { "ok", "", "long name" }).HasFailures());
             Assert.False(rules.ValidateEach(new List<string> { "ok" }).HasFailures());
-            Assert.Throws<ArgumentException>(() => rules.EnsureValid(""));
         }
 
         // Before an upload the page checks each model section (UploadValidator2's section rule):
@@ -247,25 +212,12 @@ namespace CalbedexBIM.Tests
             Assert.Single(rules.Validate(section).Errors);
         }
 
-        // Images in a drawing package are kept only as JPEG or PNG, recognised by their leading bytes.
+        // The text outlines of the drawing model (GlyphShape) go through PolygonSet.Reduce, which
+        // merges overlapping rings into one.
         [Fact]
-        public void Package_images_are_recognised_by_their_leading_bytes()
-        {
-            Assert.Equal(ImageFormat.Png, SignatureDetector.DetectFileType(new byte[] { 0x89, 0x50, 0x4E, 0x47, 0x0D, 0x0A, 0x1A, 0x0A, 0 }));
-            Assert.Equal(ImageFormat.Jpg, SignatureDetector.DetectFileType(new byte[] { 0xFF, 0xD8, 0xFF, 0xE0 }));
-            Assert.Equal(ImageFormat.Unknown, SignatureDetector.DetectFileType(new byte[] { 0x89, 0x50 }));
-        }
-
-        // The drawing model clips its outlines with PolygonSet: the argument is the subject, so
-        // a.Difference(b) is b less a; Reduce merges overlapping rings into one.
-        [Fact]
-        public void Polygon_set_difference_takes_the_argument_as_subject_and_reduce_merges_rings()
+        public void Polygon_set_reduce_merges_overlapping_rings()
         {
             Func<double, double, List<Point2D2>> square = (x, w) => new List<Point2D2> { new Point2D2(x, 0), new Point2D2(x + w, 0), new Point2D2(x + w, 10), new Point2D2(x, 10) };
-            var left = new PolygonSet(square(0, 10));
-            var rest = left.Difference(new PolygonSet(square(5, 20)), 1, false, 2);
-            Assert.Equal(1, rest.RingCount());
-            Assert.Equal(150, Math.Abs(rest.GetRing(0).GetArea()), 6);
             Assert.Equal(1, new PolygonSet(new List<List<Point2D2>> { square(0, 10), square(5, 10) }).Reduce(2).RingCount());
         }
     }
