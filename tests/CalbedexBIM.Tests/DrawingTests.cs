@@ -173,34 +173,9 @@ namespace CalbedexBIM.Tests
             Assert.Equal(16 + 16 - 4, Area(nonZeroPoints, nonZero), 6);
         }
 
-        [Fact]
-        public void A_page_script_draws_each_text_in_the_font_registered_for_it()
-        {
-            var writer = new PageWriter(Path.Combine(Path.GetTempPath(), "drawing.dwfx"), new RenderOptions());
-            Glyph glyph = Text("Hello", "DejaVu Sans");
-            var elements = new List<SheetElement> { glyph, new LineSegment2(new Point2D2(0, 0), new Point2D2(3, 4), 0, 0) };
-            var links = new List<DrawingLoader.PageLink> { new DrawingLoader.PageLink { PageIndex = 0, Destination = string.Empty } };
-
-            writer.AddElements(elements);
-            writer.BeginGroup(0, new AffineTransform());
-            foreach (SheetElement element in elements)
-            {
-                writer.DrawEntity(element, new AffineTransform(), 1, links, null);
-            }
-            string[] lines = writer.Finish(false).Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
-
-            // The font line comes first, and the text line names the font by its index (0).
-            string fontLine = Assert.Single(lines, line => line.StartsWith(StringResolver.Decode(344107028)));
-            Assert.Contains("DejaVu Sans", fontLine);
-            string textLine = Assert.Single(lines, line => line.StartsWith(StringResolver.Decode(344100257)));
-            Assert.Equal(0.ToString(ResourceDecoder.GetString(1125816894)), textLine.Split('\t')[2]);
-            Assert.Contains("Hello", textLine);
-            Assert.True(Array.IndexOf(lines, fontLine) < Array.IndexOf(lines, textLine));
-        }
-
         // The export draws each sheet through ShapeFactory.CreateDocument with the settings that
         // DrawingExporter2 gives it; the page script is written before the converter tool (not
-        // shipped) is started.
+        // shipped) is started, each text in the font registered for it.
         [Fact]
         public void A_sheets_text_reaches_the_page_script_at_its_printed_size()
         {
@@ -218,9 +193,16 @@ namespace CalbedexBIM.Tests
 
             Assert.ThrowsAny<Exception>(() => ShapeFactory.CreateDocument(elements, links, Path.Combine(folder, "sheet.dwfx"), sheet));
 
-            string script = File.ReadAllText(Directory.GetFiles(folder, StringResolver.Decode(344099862), SearchOption.AllDirectories).Single());
-            Assert.Contains(script.Split(new[] { Environment.NewLine }, StringSplitOptions.None), line => line.StartsWith(StringResolver.Decode(344100257)) && line.Contains("Hello"));
+            string[] lines = File.ReadAllText(Directory.GetFiles(folder, StringResolver.Decode(344099862), SearchOption.AllDirectories).Single()).Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
             Directory.Delete(folder, true);
+
+            // The font line comes first, and the text line names the font by its index (0).
+            string fontLine = Assert.Single(lines, line => line.StartsWith(StringResolver.Decode(344107028)));
+            Assert.Contains("DejaVu Sans", fontLine);
+            string textLine = Assert.Single(lines, line => line.StartsWith(StringResolver.Decode(344100257)));
+            Assert.Equal(0.ToString(ResourceDecoder.GetString(1125816894)), textLine.Split('\t')[2]);
+            Assert.Contains("Hello", textLine);
+            Assert.True(Array.IndexOf(lines, fontLine) < Array.IndexOf(lines, textLine));
         }
 
         // The box export writes each drawing's record into its manifest (ModelExporter): a sheet's
