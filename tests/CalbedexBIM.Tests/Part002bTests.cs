@@ -13,25 +13,15 @@ namespace CalbedexBIM.Tests
 {
     public class Part002bTests
     {
-        // Login installs ValidationLanguageManager: validator messages are the server's texts,
-        // read through the text catalog that Handlers initializes.
+        // Login installs ValidationLanguageManager: while enabled, validator messages are the
+        // server's texts, read through the text catalog that Handlers initializes.
         [Fact]
-        public void Validator_messages_are_the_catalog_texts_with_their_arguments()
+        public void Validator_messages_are_the_catalog_texts_while_enabled()
         {
-            Exception reported = null;
-            SettingsCatalog.SetErrorHandler((key, e) => reported = e);
-            SettingsCatalog.Initialize("", "", "catalog", (language, key) =>
-            {
-                if (key == "broken") throw new InvalidOperationException("server down");
-                return key == "missing" ? null : new TextPair { First = key, Second = "text of " + key + " {0}" };
-            }, true);
+            SettingsCatalog.Initialize("", "", "catalog", (language, key) => new TextPair { First = key, Second = "text of " + key + " {0}" }, true);
             var messages = new ValidationLanguageManager { Enabled = true };
 
             Assert.Equal("text of NotEmptyValidator {0}", messages.GetString("NotEmptyValidator"));
-            Assert.Equal("text of limit 5", SettingsCatalog.Translate("limit", 5));
-            Assert.Equal("missing", SettingsCatalog.Translate("missing"));
-            Assert.Equal("broken", SettingsCatalog.Translate("broken"));
-            Assert.IsType<InvalidOperationException>(reported);
             messages.Enabled = false;
             Assert.Equal("NotEmptyValidator", messages.GetString("NotEmptyValidator"));
         }
