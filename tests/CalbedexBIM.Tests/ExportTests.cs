@@ -7,7 +7,8 @@ namespace CalbedexBIM.Tests
     public class ExportTests
     {
         // The box export's settings: the wizard's session reads, from the document, which kinds
-        // of views the model holds (the sample has a sheet and no schedule).
+        // of views the model holds (the sample has a sheet and no schedule), and hands the
+        // document only to the thread the session was set up on.
         [Fact]
         public void The_export_session_reads_which_view_kinds_the_model_holds()
         {
@@ -19,20 +20,10 @@ namespace CalbedexBIM.Tests
             Assert.True(session.IncludesWorksets);
             Assert.False(session.IncludesLinks);
             Assert.Same(doc, session.GetDocument());
-        }
-
-        // The export reads the document only on the thread the session was set up on.
-        [Fact]
-        public void The_export_session_refuses_the_document_to_another_thread()
-        {
-            var session = new BoxUpload.UploadSession();
-            session.Initialize(RevitSession.Open().ActiveUIDocument.Document);
             Exception error = null;
-
             var other = new Thread(() => error = Record.Exception(() => session.GetDocument()));
             other.Start();
             other.Join();
-
             Assert.IsType<InvalidOperationException>(error);
         }
 
