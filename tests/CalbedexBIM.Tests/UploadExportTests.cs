@@ -131,9 +131,10 @@ namespace CalbedexBIM.Tests
             return package;
         }
 
-        // Before a package is written, every item must be a non-empty file of its directory.
+        // Before a package is written, every item must be a non-empty file of its directory, and a
+        // multi-sheet (model) package must carry its linked archive, except in a full upload.
         [Fact]
-        public void Package_check_needs_every_item_on_disk_and_not_empty()
+        public void Package_check_needs_every_item_on_disk_and_a_model_package_its_linked_archive()
         {
             using (var package = Package(false, new ConstantNameDescriptor("meta.xml")))
             {
@@ -145,12 +146,7 @@ namespace CalbedexBIM.Tests
                 File.Delete(Path.Combine(package.OutputDirectory, "meta.xml"));
                 Assert.False(new ModelFileValidator(false).Validate(package).IsValid);
             }
-        }
 
-        // A multi-sheet (model) package must carry its linked archive, except in a full upload.
-        [Fact]
-        public void Multi_sheet_package_needs_its_linked_archive_unless_the_upload_is_full()
-        {
             using (var bare = Package(true, new ConstantNameDescriptor("meta.xml")))
             {
                 Assert.False(new ModelFileValidator(false).Validate(bare).IsValid);
