@@ -56,6 +56,24 @@ namespace CalbedexBIM.Tests
             Assert.Equal(1, requests);
         }
 
+        // The upload's server steps (SubmitFragments: Ping, the storage ids, the fragments) go
+        // through TimedCadCommand, which turns the three refusals the upload tells apart into its
+        // own exceptions and leaves any other code to ApiClient.
+        [Fact]
+        public void Upload_server_client_turns_the_three_refusals_into_its_own_exceptions()
+        {
+            void Ping(string status) => Loopback.Serve(context =>
+            {
+                Loopback.ReadBody(context);
+                Loopback.Reply(context, "<reply status=\"" + status + "\" status_descr=\"refused\"/>");
+            }, url => new TimedCadCommand("user:token", CADServiceCommandsCADProgramEnum.Revit, url, 1).Ping());
+
+            Assert.Equal("refused", Assert.Throws<ProtectedTypeBinder.ServiceFaultException>(() => Ping(StringResolver.Decode(344089481))).Message);
+            Assert.Throws<ProtectedTypeBinder.RequestFaultException>(() => Ping(StringResolver.Decode(344089443)));
+            Assert.Throws<ProtectedTypeBinder.AuthenticationException>(() => Ping(StringResolver.Decode(344089488)));
+            Assert.Equal("denied", Assert.Throws<ApiClient.ServiceFaultException>(() => Ping("denied")).ErrorCode);
+        }
+
         // The upload's own steps stand where the drawing exporter's would; each records that it ran.
         sealed class RecordingExporter : UploadExporter
         {
