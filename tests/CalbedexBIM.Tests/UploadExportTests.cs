@@ -56,6 +56,24 @@ namespace CalbedexBIM.Tests
             Assert.Equal(1, requests);
         }
 
+        // The upload's server steps (SubmitFragments: Ping, the storage ids, the fragments) go
+        // through TimedCadCommand, which turns the three refusals the upload tells apart into its
+        // own exceptions and leaves any other code to ApiClient.
+        [Fact]
+        public void Upload_server_client_turns_the_three_refusals_into_its_own_exceptions()
+        {
+            void Ping(string status) => Loopback.Serve(context =>
+            {
+                Loopback.ReadBody(context);
+                Loopback.Reply(context, "<reply status=\"" + status + "\" status_descr=\"refused\"/>");
+            }, url => new TimedCadCommand("user:token", CADServiceCommandsCADProgramEnum.Revit, url, 1).Ping());
+
+            Assert.Equal("refused", Assert.Throws<ProtectedTypeBinder.ServiceFaultException>(() => Ping(StringResolver.Decode(344089481))).Message);
+            Assert.Throws<ProtectedTypeBinder.RequestFaultException>(() => Ping(StringResolver.Decode(344089443)));
+            Assert.Throws<ProtectedTypeBinder.AuthenticationException>(() => Ping(StringResolver.Decode(344089488)));
+            Assert.Equal("denied", Assert.Throws<ApiClient.ServiceFaultException>(() => Ping("denied")).ErrorCode);
+        }
+
         // The upload's own steps stand where the drawing exporter's would; each records that it ran.
         sealed class RecordingExporter : UploadExporter
         {
@@ -131,9 +149,10 @@ namespace CalbedexBIM.Tests
             return package;
         }
 
-        // Before a package is written, every item must be a non-empty file of its directory.
+        // Before a package is written, every item must be a non-empty file of its directory, and a
+        // multi-sheet (model) package must carry its linked archive, except in a full upload.
         [Fact]
-        public void Package_check_needs_every_item_on_disk_and_not_empty()
+        public void Package_check_needs_every_item_on_disk_and_a_model_package_its_linked_archive()
         {
             using (var package = Package(false, new ConstantNameDescriptor("meta.xml")))
             {
@@ -145,12 +164,7 @@ namespace CalbedexBIM.Tests
                 File.Delete(Path.Combine(package.OutputDirectory, "meta.xml"));
                 Assert.False(new ModelFileValidator(false).Validate(package).IsValid);
             }
-        }
 
-        // A multi-sheet (model) package must carry its linked archive, except in a full upload.
-        [Fact]
-        public void Multi_sheet_package_needs_its_linked_archive_unless_the_upload_is_full()
-        {
             using (var bare = Package(true, new ConstantNameDescriptor("meta.xml")))
             {
                 Assert.False(new ModelFileValidator(false).Validate(bare).IsValid);
