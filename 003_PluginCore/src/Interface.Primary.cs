@@ -64,12 +64,6 @@ internal sealed class PageLayout
     public double Height;
 }
 
-internal interface ISerializer<T>
-{
-    string Serialize(T value);
-    T Deserialize(object value);
-}
-
 internal interface IStateHandler
 {
     bool HasState();
