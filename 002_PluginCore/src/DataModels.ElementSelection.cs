@@ -3,9 +3,9 @@ using System.Collections.Generic;
 internal sealed class ElementSelection
 {
     public string Name;
-    public List<TypeDescriptor3> Items;
+    public List<TypeBinding> Items;
     public bool IsLocked;
     public bool IsVisible;
-    public TypeDescriptor3 Parent;
+    public TypeBinding Parent;
     public string Description;
 }
