@@ -150,7 +150,7 @@ namespace PririLor.Ui
             {
                 return null;
             }
-            return FolderPathBuilder.BuildPath(this.GetSelectedFolder(), AllFolders);
+            return BoxUpload.ColumnSettingsView.FolderPathHelper.GetFolderPath(this.GetSelectedFolder(), AllFolders);
         }
 
         /// <summary>
