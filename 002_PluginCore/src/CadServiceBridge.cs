@@ -36,7 +36,8 @@ public sealed class CadServiceBridge
     }
 
     /// <summary>
-    /// The program value is written into both format strings handed to the login window.
+    /// The program value is written into both format strings handed to the login window, with the
+    /// default address in the first and the chosen environment in the second.
     /// </summary>
     public static LoginWindow.LoginEventArgs ShowLogin(string title, IntPtr ownerHandle, CADServiceCommandsCADProgramEnum program)
     {
@@ -44,7 +45,7 @@ public sealed class CadServiceBridge
             title,
             new Func<string, string>(ToCanonicalName),
             ownerHandle,
-            string.Format(StringResolver.Decode(344113530), program),
+            string.Format(StringResolver.Decode(344113530), program, title),
             argument => string.Format(StringResolver.Decode(344113480), program, argument),
             Assembly.GetExecutingAssembly());
     }
