@@ -23,25 +23,6 @@ internal sealed class MeasureSet
     public double? OptionalCount;
 }
 
-internal sealed class LevelContainer
-{
-    /// <summary>
-    /// Nested type; refer to it as LevelContainer.LevelInfo2.
-    /// </summary>
-    public sealed class LevelInfo2
-    {
-        public int Id;
-        public string Code;
-        public string Title;
-        public string Notes;
-        public LevelUserTypeEnum UserType;
-        /// <summary>
-        /// Null means no elevation is known, which differs from an elevation of zero.
-        /// </summary>
-        public double? Elevation;
-    }
-}
-
 public delegate void ItemChangedEventHandler(object sender, ItemPropertyChangedArgs e);
 
 internal delegate object InvokeHandler(Vector3 target, object[] arguments, float[] values);
