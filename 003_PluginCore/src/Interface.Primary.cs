@@ -9,15 +9,6 @@ internal interface IStateProvider
 
 public delegate void StatusCallback();
 
-internal interface IImageProcessor
-{
-    /// <summary>
-    /// converted reports whether the returned bytes differ in format from the input; it must be
-    /// assigned on every path.
-    /// </summary>
-    byte[] ProcessImage(byte[] data, ImageFormat format, out bool converted);
-}
-
 
 internal sealed class FolderSettings
 {
