@@ -184,15 +184,6 @@ internal sealed class SelectionEntry
     public ExportSelection Selection = null;
 }
 
-internal interface IImageConverter
-{
-    /// <summary>
-    /// converted reports whether the bytes were actually re-encoded; when false the returned array
-    /// holds the input unchanged.
-    /// </summary>
-    byte[] Convert(byte[] data, ImageFormat format, out bool converted);
-}
-
 /// <summary>
 /// An item is expected in at most one of the three lists at a time.
 /// </summary>

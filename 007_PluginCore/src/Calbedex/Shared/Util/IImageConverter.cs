@@ -1,0 +1,10 @@
+// Moved out of Calbedex_ApiRef.cs.
+
+internal interface IImageConverter
+{
+    /// <summary>
+    /// converted reports whether the bytes were actually re-encoded; when false the returned array
+    /// holds the input unchanged.
+    /// </summary>
+    byte[] Convert(byte[] data, ImageFormat format, out bool converted);
+}
