@@ -8,6 +8,11 @@ namespace Autodesk.Revit.UI
     {
         public DockablePaneId(Guid value) { Guid = value; }
         public Guid Guid { get; }
+        // Two ids of one pane are equal, as in the host (the comments pane compares the event's id with its own).
+        public static bool operator ==(DockablePaneId first, DockablePaneId second) => first is null ? second is null : first.Equals(second);
+        public static bool operator !=(DockablePaneId first, DockablePaneId second) => !(first == second);
+        public override bool Equals(object other) => other is DockablePaneId id && id.Guid == Guid;
+        public override int GetHashCode() => Guid.GetHashCode();
     }
 
     public enum DockPosition { Floating, Left, Right, Top, Bottom, Tabbed }
@@ -43,7 +48,7 @@ namespace Autodesk.Revit.UI
         public bool IsShown() => shown;
         public void Show() => shown = true;
         public void Hide() => shown = false;
-        public static bool PaneExists(DockablePaneId id) => false;
+        public static bool PaneExists(DockablePaneId id) => Registered.ContainsKey(id.Guid);
         internal static readonly System.Collections.Generic.Dictionary<Guid, DockablePane> Registered = new System.Collections.Generic.Dictionary<Guid, DockablePane>();
         public void Dispose() => Registered.Remove(Id.Guid);
     }

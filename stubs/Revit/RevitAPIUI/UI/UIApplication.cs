@@ -43,7 +43,7 @@ namespace Autodesk.Revit.UI
 
         /// <summary>The pane that an add-in registered while it started.</summary>
         public DockablePane GetDockablePane(DockablePaneId id)
-            => DockablePane.Registered.TryGetValue(id.Guid, out var p) ? p : throw new Autodesk.Revit.Exceptions.InvalidOperationException("No pane with this id is registered.");
+            => DockablePane.Registered.TryGetValue(id.Guid, out var p) ? p : throw new Autodesk.Revit.Exceptions.ArgumentException("No pane with this id is registered.");
         /// <summary>The main window's place on the screen (the stand-in's window: 1024 by 768 at the corner).</summary>
         public Rectangle MainWindowExtents { get; set; } = new Rectangle(0, 0, 1024, 768);
     }

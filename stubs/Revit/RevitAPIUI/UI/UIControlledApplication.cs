@@ -69,7 +69,7 @@ namespace Autodesk.Revit.UI
         }
 
         public DockablePane GetDockablePane(DockablePaneId id)
-            => panes.TryGetValue(id.Guid, out var p) ? p : throw new Autodesk.Revit.Exceptions.InvalidOperationException("No pane with this id is registered.");
+            => panes.TryGetValue(id.Guid, out var p) ? p : throw new Autodesk.Revit.Exceptions.ArgumentException("No pane with this id is registered.");
 
         public event EventHandler<Autodesk.Revit.UI.Events.ViewActivatedEventArgs> ViewActivated;
         public event EventHandler<Autodesk.Revit.UI.Events.DockableFrameVisibilityChangedEventArgs> DockableFrameVisibilityChanged;
