@@ -1,7 +1,8 @@
-// Stand-in for the host's Autodesk.Revit.Exceptions.
+// Stand-in for the host's Autodesk.Revit.Exceptions. As in the host, their base derives from System.Exception, not
+// System.ApplicationException, so a catch of the latter does not take them.
 namespace Autodesk.Revit.Exceptions
 {
-    public class ApplicationException : System.ApplicationException
+    public class ApplicationException : System.Exception
     {
         public ApplicationException() { }
         public ApplicationException(string message) : base(message) { }
