@@ -2,7 +2,7 @@ using FluentValidation;
 
 /// <summary>
 /// Checks the upload page's state before the upload session is built from it: a valid building
-/// model, and valid views and sheets read from the host model.
+/// model, and valid views read from the host model.
 /// </summary>
 internal sealed class UploadValidator2 : ReportingValidator<UploadSession2>
 {
