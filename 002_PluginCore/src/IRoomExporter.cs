@@ -11,10 +11,10 @@ public interface IRoomExporter
     Dictionary<string, object> GetProperties();
     void SetProperty(string key, string value);
     NamePair CreateItem(string name, double value);
-    void Build(Room room, string name, List<NamePair> items, List<TextQuad> quads, List<SlotBuffer> slots, double x, double y, double z);
+    void Build(Room room, string name, List<NamePair> items, List<TextQuad> quads, List<ViewSet2> slots, double x, double y, double z);
     void Build(string name, List<NamePair> items, List<TextQuad> quads, List<List<Point2D2>> outlines, double value);
     void Attach(string name, List<TextQuad> quads, List<List<Point2D2>> outlines, double value);
-    void Attach(string name, string label, int index, double value, List<TextQuad> quads, List<SlotBuffer> slots);
+    void Attach(string name, string label, int index, double value, List<TextQuad> quads, List<ViewSet2> slots);
     CalculationMode GetPrimaryTable();
     CalculationMode ExportRoomsAs();
     void AddMessage(string message);

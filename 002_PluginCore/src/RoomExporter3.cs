@@ -31,7 +31,7 @@ internal sealed partial class RoomExporter3
             {
                 case CalculationMode.RoomFace:
                     double roomZ, roomZTop;
-                    List<SlotBuffer> faces = GetSpatialElementFaces(doc, roomPlan, roomElement, annotation, shiftOrigin, exporter, out roomZ, out roomZTop);
+                    List<ViewSet2> faces = GetSpatialElementFaces(doc, roomPlan, roomElement, annotation, shiftOrigin, exporter, out roomZ, out roomZTop);
                     Level level = roomElement.Level;
                     // Elevation is the level's project elevation in metres. roomZ and roomZTop are
                     // computed but not passed to Attach.
@@ -48,7 +48,7 @@ internal sealed partial class RoomExporter3
     /*
      * Add the downward facing triangles of the solid and track the lowest and highest z value
      **/
-    static void AddImplicitFaces(Solid roomSolid, MapAnnotation annotation, List<SlotBuffer> faceList, ref double minZ, ref double maxZ, bool flipped, XYZ shiftOrigin)
+    static void AddImplicitFaces(Solid roomSolid, MapAnnotation annotation, List<ViewSet2> faceList, ref double minZ, ref double maxZ, bool flipped, XYZ shiftOrigin)
     {
         foreach (Face face in roomSolid.Faces)
         {
@@ -81,7 +81,7 @@ internal sealed partial class RoomExporter3
                 // faces count as downward.
                 if ((v1 - v0).CrossProduct(v2 - v0).Normalize().Z < -0.99)
                 {
-                    SlotBuffer triangle = new SlotBuffer();
+                    ViewSet2 triangle = new ViewSet2();
                     // Vertices are read again from t in their stored order, not as v0/v1/v2, so
                     // the swap only affects the normal test and never the winding that is written
                     // out.
@@ -97,8 +97,8 @@ internal sealed partial class RoomExporter3
                         // Only the projections onto the two map axes are kept. For example, with
                         // AxisX = (1,0,0), AxisY = (0,0,1), origin zero and no shift, the model
                         // point (2, 3, 5) m becomes (3, 2).
-                        triangle.slots[j].X = annotation.AxisX.Dot(maxPos);
-                        triangle.slots[j].Y = annotation.AxisY.Dot(maxPos);
+                        triangle.Slots[j].X = annotation.AxisX.Dot(maxPos);
+                        triangle.Slots[j].Y = annotation.AxisY.Dot(maxPos);
                     }
                     faceList.Add(triangle);
                 }
@@ -106,7 +106,7 @@ internal sealed partial class RoomExporter3
         }
     }
 
-    static void AddTriangles(Solid solid, MapAnnotation annotation, List<SlotBuffer> faceList, bool flipped, XYZ shiftOrigin)
+    static void AddTriangles(Solid solid, MapAnnotation annotation, List<ViewSet2> faceList, bool flipped, XYZ shiftOrigin)
     {
         foreach (Face face in solid.Faces)
         {
@@ -116,15 +116,15 @@ internal sealed partial class RoomExporter3
             for (int i = 0; i < mesh.NumTriangles; i++)
             {
                 MeshTriangle t = mesh.get_Triangle(i);
-                SlotBuffer triangle = new SlotBuffer();
+                ViewSet2 triangle = new ViewSet2();
                 for (int j = 0; j < 3; j++)
                 {
                     XYZ vert = UnitConversion.FeetToMeters(t.get_Vertex(j));
                     Vector32 maxPos = new Vector32(vert.Y, vert.Z, vert.X);
                     maxPos -= annotation.Origin;
                     maxPos += new Vector32(shiftOrigin.X, shiftOrigin.Y, shiftOrigin.Z);
-                    triangle.slots[j].X = annotation.AxisX.Dot(maxPos);
-                    triangle.slots[j].Y = annotation.AxisY.Dot(maxPos);
+                    triangle.Slots[j].X = annotation.AxisX.Dot(maxPos);
+                    triangle.Slots[j].Y = annotation.AxisY.Dot(maxPos);
                 }
                 faceList.Add(triangle);
             }
@@ -134,13 +134,13 @@ internal sealed partial class RoomExporter3
     /*
      * Compute a list of faces 
      **/
-    static List<SlotBuffer> GetSpatialElementFaces(Document doc, ViewPlan viewPlan, SpatialElement roomElement, MapAnnotation annotation, XYZ shiftOrigin, IRoomExporter ex, out double roomZ, out double roomZTop)
+    static List<ViewSet2> GetSpatialElementFaces(Document doc, ViewPlan viewPlan, SpatialElement roomElement, MapAnnotation annotation, XYZ shiftOrigin, IRoomExporter ex, out double roomZ, out double roomZTop)
     {
         // The float limits act as "nothing seen yet" markers. Line 136 uses them to tell whether
         // any triangle was processed at all.
         roomZ = float.MaxValue;
         roomZTop = -float.MaxValue;
-        List<SlotBuffer> faceList = new List<SlotBuffer>();
+        List<ViewSet2> faceList = new List<ViewSet2>();
 
         bool roomNotFound = false;
         try
@@ -217,7 +217,7 @@ internal sealed partial class RoomExporter3
         return faceList;
     }
 
-    static void AddFaces(ViewPlan viewPlan, SpatialElement roomElement, MapAnnotation annotation, XYZ shiftOrigin, List<SlotBuffer> faceList)
+    static void AddFaces(ViewPlan viewPlan, SpatialElement roomElement, MapAnnotation annotation, XYZ shiftOrigin, List<ViewSet2> faceList)
     {
         Options opt = new Options();
         opt.ComputeReferences = true;
@@ -523,7 +523,7 @@ internal sealed partial class RoomExporter3
             SetMessages(GetName() + message + StringResolver.Decode(344074151));
         }
 
-        public void Build(Room room, string id, List<NamePair> attributes, List<TextQuad> parameters, List<SlotBuffer> faces, double area, double bottom, double top)
+        public void Build(Room room, string id, List<NamePair> attributes, List<TextQuad> parameters, List<ViewSet2> faces, double area, double bottom, double top)
         {
             // Rooms without any triangles are not written and do not count.
             if (faces.Count == 0)
@@ -603,15 +603,15 @@ internal sealed partial class RoomExporter3
             RoomCount++;
         }
 
-        private XElement CreateTriangleElement(List<SlotBuffer> triangles)
+        private XElement CreateTriangleElement(List<ViewSet2> triangles)
         {
             StringBuilder builder = new StringBuilder();
-            foreach (SlotBuffer triangle in triangles)
+            foreach (ViewSet2 triangle in triangles)
             {
                 for (int i = 0; i < 3; i++)
                 {
-                    double x = triangle.slots[i].X;
-                    double y = triangle.slots[i].Y;
+                    double x = triangle.Slots[i].X;
+                    double y = triangle.Slots[i].Y;
                     builder.Append(x.ToString(StringResolver.Decode(344089644), CultureInfo.InvariantCulture) + StringResolver.Decode(344106979) + y.ToString(StringResolver.Decode(344089644), CultureInfo.InvariantCulture) + StringResolver.Decode(344073742));
                 }
             }
@@ -624,7 +624,7 @@ internal sealed partial class RoomExporter3
         {
         }
 
-        public void Attach(string id, string name, int levelId, double elevation, List<TextQuad> parameters, List<SlotBuffer> faces)
+        public void Attach(string id, string name, int levelId, double elevation, List<TextQuad> parameters, List<ViewSet2> faces)
         {
             string levelName;
             // A level id missing from the map, or mapped to null, gives an empty level name
