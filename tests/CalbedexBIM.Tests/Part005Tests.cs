@@ -14,7 +14,7 @@ namespace CalbedexBIM.Tests
     public class Part005Tests
     {
         [Fact]
-        public void Upload_token_is_url_safe_and_stable()
+        public void Export_file_hash_is_url_safe_and_stable()
         {
             // The MD5 of these bytes in Base64 is "lTwNKq+ltgFfHOG6fp1s/A==".
             var data = new byte[] { 33, 0, 1, 2, 3 };
