@@ -347,14 +347,14 @@ public sealed partial class ModelExporter
 
         // xform is expressed in the element's own frame. It is built before rotation and offset
         // are applied below.
-        xform = "X:" + center.Format("F9") + StringResolver.Decode(344090578) + size.Format("F9") + StringResolver.Decode(344090563) + bestAngleRads.ToString("F9", CultureInfo.InvariantCulture) + StringResolver.Decode(344090608);
+        xform = StringResolver.Decode(344090506) + center.Format("F9") + StringResolver.Decode(344090578) + size.Format("F9") + StringResolver.Decode(344090563) + bestAngleRads.ToString("F9", CultureInfo.InvariantCulture) + StringResolver.Decode(344090608);
 
         // xformunscaled adds the project rotation to the angle, and the centre is moved by
         // position, rotated and then offset, in that order.
         bestAngleRads += rotation;
         center = offset + AngleMath.ToFeet(rotation).Transform(position + center);
 
-        xformunscaled = "X:" + center.Format("F9") + StringResolver.Decode(344090578) + size.Format("F9") + StringResolver.Decode(344090563) + bestAngleRads.ToString("F9", CultureInfo.InvariantCulture) + StringResolver.Decode(344090608);
+        xformunscaled = StringResolver.Decode(344090506) + center.Format("F9") + StringResolver.Decode(344090578) + size.Format("F9") + StringResolver.Decode(344090563) + bestAngleRads.ToString("F9", CultureInfo.InvariantCulture) + StringResolver.Decode(344090608);
     }
 
     private static void ExportDrawing(BoxUpload.UploadSession.ChangeRecord change, ExportContext2 context, BoxUpload.UploadSession upload, BoxUpload.UploadSession.FileReference reference, byte[] salt, Vector32 origin, double rotation, List<DrawingInfo> drawings, List<LevelInfo> levels, Dictionary<int, LevelInfo> levelMap, ref Dictionary<string, string> skipped, ref string hash, Dictionary<string, string> previousHashes, ref Dictionary<string, string> unchangedViews)
