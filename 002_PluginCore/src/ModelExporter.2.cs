@@ -466,7 +466,7 @@ public sealed partial class ModelExporter
         // failures during the delete are ignored.
         if (box.Size().X < 0.000000001f || outsideSheet)
         {
-            ErrorLogger.GetInstance().Log("PrematurelyKilling length or maybe area something tiny" + (session.Sheet != null ? "view " : "sheet ") + StringResolver.Decode(344080250) + view.Name, null, false, true);
+            ErrorLogger.GetInstance().Log("PrematurelyKilling length or maybe area something tiny" + (session.Sheet != null ? "sheet " : "view ") + StringResolver.Decode(344080250) + view.Name, null, false, true);
             skipped[session.KeyRange.Path] = view.Name;
             try
             {
@@ -478,7 +478,7 @@ public sealed partial class ModelExporter
         }
         else if (skip)
         {
-            ErrorLogger.GetInstance().Log("PrematurelyKilling trying to avoid noop and save time for " + (session.Sheet != null ? "view " : "sheet ") + StringResolver.Decode(344090155) + view.Name, null, false, true);
+            ErrorLogger.GetInstance().Log("PrematurelyKilling trying to avoid noop and save time for " + (session.Sheet != null ? "sheet " : "view ") + StringResolver.Decode(344090155) + view.Name, null, false, true);
             // Dictionary.Add throws if the same ExternalId comes through twice in one run.
             unchangedViews.Add(session.KeyRange.ExternalId, session.KeyRange.Description);
             try
