@@ -198,7 +198,7 @@ internal sealed class FileAssetTypeProperty : FileUploadPolicy
 		if (hasnonull) { DropdownHelpers.AddEntry(list, NonBimEntry.GetHashCode(), NonBimEntry.Name, null, NonBimEntry.GetLabel()); }
 
 		var defaultType = model.GetItems().Find(n => n.GetFlag());
-		var autoSelect = list.Entries.Find(n => n.Id == defaultType?.Guid);
+		var autoSelect = list.Entries.Find(n => n.Id == defaultType?.GetLabel());
 		if (autoSelect != null) { autoSelect.Details = displayName; }
 
 		if (initialSelection != null)

@@ -217,6 +217,29 @@ namespace CalbedexBIM.Tests
             Assert.Null(host.TryResolve(sheet.Guid, null));
         }
 
+        // With no model view stored on the box, the model file's view dropdown picks the active
+        // 3-D view (the entries carry the views' element ids, as the exporter reads them back).
+        [Fact]
+        public void Model_file_preselects_the_active_3D_view()
+        {
+            string model = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Office.xml")).Replace("activeView=\"20\"", "activeView=\"23\"").Replace("</model>",
+                "<element id=\"23\" class=\"View3D\" name=\"Site\" category=\"Views\" categoryId=\"-2000279\" /></model>");
+            string path = Path.GetTempFileName();
+            File.WriteAllText(path, model);
+            var doc = RevitSession.Open(path).ActiveUIDocument.Document;
+            File.Delete(path);
+            var state = Part002aTests.ListUploadFiles(doc, new CAD_BoxFile { ExternalID = "model", ModelFile = true, FolderID = 5, Properties = new List<CAD_BoxProperty>() });
+            var form = new Part002aTests.PageController();
+            form.SetState(state);
+            var columns = state.BuildColumns(new DefaultViewModel(), null);
+            columns.ForEach(column => column.ProcessFiles(state.UploadedFiles));
+            columns.OfType<FileAssetTypeProperty>().Single().ApplyToFiles(form, state.UploadedFiles);
+
+            var selected = FileAssetTypeProperty.GetSelectedEntry(state.UploadedFiles.Single(f => f.FileAssetType == AssetType.Model));
+            Assert.Equal("Site", selected.DisplayValue);
+            Assert.Equal("23", selected.Id);
+        }
+
         // A drawing's model-view choice "no viewport" (the headless entry) clears the drawing's
         // level column (-995) instead of looking up a level.
         [Fact]
