@@ -233,7 +233,7 @@ ICommitHandler<PluginCore.Shared.Models.BuildingModel, System.Collections.Generi
         }
         internal bool MatchesModel(PluginCore.Shared.Models.PluginWeb_ViewBuildingModel viewModel)
         {
-            if (viewModel.Model.ID != Selection.SelectedModelID)
+            if (viewModel.Model?.ID != Selection.SelectedModelID)
             {
                 return false;
             }
