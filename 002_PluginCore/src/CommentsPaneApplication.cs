@@ -120,7 +120,8 @@ internal sealed class CommentsPaneApplication : CommentsModule
     /// <summary>
     /// Run by the BoxComments command. While the pane is active the running instance is returned;
     /// otherwise a new instance is created for the signed-in session and started on the
-    /// document's application. Returns null when there is no connected session.
+    /// document's application. Returns null when there is no connected session, or when the
+    /// module refuses to start (no site chosen, or no Comments access) and has stopped itself.
     /// </summary>
     internal static CommentsPaneApplication TogglePopUp(Document document)
     {
@@ -130,7 +131,7 @@ internal sealed class CommentsPaneApplication : CommentsModule
         if (created == null)
             return null;
         created.Startup(CommentsPaneApplication.UiApplication ?? new UIApplication(document.Application));
-        return created;
+        return CommentsPaneApplication.IsActive() ? created : null;
     }
 
     /// <summary>
