@@ -196,8 +196,8 @@ public sealed partial class ModelExporter2
         // Parameters of these three categories are written before any geometry, so their Element
         // nodes come first in the XML.
         foreach (Element categoryElement in categoryCollector.OfCategory(
-                     (BuiltInCategory)(-2001120)).UnionWith(categoryCollector.OfCategory(
-                     (BuiltInCategory)(-2008087)).UnionWith(categoryCollector.OfCategory(
+                     (BuiltInCategory)(-2001120)).UnionWith(new FilteredElementCollector(document).OfCategory(
+                     (BuiltInCategory)(-2008087)).UnionWith(new FilteredElementCollector(document).OfCategory(
                      (BuiltInCategory)(-2000520)))))
         {
             WriteElementParameters(root, categoryElement);

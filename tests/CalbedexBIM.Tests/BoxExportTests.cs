@@ -118,6 +118,21 @@ namespace CalbedexBIM.Tests
 
             Assert.Equal(new[] { "Model/Buffer_0000", "Model/Geometry_0001.xml", "[Content_Types].xml" }, EntryNames(path));
             File.Delete(path);
+
+            // The elements of its three listed categories (the first and the last here) get their
+            // parameters written as Element nodes before any geometry.
+            var model = System.Xml.Linq.XDocument.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Office.xml"));
+            model.Root.Add(System.Xml.Linq.XElement.Parse("<element id=\"50\" name=\"Lamp\" category=\"Lighting Fixtures\" categoryId=\"-2001120\"><parameter name=\"Mark\" value=\"L1\" /></element>"),
+                           System.Xml.Linq.XElement.Parse("<element id=\"51\" name=\"Sign\" category=\"Signs\" categoryId=\"-2000520\"><parameter name=\"Mark\" value=\"S1\" /></element>"));
+            string modelPath = Path.GetTempFileName();
+            model.Save(modelPath);
+            doc = RevitSession.Open(modelPath).ActiveUIDocument.Document;
+            new ModelExporter2().ExportDocument(doc, path, false, true, (View)doc.GetElement(new ElementId(22)), out area, new System.Collections.Generic.List<XYZ>(), 1f, XYZ.Zero, null);
+
+            var marks = System.Xml.Linq.XDocument.Parse(EntryText(path, "Model/Geometry_0001.xml")).Root.Elements("Element").SelectMany(e => e.Elements("Parameter")).Select(p => (string)p.Attribute("Value"));
+            Assert.Equal(new[] { "L1", "S1" }, marks.Where(m => m == "L1" || m == "S1").OrderBy(m => m));
+            File.Delete(path);
+            File.Delete(modelPath);
         }
 
         private static ModelExporter.ExportContext2 NewPackage()
@@ -138,6 +153,29 @@ namespace CalbedexBIM.Tests
         {
             File.WriteAllText(Path.Combine(package.GetPath(), item.Path), "data");
             return item;
+        }
+
+        /// <summary>The text of one deflated entry of a zip file, found through its central directory.</summary>
+        private static string EntryText(string path, string entry)
+        {
+            byte[] zip = File.ReadAllBytes(path);
+            int end = zip.Length - 22;
+            while (BitConverter.ToInt32(zip, end) != 0x06054b50)
+            {
+                end--;
+            }
+            int at = BitConverter.ToInt32(zip, end + 16);
+            while (Encoding.UTF8.GetString(zip, at + 46, BitConverter.ToUInt16(zip, at + 28)) != entry)
+            {
+                at += 46 + BitConverter.ToUInt16(zip, at + 28) + BitConverter.ToUInt16(zip, at + 30) + BitConverter.ToUInt16(zip, at + 32);
+            }
+            int local = BitConverter.ToInt32(zip, at + 42);
+            int data = local + 30 + BitConverter.ToUInt16(zip, local + 26) + BitConverter.ToUInt16(zip, local + 28);
+            using (var inflated = new System.IO.Compression.DeflateStream(new MemoryStream(zip, data, BitConverter.ToInt32(zip, at + 20)), System.IO.Compression.CompressionMode.Decompress))
+            using (var reader = new StreamReader(inflated))
+            {
+                return reader.ReadToEnd();
+            }
         }
 
         /// <summary>The entry names of a zip file, sorted, read from its central directory.</summary>
