@@ -145,8 +145,7 @@ namespace BoxUpload
             }
             /// <summary>
             /// Editable template column for one property. ColumnReadOnlyType goes to the header as
-            /// the j of the Tag and is passed to string.Format, but the format strings use only
-            /// indexes 0 and 1.
+            /// the j of the Tag and is the index of the row's Properties entry that the cell binds.
             /// </summary>
             public static DataGridColumn CreatePririLorColumn(PririLorColumn C, int ColumnReadOnlyType, RoutedEventHandler handler, SelectionChangedEventHandler handler2 )
             {
@@ -166,11 +165,11 @@ namespace BoxUpload
                 string collection = "Properties";
                 string binding = "DisplayValue";
 
-                // With collection "Properties" and binding "DisplayValue", the path becomes
-                // "[Properties].toProperty().DisplayValue". Only the Path is used afterwards.
-                Binding bind1 = new Binding(string.Format("[{0}].toProperty().{1}", collection, ColumnReadOnlyType, binding));
-                Binding bind2 = new Binding(string.Format("[{0}].toProperty().{1}", collection, ColumnReadOnlyType, "IsReadOnly"));
-                Binding bind3 = new Binding(string.Format("[{0}].toProperty().{1}", collection, ColumnReadOnlyType, "Drawing"));
+                // With collection "Properties", index 3 and binding "DisplayValue", the path becomes
+                // "Properties[3].DisplayValue". Only the Path is used afterwards.
+                Binding bind1 = new Binding(string.Format("{0}[{1}].{2}", collection, ColumnReadOnlyType, binding));
+                Binding bind2 = new Binding(string.Format("{0}[{1}].{2}", collection, ColumnReadOnlyType, "IsReadOnly"));
+                Binding bind3 = new Binding(string.Format("{0}[{1}].{2}", collection, ColumnReadOnlyType, "Drawing"));
 
                 FrameworkElementFactory Factory = new FrameworkElementFactory(typeof(TextBox));
                 // TwoWay with a PropertyChanged trigger writes every keystroke straight back to
