@@ -21,7 +21,7 @@ namespace BoxUpload
         private ProgressCallback onCompleted;
 
         /// <summary>
-        /// The grid's file-name combo box ("DropdownValue") and the title saved for it; the loader
+        /// The page's file-name combo box ("DropdownValue") and the title saved for it; the loader
         /// selects that title once the rows are in.
         /// </summary>
         public static ComboBox ActiveComboBox;
@@ -85,13 +85,18 @@ namespace BoxUpload
         /// <summary>
         /// Entering the page reloads the files and columns from the box on a pool thread, for the
         /// document's file name (the upload title's stem, as 005's twin sets it on entry); the
-        /// combo boxes are collected again as the new rows load.
+        /// header combo boxes are collected again as the new rows load, and the file-name combo,
+        /// loaded once with the page, is kept (as 005's twin keeps its DefaultComboBox).
         /// </summary>
         void IWizardPage.Deactivate()
         {
             GetViewModel().FilePath = ModelExporter.GetDocumentFileName(GetOptions().GetDocument());
             GetViewModel().List = null;
             comboBoxes.Clear();
+            if (ActiveComboBox != null)
+            {
+                comboBoxes.Add(ActiveComboBox);
+            }
             isReady = false;
             if (GetOptions().LoadedOptions.ContainsKey("DropdownValue"))
             {
