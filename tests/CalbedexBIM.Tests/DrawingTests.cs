@@ -218,6 +218,17 @@ namespace CalbedexBIM.Tests
             Assert.Equal(bool.TrueString, (string)record.Attribute("fixed"));
         }
 
+        // A drawing written as XML (DrawingLoader.ToXmlElement) is read back element by element
+        // through SheetElement.ParseElement, which knows each shape by the name its ToXml writes.
+        [Fact]
+        public void A_written_point_is_read_back_as_a_point()
+        {
+            XElement written = new PointShape(new Point2D2(3, -2)).ToXml(true);
+
+            PointShape point = Assert.IsType<PointShape>(SheetElement.ParseElement(written, 0));
+            Assert.Equal(new[] { 3d, -2d }, new[] { point.Position.X, point.Position.Y });
+        }
+
         // The export compares a drawing's bounds with its sheet (ModelExporter, DrawingExporter2).
         [Fact]
         public void The_bounds_of_an_arc_take_in_the_quarter_points_it_passes()
