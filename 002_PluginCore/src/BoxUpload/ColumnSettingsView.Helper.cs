@@ -65,11 +65,11 @@ namespace BoxUpload
                     // ItemsSource and SelectedIndex bind to the enclosing DataGrid's DataContext,
                     // not to the row. OneWayToSource means the dropdown only reports its selection
                     // and never takes one from the view model.
-                    ComboBoxFactory.SetBinding(ComboBox.ItemsSourceProperty, new Binding("DropdownValues")
+                    ComboBoxFactory.SetBinding(ComboBox.ItemsSourceProperty, new Binding("DataContext.ComboBoxItems2")
                     {
                         RelativeSource = newQualifier
                     });
-                    ComboBoxFactory.SetBinding(ComboBox.SelectedIndexProperty, new Binding("SelectedTypeIndex")
+                    ComboBoxFactory.SetBinding(ComboBox.SelectedIndexProperty, new Binding("DataContext.ComboBoxSelectedIndex")
                     {
                         Mode = BindingMode.OneWayToSource,
                         RelativeSource = newQualifier

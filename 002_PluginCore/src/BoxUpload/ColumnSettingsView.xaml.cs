@@ -26,9 +26,9 @@ namespace BoxUpload
 				// Each path indexes Properties by n, so n must be this column's position in every
 				// row's Properties list; a shorter list leaves the binding unresolved and the cell
 				// shows nothing.
-				PropertyPath path = new PropertyPath("DataContext.Properties[" + n.ToString() + "].ValueText", new object[0]);
-				PropertyPath path2 = new PropertyPath("DataContext.Properties[" + n.ToString() + "].IsReadOnly", new object[0]);
-				PropertyPath path3 = new PropertyPath("DataContext.Properties[" + n.ToString() + "].ValueBoolean", new object[0]);
+				PropertyPath path = new PropertyPath("Properties[" + n.ToString() + "].Date", new object[0]);
+				PropertyPath path2 = new PropertyPath("Properties[" + n.ToString() + "].IsReadOnly", new object[0]);
+				PropertyPath path3 = new PropertyPath("Properties[" + n.ToString() + "].Drawing", new object[0]);
 				frameworkElementFactory = new FrameworkElementFactory(typeof(DatePicker));
 				frameworkElementFactory.SetBinding(DatePicker.SelectedDateProperty, new Binding
 				{
@@ -104,7 +104,7 @@ namespace BoxUpload
 				style.Triggers.Add(multiDataTrigger3);
 				frameworkElementFactory.SetValue(FrameworkElement.StyleProperty, style);
 				// A column tagged for both asset types is always visible; one tagged for only one
-				// type follows the row's ValueBoolean, shown when true for drawings and when false
+				// type follows the cell's Drawing flag, shown when true for drawings and when false
 				// for models; a column tagged for neither stays Hidden, keeping its layout space.
 				if (isDrawing && isModel)
 				{
@@ -151,13 +151,13 @@ namespace BoxUpload
 				dataGridTemplateColumn.HeaderTemplate = CreateCellTemplate(boxcadcolumn.Name, Math.Max(100, boxcadcolumn.ColumnWidth), boxcadcolumn.PropertyDefinitionMasterID, true, clickHandler, selectionHandler, n, 2);
 				dataGridTemplateColumn.Width = Math.Max(100, boxcadcolumn.ColumnWidth);
 				DataTemplate dataTemplate = new DataTemplate();
-				PropertyPath path = new PropertyPath("DataContext.Properties[" + n.ToString() + "].PossibleValues", new object[0]);
-				PropertyPath path2 = new PropertyPath("DataContext.Properties[" + n.ToString() + "].ValueText", new object[0]);
-				PropertyPath path3 = new PropertyPath("DataContext.Properties[" + n.ToString() + "].ValueBoolean", new object[0]);
-				PropertyPath path4 = new PropertyPath("DataContext.Properties[" + n.ToString() + "].IsReadOnly", new object[0]);
+				PropertyPath path = new PropertyPath("Properties[" + n.ToString() + "].DropdownValues", new object[0]);
+				PropertyPath path2 = new PropertyPath("Properties[" + n.ToString() + "].DisplayValue", new object[0]);
+				PropertyPath path3 = new PropertyPath("Properties[" + n.ToString() + "].Drawing", new object[0]);
+				PropertyPath path4 = new PropertyPath("Properties[" + n.ToString() + "].IsReadOnly", new object[0]);
 				frameworkElementFactory = new FrameworkElementFactory(typeof(ComboBox));
-				// SelectedItem is bound straight to ValueText, so a selection is written back as
-				// the item itself and should match an entry in PossibleValues.
+				// SelectedItem is bound straight to DisplayValue, so a selection is written back as
+				// the item itself and should match an entry in DropdownValues.
 				frameworkElementFactory.SetBinding(Selector.SelectedItemProperty, new Binding
 				{
 					Path = path2,
@@ -211,8 +211,8 @@ namespace BoxUpload
 			}
 
 			/// <summary>
-			/// Builds the version column: one drop-down per row listing DataContext.Revisions,
-			/// shown only when the row's HasParent is true.
+			/// Builds the status column: one drop-down per row listing the row's SelectableStatuses,
+			/// shown only when its ShowStatusColumn is true.
 			/// </summary>
 			public static DataGridColumn CreateSelectorColumn()
 			{
@@ -223,16 +223,16 @@ namespace BoxUpload
 				// no click or selection behaviour.
 				dataGridTemplateColumn.HeaderTemplate = CreateCellTemplate("Version", Math.Max(100, (int)dataGridTemplateColumn.Width.Value), 0, false, null, null, 0, 0);
 				DataTemplate dataTemplate = new DataTemplate();
-				string str = "DataContext.Revisions";
-				string str2 = "DataContext.SelectedRevision";
-				string str3 = "Name";
-				string str4 = "Id";
+				string str = "SelectableStatuses";
+				string str2 = "SelectedStatus";
+				string str3 = "Value";
+				string str4 = "Key";
 				PropertyPath path = new PropertyPath(str, new object[0]);
 				PropertyPath path2 = new PropertyPath(str2, new object[0]);
-				PropertyPath path3 = new PropertyPath("DataContext.HasParent", new object[0]);
+				PropertyPath path3 = new PropertyPath("ShowStatusColumn", new object[0]);
 				FrameworkElementFactory frameworkElementFactory = new FrameworkElementFactory(typeof(ComboBox));
-				// The selection is stored by Id through SelectedValuePath, while the list shows
-				// each revision's Name.
+				// The selection is stored by Key through SelectedValuePath, while the list shows
+				// each status's Value.
 				frameworkElementFactory.SetBinding(Selector.SelectedValueProperty, new Binding
 				{
 					Path = path2,
