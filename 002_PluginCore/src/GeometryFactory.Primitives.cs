@@ -121,7 +121,6 @@ internal sealed partial class GeometryFactory
             char command = 'M';
             int i = 0;
             Func<double> next = () => double.Parse(tokens[i++], CultureInfo.InvariantCulture);
-            Func<bool> hasNumber = () => i < tokens.Count && !char.IsLetter(tokens[i][0]);
             Func<bool, Point2D2> nextPoint = relative =>
             {
                 double x = next();
