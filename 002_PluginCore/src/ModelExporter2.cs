@@ -517,7 +517,7 @@ public sealed partial class ModelExporter2
 
         if (mesh != null)
         {
-            // When there are fewer shared vertices than three per triangle, the mesh is expanded
+            // When the mesh has more vertices than three per triangle, the mesh is expanded
             // so each triangle gets its own three vertices; otherwise the mesh's vertices are
             // appended and its indices are offset by the current vertex count.
             if (mesh.NumTriangles * 3 < mesh.Vertices.Count)
