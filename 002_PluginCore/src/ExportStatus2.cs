@@ -3,10 +3,9 @@
 /// round of settings, 1 (Failed) and 3 (Success) release the session with the log attached.
 /// Cancelled is 4: the package step gives it, where a window can be shown again, after telling
 /// the user why the settings won't do (its upload twins answer REFILL_OPTIONS there).
-/// Info, Message and Completed are the other names of Success: the parts' result factories
-/// (ElementRequest.Create, ReportRequest.Create) give a finished export Info or Message, and the
-/// twin progress windows take it for success as Completed or Success. Complete is Exported: 005's
-/// ExportStatusWindow reads Complete where its twin, 002's ExportPreviewWindow, reads Exported.
+/// Info, Message, Completed and Complete are the other names of Success: the parts' result
+/// factories (ElementRequest.Create, ReportRequest.Create) give a finished export Info or Message,
+/// and the twin progress windows take it for success as Completed or Success.
 /// </summary>
 public enum ExportStatus2
 {
@@ -16,8 +15,8 @@ public enum ExportStatus2
     Info = Success,
     Message = Success,
     Completed = Success,
+    Complete = Completed,
     Exported = 4,
-    Complete = Exported,
     Error = 6,
     Unauthorized = 8
 }
