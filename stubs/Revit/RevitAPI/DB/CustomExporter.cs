@@ -19,8 +19,9 @@ namespace Autodesk.Revit.DB
         public bool IncludeGeometricObjects { get; set; } = true;
         public bool ShouldStopOnError { get; set; } = true;
 
-        /// <summary>Start, the view, then each model element of the view's document in id order
-        /// (views themselves are not elements of a view), then Finish; stops when the context
+        /// <summary>Start, the view, then each model element of the view's document that the view
+        /// shows, in id order (views themselves are not elements of a view; elements hidden for the
+        /// moment or by their category are not drawn), then Finish; stops when the context
         /// cancels. An exception from the context ends the export when ShouldStopOnError is set.</summary>
         public void Export(View view)
         {
@@ -30,7 +31,8 @@ namespace Autodesk.Revit.DB
                 if (context.OnViewBegin(new ViewNode(view.Id)) == RenderNodeAction.Proceed)
                 {
                     foreach (var element in new FilteredElementCollector(document).WhereElementIsNotElementType().ToElements()
-                                 .Where(e => !(e is View)).OrderBy(e => e.Id.IntegerValue))
+                                 .Where(e => !(e is View) && view.IsElementVisibleInTemporaryViewMode(TemporaryViewMode.TemporaryHideIsolate, e.Id)
+                                             && !(e.Category != null && view.GetCategoryHidden(e.Category.Id))).OrderBy(e => e.Id.IntegerValue))
                     {
                         if (context.IsCanceled()) break;
                         try
