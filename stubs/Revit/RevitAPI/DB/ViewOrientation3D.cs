@@ -1,4 +1,5 @@
-// Stand-in for the host's Autodesk.Revit.DB.ViewOrientation3D: a 3D view's eye, up and forward.
+// Stand-in for the host's Autodesk.Revit.DB.ViewOrientation3D: a 3D view's eye, up and forward
+// (the two directions normalized, as the host does).
 namespace Autodesk.Revit.DB
 {
     public class ViewOrientation3D
@@ -6,8 +7,8 @@ namespace Autodesk.Revit.DB
         public ViewOrientation3D(XYZ eyePosition, XYZ upDirection, XYZ forwardDirection)
         {
             EyePosition = eyePosition;
-            UpDirection = upDirection;
-            ForwardDirection = forwardDirection;
+            UpDirection = upDirection.Normalize();
+            ForwardDirection = forwardDirection.Normalize();
         }
 
         public XYZ EyePosition { get; }
