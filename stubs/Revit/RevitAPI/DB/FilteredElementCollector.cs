@@ -31,7 +31,8 @@ namespace Autodesk.Revit.DB
         {
             IEnumerable<Element> all = document.AllElements.OrderBy(e => e.Id.IntegerValue);
             if (within != null) all = all.Where(e => within.Contains(e.Id));
-            if (ViewId != null) all = all.Where(e => !(e is View));
+            // A view's collector passes what the view may draw: no views, and nothing of a category the view hides.
+            if (document.GetElement(ViewId) is View view) all = all.Where(e => !(e is View) && !(e.Category != null && view.GetCategoryHidden(e.Category.Id)));
             return filters.Aggregate(all, (acc, f) => acc.Where(f)).ToList();
         }
 
