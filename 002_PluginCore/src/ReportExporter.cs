@@ -376,6 +376,16 @@ internal sealed class ReportExporter
 
         // The file is finalised only after every element has been rendered.
         writer.SaveArchive(b);
+
+        // With embedding on, the fonts of the texts and the attachments written are collected as
+        // Resources, which the caller puts into the archive (ModelExporter's drawing step collects
+        // them itself through the same cache).
+        if (GetIsEnabled())
+        {
+            TempFileCache cache = new TempFileCache();
+            cache.PrepareExport(this.elements);
+            this.Resources = cache.CachedFiles;
+        }
     }
 
 
