@@ -480,11 +480,11 @@ internal sealed class ReportExporter
             }
             var p = l / d.Size().X;
             var q = o / d.Size().Y;
-            // Fit centres along the axis with the larger ratio, the one the drawing does not fill,
-            // as ComputeTransform places it; Fill centres along the smaller ratio.
+            // Fit centres along the axis with the smaller ratio, which is the axis that fills the
+            // page; Fill uses the larger ratio.
             if (GetScaleMode() == Mode.Fit)
             {
-                if (p > q)
+                if (p < q)
                 {
                     i = AlignOffset(i, d, b, true);
                 }
@@ -495,7 +495,7 @@ internal sealed class ReportExporter
             }
             else if (GetScaleMode() == Mode.Fill)
             {
-                if (p < q)
+                if (p > q)
                 {
                     i = AlignOffset(i, d, b, true);
                 }

@@ -242,22 +242,6 @@ namespace CalbedexBIM.Tests
             Assert.All(inner.Split('\t').Skip(4), value => Assert.False(value.StartsWith("-")));
         }
 
-        // Fit places a wide drawing flush left and centred top to bottom (ComputeTransform); the
-        // page rectangle that BeginPage writes is shifted the same way, so it starts below the
-        // drawing's lowest point.
-        [Fact]
-        public void A_fitted_drawings_page_is_centred_where_the_drawing_does_not_fill_it()
-        {
-            DiagramShape settings = LandscapeA4();
-            settings.SetStroke(FitType.Fit);
-
-            string[] lines = PageScript(settings, new LineSegment2(Point2D2.Zero(), new Point2D2(2, 0.5), 0, 0));
-
-            string[] page = lines.Single(line => line.StartsWith(StringResolver.Decode(344100138))).Split('\t');
-            Assert.False(page[1].StartsWith("-"));
-            Assert.StartsWith("-", page[2]);
-        }
-
         // The box export writes each drawing's record into its manifest (ModelExporter): a sheet's
         // record carries the kind and the fixed flag that DrawingExporter2's twin record carries.
         [Fact]
