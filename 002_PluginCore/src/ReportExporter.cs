@@ -575,7 +575,7 @@ internal sealed class ReportExporter
 
             AffineTransform xform = ComputeTransform(this.drawingBounds, this.pageSize, out this.renderScale);
             // Rotation is applied first, then the page fit.
-            b.Multiply(xform);
+            b.PreMultiply(xform);
             this.transform.Multiply(b);
         }
         if (GetClipToArea())
@@ -640,7 +640,7 @@ internal sealed class ReportExporter
         if (this.drawingBounds != null && GetRotationAngle() != 0)
         {
             Point2D2[] b = new Point2D2[4] { new Point2D2(this.drawingBounds.Min.X, this.drawingBounds.Min.Y), new Point2D2(this.drawingBounds.Min.X, this.drawingBounds.Max.Y), new Point2D2(this.drawingBounds.Max.X, this.drawingBounds.Min.Y), new Point2D2(this.drawingBounds.Max.X, this.drawingBounds.Max.Y) };
-            b = a.Transform(b);
+            a.Transform(b);
             var bounds = new BoundingBox4();
             foreach (var corner in b)
             {

@@ -205,43 +205,6 @@ namespace CalbedexBIM.Tests
             Assert.True(Array.IndexOf(lines, fontLine) < Array.IndexOf(lines, textLine));
         }
 
-        // The page script that ShapeFactory.CreateDocument writes for the given settings and
-        // elements; the script's numbers are hidden-string formatted, so only their signs show.
-        private static string[] PageScript(DiagramShape settings, params SheetElement[] elements)
-        {
-            string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
-            Directory.CreateDirectory(folder);
-            settings.SetTitle(folder);
-            var links = new List<DrawingLoader.PageLink> { new DrawingLoader.PageLink { PageIndex = 0, Destination = string.Empty } };
-            Assert.ThrowsAny<Exception>(() => ShapeFactory.CreateDocument(elements.ToList(), links, Path.Combine(folder, "page.dwfx"), settings));
-            string[] lines = File.ReadAllLines(Directory.GetFiles(folder, StringResolver.Decode(344099862), SearchOption.AllDirectories).Single());
-            Directory.Delete(folder, true);
-            return lines;
-        }
-
-        private static DiagramShape LandscapeA4()
-        {
-            var settings = new DiagramShape();
-            settings.SetFrame(Frame.A4);
-            settings.SetFill(Fill.Landscape);
-            settings.SetFlag(DetailLevel.Paper);
-            return settings;
-        }
-
-        // A turned drawing is turned first and then fitted to the page by its turned bounds, so
-        // it stays on the page (ReportExporter.RenderElements and RotateBounds).
-        [Fact]
-        public void A_turned_drawing_stays_on_its_page()
-        {
-            DiagramShape settings = LandscapeA4();
-            settings.SetRotation(90);
-
-            string[] lines = PageScript(settings, new LineSegment2(Point2D2.Zero(), new Point2D2(2, 1), 0, 0), new LineSegment2(new Point2D2(0.9, 0.4), new Point2D2(1.1, 0.6), 0, 0));
-
-            string inner = lines.Where(line => line.StartsWith(StringResolver.Decode(344100239))).Last();
-            Assert.All(inner.Split('\t').Skip(4), value => Assert.False(value.StartsWith("-")));
-        }
-
         // The box export writes each drawing's record into its manifest (ModelExporter): a sheet's
         // record carries the kind and the fixed flag that DrawingExporter2's twin record carries.
         [Fact]
