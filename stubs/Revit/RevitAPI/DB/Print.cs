@@ -1,6 +1,6 @@
 // Stand-in for the host's print API: PrintManager, PrintSetup, print settings and their parameters.
 // The current setting starts as the in-session one; SaveAs stores a named PrintSetting element
-// with a copy of the current parameters; Save stores a named setting's changed parameters.
+// with a copy of the current parameters.
 using System;
 using System.Linq;
 
@@ -24,8 +24,6 @@ namespace Autodesk.Revit.DB
         public MarginType MarginType { get; set; } = MarginType.NoMargin;
         public PaperSize PaperSize { get; set; }
         internal PrintParameters Copy() => (PrintParameters)MemberwiseClone();
-        internal bool SameAs(PrintParameters o) => PaperPlacement == o.PaperPlacement && ZoomType == o.ZoomType && Zoom == o.Zoom && HiddenLineViews == o.HiddenLineViews
-            && ColorDepth == o.ColorDepth && RasterQuality == o.RasterQuality && MarginType == o.MarginType && PaperSize == o.PaperSize;
     }
 
     public class PaperSize
@@ -42,8 +40,6 @@ namespace Autodesk.Revit.DB
     public class PrintSetting : Element, IPrintSetting
     {
         public PrintParameters PrintParameters { get; internal set; } = new PrintParameters();
-        /// <summary>The parameters as last saved.</summary>
-        internal PrintParameters Saved = new PrintParameters();
     }
 
     public class InSessionPrintSetting : IPrintSetting
@@ -66,21 +62,16 @@ namespace Autodesk.Revit.DB
                 throw new Autodesk.Revit.Exceptions.InvalidOperationException("The name is already in use.");
             var setting = document.Create(new PrintSetting(), newName);
             setting.PrintParameters = CurrentPrintSetting.PrintParameters.Copy();
-            setting.Saved = setting.PrintParameters.Copy();
             return true;
         }
 
-        /// <summary>Writes the current setting's changes; the in-session setting has nothing to save to,
-        /// and an unchanged setting nothing to save.</summary>
+        /// <summary>Writes the current setting; the in-session setting has nothing to save to.</summary>
         public bool Save()
         {
-            if (!(CurrentPrintSetting is PrintSetting setting))
+            if (!(CurrentPrintSetting is PrintSetting))
                 throw new Autodesk.Revit.Exceptions.InvalidOperationException("The in-session print setting cannot be saved.");
-            if (setting.PrintParameters.SameAs(setting.Saved))
-                throw new Autodesk.Revit.Exceptions.InvalidOperationException("The current print setting has not changed.");
             if (document.OpenTransaction == null)
                 throw new Autodesk.Revit.Exceptions.ModificationOutsideTransactionException("Attempt to modify the model outside of transaction.");
-            setting.Saved = setting.PrintParameters.Copy();
             return true;
         }
 
