@@ -30,9 +30,9 @@ namespace Autodesk.Revit.DB
             {
                 if (context.OnViewBegin(new ViewNode(view.Id)) == RenderNodeAction.Proceed)
                 {
-                    foreach (var element in new FilteredElementCollector(document).WhereElementIsNotElementType().ToElements()
-                                 .Where(e => !(e is View) && view.IsElementVisibleInTemporaryViewMode(TemporaryViewMode.TemporaryHideIsolate, e.Id)
-                                             && !(e.Category != null && view.GetCategoryHidden(e.Category.Id))).OrderBy(e => e.Id.IntegerValue))
+                    // The view's own collector leaves out views and hidden categories.
+                    foreach (var element in new FilteredElementCollector(document, view.Id).WhereElementIsNotElementType().ToElements()
+                                 .Where(e => view.IsElementVisibleInTemporaryViewMode(TemporaryViewMode.TemporaryHideIsolate, e.Id)).OrderBy(e => e.Id.IntegerValue))
                     {
                         if (context.IsCanceled()) break;
                         try
