@@ -15,7 +15,7 @@ internal static class ItemFilter
 			{
 				list.Add(element);
 			}
-			else if (element is EntityFactory)
+			else if (element is TriangleShape)
 			{
 				list.Add(element);
 			}
