@@ -100,7 +100,7 @@ namespace BoxUpload {
                 discipline.Title = GetModel().ConstantDisciplineValue;
                 discipline.Id = GetModel().DisciplineName;
                 discipline.Location = GetModel().SubDisciplineName;
-                System.Collections.Generic.List<string> extraParameters = SheetMode ? GetModel().Options.DeletedIds : GetModel().Options.AddedIds;
+                System.Collections.Generic.List<string> extraParameters = SheetMode ? GetModel().Options.AddedIds : GetModel().Options.DeletedIds;
                 // The saved extra columns are rebuilt in order. When only Extra2 is visible, it is
                 // saved first and comes back as Extra1 on the next load.
                 extraParameters.Clear();
@@ -755,7 +755,7 @@ namespace BoxUpload {
                 // rather than from the old rows.
                 if (loadedModelId != Options.FamilyCount) {
                     List = null;
-                    System.Collections.Generic.List<string> extraParameters = SheetMode ? Options.DeletedIds : Options.AddedIds;
+                    System.Collections.Generic.List<string> extraParameters = SheetMode ? Options.AddedIds : Options.DeletedIds;
                     Extra1Visible = extraParameters.Count > 0;
                     Extra2Visible = extraParameters.Count > 1;
                     if (Extra1Visible) {
