@@ -17,8 +17,8 @@ using PluginCore.RPC;
 /// building), ModelId = FamilyCount, SiteId = SourceCount, ProjectNumber = DisplayName (the model
 /// key the first page sets), ModelFiles = Files, ExternalId = SourceId, ExternalRevision =
 /// ProjectId, ExternalReference = Note, CanCreateUpload = IsPublic, UploadCreated = IsArchived,
-/// View3DId = TargetId, Views = Changes, Sheets = PendingChanges, SheetFormat = FirstReference,
-/// ViewFormat = SecondReference, UploadSettings = CadOptions, ExportModel = ShouldUpload,
+/// View3DId = TargetId, Views = Changes, Sheets = PendingChanges, SheetFormat = SecondReference,
+/// ViewFormat = FirstReference, UploadSettings = CadOptions, ExportModel = ShouldUpload,
 /// GetSelectionSuffix = ToXml, GetRoomParameterMap = GetLevelNames, ModelOnly = IsEnabled (the
 /// chosen model's surroundings flag, which the first page sets and the upload sends in the same
 /// place of UploadFragments), ExportRooms = ShouldExport (005's agenda page clears its mwh, which
@@ -389,7 +389,7 @@ public sealed partial class ModelExporter
                 {
                     steps.Add(BuildStep.EXPORTSHEETS);
                 }
-                ErrorLogger.GetInstance().Log(StringTable.Get(-417510855) + (settings.FirstReference != null ? settings.FirstReference.ToString() : string.Empty) + StringTable.Get(-417510912) + (settings.SecondReference != null ? settings.SecondReference.ToString() : string.Empty) + StringTable.Get(-417500218), null, false, true);
+                ErrorLogger.GetInstance().Log(StringTable.Get(-417510855) + (settings.SecondReference != null ? settings.SecondReference.ToString() : string.Empty) + StringTable.Get(-417510912) + (settings.FirstReference != null ? settings.FirstReference.ToString() : string.Empty) + StringTable.Get(-417500218), null, false, true);
 
                 foreach (BoxUpload.UploadSession.ChangeRecord item in settings.PendingChanges.Concat(settings.Changes))
                 {
@@ -402,7 +402,7 @@ public sealed partial class ModelExporter
                         continue;
                     }
 
-                    BoxUpload.UploadSession.FileReference format = doc.GetElement(new ElementId(item.ElementId)) is ViewSheet ? settings.FirstReference : settings.SecondReference;
+                    BoxUpload.UploadSession.FileReference format = doc.GetElement(new ElementId(item.ElementId)) is ViewSheet ? settings.SecondReference : settings.FirstReference;
                     ExportContext2 package = new ExportContext2();
                     string geometrySelection = string.Empty;
                     // Every item needs either a matching model file or permission to create an

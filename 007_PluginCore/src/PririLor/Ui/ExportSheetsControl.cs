@@ -96,7 +96,7 @@ namespace BoxUpload {
                 }
                 // The discipline settings are written back from the model rather than from the
                 // combo boxes, so they match what LoadData and the selection handlers last set.
-                UploadSession.FileReference discipline = SheetMode ? GetModel().Options.FirstReference : GetModel().Options.SecondReference;
+                UploadSession.FileReference discipline = SheetMode ? GetModel().Options.SecondReference : GetModel().Options.FirstReference;
                 discipline.Title = GetModel().ConstantDisciplineValue;
                 discipline.Id = GetModel().DisciplineName;
                 discipline.Location = GetModel().SubDisciplineName;
@@ -227,7 +227,7 @@ namespace BoxUpload {
             }
             bool changed = false;
             string parameterName = comboBox.SelectedIndex == 0 ? null : e.AddedItems[0].ToString();
-            UploadSession.FileReference discipline = SheetMode ? GetModel().Options.FirstReference : GetModel().Options.SecondReference;
+            UploadSession.FileReference discipline = SheetMode ? GetModel().Options.SecondReference : GetModel().Options.FirstReference;
             if (comboBox == disciplineComboBox) {
                 // The constant text box is shown only for index 0. Choosing a real parameter
                 // clears the constant value.
@@ -766,7 +766,7 @@ namespace BoxUpload {
                     }
                 }
                 loadedModelId = new System.Nullable<int>(Options.FamilyCount);
-                UploadSession.FileReference discipline = SheetMode ? Options.FirstReference : Options.SecondReference;
+                UploadSession.FileReference discipline = SheetMode ? Options.SecondReference : Options.FirstReference;
                 System.Collections.Generic.HashSet<string> selectedIds = new System.Collections.Generic.HashSet<string>();
                 System.Collections.Generic.List<GeometryHelper.ExportModel.ExportItem> exportItems = new System.Collections.Generic.List<GeometryHelper.ExportModel.ExportItem>();
                 // The Revit document is read only through the UI dispatcher, because LoadData runs

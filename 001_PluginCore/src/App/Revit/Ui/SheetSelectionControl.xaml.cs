@@ -209,8 +209,8 @@ namespace BoxUpload
             /// <summary>
             /// Visible when either discipline parameter mapping is set to a non-empty name.
             /// </summary>
-            public bool DisciplineVisible { get { return ((Options2.FirstReference.Id != string.Empty) && (Options2.FirstReference.Id != null)) || ((Options2.FirstReference.Title != string.Empty) && (Options2.FirstReference.Title != null)); } }
-            public bool SubDisciplineVisible { get { return (Options2.FirstReference.Location != string.Empty) && (Options2.FirstReference.Location != null); } }
+            public bool DisciplineVisible { get { return ((Options2.SecondReference.Id != string.Empty) && (Options2.SecondReference.Id != null)) || ((Options2.SecondReference.Title != string.Empty) && (Options2.SecondReference.Title != null)); } }
+            public bool SubDisciplineVisible { get { return (Options2.SecondReference.Location != string.Empty) && (Options2.SecondReference.Location != null); } }
 
             public bool FileStoreVisible { get { return false; } }
 
