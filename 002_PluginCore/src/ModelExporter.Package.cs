@@ -70,7 +70,7 @@ public sealed partial class ModelExporter
 
         // This is lazily evaluated. It is enumerated again for validation and for the delete ids
         // sent in UploadFragments.
-        IEnumerable<BoxUpload.UploadSession.ChangeRecord> itemsToDelete = settings.PendingChanges.Concat(settings.Changes).Where(DelegateCache.Instance.IsMarkedForDelete);
+        IEnumerable<BoxUpload.UploadSession.ChangeRecord> itemsToDelete = settings.Changes.Concat(settings.PendingChanges).Where(DelegateCache.Instance.IsMarkedForDelete);
         Dictionary<string, string> drawingLogMessages = new Dictionary<string, string>();
         Dictionary<string, string> updatedInternalViews = new Dictionary<string, string>();
         Dictionary<string, string> geometrySelections = new Dictionary<string, string>();
@@ -391,7 +391,7 @@ public sealed partial class ModelExporter
                 }
                 ErrorLogger.GetInstance().Log(StringTable.Get(-417510855) + (settings.SecondReference != null ? settings.SecondReference.ToString() : string.Empty) + StringTable.Get(-417510912) + (settings.FirstReference != null ? settings.FirstReference.ToString() : string.Empty) + StringTable.Get(-417500218), null, false, true);
 
-                foreach (BoxUpload.UploadSession.ChangeRecord item in settings.PendingChanges.Concat(settings.Changes))
+                foreach (BoxUpload.UploadSession.ChangeRecord item in settings.Changes.Concat(settings.PendingChanges))
                 {
                     FileMatchFilter filter = new FileMatchFilter();
                     filter.Target = item;
