@@ -19,14 +19,14 @@ internal sealed class ModelFileValidator : ReportingValidator<ExportPackage>
         // The first failed rule ends the check, so a package without its archive name never
         // reaches the archive's file test.
         ClassLevelCascadeMode = CascadeMode.Stop;
-        RuleFor(p => p.Items).NotEmpty().WithMessage(cache.BuildPrimaryPath);
-        RuleFor(p => p.Items).Must(cache.HasAnyItems).When(filter.IsIncludedPrimary).WithMessage(cache.BuildSecondaryPath);
-        RuleForEach(p => p.Items).Must(cache.HasItemName).WithMessage(cache.BuildTertiaryPath);
-        RuleFor(p => p.Items).Must(HasUniqueNames).WithMessage(cache.BuildQuaternaryPath);
+        RuleFor(p => p.Items).NotEmpty().WithMessage(cache.BuildSecondaryPath);
+        RuleFor(p => p.Items).Must(cache.HasAnyItems).When(filter.IsIncludedPrimary).WithMessage(cache.BuildTertiaryPath);
+        RuleForEach(p => p.Items).Must(cache.HasItemName).WithMessage(cache.BuildQuaternaryPath);
+        RuleFor(p => p.Items).Must(HasUniqueNames).WithMessage(cache.BuildQuinaryPath);
         RuleFor(p => p).Must(filter.MatchesAllFiles).WithMessage(cache.BuildCombinedKey);
-        RuleFor(p => p).Must(filter.MatchesNonEmptyFiles).WithMessage(cache.BuildQuinaryPath);
-        RuleFor(p => p.SecondaryArchiveName).NotEmpty().When(filter.IsIncludedSecondary).WithMessage(cache.BuildSenaryPath);
-        RuleFor(p => p).Must(filter.MatchesFileExists).When(filter.IsIncludedTertiary).WithMessage(cache.BuildRootPath);
+        RuleFor(p => p).Must(filter.MatchesNonEmptyFiles).WithMessage(cache.BuildSenaryPath);
+        RuleFor(p => p.SecondaryArchiveName).NotEmpty().When(filter.IsIncludedSecondary).WithMessage(cache.BuildRootPath);
+        RuleFor(p => p).Must(filter.MatchesFileExists).When(filter.IsIncludedTertiary).WithMessage(cache.BuildAltRootPath);
     }
 
     /// <summary>

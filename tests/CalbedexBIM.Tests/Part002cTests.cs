@@ -111,5 +111,21 @@ namespace CalbedexBIM.Tests
             Assert.Null(Post(new MessageBoxCommands(), "5", "GetMessageBoxInfo", "{}", logged));
             Assert.Contains(logged, e => e.ToString().Contains("message box info hasn't been set"));
         }
+
+        // Each rule of the package check reports its own message: the first commit's message
+        // builders stand in the order of the rules that use them (the first one's rule, on the
+        // view key, is not checked).
+        [Fact]
+        public void Package_check_reports_the_message_of_the_rule_that_failed()
+        {
+            using (var package = new ExportPackage { ViewKey = "view-1" })
+            {
+                Assert.EndsWith(StringResolver.Decode(344131239), new ModelFileValidator(false).Validate(package).Errors[0].ErrorMessage);
+
+                package.Items.Add(new ConstantNameDescriptor("meta.xml"));
+                File.WriteAllText(Path.Combine(package.OutputDirectory, "meta.xml"), string.Empty);
+                Assert.StartsWith(StringResolver.Decode(344131065), new ModelFileValidator(false).Validate(package).Errors[0].ErrorMessage);
+            }
+        }
     }
 }
