@@ -275,7 +275,7 @@ internal sealed class PolygonSet
     {
         precision = LimitPrecision(this, precision);
 
-        return new PolygonSet(Clipper.InflatePaths(this.rings, delta, Clipper2Lib.JoinType.Square, Clipper2Lib.EndType.Butt, 2d, precision));
+        return new PolygonSet(Clipper.InflatePaths(this.rings, delta, Clipper2Lib.JoinType.Square, Clipper2Lib.EndType.Polygon, 2d, precision));
     }
 
 

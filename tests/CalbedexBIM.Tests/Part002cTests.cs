@@ -2,7 +2,9 @@ using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Threading;
+using System.Xml.Linq;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using Calbedex.Plugins.Revit;
@@ -126,6 +128,21 @@ namespace CalbedexBIM.Tests
                 File.WriteAllText(Path.Combine(package.OutputDirectory, "meta.xml"), string.Empty);
                 Assert.StartsWith(StringResolver.Decode(344131065), new ModelFileValidator(false).Validate(package).Errors[0].ErrorMessage);
             }
+        }
+
+        // A canvas's clip keeps the parts of an outline that lie inside it: the clip is grown a
+        // little (by the line's weight) before the lines are cut, so lines on its edge stay too.
+        [Fact]
+        public void A_canvas_clip_keeps_the_lines_inside_it()
+        {
+            var path = new XElement(StringResolver.Decode(344075498),
+                new XAttribute(StringResolver.Decode(344091095), "M 1,5 L 4,5"),
+                new XAttribute(StringResolver.Decode(344112275), "#000000"));
+            var canvas = new XElement(StringResolver.Decode(344112189), new XAttribute(StringResolver.Decode(344112215), "M 0,0 L 5,0 5,10 0,10 Z"), path);
+            List<GeometryFactory.Primitive> primitives = GeometryFactory.ParseElements(canvas, new GeometryFactory.AffineTransform(), new PackageLoader.DrawingMetadata(), null, new PackageLoader.Catalog(), new Dictionary<string, PackageLoader.ImageEntry>(), new FontLoader(), string.Empty, null);
+            MapRegion line = Assert.IsType<MapRegion>(Assert.Single(primitives.Single().Build(0, 0)));
+
+            Assert.Equal(new[] { 1d, 4d }, line.Points.ConvertAll(p => Math.Round(p.X, 6)));
         }
     }
 }
