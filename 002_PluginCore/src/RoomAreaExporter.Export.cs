@@ -37,7 +37,7 @@ internal sealed partial class RoomAreaExporter
             double area = UnitConversion.FeetToMeters(UnitConversion.FeetToMeters(room.Area));
             if (area == 0)
             {
-                exporter.AddError("Skipped invalid room " + room.Name + exportErrorProperty);
+                exporter.AddError(StringTable.cxg(-417500552) + room.Name + exportErrorProperty);
                 continue;
             }
             var items = new List<StringPair2>
