@@ -29,11 +29,11 @@ public sealed class PluginEntry
 
 	public static PluginHost.CommandHandle CreateCommand(string exeFilename, IntPtr mainWindowHandle)
 	{
-		return CreateCommandForProgram(exeFilename, mainWindowHandle, CadProgramRegistry.GetProgram());
+		return CreateCommandForProgram(exeFilename, mainWindowHandle, ProgramContext.GetProgram());
 	}
 	public static PluginHost.CommandHandle CreateCommandForProgram(string exeFilename, IntPtr mainWindowHandle, CADServiceCommandsCADProgramEnum cadProgram)
 	{
-        return PluginHost.Create(exeFilename, new Func<string, string>(ResolveCommandName), mainWindowHandle, string.Format(@"RevitModelComment Version{0}.Client connecting to [{1}]", cadProgram, exeFilename), new Func<string, string> (delegate (string target)
+        return PluginHost.Create(exeFilename, new Func<string, string>(ResolveCommandName), mainWindowHandle, string.Format(@"RevitModelComment Version{0}.Client connecting to [{1}]", cadProgram), new Func<string, string> (delegate (string target)
 		{
 			return string.Format(@"v{0}.Server listening on [{1}]", cadProgram, target);
 		}), Assembly.GetExecutingAssembly());
