@@ -190,7 +190,7 @@ public sealed partial class ModelExporter
                     // by padding on each side, so 2 * padding per axis. Corners are halved before
                     // rotation, so they lie at plus or minus half the padded extent around the
                     // center. It throws if the root element name doesn't match.
-                    Func<string, double, Footprint> toFootprint = (volumeXml, padding) =>
+                    Func<string, double, BoundingBox3> toFootprint = (volumeXml, padding) =>
                     {
                         XElement volume = XElement.Parse(volumeXml);
                         if (volume.Name.LocalName.ToLower() != StringTable.Get(-417506250))
@@ -207,17 +207,17 @@ public sealed partial class ModelExporter
                             new Vector32(extent.X, 0d, -extent.Z),
                             new Vector32(extent.X, 0d, extent.Z)
                         };
-                        Footprint footprint = new Footprint();
+                        BoundingBox3 footprint = new BoundingBox3();
                         foreach (Vector32 corner in corners)
                         {
-                            footprint.AddPoint(center + transform.Transform(corner * 0.5));
+                            footprint.Expand(center + transform.Transform(corner * 0.5));
                         }
                         return footprint;
                     };
 
                     // The own model gets 20 units of padding while other models get 0. This makes
                     // overlap detection more generous for the model being exported.
-                    Footprint mainFootprint = toFootprint(boundingVolume, 20d);
+                    BoundingBox3 mainFootprint = toFootprint(boundingVolume, 20d);
                     if (showUI)
                     {
                         ErrorLogger.GetInstance().Log(StringTable.Get(-417511723), null, false, true);
@@ -231,7 +231,7 @@ public sealed partial class ModelExporter
                                 // counts as neither overlapping nor separate.
                                 try
                                 {
-                                    Footprint otherFootprint = toFootprint(model.MainUpload.BoundingVolume, 0d);
+                                    BoundingBox3 otherFootprint = toFootprint(model.MainUpload.BoundingVolume, 0d);
                                     if (mainFootprint.Intersects(otherFootprint))
                                     {
                                         overlapping++;
