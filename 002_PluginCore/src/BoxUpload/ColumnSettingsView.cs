@@ -60,7 +60,7 @@ namespace BoxUpload
             set { GetViewModel().Options = value; }
         }
 
-        public string Title => "ColumnSettingsView_Title";
+        public string Title => StringTable.Get(-417497122);
 
         public bool NextEnabled => GetViewModel().NextEnabled;
 
