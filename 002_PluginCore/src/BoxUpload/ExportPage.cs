@@ -281,7 +281,7 @@ namespace BoxUpload
 			{
 				public event PropertyChangedEventHandler PropertyChanged;
 
-				[LookupName("propertyName")]
+				[LookupName]
 				protected void OnPropertyChanged(string propertyName)
 				{
 					PropertyChangedEventHandler handler = this.PropertyChanged;
