@@ -15,7 +15,7 @@ public sealed class StringRule : ReportingValidator<string>
     public StringRule(PririLorSettings settings, List<string> allowedExtensions)
     {
         RuleFor(name => name).Must(HasNoControlChars);
-        RuleFor(name => name).Must(name => allowedExtensions != null && allowedExtensions.Any(ext => name.EndsWith(ext, StringComparison.OrdinalIgnoreCase)));
+        RuleFor(name => name).Must(name => allowedExtensions != null && allowedExtensions.Any(ext => name.EndsWith(ext)));
     }
 
     private bool HasNoControlChars( string oldValue )

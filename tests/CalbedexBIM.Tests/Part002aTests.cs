@@ -297,7 +297,8 @@ namespace CalbedexBIM.Tests
             Assert.Empty(model.Properties);
         }
 
-        // The upload's file check: a drawing passes only with an extension the site settings allow.
+        // The upload's file check: a drawing passes only with an extension the site settings allow,
+        // compared as the upload page compares it (case-sensitive EndsWith).
         [Fact]
         public void UploadFileValidatorRejectsAnExtensionTheSiteDoesNotAllow()
         {
@@ -308,7 +309,8 @@ namespace CalbedexBIM.Tests
                 Guid = "g", FileName = name, FileAssetType = AssetType.Drawing, ExternalID = "x", FolderID = 5, Path = "p"
             };
 
-            Assert.True(validator.Validate(File("plan.DWG")).IsValid);
+            Assert.True(validator.Validate(File("plan.dwg")).IsValid);
+            Assert.False(validator.Validate(File("plan.DWG")).IsValid);
             Assert.False(validator.Validate(File("plan.pdf")).IsValid);
         }
 
