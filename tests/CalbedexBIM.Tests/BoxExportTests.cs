@@ -59,11 +59,11 @@ namespace CalbedexBIM.Tests
             {
                 var file = new PluginCore.RPC.PririLorFile { Name = "A101.dwfx", FolderID = 5, Properties = new System.Collections.Generic.List<PluginCore.RPC.PririLorProperty>() };
 
-                var item = ModelExporter.SaveCadUploadXml(package.GetPath(), file, "1.dwfx", 7, null);
+                var item = ModelExporter.SaveCadUploadXml(package.GetPath(), file, "S7.dwfx", 7, null);
 
                 string xml = File.ReadAllText(Path.Combine(package.GetPath(), item.Path));
                 Assert.Contains("A101.dwfx", xml);
-                Assert.Contains("1.dwfx", xml);
+                Assert.Contains("S7.dwfx", xml);
             }
         }
 
