@@ -182,11 +182,11 @@ internal abstract partial class UploadExporter
             ErrorLogger.GetInstance().Log(ex.GetType()?.ToString() + StringResolver.Decode(344071037) + ex.Message, null, false, false);
             return PluginWeb_ExportResult.Failed(ExportStatus.FAILED, SettingsCatalog.Translate(StringResolver.Decode(344139937)) + ex.Message, state.Status, false, string.Empty);
         }
-        catch (ProtectedTypeBinder.ServiceFaultException ex)
+        catch (ProtectedTypeBinder.AuthenticationException ex)
         {
             // ProtectedTypeBinder raises this exception for one error code only; its class carries
             // no ErrorCode, so the code is the one IsHandledError maps to it.
-            ErrorLogger.GetInstance().Log(StringResolver.Decode(344071156) + StringResolver.Decode(344089481) + " Message: " + ex.Message, null, false, false);
+            ErrorLogger.GetInstance().Log(StringResolver.Decode(344071156) + StringResolver.Decode(344089488) + " Message: " + ex.Message, null, false, false);
             ErrorLogger.GetInstance().Log(ex.StackTrace, null, false, false);
             return PluginWeb_ExportResult.Failed(ExportStatus.FAILED, ex.Message, state.Status, false, string.Empty);
         }
@@ -703,7 +703,7 @@ internal abstract partial class UploadExporter
                 Web3dFinalResult = ExportStatus.FAILED;
                 ErrorLogger.GetInstance().Log(uploadFileResult + " Message: " + ex.Message, null, false, false);
             }
-            catch (ProtectedTypeBinder.AuthenticationException ex)
+            catch (ProtectedTypeBinder.ServiceFaultException ex)
             {
                 uploadFileResult = SettingsCatalog.Translate(StringResolver.Decode(344143348));
                 Web3dFinalResult = ExportStatus.SERVER_REJECTED_AUTHENTICATION;
@@ -715,7 +715,7 @@ internal abstract partial class UploadExporter
                 Web3dFinalResult = ExportStatus.FAILED;
                 ErrorLogger.GetInstance().Log(uploadFileResult + " Message: " + ex.Message, null, false, false);
             }
-            catch (ProtectedTypeBinder.ServiceFaultException ex)
+            catch (ProtectedTypeBinder.AuthenticationException ex)
             {
                 uploadFileResult = StringResolver.Decode(344070557) + ex.Message;
                 Web3dFinalResult = ExportStatus.FAILED;
