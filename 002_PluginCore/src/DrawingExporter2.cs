@@ -2318,7 +2318,7 @@ internal sealed class DrawingExporter2
 
     /// <summary>
     /// Its base XmlNodeBase is 005's XmlNodeBuilder under other member names (its twin ElementRow
-    /// overrides the same slots): the label is BuildDate, the category UserRef, the unique id the
+    /// overrides the same slots): the label is BuildDate, the unique id UserRef, the category the
     /// extra attributes, the element id the sort order and the index map's position the weight.
     /// </summary>
     public sealed class ElementNode : XmlNodeBuilder<Element>
@@ -2342,14 +2342,14 @@ internal sealed class DrawingExporter2
             return GetSource().Id.IntegerValue;
         }
 
-        protected override string GetUserRef()
+        protected override string AddFormAttributesToXml()
         {
             // Assumes a non-null category; elements without one throw here, and WriteElements
             // counts them as element errors.
             return GetSource().Category.Name;
         }
 
-        protected override string AddFormAttributesToXml()
+        protected override string GetUserRef()
         {
             return GetSource().UniqueId;
         }

@@ -210,5 +210,17 @@ namespace CalbedexBIM.Tests
             Func<double, double, List<Point2D2>> square = (x, w) => new List<Point2D2> { new Point2D2(x, 0), new Point2D2(x + w, 0), new Point2D2(x + w, 10), new Point2D2(x, 10) };
             Assert.Equal(1, new PolygonSet(new List<List<Point2D2>> { square(0, 10), square(5, 10) }).Reduce(2).RingCount());
         }
+
+        // The drawing upload's view data (DrawingExporter2's WriteElements) writes a node per element
+        // through ElementNode: the node carries the element's unique id, as the twin writers of the
+        // same data (ModelExporter.4's element section, 005's BuildElementsXml) write it.
+        [Fact]
+        public void A_view_data_node_carries_the_elements_unique_id()
+        {
+            var wall = RevitSession.Open().ActiveUIDocument.Document.GetElement(new Autodesk.Revit.DB.ElementId(40));
+            var node = new DrawingExporter2.ElementNode(wall, new ElementIndexMap()).GetFormAsXElement();
+
+            Assert.Equal(wall.UniqueId, (string)node.Attribute("UserRef"));
+        }
     }
 }
