@@ -176,6 +176,13 @@ namespace CalbedexBIM.Tests
             {
                 linked.SecondaryArchiveName = model.Path;
                 Assert.True(new ModelFileValidator(false).Validate(linked).IsValid);
+
+                // Without the archive's name, or with a name that is not on disk, each archive rule
+                // refuses with its own message.
+                linked.SecondaryArchiveName = null;
+                Assert.EndsWith(StringResolver.Decode(344130593), new ModelFileValidator(false).Validate(linked).Errors[0].ErrorMessage);
+                linked.SecondaryArchiveName = "missing.zip";
+                Assert.EndsWith(StringResolver.Decode(344130653), new ModelFileValidator(false).Validate(linked).Errors[0].ErrorMessage);
             }
         }
 
