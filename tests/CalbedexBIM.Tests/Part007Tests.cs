@@ -130,5 +130,67 @@ namespace CalbedexBIM.Tests
             Restore(app, handler, new CommentRequest<ElementId> { ViewUid = doc.GetElement(new ElementId(21)).UniqueId });
             Assert.Equal(21, doc.ActiveView.Id.IntegerValue);
         }
+
+        // The page's calls through the bridge (JobWorker on 007's MessageEnvelope): an argument the
+        // page leaves out takes the method's default, as the pages' CloseWindow() relies on; a
+        // notification runs without a reply; a call missing a required argument, or with one the
+        // parameter can't take, runs nothing, is logged and gets no reply.
+        public sealed class Closer : CommandModuleBase
+        {
+            public override string CommandsNamespace => "closer";
+            public string CloseWindow(bool refreshParent = false) => "closed " + refreshParent;
+        }
+
+        sealed class PassThrough : IValueConverter2<object>
+        {
+            public string ToText(object value) => string.Empty;
+            public object FromObject(object value) => value ?? string.Empty;
+        }
+
+        [Fact]
+        public void Page_call_takes_a_left_out_arguments_default_and_one_missing_or_unreadable_is_logged_unanswered()
+        {
+            double height = -1;
+            var reporter = new ClientServiceHandler { ProgressCallback = pixels => height = pixels };
+            var registered = new ConcurrentDictionary<string, MessageEnvelope<CommandModuleBase, object>>();
+            foreach (CommandModuleBase module in new CommandModuleBase[] { new TalbeZa.SharedCommands.WebViewSharedCommands { WebViewSharedCommandsBehaviour = reporter }, new Closer() })
+                registered[module.CommandsNamespace] = new MessageEnvelope<CommandModuleBase, object>(module, new PassThrough());
+            string Call(string id, string ns, string method, string args) => id + "@" + method + "@{\"" + StringResolver.Decode(344128403) + "\":\"" + ns + "\",\""
+                + ResourceDecoder.GetString(1125835721) + "\":" + args + "}";
+            var queue = new BlockingCollection<string>();
+            var replies = new BlockingCollection<string>();
+            var logged = new BlockingCollection<Exception>();
+            using (var stop = new CancellationTokenSource())
+            {
+                new Thread(new JobWorker(stop.Token, registered, queue, replies.Add, (text, error) => logged.Add(error)).RunLoop) { IsBackground = true }.Start();
+
+                queue.Add(Call("1", "closer", "CloseWindow", "{}"));
+                Assert.True(replies.TryTake(out var reply, 10000), "no reply");
+                Assert.Contains("closed False", reply);
+
+                queue.Add(Call("2", "boxCommands", "WebViewWindowDialogHeightUpdated", "{}"));
+                queue.Add(Call("3", "boxCommands", "WebViewWindowDialogHeightUpdated", "{\"heightInPixels\":\"tall\"}"));
+                var errors = new List<Exception>();
+                while (errors.Count < 2 && logged.TryTake(out var error, 10000))
+                    errors.Add(error);
+                Assert.Equal(new[] { typeof(InvalidValueException), typeof(MissingNodeException) }, errors.Select(e => e.GetType()).OrderBy(t => t.Name));
+                Assert.Equal(-1, height);
+
+                queue.Add(Call(ResourceDecoder.GetString(1125835718) + "4", "boxCommands", "WebViewWindowDialogHeightUpdated", "{\"heightInPixels\":480}"));
+                Assert.True(SpinWait.SpinUntil(() => height == 480, 10000), "the notification did not run");
+                Assert.False(replies.TryTake(out reply, 500), reply);
+                stop.Cancel();
+            }
+        }
+
+        // The box export's archive upload (ModelExporter.Package, UploadExporter) sends each archive
+        // with the checksum of its bytes: their SHA-256 in URL-safe Base64 without padding.
+        [Fact]
+        public void An_archive_checksum_is_the_url_safe_SHA256_of_its_bytes()
+        {
+            // SHA-256 of "archive 7" in Base64 is "H1Okxp06yBHJnBYspiw2n9ixu2+SL7FoJ/jHYRjYoJE=".
+            Assert.Equal("H1Okxp06yBHJnBYspiw2n9ixu2-SL7FoJ_jHYRjYoJE", KeyHasher.ComputeKey(System.Text.Encoding.ASCII.GetBytes("archive 7")));
+            Assert.Null(KeyHasher.ComputeKey((byte[])null));
+        }
     }
 }
