@@ -133,8 +133,8 @@ namespace CalbedexBIM.Tests
 
         // The page's calls through the bridge (JobWorker on 007's MessageEnvelope): an argument the
         // page leaves out takes the method's default, as the pages' CloseWindow() relies on; a
-        // notification runs without a reply; a call missing a required argument, or with one the
-        // parameter can't take, runs nothing, is logged and gets no reply.
+        // notification runs without a reply; a call naming no method, missing a required argument or
+        // with one the parameter can't take runs nothing, is logged and gets no reply.
         public sealed class Closer : CommandModuleBase
         {
             public override string CommandsNamespace => "closer";
@@ -170,10 +170,11 @@ namespace CalbedexBIM.Tests
 
                 queue.Add(Call("2", "boxCommands", "WebViewWindowDialogHeightUpdated", "{}"));
                 queue.Add(Call("3", "boxCommands", "WebViewWindowDialogHeightUpdated", "{\"heightInPixels\":\"tall\"}"));
+                queue.Add(Call("5", "boxCommands", "WebViewWindowDialogHeight", "{\"heightInPixels\":480}"));
                 var errors = new List<Exception>();
-                while (errors.Count < 2 && logged.TryTake(out var error, 10000))
+                while (errors.Count < 3 && logged.TryTake(out var error, 10000))
                     errors.Add(error);
-                Assert.Equal(new[] { typeof(InvalidValueException), typeof(MissingNodeException) }, errors.Select(e => e.GetType()).OrderBy(t => t.Name));
+                Assert.Equal(new[] { typeof(InvalidValueException), typeof(MethodNotFoundException), typeof(MissingNodeException) }, errors.Select(e => e.GetType()).OrderBy(t => t.Name));
                 Assert.Equal(-1, height);
 
                 queue.Add(Call(ResourceDecoder.GetString(1125835718) + "4", "boxCommands", "WebViewWindowDialogHeightUpdated", "{\"heightInPixels\":480}"));
