@@ -242,5 +242,32 @@ namespace CalbedexBIM.Tests
             Assert.Equal(new[] { 0d, 0d, 1d, 1d }, new[] { small.Min.X, small.Min.Y, small.Max.X, small.Max.Y });
             Assert.Equal(new[] { -1d, -1d, 1d, 1d }, new[] { large.Min.X, large.Min.Y, large.Max.X, large.Max.Y });
         }
-    }
+
+        // A page's text (its Glyphs element) becomes a Glyph at the transformed origin, flipped to
+        // Y up, 0.869 of its em size in the page's scale, in the font the package carries under the
+        // font file's name, with the style simulation's italic.
+        [Fact]
+        public void A_page_text_becomes_a_glyph_in_its_packaged_font_at_its_transformed_origin()
+        {
+            var text = new XElement(StringResolver.Decode(344108465),
+                new XAttribute(StringResolver.Decode(344112297), "Level 1"),
+                new XAttribute(StringResolver.Decode(344112325), "/Resources/Fonts/1.odttf"),
+                new XAttribute(StringResolver.Decode(344112375), "10"),
+                new XAttribute(StringResolver.Decode(344112365), "1"),
+                new XAttribute(StringResolver.Decode(344111903), "3"),
+                new XAttribute(StringResolver.Decode(344112220), "2,0,0,2,10,20"),
+                new XAttribute(StringResolver.Decode(344111917), StringResolver.Decode(344111993)));
+            var fonts = new Dictionary<string, PackageLoader.ImageEntry> { ["1.odttf"] = new PackageLoader.ImageEntry { Path = "fonts/1.odttf", Bytes = new byte[1] } };
+            List<GeometryFactory.Primitive> primitives = GeometryFactory.ParseElements(text, new GeometryFactory.AffineTransform(), new PackageLoader.DrawingMetadata(), null, new PackageLoader.Catalog(), fonts, new FontLoader(), string.Empty, null);
+            var elements = new List<SheetElement>();
+            primitives.Single().Build(elements, 7, 0);
+
+            Glyph glyph = Assert.IsType<Glyph>(elements.Single());
+            Assert.Equal("Level 1", glyph.Label);
+            Assert.Equal("fonts/1.odttf", glyph.Note);
+            Assert.Equal(new[] { 12d, -26d }, new[] { glyph.Position.X, glyph.Position.Y });
+            Assert.Equal(0.869 * 10 * 2, glyph.Size, 4);
+            Assert.Equal(new[] { false, true }, new[] { glyph.IsHidden, glyph.IsLocked });
+        }
+}
 }
