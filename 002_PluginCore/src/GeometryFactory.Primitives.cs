@@ -86,9 +86,16 @@ internal sealed partial class GeometryFactory
                 foreach (List<Point2D2> path in Paths)
                 {
                     List<Point2D2> part = ClipToBounds(path, transform.Bounds);
-                    if (part.Count > 0)
+                    // ClipToBounds gives the two ends of each kept segment: a pair that does not
+                    // start where the last one ended begins a new line.
+                    for (int k = 0; k + 1 < part.Count; k += 2)
                     {
-                        clipped.Add(part);
+                        if (k == 0 || part[k] != part[k - 1])
+                        {
+                            clipped.Add(new List<Point2D2>());
+                        }
+                        clipped[clipped.Count - 1].Add(part[k]);
+                        clipped[clipped.Count - 1].Add(part[k + 1]);
                     }
                 }
                 Paths = clipped;

@@ -269,5 +269,27 @@ namespace CalbedexBIM.Tests
             Assert.Equal(0.869 * 10 * 2, glyph.Size, 4);
             Assert.Equal(new[] { false, true }, new[] { glyph.IsHidden, glyph.IsLocked });
         }
+
+        // A canvas whose clip is a box (four corners) cuts an outline segment by segment: each
+        // part inside is kept as it stands, and an outline that leaves the box and comes back
+        // gets no line along the box's edge between where it left and where it returned.
+        [Fact]
+        public void A_box_clip_keeps_the_inside_parts_of_a_line_that_leaves_and_returns()
+        {
+            var path = new XElement(StringResolver.Decode(344075498),
+                new XAttribute(StringResolver.Decode(344091095), "M 1,5 L 8,5 8,8 1,8"),
+                new XAttribute(StringResolver.Decode(344112275), "#000000"));
+            var canvas = new XElement(StringResolver.Decode(344112189), new XAttribute(StringResolver.Decode(344112215), "M 0,0 L 5,0 5,10 0,10"), path);
+            List<GeometryFactory.Primitive> primitives = GeometryFactory.ParseElements(canvas, new GeometryFactory.AffineTransform(), new PackageLoader.DrawingMetadata(), null, new PackageLoader.Catalog(), new Dictionary<string, PackageLoader.ImageEntry>(), new FontLoader(), string.Empty, null);
+            MapRegion line = Assert.IsType<MapRegion>(Assert.Single(primitives.Single().Build(0, 0)));
+
+            var edges = new List<string>();
+            for (int i = 0; i + 1 < line.EdgeIndices.Count; i += 2)
+            {
+                Point2D2 a = line.Points[line.EdgeIndices[i]], b = line.Points[line.EdgeIndices[i + 1]];
+                edges.Add(a.X + "," + a.Y + "-" + b.X + "," + b.Y);
+            }
+            Assert.Equal(new[] { "1,5-5,5", "5,8-1,8" }, edges);
+        }
 }
 }
