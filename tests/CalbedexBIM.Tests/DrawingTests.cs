@@ -242,5 +242,54 @@ namespace CalbedexBIM.Tests
             Assert.Equal(new[] { 0d, 0d, 1d, 1d }, new[] { small.Min.X, small.Min.Y, small.Max.X, small.Max.Y });
             Assert.Equal(new[] { -1d, -1d, 1d, 1d }, new[] { large.Min.X, large.Min.Y, large.Max.X, large.Max.Y });
         }
-    }
+
+        // A page's text (its Glyphs element) becomes a Glyph at the transformed origin, flipped to
+        // Y up, 0.869 of its em size in the page's scale, in the font the package carries under the
+        // font file's name, with the style simulation's italic.
+        [Fact]
+        public void A_page_text_becomes_a_glyph_in_its_packaged_font_at_its_transformed_origin()
+        {
+            var text = new XElement(StringResolver.Decode(344108465),
+                new XAttribute(StringResolver.Decode(344112297), "Level 1"),
+                new XAttribute(StringResolver.Decode(344112325), "/Resources/Fonts/1.odttf"),
+                new XAttribute(StringResolver.Decode(344112375), "10"),
+                new XAttribute(StringResolver.Decode(344112365), "1"),
+                new XAttribute(StringResolver.Decode(344111903), "3"),
+                new XAttribute(StringResolver.Decode(344112220), "2,0,0,2,10,20"),
+                new XAttribute(StringResolver.Decode(344111917), StringResolver.Decode(344111993)));
+            var fonts = new Dictionary<string, PackageLoader.ImageEntry> { ["1.odttf"] = new PackageLoader.ImageEntry { Path = "fonts/1.odttf", Bytes = new byte[1] } };
+            List<GeometryFactory.Primitive> primitives = GeometryFactory.ParseElements(text, new GeometryFactory.AffineTransform(), new PackageLoader.DrawingMetadata(), null, new PackageLoader.Catalog(), fonts, new FontLoader(), string.Empty, null);
+            var elements = new List<SheetElement>();
+            primitives.Single().Build(elements, 7, 0);
+
+            Glyph glyph = Assert.IsType<Glyph>(elements.Single());
+            Assert.Equal("Level 1", glyph.Label);
+            Assert.Equal("fonts/1.odttf", glyph.Note);
+            Assert.Equal(new[] { 12d, -26d }, new[] { glyph.Position.X, glyph.Position.Y });
+            Assert.Equal(0.869 * 10 * 2, glyph.Size, 4);
+            Assert.Equal(new[] { false, true }, new[] { glyph.IsHidden, glyph.IsLocked });
+        }
+
+        // A canvas whose clip is a box (four corners) cuts an outline segment by segment: each
+        // part inside is kept as it stands, and an outline that leaves the box and comes back
+        // gets no line along the box's edge between where it left and where it returned.
+        [Fact]
+        public void A_box_clip_keeps_the_inside_parts_of_a_line_that_leaves_and_returns()
+        {
+            var path = new XElement(StringResolver.Decode(344075498),
+                new XAttribute(StringResolver.Decode(344091095), "M 1,5 L 8,5 8,8 1,8"),
+                new XAttribute(StringResolver.Decode(344112275), "#000000"));
+            var canvas = new XElement(StringResolver.Decode(344112189), new XAttribute(StringResolver.Decode(344112215), "M 0,0 L 5,0 5,10 0,10"), path);
+            List<GeometryFactory.Primitive> primitives = GeometryFactory.ParseElements(canvas, new GeometryFactory.AffineTransform(), new PackageLoader.DrawingMetadata(), null, new PackageLoader.Catalog(), new Dictionary<string, PackageLoader.ImageEntry>(), new FontLoader(), string.Empty, null);
+            MapRegion line = Assert.IsType<MapRegion>(Assert.Single(primitives.Single().Build(0, 0)));
+
+            var edges = new List<string>();
+            for (int i = 0; i + 1 < line.EdgeIndices.Count; i += 2)
+            {
+                Point2D2 a = line.Points[line.EdgeIndices[i]], b = line.Points[line.EdgeIndices[i + 1]];
+                edges.Add(a.X + "," + a.Y + "-" + b.X + "," + b.Y);
+            }
+            Assert.Equal(new[] { "1,5-5,5", "5,8-1,8" }, edges);
+        }
+}
 }
