@@ -135,6 +135,40 @@ namespace CalbedexBIM.Tests
             File.Delete(modelPath);
         }
 
+        // The model's bounding volume (sent with the main file and used for the overlap check):
+        // the footprint turned to its smallest area, its longer side as X, each side padded once;
+        // the world volume moves the centre by the base point, turns it and adds the origin.
+        [Fact]
+        public void The_bounding_volume_is_the_smallest_turned_box_with_its_longer_side_first()
+        {
+            var bounds = typeof(ModelExporter).GetMethod("ComputeRotatedBounds", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+            Func<System.Collections.Generic.List<XYZ>, double, string[]> run = (points, rotation) =>
+            {
+                var args = new object[] { points, new Vector32(1, 0, 0), 0.5, new Vector32(100, 0, 0), rotation, null, null };
+                bounds.Invoke(null, args);
+                return new[] { (string)args[5], (string)args[6] };
+            };
+            Func<Vector32, Vector32, double, string> volume = (center, size, angle) => StringResolver.Decode(344090506) + center.Format("F9") + StringResolver.Decode(344090578)
+                + size.Format("F9") + StringResolver.Decode(344090563) + angle.ToString("F9", System.Globalization.CultureInfo.InvariantCulture) + StringResolver.Decode(344090608);
+            Func<double, double, AngleMath, System.Collections.Generic.List<XYZ>> box = (width, depth, turn) =>
+                new[] { 0d, width }.SelectMany(x => new[] { 1d, 4d }.SelectMany(y => new[] { 0d, depth }.Select(z => turn.Transform(new Vector32(x, y, z)))))
+                .Select(v => new XYZ(v.X, v.Y, v.Z)).ToList();
+
+            // 4 wide and 10 deep: the sides swap and the box turns a quarter.
+            float quarter = (float)(Math.PI / 2);
+            var volumes = run(box(4, 10, AngleMath.Identity()), Math.PI / 2);
+            Assert.Equal(volume(new Vector32(2, 2.5, 5), new Vector32(10.5, 3.5, 4.5), quarter), volumes[0]);
+            Assert.Equal(volume(new Vector32(105, 2.5, -3), new Vector32(10.5, 3.5, 4.5), quarter + Math.PI / 2), volumes[1]);
+
+            // A footprint turned by the sweep's third step is found at that angle.
+            float third = 0.1f + 0.1f + 0.1f;
+            Assert.Contains(StringResolver.Decode(344090578) + new Vector32(10.5, 3.5, 4.5).Format("F9") + StringResolver.Decode(344090563) + ((double)third).ToString("F9", System.Globalization.CultureInfo.InvariantCulture),
+                run(box(10, 4, AngleMath.ToFeet(third)), 0)[0]);
+
+            // No points: no size.
+            Assert.Contains(StringResolver.Decode(344090578) + Vector32.Zero().Format("F9") + StringResolver.Decode(344090563), run(new System.Collections.Generic.List<XYZ>(), 0)[1]);
+        }
+
         private static ModelExporter.ExportContext2 NewPackage()
         {
             var package = new ModelExporter.ExportContext2
