@@ -1,5 +1,8 @@
 using System;
+using System.Linq;
 using System.Threading;
+using Autodesk.Revit.DB;
+using PluginCore.RPC;
 using Xunit;
 
 namespace CalbedexBIM.Tests
@@ -48,5 +51,35 @@ namespace CalbedexBIM.Tests
                 SynchronizationContext.SetSynchronizationContext(previous);
             }
         }
-    }
+    
+        // A comment's camera is the active 3-D view's: an orthographic view's extent is the
+        // smaller half of the shown area (across the view's up and right directions), centred
+        // between the zoom corners and taken to site metres; a perspective view gets 45 degrees.
+        // Both take the window's width over its height.
+        [Fact]
+        public void A_comment_takes_the_active_3D_views_camera_and_shown_extent()
+        {
+            var ui = RevitSession.Open().ActiveUIDocument;
+            ui.ActiveView = (View)ui.Document.GetElement(new ElementId(22));
+            var window = ui.GetOpenUIViews().Single(v => v.ViewId.IntegerValue == 22);
+            window.WindowRectangle = new Rectangle(0, 0, 1600, 1000);
+            window.ZoomAndCenterRectangle(new XYZ(0, 0, 0), new XYZ(20, 10, 0));
+
+            var builder = new SnapshotTypes.BoxCommentLocationBuilder();
+            ViewExporter.SetCameraState(builder, ui);
+            var model = builder.ToModel();
+
+            Assert.Equal(CameraProjectionTypeEnum.Orthographic, model.CameraProjectionType);
+            Assert.Equal(5, model.ViewToWorldScale);
+            Assert.Equal(1.6, model.AspectRatio);
+            Assert.True(new XYZ(model.ViewPoint.X, model.ViewPoint.Y, model.ViewPoint.Z).IsAlmostEqualTo(new XYZ(10, 0, -5) * 0.3048), model.ViewPoint.X + " " + model.ViewPoint.Y + " " + model.ViewPoint.Z);
+
+            ((View3D)ui.ActiveView).ToggleToPerspective();
+            ViewExporter.SetCameraState(builder, ui);
+            model = builder.ToModel();
+            Assert.Equal(CameraProjectionTypeEnum.Perspective, model.CameraProjectionType);
+            Assert.Equal(45, model.FieldOfView);
+            Assert.Equal(1.6, model.AspectRatio);
+        }
+}
 }
