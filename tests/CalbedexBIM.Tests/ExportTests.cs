@@ -57,7 +57,7 @@ namespace CalbedexBIM.Tests
         // between the zoom corners and taken to site metres; a perspective view gets 45 degrees.
         // Both take the window's width over its height.
         [Fact]
-        public void A_comment_takes_the_active_3D_views_camera_and_shown_extent()
+        public void A_comment_takes_the_active_3D_views_camera_extent_and_section_box()
         {
             var ui = RevitSession.Open().ActiveUIDocument;
             ui.ActiveView = (View)ui.Document.GetElement(new ElementId(22));
@@ -80,6 +80,21 @@ namespace CalbedexBIM.Tests
             Assert.Equal(CameraProjectionTypeEnum.Perspective, model.CameraProjectionType);
             Assert.Equal(45, model.FieldOfView);
             Assert.Equal(1.6, model.AspectRatio);
+
+            // An active section box gives six outward planes, each through its face, in site
+            // metres (the model's Z is the site's Y, its Y the site's -Z); without one, none.
+            ViewExporter.SetClippingPlanes(builder, ui);
+            Assert.Empty(builder.ClippingPlanes);
+            ((View3D)ui.ActiveView).SetSectionBox(new BoundingBoxXYZ { Min = new XYZ(1, 2, 3), Max = new XYZ(11, 7, 5), Transform = new Transform { Origin = new XYZ(0, 0, 10) } });
+            ViewExporter.SetClippingPlanes(builder, ui);
+            var planes = new[,] { { 1, 10, 0, -1, 0, 0 }, { 11, 10, 0, 1, 0, 0 }, { 0, 10, -2, 0, 0, 1 }, { 0, 10, -7, 0, 0, -1 }, { 0, 13, 0, 0, -1, 0 }, { 0, 15, 0, 0, 1, 0 } };
+            Assert.Equal(6, builder.ClippingPlanes.Count);
+            for (int i = 0; i < 6; i++)
+            {
+                var plane = builder.ClippingPlanes[i];
+                Assert.True(new XYZ(plane.Location.X, plane.Location.Y, plane.Location.Z).IsAlmostEqualTo(new XYZ(planes[i, 0], planes[i, 1], planes[i, 2]) * 0.3048, 1e-9), "location " + i);
+                Assert.True(new XYZ(plane.Direction.X, plane.Direction.Y, plane.Direction.Z).IsAlmostEqualTo(new XYZ(planes[i, 3], planes[i, 4], planes[i, 5]), 1e-9), "direction " + i);
+            }
         }
 }
 }
