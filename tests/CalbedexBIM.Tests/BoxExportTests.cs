@@ -67,6 +67,36 @@ namespace CalbedexBIM.Tests
             }
         }
 
+        // An FM export's metadata file (the main package's when the model may create an upload):
+        // the areas page's room/level pairs, where a room without a level has none, the
+        // attribute mappings, the two flags and the building.
+        [Fact]
+        public void An_FM_export_maps_each_room_on_a_level_to_that_level()
+        {
+            var path = Path.GetTempFileName();
+            File.WriteAllText(path, File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Office.xml")).Replace("</model>",
+                "<element id=\"60\" class=\"Architecture.Room\" name=\"Office\" uniqueId=\"room-60\" category=\"Rooms\" categoryId=\"-2000160\" level=\"11\" />"
+                + "<element id=\"61\" class=\"Architecture.Room\" name=\"Unplaced\" uniqueId=\"room-61\" category=\"Rooms\" categoryId=\"-2000160\" /></model>"));
+            var doc = RevitSession.Open(path).ActiveUIDocument.Document;
+            File.Delete(path);
+            var settings = new BoxUpload.UploadSession { ShouldLog = true, ShouldNotify = false, ViewCount = 42 };
+            settings.ExtraFields = new RoomExporter().GetRoomLevelPairs(doc);
+            settings.ExtraHeaders.Add(Tuple.Create("Area", "Comments"));
+
+            using (var package = new ModelExporter.ExportContext2())
+            {
+                var item = ModelExporter.SaveFmMetadataXml(package.GetPath(), settings);
+
+                var root = System.Xml.Linq.XDocument.Load(Path.Combine(package.GetPath(), item.Path)).Root;
+                var room = Assert.Single(root.Element("RoomLevelMappings").Elements());
+                Assert.Equal("room-60", (string)room.Attribute("RoomUniqueId"));
+                Assert.Equal(doc.GetElement(new ElementId(11)).UniqueId, (string)room.Attribute("LevelUniqueId"));
+                var mapping = Assert.Single(root.Element("RoomMappings").Elements());
+                Assert.Equal(new[] { "Area", "Comments" }, new[] { (string)mapping.Attribute("CalbedexFmMatchName"), (string)mapping.Attribute("RevitParameterName") });
+                Assert.Equal(new[] { "True", "False", "42" }, new[] { (string)root.Attribute("SubmitChanges"), (string)root.Attribute("UpdateAreas"), (string)root.Attribute("BuildingBaseId") });
+            }
+        }
+
         // The packaging step: one archive with the package's own files and the manifest; a
         // linked file stays out of it.
         [Fact]
