@@ -111,6 +111,12 @@ namespace CalbedexBIM.Tests
                 package.Export("{3D}");
 
                 Assert.Equal(new[] { "curves.xml", "s344066430" }, EntryNames(package.ArchivePath));
+                // The manifest places the model by its origin less the turned base point, and
+                // each level at its elevation above the origin.
+                var manifest = System.Xml.Linq.XElement.Parse(EntryText(package.ArchivePath, "s344066430"));
+                Assert.Equal(new Vector32(10, 3, 2).Format(StringResolver.Decode(344066777)), (string)manifest.Attribute(StringResolver.Decode(344066734)));
+                var level = Assert.Single(manifest.Elements(StringResolver.Decode(344066343)));
+                Assert.Equal(new[] { "Level 2", "True", "L2", "12.5" }, new[] { 344077602, 344066387, 344066399, 344066382 }.Select(id => (string)level.Attribute(StringResolver.Decode(id))));
             }
         }
 
@@ -132,6 +138,11 @@ namespace CalbedexBIM.Tests
                 Assert.Equal(new[] { "s344066430", "s344066586" }, EntryNames(package.ArchivePath));
                 Assert.Equal(new[] { "curves.xml", "s344066430", "s344066586" }, EntryNames(package.SecondArchivePath));
                 Assert.Equal(Path.GetFileName(package.SecondArchivePath), package.ArchiveFileName);
+                // The index of the second archive carries the same origin and levels.
+                var index = System.Xml.Linq.XElement.Parse(EntryText(package.SecondArchivePath, "s344066430"));
+                Assert.Equal(new Vector32(10, 3, 2).Format(StringResolver.Decode(344066777)), (string)index.Attribute(StringResolver.Decode(344066734)));
+                var level = Assert.Single(index.Element(StringResolver.Decode(344066050)).Elements());
+                Assert.Equal(new[] { "Level 2", "L2", "12.5" }, new[] { 344077602, 344066496, 344066382 }.Select(id => (string)level.Attribute(StringResolver.Decode(id))));
             }
         }
 
@@ -205,8 +216,10 @@ namespace CalbedexBIM.Tests
             {
                 ProjectName = "Office",
                 ProjectNumber = "P1",
-                Origin = Vector32.Zero(),
-                BasePoint = Vector32.Zero(),
+                Origin = new Vector32(10, 3, 0),
+                BasePoint = new Vector32(2, 0, 0),
+                Angle = Math.PI / 2,
+                LevelInfos = new System.Collections.Generic.List<PluginCore.RPC.LevelInfo> { new PluginCore.RPC.LevelInfo { Name = "Level\u001F2", ExternalID = "L2", Elevation = 15.5, Has3D = true } },
                 OutputSuffix = "x"
             };
             package.Items.Add(WriteItem(package, new CommandTitles("curves.xml")));
