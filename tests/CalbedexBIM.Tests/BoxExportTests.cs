@@ -67,6 +67,36 @@ namespace CalbedexBIM.Tests
             }
         }
 
+        // An FM export's metadata file (the main package's when the model may create an upload):
+        // the areas page's room/level pairs, where a room without a level has none, the
+        // attribute mappings, the two flags and the building.
+        [Fact]
+        public void An_FM_export_maps_each_room_on_a_level_to_that_level()
+        {
+            var path = Path.GetTempFileName();
+            File.WriteAllText(path, File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Office.xml")).Replace("</model>",
+                "<element id=\"60\" class=\"Architecture.Room\" name=\"Office\" uniqueId=\"room-60\" category=\"Rooms\" categoryId=\"-2000160\" level=\"11\" />"
+                + "<element id=\"61\" class=\"Architecture.Room\" name=\"Unplaced\" uniqueId=\"room-61\" category=\"Rooms\" categoryId=\"-2000160\" /></model>"));
+            var doc = RevitSession.Open(path).ActiveUIDocument.Document;
+            File.Delete(path);
+            var settings = new BoxUpload.UploadSession { ShouldLog = true, ShouldNotify = false, ViewCount = 42 };
+            settings.ExtraFields = new RoomExporter().GetRoomLevelPairs(doc);
+            settings.ExtraHeaders.Add(Tuple.Create("Area", "Comments"));
+
+            using (var package = new ModelExporter.ExportContext2())
+            {
+                var item = ModelExporter.SaveFmMetadataXml(package.GetPath(), settings);
+
+                var root = System.Xml.Linq.XDocument.Load(Path.Combine(package.GetPath(), item.Path)).Root;
+                var room = Assert.Single(root.Element("RoomLevelMappings").Elements());
+                Assert.Equal("room-60", (string)room.Attribute("RoomUniqueId"));
+                Assert.Equal(doc.GetElement(new ElementId(11)).UniqueId, (string)room.Attribute("LevelUniqueId"));
+                var mapping = Assert.Single(root.Element("RoomMappings").Elements());
+                Assert.Equal(new[] { "Area", "Comments" }, new[] { (string)mapping.Attribute("CalbedexFmMatchName"), (string)mapping.Attribute("RevitParameterName") });
+                Assert.Equal(new[] { "True", "False", "42" }, new[] { (string)root.Attribute("SubmitChanges"), (string)root.Attribute("UpdateAreas"), (string)root.Attribute("BuildingBaseId") });
+            }
+        }
+
         // The packaging step: one archive with the package's own files and the manifest; a
         // linked file stays out of it.
         [Fact]
@@ -81,6 +111,12 @@ namespace CalbedexBIM.Tests
                 package.Export("{3D}");
 
                 Assert.Equal(new[] { "curves.xml", "s344066430" }, EntryNames(package.ArchivePath));
+                // The manifest places the model by its origin less the turned base point, and
+                // each level at its elevation above the origin.
+                var manifest = System.Xml.Linq.XElement.Parse(EntryText(package.ArchivePath, "s344066430"));
+                Assert.Equal(new Vector32(10, 3, 2).Format(StringResolver.Decode(344066777)), (string)manifest.Attribute(StringResolver.Decode(344066734)));
+                var level = Assert.Single(manifest.Elements(StringResolver.Decode(344066343)));
+                Assert.Equal(new[] { "Level 2", "True", "L2", "12.5" }, new[] { 344077602, 344066387, 344066399, 344066382 }.Select(id => (string)level.Attribute(StringResolver.Decode(id))));
             }
         }
 
@@ -102,6 +138,11 @@ namespace CalbedexBIM.Tests
                 Assert.Equal(new[] { "s344066430", "s344066586" }, EntryNames(package.ArchivePath));
                 Assert.Equal(new[] { "curves.xml", "s344066430", "s344066586" }, EntryNames(package.SecondArchivePath));
                 Assert.Equal(Path.GetFileName(package.SecondArchivePath), package.ArchiveFileName);
+                // The index of the second archive carries the same origin and levels.
+                var index = System.Xml.Linq.XElement.Parse(EntryText(package.SecondArchivePath, "s344066430"));
+                Assert.Equal(new Vector32(10, 3, 2).Format(StringResolver.Decode(344066777)), (string)index.Attribute(StringResolver.Decode(344066734)));
+                var level = Assert.Single(index.Element(StringResolver.Decode(344066050)).Elements());
+                Assert.Equal(new[] { "Level 2", "L2", "12.5" }, new[] { 344077602, 344066496, 344066382 }.Select(id => (string)level.Attribute(StringResolver.Decode(id))));
             }
         }
 
@@ -135,14 +176,50 @@ namespace CalbedexBIM.Tests
             File.Delete(modelPath);
         }
 
+        // The model's bounding volume (sent with the main file and used for the overlap check):
+        // the footprint turned to its smallest area, its longer side as X, each side padded once;
+        // the world volume moves the centre by the base point, turns it and adds the origin.
+        [Fact]
+        public void The_bounding_volume_is_the_smallest_turned_box_with_its_longer_side_first()
+        {
+            var bounds = typeof(ModelExporter).GetMethod("ComputeRotatedBounds", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+            Func<System.Collections.Generic.List<XYZ>, double, string[]> run = (points, rotation) =>
+            {
+                var args = new object[] { points, new Vector32(1, 0, 0), 0.5, new Vector32(100, 0, 0), rotation, null, null };
+                bounds.Invoke(null, args);
+                return new[] { (string)args[5], (string)args[6] };
+            };
+            Func<Vector32, Vector32, double, string> volume = (center, size, angle) => StringResolver.Decode(344090506) + center.Format("F9") + StringResolver.Decode(344090578)
+                + size.Format("F9") + StringResolver.Decode(344090563) + angle.ToString("F9", System.Globalization.CultureInfo.InvariantCulture) + StringResolver.Decode(344090608);
+            Func<double, double, AngleMath, System.Collections.Generic.List<XYZ>> box = (width, depth, turn) =>
+                new[] { 0d, width }.SelectMany(x => new[] { 1d, 4d }.SelectMany(y => new[] { 0d, depth }.Select(z => turn.Transform(new Vector32(x, y, z)))))
+                .Select(v => new XYZ(v.X, v.Y, v.Z)).ToList();
+
+            // 4 wide and 10 deep: the sides swap and the box turns a quarter.
+            float quarter = (float)(Math.PI / 2);
+            var volumes = run(box(4, 10, AngleMath.Identity()), Math.PI / 2);
+            Assert.Equal(volume(new Vector32(2, 2.5, 5), new Vector32(10.5, 3.5, 4.5), quarter), volumes[0]);
+            Assert.Equal(volume(new Vector32(105, 2.5, -3), new Vector32(10.5, 3.5, 4.5), quarter + Math.PI / 2), volumes[1]);
+
+            // A footprint turned by the sweep's third step is found at that angle.
+            float third = 0.1f + 0.1f + 0.1f;
+            Assert.Contains(StringResolver.Decode(344090578) + new Vector32(10.5, 3.5, 4.5).Format("F9") + StringResolver.Decode(344090563) + ((double)third).ToString("F9", System.Globalization.CultureInfo.InvariantCulture),
+                run(box(10, 4, AngleMath.ToFeet(third)), 0)[0]);
+
+            // No points: no size.
+            Assert.Contains(StringResolver.Decode(344090578) + Vector32.Zero().Format("F9") + StringResolver.Decode(344090563), run(new System.Collections.Generic.List<XYZ>(), 0)[1]);
+        }
+
         private static ModelExporter.ExportContext2 NewPackage()
         {
             var package = new ModelExporter.ExportContext2
             {
                 ProjectName = "Office",
                 ProjectNumber = "P1",
-                Origin = Vector32.Zero(),
-                BasePoint = Vector32.Zero(),
+                Origin = new Vector32(10, 3, 0),
+                BasePoint = new Vector32(2, 0, 0),
+                Angle = Math.PI / 2,
+                LevelInfos = new System.Collections.Generic.List<PluginCore.RPC.LevelInfo> { new PluginCore.RPC.LevelInfo { Name = "Level\u001F2", ExternalID = "L2", Elevation = 15.5, Has3D = true } },
                 OutputSuffix = "x"
             };
             package.Items.Add(WriteItem(package, new CommandTitles("curves.xml")));

@@ -1,5 +1,8 @@
 using System;
+using System.Linq;
 using System.Threading;
+using Autodesk.Revit.DB;
+using PluginCore.RPC;
 using Xunit;
 
 namespace CalbedexBIM.Tests
@@ -48,5 +51,50 @@ namespace CalbedexBIM.Tests
                 SynchronizationContext.SetSynchronizationContext(previous);
             }
         }
-    }
+    
+        // A comment's camera is the active 3-D view's: an orthographic view's extent is the
+        // smaller half of the shown area (across the view's up and right directions), centred
+        // between the zoom corners and taken to site metres; a perspective view gets 45 degrees.
+        // Both take the window's width over its height.
+        [Fact]
+        public void A_comment_takes_the_active_3D_views_camera_extent_and_section_box()
+        {
+            var ui = RevitSession.Open().ActiveUIDocument;
+            ui.ActiveView = (View)ui.Document.GetElement(new ElementId(22));
+            var window = ui.GetOpenUIViews().Single(v => v.ViewId.IntegerValue == 22);
+            window.WindowRectangle = new Rectangle(0, 0, 1600, 1000);
+            window.ZoomAndCenterRectangle(new XYZ(0, 0, 0), new XYZ(20, 10, 0));
+
+            var builder = new SnapshotTypes.BoxCommentLocationBuilder();
+            ViewExporter.SetCameraState(builder, ui);
+            var model = builder.ToModel();
+
+            Assert.Equal(CameraProjectionTypeEnum.Orthographic, model.CameraProjectionType);
+            Assert.Equal(5, model.ViewToWorldScale);
+            Assert.Equal(1.6, model.AspectRatio);
+            Assert.True(new XYZ(model.ViewPoint.X, model.ViewPoint.Y, model.ViewPoint.Z).IsAlmostEqualTo(new XYZ(10, 0, -5) * 0.3048), model.ViewPoint.X + " " + model.ViewPoint.Y + " " + model.ViewPoint.Z);
+
+            ((View3D)ui.ActiveView).ToggleToPerspective();
+            ViewExporter.SetCameraState(builder, ui);
+            model = builder.ToModel();
+            Assert.Equal(CameraProjectionTypeEnum.Perspective, model.CameraProjectionType);
+            Assert.Equal(45, model.FieldOfView);
+            Assert.Equal(1.6, model.AspectRatio);
+
+            // An active section box gives six outward planes, each through its face, in site
+            // metres (the model's Z is the site's Y, its Y the site's -Z); without one, none.
+            ViewExporter.SetClippingPlanes(builder, ui);
+            Assert.Empty(builder.ClippingPlanes);
+            ((View3D)ui.ActiveView).SetSectionBox(new BoundingBoxXYZ { Min = new XYZ(1, 2, 3), Max = new XYZ(11, 7, 5), Transform = new Transform { Origin = new XYZ(0, 0, 10) } });
+            ViewExporter.SetClippingPlanes(builder, ui);
+            var planes = new[,] { { 1, 10, 0, -1, 0, 0 }, { 11, 10, 0, 1, 0, 0 }, { 0, 10, -2, 0, 0, 1 }, { 0, 10, -7, 0, 0, -1 }, { 0, 13, 0, 0, -1, 0 }, { 0, 15, 0, 0, 1, 0 } };
+            Assert.Equal(6, builder.ClippingPlanes.Count);
+            for (int i = 0; i < 6; i++)
+            {
+                var plane = builder.ClippingPlanes[i];
+                Assert.True(new XYZ(plane.Location.X, plane.Location.Y, plane.Location.Z).IsAlmostEqualTo(new XYZ(planes[i, 0], planes[i, 1], planes[i, 2]) * 0.3048, 1e-9), "location " + i);
+                Assert.True(new XYZ(plane.Direction.X, plane.Direction.Y, plane.Direction.Z).IsAlmostEqualTo(new XYZ(planes[i, 3], planes[i, 4], planes[i, 5]), 1e-9), "direction " + i);
+            }
+        }
+}
 }
