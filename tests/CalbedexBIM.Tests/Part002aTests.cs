@@ -419,5 +419,31 @@ namespace CalbedexBIM.Tests
             var ifc = Assert.Single(state.UploadedFiles, f => f.FileAssetType == AssetType.IFC);
             Assert.NotNull(ifc.GetPropertyIfExists(-997).DropdownValue);
         }
+
+        // The page's export request (UploadServiceCommands.ExportFiles): the files it names are
+        // checked and handed to the session with the page's comment, and the upload begins; a
+        // request naming a file the page does not list commits nothing.
+        [Fact]
+        public void Upload_page_commits_the_chosen_files_and_starts_the_upload()
+        {
+            var doc = RevitSession.Open().ActiveUIDocument.Document;
+            string sheetId = doc.GetElement(new Autodesk.Revit.DB.ElementId(30)).UniqueId;
+            var state = ListUploadFiles(doc, new PluginCore.RPC.CAD_BoxFile { ExternalID = sheetId, ExistingBoxName = "A101.dwfx", Version = "3", FolderID = 5, Path = "Plans" });
+            var controller = new PageController();
+            controller.SetState(state);
+            int started = 0;
+            controller.AddUploadCompletedHandler((sender, e) => started++);
+            var commands = new PluginCore.Upload.RPC.Commands.UploadServiceCommands(controller);
+
+            commands.ExportFiles(new System.Collections.Generic.List<string> { sheetId, "unknown" }, "first");
+            Assert.Equal(0, started);
+            Assert.False(state.GetIsLoaded());
+
+            commands.ExportFiles(new System.Collections.Generic.List<string> { sheetId }, "revised plans");
+            Assert.Equal(1, started);
+            Assert.True(state.GetIsLoaded());
+            Assert.Equal(sheetId, Assert.Single(state.GetPluginFiles()).Guid);
+            Assert.Equal("revised plans", state.GetUploadToken());
+        }
     }
 }

@@ -269,5 +269,38 @@ namespace CalbedexBIM.Tests
             Assert.True(modelView.TryValidateFile(form, sheet, headless.Key, ref message));
             Assert.Equal(string.Empty, level.TextValue);
         }
+
+        // The page's columns fill the listed files (ApplyColumnVisibility, the end of
+        // GetUploadComponentInfo): a sheet the box does not hold yet (folder -1) gets an editable
+        // folder cell reading "no folder" and its sheet number; a folder the page then picks sets
+        // the file's folder and its path from the root.
+        [Fact]
+        public void A_sheet_without_a_box_folder_takes_the_folder_the_page_picks()
+        {
+            var doc = RevitSession.Open().ActiveUIDocument.Document;
+            var state = Part002aTests.ListUploadFiles(doc);
+            var form = new Part002aTests.PageController();
+            form.SetState(state);
+            var columns = state.BuildColumns(new DefaultViewModel(), null);
+            state.SetUploadLayout(new PluginWeb_UploadLayout { CustomColumns = columns.Select(PluginWeb_CustomColumn.PluginColumnFromBoxProperty).ToList() });
+            // (The level column, CommonStrings, asks the session's server client for the level map.)
+            state.ApplyColumnVisibility(form, columns.Where(c => !(c is CommonStrings)).ToList(), null);
+
+            var sheet = state.UploadedFiles.Single(f => f.FileAssetType == AssetType.Drawing);
+            var folder = sheet.GetPropertyIfExists(-996);
+            Assert.True(folder.IsEditable);
+            Assert.Equal(SettingsCatalog.Translate(StringResolver.Decode(344130016)), folder.TextValue);
+            Assert.Equal("A101", sheet.GetPropertyIfExists(-992).TextValue);
+            Assert.False(state.GetUploadLayout().CustomColumns.Single(c => c.PropertyDefinitionMasterId == -998).IsVisible);
+
+            state.SetFolders(new List<PluginWeb_Folder> { new PluginWeb_Folder { ID = 1, Name = "Box", Children = new List<PluginWeb_Folder> {
+                new PluginWeb_Folder { ID = 4, Name = "Models", ParentID = 1, Children = new List<PluginWeb_Folder>() },
+                new PluginWeb_Folder { ID = 5, Name = "Plans", ParentID = 1, Children = new List<PluginWeb_Folder>() } } } });
+            string message = null;
+            Assert.True(columns.OfType<BoxPropertyBuilder>().Single().TryValidateFile(form, sheet, 5L, ref message));
+            Assert.Equal(5, sheet.FolderID);
+            Assert.Equal("Box" + StringResolver.Decode(344073795) + "Plans", sheet.Path);
+            Assert.Equal(sheet.Path, folder.TextValue);
+        }
     }
 }
