@@ -302,5 +302,35 @@ namespace CalbedexBIM.Tests
             Assert.Equal("Box" + StringResolver.Decode(344073795) + "Plans", sheet.Path);
             Assert.Equal(sheet.Path, folder.TextValue);
         }
+
+        // The box's own columns (the upload data PrepareUpload returns) join the page's columns:
+        // each goes on the files of the kinds it is required for (a model property on the model
+        // and its IFC file, not on drawings), and a value the page enters is what the page then
+        // reads back for that file.
+        [Fact]
+        public void A_box_column_goes_on_the_files_of_its_kinds_and_keeps_the_value_entered()
+        {
+            var doc = RevitSession.Open().ActiveUIDocument.Document;
+            var state = Part002aTests.ListUploadFiles(doc, new CAD_BoxFile { ExternalID = "model", ModelFile = true, FolderID = 5, Properties = new List<CAD_BoxProperty>() });
+            var form = new Part002aTests.PageController();
+            form.SetState(state);
+            var phase = new CAD_BoxProperty { PropertyDefinitionMasterID = 41, PropertyName = "Phase", PropertyType = PropertyTypeEnum.Text, RequiredForAssetTypes = new List<AssetTypeEnum> { AssetTypeEnum.Model } };
+            var uploadData = new CAD_BoxUploadData
+            {
+                Columns = new List<PririLorColumn> { new PririLorColumn { PropertyDefinitionMasterID = 41, ColumnWidth = 80 } },
+                Properties = new List<CAD_BoxProperty> { new CAD_BoxProperty { PropertyDefinitionMasterID = 40, RequiredForAssetTypes = new List<AssetTypeEnum>() }, phase }
+            };
+            var column = state.BuildColumns(new DefaultViewModel(), uploadData).OfType<BoxPropertyEditor>().Single();
+            column.ProcessFiles(state.UploadedFiles);
+
+            Assert.Equal(2, state.UploadedFiles.Count(f => f.GetPropertyIfExists(41) != null));
+            Assert.All(state.UploadedFiles.Where(f => f.IsDrawing()), f => Assert.Null(f.GetPropertyIfExists(41)));
+            Assert.NotNull(state.UploadedFiles.Single(f => f.FileAssetType == AssetType.IFC).GetPropertyIfExists(41));
+            var model = state.UploadedFiles.Single(f => f.FileAssetType == AssetType.Model);
+            string message = null;
+            Assert.True(column.TryValidateFile(form, model, "Design", ref message));
+            Assert.Equal("Design", form.GetPropertyValue(model.Guid, 41));
+            Assert.Contains(form.GetPropertyValues(model.Guid), pair => pair.Key == 41 && pair.Value == "Design");
+        }
     }
 }
