@@ -398,6 +398,8 @@ namespace CalbedexBIM.Tests
             protected override void OnSessionStopping() { }
             protected override void RegisterHandlers() { }
             protected override void OnDetach() { }
+            // As Create<T> hands the controller its export source.
+            internal void Open(IExportSource source) => ConfigureInstance(new object[] { source });
         }
 
         [Fact]
@@ -444,6 +446,31 @@ namespace CalbedexBIM.Tests
             Assert.True(state.GetIsLoaded());
             Assert.Equal(sheetId, Assert.Single(state.GetPluginFiles()).Guid);
             Assert.Equal("revised plans", state.GetUploadToken());
+        }
+
+        // The discipline columns follow the page's discipline choice (DisciplineMappingService
+        // stores it; the page's next load applies it): a constant goes on every drawing as it is,
+        // otherwise each drawing gets the chosen parameter of its own sheet or view.
+        [Fact]
+        public void Discipline_columns_take_the_constant_or_each_sheets_own_parameter()
+        {
+            var doc = RevitSession.Open().ActiveUIDocument.Document;
+            var controller = new PageController();
+            controller.Open(new RevitProjectDataProvider(doc));
+            var state = ListUploadFiles(doc);
+            controller.SetState(state);
+            var columns = state.BuildColumns(new DefaultViewModel(), null);
+            columns.ForEach(column => column.ProcessFiles(state.UploadedFiles));
+            state.ApplyDisciplineSelection(new PluginCore.Upload.RPC.Models.PluginWeb_DisciplineSelection
+            {
+                Discipline = "Sheet Number", SubDiscipline = "Sheet Number", ConstantSubDiscipline = true, ConstantValueSubDiscipline = "Arch"
+            });
+            columns.ForEach(column => { if (column is PropertyProvider || column is CadBoxPropertyBuilder) column.ApplyToFiles(controller, state.UploadedFiles); });
+
+            var sheet = state.UploadedFiles.Single(f => f.FileAssetType == AssetType.Drawing);
+            Assert.Equal("A101", sheet.GetPropertyIfExists(PropertyProvider.MasterPropertyId).TextValue);
+            Assert.Equal("Arch", sheet.GetPropertyIfExists(CadBoxPropertyBuilder.PropertyDefinitionId).TextValue);
+            Assert.True(columns.OfType<PropertyProvider>().Single().CanApply(controller));
         }
     }
 }
