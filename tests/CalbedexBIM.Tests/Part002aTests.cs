@@ -472,5 +472,23 @@ namespace CalbedexBIM.Tests
             Assert.Equal("Arch", sheet.GetPropertyIfExists(CadBoxPropertyBuilder.PropertyDefinitionId).TextValue);
             Assert.True(columns.OfType<PropertyProvider>().Single().CanApply(controller));
         }
+
+        // The page's cell edit (ChangePropertyValueForFiles): a value the column refuses (a blank
+        // discipline) leaves the file as it was, and the page is told that nothing changed.
+        [Fact]
+        public void A_cell_edit_the_column_refuses_leaves_the_file_as_it_was()
+        {
+            var doc = RevitSession.Open().ActiveUIDocument.Document;
+            var state = ListUploadFiles(doc);
+            var controller = new PageController();
+            controller.SetState(state);
+            state.BuildColumns(new DefaultViewModel(), null).ForEach(column => column.ProcessFiles(state.UploadedFiles));
+            var sheet = state.UploadedFiles.Single(f => f.FileAssetType == AssetType.Drawing);
+            sheet.GetPropertyIfExists(PropertyProvider.MasterPropertyId).TextValue = "A";
+            var commands = new PluginCore.Upload.RPC.Commands.UploadServiceCommands(controller);
+
+            Assert.False(commands.ChangePropertyValueForFiles(new System.Collections.Generic.List<string> { sheet.Guid }, PropertyProvider.MasterPropertyId, " "));
+            Assert.Equal("A", sheet.GetPropertyIfExists(PropertyProvider.MasterPropertyId).TextValue);
+        }
     }
 }
