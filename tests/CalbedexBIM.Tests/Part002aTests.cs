@@ -398,6 +398,8 @@ namespace CalbedexBIM.Tests
             protected override void OnSessionStopping() { }
             protected override void RegisterHandlers() { }
             protected override void OnDetach() { }
+            // As Create<T> hands the controller its export source.
+            internal void Open(IExportSource source) => ConfigureInstance(new object[] { source });
         }
 
         [Fact]
@@ -418,6 +420,75 @@ namespace CalbedexBIM.Tests
             columns.OfType<FileAssetTypeProperty>().Single().ApplyToFiles(controller, state.UploadedFiles);
             var ifc = Assert.Single(state.UploadedFiles, f => f.FileAssetType == AssetType.IFC);
             Assert.NotNull(ifc.GetPropertyIfExists(-997).DropdownValue);
+        }
+
+        // The page's export request (UploadServiceCommands.ExportFiles): the files it names are
+        // checked and handed to the session with the page's comment, and the upload begins; a
+        // request naming a file the page does not list commits nothing.
+        [Fact]
+        public void Upload_page_commits_the_chosen_files_and_starts_the_upload()
+        {
+            var doc = RevitSession.Open().ActiveUIDocument.Document;
+            string sheetId = doc.GetElement(new Autodesk.Revit.DB.ElementId(30)).UniqueId;
+            var state = ListUploadFiles(doc, new PluginCore.RPC.CAD_BoxFile { ExternalID = sheetId, ExistingBoxName = "A101.dwfx", Version = "3", FolderID = 5, Path = "Plans" });
+            var controller = new PageController();
+            controller.SetState(state);
+            int started = 0;
+            controller.AddUploadCompletedHandler((sender, e) => started++);
+            var commands = new PluginCore.Upload.RPC.Commands.UploadServiceCommands(controller);
+
+            commands.ExportFiles(new System.Collections.Generic.List<string> { sheetId, "unknown" }, "first");
+            Assert.Equal(0, started);
+            Assert.False(state.GetIsLoaded());
+
+            commands.ExportFiles(new System.Collections.Generic.List<string> { sheetId }, "revised plans");
+            Assert.Equal(1, started);
+            Assert.True(state.GetIsLoaded());
+            Assert.Equal(sheetId, Assert.Single(state.GetPluginFiles()).Guid);
+            Assert.Equal("revised plans", state.GetUploadToken());
+        }
+
+        // The discipline columns follow the page's discipline choice (DisciplineMappingService
+        // stores it; the page's next load applies it): a constant goes on every drawing as it is,
+        // otherwise each drawing gets the chosen parameter of its own sheet or view.
+        [Fact]
+        public void Discipline_columns_take_the_constant_or_each_sheets_own_parameter()
+        {
+            var doc = RevitSession.Open().ActiveUIDocument.Document;
+            var controller = new PageController();
+            controller.Open(new RevitProjectDataProvider(doc));
+            var state = ListUploadFiles(doc);
+            controller.SetState(state);
+            var columns = state.BuildColumns(new DefaultViewModel(), null);
+            columns.ForEach(column => column.ProcessFiles(state.UploadedFiles));
+            state.ApplyDisciplineSelection(new PluginCore.Upload.RPC.Models.PluginWeb_DisciplineSelection
+            {
+                Discipline = "Sheet Number", SubDiscipline = "Sheet Number", ConstantSubDiscipline = true, ConstantValueSubDiscipline = "Arch"
+            });
+            columns.ForEach(column => { if (column is PropertyProvider || column is CadBoxPropertyBuilder) column.ApplyToFiles(controller, state.UploadedFiles); });
+
+            var sheet = state.UploadedFiles.Single(f => f.FileAssetType == AssetType.Drawing);
+            Assert.Equal("A101", sheet.GetPropertyIfExists(PropertyProvider.MasterPropertyId).TextValue);
+            Assert.Equal("Arch", sheet.GetPropertyIfExists(CadBoxPropertyBuilder.PropertyDefinitionId).TextValue);
+            Assert.True(columns.OfType<PropertyProvider>().Single().CanApply(controller));
+        }
+
+        // The page's cell edit (ChangePropertyValueForFiles): a value the column refuses (a blank
+        // discipline) leaves the file as it was, and the page is told that nothing changed.
+        [Fact]
+        public void A_cell_edit_the_column_refuses_leaves_the_file_as_it_was()
+        {
+            var doc = RevitSession.Open().ActiveUIDocument.Document;
+            var state = ListUploadFiles(doc);
+            var controller = new PageController();
+            controller.SetState(state);
+            state.BuildColumns(new DefaultViewModel(), null).ForEach(column => column.ProcessFiles(state.UploadedFiles));
+            var sheet = state.UploadedFiles.Single(f => f.FileAssetType == AssetType.Drawing);
+            sheet.GetPropertyIfExists(PropertyProvider.MasterPropertyId).TextValue = "A";
+            var commands = new PluginCore.Upload.RPC.Commands.UploadServiceCommands(controller);
+
+            Assert.False(commands.ChangePropertyValueForFiles(new System.Collections.Generic.List<string> { sheet.Guid }, PropertyProvider.MasterPropertyId, " "));
+            Assert.Equal("A", sheet.GetPropertyIfExists(PropertyProvider.MasterPropertyId).TextValue);
         }
     }
 }

@@ -269,5 +269,68 @@ namespace CalbedexBIM.Tests
             Assert.True(modelView.TryValidateFile(form, sheet, headless.Key, ref message));
             Assert.Equal(string.Empty, level.TextValue);
         }
+
+        // The page's columns fill the listed files (ApplyColumnVisibility, the end of
+        // GetUploadComponentInfo): a sheet the box does not hold yet (folder -1) gets an editable
+        // folder cell reading "no folder" and its sheet number; a folder the page then picks sets
+        // the file's folder and its path from the root.
+        [Fact]
+        public void A_sheet_without_a_box_folder_takes_the_folder_the_page_picks()
+        {
+            var doc = RevitSession.Open().ActiveUIDocument.Document;
+            var state = Part002aTests.ListUploadFiles(doc);
+            var form = new Part002aTests.PageController();
+            form.SetState(state);
+            var columns = state.BuildColumns(new DefaultViewModel(), null);
+            state.SetUploadLayout(new PluginWeb_UploadLayout { CustomColumns = columns.Select(PluginWeb_CustomColumn.PluginColumnFromBoxProperty).ToList() });
+            // (The level column, CommonStrings, asks the session's server client for the level map.)
+            state.ApplyColumnVisibility(form, columns.Where(c => !(c is CommonStrings)).ToList(), null);
+
+            var sheet = state.UploadedFiles.Single(f => f.FileAssetType == AssetType.Drawing);
+            var folder = sheet.GetPropertyIfExists(-996);
+            Assert.True(folder.IsEditable);
+            Assert.Equal(SettingsCatalog.Translate(StringResolver.Decode(344130016)), folder.TextValue);
+            Assert.Equal("A101", sheet.GetPropertyIfExists(-992).TextValue);
+            Assert.False(state.GetUploadLayout().CustomColumns.Single(c => c.PropertyDefinitionMasterId == -998).IsVisible);
+
+            state.SetFolders(new List<PluginWeb_Folder> { new PluginWeb_Folder { ID = 1, Name = "Box", Children = new List<PluginWeb_Folder> {
+                new PluginWeb_Folder { ID = 4, Name = "Models", ParentID = 1, Children = new List<PluginWeb_Folder>() },
+                new PluginWeb_Folder { ID = 5, Name = "Plans", ParentID = 1, Children = new List<PluginWeb_Folder>() } } } });
+            string message = null;
+            Assert.True(columns.OfType<BoxPropertyBuilder>().Single().TryValidateFile(form, sheet, 5L, ref message));
+            Assert.Equal(5, sheet.FolderID);
+            Assert.Equal("Box" + StringResolver.Decode(344073795) + "Plans", sheet.Path);
+            Assert.Equal(sheet.Path, folder.TextValue);
+        }
+
+        // The box's own columns (the upload data PrepareUpload returns) join the page's columns:
+        // each goes on the files of the kinds it is required for (a model property on the model
+        // and its IFC file, not on drawings), and a value the page enters is what the page then
+        // reads back for that file.
+        [Fact]
+        public void A_box_column_goes_on_the_files_of_its_kinds_and_keeps_the_value_entered()
+        {
+            var doc = RevitSession.Open().ActiveUIDocument.Document;
+            var state = Part002aTests.ListUploadFiles(doc, new CAD_BoxFile { ExternalID = "model", ModelFile = true, FolderID = 5, Properties = new List<CAD_BoxProperty>() });
+            var form = new Part002aTests.PageController();
+            form.SetState(state);
+            var phase = new CAD_BoxProperty { PropertyDefinitionMasterID = 41, PropertyName = "Phase", PropertyType = PropertyTypeEnum.Text, RequiredForAssetTypes = new List<AssetTypeEnum> { AssetTypeEnum.Model } };
+            var uploadData = new CAD_BoxUploadData
+            {
+                Columns = new List<PririLorColumn> { new PririLorColumn { PropertyDefinitionMasterID = 41, ColumnWidth = 80 } },
+                Properties = new List<CAD_BoxProperty> { new CAD_BoxProperty { PropertyDefinitionMasterID = 40, RequiredForAssetTypes = new List<AssetTypeEnum>() }, phase }
+            };
+            var column = state.BuildColumns(new DefaultViewModel(), uploadData).OfType<BoxPropertyEditor>().Single();
+            column.ProcessFiles(state.UploadedFiles);
+
+            Assert.Equal(2, state.UploadedFiles.Count(f => f.GetPropertyIfExists(41) != null));
+            Assert.All(state.UploadedFiles.Where(f => f.IsDrawing()), f => Assert.Null(f.GetPropertyIfExists(41)));
+            Assert.NotNull(state.UploadedFiles.Single(f => f.FileAssetType == AssetType.IFC).GetPropertyIfExists(41));
+            var model = state.UploadedFiles.Single(f => f.FileAssetType == AssetType.Model);
+            string message = null;
+            Assert.True(column.TryValidateFile(form, model, "Design", ref message));
+            Assert.Equal("Design", form.GetPropertyValue(model.Guid, 41));
+            Assert.Contains(form.GetPropertyValues(model.Guid), pair => pair.Key == 41 && pair.Value == "Design");
+        }
     }
 }
