@@ -144,5 +144,51 @@ namespace CalbedexBIM.Tests
 
             Assert.Equal(new[] { 1d, 4d }, line.Points.ConvertAll(p => Math.Round(p.X, 6)));
         }
+
+        // The upload page's parameter list (its GetNames, through the export source's GetWarnings):
+        // the names of the views' text, integer and element-id parameters that have a value, with
+        // the parameters bound in the project, once each and sorted; number parameters and empty
+        // texts are left out.
+        [Fact]
+        public void Upload_page_parameter_list_names_the_views_and_bound_parameters_once_sorted()
+        {
+            var path = Path.GetTempFileName();
+            File.WriteAllText(path, "<model title=\"Office\"><element id=\"10\" class=\"Level\" name=\"Level 1\" category=\"Levels\" categoryId=\"-2000240\" />"
+                + "<element id=\"20\" class=\"ViewPlan\" name=\"Level 1\" category=\"Views\" categoryId=\"-2000279\" level=\"10\">"
+                + "<parameter name=\"Discipline\" type=\"String\" value=\"Arch\" /><parameter name=\"Comments\" type=\"String\" value=\"\" />"
+                + "<parameter name=\"View Scale\" type=\"Double\" value=\"100\" /><parameter name=\"Detail Number\" type=\"Integer\" value=\"3\" /></element>"
+                + "<element id=\"30\" class=\"ViewSheet\" name=\"Ground Floor\" category=\"Sheets\" categoryId=\"-2003100\" sheetNumber=\"A101\" views=\"20\">"
+                + "<parameter name=\"Discipline\" type=\"String\" value=\"Arch\" /><parameter name=\"Phase\" type=\"ElementId\" value=\"10\" /></element>"
+                + "<element id=\"40\" class=\"Element\" name=\"Basic Wall\" category=\"Walls\" categoryId=\"-2000011\"><parameter name=\"Mark\" type=\"String\" value=\"W1\" /></element></model>");
+            var doc = Document.Open(path);
+            File.Delete(path);
+            var wall = doc.GetElement(new ElementId(40));
+            var walls = new CategorySet();
+            walls.Insert(wall.Category);
+            doc.ParameterBindings.Insert(wall.ParametersMap["Mark"].Definition, RevitSession.Open().Application.Create.NewInstanceBinding(walls));
+
+            var previous = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(new SynchronizationContext());
+            try
+            {
+                ThreadMarshal.CaptureContext();
+                Assert.Equal(new[] { "Detail Number", "Discipline", "Mark", "Phase" }, new RevitProjectDataProvider(doc).GetWarnings());
+            }
+            finally
+            {
+                SynchronizationContext.SetSynchronizationContext(previous);
+            }
+        }
+
+        // The external ids that the box export and the upload send for levels (and that the wizard
+        // pages match stored drawings by) are salted hashes of the UniqueId: MD5 over the salt's
+        // bytes and then the id's UTF-8 bytes, in Base64 without its padding; no salt sends the
+        // UniqueId itself.
+        [Fact]
+        public void A_salted_external_id_is_the_MD5_of_salt_then_id_in_Base64_without_padding()
+        {
+            Assert.Equal("Z6NdBhhhlNcgOjUUNVcCyg", RevitDocumentHelpers.HashWithSalt("a1b2-level", System.Text.Encoding.UTF8.GetBytes("salt")));
+            Assert.Equal("a1b2-level", RevitDocumentHelpers.HashWithSalt("a1b2-level", null));
+        }
     }
 }
