@@ -190,5 +190,26 @@ namespace CalbedexBIM.Tests
             Assert.Equal("Z6NdBhhhlNcgOjUUNVcCyg", RevitDocumentHelpers.HashWithSalt("a1b2-level", System.Text.Encoding.UTF8.GetBytes("salt")));
             Assert.Equal("a1b2-level", RevitDocumentHelpers.HashWithSalt("a1b2-level", null));
         }
+
+        // The model step colours each mesh batch (ModelExporter2.GetOrCreateBatch through
+        // RevitElementHelper.ToColorValue) from the view's override and the material: the
+        // override's colour wins, a material without one is black, and both transparencies combine
+        // as opacities (50 % over 20 % gives 60 %); with neither, the batch has no appearance.
+        [Fact]
+        public void A_mesh_batch_takes_the_override_colour_and_combines_both_transparencies()
+        {
+            var brick = new Material { Color = new Color(10, 20, 30), Transparency = 20 };
+            var red = new ColorOverride();
+            red.SetColor(new Color(200, 0, 0));
+            red.SetColorIndex(50);
+            var halfSeen = new ColorOverride();
+            halfSeen.SetColorIndex(40);
+            Func<ModelExporter2.MaterialAppearance, int[]> rgba = a => new[] { a.Red, a.Green, a.Blue, a.Transparency };
+
+            Assert.Equal(new[] { 200, 0, 0, 60 }, rgba(RevitElementHelper.ToColorValue(brick, red)));
+            Assert.Equal(new[] { 10, 20, 30, 20 }, rgba(RevitElementHelper.ToColorValue(brick, null)));
+            Assert.Equal(new[] { 0, 0, 0, 40 }, rgba(RevitElementHelper.ToColorValue(new Material(), halfSeen)));
+            Assert.Equal(new[] { -1, -1, -1, -1 }, rgba(RevitElementHelper.ToColorValue(null, null)));
+        }
     }
 }
