@@ -258,5 +258,38 @@ namespace CalbedexBIM.Tests
 
             Assert.False(show(orthographic).IsPerspective);
         }
+
+        // A new comment's viewpoint (RevitCommentsCommands.GetModel through ViewExporter.SetCameraState):
+        // the active 3-D view's camera is taken at the middle of the area shown, in site metres;
+        // an isometric view keeps the smaller half of that area's height and width (in feet) as
+        // its scale and the window's width over height as its aspect; a perspective view gets a
+        // field of view of 45 degrees instead.
+        [Fact]
+        public void A_new_comment_captures_the_active_3D_views_camera_and_the_area_it_shows()
+        {
+            var app = RevitSession.Open();
+            var view = (Autodesk.Revit.DB.View3D)app.ActiveUIDocument.Document.GetElement(new Autodesk.Revit.DB.ElementId(22));
+            app.ActiveUIDocument.ActiveView = view;
+            app.ActiveUIDocument.GetOpenUIViews().Single().ZoomAndCenterRectangle(new Autodesk.Revit.DB.XYZ(0, 0, 0), new Autodesk.Revit.DB.XYZ(40, 20, 0));
+            Func<BoxCommentLocationModel> capture = () =>
+            {
+                var builder = new SnapshotTypes.BoxCommentLocationBuilder();
+                builder.SetCameraState(app.ActiveUIDocument);
+                return builder.ToModel();
+            };
+
+            var isometric = capture();
+            Assert.Equal(CameraProjectionTypeEnum.Orthographic, isometric.CameraProjectionType);
+            Assert.Equal(10, isometric.ViewToWorldScale.Value, 9);
+            Assert.Equal(800.0 / 600.0, isometric.AspectRatio.Value, 9);
+            // (20, 10, 0) ft on the model is east, up and south in site metres.
+            Assert.Equal(new[] { 20 * 0.3048, 0, -10 * 0.3048 }, new[] { isometric.ViewPoint.X, isometric.ViewPoint.Y, isometric.ViewPoint.Z }.Select(v => Math.Round(v, 9)));
+
+            view.ToggleToPerspective();
+            var perspective = capture();
+            Assert.Equal(CameraProjectionTypeEnum.Perspective, perspective.CameraProjectionType);
+            Assert.Equal(45, perspective.FieldOfView);
+            Assert.Null(perspective.ViewToWorldScale);
+        }
     }
 }
