@@ -263,9 +263,9 @@ namespace CalbedexBIM.Tests
         // the active 3-D view's camera is taken at the middle of the area shown, in site metres;
         // an isometric view keeps the smaller half of that area's height and width (in feet) as
         // its scale and the window's width over height as its aspect; a perspective view gets a
-        // field of view of 45 degrees instead.
+        // field of view of 45 degrees instead. An active section box goes as its six faces.
         [Fact]
-        public void A_new_comment_captures_the_active_3D_views_camera_and_the_area_it_shows()
+        public void A_new_comment_captures_the_active_3D_views_camera_the_area_it_shows_and_its_section_box()
         {
             var app = RevitSession.Open();
             var view = (Autodesk.Revit.DB.View3D)app.ActiveUIDocument.Document.GetElement(new Autodesk.Revit.DB.ElementId(22));
@@ -290,6 +290,14 @@ namespace CalbedexBIM.Tests
             Assert.Equal(CameraProjectionTypeEnum.Perspective, perspective.CameraProjectionType);
             Assert.Equal(45, perspective.FieldOfView);
             Assert.Null(perspective.ViewToWorldScale);
+
+            // ViewExporter.SetClippingPlanes: the faces at the least and greatest X, Y and Z, each
+            // with its outward normal, in site metres (here: each face's signed distance).
+            view.SetSectionBox(new Autodesk.Revit.DB.BoundingBoxXYZ { Min = new Autodesk.Revit.DB.XYZ(2, 4, 6), Max = new Autodesk.Revit.DB.XYZ(10, 20, 30) });
+            var boxed = new SnapshotTypes.BoxCommentLocationBuilder();
+            boxed.SetClippingPlanes(app.ActiveUIDocument);
+            Assert.Equal(new[] { -0.6096, 3.048, -1.2192, 6.096, -1.8288, 9.144 },
+                boxed.ClippingPlanes.Select(p => Math.Round(p.Location.X * p.Direction.X + p.Location.Y * p.Direction.Y + p.Location.Z * p.Direction.Z, 6)));
         }
     }
 }
