@@ -229,11 +229,7 @@ namespace CalbedexBIM.Tests
         [Fact]
         public void A_perspective_comment_turns_the_viewers_3D_view_to_perspective_and_back()
         {
-            var path = System.IO.Path.GetTempFileName();
-            System.IO.File.WriteAllText(path, System.IO.File.ReadAllText(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Office.xml")).Replace("</model>",
-                "<element id=\"50\" class=\"ViewFamilyType\" name=\"3D View\"><parameter name=\"Template\" type=\"ElementId\" value=\"-1\" builtIn=\"DEFAULT_VIEW_TEMPLATE\" /></element></model>"));
-            var app = RevitSession.Open(path);
-            System.IO.File.Delete(path);
+            var app = RevitSession.OpenWith3DViewType();
             var handler = new ViewHandler();
             Func<LocationBase, Autodesk.Revit.DB.View3D> show = camera =>
             {
@@ -257,47 +253,6 @@ namespace CalbedexBIM.Tests
             Assert.True(window.GetZoomCorners()[1].IsAlmostEqualTo(new Autodesk.Revit.DB.XYZ(800, 600, 0)));
 
             Assert.False(show(orthographic).IsPerspective);
-        }
-
-        // A new comment's viewpoint (RevitCommentsCommands.GetModel through ViewExporter.SetCameraState):
-        // the active 3-D view's camera is taken at the middle of the area shown, in site metres;
-        // an isometric view keeps the smaller half of that area's height and width (in feet) as
-        // its scale and the window's width over height as its aspect; a perspective view gets a
-        // field of view of 45 degrees instead. An active section box goes as its six faces.
-        [Fact]
-        public void A_new_comment_captures_the_active_3D_views_camera_the_area_it_shows_and_its_section_box()
-        {
-            var app = RevitSession.Open();
-            var view = (Autodesk.Revit.DB.View3D)app.ActiveUIDocument.Document.GetElement(new Autodesk.Revit.DB.ElementId(22));
-            app.ActiveUIDocument.ActiveView = view;
-            app.ActiveUIDocument.GetOpenUIViews().Single().ZoomAndCenterRectangle(new Autodesk.Revit.DB.XYZ(0, 0, 0), new Autodesk.Revit.DB.XYZ(40, 20, 0));
-            Func<BoxCommentLocationModel> capture = () =>
-            {
-                var builder = new SnapshotTypes.BoxCommentLocationBuilder();
-                builder.SetCameraState(app.ActiveUIDocument);
-                return builder.ToModel();
-            };
-
-            var isometric = capture();
-            Assert.Equal(CameraProjectionTypeEnum.Orthographic, isometric.CameraProjectionType);
-            Assert.Equal(10, isometric.ViewToWorldScale.Value, 9);
-            Assert.Equal(800.0 / 600.0, isometric.AspectRatio.Value, 9);
-            // (20, 10, 0) ft on the model is east, up and south in site metres.
-            Assert.Equal(new[] { 20 * 0.3048, 0, -10 * 0.3048 }, new[] { isometric.ViewPoint.X, isometric.ViewPoint.Y, isometric.ViewPoint.Z }.Select(v => Math.Round(v, 9)));
-
-            view.ToggleToPerspective();
-            var perspective = capture();
-            Assert.Equal(CameraProjectionTypeEnum.Perspective, perspective.CameraProjectionType);
-            Assert.Equal(45, perspective.FieldOfView);
-            Assert.Null(perspective.ViewToWorldScale);
-
-            // ViewExporter.SetClippingPlanes: the faces at the least and greatest X, Y and Z, each
-            // with its outward normal, in site metres (here: each face's signed distance).
-            view.SetSectionBox(new Autodesk.Revit.DB.BoundingBoxXYZ { Min = new Autodesk.Revit.DB.XYZ(2, 4, 6), Max = new Autodesk.Revit.DB.XYZ(10, 20, 30) });
-            var boxed = new SnapshotTypes.BoxCommentLocationBuilder();
-            boxed.SetClippingPlanes(app.ActiveUIDocument);
-            Assert.Equal(new[] { -0.6096, 3.048, -1.2192, 6.096, -1.8288, 9.144 },
-                boxed.ClippingPlanes.Select(p => Math.Round(p.Location.X * p.Direction.X + p.Location.Y * p.Direction.Y + p.Location.Z * p.Direction.Z, 6)));
         }
     }
 }

@@ -78,12 +78,7 @@ namespace CalbedexBIM.Tests
         [Fact]
         public void A_comments_viewpoint_is_shown_on_the_viewers_3D_view_with_its_hidden_and_selected_elements()
         {
-            // The sample model with the 3-D view type that new views are made from.
-            var path = System.IO.Path.GetTempFileName();
-            System.IO.File.WriteAllText(path, System.IO.File.ReadAllText(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Office.xml")).Replace("</model>",
-                "<element id=\"50\" class=\"ViewFamilyType\" name=\"3D View\"><parameter name=\"Template\" type=\"ElementId\" value=\"-1\" builtIn=\"DEFAULT_VIEW_TEMPLATE\" /></element></model>"));
-            var app = RevitSession.Open(path);
-            System.IO.File.Delete(path);
+            var app = RevitSession.OpenWith3DViewType();
             var handler = new ViewHandler();
 
             var view = Restore(app, handler, Viewpoint(40, 41));
