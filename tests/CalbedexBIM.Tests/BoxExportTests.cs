@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -29,6 +30,43 @@ namespace CalbedexBIM.Tests
 
             Assert.Empty(new FilteredElementCollector(doc).OfClass(typeof(PrintSetting)));
             Assert.Same(before, doc.PrintManager.PrintSetup.CurrentPrintSetting);
+        }
+
+        // The drawing step's page (ReportExporter, as ShapeFactory.CreateDocument runs it with the
+        // box export's and the upload's settings): a view's page starts empty and grows to its
+        // drawing, and a sheet whose drawing runs past its title block gets a grown page too; either
+        // way the drawing is centred, so its corners are the page's. The page script writes its
+        // numbers in a hidden format, so the laid-out page and transform are read from the exporter.
+        [Fact]
+        public void A_drawing_larger_than_its_page_grows_the_page_and_is_centred_on_it()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(folder);
+            var view = new DiagramShape();
+            view.SetLine(new BoundingBox4(Point2D2.Zero(), Point2D2.Zero()));
+            view.SetStroke(FitType.Page);
+            var sheet = new DiagramShape();
+            sheet.SetLine(new BoundingBox4(Point2D2.Zero(), new Point2D2(0.42, 0.297)));
+            sheet.SetStroke(FitType.Bounds);
+            foreach (var (settings, min, max) in new[] { (view, new Point2D2(0.105, 0.205), new Point2D2(0.305, 0.355)), (sheet, new Point2D2(-0.04, 0), new Point2D2(0.46, 0.297)) })
+            {
+                settings.SetFlag(DetailLevel.Fine);
+                settings.SetEnabled(true);
+                settings.SetTitle(folder);
+                var exporter = new ReportExporter();
+                exporter.ApplySettings(settings);
+                exporter.SetElements(new List<SheetElement> { new LineSegment2(min, max, 0, 0) }, new List<DrawingLoader.PageLink> { new DrawingLoader.PageLink { PageIndex = 0, Destination = string.Empty } });
+                // The converter tool is not shipped, so the export stops after the page is laid out.
+                Assert.ThrowsAny<Exception>(() => exporter.ExportToFile(Path.Combine(folder, "drawing.dwfx"), false));
+
+                var page = (PageSize)typeof(ReportExporter).GetField("pageSize", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(exporter);
+                var transform = (AffineTransform)typeof(ReportExporter).GetField("transform", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(exporter);
+                Assert.Equal(MathUtil.MmToPoints((float)((max.X - min.X) * 1000)), page.Width, 1);
+                Assert.Equal(MathUtil.MmToPoints((float)((max.Y - min.Y) * 1000)), page.Height, 1);
+                Point2D2 corner = transform.Transform(min), opposite = transform.Transform(max);
+                Assert.Equal(new[] { 0d, 0d, page.Width, page.Height }.Select(v => Math.Round(v)), new[] { corner.X, corner.Y, opposite.X, opposite.Y }.Select(v => Math.Round(v)));
+            }
+            Directory.Delete(folder, true);
         }
 
         // The drawing quota that stops a box export: only new drawings count against what is left.
