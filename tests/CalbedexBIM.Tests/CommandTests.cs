@@ -13,14 +13,24 @@ namespace CalbedexBIM.Tests
         {
             var app = RevitSession.Open();
             var doc = app.ActiveUIDocument.Document;
+            // The user's own setting stands first in the model: the command finds its new one by name.
+            using (var t = new Transaction(doc, "user's setting"))
+            {
+                t.Start();
+                doc.PrintManager.PrintSetup.SaveAs("Office A3");
+                t.Commit();
+            }
 
             var result = RevitSession.Run(new ADSetPrintsettings(), app, out var message);
 
             Assert.Equal(Result.Succeeded, result);
-            var setting = Assert.Single(new FilteredElementCollector(doc).OfClass(typeof(PrintSetting)).Cast<PrintSetting>());
+            var settings = new FilteredElementCollector(doc).OfClass(typeof(PrintSetting)).Cast<PrintSetting>().ToList();
+            var user = settings.Single(s => s.Name == "Office A3");
+            var setting = Assert.Single(settings, s => s != user);
             Assert.Matches("^CalbedexBIM[0-9]+$", setting.Name);
             Assert.Equal(PaperPlacementType.Center, setting.PrintParameters.PaperPlacement);
             Assert.Equal(ZoomType.Zoom, setting.PrintParameters.ZoomType);
+            Assert.Equal(PaperPlacementType.LowerLeft, user.PrintParameters.PaperPlacement);
             Assert.Same(setting, doc.PrintManager.PrintSetup.CurrentPrintSetting);
         }
 
