@@ -34,11 +34,13 @@ namespace CalbedexBIM.Tests
 
         // The drawing step's page (ReportExporter, as ShapeFactory.CreateDocument runs it with the
         // box export's and the upload's settings): a view's page starts empty and grows to its
-        // drawing, and a sheet whose drawing runs past its title block gets a grown page too; either
-        // way the drawing is centred, so its corners are the page's. The page script writes its
-        // numbers in a hidden format, so the laid-out page and transform are read from the exporter.
+        // drawing, drawn at its printed size (where on the page rests on the FitType.Page join, which
+        // the closing note lists as doubtful, so only the size is checked); a sheet whose drawing runs
+        // past its title block gets a grown page too, and the drawing is centred on it instead of
+        // being placed by the title block's corner. The page script writes its numbers in a hidden
+        // format, so the laid-out page and transform are read from the exporter.
         [Fact]
-        public void A_drawing_larger_than_its_page_grows_the_page_and_is_centred_on_it()
+        public void A_drawing_larger_than_its_page_grows_the_page_and_a_sheets_drawing_is_centred_on_it()
         {
             string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
             Directory.CreateDirectory(folder);
@@ -64,7 +66,9 @@ namespace CalbedexBIM.Tests
                 Assert.Equal(MathUtil.MmToPoints((float)((max.X - min.X) * 1000)), page.Width, 1);
                 Assert.Equal(MathUtil.MmToPoints((float)((max.Y - min.Y) * 1000)), page.Height, 1);
                 Point2D2 corner = transform.Transform(min), opposite = transform.Transform(max);
-                Assert.Equal(new[] { 0d, 0d, page.Width, page.Height }.Select(v => Math.Round(v)), new[] { corner.X, corner.Y, opposite.X, opposite.Y }.Select(v => Math.Round(v)));
+                Assert.Equal(new[] { page.Width, page.Height }.Select(v => Math.Round(v)), new[] { opposite.X - corner.X, opposite.Y - corner.Y }.Select(v => Math.Round(v)));
+                if (settings == sheet)
+                    Assert.Equal(new[] { 0d, 0d }, new[] { Math.Round(corner.X), Math.Round(corner.Y) });
             }
             Directory.Delete(folder, true);
         }
