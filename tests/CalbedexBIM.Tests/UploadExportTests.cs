@@ -78,19 +78,22 @@ namespace CalbedexBIM.Tests
         sealed class RecordingExporter : UploadExporter
         {
             public readonly List<string> Steps = new List<string>();
+            public string Cancel;
+            public readonly List<ExportPackage> Packages = new List<ExportPackage>();
+            void Step(string step) { Steps.Add(step); if (step == Cancel) SetCancelled(true); }
             public RecordingExporter() : base(CADServiceCommandsCADProgramEnum.Revit, "1.0", "2021") { }
-            public override void PrepareExport() => Steps.Add("prepare");
-            public override PluginWeb_ExportResult ExportModelFile(ExportPackage package, UploadSession session, PluginWeb_File file) { Steps.Add("model"); return null; }
-            public override PluginWeb_ExportResult ExportIfcFile(ExportPackage package, UploadSession session, PluginWeb_File file) { Steps.Add("ifc"); return null; }
-            public override void OnModelFileStarted(ExportPackage package, UploadSession session) => Steps.Add("model started");
-            public override void OnModelPartStarted(ExportPackage package, UploadSession session) => Steps.Add("part started");
-            public override void OnModelPartCompleted(ExportPackage package, UploadSession session) => Steps.Add("part done");
-            public override void OnIfcFileStarted(ExportPackage package, UploadSession session) => Steps.Add("ifc started");
-            public override PluginWeb_ExportResult ExportDrawingFile(ExportPackage package, UploadSession session, PluginWeb_File file) { Steps.Add("drawing"); return null; }
-            public override void OnDrawingFileStarted(ExportPackage package, UploadSession session, PluginWeb_File file) => Steps.Add("drawing started");
+            public override void PrepareExport() => Step("prepare");
+            public override PluginWeb_ExportResult ExportModelFile(ExportPackage package, UploadSession session, PluginWeb_File file) { Step("model"); Packages.Add(package); return null; }
+            public override PluginWeb_ExportResult ExportIfcFile(ExportPackage package, UploadSession session, PluginWeb_File file) { Step("ifc"); Packages.Add(package); return null; }
+            public override void OnModelFileStarted(ExportPackage package, UploadSession session) => Step("model started");
+            public override void OnModelPartStarted(ExportPackage package, UploadSession session) => Step("part started");
+            public override void OnModelPartCompleted(ExportPackage package, UploadSession session) => Step("part done");
+            public override void OnIfcFileStarted(ExportPackage package, UploadSession session) => Step("ifc started");
+            public override PluginWeb_ExportResult ExportDrawingFile(ExportPackage package, UploadSession session, PluginWeb_File file) { Step("drawing"); return null; }
+            public override void OnDrawingFileStarted(ExportPackage package, UploadSession session, PluginWeb_File file) => Step("drawing started");
         }
 
-        static PluginWeb_ExportResult Upload(RecordingExporter exporter, int maxDrawings, int usedDrawings, int newDrawings, int sharedDrawings)
+        static PluginWeb_ExportResult Upload(RecordingExporter exporter, int maxDrawings, int usedDrawings, int newDrawings, int sharedDrawings, Action<UploadSession> configure = null)
         {
             var session = new UploadSession();
             session.SetSessionToken("user:token");
@@ -104,6 +107,7 @@ namespace CalbedexBIM.Tests
                 if (i >= newDrawings) shared["d" + i] = "file" + i;
             }
             session.DrawingPackage.SetMetadata(shared);
+            configure?.Invoke(session);
             // The upload first sweeps the session folders of processes no longer running; Mono reads
             // a process's name only when asked and throws for one that exited meanwhile, so the
             // folders are removed here (as the sweep would) and the sweep has nothing to compare.
@@ -130,6 +134,55 @@ namespace CalbedexBIM.Tests
                 // Three new drawings and one the box holds fit the same quota.
                 result = Upload(exporter = new RecordingExporter(), 10, 7, 3, 1);
                 Assert.False(result.Message.StartsWith(refusal));
+            }
+            finally
+            {
+                SynchronizationContext.SetSynchronizationContext(previous);
+            }
+        }
+
+        // The model step (ExportModel): the model file and then its IFC file each go into a package
+        // of their own (the model's in the two-archive layout) with the metadata of its own box file,
+        // the model's hooks run around its export, and the model is reported done under its box
+        // file's id. A cancel stops the upload before its next step. (The drawings step that follows
+        // ends in a WPF prompt, which does not run here.)
+        [Fact]
+        public void An_upload_exports_the_model_then_its_IFC_file_and_a_cancel_stops_it()
+        {
+            var previous = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(new SynchronizationContext());
+            try
+            {
+                void Model(UploadSession session)
+                {
+                    session.SetHasSurroundings(true);
+                    session.UploadModel.Files = new List<PluginWeb_File>
+                    {
+                        new PluginWeb_File { ExternalID = "m", FileAssetType = AssetType.Model },
+                        new PluginWeb_File { ExternalID = "i", FileAssetType = AssetType.IFC }
+                    };
+                    session.PririLorFiles = new List<PririLorFile>
+                    {
+                        new PririLorFile { ExternalID = "i", FolderID = 6, Properties = new List<PririLorProperty>() },
+                        new PririLorFile { ExternalID = "m", FolderID = 4, ModelFile = true, Properties = new List<PririLorProperty>() }
+                    };
+                }
+
+                var exporter = new RecordingExporter();
+                var reported = new List<string>();
+                exporter.AddResultHandler((sender, e) => reported.Add(e.GetResult().FileID + " " + e.GetResult().Status));
+                Upload(exporter, 0, 0, 0, 0, Model);
+
+                Assert.Equal(new[] { "prepare", "model", "model started", "part started", "part done", "ifc started", "ifc" }, exporter.Steps);
+                Assert.Equal(new[] { "m " + ExportStatus.SUCCESS }, reported);
+                Assert.Equal(new[] { true, false }, exporter.Packages.Select(p => p.GetMultiSheet()));
+                Assert.Equal(new[] { "4", "6" }, exporter.Packages.Select(p => (string)XElement.Load(Path.Combine(p.OutputDirectory, StringResolver.Decode(344066586))).Attribute("FolderID")));
+                exporter.Packages.ForEach(p => p.Dispose());
+
+                exporter = new RecordingExporter { Cancel = "part started" };
+                var result = Upload(exporter, 0, 0, 0, 0, Model);
+                Assert.Equal(new[] { "prepare", "model", "model started", "part started" }, exporter.Steps);
+                Assert.Equal(SettingsCatalog.Translate(StringResolver.Decode(344143446)), result.Message);
             }
             finally
             {
