@@ -221,6 +221,9 @@ namespace CalbedexBIM.Tests
                 package.ProjectName = "Office\u001f1";
                 package.ProjectKey = "K1";
                 package.Items.Add(new ConstantNameDescriptor("model.xml"));
+                // The upload's levels go in with their elevations above the base origin's height.
+                package.BaseOrigin = new Vector32(0, 2.5, 0);
+                package.Levels = new System.Collections.Generic.List<PluginCore.RPC.LevelInfo> { new PluginCore.RPC.LevelInfo { Name = "Level\u001f1", ExternalID = "L1", Elevation = 12.5, Has3D = true } };
                 package.Export(PluginCore.RPC.CADServiceCommandsCADProgramEnum.Revit, "2021", "cmd", null);
 
                 archive = package.TempArchivePath;
@@ -228,6 +231,8 @@ namespace CalbedexBIM.Tests
                 var descriptor = XDocument.Load(Path.Combine(dir, descriptorName)).Root;
                 Assert.Equal("Office 1", (string)descriptor.Attribute(StringResolver.Decode(344066737)));
                 Assert.Equal("model.xml", (string)descriptor.Element(StringResolver.Decode(344093781)).Attribute(StringResolver.Decode(344094091)));
+                var level = descriptor.Element(StringResolver.Decode(344066343));
+                Assert.Equal(new[] { "Level 1", "True", "L1", "10" }, new[] { 344077602, 344066387, 344066399, 344066382 }.Select(id => (string)level.Attribute(StringResolver.Decode(id))));
                 string entries = Encoding.UTF8.GetString(File.ReadAllBytes(archive));
                 Assert.Contains("model.xml", entries);
                 Assert.Contains(descriptorName, entries);
@@ -253,6 +258,8 @@ namespace CalbedexBIM.Tests
                 package.Items.Add(new CommandTitles("sheet.xml"));
                 package.Items.Add(new ConstantNameDescriptor("meta.xml"));
                 package.SetMultiSheet(true);
+                package.BaseOrigin = new Vector32(0, 2.5, 0);
+                package.Levels = new System.Collections.Generic.List<PluginCore.RPC.LevelInfo> { new PluginCore.RPC.LevelInfo { Name = "Level\u001f1", ExternalID = "L1", Elevation = 12.5 } };
 
                 package.Export(PluginCore.RPC.CADServiceCommandsCADProgramEnum.Revit, "2021", "cmd", null);
 
@@ -263,6 +270,9 @@ namespace CalbedexBIM.Tests
                 Assert.Contains("sheet.xml", second);
                 Assert.DoesNotContain("meta.xml", first + second);
                 Assert.Equal(Path.GetFileName(package.SecondaryArchivePath), package.SecondaryArchiveName);
+                // The sheet descriptor lists the levels, elevations above the base origin's height.
+                var level = XDocument.Load(Path.Combine(package.OutputDirectory, StringResolver.Decode(344066468))).Root.Element(StringResolver.Decode(344066050)).Element(StringResolver.Decode(344066061));
+                Assert.Equal(new[] { "Level 1", "L1", "10" }, new[] { 344077602, 344066496, 344066382 }.Select(id => (string)level.Attribute(StringResolver.Decode(id))));
             }
         }
 
