@@ -174,15 +174,17 @@ namespace CalbedexBIM.Tests
             Assert.Equal("h1", (string)xml.Descendants().Single(e => e.Attribute(StringResolver.Decode(344067503)) != null).Attribute(StringResolver.Decode(344067503)));
         }
 
-        // The upload code's box client turns three refusals of the server into typed exceptions.
+        // The upload code's box client turns three refusals of the server into typed exceptions
+        // (the box export and the upload catch each by its type).
         [Fact]
         public void Box_client_throws_the_typed_refusal_that_the_server_names()
         {
-            string refusal = StringResolver.Decode(344089481);
-            var error = Assert.Throws<FirstMatchException>(() => Serve("<reply status=\"" + refusal + "\" status_descr=\"blocked\"/>",
-                url => { new ExceptionThrowingComparer("partner", url).RemoveByName("1.0"); return null; }, out var request, out _));
+            void Refuse(int status) => Serve("<reply status=\"" + StringResolver.Decode(status) + "\" status_descr=\"blocked\"/>",
+                url => { new ExceptionThrowingComparer("partner", url).RemoveByName("1.0"); return null; }, out var request, out _);
 
-            Assert.Equal("blocked", error.Message);
+            Assert.Equal("blocked", Assert.Throws<FirstMatchException>(() => Refuse(344089481)).Message);
+            Assert.Equal("blocked", Assert.Throws<SecondMatchException>(() => Refuse(344089443)).Message);
+            Assert.Equal("blocked", Assert.Throws<ThirdMatchException>(() => Refuse(344089488)).Message);
         }
 
         // The comment view's section box is built from six clipping planes in three parallel,
