@@ -134,6 +134,12 @@ namespace CalbedexBIM.Tests
                 // Three new drawings and one the box holds fit the same quota.
                 result = Upload(exporter = new RecordingExporter(), 10, 7, 3, 1);
                 Assert.False(result.Message.StartsWith(refusal));
+
+                // Without the site's restrictions (the server sent none) the quota cannot be
+                // checked, and the upload is refused as well.
+                result = Upload(exporter = new RecordingExporter(), 10, 0, 1, 0, session => session.SetSiteRestrictions(null));
+                Assert.Equal(SettingsCatalog.Translate(StringResolver.Decode(344068690)), result.Message);
+                Assert.Equal(new[] { "prepare" }, exporter.Steps);
             }
             finally
             {
