@@ -132,6 +132,15 @@ namespace CalbedexBIM.Tests
         {
             var error = Assert.Throws<ApiClient.ApiTimeoutException>(() => Title(Loopback.FreeUrl()));
             Assert.EndsWith("/" + StringResolver.Decode(344115645), error.RequestUrl);
+
+            // A server that answers with an HTTP error is a failed exchange, not a slow server.
+            var failed = Assert.Throws<ApiClient.ApiTransportException>(() => Loopback.Serve(context =>
+            {
+                Loopback.ReadBody(context);
+                context.Response.StatusCode = 500;
+                context.Response.Close();
+            }, url => Title(url)));
+            Assert.EndsWith("/" + StringResolver.Decode(344115645), failed.RequestUrl);
         }
 
         // The upload client sends a file's bytes; 32 bytes or more leave the XML and travel as a
