@@ -38,13 +38,14 @@ namespace CalbedexBIM.Tests
             public bool Done;
             public DateTime When;
             public Inner Child;
+            public List<string> Values;
         }
 
         [Fact]
         public void A_server_reply_reads_back_what_the_mapper_wrote()
         {
             var mapper = new XmlObjectMapper();
-            var sent = new Reply { Count = 3, Title = "t", Ratio = 0.5, Done = true, When = new DateTime(2020, 1, 2, 0, 0, 0, DateTimeKind.Utc), Child = new Inner { Name = "c" } };
+            var sent = new Reply { Count = 3, Title = "t", Ratio = 0.5, Done = true, When = new DateTime(2020, 1, 2, 0, 0, 0, DateTimeKind.Utc), Child = new Inner { Name = "c" }, Values = new List<string> { "a", "b" } };
 
             var read = mapper.ReadObject<Reply>(mapper.ToElement(sent, "reply"));
 
@@ -54,6 +55,8 @@ namespace CalbedexBIM.Tests
             Assert.True(read.Done);
             Assert.Equal(sent.When, read.When);
             Assert.Equal("c", read.Child.Name);
+            // A list of texts (a box dropdown property's values) item by item.
+            Assert.Equal(new[] { "a", "b" }, read.Values);
         }
 
         [Fact]
