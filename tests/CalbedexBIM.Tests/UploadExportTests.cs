@@ -189,6 +189,7 @@ namespace CalbedexBIM.Tests
                 var result = Upload(exporter, 0, 0, 0, 0, Model);
                 Assert.Equal(new[] { "prepare", "model", "model started", "part started" }, exporter.Steps);
                 Assert.Equal(SettingsCatalog.Translate(StringResolver.Decode(344143446)), result.Message);
+                exporter.Packages.ForEach(p => p.Dispose());
             }
             finally
             {
