@@ -132,6 +132,15 @@ namespace CalbedexBIM.Tests
         {
             var error = Assert.Throws<ApiClient.ApiTimeoutException>(() => Title(Loopback.FreeUrl()));
             Assert.EndsWith("/" + StringResolver.Decode(344115645), error.RequestUrl);
+
+            // A server that answers with an HTTP error is a failed exchange, not a slow server.
+            var failed = Assert.Throws<ApiClient.ApiTransportException>(() => Loopback.Serve(context =>
+            {
+                Loopback.ReadBody(context);
+                context.Response.StatusCode = 500;
+                context.Response.Close();
+            }, url => Title(url)));
+            Assert.EndsWith("/" + StringResolver.Decode(344115645), failed.RequestUrl);
         }
 
         // The upload client sends a file's bytes; 32 bytes or more leave the XML and travel as a
@@ -174,15 +183,17 @@ namespace CalbedexBIM.Tests
             Assert.Equal("h1", (string)xml.Descendants().Single(e => e.Attribute(StringResolver.Decode(344067503)) != null).Attribute(StringResolver.Decode(344067503)));
         }
 
-        // The upload code's box client turns three refusals of the server into typed exceptions.
+        // The upload code's box client turns three refusals of the server into typed exceptions
+        // (the box export and the upload catch each by its type).
         [Fact]
         public void Box_client_throws_the_typed_refusal_that_the_server_names()
         {
-            string refusal = StringResolver.Decode(344089481);
-            var error = Assert.Throws<FirstMatchException>(() => Serve("<reply status=\"" + refusal + "\" status_descr=\"blocked\"/>",
-                url => { new ExceptionThrowingComparer("partner", url).RemoveByName("1.0"); return null; }, out var request, out _));
+            void Refuse(int status) => Serve("<reply status=\"" + StringResolver.Decode(status) + "\" status_descr=\"blocked\"/>",
+                url => { new ExceptionThrowingComparer("partner", url).RemoveByName("1.0"); return null; }, out var request, out _);
 
-            Assert.Equal("blocked", error.Message);
+            Assert.Equal("blocked", Assert.Throws<FirstMatchException>(() => Refuse(344089481)).Message);
+            Assert.Equal("blocked", Assert.Throws<SecondMatchException>(() => Refuse(344089443)).Message);
+            Assert.Equal("blocked", Assert.Throws<ThirdMatchException>(() => Refuse(344089488)).Message);
         }
 
         // The comment view's section box is built from six clipping planes in three parallel,
@@ -221,6 +232,9 @@ namespace CalbedexBIM.Tests
                 package.ProjectName = "Office\u001f1";
                 package.ProjectKey = "K1";
                 package.Items.Add(new ConstantNameDescriptor("model.xml"));
+                // The upload's levels go in with their elevations above the base origin's height.
+                package.BaseOrigin = new Vector32(0, 2.5, 0);
+                package.Levels = new System.Collections.Generic.List<PluginCore.RPC.LevelInfo> { new PluginCore.RPC.LevelInfo { Name = "Level\u001f1", ExternalID = "L1", Elevation = 12.5, Has3D = true } };
                 package.Export(PluginCore.RPC.CADServiceCommandsCADProgramEnum.Revit, "2021", "cmd", null);
 
                 archive = package.TempArchivePath;
@@ -228,6 +242,8 @@ namespace CalbedexBIM.Tests
                 var descriptor = XDocument.Load(Path.Combine(dir, descriptorName)).Root;
                 Assert.Equal("Office 1", (string)descriptor.Attribute(StringResolver.Decode(344066737)));
                 Assert.Equal("model.xml", (string)descriptor.Element(StringResolver.Decode(344093781)).Attribute(StringResolver.Decode(344094091)));
+                var level = descriptor.Element(StringResolver.Decode(344066343));
+                Assert.Equal(new[] { "Level 1", "True", "L1", "10" }, new[] { 344077602, 344066387, 344066399, 344066382 }.Select(id => (string)level.Attribute(StringResolver.Decode(id))));
                 string entries = Encoding.UTF8.GetString(File.ReadAllBytes(archive));
                 Assert.Contains("model.xml", entries);
                 Assert.Contains(descriptorName, entries);
@@ -253,6 +269,8 @@ namespace CalbedexBIM.Tests
                 package.Items.Add(new CommandTitles("sheet.xml"));
                 package.Items.Add(new ConstantNameDescriptor("meta.xml"));
                 package.SetMultiSheet(true);
+                package.BaseOrigin = new Vector32(0, 2.5, 0);
+                package.Levels = new System.Collections.Generic.List<PluginCore.RPC.LevelInfo> { new PluginCore.RPC.LevelInfo { Name = "Level\u001f1", ExternalID = "L1", Elevation = 12.5 } };
 
                 package.Export(PluginCore.RPC.CADServiceCommandsCADProgramEnum.Revit, "2021", "cmd", null);
 
@@ -263,6 +281,9 @@ namespace CalbedexBIM.Tests
                 Assert.Contains("sheet.xml", second);
                 Assert.DoesNotContain("meta.xml", first + second);
                 Assert.Equal(Path.GetFileName(package.SecondaryArchivePath), package.SecondaryArchiveName);
+                // The sheet descriptor lists the levels, elevations above the base origin's height.
+                var level = XDocument.Load(Path.Combine(package.OutputDirectory, StringResolver.Decode(344066468))).Root.Element(StringResolver.Decode(344066050)).Element(StringResolver.Decode(344066061));
+                Assert.Equal(new[] { "Level 1", "L1", "10" }, new[] { 344077602, 344066496, 344066382 }.Select(id => (string)level.Attribute(StringResolver.Decode(id))));
             }
         }
 
