@@ -255,5 +255,29 @@ namespace CalbedexBIM.Tests
             Assert.True(modelView.TryValidateFile(controller, model, key, ref message));
             Assert.Equal("{3D}", controller.GetPropertyValue(model.Guid, -997));
         }
+
+        // The upload page's model file (and its IFC file) is named after the document, less the
+        // user's local-copy suffix ("FloorPlan - " and the Revit user name) or the "-Backup"
+        // suffix, so every user's copy goes to the box as the one model (the export source's
+        // view section, ModelExporter.GetDocumentBaseName and GetDocumentFileName). (The path has
+        // forward slashes: under Mono a Windows path is one file name.)
+        [Fact]
+        public void A_local_copy_or_backup_is_listed_under_the_models_own_name()
+        {
+            foreach (var stored in new[] { "OfficeFloorPlan - jdoe", "Office-Backup" })
+            {
+                var path = Path.GetTempFileName();
+                File.WriteAllText(path, File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Office.xml")).Replace("C:\\Projects\\Office.rvt", "/projects/" + stored + ".rvt"));
+                var app = RevitSession.Open(path);
+                File.Delete(path);
+                app.Application.Username = "jdoe";
+
+                var files = Part002aTests.ListUploadFiles(app.ActiveUIDocument.Document, new PluginCore.RPC.CAD_BoxFile { ExternalID = "model", ModelFile = true, FolderID = 5 }).UploadedFiles;
+
+                var model = files.Single(f => f.FileAssetType == AssetType.Model);
+                Assert.Equal(new[] { "Office", "Office.rvt" }, new[] { model.Name, model.FileName });
+                Assert.Equal("Office.ifc", files.Single(f => f.FileAssetType == AssetType.IFC).FileName);
+            }
+        }
     }
 }
