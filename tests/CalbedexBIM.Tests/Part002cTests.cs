@@ -259,15 +259,19 @@ namespace CalbedexBIM.Tests
         // The upload page's model file (and its IFC file) is named after the document, less the
         // user's local-copy suffix ("FloorPlan - " and the Revit user name) or the "-Backup"
         // suffix, so every user's copy goes to the box as the one model (the export source's
-        // view section, ModelExporter.GetDocumentBaseName and GetDocumentFileName). (The path has
-        // forward slashes: under Mono a Windows path is one file name.)
+        // view section, ModelExporter.GetDocumentBaseName and GetDocumentFileName); its tooltip
+        // counts the model's rooms, and no rooms give none. (The path has forward slashes: under
+        // Mono a Windows path is one file name.)
         [Fact]
-        public void A_local_copy_or_backup_is_listed_under_the_models_own_name()
+        public void The_model_file_is_listed_under_the_models_own_name_with_its_room_count()
         {
-            foreach (var stored in new[] { "OfficeFloorPlan - jdoe", "Office-Backup" })
+            string rooms = "<element id=\"60\" class=\"Architecture.Room\" name=\"Office\" category=\"Rooms\" categoryId=\"-2000160\" level=\"10\" />"
+                + "<element id=\"61\" class=\"Architecture.Room\" name=\"Store\" category=\"Rooms\" categoryId=\"-2000160\" level=\"11\" />";
+            foreach (var (stored, extra, count) in new[] { ("OfficeFloorPlan - jdoe", "", null), ("Office-Backup", rooms, "2") })
             {
                 var path = Path.GetTempFileName();
-                File.WriteAllText(path, File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Office.xml")).Replace("C:\\Projects\\Office.rvt", "/projects/" + stored + ".rvt"));
+                File.WriteAllText(path, File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Office.xml"))
+                    .Replace("C:\\Projects\\Office.rvt", "/projects/" + stored + ".rvt").Replace("</model>", extra + "</model>"));
                 var app = RevitSession.Open(path);
                 File.Delete(path);
                 app.Application.Username = "jdoe";
@@ -275,7 +279,7 @@ namespace CalbedexBIM.Tests
                 var files = Part002aTests.ListUploadFiles(app.ActiveUIDocument.Document, new PluginCore.RPC.CAD_BoxFile { ExternalID = "model", ModelFile = true, FolderID = 5 }).UploadedFiles;
 
                 var model = files.Single(f => f.FileAssetType == AssetType.Model);
-                Assert.Equal(new[] { "Office", "Office.rvt" }, new[] { model.Name, model.FileName });
+                Assert.Equal(new[] { "Office", "Office.rvt", count }, new[] { model.Name, model.FileName, model.ToolTipRooms });
                 Assert.Equal("Office.ifc", files.Single(f => f.FileAssetType == AssetType.IFC).FileName);
             }
         }
