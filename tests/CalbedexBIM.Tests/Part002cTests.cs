@@ -173,6 +173,11 @@ namespace CalbedexBIM.Tests
             {
                 ThreadMarshal.CaptureContext();
                 Assert.Equal(new[] { "Detail Number", "Discipline", "Mark", "Phase" }, new RevitProjectDataProvider(doc).GetWarnings());
+                // A file's value for the chosen name is its own view's parameter as shown: an
+                // element id shows the element's name.
+                var host = new HostAdapter(new RevitProjectDataProvider(doc));
+                string sheet = doc.GetElement(new ElementId(30)).UniqueId, plan = doc.GetElement(new ElementId(20)).UniqueId;
+                Assert.Equal(new[] { "Level 1", "3", "Arch", string.Empty }, new[] { host.TryResolve(sheet, "Phase"), host.TryResolve(plan, "Detail Number"), host.TryResolve(plan, "Discipline"), host.TryResolve(plan, "Phase") });
             }
             finally
             {
