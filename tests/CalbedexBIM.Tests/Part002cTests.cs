@@ -259,6 +259,11 @@ namespace CalbedexBIM.Tests
             Assert.False(modelView.TryValidateFile(controller, model, key + 1, ref message));
             Assert.True(modelView.TryValidateFile(controller, model, key, ref message));
             Assert.Equal("{3D}", controller.GetPropertyValue(model.Guid, -997));
+            // The page reads all of a file's values: a column's as it shows them, a box property
+            // that no column takes (as the box file hands them on) as its text.
+            model.Properties.Add(new PluginCore.RPC.CAD_BoxProperty { PropertyDefinitionMasterID = 77, TextValue = "Design" });
+            var values = controller.GetPropertyValues(model.Guid).ToDictionary(pair => pair.Key, pair => pair.Value);
+            Assert.Equal(new[] { "{3D}", "Design" }, new[] { values[-997], values[77] });
         }
 
         // The upload page's model file (and its IFC file) is named after the document, less the
