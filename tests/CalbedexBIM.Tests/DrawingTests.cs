@@ -99,6 +99,19 @@ namespace CalbedexBIM.Tests
 
             Assert.Equal(0x00FF00, region.Layer);
             Assert.Equal(100 - 16, Area(region.Points, region.TriangleIndices), 6);
+
+            // The fill rule before the figure, and horizontal and vertical lines, absolute and relative.
+            MapRegion square = ReadPath("F1 M 0,0 H 10 V 10 h -10 Z", "#00FF00");
+            Assert.Equal(100, Area(square.Points, square.TriangleIndices), 6);
+
+            // Curves become polylines through their points: a quarter of the way along the cubic,
+            // along the smooth cubic (its first control the last one mirrored about the start),
+            // and along the quadratic.
+            MapRegion curves = ReadPath("M 0,0 C 0,4 4,8 8,8 S 16,4 16,0 Q 8,-10 0,0 Z", "#00FF00");
+            foreach (Point2D2 on in new[] { new Point2D2(0.6875, 2.9375), new Point2D2(10.9375, 7.3125), new Point2D2(12, -3.75) })
+            {
+                Assert.Contains(curves.Points, p => Math.Abs(p.X - on.X) < 1e-9 && Math.Abs(p.Y - on.Y) < 1e-9);
+            }
         }
 
         // A path filled with its line style's picture keeps texture coordinates as its anchors
@@ -150,6 +163,15 @@ namespace CalbedexBIM.Tests
             MapRegion quarter = ReadPath("M 0,0 A 5,5 0 0 1 5,5 Z", "#000000");
             Assert.All(quarter.Points, p => Assert.Equal(5, Math.Sqrt(p.X * p.X + (p.Y - 5) * (p.Y - 5)), 6));
             Assert.Equal(Math.PI * 25 / 4 - 12.5, Area(quarter.Points, quarter.TriangleIndices), 0);
+
+            // Between the same ends, the large-arc flag takes the longer way round, and a clear
+            // sweep flag turns the other way: each arc on its own circle, its segment filled.
+            foreach (var arc in new[] { Tuple.Create("1 1", 5d, 0d, Math.PI * 75 / 4 + 12.5), Tuple.Create("0 0", 5d, 0d, Math.PI * 25 / 4 - 12.5), Tuple.Create("1 0", 0d, 5d, Math.PI * 75 / 4 + 12.5) })
+            {
+                MapRegion segment = ReadPath("M 0,0 A 5,5 0 " + arc.Item1 + " 5,5 Z", "#000000");
+                Assert.All(segment.Points, p => Assert.Equal(5, Math.Sqrt((p.X - arc.Item2) * (p.X - arc.Item2) + (p.Y - arc.Item3) * (p.Y - arc.Item3)), 6));
+                Assert.Equal(arc.Item4, Area(segment.Points, segment.TriangleIndices), 0);
+            }
 
             // An ellipse turned by its x-axis rotation (30 degrees) runs on itself from end to end.
             MapRegion half = ReadPath("M 0,0 A 10,5 30 0 1 17.3205081,10 Z", "#000000");
