@@ -298,8 +298,16 @@ namespace CalbedexBIM.Tests
         [Fact]
         public void A_box_clip_keeps_the_inside_parts_of_a_line_that_leaves_and_returns()
         {
+            Assert.Equal(new[] { "1,5-5,5", "5,8-1,8" }, BoxClippedEdges("M 1,5 L 8,5 8,8 1,8"));
+            // Each edge of the box cuts a line that crosses it where it crosses: the left (x = 0),
+            // the bottom (y = 0) and the top (y = 10).
+            Assert.Equal(new[] { "0,2-1,3", "1,3-4,1", "4,1-3.5,0", "2,10-3,8" }, BoxClippedEdges("M -1,1 L 1,3 4,1 2,-3 M 1,12 L 3,8"));
+        }
+
+        private static List<string> BoxClippedEdges(string geometry)
+        {
             var path = new XElement(StringResolver.Decode(344075498),
-                new XAttribute(StringResolver.Decode(344091095), "M 1,5 L 8,5 8,8 1,8"),
+                new XAttribute(StringResolver.Decode(344091095), geometry),
                 new XAttribute(StringResolver.Decode(344112275), "#000000"));
             var canvas = new XElement(StringResolver.Decode(344112189), new XAttribute(StringResolver.Decode(344112215), "M 0,0 L 5,0 5,10 0,10"), path);
             List<GeometryFactory.Primitive> primitives = GeometryFactory.ParseElements(canvas, new GeometryFactory.AffineTransform(), new PackageLoader.DrawingMetadata(), null, new PackageLoader.Catalog(), new Dictionary<string, PackageLoader.ImageEntry>(), new FontLoader(), string.Empty, null);
@@ -311,7 +319,7 @@ namespace CalbedexBIM.Tests
                 Point2D2 a = line.Points[line.EdgeIndices[i]], b = line.Points[line.EdgeIndices[i + 1]];
                 edges.Add(a.X + "," + a.Y + "-" + b.X + "," + b.Y);
             }
-            Assert.Equal(new[] { "1,5-5,5", "5,8-1,8" }, edges);
+            return edges;
         }
 }
 }
