@@ -104,6 +104,11 @@ namespace CalbedexBIM.Tests
             MapRegion square = ReadPath("F1 M 0,0 H 10 V 10 h -10 Z", "#00FF00");
             Assert.Equal(100, Area(square.Points, square.TriangleIndices), 6);
 
+            // Figures apart from each other are filled one after another into the same region,
+            // each by its own points.
+            MapRegion apart = ReadPath("M 0,0 L 4,0 4,4 0,4 Z M 10,0 L 12,0 12,2 10,2 Z", "#00FF00");
+            Assert.Equal(16 + 4, Area(apart.Points, apart.TriangleIndices), 6);
+
             // Curves become polylines through their points: a quarter of the way along the cubic,
             // along the smooth cubic (its first control the last one mirrored about the start),
             // and along the quadratic.
