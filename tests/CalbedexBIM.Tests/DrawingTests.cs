@@ -228,6 +228,13 @@ namespace CalbedexBIM.Tests
             Directory.CreateDirectory(folder);
             // 2.5 mm text on an A3 sheet, in metres as the loader reads it.
             var elements = new List<SheetElement> { new Glyph(new Point2D2(0.1, 0.1), 0f, 0.0025f, Glyph.GlyphKind.baseline, 0, "Hello", 0, "DejaVu Sans"), new LineSegment2(Point2D2.Zero(), new Point2D2(0.42, 0.297), 0, 0) };
+            // A DWFx page's text names the font the package carries (PackageLoader hands it on as
+            // an attachment under the same name), and its paths are filled regions.
+            byte[] fontBytes = File.ReadAllBytes(FontFile());
+            elements.Add(new FileAttachment("fonts/1.odttf", fontBytes));
+            elements.Add(new Glyph(new Point2D2(0.2, 0.1), 0f, 0.0025f, Glyph.GlyphKind.baseline, 0, "Level 1", 0, "fonts/1.odttf"));
+            MapRegion region = ReadPath("M 0,0 L 0.1,0 0.1,0.1 0,0.1 Z M 0.02,0.02 l 0.04,0 0,0.04 -0.04,0 z", "#00FF00");
+            elements.Add(region);
             var links = new List<DrawingLoader.PageLink> { new DrawingLoader.PageLink { PageIndex = 0, Destination = string.Empty } };
             var sheet = new DiagramShape();
             sheet.SetLine(new BoundingBox4(Point2D2.Zero(), new Point2D2(0.42, 0.297)));
@@ -239,15 +246,25 @@ namespace CalbedexBIM.Tests
             Assert.ThrowsAny<Exception>(() => ShapeFactory.CreateDocument(elements, links, Path.Combine(folder, "sheet.dwfx"), sheet));
 
             string[] lines = File.ReadAllText(Directory.GetFiles(folder, StringResolver.Decode(344099862), SearchOption.AllDirectories).Single()).Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
-            Directory.Delete(folder, true);
 
-            // The font line comes first, and the text line names the font by its index (0).
-            string fontLine = Assert.Single(lines, line => line.StartsWith(StringResolver.Decode(344107028)));
-            Assert.Contains("DejaVu Sans", fontLine);
-            string textLine = Assert.Single(lines, line => line.StartsWith(StringResolver.Decode(344100257)));
+            // The font lines come first, and the text line names the font by its index (0).
+            string fontLine = Assert.Single(lines, line => line.StartsWith(StringResolver.Decode(344107028)) && line.Contains("DejaVu Sans"));
+            string textLine = Assert.Single(lines, line => line.StartsWith(StringResolver.Decode(344100257)) && line.Contains("Hello"));
             Assert.Equal(0.ToString(ResourceDecoder.GetString(1125816894)), textLine.Split('\t')[2]);
-            Assert.Contains("Hello", textLine);
             Assert.True(Array.IndexOf(lines, fontLine) < Array.IndexOf(lines, textLine));
+            // The installed font is left to the tool by name; the carried one is handed over as
+            // its own file with its bytes.
+            Assert.Equal(ResourceDecoder.GetString(1125785054), fontLine.Split('\t')[6]);
+            string[] carried = Assert.Single(lines, line => line.StartsWith(StringResolver.Decode(344107028)) && line.Contains("fonts/1.odttf")).Split('\t');
+            Assert.Equal(ResourceDecoder.GetString(1125795015), carried[6]);
+            Assert.Equal(fontBytes, File.ReadAllBytes(carried[4]));
+            Assert.Single(lines, line => line.StartsWith(StringResolver.Decode(344100257)) && line.Contains("Level 1"));
+
+            // The filled region is drawn with its points, its (no) edges and its outline: the
+            // border of its triangles, an outer ring and the hole's, each closed (five points).
+            string[] regionLine = Assert.Single(lines, line => line.StartsWith(StringResolver.Decode(344100276))).Split('\t');
+            Assert.Equal(1 + 4 + 12 + 1 + (1 + 2 * region.Points.Count) + (1 + region.EdgeIndices.Count) + (1 + 2 * (1 + 2 * 5)), regionLine.Length);
+            Directory.Delete(folder, true);
         }
 
         // The box export writes each drawing's record into its manifest (ModelExporter): a sheet's
