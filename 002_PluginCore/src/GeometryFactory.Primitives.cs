@@ -7,8 +7,9 @@ using System.Globalization;
 /// ImageEntry constructor that reads a path's geometry. The geometry is the page's abbreviated
 /// path syntax (F0/F1, M, L, H, V, C, S, Q, A and Z, upper case absolute, lower case relative);
 /// curves become polylines, an elliptic arc through ArcSegment. The points are placed by the
-/// transform and cut by its clip: a filled path is cut as an area (ClipArea), an outline by a
-/// clip box segment by segment (ClipToBounds) and by clip paths as open lines (ClipPaths).
+/// transform, turned Y up as a text's origin is, and cut by its clip: a filled path is cut as an
+/// area (ClipArea), an outline by a clip box segment by segment (ClipToBounds) and by clip paths
+/// as open lines (ClipPaths).
 /// </summary>
 internal sealed partial class GeometryFactory
 {
@@ -253,11 +254,13 @@ internal sealed partial class GeometryFactory
                 }
                 lastControl = point;
             }
+            // Placed on the page and turned Y up, as ParseElements places a text's origin.
             foreach (List<Point2D2> path in paths)
             {
                 for (int p = 0; p < path.Count; p++)
                 {
-                    path[p] = transform.Transform(path[p]);
+                    Point2D2 placed = transform.Transform(path[p]);
+                    path[p] = new Point2D2(placed.X, -placed.Y);
                 }
             }
             paths.RemoveAll(path => path.Count < 2);

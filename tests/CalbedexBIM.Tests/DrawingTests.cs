@@ -127,13 +127,13 @@ namespace CalbedexBIM.Tests
                 Assert.Equal(outline.Value, Area(filled.Points, filled.TriangleIndices), 6);
             }
 
-            // Curves become polylines through their points: a quarter of the way along the cubic,
-            // along the smooth cubic (its first control the last one mirrored about the start),
-            // and along the quadratic.
+            // Curves become polylines through their points (page coordinates, Y down): a quarter
+            // of the way along the cubic, along the smooth cubic (its first control the last one
+            // mirrored about the start), and along the quadratic.
             MapRegion curves = ReadPath("M 0,0 C 0,4 4,8 8,8 S 16,4 16,0 Q 8,-10 0,0 Z", "#00FF00");
             foreach (Point2D2 on in new[] { new Point2D2(0.6875, 2.9375), new Point2D2(10.9375, 7.3125), new Point2D2(12, -3.75) })
             {
-                Assert.Contains(curves.Points, p => Math.Abs(p.X - on.X) < 1e-9 && Math.Abs(p.Y - on.Y) < 1e-9);
+                Assert.Contains(curves.Points, p => Math.Abs(p.X - on.X) < 1e-9 && Math.Abs(-p.Y - on.Y) < 1e-9);
             }
         }
 
@@ -170,6 +170,8 @@ namespace CalbedexBIM.Tests
             }
         }
 
+        // The points are checked in the page's own coordinates (Y down): the region holds them
+        // turned Y up, as the page's text is.
         [Fact]
         public void An_arc_of_a_page_path_is_drawn_on_its_circle()
         {
@@ -184,7 +186,7 @@ namespace CalbedexBIM.Tests
             // A short arc swept clockwise turns about the centre on its inner side: a quarter
             // circle about (0, 5), its segment filled.
             MapRegion quarter = ReadPath("M 0,0 A 5,5 0 0 1 5,5 Z", "#000000");
-            Assert.All(quarter.Points, p => Assert.Equal(5, Math.Sqrt(p.X * p.X + (p.Y - 5) * (p.Y - 5)), 6));
+            Assert.All(quarter.Points, p => Assert.Equal(5, Math.Sqrt(p.X * p.X + (-p.Y - 5) * (-p.Y - 5)), 6));
             Assert.Equal(Math.PI * 25 / 4 - 12.5, Area(quarter.Points, quarter.TriangleIndices), 0);
 
             // Between the same ends, the large-arc flag takes the longer way round, and a clear
@@ -192,14 +194,14 @@ namespace CalbedexBIM.Tests
             foreach (var arc in new[] { Tuple.Create("1 1", 5d, 0d, Math.PI * 75 / 4 + 12.5), Tuple.Create("0 0", 5d, 0d, Math.PI * 25 / 4 - 12.5), Tuple.Create("1 0", 0d, 5d, Math.PI * 75 / 4 + 12.5) })
             {
                 MapRegion segment = ReadPath("M 0,0 A 5,5 0 " + arc.Item1 + " 5,5 Z", "#000000");
-                Assert.All(segment.Points, p => Assert.Equal(5, Math.Sqrt((p.X - arc.Item2) * (p.X - arc.Item2) + (p.Y - arc.Item3) * (p.Y - arc.Item3)), 6));
+                Assert.All(segment.Points, p => Assert.Equal(5, Math.Sqrt((p.X - arc.Item2) * (p.X - arc.Item2) + (-p.Y - arc.Item3) * (-p.Y - arc.Item3)), 6));
                 Assert.Equal(arc.Item4, Area(segment.Points, segment.TriangleIndices), 0);
             }
 
             // An ellipse turned by its x-axis rotation (30 degrees) runs on itself from end to end.
             MapRegion half = ReadPath("M 0,0 A 10,5 30 0 1 17.3205081,10 Z", "#000000");
             double cos = Math.Cos(Math.PI / 6), sin = Math.Sin(Math.PI / 6);
-            Assert.All(half.Points, p => Assert.Equal(1, Math.Pow((cos * (p.X - 10 * cos) + sin * (p.Y - 10 * sin)) / 10, 2) + Math.Pow((cos * (p.Y - 10 * sin) - sin * (p.X - 10 * cos)) / 5, 2), 4));
+            Assert.All(half.Points, p => Assert.Equal(1, Math.Pow((cos * (p.X - 10 * cos) + sin * (-p.Y - 10 * sin)) / 10, 2) + Math.Pow((cos * (-p.Y - 10 * sin) - sin * (p.X - 10 * cos)) / 5, 2), 4));
         }
 
         [Fact]
@@ -330,6 +332,21 @@ namespace CalbedexBIM.Tests
             Assert.Equal(new[] { 12d, -26d }, new[] { glyph.Position.X, glyph.Position.Y });
             Assert.Equal(0.869 * 10 * 2, glyph.Size, 4);
             Assert.Equal(new[] { false, true }, new[] { glyph.IsHidden, glyph.IsLocked });
+
+            // The page's lines stand in the same frame as its text: a line drawn from the text's
+            // origin under the same transform starts where the text does, and the clip box of
+            // the canvas holding the text (grown by one) goes round it.
+            var line = new XElement(StringResolver.Decode(344075498),
+                new XAttribute(StringResolver.Decode(344091095), "M 1,3 L 5,3"),
+                new XAttribute(StringResolver.Decode(344112275), "#000000"));
+            var canvas = new XElement(StringResolver.Decode(344112189), new XAttribute(StringResolver.Decode(344112215), "M 0,0 L 30,0 30,30 0,30"), text,
+                new XElement(StringResolver.Decode(344112189), new XAttribute(StringResolver.Decode(344112220), "2,0,0,2,10,20"), line));
+            List<SheetElement> placed = GeometryFactory.ParseElements(canvas, new GeometryFactory.AffineTransform(), new PackageLoader.DrawingMetadata(), null, new PackageLoader.Catalog(), fonts, new FontLoader(), string.Empty, null).SelectMany(primitive => primitive.Build(0, 0)).ToList();
+            Glyph clipped = Assert.Single(placed.OfType<Glyph>());
+            Point2D2 start = Assert.Single(placed.OfType<MapRegion>()).Points[0];
+            Assert.Equal(new[] { 12d, -26d }, new[] { start.X, start.Y });
+            Assert.Equal(new[] { 12d, -26d }, new[] { clipped.Position.X, clipped.Position.Y });
+            Assert.Equal(new[] { "-1,-31", "31,-31", "31,1", "-1,1", "-1,-31" }, Assert.Single(clipped.Paths).Select(p => p.X + "," + p.Y));
         }
 
         // A canvas whose clip is a box (four corners) cuts an outline segment by segment: each
@@ -344,6 +361,7 @@ namespace CalbedexBIM.Tests
             Assert.Equal(new[] { "0,2-1,3", "1,3-4,1", "4,1-3.5,0", "2,10-3,8" }, BoxClippedEdges("M -1,1 L 1,3 4,1 2,-3 M 1,12 L 3,8"));
         }
 
+        // The edges in the page's own coordinates (Y down).
         private static List<string> BoxClippedEdges(string geometry)
         {
             var path = new XElement(StringResolver.Decode(344075498),
@@ -357,7 +375,7 @@ namespace CalbedexBIM.Tests
             for (int i = 0; i + 1 < line.EdgeIndices.Count; i += 2)
             {
                 Point2D2 a = line.Points[line.EdgeIndices[i]], b = line.Points[line.EdgeIndices[i + 1]];
-                edges.Add(a.X + "," + a.Y + "-" + b.X + "," + b.Y);
+                edges.Add(a.X + "," + -a.Y + "-" + b.X + "," + -b.Y);
             }
             return edges;
         }
