@@ -332,19 +332,26 @@ namespace CalbedexBIM.Tests
             Assert.Equal(new[] { 12d, -26d }, new[] { glyph.Position.X, glyph.Position.Y });
             Assert.Equal(0.869 * 10 * 2, glyph.Size, 4);
             Assert.Equal(new[] { false, true }, new[] { glyph.IsHidden, glyph.IsLocked });
+            // The bold simulation sets the other flag (the font's bold, as PageWriter reads it).
+            var bold = new XElement(text);
+            bold.SetAttributeValue(StringResolver.Decode(344111917), StringResolver.Decode(344111942));
+            Glyph boldGlyph = Assert.IsType<Glyph>(GeometryFactory.ParseElements(bold, new GeometryFactory.AffineTransform(), new PackageLoader.DrawingMetadata(), null, new PackageLoader.Catalog(), fonts, new FontLoader(), string.Empty, null).Single().Build(0, 0).Single());
+            Assert.Equal(new[] { true, false }, new[] { boldGlyph.IsHidden, boldGlyph.IsLocked });
 
             // The page's lines stand in the same frame as its text: a line drawn from the text's
-            // origin under the same transform starts where the text does, and the clip box of
-            // the canvas holding the text (grown by one) goes round it.
+            // origin under the same transform starts where the text does (its stroke's thickness
+            // scaled too), and the clip box of the canvas holding the text (grown by one) goes
+            // round it.
             var line = new XElement(StringResolver.Decode(344075498),
                 new XAttribute(StringResolver.Decode(344091095), "M 1,3 L 5,3"),
-                new XAttribute(StringResolver.Decode(344112275), "#000000"));
+                new XAttribute(StringResolver.Decode(344112275), "#000000"),
+                new XAttribute(StringResolver.Decode(344112286), "0.5"));
             var canvas = new XElement(StringResolver.Decode(344112189), new XAttribute(StringResolver.Decode(344112215), "M 0,0 L 30,0 30,30 0,30"), text,
                 new XElement(StringResolver.Decode(344112189), new XAttribute(StringResolver.Decode(344112220), "2,0,0,2,10,20"), line));
             List<SheetElement> placed = GeometryFactory.ParseElements(canvas, new GeometryFactory.AffineTransform(), new PackageLoader.DrawingMetadata(), null, new PackageLoader.Catalog(), fonts, new FontLoader(), string.Empty, null).SelectMany(primitive => primitive.Build(0, 0)).ToList();
             Glyph clipped = Assert.Single(placed.OfType<Glyph>());
-            Point2D2 start = Assert.Single(placed.OfType<MapRegion>()).Points[0];
-            Assert.Equal(new[] { 12d, -26d }, new[] { start.X, start.Y });
+            MapRegion drawn = Assert.Single(placed.OfType<MapRegion>());
+            Assert.Equal(new[] { 12d, -26d, 1d }, new[] { drawn.Points[0].X, drawn.Points[0].Y, drawn.Scale2 });
             Assert.Equal(new[] { 12d, -26d }, new[] { clipped.Position.X, clipped.Position.Y });
             Assert.Equal(new[] { "-1,-31", "31,-31", "31,1", "-1,1", "-1,-31" }, Assert.Single(clipped.Paths).Select(p => p.X + "," + p.Y));
         }
