@@ -99,6 +99,9 @@ namespace CalbedexBIM.Tests
 
             Assert.Equal(0x00FF00, region.Layer);
             Assert.Equal(100 - 16, Area(region.Points, region.TriangleIndices), 6);
+            // An island inside the hole is filled again.
+            MapRegion island = ReadPath("M 0,0 L 10,0 10,10 0,10 Z M 2,2 l 6,0 0,6 -6,0 z M 4,4 l 2,0 0,2 -2,0 z", "#00FF00");
+            Assert.Equal(100 - 36 + 4, Area(island.Points, island.TriangleIndices), 6);
 
             // The fill rule before the figure, and horizontal and vertical lines, absolute and relative.
             MapRegion square = ReadPath("F1 M 0,0 H 10 V 10 h -10 Z", "#00FF00");
