@@ -99,6 +99,45 @@ namespace CalbedexBIM.Tests
 
             Assert.Equal(0x00FF00, region.Layer);
             Assert.Equal(100 - 16, Area(region.Points, region.TriangleIndices), 6);
+            // An island inside the hole is filled again.
+            MapRegion island = ReadPath("M 0,0 L 10,0 10,10 0,10 Z M 2,2 l 6,0 0,6 -6,0 z M 4,4 l 2,0 0,2 -2,0 z", "#00FF00");
+            Assert.Equal(100 - 36 + 4, Area(island.Points, island.TriangleIndices), 6);
+
+            // The fill rule before the figure, and horizontal and vertical lines, absolute and relative.
+            MapRegion square = ReadPath("F1 M 0,0 H 10 V 10 h -10 Z", "#00FF00");
+            Assert.Equal(100, Area(square.Points, square.TriangleIndices), 6);
+
+            // Figures apart from each other are filled one after another into the same region,
+            // each by its own points.
+            MapRegion apart = ReadPath("M 0,0 L 4,0 4,4 0,4 Z M 10,0 L 12,0 12,2 10,2 Z", "#00FF00");
+            Assert.Equal(16 + 4, Area(apart.Points, apart.TriangleIndices), 6);
+
+            // Outlines notched from above or below (each notch's tip is a vertex where the sweep
+            // joins or splits the outline's pieces) are filled all but their notches: a comb, a V
+            // and a square with a bump, each also upside down.
+            var notched = new Dictionary<string, double>
+            {
+                ["M 0,0 L 12,0 12,10 11,10 10,5 9,10 7,10 6,3 5,10 3,10 2,7 1,10 0,10 Z"] = 120 - 15,
+                ["M 0,0 L 1,0 2,3 3,0 5,0 6,7 7,0 9,0 10,5 11,0 12,0 12,10 0,10 Z"] = 120 - 15,
+                ["M 4,0 L 8,10 6,10 4,5 2,10 0,10 Z"] = 40 - 10,
+                ["M 4,10 L 8,0 6,0 4,5 2,0 0,0 Z"] = 40 - 10,
+                ["M 0,0 L 8,0 8,4 9,6 8,10 6,10 4,5 2,10 0,10 Z"] = 80 + 3 - 10,
+                ["M 0,10 L 8,10 8,6 9,4 8,0 6,0 4,5 2,0 0,0 Z"] = 80 + 3 - 10,
+            };
+            foreach (KeyValuePair<string, double> outline in notched)
+            {
+                MapRegion filled = ReadPath(outline.Key, "#00FF00");
+                Assert.Equal(outline.Value, Area(filled.Points, filled.TriangleIndices), 6);
+            }
+
+            // Curves become polylines through their points (page coordinates, Y down): a quarter
+            // of the way along the cubic, along the smooth cubic (its first control the last one
+            // mirrored about the start), and along the quadratic.
+            MapRegion curves = ReadPath("M 0,0 C 0,4 4,8 8,8 S 16,4 16,0 Q 8,-10 0,0 Z", "#00FF00");
+            foreach (Point2D2 on in new[] { new Point2D2(0.6875, 2.9375), new Point2D2(10.9375, 7.3125), new Point2D2(12, -3.75) })
+            {
+                Assert.Contains(curves.Points, p => Math.Abs(p.X - on.X) < 1e-9 && Math.Abs(-p.Y - on.Y) < 1e-9);
+            }
         }
 
         // A path filled with its line style's picture keeps texture coordinates as its anchors
@@ -134,6 +173,8 @@ namespace CalbedexBIM.Tests
             }
         }
 
+        // The points are checked in the page's own coordinates (Y down): the region holds them
+        // turned Y up, as the page's text is.
         [Fact]
         public void An_arc_of_a_page_path_is_drawn_on_its_circle()
         {
@@ -148,13 +189,22 @@ namespace CalbedexBIM.Tests
             // A short arc swept clockwise turns about the centre on its inner side: a quarter
             // circle about (0, 5), its segment filled.
             MapRegion quarter = ReadPath("M 0,0 A 5,5 0 0 1 5,5 Z", "#000000");
-            Assert.All(quarter.Points, p => Assert.Equal(5, Math.Sqrt(p.X * p.X + (p.Y - 5) * (p.Y - 5)), 6));
+            Assert.All(quarter.Points, p => Assert.Equal(5, Math.Sqrt(p.X * p.X + (-p.Y - 5) * (-p.Y - 5)), 6));
             Assert.Equal(Math.PI * 25 / 4 - 12.5, Area(quarter.Points, quarter.TriangleIndices), 0);
+
+            // Between the same ends, the large-arc flag takes the longer way round, and a clear
+            // sweep flag turns the other way: each arc on its own circle, its segment filled.
+            foreach (var arc in new[] { Tuple.Create("1 1", 5d, 0d, Math.PI * 75 / 4 + 12.5), Tuple.Create("0 0", 5d, 0d, Math.PI * 25 / 4 - 12.5), Tuple.Create("1 0", 0d, 5d, Math.PI * 75 / 4 + 12.5) })
+            {
+                MapRegion segment = ReadPath("M 0,0 A 5,5 0 " + arc.Item1 + " 5,5 Z", "#000000");
+                Assert.All(segment.Points, p => Assert.Equal(5, Math.Sqrt((p.X - arc.Item2) * (p.X - arc.Item2) + (-p.Y - arc.Item3) * (-p.Y - arc.Item3)), 6));
+                Assert.Equal(arc.Item4, Area(segment.Points, segment.TriangleIndices), 0);
+            }
 
             // An ellipse turned by its x-axis rotation (30 degrees) runs on itself from end to end.
             MapRegion half = ReadPath("M 0,0 A 10,5 30 0 1 17.3205081,10 Z", "#000000");
             double cos = Math.Cos(Math.PI / 6), sin = Math.Sin(Math.PI / 6);
-            Assert.All(half.Points, p => Assert.Equal(1, Math.Pow((cos * (p.X - 10 * cos) + sin * (p.Y - 10 * sin)) / 10, 2) + Math.Pow((cos * (p.Y - 10 * sin) - sin * (p.X - 10 * cos)) / 5, 2), 4));
+            Assert.All(half.Points, p => Assert.Equal(1, Math.Pow((cos * (p.X - 10 * cos) + sin * (-p.Y - 10 * sin)) / 10, 2) + Math.Pow((cos * (-p.Y - 10 * sin) - sin * (p.X - 10 * cos)) / 5, 2), 4));
         }
 
         [Fact]
@@ -183,6 +233,13 @@ namespace CalbedexBIM.Tests
             Directory.CreateDirectory(folder);
             // 2.5 mm text on an A3 sheet, in metres as the loader reads it.
             var elements = new List<SheetElement> { new Glyph(new Point2D2(0.1, 0.1), 0f, 0.0025f, Glyph.GlyphKind.baseline, 0, "Hello", 0, "DejaVu Sans"), new LineSegment2(Point2D2.Zero(), new Point2D2(0.42, 0.297), 0, 0) };
+            // A DWFx page's text names the font the package carries (PackageLoader hands it on as
+            // an attachment under the same name), and its paths are filled regions.
+            byte[] fontBytes = File.ReadAllBytes(FontFile());
+            elements.Add(new FileAttachment("fonts/1.odttf", fontBytes));
+            elements.Add(new Glyph(new Point2D2(0.2, 0.1), 0f, 0.0025f, Glyph.GlyphKind.baseline, 0, "Level 1", 0, "fonts/1.odttf"));
+            MapRegion region = ReadPath("M 0,0 L 0.1,0 0.1,0.1 0,0.1 Z M 0.02,0.02 l 0.04,0 0,0.04 -0.04,0 z", "#00FF00");
+            elements.Add(region);
             var links = new List<DrawingLoader.PageLink> { new DrawingLoader.PageLink { PageIndex = 0, Destination = string.Empty } };
             var sheet = new DiagramShape();
             sheet.SetLine(new BoundingBox4(Point2D2.Zero(), new Point2D2(0.42, 0.297)));
@@ -194,15 +251,25 @@ namespace CalbedexBIM.Tests
             Assert.ThrowsAny<Exception>(() => ShapeFactory.CreateDocument(elements, links, Path.Combine(folder, "sheet.dwfx"), sheet));
 
             string[] lines = File.ReadAllText(Directory.GetFiles(folder, StringResolver.Decode(344099862), SearchOption.AllDirectories).Single()).Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
-            Directory.Delete(folder, true);
 
-            // The font line comes first, and the text line names the font by its index (0).
-            string fontLine = Assert.Single(lines, line => line.StartsWith(StringResolver.Decode(344107028)));
-            Assert.Contains("DejaVu Sans", fontLine);
-            string textLine = Assert.Single(lines, line => line.StartsWith(StringResolver.Decode(344100257)));
+            // The font lines come first, and the text line names the font by its index (0).
+            string fontLine = Assert.Single(lines, line => line.StartsWith(StringResolver.Decode(344107028)) && line.Contains("DejaVu Sans"));
+            string textLine = Assert.Single(lines, line => line.StartsWith(StringResolver.Decode(344100257)) && line.Contains("Hello"));
             Assert.Equal(0.ToString(ResourceDecoder.GetString(1125816894)), textLine.Split('\t')[2]);
-            Assert.Contains("Hello", textLine);
             Assert.True(Array.IndexOf(lines, fontLine) < Array.IndexOf(lines, textLine));
+            // The installed font is left to the tool by name; the carried one is handed over as
+            // its own file with its bytes.
+            Assert.Equal(ResourceDecoder.GetString(1125785054), fontLine.Split('\t')[6]);
+            string[] carried = Assert.Single(lines, line => line.StartsWith(StringResolver.Decode(344107028)) && line.Contains("fonts/1.odttf")).Split('\t');
+            Assert.Equal(ResourceDecoder.GetString(1125795015), carried[6]);
+            Assert.Equal(fontBytes, File.ReadAllBytes(carried[4]));
+            Assert.Single(lines, line => line.StartsWith(StringResolver.Decode(344100257)) && line.Contains("Level 1"));
+
+            // The filled region is drawn with its points, its (no) edges and its outline: the
+            // border of its triangles, an outer ring and the hole's, each closed (five points).
+            string[] regionLine = Assert.Single(lines, line => line.StartsWith(StringResolver.Decode(344100276))).Split('\t');
+            Assert.Equal(1 + 4 + 12 + 1 + (1 + 2 * region.Points.Count) + (1 + region.EdgeIndices.Count) + (1 + 2 * (1 + 2 * 5)), regionLine.Length);
+            Directory.Delete(folder, true);
         }
 
         // The box export writes each drawing's record into its manifest (ModelExporter): a sheet's
@@ -268,6 +335,28 @@ namespace CalbedexBIM.Tests
             Assert.Equal(new[] { 12d, -26d }, new[] { glyph.Position.X, glyph.Position.Y });
             Assert.Equal(0.869 * 10 * 2, glyph.Size, 4);
             Assert.Equal(new[] { false, true }, new[] { glyph.IsHidden, glyph.IsLocked });
+            // The bold simulation sets the other flag (the font's bold, as PageWriter reads it).
+            var bold = new XElement(text);
+            bold.SetAttributeValue(StringResolver.Decode(344111917), StringResolver.Decode(344111942));
+            Glyph boldGlyph = Assert.IsType<Glyph>(GeometryFactory.ParseElements(bold, new GeometryFactory.AffineTransform(), new PackageLoader.DrawingMetadata(), null, new PackageLoader.Catalog(), fonts, new FontLoader(), string.Empty, null).Single().Build(0, 0).Single());
+            Assert.Equal(new[] { true, false }, new[] { boldGlyph.IsHidden, boldGlyph.IsLocked });
+
+            // The page's lines stand in the same frame as its text: a line drawn from the text's
+            // origin under the same transform starts where the text does (its stroke's thickness
+            // scaled too), and the clip box of the canvas holding the text (grown by one) goes
+            // round it.
+            var line = new XElement(StringResolver.Decode(344075498),
+                new XAttribute(StringResolver.Decode(344091095), "M 1,3 L 5,3"),
+                new XAttribute(StringResolver.Decode(344112275), "#000000"),
+                new XAttribute(StringResolver.Decode(344112286), "0.5"));
+            var canvas = new XElement(StringResolver.Decode(344112189), new XAttribute(StringResolver.Decode(344112215), "M 0,0 L 30,0 30,30 0,30"), text,
+                new XElement(StringResolver.Decode(344112189), new XAttribute(StringResolver.Decode(344112220), "2,0,0,2,10,20"), line));
+            List<SheetElement> placed = GeometryFactory.ParseElements(canvas, new GeometryFactory.AffineTransform(), new PackageLoader.DrawingMetadata(), null, new PackageLoader.Catalog(), fonts, new FontLoader(), string.Empty, null).SelectMany(primitive => primitive.Build(0, 0)).ToList();
+            Glyph clipped = Assert.Single(placed.OfType<Glyph>());
+            MapRegion drawn = Assert.Single(placed.OfType<MapRegion>());
+            Assert.Equal(new[] { 12d, -26d, 1d }, new[] { drawn.Points[0].X, drawn.Points[0].Y, drawn.Scale2 });
+            Assert.Equal(new[] { 12d, -26d }, new[] { clipped.Position.X, clipped.Position.Y });
+            Assert.Equal(new[] { "-1,-31", "31,-31", "31,1", "-1,1", "-1,-31" }, Assert.Single(clipped.Paths).Select(p => p.X + "," + p.Y));
         }
 
         // A canvas whose clip is a box (four corners) cuts an outline segment by segment: each
@@ -276,8 +365,17 @@ namespace CalbedexBIM.Tests
         [Fact]
         public void A_box_clip_keeps_the_inside_parts_of_a_line_that_leaves_and_returns()
         {
+            Assert.Equal(new[] { "1,5-5,5", "5,8-1,8" }, BoxClippedEdges("M 1,5 L 8,5 8,8 1,8"));
+            // Each edge of the box cuts a line that crosses it where it crosses: the left (x = 0),
+            // the bottom (y = 0) and the top (y = 10).
+            Assert.Equal(new[] { "0,2-1,3", "1,3-4,1", "4,1-3.5,0", "2,10-3,8" }, BoxClippedEdges("M -1,1 L 1,3 4,1 2,-3 M 1,12 L 3,8"));
+        }
+
+        // The edges in the page's own coordinates (Y down).
+        private static List<string> BoxClippedEdges(string geometry)
+        {
             var path = new XElement(StringResolver.Decode(344075498),
-                new XAttribute(StringResolver.Decode(344091095), "M 1,5 L 8,5 8,8 1,8"),
+                new XAttribute(StringResolver.Decode(344091095), geometry),
                 new XAttribute(StringResolver.Decode(344112275), "#000000"));
             var canvas = new XElement(StringResolver.Decode(344112189), new XAttribute(StringResolver.Decode(344112215), "M 0,0 L 5,0 5,10 0,10"), path);
             List<GeometryFactory.Primitive> primitives = GeometryFactory.ParseElements(canvas, new GeometryFactory.AffineTransform(), new PackageLoader.DrawingMetadata(), null, new PackageLoader.Catalog(), new Dictionary<string, PackageLoader.ImageEntry>(), new FontLoader(), string.Empty, null);
@@ -287,9 +385,9 @@ namespace CalbedexBIM.Tests
             for (int i = 0; i + 1 < line.EdgeIndices.Count; i += 2)
             {
                 Point2D2 a = line.Points[line.EdgeIndices[i]], b = line.Points[line.EdgeIndices[i + 1]];
-                edges.Add(a.X + "," + a.Y + "-" + b.X + "," + b.Y);
+                edges.Add(a.X + "," + -a.Y + "-" + b.X + "," + -b.Y);
             }
-            Assert.Equal(new[] { "1,5-5,5", "5,8-1,8" }, edges);
+            return edges;
         }
 }
 }
