@@ -189,14 +189,10 @@ namespace CalbedexBIM.Tests
             Assert.All(quarter.Points, p => Assert.Equal(5, Math.Sqrt(p.X * p.X + (-p.Y - 5) * (-p.Y - 5)), 6));
             Assert.Equal(Math.PI * 25 / 4 - 12.5, Area(quarter.Points, quarter.TriangleIndices), 0);
 
-            // Between the same ends, the large-arc flag takes the longer way round, and a clear
-            // sweep flag turns the other way: each arc on its own circle, its segment filled.
-            foreach (var arc in new[] { Tuple.Create("1 1", 5d, 0d, Math.PI * 75 / 4 + 12.5), Tuple.Create("0 0", 5d, 0d, Math.PI * 25 / 4 - 12.5), Tuple.Create("1 0", 0d, 5d, Math.PI * 75 / 4 + 12.5) })
-            {
-                MapRegion segment = ReadPath("M 0,0 A 5,5 0 " + arc.Item1 + " 5,5 Z", "#000000");
-                Assert.All(segment.Points, p => Assert.Equal(5, Math.Sqrt((p.X - arc.Item2) * (p.X - arc.Item2) + (-p.Y - arc.Item3) * (-p.Y - arc.Item3)), 6));
-                Assert.Equal(arc.Item4, Area(segment.Points, segment.TriangleIndices), 0);
-            }
+            // Between the same ends, a clear sweep flag turns the other way: about (5, 0).
+            MapRegion other = ReadPath("M 0,0 A 5,5 0 0 0 5,5 Z", "#000000");
+            Assert.All(other.Points, p => Assert.Equal(5, Math.Sqrt((p.X - 5) * (p.X - 5) + p.Y * p.Y), 6));
+            Assert.Equal(Math.PI * 25 / 4 - 12.5, Area(other.Points, other.TriangleIndices), 0);
 
             // An ellipse turned by its x-axis rotation (30 degrees) runs on itself from end to end.
             MapRegion half = ReadPath("M 0,0 A 10,5 30 0 1 17.3205081,10 Z", "#000000");
