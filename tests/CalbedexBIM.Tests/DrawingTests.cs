@@ -88,8 +88,12 @@ namespace CalbedexBIM.Tests
             {
                 path = new XElement(StringResolver.Decode(344112189), new XAttribute(StringResolver.Decode(344112215), clip), path);
             }
-            List<GeometryFactory.Primitive> primitives = GeometryFactory.ParseElements(path, new GeometryFactory.AffineTransform(), new PackageLoader.DrawingMetadata(), null, new PackageLoader.Catalog(), new Dictionary<string, PackageLoader.ImageEntry>(), new FontLoader(), string.Empty, null);
-            return Assert.IsType<MapRegion>(Assert.Single(primitives.Single().Build(0, 0)));
+            return Assert.IsType<MapRegion>(Assert.Single(Parse(path).Single().Build(0, 0)));
+        }
+
+        internal static List<GeometryFactory.Primitive> Parse(XElement element, Dictionary<string, PackageLoader.ImageEntry> fonts = null, string folder = "")
+        {
+            return GeometryFactory.ParseElements(element, new GeometryFactory.AffineTransform(), new PackageLoader.DrawingMetadata(), null, new PackageLoader.Catalog(), fonts ?? new Dictionary<string, PackageLoader.ImageEntry>(), new FontLoader(), folder, null);
         }
 
         [Fact]
@@ -148,7 +152,7 @@ namespace CalbedexBIM.Tests
             var path = new XElement(StringResolver.Decode(344075498),
                 new XAttribute(StringResolver.Decode(344091095), "M 0,0 L 10,0 10,10 0,10 Z"),
                 new XElement(StringResolver.Decode(344112227), new XElement(StringResolver.Decode(344107222), new XAttribute(StringResolver.Decode(344107205), "fill.png"))));
-            List<GeometryFactory.Primitive> primitives = GeometryFactory.ParseElements(path, new GeometryFactory.AffineTransform(), new PackageLoader.DrawingMetadata(), null, new PackageLoader.Catalog(), new Dictionary<string, PackageLoader.ImageEntry>(), new FontLoader(), folder, null);
+            List<GeometryFactory.Primitive> primitives = Parse(path, folder: folder);
             MapRegion region = Assert.IsType<MapRegion>(Assert.Single(primitives.Single().Build(0, 0)));
             Directory.Delete(folder, true);
 
@@ -318,7 +322,7 @@ namespace CalbedexBIM.Tests
                 new XAttribute(StringResolver.Decode(344112220), "2,0,0,2,10,20"),
                 new XAttribute(StringResolver.Decode(344111917), StringResolver.Decode(344111993)));
             var fonts = new Dictionary<string, PackageLoader.ImageEntry> { ["1.odttf"] = new PackageLoader.ImageEntry { Path = "fonts/1.odttf", Bytes = new byte[1] } };
-            List<GeometryFactory.Primitive> primitives = GeometryFactory.ParseElements(text, new GeometryFactory.AffineTransform(), new PackageLoader.DrawingMetadata(), null, new PackageLoader.Catalog(), fonts, new FontLoader(), string.Empty, null);
+            List<GeometryFactory.Primitive> primitives = Parse(text, fonts);
             var elements = new List<SheetElement>();
             primitives.Single().Build(elements, 7, 0);
 
@@ -331,7 +335,7 @@ namespace CalbedexBIM.Tests
             // The bold simulation sets the other flag (the font's bold, as PageWriter reads it).
             var bold = new XElement(text);
             bold.SetAttributeValue(StringResolver.Decode(344111917), StringResolver.Decode(344111942));
-            Glyph boldGlyph = Assert.IsType<Glyph>(GeometryFactory.ParseElements(bold, new GeometryFactory.AffineTransform(), new PackageLoader.DrawingMetadata(), null, new PackageLoader.Catalog(), fonts, new FontLoader(), string.Empty, null).Single().Build(0, 0).Single());
+            Glyph boldGlyph = Assert.IsType<Glyph>(Parse(bold, fonts).Single().Build(0, 0).Single());
             Assert.Equal(new[] { true, false }, new[] { boldGlyph.IsHidden, boldGlyph.IsLocked });
 
             // The page's lines stand in the same frame as its text: a line drawn from the text's
@@ -344,7 +348,7 @@ namespace CalbedexBIM.Tests
                 new XAttribute(StringResolver.Decode(344112286), "0.5"));
             var canvas = new XElement(StringResolver.Decode(344112189), new XAttribute(StringResolver.Decode(344112215), "M 0,0 L 30,0 30,30 0,30"), text,
                 new XElement(StringResolver.Decode(344112189), new XAttribute(StringResolver.Decode(344112220), "2,0,0,2,10,20"), line));
-            List<SheetElement> placed = GeometryFactory.ParseElements(canvas, new GeometryFactory.AffineTransform(), new PackageLoader.DrawingMetadata(), null, new PackageLoader.Catalog(), fonts, new FontLoader(), string.Empty, null).SelectMany(primitive => primitive.Build(0, 0)).ToList();
+            List<SheetElement> placed = Parse(canvas, fonts).SelectMany(primitive => primitive.Build(0, 0)).ToList();
             Glyph clipped = Assert.Single(placed.OfType<Glyph>());
             MapRegion drawn = Assert.Single(placed.OfType<MapRegion>());
             Assert.Equal(new[] { 12d, -26d, 1d }, new[] { drawn.Points[0].X, drawn.Points[0].Y, drawn.Scale2 });
@@ -371,7 +375,7 @@ namespace CalbedexBIM.Tests
                 new XAttribute(StringResolver.Decode(344091095), geometry),
                 new XAttribute(StringResolver.Decode(344112275), "#000000"));
             var canvas = new XElement(StringResolver.Decode(344112189), new XAttribute(StringResolver.Decode(344112215), "M 0,0 L 5,0 5,10 0,10"), path);
-            List<GeometryFactory.Primitive> primitives = GeometryFactory.ParseElements(canvas, new GeometryFactory.AffineTransform(), new PackageLoader.DrawingMetadata(), null, new PackageLoader.Catalog(), new Dictionary<string, PackageLoader.ImageEntry>(), new FontLoader(), string.Empty, null);
+            List<GeometryFactory.Primitive> primitives = Parse(canvas);
             MapRegion line = Assert.IsType<MapRegion>(Assert.Single(primitives.Single().Build(0, 0)));
 
             var edges = new List<string>();

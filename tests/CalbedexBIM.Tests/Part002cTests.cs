@@ -139,8 +139,7 @@ namespace CalbedexBIM.Tests
                 new XAttribute(StringResolver.Decode(344091095), "M 1,5 L 4,5"),
                 new XAttribute(StringResolver.Decode(344112275), "#000000"));
             var canvas = new XElement(StringResolver.Decode(344112189), new XAttribute(StringResolver.Decode(344112215), "M 0,0 L 5,0 5,10 0,10 Z"), path);
-            List<GeometryFactory.Primitive> primitives = GeometryFactory.ParseElements(canvas, new GeometryFactory.AffineTransform(), new PackageLoader.DrawingMetadata(), null, new PackageLoader.Catalog(), new Dictionary<string, PackageLoader.ImageEntry>(), new FontLoader(), string.Empty, null);
-            MapRegion line = Assert.IsType<MapRegion>(Assert.Single(primitives.Single().Build(0, 0)));
+            MapRegion line = Assert.IsType<MapRegion>(Assert.Single(DrawingTests.Parse(canvas).Single().Build(0, 0)));
 
             Assert.Equal(new[] { 1d, 4d }, line.Points.ConvertAll(p => Math.Round(p.X, 6)));
         }
