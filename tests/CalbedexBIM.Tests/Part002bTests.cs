@@ -225,37 +225,5 @@ namespace CalbedexBIM.Tests
 
             Assert.Equal(wall.UniqueId, (string)node.Attribute("UserRef"));
         }
-
-        // A comment's camera decides the viewer's projection (ViewHandler.SetOrientation): a
-        // perspective camera turns the viewer's 3-D view to perspective, orients it and fits it to
-        // the window; an orthographic one turns it back to isometric.
-        [Fact]
-        public void A_perspective_comment_turns_the_viewers_3D_view_to_perspective_and_back()
-        {
-            var app = RevitSession.OpenWith3DViewType();
-            var handler = new ViewHandler();
-            Func<LocationBase, Autodesk.Revit.DB.View3D> show = camera =>
-            {
-                handler.Raise(new CommentRequest<Autodesk.Revit.DB.ElementId> { ViewUid = "context_box_comment", View = camera, IfcGuids = new List<Autodesk.Revit.DB.ElementId>() });
-                ExternalEvent.ExecutePending(app);
-                return (Autodesk.Revit.DB.View3D)app.ActiveUIDocument.ActiveView;
-            };
-            var orthographic = new OrthographicCamera(new CameraFrame(new Vector32(3, 4, 5), new Vector32(1, 0, 0), new Vector32(0, 1, 0)), 1, 20);
-
-            var view = show(orthographic);
-            Assert.False(view.IsPerspective);
-            var window = app.ActiveUIDocument.GetOpenUIViews().Single(v => v.ViewId == view.Id);
-            window.ZoomAndCenterRectangle(new Autodesk.Revit.DB.XYZ(1, 1, 0), new Autodesk.Revit.DB.XYZ(2, 2, 0));
-
-            // Up, view point, direction: from (1, 2, 3) m looking back along the model's X axis.
-            Assert.Same(view, show(new NumericPropertyDefinition(new Vector32(0, 1, 0), new Vector32(1, 2, 3), new Vector32(-1, 0, 0), 1.5, 60)));
-            Assert.True(view.IsPerspective);
-            var camera = view.GetOrientation();
-            Assert.True(camera.EyePosition.IsAlmostEqualTo(new Autodesk.Revit.DB.XYZ(1, 2, 3) / 0.3048, 1e-6), camera.EyePosition.ToString());
-            Assert.True(camera.ForwardDirection.IsAlmostEqualTo(-Autodesk.Revit.DB.XYZ.BasisX) && camera.UpDirection.IsAlmostEqualTo(Autodesk.Revit.DB.XYZ.BasisZ));
-            Assert.True(window.GetZoomCorners()[1].IsAlmostEqualTo(new Autodesk.Revit.DB.XYZ(800, 600, 0)));
-
-            Assert.False(show(orthographic).IsPerspective);
-        }
     }
 }

@@ -100,6 +100,19 @@ namespace CalbedexBIM.Tests
             Assert.True(again.IsElementVisibleInTemporaryViewMode(TemporaryViewMode.TemporaryHideIsolate, new ElementId(40)));
             Assert.False(again.IsElementVisibleInTemporaryViewMode(TemporaryViewMode.TemporaryHideIsolate, new ElementId(41)));
             Assert.Equal(2, new FilteredElementCollector(app.ActiveUIDocument.Document).OfClass(typeof(View3D)).GetElementCount());
+
+            // A perspective camera (ViewHandler.SetOrientation) turns the view to perspective,
+            // orients it (up, view point, direction: from (1, 2, 3) m looking back along X) and
+            // fits it to the window; an orthographic one turns it back.
+            var window = app.ActiveUIDocument.GetOpenUIViews().Single(v => v.ViewId == view.Id);
+            window.ZoomAndCenterRectangle(new XYZ(1, 1, 0), new XYZ(2, 2, 0));
+            Assert.Same(again, Restore(app, handler, new CommentRequest<ElementId> { ViewUid = "context_box_comment", View = new NumericPropertyDefinition(new Vector32(0, 1, 0), new Vector32(1, 2, 3), new Vector32(-1, 0, 0), 1.5, 60), IfcGuids = new List<ElementId>() }));
+            Assert.True(again.IsPerspective);
+            camera = again.GetOrientation();
+            Assert.True(camera.EyePosition.IsAlmostEqualTo(new XYZ(1, 2, 3) / 0.3048, 1e-6), camera.EyePosition.ToString());
+            Assert.True(camera.ForwardDirection.IsAlmostEqualTo(-XYZ.BasisX) && camera.UpDirection.IsAlmostEqualTo(XYZ.BasisZ));
+            Assert.True(window.GetZoomCorners()[1].IsAlmostEqualTo(new XYZ(800, 600, 0)));
+            Assert.False(Restore(app, handler, Viewpoint(40, 41)).IsPerspective);
         }
 
         // A comment on a drawing names its stored view: a sheet, or any other printable view such
