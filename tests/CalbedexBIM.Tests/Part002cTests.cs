@@ -216,54 +216,6 @@ namespace CalbedexBIM.Tests
             Assert.Equal(new[] { -1, -1, -1, -1 }, rgba(RevitElementHelper.ToColorValue(null, null)));
         }
 
-        // The upload page's model-view column (-997) preselects what the last upload stored (the
-        // text before the stored selection's delimiter): a drawing the viewport of its sheet, the
-        // model file its 3-D view, and an empty stored selection the non-BIM choice. The page's
-        // cell edit sends an entry's key (a JSON number): the file takes that entry, and a key the
-        // column does not hold changes nothing. (The level column that a drawing's choice fills
-        // reads the levels through UnitConversion, whose culture is a hidden string: not run here.)
-        [Fact]
-        public void Model_view_column_keeps_the_stored_choice_and_takes_the_pages_choice_by_key()
-        {
-            var path = Path.GetTempFileName();
-            File.WriteAllText(path, File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Office.xml")).Replace("views=\"20\"", "views=\"20,21\"").Replace("</model>",
-                "<element id=\"23\" class=\"View3D\" name=\"Site\" category=\"Views\" categoryId=\"-2000279\" />"
-                + "<element id=\"31\" class=\"Viewport\" name=\"Level 1\" category=\"Viewports\" categoryId=\"-2000510\" view=\"20\" sheet=\"30\" box=\"0,0,1,1\" />"
-                + "<element id=\"32\" class=\"Viewport\" name=\"Level 2\" category=\"Viewports\" categoryId=\"-2000510\" view=\"21\" sheet=\"30\" box=\"2,0,3,1\" /></model>"));
-            var doc = RevitSession.Open(path).ActiveUIDocument.Document;
-            File.Delete(path);
-            var state = Part002aTests.ListUploadFiles(doc, new PluginCore.RPC.CAD_BoxFile { ExternalID = "model", ModelFile = true, FolderID = 5, Properties = new List<PluginCore.RPC.CAD_BoxProperty>() });
-            var controller = new Part002aTests.PageController();
-            controller.SetState(state);
-            var columns = state.BuildColumns(new DefaultViewModel(), null);
-            columns.ForEach(column => column.ProcessFiles(state.UploadedFiles));
-            var modelView = columns.OfType<FileAssetTypeProperty>().Single();
-            var sheet = state.UploadedFiles.Single(f => f.FileAssetType == AssetType.Drawing);
-            var model = state.UploadedFiles.Single(f => f.FileAssetType == AssetType.Model);
-            string after = StringResolver.Decode(344077573) + "<UserSelections />";
-            state.GetExportSettings().Sheets.Single().GeometrySelection = doc.GetElement(new ElementId(32)).UniqueId + after;
-            state.GetExportSettings().BuildingModel = new PluginCore.RPC.ViewBuildingModel { MainUpload = new PluginCore.RPC.ViewFragment { GeometrySelection = "23" + after } };
-            modelView.ApplyToFiles(controller, state.UploadedFiles);
-
-            Assert.Equal("Level 2", FileAssetTypeProperty.GetSelectedEntry(sheet).DisplayValue);
-            Assert.Equal("Site", FileAssetTypeProperty.GetSelectedEntry(model).DisplayValue);
-            state.GetExportSettings().BuildingModel.MainUpload.GeometrySelection = string.Empty;
-            modelView.ApplyToFiles(controller, state.UploadedFiles);
-            Assert.Equal(FileAssetTypeProperty.ModelTypeName, FileAssetTypeProperty.GetSelectedEntry(model).DisplayValue);
-
-            // (The page's cell edit reaches the column through ProcessFiles, whose update of the page
-            // is a WPF window's: the column is asked directly.)
-            string message = null;
-            long key = model.GetPropertyIfExists(-997).DropdownValue.Entries.Single(e => e.DisplayValue == "{3D}").Key.Value;
-            Assert.False(modelView.TryValidateFile(controller, model, key + 1, ref message));
-            Assert.True(modelView.TryValidateFile(controller, model, key, ref message));
-            Assert.Equal("{3D}", controller.GetPropertyValue(model.Guid, -997));
-            // The page reads all of a file's values: a column's as it shows them, a box property
-            // that no column takes (as the box file hands them on) as its text.
-            model.Properties.Add(new PluginCore.RPC.CAD_BoxProperty { PropertyDefinitionMasterID = 77, TextValue = "Design" });
-            var values = controller.GetPropertyValues(model.Guid).ToDictionary(pair => pair.Key, pair => pair.Value);
-            Assert.Equal(new[] { "{3D}", "Design" }, new[] { values[-997], values[77] });
-        }
 
         // The upload page's model file (and its IFC file) is named after the document, less the
         // user's local-copy suffix ("FloorPlan - " and the Revit user name) or the "-Backup"

@@ -284,13 +284,21 @@ namespace CalbedexBIM.Tests
             Assert.Null(host.TryResolve(sheet.Guid, null));
         }
 
-        // With no model view stored on the box, the model file's view dropdown picks the active
-        // 3-D view (the entries carry the views' element ids, as the exporter reads them back).
+        // The upload page's model-view column (-997): with no model view stored, the model file's
+        // dropdown picks the active 3-D view (the entries carry the views' element ids, as the
+        // exporter reads them back); else it preselects what the last upload stored (the text
+        // before the stored selection's delimiter): a drawing the viewport of its sheet, the model
+        // file its 3-D view, and an empty stored selection the non-BIM choice. The page's cell
+        // edit sends an entry's key (a JSON number): the file takes that entry, and a key the
+        // column does not hold changes nothing. (The level column that a drawing's choice fills
+        // reads the levels through UnitConversion, whose culture is a hidden string: not run here.)
         [Fact]
-        public void Model_file_preselects_the_active_3D_view()
+        public void Model_file_preselects_the_active_3D_view_or_the_stored_choice_and_takes_the_pages_choice_by_key()
         {
-            string model = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Office.xml")).Replace("activeView=\"20\"", "activeView=\"23\"").Replace("</model>",
-                "<element id=\"23\" class=\"View3D\" name=\"Site\" category=\"Views\" categoryId=\"-2000279\" /></model>");
+            string model = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Office.xml")).Replace("activeView=\"20\"", "activeView=\"23\"").Replace("views=\"20\"", "views=\"20,21\"").Replace("</model>",
+                "<element id=\"23\" class=\"View3D\" name=\"Site\" category=\"Views\" categoryId=\"-2000279\" />"
+                + "<element id=\"31\" class=\"Viewport\" name=\"Level 1\" category=\"Viewports\" categoryId=\"-2000510\" view=\"20\" sheet=\"30\" box=\"0,0,1,1\" />"
+                + "<element id=\"32\" class=\"Viewport\" name=\"Level 2\" category=\"Viewports\" categoryId=\"-2000510\" view=\"21\" sheet=\"30\" box=\"2,0,3,1\" /></model>");
             string path = Path.GetTempFileName();
             File.WriteAllText(path, model);
             var doc = RevitSession.Open(path).ActiveUIDocument.Document;
@@ -300,11 +308,37 @@ namespace CalbedexBIM.Tests
             form.SetState(state);
             var columns = state.BuildColumns(new DefaultViewModel(), null);
             columns.ForEach(column => column.ProcessFiles(state.UploadedFiles));
-            columns.OfType<FileAssetTypeProperty>().Single().ApplyToFiles(form, state.UploadedFiles);
+            var modelView = columns.OfType<FileAssetTypeProperty>().Single();
+            modelView.ApplyToFiles(form, state.UploadedFiles);
 
-            var selected = FileAssetTypeProperty.GetSelectedEntry(state.UploadedFiles.Single(f => f.FileAssetType == AssetType.Model));
+            var file = state.UploadedFiles.Single(f => f.FileAssetType == AssetType.Model);
+            var selected = FileAssetTypeProperty.GetSelectedEntry(file);
             Assert.Equal("Site", selected.DisplayValue);
             Assert.Equal("23", selected.Id);
+
+            var sheet = state.UploadedFiles.Single(f => f.FileAssetType == AssetType.Drawing);
+            string after = StringResolver.Decode(344077573) + "<UserSelections />";
+            state.GetExportSettings().Sheets.Single().GeometrySelection = doc.GetElement(new Autodesk.Revit.DB.ElementId(32)).UniqueId + after;
+            state.GetExportSettings().BuildingModel = new ViewBuildingModel { MainUpload = new ViewFragment { GeometrySelection = "22" + after } };
+            modelView.ApplyToFiles(form, state.UploadedFiles);
+            Assert.Equal("Level 2", FileAssetTypeProperty.GetSelectedEntry(sheet).DisplayValue);
+            Assert.Equal("{3D}", FileAssetTypeProperty.GetSelectedEntry(file).DisplayValue);
+            state.GetExportSettings().BuildingModel.MainUpload.GeometrySelection = string.Empty;
+            modelView.ApplyToFiles(form, state.UploadedFiles);
+            Assert.Equal(FileAssetTypeProperty.ModelTypeName, FileAssetTypeProperty.GetSelectedEntry(file).DisplayValue);
+
+            // (The page's cell edit reaches the column through ProcessFiles, whose update of the page
+            // is a WPF window's: the column is asked directly.)
+            string message = null;
+            long key = file.GetPropertyIfExists(-997).DropdownValue.Entries.Single(e => e.DisplayValue == "{3D}").Key.Value;
+            Assert.False(modelView.TryValidateFile(form, file, key + 1, ref message));
+            Assert.True(modelView.TryValidateFile(form, file, key, ref message));
+            Assert.Equal("{3D}", form.GetPropertyValue(file.Guid, -997));
+            // The page reads all of a file's values: a column's as it shows them, a box property
+            // that no column takes (as the box file hands them on) as its text.
+            file.Properties.Add(new CAD_BoxProperty { PropertyDefinitionMasterID = 77, TextValue = "Design" });
+            var values = form.GetPropertyValues(file.Guid).ToDictionary(pair => pair.Key, pair => pair.Value);
+            Assert.Equal(new[] { "{3D}", "Design" }, new[] { values[-997], values[77] });
         }
 
         // A drawing's model-view choice "no viewport" (the headless entry) clears the drawing's
