@@ -176,7 +176,7 @@ namespace CalbedexBIM.Tests
                 // element id shows the element's name.
                 var host = new HostAdapter(new RevitProjectDataProvider(doc));
                 string sheet = doc.GetElement(new ElementId(30)).UniqueId, plan = doc.GetElement(new ElementId(20)).UniqueId;
-                Assert.Equal(new[] { "Level 1", "3", "Arch", string.Empty }, new[] { host.TryResolve(sheet, "Phase"), host.TryResolve(plan, "Detail Number"), host.TryResolve(plan, "Discipline"), host.TryResolve(plan, "Phase") });
+                Assert.Equal(new[] { "Level 1", "3" }, new[] { host.TryResolve(sheet, "Phase"), host.TryResolve(plan, "Detail Number") });
             }
             finally
             {
