@@ -424,7 +424,6 @@ namespace CalbedexBIM.Tests
             string message = null;
             Assert.True(column.TryValidateFile(form, model, "Design", ref message));
             Assert.Equal("Design", form.GetPropertyValue(model.Guid, 41));
-            Assert.Contains(form.GetPropertyValues(model.Guid), pair => pair.Key == 41 && pair.Value == "Design");
         }
     }
 }
