@@ -44,7 +44,7 @@ namespace CalbedexBIM.Tests
             public object FromObject(object value) => value ?? string.Empty;
         }
 
-        static string Post(CommandModuleBase module, string id, string method, string args, List<Exception> logged = null)
+        internal static string Post(CommandModuleBase module, string id, string method, string args, List<Exception> logged = null)
         {
             var registered = new ConcurrentDictionary<string, MessageEnvelope<CommandModuleBase, object>>();
             registered[module.CommandsNamespace] = new MessageEnvelope<CommandModuleBase, object>(module, new PassThrough());

@@ -149,45 +149,31 @@ namespace CalbedexBIM.Tests
             public string CloseWindow(bool refreshParent = false) => "closed " + refreshParent;
         }
 
-        sealed class PassThrough : IValueConverter2<object>
-        {
-            public string ToText(object value) => string.Empty;
-            public object FromObject(object value) => value ?? string.Empty;
-        }
-
         [Fact]
         public void Page_call_takes_a_left_out_arguments_default_and_one_missing_or_unreadable_is_logged_unanswered()
         {
+            Assert.Contains("closed False", Part002cTests.Post(new Closer(), "1", "CloseWindow", "{}"));
+
             double height = -1;
-            var reporter = new ClientServiceHandler { ProgressCallback = pixels => height = pixels };
+            var shared = new TalbeZa.SharedCommands.WebViewSharedCommands { WebViewSharedCommandsBehaviour = new ClientServiceHandler { ProgressCallback = pixels => height = pixels } };
+            var logged = new List<Exception>();
+            Assert.Null(Part002cTests.Post(shared, "2", "WebViewWindowDialogHeightUpdated", "{}", logged));
+            Assert.Null(Part002cTests.Post(shared, "3", "WebViewWindowDialogHeightUpdated", "{\"heightInPixels\":\"tall\"}", logged));
+            Assert.Null(Part002cTests.Post(shared, "5", "WebViewWindowDialogHeight", "{\"heightInPixels\":480}", logged));
+            Assert.Equal(new[] { typeof(MissingNodeException), typeof(InvalidValueException), typeof(MethodNotFoundException) }, logged.Select(e => e.GetType()));
+            Assert.Equal(-1, height);
+
             var registered = new ConcurrentDictionary<string, MessageEnvelope<CommandModuleBase, object>>();
-            foreach (CommandModuleBase module in new CommandModuleBase[] { new TalbeZa.SharedCommands.WebViewSharedCommands { WebViewSharedCommandsBehaviour = reporter }, new Closer() })
-                registered[module.CommandsNamespace] = new MessageEnvelope<CommandModuleBase, object>(module, new PassThrough());
-            string Call(string id, string ns, string method, string args) => id + "@" + method + "@{\"" + StringResolver.Decode(344128403) + "\":\"" + ns + "\",\""
-                + ResourceDecoder.GetString(1125835721) + "\":" + args + "}";
+            registered[shared.CommandsNamespace] = new MessageEnvelope<CommandModuleBase, object>(shared, new JobTests.PassThrough());
             var queue = new BlockingCollection<string>();
             var replies = new BlockingCollection<string>();
-            var logged = new BlockingCollection<Exception>();
             using (var stop = new CancellationTokenSource())
             {
-                new Thread(new JobWorker(stop.Token, registered, queue, replies.Add, (text, error) => logged.Add(error)).RunLoop) { IsBackground = true }.Start();
-
-                queue.Add(Call("1", "closer", "CloseWindow", "{}"));
-                Assert.True(replies.TryTake(out var reply, 10000), "no reply");
-                Assert.Contains("closed False", reply);
-
-                queue.Add(Call("2", "boxCommands", "WebViewWindowDialogHeightUpdated", "{}"));
-                queue.Add(Call("3", "boxCommands", "WebViewWindowDialogHeightUpdated", "{\"heightInPixels\":\"tall\"}"));
-                queue.Add(Call("5", "boxCommands", "WebViewWindowDialogHeight", "{\"heightInPixels\":480}"));
-                var errors = new List<Exception>();
-                while (errors.Count < 3 && logged.TryTake(out var error, 10000))
-                    errors.Add(error);
-                Assert.Equal(new[] { typeof(InvalidValueException), typeof(MethodNotFoundException), typeof(MissingNodeException) }, errors.Select(e => e.GetType()).OrderBy(t => t.Name));
-                Assert.Equal(-1, height);
-
-                queue.Add(Call(ResourceDecoder.GetString(1125835718) + "4", "boxCommands", "WebViewWindowDialogHeightUpdated", "{\"heightInPixels\":480}"));
+                new Thread(new JobWorker(stop.Token, registered, queue, replies.Add, (text, error) => { }).RunLoop) { IsBackground = true }.Start();
+                queue.Add(ResourceDecoder.GetString(1125835718) + "4@WebViewWindowDialogHeightUpdated@{\"" + StringResolver.Decode(344128403) + "\":\"" + shared.CommandsNamespace + "\",\""
+                    + ResourceDecoder.GetString(1125835721) + "\":{\"heightInPixels\":480}}");
                 Assert.True(SpinWait.SpinUntil(() => height == 480, 10000), "the notification did not run");
-                Assert.False(replies.TryTake(out reply, 500), reply);
+                Assert.False(replies.TryTake(out var reply, 500), reply);
                 stop.Cancel();
             }
         }
