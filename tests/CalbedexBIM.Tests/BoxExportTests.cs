@@ -170,7 +170,7 @@ namespace CalbedexBIM.Tests
             using (var package = NewPackage())
             {
                 package.IncludeAll = true;
-                var main = WriteItem(package, new DimensionedItem("s344066586", 1, 2, 0.5));
+                var main = WriteItem(package, new DimensionedItem("s344066586", 1, 2, 0.5, "<volume center=\"1,2,3\" />"));
                 main.IsLinked = true;
                 package.Items.Add(main);
                 package.Items.Add(WriteItem(package, new ConstantNameDescriptor("meta.xml")));
@@ -185,6 +185,9 @@ namespace CalbedexBIM.Tests
                 Assert.Equal(new Vector32(10, 3, 2).Format(StringResolver.Decode(344066777)), (string)index.Attribute(StringResolver.Decode(344066734)));
                 var level = Assert.Single(index.Element(StringResolver.Decode(344066050)).Elements());
                 Assert.Equal(new[] { "Level 2", "L2", "12.5" }, new[] { 344077602, 344066496, 344066382 }.Select(id => (string)level.Attribute(StringResolver.Decode(id))));
+                // The main file's entry carries its bounding volume, renamed to the index's name.
+                var volume = index.Elements(StringResolver.Decode(344094255)).Single(e => (string)e.Attribute(StringResolver.Decode(344094091)) == "s344066586").Elements().Single();
+                Assert.Equal(new[] { StringResolver.Decode(344093735), "1,2,3" }, new[] { volume.Name.LocalName, (string)volume.Attribute("center") });
             }
         }
 
