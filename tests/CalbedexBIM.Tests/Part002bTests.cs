@@ -224,6 +224,17 @@ namespace CalbedexBIM.Tests
             var node = new DrawingExporter2.ElementNode(wall, new ElementIndexMap()).GetFormAsXElement();
 
             Assert.Equal(wall.UniqueId, (string)node.Attribute("UserRef"));
+
+            // Its label is the family and the element's name, or the name alone where the two are
+            // the same.
+            var model = System.Xml.Linq.XDocument.Load(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Office.xml"));
+            foreach (var pair in new[] { new[] { "40", "Wall" }, new[] { "41", "Single Door" } })
+                model.Root.Elements("element").Single(e => (string)e.Attribute("id") == pair[0]).Add(System.Xml.Linq.XElement.Parse("<parameter name=\"Family\" type=\"String\" value=\"" + pair[1] + "\" builtIn=\"ELEM_FAMILY_PARAM\" />"));
+            string path = System.IO.Path.GetTempFileName();
+            model.Save(path);
+            var doc = RevitSession.Open(path).ActiveUIDocument.Document;
+            Assert.Equal(new[] { "Wall" + StringResolver.Decode(344080250) + "Basic Wall", "Single Door" }, new[] { 40, 41 }.Select(id => (string)new DrawingExporter2.ElementNode(doc.GetElement(new Autodesk.Revit.DB.ElementId(id)), new ElementIndexMap()).GetFormAsXElement().Attribute("BuildDate")));
+            System.IO.File.Delete(path);
         }
     }
 }
