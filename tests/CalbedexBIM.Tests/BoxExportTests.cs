@@ -115,12 +115,9 @@ namespace CalbedexBIM.Tests
         [Fact]
         public void An_FM_export_maps_each_room_on_a_level_to_that_level()
         {
-            var path = Path.GetTempFileName();
-            File.WriteAllText(path, File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Office.xml")).Replace("</model>",
+            var doc = RevitSession.OpenEdited(model => model.Replace("</model>",
                 "<element id=\"60\" class=\"Architecture.Room\" name=\"Office\" uniqueId=\"room-60\" category=\"Rooms\" categoryId=\"-2000160\" level=\"11\" />"
-                + "<element id=\"61\" class=\"Architecture.Room\" name=\"Unplaced\" uniqueId=\"room-61\" category=\"Rooms\" categoryId=\"-2000160\" /></model>"));
-            var doc = RevitSession.Open(path).ActiveUIDocument.Document;
-            File.Delete(path);
+                + "<element id=\"61\" class=\"Architecture.Room\" name=\"Unplaced\" uniqueId=\"room-61\" category=\"Rooms\" categoryId=\"-2000160\" /></model>")).ActiveUIDocument.Document;
             var settings = new BoxUpload.UploadSession { ShouldLog = true, ShouldNotify = false, ViewCount = 42 };
             settings.ExtraFields = new RoomExporter().GetRoomLevelPairs(doc);
             settings.ExtraHeaders.Add(Tuple.Create("Area", "Comments"));

@@ -230,11 +230,7 @@ namespace CalbedexBIM.Tests
                 + "<element id=\"61\" class=\"Architecture.Room\" name=\"Store\" category=\"Rooms\" categoryId=\"-2000160\" level=\"11\" />";
             foreach (var (stored, extra, count) in new[] { ("OfficeFloorPlan - jdoe", "", null), ("Office-Backup", rooms, "2") })
             {
-                var path = Path.GetTempFileName();
-                File.WriteAllText(path, File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Office.xml"))
-                    .Replace("C:\\Projects\\Office.rvt", "/projects/" + stored + ".rvt").Replace("</model>", extra + "</model>"));
-                var app = RevitSession.Open(path);
-                File.Delete(path);
+                var app = RevitSession.OpenEdited(model => model.Replace("C:\\Projects\\Office.rvt", "/projects/" + stored + ".rvt").Replace("</model>", extra + "</model>"));
                 app.Application.Username = "jdoe";
 
                 var files = Part002aTests.ListUploadFiles(app.ActiveUIDocument.Document, new PluginCore.RPC.CAD_BoxFile { ExternalID = "model", ModelFile = true, FolderID = 5 }).UploadedFiles;

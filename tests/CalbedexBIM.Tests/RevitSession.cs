@@ -21,16 +21,19 @@ namespace CalbedexBIM.Tests
             return new UIApplication(new Application(Product())) { ActiveUIDocument = new UIDocument(doc) };
         }
 
-        /// <summary>The sample model with the 3-D view type that new views are made from.</summary>
-        public static UIApplication OpenWith3DViewType()
+        /// <summary>The sample model, its text changed by <paramref name="edit"/>.</summary>
+        public static UIApplication OpenEdited(System.Func<string, string> edit)
         {
             var path = Path.GetTempFileName();
-            File.WriteAllText(path, File.ReadAllText(Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "Office.xml")).Replace("</model>",
-                "<element id=\"50\" class=\"ViewFamilyType\" name=\"3D View\"><parameter name=\"Template\" type=\"ElementId\" value=\"-1\" builtIn=\"DEFAULT_VIEW_TEMPLATE\" /></element></model>"));
+            File.WriteAllText(path, edit(File.ReadAllText(Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "Office.xml"))));
             var app = Open(path);
             File.Delete(path);
             return app;
         }
+
+        /// <summary>The sample model with the 3-D view type that new views are made from.</summary>
+        public static UIApplication OpenWith3DViewType() => OpenEdited(model => model.Replace("</model>",
+            "<element id=\"50\" class=\"ViewFamilyType\" name=\"3D View\"><parameter name=\"Template\" type=\"ElementId\" value=\"-1\" builtIn=\"DEFAULT_VIEW_TEMPLATE\" /></element></model>"));
 
         public static Result Run(IExternalCommand command, UIApplication app, out string message)
         {

@@ -259,13 +259,8 @@ namespace CalbedexBIM.Tests
         [Fact]
         public void Export_source_lists_the_sheets_with_their_plan_viewports()
         {
-            string model = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Office.xml")).Replace("</model>",
-                "<element id=\"31\" class=\"Viewport\" name=\"Level 1\" category=\"Viewports\" categoryId=\"-2000510\" view=\"20\" sheet=\"30\" box=\"0,0,1,1\" /></model>");
-            string path = Path.GetTempFileName();
-            File.WriteAllText(path, model);
-            var doc = Autodesk.Revit.DB.Document.Open(path);
-            File.Delete(path);
-            new Autodesk.Revit.UI.UIApplication(new Autodesk.Revit.ApplicationServices.Application(RevitSession.Product())) { ActiveUIDocument = new Autodesk.Revit.UI.UIDocument(doc) };
+            var doc = RevitSession.OpenEdited(model => model.Replace("</model>",
+                "<element id=\"31\" class=\"Viewport\" name=\"Level 1\" category=\"Viewports\" categoryId=\"-2000510\" view=\"20\" sheet=\"30\" box=\"0,0,1,1\" /></model>")).ActiveUIDocument.Document;
             var host = new HostAdapter(new RevitProjectDataProvider(doc));
 
             var sheet = host.GetSheets().Single(d => d.Description != null);
@@ -295,14 +290,10 @@ namespace CalbedexBIM.Tests
         [Fact]
         public void Model_file_preselects_the_active_3D_view_or_the_stored_choice_and_takes_the_pages_choice_by_key()
         {
-            string model = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Office.xml")).Replace("activeView=\"20\"", "activeView=\"23\"").Replace("views=\"20\"", "views=\"20,21\"").Replace("</model>",
+            var doc = RevitSession.OpenEdited(model => model.Replace("activeView=\"20\"", "activeView=\"23\"").Replace("views=\"20\"", "views=\"20,21\"").Replace("</model>",
                 "<element id=\"23\" class=\"View3D\" name=\"Site\" category=\"Views\" categoryId=\"-2000279\" />"
                 + "<element id=\"31\" class=\"Viewport\" name=\"Level 1\" category=\"Viewports\" categoryId=\"-2000510\" view=\"20\" sheet=\"30\" box=\"0,0,1,1\" />"
-                + "<element id=\"32\" class=\"Viewport\" name=\"Level 2\" category=\"Viewports\" categoryId=\"-2000510\" view=\"21\" sheet=\"30\" box=\"2,0,3,1\" /></model>");
-            string path = Path.GetTempFileName();
-            File.WriteAllText(path, model);
-            var doc = RevitSession.Open(path).ActiveUIDocument.Document;
-            File.Delete(path);
+                + "<element id=\"32\" class=\"Viewport\" name=\"Level 2\" category=\"Viewports\" categoryId=\"-2000510\" view=\"21\" sheet=\"30\" box=\"2,0,3,1\" /></model>")).ActiveUIDocument.Document;
             var state = Part002aTests.ListUploadFiles(doc, new CAD_BoxFile { ExternalID = "model", ModelFile = true, FolderID = 5, Properties = new List<CAD_BoxProperty>() });
             var form = new Part002aTests.PageController();
             form.SetState(state);
