@@ -16,7 +16,6 @@ namespace SharpFont
         public double ToDouble() => Value / 64.0;
         public static explicit operator Fixed26Dot6(double d) => new Fixed26Dot6((int)Math.Round(d * 64.0));
         public static explicit operator double(Fixed26Dot6 f) => f.ToDouble();
-        public static Fixed26Dot6 operator +(Fixed26Dot6 a, Fixed26Dot6 b) => new Fixed26Dot6(a.Value + b.Value);
         public static Fixed26Dot6 operator -(Fixed26Dot6 a, Fixed26Dot6 b) => new Fixed26Dot6(a.Value - b.Value);
         public override string ToString() => ToDouble().ToString();
     }

@@ -48,7 +48,6 @@ namespace Autodesk.Revit.DB
         public int Size => entries.Count;
         public bool IsEmpty => entries.Count == 0;
         public bool Contains(Definition key) => IndexOf(key) >= 0;
-        public Binding get_Item(Definition key) => IndexOf(key) is int i && i >= 0 ? entries[i].Value : null;
         public DefinitionBindingMapIterator ForwardIterator() => new DefinitionBindingMapIterator(entries.ToList());
         public IEnumerator GetEnumerator() => entries.Select(e => e.Value).GetEnumerator();
 

@@ -33,7 +33,6 @@ namespace Autodesk.Revit.DB
         public string Name { get; }
         public ElementId Id { get; }
         public CategoryType CategoryType { get; internal set; } = CategoryType.Model;
-        public static Category GetCategory(Document document, BuiltInCategory categoryId) => document.GetCategory((int)categoryId);
         public Material Material { get; internal set; }
         public bool get_AllowsVisibilityControl(View view) => true;
         public Color LineColor { get; internal set; }

@@ -32,7 +32,6 @@ namespace Autodesk.Revit.DB
 
         public Parameter get_Parameter(BuiltInParameter parameterId) => parameters.FirstOrDefault(p => p.BuiltIn == parameterId && parameterId != BuiltInParameter.INVALID);
         public Parameter get_Parameter(Guid guid) => parameters.FirstOrDefault(p => p.GUID == guid);
-        public IList<Parameter> GetParameters(string name) => parameters.Where(p => p.Definition.Name == name).ToList();
         public ElementId GetTypeId() => TypeId ?? ElementId.InvalidElementId;
         internal ElementId TypeId { get; set; }
         public virtual BoundingBoxXYZ get_BoundingBox(View view) => BoundingBox;

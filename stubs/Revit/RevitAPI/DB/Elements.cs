@@ -57,9 +57,6 @@ namespace Autodesk.Revit.DB
         public bool GetCategoryHidden(ElementId categoryId) => hiddenCategories.Contains(categoryId);
         internal readonly List<ElementId> filters = new List<ElementId>();
         public ICollection<ElementId> GetFilters() => new List<ElementId>(filters);
-        /// <summary>Placed when a sheet of the document shows this view.</summary>
-        public ViewPlacementOnSheetStatus GetPlacementOnSheetStatus() =>
-            new FilteredElementCollector(Document).OfClass(typeof(ViewSheet)).Cast<ViewSheet>().Any(s => s.placedViews.Contains(Id)) ? ViewPlacementOnSheetStatus.CompletelyPlaced : ViewPlacementOnSheetStatus.NotPlaced;
         /// <summary>Where the view looks from and how it lies (model, feet), its crop box on paper (feet), as the model
         /// file gives them: origin="x,y,z", outline="minU,minV,maxU,maxV", detailLevel="Fine", discipline="Architectural".</summary>
         public XYZ Origin { get; internal set; } = XYZ.Zero;
@@ -88,7 +85,7 @@ namespace Autodesk.Revit.DB
         internal override void Read(XElement x) { base.Read(x); if (ViewType == ViewType.Undefined) ViewType = ViewType.FloorPlan; viewRange = Viewport.Numbers((string)x.Attribute("viewRange"), 5); }
         double[] viewRange = new double[5];
         /// <summary>The model file gives the offsets as viewRange="top,cut,bottom,underlay,depth" (feet).</summary>
-        public PlanViewRange GetViewRange() => new PlanViewRange(viewRange, LevelId);
+        public PlanViewRange GetViewRange() => new PlanViewRange(viewRange);
     }
 
     public class View3D : View

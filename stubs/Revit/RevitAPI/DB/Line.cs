@@ -25,7 +25,6 @@ namespace Autodesk.Revit.DB
             Center = plane.Origin; XDirection = plane.XVec; YDirection = plane.YVec; Normal = plane.Normal;
             Radius = radius; this.startAngle = startAngle; this.endAngle = endAngle;
         }
-        public static Arc Create(Plane plane, double radius, double startAngle, double endAngle) => new Arc(plane, radius, startAngle, endAngle);
         public XYZ Center { get; }
         public double Radius { get; }
         public XYZ Normal { get; }

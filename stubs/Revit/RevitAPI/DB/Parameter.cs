@@ -134,7 +134,6 @@ namespace Autodesk.Revit.DB
         int index = -1;
         internal ParameterMapIterator(List<Parameter> parameters) { this.parameters = parameters; }
         public bool MoveNext() => ++index < parameters.Count;
-        public void Reset() => index = -1;
         public string Key => parameters[index].Definition.Name;
         public object Current => parameters[index];
     }

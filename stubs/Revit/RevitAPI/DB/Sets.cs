@@ -19,8 +19,6 @@ namespace Autodesk.Revit.DB
         readonly List<Element> items = new List<Element>();
         public int Size => items.Count;
         public bool IsEmpty => items.Count == 0;
-        public bool Insert(Element e) { if (items.Contains(e)) return false; items.Add(e); return true; }
-        public bool Contains(Element e) => items.Contains(e);
         public IEnumerator GetEnumerator() => items.GetEnumerator();
     }
 }

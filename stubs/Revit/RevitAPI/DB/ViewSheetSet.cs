@@ -15,7 +15,6 @@ namespace Autodesk.Revit.DB
         public int Size => items.Count;
         public bool IsEmpty => items.Count == 0;
         public bool Insert(View item) { if (items.Contains(item)) return false; items.Add(item); return true; }
-        public bool Contains(View item) => items.Contains(item);
         public IEnumerator GetEnumerator() => items.GetEnumerator();
     }
 

@@ -26,7 +26,6 @@ namespace Autodesk.Revit.DB
         public ViewportRotation Rotation { get; set; }
         internal Outline box = new Outline(XYZ.Zero, XYZ.Zero);
         public Outline GetBoxOutline() => new Outline(box.MinimumPoint, box.MaximumPoint);
-        public XYZ GetBoxCenter() => (box.MinimumPoint + box.MaximumPoint) / 2;
 
         internal override void Read(XElement x)
         {
@@ -49,9 +48,7 @@ namespace Autodesk.Revit.DB
     public class PlanViewRange
     {
         readonly double[] offsets;
-        readonly ElementId levelId;
-        internal PlanViewRange(double[] offsets, ElementId levelId) { this.offsets = offsets; this.levelId = levelId; }
+        internal PlanViewRange(double[] offsets) { this.offsets = offsets; }
         public double GetOffset(PlanViewPlane planViewPlane) => (int)planViewPlane < offsets.Length ? offsets[(int)planViewPlane] : 0;
-        public ElementId GetLevelId(PlanViewPlane planViewPlane) => levelId;
     }
 }

@@ -25,21 +25,7 @@ namespace Autodesk.Revit.UI
         public event EventHandler<DialogBoxShowingEventArgs> DialogBoxShowing;
         public event EventHandler<IdlingEventArgs> Idling;
 
-        /// <summary>Raises DialogBoxShowing as the host does before it shows a dialog; returns the
-        /// result a handler overrode it with, or 0 when none did.</summary>
-        public int ShowDialog(string dialogId)
-        {
-            var args = new DialogBoxShowingEventArgs(dialogId);
-            DialogBoxShowing?.Invoke(this, args);
-            return args.OverriddenResult;
-        }
-
-        public void RaiseIdling() => Idling?.Invoke(this, new IdlingEventArgs());
-
         public event EventHandler<ViewActivatingEventArgs> ViewActivating;
-
-        /// <summary>Raises ViewActivating as the host does before another view becomes active.</summary>
-        public void RaiseViewActivating(View current, View next) => ViewActivating?.Invoke(this, new ViewActivatingEventArgs(current, next));
 
         /// <summary>The pane that an add-in registered while it started.</summary>
         public DockablePane GetDockablePane(DockablePaneId id)

@@ -73,13 +73,5 @@ namespace Autodesk.Revit.UI
 
         public event EventHandler<Autodesk.Revit.UI.Events.ViewActivatedEventArgs> ViewActivated;
         public event EventHandler<Autodesk.Revit.UI.Events.DockableFrameVisibilityChangedEventArgs> DockableFrameVisibilityChanged;
-
-        /// <summary>Raises ViewActivated as the host does after a view becomes active.</summary>
-        public void RaiseViewActivated(Autodesk.Revit.DB.View previous, Autodesk.Revit.DB.View current)
-            => ViewActivated?.Invoke(this, new Autodesk.Revit.UI.Events.ViewActivatedEventArgs(previous, current));
-
-        /// <summary>Raises DockableFrameVisibilityChanged as the host does when a pane is shown or hidden.</summary>
-        public void RaiseDockableFrameVisibilityChanged(DockablePaneId id, bool shown)
-            => DockableFrameVisibilityChanged?.Invoke(this, new Autodesk.Revit.UI.Events.DockableFrameVisibilityChangedEventArgs(id, shown));
     }
 }
