@@ -130,7 +130,7 @@ namespace Autodesk.Revit.DB
     public class ViewSheet : View
     {
         public string SheetNumber { get; set; } = "";
-        internal readonly List<ElementId> placedViews = new List<ElementId>();
+        readonly List<ElementId> placedViews = new List<ElementId>();
         public ISet<ElementId> GetAllPlacedViews() => new HashSet<ElementId>(placedViews);
         internal override void Read(XElement x)
         {
