@@ -315,6 +315,7 @@ namespace BoxUpload
                         return;
                     this.basicsEnabled = value;
                     this.NotifyPropertyChanged("BasicsEnabled");
+                    this.NotifyPropertyChanged("BasicsText");
                 }
             }
 
