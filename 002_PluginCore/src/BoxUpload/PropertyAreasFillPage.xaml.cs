@@ -160,6 +160,8 @@ namespace BoxUpload
           // A new collection is assigned so that the binding picks it up through PropertyChanged.
           // Each row shares the same sorted options list.
           CalbedexList = new NotifyingCollection<ParameterMapping>(attrList.ToList());
+          // The check box shows the session's choice, which the page had no session to read when bound.
+          OnPropertyChanged(nameof(FmUpdateAreas));
 
           // Restore previously used parameter mapping
           foreach (var calbedexItem in CalbedexList)
