@@ -386,5 +386,66 @@ namespace CalbedexBIM.Tests
             }
             return edges;
         }
+
+        // A page path notched from its lower edge (in the region's Y-up frame each notch's tip is a
+        // vertex where the sweep splits the outline) is filled all but its notches, the diagonals
+        // of later tips going to the tip before them.
+        [Fact]
+        public void A_page_path_notched_from_its_lower_edge_is_filled_all_but_its_notches()
+        {
+            MapRegion comb = ReadPath("M 0,0 L 12,0 12,10 11,10 10,5 9,10 7,10 6,3 5,10 3,10 2,7 1,10 0,10 Z", "#00FF00");
+
+            Assert.Equal(120 - 15, Area(comb.Points, comb.TriangleIndices), 6);
+        }
+
+        // A sheet's drawing that stays inside its title block (ShapeFactory.CreateDocument with the
+        // box export's sheet settings) is placed by the title block's corner: that corner is the
+        // page's origin and the opposite one its far corner, wherever the title block stands.
+        [Fact]
+        public void A_sheets_drawing_inside_its_title_block_is_placed_by_the_title_blocks_corner()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(folder);
+            var titleBlock = new BoundingBox4(new Point2D2(0.1, 0.05), new Point2D2(0.52, 0.347));
+            var sheet = new DiagramShape();
+            sheet.SetLine(titleBlock);
+            sheet.SetStroke(FitType.Bounds);
+            sheet.SetFlag(DetailLevel.Fine);
+            sheet.SetEnabled(true);
+            sheet.SetTitle(folder);
+            var exporter = new ReportExporter();
+            exporter.ApplySettings(sheet);
+            exporter.SetElements(new List<SheetElement> { new LineSegment2(new Point2D2(0.2, 0.1), new Point2D2(0.3, 0.2), 0, 0) }, new List<DrawingLoader.PageLink> { new DrawingLoader.PageLink { PageIndex = 0, Destination = string.Empty } });
+
+            Assert.ThrowsAny<Exception>(() => exporter.ExportToFile(Path.Combine(folder, "sheet.dwfx"), false));
+
+            var page = (PageSize)typeof(ReportExporter).GetField("pageSize", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(exporter);
+            var transform = (AffineTransform)typeof(ReportExporter).GetField("transform", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(exporter);
+            Point2D2 corner = transform.Transform(titleBlock.Min), opposite = transform.Transform(titleBlock.Max);
+            Assert.Equal(new[] { 0d, 0d, Math.Round(page.Width), Math.Round(page.Height) }, new[] { corner.X, corner.Y, opposite.X, opposite.Y }.Select(v => Math.Round(v)));
+            Directory.Delete(folder, true);
+        }
+
+        // The upload's file check before a commit (UploadControllerBase.ValidateSelection runs
+        // PluginWebFileValidator on each chosen file): a listed sheet the box does not hold yet has
+        // no folder and is refused until the page picks one; a file of no kind, or without the path
+        // of its folder, is refused too.
+        [Fact]
+        public void The_upload_refuses_a_file_without_a_box_folder_a_kind_or_a_path()
+        {
+            var state = Part002aTests.ListUploadFiles(RevitSession.Open().ActiveUIDocument.Document);
+            PluginCore.Upload.RPC.Models.PluginWeb_File sheet = state.UploadedFiles.Single(f => f.FileAssetType == AssetType.Drawing);
+            var check = new PluginWebFileValidator();
+
+            sheet.Path = "Box/Plans";
+            Assert.False(check.Validate(sheet).IsValid);
+            sheet.FolderID = 5;
+            Assert.True(check.Validate(sheet).IsValid);
+            sheet.FileAssetType = AssetType.None;
+            Assert.False(check.Validate(sheet).IsValid);
+            sheet.FileAssetType = AssetType.Drawing;
+            sheet.Path = string.Empty;
+            Assert.False(check.Validate(sheet).IsValid);
+        }
 }
 }
