@@ -388,14 +388,18 @@ namespace CalbedexBIM.Tests
         }
 
         // A page path notched from its lower edge (in the region's Y-up frame each notch's tip is a
-        // vertex where the sweep splits the outline) is filled all but its notches, the diagonals
-        // of later tips going to the tip before them.
+        // vertex where the sweep splits the outline) is filled all but its notches: each tip's
+        // diagonal goes to the helper the sweep last set on the edge to its left.
         [Fact]
         public void A_page_path_notched_from_its_lower_edge_is_filled_all_but_its_notches()
         {
             MapRegion comb = ReadPath("M 0,0 L 12,0 12,10 11,10 10,5 9,10 7,10 6,3 5,10 3,10 2,7 1,10 0,10 Z", "#00FF00");
+            // A notch's tip below an edge that bulges in from the right joins the bulge's vertex,
+            // which the sweep made the helper of the edge on their left.
+            MapRegion bulge = ReadPath("M 0,-10 L 10,-10 3,-6 10,-2 10,0 7,0 6,-3 5,0 0,0 Z", "#00FF00");
 
             Assert.Equal(120 - 15, Area(comb.Points, comb.TriangleIndices), 6);
+            Assert.Equal(69, Area(bulge.Points, bulge.TriangleIndices), 6);
         }
 
         // A sheet's drawing that stays inside its title block (ShapeFactory.CreateDocument with the
@@ -446,6 +450,32 @@ namespace CalbedexBIM.Tests
             sheet.FileAssetType = AssetType.Drawing;
             sheet.Path = string.Empty;
             Assert.False(check.Validate(sheet).IsValid);
+        }
+
+        // The page script (PageWriter, as ShapeFactory.CreateDocument runs it for a sheet) lists a
+        // font's letters once each, and writes a text in the DWFx reader's bold flag as bold, not
+        // italic.
+        [Fact]
+        public void The_page_script_lists_a_fonts_letters_once_and_keeps_a_texts_bold_flag()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(folder);
+            var elements = new List<SheetElement> { new Glyph(new Point2D2(0.1, 0.1), 0f, 0.0025f, Glyph.GlyphKind.baseline, 0, "Hello", 0, "DejaVu Sans", isHidden: true) };
+            var sheet = new DiagramShape();
+            sheet.SetLine(new BoundingBox4(Point2D2.Zero(), new Point2D2(0.42, 0.297)));
+            sheet.SetStroke(FitType.Bounds);
+            sheet.SetFlag(DetailLevel.Fine);
+            sheet.SetEnabled(true);
+            sheet.SetTitle(folder);
+
+            Assert.ThrowsAny<Exception>(() => ShapeFactory.CreateDocument(elements, new List<DrawingLoader.PageLink> { new DrawingLoader.PageLink { PageIndex = 0, Destination = string.Empty } }, Path.Combine(folder, "sheet.dwfx"), sheet));
+
+            string[] lines = File.ReadAllText(Directory.GetFiles(folder, StringResolver.Decode(344099862), SearchOption.AllDirectories).Single()).Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
+            string[] font = Assert.Single(lines, line => line.StartsWith(StringResolver.Decode(344107028))).Split('\t');
+            Assert.Equal("Helo".Length, font.Count(field => field == StringResolver.Decode(344100446)));
+            string[] text = Assert.Single(lines, line => line.StartsWith(StringResolver.Decode(344100257))).Split('\t');
+            Assert.Equal(new[] { ResourceDecoder.GetString(1125785054), ResourceDecoder.GetString(1125795015) }, new[] { text[12], text[13] });
+            Directory.Delete(folder, true);
         }
 }
 }
