@@ -453,10 +453,10 @@ namespace CalbedexBIM.Tests
         }
 
         // The page script (PageWriter, as ShapeFactory.CreateDocument runs it for a sheet) lists a
-        // font's letters once each, and writes a text in the DWFx reader's bold flag as bold, not
-        // italic.
+        // font's letters once each, writes a text in the DWFx reader's bold flag as bold, not
+        // italic, and closes the page after its last element.
         [Fact]
-        public void The_page_script_lists_a_fonts_letters_once_and_keeps_a_texts_bold_flag()
+        public void The_page_script_lists_a_fonts_letters_once_keeps_a_bold_flag_and_closes_the_page()
         {
             string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
             Directory.CreateDirectory(folder);
@@ -475,6 +475,8 @@ namespace CalbedexBIM.Tests
             Assert.Equal("Helo".Length, font.Count(field => field == StringResolver.Decode(344100446)));
             string[] text = Assert.Single(lines, line => line.StartsWith(StringResolver.Decode(344100257))).Split('\t');
             Assert.Equal(new[] { ResourceDecoder.GetString(1125785054), ResourceDecoder.GetString(1125795015) }, new[] { text[12], text[13] });
+            // The page the text is drawn on is closed after it, before the values line.
+            Assert.Equal(Array.FindIndex(lines, line => line.StartsWith(StringResolver.Decode(344100257))) + 1, Array.FindIndex(lines, line => line.StartsWith(StringResolver.Decode(344100172))));
             Directory.Delete(folder, true);
         }
 }
