@@ -454,13 +454,15 @@ namespace CalbedexBIM.Tests
 
         // The page script (PageWriter, as ShapeFactory.CreateDocument runs it for a sheet) lists a
         // font's letters once each, writes a text in the DWFx reader's bold flag as bold, not
-        // italic, and closes the page after its last element.
+        // italic, draws an elliptic arc as every segment of its chain, and closes the page after
+        // its last element.
         [Fact]
-        public void The_page_script_lists_a_fonts_letters_once_keeps_a_bold_flag_and_closes_the_page()
+        public void The_page_script_keeps_a_fonts_letters_a_bold_flag_an_arcs_segments_and_the_page_end()
         {
             string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
             Directory.CreateDirectory(folder);
-            var elements = new List<SheetElement> { new Glyph(new Point2D2(0.1, 0.1), 0f, 0.0025f, Glyph.GlyphKind.baseline, 0, "Hello", 0, "DejaVu Sans", isHidden: true) };
+            var arc = new EllipticArc(new Point2D2(0.2, 0.15), 0, 0.05, 0.02, 0, Math.PI, 0, 0);
+            var elements = new List<SheetElement> { arc, new Glyph(new Point2D2(0.1, 0.1), 0f, 0.0025f, Glyph.GlyphKind.baseline, 0, "Hello", 0, "DejaVu Sans", isHidden: true) };
             var sheet = new DiagramShape();
             sheet.SetLine(new BoundingBox4(Point2D2.Zero(), new Point2D2(0.42, 0.297)));
             sheet.SetStroke(FitType.Bounds);
@@ -475,6 +477,11 @@ namespace CalbedexBIM.Tests
             Assert.Equal("Helo".Length, font.Count(field => field == StringResolver.Decode(344100446)));
             string[] text = Assert.Single(lines, line => line.StartsWith(StringResolver.Decode(344100257))).Split('\t');
             Assert.Equal(new[] { ResourceDecoder.GetString(1125785054), ResourceDecoder.GetString(1125795015) }, new[] { text[12], text[13] });
+            var chain = new List<Point2D2>();
+            var orders = new List<int>();
+            arc.CollectGeometry(ref chain, ref orders, new BoundingBox4());
+            Assert.True(chain.Count > 4);
+            Assert.Equal(chain.Count / 2, lines.Count(line => line.StartsWith(StringResolver.Decode(344100239))));
             // The page the text is drawn on is closed after it, before the values line.
             Assert.Equal(Array.FindIndex(lines, line => line.StartsWith(StringResolver.Decode(344100257))) + 1, Array.FindIndex(lines, line => line.StartsWith(StringResolver.Decode(344100172))));
             Directory.Delete(folder, true);
