@@ -76,6 +76,12 @@ internal sealed partial class GeometryFactory
             Weight = strokeWidth;
             LayerId = image;
             Paths = ParseGeometry(geometry ?? string.Empty, transform ?? new AffineTransform());
+            // A canvas's clip (AffineTransform's, with no colours) keeps its own points: a box clip
+            // is cut to its parent's box there.
+            if (!strokeColor.HasValue && !fillColor.HasValue)
+            {
+                return;
+            }
             if (transform != null && transform.Bounds != null && fillColor.HasValue && Paths.Count > 0)
             {
                 BoundingBox4 box = transform.Bounds;

@@ -317,5 +317,41 @@ namespace CalbedexBIM.Tests
             }
             return names.OrderBy(n => n, StringComparer.Ordinal).ToArray();
         }
+
+        // The drawing step reads a sheet's page (GeometryFactory.ParseElements, as PackageLoader runs
+        // it): a nested canvas's transform applies first and its parent's after it, and its box clip
+        // is cut to its parent's; a text turns with its transform (Y up, so against the page's
+        // turn) and takes its width-to-height stretch, its size following the height; a canvas
+        // without a clip of its own keeps its parent's.
+        [Fact]
+        public void A_page_text_in_nested_canvases_is_placed_turned_stretched_and_clipped_by_both()
+        {
+            Func<string, System.Xml.Linq.XElement> text = transform => new System.Xml.Linq.XElement(StringResolver.Decode(344108465),
+                new System.Xml.Linq.XAttribute(StringResolver.Decode(344112297), "Level 1"),
+                new System.Xml.Linq.XAttribute(StringResolver.Decode(344112325), "/Resources/Fonts/1.odttf"),
+                new System.Xml.Linq.XAttribute(StringResolver.Decode(344112375), "10"),
+                new System.Xml.Linq.XAttribute(StringResolver.Decode(344112365), "1"),
+                new System.Xml.Linq.XAttribute(StringResolver.Decode(344111903), "3"),
+                transform == null ? null : new System.Xml.Linq.XAttribute(StringResolver.Decode(344112220), transform));
+            Func<string, string, object[], System.Xml.Linq.XElement> canvas = (transform, clip, children) => new System.Xml.Linq.XElement(StringResolver.Decode(344112189),
+                new System.Xml.Linq.XAttribute(StringResolver.Decode(344112220), transform),
+                clip == null ? null : new System.Xml.Linq.XAttribute(StringResolver.Decode(344112215), clip), children);
+            var page = canvas("1,0,0,1,100,0", "M 100,0 L 150,0 150,50 100,50", new object[]
+            {
+                canvas("2,0,0,2,0,0", "M 20,-10 L 80,-10 80,40 20,40", new object[] { text(null) }),
+                canvas("0,1,-1,0,0,0", null, new object[] { text(null) }),
+                text("2,0,0,1,0,0"),
+            });
+            var fonts = new Dictionary<string, PackageLoader.ImageEntry> { ["1.odttf"] = new PackageLoader.ImageEntry { Path = "fonts/1.odttf", Bytes = new byte[1] } };
+
+            var glyphs = DrawingTests.Parse(page, fonts).SelectMany(primitive => primitive.Build(0, 0)).Cast<Glyph>().ToList();
+
+            Func<List<List<Point2D2>>, string> outline = paths => string.Join(" ", Assert.Single(paths).Select(p => p.X + "," + p.Y));
+            Assert.Equal(new[] { 102d, -6d }, new[] { glyphs[0].Position.X, glyphs[0].Position.Y });
+            Assert.Equal("119,-41 151,-41 151,1 119,1 119,-41", outline(glyphs[0].Paths));
+            Assert.Equal(new[] { 97d, -1d, Math.Round(-Math.PI / 2, 6) }, new[] { glyphs[1].Position.X, glyphs[1].Position.Y, Math.Round(glyphs[1].Rotation, 6) });
+            Assert.Equal("99,-51 151,-51 151,1 99,1 99,-51", outline(glyphs[1].Paths));
+            Assert.Equal(new[] { 102d, -3d, 2d, 0.869 * 10 }, new[] { glyphs[2].Position.X, glyphs[2].Position.Y, glyphs[2].Scale, Math.Round(glyphs[2].Size, 4) });
+        }
     }
 }
