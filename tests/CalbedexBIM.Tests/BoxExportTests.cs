@@ -18,17 +18,27 @@ namespace CalbedexBIM.Tests
         public void The_export_print_setting_is_made_current_and_removed_afterwards()
         {
             var doc = RevitSession.Open().ActiveUIDocument.Document;
-            var before = doc.PrintManager.PrintSetup.CurrentPrintSetting;
+            // The user's own setting is current; the in-session one prints at low quality and a zoom.
+            using (var t = new Transaction(doc, "user's setting"))
+            {
+                t.Start();
+                doc.PrintManager.PrintSetup.SaveAs("Office A3");
+                t.Commit();
+            }
+            var before = new FilteredElementCollector(doc).OfClass(typeof(PrintSetting)).Single();
+            doc.PrintManager.PrintSetup.CurrentPrintSetting = (PrintSetting)before;
+            doc.PrintManager.PrintSetup.InSession.PrintParameters.RasterQuality = RasterQualityType.Low;
+            doc.PrintManager.PrintSetup.InSession.PrintParameters.ZoomType = ZoomType.Zoom;
 
             Assert.True(ModelExporter.ConfigurePrintSettings(doc));
-            var setting = Assert.Single(new FilteredElementCollector(doc).OfClass(typeof(PrintSetting)).Cast<PrintSetting>());
+            var setting = Assert.Single(new FilteredElementCollector(doc).OfClass(typeof(PrintSetting)).Cast<PrintSetting>(), s => s != before);
             Assert.Equal(RasterQualityType.High, setting.PrintParameters.RasterQuality);
             Assert.Equal(ZoomType.FitToPage, setting.PrintParameters.ZoomType);
             Assert.Same(setting, doc.PrintManager.PrintSetup.CurrentPrintSetting);
 
             ModelExporter.DeleteTemporaryPrintSetting(doc);
 
-            Assert.Empty(new FilteredElementCollector(doc).OfClass(typeof(PrintSetting)));
+            Assert.Same(before, new FilteredElementCollector(doc).OfClass(typeof(PrintSetting)).Single());
             Assert.Same(before, doc.PrintManager.PrintSetup.CurrentPrintSetting);
         }
 
@@ -99,13 +109,17 @@ namespace CalbedexBIM.Tests
         {
             using (var package = new ModelExporter.ExportContext2())
             {
-                var file = new PluginCore.RPC.PririLorFile { Name = "A101.dwfx", FolderID = 5, Properties = new System.Collections.Generic.List<PluginCore.RPC.PririLorProperty>() };
+                var file = new PluginCore.RPC.PririLorFile { Name = "A101.dwfx", FolderID = 5, SelectedStatusID = 3, Properties = new System.Collections.Generic.List<PluginCore.RPC.PririLorProperty> { new PluginCore.RPC.PririLorProperty { PropertyDefinitionMasterID = 41, DummyString = "Design" } } };
 
                 var item = ModelExporter.SaveCadUploadXml(package.GetPath(), file, "S7.dwfx", 7, null);
 
                 string xml = File.ReadAllText(Path.Combine(package.GetPath(), item.Path));
                 Assert.Contains("A101.dwfx", xml);
                 Assert.Contains("S7.dwfx", xml);
+                // With its folder, status, upload log and box property values.
+                var root = System.Xml.Linq.XDocument.Parse(xml).Root;
+                Assert.Equal(new[] { "5", "3", "7" }, new[] { "FolderID", "StatusCodeID", "UploadLogID" }.Select(name => (string)root.Attribute(name)));
+                Assert.Equal(new[] { "41", "Design" }, root.Descendants().Single(e => e.Attribute("Key") != null).Attributes().Where(a => a.Name == "Key" || a.Name == "Value").Select(a => a.Value));
             }
         }
 
@@ -141,13 +155,16 @@ namespace CalbedexBIM.Tests
         [Fact]
         public void A_package_zips_its_own_files_and_manifest_without_the_linked_ones()
         {
+            string archive;
             using (var package = NewPackage())
             {
                 var linked = WriteItem(package, new ConstantNameDescriptor("drawing.dwfx"));
                 linked.IsLinked = true;
                 package.Items.Add(linked);
+                package.ExtraElements.Add(new System.Xml.Linq.XElement("basepoint"));
 
                 package.Export("{3D}");
+                archive = package.ArchivePath;
 
                 Assert.Equal(new[] { "curves.xml", "s344066430" }, EntryNames(package.ArchivePath));
                 // The manifest places the model by its origin less the turned base point, and
@@ -156,7 +173,16 @@ namespace CalbedexBIM.Tests
                 Assert.Equal(new Vector32(10, 3, 2).Format(StringResolver.Decode(344066777)), (string)manifest.Attribute(StringResolver.Decode(344066734)));
                 var level = Assert.Single(manifest.Elements(StringResolver.Decode(344066343)));
                 Assert.Equal(new[] { "Level 2", "True", "L2", "12.5" }, new[] { 344077602, 344066387, 344066399, 344066382 }.Select(id => (string)level.Attribute(StringResolver.Decode(id))));
+                // It names the project number and angle, the view with its base point and extra
+                // elements, and lists every file, the linked one included.
+                Assert.Equal(new[] { "P1", (Math.PI / 2).ToString(StringResolver.Decode(344066756), System.Globalization.CultureInfo.InvariantCulture) }, new[] { 344066727, 344067058 }.Select(id => (string)manifest.Attribute(StringResolver.Decode(id))));
+                var view = manifest.Element(StringResolver.Decode(344066797));
+                Assert.Equal(new Vector32(2, 0, 0).Format(StringResolver.Decode(344066777)), (string)view.Attribute(StringResolver.Decode(344066308)));
+                Assert.NotNull(view.Element("basepoint"));
+                Assert.Equal(new[] { "curves.xml", StringResolver.Decode(344094132) }, manifest.Elements().Select(e => (string)e.Attribute(StringResolver.Decode(344094091))).Where(path => path != null));
             }
+            // Disposing the package removes its archive.
+            Assert.False(File.Exists(archive));
         }
 
         // The native export writes two archives: the main file with the program manifest, and
@@ -185,6 +211,12 @@ namespace CalbedexBIM.Tests
                 // The main file's entry carries its bounding volume, renamed to the index's name.
                 var volume = index.Elements(StringResolver.Decode(344094255)).Single(e => (string)e.Attribute(StringResolver.Decode(344094091)) == "s344066586").Elements().Single();
                 Assert.Equal(new[] { StringResolver.Decode(344093735), "1,2,3" }, new[] { volume.Name.LocalName, (string)volume.Attribute("center") });
+                // The index names the project and angle, and each file's entry carries the checksum
+                // of its bytes.
+                Assert.Equal("Office", (string)index.Element(StringResolver.Decode(344066558)).Attribute(StringResolver.Decode(344067503)));
+                Assert.Equal((Math.PI / 2).ToString(StringResolver.Decode(344066756), System.Globalization.CultureInfo.InvariantCulture), (string)index.Attribute(StringResolver.Decode(344067058)));
+                string checksum = HashUtility.ComputeUrlSafeHash(StringResolver.Decode(344066105) + HashUtility.ComputeMd5Base64(Encoding.UTF8.GetBytes("data")));
+                Assert.Equal(checksum, (string)index.Elements().Single(e => (string)e.Attribute(StringResolver.Decode(344094091)) == "curves.xml").Attribute(StringResolver.Decode(344094144)));
             }
         }
 
@@ -352,6 +384,23 @@ namespace CalbedexBIM.Tests
             Assert.Equal(new[] { 97d, -1d, Math.Round(-Math.PI / 2, 6) }, new[] { glyphs[1].Position.X, glyphs[1].Position.Y, Math.Round(glyphs[1].Rotation, 6) });
             Assert.Equal("99,-51 151,-51 151,1 99,1 99,-51", outline(glyphs[1].Paths));
             Assert.Equal(new[] { 102d, -3d, 2d, 0.869 * 10 }, new[] { glyphs[2].Position.X, glyphs[2].Position.Y, glyphs[2].Scale, Math.Round(glyphs[2].Size, 4) });
+        }
+
+        // The box export measures each drawing by its elements' bounds (DrawingLoader.ComputeBounds,
+        // as ModelExporter and ReportExporter call it): a baseline text runs from its position
+        // along an estimated width (0.6 of its size a letter) and up its size, dropped by a tenth
+        // of its size below the baseline, and both turn with the text.
+        [Fact]
+        public void A_texts_bounds_run_from_its_baseline_along_its_width_and_height_turned_with_it()
+        {
+            Func<float, double[]> bounds = rotation =>
+            {
+                var box = DrawingLoader.ComputeBounds(new List<SheetElement> { new Glyph(new Point2D2(1, 2), rotation, 10f, Glyph.GlyphKind.baseline, 0, "Hello", 0, "DejaVu Sans") }, false, false);
+                return new[] { box.Min.X, box.Min.Y, box.Max.X, box.Max.Y }.Select(v => Math.Round(v, 4)).ToArray();
+            };
+
+            Assert.Equal(new[] { 1d, 1, 31, 11 }, bounds(0));
+            Assert.Equal(new[] { -8d, 2, 2, 32 }, bounds((float)(Math.PI / 2)));
         }
     }
 }
