@@ -67,6 +67,10 @@ namespace CalbedexBIM.Tests
             element.Attribute("Count").Remove();
 
             Assert.Throws<MissingNodeException>(() => mapper.ReadObject<Reply>(element));
+            // A required child (an object member) that the reply leaves out is refused the same way.
+            element = mapper.ToElement(new Reply { Title = "t", Child = new Inner() }, "reply");
+            element.Element("Child").Remove();
+            Assert.Throws<MissingNodeException>(() => mapper.ReadObject<Reply>(element));
         }
 
         // Comment viewpoints reach the host through SnapshotTypes.QueuedEventHandler: only the
@@ -100,6 +104,7 @@ namespace CalbedexBIM.Tests
             var view = (Autodesk.Revit.DB.View3D)app.ActiveUIDocument.Document.GetElement(new Autodesk.Revit.DB.ElementId(22));
             app.ActiveUIDocument.ActiveView = view;
             var handler = new ViewHandler();
+            view.IsSectionBoxActive = true;
 
             handler.Raise(new CommentRequest<Autodesk.Revit.DB.ElementId>
             {
@@ -113,6 +118,10 @@ namespace CalbedexBIM.Tests
             Assert.True(view.GetOrientation().UpDirection.IsAlmostEqualTo(Autodesk.Revit.DB.XYZ.BasisZ));
             Assert.False(view.IsElementVisibleInTemporaryViewMode(Autodesk.Revit.DB.TemporaryViewMode.TemporaryHideIsolate, new Autodesk.Revit.DB.ElementId(40)));
             Assert.Equal(new[] { 41 }, app.ActiveUIDocument.Selection.GetElementIds().Select(id => id.IntegerValue));
+            // The view's own section box is off, and its window is centred on the camera (in feet).
+            Assert.False(view.IsSectionBoxActive);
+            var shown = app.ActiveUIDocument.GetOpenUIViews().Single(v => v.ViewId == view.Id).GetZoomCorners();
+            Assert.True(((shown[0] + shown[1]) / 2).IsAlmostEqualTo(new Autodesk.Revit.DB.XYZ(1, 2, 3) / 0.3048, 1e-6));
         }
 
         // The comment pane posts a location built by BoxCommentLocationBuilder: an orthographic
@@ -235,6 +244,63 @@ namespace CalbedexBIM.Tests
             var doc = RevitSession.Open(path).ActiveUIDocument.Document;
             Assert.Equal(new[] { "Wall" + StringResolver.Decode(344080250) + "Basic Wall", "Single Door" }, new[] { 40, 41 }.Select(id => (string)new DrawingExporter2.ElementNode(doc.GetElement(new Autodesk.Revit.DB.ElementId(id)), new ElementIndexMap()).GetFormAsXElement().Attribute("BuildDate")));
             System.IO.File.Delete(path);
+        }
+            // A model comment leaves the active 3-D view alone when a sheet shows it (changing it would
+        // change the sheet): the viewer's own 3-D view is made and takes the camera (ViewHandler).
+        [Fact]
+        public void A_comment_makes_its_own_3D_view_when_a_sheet_shows_the_active_one()
+        {
+            var app = RevitSession.OpenEdited(model => model.Replace("views=\"20\"", "views=\"22\"").Replace("</model>",
+                "<element id=\"50\" class=\"ViewFamilyType\" name=\"3D View\"><parameter name=\"Template\" type=\"ElementId\" value=\"-1\" builtIn=\"DEFAULT_VIEW_TEMPLATE\" /></element></model>"));
+            var placed = (Autodesk.Revit.DB.View3D)app.ActiveUIDocument.Document.GetElement(new Autodesk.Revit.DB.ElementId(22));
+            app.ActiveUIDocument.ActiveView = placed;
+            var before = placed.GetOrientation();
+
+            new ViewHandler().Raise(new CommentRequest<Autodesk.Revit.DB.ElementId>
+            {
+                View = new OrthographicCamera(new CameraFrame(new Vector32(1, 2, 3), new Vector32(1, 0, 0), new Vector32(0, 1, 0)), 1, 10),
+                IfcGuids = new List<Autodesk.Revit.DB.ElementId>()
+            });
+            ExternalEvent.ExecutePending(app);
+
+            var view = (Autodesk.Revit.DB.View3D)app.ActiveUIDocument.ActiveView;
+            Assert.NotEqual(placed.Id, view.Id);
+            Assert.Same(before, placed.GetOrientation());
+            Assert.True(view.GetOrientation().EyePosition.IsAlmostEqualTo(new Autodesk.Revit.DB.XYZ(1, 2, 3) / 0.3048, 1e-6));
+        }
+
+        // The drawing quota that the upload and the box export share (UploadExporter): a site whose
+        // limit is zero has none, and the refusal names the drawings the box already holds only
+        // when there are any.
+        [Fact]
+        public void A_site_without_a_drawing_limit_takes_any_upload_and_a_refusal_counts_the_held_drawings_only_when_there_are_some()
+        {
+            string message;
+            Assert.False(UploadExporter.ExceedsDrawingQuota(new SiteRestrictions { MaxDrawings = 0, UsedDrawings = 7 }, 4, 0, out message));
+            Assert.Empty(message);
+
+            var site = new SiteRestrictions { MaxDrawings = 10, UsedDrawings = 7 };
+            string held = string.Format(StringResolver.Decode(344142606), Environment.NewLine, 2);
+            Assert.True(UploadExporter.ExceedsDrawingQuota(site, 4, 2, out message));
+            Assert.Contains(held, message);
+            Assert.True(UploadExporter.ExceedsDrawingQuota(site, 4, 0, out message));
+            Assert.DoesNotContain(held, message);
+        }
+
+        // The upload page lists the model with the box's model file (ModelFileFactory) and its IFC
+        // child (UploadFileBuilder): the model keeps the box file's version, and a box file in no
+        // folder (-1) puts it under the unknown-model path; the IFC file's id is "IFC_" and the
+        // model's id less its first two characters.
+        [Fact]
+        public void A_model_in_no_box_folder_goes_under_the_unknown_model_path_with_its_IFC_file_named_from_its_id()
+        {
+            var doc = RevitSession.Open().ActiveUIDocument.Document;
+            var files = Part002aTests.ListUploadFiles(doc, new CAD_BoxFile { ExternalID = "model", ModelFile = true, FolderID = -1, Path = "Models", Version = "7" }).UploadedFiles;
+
+            var model = files.Single(f => f.FileAssetType == AssetType.Model);
+            Assert.Equal(new[] { StringResolver.Decode(344145699), "7" }, new[] { model.Path, model.Version });
+            var ifc = files.Single(f => f.FileAssetType == AssetType.IFC);
+            Assert.Equal(new[] { "IFC_" + model.Guid.Substring(2), "IFC_" + model.Guid.Substring(2) }, new[] { ifc.Guid, ifc.ExternalID });
         }
     }
 }
