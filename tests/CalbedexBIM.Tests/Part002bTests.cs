@@ -302,5 +302,21 @@ namespace CalbedexBIM.Tests
             var ifc = files.Single(f => f.FileAssetType == AssetType.IFC);
             Assert.Equal(new[] { "IFC_" + model.Guid.Substring(2), "IFC_" + model.Guid.Substring(2) }, new[] { ifc.Guid, ifc.ExternalID });
         }
+            // Each upload starts from a clean state (ExecuteUpload resets the exporter's ScanSession):
+        // the last upload's cancel no longer stands, and its packages are released (their folders
+        // removed) and dropped.
+        [Fact]
+        public void A_new_upload_starts_uncancelled_and_without_the_last_uploads_packages()
+        {
+            var state = new ScanSession { IsDirty = true };
+            var package = new ExportPackage();
+            state.Items.Add(package);
+
+            state.Reset();
+
+            Assert.False(state.IsDirty);
+            Assert.Empty(state.Items);
+            Assert.False(System.IO.Directory.Exists(package.OutputDirectory));
+        }
     }
 }
