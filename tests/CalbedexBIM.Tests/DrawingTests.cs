@@ -386,5 +386,105 @@ namespace CalbedexBIM.Tests
             }
             return edges;
         }
+
+        // A page path notched from its lower edge (in the region's Y-up frame each notch's tip is a
+        // vertex where the sweep splits the outline) is filled all but its notches: each tip's
+        // diagonal goes to the helper the sweep last set on the edge to its left.
+        [Fact]
+        public void A_page_path_notched_from_its_lower_edge_is_filled_all_but_its_notches()
+        {
+            MapRegion comb = ReadPath("M 0,0 L 12,0 12,10 11,10 10,5 9,10 7,10 6,3 5,10 3,10 2,7 1,10 0,10 Z", "#00FF00");
+            // A notch's tip below an edge that bulges in from the right joins the bulge's vertex,
+            // which the sweep made the helper of the edge on their left.
+            MapRegion bulge = ReadPath("M 0,-10 L 10,-10 3,-6 10,-2 10,0 7,0 6,-3 5,0 0,0 Z", "#00FF00");
+
+            Assert.Equal(120 - 15, Area(comb.Points, comb.TriangleIndices), 6);
+            Assert.Equal(69, Area(bulge.Points, bulge.TriangleIndices), 6);
+        }
+
+        // A sheet's drawing that stays inside its title block (ShapeFactory.CreateDocument with the
+        // box export's sheet settings) is placed by the title block's corner: that corner is the
+        // page's origin and the opposite one its far corner, wherever the title block stands.
+        [Fact]
+        public void A_sheets_drawing_inside_its_title_block_is_placed_by_the_title_blocks_corner()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(folder);
+            var titleBlock = new BoundingBox4(new Point2D2(0.1, 0.05), new Point2D2(0.52, 0.347));
+            var sheet = new DiagramShape();
+            sheet.SetLine(titleBlock);
+            sheet.SetStroke(FitType.Bounds);
+            sheet.SetFlag(DetailLevel.Fine);
+            sheet.SetEnabled(true);
+            sheet.SetTitle(folder);
+            var exporter = new ReportExporter();
+            exporter.ApplySettings(sheet);
+            exporter.SetElements(new List<SheetElement> { new LineSegment2(new Point2D2(0.2, 0.1), new Point2D2(0.3, 0.2), 0, 0) }, new List<DrawingLoader.PageLink> { new DrawingLoader.PageLink { PageIndex = 0, Destination = string.Empty } });
+
+            Assert.ThrowsAny<Exception>(() => exporter.ExportToFile(Path.Combine(folder, "sheet.dwfx"), false));
+
+            var page = (PageSize)typeof(ReportExporter).GetField("pageSize", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(exporter);
+            var transform = (AffineTransform)typeof(ReportExporter).GetField("transform", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(exporter);
+            Point2D2 corner = transform.Transform(titleBlock.Min), opposite = transform.Transform(titleBlock.Max);
+            Assert.Equal(new[] { 0d, 0d, Math.Round(page.Width), Math.Round(page.Height) }, new[] { corner.X, corner.Y, opposite.X, opposite.Y }.Select(v => Math.Round(v)));
+            Directory.Delete(folder, true);
+        }
+
+        // The upload's file check before a commit (UploadControllerBase.ValidateSelection runs
+        // PluginWebFileValidator on each chosen file): a listed sheet the box does not hold yet has
+        // no folder and is refused until the page picks one; a file of no kind, or without the path
+        // of its folder, is refused too.
+        [Fact]
+        public void The_upload_refuses_a_file_without_a_box_folder_a_kind_or_a_path()
+        {
+            var state = Part002aTests.ListUploadFiles(RevitSession.Open().ActiveUIDocument.Document);
+            PluginCore.Upload.RPC.Models.PluginWeb_File sheet = state.UploadedFiles.Single(f => f.FileAssetType == AssetType.Drawing);
+            var check = new PluginWebFileValidator();
+
+            sheet.Path = "Box/Plans";
+            Assert.False(check.Validate(sheet).IsValid);
+            sheet.FolderID = 5;
+            Assert.True(check.Validate(sheet).IsValid);
+            sheet.FileAssetType = AssetType.None;
+            Assert.False(check.Validate(sheet).IsValid);
+            sheet.FileAssetType = AssetType.Drawing;
+            sheet.Path = string.Empty;
+            Assert.False(check.Validate(sheet).IsValid);
+        }
+
+        // The page script (PageWriter, as ShapeFactory.CreateDocument runs it for a sheet) lists a
+        // font's letters once each, writes a text in the DWFx reader's bold flag as bold, not
+        // italic, draws an elliptic arc as every segment of its chain, and closes the page after
+        // its last element.
+        [Fact]
+        public void The_page_script_keeps_a_fonts_letters_a_bold_flag_an_arcs_segments_and_the_page_end()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(folder);
+            var arc = new EllipticArc(new Point2D2(0.2, 0.15), 0, 0.05, 0.02, 0, Math.PI, 0, 0);
+            var elements = new List<SheetElement> { arc, new Glyph(new Point2D2(0.1, 0.1), 0f, 0.0025f, Glyph.GlyphKind.baseline, 0, "Hello", 0, "DejaVu Sans", isHidden: true) };
+            var sheet = new DiagramShape();
+            sheet.SetLine(new BoundingBox4(Point2D2.Zero(), new Point2D2(0.42, 0.297)));
+            sheet.SetStroke(FitType.Bounds);
+            sheet.SetFlag(DetailLevel.Fine);
+            sheet.SetEnabled(true);
+            sheet.SetTitle(folder);
+
+            Assert.ThrowsAny<Exception>(() => ShapeFactory.CreateDocument(elements, new List<DrawingLoader.PageLink> { new DrawingLoader.PageLink { PageIndex = 0, Destination = string.Empty } }, Path.Combine(folder, "sheet.dwfx"), sheet));
+
+            string[] lines = File.ReadAllText(Directory.GetFiles(folder, StringResolver.Decode(344099862), SearchOption.AllDirectories).Single()).Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
+            string[] font = Assert.Single(lines, line => line.StartsWith(StringResolver.Decode(344107028))).Split('\t');
+            Assert.Equal("Helo".Length, font.Count(field => field == StringResolver.Decode(344100446)));
+            string[] text = Assert.Single(lines, line => line.StartsWith(StringResolver.Decode(344100257))).Split('\t');
+            Assert.Equal(new[] { ResourceDecoder.GetString(1125785054), ResourceDecoder.GetString(1125795015) }, new[] { text[12], text[13] });
+            var chain = new List<Point2D2>();
+            var orders = new List<int>();
+            arc.CollectGeometry(ref chain, ref orders, new BoundingBox4());
+            Assert.True(chain.Count > 4);
+            Assert.Equal(chain.Count / 2, lines.Count(line => line.StartsWith(StringResolver.Decode(344100239))));
+            // The page the text is drawn on is closed after it, before the values line.
+            Assert.Equal(Array.FindIndex(lines, line => line.StartsWith(StringResolver.Decode(344100257))) + 1, Array.FindIndex(lines, line => line.StartsWith(StringResolver.Decode(344100172))));
+            Directory.Delete(folder, true);
+        }
 }
 }
