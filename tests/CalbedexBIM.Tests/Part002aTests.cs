@@ -174,7 +174,7 @@ namespace CalbedexBIM.Tests
             string text = Encoding.UTF8.GetString(body);
             string key = StringResolver.Decode(344109328) + "0";
             Assert.Contains("name=\"" + key + "\"", text);
-            Assert.Contains(Encoding.ASCII.GetString(large), text);
+            Assert.Contains(Encoding.ASCII.GetString(large) + "\r\n--LanroRexBoundary", text);
             Assert.Contains("=\"" + StringResolver.Decode(344094366) + key + "\"", text);
 
             type = ServeRaw(url => new FileUploadClient(url).SendBytes(new byte[] { 1, 2, 3 }, "h1", "a.dwg", "application/dwg"), out body);
@@ -235,7 +235,11 @@ namespace CalbedexBIM.Tests
                 // The upload's levels go in with their elevations above the base origin's height.
                 package.BaseOrigin = new Vector32(0, 2.5, 0);
                 package.Levels = new System.Collections.Generic.List<PluginCore.RPC.LevelInfo> { new PluginCore.RPC.LevelInfo { Name = "Level\u001f1", ExternalID = "L1", Elevation = 12.5, Has3D = true } };
-                package.Export(PluginCore.RPC.CADServiceCommandsCADProgramEnum.Revit, "2021", "cmd", null);
+                // The upload's placement, model elements and external id go in with the command.
+                package.Location = new Vector32(4, 0, 4);
+                package.Angle = Math.PI / 2;
+                package.ExtraElements.Add(new XElement("site"));
+                package.Export(PluginCore.RPC.CADServiceCommandsCADProgramEnum.Revit, "2021", "cmd", "ext-1");
 
                 archive = package.TempArchivePath;
                 string descriptorName = StringResolver.Decode(344066430);
@@ -247,6 +251,11 @@ namespace CalbedexBIM.Tests
                 string entries = Encoding.UTF8.GetString(File.ReadAllBytes(archive));
                 Assert.Contains("model.xml", entries);
                 Assert.Contains(descriptorName, entries);
+                // The offset is the base origin less the location turned by the angle.
+                var context = descriptor.Element("revit");
+                Assert.Equal(new[] { "cmd", "2021", "ext-1" }, new[] { (string)context.Attribute(StringResolver.Decode(344066329)), (string)context.Attribute("revit"), (string)context.Attribute(StringResolver.Decode(344140107)) });
+                Assert.NotNull(context.Element("site"));
+                Assert.Equal(new Vector32(-4, 2.5, 4).Format(StringResolver.Decode(344066777)), (string)descriptor.Attribute(StringResolver.Decode(344066734)));
 
                 Assert.Throws<Exception>(() => new ExportPackage(dir));
             }
@@ -269,6 +278,7 @@ namespace CalbedexBIM.Tests
                 package.Items.Add(new CommandTitles("sheet.xml"));
                 package.Items.Add(new ConstantNameDescriptor("meta.xml"));
                 package.SetMultiSheet(true);
+                package.ViewKey = "view-1";
                 package.BaseOrigin = new Vector32(0, 2.5, 0);
                 package.Levels = new System.Collections.Generic.List<PluginCore.RPC.LevelInfo> { new PluginCore.RPC.LevelInfo { Name = "Level\u001f1", ExternalID = "L1", Elevation = 12.5 } };
 
@@ -281,6 +291,14 @@ namespace CalbedexBIM.Tests
                 Assert.Contains("sheet.xml", second);
                 Assert.DoesNotContain("meta.xml", first + second);
                 Assert.Equal(Path.GetFileName(package.SecondaryArchivePath), package.SecondaryArchiveName);
+                // The main descriptor names the main file; the sheet descriptor the view the package
+                // was exported for, and each sheet file with the hash of its bytes.
+                var background = XDocument.Load(Path.Combine(package.OutputDirectory, StringResolver.Decode(344066434))).Root;
+                Assert.Equal(main, (string)background.Element(StringResolver.Decode(344066509)).Attribute(StringResolver.Decode(344094091)));
+                var sheets = XDocument.Load(Path.Combine(package.OutputDirectory, StringResolver.Decode(344066468))).Root;
+                Assert.Equal("view-1", (string)sheets.Element(StringResolver.Decode(344066558)).Attribute(StringResolver.Decode(344066496)));
+                string sheetHash = HashUtility.ComputeUrlSafeHash(StringResolver.Decode(344066105) + HashUtility.ComputeMd5Base64(Encoding.UTF8.GetBytes("sheet.xml")));
+                Assert.Equal(sheetHash, (string)sheets.Elements().Single(e => (string)e.Attribute(StringResolver.Decode(344094091)) == "sheet.xml").Attribute(StringResolver.Decode(344094144)));
                 // The sheet descriptor lists the levels, elevations above the base origin's height.
                 var level = XDocument.Load(Path.Combine(package.OutputDirectory, StringResolver.Decode(344066468))).Root.Element(StringResolver.Decode(344066050)).Element(StringResolver.Decode(344066061));
                 Assert.Equal(new[] { "Level 1", "L1", "10" }, new[] { 344077602, 344066496, 344066382 }.Select(id => (string)level.Attribute(StringResolver.Decode(id))));
@@ -510,6 +528,40 @@ namespace CalbedexBIM.Tests
 
             Assert.False(commands.ChangePropertyValueForFiles(new System.Collections.Generic.List<string> { sheet.Guid }, PropertyProvider.MasterPropertyId, " "));
             Assert.Equal("A", sheet.GetPropertyIfExists(PropertyProvider.MasterPropertyId).TextValue);
+        }
+
+        // The model-view column's first choice (FileAssetTypeProperty.ApplyToFiles): a drawing the
+        // box holds no choice for takes its sheet's first plan viewport, and a model whose stored
+        // view is gone keeps a choice (the page reads the chosen entry of every file).
+        [Fact]
+        public void Model_view_column_preselects_the_first_viewport_and_keeps_a_choice_for_a_stored_view_that_is_gone()
+        {
+            var doc = RevitSession.OpenEdited(model => model.Replace("views=\"20\"", "views=\"20,21\"").Replace("</model>",
+                "<element id=\"31\" class=\"Viewport\" name=\"Level 1\" category=\"Viewports\" categoryId=\"-2000510\" view=\"20\" sheet=\"30\" box=\"0,0,1,1\" />"
+                + "<element id=\"32\" class=\"Viewport\" name=\"Level 2\" category=\"Viewports\" categoryId=\"-2000510\" view=\"21\" sheet=\"30\" box=\"2,0,3,1\" /></model>")).ActiveUIDocument.Document;
+            var state = ListUploadFiles(doc, new PluginCore.RPC.CAD_BoxFile { ExternalID = "model", ModelFile = true, FolderID = 5, Properties = new System.Collections.Generic.List<PluginCore.RPC.CAD_BoxProperty>() });
+            var controller = new PageController();
+            controller.SetState(state);
+            var columns = state.BuildColumns(new DefaultViewModel(), null);
+            columns.ForEach(column => column.ProcessFiles(state.UploadedFiles));
+            state.GetExportSettings().Sheets.Clear();
+            state.GetExportSettings().BuildingModel = new PluginCore.RPC.ViewBuildingModel { MainUpload = new PluginCore.RPC.ViewFragment { GeometrySelection = "99" + StringResolver.Decode(344077573) } };
+            columns.OfType<FileAssetTypeProperty>().Single().ApplyToFiles(controller, state.UploadedFiles);
+
+            Assert.Equal("Level 1", FileAssetTypeProperty.GetSelectedEntry(state.UploadedFiles.Single(f => f.FileAssetType == AssetType.Drawing)).DisplayValue);
+            var model = state.UploadedFiles.Single(f => f.FileAssetType == AssetType.Model);
+            Assert.Same(model.GetPropertyIfExists(-997).DropdownValue.Entries[0], FileAssetTypeProperty.GetSelectedEntry(model));
+        }
+
+        // A model with rooms is listed as one whose views carry rooms (UploadSession2's layout
+        // flag, which the upload's model step reads to send the rooms with the model).
+        [Fact]
+        public void Upload_list_marks_a_model_with_rooms()
+        {
+            Assert.False(ListUploadFiles(RevitSession.Open().ActiveUIDocument.Document).HasLayoutConflict);
+            var doc = RevitSession.OpenEdited(model => model.Replace("</model>",
+                "<element id=\"60\" class=\"Architecture.Room\" name=\"Office\" category=\"Rooms\" categoryId=\"-2000160\" level=\"10\" /></model>")).ActiveUIDocument.Document;
+            Assert.True(ListUploadFiles(doc).HasLayoutConflict);
         }
     }
 }
