@@ -563,5 +563,38 @@ namespace CalbedexBIM.Tests
                 "<element id=\"60\" class=\"Architecture.Room\" name=\"Office\" category=\"Rooms\" categoryId=\"-2000160\" level=\"10\" /></model>")).ActiveUIDocument.Document;
             Assert.True(ListUploadFiles(doc).HasLayoutConflict);
         }
+
+        // The upload page's search for the box files it may replace (DrawingExporter4): with the
+        // model listed, by the listed model's own name, in the model's base building, and without a
+        // building model id while the model has none (0).
+        [Fact]
+        public void Upload_page_searches_the_box_by_the_listed_models_name()
+        {
+            var doc = RevitSession.OpenEdited(text => text.Replace("C:\\Projects\\Office.rvt", "/projects/Office.rvt")).ActiveUIDocument.Document;
+            var model = new PluginCore.Shared.Models.BuildingModel { BuildingID = 3, BuildingBaseID = 9, ExternalID = "m-1", FileName = "Old.rvt" };
+            var state = new UploadSession2(model, null);
+            XElement search = null;
+            Loopback.Serve(context =>
+            {
+                var request = XElement.Parse(Loopback.ReadBody(context)).Elements().Single();
+                var reply = new XElement("reply", new XAttribute("status", "ok"), new XAttribute("status_descr", ""));
+                if (context.Request.Url.AbsolutePath.EndsWith("GetViewsI"))
+                {
+                    search = request;
+                    reply.Add(new XmlObjectMapper().ToElement(new System.Collections.Generic.List<PluginCore.RPC.CAD_BoxFile>(), "Editor.Models.CL"));
+                }
+                else
+                    reply.Add(new XmlObjectMapper().ToElement(new PluginCore.RPC.DrawingExportSettings { Sheets = new System.Collections.Generic.List<PluginCore.RPC.ViewFragment>(), Views = new System.Collections.Generic.List<PluginCore.RPC.ViewFragment>() }, StringResolver.Decode(344073381)));
+                Loopback.Reply(context, reply.ToString());
+            }, url =>
+            {
+                var binder = new TypeNameBinder("token", 7, url, PluginCore.RPC.CADProgramEnum.Revit);
+                var client = new CadServiceClient("token", PluginCore.RPC.CADServiceCommandsCADProgramEnum.Revit, url);
+                state.InitializeFromRequest(binder, client, model);
+                state.PopulateSession(binder, client, new HostAdapter(new RevitProjectDataProvider(doc)), model);
+            }, many: true);
+
+            Assert.Equal(new[] { "True", "Office", "MISSING_INTEGER", "9" }, new[] { "forceUpload", "revitAuth", "revitLinkId", "projectId" }.Select(name => (string)search.Attribute(name)));
+        }
     }
 }
