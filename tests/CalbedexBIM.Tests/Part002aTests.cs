@@ -565,8 +565,8 @@ namespace CalbedexBIM.Tests
         }
 
         // The upload page's search for the box files it may replace (DrawingExporter4): with the
-        // model listed, by the listed model's own name, in the model's base building, and without a
-        // building model id while the model has none (0).
+        // session's token and user, with the model listed, by the listed model's own name, in the
+        // model's base building, and without a building model id while the model has none (0).
         [Fact]
         public void Upload_page_searches_the_box_by_the_listed_models_name()
         {
@@ -594,7 +594,7 @@ namespace CalbedexBIM.Tests
                 state.PopulateSession(binder, client, new HostAdapter(new RevitProjectDataProvider(doc)), model);
             }, many: true);
 
-            Assert.Equal(new[] { "True", "Office", "MISSING_INTEGER", "9" }, new[] { "forceUpload", "revitAuth", "revitLinkId", "projectId" }.Select(name => (string)search.Attribute(name)));
+            Assert.Equal(new[] { "token", "7", "True", "Office", "MISSING_INTEGER", "9" }, new[] { "url", "port", "forceUpload", "revitAuth", "revitLinkId", "projectId" }.Select(name => (string)search.Attribute(name)));
         }
     }
 }
