@@ -220,6 +220,22 @@ namespace CalbedexBIM.Tests
             Assert.Equal(16 + 16 - 4, Area(nonZeroPoints, nonZero), 6);
         }
 
+        // The page script that ShapeFactory.CreateDocument writes into folder for an A3 sheet of
+        // these elements, with the settings that DrawingExporter2 gives it, by its lines.
+        static string[] PageScript(string folder, List<SheetElement> elements)
+        {
+            var sheet = new DiagramShape();
+            sheet.SetLine(new BoundingBox4(Point2D2.Zero(), new Point2D2(0.42, 0.297)));
+            sheet.SetStroke(FitType.Bounds);
+            sheet.SetFlag(DetailLevel.Fine);
+            sheet.SetEnabled(true);
+            sheet.SetTitle(folder);
+
+            Assert.ThrowsAny<Exception>(() => ShapeFactory.CreateDocument(elements, new List<DrawingLoader.PageLink> { new DrawingLoader.PageLink { PageIndex = 0, Destination = string.Empty } }, Path.Combine(folder, "sheet.dwfx"), sheet));
+
+            return File.ReadAllText(Directory.GetFiles(folder, StringResolver.Decode(344099862), SearchOption.AllDirectories).Single()).Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
+        }
+
         // The export draws each sheet through ShapeFactory.CreateDocument with the settings that
         // DrawingExporter2 gives it; the page script is written before the converter tool (not
         // shipped) is started, each text in the font registered for it.
@@ -237,17 +253,8 @@ namespace CalbedexBIM.Tests
             elements.Add(new Glyph(new Point2D2(0.2, 0.1), 0f, 0.0025f, Glyph.GlyphKind.baseline, 0, "Level 1", 0, "fonts/1.odttf"));
             MapRegion region = ReadPath("M 0,0 L 0.1,0 0.1,0.1 0,0.1 Z M 0.02,0.02 l 0.04,0 0,0.04 -0.04,0 z", "#00FF00");
             elements.Add(region);
-            var links = new List<DrawingLoader.PageLink> { new DrawingLoader.PageLink { PageIndex = 0, Destination = string.Empty } };
-            var sheet = new DiagramShape();
-            sheet.SetLine(new BoundingBox4(Point2D2.Zero(), new Point2D2(0.42, 0.297)));
-            sheet.SetStroke(FitType.Bounds);
-            sheet.SetFlag(DetailLevel.Fine);
-            sheet.SetEnabled(true);
-            sheet.SetTitle(folder);
 
-            Assert.ThrowsAny<Exception>(() => ShapeFactory.CreateDocument(elements, links, Path.Combine(folder, "sheet.dwfx"), sheet));
-
-            string[] lines = File.ReadAllText(Directory.GetFiles(folder, StringResolver.Decode(344099862), SearchOption.AllDirectories).Single()).Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
+            string[] lines = PageScript(folder, elements);
 
             // The font lines come first, and the text line names the font by its index (0).
             string fontLine = Assert.Single(lines, line => line.StartsWith(StringResolver.Decode(344107028)) && line.Contains("DejaVu Sans"));
@@ -463,16 +470,8 @@ namespace CalbedexBIM.Tests
             Directory.CreateDirectory(folder);
             var arc = new EllipticArc(new Point2D2(0.2, 0.15), 0, 0.05, 0.02, 0, Math.PI, 0, 0);
             var elements = new List<SheetElement> { arc, new Glyph(new Point2D2(0.1, 0.1), 0f, 0.0025f, Glyph.GlyphKind.baseline, 0, "Hello", 0, "DejaVu Sans", isHidden: true) };
-            var sheet = new DiagramShape();
-            sheet.SetLine(new BoundingBox4(Point2D2.Zero(), new Point2D2(0.42, 0.297)));
-            sheet.SetStroke(FitType.Bounds);
-            sheet.SetFlag(DetailLevel.Fine);
-            sheet.SetEnabled(true);
-            sheet.SetTitle(folder);
 
-            Assert.ThrowsAny<Exception>(() => ShapeFactory.CreateDocument(elements, new List<DrawingLoader.PageLink> { new DrawingLoader.PageLink { PageIndex = 0, Destination = string.Empty } }, Path.Combine(folder, "sheet.dwfx"), sheet));
-
-            string[] lines = File.ReadAllText(Directory.GetFiles(folder, StringResolver.Decode(344099862), SearchOption.AllDirectories).Single()).Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
+            string[] lines = PageScript(folder, elements);
             string[] font = Assert.Single(lines, line => line.StartsWith(StringResolver.Decode(344107028))).Split('\t');
             Assert.Equal("Helo".Length, font.Count(field => field == StringResolver.Decode(344100446)));
             string[] text = Assert.Single(lines, line => line.StartsWith(StringResolver.Decode(344100257))).Split('\t');

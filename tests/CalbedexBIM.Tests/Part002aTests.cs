@@ -370,14 +370,24 @@ namespace CalbedexBIM.Tests
                 BuildingModel = boxModel
             };
             var model = new PluginCore.Shared.Models.BuildingModel { BuildingID = 3, BuildingModelID = 4, BuildingBaseID = 9, ExternalID = "m-1", FileName = "Office.rvt" };
+            return ListUploadFiles(doc, model, settings, boxFiles.ToList(), null);
+        }
+
+        // The upload page filled for the model from a box that answers the file search with
+        // boxFiles (handing the search request to search) and the export settings with settings.
+        static UploadSession2 ListUploadFiles(Autodesk.Revit.DB.Document doc, PluginCore.Shared.Models.BuildingModel model, PluginCore.RPC.DrawingExportSettings settings, System.Collections.Generic.List<PluginCore.RPC.CAD_BoxFile> boxFiles, Action<XElement> search)
+        {
+            var mapper = new XmlObjectMapper();
             var state = new UploadSession2(model, null);
             Loopback.Serve(context =>
             {
-                string path = context.Request.Url.AbsolutePath;
-                Loopback.ReadBody(context);
+                string body = Loopback.ReadBody(context);
                 var reply = new XElement("reply", new XAttribute("status", "ok"), new XAttribute("status_descr", ""));
-                if (path.EndsWith("GetViewsI"))
-                    reply.Add(mapper.ToElement(boxFiles.ToList(), "Editor.Models.CL"));
+                if (context.Request.Url.AbsolutePath.EndsWith("GetViewsI"))
+                {
+                    search?.Invoke(XElement.Parse(body).Elements().Single());
+                    reply.Add(mapper.ToElement(boxFiles, "Editor.Models.CL"));
+                }
                 else
                     reply.Add(mapper.ToElement(settings, StringResolver.Decode(344073381)));
                 Loopback.Reply(context, reply.ToString());
@@ -572,27 +582,8 @@ namespace CalbedexBIM.Tests
         {
             var doc = RevitSession.OpenEdited(text => text.Replace("C:\\Projects\\Office.rvt", "/projects/Office.rvt")).ActiveUIDocument.Document;
             var model = new PluginCore.Shared.Models.BuildingModel { BuildingID = 3, BuildingBaseID = 9, ExternalID = "m-1", FileName = "Old.rvt" };
-            var state = new UploadSession2(model, null);
             XElement search = null;
-            Loopback.Serve(context =>
-            {
-                var request = XElement.Parse(Loopback.ReadBody(context)).Elements().Single();
-                var reply = new XElement("reply", new XAttribute("status", "ok"), new XAttribute("status_descr", ""));
-                if (context.Request.Url.AbsolutePath.EndsWith("GetViewsI"))
-                {
-                    search = request;
-                    reply.Add(new XmlObjectMapper().ToElement(new System.Collections.Generic.List<PluginCore.RPC.CAD_BoxFile>(), "Editor.Models.CL"));
-                }
-                else
-                    reply.Add(new XmlObjectMapper().ToElement(new PluginCore.RPC.DrawingExportSettings { Sheets = new System.Collections.Generic.List<PluginCore.RPC.ViewFragment>(), Views = new System.Collections.Generic.List<PluginCore.RPC.ViewFragment>() }, StringResolver.Decode(344073381)));
-                Loopback.Reply(context, reply.ToString());
-            }, url =>
-            {
-                var binder = new TypeNameBinder("token", 7, url, PluginCore.RPC.CADProgramEnum.Revit);
-                var client = new CadServiceClient("token", PluginCore.RPC.CADServiceCommandsCADProgramEnum.Revit, url);
-                state.InitializeFromRequest(binder, client, model);
-                state.PopulateSession(binder, client, new HostAdapter(new RevitProjectDataProvider(doc)), model);
-            }, many: true);
+            ListUploadFiles(doc, model, new PluginCore.RPC.DrawingExportSettings { Sheets = new System.Collections.Generic.List<PluginCore.RPC.ViewFragment>(), Views = new System.Collections.Generic.List<PluginCore.RPC.ViewFragment>() }, new System.Collections.Generic.List<PluginCore.RPC.CAD_BoxFile>(), request => search = request);
 
             Assert.Equal(new[] { "token", "7", "True", "Office", "MISSING_INTEGER", "9" }, new[] { "url", "port", "forceUpload", "revitAuth", "revitLinkId", "projectId" }.Select(name => (string)search.Attribute(name)));
         }
