@@ -302,7 +302,8 @@ namespace CalbedexBIM.Tests
             var ifc = files.Single(f => f.FileAssetType == AssetType.IFC);
             Assert.Equal(new[] { "IFC_" + model.Guid.Substring(2), "IFC_" + model.Guid.Substring(2) }, new[] { ifc.Guid, ifc.ExternalID });
         }
-            // Each upload starts from a clean state (ExecuteUpload resets the exporter's ScanSession):
+
+        // Each upload starts from a clean state (ExecuteUpload resets the exporter's ScanSession):
         // the last upload's cancel no longer stands, and its packages are released (their folders
         // removed) and dropped.
         [Fact]
