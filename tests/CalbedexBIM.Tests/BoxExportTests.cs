@@ -358,13 +358,7 @@ namespace CalbedexBIM.Tests
         [Fact]
         public void A_page_text_in_nested_canvases_is_placed_turned_stretched_and_clipped_by_both()
         {
-            Func<string, System.Xml.Linq.XElement> text = transform => new System.Xml.Linq.XElement(StringResolver.Decode(344108465),
-                new System.Xml.Linq.XAttribute(StringResolver.Decode(344112297), "Level 1"),
-                new System.Xml.Linq.XAttribute(StringResolver.Decode(344112325), "/Resources/Fonts/1.odttf"),
-                new System.Xml.Linq.XAttribute(StringResolver.Decode(344112375), "10"),
-                new System.Xml.Linq.XAttribute(StringResolver.Decode(344112365), "1"),
-                new System.Xml.Linq.XAttribute(StringResolver.Decode(344111903), "3"),
-                transform == null ? null : new System.Xml.Linq.XAttribute(StringResolver.Decode(344112220), transform));
+            Func<string, System.Xml.Linq.XElement> text = DrawingTests.PageText;
             Func<string, string, object[], System.Xml.Linq.XElement> canvas = (transform, clip, children) => new System.Xml.Linq.XElement(StringResolver.Decode(344112189),
                 new System.Xml.Linq.XAttribute(StringResolver.Decode(344112220), transform),
                 clip == null ? null : new System.Xml.Linq.XAttribute(StringResolver.Decode(344112215), clip), children);
@@ -374,9 +368,8 @@ namespace CalbedexBIM.Tests
                 canvas("0,1,-1,0,0,0", null, new object[] { text(null) }),
                 text("2,0,0,1,0,0"),
             });
-            var fonts = new Dictionary<string, PackageLoader.ImageEntry> { ["1.odttf"] = new PackageLoader.ImageEntry { Path = "fonts/1.odttf", Bytes = new byte[1] } };
 
-            var glyphs = DrawingTests.Parse(page, fonts).SelectMany(primitive => primitive.Build(0, 0)).Cast<Glyph>().ToList();
+            var glyphs = DrawingTests.Parse(page, DrawingTests.PageFonts()).SelectMany(primitive => primitive.Build(0, 0)).Cast<Glyph>().ToList();
 
             Func<List<List<Point2D2>>, string> outline = paths => string.Join(" ", Assert.Single(paths).Select(p => p.X + "," + p.Y));
             Assert.Equal(new[] { 102d, -6d }, new[] { glyphs[0].Position.X, glyphs[0].Position.Y });

@@ -314,21 +314,29 @@ namespace CalbedexBIM.Tests
             Assert.Equal(new[] { -1d, -1d, 1d, 1d }, new[] { large.Min.X, large.Min.Y, large.Max.X, large.Max.Y });
         }
 
+        // A page text "Level 1" at (1, 3) in the packaged font 1.odttf at em size 10, under
+        // transform when one is given.
+        internal static XElement PageText(string transform) => new XElement(StringResolver.Decode(344108465),
+            new XAttribute(StringResolver.Decode(344112297), "Level 1"),
+            new XAttribute(StringResolver.Decode(344112325), "/Resources/Fonts/1.odttf"),
+            new XAttribute(StringResolver.Decode(344112375), "10"),
+            new XAttribute(StringResolver.Decode(344112365), "1"),
+            new XAttribute(StringResolver.Decode(344111903), "3"),
+            transform == null ? null : new XAttribute(StringResolver.Decode(344112220), transform));
+
+        // The fonts a page's package carries: 1.odttf, as the loader hands it on.
+        internal static Dictionary<string, PackageLoader.ImageEntry> PageFonts() =>
+            new Dictionary<string, PackageLoader.ImageEntry> { ["1.odttf"] = new PackageLoader.ImageEntry { Path = "fonts/1.odttf", Bytes = new byte[1] } };
+
         // A page's text (its Glyphs element) becomes a Glyph at the transformed origin, flipped to
         // Y up, 0.869 of its em size in the page's scale, in the font the package carries under the
         // font file's name, with the style simulation's italic.
         [Fact]
         public void A_page_text_becomes_a_glyph_in_its_packaged_font_at_its_transformed_origin()
         {
-            var text = new XElement(StringResolver.Decode(344108465),
-                new XAttribute(StringResolver.Decode(344112297), "Level 1"),
-                new XAttribute(StringResolver.Decode(344112325), "/Resources/Fonts/1.odttf"),
-                new XAttribute(StringResolver.Decode(344112375), "10"),
-                new XAttribute(StringResolver.Decode(344112365), "1"),
-                new XAttribute(StringResolver.Decode(344111903), "3"),
-                new XAttribute(StringResolver.Decode(344112220), "2,0,0,2,10,20"),
-                new XAttribute(StringResolver.Decode(344111917), StringResolver.Decode(344111993)));
-            var fonts = new Dictionary<string, PackageLoader.ImageEntry> { ["1.odttf"] = new PackageLoader.ImageEntry { Path = "fonts/1.odttf", Bytes = new byte[1] } };
+            XElement text = PageText("2,0,0,2,10,20");
+            text.Add(new XAttribute(StringResolver.Decode(344111917), StringResolver.Decode(344111993)));
+            var fonts = PageFonts();
             List<GeometryFactory.Primitive> primitives = Parse(text, fonts);
             var elements = new List<SheetElement>();
             primitives.Single().Build(elements, 7, 0);
