@@ -319,5 +319,60 @@ namespace CalbedexBIM.Tests
             Assert.Empty(state.Items);
             Assert.False(System.IO.Directory.Exists(package.OutputDirectory));
         }
+    
+
+        // The upload page's sheet-number and sub-discipline columns on a drawing, as the page reads
+        // them back (the controller's GetPropertyValues, the discipline page's lookup): the
+        // sheet-number column shows the sheet's number; a sub-discipline cell edit (the column's
+        // check, which the page's ChangePropertyValueForFiles runs) writes the value entered, and a
+        // blank one is refused and leaves it.
+        [Fact]
+        public void A_sub_discipline_cell_edit_is_shown_beside_the_sheet_number_and_a_blank_one_is_refused()
+        {
+            var state = Part002aTests.ListUploadFiles(RevitSession.Open().ActiveUIDocument.Document);
+            var controller = new Part002aTests.PageController();
+            controller.SetState(state);
+            var columns = state.BuildColumns(new DefaultViewModel(), null);
+            columns.ForEach(column => column.ProcessFiles(state.UploadedFiles));
+            columns.OfType<FileTextProperty>().Single().ApplyToFiles(controller, state.UploadedFiles);
+            var sheet = state.UploadedFiles.Single(f => f.FileAssetType == AssetType.Drawing);
+            var subDiscipline = columns.OfType<CadBoxPropertyBuilder>().Single();
+            string message = null;
+
+            Assert.True(subDiscipline.TryValidateFile(controller, sheet, "Arch", ref message));
+            Assert.False(subDiscipline.TryValidateFile(controller, sheet, " ", ref message));
+            var shown = controller.GetPropertyValues(sheet.Guid);
+            Assert.Equal(new[] { "A101", "Arch" }, new[] { -992, CadBoxPropertyBuilder.PropertyDefinitionId }.Select(id => shown.Single(p => p.Key == id).Value));
+        }
+
+        // Every job logs through ErrorLogger, which keeps the last 50 files of its log folder: before
+        // a write, a folder holding 50 loses its oldest file.
+        [Fact]
+        public void A_log_write_leaves_the_newest_49_files_of_a_full_log_folder()
+        {
+            string root = System.IO.Path.Combine(System.IO.Path.GetTempPath(), Guid.NewGuid().ToString());
+            string previous = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", root);
+            try
+            {
+                var folder = System.IO.Directory.CreateDirectory(System.IO.Path.Combine(SystemInfoHelper.GetAppDataFolder(), CadProgramRegistry.GetProgram().ToString(), StringResolver.Decode(344113382)));
+                for (int i = 0; i < 50; i++)
+                {
+                    string file = System.IO.Path.Combine(folder.FullName, i + ".log");
+                    System.IO.File.WriteAllText(file, string.Empty);
+                    System.IO.File.SetLastWriteTimeUtc(file, new DateTime(2020, 1, 1).AddMinutes(i));
+                }
+                string message = "purge " + Guid.NewGuid();
+                ErrorLogger.GetInstance().Log(message, null, false, false);
+
+                Assert.True(SpinWait.SpinUntil(() => ErrorLogger.GetInstance().ReadPrimaryLog().Contains(message), 5000));
+                Assert.Equal(Enumerable.Range(1, 49), folder.GetFiles().Select(f => int.Parse(System.IO.Path.GetFileNameWithoutExtension(f.Name))).OrderBy(i => i));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", previous);
+                System.IO.Directory.Delete(root, true);
+            }
+        }
     }
 }
