@@ -105,11 +105,12 @@ namespace CalbedexBIM.Tests
             app.ActiveUIDocument.ActiveView = view;
             var handler = new ViewHandler();
             view.IsSectionBoxActive = true;
+            view.Scale = 50;
 
             handler.Raise(new CommentRequest<Autodesk.Revit.DB.ElementId>
             {
                 View = new OrthographicCamera(new CameraFrame(new Vector32(1, 2, 3), new Vector32(0, 0, -1), new Vector32(0, 1, 0)), 1, 10),
-                IfcGuidsToHide = new List<Autodesk.Revit.DB.ElementId> { new Autodesk.Revit.DB.ElementId(40) },
+                IfcGuidsToHide = new List<Autodesk.Revit.DB.ElementId> { new Autodesk.Revit.DB.ElementId(40), new Autodesk.Revit.DB.ElementId(30), new Autodesk.Revit.DB.ElementId(99) },
                 IfcGuids = new List<Autodesk.Revit.DB.ElementId> { new Autodesk.Revit.DB.ElementId(41) }
             });
             ExternalEvent.ExecutePending(app);
@@ -117,6 +118,10 @@ namespace CalbedexBIM.Tests
             Assert.Same(view, app.ActiveUIDocument.ActiveView);
             Assert.True(view.GetOrientation().UpDirection.IsAlmostEqualTo(Autodesk.Revit.DB.XYZ.BasisZ));
             Assert.False(view.IsElementVisibleInTemporaryViewMode(Autodesk.Revit.DB.TemporaryViewMode.TemporaryHideIsolate, new Autodesk.Revit.DB.ElementId(40)));
+            // Of the elements to hide, one the view can't hide (the sheet) and one the model no
+            // longer holds are left out; the view's scale is set back for the camera's window.
+            Assert.True(view.IsElementVisibleInTemporaryViewMode(Autodesk.Revit.DB.TemporaryViewMode.TemporaryHideIsolate, new Autodesk.Revit.DB.ElementId(30)));
+            Assert.Equal(100, view.Scale);
             Assert.Equal(new[] { 41 }, app.ActiveUIDocument.Selection.GetElementIds().Select(id => id.IntegerValue));
             // The view's own section box is off, and its window is centred on the camera (in feet).
             Assert.False(view.IsSectionBoxActive);
