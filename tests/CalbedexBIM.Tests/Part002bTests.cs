@@ -351,10 +351,16 @@ namespace CalbedexBIM.Tests
         }
 
         // Every job logs through ErrorLogger, which keeps the last 50 files of its log folder: before
-        // a write, a folder holding 50 loses its oldest file.
+        // a write, a folder holding 50 loses its oldest file. Each entry with an error (every job's
+        // catch) is added to the error log too.
         [Fact]
-        public void A_log_write_leaves_the_newest_49_files_of_a_full_log_folder()
+        public void The_log_keeps_the_newest_49_files_of_a_full_folder_and_copies_errors_to_the_error_log()
         {
+            var failures = new[] { "first " + Guid.NewGuid(), "second " + Guid.NewGuid() };
+            foreach (string failure in failures)
+                ErrorLogger.GetInstance().Log(failure, new InvalidOperationException(failure), false, false);
+            Assert.True(SpinWait.SpinUntil(() => failures.All(ErrorLogger.GetInstance().ReadSecondaryLog().Contains), 5000));
+
             string root = System.IO.Path.Combine(System.IO.Path.GetTempPath(), Guid.NewGuid().ToString());
             string previous = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", root);
