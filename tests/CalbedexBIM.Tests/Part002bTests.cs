@@ -109,7 +109,7 @@ namespace CalbedexBIM.Tests
 
             handler.Raise(new CommentRequest<Autodesk.Revit.DB.ElementId>
             {
-                View = new OrthographicCamera(new CameraFrame(new Vector32(1, 2, 3), new Vector32(0, 0, -1), new Vector32(0, 1, 0)), 1, 10),
+                View = new OrthographicCamera(new CameraFrame(new Vector32(1, 2, 3), new Vector32(1, 0, 0), new Vector32(0, 1, 0)), 1, 10),
                 IfcGuidsToHide = new List<Autodesk.Revit.DB.ElementId> { new Autodesk.Revit.DB.ElementId(40), new Autodesk.Revit.DB.ElementId(30), new Autodesk.Revit.DB.ElementId(99) },
                 IfcGuids = new List<Autodesk.Revit.DB.ElementId> { new Autodesk.Revit.DB.ElementId(41) }
             });
@@ -127,6 +127,9 @@ namespace CalbedexBIM.Tests
             Assert.False(view.IsSectionBoxActive);
             var shown = app.ActiveUIDocument.GetOpenUIViews().Single(v => v.ViewId == view.Id).GetZoomCorners();
             Assert.True(((shown[0] + shown[1]) / 2).IsAlmostEqualTo(new Autodesk.Revit.DB.XYZ(1, 2, 3) / 0.3048, 1e-6));
+            // It spans the camera's extent (10, in feet as the snapshot stores it) each way along
+            // the view's up and right directions.
+            Assert.True((shown[1] - shown[0]).IsAlmostEqualTo(new Autodesk.Revit.DB.XYZ(0, 20, 20), 1e-6));
         }
 
         // The comment pane posts a location built by BoxCommentLocationBuilder: an orthographic
