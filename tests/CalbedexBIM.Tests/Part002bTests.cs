@@ -259,7 +259,7 @@ namespace CalbedexBIM.Tests
         public void A_comment_makes_its_own_3D_view_when_a_sheet_shows_the_active_one()
         {
             var app = RevitSession.OpenEdited(model => model.Replace("views=\"20\"", "views=\"22\"").Replace("</model>",
-                "<element id=\"50\" class=\"ViewFamilyType\" name=\"3D View\"><parameter name=\"Template\" type=\"ElementId\" value=\"-1\" builtIn=\"DEFAULT_VIEW_TEMPLATE\" /></element></model>"));
+                "<element id=\"50\" class=\"ViewFamilyType\" name=\"3D View\"><parameter name=\"Template\" type=\"ElementId\" value=\"20\" builtIn=\"DEFAULT_VIEW_TEMPLATE\" /></element></model>"));
             var placed = (Autodesk.Revit.DB.View3D)app.ActiveUIDocument.Document.GetElement(new Autodesk.Revit.DB.ElementId(22));
             app.ActiveUIDocument.ActiveView = placed;
             var before = placed.GetOrientation();
@@ -275,6 +275,12 @@ namespace CalbedexBIM.Tests
             Assert.NotEqual(placed.Id, view.Id);
             Assert.Same(before, placed.GetOrientation());
             Assert.True(view.GetOrientation().EyePosition.IsAlmostEqualTo(new Autodesk.Revit.DB.XYZ(1, 2, 3) / 0.3048, 1e-6));
+            // It is made without the type's view template (the type's default is cleared), hides
+            // annotation, import and analytical categories, and shows its properties temporarily.
+            var type = app.ActiveUIDocument.Document.GetElement(new Autodesk.Revit.DB.ElementId(50));
+            Assert.Equal(-1, type.get_Parameter(Autodesk.Revit.DB.BuiltInParameter.DEFAULT_VIEW_TEMPLATE).AsElementId().IntegerValue);
+            Assert.True(view.AreAnnotationCategoriesHidden && view.AreImportCategoriesHidden && view.AreAnalyticalModelCategoriesHidden);
+            Assert.Equal(view.Id, view.TemporaryViewPropertiesId);
         }
 
         // The drawing quota that the upload and the box export share (UploadExporter): a site whose
