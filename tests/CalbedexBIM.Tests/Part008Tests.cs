@@ -75,6 +75,8 @@ namespace CalbedexBIM.Tests
         public void Sign_in_refusals_become_the_exceptions_their_fault_codes_name()
         {
             Assert.Throws<AuthenticationHelper.RemoteLockedException>(() => SignIn((context, request) => Refuse(context, StringResolver.Decode(344099988))));
+            Assert.Throws<AuthenticationHelper.RemoteRejectedException>(() => SignIn((context, request) => Refuse(context, StringResolver.Decode(344099942))));
+            Assert.Throws<AuthenticationHelper.RemoteExpiredException>(() => SignIn((context, request) => Refuse(context, StringResolver.Decode(344099976))));
 
             var other = Assert.Throws<UserServiceException>(() => SignIn((context, request) => Refuse(context, "Busy")));
             Assert.Equal("Busy", Assert.IsType<ApiClient.ServiceFaultException>(other.InnerException).ErrorCode);

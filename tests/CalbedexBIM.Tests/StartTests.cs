@@ -197,8 +197,9 @@ namespace CalbedexBIM.Tests
         }
 
         // A login "user:database" (or "user database") hashes the password with the database's
-        // salt inside and the user's salt outside, then salts it with the sign-in's nonce; a
-        // database that the service does not know stops the sign-in with the service's message.
+        // salt inside and the user's salt outside, then hashes that once more behind the sign-in's
+        // nonce; a database that the service does not know stops the sign-in with the service's
+        // message.
         [Fact]
         public void Sign_in_with_a_database_login_hashes_with_both_salts_and_stops_at_an_unknown_one()
         {
@@ -207,7 +208,7 @@ namespace CalbedexBIM.Tests
             Assert.Equal("token-7", session.AccessToken);
             Assert.Equal(new[] { "anna", "jane" }, asked);
             string nonce = System.Text.RegularExpressions.Regex.Match(request, "<nonce>([0-9]{6})</nonce>").Groups[1].Value;
-            Assert.Contains(">" + OtpGenerator.ComputeSaltedHash(Sha(Sha("secretthyme", 2) + "pepper", 1), nonce) + "</", request);
+            Assert.Contains(">" + Sha(nonce + Sha(Sha("secretthyme", 2) + "pepper", 1), 1) + "</", request);
 
             var refused = Assert.Throws<UserServiceException>(() => SignIn("anna ghost", out asked, out request));
             Assert.Equal("no such login", refused.Message);
@@ -216,20 +217,26 @@ namespace CalbedexBIM.Tests
         }
 
         // Once the session is connected it hands the texts of the add-in to the box: a text is
-        // looked up once through the session's RPC client and then kept. The texts are a static
-        // catalog that other tests read, so this test runs alone.
+        // asked for by its key, once, through the session's RPC client and then kept. The texts
+        // are a static catalog that other tests read, so this test runs alone.
         [Fact]
         public void Session_texts_come_from_the_box_once()
         {
             try
             {
                 string text = null, again = null;
-                StartTests.Serve("<reply status=\"ok\" status_descr=\"\"><Editor.Models.CL Key=\"greeting\" Value=\"Hej\"/></reply>", url =>
+                var asked = new List<string>();
+                Loopback.Serve(context =>
+                {
+                    asked.Add(Loopback.ReadBody(context));
+                    Loopback.Reply(context, "<reply status=\"ok\" status_descr=\"\"><Editor.Models.CL Key=\"greeting\" Value=\"Hej\"/></reply>");
+                }, url =>
                 {
                     Handlers.RegisterHandlers("token", new TypeNameBinder("token", 7, url, PluginCore.RPC.CADProgramEnum.Revit), true);
                     text = SettingsCatalog.Translate("greeting");
                     again = SettingsCatalog.Translate("greeting");
-                });
+                }, many: true);
+                Assert.Contains("inputClientId=\"greeting\"", Assert.Single(asked));
                 Assert.Equal("Hej", text);
                 Assert.Equal("Hej", again);
             }
