@@ -13,11 +13,15 @@ namespace CalbedexBIM.Tests
         {
             var app = RevitSession.Open();
             var doc = app.ActiveUIDocument.Document;
-            // The user's own setting stands first in the model: the command finds its new one by name.
+            // The user's own setting stands first in the model and is current: the command finds its
+            // new one by name, and copies the in-session setup rather than the current setting.
             using (var t = new Transaction(doc, "user's setting"))
             {
                 t.Start();
                 doc.PrintManager.PrintSetup.SaveAs("Office A3");
+                var office = new FilteredElementCollector(doc).OfClass(typeof(PrintSetting)).Cast<PrintSetting>().Single();
+                office.PrintParameters.ColorDepth = ColorDepthType.BlackLine;
+                doc.PrintManager.PrintSetup.CurrentPrintSetting = office;
                 t.Commit();
             }
 
@@ -30,6 +34,7 @@ namespace CalbedexBIM.Tests
             Assert.Matches("^CalbedexBIM[0-9]+$", setting.Name);
             Assert.Equal(PaperPlacementType.Center, setting.PrintParameters.PaperPlacement);
             Assert.Equal(ZoomType.Zoom, setting.PrintParameters.ZoomType);
+            Assert.Equal(ColorDepthType.Color, setting.PrintParameters.ColorDepth);
             Assert.Equal(PaperPlacementType.LowerLeft, user.PrintParameters.PaperPlacement);
             Assert.Same(setting, doc.PrintManager.PrintSetup.CurrentPrintSetting);
         }
