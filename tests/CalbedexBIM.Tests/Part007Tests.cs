@@ -94,9 +94,12 @@ namespace CalbedexBIM.Tests
             Assert.True(camera.EyePosition.IsAlmostEqualTo(new XYZ(3, 4, 5) / 0.3048, 1e-6), camera.EyePosition.ToString());
             Assert.True(camera.ForwardDirection.IsAlmostEqualTo(XYZ.BasisX) && camera.UpDirection.IsAlmostEqualTo(XYZ.BasisZ));
 
-            // The next comment takes the same view; what the last one hid is shown again.
+            // The next comment takes the same view, set back to 1:100; what the last one hid is shown
+            // again.
+            view.Scale = 50;
             var again = Restore(app, handler, Viewpoint(41, 40));
             Assert.Equal(view.Id, again.Id);
+            Assert.Equal(100, again.Scale);
             Assert.True(again.IsElementVisibleInTemporaryViewMode(TemporaryViewMode.TemporaryHideIsolate, new ElementId(40)));
             Assert.False(again.IsElementVisibleInTemporaryViewMode(TemporaryViewMode.TemporaryHideIsolate, new ElementId(41)));
             Assert.Equal(2, new FilteredElementCollector(app.ActiveUIDocument.Document).OfClass(typeof(View3D)).GetElementCount());
