@@ -28,15 +28,21 @@ namespace CalbedexBIM.Tests
         // The start registers the host before the ribbon, each value in the slot its readers take:
         // Revit as the program the web views name their host after, the version number where the
         // box client reads the Revit API version, the add-in's own version where the web views
-        // take their client version. Mono has no WPF, so the ribbon's icons stop OnStartup after
-        // the registration.
+        // take their client version; TLS 1.1 and 1.2 are added to the protocols already enabled.
+        // Mono has no WPF, so the ribbon's icons stop OnStartup after the registration.
         [Fact]
         public void Start_registers_each_host_version_in_the_slot_its_readers_take()
         {
             CadProgramRegistry.Initialize(CADServiceCommandsCADProgramEnum.Navisworks, null, null, null, null);
             var ui = new UIControlledApplication(RevitSession.Product(), new AddInId(Guid.NewGuid(), "CalbedexBIM"));
+            var protocols = System.Net.ServicePointManager.SecurityProtocol;
+            System.Net.ServicePointManager.SecurityProtocol = System.Net.SecurityProtocolType.Tls;
 
             Record.Exception(() => new Calbedex.Plugins.Revit.App().OnStartup(ui));
+
+            // The protocols the process had stay enabled beside TLS 1.1 and 1.2.
+            Assert.Equal(System.Net.SecurityProtocolType.Tls | System.Net.SecurityProtocolType.Tls11 | System.Net.SecurityProtocolType.Tls12, System.Net.ServicePointManager.SecurityProtocol);
+            System.Net.ServicePointManager.SecurityProtocol = protocols;
 
             Assert.Equal(CADServiceCommandsCADProgramEnum.Revit, CadProgramRegistry.GetProgram());
             Assert.Same(CadProgram.Primary, CadProgramRegistry.GetProgramInfo());
