@@ -66,6 +66,8 @@ namespace CalbedexBIM.Tests
             string hash = AuthenticationHelper.HashIterated(AuthenticationHelper.HashIterated("secretpepper", 3) + "pepper", 1);
             Assert.Contains(">" + OtpGenerator.ComputeSaltedHash(hash, nonce) + "</", body);
             Assert.Contains(">anna</", body);
+            // The name goes out as a login identity, not as another identity kind.
+            Assert.Contains("ValueType>Login</", body);
             Assert.DoesNotContain("secret<", body);
         }
 
