@@ -85,6 +85,8 @@ namespace CalbedexBIM.Tests
 
             Assert.NotNull(view);
             Assert.NotEqual(22, view.Id.IntegerValue);
+            // The viewer's own view is made without imported, analytical and annotation categories.
+            Assert.True(view.AreImportCategoriesHidden && view.AreAnalyticalModelCategoriesHidden && view.AreAnnotationCategoriesHidden);
             Assert.False(view.IsElementVisibleInTemporaryViewMode(TemporaryViewMode.TemporaryHideIsolate, new ElementId(40)));
             Assert.True(view.IsElementVisibleInTemporaryViewMode(TemporaryViewMode.TemporaryHideIsolate, new ElementId(41)));
             Assert.Equal(new[] { 41 }, app.ActiveUIDocument.Selection.GetElementIds().Select(id => id.IntegerValue));
