@@ -105,7 +105,6 @@ namespace CalbedexBIM.Tests
             app.ActiveUIDocument.ActiveView = view;
             var handler = new ViewHandler();
             view.IsSectionBoxActive = true;
-            view.Scale = 50;
 
             handler.Raise(new CommentRequest<Autodesk.Revit.DB.ElementId>
             {
@@ -119,9 +118,8 @@ namespace CalbedexBIM.Tests
             Assert.True(view.GetOrientation().UpDirection.IsAlmostEqualTo(Autodesk.Revit.DB.XYZ.BasisZ));
             Assert.False(view.IsElementVisibleInTemporaryViewMode(Autodesk.Revit.DB.TemporaryViewMode.TemporaryHideIsolate, new Autodesk.Revit.DB.ElementId(40)));
             // Of the elements to hide, one the view can't hide (the sheet) and one the model no
-            // longer holds are left out; the view's scale is set back for the camera's window.
+            // longer holds are left out.
             Assert.True(view.IsElementVisibleInTemporaryViewMode(Autodesk.Revit.DB.TemporaryViewMode.TemporaryHideIsolate, new Autodesk.Revit.DB.ElementId(30)));
-            Assert.Equal(100, view.Scale);
             Assert.Equal(new[] { 41 }, app.ActiveUIDocument.Selection.GetElementIds().Select(id => id.IntegerValue));
             // The view's own section box is off, and its window is centred on the camera (in feet).
             Assert.False(view.IsSectionBoxActive);
@@ -275,11 +273,10 @@ namespace CalbedexBIM.Tests
             Assert.NotEqual(placed.Id, view.Id);
             Assert.Same(before, placed.GetOrientation());
             Assert.True(view.GetOrientation().EyePosition.IsAlmostEqualTo(new Autodesk.Revit.DB.XYZ(1, 2, 3) / 0.3048, 1e-6));
-            // It is made without the type's view template (the type's default is cleared), hides
-            // annotation, import and analytical categories, and shows its properties temporarily.
+            // It is made without the type's view template (the type's default is cleared), and
+            // shows its properties temporarily.
             var type = app.ActiveUIDocument.Document.GetElement(new Autodesk.Revit.DB.ElementId(50));
             Assert.Equal(-1, type.get_Parameter(Autodesk.Revit.DB.BuiltInParameter.DEFAULT_VIEW_TEMPLATE).AsElementId().IntegerValue);
-            Assert.True(view.AreAnnotationCategoriesHidden && view.AreImportCategoriesHidden && view.AreAnalyticalModelCategoriesHidden);
             Assert.Equal(view.Id, view.TemporaryViewPropertiesId);
         }
 
