@@ -138,6 +138,7 @@ namespace CalbedexBIM.Tests
         {
             var frame = new CameraFrame(new Vector32(1, 2, 3), new Vector32(0, 1, 0), new Vector32(0, 0, 1));
             var builder = new SnapshotTypes.BoxCommentLocationBuilder { Camera = new OrthographicCamera(frame, 1.5, 40) };
+            builder.ClippingPlanes.Add(new BoxCommentLocationModelClippingPlane { Location = new Vector32(1, 2, 3), Direction = new Vector32(0, 0, 1) });
 
             var model = builder.ToModel();
 
@@ -148,6 +149,8 @@ namespace CalbedexBIM.Tests
             Assert.Equal(1.0, model.Direction.Y);
             Assert.Equal(1.0, model.UpVector.Z);
             Assert.Equal(builder.Id.ToString(), model.Guid);
+            // The view's section box planes go with it.
+            Assert.Equal(3.0, Assert.Single(model.ClippingPlanes).Location.Z);
 
             // Without a camera: no projection and zero vectors.
             var none = new SnapshotTypes.BoxCommentLocationBuilder().ToModel();
