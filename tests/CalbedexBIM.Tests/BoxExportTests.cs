@@ -179,6 +179,7 @@ namespace CalbedexBIM.Tests
                 var view = manifest.Element(StringResolver.Decode(344066797));
                 Assert.Equal(new Vector32(2, 0, 0).Format(StringResolver.Decode(344066777)), (string)view.Attribute(StringResolver.Decode(344066308)));
                 Assert.NotNull(view.Element("basepoint"));
+                Assert.Equal("drawing.dwfx", (string)manifest.Elements().Single(e => e.Attribute(StringResolver.Decode(344094127)) != null).Attribute(StringResolver.Decode(344094127)));
                 Assert.Equal(new[] { "curves.xml", StringResolver.Decode(344094132) }, manifest.Elements().Select(e => (string)e.Attribute(StringResolver.Decode(344094091))).Where(path => path != null));
             }
             // Disposing the package removes its archive.
@@ -196,13 +197,20 @@ namespace CalbedexBIM.Tests
                 var main = WriteItem(package, new DimensionedItem("s344066586", 1, 2, 0.5, "<volume center=\"1,2,3\" />"));
                 main.IsLinked = true;
                 package.Items.Add(main);
-                package.Items.Add(WriteItem(package, new ConstantNameDescriptor("meta.xml")));
+                var meta = WriteItem(package, new ConstantNameDescriptor("meta.xml"));
+                meta.IsLinked = true;
+                package.Items.Add(meta);
 
                 package.Export("{3D}");
 
                 Assert.Equal(new[] { "s344066430", "s344066586" }, EntryNames(package.ArchivePath));
                 Assert.Equal(new[] { "curves.xml", "s344066430", "s344066586" }, EntryNames(package.SecondArchivePath));
                 Assert.Equal(Path.GetFileName(package.SecondArchivePath), package.ArchiveFileName);
+                // The program manifest gives the program's entry the output suffix and base point, and
+                // names each linked file by its file name (the main file's typed entry does not).
+                var program = System.Xml.Linq.XElement.Parse(EntryText(package.ArchivePath, "s344066430"));
+                Assert.Equal(new[] { "x", new Vector32(2, 0, 0).Format(StringResolver.Decode(344066777)) }, new[] { 344066496, 344066308 }.Select(id => (string)program.Element("revit").Attribute(StringResolver.Decode(id))));
+                Assert.Equal(new[] { "meta.xml" }, program.Elements().Select(e => (string)e.Attribute(StringResolver.Decode(344094127))).Where(name => name != null));
                 // The index of the second archive carries the same origin and levels.
                 var index = System.Xml.Linq.XElement.Parse(EntryText(package.SecondArchivePath, "s344066430"));
                 Assert.Equal(new Vector32(10, 3, 2).Format(StringResolver.Decode(344066777)), (string)index.Attribute(StringResolver.Decode(344066734)));
