@@ -240,6 +240,8 @@ namespace CalbedexBIM.Tests
             new ModelExporter2().ExportDocument(doc, path, false, true, (View)doc.GetElement(new ElementId(22)), out area, new System.Collections.Generic.List<XYZ>(), 1f, XYZ.Zero, null);
 
             Assert.Equal(new[] { "Model/Buffer_0000", "Model/Geometry_0001.xml", "[Content_Types].xml" }, EntryNames(path));
+            // The model XML names its one data block by that buffer's entry.
+            Assert.Equal(new[] { "Buffer_0000" }, System.Xml.Linq.XDocument.Parse(EntryText(path, "Model/Geometry_0001.xml")).Root.Descendants("DataBlock").Select(b => (string)b.Attribute("Index")));
             File.Delete(path);
 
             // The elements of its three listed categories (the first and the last here) get their
@@ -252,8 +254,8 @@ namespace CalbedexBIM.Tests
             doc = RevitSession.Open(modelPath).ActiveUIDocument.Document;
             new ModelExporter2().ExportDocument(doc, path, false, true, (View)doc.GetElement(new ElementId(22)), out area, new System.Collections.Generic.List<XYZ>(), 1f, XYZ.Zero, null);
 
-            var marks = System.Xml.Linq.XDocument.Parse(EntryText(path, "Model/Geometry_0001.xml")).Root.Elements("Element").SelectMany(e => e.Elements("Parameter")).Select(p => (string)p.Attribute("Value"));
-            Assert.Equal(new[] { "L1", "S1" }, marks.Where(m => m == "L1" || m == "S1").OrderBy(m => m));
+            var marks = System.Xml.Linq.XDocument.Parse(EntryText(path, "Model/Geometry_0001.xml")).Root.Elements("Element").SelectMany(e => e.Elements("Parameter")).Select(p => (string)p.Attribute("Name") + ":" + (string)p.Attribute("Value"));
+            Assert.Equal(new[] { "Mark:L1", "Mark:S1" }, marks.Where(m => m.EndsWith(":L1") || m.EndsWith(":S1")).OrderBy(m => m));
             File.Delete(path);
             File.Delete(modelPath);
         }
