@@ -46,8 +46,9 @@ namespace CalbedexBIM.Tests
         // box export's and the upload's settings): a view's page starts empty and grows to its
         // drawing, drawn at its printed size (where on the page rests on the FitType.Page join, which
         // the closing note lists as doubtful, so only the size is checked); a sheet whose drawing runs
-        // past its title block gets a grown page too, and the drawing is centred on it instead of
-        // being placed by the title block's corner. The page script writes its numbers in a hidden
+        // past its title block's sides gets a wider page, of the title block's height, and the
+        // drawing is centred on it both ways instead of being placed by the title block's corner.
+        // The page script writes its numbers in a hidden
         // format, so the laid-out page and transform are read from the exporter.
         [Fact]
         public void A_drawing_larger_than_its_page_grows_the_page_and_a_sheets_drawing_is_centred_on_it()
@@ -60,7 +61,7 @@ namespace CalbedexBIM.Tests
             var sheet = new DiagramShape();
             sheet.SetLine(new BoundingBox4(Point2D2.Zero(), new Point2D2(0.42, 0.297)));
             sheet.SetStroke(FitType.Bounds);
-            foreach (var (settings, min, max) in new[] { (view, new Point2D2(0.105, 0.205), new Point2D2(0.305, 0.355)), (sheet, new Point2D2(-0.04, 0), new Point2D2(0.46, 0.297)) })
+            foreach (var (settings, min, max, height) in new[] { (view, new Point2D2(0.105, 0.205), new Point2D2(0.305, 0.355), 0.15), (sheet, new Point2D2(-0.04, 0.05), new Point2D2(0.46, 0.2), 0.297) })
             {
                 settings.SetFlag(DetailLevel.Fine);
                 settings.SetEnabled(true);
@@ -74,11 +75,11 @@ namespace CalbedexBIM.Tests
                 var page = (PageSize)typeof(ReportExporter).GetField("pageSize", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(exporter);
                 var transform = (AffineTransform)typeof(ReportExporter).GetField("transform", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(exporter);
                 Assert.Equal(MathUtil.MmToPoints((float)((max.X - min.X) * 1000)), page.Width, 1);
-                Assert.Equal(MathUtil.MmToPoints((float)((max.Y - min.Y) * 1000)), page.Height, 1);
+                Assert.Equal(MathUtil.MmToPoints((float)(height * 1000)), page.Height, 1);
                 Point2D2 corner = transform.Transform(min), opposite = transform.Transform(max);
-                Assert.Equal(new[] { page.Width, page.Height }.Select(v => Math.Round(v)), new[] { opposite.X - corner.X, opposite.Y - corner.Y }.Select(v => Math.Round(v)));
+                Assert.Equal(new[] { page.Width, MathUtil.MmToPoints((float)((max.Y - min.Y) * 1000)) }.Select(v => Math.Round(v)), new[] { opposite.X - corner.X, opposite.Y - corner.Y }.Select(v => Math.Round(v)));
                 if (settings == sheet)
-                    Assert.Equal(new[] { 0d, 0d }, new[] { Math.Round(corner.X), Math.Round(corner.Y) });
+                    Assert.Equal(new[] { 0d, Math.Round(page.Height / 2) }, new[] { Math.Round(corner.X), Math.Round((corner.Y + opposite.Y) / 2) });
             }
             Directory.Delete(folder, true);
         }
