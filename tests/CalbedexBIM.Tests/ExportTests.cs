@@ -28,6 +28,9 @@ namespace CalbedexBIM.Tests
             other.Start();
             other.Join();
             Assert.IsType<InvalidOperationException>(error);
+            // A schedule counts as the other kind.
+            session.Initialize(RevitSession.OpenEdited(model => model.Replace("</model>", "<element id=\"60\" class=\"ViewSchedule\" name=\"Doors\" viewType=\"Schedule\" /></model>")).ActiveUIDocument.Document);
+            Assert.True(session.IncludesLinks);
         }
 
         // The upload page's preview of a drawing (GetFilePreview through the page's HostAdapter):
