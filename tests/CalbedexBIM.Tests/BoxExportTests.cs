@@ -174,11 +174,11 @@ namespace CalbedexBIM.Tests
                 Assert.Equal(new Vector32(10, 3, 2).Format(StringResolver.Decode(344066777)), (string)manifest.Attribute(StringResolver.Decode(344066734)));
                 var level = Assert.Single(manifest.Elements(StringResolver.Decode(344066343)));
                 Assert.Equal(new[] { "Level 2", "True", "L2", "12.5" }, new[] { 344077602, 344066387, 344066399, 344066382 }.Select(id => (string)level.Attribute(StringResolver.Decode(id))));
-                // It names the project number and angle, the view with its base point and extra
-                // elements, and lists every file, the linked one included.
+                // It names the project number and angle, the view by name and kind with its base point
+                // and extra elements, and lists every file, the linked one included.
                 Assert.Equal(new[] { "P1", (Math.PI / 2).ToString(StringResolver.Decode(344066756), System.Globalization.CultureInfo.InvariantCulture) }, new[] { 344066727, 344067058 }.Select(id => (string)manifest.Attribute(StringResolver.Decode(id))));
                 var view = manifest.Element(StringResolver.Decode(344066797));
-                Assert.Equal(new Vector32(2, 0, 0).Format(StringResolver.Decode(344066777)), (string)view.Attribute(StringResolver.Decode(344066308)));
+                Assert.Equal(new[] { "{3D}", StringResolver.Decode(344073041), new Vector32(2, 0, 0).Format(StringResolver.Decode(344066777)) }, new[] { 344066797, 344066329, 344066308 }.Select(id => (string)view.Attribute(StringResolver.Decode(id))));
                 Assert.NotNull(view.Element("basepoint"));
                 Assert.Equal("drawing.dwfx", (string)manifest.Elements().Single(e => e.Attribute(StringResolver.Decode(344094127)) != null).Attribute(StringResolver.Decode(344094127)));
                 Assert.Equal(new[] { "curves.xml", StringResolver.Decode(344094132) }, manifest.Elements().Select(e => (string)e.Attribute(StringResolver.Decode(344094091))).Where(path => path != null));
@@ -201,28 +201,38 @@ namespace CalbedexBIM.Tests
                 var meta = WriteItem(package, new ConstantNameDescriptor("meta.xml"));
                 meta.IsLinked = true;
                 package.Items.Add(meta);
+                package.ExtraElements.Add(new System.Xml.Linq.XElement("basepoint"));
 
                 package.Export("{3D}");
 
                 Assert.Equal(new[] { "s344066430", "s344066586" }, EntryNames(package.ArchivePath));
                 Assert.Equal(new[] { "curves.xml", "s344066430", "s344066586" }, EntryNames(package.SecondArchivePath));
                 Assert.Equal(Path.GetFileName(package.SecondArchivePath), package.ArchiveFileName);
-                // The program manifest gives the program's entry the output suffix and base point, and
-                // names each linked file by its file name (the main file's typed entry does not).
+                // The program manifest names the project (its unit separator a space), its number and
+                // version; the program's entry names the view and its kind, the output suffix and the
+                // base point, and holds the extra elements; each linked file is named by its file
+                // name (the main file's typed entry is not).
                 var program = System.Xml.Linq.XElement.Parse(EntryText(package.ArchivePath, "s344066430"));
-                Assert.Equal(new[] { "x", new Vector32(2, 0, 0).Format(StringResolver.Decode(344066777)) }, new[] { 344066496, 344066308 }.Select(id => (string)program.Element("revit").Attribute(StringResolver.Decode(id))));
+                Assert.Equal(new[] { "Office 1", "P1", StringResolver.Decode(344066789) }, new[] { 344066737, 344066727, 344066805 }.Select(id => (string)program.Attribute(StringResolver.Decode(id))));
+                var revit = program.Element("revit");
+                Assert.Equal(new[] { "{3D}", StringResolver.Decode(344073041), "x", new Vector32(2, 0, 0).Format(StringResolver.Decode(344066777)) }, new[] { "revit", StringResolver.Decode(344066329), StringResolver.Decode(344066496), StringResolver.Decode(344066308) }.Select(name => (string)revit.Attribute(name)));
+                Assert.NotNull(revit.Element("basepoint"));
                 Assert.Equal(new[] { "meta.xml" }, program.Elements().Select(e => (string)e.Attribute(StringResolver.Decode(344094127))).Where(name => name != null));
                 // The index of the second archive carries the same origin and levels.
                 var index = System.Xml.Linq.XElement.Parse(EntryText(package.SecondArchivePath, "s344066430"));
                 Assert.Equal(new Vector32(10, 3, 2).Format(StringResolver.Decode(344066777)), (string)index.Attribute(StringResolver.Decode(344066734)));
                 var level = Assert.Single(index.Element(StringResolver.Decode(344066050)).Elements());
                 Assert.Equal(new[] { "Level 2", "L2", "12.5" }, new[] { 344077602, 344066496, 344066382 }.Select(id => (string)level.Attribute(StringResolver.Decode(id))));
-                // The main file's entry carries its bounding volume, renamed to the index's name.
-                var volume = index.Elements(StringResolver.Decode(344094255)).Single(e => (string)e.Attribute(StringResolver.Decode(344094091)) == "s344066586").Elements().Single();
+                // The main file's entry carries its sizes and scale, and its bounding volume renamed
+                // to the index's name.
+                var mainEntry = index.Elements(StringResolver.Decode(344094255)).Single(e => (string)e.Attribute(StringResolver.Decode(344094091)) == "s344066586");
+                Assert.Equal(new[] { "1", "2", "0.5000000000" }, new[] { 344094207, 344094187, 344093723 }.Select(id => (string)mainEntry.Attribute(StringResolver.Decode(id))));
+                var volume = mainEntry.Elements().Single();
                 Assert.Equal(new[] { StringResolver.Decode(344093735), "1,2,3" }, new[] { volume.Name.LocalName, (string)volume.Attribute("center") });
-                // The index names the project and angle, and each file's entry carries the checksum
-                // of its bytes.
-                Assert.Equal("Office", (string)index.Element(StringResolver.Decode(344066558)).Attribute(StringResolver.Decode(344067503)));
+                // The index names the project number and angle, the project's name, kind, output
+                // suffix and version, and each file's entry carries the checksum of its bytes.
+                var project = index.Element(StringResolver.Decode(344066558));
+                Assert.Equal(new[] { "P1", "Office 1", StringResolver.Decode(344066074), "x", StringResolver.Decode(344066789) }, new[] { (string)index.Attribute(StringResolver.Decode(344066496)) }.Concat(new[] { 344067503, 344066537, 344066496, 344066805 }.Select(id => (string)project.Attribute(StringResolver.Decode(id)))));
                 Assert.Equal((Math.PI / 2).ToString(StringResolver.Decode(344066756), System.Globalization.CultureInfo.InvariantCulture), (string)index.Attribute(StringResolver.Decode(344067058)));
                 string checksum = HashUtility.ComputeUrlSafeHash(StringResolver.Decode(344066105) + HashUtility.ComputeMd5Base64(Encoding.UTF8.GetBytes("data")));
                 Assert.Equal(checksum, (string)index.Elements().Single(e => (string)e.Attribute(StringResolver.Decode(344094091)) == "curves.xml").Attribute(StringResolver.Decode(344094144)));
@@ -299,7 +309,7 @@ namespace CalbedexBIM.Tests
         {
             var package = new ModelExporter.ExportContext2
             {
-                ProjectName = "Office",
+                ProjectName = "Office\u001F1",
                 ProjectNumber = "P1",
                 Origin = new Vector32(10, 3, 0),
                 BasePoint = new Vector32(2, 0, 0),
