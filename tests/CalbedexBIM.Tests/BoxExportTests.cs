@@ -46,8 +46,9 @@ namespace CalbedexBIM.Tests
         // box export's and the upload's settings): a view's page starts empty and grows to its
         // drawing, drawn at its printed size (where on the page rests on the FitType.Page join, which
         // the closing note lists as doubtful, so only the size is checked); a sheet whose drawing runs
-        // past its title block's sides gets a wider page, of the title block's height, and the
-        // drawing is centred on it both ways instead of being placed by the title block's corner.
+        // past its title block's sides, or past its top and bottom, gets a page grown that way only,
+        // and the drawing is centred on it both ways instead of being placed by the title block's
+        // corner.
         // The page script writes its numbers in a hidden
         // format, so the laid-out page and transform are read from the exporter.
         [Fact]
@@ -61,7 +62,7 @@ namespace CalbedexBIM.Tests
             var sheet = new DiagramShape();
             sheet.SetLine(new BoundingBox4(Point2D2.Zero(), new Point2D2(0.42, 0.297)));
             sheet.SetStroke(FitType.Bounds);
-            foreach (var (settings, min, max, height) in new[] { (view, new Point2D2(0.105, 0.205), new Point2D2(0.305, 0.355), 0.15), (sheet, new Point2D2(-0.04, 0.05), new Point2D2(0.46, 0.2), 0.297) })
+            foreach (var (settings, min, max, size) in new[] { (view, new Point2D2(0.105, 0.205), new Point2D2(0.305, 0.355), new Point2D2(0.2, 0.15)), (sheet, new Point2D2(-0.04, 0.05), new Point2D2(0.46, 0.2), new Point2D2(0.5, 0.297)), (sheet, new Point2D2(0.1, -0.05), new Point2D2(0.3, 0.35), new Point2D2(0.42, 0.4)) })
             {
                 settings.SetFlag(DetailLevel.Fine);
                 settings.SetEnabled(true);
@@ -74,12 +75,12 @@ namespace CalbedexBIM.Tests
 
                 var page = (PageSize)typeof(ReportExporter).GetField("pageSize", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(exporter);
                 var transform = (AffineTransform)typeof(ReportExporter).GetField("transform", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(exporter);
-                Assert.Equal(MathUtil.MmToPoints((float)((max.X - min.X) * 1000)), page.Width, 1);
-                Assert.Equal(MathUtil.MmToPoints((float)(height * 1000)), page.Height, 1);
+                Assert.Equal(MathUtil.MmToPoints((float)(size.X * 1000)), page.Width, 1);
+                Assert.Equal(MathUtil.MmToPoints((float)(size.Y * 1000)), page.Height, 1);
                 Point2D2 corner = transform.Transform(min), opposite = transform.Transform(max);
-                Assert.Equal(new[] { page.Width, MathUtil.MmToPoints((float)((max.Y - min.Y) * 1000)) }.Select(v => Math.Round(v)), new[] { opposite.X - corner.X, opposite.Y - corner.Y }.Select(v => Math.Round(v)));
+                Assert.Equal(new[] { max.X - min.X, max.Y - min.Y }.Select(v => Math.Round(MathUtil.MmToPoints((float)(v * 1000)))), new[] { opposite.X - corner.X, opposite.Y - corner.Y }.Select(v => Math.Round(v)));
                 if (settings == sheet)
-                    Assert.Equal(new[] { 0d, Math.Round(page.Height / 2) }, new[] { Math.Round(corner.X), Math.Round((corner.Y + opposite.Y) / 2) });
+                    Assert.Equal(new[] { Math.Round(page.Width / 2), Math.Round(page.Height / 2) }, new[] { Math.Round((corner.X + opposite.X) / 2), Math.Round((corner.Y + opposite.Y) / 2) });
             }
             Directory.Delete(folder, true);
         }
