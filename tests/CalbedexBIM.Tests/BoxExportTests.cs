@@ -163,12 +163,13 @@ namespace CalbedexBIM.Tests
                 var linked = WriteItem(package, new ConstantNameDescriptor("drawing.dwfx"));
                 linked.IsLinked = true;
                 package.Items.Add(linked);
+                package.Items.Add(WriteItem(package, new MeshFaceEntry("sheet.dwfx", "unique", new BoundingBoxUV(0, 0, 0.42, 0.297), XYZ.Zero, XYZ.BasisX, XYZ.BasisY, null, new byte[0], "A-101")));
                 package.ExtraElements.Add(new System.Xml.Linq.XElement("basepoint"));
 
                 package.Export("{3D}");
                 archive = package.ArchivePath;
 
-                Assert.Equal(new[] { "curves.xml", "s344066430" }, EntryNames(package.ArchivePath));
+                Assert.Equal(new[] { "curves.xml", "s344066430", "sheet.dwfx" }, EntryNames(package.ArchivePath));
                 // The manifest places the model by its origin less the turned base point, and
                 // each level at its elevation above the origin.
                 var manifest = System.Xml.Linq.XElement.Parse(EntryText(package.ArchivePath, "s344066430"));
@@ -182,7 +183,9 @@ namespace CalbedexBIM.Tests
                 Assert.Equal(new[] { "{3D}", StringResolver.Decode(344073041), new Vector32(2, 0, 0).Format(StringResolver.Decode(344066777)) }, new[] { 344066797, 344066329, 344066308 }.Select(id => (string)view.Attribute(StringResolver.Decode(id))));
                 Assert.NotNull(view.Element("basepoint"));
                 Assert.Equal("drawing.dwfx", (string)manifest.Elements().Single(e => e.Attribute(StringResolver.Decode(344094127)) != null).Attribute(StringResolver.Decode(344094127)));
-                Assert.Equal(new[] { "curves.xml", StringResolver.Decode(344094132) }, manifest.Elements().Select(e => (string)e.Attribute(StringResolver.Decode(344094091))).Where(path => path != null));
+                Assert.Equal(new[] { "curves.xml", StringResolver.Decode(344094132), "sheet.dwfx" }, manifest.Elements().Select(e => (string)e.Attribute(StringResolver.Decode(344094091))).Where(path => path != null));
+                // A sheet's record is placed by the base point.
+                Assert.Equal("2.00000000, 0.00000000, 0.00000000", (string)manifest.Elements().Single(e => (string)e.Attribute(StringResolver.Decode(344094091)) == "sheet.dwfx").Attribute("xyz_vector"));
             }
             // Disposing the package removes its archive.
             Assert.False(File.Exists(archive));

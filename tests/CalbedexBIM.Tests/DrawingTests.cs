@@ -276,17 +276,22 @@ namespace CalbedexBIM.Tests
             Directory.Delete(folder, true);
         }
 
-        // The box export writes each drawing's record into its manifest (ModelExporter): a sheet's
-        // record carries the kind and the fixed flag that DrawingExporter2's twin record carries.
+        // The box export writes each drawing's record into its manifest (ModelExporter, under the
+        // package's base point): a sheet's record carries the kind and the fixed flag that
+        // DrawingExporter2's twin record carries; it names the sheet (its unique id and number) and
+        // its metadata file, and places the drawing: its origin moved by the base point, its two
+        // axes, and its height (the elevation raised by the base point's Y).
         [Fact]
-        public void A_sheets_drawing_record_carries_its_kind()
+        public void A_sheets_drawing_record_carries_its_kind_names_and_placement()
         {
-            var sheet = new MeshFaceEntry("sheet.dwfx", "unique", new Autodesk.Revit.DB.BoundingBoxUV(0, 0, 0.42, 0.297), Autodesk.Revit.DB.XYZ.Zero, Autodesk.Revit.DB.XYZ.BasisX, Autodesk.Revit.DB.XYZ.BasisY, null, new byte[0], "A-101");
+            var sheet = new MeshFaceEntry("sheet.dwfx", "unique", new Autodesk.Revit.DB.BoundingBoxUV(0, 0, 0.42, 0.297), Autodesk.Revit.DB.XYZ.Zero, Autodesk.Revit.DB.XYZ.BasisX, Autodesk.Revit.DB.XYZ.BasisY, 1.5, new byte[0], "A-101") { Remarks = "meta.xml" };
 
-            XElement record = sheet.ToXml(Plugin.Interopability.Vector32.Zero());
+            XElement record = sheet.ToXml(new Plugin.Interopability.Vector32(1, 2, 3));
 
             Assert.Equal(StringResolver.Decode(344093695), (string)record.Attribute("lib_library"));
             Assert.Equal(bool.TrueString, (string)record.Attribute("fixed"));
+            Assert.Equal(new[] { "unique", "A-101", "meta.xml", "1.00000000, 2.00000000, 3.00000000", "1.00000000, 0.00000000, 0.00000000", "0.00000000, 1.00000000, 0.00000000", "3.5" },
+                new[] { StringResolver.Decode(344093472), StringResolver.Decode(344093184), "additionalinfo", "xyz_vector", "xc_vector", "yc_vector", "offset" }.Select(name => (string)record.Attribute(name)));
         }
 
         // A drawing written as XML (DrawingLoader.ToXmlElement) is read back element by element
