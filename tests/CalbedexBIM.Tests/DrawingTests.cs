@@ -360,18 +360,18 @@ namespace CalbedexBIM.Tests
 
             // The page's lines stand in the same frame as its text: a line drawn from the text's
             // origin under the same transform starts where the text does (its stroke's thickness
-            // scaled too), and the clip box of the canvas holding the text (grown by one) goes
-            // round it.
+            // scaled too, in its stroke's colour), and the clip box of the canvas holding the text
+            // (grown by one) goes round it.
             var line = new XElement(StringResolver.Decode(344075498),
                 new XAttribute(StringResolver.Decode(344091095), "M 1,3 L 5,3"),
-                new XAttribute(StringResolver.Decode(344112275), "#000000"),
+                new XAttribute(StringResolver.Decode(344112275), "#FF0000"),
                 new XAttribute(StringResolver.Decode(344112286), "0.5"));
             var canvas = new XElement(StringResolver.Decode(344112189), new XAttribute(StringResolver.Decode(344112215), "M 0,0 L 30,0 30,30 0,30"), text,
                 new XElement(StringResolver.Decode(344112189), new XAttribute(StringResolver.Decode(344112220), "2,0,0,2,10,20"), line));
             List<SheetElement> placed = Parse(canvas, fonts).SelectMany(primitive => primitive.Build(0, 0)).ToList();
             Glyph clipped = Assert.Single(placed.OfType<Glyph>());
             MapRegion drawn = Assert.Single(placed.OfType<MapRegion>());
-            Assert.Equal(new[] { 12d, -26d, 1d }, new[] { drawn.Points[0].X, drawn.Points[0].Y, drawn.Scale2 });
+            Assert.Equal(new[] { 12d, -26d, 1d, 0xFF0000 }, new[] { drawn.Points[0].X, drawn.Points[0].Y, drawn.Scale2, drawn.Order });
             Assert.Equal(new[] { 12d, -26d }, new[] { clipped.Position.X, clipped.Position.Y });
             Assert.Equal(new[] { "-1,-31", "31,-31", "31,1", "-1,1", "-1,-31" }, Assert.Single(clipped.Paths).Select(p => p.X + "," + p.Y));
         }
