@@ -207,15 +207,16 @@ namespace CalbedexBIM.Tests
         [Fact]
         public void The_winding_rule_decides_whether_two_overlapping_squares_fill_their_overlap()
         {
-            var squares = new List<List<Point2D2>> { Square(0, 0, 4), Square(2, 2, 4) };
+            var squares = new List<List<Point2D2>> { Square(1, 1, 4), Square(3, 3, 4) };
 
             int[] odd = PointIndexer.ComputeIndices(squares, 3, out List<Point2D2> oddAdded, ComparisonKind.Odd);
             int[] nonZero = PointIndexer.ComputeIndices(squares, 3, out List<Point2D2> nonZeroAdded, ComparisonKind.NonZero);
 
-            // The crossings of the two outlines are new points, numbered after the input points.
+            // The crossings of the two outlines are new points, numbered after the input points, at
+            // their places in the outlines' frame (the tessellator measures from the first point).
             var oddPoints = squares.SelectMany(s => s).Concat(oddAdded).ToList();
             var nonZeroPoints = squares.SelectMany(s => s).Concat(nonZeroAdded).ToList();
-            Assert.Equal(2, oddAdded.Count);
+            Assert.Equal(new[] { "3,5", "5,3" }, oddAdded.Select(p => p.X + "," + p.Y).OrderBy(p => p));
             Assert.Equal(16 + 16 - 2 * 4, Area(oddPoints, odd), 6);
             Assert.Equal(16 + 16 - 4, Area(nonZeroPoints, nonZero), 6);
         }
