@@ -111,16 +111,17 @@ namespace CalbedexBIM.Tests
         {
             using (var package = new ModelExporter.ExportContext2())
             {
-                var file = new PluginCore.RPC.PririLorFile { Name = "A101.dwfx", FolderID = 5, SelectedStatusID = 3, Properties = new System.Collections.Generic.List<PluginCore.RPC.PririLorProperty> { new PluginCore.RPC.PririLorProperty { PropertyDefinitionMasterID = 41, DummyString = "Design" } } };
+                var file = new PluginCore.RPC.PririLorFile { Name = "A101.dwfx", FolderID = 5, MasterID = 9, AreaFileID = 11, SelectedStatusID = 3, Properties = new System.Collections.Generic.List<PluginCore.RPC.PririLorProperty> { new PluginCore.RPC.PririLorProperty { PropertyDefinitionMasterID = 41, DummyString = "Design" } } };
 
-                var item = ModelExporter.SaveCadUploadXml(package.GetPath(), file, "S7.dwfx", 7, null);
+                var item = ModelExporter.SaveCadUploadXml(package.GetPath(), file, "S7.dwfx", 7, 13);
 
                 string xml = File.ReadAllText(Path.Combine(package.GetPath(), item.Path));
                 Assert.Contains("A101.dwfx", xml);
                 Assert.Contains("S7.dwfx", xml);
-                // With its folder, status, upload log and box property values.
+                // With its folder, the box file it replaces and its area file, status, upload log,
+                // package and box property values.
                 var root = System.Xml.Linq.XDocument.Parse(xml).Root;
-                Assert.Equal(new[] { "5", "3", "7" }, new[] { "FolderID", "StatusCodeID", "UploadLogID" }.Select(name => (string)root.Attribute(name)));
+                Assert.Equal(new[] { "5", "9", "11", "3", "7", "13" }, new[] { "FolderID", "MasterID", "AreaFileID", "StatusCodeID", "UploadLogID", "SelectedPackageID" }.Select(name => (string)root.Attribute(name)));
                 Assert.Equal(new[] { "41", "Design" }, root.Descendants().Single(e => e.Attribute("Key") != null).Attributes().Where(a => a.Name == "Key" || a.Name == "Value").Select(a => a.Value));
             }
         }
