@@ -46,8 +46,10 @@ namespace CalbedexBIM.Tests
         // box export's and the upload's settings): a view's page starts empty and grows to its
         // drawing, drawn at its printed size (where on the page rests on the FitType.Page join, which
         // the closing note lists as doubtful, so only the size is checked); a sheet whose drawing runs
-        // past its title block gets a grown page too, and the drawing is centred on it instead of
-        // being placed by the title block's corner. The page script writes its numbers in a hidden
+        // past its title block's sides, or past its top and bottom, gets a page grown that way only,
+        // and the drawing is centred on it both ways instead of being placed by the title block's
+        // corner.
+        // The page script writes its numbers in a hidden
         // format, so the laid-out page and transform are read from the exporter.
         [Fact]
         public void A_drawing_larger_than_its_page_grows_the_page_and_a_sheets_drawing_is_centred_on_it()
@@ -60,7 +62,7 @@ namespace CalbedexBIM.Tests
             var sheet = new DiagramShape();
             sheet.SetLine(new BoundingBox4(Point2D2.Zero(), new Point2D2(0.42, 0.297)));
             sheet.SetStroke(FitType.Bounds);
-            foreach (var (settings, min, max) in new[] { (view, new Point2D2(0.105, 0.205), new Point2D2(0.305, 0.355)), (sheet, new Point2D2(-0.04, 0), new Point2D2(0.46, 0.297)) })
+            foreach (var (settings, min, max, size) in new[] { (view, new Point2D2(0.105, 0.205), new Point2D2(0.305, 0.355), new Point2D2(0.2, 0.15)), (sheet, new Point2D2(-0.04, 0.05), new Point2D2(0.46, 0.2), new Point2D2(0.5, 0.297)), (sheet, new Point2D2(0.1, -0.05), new Point2D2(0.3, 0.35), new Point2D2(0.42, 0.4)) })
             {
                 settings.SetFlag(DetailLevel.Fine);
                 settings.SetEnabled(true);
@@ -73,12 +75,12 @@ namespace CalbedexBIM.Tests
 
                 var page = (PageSize)typeof(ReportExporter).GetField("pageSize", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(exporter);
                 var transform = (AffineTransform)typeof(ReportExporter).GetField("transform", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(exporter);
-                Assert.Equal(MathUtil.MmToPoints((float)((max.X - min.X) * 1000)), page.Width, 1);
-                Assert.Equal(MathUtil.MmToPoints((float)((max.Y - min.Y) * 1000)), page.Height, 1);
+                Assert.Equal(MathUtil.MmToPoints((float)(size.X * 1000)), page.Width, 1);
+                Assert.Equal(MathUtil.MmToPoints((float)(size.Y * 1000)), page.Height, 1);
                 Point2D2 corner = transform.Transform(min), opposite = transform.Transform(max);
-                Assert.Equal(new[] { page.Width, page.Height }.Select(v => Math.Round(v)), new[] { opposite.X - corner.X, opposite.Y - corner.Y }.Select(v => Math.Round(v)));
+                Assert.Equal(new[] { max.X - min.X, max.Y - min.Y }.Select(v => Math.Round(MathUtil.MmToPoints((float)(v * 1000)))), new[] { opposite.X - corner.X, opposite.Y - corner.Y }.Select(v => Math.Round(v)));
                 if (settings == sheet)
-                    Assert.Equal(new[] { 0d, 0d }, new[] { Math.Round(corner.X), Math.Round(corner.Y) });
+                    Assert.Equal(new[] { Math.Round(page.Width / 2), Math.Round(page.Height / 2) }, new[] { Math.Round((corner.X + opposite.X) / 2), Math.Round((corner.Y + opposite.Y) / 2) });
             }
             Directory.Delete(folder, true);
         }
@@ -109,16 +111,17 @@ namespace CalbedexBIM.Tests
         {
             using (var package = new ModelExporter.ExportContext2())
             {
-                var file = new PluginCore.RPC.PririLorFile { Name = "A101.dwfx", FolderID = 5, SelectedStatusID = 3, Properties = new System.Collections.Generic.List<PluginCore.RPC.PririLorProperty> { new PluginCore.RPC.PririLorProperty { PropertyDefinitionMasterID = 41, DummyString = "Design" } } };
+                var file = new PluginCore.RPC.PririLorFile { Name = "A101.dwfx", FolderID = 5, MasterID = 9, AreaFileID = 11, SelectedStatusID = 3, Properties = new System.Collections.Generic.List<PluginCore.RPC.PririLorProperty> { new PluginCore.RPC.PririLorProperty { PropertyDefinitionMasterID = 41, DummyString = "Design" } } };
 
-                var item = ModelExporter.SaveCadUploadXml(package.GetPath(), file, "S7.dwfx", 7, null);
+                var item = ModelExporter.SaveCadUploadXml(package.GetPath(), file, "S7.dwfx", 7, 13);
 
                 string xml = File.ReadAllText(Path.Combine(package.GetPath(), item.Path));
                 Assert.Contains("A101.dwfx", xml);
                 Assert.Contains("S7.dwfx", xml);
-                // With its folder, status, upload log and box property values.
+                // With its folder, the box file it replaces and its area file, status, upload log,
+                // package and box property values.
                 var root = System.Xml.Linq.XDocument.Parse(xml).Root;
-                Assert.Equal(new[] { "5", "3", "7" }, new[] { "FolderID", "StatusCodeID", "UploadLogID" }.Select(name => (string)root.Attribute(name)));
+                Assert.Equal(new[] { "5", "9", "11", "3", "7", "13" }, new[] { "FolderID", "MasterID", "AreaFileID", "StatusCodeID", "UploadLogID", "SelectedPackageID" }.Select(name => (string)root.Attribute(name)));
                 Assert.Equal(new[] { "41", "Design" }, root.Descendants().Single(e => e.Attribute("Key") != null).Attributes().Where(a => a.Name == "Key" || a.Name == "Value").Select(a => a.Value));
             }
         }
@@ -161,25 +164,29 @@ namespace CalbedexBIM.Tests
                 var linked = WriteItem(package, new ConstantNameDescriptor("drawing.dwfx"));
                 linked.IsLinked = true;
                 package.Items.Add(linked);
+                package.Items.Add(WriteItem(package, new MeshFaceEntry("sheet.dwfx", "unique", new BoundingBoxUV(0, 0, 0.42, 0.297), XYZ.Zero, XYZ.BasisX, XYZ.BasisY, null, new byte[0], "A-101")));
                 package.ExtraElements.Add(new System.Xml.Linq.XElement("basepoint"));
 
                 package.Export("{3D}");
                 archive = package.ArchivePath;
 
-                Assert.Equal(new[] { "curves.xml", "s344066430" }, EntryNames(package.ArchivePath));
+                Assert.Equal(new[] { "curves.xml", "s344066430", "sheet.dwfx" }, EntryNames(package.ArchivePath));
                 // The manifest places the model by its origin less the turned base point, and
                 // each level at its elevation above the origin.
                 var manifest = System.Xml.Linq.XElement.Parse(EntryText(package.ArchivePath, "s344066430"));
                 Assert.Equal(new Vector32(10, 3, 2).Format(StringResolver.Decode(344066777)), (string)manifest.Attribute(StringResolver.Decode(344066734)));
                 var level = Assert.Single(manifest.Elements(StringResolver.Decode(344066343)));
                 Assert.Equal(new[] { "Level 2", "True", "L2", "12.5" }, new[] { 344077602, 344066387, 344066399, 344066382 }.Select(id => (string)level.Attribute(StringResolver.Decode(id))));
-                // It names the project number and angle, the view with its base point and extra
-                // elements, and lists every file, the linked one included.
+                // It names the project number and angle, the view by name and kind with its base point
+                // and extra elements, and lists every file, the linked one included.
                 Assert.Equal(new[] { "P1", (Math.PI / 2).ToString(StringResolver.Decode(344066756), System.Globalization.CultureInfo.InvariantCulture) }, new[] { 344066727, 344067058 }.Select(id => (string)manifest.Attribute(StringResolver.Decode(id))));
                 var view = manifest.Element(StringResolver.Decode(344066797));
-                Assert.Equal(new Vector32(2, 0, 0).Format(StringResolver.Decode(344066777)), (string)view.Attribute(StringResolver.Decode(344066308)));
+                Assert.Equal(new[] { "{3D}", StringResolver.Decode(344073041), new Vector32(2, 0, 0).Format(StringResolver.Decode(344066777)) }, new[] { 344066797, 344066329, 344066308 }.Select(id => (string)view.Attribute(StringResolver.Decode(id))));
                 Assert.NotNull(view.Element("basepoint"));
-                Assert.Equal(new[] { "curves.xml", StringResolver.Decode(344094132) }, manifest.Elements().Select(e => (string)e.Attribute(StringResolver.Decode(344094091))).Where(path => path != null));
+                Assert.Equal("drawing.dwfx", (string)manifest.Elements().Single(e => e.Attribute(StringResolver.Decode(344094127)) != null).Attribute(StringResolver.Decode(344094127)));
+                Assert.Equal(new[] { "curves.xml", StringResolver.Decode(344094132), "sheet.dwfx" }, manifest.Elements().Select(e => (string)e.Attribute(StringResolver.Decode(344094091))).Where(path => path != null));
+                // A sheet's record is placed by the base point.
+                Assert.Equal("2.00000000, 0.00000000, 0.00000000", (string)manifest.Elements().Single(e => (string)e.Attribute(StringResolver.Decode(344094091)) == "sheet.dwfx").Attribute("xyz_vector"));
             }
             // Disposing the package removes its archive.
             Assert.False(File.Exists(archive));
@@ -196,24 +203,41 @@ namespace CalbedexBIM.Tests
                 var main = WriteItem(package, new DimensionedItem("s344066586", 1, 2, 0.5, "<volume center=\"1,2,3\" />"));
                 main.IsLinked = true;
                 package.Items.Add(main);
-                package.Items.Add(WriteItem(package, new ConstantNameDescriptor("meta.xml")));
+                var meta = WriteItem(package, new ConstantNameDescriptor("meta.xml"));
+                meta.IsLinked = true;
+                package.Items.Add(meta);
+                package.ExtraElements.Add(new System.Xml.Linq.XElement("basepoint"));
 
                 package.Export("{3D}");
 
                 Assert.Equal(new[] { "s344066430", "s344066586" }, EntryNames(package.ArchivePath));
                 Assert.Equal(new[] { "curves.xml", "s344066430", "s344066586" }, EntryNames(package.SecondArchivePath));
                 Assert.Equal(Path.GetFileName(package.SecondArchivePath), package.ArchiveFileName);
+                // The program manifest names the project (its unit separator a space), its number and
+                // version; the program's entry names the view and its kind, the output suffix and the
+                // base point, and holds the extra elements; each linked file is named by its file
+                // name (the main file's typed entry is not).
+                var program = System.Xml.Linq.XElement.Parse(EntryText(package.ArchivePath, "s344066430"));
+                Assert.Equal(new[] { "Office 1", "P1", StringResolver.Decode(344066789) }, new[] { 344066737, 344066727, 344066805 }.Select(id => (string)program.Attribute(StringResolver.Decode(id))));
+                var revit = program.Element("revit");
+                Assert.Equal(new[] { "{3D}", StringResolver.Decode(344073041), "x", new Vector32(2, 0, 0).Format(StringResolver.Decode(344066777)) }, new[] { "revit", StringResolver.Decode(344066329), StringResolver.Decode(344066496), StringResolver.Decode(344066308) }.Select(name => (string)revit.Attribute(name)));
+                Assert.NotNull(revit.Element("basepoint"));
+                Assert.Equal(new[] { "meta.xml" }, program.Elements().Select(e => (string)e.Attribute(StringResolver.Decode(344094127))).Where(name => name != null));
                 // The index of the second archive carries the same origin and levels.
                 var index = System.Xml.Linq.XElement.Parse(EntryText(package.SecondArchivePath, "s344066430"));
                 Assert.Equal(new Vector32(10, 3, 2).Format(StringResolver.Decode(344066777)), (string)index.Attribute(StringResolver.Decode(344066734)));
                 var level = Assert.Single(index.Element(StringResolver.Decode(344066050)).Elements());
                 Assert.Equal(new[] { "Level 2", "L2", "12.5" }, new[] { 344077602, 344066496, 344066382 }.Select(id => (string)level.Attribute(StringResolver.Decode(id))));
-                // The main file's entry carries its bounding volume, renamed to the index's name.
-                var volume = index.Elements(StringResolver.Decode(344094255)).Single(e => (string)e.Attribute(StringResolver.Decode(344094091)) == "s344066586").Elements().Single();
+                // The main file's entry carries its sizes and scale, and its bounding volume renamed
+                // to the index's name.
+                var mainEntry = index.Elements(StringResolver.Decode(344094255)).Single(e => (string)e.Attribute(StringResolver.Decode(344094091)) == "s344066586");
+                Assert.Equal(new[] { "1", "2", "0.5000000000" }, new[] { 344094207, 344094187, 344093723 }.Select(id => (string)mainEntry.Attribute(StringResolver.Decode(id))));
+                var volume = mainEntry.Elements().Single();
                 Assert.Equal(new[] { StringResolver.Decode(344093735), "1,2,3" }, new[] { volume.Name.LocalName, (string)volume.Attribute("center") });
-                // The index names the project and angle, and each file's entry carries the checksum
-                // of its bytes.
-                Assert.Equal("Office", (string)index.Element(StringResolver.Decode(344066558)).Attribute(StringResolver.Decode(344067503)));
+                // The index names the project number and angle, the project's name, kind, output
+                // suffix and version, and each file's entry carries the checksum of its bytes.
+                var project = index.Element(StringResolver.Decode(344066558));
+                Assert.Equal(new[] { "P1", "Office 1", StringResolver.Decode(344066074), "x", StringResolver.Decode(344066789) }, new[] { (string)index.Attribute(StringResolver.Decode(344066496)) }.Concat(new[] { 344067503, 344066537, 344066496, 344066805 }.Select(id => (string)project.Attribute(StringResolver.Decode(id)))));
                 Assert.Equal((Math.PI / 2).ToString(StringResolver.Decode(344066756), System.Globalization.CultureInfo.InvariantCulture), (string)index.Attribute(StringResolver.Decode(344067058)));
                 string checksum = HashUtility.ComputeUrlSafeHash(StringResolver.Decode(344066105) + HashUtility.ComputeMd5Base64(Encoding.UTF8.GetBytes("data")));
                 Assert.Equal(checksum, (string)index.Elements().Single(e => (string)e.Attribute(StringResolver.Decode(344094091)) == "curves.xml").Attribute(StringResolver.Decode(344094144)));
@@ -232,6 +256,8 @@ namespace CalbedexBIM.Tests
             new ModelExporter2().ExportDocument(doc, path, false, true, (View)doc.GetElement(new ElementId(22)), out area, new System.Collections.Generic.List<XYZ>(), 1f, XYZ.Zero, null);
 
             Assert.Equal(new[] { "Model/Buffer_0000", "Model/Geometry_0001.xml", "[Content_Types].xml" }, EntryNames(path));
+            // The model XML names its one data block by that buffer's entry.
+            Assert.Equal(new[] { "Buffer_0000" }, System.Xml.Linq.XDocument.Parse(EntryText(path, "Model/Geometry_0001.xml")).Root.Descendants("DataBlock").Select(b => (string)b.Attribute("Index")));
             File.Delete(path);
 
             // The elements of its three listed categories (the first and the last here) get their
@@ -244,8 +270,8 @@ namespace CalbedexBIM.Tests
             doc = RevitSession.Open(modelPath).ActiveUIDocument.Document;
             new ModelExporter2().ExportDocument(doc, path, false, true, (View)doc.GetElement(new ElementId(22)), out area, new System.Collections.Generic.List<XYZ>(), 1f, XYZ.Zero, null);
 
-            var marks = System.Xml.Linq.XDocument.Parse(EntryText(path, "Model/Geometry_0001.xml")).Root.Elements("Element").SelectMany(e => e.Elements("Parameter")).Select(p => (string)p.Attribute("Value"));
-            Assert.Equal(new[] { "L1", "S1" }, marks.Where(m => m == "L1" || m == "S1").OrderBy(m => m));
+            var marks = System.Xml.Linq.XDocument.Parse(EntryText(path, "Model/Geometry_0001.xml")).Root.Elements("Element").SelectMany(e => e.Elements("Parameter")).Select(p => (string)p.Attribute("Name") + ":" + (string)p.Attribute("Value"));
+            Assert.Equal(new[] { "Mark:L1", "Mark:S1" }, marks.Where(m => m.EndsWith(":L1") || m.EndsWith(":S1")).OrderBy(m => m));
             File.Delete(path);
             File.Delete(modelPath);
         }
@@ -288,7 +314,7 @@ namespace CalbedexBIM.Tests
         {
             var package = new ModelExporter.ExportContext2
             {
-                ProjectName = "Office",
+                ProjectName = "Office\u001F1",
                 ProjectNumber = "P1",
                 Origin = new Vector32(10, 3, 0),
                 BasePoint = new Vector32(2, 0, 0),

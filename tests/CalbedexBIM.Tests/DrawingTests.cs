@@ -207,15 +207,16 @@ namespace CalbedexBIM.Tests
         [Fact]
         public void The_winding_rule_decides_whether_two_overlapping_squares_fill_their_overlap()
         {
-            var squares = new List<List<Point2D2>> { Square(0, 0, 4), Square(2, 2, 4) };
+            var squares = new List<List<Point2D2>> { Square(1, 1, 4), Square(3, 3, 4) };
 
             int[] odd = PointIndexer.ComputeIndices(squares, 3, out List<Point2D2> oddAdded, ComparisonKind.Odd);
             int[] nonZero = PointIndexer.ComputeIndices(squares, 3, out List<Point2D2> nonZeroAdded, ComparisonKind.NonZero);
 
-            // The crossings of the two outlines are new points, numbered after the input points.
+            // The crossings of the two outlines are new points, numbered after the input points, at
+            // their places in the outlines' frame (the tessellator measures from the first point).
             var oddPoints = squares.SelectMany(s => s).Concat(oddAdded).ToList();
             var nonZeroPoints = squares.SelectMany(s => s).Concat(nonZeroAdded).ToList();
-            Assert.Equal(2, oddAdded.Count);
+            Assert.Equal(new[] { "3,5", "5,3" }, oddAdded.Select(p => p.X + "," + p.Y).OrderBy(p => p));
             Assert.Equal(16 + 16 - 2 * 4, Area(oddPoints, odd), 6);
             Assert.Equal(16 + 16 - 4, Area(nonZeroPoints, nonZero), 6);
         }
@@ -276,17 +277,22 @@ namespace CalbedexBIM.Tests
             Directory.Delete(folder, true);
         }
 
-        // The box export writes each drawing's record into its manifest (ModelExporter): a sheet's
-        // record carries the kind and the fixed flag that DrawingExporter2's twin record carries.
+        // The box export writes each drawing's record into its manifest (ModelExporter, under the
+        // package's base point): a sheet's record carries the kind and the fixed flag that
+        // DrawingExporter2's twin record carries; it names the sheet (its unique id and number) and
+        // its metadata file, and places the drawing: its origin moved by the base point, its two
+        // axes, and its height (the elevation raised by the base point's Y).
         [Fact]
-        public void A_sheets_drawing_record_carries_its_kind()
+        public void A_sheets_drawing_record_carries_its_kind_names_and_placement()
         {
-            var sheet = new MeshFaceEntry("sheet.dwfx", "unique", new Autodesk.Revit.DB.BoundingBoxUV(0, 0, 0.42, 0.297), Autodesk.Revit.DB.XYZ.Zero, Autodesk.Revit.DB.XYZ.BasisX, Autodesk.Revit.DB.XYZ.BasisY, null, new byte[0], "A-101");
+            var sheet = new MeshFaceEntry("sheet.dwfx", "unique", new Autodesk.Revit.DB.BoundingBoxUV(0, 0, 0.42, 0.297), Autodesk.Revit.DB.XYZ.Zero, Autodesk.Revit.DB.XYZ.BasisX, Autodesk.Revit.DB.XYZ.BasisY, 1.5, new byte[0], "A-101") { Remarks = "meta.xml" };
 
-            XElement record = sheet.ToXml(Plugin.Interopability.Vector32.Zero());
+            XElement record = sheet.ToXml(new Plugin.Interopability.Vector32(1, 2, 3));
 
             Assert.Equal(StringResolver.Decode(344093695), (string)record.Attribute("lib_library"));
             Assert.Equal(bool.TrueString, (string)record.Attribute("fixed"));
+            Assert.Equal(new[] { "unique", "A-101", "meta.xml", "1.00000000, 2.00000000, 3.00000000", "1.00000000, 0.00000000, 0.00000000", "0.00000000, 1.00000000, 0.00000000", "3.5" },
+                new[] { StringResolver.Decode(344093472), StringResolver.Decode(344093184), "additionalinfo", "xyz_vector", "xc_vector", "yc_vector", "offset" }.Select(name => (string)record.Attribute(name)));
         }
 
         // A drawing written as XML (DrawingLoader.ToXmlElement) is read back element by element
@@ -355,18 +361,18 @@ namespace CalbedexBIM.Tests
 
             // The page's lines stand in the same frame as its text: a line drawn from the text's
             // origin under the same transform starts where the text does (its stroke's thickness
-            // scaled too), and the clip box of the canvas holding the text (grown by one) goes
-            // round it.
+            // scaled too, in its stroke's colour), and the clip box of the canvas holding the text
+            // (grown by one) goes round it.
             var line = new XElement(StringResolver.Decode(344075498),
                 new XAttribute(StringResolver.Decode(344091095), "M 1,3 L 5,3"),
-                new XAttribute(StringResolver.Decode(344112275), "#000000"),
+                new XAttribute(StringResolver.Decode(344112275), "#FF0000"),
                 new XAttribute(StringResolver.Decode(344112286), "0.5"));
             var canvas = new XElement(StringResolver.Decode(344112189), new XAttribute(StringResolver.Decode(344112215), "M 0,0 L 30,0 30,30 0,30"), text,
                 new XElement(StringResolver.Decode(344112189), new XAttribute(StringResolver.Decode(344112220), "2,0,0,2,10,20"), line));
             List<SheetElement> placed = Parse(canvas, fonts).SelectMany(primitive => primitive.Build(0, 0)).ToList();
             Glyph clipped = Assert.Single(placed.OfType<Glyph>());
             MapRegion drawn = Assert.Single(placed.OfType<MapRegion>());
-            Assert.Equal(new[] { 12d, -26d, 1d }, new[] { drawn.Points[0].X, drawn.Points[0].Y, drawn.Scale2 });
+            Assert.Equal(new[] { 12d, -26d, 1d, 0xFF0000 }, new[] { drawn.Points[0].X, drawn.Points[0].Y, drawn.Scale2, drawn.Order });
             Assert.Equal(new[] { 12d, -26d }, new[] { clipped.Position.X, clipped.Position.Y });
             Assert.Equal(new[] { "-1,-31", "31,-31", "31,1", "-1,1", "-1,-31" }, Assert.Single(clipped.Paths).Select(p => p.X + "," + p.Y));
         }
