@@ -48,9 +48,8 @@ namespace CalbedexBIM.Tests
         // the closing note lists as doubtful, so only the size is checked); a sheet whose drawing runs
         // past its title block's sides, or past its top and bottom, gets a page grown that way only,
         // and the drawing is centred on it both ways instead of being placed by the title block's
-        // corner.
-        // The page script writes its numbers in a hidden
-        // format, so the laid-out page and transform are read from the exporter.
+        // corner. The page script writes its numbers in a hidden format, so the laid-out page and
+        // transform are read from the exporter.
         [Fact]
         public void A_drawing_larger_than_its_page_grows_the_page_and_a_sheets_drawing_is_centred_on_it()
         {

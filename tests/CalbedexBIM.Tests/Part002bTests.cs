@@ -333,7 +333,6 @@ namespace CalbedexBIM.Tests
             Assert.Empty(state.Items);
             Assert.False(System.IO.Directory.Exists(package.OutputDirectory));
         }
-    
 
         // The upload page's sheet-number and sub-discipline columns on a drawing, as the page reads
         // them back (the controller's GetPropertyValues, the discipline page's lookup): the
