@@ -475,8 +475,8 @@ namespace CalbedexBIM.Tests
 
         // The page script (PageWriter, as ShapeFactory.CreateDocument runs it for a sheet) lists a
         // font's letters once each, writes a text in the DWFx reader's bold flag as bold, not
-        // italic, draws an elliptic arc as every segment of its chain, and closes the page after
-        // its last element.
+        // italic, draws an elliptic arc as every segment of its chain, closes the page after its
+        // last element, and names the page's offsets by their keys in the values line.
         [Fact]
         public void The_page_script_keeps_a_fonts_letters_a_bold_flag_an_arcs_segments_and_the_page_end()
         {
@@ -497,6 +497,9 @@ namespace CalbedexBIM.Tests
             Assert.Equal(chain.Count / 2, lines.Count(line => line.StartsWith(StringResolver.Decode(344100239))));
             // The page the text is drawn on is closed after it, before the values line.
             Assert.Equal(Array.FindIndex(lines, line => line.StartsWith(StringResolver.Decode(344100257))) + 1, Array.FindIndex(lines, line => line.StartsWith(StringResolver.Decode(344100172))));
+            // The values line names the page's two offsets by their keys.
+            string[] values = Assert.Single(lines, line => line.StartsWith(StringResolver.Decode(344100202))).Split('\t');
+            Assert.Subset(new HashSet<string>(values), new HashSet<string> { string.Format(StringResolver.Decode(344100126), 0), string.Format(StringResolver.Decode(344100144), 0) });
             Directory.Delete(folder, true);
         }
 }

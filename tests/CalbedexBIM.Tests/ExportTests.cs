@@ -77,10 +77,13 @@ namespace CalbedexBIM.Tests
             Assert.Equal(1.6, model.AspectRatio);
             Assert.True(new XYZ(model.ViewPoint.X, model.ViewPoint.Y, model.ViewPoint.Z).IsAlmostEqualTo(new XYZ(10, 0, -5) * 0.3048), model.ViewPoint.X + " " + model.ViewPoint.Y + " " + model.ViewPoint.Z);
 
+            var orthographic = model;
             ((View3D)ui.ActiveView).ToggleToPerspective();
             ViewExporter.SetCameraState(builder, ui);
             model = builder.ToModel();
             Assert.Equal(CameraProjectionTypeEnum.Perspective, model.CameraProjectionType);
+            // The perspective camera stands where the orthographic one did, looking the same way.
+            Assert.Equal(new[] { orthographic.ViewPoint, orthographic.Direction, orthographic.UpVector }.Select(v => v.X + " " + v.Y + " " + v.Z), new[] { model.ViewPoint, model.Direction, model.UpVector }.Select(v => v.X + " " + v.Y + " " + v.Z));
             Assert.Equal(45, model.FieldOfView);
             Assert.Equal(1.6, model.AspectRatio);
 

@@ -252,9 +252,14 @@ namespace CalbedexBIM.Tests
             model.Save(path);
             var doc = RevitSession.Open(path).ActiveUIDocument.Document;
             Assert.Equal(new[] { "Wall" + StringResolver.Decode(344080250) + "Basic Wall", "Single Door" }, new[] { 40, 41 }.Select(id => (string)new DrawingExporter2.ElementNode(doc.GetElement(new Autodesk.Revit.DB.ElementId(id)), new ElementIndexMap()).GetFormAsXElement().Attribute("BuildDate")));
+            // Each node is numbered by the element's place in the view's one index map, in the order
+            // the elements are written.
+            var map = new ElementIndexMap();
+            Assert.Equal(new[] { "1", "2" }, new[] { 41, 40 }.Select(id => (string)new DrawingExporter2.ElementNode(doc.GetElement(new Autodesk.Revit.DB.ElementId(id)), map).GetFormAsXElement().Attribute("BuildTime")));
             System.IO.File.Delete(path);
         }
-            // A model comment leaves the active 3-D view alone when a sheet shows it (changing it would
+
+        // A model comment leaves the active 3-D view alone when a sheet shows it (changing it would
         // change the sheet): the viewer's own 3-D view is made and takes the camera (ViewHandler).
         [Fact]
         public void A_comment_makes_its_own_3D_view_when_a_sheet_shows_the_active_one()
