@@ -121,8 +121,8 @@ namespace CalbedexBIM.Tests
         }
 
         // A comment on a drawing names its stored view: a sheet, or any other printable view such
-        // as a plan, is opened and the selection cleared; a drawing the model does not hold, or no
-        // view at all, leaves the open view as it is.
+        // as a plan, is opened, zoomed to fit and the selection cleared; a drawing the model does not
+        // hold, or no view at all, leaves the open view as it is.
         [Fact]
         public void A_drawings_comment_opens_its_sheet_or_plan_and_an_unknown_one_changes_nothing()
         {
@@ -136,8 +136,13 @@ namespace CalbedexBIM.Tests
             Assert.Equal(20, doc.ActiveView.Id.IntegerValue);
             Assert.Contains(41, app.ActiveUIDocument.Selection.GetElementIds().Select(id => id.IntegerValue));
 
+            // The sheet is already open in a window, zoomed in; it is zoomed to fit when it opens.
+            app.ActiveUIDocument.ActiveView = (View)doc.GetElement(new ElementId(30));
+            app.ActiveUIDocument.GetOpenUIViews().Single(v => v.ViewId.IntegerValue == 30).ZoomAndCenterRectangle(new XYZ(5, 5, 0), new XYZ(6, 6, 0));
+            app.ActiveUIDocument.ActiveView = (View)doc.GetElement(new ElementId(20));
             Restore(app, handler, new CommentRequest<ElementId> { ViewUid = doc.GetElement(new ElementId(30)).UniqueId });
             Assert.Equal(30, doc.ActiveView.Id.IntegerValue);
+            Assert.Equal(new[] { 0d, 800d }, app.ActiveUIDocument.GetOpenUIViews().Single(v => v.ViewId.IntegerValue == 30).GetZoomCorners().Select(corner => corner.X));
             Assert.DoesNotContain(41, app.ActiveUIDocument.Selection.GetElementIds().Select(id => id.IntegerValue));
 
             Restore(app, handler, new CommentRequest<ElementId> { ViewUid = doc.GetElement(new ElementId(21)).UniqueId });
