@@ -184,16 +184,18 @@ namespace CalbedexBIM.Tests
         }
 
         // The upload code's box client turns three refusals of the server into typed exceptions
-        // (the box export and the upload catch each by its type).
+        // (the box export and the upload catch each by its type). Each request names the partner.
         [Fact]
         public void Box_client_throws_the_typed_refusal_that_the_server_names()
         {
+            XElement request = null;
             void Refuse(int status) => Serve("<reply status=\"" + StringResolver.Decode(status) + "\" status_descr=\"blocked\"/>",
-                url => { new ExceptionThrowingComparer("partner", url).RemoveByName("1.0"); return null; }, out var request, out _);
+                url => { new ExceptionThrowingComparer("partner", url).RemoveByName("1.0"); return null; }, out request, out _);
 
             Assert.Equal("blocked", Assert.Throws<FirstMatchException>(() => Refuse(344089481)).Message);
             Assert.Equal("blocked", Assert.Throws<SecondMatchException>(() => Refuse(344089443)).Message);
             Assert.Equal("blocked", Assert.Throws<ThirdMatchException>(() => Refuse(344089488)).Message);
+            Assert.Equal("partner", (string)request.Elements().Single().Attribute("PartnerId"));
         }
 
         // The comment view's section box is built from six clipping planes in three parallel,
