@@ -589,5 +589,29 @@ namespace CalbedexBIM.Tests
 
             Assert.Equal(new[] { "token", "7", "True", "Office", "MISSING_INTEGER", "9" }, new[] { "url", "port", "forceUpload", "revitAuth", "revitLinkId", "projectId" }.Select(name => (string)search.Attribute(name)));
         }
+
+        // The box may leave out a box file's optional members (DataMember(IsRequired = false)):
+        // the upload page's file search still reads the file, with those members unset.
+        [Fact]
+        public void Box_file_search_reads_a_file_that_leaves_out_its_optional_members()
+        {
+            var files = new XmlObjectMapper().ToElement(new System.Collections.Generic.List<PluginCore.RPC.CAD_BoxFile> { new PluginCore.RPC.CAD_BoxFile { ExternalID = "s", Version = "3", FolderID = 5 } }, "Editor.Models.CL");
+            foreach (string name in new[] { "ExistingBoxName", "AreaFileID", "StatusCodeRequired", "SelectableStatusKeyValues", "SelectedStatusID" })
+            {
+                files.Descendants().Attributes(name).Remove();
+                files.Descendants(name).Remove();
+            }
+            System.Collections.Generic.List<PluginCore.RPC.CAD_BoxFile> read = null;
+            Serve(new XElement("reply", new XAttribute("status", "ok"), new XAttribute("status_descr", ""), files).ToString(), url =>
+            {
+                read = new TypeNameBinder("token", 7, url, PluginCore.RPC.CADProgramEnum.Revit).SearchFiles(new System.Collections.Generic.List<PluginCore.RPC.KeyValueStringString>(), true, "Office", null, 9);
+                return null;
+            }, out _, out _);
+
+            var file = Assert.Single(read);
+            Assert.Equal(new[] { "s", "3", null }, new[] { file.ExternalID, file.Version, file.ExistingBoxName });
+            Assert.Equal(5, file.FolderID);
+            Assert.Null(file.SelectableStatusKeyValues);
+        }
     }
 }
