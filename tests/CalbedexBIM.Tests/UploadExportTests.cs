@@ -170,8 +170,11 @@ namespace CalbedexBIM.Tests
                     session.PririLorFiles = new List<PririLorFile>
                     {
                         new PririLorFile { ExternalID = "i", FolderID = 6, Properties = new List<PririLorProperty>() },
-                        new PririLorFile { ExternalID = "m", FolderID = 4, ModelFile = true, Properties = new List<PririLorProperty>() }
+                        new PririLorFile { ExternalID = "m", Name = "Office.rvt", FolderID = 4, MasterID = 2, ModelFile = true, SelectedStatusID = 3, AreaFileID = 8,
+                            Properties = new List<PririLorProperty> { new PririLorProperty { PropertyDefinitionMasterID = 41, DummyString = "Design" }, new PririLorProperty { PropertyDefinitionMasterID = -997, DummyString = "{3D}" } } }
                     };
+                    session.SetSelectedLevelId(7);
+                    session.SetActiveLevelId(9);
                 }
 
                 var exporter = new RecordingExporter();
@@ -183,6 +186,13 @@ namespace CalbedexBIM.Tests
                 Assert.Equal(new[] { "m " + ExportStatus.SUCCESS }, reported);
                 Assert.Equal(new[] { true, false }, exporter.Packages.Select(p => p.GetMultiSheet()));
                 Assert.Equal(new[] { "4", "6" }, exporter.Packages.Select(p => (string)XElement.Load(Path.Combine(p.OutputDirectory, StringResolver.Decode(344066586))).Attribute("FolderID")));
+                // The model's metadata (AddSheetFile) also names its box file, master, status and area
+                // file, the upload log and the package, and carries its box properties, not the page's
+                // own columns (no master definition); the package lists the metadata file.
+                var metadata = XElement.Load(Path.Combine(exporter.Packages[0].OutputDirectory, StringResolver.Decode(344066586)));
+                Assert.Equal(new[] { "Office.rvt", "2", "3", "8", "7", "9" }, new[] { "Filename", "MasterID", "StatusCodeID", "AreaFileID", "UploadLogID", "SelectedPackageID" }.Select(name => (string)metadata.Attribute(name)));
+                Assert.Equal(new[] { "41 Design" }, metadata.Descendants().Where(e => e.Attribute("Key") != null).Select(e => e.Attribute("Key").Value + " " + e.Attribute("Value").Value));
+                Assert.Contains(exporter.Packages[0].Items, item => item.Path == StringResolver.Decode(344066586));
                 exporter.Packages.ForEach(p => p.Dispose());
 
                 exporter = new RecordingExporter { Cancel = "part started" };
