@@ -35,8 +35,11 @@ namespace CalbedexBIM.Tests
             var metadata = XElement.Parse(bodies[0]).DescendantsAndSelf().Single(e => e.Attribute(FileKey) != null);
             Assert.Equal("id-7", (string)metadata.Attribute(FileKey));
             Assert.Equal("hash-7", (string)metadata.Attribute(HashKey));
+            // The bytes go under the same storage id and hash, typed as an archive (by its name).
             Assert.Contains(Encoding.ASCII.GetString(archive), bodies[1]);
-            Assert.Contains("=\"id-7\"", bodies[1]);
+            Assert.Contains(FileKey + "=\"id-7\"", bodies[1]);
+            Assert.Contains(HashKey + "=\"hash-7\"", bodies[1]);
+            Assert.Matches(StringResolver.Decode(344067579) + "=\"application/(x-)?zip", bodies[1]);
         }
 
         // A refused upload request becomes the uploader's own exception, which the exporter turns
