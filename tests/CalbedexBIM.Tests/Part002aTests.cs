@@ -123,7 +123,8 @@ namespace CalbedexBIM.Tests
             Assert.Equal("Office", title);
             Assert.Equal("/" + StringResolver.Decode(344115645), path);
             Assert.Equal("1", (string)request.Attribute("version"));
-            Assert.NotNull(request.Element(StringResolver.Decode(344115645)));
+            // The command carries the client's request info (FmRpcClient.CreateRequest).
+            Assert.Equal("tests", (string)request.Element(StringResolver.Decode(344115645)).Element(StringResolver.Decode(344138837)).Attribute("ClientSoftwareName"));
         }
 
         // A server that cannot be reached is reported like a slow one, with the address asked.
@@ -172,6 +173,7 @@ namespace CalbedexBIM.Tests
 
             Assert.StartsWith("multipart/form-data; boundary=LanroRexBoundary", type);
             string text = Encoding.UTF8.GetString(body);
+            Assert.Contains("name=\"xml\"\r\nContent-Type: text/xml", text);
             string key = StringResolver.Decode(344109328) + "0";
             Assert.Contains("name=\"" + key + "\"", text);
             Assert.Contains(Encoding.ASCII.GetString(large) + "\r\n--LanroRexBoundary", text);
@@ -184,7 +186,8 @@ namespace CalbedexBIM.Tests
         }
 
         // The upload code's box client turns three refusals of the server into typed exceptions
-        // (the box export and the upload catch each by its type). Each request names the partner.
+        // (the box export and the upload catch each by its type). Each request names the partner
+        // and the CAD program.
         [Fact]
         public void Box_client_throws_the_typed_refusal_that_the_server_names()
         {
@@ -196,6 +199,7 @@ namespace CalbedexBIM.Tests
             Assert.Equal("blocked", Assert.Throws<SecondMatchException>(() => Refuse(344089443)).Message);
             Assert.Equal("blocked", Assert.Throws<ThirdMatchException>(() => Refuse(344089488)).Message);
             Assert.Equal("partner", (string)request.Elements().Single().Attribute("PartnerId"));
+            Assert.EndsWith(CadProgramRegistry.GetProgram().ToString(), (string)request.Elements().Single().Attribute("cad_program"));
         }
 
         // The comment view's section box is built from six clipping planes in three parallel,
@@ -376,8 +380,8 @@ namespace CalbedexBIM.Tests
         }
 
         // The upload page filled for the model from a box that answers the file search with
-        // boxFiles (handing the search request to search) and the export settings with settings.
-        static UploadSession2 ListUploadFiles(Autodesk.Revit.DB.Document doc, PluginCore.Shared.Models.BuildingModel model, PluginCore.RPC.DrawingExportSettings settings, System.Collections.Generic.List<PluginCore.RPC.CAD_BoxFile> boxFiles, Action<XElement> search)
+        // boxFiles and the export settings with settings (handing each request to requests).
+        static UploadSession2 ListUploadFiles(Autodesk.Revit.DB.Document doc, PluginCore.Shared.Models.BuildingModel model, PluginCore.RPC.DrawingExportSettings settings, System.Collections.Generic.List<PluginCore.RPC.CAD_BoxFile> boxFiles, Action<string, XElement> requests)
         {
             var mapper = new XmlObjectMapper();
             var state = new UploadSession2(model, null);
@@ -385,11 +389,9 @@ namespace CalbedexBIM.Tests
             {
                 string body = Loopback.ReadBody(context);
                 var reply = new XElement("reply", new XAttribute("status", "ok"), new XAttribute("status_descr", ""));
+                requests?.Invoke(context.Request.Url.AbsolutePath, XElement.Parse(body).Elements().Single());
                 if (context.Request.Url.AbsolutePath.EndsWith("GetViewsI"))
-                {
-                    search?.Invoke(XElement.Parse(body).Elements().Single());
                     reply.Add(mapper.ToElement(boxFiles, "Editor.Models.CL"));
-                }
                 else
                     reply.Add(mapper.ToElement(settings, StringResolver.Decode(344073381)));
                 Loopback.Reply(context, reply.ToString());
@@ -577,17 +579,21 @@ namespace CalbedexBIM.Tests
         }
 
         // The upload page's search for the box files it may replace (DrawingExporter4): with the
-        // session's token and user, with the model listed, by the listed model's own name, in the
-        // model's base building, and without a building model id while the model has none (0).
+        // session's token, user and program, with the model listed, by the listed model's own name,
+        // in the model's base building, and without a building model id while the model has none
+        // (0). The export settings it first asks for are those of the model's building and model.
         [Fact]
         public void Upload_page_searches_the_box_by_the_listed_models_name()
         {
             var doc = RevitSession.OpenEdited(text => text.Replace("C:\\Projects\\Office.rvt", "/projects/Office.rvt")).ActiveUIDocument.Document;
             var model = new PluginCore.Shared.Models.BuildingModel { BuildingID = 3, BuildingBaseID = 9, ExternalID = "m-1", FileName = "Old.rvt" };
-            XElement search = null;
-            ListUploadFiles(doc, model, new PluginCore.RPC.DrawingExportSettings { Sheets = new System.Collections.Generic.List<PluginCore.RPC.ViewFragment>(), Views = new System.Collections.Generic.List<PluginCore.RPC.ViewFragment>() }, new System.Collections.Generic.List<PluginCore.RPC.CAD_BoxFile>(), request => search = request);
+            XElement search = null, settings = null;
+            ListUploadFiles(doc, model, new PluginCore.RPC.DrawingExportSettings { Sheets = new System.Collections.Generic.List<PluginCore.RPC.ViewFragment>(), Views = new System.Collections.Generic.List<PluginCore.RPC.ViewFragment>() }, new System.Collections.Generic.List<PluginCore.RPC.CAD_BoxFile>(),
+                (path, request) => { if (path.EndsWith("GetViewsI")) search = request; else settings = request; });
 
             Assert.Equal(new[] { "token", "7", "True", "Office", "MISSING_INTEGER", "9" }, new[] { "url", "port", "forceUpload", "revitAuth", "revitLinkId", "projectId" }.Select(name => (string)search.Attribute(name)));
+            Assert.EndsWith("Revit", (string)search.Attribute("program"));
+            Assert.Equal(new[] { "3", "0" }, new[] { "projectId", "localId" }.Select(name => (string)settings.Attribute(name)));
         }
 
         // The box may leave out a box file's optional members (DataMember(IsRequired = false)):
