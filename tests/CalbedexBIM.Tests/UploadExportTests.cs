@@ -203,6 +203,15 @@ namespace CalbedexBIM.Tests
                 Assert.Equal(new[] { "prepare", "model", "model started", "part started" }, exporter.Steps);
                 Assert.Equal(SettingsCatalog.Translate(StringResolver.Decode(344143446)), result.Message);
                 exporter.Packages.ForEach(p => p.Dispose());
+
+                // A cancel once the model's package is made removes that package from the disk (the
+                // model's report needs a listener, as the page always has).
+                exporter = new RecordingExporter { Cancel = "ifc" };
+                exporter.AddResultHandler((sender, e) => { });
+                result = Upload(exporter, 0, 0, 0, 0, Model);
+                Assert.Equal(SettingsCatalog.Translate(StringResolver.Decode(344143446)), result.Message);
+                Assert.False(Directory.Exists(exporter.Packages[0].OutputDirectory));
+                exporter.Packages.ForEach(p => p.Dispose());
             }
             finally
             {
