@@ -187,7 +187,7 @@ namespace CalbedexBIM.Tests
 
         // The upload code's box client turns three refusals of the server into typed exceptions
         // (the box export and the upload catch each by its type). Each request names the partner
-        // and the CAD program.
+        // and the CAD program; this one carries the version text it was given.
         [Fact]
         public void Box_client_throws_the_typed_refusal_that_the_server_names()
         {
@@ -200,6 +200,7 @@ namespace CalbedexBIM.Tests
             Assert.Equal("blocked", Assert.Throws<ThirdMatchException>(() => Refuse(344089488)).Message);
             Assert.Equal("partner", (string)request.Elements().Single().Attribute("PartnerId"));
             Assert.EndsWith(CadProgramRegistry.GetProgram().ToString(), (string)request.Elements().Single().Attribute("cad_program"));
+            Assert.Equal("1.0", (string)request.Elements().Single().Attribute("versionInfo"));
         }
 
         // The comment view's section box is built from six clipping planes in three parallel,
@@ -597,15 +598,19 @@ namespace CalbedexBIM.Tests
         }
 
         // The box may leave out a box file's optional members (DataMember(IsRequired = false)):
-        // the upload page's file search still reads the file, with those members unset.
+        // the upload page's file search still reads the file, with those members unset; a file
+        // that sends them keeps them.
         [Fact]
         public void Box_file_search_reads_a_file_that_leaves_out_its_optional_members()
         {
-            var files = new XmlObjectMapper().ToElement(new System.Collections.Generic.List<PluginCore.RPC.CAD_BoxFile> { new PluginCore.RPC.CAD_BoxFile { ExternalID = "s", Version = "3", FolderID = 5 } }, "Editor.Models.CL");
+            var statuses = new System.Collections.Generic.List<PluginCore.RPC.KeyValueIntString> { new PluginCore.RPC.KeyValueIntString { Key = 1, Value = "WIP" } };
+            var files = new XmlObjectMapper().ToElement(new System.Collections.Generic.List<PluginCore.RPC.CAD_BoxFile> { new PluginCore.RPC.CAD_BoxFile { ExternalID = "s", Version = "3", FolderID = 5 },
+                new PluginCore.RPC.CAD_BoxFile { ExternalID = "t", SelectableStatusKeyValues = statuses } }, "Editor.Models.CL");
+            var first = files.Elements().First();
             foreach (string name in new[] { "ExistingBoxName", "AreaFileID", "StatusCodeRequired", "SelectableStatusKeyValues", "SelectedStatusID" })
             {
-                files.Descendants().Attributes(name).Remove();
-                files.Descendants(name).Remove();
+                first.Attributes(name).Remove();
+                first.Elements(name).Remove();
             }
             System.Collections.Generic.List<PluginCore.RPC.CAD_BoxFile> read = null;
             Serve(new XElement("reply", new XAttribute("status", "ok"), new XAttribute("status_descr", ""), files).ToString(), url =>
@@ -614,10 +619,11 @@ namespace CalbedexBIM.Tests
                 return null;
             }, out _, out _);
 
-            var file = Assert.Single(read);
+            var file = read[0];
             Assert.Equal(new[] { "s", "3", null }, new[] { file.ExternalID, file.Version, file.ExistingBoxName });
             Assert.Equal(5, file.FolderID);
             Assert.Null(file.SelectableStatusKeyValues);
+            Assert.Equal("WIP", Assert.Single(read[1].SelectableStatusKeyValues).Value);
         }
     }
 }
