@@ -35,8 +35,11 @@ namespace CalbedexBIM.Tests
             var metadata = XElement.Parse(bodies[0]).DescendantsAndSelf().Single(e => e.Attribute(FileKey) != null);
             Assert.Equal("id-7", (string)metadata.Attribute(FileKey));
             Assert.Equal("hash-7", (string)metadata.Attribute(HashKey));
+            // The bytes go under the same storage id and hash, typed as an archive (by its name).
             Assert.Contains(Encoding.ASCII.GetString(archive), bodies[1]);
-            Assert.Contains("=\"id-7\"", bodies[1]);
+            Assert.Contains(FileKey + "=\"id-7\"", bodies[1]);
+            Assert.Contains(HashKey + "=\"hash-7\"", bodies[1]);
+            Assert.Matches(StringResolver.Decode(344067579) + "=\"application/(x-)?zip", bodies[1]);
         }
 
         // A refused upload request becomes the uploader's own exception, which the exporter turns
@@ -170,8 +173,11 @@ namespace CalbedexBIM.Tests
                     session.PririLorFiles = new List<PririLorFile>
                     {
                         new PririLorFile { ExternalID = "i", FolderID = 6, Properties = new List<PririLorProperty>() },
-                        new PririLorFile { ExternalID = "m", FolderID = 4, ModelFile = true, Properties = new List<PririLorProperty>() }
+                        new PririLorFile { ExternalID = "m", Name = "Office.rvt", FolderID = 4, MasterID = 2, ModelFile = true, SelectedStatusID = 3, AreaFileID = 8,
+                            Properties = new List<PririLorProperty> { new PririLorProperty { PropertyDefinitionMasterID = 41, DummyString = "Design" }, new PririLorProperty { PropertyDefinitionMasterID = -997, DummyString = "{3D}" } } }
                     };
+                    session.SetSelectedLevelId(7);
+                    session.SetActiveLevelId(9);
                 }
 
                 var exporter = new RecordingExporter();
@@ -183,12 +189,28 @@ namespace CalbedexBIM.Tests
                 Assert.Equal(new[] { "m " + ExportStatus.SUCCESS }, reported);
                 Assert.Equal(new[] { true, false }, exporter.Packages.Select(p => p.GetMultiSheet()));
                 Assert.Equal(new[] { "4", "6" }, exporter.Packages.Select(p => (string)XElement.Load(Path.Combine(p.OutputDirectory, StringResolver.Decode(344066586))).Attribute("FolderID")));
+                // The model's metadata (AddSheetFile) also names its box file, master, status and area
+                // file, the upload log and the package, and carries its box properties, not the page's
+                // own columns (no master definition); the package lists the metadata file.
+                var metadata = XElement.Load(Path.Combine(exporter.Packages[0].OutputDirectory, StringResolver.Decode(344066586)));
+                Assert.Equal(new[] { "Office.rvt", "2", "3", "8", "7", "9" }, new[] { "Filename", "MasterID", "StatusCodeID", "AreaFileID", "UploadLogID", "SelectedPackageID" }.Select(name => (string)metadata.Attribute(name)));
+                Assert.Equal(new[] { "41 Design" }, metadata.Descendants().Where(e => e.Attribute("Key") != null).Select(e => e.Attribute("Key").Value + " " + e.Attribute("Value").Value));
+                Assert.Contains(exporter.Packages[0].Items, item => item.Path == StringResolver.Decode(344066586));
                 exporter.Packages.ForEach(p => p.Dispose());
 
                 exporter = new RecordingExporter { Cancel = "part started" };
                 var result = Upload(exporter, 0, 0, 0, 0, Model);
                 Assert.Equal(new[] { "prepare", "model", "model started", "part started" }, exporter.Steps);
                 Assert.Equal(SettingsCatalog.Translate(StringResolver.Decode(344143446)), result.Message);
+                exporter.Packages.ForEach(p => p.Dispose());
+
+                // A cancel once the model's package is made removes that package from the disk (the
+                // model's report needs a listener, as the page always has).
+                exporter = new RecordingExporter { Cancel = "ifc" };
+                exporter.AddResultHandler((sender, e) => { });
+                result = Upload(exporter, 0, 0, 0, 0, Model);
+                Assert.Equal(SettingsCatalog.Translate(StringResolver.Decode(344143446)), result.Message);
+                Assert.False(Directory.Exists(exporter.Packages[0].OutputDirectory));
                 exporter.Packages.ForEach(p => p.Dispose());
             }
             finally
