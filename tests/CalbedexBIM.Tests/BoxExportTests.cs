@@ -127,7 +127,7 @@ namespace CalbedexBIM.Tests
 
         // An FM export's metadata file (the main package's when the model may create an upload):
         // the areas page's room/level pairs, where a room without a level has none, the
-        // attribute mappings, the two flags and the building.
+        // attribute mappings, the two flags, the building and the manual-import flag.
         [Fact]
         public void An_FM_export_maps_each_room_on_a_level_to_that_level()
         {
@@ -149,6 +149,7 @@ namespace CalbedexBIM.Tests
                 var mapping = Assert.Single(root.Element("RoomMappings").Elements());
                 Assert.Equal(new[] { "Area", "Comments" }, new[] { (string)mapping.Attribute("CalbedexFmMatchName"), (string)mapping.Attribute("RevitParameterName") });
                 Assert.Equal(new[] { "True", "False", "42" }, new[] { (string)root.Attribute("SubmitChanges"), (string)root.Attribute("UpdateAreas"), (string)root.Attribute("BuildingBaseId") });
+                Assert.Equal("True", (string)root.Attribute("ManualFmImport"));
             }
         }
 
