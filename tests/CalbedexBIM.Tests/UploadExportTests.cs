@@ -408,6 +408,13 @@ namespace CalbedexBIM.Tests
             Assert.Equal(5, sheet.FolderID);
             Assert.Equal("Box" + StringResolver.Decode(344073795) + "Plans", sheet.Path);
             Assert.Equal(sheet.Path, folder.TextValue);
+
+            // A model with no sheet or printable view hides the sheet-number column (-992).
+            state = Part002aTests.ListUploadFiles(RevitSession.OpenEdited(model => model.Replace("class=\"View", "class=\"Element\" kind=\"View")).ActiveUIDocument.Document);
+            form.SetState(state);
+            state.SetUploadLayout(new PluginWeb_UploadLayout { CustomColumns = columns.Select(PluginWeb_CustomColumn.PluginColumnFromBoxProperty).ToList() });
+            state.ApplyColumnVisibility(form, columns.Where(c => !(c is CommonStrings)).ToList(), null);
+            Assert.False(state.GetUploadLayout().CustomColumns.Single(c => c.PropertyDefinitionMasterId == -992).IsVisible);
         }
 
         // The box's own columns (the upload data PrepareUpload returns) join the page's columns:
@@ -437,6 +444,41 @@ namespace CalbedexBIM.Tests
             string message = null;
             Assert.True(column.TryValidateFile(form, model, "Design", ref message));
             Assert.Equal("Design", form.GetPropertyValue(model.Guid, 41));
+        }
+
+        // The upload page's preview of a listed file (GetPreviewData): a drawing or view shows its
+        // image, the model file (no image) its rooms count, the IFC file its IFC configuration.
+        [Fact]
+        public void Upload_page_preview_shows_the_image_the_rooms_and_the_IFC_configuration()
+        {
+            var doc = RevitSession.OpenEdited(model => model.Replace("</model>",
+                "<element id=\"60\" class=\"Architecture.Room\" name=\"Office\" category=\"Rooms\" categoryId=\"-2000160\" level=\"10\" /></model>")).ActiveUIDocument.Document;
+            var previous = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(new SynchronizationContext());
+            try
+            {
+                ThreadMarshal.CaptureContext();
+                var state = Part002aTests.ListUploadFiles(doc, new CAD_BoxFile { ExternalID = "model", ModelFile = true, FolderID = 5, Properties = new List<CAD_BoxProperty>() });
+                var form = new Part002aTests.PageController();
+                form.Open(new RevitProjectDataProvider(doc));
+                form.SetState(state);
+                var columns = state.BuildColumns(new DefaultViewModel(), null);
+                columns.ForEach(column => column.ProcessFiles(state.UploadedFiles));
+                columns.OfType<IfcConfigProperty>().Single().ApplyToFiles(form, state.UploadedFiles);
+                var commands = new PluginCore.Upload.RPC.Commands.UploadServiceCommands(form);
+                PluginWeb_FilePreview Preview(AssetType type) => commands.GetPreviewData(state.UploadedFiles.First(f => f.FileAssetType == type).Guid);
+
+                Assert.NotEmpty(Preview(AssetType.Drawing).Image.Data);
+                Assert.NotEmpty(Preview(AssetType.View).Image.Data);
+                var model = Preview(AssetType.Model);
+                Assert.Null(model.Image);
+                Assert.Equal("1", model.DisplayProperties.Single(p => p.Key == SettingsCatalog.Translate(StringResolver.Decode(344144253))).Value);
+                Assert.Equal(StringResolver.Decode(344140269), Preview(AssetType.IFC).DisplayProperties.Single(p => p.Key == StringResolver.Decode(344134291)).Value);
+            }
+            finally
+            {
+                SynchronizationContext.SetSynchronizationContext(previous);
+            }
         }
     }
 }
