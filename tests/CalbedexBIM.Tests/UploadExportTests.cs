@@ -92,7 +92,8 @@ namespace CalbedexBIM.Tests
             public override void OnModelPartStarted(ExportPackage package, UploadSession session) => Step("part started");
             public override void OnModelPartCompleted(ExportPackage package, UploadSession session) => Step("part done");
             public override void OnIfcFileStarted(ExportPackage package, UploadSession session) => Step("ifc started");
-            public override PluginWeb_ExportResult ExportDrawingFile(ExportPackage package, UploadSession session, PluginWeb_File file) { Step("drawing"); return null; }
+            // As DrawingExporter2 does, the drawing's archive is named in the package's notes.
+            public override PluginWeb_ExportResult ExportDrawingFile(ExportPackage package, UploadSession session, PluginWeb_File file) { Step("drawing"); package.Notes = file.ExternalID + ".zip"; Packages.Add(package); return null; }
             public override void OnDrawingFileStarted(ExportPackage package, UploadSession session, PluginWeb_File file) => Step("drawing started");
         }
 
@@ -211,6 +212,31 @@ namespace CalbedexBIM.Tests
                 result = Upload(exporter, 0, 0, 0, 0, Model);
                 Assert.Equal(SettingsCatalog.Translate(StringResolver.Decode(344143446)), result.Message);
                 Assert.False(Directory.Exists(exporter.Packages[0].OutputDirectory));
+                exporter.Packages.ForEach(p => p.Dispose());
+            }
+            finally
+            {
+                SynchronizationContext.SetSynchronizationContext(previous);
+            }
+        }
+
+        // The drawings step (ExportDrawings): each drawing goes into a package of its own whose
+        // metadata (AddSheetFile) names the drawing's archive, which the drawing export left in the
+        // package's notes, and the drawing is reported done under its external id.
+        [Fact]
+        public void A_drawings_upload_metadata_names_its_archive()
+        {
+            var previous = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(new SynchronizationContext());
+            try
+            {
+                var exporter = new RecordingExporter();
+                var reported = new List<string>();
+                exporter.AddResultHandler((sender, e) => reported.Add(e.GetResult().FileID + " " + (string)XElement.Load(Path.Combine(exporter.Packages.Last().OutputDirectory, StringResolver.Decode(344066586))).Attribute("DbePdfFilePath")));
+                Upload(exporter, 10, 0, 1, 0, session => session.PririLorFiles = new List<PririLorFile> { new PririLorFile { ExternalID = "d0", FolderID = 5, Properties = new List<PririLorProperty>() } });
+
+                Assert.Equal(new[] { "prepare", "drawing", "drawing started" }, exporter.Steps);
+                Assert.Equal(new[] { "d0 d0.zip" }, reported);
                 exporter.Packages.ForEach(p => p.Dispose());
             }
             finally
