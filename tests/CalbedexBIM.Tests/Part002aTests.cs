@@ -599,13 +599,13 @@ namespace CalbedexBIM.Tests
 
         // The box may leave out a box file's optional members (DataMember(IsRequired = false)):
         // the upload page's file search still reads the file, with those members unset; a file
-        // that sends them keeps them.
+        // that sends them keeps them, a 0 id as none.
         [Fact]
         public void Box_file_search_reads_a_file_that_leaves_out_its_optional_members()
         {
             var statuses = new System.Collections.Generic.List<PluginCore.RPC.KeyValueIntString> { new PluginCore.RPC.KeyValueIntString { Key = 1, Value = "WIP" } };
             var files = new XmlObjectMapper().ToElement(new System.Collections.Generic.List<PluginCore.RPC.CAD_BoxFile> { new PluginCore.RPC.CAD_BoxFile { ExternalID = "s", Version = "3", FolderID = 5 },
-                new PluginCore.RPC.CAD_BoxFile { ExternalID = "t", SelectableStatusKeyValues = statuses } }, "Editor.Models.CL");
+                new PluginCore.RPC.CAD_BoxFile { ExternalID = "t", SelectableStatusKeyValues = statuses, AreaFileID = 0 } }, "Editor.Models.CL");
             var first = files.Elements().First();
             foreach (string name in new[] { "ExistingBoxName", "AreaFileID", "StatusCodeRequired", "SelectableStatusKeyValues", "SelectedStatusID" })
             {
@@ -624,6 +624,8 @@ namespace CalbedexBIM.Tests
             Assert.Equal(5, file.FolderID);
             Assert.Null(file.SelectableStatusKeyValues);
             Assert.Equal("WIP", Assert.Single(read[1].SelectableStatusKeyValues).Value);
+            // The box's 0 for a nullable id (no area file) reads back as none.
+            Assert.Null(read[1].AreaFileID);
         }
     }
 }
