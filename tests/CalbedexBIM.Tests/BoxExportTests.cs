@@ -100,7 +100,8 @@ namespace CalbedexBIM.Tests
             Assert.False(ModelExporter.verifyRegularExportVersion(session, site, out message));
             session.Changes.Add(new BoxUpload.UploadSession.ChangeRecord { Kind = BoxUpload.UploadSession.ChangeRecord.ChangeKind.New });
             Assert.True(ModelExporter.verifyRegularExportVersion(session, site, out message));
-            Assert.NotEmpty(message);
+            // The refusal names the updated drawings' count as well as the new ones'.
+            Assert.Contains(StringResolver.Decode(344142606), message);
         }
 
         // A drawing's upload metadata goes into the package folder as its metadata file, which
@@ -270,8 +271,11 @@ namespace CalbedexBIM.Tests
             doc = RevitSession.Open(modelPath).ActiveUIDocument.Document;
             new ModelExporter2().ExportDocument(doc, path, false, true, (View)doc.GetElement(new ElementId(22)), out area, new System.Collections.Generic.List<XYZ>(), 1f, XYZ.Zero, null);
 
-            var marks = System.Xml.Linq.XDocument.Parse(EntryText(path, "Model/Geometry_0001.xml")).Root.Elements("Element").SelectMany(e => e.Elements("Parameter")).Select(p => (string)p.Attribute("Name") + ":" + (string)p.Attribute("Value"));
-            Assert.Equal(new[] { "Mark:L1", "Mark:S1" }, marks.Where(m => m.EndsWith(":L1") || m.EndsWith(":S1")).OrderBy(m => m));
+            // Each parameter with its value and its display string; each node with no material (-1).
+            var nodes = System.Xml.Linq.XDocument.Parse(EntryText(path, "Model/Geometry_0001.xml")).Root.Elements("Element").ToList();
+            var marks = nodes.SelectMany(e => e.Elements("Parameter")).Select(p => (string)p.Attribute("Name") + ":" + (string)p.Attribute("Value") + ":" + (string)p.Attribute("ValueString"));
+            Assert.Equal(new[] { "Mark:L1:L1", "Mark:S1:S1" }, marks.Where(m => m.EndsWith(":L1") || m.EndsWith(":S1")).OrderBy(m => m));
+            Assert.All(nodes, e => Assert.Equal("-1", (string)e.Attribute("MaterialId")));
             File.Delete(path);
             File.Delete(modelPath);
         }
@@ -420,6 +424,9 @@ namespace CalbedexBIM.Tests
 
             Assert.Equal(new[] { 1d, 1, 31, 11 }, bounds(0));
             Assert.Equal(new[] { -8d, 2, 2, 32 }, bounds((float)(Math.PI / 2)));
+            // A hidden-vertical text is centred on its position: it starts half its width back.
+            var centred = DrawingLoader.ComputeBounds(new List<SheetElement> { new Glyph(new Point2D2(1, 2), 0f, 10f, Glyph.GlyphKind.hiddenvertical, 0, "Hello", 0, "DejaVu Sans") }, false, false);
+            Assert.Equal(new[] { -14d, 1, 16, 11 }, new[] { centred.Min.X, centred.Min.Y, centred.Max.X, centred.Max.Y }.Select(v => Math.Round(v, 4)));
         }
     }
 }

@@ -248,10 +248,10 @@ namespace CalbedexBIM.Tests
             // 2.5 mm text on an A3 sheet, in metres as the loader reads it.
             var elements = new List<SheetElement> { new Glyph(new Point2D2(0.1, 0.1), 0f, 0.0025f, Glyph.GlyphKind.baseline, 0, "Hello", 0, "DejaVu Sans"), new LineSegment2(Point2D2.Zero(), new Point2D2(0.42, 0.297), 0, 0) };
             // A DWFx page's text names the font the package carries (PackageLoader hands it on as
-            // an attachment under the same name), and its paths are filled regions.
+            // an attachment under the same name), here inside a group, and its paths are filled regions.
             byte[] fontBytes = File.ReadAllBytes(FontFile());
             elements.Add(new FileAttachment("fonts/1.odttf", fontBytes));
-            elements.Add(new Glyph(new Point2D2(0.2, 0.1), 0f, 0.0025f, Glyph.GlyphKind.baseline, 0, "Level 1", 0, "fonts/1.odttf"));
+            elements.Add(new NodeGroup(new List<SheetElement> { new Glyph(new Point2D2(0.2, 0.1), 0f, 0.0025f, Glyph.GlyphKind.baseline, 0, "Level 1", 0, "fonts/1.odttf") }, 0, 0));
             MapRegion region = ReadPath("M 0,0 L 0.1,0 0.1,0.1 0,0.1 Z M 0.02,0.02 l 0.04,0 0,0.04 -0.04,0 z", "#00FF00");
             elements.Add(region);
 
@@ -372,7 +372,11 @@ namespace CalbedexBIM.Tests
             List<SheetElement> placed = Parse(canvas, fonts).SelectMany(primitive => primitive.Build(0, 0)).ToList();
             Glyph clipped = Assert.Single(placed.OfType<Glyph>());
             MapRegion drawn = Assert.Single(placed.OfType<MapRegion>());
-            Assert.Equal(new[] { 12d, -26d, 1d, 0xFF0000 }, new[] { drawn.Points[0].X, drawn.Points[0].Y, drawn.Scale2, drawn.Order });
+            Assert.Equal(new[] { 12d, -26d, 1d, 0xFF0000, 0xFF0000 }, new[] { drawn.Points[0].X, drawn.Points[0].Y, drawn.Scale2, drawn.Order, drawn.Layer });
+            // A path with no stroke keeps no stroke thickness, whatever its thickness attribute says.
+            line.Attribute(StringResolver.Decode(344112275)).Remove();
+            line.Add(new XAttribute(StringResolver.Decode(344112246), "#00FF00"));
+            Assert.Equal(0, Assert.IsType<MapRegion>(Parse(line).Single().Build(0, 0).Single()).Scale2);
             Assert.Equal(new[] { 12d, -26d }, new[] { clipped.Position.X, clipped.Position.Y });
             Assert.Equal(new[] { "-1,-31", "31,-31", "31,1", "-1,1", "-1,-31" }, Assert.Single(clipped.Paths).Select(p => p.X + "," + p.Y));
         }
@@ -425,29 +429,33 @@ namespace CalbedexBIM.Tests
 
         // A sheet's drawing that stays inside its title block (ShapeFactory.CreateDocument with the
         // box export's sheet settings) is placed by the title block's corner: that corner is the
-        // page's origin and the opposite one its far corner, wherever the title block stands.
+        // page's origin and the opposite one its far corner, wherever the title block stands. A
+        // sheet over 14400 points wide (6 m) gets a page divided down to that limit, drawn to scale.
         [Fact]
         public void A_sheets_drawing_inside_its_title_block_is_placed_by_the_title_blocks_corner()
         {
             string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
             Directory.CreateDirectory(folder);
-            var titleBlock = new BoundingBox4(new Point2D2(0.1, 0.05), new Point2D2(0.52, 0.347));
-            var sheet = new DiagramShape();
-            sheet.SetLine(titleBlock);
-            sheet.SetStroke(FitType.Bounds);
-            sheet.SetFlag(DetailLevel.Fine);
-            sheet.SetEnabled(true);
-            sheet.SetTitle(folder);
-            var exporter = new ReportExporter();
-            exporter.ApplySettings(sheet);
-            exporter.SetElements(new List<SheetElement> { new LineSegment2(new Point2D2(0.2, 0.1), new Point2D2(0.3, 0.2), 0, 0) }, new List<DrawingLoader.PageLink> { new DrawingLoader.PageLink { PageIndex = 0, Destination = string.Empty } });
+            foreach (var titleBlock in new[] { new BoundingBox4(new Point2D2(0.1, 0.05), new Point2D2(0.52, 0.347)), new BoundingBox4(new Point2D2(0.1, 0.05), new Point2D2(6.1, 0.347)) })
+            {
+                var sheet = new DiagramShape();
+                sheet.SetLine(titleBlock);
+                sheet.SetStroke(FitType.Bounds);
+                sheet.SetFlag(DetailLevel.Fine);
+                sheet.SetEnabled(true);
+                sheet.SetTitle(folder);
+                var exporter = new ReportExporter();
+                exporter.ApplySettings(sheet);
+                exporter.SetElements(new List<SheetElement> { new LineSegment2(new Point2D2(0.2, 0.1), new Point2D2(0.3, 0.2), 0, 0) }, new List<DrawingLoader.PageLink> { new DrawingLoader.PageLink { PageIndex = 0, Destination = string.Empty } });
 
-            Assert.ThrowsAny<Exception>(() => exporter.ExportToFile(Path.Combine(folder, "sheet.dwfx"), false));
+                Assert.ThrowsAny<Exception>(() => exporter.ExportToFile(Path.Combine(folder, "sheet.dwfx"), false));
 
-            var page = (PageSize)typeof(ReportExporter).GetField("pageSize", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(exporter);
-            var transform = (AffineTransform)typeof(ReportExporter).GetField("transform", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(exporter);
-            Point2D2 corner = transform.Transform(titleBlock.Min), opposite = transform.Transform(titleBlock.Max);
-            Assert.Equal(new[] { 0d, 0d, Math.Round(page.Width), Math.Round(page.Height) }, new[] { corner.X, corner.Y, opposite.X, opposite.Y }.Select(v => Math.Round(v)));
+                var page = (PageSize)typeof(ReportExporter).GetField("pageSize", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(exporter);
+                var transform = (AffineTransform)typeof(ReportExporter).GetField("transform", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(exporter);
+                Point2D2 corner = transform.Transform(titleBlock.Min), opposite = transform.Transform(titleBlock.Max);
+                Assert.Equal(new[] { 0d, 0d, Math.Round(page.Width), Math.Round(page.Height) }, new[] { corner.X, corner.Y, opposite.X, opposite.Y }.Select(v => Math.Round(v)));
+                Assert.InRange(page.Width, 0, 14400);
+            }
             Directory.Delete(folder, true);
         }
 
