@@ -248,7 +248,8 @@ namespace CalbedexBIM.Tests
             // 2.5 mm text on an A3 sheet, in metres as the loader reads it.
             var elements = new List<SheetElement> { new Glyph(new Point2D2(0.1, 0.1), 0f, 0.0025f, Glyph.GlyphKind.baseline, 0, "Hello", 0, "DejaVu Sans"), new LineSegment2(Point2D2.Zero(), new Point2D2(0.42, 0.297), 0, 0) };
             // A DWFx page's text names the font the package carries (PackageLoader hands it on as
-            // an attachment under the same name), here inside a group, and its paths are filled regions.
+            // an attachment under the same name), here inside a group, and its paths are filled
+            // regions.
             byte[] fontBytes = File.ReadAllBytes(FontFile());
             elements.Add(new FileAttachment("fonts/1.odttf", fontBytes));
             elements.Add(new NodeGroup(new List<SheetElement> { new Glyph(new Point2D2(0.2, 0.1), 0f, 0.0025f, Glyph.GlyphKind.baseline, 0, "Level 1", 0, "fonts/1.odttf") }, 0, 0));
