@@ -263,12 +263,9 @@ namespace CalbedexBIM.Tests
 
             // The elements of its three listed categories (the first and the last here) get their
             // parameters written as Element nodes before any geometry.
-            var model = System.Xml.Linq.XDocument.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Office.xml"));
-            model.Root.Add(System.Xml.Linq.XElement.Parse("<element id=\"50\" name=\"Lamp\" category=\"Lighting Fixtures\" categoryId=\"-2001120\"><parameter name=\"Mark\" value=\"L1\" /></element>"),
-                           System.Xml.Linq.XElement.Parse("<element id=\"51\" name=\"Sign\" category=\"Signs\" categoryId=\"-2000520\"><parameter name=\"Mark\" value=\"S1\" /></element>"));
-            string modelPath = Path.GetTempFileName();
-            model.Save(modelPath);
-            doc = RevitSession.Open(modelPath).ActiveUIDocument.Document;
+            doc = RevitSession.OpenEdited(model => model.Replace("</model>",
+                "<element id=\"50\" name=\"Lamp\" category=\"Lighting Fixtures\" categoryId=\"-2001120\"><parameter name=\"Mark\" value=\"L1\" /></element>"
+                + "<element id=\"51\" name=\"Sign\" category=\"Signs\" categoryId=\"-2000520\"><parameter name=\"Mark\" value=\"S1\" /></element></model>")).ActiveUIDocument.Document;
             new ModelExporter2().ExportDocument(doc, path, false, true, (View)doc.GetElement(new ElementId(22)), out area, new System.Collections.Generic.List<XYZ>(), 1f, XYZ.Zero, null);
 
             // Each parameter with its value and its display string; each node with no material (-1).
@@ -277,7 +274,6 @@ namespace CalbedexBIM.Tests
             Assert.Equal(new[] { "Mark:L1:L1", "Mark:S1:S1" }, marks.Where(m => m.EndsWith(":L1") || m.EndsWith(":S1")).OrderBy(m => m));
             Assert.All(nodes, e => Assert.Equal("-1", (string)e.Attribute("MaterialId")));
             File.Delete(path);
-            File.Delete(modelPath);
         }
 
         // The model's bounding volume (sent with the main file and used for the overlap check):

@@ -245,18 +245,18 @@ namespace CalbedexBIM.Tests
 
             // Its label is the family and the element's name, or the name alone where the two are
             // the same.
-            var model = System.Xml.Linq.XDocument.Load(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Office.xml"));
-            foreach (var pair in new[] { new[] { "40", "Wall" }, new[] { "41", "Single Door" } })
-                model.Root.Elements("element").Single(e => (string)e.Attribute("id") == pair[0]).Add(System.Xml.Linq.XElement.Parse("<parameter name=\"Family\" type=\"String\" value=\"" + pair[1] + "\" builtIn=\"ELEM_FAMILY_PARAM\" />"));
-            string path = System.IO.Path.GetTempFileName();
-            model.Save(path);
-            var doc = RevitSession.Open(path).ActiveUIDocument.Document;
+            var doc = RevitSession.OpenEdited(text =>
+            {
+                var model = System.Xml.Linq.XDocument.Parse(text);
+                foreach (var pair in new[] { new[] { "40", "Wall" }, new[] { "41", "Single Door" } })
+                    model.Root.Elements("element").Single(e => (string)e.Attribute("id") == pair[0]).Add(System.Xml.Linq.XElement.Parse("<parameter name=\"Family\" type=\"String\" value=\"" + pair[1] + "\" builtIn=\"ELEM_FAMILY_PARAM\" />"));
+                return model.ToString();
+            }).ActiveUIDocument.Document;
             Assert.Equal(new[] { "Wall" + StringResolver.Decode(344080250) + "Basic Wall", "Single Door" }, new[] { 40, 41 }.Select(id => (string)new DrawingExporter2.ElementNode(doc.GetElement(new Autodesk.Revit.DB.ElementId(id)), new ElementIndexMap()).GetFormAsXElement().Attribute("BuildDate")));
             // Each node is numbered by the element's place in the view's one index map, in the order
             // the elements are written.
             var map = new ElementIndexMap();
             Assert.Equal(new[] { "1", "2" }, new[] { 41, 40 }.Select(id => (string)new DrawingExporter2.ElementNode(doc.GetElement(new Autodesk.Revit.DB.ElementId(id)), map).GetFormAsXElement().Attribute("BuildTime")));
-            System.IO.File.Delete(path);
         }
 
         // A model comment leaves the active 3-D view alone when a sheet shows it (changing it would
