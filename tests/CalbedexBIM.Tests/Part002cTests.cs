@@ -216,7 +216,6 @@ namespace CalbedexBIM.Tests
             Assert.Equal(new[] { -1, -1, -1, -1 }, rgba(RevitElementHelper.ToColorValue(null, null)));
         }
 
-
         // The upload page's model file (and its IFC file) is named after the document, less the
         // user's local-copy suffix ("FloorPlan - " and the Revit user name) or the "-Backup"
         // suffix, so every user's copy goes to the box as the one model (the export source's

@@ -83,7 +83,6 @@ namespace Autodesk.Revit.DB
             return c;
         }
 
-
         /// <summary>Adds a new element; only inside an open transaction, as in the host.</summary>
         internal T Create<T>(T e, string name) where T : Element
         {
