@@ -48,8 +48,7 @@ namespace CalbedexBIM.Tests
         // the closing note lists as doubtful, so only the size is checked); a sheet whose drawing runs
         // past its title block's sides, or past its top and bottom, gets a page grown that way only,
         // and the drawing is centred on it both ways instead of being placed by the title block's
-        // corner. The page script writes its numbers in a hidden format, so the laid-out page and
-        // transform are read from the exporter.
+        // corner.
         [Fact]
         public void A_drawing_larger_than_its_page_grows_the_page_and_a_sheets_drawing_is_centred_on_it()
         {
@@ -63,17 +62,7 @@ namespace CalbedexBIM.Tests
             sheet.SetStroke(FitType.Bounds);
             foreach (var (settings, min, max, size) in new[] { (view, new Point2D2(0.105, 0.205), new Point2D2(0.305, 0.355), new Point2D2(0.2, 0.15)), (sheet, new Point2D2(-0.04, 0.05), new Point2D2(0.46, 0.2), new Point2D2(0.5, 0.297)), (sheet, new Point2D2(0.1, -0.05), new Point2D2(0.3, 0.35), new Point2D2(0.42, 0.4)) })
             {
-                settings.SetFlag(DetailLevel.Fine);
-                settings.SetEnabled(true);
-                settings.SetTitle(folder);
-                var exporter = new ReportExporter();
-                exporter.ApplySettings(settings);
-                exporter.SetElements(new List<SheetElement> { new LineSegment2(min, max, 0, 0) }, new List<DrawingLoader.PageLink> { new DrawingLoader.PageLink { PageIndex = 0, Destination = string.Empty } });
-                // The converter tool is not shipped, so the export stops after the page is laid out.
-                Assert.ThrowsAny<Exception>(() => exporter.ExportToFile(Path.Combine(folder, "drawing.dwfx"), false));
-
-                var page = (PageSize)typeof(ReportExporter).GetField("pageSize", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(exporter);
-                var transform = (AffineTransform)typeof(ReportExporter).GetField("transform", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(exporter);
+                var (page, transform) = DrawingTests.LayOut(settings, min, max, folder);
                 Assert.Equal(MathUtil.MmToPoints((float)(size.X * 1000)), page.Width, 1);
                 Assert.Equal(MathUtil.MmToPoints((float)(size.Y * 1000)), page.Height, 1);
                 Point2D2 corner = transform.Transform(min), opposite = transform.Transform(max);

@@ -442,22 +442,34 @@ namespace CalbedexBIM.Tests
                 var sheet = new DiagramShape();
                 sheet.SetLine(titleBlock);
                 sheet.SetStroke(FitType.Bounds);
-                sheet.SetFlag(DetailLevel.Fine);
-                sheet.SetEnabled(true);
-                sheet.SetTitle(folder);
-                var exporter = new ReportExporter();
-                exporter.ApplySettings(sheet);
-                exporter.SetElements(new List<SheetElement> { new LineSegment2(new Point2D2(0.2, 0.1), new Point2D2(0.3, 0.2), 0, 0) }, new List<DrawingLoader.PageLink> { new DrawingLoader.PageLink { PageIndex = 0, Destination = string.Empty } });
 
-                Assert.ThrowsAny<Exception>(() => exporter.ExportToFile(Path.Combine(folder, "sheet.dwfx"), false));
+                var (page, transform) = LayOut(sheet, new Point2D2(0.2, 0.1), new Point2D2(0.3, 0.2), folder);
 
-                var page = (PageSize)typeof(ReportExporter).GetField("pageSize", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(exporter);
-                var transform = (AffineTransform)typeof(ReportExporter).GetField("transform", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(exporter);
                 Point2D2 corner = transform.Transform(titleBlock.Min), opposite = transform.Transform(titleBlock.Max);
                 Assert.Equal(new[] { 0d, 0d, Math.Round(page.Width), Math.Round(page.Height) }, new[] { corner.X, corner.Y, opposite.X, opposite.Y }.Select(v => Math.Round(v)));
                 Assert.InRange(page.Width, 0, 14400);
             }
             Directory.Delete(folder, true);
+        }
+
+        // The page and transform that ReportExporter (as ShapeFactory.CreateDocument runs it) lays
+        // out for a drawing of one line from min to max under settings, with the flags the box
+        // export sets. The converter tool is not shipped, so the export stops after the page is laid
+        // out, and the page script writes its numbers in a hidden format: both are read from the
+        // exporter.
+        internal static (PageSize page, AffineTransform transform) LayOut(DiagramShape settings, Point2D2 min, Point2D2 max, string folder)
+        {
+            settings.SetFlag(DetailLevel.Fine);
+            settings.SetEnabled(true);
+            settings.SetTitle(folder);
+            var exporter = new ReportExporter();
+            exporter.ApplySettings(settings);
+            exporter.SetElements(new List<SheetElement> { new LineSegment2(min, max, 0, 0) }, new List<DrawingLoader.PageLink> { new DrawingLoader.PageLink { PageIndex = 0, Destination = string.Empty } });
+
+            Assert.ThrowsAny<Exception>(() => exporter.ExportToFile(Path.Combine(folder, "drawing.dwfx"), false));
+
+            var fields = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+            return ((PageSize)typeof(ReportExporter).GetField("pageSize", fields).GetValue(exporter), (AffineTransform)typeof(ReportExporter).GetField("transform", fields).GetValue(exporter));
         }
 
         // The upload's file check before a commit (UploadControllerBase.ValidateSelection runs
