@@ -401,17 +401,16 @@ namespace CalbedexBIM.Tests
         [Fact]
         public void A_texts_bounds_run_from_its_baseline_along_its_width_and_height_turned_with_it()
         {
-            Func<float, double[]> bounds = rotation =>
+            Func<float, Glyph.GlyphKind, double[]> bounds = (rotation, kind) =>
             {
-                var box = DrawingLoader.ComputeBounds(new List<SheetElement> { new Glyph(new Point2D2(1, 2), rotation, 10f, Glyph.GlyphKind.baseline, 0, "Hello", 0, "DejaVu Sans") }, false, false);
+                var box = DrawingLoader.ComputeBounds(new List<SheetElement> { new Glyph(new Point2D2(1, 2), rotation, 10f, kind, 0, "Hello", 0, "DejaVu Sans") }, false, false);
                 return new[] { box.Min.X, box.Min.Y, box.Max.X, box.Max.Y }.Select(v => Math.Round(v, 4)).ToArray();
             };
 
-            Assert.Equal(new[] { 1d, 1, 31, 11 }, bounds(0));
-            Assert.Equal(new[] { -8d, 2, 2, 32 }, bounds((float)(Math.PI / 2)));
+            Assert.Equal(new[] { 1d, 1, 31, 11 }, bounds(0, Glyph.GlyphKind.baseline));
+            Assert.Equal(new[] { -8d, 2, 2, 32 }, bounds((float)(Math.PI / 2), Glyph.GlyphKind.baseline));
             // A hidden-vertical text is centred on its position: it starts half its width back.
-            var centred = DrawingLoader.ComputeBounds(new List<SheetElement> { new Glyph(new Point2D2(1, 2), 0f, 10f, Glyph.GlyphKind.hiddenvertical, 0, "Hello", 0, "DejaVu Sans") }, false, false);
-            Assert.Equal(new[] { -14d, 1, 16, 11 }, new[] { centred.Min.X, centred.Min.Y, centred.Max.X, centred.Max.Y }.Select(v => Math.Round(v, 4)));
+            Assert.Equal(new[] { -14d, 1, 16, 11 }, bounds(0, Glyph.GlyphKind.hiddenvertical));
         }
     }
 }
