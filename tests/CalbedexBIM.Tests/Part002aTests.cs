@@ -307,7 +307,7 @@ namespace CalbedexBIM.Tests
                 string sheetHash = HashUtility.ComputeUrlSafeHash(StringResolver.Decode(344066105) + HashUtility.ComputeMd5Base64(Encoding.UTF8.GetBytes("sheet.xml")));
                 Assert.Equal(sheetHash, (string)sheets.Elements().Single(e => (string)e.Attribute(StringResolver.Decode(344094091)) == "sheet.xml").Attribute(StringResolver.Decode(344094144)));
                 // The sheet descriptor lists the levels, elevations above the base origin's height.
-                var level = XDocument.Load(Path.Combine(package.OutputDirectory, StringResolver.Decode(344066468))).Root.Element(StringResolver.Decode(344066050)).Element(StringResolver.Decode(344066061));
+                var level = sheets.Element(StringResolver.Decode(344066050)).Element(StringResolver.Decode(344066061));
                 Assert.Equal(new[] { "Level 1", "L1", "10" }, new[] { 344077602, 344066496, 344066382 }.Select(id => (string)level.Attribute(StringResolver.Decode(id))));
             }
         }
@@ -388,10 +388,11 @@ namespace CalbedexBIM.Tests
             var state = new UploadSession2(model, null);
             Loopback.Serve(context =>
             {
+                string path = context.Request.Url.AbsolutePath;
                 string body = Loopback.ReadBody(context);
                 var reply = new XElement("reply", new XAttribute("status", "ok"), new XAttribute("status_descr", ""));
-                requests?.Invoke(context.Request.Url.AbsolutePath, XElement.Parse(body).Elements().Single());
-                if (context.Request.Url.AbsolutePath.EndsWith("GetViewsI"))
+                requests?.Invoke(path, XElement.Parse(body).Elements().Single());
+                if (path.EndsWith("GetViewsI"))
                     reply.Add(mapper.ToElement(boxFiles, "Editor.Models.CL"));
                 else
                     reply.Add(mapper.ToElement(settings, StringResolver.Decode(344073381)));
