@@ -40,19 +40,13 @@ namespace CalbedexBIM.Tests
         public void A_drawings_preview_reads_the_image_its_view_export_wrote()
         {
             var doc = RevitSession.Open().ActiveUIDocument.Document;
-            var previous = SynchronizationContext.Current;
-            SynchronizationContext.SetSynchronizationContext(new SynchronizationContext());
-            try
+            UploadExportTests.RunOnOwnContext(() =>
             {
                 ThreadMarshal.CaptureContext();
                 var image = new HostAdapter(new RevitProjectDataProvider(doc)).FindItem(doc.GetElement(new Autodesk.Revit.DB.ElementId(30)).UniqueId).Image;
 
                 Assert.NotEmpty(image.Data);
-            }
-            finally
-            {
-                SynchronizationContext.SetSynchronizationContext(previous);
-            }
+            });
         }
     
         // A comment's camera is the active 3-D view's: an orthographic view's extent is the

@@ -166,9 +166,7 @@ namespace CalbedexBIM.Tests
             walls.Insert(wall.Category);
             doc.ParameterBindings.Insert(wall.ParametersMap["Mark"].Definition, RevitSession.Open().Application.Create.NewInstanceBinding(walls));
 
-            var previous = SynchronizationContext.Current;
-            SynchronizationContext.SetSynchronizationContext(new SynchronizationContext());
-            try
+            UploadExportTests.RunOnOwnContext(() =>
             {
                 ThreadMarshal.CaptureContext();
                 Assert.Equal(new[] { "Detail Number", "Discipline", "Mark", "Phase" }, new RevitProjectDataProvider(doc).GetWarnings());
@@ -177,11 +175,7 @@ namespace CalbedexBIM.Tests
                 var host = new HostAdapter(new RevitProjectDataProvider(doc));
                 string sheet = doc.GetElement(new ElementId(30)).UniqueId, plan = doc.GetElement(new ElementId(20)).UniqueId;
                 Assert.Equal(new[] { "Level 1", "3" }, new[] { host.TryResolve(sheet, "Phase"), host.TryResolve(plan, "Detail Number") });
-            }
-            finally
-            {
-                SynchronizationContext.SetSynchronizationContext(previous);
-            }
+            });
         }
 
         // The external ids that the box export and the upload send for levels (and that the wizard

@@ -119,14 +119,28 @@ namespace CalbedexBIM.Tests
             return exporter.ExecuteUpload(session);
         }
 
+        // Runs test on a plain synchronisation context of its own, which the upload and the page's
+        // host adapter capture as the host's UI context, and puts the caller's back afterwards.
+        internal static void RunOnOwnContext(Action test)
+        {
+            var previous = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(new SynchronizationContext());
+            try
+            {
+                test();
+            }
+            finally
+            {
+                SynchronizationContext.SetSynchronizationContext(previous);
+            }
+        }
+
         // Before any export the upload checks the site's drawing quota: drawings the box already
         // holds are not counted again, and an upload over the quota is refused with the counts.
         [Fact]
         public void Upload_over_the_drawing_quota_is_refused_before_anything_is_exported()
         {
-            var previous = SynchronizationContext.Current;
-            SynchronizationContext.SetSynchronizationContext(new SynchronizationContext());
-            try
+            RunOnOwnContext(() =>
             {
                 string refusal = StringResolver.Decode(344069414);
                 var exporter = new RecordingExporter();
@@ -144,11 +158,7 @@ namespace CalbedexBIM.Tests
                 result = Upload(exporter = new RecordingExporter(), 10, 0, 1, 0, session => session.SetSiteRestrictions(null));
                 Assert.Equal(SettingsCatalog.Translate(StringResolver.Decode(344068690)), result.Message);
                 Assert.Equal(new[] { "prepare" }, exporter.Steps);
-            }
-            finally
-            {
-                SynchronizationContext.SetSynchronizationContext(previous);
-            }
+            });
         }
 
         // The model step (ExportModel): the model file and then its IFC file each go into a package
@@ -159,9 +169,7 @@ namespace CalbedexBIM.Tests
         [Fact]
         public void An_upload_exports_the_model_then_its_IFC_file_and_a_cancel_stops_it()
         {
-            var previous = SynchronizationContext.Current;
-            SynchronizationContext.SetSynchronizationContext(new SynchronizationContext());
-            try
+            RunOnOwnContext(() =>
             {
                 void Model(UploadSession session)
                 {
@@ -213,11 +221,7 @@ namespace CalbedexBIM.Tests
                 Assert.Equal(SettingsCatalog.Translate(StringResolver.Decode(344143446)), result.Message);
                 Assert.False(Directory.Exists(exporter.Packages[0].OutputDirectory));
                 exporter.Packages.ForEach(p => p.Dispose());
-            }
-            finally
-            {
-                SynchronizationContext.SetSynchronizationContext(previous);
-            }
+            });
         }
 
         // The drawings step (ExportDrawings): each drawing goes into a package of its own whose
@@ -226,9 +230,7 @@ namespace CalbedexBIM.Tests
         [Fact]
         public void A_drawings_upload_metadata_names_its_archive()
         {
-            var previous = SynchronizationContext.Current;
-            SynchronizationContext.SetSynchronizationContext(new SynchronizationContext());
-            try
+            RunOnOwnContext(() =>
             {
                 var exporter = new RecordingExporter();
                 var reported = new List<string>();
@@ -238,11 +240,7 @@ namespace CalbedexBIM.Tests
                 Assert.Equal(new[] { "prepare", "drawing", "drawing started" }, exporter.Steps);
                 Assert.Equal(new[] { "d0 d0.zip" }, reported);
                 exporter.Packages.ForEach(p => p.Dispose());
-            }
-            finally
-            {
-                SynchronizationContext.SetSynchronizationContext(previous);
-            }
+            });
         }
 
         static ExportPackage Package(bool multiSheet, params FileNode[] items)
@@ -479,9 +477,7 @@ namespace CalbedexBIM.Tests
         {
             var doc = RevitSession.OpenEdited(model => model.Replace("</model>",
                 "<element id=\"60\" class=\"Architecture.Room\" name=\"Office\" category=\"Rooms\" categoryId=\"-2000160\" level=\"10\" /></model>")).ActiveUIDocument.Document;
-            var previous = SynchronizationContext.Current;
-            SynchronizationContext.SetSynchronizationContext(new SynchronizationContext());
-            try
+            RunOnOwnContext(() =>
             {
                 ThreadMarshal.CaptureContext();
                 var state = Part002aTests.ListUploadFiles(doc, new CAD_BoxFile { ExternalID = "model", ModelFile = true, FolderID = 5, Properties = new List<CAD_BoxProperty>() });
@@ -500,11 +496,7 @@ namespace CalbedexBIM.Tests
                 Assert.Null(model.Image);
                 Assert.Equal("1", model.DisplayProperties.Single(p => p.Key == SettingsCatalog.Translate(StringResolver.Decode(344144253))).Value);
                 Assert.Equal(StringResolver.Decode(344140269), Preview(AssetType.IFC).DisplayProperties.Single(p => p.Key == StringResolver.Decode(344134291)).Value);
-            }
-            finally
-            {
-                SynchronizationContext.SetSynchronizationContext(previous);
-            }
+            });
         }
     }
 }
