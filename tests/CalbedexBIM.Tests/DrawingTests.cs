@@ -75,15 +75,22 @@ namespace CalbedexBIM.Tests
         {
             var engine = new FontLoader();
 
-            Assert.IsType<FreeTypeFont>(engine.CreateSignature("DejaVu Sans", false, true));
+            // A bold (and a bold italic) text takes the family's face of that style, not its
+            // regular one made bold.
+            foreach (bool italic in new[] { false, true })
+            {
+                FreeTypeFont face = Assert.IsType<FreeTypeFont>(engine.CreateSignature("DejaVu Sans", italic, true));
+                Assert.Equal(new[] { italic, true }, new[] { face.IsEmpty(), face.IsValid() });
+            }
             Assert.Null(engine.CreateSignature("No Such Family", false, false));
         }
 
-        private static MapRegion ReadPath(string geometry, string fill, string clip = null)
+        private static MapRegion ReadPath(string geometry, string fill, string clip = null, string stroke = null)
         {
             var path = new XElement(StringResolver.Decode(344075498),
                 new XAttribute(StringResolver.Decode(344091095), geometry),
-                new XAttribute(StringResolver.Decode(344112246), fill));
+                new XAttribute(StringResolver.Decode(344112246), fill),
+                stroke == null ? null : new XAttribute(StringResolver.Decode(344112275), stroke));
             if (clip != null)
             {
                 path = new XElement(StringResolver.Decode(344112189), new XAttribute(StringResolver.Decode(344112215), clip), path);
@@ -115,6 +122,14 @@ namespace CalbedexBIM.Tests
             // each by its own points.
             MapRegion apart = ReadPath("M 0,0 L 4,0 4,4 0,4 Z M 10,0 L 12,0 12,2 10,2 Z", "#00FF00");
             Assert.Equal(16 + 4, Area(apart.Points, apart.TriangleIndices), 6);
+            // After a close, a relative move starts from the closed figure's start, and the pairs
+            // after a move are lines, relative as the move is; a number may carry a signed
+            // exponent, and a figure left open (an arrowhead's three corners) is filled as closed.
+            MapRegion moved = ReadPath("M 0,0 L 4,0 4,4 0,4 Z m 6,1 2,0 v 2 h -2 z", "#00FF00");
+            Assert.Equal(16 + 4, Area(moved.Points, moved.TriangleIndices), 6);
+            Assert.Contains(moved.Points, p => Math.Abs(p.X - 8) < 1e-9 && Math.Abs(p.Y + 3) < 1e-9);
+            MapRegion open = ReadPath("M 0,0 L 4e0,0 0,40E-1", "#00FF00");
+            Assert.Equal(8, Area(open.Points, open.TriangleIndices), 6);
 
             // Outlines notched (each notch's tip is a vertex where the sweep joins or splits the
             // outline's pieces) are filled all but their notches: a comb notched from below, an
@@ -171,6 +186,8 @@ namespace CalbedexBIM.Tests
 
                 Assert.Equal(50, Area(region.Points, region.TriangleIndices), 6);
                 Assert.All(region.Points, p => Assert.InRange(p.X, 0, 5));
+                // Outlined as well, the part kept is closed: its outline runs round all four sides.
+                Assert.Equal(2 * 4, ReadPath("M 0,0 L 10,0 10,10 0,10 Z", "#00FF00", clip, "#000000").EdgeIndices.Count);
             }
         }
 
@@ -319,6 +336,9 @@ namespace CalbedexBIM.Tests
 
             Assert.Equal(new[] { 0d, 0d, 1d, 1d }, new[] { small.Min.X, small.Min.Y, small.Max.X, small.Max.Y });
             Assert.Equal(new[] { -1d, -1d, 1d, 1d }, new[] { large.Min.X, large.Min.Y, large.Max.X, large.Max.Y });
+            // A quarter from the top to the left passes no other quarter point.
+            BoundingBox4 upperLeft = DrawingLoader.ComputeBounds(new List<SheetElement> { new ArcShape(new Point2D2(0, 1), new Point2D2(-1, 0), Point2D2.Zero(), 0, 0) }, false, false);
+            Assert.Equal(new[] { -1d, 0d, 0d, 1d }, new[] { upperLeft.Min.X, upperLeft.Min.Y, upperLeft.Max.X, upperLeft.Max.Y }.Select(v => Math.Round(v, 9)));
         }
 
         // A page text "Level 1" at (1, 3) in the packaged font 1.odttf at em size 10, under
