@@ -96,5 +96,20 @@ namespace CalbedexBIM.Tests
                 Assert.True(new XYZ(plane.Direction.X, plane.Direction.Y, plane.Direction.Z).IsAlmostEqualTo(new XYZ(planes[i, 3], planes[i, 4], planes[i, 5]), 1e-9), "direction " + i);
             }
         }
+
+        // The IFC upload's drawing step (DrawingExporter2.ExportHandler, which IFCToBox hands the
+        // upload page's files to) exports only a drawing that the session's box files list; any
+        // other is refused before anything is exported.
+        [Fact]
+        public void The_upload_refuses_a_drawing_that_its_box_files_do_not_list()
+        {
+            var doc = RevitSession.Open().ActiveUIDocument.Document;
+            var exporter = new DrawingExporter2.ExportHandler(CADServiceCommandsCADProgramEnum.Revit, "1.0", "2021", doc);
+            var session = new UploadSession { UploadModel = new ExportContext { Building = new PluginCore.Shared.Models.BuildingModel { ExternalID = "building" } }, PririLorFiles = new System.Collections.Generic.List<PririLorFile> { new PririLorFile { ExternalID = "d1" } } };
+
+            var result = exporter.ExportDrawingFile(new ExportPackage(), session, new PluginCore.Upload.RPC.Models.PluginWeb_File { ExternalID = "d0", ViewID = "30" });
+
+            Assert.Equal(new[] { PluginCore.Upload.RPC.Models.ExportStatus.FAILED.ToString(), SettingsCatalog.Translate(StringResolver.Decode(344071471)) }, new[] { result.Status.ToString(), result.Message });
+        }
 }
 }
