@@ -107,9 +107,34 @@ namespace CalbedexBIM.Tests
             var exporter = new DrawingExporter2.ExportHandler(CADServiceCommandsCADProgramEnum.Revit, "1.0", "2021", doc);
             var session = new UploadSession { UploadModel = new ExportContext { Building = new PluginCore.Shared.Models.BuildingModel { ExternalID = "building" } }, PririLorFiles = new System.Collections.Generic.List<PririLorFile> { new PririLorFile { ExternalID = "d1" } } };
 
-            var result = exporter.ExportDrawingFile(new ExportPackage(), session, new PluginCore.Upload.RPC.Models.PluginWeb_File { ExternalID = "d0", ViewID = "30" });
+            using (var package = new ExportPackage())
+            {
+                var result = exporter.ExportDrawingFile(package, session, new PluginCore.Upload.RPC.Models.PluginWeb_File { ExternalID = "d0", ViewID = "30" });
 
-            Assert.Equal(new[] { PluginCore.Upload.RPC.Models.ExportStatus.FAILED.ToString(), SettingsCatalog.Translate(StringResolver.Decode(344071471)) }, new[] { result.Status.ToString(), result.Message });
+                Assert.Equal(new[] { PluginCore.Upload.RPC.Models.ExportStatus.FAILED.ToString(), SettingsCatalog.Translate(StringResolver.Decode(344071471)) }, new[] { result.Status.ToString(), result.Message });
+            }
+        }
+
+        // The IFC upload's model step (ExportHandler.OnModelFileStarted) adds the room file only for
+        // a model that is not the site's surroundings model and whose views carry rooms: neither a
+        // surroundings model with rooms nor another model without rooms gets one. (The room file
+        // itself is not written here: the room writers' culture is a hidden string.)
+        [Fact]
+        public void The_upload_adds_no_room_file_for_a_surroundings_model_or_a_model_without_rooms()
+        {
+            var exporter = new DrawingExporter2.ExportHandler(CADServiceCommandsCADProgramEnum.Revit, "1.0", "2021", RevitSession.Open().ActiveUIDocument.Document);
+            foreach (bool surroundings in new[] { true, false })
+            {
+                var model = new ExportContext { Building = new PluginCore.Shared.Models.BuildingModel { ExternalID = "building" } };
+                model.SetIsDirty(surroundings);
+                model.SetHasErrors(surroundings);
+                using (var package = new ExportPackage())
+                {
+                    exporter.OnModelFileStarted(package, new ViewPortBinding { UploadModel = model });
+
+                    Assert.Empty(package.Items);
+                }
+            }
         }
 }
 }
