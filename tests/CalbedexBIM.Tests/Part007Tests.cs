@@ -162,7 +162,11 @@ namespace CalbedexBIM.Tests
         [Fact]
         public void Page_call_takes_a_left_out_arguments_default_and_one_missing_or_unreadable_is_logged_unanswered()
         {
-            Assert.Contains("closed False", Part002cTests.Post(new Closer(), "1", "CloseWindow", "{}"));
+            string closed = Part002cTests.Post(new Closer(), "1", "CloseWindow", "{}");
+            Assert.Contains("closed False", closed);
+            // The reply carries the success status that the page's call waits for.
+            string prefix = StringResolver.Decode(344128315) + "1" + StringResolver.Decode(344128292);
+            Assert.Equal((int)ResultStatus.Success, (int)JObject.Parse(closed.Substring(prefix.Length, closed.Length - prefix.Length - StringResolver.Decode(344128323).Length))["result"]);
 
             double height = -1;
             var shared = new TalbeZa.SharedCommands.WebViewSharedCommands { WebViewSharedCommandsBehaviour = new ClientServiceHandler { ProgressCallback = pixels => height = pixels } };
