@@ -83,5 +83,36 @@ namespace CalbedexBIM.Tests
             var other = Assert.Throws<UserServiceException>(() => SignIn((context, request) => Refuse(context, "Busy")));
             Assert.Equal("Busy", Assert.IsType<ApiClient.ServiceFaultException>(other.InnerException).ErrorCode);
         }
+
+        // The session's login step (AppSession.AuthenticateUser on the AppIdentity that
+        // CadExportController creates, 008's client under 002's name) hands the session's access
+        // token to the service's LoginWithAuth and reads back the login the service gives.
+        [Fact]
+        public void The_session_exchanges_its_access_token_for_the_users_login()
+        {
+            string prefix = Defaults.DefaultPrefix, body = null;
+            NordeBex.ClientLib.UserService.ResponseLoginAuthentication login = null;
+            try
+            {
+                Loopback.Serve(context =>
+                {
+                    body = Loopback.ReadBody(context);
+                    Loopback.Reply(context, Soap("LoginWithAuth", "<a:Auth>auth-9</a:Auth><a:Result>Success</a:Result>"), "text/xml; charset=utf-8");
+                }, url =>
+                {
+                    Defaults.DefaultPrefix = url;
+                    // (The test project does not reference WCF, the client's base: the call goes by reflection.)
+                    object identity = Activator.CreateInstance(typeof(AppIdentity), "Revit Api version: 2021", "/UserService.svc");
+                    login = (NordeBex.ClientLib.UserService.ResponseLoginAuthentication)typeof(AppIdentity).GetMethod("Authenticate").Invoke(identity, new object[] { "token-7" });
+                });
+            }
+            finally
+            {
+                Defaults.DefaultPrefix = prefix;
+            }
+
+            Assert.Contains(">token-7</", body);
+            Assert.Equal("auth-9", login.Auth);
+        }
     }
 }
