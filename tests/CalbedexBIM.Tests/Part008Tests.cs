@@ -82,6 +82,8 @@ namespace CalbedexBIM.Tests
 
             var other = Assert.Throws<UserServiceException>(() => SignIn((context, request) => Refuse(context, "Busy")));
             Assert.Equal("Busy", Assert.IsType<ApiClient.ServiceFaultException>(other.InnerException).ErrorCode);
+            // The refusal keeps the service's own text, which the sign-in window hands to the add-in's error report.
+            Assert.Equal("refused", other.Message);
         }
 
         // The session's login step (AppSession.AuthenticateUser on the AppIdentity that
