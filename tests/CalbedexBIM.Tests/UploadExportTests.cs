@@ -28,6 +28,8 @@ namespace CalbedexBIM.Tests
             {
                 paths.Add(context.Request.Url.AbsolutePath);
                 bodies.Add(Loopback.ReadBody(context));
+                // The box takes a moment to answer; the uploader waits the minutes it was given.
+                Thread.Sleep(300);
                 Loopback.Reply(context, "<reply status=\"ok\" status_descr=\"\"/>");
             }, url => new TimedSession(url, 1).UploadArchive(archive, "model.zip", "id-7", "hash-7"), many: true);
 
@@ -453,17 +455,21 @@ namespace CalbedexBIM.Tests
             var form = new Part002aTests.PageController();
             form.SetState(state);
             var phase = new CAD_BoxProperty { PropertyDefinitionMasterID = 41, PropertyName = "Phase", PropertyType = PropertyTypeEnum.Text, RequiredForAssetTypes = new List<AssetTypeEnum> { AssetTypeEnum.Model } };
+            var sheetSize = new CAD_BoxProperty { PropertyDefinitionMasterID = 42, RequiredForAssetTypes = new List<AssetTypeEnum> { AssetTypeEnum.Drawing } };
             var uploadData = new CAD_BoxUploadData
             {
-                Columns = new List<PririLorColumn> { new PririLorColumn { PropertyDefinitionMasterID = 41, ColumnWidth = 80 } },
-                Properties = new List<CAD_BoxProperty> { new CAD_BoxProperty { PropertyDefinitionMasterID = 40, RequiredForAssetTypes = new List<AssetTypeEnum>() }, phase }
+                Columns = new List<PririLorColumn> { new PririLorColumn { PropertyDefinitionMasterID = 41, ColumnWidth = 80 }, new PririLorColumn { PropertyDefinitionMasterID = 42 } },
+                Properties = new List<CAD_BoxProperty> { new CAD_BoxProperty { PropertyDefinitionMasterID = 40, RequiredForAssetTypes = new List<AssetTypeEnum>() }, phase, sheetSize }
             };
-            var column = state.BuildColumns(new DefaultViewModel(), uploadData).OfType<BoxPropertyEditor>().Single();
-            column.ProcessFiles(state.UploadedFiles);
+            var columns = state.BuildColumns(new DefaultViewModel(), uploadData).OfType<BoxPropertyEditor>().ToList();
+            columns.ForEach(c => c.ProcessFiles(state.UploadedFiles));
+            var column = columns.Single(c => c.GetPropertyDefinitionId() == 41);
 
             Assert.Equal(2, state.UploadedFiles.Count(f => f.GetPropertyIfExists(41) != null));
             Assert.All(state.UploadedFiles.Where(f => f.IsDrawing()), f => Assert.Null(f.GetPropertyIfExists(41)));
             Assert.NotNull(state.UploadedFiles.Single(f => f.FileAssetType == AssetType.IFC).GetPropertyIfExists(41));
+            // A drawing property goes on the sheets and on the views, and on no model file.
+            Assert.All(state.UploadedFiles, f => Assert.Equal(f.IsDrawing(), f.GetPropertyIfExists(42) != null));
             var model = state.UploadedFiles.Single(f => f.FileAssetType == AssetType.Model);
             string message = null;
             Assert.True(column.TryValidateFile(form, model, "Design", ref message));
