@@ -467,6 +467,13 @@ namespace CalbedexBIM.Tests
             var columns = state.BuildColumns(new DefaultViewModel(), null);
             columns.ForEach(column => column.ProcessFiles(state.UploadedFiles));
 
+            // Each column goes on the kinds of file it is for: a view takes a drawing's columns but
+            // the model-view choice and the sheet number, the IFC file the model's and its own
+            // configuration; the folder, dates and versions go on every file.
+            string Columns(AssetType kind) => string.Join(" ", state.UploadedFiles.First(f => f.FileAssetType == kind).Properties.Select(p => p.PropertyDefinitionMasterID).OrderBy(id => id));
+            Assert.Equal(new[] { "-997 -996 -991 -990 -989", "-998 -997 -996 -991 -990 -989", "-997 -996 -995 -994 -993 -992 -991 -990 -989", "-996 -995 -994 -993 -991 -990 -989" },
+                new[] { AssetType.Model, AssetType.IFC, AssetType.Drawing, AssetType.View }.Select(Columns));
+
             Assert.True(columns.OfType<FileTextProperty>().Single().CanApply(controller));
             Assert.False(columns.OfType<PropertyProvider>().Single().CanApply(controller));
             Assert.False(columns.OfType<CadBoxPropertyBuilder>().Single().CanApply(controller));
@@ -590,12 +597,15 @@ namespace CalbedexBIM.Tests
             var doc = RevitSession.OpenEdited(text => text.Replace("C:\\Projects\\Office.rvt", "/projects/Office.rvt")).ActiveUIDocument.Document;
             var model = new PluginCore.Shared.Models.BuildingModel { BuildingID = 3, BuildingBaseID = 9, ExternalID = "m-1", FileName = "Old.rvt" };
             XElement search = null, settings = null;
+            string settingsPath = null;
             ListUploadFiles(doc, model, new PluginCore.RPC.DrawingExportSettings { Sheets = new System.Collections.Generic.List<PluginCore.RPC.ViewFragment>(), Views = new System.Collections.Generic.List<PluginCore.RPC.ViewFragment>() }, new System.Collections.Generic.List<PluginCore.RPC.CAD_BoxFile>(),
-                (path, request) => { if (path.EndsWith("GetViewsI")) search = request; else settings = request; });
+                (path, request) => { if (path.EndsWith("GetViewsI")) search = request; else { settings = request; settingsPath = path; } });
 
             Assert.Equal(new[] { "token", "7", "True", "Office", "MISSING_INTEGER", "9" }, new[] { "url", "port", "forceUpload", "revitAuth", "revitLinkId", "projectId" }.Select(name => (string)search.Attribute(name)));
             Assert.EndsWith("Revit", (string)search.Attribute("program"));
             Assert.Equal(new[] { "3", "0" }, new[] { "projectId", "localId" }.Select(name => (string)settings.Attribute(name)));
+            // It is sent under the command that 005's copy of the client sends for the same call.
+            Assert.Equal("/" + StringTable.Get(-417496777), settingsPath);
         }
 
         // The box may leave out a box file's optional members (DataMember(IsRequired = false)):
