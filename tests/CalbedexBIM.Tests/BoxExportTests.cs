@@ -412,5 +412,32 @@ namespace CalbedexBIM.Tests
             // A hidden-vertical text is centred on its position: it starts half its width back.
             Assert.Equal(new[] { -14d, 1, 16, 11 }, bounds(0, Glyph.GlyphKind.hiddenvertical));
         }
+
+        // The box export's levels (ApplyLevelUpdates, when the site allows levels) take the level
+        // page's records: a record with a box level (LevelName) gives the level that id, group,
+        // user type and elevation and moves the drawings on the level's old id to it; a record
+        // without one keeps the id and the drawings' link and renames the level to its code; a
+        // record for a level the export did not meet is left out.
+        [Fact]
+        public void The_level_pages_records_move_the_drawings_to_their_box_level_or_rename_a_new_level()
+        {
+            var session = new BoxUpload.UploadSession();
+            session.LevelRecords.Add(new BoxUpload.UploadSession.LevelRecord { ElementId = 1, LevelName = "box-1", LevelCode = "ignored", LevelGroup = "d1", Elevation = 3.5 });
+            session.LevelRecords.Add(new BoxUpload.UploadSession.LevelRecord { ElementId = 2, LevelCode = "Roof", LevelGroup = "d2" });
+            session.LevelRecords.Add(new BoxUpload.UploadSession.LevelRecord { ElementId = 9, LevelName = "box-9" });
+            var levels = new System.Collections.Generic.Dictionary<int, PluginCore.RPC.LevelInfo>
+            {
+                [1] = new PluginCore.RPC.LevelInfo { ExternalID = "rvt-1", Name = "Level 1" },
+                [2] = new PluginCore.RPC.LevelInfo { ExternalID = "rvt-2", Name = "Level 2" }
+            };
+            var drawings = new[] { "rvt-1", "rvt-2" }.Select(id => new PluginCore.RPC.DrawingInfo { LevelExternalID = id }).ToList();
+            var args = new object[] { session, drawings, levels, null };
+
+            typeof(ModelExporter).GetMethod("ApplyLevelUpdates", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, args);
+
+            var updated = (System.Collections.Generic.List<PluginCore.RPC.LevelInfo>)args[3];
+            Assert.Equal(new[] { "box-1:Level 1:d1:3.5:True", "rvt-2:Roof:d2:0:False" }, updated.Select(l => l.ExternalID + ":" + l.Name + ":" + l.DefaultDrawingExternalID + ":" + l.Elevation.ToString(System.Globalization.CultureInfo.InvariantCulture) + ":" + l.Has3D));
+            Assert.Equal(new[] { "box-1", "rvt-2" }, drawings.Select(d => d.LevelExternalID));
+        }
     }
 }

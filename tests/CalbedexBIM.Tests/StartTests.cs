@@ -234,6 +234,8 @@ namespace CalbedexBIM.Tests
                 {
                     Handlers.RegisterHandlers("token", new TypeNameBinder("token", 7, url, PluginCore.RPC.CADProgramEnum.Revit), true);
                     text = SettingsCatalog.Translate("greeting");
+                    // A module's start registers the handlers again, unforced: the text is kept.
+                    Handlers.RegisterHandlers("token", new TypeNameBinder("token", 7, url, PluginCore.RPC.CADProgramEnum.Revit), false);
                     again = SettingsCatalog.Translate("greeting");
                 }, many: true);
                 Assert.Contains("inputClientId=\"greeting\"", Assert.Single(asked));
