@@ -103,6 +103,8 @@ namespace CalbedexBIM.Tests
                 var file = new PluginCore.RPC.PririLorFile { Name = "A101.dwfx", FolderID = 5, MasterID = 9, AreaFileID = 11, SelectedStatusID = 3, Properties = new System.Collections.Generic.List<PluginCore.RPC.PririLorProperty> { new PluginCore.RPC.PririLorProperty { PropertyDefinitionMasterID = 41, DummyString = "Design" } } };
 
                 var item = ModelExporter.SaveCadUploadXml(package.GetPath(), file, "S7.dwfx", 7, 13);
+                // The item names the file by its name in the package folder: its archive entry.
+                Assert.Equal("Calbedex_MetaData.xml", item.Path);
 
                 string xml = File.ReadAllText(Path.Combine(package.GetPath(), item.Path));
                 Assert.Contains("A101.dwfx", xml);
@@ -131,6 +133,7 @@ namespace CalbedexBIM.Tests
             using (var package = new ModelExporter.ExportContext2())
             {
                 var item = ModelExporter.SaveFmMetadataXml(package.GetPath(), settings);
+                Assert.Equal("Calbedex_MetaData.xml", item.Path);
 
                 var root = System.Xml.Linq.XDocument.Load(Path.Combine(package.GetPath(), item.Path)).Root;
                 var room = Assert.Single(root.Element("RoomLevelMappings").Elements());
