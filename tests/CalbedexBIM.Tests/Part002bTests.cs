@@ -398,5 +398,23 @@ namespace CalbedexBIM.Tests
                 System.IO.Directory.Delete(root, true);
             }
         }
+
+        // The package check that the upload runs on each package before it is written
+        // (ModelFileValidator) refuses an item without a name and two items of one name, each with
+        // its own rule's message.
+        [Fact]
+        public void Package_check_refuses_a_nameless_item_and_two_items_of_one_name_each_with_its_message()
+        {
+            using (var package = new ExportPackage { ViewKey = "view-1" })
+            {
+                System.IO.File.WriteAllText(System.IO.Path.Combine(package.OutputDirectory, "meta.xml"), "data");
+                package.Items.Add(new ConstantNameDescriptor("meta.xml"));
+                package.Items.Add(new ConstantNameDescriptor("meta.xml"));
+                Assert.EndsWith(StringResolver.Decode(344130853), new ModelFileValidator(false).Validate(package).Errors[0].ErrorMessage);
+
+                package.Items.Add(new ConstantNameDescriptor(string.Empty));
+                Assert.EndsWith(StringResolver.Decode(344130834), new ModelFileValidator(false).Validate(package).Errors[0].ErrorMessage);
+            }
+        }
     }
 }
