@@ -253,17 +253,18 @@ namespace CalbedexBIM.Tests
             Assert.Equal(new[] { "Buffer_0000" }, System.Xml.Linq.XDocument.Parse(EntryText(path, "Model/Geometry_0001.xml")).Root.Descendants("DataBlock").Select(b => (string)b.Attribute("Index")));
             File.Delete(path);
 
-            // The elements of its three listed categories (the first and the last here) get their
-            // parameters written as Element nodes before any geometry.
+            // The elements of its three listed categories get their parameters written as Element
+            // nodes before any geometry.
             doc = RevitSession.OpenEdited(model => model.Replace("</model>",
                 "<element id=\"50\" name=\"Lamp\" category=\"Lighting Fixtures\" categoryId=\"-2001120\"><parameter name=\"Mark\" value=\"L1\" /></element>"
+                + "<element id=\"52\" name=\"Switch\" category=\"Lighting Devices\" categoryId=\"-2008087\"><parameter name=\"Mark\" value=\"D1\" /></element>"
                 + "<element id=\"51\" name=\"Sign\" category=\"Signs\" categoryId=\"-2000520\"><parameter name=\"Mark\" value=\"S1\" /></element></model>")).ActiveUIDocument.Document;
             new ModelExporter2().ExportDocument(doc, path, false, true, (View)doc.GetElement(new ElementId(22)), out area, new System.Collections.Generic.List<XYZ>(), 1f, XYZ.Zero, null);
 
             // Each parameter with its value and its display string; each node with no material (-1).
             var nodes = System.Xml.Linq.XDocument.Parse(EntryText(path, "Model/Geometry_0001.xml")).Root.Elements("Element").ToList();
             var marks = nodes.SelectMany(e => e.Elements("Parameter")).Select(p => (string)p.Attribute("Name") + ":" + (string)p.Attribute("Value") + ":" + (string)p.Attribute("ValueString"));
-            Assert.Equal(new[] { "Mark:L1:L1", "Mark:S1:S1" }, marks.Where(m => m.EndsWith(":L1") || m.EndsWith(":S1")).OrderBy(m => m));
+            Assert.Equal(new[] { "Mark:D1:D1", "Mark:L1:L1", "Mark:S1:S1" }, marks.Where(m => m.EndsWith(":L1") || m.EndsWith(":S1") || m.EndsWith(":D1")).OrderBy(m => m));
             Assert.All(nodes, e => Assert.Equal("-1", (string)e.Attribute("MaterialId")));
             File.Delete(path);
         }
