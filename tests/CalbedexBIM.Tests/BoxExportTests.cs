@@ -103,6 +103,8 @@ namespace CalbedexBIM.Tests
                 var file = new PluginCore.RPC.PririLorFile { Name = "A101.dwfx", FolderID = 5, MasterID = 9, AreaFileID = 11, SelectedStatusID = 3, Properties = new System.Collections.Generic.List<PluginCore.RPC.PririLorProperty> { new PluginCore.RPC.PririLorProperty { PropertyDefinitionMasterID = 41, DummyString = "Design" } } };
 
                 var item = ModelExporter.SaveCadUploadXml(package.GetPath(), file, "S7.dwfx", 7, 13);
+                // The item names the file by its name in the package folder: its archive entry.
+                Assert.Equal("Calbedex_MetaData.xml", item.Path);
 
                 string xml = File.ReadAllText(Path.Combine(package.GetPath(), item.Path));
                 Assert.Contains("A101.dwfx", xml);
@@ -131,6 +133,7 @@ namespace CalbedexBIM.Tests
             using (var package = new ModelExporter.ExportContext2())
             {
                 var item = ModelExporter.SaveFmMetadataXml(package.GetPath(), settings);
+                Assert.Equal("Calbedex_MetaData.xml", item.Path);
 
                 var root = System.Xml.Linq.XDocument.Load(Path.Combine(package.GetPath(), item.Path)).Root;
                 var room = Assert.Single(root.Element("RoomLevelMappings").Elements());
@@ -250,17 +253,18 @@ namespace CalbedexBIM.Tests
             Assert.Equal(new[] { "Buffer_0000" }, System.Xml.Linq.XDocument.Parse(EntryText(path, "Model/Geometry_0001.xml")).Root.Descendants("DataBlock").Select(b => (string)b.Attribute("Index")));
             File.Delete(path);
 
-            // The elements of its three listed categories (the first and the last here) get their
-            // parameters written as Element nodes before any geometry.
+            // The elements of its three listed categories get their parameters written as Element
+            // nodes before any geometry.
             doc = RevitSession.OpenEdited(model => model.Replace("</model>",
                 "<element id=\"50\" name=\"Lamp\" category=\"Lighting Fixtures\" categoryId=\"-2001120\"><parameter name=\"Mark\" value=\"L1\" /></element>"
+                + "<element id=\"52\" name=\"Switch\" category=\"Lighting Devices\" categoryId=\"-2008087\"><parameter name=\"Mark\" value=\"D1\" /></element>"
                 + "<element id=\"51\" name=\"Sign\" category=\"Signs\" categoryId=\"-2000520\"><parameter name=\"Mark\" value=\"S1\" /></element></model>")).ActiveUIDocument.Document;
             new ModelExporter2().ExportDocument(doc, path, false, true, (View)doc.GetElement(new ElementId(22)), out area, new System.Collections.Generic.List<XYZ>(), 1f, XYZ.Zero, null);
 
             // Each parameter with its value and its display string; each node with no material (-1).
             var nodes = System.Xml.Linq.XDocument.Parse(EntryText(path, "Model/Geometry_0001.xml")).Root.Elements("Element").ToList();
             var marks = nodes.SelectMany(e => e.Elements("Parameter")).Select(p => (string)p.Attribute("Name") + ":" + (string)p.Attribute("Value") + ":" + (string)p.Attribute("ValueString"));
-            Assert.Equal(new[] { "Mark:L1:L1", "Mark:S1:S1" }, marks.Where(m => m.EndsWith(":L1") || m.EndsWith(":S1")).OrderBy(m => m));
+            Assert.Equal(new[] { "Mark:D1:D1", "Mark:L1:L1", "Mark:S1:S1" }, marks.Where(m => m.EndsWith(":L1") || m.EndsWith(":S1") || m.EndsWith(":D1")).OrderBy(m => m));
             Assert.All(nodes, e => Assert.Equal("-1", (string)e.Attribute("MaterialId")));
             File.Delete(path);
         }
@@ -411,6 +415,33 @@ namespace CalbedexBIM.Tests
             Assert.Equal(new[] { -8d, 2, 2, 32 }, bounds((float)(Math.PI / 2), Glyph.GlyphKind.baseline));
             // A hidden-vertical text is centred on its position: it starts half its width back.
             Assert.Equal(new[] { -14d, 1, 16, 11 }, bounds(0, Glyph.GlyphKind.hiddenvertical));
+        }
+
+        // The box export's levels (ApplyLevelUpdates, when the site allows levels) take the level
+        // page's records: a record with a box level (LevelName) gives the level that id, group,
+        // user type and elevation and moves the drawings on the level's old id to it; a record
+        // without one keeps the id and the drawings' link and renames the level to its code; a
+        // record for a level the export did not meet is left out.
+        [Fact]
+        public void The_level_pages_records_move_the_drawings_to_their_box_level_or_rename_a_new_level()
+        {
+            var session = new BoxUpload.UploadSession();
+            session.LevelRecords.Add(new BoxUpload.UploadSession.LevelRecord { ElementId = 1, LevelName = "box-1", LevelCode = "ignored", LevelGroup = "d1", Elevation = 3.5 });
+            session.LevelRecords.Add(new BoxUpload.UploadSession.LevelRecord { ElementId = 2, LevelCode = "Roof", LevelGroup = "d2" });
+            session.LevelRecords.Add(new BoxUpload.UploadSession.LevelRecord { ElementId = 9, LevelName = "box-9" });
+            var levels = new System.Collections.Generic.Dictionary<int, PluginCore.RPC.LevelInfo>
+            {
+                [1] = new PluginCore.RPC.LevelInfo { ExternalID = "rvt-1", Name = "Level 1" },
+                [2] = new PluginCore.RPC.LevelInfo { ExternalID = "rvt-2", Name = "Level 2" }
+            };
+            var drawings = new[] { "rvt-1", "rvt-2" }.Select(id => new PluginCore.RPC.DrawingInfo { LevelExternalID = id }).ToList();
+            var args = new object[] { session, drawings, levels, null };
+
+            typeof(ModelExporter).GetMethod("ApplyLevelUpdates", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, args);
+
+            var updated = (System.Collections.Generic.List<PluginCore.RPC.LevelInfo>)args[3];
+            Assert.Equal(new[] { "box-1:Level 1:d1:3.5:True", "rvt-2:Roof:d2:0:False" }, updated.Select(l => l.ExternalID + ":" + l.Name + ":" + l.DefaultDrawingExternalID + ":" + l.Elevation.ToString(System.Globalization.CultureInfo.InvariantCulture) + ":" + l.Has3D));
+            Assert.Equal(new[] { "box-1", "rvt-2" }, drawings.Select(d => d.LevelExternalID));
         }
     }
 }
