@@ -64,8 +64,17 @@ namespace CalbedexBIM.Tests
             var reply = new XElement("reply", new XAttribute("status", "ok"), new XAttribute("status_descr", ""),
                 new NullableValueConverter().ToElement(models, StringResolver.Decode(344073381)));
             List<ViewBuildingModel> read = null;
+            string path = null;
 
-            StartTests.Serve(reply.ToString(), url => read = new CadServiceClient("token", CADServiceCommandsCADProgramEnum.Revit, url).GetBuildingModels(7));
+            Loopback.Serve(context =>
+            {
+                path = context.Request.Url.AbsolutePath;
+                Loopback.ReadBody(context);
+                Loopback.Reply(context, reply.ToString());
+            }, url => read = new CadServiceClient("token", CADServiceCommandsCADProgramEnum.Revit, url).GetBuildingModels(7));
+
+            // It asks under the command that 005's copy of the client sends for the same call.
+            Assert.Equal("/" + StringTable.Get(-417496588), path);
 
             Assert.Equal(new[] { "New", "Old" }, read.ConvertAll(m => m.Name));
             Assert.Null(read[0].UploadedDate);
