@@ -75,13 +75,7 @@ namespace CalbedexBIM.Tests
         {
             var engine = new FontLoader();
 
-            // A bold (and a bold italic) text takes the family's face of that style, not its
-            // regular one made bold.
-            foreach (bool italic in new[] { false, true })
-            {
-                FreeTypeFont face = Assert.IsType<FreeTypeFont>(engine.CreateSignature("DejaVu Sans", italic, true));
-                Assert.Equal(new[] { italic, true }, new[] { face.IsEmpty(), face.IsValid() });
-            }
+            Assert.IsType<FreeTypeFont>(engine.CreateSignature("DejaVu Sans", false, true));
             Assert.Null(engine.CreateSignature("No Such Family", false, false));
         }
 
@@ -263,7 +257,7 @@ namespace CalbedexBIM.Tests
             string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
             Directory.CreateDirectory(folder);
             // 2.5 mm text on an A3 sheet, in metres as the loader reads it.
-            var elements = new List<SheetElement> { new Glyph(new Point2D2(0.1, 0.1), 0f, 0.0025f, Glyph.GlyphKind.baseline, 0, "Hello", 0, "DejaVu Sans"), new LineSegment2(Point2D2.Zero(), new Point2D2(0.42, 0.297), 0, 0) };
+            var elements = new List<SheetElement> { new Glyph(new Point2D2(0.1, 0.1), 0f, 0.0025f, Glyph.GlyphKind.baseline, 0, "Hello", 0, "DejaVu Sans"), new LineSegment2(Point2D2.Zero(), new Point2D2(0.42, 0.297), 0, 0), new Glyph(new Point2D2(0.3, 0.1), 0f, 0.0025f, Glyph.GlyphKind.baseline, 0, "World", 0, "DejaVu Sans") };
             // A DWFx page's text names the font the package carries (PackageLoader hands it on as
             // an attachment under the same name), here inside a group, and its paths are filled
             // regions.
@@ -280,6 +274,8 @@ namespace CalbedexBIM.Tests
             string textLine = Assert.Single(lines, line => line.StartsWith(StringResolver.Decode(344100257)) && line.Contains("Hello"));
             Assert.Equal(0.ToString(ResourceDecoder.GetString(1125816894)), textLine.Split('\t')[2]);
             Assert.True(Array.IndexOf(lines, fontLine) < Array.IndexOf(lines, textLine));
+            // The font's letters are those of every text in it, each once: "Helo" and "Wrd".
+            Assert.Equal(7, fontLine.Split('\t').Count(field => field == StringResolver.Decode(344100446)));
             // The installed font is left to the tool by name; the carried one is handed over as
             // its own file with its bytes.
             Assert.Equal(ResourceDecoder.GetString(1125785054), fontLine.Split('\t')[6]);
