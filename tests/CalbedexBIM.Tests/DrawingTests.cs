@@ -508,6 +508,12 @@ namespace CalbedexBIM.Tests
             sheet.FileAssetType = AssetType.Drawing;
             sheet.Path = string.Empty;
             Assert.False(check.Validate(sheet).IsValid);
+            // An IFC file needs its export configuration.
+            sheet.Path = "Box/Plans";
+            sheet.FileAssetType = AssetType.IFC;
+            Assert.False(check.Validate(sheet).IsValid);
+            sheet.IFCConfiguration = "cfg";
+            Assert.True(check.Validate(sheet).IsValid);
         }
 
         // The page script (PageWriter, as ShapeFactory.CreateDocument runs it for a sheet) lists a
