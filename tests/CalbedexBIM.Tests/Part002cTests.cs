@@ -138,10 +138,14 @@ namespace CalbedexBIM.Tests
             var path = new XElement(StringResolver.Decode(344075498),
                 new XAttribute(StringResolver.Decode(344091095), "M 1,5 L 4,5"),
                 new XAttribute(StringResolver.Decode(344112275), "#000000"));
-            var canvas = new XElement(StringResolver.Decode(344112189), new XAttribute(StringResolver.Decode(344112215), "M 0,0 L 5,0 5,10 0,10 Z"), path);
-            MapRegion line = Assert.IsType<MapRegion>(Assert.Single(DrawingTests.Parse(canvas).Single().Build(0, 0)));
+            var edge = new XElement(StringResolver.Decode(344075498),
+                new XAttribute(StringResolver.Decode(344091095), "M 0,2 L 0,8"),
+                new XAttribute(StringResolver.Decode(344112275), "#000000"));
+            var canvas = new XElement(StringResolver.Decode(344112189), new XAttribute(StringResolver.Decode(344112215), "M 0,0 L 5,0 5,10 0,10 Z"), path, edge);
+            var lines = DrawingTests.Parse(canvas).SelectMany(shape => shape.Build(0, 0)).Cast<MapRegion>().ToList();
 
-            Assert.Equal(new[] { 1d, 4d }, line.Points.ConvertAll(p => Math.Round(p.X, 6)));
+            Assert.Equal(new[] { 1d, 4d }, lines[0].Points.ConvertAll(p => Math.Round(p.X, 6)));
+            Assert.Equal(new[] { -8d, -2d }, lines[1].Points.ConvertAll(p => Math.Round(p.Y, 6)).OrderBy(y => y));
         }
 
         // The upload page's parameter list (its GetNames, through the export source's GetWarnings):
