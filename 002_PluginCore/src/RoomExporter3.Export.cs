@@ -38,7 +38,7 @@ internal sealed partial class RoomExporter3
             double area = UnitConversion.FeetToMeters(UnitConversion.FeetToMeters(room.Area));
             if (area == 0)
             {
-                exporter.AddMessage(StringResolver.Decode(344073230) + room.Name + warningHeader);
+                exporter.AddMessage(StringTable.cxg(-417500552) + room.Name + warningHeader);
                 continue;
             }
             var items = new List<NamePair>
