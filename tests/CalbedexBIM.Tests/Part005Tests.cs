@@ -64,14 +64,8 @@ namespace CalbedexBIM.Tests
             var reply = new XElement("reply", new XAttribute("status", "ok"), new XAttribute("status_descr", ""),
                 new NullableValueConverter().ToElement(models, StringResolver.Decode(344073381)));
             List<ViewBuildingModel> read = null;
-            string path = null;
 
-            Loopback.Serve(context =>
-            {
-                path = context.Request.Url.AbsolutePath;
-                Loopback.ReadBody(context);
-                Loopback.Reply(context, reply.ToString());
-            }, url => read = new CadServiceClient("token", CADServiceCommandsCADProgramEnum.Revit, url).GetBuildingModels(7));
+            string path = StartTests.Serve(reply.ToString(), url => read = new CadServiceClient("token", CADServiceCommandsCADProgramEnum.Revit, url).GetBuildingModels(7));
 
             // It asks under the command that 005's copy of the client sends for the same call.
             Assert.Equal("/" + StringTable.Get(-417496588), path);

@@ -66,12 +66,18 @@ namespace CalbedexBIM.Tests
         static void Serve(string status, string description, Action<string> call) =>
             Serve("<reply status=\"" + status + "\" status_descr=\"" + description + "\"/>", call);
 
-        internal static void Serve(string reply, Action<string> call) =>
+        // Answers one request with reply and gives back the path it was sent to.
+        internal static string Serve(string reply, Action<string> call)
+        {
+            string path = null;
             Loopback.Serve(context =>
             {
+                path = context.Request.Url.AbsolutePath;
                 Loopback.ReadBody(context);
                 Loopback.Reply(context, reply);
             }, call);
+            return path;
+        }
 
         static void ReadProjectSetting(string url) =>
             new TypeNameBinder("token", 7, url, PluginCore.RPC.CADProgramEnum.Revit).GetProjectSetting("user-guid");
