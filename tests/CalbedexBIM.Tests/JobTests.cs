@@ -47,9 +47,7 @@ namespace CalbedexBIM.Tests
                 Assert.True(replies.TryTake(out var reply, 10000), "no reply");
                 stop.Cancel();
                 loop.Join(10000);
-                string prefix = StringResolver.Decode(344128315) + "9" + StringResolver.Decode(344128292);
-                Assert.StartsWith(prefix, reply);
-                return JObject.Parse(reply.Substring(prefix.Length, reply.Length - prefix.Length - StringResolver.Decode(344128323).Length))["value"];
+                return Part002aTests.Json(reply, "9")["value"];
             }
         }
 

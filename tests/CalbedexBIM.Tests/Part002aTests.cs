@@ -58,7 +58,7 @@ namespace CalbedexBIM.Tests
             }
         }
 
-        static JObject Json(string reply, string name)
+        internal static JObject Json(string reply, string name)
         {
             string prefix = StringResolver.Decode(344128315) + name + StringResolver.Decode(344128292);
             string suffix = StringResolver.Decode(344128323);

@@ -64,13 +64,7 @@ namespace CalbedexBIM.Tests
             }
         }
 
-        static JToken Value(string reply, string id)
-        {
-            string prefix = StringResolver.Decode(344128315) + id + StringResolver.Decode(344128292);
-            string suffix = StringResolver.Decode(344128323);
-            Assert.StartsWith(prefix, reply);
-            return JObject.Parse(reply.Substring(prefix.Length, reply.Length - prefix.Length - suffix.Length))["value"];
-        }
+        static JToken Value(string reply, string id) => Part002aTests.Json(reply, id)["value"];
 
         [Fact]
         public void Project_selector_page_lists_the_sites_and_hands_the_chosen_one_to_the_host()

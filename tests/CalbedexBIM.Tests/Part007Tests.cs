@@ -165,8 +165,7 @@ namespace CalbedexBIM.Tests
             string closed = Part002cTests.Post(new Closer(), "1", "CloseWindow", "{}");
             Assert.Contains("closed False", closed);
             // The reply carries the success status that the page's call waits for.
-            string prefix = StringResolver.Decode(344128315) + "1" + StringResolver.Decode(344128292);
-            Assert.Equal((int)ResultStatus.Success, (int)JObject.Parse(closed.Substring(prefix.Length, closed.Length - prefix.Length - StringResolver.Decode(344128323).Length))["result"]);
+            Assert.Equal((int)ResultStatus.Success, (int)Part002aTests.Json(closed, "1")["result"]);
 
             double height = -1;
             var shared = new TalbeZa.SharedCommands.WebViewSharedCommands { WebViewSharedCommandsBehaviour = new ClientServiceHandler { ProgressCallback = pixels => height = pixels } };
