@@ -366,6 +366,15 @@ namespace CalbedexBIM.Tests
         // the model view becomes a model file and its child only when the box holds a model file.
         internal static UploadSession2 ListUploadFiles(Autodesk.Revit.DB.Document doc, params PluginCore.RPC.CAD_BoxFile[] boxFiles) => ListUploadFiles(doc, null, boxFiles);
 
+        // The page's own columns (no box data), each having read the listed files, as the page's
+        // ApplyColumnVisibility first has them do.
+        internal static System.Collections.Generic.List<FileUploadPolicy> ProcessedColumns(UploadSession2 state)
+        {
+            var columns = state.BuildColumns(new DefaultViewModel(), null);
+            columns.ForEach(column => column.ProcessFiles(state.UploadedFiles));
+            return columns;
+        }
+
         static UploadSession2 ListUploadFiles(Autodesk.Revit.DB.Document doc, PluginCore.RPC.ViewBuildingModel boxModel, params PluginCore.RPC.CAD_BoxFile[] boxFiles)
         {
             var mapper = new XmlObjectMapper();
@@ -464,8 +473,7 @@ namespace CalbedexBIM.Tests
             var state = ListUploadFiles(doc, new PluginCore.RPC.CAD_BoxFile { ExternalID = "model", ModelFile = true, FolderID = 5, Properties = new System.Collections.Generic.List<PluginCore.RPC.CAD_BoxProperty>() });
             var controller = new PageController();
             controller.SetState(state);
-            var columns = state.BuildColumns(new DefaultViewModel(), null);
-            columns.ForEach(column => column.ProcessFiles(state.UploadedFiles));
+            var columns = ProcessedColumns(state);
 
             // Each column goes on the kinds of file it is for: a view takes a drawing's columns but
             // the model-view choice and the sheet number, the IFC file the model's and its own
@@ -521,8 +529,7 @@ namespace CalbedexBIM.Tests
             controller.Open(new RevitProjectDataProvider(doc));
             var state = ListUploadFiles(doc);
             controller.SetState(state);
-            var columns = state.BuildColumns(new DefaultViewModel(), null);
-            columns.ForEach(column => column.ProcessFiles(state.UploadedFiles));
+            var columns = ProcessedColumns(state);
             state.ApplyDisciplineSelection(new PluginCore.Upload.RPC.Models.PluginWeb_DisciplineSelection
             {
                 Discipline = "Sheet Number", SubDiscipline = "Sheet Number", ConstantSubDiscipline = true, ConstantValueSubDiscipline = "Arch"
@@ -544,7 +551,7 @@ namespace CalbedexBIM.Tests
             var state = ListUploadFiles(doc);
             var controller = new PageController();
             controller.SetState(state);
-            state.BuildColumns(new DefaultViewModel(), null).ForEach(column => column.ProcessFiles(state.UploadedFiles));
+            ProcessedColumns(state);
             var sheet = state.UploadedFiles.Single(f => f.FileAssetType == AssetType.Drawing);
             sheet.GetPropertyIfExists(PropertyProvider.MasterPropertyId).TextValue = "A";
             var commands = new PluginCore.Upload.RPC.Commands.UploadServiceCommands(controller);
@@ -565,8 +572,7 @@ namespace CalbedexBIM.Tests
             var state = ListUploadFiles(doc, new PluginCore.RPC.CAD_BoxFile { ExternalID = "model", ModelFile = true, FolderID = 5, Properties = new System.Collections.Generic.List<PluginCore.RPC.CAD_BoxProperty>() });
             var controller = new PageController();
             controller.SetState(state);
-            var columns = state.BuildColumns(new DefaultViewModel(), null);
-            columns.ForEach(column => column.ProcessFiles(state.UploadedFiles));
+            var columns = ProcessedColumns(state);
             state.GetExportSettings().Sheets.Clear();
             state.GetExportSettings().BuildingModel = new PluginCore.RPC.ViewBuildingModel { MainUpload = new PluginCore.RPC.ViewFragment { GeometrySelection = "99" + StringResolver.Decode(344077573) } };
             columns.OfType<FileAssetTypeProperty>().Single().ApplyToFiles(controller, state.UploadedFiles);

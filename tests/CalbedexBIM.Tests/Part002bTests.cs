@@ -350,8 +350,7 @@ namespace CalbedexBIM.Tests
             var state = Part002aTests.ListUploadFiles(RevitSession.Open().ActiveUIDocument.Document);
             var controller = new Part002aTests.PageController();
             controller.SetState(state);
-            var columns = state.BuildColumns(new DefaultViewModel(), null);
-            columns.ForEach(column => column.ProcessFiles(state.UploadedFiles));
+            var columns = Part002aTests.ProcessedColumns(state);
             columns.OfType<FileTextProperty>().Single().ApplyToFiles(controller, state.UploadedFiles);
             var sheet = state.UploadedFiles.Single(f => f.FileAssetType == AssetType.Drawing);
             var subDiscipline = columns.OfType<CadBoxPropertyBuilder>().Single();

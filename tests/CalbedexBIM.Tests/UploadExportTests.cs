@@ -345,8 +345,7 @@ namespace CalbedexBIM.Tests
             var state = Part002aTests.ListUploadFiles(doc, new CAD_BoxFile { ExternalID = "model", ModelFile = true, FolderID = 5, Properties = new List<CAD_BoxProperty>() });
             var form = new Part002aTests.PageController();
             form.SetState(state);
-            var columns = state.BuildColumns(new DefaultViewModel(), null);
-            columns.ForEach(column => column.ProcessFiles(state.UploadedFiles));
+            var columns = Part002aTests.ProcessedColumns(state);
             var modelView = columns.OfType<FileAssetTypeProperty>().Single();
             modelView.ApplyToFiles(form, state.UploadedFiles);
 
@@ -389,8 +388,7 @@ namespace CalbedexBIM.Tests
             var state = Part002aTests.ListUploadFiles(doc);
             var form = new Part002aTests.PageController();
             form.SetState(state);
-            var columns = state.BuildColumns(new DefaultViewModel(), null);
-            columns.ForEach(column => column.ProcessFiles(state.UploadedFiles));
+            var columns = Part002aTests.ProcessedColumns(state);
             var modelView = columns.OfType<FileAssetTypeProperty>().Single();
             modelView.ApplyToFiles(form, state.UploadedFiles);
 
@@ -490,8 +488,7 @@ namespace CalbedexBIM.Tests
                 var form = new Part002aTests.PageController();
                 form.Open(new RevitProjectDataProvider(doc));
                 form.SetState(state);
-                var columns = state.BuildColumns(new DefaultViewModel(), null);
-                columns.ForEach(column => column.ProcessFiles(state.UploadedFiles));
+                var columns = Part002aTests.ProcessedColumns(state);
                 columns.OfType<IfcConfigProperty>().Single().ApplyToFiles(form, state.UploadedFiles);
                 var commands = new PluginCore.Upload.RPC.Commands.UploadServiceCommands(form);
                 PluginWeb_FilePreview Preview(AssetType type) => commands.GetPreviewData(state.UploadedFiles.First(f => f.FileAssetType == type).Guid);
