@@ -129,13 +129,10 @@ namespace CalbedexBIM.Tests
         [Fact]
         public void A_canvas_clip_keeps_the_lines_inside_it()
         {
-            var path = new XElement(StringResolver.Decode(344075498),
-                new XAttribute(StringResolver.Decode(344091095), "M 1,5 L 4,5"),
+            XElement Line(string data) => new XElement(StringResolver.Decode(344075498),
+                new XAttribute(StringResolver.Decode(344091095), data),
                 new XAttribute(StringResolver.Decode(344112275), "#000000"));
-            var edge = new XElement(StringResolver.Decode(344075498),
-                new XAttribute(StringResolver.Decode(344091095), "M 0,2 L 0,8"),
-                new XAttribute(StringResolver.Decode(344112275), "#000000"));
-            var canvas = new XElement(StringResolver.Decode(344112189), new XAttribute(StringResolver.Decode(344112215), "M 0,0 L 5,0 5,10 0,10 Z"), path, edge);
+            var canvas = new XElement(StringResolver.Decode(344112189), new XAttribute(StringResolver.Decode(344112215), "M 0,0 L 5,0 5,10 0,10 Z"), Line("M 1,5 L 4,5"), Line("M 0,2 L 0,8"));
             var lines = DrawingTests.Parse(canvas).SelectMany(shape => shape.Build(0, 0)).Cast<MapRegion>().ToList();
 
             Assert.Equal(new[] { 1d, 4d }, lines[0].Points.ConvertAll(p => Math.Round(p.X, 6)));
