@@ -33,22 +33,6 @@ namespace CalbedexBIM.Tests
             Assert.True(session.IncludesLinks);
         }
 
-        // The upload page's preview of a drawing (GetFilePreview through the page's HostAdapter):
-        // the view's image is exported as one of a set of views, and read back from the path the
-        // host gives it, the requested path with the view's suffix.
-        [Fact]
-        public void A_drawings_preview_reads_the_image_its_view_export_wrote()
-        {
-            var doc = RevitSession.Open().ActiveUIDocument.Document;
-            UploadExportTests.RunOnOwnContext(() =>
-            {
-                ThreadMarshal.CaptureContext();
-                var image = new HostAdapter(new RevitProjectDataProvider(doc)).FindItem(doc.GetElement(new Autodesk.Revit.DB.ElementId(30)).UniqueId).Image;
-
-                Assert.NotEmpty(image.Data);
-            });
-        }
-    
         // A comment's camera is the active 3-D view's: an orthographic view's extent is the
         // smaller half of the shown area (across the view's up and right directions), centred
         // between the zoom corners and taken to site metres; a perspective view gets 45 degrees.

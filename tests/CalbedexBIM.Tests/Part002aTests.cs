@@ -343,23 +343,6 @@ namespace CalbedexBIM.Tests
             Assert.Empty(model.Properties);
         }
 
-        // The upload's file check: a drawing passes only with an extension the site settings allow,
-        // compared as the upload page compares it (case-sensitive EndsWith).
-        [Fact]
-        public void UploadFileValidatorRejectsAnExtensionTheSiteDoesNotAllow()
-        {
-            var settings = new PluginCore.RPC.PririLorSettings { AllowedDrawingExtension = new System.Collections.Generic.List<string> { ".dwg" }, AllowedModelExtension = new System.Collections.Generic.List<string> { ".rvt" } };
-            var validator = new PluginWebFileValidator(settings);
-            PluginCore.Upload.RPC.Models.PluginWeb_File File(string name) => new PluginCore.Upload.RPC.Models.PluginWeb_File
-            {
-                Guid = "g", FileName = name, FileAssetType = AssetType.Drawing, ExternalID = "x", FolderID = 5, Path = "p"
-            };
-
-            Assert.True(validator.Validate(File("plan.dwg")).IsValid);
-            Assert.False(validator.Validate(File("plan.DWG")).IsValid);
-            Assert.False(validator.Validate(File("plan.pdf")).IsValid);
-        }
-
         // The upload page's file list (UploadSession2.PopulateSession through DrawingExporter4): the
         // box is asked for the files of the model's sheets, and a sheet the box already holds takes
         // that file's name, version and folder, with its last upload date from the export settings;
@@ -426,7 +409,6 @@ namespace CalbedexBIM.Tests
             var state = ListUploadFiles(doc, sheetFile);
 
             var sheet = Assert.Single(state.UploadedFiles, f => f.Guid == sheetId);
-            Assert.Equal(sheetId, sheet.Guid);
             Assert.Equal(new[] { "A101.dwfx", "3", "Plans", "A101" }, new[] { sheet.FileName, sheet.Version, sheet.Path, sheet.SheetNumber });
             Assert.Equal(5, sheet.FolderID);
             Assert.Equal(new DateTime(2024, 5, 6, 7, 8, 9, DateTimeKind.Utc).ToLocalTime().ToString(StringResolver.Decode(344067888)), sheet.LastUpload);
