@@ -55,7 +55,7 @@ namespace CalbedexBIM.Tests
             {
                 requests++;
                 Loopback.Reply(context, "<reply status=\"" + refused + "\" status_descr=\"quota\"/>");
-            }, url => new TimedSession(url, 1).UploadArchive(new byte[] { 1, 2, 3 }, "model.zip", "id-7", "hash-7")));
+            }, url => new TimedSession(url, 1).UploadArchive(new byte[] { 1, 2, 3 }, "model.zip", "id-7", "hash-7"), many: true));
 
             Assert.Equal("quota", error.Message);
             Assert.Equal(1, requests);
