@@ -31,25 +31,7 @@ namespace CalbedexBIM.Tests
             public object FromObject(object value) => value ?? string.Empty;
         }
 
-        static JToken Post(CommandModuleBase module, string method, string args)
-        {
-            var registered = new ConcurrentDictionary<string, MessageEnvelope<CommandModuleBase, object>>();
-            registered[module.CommandsNamespace] = new MessageEnvelope<CommandModuleBase, object>(module, new PassThrough());
-            var queue = new BlockingCollection<string>();
-            var replies = new BlockingCollection<string>();
-            using (var stop = new CancellationTokenSource())
-            {
-                var worker = new JobWorker(stop.Token, registered, queue, replies.Add, (text, error) => replies.Add(null));
-                var loop = new Thread(worker.RunLoop) { IsBackground = true };
-                loop.Start();
-                queue.Add("9@" + method + "@{\"" + StringResolver.Decode(344128403) + "\":\"" + module.CommandsNamespace + "\",\""
-                    + ResourceDecoder.GetString(1125835721) + "\":" + args + "}");
-                Assert.True(replies.TryTake(out var reply, 10000), "no reply");
-                stop.Cancel();
-                loop.Join(10000);
-                return Part002aTests.Json(reply, "9")["value"];
-            }
-        }
+        static JToken Post(CommandModuleBase module, string method, string args) => Part002aTests.Json(Part002cTests.Post(module, "9", method, args), "9")["value"];
 
         // With no signed-in session the page is told so, no module is granted and the project
         // counts as blocked.

@@ -399,15 +399,23 @@ namespace CalbedexBIM.Tests
         }
 
         // The package check that the upload runs on each package before it is written
-        // (ModelFileValidator) refuses an item without a name and two items of one name, each with
-        // its own rule's message.
+        // (ModelFileValidator): each rule reports its own message, the first commit's message
+        // builders standing in the order of the rules that use them (the first one's rule, on the
+        // view key, is not checked): an empty package, an empty file, two items of one name and an
+        // item without a name.
         [Fact]
-        public void Package_check_refuses_a_nameless_item_and_two_items_of_one_name_each_with_its_message()
+        public void Package_check_reports_the_message_of_the_rule_that_failed()
         {
             using (var package = new ExportPackage { ViewKey = "view-1" })
             {
-                System.IO.File.WriteAllText(System.IO.Path.Combine(package.OutputDirectory, "meta.xml"), "data");
+                string file = System.IO.Path.Combine(package.OutputDirectory, "meta.xml");
+                Assert.EndsWith(StringResolver.Decode(344131239), new ModelFileValidator(false).Validate(package).Errors[0].ErrorMessage);
+
                 package.Items.Add(new ConstantNameDescriptor("meta.xml"));
+                System.IO.File.WriteAllText(file, string.Empty);
+                Assert.StartsWith(StringResolver.Decode(344131065), new ModelFileValidator(false).Validate(package).Errors[0].ErrorMessage);
+
+                System.IO.File.WriteAllText(file, "data");
                 package.Items.Add(new ConstantNameDescriptor("meta.xml"));
                 Assert.EndsWith(StringResolver.Decode(344130853), new ModelFileValidator(false).Validate(package).Errors[0].ErrorMessage);
 

@@ -38,16 +38,10 @@ namespace CalbedexBIM.Tests
         // the bridge's JobWorker: the page posts "id@method@{namespace, args}", the worker finds
         // the module registered under that namespace and runs the method with the named args. The
         // reply names fields as the page's contracts and the calls into the page do (camel case).
-        sealed class PassThrough : IValueConverter2<object>
-        {
-            public string ToText(object value) => string.Empty;
-            public object FromObject(object value) => value ?? string.Empty;
-        }
-
         internal static string Post(CommandModuleBase module, string id, string method, string args, List<Exception> logged = null)
         {
             var registered = new ConcurrentDictionary<string, MessageEnvelope<CommandModuleBase, object>>();
-            registered[module.CommandsNamespace] = new MessageEnvelope<CommandModuleBase, object>(module, new PassThrough());
+            registered[module.CommandsNamespace] = new MessageEnvelope<CommandModuleBase, object>(module, new JobTests.PassThrough());
             var queue = new BlockingCollection<string>();
             var replies = new BlockingCollection<string>();
             using (var stop = new CancellationTokenSource())
@@ -106,22 +100,6 @@ namespace CalbedexBIM.Tests
             var logged = new List<Exception>();
             Assert.Null(Post(new MessageBoxCommands(), "5", "GetMessageBoxInfo", "{}", logged));
             Assert.Contains(logged, e => e.ToString().Contains("message box info hasn't been set"));
-        }
-
-        // Each rule of the package check reports its own message: the first commit's message
-        // builders stand in the order of the rules that use them (the first one's rule, on the
-        // view key, is not checked).
-        [Fact]
-        public void Package_check_reports_the_message_of_the_rule_that_failed()
-        {
-            using (var package = new ExportPackage { ViewKey = "view-1" })
-            {
-                Assert.EndsWith(StringResolver.Decode(344131239), new ModelFileValidator(false).Validate(package).Errors[0].ErrorMessage);
-
-                package.Items.Add(new ConstantNameDescriptor("meta.xml"));
-                File.WriteAllText(Path.Combine(package.OutputDirectory, "meta.xml"), string.Empty);
-                Assert.StartsWith(StringResolver.Decode(344131065), new ModelFileValidator(false).Validate(package).Errors[0].ErrorMessage);
-            }
         }
 
         // A canvas's clip keeps the parts of an outline that lie inside it: the clip is grown a

@@ -266,9 +266,6 @@ namespace CalbedexBIM.Tests
             {
                 Assert.True(new ModelFileValidator(false).Validate(package).IsValid);
 
-                File.WriteAllText(Path.Combine(package.OutputDirectory, "meta.xml"), string.Empty);
-                Assert.False(new ModelFileValidator(false).Validate(package).IsValid);
-
                 File.Delete(Path.Combine(package.OutputDirectory, "meta.xml"));
                 Assert.False(new ModelFileValidator(false).Validate(package).IsValid);
             }
