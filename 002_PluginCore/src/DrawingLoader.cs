@@ -107,7 +107,7 @@ public class DrawingLoader
             }
             if (fileType == filetypes.Dvg)
             {
-                GlyphXmlLoader.LoadFile(path, ref page, out fileType, allowedNames);
+                XmlConfigLoader.LoadConfig(path, ref page, out fileType, allowedNames);
                 page.Entities = FilterVisible(page.Entities);
                 return pages;
             }
@@ -720,7 +720,7 @@ public class DrawingLoader
     public static void LoadFromXml(XElement xml, ref Page2 page, Func<string, bool> fileExists)
     {
         filetypes fileType;
-        GlyphXmlLoader.ParseElements(xml, ref page, out fileType, new Dictionary<string, string[]>(), fileExists);
+        XmlConfigLoader.LoadConfig(xml, ref page, out fileType, new Dictionary<string, string[]>(), fileExists);
     }
 
     internal static NodeGroup ReadEntitiesFrom(TextReader reader, Point2D2 min, Point2D2 max, bool collectEndpoints, Dictionary<Point2D2, int> endpoints)

@@ -12,18 +12,18 @@ internal sealed class XmlConfigLoader
     /// The target section must already exist because only its two lists are replaced; a null
     /// element also throws at the first attribute read.
     /// </summary>
-    internal static void LoadConfig(XElement saveInformation, ref fm.ConfigSection revitObjectParameters, out fm.filetypes fileTypeEnum, Dictionary<string,string[]> tableTypePrefix, System.Func<string,bool> filters)
+    internal static void LoadConfig(XElement saveInformation, ref DrawingLoader.Page2 revitObjectParameters, out DrawingLoader.filetypes fileTypeEnum, Dictionary<string,string[]> tableTypePrefix, System.Func<string,bool> filters)
     {
         if (saveInformation == null) { revitObjectParameters = null; }
 
-        var revitObjListTmp = new List<DocumentItem>();
-        var parameterTableListTmp = new List<fm.ElementGroup>();
-        fileTypeEnum = fm.filetypes.unknown;
+        var revitObjListTmp = new List<SheetElement>();
+        var parameterTableListTmp = new List<DrawingLoader.PageLink>();
+        fileTypeEnum = DrawingLoader.filetypes.unknown;
 
         if (saveInformation.Attribute("application") != null)
         {
             // Throws if the application attribute does not name a filetypes member.
-            fileTypeEnum = (fm.filetypes)System.Enum.Parse(typeof(fm.filetypes), saveInformation.Attribute("application").Value);
+            fileTypeEnum = (DrawingLoader.filetypes)System.Enum.Parse(typeof(DrawingLoader.filetypes), saveInformation.Attribute("application").Value);
         }
 
         foreach (XElement data in saveInformation.Elements())
@@ -33,12 +33,12 @@ internal sealed class XmlConfigLoader
             {
                 if (data.Name == "tableRowType")
                 {
-                    var parameterTable = new fm.ElementGroup();
+                    var parameterTable = new DrawingLoader.PageLink();
                     // Group IDs are their position in the file, starting at 0, and items inside a
                     // group are tagged with that ID.
-                    parameterTable.ID = parameterTableListTmp.Count();
-                    parameterTable.tableName = data.Attribute("tableName").Value;
-                    parameterTable.system = bool.Parse(data.Attribute("system").Value);
+                    parameterTable.PageIndex = parameterTableListTmp.Count();
+                    parameterTable.Destination = data.Attribute("tableName").Value;
+                    parameterTable.IsEnabled = bool.Parse(data.Attribute("system").Value);
                     // revit parameters
                     parameterTableListTmp.Add(parameterTable);
                     // Descendants includes nested elements at every depth, not only direct
@@ -50,7 +50,7 @@ internal sealed class XmlConfigLoader
                         if (filters != null && !filters(elem.Name.LocalName)) {
                             continue;
                         }
-                        var revitObj = DocumentItem.GenerateFromXML(elem, parameterTable.ID);
+                        var revitObj = SheetElement.ParseElement(elem, parameterTable.PageIndex);
                         if (revitObj != null)
                         {
                             revitObjListTmp.Add(revitObj);
@@ -66,7 +66,7 @@ internal sealed class XmlConfigLoader
                     // Top-level items carry their group ID in a required revitObject attribute; a
                     // missing or non-integer value throws.
                     int revitObject = int.Parse(data.Attribute("revitObject").Value);
-                    var revitObj = DocumentItem.GenerateFromXML(data, revitObject);
+                    var revitObj = SheetElement.ParseElement(data, revitObject);
                     if (revitObj != null)
                     {
                         revitObjListTmp.Add(revitObj);
@@ -75,15 +75,15 @@ internal sealed class XmlConfigLoader
             }
         }
 
-        revitObjectParameters.revitObjectsList = revitObjListTmp;
-        revitObjectParameters.parameterTableList = parameterTableListTmp;
+        revitObjectParameters.Entities = revitObjListTmp;
+        revitObjectParameters.PageLinks = parameterTableListTmp;
     }
 
     /// <summary>
     /// Falls back to a text repair only when the file is not well-formed XML; other load errors
     /// propagate.
     /// </summary>
-    internal static void LoadConfig(string filename, ref fm.ConfigSection revitObjectParameters, out fm.filetypes fileTypeEnum, Dictionary<string, string[]> tableTypePrefix)
+    internal static void LoadConfig(string filename, ref DrawingLoader.Page2 revitObjectParameters, out DrawingLoader.filetypes fileTypeEnum, Dictionary<string, string[]> tableTypePrefix)
     {
         XElement root;
         try

@@ -545,5 +545,35 @@ namespace CalbedexBIM.Tests
             Assert.Subset(new HashSet<string>(values), new HashSet<string> { string.Format(StringResolver.Decode(344100126), 0), string.Format(StringResolver.Decode(344100144), 0) });
             Directory.Delete(folder, true);
         }
+
+        // A drawing saved in the program's own XML form (DrawingLoader's Dvg branch, read by
+        // XmlConfigLoader): the root names the file type, the link elements are numbered in file
+        // order and the drawing elements inside one take its number as their depth, while an
+        // element outside the links carries its own.
+        [Fact]
+        public void A_saved_drawing_file_gives_its_type_its_numbered_links_and_each_elements_depth()
+        {
+            XElement Line(int x, params XAttribute[] more) => new XElement(StringResolver.Decode(344089688),
+                new XAttribute(StringResolver.Decode(344089669), x + " 0"), new XAttribute(StringResolver.Decode(344089713), x + " 5"), more);
+            string path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            new XElement("drawing", new XAttribute("application", "Dvg"),
+                new XElement("tableRowType", new XAttribute("tableName", "Plans"), new XAttribute("system", "true")),
+                new XElement("tableRowType", new XAttribute("tableName", "Sections"), new XAttribute("system", "false"), Line(1)),
+                Line(2, new XAttribute("revitObject", "0"))).Save(path);
+            var page = new DrawingLoader.Page2();
+            DrawingLoader.filetypes type;
+            try
+            {
+                XmlConfigLoader.LoadConfig(path, ref page, out type, new Dictionary<string, string[]>());
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+
+            Assert.Equal(DrawingLoader.filetypes.Dvg, type);
+            Assert.Equal(new[] { "0 Plans True", "1 Sections False" }, page.PageLinks.Select(l => l.PageIndex + " " + l.Destination + " " + l.IsEnabled));
+            Assert.Equal(new[] { 1, 0 }, page.Entities.Select(e => e.Depth));
+        }
 }
 }
