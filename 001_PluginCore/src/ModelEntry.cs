@@ -1,4 +1,3 @@
-// Moved out of DataModels.cs, which is left out as a duplicate; no other file declares ModelEntry.
 internal sealed class ModelEntry
 {
     public string Id;

@@ -47,8 +47,7 @@ public static class ValidationReports
         lstFailures.ForEach(f => AppendValidationFieldMessage(f, ref errMsg));
 
         // The flag that has the logger show the entry is raised only while the session has project
-        // access (as in 002's ValidationReporter) and only when at least one failure has Error
-        // severity; warnings alone never set it.
+        // access and only when at least one failure has Error severity; warnings alone never set it.
         bool isDebug = AppSession.HasProjectAccess() && lstFailures.Exists(f => f.Severity == FluentValidation.Severity.Error);
 
         ErrorLogger.GetInstance().Log(errMsg.ToString(), null, isDebug, true);

@@ -1,5 +1,3 @@
-// Moved out of Interface.Primary.cs.
-
 /// <summary>
 /// Numeric order follows the export pipeline, from properties through uploading to validating and
 /// complete, so code comparing stages by value relies on this ordering.

@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 
-// Moved out of Interface.Primary.cs.
-
 internal interface IFileExporter
 {
     void ExportFiles(List<string> files, string destination);

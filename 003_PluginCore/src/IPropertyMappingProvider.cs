@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 
-// Moved out of Interface.Primary.cs.
-
 internal interface IPropertyMappingProvider
 {
     List<PluginCore.Upload.RPC.Models.PluginWeb_File> GetMappingFiles();

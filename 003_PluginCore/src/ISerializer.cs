@@ -1,5 +1,3 @@
-// Moved out of Interface.Primary.cs.
-
 internal interface ISerializer<T>
 {
     string Serialize(T value);

@@ -1,5 +1,3 @@
-// Moved out of Interface.Primary.cs.
-
 [System.Runtime.InteropServices.ComVisible(false)]
 public abstract class PluginCommandBase
 {

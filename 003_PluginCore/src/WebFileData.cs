@@ -1,5 +1,3 @@
-// Moved out of Interface.Primary.cs.
-
 public sealed class WebFileData : PluginCore.Shared.Models.PluginWeb_AbstractData
 {
     public bool IsPublished;

@@ -1,7 +1,5 @@
 using PluginCore.Shared.Models;
 
-// Moved out of UploadRecords.cs.
-
 public sealed class AreaData : PluginWeb_AbstractData
 {
     public bool IsExported;

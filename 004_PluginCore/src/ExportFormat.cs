@@ -1,5 +1,3 @@
-// Moved out of UploadRecords.cs.
-
 public enum ExportFormat
 {
     None = 0,

@@ -3,8 +3,6 @@ using System.Runtime.InteropServices;
 using PluginCore.RPC;
 using PluginCore.Upload.RPC.Models;
 
-// Moved out of UploadTypes.cs, whose other types use names declared nowhere.
-
 internal interface IPropertyMappingService2
 {
     List<PluginWeb_File> GetMappingFiles();

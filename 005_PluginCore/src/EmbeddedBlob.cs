@@ -2,10 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Xml.Linq;
 
-// EmbeddedBlob is the FileAttachment that 002's drawing model (SheetElement.ParseElement, the
-// loaders and exporters) names: renamed onto 002's names (ElementReader = SheetElement, WriteItem,
-// WriteNumber, CreateNode, CollectItems = SetPoint, SetScale, FillBounds, CollectGeometry;
-// FileFormats.gnq = DrawingLoader.ReplacePattern).
+// A file embedded in a drawing, as one of its elements: SheetElement.ParseElement reads it, and the
+// drawing loaders and exporters take the attachments by file name.
 
 public sealed class FileAttachment : SheetElement
 {

@@ -1,5 +1,5 @@
 /// <summary>
-/// Overrides two FileNode members (FileReference2's JPath and GetTargetTag under 002's names) to return fixed strings.
+/// Overrides two FileNode members to return fixed strings.
 /// </summary>
 internal sealed class NamedItem : FileNode
 {

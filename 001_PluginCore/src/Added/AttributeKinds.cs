@@ -1,6 +1,5 @@
-// The value that ParameterKindAttribute carries, declared nowhere in the first commit. An
-// attribute's constructor takes constants only, so it is an enum; no line reads one of its
-// members, so none is declared.
+// The value that ParameterKindAttribute carries. An attribute's constructor takes constants only,
+// so it is an enum; no line reads one of its members, so none is declared.
 
 public enum ArgumentKind
 {

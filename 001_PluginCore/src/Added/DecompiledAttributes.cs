@@ -1,6 +1,6 @@
-// Marker attributes that the decompiled files carry under renamed names and that no file declares:
-// [Kind(n)] holds the compiler's nullable-context flag (the compiler reserves the real name), and
-// [amo] marks a property-changed raiser. They carry their values and change no behaviour.
+// Marker attributes that the classes carry: [Kind(n)] holds the compiler's nullable-context flag
+// (the compiler reserves NullableContextAttribute for itself), and [amo] marks a property-changed
+// raiser. They carry their values and change no behaviour.
 using System;
 
 [AttributeUsage(AttributeTargets.All, Inherited = false)]

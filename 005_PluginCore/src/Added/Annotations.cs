@@ -1,7 +1,7 @@
 using System;
 
-// Marker attributes that the part's attribute classes carry on their parameters and properties
-// ([IgnoreAttribute2], [MetadataTagAttribute2]; [Info] is DataAttribute, see InfoAttribute.cs). They hold no data; nothing reads them.
+// Marker attributes that the attribute classes carry on their parameters and properties
+// ([IgnoreAttribute2], [MetadataTagAttribute2]). They hold no data; nothing reads them.
 
 [AttributeUsage(AttributeTargets.Property | AttributeTargets.Field | AttributeTargets.Method | AttributeTargets.Parameter)]
 public sealed class IgnoreAttribute2 : Attribute
