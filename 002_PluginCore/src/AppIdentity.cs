@@ -1,11 +1,10 @@
 using NordeBex.ClientLib.UserService;
 
 /// <summary>
-/// The sign-in client that CadExportController creates for the session, under the name this part
-/// gives the user service's client (008's UserServiceClient, at the service address the caller
-/// hands in, after Defaults' prefix), which has no slot for the add-in's identity that the caller
-/// also hands in; Authenticate exchanges the session's access token for the user's login, the
-/// service's LoginWithAuth.
+/// The sign-in client that CadExportController creates for the session: the user service's client
+/// at the service address the caller hands in, after Defaults' prefix, which has no slot for the
+/// add-in's identity that the caller also hands in; Authenticate exchanges the session's access
+/// token for the user's login, the service's LoginWithAuth.
 /// </summary>
 public sealed class AppIdentity : UserServiceClient
 {

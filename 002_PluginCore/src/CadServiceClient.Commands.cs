@@ -2,8 +2,7 @@ using System.Xml.Linq;
 
 public partial class CadServiceClient
 {
-    // The service's command names. They are hidden strings: each is the one that the same client
-    // in 005_PluginCore/src/HttpClients.cs sends for the same call.
+    // The service's command names, one for each of the client's calls. They are hidden strings.
     private static readonly string URI_UploadFileRequest = StringTable.Get(-417496889);
     private static readonly string URI_GetViewCaptureGroup = StringTable.Get(-417497019);
     private static readonly string URI_ReCaptureViewGroup = StringTable.Get(-417496666);

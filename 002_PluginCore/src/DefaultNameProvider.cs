@@ -1,6 +1,6 @@
 /// <summary>
-/// A package file named by its path, under the fixed tag that 005's twin (NamedDisplayItem) gives
-/// it: DrawingExporter2's grid lines, and the base of DescriptorItem.
+/// A package file named by its path, under a fixed tag: DrawingExporter2's grid lines, and the
+/// base of DescriptorItem.
 /// </summary>
 internal class DefaultNameProvider : FileNode
 {

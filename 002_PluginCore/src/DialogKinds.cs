@@ -1,7 +1,6 @@
 namespace TalbeZa.SharedCommands
 {
-	// The icon and button kinds of a message box that the web page draws; its callers name them
-	// as nested in MessageBoxCommands (002 SharedCommands.cs), where they were declared nowhere.
+	// The icon and button kinds of a message box that the web page draws.
 	public partial class MessageBoxCommands
 	{
 		public enum MessageBoxIconKind
@@ -23,8 +22,7 @@ namespace TalbeZa.SharedCommands
 	}
 }
 
-// The answer of MessageBoxDialog.ShowConfirm (002 MessageBoxDialog.cs): the button pressed, or null
-// when the box was closed; declared nowhere.
+// The answer of MessageBoxDialog.ShowConfirm: the button pressed, or null when the box was closed.
 public enum ConfirmResult
 {
 	Positive,

@@ -2317,8 +2317,7 @@ internal sealed class DrawingExporter2
     }
 
     /// <summary>
-    /// Its base XmlNodeBase is 005's XmlNodeBuilder under other member names (its twin ElementRow
-    /// overrides the same slots): the label is BuildDate, the unique id UserRef, the category the
+    /// An element as an XML node: the label is BuildDate, the unique id UserRef, the category the
     /// extra attributes, the element id the sort order and the index map's position the weight.
     /// </summary>
     public sealed class ElementNode : XmlNodeBuilder<Element>

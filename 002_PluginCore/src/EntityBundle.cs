@@ -1,4 +1,3 @@
-// Moved out of Functionality.cs.
 using System.Collections.Generic;
 
 /// <summary>

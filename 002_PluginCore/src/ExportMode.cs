@@ -1,5 +1,3 @@
-// Moved out of DataModels.cs.
-
 public enum ExportMode
 {
     None = 0,

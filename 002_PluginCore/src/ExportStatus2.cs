@@ -2,10 +2,9 @@
 /// The outcome of an export run. The export loops read it by number: 4 (Exported) asks for another
 /// round of settings, 1 (Failed) and 3 (Success) release the session with the log attached.
 /// Cancelled is 4: the package step gives it, where a window can be shown again, after telling
-/// the user why the settings won't do (its upload twins answer REFILL_OPTIONS there).
-/// Info, Message, Completed and Complete are the other names of Success: the parts' result
-/// factories (ElementRequest.Create, ReportRequest.Create) give a finished export Info or Message,
-/// and the twin progress windows take it for success as Completed or Success.
+/// the user why the settings won't do.
+/// Info, Message, Completed and Complete are the other names of Success: ElementRequest.Create
+/// gives a finished export Info, and BuildPreviewWindow takes it for success as Completed.
 /// </summary>
 public enum ExportStatus2
 {

@@ -4,11 +4,11 @@ using System.IO;
 using SharpFont;
 
 /// <summary>
-/// The font engine over FreeType (SharpFont), declared nowhere: the ScanEngineBase whose tables are
-/// FreeTypeFont, which nothing else creates. A font carried in the drawing is opened from its
-/// bytes; a font named by family is looked up among the installed font files (the system font
-/// folder, and the usual folders where that is empty), preferring the file of the asked style and
-/// simulating italic and bold where only the regular face is installed.
+/// The font engine over FreeType (SharpFont): the ScanEngineBase whose tables are FreeTypeFont,
+/// which nothing else creates. A font carried in the drawing is opened from its bytes; a font named
+/// by family is looked up among the installed font files (the system font folder, and the usual
+/// folders where that is empty), preferring the file of the asked style and simulating italic and
+/// bold where only the regular face is installed.
 /// </summary>
 internal sealed class FontLoader : ScanEngineBase
 {

@@ -3,13 +3,12 @@ using System.Collections.Generic;
 using System.Globalization;
 
 /// <summary>
-/// The other half of GeometryFactory's primitives, declared nowhere: their fields, and the
-/// ImageEntry constructor that reads a path's geometry. The geometry is the page's abbreviated
-/// path syntax (F0/F1, M, L, H, V, C, S, Q, A and Z, upper case absolute, lower case relative);
-/// curves become polylines, an elliptic arc through ArcSegment. The points are placed by the
-/// transform, turned Y up as a text's origin is, and cut by its clip: a filled path is cut as an
-/// area (ClipArea), an outline by a clip box segment by segment (ClipToBounds) and by clip paths
-/// as open lines (ClipPaths).
+/// The fields of GeometryFactory's primitives, and the ImageEntry constructor that reads a path's
+/// geometry. The geometry is the page's abbreviated path syntax (F0/F1, M, L, H, V, C, S, Q, A and
+/// Z, upper case absolute, lower case relative); curves become polylines, an elliptic arc through
+/// ArcSegment. The points are placed by the transform, turned Y up as a text's origin is, and cut
+/// by its clip: a filled path is cut as an area (ClipArea), an outline by a clip box segment by
+/// segment (ClipToBounds) and by clip paths as open lines (ClipPaths).
 /// </summary>
 internal sealed partial class GeometryFactory
 {

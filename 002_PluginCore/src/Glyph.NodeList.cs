@@ -1,6 +1,6 @@
 /// <summary>
-/// The other half of NodeList (Glyph.cs), declared nowhere: the start of an empty list and the
-/// insertion that Lookup hands on to. Its nodes come from the store and go back to it.
+/// NodeList's start of an empty list and the insertion that Lookup hands on to. Its nodes come from
+/// the store and go back to it.
 /// </summary>
 internal sealed partial class NodeList<T0> where T0 : class
 {

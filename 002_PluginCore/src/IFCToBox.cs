@@ -5,8 +5,8 @@ using Autodesk.Revit.UI;
 namespace Calbedex.Plugins.Revit
 {
   /// <summary>
-  /// The "IFCToBox" button ("Move an IFC model to the box.") that 005's ribbon names: the upload page
-  /// for the active document. FileUploadHandler runs the page on the document's export source, and
+  /// The "IFCToBox" command ("Move an IFC model to the box."): the upload page for the active
+  /// document. FileUploadHandler runs the page on the document's export source, and
   /// DocumentExporter exports and uploads the files the page commits through the drawing
   /// exporter's ExportHandler.
   /// </summary>

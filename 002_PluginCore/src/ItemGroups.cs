@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 
-// Moved out of Functionality.cs.
 internal sealed class ItemGroups
 {
     private readonly List<ConfigEntry> primary;

@@ -1,7 +1,5 @@
 using PluginCore.RPC;
 
-// Moved out of DataModels.cs.
-
 internal sealed class LevelContainer
 {
     /// <summary>
