@@ -1,7 +1,7 @@
 using System;
 
-// Marker attributes that the 002 sources put on their types and members. They carry no behaviour
-// of their own; VersionAttribute keeps the format version it is given.
+// Marker attributes that the code puts on its types and members. They carry no behaviour of
+// their own; VersionAttribute keeps the format version it is given.
 
 [AttributeUsage(AttributeTargets.All, Inherited = false)]
 internal sealed class MarkerAttribute : Attribute

@@ -6,9 +6,8 @@ using Autodesk.Revit.DB;
 using PluginCore.RPC;
 
 /// <summary>
-/// The nested helpers that the other pieces of ModelExporter call and do not hold, moved from
-/// 005's ExportJob (the same class under another name: ExportJob.5.cs and ExportJob.6.cs) onto
-/// this class's names, and the drawing quota check that no part holds.
+/// The nested helpers that the other pieces of ModelExporter call: the element and package
+/// predicates of the export, the upload request with its timeout, and the drawing quota check.
 /// </summary>
 public sealed partial class ModelExporter
 {

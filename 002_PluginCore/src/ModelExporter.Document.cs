@@ -7,8 +7,7 @@ using Autodesk.Revit.DB;
 
 /// <summary>
 /// What the wizard's pages and the export source read of ModelExporter before an export runs: the
-/// session's profile, the document's file name, its base points and its site centre (moved here
-/// from ModelExporter.cs and ModelExporter.2.cs, which wait for the drawing model and the wizard).
+/// session's profile, the document's file name, its base points and its site centre.
 /// </summary>
 public sealed partial class ModelExporter
 {

@@ -10,26 +10,15 @@ using Autodesk.Revit.DB;
 using PluginCore.RPC;
 
 /// <summary>
-/// The core step of the box export, which ExecuteExport calls and no piece of this class held:
-/// 005's ExportJob (this class under another name) held it as RunExport (its piece ExportJob.2.cs),
-/// moved here on this part's names. Its settings class is BoxUpload.UploadSession, whose fields the
-/// wizard pages fill under other names: AccessToken = ModelPath, ProjectId = ElementTotal (the
-/// building), ModelId = FamilyCount, SiteId = SourceCount, ProjectNumber = DisplayName (the model
-/// key the first page sets), ModelFiles = Files, ExternalId = SourceId, ExternalRevision =
-/// ProjectId, ExternalReference = Note, CanCreateUpload = IsPublic, UploadCreated = IsArchived,
-/// View3DId = TargetId, Views = Changes, Sheets = PendingChanges, SheetFormat = SecondReference,
-/// ViewFormat = FirstReference, UploadSettings = CadOptions, ExportModel = ShouldUpload,
-/// GetSelectionSuffix = ToXml, GetRoomParameterMap = GetLevelNames, ModelOnly = IsEnabled (the
-/// chosen model's surroundings flag, which the first page sets and the upload sends in the same
-/// place of UploadFragments), ExportRooms = ShouldExport (005's agenda page clears its mwh, which
-/// stands between ExportModel mwg and Views mwi as ShouldExport does between ShouldUpload and
-/// ShouldSync), RoomNameParameter = Owner and RoomNumberParameter = Region (the room phase and
-/// design option that the agenda page sets, as 005's sets mwl and mwm, and the room writer takes
-/// as such). CompareDrawingSelections = IsInitialized, the summary page's check box (005's
-/// Acknowledged), the one option a page sets that nothing else reads. ExportTag = Comment
-/// (the chosen model's name, which the first page sets) and ExportRootName = LookupKey (a fixed
-/// string): the twins' UploadFragments calls pass the model's name and a fixed note in those
-/// places (the client's facilityName and cad_program_version).
+/// The core step of the box export, which ExecuteExport runs with the settings the wizard returns:
+/// it builds the packages of the model (its rooms, 3-D view, grids and levels) and of each new or
+/// changed view and sheet, checks them against the site's limits and uploads them. In the settings,
+/// ModelPath is the access token, ElementTotal the project (building) id, FamilyCount the model id,
+/// DisplayName the project number and Comment the model's name; TargetId is the 3-D view, Changes
+/// and PendingChanges are the views and sheets (FirstReference and SecondReference their formats);
+/// ShouldUpload and ShouldExport ask for the model and its rooms, IsEnabled for the model alone (no
+/// rooms, no drawings); Owner and Region are the room phase and design option; IsInitialized
+/// compares the drawings with the server's selections.
 /// </summary>
 public sealed partial class ModelExporter
 {

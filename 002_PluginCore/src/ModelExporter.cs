@@ -32,8 +32,7 @@ public sealed partial class ModelExporter
     /// </summary>
     public static void ShowWrongViewHelp()
     {
-        // Caption and text are hidden strings, as in the class's other warnings; the text's id is
-        // not in the first commit, so an id that no other string uses stands for it.
+        // Caption and text are hidden strings, as in the class's other warnings.
         TaskDialog.Show(StringResolver.Decode(344068903), StringResolver.Decode(344069078));
     }
 

@@ -1,8 +1,7 @@
 using System;
 
-// Moved here from ModelLoader.cs: the font engines and glyph shapes report through these
-// callbacks whether or not a loader is built; until a loader sets them they are the same no-ops
-// its constructor puts in place of a null argument.
+// The font engines and glyph shapes report through these callbacks; until a loader sets them
+// they are the same no-ops its constructor puts in place of a null argument.
 internal sealed partial class ModelLoader
 {
 	/// <summary>

@@ -1,8 +1,7 @@
 /// <summary>
-/// The archive uploader that TimedSession times and UploadExporter calls (its base SessionTimer is
-/// this class under another name, and the LoginFailedException of its DeliveryService is the
-/// SecondMatchException that IsHandledError raises for a refused request): the upload of one
-/// archive through the upload requests of FileUploadClient.
+/// The archive uploader that TimedSession times and UploadExporter calls: the upload of one
+/// archive through the upload requests of FileUploadClient. A refused request raises the
+/// SecondMatchException of IsHandledError.
 /// </summary>
 public partial class NameMatchValidator
 {

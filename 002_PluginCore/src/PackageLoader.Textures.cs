@@ -2,11 +2,10 @@ using System.Collections.Generic;
 using SkiaSharp;
 
 /// <summary>
-/// The texture check that CompressOversizedTextures calls, declared nowhere: a region's image is
-/// keyed by the hash of its bytes (the key CompressTexture finds the image files by), every region
-/// that shows it is recorded under that key, and the image counts as oversized when its
-/// resolution over the region (ComputeTextureResolution) is above the limit; the highest
-/// resolution found is kept.
+/// The texture check that CompressOversizedTextures calls: a region's image is keyed by the hash of
+/// its bytes (the key CompressTexture finds the image files by), every region that shows it is
+/// recorded under that key, and the image counts as oversized when its resolution over the region
+/// (ComputeTextureResolution) is above the limit; the highest resolution found is kept.
 /// </summary>
 internal sealed partial class PackageLoader
 {

@@ -1,8 +1,7 @@
 /// <summary>
 /// A page rectangle in points (Left, Top, Right, Bottom) with the page's rotation in degrees and a
-/// margin factor, declared nowhere: the converter tool reads it back (PageWriter.RenderBitmap),
-/// ShapeFactory scales it, and ReportExporter lays drawings out on it (the ISO A sizes are
-/// portrait, in points).
+/// margin factor: the converter tool reads it back (PageWriter.RenderBitmap), ShapeFactory scales
+/// it, and ReportExporter lays drawings out on it (the ISO A sizes are portrait, in points).
 /// </summary>
 internal sealed class PageSize
 {

@@ -61,7 +61,7 @@ public static partial class RevitDocumentHelpers
 
     /// <summary>
     /// The printable sheets and/or the other printable views of a document, leaving out view
-    /// templates (007's twin calls it GetSheetsAndViews).
+    /// templates.
     /// </summary>
     public static List<View> GetViews(Document document, bool includeSheets, bool includeViews)
     {

@@ -4,9 +4,9 @@ using System.Collections.Generic;
 using System.Linq;
 
 /// <summary>
-/// The room step that ModelExporter's RunExport calls (as bjk), which no part held: the document's
-/// rooms and, per area plan, its areas, written in the frame of an unrotated plan at the origin
-/// (model X and Y, stored as the drawing frames store a plan view's right and up directions).
+/// The room step that ModelExporter's RunExport calls: the document's rooms and, per area plan,
+/// its areas, written in the frame of an unrotated plan at the origin (model X and Y, stored as
+/// the drawing frames store a plan view's right and up directions).
 /// </summary>
 internal sealed partial class RoomAreaExporter
 {
@@ -24,9 +24,9 @@ internal sealed partial class RoomAreaExporter
     }
 
     /// <summary>
-    /// The rooms' half of ExportRooms (005's twin ExportRooms on this class's names): a placed
-    /// room's name, number and area in square metres, its parameters, and its floor faces or its
-    /// outline, as the exporter asks.
+    /// The rooms' counterpart of ExportRooms, which writes the areas: a placed room's name, number
+    /// and area in square metres, its parameters, and its floor faces or its outline, as the
+    /// exporter asks.
     /// </summary>
     private static void ExportRoomElements(Document document, IRoomExporterV2 exporter, string exportErrorProperty, BoundsElementWriter writer, IEnumerable<Element> rooms, ViewPlan roomBoundingView, XYZ offset)
     {

@@ -5,9 +5,9 @@ using System.Collections.Generic;
 using System.Linq;
 
 /// <summary>
-/// The room step that DrawingExporter2's ExportRooms runs, which no part held: the document's rooms
-/// and, per area plan, its areas, written in the frame of an unrotated plan at the origin (model X
-/// and Y, stored as the drawing frames store a plan view's right and up directions).
+/// The room step that DrawingExporter2's ExportRooms runs: the document's rooms and, per area
+/// plan, its areas, written in the frame of an unrotated plan at the origin (model X and Y, stored
+/// as the drawing frames store a plan view's right and up directions).
 /// </summary>
 internal sealed partial class RoomExporter3
 {
@@ -25,9 +25,9 @@ internal sealed partial class RoomExporter3
     }
 
     /// <summary>
-    /// The rooms' half of AddRoomsPlan (005's RoomAreaExporter.ExportRooms on this class's names):
-    /// a placed room's name, number and area in square metres, its parameters, and its floor faces
-    /// or its outline, as the exporter asks.
+    /// The rooms' counterpart of AddRoomsPlan, which writes the areas: a placed room's name, number
+    /// and area in square metres, its parameters, and its floor faces or its outline, as the
+    /// exporter asks.
     /// </summary>
     static void AddRooms(Document doc, IRoomExporter exporter, string warningHeader, MapAnnotation annotation, IEnumerable<Element> spatialElements, ViewPlan roomPlan, XYZ shiftOrigin)
     {

@@ -1,5 +1,4 @@
 using System.Runtime.InteropServices;
-// Moved out of DescendingTimestampComparer.cs.
 [ComVisible(false)]
 public sealed class StartupGuard {
 	/// <summary>

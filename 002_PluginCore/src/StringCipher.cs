@@ -17,8 +17,8 @@ public sealed class StringCipher
 
     public StringCipher()
     {
-        // The program sets no key or IV anywhere, yet LoginPage decrypts, in a later run, the token
-        // that it encrypted into the credential store: one fixed pair, the same in every run.
+        // One fixed key and IV, the same in every run, so that LoginPage can decrypt, in a later
+        // run, the token that it encrypted into the credential store.
         key = new byte[] { 217, 171, 82, 75, 89, 1, 37, 220, 189, 229, 231, 155, 55, 18, 40, 233, 164, 238, 37, 120, 239, 97, 141, 2, 175, 171, 104, 58, 181, 158, 63, 191 };
         iv = new byte[] { 193, 63, 74, 84, 15, 98, 38, 135, 173, 55, 128, 214, 64, 198, 17, 96 };
         var rijndael = new RijndaelManaged();

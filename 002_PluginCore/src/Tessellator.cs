@@ -11,12 +11,12 @@ internal enum ContourOrientation
 }
 
 /// <summary>
-/// The polygon tessellator that PointIndexer drives, declared nowhere: contours are added with a
-/// payload per point, Tessellate fills the region that the winding rule picks with triangles, and
-/// the elements index the vertices (-1 pads a polygon shorter than the size asked for). The
-/// filled region is worked out by the Clipper2 package's union under the rule, each outline with
-/// its holes is split by PolygonTriangulator, and a vertex that no contour holds (where edges
-/// cross) gets its payload from the combine callback, with the nearest input point as its source.
+/// The polygon tessellator that PointIndexer drives: contours are added with a payload per point,
+/// Tessellate fills the region that the winding rule picks with triangles, and the elements index
+/// the vertices (-1 pads a polygon shorter than the size asked for). The filled region is worked
+/// out by the Clipper2 package's union under the rule, each outline with its holes is split by
+/// PolygonTriangulator, and a vertex that no contour holds (where edges cross) gets its payload
+/// from the combine callback, with the nearest input point as its source.
 /// </summary>
 internal sealed class Tessellator
 {
