@@ -1,7 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
 
-// Moved out of DataTypes.cs.
 [ComVisible(false)]
 public sealed class ChangeEventArgs : EventArgs
 {

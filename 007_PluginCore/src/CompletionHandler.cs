@@ -1,5 +1,3 @@
-// Moved out of IDocumentInfo.cs.
-
 /// <summary>
 /// Callback with no arguments, raised when work completes.
 /// </summary>

@@ -1,4 +1,3 @@
-// Moved out of DataTypes.cs.
 /// <summary>
 /// Values are set explicitly, so numbers stay stable if members are reordered.
 /// </summary>

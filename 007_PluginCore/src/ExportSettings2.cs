@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 
-// Moved out of DataTypes.cs.
 internal sealed class ExportSettings2
 {
     public string outputPath;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 
-// Moved out of 05_Plugin_API.cs.
 internal static partial class FileTypeDetector
 {
     private static KeyValuePair<byte[], ImageFormat>[] Signatures = CreateSignatures();

@@ -6,7 +6,6 @@ using System.Net.Http.Headers;
 using System.Threading;
 using System.Threading.Tasks;
 
-// Moved out of xc.cs.
 internal sealed partial class HttpDownloader : IDisposable
 {
     public int TimeoutMs = 10000;

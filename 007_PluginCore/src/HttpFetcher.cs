@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Text;
 
-// Moved out of PlacementBase.cs.
 internal sealed class HttpFetcher
 {
 		/// <summary>

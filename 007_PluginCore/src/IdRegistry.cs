@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 
-// Moved out of SiteListPlugin.cs.
 [System.Runtime.InteropServices.ComVisible(false)]
 public sealed class IdRegistry
 {

@@ -1,4 +1,3 @@
-// Moved out of xc.cs.
 public sealed class IndexedElement : ProjectItem
 {
     private int index;

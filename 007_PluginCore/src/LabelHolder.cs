@@ -1,4 +1,3 @@
-// Moved out of SiteListPlugin.cs.
 internal sealed class LabelHolder : IAuthTokenStore
 {
 	private string token;

@@ -1,4 +1,3 @@
-// Moved out of DataTypes.cs.
 internal sealed class ModelPayload
 {
     public byte[] rawData;

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Collections.Generic;
 using Autodesk.Revit.DB;
 
-// Moved out of 05_Plugin_API.cs.
 public static class ParameterExtensions
 {
     /// <summary>

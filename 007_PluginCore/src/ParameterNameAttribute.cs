@@ -1,6 +1,5 @@
 using System;
 
-// Moved out of SiteListPlugin.cs.
 [AttributeUsage(AttributeTargets.Parameter)]
 public sealed class ParameterNameAttribute : System.Attribute
 {

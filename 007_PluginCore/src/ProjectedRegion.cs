@@ -4,7 +4,6 @@ using System.Globalization;
 using System.Xml.Linq;
 using Autodesk.Revit.DB;
 
-// Moved out of __.cs.
 public class ProjectedRegion : FileNode
 {
     private bool isScaled;

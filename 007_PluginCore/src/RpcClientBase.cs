@@ -4,7 +4,6 @@ using System.Reflection;
 using System.Runtime.InteropServices;
 using Newtonsoft.Json.Linq;
 
-// Moved out of taldanex.cs (whose MessageBoxDialog is 002's MessageBoxDialog.cs under the same name).
 [ComVisible(false)]
 public abstract class RpcClientBase
 {

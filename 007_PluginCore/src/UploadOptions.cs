@@ -1,4 +1,3 @@
-// Moved out of DataTypes.cs.
 public sealed class UploadOptions
 {
     public string title;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using PluginCore.RPC;
 
-// Moved out of __.cs.
 [ComVisible(false)]
 public sealed class ViewSiteState : ViewSite
 {

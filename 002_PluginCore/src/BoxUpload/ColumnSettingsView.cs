@@ -65,9 +65,8 @@ namespace BoxUpload
         public bool NextEnabled => GetViewModel().NextEnabled;
 
         /// <summary>
-        /// Shown only when the box settings read on the building page have a box page (005's twin
-        /// AssetGridView skips on Target.HasBoxPage, and the summary page counts the box page
-        /// active by the same flag).
+        /// Shown only when the box settings read on the building page have a box page (the summary
+        /// page counts the box page active by the same flag).
         /// </summary>
         public bool SkipPage => GetOptions().CadOptions == null || !GetOptions().CadOptions.HasBoxPage;
 
@@ -84,9 +83,8 @@ namespace BoxUpload
 
         /// <summary>
         /// Entering the page reloads the files and columns from the box on a pool thread, for the
-        /// document's file name (the upload title's stem, as 005's twin sets it on entry); the
-        /// header combo boxes are collected again as the new rows load, and the file-name combo,
-        /// loaded once with the page, is kept (as 005's twin keeps its DefaultComboBox).
+        /// document's file name (the upload title's stem); the header combo boxes are collected
+        /// again as the new rows load, and the file-name combo, loaded once with the page, is kept.
         /// </summary>
         void IWizardPage.Deactivate()
         {

@@ -3,10 +3,9 @@ using System.Reflection;
 
 /// <summary>
 /// The e-mail and token that the wizard's LoginPage keeps between runs: one generic entry in the
-/// Windows credential store, written through CredentialManager (the static calls that LoginWindow
-/// makes under this class's name in the first commit), the e-mail as its user name and the token
-/// as its password. The entry is kept apart from LoginWindow's, which holds the access token
-/// unencrypted under the add-in's path.
+/// Windows credential store, written through CredentialManager, the e-mail as its user name and
+/// the token as its password. The entry is kept apart from LoginWindow's, which holds the access
+/// token unencrypted under the add-in's path.
 /// </summary>
 internal sealed class CredentialStore
 {

@@ -1,6 +1,6 @@
 using System;
 
-// Marker attributes that the part's files put on attribute parameters and properties; declared in no part.
+// Marker attributes that the attribute classes put on their constructor parameters and properties.
 
 /// <summary>
 /// Marks a parameter or property as the source of an attribute's text. A marker only: nothing reads it.

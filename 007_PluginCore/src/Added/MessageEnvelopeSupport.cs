@@ -1,7 +1,7 @@
 using System;
 
-// What MessageEnvelope<,> (the web page's '@' message dispatcher) uses and no part declares:
-// the reply status and the exception for an unknown method name.
+// What MessageEnvelope<,> (the web page's '@' message dispatcher) uses: the reply status and
+// the exception for an unknown method name.
 
 /// <summary>
 /// Status of a dispatched web-page call, sent back beside its value.

@@ -1,5 +1,4 @@
-// The parameter kinds that ParameterDescriptor (XmlObjects.cs) is built from; declared in no part.
-// Only the members its callers name.
+// The parameter kinds that ParameterDescriptor (XmlObjects.cs) is built from.
 
 /// <summary>
 /// The simple kinds that ParameterDescriptor maps to a raw type name.

@@ -1,7 +1,7 @@
 using System;
 
 /// <summary>
-/// The missing half of the partial class: the exception RequireOrThrow raises.
+/// The exception RequireOrThrow raises.
 /// </summary>
 public static partial class ValidationHelpers
 {

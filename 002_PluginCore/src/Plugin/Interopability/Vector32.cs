@@ -1,4 +1,4 @@
-// The 002 files use Vector32 without naming its namespace.
+// Puts Vector32's namespace in scope in every file: the files that use it have no using for it.
 global using Plugin.Interopability;
 using System;
 using System.Globalization;

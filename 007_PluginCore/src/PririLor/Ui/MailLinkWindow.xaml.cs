@@ -9,7 +9,6 @@ using System.Windows.Media;
 using PluginCore;
 using PluginCore.RPC;
 using BuildingStatus = PluginCore.RPC.BuildingStatus;
-// Moved out of ValidationErrorsForm.xaml.cs.
 namespace PririLor.Ui
 {
    public sealed partial class MailLinkWindow

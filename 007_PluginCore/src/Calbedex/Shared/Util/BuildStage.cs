@@ -1,5 +1,3 @@
-// Moved out of Calbedex_ApiRef.cs.
-
 /// <summary>
 /// Stages are listed in the order an export runs, from properties through uploading to completion;
 /// code that compares stages by value depends on that order, so a new stage must go in its place in

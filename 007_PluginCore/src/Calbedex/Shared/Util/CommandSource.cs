@@ -1,7 +1,5 @@
 using System.Runtime.InteropServices;
 
-// Moved out of Calbedex_ApiRef.cs.
-
 [ComVisible(false)]
 public abstract class CommandSource
 {

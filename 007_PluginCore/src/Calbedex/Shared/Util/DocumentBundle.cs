@@ -1,4 +1,3 @@
-// Moved out of ApiContracts.cs.
 using System.Collections.Generic;
 
 internal sealed class DocumentBundle

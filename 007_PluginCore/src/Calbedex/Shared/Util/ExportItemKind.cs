@@ -1,5 +1,3 @@
-// Moved out of Calbedex_ApiRef.cs.
-
 public enum ExportItemKind
 {
     None,

@@ -1,5 +1,3 @@
-// Moved out of Calbedex_ApiRef.cs.
-
 public sealed class ExportRequestData : PluginCore.Shared.Models.PluginWeb_AbstractData
 {
     public bool IncludeModels = false;

@@ -1,5 +1,3 @@
-// Moved out of Calbedex_ApiRef.cs.
-
 internal interface IDraftCommitter<TInput, TOutput>
 {
     void Commit(TInput draft);

@@ -1,4 +1,3 @@
-// Moved out of ApiContracts.cs.
 internal interface IPluginHost
 {
     void AttachPlugin(PluginDescriptor plugin);
