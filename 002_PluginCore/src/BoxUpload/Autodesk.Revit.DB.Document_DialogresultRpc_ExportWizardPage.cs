@@ -18,7 +18,7 @@ namespace BoxUpload
     /// <summary>
     ///     Wizard page for choosing the site, building and model of an upload.
     /// </summary>
-    public sealed class ExportWizardPage : UserControl, IPackageSelectorView, System.Windows.Markup.IComponentConnector
+    public sealed partial class ExportWizardPage : UserControl, IPackageSelectorView
     {
         public ExportWizardPage()
         {
@@ -320,170 +320,84 @@ namespace BoxUpload
             }
         }
 
-        private bool contentLoaded;
-
-        internal System.Windows.Controls.Button nextButton;
-
-        /// <summary>
-        /// Initializes the component.
-        /// </summary>
-        [System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
-        [System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        public void InitializeComponent()
+        private void OnHelpLinkClick(object sender, RoutedEventArgs e)
         {
-            if (this.contentLoaded)
+            System.Diagnostics.Process.Start(StringResolver.Decode(344075901));
+        }
+
+        private void OnFmBuildingSearchClick(object sender, RoutedEventArgs e)
+        {
+            FmBuildingFilter d = new FmBuildingFilter();
+            d.Page = this;
+
+            // FM building
+            d.FmBuildings = new BuildingSearchWindow(this.ViewModel().FmBuildingInfos);
+            DialogService.GetInstance().ShowDialog(d.FmBuildings, null, null);
+
+            if (d.FmBuildings.ChosenBuilding != null)
             {
-                return;
+                if (!d.FmBuildings.ChosenBuilding.BimBuildingBaseId.HasValue)
+                {
+                    this.GetOptions().BuildPathTemplate().SetIntParameter(d.FmBuildings.ChosenBuilding.MasterId);
+                    this.ViewModel().LoadBuildingsAsync(this.Dispatcher);
+                }
+
+                this.ViewModel().SelectedFmBuilding = this.ViewModel().FmBuildingInfos.FirstOrDefault(d.MatchesFmBuilding);
+                this.ViewModel().SelectedBuilding = this.ViewModel().Buildings.Where(a => a is ViewBuilding).FirstOrDefault(d.MatchesBuilding);
             }
-            this.contentLoaded = true;
-            System.Uri resourceLocater = new System.Uri(StringResolver.Decode(344079195), System.UriKind.Relative);
-
-            System.Windows.Application.LoadComponent(this, resourceLocater);
         }
 
-        /// <summary>
-        /// Creates a delegate for an event handler of this page.
-        /// </summary>
-        /// <param name="handlerType"></param>
-        /// <param name="methodName"></param>
-        /// <returns></returns>
-        [System.CodeDom.Compiler.GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
-        [System.Diagnostics.DebuggerNonUserCode]
-        internal System.Delegate CreateEventDelegate(System.Type handlerType, string methodName)
+        private void OnModelSelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            return System.Delegate.CreateDelegate(handlerType, this, methodName);
-        }
-
-        /// <summary>
-        /// Connect
-        /// </summary>
-        [System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
-        [System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Never)]
-        void System.Windows.Markup.IComponentConnector.Connect(int connectionId, object target)
-        {
-            switch (connectionId)
+            if (e.AddedItems.Count > 0)
             {
-                case 1:
+                ThreadPool.QueueUserWorkItem(this.ViewModel().RefreshExportSettings);
+            }
+        }
+
+        private void OnModelSettingsClick(object sender, RoutedEventArgs e)
+        {
+            ExportViewModel.ModelItem item = null;
+
+            var parent = (DependencyObject)this;
+            while (parent != null && !(parent is Window))
+            {
+                parent = System.Windows.Media.VisualTreeHelper.GetParent(parent);
+            }
+
+            int? baseId = ((ViewBuilding)this.ViewModel().SelectedBuilding).BuildingID;
+
+            item = this.ViewModel().SelectedModelItem as ExportViewModel.ModelItem;
+            var hasData = false;
+            ModelSettingsWindow dialog;
+            if (item != null && baseId != null)
+            {
+                try
                 {
-                    ((ExportWizardPage)(target)).IsVisibleChanged += this.OnIsVisibleChanged;
-                    return;
+                    hasData = this.GetOptions().BuildContext().GetDrawingExportSettings(baseId.Value, item.Model.ID).Sheets.Count > 0;
                 }
+                catch {}
+                dialog = new ModelSettingsWindow(parent as Window, item.ModelName, item.Surroundings, hasData);
+            }
+            else
+            {
+                dialog = new ModelSettingsWindow(parent as Window, string.Empty, false, hasData);
+            }
 
-                case 2:
+            DialogService.GetInstance().ShowDialog(dialog, null, null);
+
+            if (item != null)
+            {
+                if (dialog.DialogResult.HasValue)
                 {
-                    ((System.Windows.Documents.Hyperlink)(target)).Click += (sender, e) => { System.Diagnostics.Process.Start(StringResolver.Decode(344075901)); };
-                    return;
+                    item.ModelName = dialog.ModelName;
+                    item.Surroundings = dialog.Surroundings;
+                    ExportViewModel.NormalizeFileName(item, true);
                 }
-
-                case 3:
-                {
-                    ((System.Windows.Controls.ComboBox)(target)).SelectionChanged += this.OnSiteSelectionChanged;
-                    return;
-                }
-
-                case 4:
-                {
-                    ((System.Windows.Controls.ComboBox)(target)).SelectionChanged += this.OnBuildingSelectionChanged;
-                    return;
-                }
-
-                case 5:
-                {
-                    ((System.Windows.Controls.ComboBox)(target)).SelectionChanged += this.OnFmBuildingSelectionChanged;
-                    return;
-                }
-
-                case 6:
-                {
-                    ((System.Windows.Controls.Button)(target)).Click += (sender, e) =>
-                    {
-                        FmBuildingFilter d = new FmBuildingFilter();
-                        d.Page = this;
-
-                        // FM building
-                        d.FmBuildings = new BuildingSearchWindow(this.ViewModel().FmBuildingInfos);
-                        DialogService.GetInstance().ShowDialog(d.FmBuildings, null, null);
-
-                        if (d.FmBuildings.ChosenBuilding != null)
-                        {
-                            if (!d.FmBuildings.ChosenBuilding.BimBuildingBaseId.HasValue)
-                            {
-                                this.GetOptions().BuildPathTemplate().SetIntParameter(d.FmBuildings.ChosenBuilding.MasterId);
-                                this.ViewModel().LoadBuildingsAsync(this.Dispatcher);
-                            }
-
-                            this.ViewModel().SelectedFmBuilding = this.ViewModel().FmBuildingInfos.FirstOrDefault(d.MatchesFmBuilding);
-                            this.ViewModel().SelectedBuilding = this.ViewModel().Buildings.Where(a => a is ViewBuilding).FirstOrDefault(d.MatchesBuilding);
-                        }
-                    };
-                    return;
-                }
-
-                case 7:
-                {
-                    ((System.Windows.Controls.ComboBox)(target)).SelectionChanged += (sender, e) =>
-                    {
-                        if (e.AddedItems.Count > 0)
-                        {
-                            ThreadPool.QueueUserWorkItem(this.ViewModel().RefreshExportSettings);
-                        }
-                    };
-                    return;
-                }
-
-                case 8:
-                this.nextButton = ((System.Windows.Controls.Button)(target));
-
-                this.nextButton.Click += (sender, e) => {
-                    ExportViewModel.ModelItem item = null;
-
-                    var parent = (DependencyObject)this;
-                    while (parent != null && !(parent is Window))
-                    {
-                        parent = System.Windows.Media.VisualTreeHelper.GetParent(parent);
-                    }
-
-                    int? baseId = ((ViewBuilding)this.ViewModel().SelectedBuilding).BuildingID;
-
-                    item = this.ViewModel().SelectedModelItem as ExportViewModel.ModelItem;
-                    var hasData = false;
-                    ModelSettingsWindow dialog;
-                    if (item != null && baseId != null)
-                    {
-                        try
-                        {
-                            hasData = this.GetOptions().BuildContext().GetDrawingExportSettings(baseId.Value, item.Model.ID).Sheets.Count > 0;
-                        }
-                        catch {}
-                        dialog = new ModelSettingsWindow(parent as Window, item.ModelName, item.Surroundings, hasData);
-                    }
-                    else
-                    {
-                        dialog = new ModelSettingsWindow(parent as Window, string.Empty, false, hasData);
-                    }
-
-                    DialogService.GetInstance().ShowDialog(dialog, null, null);
-
-                    if (item != null)
-                    {
-                        if (dialog.DialogResult.HasValue)
-                        {
-                            item.ModelName = dialog.ModelName;
-                            item.Surroundings = dialog.Surroundings;
-                            ExportViewModel.NormalizeFileName(item, true);
-                        }
-                    }
-                    else
-                    {
-                        this.OnBuildingSelectionChanged(this, null);
-                    }
-                };
-                return;
-
-                default:
-                    this.contentLoaded = true;
-                    return;
+            }
+            else
+            {
+                this.OnBuildingSelectionChanged(this, null);
             }
         }
 
