@@ -1,5 +1,4 @@
 using System;
-using System.CodeDom.Compiler;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Diagnostics;
@@ -9,20 +8,17 @@ using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
-using System.Windows.Markup;
 using System.Windows.Threading;
 
 namespace BoxUpload
 {
-	public sealed class ViewSelectionControl : UserControl, IPackageSelectorView, IComponentConnector
+	public sealed partial class ViewSelectionControl : UserControl, IPackageSelectorView
 	{
 		private EventHandler nextRequested;
 
 		private RoutedEventHandler actionHandlers;
 
 		private SelectionChangedHandler selectionChanged;
-
-		private bool _contentLoaded;
 
 		public ViewSelectionControl()
 		{
@@ -184,27 +180,6 @@ namespace BoxUpload
 				GetViewModel().options.Checksum = selected?.Name;
 				selectionChanged();
 			}
-		}
-
-		[DebuggerNonUserCode]
-		[GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
-		public void InitializeComponent()
-		{
-			if (_contentLoaded)
-			{
-				return;
-			}
-			_contentLoaded = true;
-			Uri resourceLocator = new Uri("QTO/AutoParametrizacao/View/Stage1_ExportSettingsPage.xaml", UriKind.Relative);
-			Application.LoadComponent(this, resourceLocator);
-		}
-
-		[EditorBrowsable(EditorBrowsableState.Never)]
-		[GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
-		[DebuggerNonUserCode]
-		void IComponentConnector.Connect(int connectionId, object target)
-		{
-			_contentLoaded = true;
 		}
 
 		public sealed class SelectionModel : INotifyPropertyChanged
@@ -381,6 +356,7 @@ namespace BoxUpload
 						selectedIndex = value;
 						NextEnabled = SelectionObjects != null && selectedIndex >= 0;
 						OnPropertyChanged("DataFormat");
+						OnPropertyChanged("SelectedIndex");
 						OnPropertyChanged("FineWarningVisible");
 					}
 				}
