@@ -1,59 +1,14 @@
 using System;
-using System.ComponentModel;
-using System.Diagnostics;
 using System.Globalization;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
-using System.Windows.Documents;
-using System.Windows.Markup;
 
 namespace BoxUpload
 {
-    public sealed partial class ResultsPage : Page, IComponentConnector, IStyleConnector
+    public sealed partial class ResultsPage : Page
     {
-        internal DataGrid resultsGrid;
-        private bool _contentLoaded;
-
         public ResultsPage() => InitializeComponent();
-
-        [DebuggerNonUserCode]
-        public void InitializeComponent()
-        {
-            if (_contentLoaded)
-                return;
-            _contentLoaded = true;
-#pragma warning disable 612, 618
-            Application.LoadComponent((object)this, new Uri(StringResolver.Decode(344088351), UriKind.Relative));
-#pragma warning restore 612, 618
-        }
-
-        [DebuggerNonUserCode]
-        [EditorBrowsable(EditorBrowsableState.Never)]
-        void IComponentConnector.Connect(int xuid, object target)
-        {
-            // Only id 2 wires a field here; id 1 belongs to a templated hyperlink and is wired
-            // through the style connector below.
-            if (xuid != 2)
-            {
-                _contentLoaded = true;
-            }
-            else
-            {
-                resultsGrid = (DataGrid)target;
-            }
-        }
-
-        [DebuggerNonUserCode]
-        [EditorBrowsable(EditorBrowsableState.Never)]
-        void IStyleConnector.Connect(int xuid, object target)
-        {
-            // Each hyperlink created from the template gets its own click handler.
-            if (xuid == 1)
-            {
-                ((Hyperlink)target).Click += new RoutedEventHandler(img_DownloadClick);
-            }
-        }
     }
 
     public sealed partial class VisibilityToGridLengthConverter : IValueConverter
