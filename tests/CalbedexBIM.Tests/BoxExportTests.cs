@@ -3,13 +3,14 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
 using Autodesk.Revit.DB;
 using Plugin.Interopability;
 using Xunit;
 
 namespace CalbedexBIM.Tests
 {
-    /// <summary>The steps of the box export (ModelExporter) that run below its wizard.</summary>
+    /// <summary>The box export (ModelExporter): its wizard's compiled pages and the steps that run below it.</summary>
     public class BoxExportTests
     {
         // BexExport's print step: the export's own high-quality, centred, fit-to-page setting is
@@ -40,6 +41,28 @@ namespace CalbedexBIM.Tests
 
             Assert.Same(before, new FilteredElementCollector(doc).OfClass(typeof(PrintSetting)).Single());
             Assert.Same(before, doc.PrintManager.PrintSetup.CurrentPrintSetting);
+        }
+
+        // RunExport's wizard (ExportWizardWindow) builds its ten pages from SetupWizard's markup, and
+        // each page loads its own compiled markup as it is built, so a page class without one makes
+        // the wizard throw on opening. WPF does not run here, so the add-in's compiled pages are read
+        // instead: each one names its own class first, then the classes it places.
+        [Fact]
+        public void Each_page_class_the_export_wizard_places_has_a_compiled_page_of_its_own()
+        {
+            var pages = new List<string[]>();
+            using (var reader = new System.Resources.ResourceReader(typeof(BoxUpload.UploadSession).Assembly.GetManifestResourceStream("CalbedexBIM.g.resources")))
+            {
+                foreach (System.Collections.DictionaryEntry page in reader)
+                {
+                    var bytes = new MemoryStream();
+                    ((Stream)page.Value).CopyTo(bytes);
+                    pages.Add(Regex.Matches(Encoding.GetEncoding("iso-8859-1").GetString(bytes.ToArray()), @"BoxUpload\.\w+").Cast<Match>().Select(m => m.Value).Distinct().ToArray());
+                }
+            }
+            var slots = pages.Single(p => p.FirstOrDefault() == "BoxUpload.SetupWizard").Skip(1).ToArray();
+            Assert.Equal(9, slots.Length); // ten slots, two of them GeometryHelper
+            Assert.Empty(slots.Except(pages.Select(p => p.FirstOrDefault())));
         }
 
         // The drawing step's page (ReportExporter, as ShapeFactory.CreateDocument runs it with the
