@@ -175,7 +175,10 @@ namespace Calbedex.Plugins.Revit.Comments
             Document document = uiDocument.Document;
 
             if (!model.ViewPoint.IsNonFinite() || !model.Direction.IsNonFinite())
+            {
                 _host.messenger.ShowThirdInfo();
+                return;
+            }
 
             CacheElements(document);
 

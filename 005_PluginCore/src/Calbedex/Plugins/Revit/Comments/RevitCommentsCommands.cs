@@ -198,12 +198,12 @@ namespace Calbedex.Plugins.Revit.Comments
             //Get viewpoint from model
             Point3D viewpoint = model.ViewPoint;
 
-            // The failure is only reported and does not return, so the camera is still built from
-            // the invalid values below.
+            // The failure is reported and nothing further is shown.
             if (!viewpoint.IsValid() || !model.Direction.IsValid())
             {
                 // Indicate error if no view point info is detected.
                 _host.MessageRouter.IndicateCreateCommentFail();
+                return;
             }
 
             //Cache elements

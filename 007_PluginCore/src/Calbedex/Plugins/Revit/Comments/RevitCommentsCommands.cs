@@ -198,6 +198,7 @@ namespace Calbedex.Plugins.Revit.Comments
             if (!model.ViewPoint.IsFinite() || !model.Direction.IsFinite())
             {
                 _host.Notifications.NotifySelectModelFailed();
+                return;
             }
 
             // Find all exported elements in active document

@@ -141,6 +141,7 @@ namespace Calbedex.Plugins.Revit.Comments
             if (!model.ViewPoint.IsNonZero() || !model.Direction.IsNonZero())
             {
                 _host.UiCommand.LogMessage_Error_ViewNotFound3Dimentional();
+                return;
             }
             CacheElements(doc);
             // Reverses the cache from id to encoded GUID into GUID to ids. A lookup rather than a
