@@ -83,7 +83,9 @@ namespace Calbedex.Plugins.Revit.Comments
             ElementFilter exclude;
             // Elements already seen during rendering are excluded, so what remains is what the
             // view did not render.
-            exclude = new ExclusionFilter(this.visibleIds);
+            exclude = this.visibleIds.Count > 0
+                ? (ElementFilter)new ExclusionFilter(this.visibleIds)
+                : new ElementIsElementTypeFilter(true);
 
             var hidden = new FilteredElementCollector(this.uidoc.Document)
                 .WhereElementIsNotElementType()

@@ -92,7 +92,7 @@ namespace Calbedex.Plugins.Revit.Comments
             var allElements = new FilteredElementCollector(doc)
                 .WhereElementIsNotElementType()
                 .WhereElementIsViewIndependent()
-                .WherePasses(new ExclusionFilter(visibleIds))
+                .WherePasses(visibleIds.Count > 0 ? (ElementFilter)new ExclusionFilter(visibleIds) : new ElementIsElementTypeFilter(true))
                 .Where(IsHiddenForExport)
                 .Where(HasGeometry)
                 .Where(IsGoodFamilyType)

@@ -72,7 +72,9 @@ namespace Calbedex.Plugins.Revit.Comments
 
             // Elements already seen as visible are excluded, so what is left is the model elements
             // the view did not render.
-            ElementFilter excludeVisiblesIds = new ExclusionFilter(this.visibleIds);
+            ElementFilter excludeVisiblesIds = this.visibleIds.Count > 0
+                ? (ElementFilter)new ExclusionFilter(this.visibleIds)
+                : new ElementIsElementTypeFilter(true);
             var elementsInView = new FilteredElementCollector(dc)
                 .WhereElementIsNotElementType().WhereElementIsViewIndependent().WherePasses(excludeVisiblesIds) 
                 .Where(f => f.IsHidden(dc.ActiveView) || dc.ActiveView.IsElementVisibleInTemporaryViewMode(TemporaryViewMode.TemporaryHideIsolate, f.Id) == false) // hidden in Active View or by Temporary Hide Isolate

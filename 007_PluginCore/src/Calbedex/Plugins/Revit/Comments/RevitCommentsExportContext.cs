@@ -110,7 +110,7 @@ namespace Calbedex.Plugins.Revit.Comments
             // An element counts as hidden if it is hidden in the view or hidden by a temporary
             // hide/isolate, and it still has geometry under the view options. Host objects are
             // dropped in family documents.
-            List<Element> elementsInModel = (from a in new FilteredElementCollector(uidoc.Document).WhereElementIsNotElementType().WhereElementIsViewIndependent().WherePasses(new ExclusionFilter(visibleIds))
+            List<Element> elementsInModel = (from a in new FilteredElementCollector(uidoc.Document).WhereElementIsNotElementType().WhereElementIsViewIndependent().WherePasses(visibleIds.Count > 0 ? (ElementFilter)new ExclusionFilter(visibleIds) : new ElementIsElementTypeFilter(true))
                                              where a.IsHidden(uidoc.Document.ActiveView) || !uidoc.Document.ActiveView.IsElementVisibleInTemporaryViewMode(TemporaryViewMode.TemporaryHideIsolate, a.Id)
                                              where a.get_Geometry(geomOption) != null
                                              where !uidoc.Document.IsFamilyDocument || !(a is HostObject)

@@ -81,7 +81,9 @@ namespace Calbedex.Plugins.Revit.Comments
 
             // Elements already rendered in the view are excluded, leaving the candidates for the
             // hidden set.
-            var exclusionFilter = new ExclusionFilter(visibleIds);
+            var exclusionFilter = visibleIds.Count > 0
+                ? (ElementFilter)new ExclusionFilter(visibleIds)
+                : new ElementIsElementTypeFilter(true);
             var model_in_view = new FilteredElementCollector(model)
                                 .WhereElementIsNotElementType()
                                 .WhereElementIsViewIndependent()
