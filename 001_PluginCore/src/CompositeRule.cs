@@ -78,9 +78,9 @@ internal sealed class CompositeRule : DependentObject
     {
         List<DependentObject> list1 = new List<DependentObject>();
 
-        // Descendants() walks every nested level, not just direct children, so nested elements are
-        // also turned into children.
-        foreach (var parameterClass in xElement.Descendants().ToList())
+        // Elements() reads only direct children; nested elements are read by the child rule that
+        // holds them.
+        foreach (var parameterClass in xElement.Elements().ToList())
         {
             DependentObject list2 = DependentObject.FromXElement(parameterClass, hierarchicalParentPos);
 
