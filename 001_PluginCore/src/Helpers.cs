@@ -17,8 +17,14 @@ internal static class TaskWaitExtensions
         // Posting the start, rather than calling it, makes the await begin inside the loop, so its
         // continuation is queued to this context and runs on the calling thread.
         state.SyncContext.Post(state.StartMachine, null);
-        state.SyncContext.RunMessageLoop();
-        SynchronizationContext.SetSynchronizationContext(previousContext);
+        try
+        {
+            state.SyncContext.RunMessageLoop();
+        }
+        finally
+        {
+            SynchronizationContext.SetSynchronizationContext(previousContext);
+        }
     }
 
     public static T WaitSynchronously<T>(this Task<T> task)
@@ -30,8 +36,14 @@ internal static class TaskWaitExtensions
         SynchronizationContext.SetSynchronizationContext(state.SyncContext);
         state.Result = default(T);
         state.SyncContext.Post(state.StartMachine, null);
-        state.SyncContext.RunMessageLoop();
-        SynchronizationContext.SetSynchronizationContext(previousContext);
+        try
+        {
+            state.SyncContext.RunMessageLoop();
+        }
+        finally
+        {
+            SynchronizationContext.SetSynchronizationContext(previousContext);
+        }
         return state.Result;
     }
 
