@@ -55,8 +55,20 @@ internal sealed partial class HttpBatchDownloader : IDisposable
         int urlsToEnd = list.Length;
         int index = 0;
         var waitHandle = new EventWaitHandle(false, EventResetMode.ManualReset);
-        // With an empty sequence no continuation runs, so neither end nor error is ever called and
-        // the handle is never set.
+        if (list.Length == 0)
+        {
+            try
+            {
+                end(list);
+            }
+            catch (Exception e)
+            {
+                error?.Invoke(e.InnerException ?? e);
+            }
+            waitHandle.Set();
+        }
+        // With an empty sequence no continuation runs, so end is called and the handle is set
+        // above.
         foreach (var url in urls)
         {
             // Copy the index so each continuation writes its own slot rather than the shared
@@ -173,7 +185,10 @@ internal sealed partial class HttpBatchDownloader : IDisposable
                     isFatal = true;
                     throw;
                 }
-                stream.Dispose();
+                finally
+                {
+                    stream.Dispose();
+                }
             }
             catch(Exception e)
             {
@@ -184,9 +199,9 @@ internal sealed partial class HttpBatchDownloader : IDisposable
                         // Waits one second on the continuation's thread before retrying; each
                         // retry lowers the count, so retry 3 allows up to four attempts.
                         Task.Delay(1000).Wait();
-                        // The retry's task is not returned, so the task from this call finishes
-                        // before the retry does.
-                        DownloadStreamWithRetry(url, write, error, retry - 1);
+                        // The retry's task is waited on, so the task from this call finishes
+                        // only after the retry does.
+                        DownloadStreamWithRetry(url, write, error, retry - 1).Wait();
                     }
                     else
                     {

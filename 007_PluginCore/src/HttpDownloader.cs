@@ -65,7 +65,7 @@ internal sealed partial class HttpDownloader : IDisposable
         }
 
         // urls is enumerated twice, so it must yield the same sequence both times. With no urls,
-        // no continuation runs, neither callback fires and the returned handle is never set.
+        // no continuation runs, so onCompleted gets the empty array and the handle is set here.
         int num = System.Linq.Enumerable.Count(urls);
         MemoryStream[] streams = new MemoryStream[num];
         object syncRoot = new object();
@@ -73,6 +73,20 @@ internal sealed partial class HttpDownloader : IDisposable
         int remaining = num;
         int num2 = 0;
         EventWaitHandle doneEvent = new EventWaitHandle(false, EventResetMode.ManualReset);
+        if (num == 0)
+        {
+            try
+            {
+                onCompleted(streams);
+            }
+            catch (Exception ex)
+            {
+                onError?.Invoke(ex.InnerException ?? ex);
+            }
+
+            doneEvent.Set();
+        }
+
         foreach (string item in urls)
         {
             // The index is copied per URL, so each continuation fills its own slot in streams.
@@ -183,8 +197,10 @@ internal sealed partial class HttpDownloader : IDisposable
                     canRetry = true;
                     throw;
                 }
-
-                stream.Dispose();
+                finally
+                {
+                    stream.Dispose();
+                }
             }
             catch (Exception ex)
             {
@@ -192,12 +208,11 @@ internal sealed partial class HttpDownloader : IDisposable
                 {
                     // retries counts extra attempts, so retries=2 allows up to three requests,
                     // each spaced one second apart. The delay blocks this continuation's thread.
-                    // The returned task ends with this attempt and does not track the retry it
-                    // starts.
+                    // The returned task ends only after the retry it starts.
                     if (retries > 0 & canRetry)
                     {
                         Task.Delay(1000).Wait();
-                        OpenStreamWithRetry(url, streamCallback, errorCallback, retries - 1);
+                        OpenStreamWithRetry(url, streamCallback, errorCallback, retries - 1).Wait();
                     }
                     else if (errorCallback != null)
                     {
