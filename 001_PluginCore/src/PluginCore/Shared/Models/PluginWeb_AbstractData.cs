@@ -32,8 +32,8 @@ namespace PluginCore.Shared.Models
     public override int GetHashCode()
     {
       var hashCode = -1407724873;
-      // Hash uses Guid only, matching Equals; a null Guid throws here.
-      hashCode = hashCode * -1521134295 + Guid.GetHashCode();
+      // Hash uses Guid only, matching Equals; a null Guid hashes as zero.
+      hashCode = hashCode * -1521134295 + (Guid?.GetHashCode() ?? 0);
       return hashCode;
     }
 

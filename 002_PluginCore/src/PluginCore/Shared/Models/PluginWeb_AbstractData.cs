@@ -32,11 +32,11 @@ namespace PluginCore.Shared.Models
         }
 
         /// <summary>
-        /// Hashes Guid only, matching Equals. Throws when Guid is null.
+        /// Hashes Guid only, matching Equals. A null Guid hashes as zero.
         /// </summary>
         public override int GetHashCode()
         {
-            return unchecked(-1407724873 * -1521134295) + Guid.GetHashCode();
+            return unchecked(-1407724873 * -1521134295) + (Guid?.GetHashCode() ?? 0);
         }
 
         public override string ToString()

@@ -52,8 +52,8 @@ namespace PluginCore.Shared.Models
 
     public override int GetHashCode()
     {
-      // Throws when Guid is null; the constant only offsets the string's hash.
-      return unchecked(-1407724873 * -1521134295) + this.Guid.GetHashCode();
+      // A null Guid hashes as zero; the constant only offsets the string's hash.
+      return unchecked(-1407724873 * -1521134295) + (this.Guid?.GetHashCode() ?? 0);
     }
 
     public override string ToString()

@@ -29,11 +29,11 @@ namespace PluginCore.Shared.Models
         }
 
         /// <summary>
-        /// Depends only on Guid, so it agrees with Equals. A null Guid throws.
+        /// Depends only on Guid, so it agrees with Equals. A null Guid hashes as zero.
         /// </summary>
         public override int GetHashCode()
         {
-            return unchecked(-1407724873 * -1521134295) + Guid.GetHashCode();
+            return unchecked(-1407724873 * -1521134295) + (Guid?.GetHashCode() ?? 0);
         }
 
         public override string ToString()

@@ -36,8 +36,8 @@ namespace PluginCore.Shared.Models
         public override int GetHashCode()
         {
             var hashCode = -1407724873;
-            // Hash uses only Guid so it matches Equals; a null Guid throws here.
-            hashCode = hashCode * -1521134295 + Guid.GetHashCode();
+            // Hash uses only Guid so it matches Equals; a null Guid hashes as zero.
+            hashCode = hashCode * -1521134295 + (Guid?.GetHashCode() ?? 0);
             return hashCode;
         }
         

@@ -39,11 +39,11 @@ public abstract class PluginWeb_AbstractData : IComparable
 
     public override int GetHashCode()
     {
-        // Hash uses only Guid, matching Equals; a null Guid throws here.
+        // Hash uses only Guid, matching Equals; a null Guid hashes as zero.
         unchecked
         {
             var hashCode = -1407724873;
-            hashCode = hashCode * -1521134295 + Guid.GetHashCode();
+            hashCode = hashCode * -1521134295 + (Guid?.GetHashCode() ?? 0);
             return hashCode;
         }
     }

@@ -64,11 +64,11 @@ namespace PluginCore.Shared.Models
 		}
 
 		/// <summary>
-		/// Throws on a null Guid. Equal Guids give equal hashes, consistent with Equals.
+		/// A null Guid hashes as zero. Equal Guids give equal hashes, consistent with Equals.
 		/// </summary>
 		public override int GetHashCode()
 		{
-			int hashCode = unchecked(-1407724873 * -1521134295) + this.Guid.GetHashCode();
+			int hashCode = unchecked(-1407724873 * -1521134295) + (this.Guid?.GetHashCode() ?? 0);
 			return hashCode;
 		}
 

@@ -29,12 +29,12 @@ namespace PluginCore.Shared.Models
         }
 
         /// <summary>
-        /// Matches Equals by hashing only Guid; a null Guid throws here.
+        /// Matches Equals by hashing only Guid; a null Guid hashes as zero.
         /// </summary>
         public override int GetHashCode()
         {
             var hashCode = -1407724873;
-            hashCode = hashCode * -1521134295 + Guid.GetHashCode();
+            hashCode = hashCode * -1521134295 + (Guid?.GetHashCode() ?? 0);
             return hashCode;
         }
 
