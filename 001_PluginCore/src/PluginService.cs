@@ -291,6 +291,12 @@ public abstract class PluginService : IDisposable
             GetDataContext()?.Dispose();
             _disposed = true;
         }
+        if (GetConnection() != null)
+        {
+            GetConnection().RemoveConnectedHandler(new EventHandler<StatusEventArgs>(HandleConnected));
+            GetConnection().RemoveDisconnectedHandler(new EventHandler<EventArgs>(HandleConnectionLost));
+            GetConnection().RemoveStateChangedHandler(new EventHandler<EventArgs>(HandleStateChanged));
+        }
         SetConnection(null);
     }
     #endregion
