@@ -161,7 +161,11 @@ internal sealed class RevitViewManager : ViewCommentContainer.ExternalEventDispa
             view.SetCategoryHidden(new ElementId(BuiltInCategory.OST_Levels), true);
             // Written in the same transaction as the name; if a setter throws, the view is not
             // committed.
-            view.get_Parameter(BuiltInParameter.VIEWPORT_DETAIL_NUMBER).Set(2);
+            Parameter detailNumber = view.get_Parameter(BuiltInParameter.VIEWPORT_DETAIL_NUMBER);
+            if (detailNumber != null && !detailNumber.IsReadOnly)
+            {
+                detailNumber.Set(2);
+            }
             transaction.Commit();
         }
         return view;
