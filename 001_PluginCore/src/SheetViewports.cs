@@ -121,9 +121,9 @@ public sealed class SheetViewports
 				// This is the squared diagonal, not the true area; it only serves as a sort key.
 				item.Area = diagonal.X * diagonal.X + diagonal.Y * diagonal.Y;
 			}
-			// Plan-like viewports sort first, then larger ones. Both comparisons are summed, so a
-			// mismatch in IsPlan can be cancelled by an opposite Area result; ties are not stable.
-			list.Sort((ViewportInfo a, ViewportInfo b) => 0 + b.IsPlan.CompareTo(a.IsPlan) + b.Area.CompareTo(a.Area));
+			// Plan-like viewports sort first, then larger ones. Area is compared only when IsPlan
+			// matches; ties are not stable.
+			list.Sort((ViewportInfo a, ViewportInfo b) => (a.IsPlan != b.IsPlan) ? b.IsPlan.CompareTo(a.IsPlan) : b.Area.CompareTo(a.Area));
 		}
 		return list;
 	}

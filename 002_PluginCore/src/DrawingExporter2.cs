@@ -2017,10 +2017,9 @@ internal sealed class DrawingExporter2
                     viewInViewport.Area = size.X * size.X + size.Y * size.Y;
                 }
 
-                // The two comparisons are summed, so plan-likeness does not strictly dominate. A
-                // non-plan view with a larger area can compare equal to a plan view, and the sort
-                // order is then unspecified.
-                views.Sort((view1, view2) => view2.IsPlanLike.CompareTo(view1.IsPlanLike) + view2.Area.CompareTo(view1.Area));
+                // Plan-like views sort first, then larger ones; area is compared only when
+                // plan-likeness matches.
+                views.Sort((view1, view2) => view1.IsPlanLike != view2.IsPlanLike ? view2.IsPlanLike.CompareTo(view1.IsPlanLike) : view2.Area.CompareTo(view1.Area));
             }
 
             return views;
