@@ -85,11 +85,11 @@ internal sealed class UnitFormatter
             return text + ResourceStrings.hws(445987137) + text2;
         }
 
-        // Imperial large values go through the kilometer-to-mile ratio directly, without the
-        // divide by 1000 used in the metric branch.
-        var num3 = Math.Round(KilometersToMiles(width));
+        // Imperial large values are divided by 1000 as in the metric branch, then go through the
+        // kilometer-to-mile ratio.
+        var num3 = Math.Round(KilometersToMiles(width / 1000.0));
         var result3 = num3.ToString(format) + ResourceStrings.hws(445987137);
-        num3 = Math.Round(KilometersToMiles(height));
+        num3 = Math.Round(KilometersToMiles(height / 1000.0));
 
         return result3 + num3.ToString(format) + ResourceStrings.hws(446009068);
     }
@@ -138,7 +138,7 @@ internal sealed class UnitFormatter
             return FormatFeetInches(value);
         }
 
-        return Math.Round(KilometersToMiles(value)).ToString(format) + ResourceStrings.hws(446009068);
+        return Math.Round(KilometersToMiles(value / 1000.0)).ToString(format) + ResourceStrings.hws(446009068);
     }
 
     public static string FormatOptionalDistance(bool metricUnits,
