@@ -86,6 +86,7 @@ internal sealed class UploadPage : PageBase
 
         string changedCategoryGuid = "";
         bool foundAnddChangeOk = false;
+        bool allChangesOk = true;
         foreach (var pc in changes)
         {
             // Each change group names one category by Guid; every change inside it is applied
@@ -102,14 +103,14 @@ internal sealed class UploadPage : PageBase
 
             if (!foundAnddChangeOk)
             {
-                // A failed category is only logged; the loop goes on with the remaining groups.
+                // A failed category is logged and noted; the loop goes on with the remaining groups.
+                allChangesOk = false;
                 Logger.LogService().Write("Den kategori med id [" + changedCategoryGuid + "] som du försökte ändra egenskapmängden för, kunde tyvärr inte hittas.", null, false, false);
             }
         }
 
-        // Always true, including on failure, so callers cannot tell from the result whether any
-        // change was rejected.
-        return true;
+        // False when any change group was rejected, so callers can tell from the result.
+        return allChangesOk;
     }
 
     public string GetSetting(string categoryGuid, int psetId)

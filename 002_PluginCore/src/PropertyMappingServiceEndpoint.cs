@@ -85,8 +85,8 @@ internal sealed class PropertyMappingServiceEndpoint : ViewRequest
     }
 
     /// <summary>
-    /// Always returns true. A file whose changes fail is only logged, and the remaining files are
-    /// still processed.
+    /// Returns false when any file's changes fail. A failed file is logged, and the remaining files
+    /// are still processed.
     /// </summary>
     public bool ValidatePropertyChanges(List<PluginWeb_PropertyChanges> propertyChanges)
     {
@@ -94,6 +94,7 @@ internal sealed class PropertyMappingServiceEndpoint : ViewRequest
         {
             return true;
         }
+        bool allSucceeded = true;
         foreach (PluginWeb_PropertyChanges change in propertyChanges)
         {
             string guid = change.Guid;
@@ -106,10 +107,11 @@ internal sealed class PropertyMappingServiceEndpoint : ViewRequest
             }
             if (!succeeded)
             {
+                allSucceeded = false;
                 ErrorLogger.GetInstance().Log(StringResolver.Decode(344144887) + guid + StringResolver.Decode(344144436), null, false, false);
             }
         }
-        return true;
+        return allSucceeded;
     }
 
     public string ResolveName(string guid, int propertyId)

@@ -83,13 +83,13 @@ internal sealed class UploadPage : DialogWindowBase
     }
 
     /// <summary>
-    /// Always returns true, even when some updates fail; failures surface only through the alert
-    /// per element.
+    /// Returns false when any update fails; each failure also raises an alert for its element.
     /// </summary>
     public bool ValidateChanges(List<PluginCore.Upload.RPC.Models.PluginWeb_PropertyChanges> changes)
     {
         // A null or empty list counts as nothing to apply.
         if(changes is null || changes.Count <=0) return true;
+        bool allSuccess = true;
         foreach (var pc in changes)
         {
             var guid = pc.Guid;
@@ -102,10 +102,11 @@ internal sealed class UploadPage : DialogWindowBase
             }
             if(!success)
             {
+                allSuccess = false;
                 Logger.Instance.Alert("Unable to update parameter values for element with guid" + guid + "$. See the log for more information.", null, false, false);
             }
         }
-        return true;
+        return allSuccess;
     }
 
     public string ReadSetting(string guid, int parameterHash)
