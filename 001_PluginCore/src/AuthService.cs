@@ -213,7 +213,7 @@ internal sealed partial class AuthService
     public static NordeBex.ClientLib.UserService.UserSession OpenSessionForUser(NordeBex.ClientLib.UserService.UserIdentity identity, string context, NordeBex.ClientLib.UserService.UserAuthenticationInput[] inputs)
     {
         NordeBex.ClientLib.UserService.UserServiceClient client = Defaults.CreateSettingsKey();
-        return OpenSession(client, identity, null, inputs, context);
+        return OpenSession(client, identity, identity?.Value, inputs, context);
     }
 
     public static UserInfo LoadUserInfoByName(string lookupKey)
