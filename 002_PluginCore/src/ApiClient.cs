@@ -291,13 +291,12 @@ public abstract partial class ApiClient
 
     /// <summary>
     /// Multipart body layout: an XML part named "xml", then one part per attachment keyed by name,
-    /// then the closing boundary. Note there is no CRLF between the XML text and the next boundary
-    /// line.
+    /// then the closing boundary. A CRLF separates the XML text from the next boundary line.
     /// </summary>
     private void CreateXmlWebRequest(Stream stream, string xml, Dictionary<string, byte[]> attachedFiles, string boundary)
     {
         // Write xml
-        string xmlFormString = string.Format("--" + boundary + "\r\nContent-Disposition: form-data; name=\"{0}\"\r\nContent-Type: text/xml\r\n\r\n{1}", "xml", xml);
+        string xmlFormString = string.Format("--" + boundary + "\r\nContent-Disposition: form-data; name=\"{0}\"\r\nContent-Type: text/xml\r\n\r\n{1}\r\n", "xml", xml);
         byte[] fileHeaderBytes = Encoding.UTF8.GetBytes(xmlFormString);
         stream.Write(fileHeaderBytes, 0, fileHeaderBytes.Length);
 
@@ -359,12 +358,25 @@ public abstract partial class ApiClient
 
             // When the trace flag is set, the body is resent through WebFetcher from the request
             // document, so the stream already written by CreateRequest is not what the server
-            // receives. Attachments are not part of this resend.
+            // receives. Attachments are resent as a multipart body.
             if (IsTraceEnabled())
             {
                 var strRequest = xmlTemplate.Element.Document.ToString();
                 var httpRequest = new HttpRequestMessage(new HttpMethod(webRequest.Method), webRequest.RequestUri);
-                httpRequest.Content = new StringContent(strRequest, Encoding.UTF8, "text/xml");
+                Dictionary<string, byte[]> attachments = xmlTemplate.GetAttachments();
+                if (attachments.Count > 0)
+                {
+                    string boundary = GetMultipartFormBoundary();
+                    using (MemoryStream body = new MemoryStream())
+                    {
+                        CreateXmlWebRequest(body, strRequest, attachments, boundary);
+                        var content = new ByteArrayContent(body.ToArray());
+                        content.Headers.TryAddWithoutValidation("Content-Type", "multipart/form-data; boundary=" + boundary);
+                        httpRequest.Content = content;
+                    }
+                }
+                else
+                    httpRequest.Content = new StringContent(strRequest, Encoding.UTF8, "text/xml");
 
                 WebFetcher fetcher = new WebFetcher();
                 var responseStream = fetcher.EnsureSuccess(httpRequest).Content.ReadAsStreamAsync().GetAwaiter().GetResult();
