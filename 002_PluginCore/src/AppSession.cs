@@ -499,7 +499,7 @@ public sealed class AppSession
         string productName = GetProductName();
         OperationCompletedEventArgs args = new OperationCompletedEventArgs
         {
-            IsCancelled = true,
+            IsCancelled = false,
             Result = GetCurrentSite(),
             Message = productName + StringResolver.Decode(344137970),
             IsCompleted = true

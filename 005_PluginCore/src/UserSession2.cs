@@ -421,7 +421,7 @@ public sealed class UserSession2
         var path = GetProjectPath();
         var args = new StatusEventArgs
         {
-            isCancelled = true,
+            isCancelled = false,
             payload = GetSite(),
             message = path + StringTable.GetString(-417564852),
             isHandled = true
