@@ -100,12 +100,13 @@ internal sealed class BoundaryClipper
         {
             endAngle += 360.0;
         }
-        // Crossing angles stay in [0, 360), so on an arc unwrapped past 360 any crossing beyond
-        // the 0-degree mark falls outside the filter.
+        // Crossing angles below the start are unwrapped by 360 as well, so on an arc unwrapped
+        // past 360 a crossing beyond the 0-degree mark stays inside the filter.
         List<Tuple<double, Point2D2>> sorted = Enumerable.ToList<Tuple<double, Point2D2>>(from crossing in crossings
-                                                                                       where crossing.Item1 >= startAngle && crossing.Item1 <= endAngle
-                                                                                       orderby crossing.Item1
-                                                                                       select crossing);
+                                                                                       let angle = (crossing.Item1 < startAngle) ? crossing.Item1 + 360.0 : crossing.Item1
+                                                                                       where angle >= startAngle && angle <= endAngle
+                                                                                       orderby angle
+                                                                                       select new Tuple<double, Point2D2>(angle, crossing.Item2));
         // An endpoint inside the bounds opens or closes a piece. The list then pairs as (enter,
         // leave), (enter, leave) and so on.
         if (bounds.Contains(arc.StartPoint))
@@ -209,8 +210,8 @@ internal sealed class BoundaryClipper
                 Point2D2 second = region.Points[region.TriangleIndices[j + 1]];
                 Point2D2 third = region.Points[region.TriangleIndices[j + 2]];
                 List<Point2D2> triangle = new List<Point2D2> { first, second, third };
-                // A HashSet drops repeated points. Its enumeration order is what later forms the
-                // face outline.
+                // A HashSet drops repeated points. The face outline is ordered afterwards by angle
+                // around its centre.
                 HashSet<Point2D2> outline = new HashSet<Point2D2>();
                 for (int k = 0; k < 3; k++)
                 {
@@ -242,7 +243,15 @@ internal sealed class BoundaryClipper
                 // Fewer than three distinct points encloses no area, so the face is skipped.
                 if (outline.Count > 2)
                 {
-                    faces.Add(Enumerable.ToList<Point2D2>(outline));
+                    double centerX = outline.Average(p => p.X);
+                    double centerY = outline.Average(p => p.Y);
+                    List<Point2D2> ordered = outline.OrderBy(p => Math.Atan2(p.Y - centerY, p.X - centerX)).ToList();
+                    double winding = (second.X - first.X) * (third.Y - first.Y) - (second.Y - first.Y) * (third.X - first.X);
+                    if (winding < 0.0)
+                    {
+                        ordered.Reverse();
+                    }
+                    faces.Add(ordered);
                 }
             }
             if (faces.Count > 0)
