@@ -27,9 +27,8 @@ public sealed class BoundingBox4 : ICloneable
 	public BoundingBox4(string text)
 	{
 		// Expects four numbers in the order minX, minY, maxX, maxY. Separators may be spaces or
-		// commas, but a comma followed by a space yields an empty part, which makes double.Parse
-		// throw.
-		string[] parts = text.Split(new char[] { ' ', ',' });
+		// commas, and empty parts between adjacent separators are skipped.
+		string[] parts = text.Split(new char[] { ' ', ',' }, StringSplitOptions.RemoveEmptyEntries);
 		Min.X = double.Parse(parts[0], NumberFormats.Invariant);
 		Min.Y = double.Parse(parts[1], NumberFormats.Invariant);
 		Max.X = double.Parse(parts[2], NumberFormats.Invariant);
@@ -78,7 +77,7 @@ public sealed class BoundingBox4 : ICloneable
 	public override string ToString()
 	{
 		// Output joins values with " ," and so reads "1 ,2 ,3 ,4". Passing it back to the string
-		// constructor produces empty parts between separators.
+		// constructor skips the empty parts between separators.
 		string str = Min.X.ToString("0.######", NumberFormats.Invariant) + " ," + Min.Y.ToString("0.######", NumberFormats.Invariant) + " ," + Max.X.ToString("0.######", NumberFormats.Invariant)+" ," + Max.Y.ToString("0.######", NumberFormats.Invariant);
 		return str;
 	}
