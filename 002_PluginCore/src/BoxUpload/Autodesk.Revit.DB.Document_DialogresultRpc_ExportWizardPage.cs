@@ -219,7 +219,7 @@ namespace BoxUpload
 
             if (this.GetOptions().IsPublic)
             {
-                if (site == 1344 || site == 1345)
+                if (siteRights == 1344 || siteRights == 1345)
                 {
                     this.GetOptions().PathTemplate = StringResolver.Decode(344080225);
                 }
@@ -1123,7 +1123,11 @@ namespace BoxUpload
                     models = null;
                 }
 
-                this.Options.IsActive = remote.GetSiteRestrictions(building.BuildingID, null).LevelsAllowed;
+                try
+                {
+                    this.Options.IsActive = remote.GetSiteRestrictions(building.BuildingID, null).LevelsAllowed;
+                }
+                catch { }
 
                 var items = new List<object>();
 

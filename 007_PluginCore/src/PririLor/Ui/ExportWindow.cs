@@ -297,9 +297,9 @@ namespace PririLor.Ui
 			}
 			if (this.GetOptions().IsRevitFm)
 			{
-				// For these two site ids the proxy URL is replaced by a fixed resource value
-				// before the FM configuration is read.
-				if (siteId == 1344 || siteId == 1345)
+				// For these two admin site rights ids the proxy URL is replaced by a fixed resource
+				// value before the FM configuration is read.
+				if (adminSiteRightsId == 1344 || adminSiteRightsId == 1345)
 				{
 					this.GetOptions().ProxyUrl = ResourceDecoder.GetString(1125788325);
 				}
@@ -1238,9 +1238,13 @@ namespace PririLor.Ui
 				{
 					models = null;
 				}
-				// Building settings are fetched outside the try, so a failure here ends the worker
-				// with the list still disabled.
-				this.Options.LevelsAllowed = request.GetBuildingSettings(viewBuilding.BuildingID, null).LevelsAllowed;
+				try
+				{
+					this.Options.LevelsAllowed = request.GetBuildingSettings(viewBuilding.BuildingID, null).LevelsAllowed;
+				}
+				catch
+				{
+				}
 				List<object> modelItems = new List<object>();
 				object selectedModelItem = null;
 				if (models == null)

@@ -228,10 +228,10 @@ namespace App.Revit.Ui
 				}
 				if (GetOptions().mIsRevitFM)
 				{
-					// These two site ids get a server address from resources instead of the site's
-					// ProxyUrl. ApplySelectedSite makes the same substitution and must stay in
-					// step with this.
-					if (id == 1344 || id == 1345)
+					// These two admin site rights ids get a server address from resources instead of
+					// the site's ProxyUrl. ApplySelectedSite makes the same substitution and must
+					// stay in step with this.
+					if (adminSiteRightsID == 1344 || adminSiteRightsID == 1345)
 					{
 						GetOptions().serverIP = ResourceStrings.GetString(445985205);
 					}
@@ -1037,9 +1037,13 @@ namespace App.Revit.Ui
 				{
 					models = null;
 				}
-				// This call is not wrapped in a try block, so a failure here propagates out of the
-				// work item.
-				Options.mLevelsAllowed = client.GetBuildingSettings(building.BuildingID, null).LevelsAllowed;
+				try
+				{
+					Options.mLevelsAllowed = client.GetBuildingSettings(building.BuildingID, null).LevelsAllowed;
+				}
+				catch
+				{
+				}
 				List<object> items = new List<object>();
 				object selected = null;
 				if (models == null)
