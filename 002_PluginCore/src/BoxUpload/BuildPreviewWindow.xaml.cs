@@ -49,10 +49,11 @@ namespace BoxUpload
             path_ = _path;
             siteid_ = _siteid;
             GetViewModel().Success = false;
-            // The server is polled every 5 seconds; the timer is started here and is never stopped
-            // in this class.
+            // The server is polled every 5 seconds; the timer is started here and is stopped
+            // when the window closes.
             dispatcherTimer.Interval = new TimeSpan(0,0,5);
             dispatcherTimer.Tick += DispatcherTimer_Tick;
+            Closed += (s, e) => { dispatcherTimer.Stop(); dispatcherTimer.Tick -= DispatcherTimer_Tick; };
             dispatcherTimer.Start();
             GetViewModel().PreviewReady = false;
 

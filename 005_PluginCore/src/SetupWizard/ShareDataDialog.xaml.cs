@@ -86,6 +86,7 @@ namespace SetupWizard
             // timer to enable polling the build status on the server
             timer.Interval = new TimeSpan(0, 0, 5);
             timer.Tick += Timer_Tick;
+            Closed += (s, e) => timer.Stop();
             timer.Start();
             GetViewModel().PreviewReady = false;
             GetViewModel().Processing = true;

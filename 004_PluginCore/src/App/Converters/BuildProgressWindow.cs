@@ -114,6 +114,7 @@ namespace App.Converters
                 }
             };
 
+            Closed += (s, e) => timer.Stop();
             timer.Start();
 
             // These are safe to set after timer.Start because the first tick cannot run until this

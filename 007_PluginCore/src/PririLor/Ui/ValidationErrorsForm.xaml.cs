@@ -66,6 +66,7 @@ namespace PririLor.Ui
          GetViewModel().Success = false;
          refreshTimer.Interval = new System.TimeSpan(0, 0, 5);
          refreshTimer.Tick += new System.EventHandler(RefreshTimer_Tick);
+         Closed += (s, e) => refreshTimer.Stop();
          refreshTimer.Start();
          GetViewModel().PreviewReady = false;
          GetViewModel().Processing = true;

@@ -55,6 +55,7 @@ namespace App.Bim.Properties
             session = sessionId;
             timer.Interval = new System.TimeSpan(0, 0, 5);
             timer.Tick += new System.EventHandler(Timer_Tick);
+            Closed += (s, e) => timer.Stop();
             timer.Start();
         }
 
