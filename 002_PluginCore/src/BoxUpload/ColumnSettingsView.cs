@@ -169,12 +169,13 @@ namespace BoxUpload
                 case PropertyTypeEnum.Note:
                     return ColumnFactory.CreatePririLorColumn(column, index, OnComboBoxLoaded, OnComboBoxSelectionChanged);
                 case PropertyTypeEnum.Date:
+                case PropertyTypeEnum.DateTime:
                     return ColumnFactory.CreateDatePickerColumn(column, index, OnComboBoxLoaded, OnComboBoxSelectionChanged);
                 case PropertyTypeEnum.Enum:
                     return ColumnFactory.CreateComboBoxColumn(column, index, OnComboBoxLoaded, OnComboBoxSelectionChanged);
             }
-            // Value types outside Text, Note, Date and Enum give null, and BuildColumns adds that
-            // null to the grid and to the column list unchanged.
+            // Value types outside Text, Note, Date, DateTime and Enum give null, and BuildColumns adds
+            // that null to the grid and to the column list unchanged.
             return null;
         }
 
