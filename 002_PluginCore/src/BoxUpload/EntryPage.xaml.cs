@@ -80,10 +80,9 @@ namespace BoxUpload
         }
 
         /// <summary>
-        /// Throws when SelectedIndex is -1, unlike the other properties, which check for a negative
-        /// index first.
+        /// Like the other properties, checks for a negative index first.
         /// </summary>
-        public bool ExportEnabled => Pages[SelectedIndex] is SummaryPage;
+        public bool ExportEnabled => SelectedIndex >= 0 && Pages[SelectedIndex] is SummaryPage;
 
         public bool CancelEnabled => true;
 
