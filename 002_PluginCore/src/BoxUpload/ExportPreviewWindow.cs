@@ -159,7 +159,9 @@ namespace BoxUpload
                         catch (Exception ex)
                         {
                             // On any service error the row is marked preview-ready, which stops
-                            // all later polling for it while Processing stays true.
+                            // all later polling for it, and the error is shown in place of the spinner.
+                            ExportModel.Processing = false;
+                            ExportModel.ProcessingText = "There was an error checking the status of the model, " + ex.Message;
                             ExportModel.PreviewReady = true;
                         }
                     }

@@ -140,10 +140,12 @@ namespace SetupWizard
                                 exportModel.PreviewReady = true;
                             }
                         }
-                        catch (Exception)
+                        catch (Exception ex)
                         {
-                            // A failed status request stops further polling for this model.
-                            // ProcessingText keeps its last value and Processing stays true.
+                            // A failed status request stops further polling for this model, and
+                            // the error is shown in place of the spinner.
+                            exportModel.Processing = false;
+                            exportModel.ProcessingText = "There was an error checking the status of the model, " + ex.Message;
                             exportModel.PreviewReady = true;
                         }
                     }

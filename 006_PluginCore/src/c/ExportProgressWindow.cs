@@ -143,10 +143,12 @@ namespace c
 						current.PreviewReady = true;
 					}
 				}
-				catch (Exception)
+				catch (Exception ex)
 				{
-					// On a failed call the row is marked ready so it is not polled again.
-					// Processing stays true and the text is unchanged.
+					// On a failed call the row is marked ready so it is not polled again, and the
+					// error is shown in place of the spinner.
+					current.Processing = false;
+					current.ProcessingText = "There was an error checking the status of the model, " + ex.Message;
 					current.PreviewReady = true;
 				}
 			};
