@@ -51,7 +51,7 @@ namespace BoxUpload
                     // match exists, so each header appears at most once per level.
                     foreach (TreeViewItem tvItem in root.Items)
                     {
-                        if (tvItem.Header.ToString() == item.Group)
+                        if (tvItem.Header?.ToString() == item.Group)
                             newBuilding = tvItem;
                     }
 
@@ -70,7 +70,7 @@ namespace BoxUpload
                 {
                     foreach (TreeViewItem tvItem in newBuilding.Items)
                     {
-                        if (tvItem.Header.ToString() == item.Subgroup)
+                        if (tvItem.Header?.ToString() == item.Subgroup)
                             newFloor = tvItem;
                     }
 
@@ -87,7 +87,7 @@ namespace BoxUpload
                 {
                     foreach (TreeViewItem tvItem in newFloor.Items)
                     {
-                        if (tvItem.Header.ToString() == item.Category)
+                        if (tvItem.Header?.ToString() == item.Category)
                             newType = tvItem;
                     }
 
