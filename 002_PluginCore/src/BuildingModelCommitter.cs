@@ -135,9 +135,12 @@ ICommitHandler<PluginCore.Shared.Models.BuildingModel, System.Collections.Generi
         System.Nullable<int> projectId = controller.GetClient()?.ID;
         if (projectId.HasValue)
         {
-            // Without a project id the previous selection is kept, so a stale value may be used
-            // here.
+            // Without a project id the previous selection is cleared, so the check below fails.
             selection = client.GetBuildingModelSelection(projectId.Value, model.BuildingID, new System.Nullable<int>(model.BuildingModelID), sectionGuid, sectionName);
+        }
+        else
+        {
+            selection = null;
         }
         if (selection == null)
         {

@@ -120,10 +120,11 @@ internal abstract partial class BuildingModelCommitter<T0>
     }
     CadServiceClient serviceClient = new CadServiceClient(this._mainInterfaceM0.bgy().mti(), ProgramContext.GetProgram(), this._mainInterfaceM0.bgz().esk(), null);
     int? projectId = this._mainInterfaceM0.bgw()?.ID;
-    // With no project, the earlier _modelSelection is kept, which may be null and so reject the
-    // commit.
+    // With no project, _modelSelection is cleared, which rejects the commit.
     if (projectId.HasValue)
       this._modelSelection = serviceClient.GetBuildingModelSelection(projectId.Value, buildingModel.BuildingID, new int?(buildingModel.BuildingModelID), str1, str2);
+    else
+      this._modelSelection = null;
     if (this._modelSelection == null)
       return false;
     BuildingModelValidator validator = new BuildingModelValidator(false);
