@@ -15,7 +15,7 @@ namespace Calbedex.Plugins.Revit
     /// The layout must match the native version structure RtlGetVersion fills, so field order,
     /// types and the 128-char CsdVersion must stay as they are.
     /// </summary>
-    [StructLayout(LayoutKind.Sequential)]
+    [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode)]
   internal struct OsVersionInfo
   {
     internal int OsVersionInfoSize;
