@@ -78,11 +78,14 @@ namespace Calbedex.Plugins.Revit.Comments
 			SelectedElements = GetSelectedElements(warning);
 			// Elements already seen in OnElementBegin are excluded, so this list holds only hidden
 			// or temporarily hidden elements that have geometry in the view.
-			var allElements =
+			var collector =
 				new FilteredElementCollector(document)
 					.WhereElementIsNotElementType()
-					.WhereElementIsViewIndependent()
-					.WherePasses(new ExclusionFilter(visibleIds))
+					.WhereElementIsViewIndependent();
+			if (visibleIds.Count > 0)
+				collector = collector.WherePasses(new ExclusionFilter(visibleIds));
+			var allElements =
+				collector
 					.Where(a => a.IsHidden(document.ActiveView) || !document.ActiveView.IsElementVisibleInTemporaryViewMode(TemporaryViewMode.TemporaryHideIsolate, a.Id))
 					.Where(a => a.get_Geometry(geomOption) != null)
 					.Where(a => !document.IsFamilyDocument || !(a is HostObject))
