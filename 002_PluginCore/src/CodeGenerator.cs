@@ -195,11 +195,11 @@ internal sealed class CodeGenerator
             return null;
         }
 
-        // A wrapper type is replaced by its wrapped argument. From here on the descriptor and its
-        // registration key belong to the argument, not to the wrapper.
+        // A wrapper type is replaced by its wrapped argument. The argument is described in its
+        // own right, so its descriptor and registration key belong to it, not to the wrapper.
         if (TypeNames.IsWrapperType(target))
         {
-            target = TypeNames.GetWrappedArgument(target);
+            return DescribeClass(TypeNames.GetWrappedArgument(target), classes, enums, names);
         }
 
         TypeDescriptor[] members = EnumerateMembers(target).ToArray();
