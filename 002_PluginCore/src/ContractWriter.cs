@@ -257,7 +257,7 @@ abstract partial class ContractWriter
 			{
 				throw new Exception(StringResolver.Decode(344103415) + type.FullName + StringResolver.Decode(344102960));
 			}
-			namespaces.Add(type.FullName.Substring(0, type.FullName.LastIndexOf('.')));
+			namespaces?.Add(type.FullName.Substring(0, type.FullName.LastIndexOf('.')));
 		}
 		// Byte arrays and streams are mapped to the binary kind before the array unwrapping below,
 		// so byte[] is never treated as a wrapped element list.
@@ -753,7 +753,7 @@ abstract partial class ContractWriter
 					parent = descriptor,
 					description = propertyInfo.GetCustomAttributes(typeof(SerializedNameAttribute), inherit: true).Select((object attribute) => ((SerializedNameAttribute)attribute).Name).FirstOrDefault(),
 					isEnabled = propertyInfo.GetCustomAttributes(typeof(SerializedNameAttribute), inherit: true).Select((object attribute) => ((SerializedNameAttribute)attribute).Excluded).FirstOrDefault(),
-					isActive = (!flag ? dataMemberAttribute?.IsRequired ?? true : true)
+					isActive = (flag ? dataMemberAttribute?.IsRequired ?? true : true)
 				});
 			}
 		}
