@@ -13,13 +13,13 @@ public static class CredentialManager
         CertificateBased = 3
     }
     /// <summary>
-    /// The target string is stored as the user name field of the record; a failed write throws with
+    /// The target string is stored as the target name field of the record; a failed write throws with
     /// the Win32 error code instead of returning false.
     /// </summary>
     public static bool StoreCredential(string target, System.Net.NetworkCredential credential)
     {
         CredentialRecord record = new CredentialRecord(credential);
-        record.UserName = target;
+        record.TargetName = target;
         record.CredentialType = NativeCredentials.CredentialKind.Enterprise;
         NativeCredentials.Credential native = record.ToNative();
         if (NativeCredentials.CredWriteW(
