@@ -58,8 +58,8 @@ internal sealed class CubicBezier : SheetElement
     List<double> q_S_function(double a, double b, double c)
     {
         double selection = Math.Abs(a);
-        if (selection == 0 || Math.Abs(b) < selection) selection = Math.Abs(b);
-        if (selection == 0 || Math.Abs(c) < selection) selection = Math.Abs(c);
+        if (b != 0 && (selection == 0 || Math.Abs(b) < selection)) selection = Math.Abs(b);
+        if (c != 0 && (selection == 0 || Math.Abs(c) < selection)) selection = Math.Abs(c);
         // The coefficients are divided by the smallest nonzero magnitude so that the near-zero
         // cutoffs below are relative to each other. If all three are zero, for example when every
         // control point has the same X, this throws.
@@ -72,7 +72,7 @@ internal sealed class CubicBezier : SheetElement
 
         if (a == 0)
         {
-            if (b == 0) throw new Exception("I am so so so confused, this shouldn't happen");
+            if (b == 0) return ret; // Constant nonzero, no roots
             ret.Add(-c / b); // Linear
             return ret;
         }
