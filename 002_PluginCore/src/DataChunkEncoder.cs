@@ -209,7 +209,7 @@ internal sealed partial class DataChunkEncoder
 
     public static void WriteAttributeValue(System.Xml.XmlWriter fd, string key, Point2D2 value)
     {
-        fd.WriteAttributeString(key, value.ToString());
+        fd.WriteAttributeString(key, FormatPoint(value));
     }
 
     /// <summary>
