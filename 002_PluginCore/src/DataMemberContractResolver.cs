@@ -20,7 +20,7 @@ internal sealed class DataMemberContractResolver : NullSafeStringResolver
         // property to be ignored.
         var ignored = attributes.Any(attribute => attribute.GetType() == typeof(ContractMarkerAttribute));
 
-        property.Ignored = ignored;
+        property.Ignored = property.Ignored || ignored;
 
         var dataMemberAttribute = memberInfo.GetCustomAttributes(typeof(DataMemberAttribute), true).FirstOrDefault();
         System.Runtime.Serialization.DataMemberAttribute dataMember = (DataMemberAttribute)dataMemberAttribute;
