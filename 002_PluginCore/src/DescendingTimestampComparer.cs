@@ -65,10 +65,12 @@ internal static class TaskExtensions {
 				syncContext.RequestStop();
 			}
 		}, null);
-		syncContext.RunMessageLoop();
-		// This is not reached if the loop throws, so the old context stays replaced on the failure
-		// path.
-		SynchronizationContext.SetSynchronizationContext(previousContext);
+		try {
+			syncContext.RunMessageLoop();
+		} finally {
+			// Restored in a finally block, so the old context also comes back when the loop throws.
+			SynchronizationContext.SetSynchronizationContext(previousContext);
+		}
 	}
 	public static T WaitSynchronously<T>(this Task<T> task) {
 		var previousContext = SynchronizationContext.Current;
@@ -85,8 +87,11 @@ internal static class TaskExtensions {
 				syncContext.RequestStop();
 			}
 		}, null);
-		syncContext.RunMessageLoop();
-		SynchronizationContext.SetSynchronizationContext(previousContext);
+		try {
+			syncContext.RunMessageLoop();
+		} finally {
+			SynchronizationContext.SetSynchronizationContext(previousContext);
+		}
 		var value = result;
 		return value;
 	}
