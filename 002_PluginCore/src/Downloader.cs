@@ -71,7 +71,7 @@ internal sealed partial class Downloader : IDisposable
 		if (Client == null) throw new Exception("未初始化装置");
 
 		// urls is enumerated again below, so it must yield the same sequence each time. With an
-		// empty sequence no callback runs and the handle is never set.
+		// empty sequence no callback runs and the handle is set at once.
 		var taskCount = urls.Count();
 		var resultAry = new MemoryStream[taskCount];
 		var sync = new object();
@@ -80,6 +80,7 @@ internal sealed partial class Downloader : IDisposable
 		var index = 0;
 
 		var waitHandle = new EventWaitHandle(false, EventResetMode.ManualReset);
+		if (taskCount == 0) waitHandle.Set();
 
 		foreach (string itemUrl in urls)
 		{
@@ -182,7 +183,10 @@ internal sealed partial class Downloader : IDisposable
 					allowRetry = true;
 					throw;
 				}
-				stream.Dispose();
+				finally
+				{
+					stream.Dispose();
+				}
 			}
 			catch (Exception ex)
 			{
