@@ -202,7 +202,7 @@ public sealed class SheetViewports
         double maxY = 0;
 
         // Starts inverted so the first title block's box replaces it; with no title blocks, the
-        // later size steps work from these extreme values.
+        // sheet outline is used instead.
         var min = new BoundingBoxUV(float.MaxValue, float.MaxValue, float.MinValue, float.MinValue);
 
         foreach (FamilyInstance vEl in elements)
@@ -226,6 +226,8 @@ public sealed class SheetViewports
             }
             catch (Exception) { }
         }
+
+        if (min.Min.U > min.Max.U || min.Min.V > min.Max.V) min = viewSheet.Outline;
 
         var rDiag = min.Max - min.Min;
         maxX = Math.Max(maxX, rDiag.U);

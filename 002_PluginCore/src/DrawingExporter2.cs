@@ -2144,7 +2144,7 @@ internal sealed class DrawingExporter2
             double maxVA = 0;
 
             // Starts inverted so that the first title block sets the bounds. With no title blocks
-            // it stays inverted, and sza below becomes negative.
+            // the sheet outline is used instead.
             BoundingBoxUV bbFiA = new BoundingBoxUV(
                     float.MaxValue,
                     float.MaxValue,
@@ -2189,6 +2189,9 @@ internal sealed class DrawingExporter2
                 {
                 }
             }
+
+            if (bbFiA.Min.U > bbFiA.Max.U || bbFiA.Min.V > bbFiA.Max.V)
+                bbFiA = sheet.Outline;
 
             UV sza = bbFiA.Max - bbFiA.Min;
             maxUA = Math.Max(maxUA, sza.U);
