@@ -379,6 +379,15 @@ public class DrawingLoader
             readers[readerIndex].Close();
         }
 
+        if (collectEndpoints)
+        {
+            foreach (KeyValuePair<Point2D2, int> endpoint in endpoints)
+            {
+                page.Entities.Add(new PointShape(endpoint.Key));
+            }
+            endpoints.Clear();
+        }
+
         // A zero drawing scale falls back to the unit scale, or to 0.001 if both are zero.
         if (drawingScale == 0d)
         {
@@ -1501,7 +1510,7 @@ public class DrawingLoader
 
             xElement.Add(new XAttribute(StringResolver.Decode(344112725), bounds.Min.X.ToString(NumberFormats.Invariant) + StringResolver.Decode(344073742) + bounds.Min.Y.ToString(NumberFormats.Invariant)));
             xElement.Add(new XAttribute(StringResolver.Decode(344112704), bounds.Max.X.ToString(NumberFormats.Invariant) + StringResolver.Decode(344073742) + bounds.Max.Y.ToString(NumberFormats.Invariant)));
-            foreach (PageLink link in links)
+            foreach (PageLink link in links ?? new List<PageLink>())
             {
                 xElement.Add(link.ToXElement());
             }
