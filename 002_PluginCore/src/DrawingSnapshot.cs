@@ -35,8 +35,8 @@ internal sealed class DrawingSnapshot
             this.Layers[i] = new ScaledPoint(shape.Points[i], shape.Outline);
         }
         this.Indices = shape.Indices;
-        // Copied straight from IsEmpty, so it is true when the shape is empty.
-        this.IsVisible = shape.IsEmpty;
+        // The negation of IsEmpty, so it is true when the shape is not empty.
+        this.IsVisible = !shape.IsEmpty;
         this.Scale = shape.Depth;
     }
 }
