@@ -22,23 +22,25 @@ internal sealed class TriangleShape : SheetElement
         // parts Parse reads.
         string[] parts = new string[12];
         parts[0] = "Triangle,";
-        parts[1] = PointA.X.ToString();
+        parts[1] = PointA.X.ToString(NumberFormats.Invariant);
         parts[2] = ",";
-        parts[3] = PointA.Y.ToString();
+        parts[3] = PointA.Y.ToString(NumberFormats.Invariant);
         parts[4] = ",";
-        parts[5] = PointB.X.ToString();
+        parts[5] = PointB.X.ToString(NumberFormats.Invariant);
         parts[6] = ",";
-        parts[7] = PointB.Y.ToString();
+        parts[7] = PointB.Y.ToString(NumberFormats.Invariant);
         parts[8] = ",";
-        parts[9] = PointC.X.ToString();
+        parts[9] = PointC.X.ToString(NumberFormats.Invariant);
         parts[10] = ",";
-        parts[11] = PointC.Y.ToString();
+        parts[11] = PointC.Y.ToString(NumberFormats.Invariant);
         return string.Concat(parts);
     }
 
     public override void SetPoint(Point2D2 offset)
     {
         PointA += offset;
+        PointB += offset;
+        PointC += offset;
     }
 
     public override void SetScale(double scale)
