@@ -119,15 +119,14 @@ internal sealed class FileAssetTypeProperty : FileUploadPolicy
 	{
 		// Null file, missing property or missing dropdown all yield null rather than throwing.
 		CAD_BoxProperty prop = file?.GetPropertyIfExists(-997);
-		// SelectedEntry itself is dereferenced without a null check, so a dropdown with no
-		// selection throws here.
-		return prop?.DropdownValue?.SelectedEntry.DisplayValue;
+		// A dropdown with no selection also yields null.
+		return prop?.DropdownValue?.SelectedEntry?.DisplayValue;
 	}
 
 	public static string GetSelectedId(PluginWeb_File file)
 	{
 		CAD_BoxProperty prop = file?.GetPropertyIfExists(-997);
-		return prop?.DropdownValue?.SelectedEntry.Id;
+		return prop?.DropdownValue?.SelectedEntry?.Id;
 	}
 
 	public static CAD_DropdownEntry GetSelectedEntry(PluginWeb_File file)

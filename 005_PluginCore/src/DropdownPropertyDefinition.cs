@@ -117,9 +117,8 @@ internal sealed class DropdownPropertyDefinition : BasePropertyDefinition
 		CAD_BoxProperty cAD_BoxProperty = file?.GetPropertyIfExists(-997);
 		if (cAD_BoxProperty != null && cAD_BoxProperty.DropdownValue != null)
 		{
-			// Assumes SelectedEntry is set whenever DropdownValue exists; a dropdown with no
-			// entries leaves it null and this throws.
-			return cAD_BoxProperty.DropdownValue.SelectedEntry.DisplayValue;
+			// A dropdown with no selection also yields null.
+			return cAD_BoxProperty.DropdownValue.SelectedEntry?.DisplayValue;
 		}
 		return null;
 	}
@@ -129,7 +128,7 @@ internal sealed class DropdownPropertyDefinition : BasePropertyDefinition
 		CAD_BoxProperty cAD_BoxProperty = file?.GetPropertyIfExists(-997);
 		if (cAD_BoxProperty != null && cAD_BoxProperty.DropdownValue != null)
 		{
-			return cAD_BoxProperty.DropdownValue.SelectedEntry.Id;
+			return cAD_BoxProperty.DropdownValue.SelectedEntry?.Id;
 		}
 		return null;
 	}
