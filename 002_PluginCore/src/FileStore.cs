@@ -82,9 +82,9 @@ internal sealed class FileStore : ICredentialStore
     public TextPair GetOrCreateCredential(string uri, string hash, Func<string, string, TextPair> generateIfcStreamCache)
     {
         _infoLogger("IFC hash:" + hash);
-        // The previous hash is looked up by matching the cache file name to the passed hash, and
+        // The previous hash is looked up by matching the cache file name to the passed uri, and
         // null means no cached entry exists.
-        var prevHash = ReadIfcHash(hash);
+        var prevHash = ReadIfcHash(uri);
         TextPair job = null;
         try
         {
@@ -94,7 +94,7 @@ internal sealed class FileStore : ICredentialStore
             if (job != null)
             {
                 // The file is named after the job key, so the next lookup by that key finds it
-                // through its name without the extension.
+                // through its name.
                 string filepath = FileUtil.JoinParts(new string[] { LmvCacheFolder().FullName, job.First + ".json.gz" });
                 string contentHash = FormatCredential(job);
                 // The old file is deleted first because CreateNew throws if the file already
@@ -183,7 +183,7 @@ internal sealed class FileStore : ICredentialStore
             else
             {
                 file =
-                    cacheFolder.GetFiles().Where(fi => Path.GetFileNameWithoutExtension(fi.Name).Equals(_lmv_uri))
+                    cacheFolder.GetFiles().Where(fi => fi.Name.Equals(_lmv_uri + ".json.gz"))
                     .SingleOrDefault();
             }
         }
