@@ -102,6 +102,14 @@ internal sealed partial class GeometryFactory
             // The loop stops once angle passes endAngle. If the two angles are equal, Sign is 0
             // and only the start point is added.
             int direction = Math.Sign(endAngle - angle);
+            if (direction == 0)
+            {
+                if (!skipFirst)
+                {
+                    points.Add(Center2 + offset);
+                }
+                return;
+            }
             double step = 0.15 * direction;
             while (direction == Math.Sign(endAngle - angle))
             {
@@ -207,14 +215,14 @@ internal sealed partial class GeometryFactory
                 bool merged = false;
                 for (int j = 0; j < groups.Count; j++)
                 {
-                    // The loop does not stop at the first hit, so a path can join more than one
-                    // group.
+                    // The loop stops at the first hit, so a path joins only one group.
                     if (boxes[i].Intersects(groups[j].Bounds))
                     {
                         merged = true;
                         groups[j].Bounds.ExpandToInclude(boxes[i].Min);
                         groups[j].Bounds.ExpandToInclude(boxes[i].Max);
                         groups[j].Contours.Add(paths[i]);
+                        break;
                     }
                 }
                 if (!merged)
