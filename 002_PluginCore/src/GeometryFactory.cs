@@ -476,6 +476,11 @@ internal sealed partial class GeometryFactory
                     return;
                 }
             }
+            // No clip paths at all also leaves both Bounds and Paths null.
+            if (clip.Paths.Count == 0)
+            {
+                return;
+            }
             // A four-point clip is treated as a rectangle and intersected with the parent bounds;
             // any other shape is kept as paths without intersecting.
             if (clip.Paths[0].Count == 4)
