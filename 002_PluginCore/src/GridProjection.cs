@@ -165,7 +165,7 @@ internal sealed class GridProjection
                 md.RowHigh = t;
             }
         }
-        if (t < grid.StartIndex - 1)
+        if (t < grid.EndIndex - 1)
         {
             v = GetNode(grid, s, t + 1, backward);
             if ((u.Position.X >= px && px >= v.Position.X) || (u.Position.X <= px && px <= v.Position.X))
@@ -183,7 +183,7 @@ internal sealed class GridProjection
                 md.ColumnHigh = s;
             }
         }
-        if (s < grid.EndIndex - 1)
+        if (s < grid.StartIndex - 1)
         {
             v = GetNode(grid, s + 1, t, backward);
             if ((u.Position.Y >= py && py >= v.Position.Y) || (u.Position.Y <= py && py <= v.Position.Y))
