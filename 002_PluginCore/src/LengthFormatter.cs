@@ -54,7 +54,7 @@ internal sealed class LengthFormatter
         {
             return FormatFeet(first) + StringResolver.Decode(344078229) + FormatFeet(second);
         }
-        return Math.Round(KilometresToMiles(first)).ToString(format) + StringResolver.Decode(344078229) + Math.Round(KilometresToMiles(second)).ToString(format) + StringResolver.Decode(344096824);
+        return Math.Round(KilometresToMiles(first / 1000d)).ToString(format) + StringResolver.Decode(344078229) + Math.Round(KilometresToMiles(second / 1000d)).ToString(format) + StringResolver.Decode(344096824);
     }
 
     public static string FormatFeet(double value)
@@ -89,7 +89,7 @@ internal sealed class LengthFormatter
         {
             return FormatFeetInches(value);
         }
-        return Math.Round(KilometresToMiles(value)).ToString(format) + StringResolver.Decode(344096824);
+        return Math.Round(KilometresToMiles(value / 1000d)).ToString(format) + StringResolver.Decode(344096824);
     }
 
     public static string FormatOptional(bool isMetric, double? value)
