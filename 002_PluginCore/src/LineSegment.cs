@@ -34,7 +34,7 @@ internal class LineSegment : SheetElement
 
     /// <summary>
     /// Field order here is the order Parse reads back: type;label;posX;posY;locked(0/1);start
-    /// x,y,z;end x,y,z. The numbers use the current culture, while Parse expects invariant format.
+    /// x,y,z;end x,y,z. The numbers use invariant format, matching what Parse expects.
     /// </summary>
     public override string ToString()
     {
@@ -44,23 +44,23 @@ internal class LineSegment : SheetElement
             ";",
             this.Label,
             ";",
-            this.Position.X.ToString(),
+            this.Position.X.ToString(NumberFormats.Invariant),
             ";",
-            this.Position.Y.ToString(),
+            this.Position.Y.ToString(NumberFormats.Invariant),
             ";",
             (!this.IsLocked) ? 0.ToString() : 1.ToString(),
             ";",
-            this.StartPoint.X.ToString(),
+            this.StartPoint.X.ToString(NumberFormats.Invariant),
             ",",
-            this.StartPoint.Y.ToString(),
+            this.StartPoint.Y.ToString(NumberFormats.Invariant),
             ",",
-            this.StartPoint.Z.ToString(),
+            this.StartPoint.Z.ToString(NumberFormats.Invariant),
             ";",
-            this.EndPoint.X.ToString(),
+            this.EndPoint.X.ToString(NumberFormats.Invariant),
             ",",
-            this.EndPoint.Y.ToString(),
+            this.EndPoint.Y.ToString(NumberFormats.Invariant),
             ",",
-            this.EndPoint.Z.ToString()
+            this.EndPoint.Z.ToString(NumberFormats.Invariant)
         });
     }
 
