@@ -54,11 +54,11 @@ internal sealed class MathUtil
     }
 
     /// <summary>
-    /// Returns a random point inside the box rather than its true centre.
+    /// Returns the midpoint of the box.
     /// </summary>
     public static Point2D2 GetCenter(BoundingBox4 box)
     {
-        return new Point2D2(RandomBetween(box.Min.X, box.Max.X), RandomBetween(box.Min.Y, box.Max.Y));
+        return new Point2D2((box.Min.X + box.Max.X) / 2d, (box.Min.Y + box.Max.Y) / 2d);
     }
 
     public static double RandomBetween(double min, double max)
