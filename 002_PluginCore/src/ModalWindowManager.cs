@@ -123,7 +123,7 @@ public sealed partial class ModalWindowManager : IDisposable
 
 	/// <summary>
 	/// A call made while another is running is logged and returns default(T) instead of running.
-	/// The flag is not reset if work throws, so later calls keep being refused.
+	/// The flag is reset even if work throws, so later calls are not refused.
 	/// </summary>
 	public T RunExclusive<T>(Func<T> work)
 	{
@@ -133,9 +133,14 @@ public sealed partial class ModalWindowManager : IDisposable
 			return default(T);
 		}
 		this.isBusy = true;
-		T result = work();
-		this.isBusy = false;
-		return result;
+		try
+		{
+			return work();
+		}
+		finally
+		{
+			this.isBusy = false;
+		}
 	}
 
 	public void RunExclusive(Action work)
@@ -146,8 +151,14 @@ public sealed partial class ModalWindowManager : IDisposable
 			return;
 		}
 		this.isBusy = true;
-		work();
-		this.isBusy = false;
+		try
+		{
+			work();
+		}
+		finally
+		{
+			this.isBusy = false;
+		}
 	}
 
 	public void StartLoad(ServiceWebView page)
