@@ -570,9 +570,9 @@ public sealed partial class ModelExporter
                     int counter = 0;
                     string extension = StringResolver.Decode(344077238);
                     fileName = safeName + extension;
-                    while (File.Exists(Path.Combine(context.GetPath(), fileName + extension)))
+                    while (File.Exists(Path.Combine(context.GetPath(), fileName)))
                     {
-                        fileName = view.Name + "x" + (counter++).ToString();
+                        fileName = safeName + "x" + (counter++).ToString() + extension;
                     }
 
                     imageGenerated(Path.Combine(context.GetPath(), fileName));
@@ -582,9 +582,9 @@ public sealed partial class ModelExporter
                     int counter = 0;
                     string extension = StringResolver.Decode(344090301);
                     fileName = safeName + extension;
-                    while (File.Exists(Path.Combine(context.GetPath(), fileName + extension)))
+                    while (File.Exists(Path.Combine(context.GetPath(), fileName)))
                     {
-                        fileName = view.Name + "x" + (counter++).ToString();
+                        fileName = safeName + "x" + (counter++).ToString() + extension;
                     }
 
                     imageGenerated(Path.Combine(context.GetPath(), fileName));

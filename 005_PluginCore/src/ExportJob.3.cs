@@ -441,12 +441,9 @@ public sealed partial class ExportJob
                     num = 0;
                     extension = Properties.Settings.Default.FileTypeFileSkp;
                     skpName = fileName + extension;
-
-                    // The loop tests skpName plus the extension, but the new candidate is built
-                    // from the raw view name without the extension.
-                    while (File.Exists(Path.Combine(parameters.GetWorkingFolder(), skpName + extension)))
+                    while (File.Exists(Path.Combine(parameters.GetWorkingFolder(), skpName)))
                     {
-                        skpName = dv.Name + "_" + num++;
+                        skpName = fileName + "_" + num++ + extension;
                     }
                     exportDrawing(Path.Combine(parameters.GetWorkingFolder(), skpName));
                 }
@@ -455,9 +452,9 @@ public sealed partial class ExportJob
                     num = 0;
                     extension = Properties.Settings.Default.FileTypeFileDwg;
                     skpName = fileName + extension;
-                    while (File.Exists(Path.Combine(parameters.GetWorkingFolder(), skpName + extension)))
+                    while (File.Exists(Path.Combine(parameters.GetWorkingFolder(), skpName)))
                     {
-                        skpName = dv.Name + "_" + num++;
+                        skpName = fileName + "_" + num++ + extension;
                     }
                     exportDrawing(Path.Combine(parameters.GetWorkingFolder(), skpName));
                     DwfExporter.ExportSheet(doc, parameters.GetWorkingFolder(), skpName, dv, encryptionKey);
