@@ -138,7 +138,7 @@ internal sealed class DrawingExporter2
         XElement xel = new XElement(StringResolver.Decode(344089639));
         xdoc.Add(xel);
 
-        foreach (Grid gr in new FilteredElementCollector(doc, view.Id).OfType<Grid>())
+        foreach (Grid gr in new FilteredElementCollector(doc, view.Id).OfClass(typeof(Grid)).OfType<Grid>())
         {
             // Curved grids cannot be written as a start/end pair, so they are skipped.
             if (gr.IsCurved)

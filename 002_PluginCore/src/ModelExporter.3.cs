@@ -440,7 +440,7 @@ public sealed partial class ModelExporter
         XDocument xdocument = new XDocument();
         XElement root = new XElement(StringResolver.Decode(344089639));
         xdocument.Add(root);
-        foreach (Grid grid in new FilteredElementCollector(document, view.Id).OfType<Grid>())
+        foreach (Grid grid in new FilteredElementCollector(document, view.Id).OfClass(typeof(Grid)).OfType<Grid>())
         {
             // Curved grids are skipped because only two end points are written for each grid.
             if (grid.IsCurved)

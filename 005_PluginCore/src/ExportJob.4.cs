@@ -386,7 +386,7 @@ public sealed partial class ExportJob
         XDocument doc = new XDocument();
         XElement root = new XElement(StringTable.Get(-417516647));
         doc.Add(root);
-        foreach (Grid grid in new FilteredElementCollector(document, view.Id).OfType<Grid>())
+        foreach (Grid grid in new FilteredElementCollector(document, view.Id).OfClass(typeof(Grid)).OfType<Grid>())
         {
             if (!grid.IsCurved)
             {

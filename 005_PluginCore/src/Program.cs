@@ -129,7 +129,7 @@ internal sealed class ExportUtilities
         XElement root = new XElement(StringTable.cxg(-417516647));
         xdoc.Add(root);
 
-        foreach (Grid grid in new FilteredElementCollector(doc, view.Id).OfType<Grid>())
+        foreach (Grid grid in new FilteredElementCollector(doc, view.Id).OfClass(typeof(Grid)).OfType<Grid>())
         {
             if (!grid.IsCurved)
             {
