@@ -257,6 +257,7 @@ public sealed partial class ModelExporter
             ret = BuildExportPackage(settings, aria, CamSpawn, dir, -siteCenter, projectInfoUniqueId, quickUpload != null, out restrictions, true);
         }
         timer.Stop();
+        if (ret == null) return null;
         // Makes sure the result has at least one step before it is returned.
         if (ret.Items.Count == 0) ret.Items.Add(BuildStep.PACKAGING);
         // The cleanup call is best effort, and its failure is ignored so the export result is

@@ -448,10 +448,11 @@ public sealed partial class ExportJob
             report = RunExport(options, basePoints, basePoint, angle, -center, projectId, nextOptions != null, out restrictions, true);
         }
 
-        // report is never null at this point: requestOptions is invoked first, and the loop
-        // returns null on cancel. A null report from the inner RunExport, however, would throw
-        // here.
         timer.Stop();
+        if (report == null)
+        {
+            return null;
+        }
         // An empty step list gets the packaging step so the result window has something to show.
         if (report.Entries.Count == 0)
         {
