@@ -74,9 +74,9 @@ internal abstract class ModelValidationLauncher : SessionCommandBase
         }
 
         validatorProcess = null;
+        disposed = true;
         pipeServer?.Dispose();
         pipeServer = null;
-        disposed = true;
         base.Dispose();
     }
 
@@ -143,7 +143,15 @@ internal abstract class ModelValidationLauncher : SessionCommandBase
             return;
         }
 
-        server.EndWaitForConnection(asyncResult);
+        try
+        {
+            server.EndWaitForConnection(asyncResult);
+        }
+        catch (ObjectDisposedException)
+        {
+            return;
+        }
+
         StreamReader streamReader = new StreamReader(server);
         context.Message = streamReader.ReadLine();
         // Only one line is read per connection; disconnecting and waiting again before dispatch
