@@ -141,8 +141,8 @@ public sealed class NameIndex
 	}
 
 	/// <summary>
-	/// Returns the stored shapes used by the given labels; every label must already be in Offsets,
-	/// including empty ones.
+	/// Returns the stored shapes used by the given labels; empty labels are skipped, and every
+	/// other label must already be in Offsets.
 	/// </summary>
 	public Dictionary<string, GlyphShape> GetEntries(List<KeyValuePair<Glyph, int>> labels)
 	{
@@ -150,6 +150,10 @@ public sealed class NameIndex
 		foreach (KeyValuePair<Glyph, int> keyValuePair in labels)
 		{
 			Glyph key = keyValuePair.Key;
+			if (key.Label == string.Empty)
+			{
+				continue;
+			}
 			List<List<uint>> list = this.Offsets[key];
 			for (int i = 0; i < list.Count; i++)
 			{
