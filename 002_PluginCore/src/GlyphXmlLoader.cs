@@ -42,9 +42,10 @@ internal sealed class GlyphXmlLoader
                 link.IsEnabled = bool.Parse(current.Attribute("_").Value);
                 xmlContents.Add(link);
 
-                // The descendants are copied to a list before parsing, so the walk works on a
-                // fixed set of elements. A null filter accepts every element.
-                foreach (XElement descendant in current.Descendants().ToList())
+                // The direct children are copied to a list before parsing, so the walk works on a
+                // fixed set of elements; nested elements are read by the element that holds them.
+                // A null filter accepts every element.
+                foreach (XElement descendant in current.Elements().ToList())
                     {
                     if (filter == null || filter(descendant.Name.LocalName))
                         {

@@ -85,9 +85,9 @@ internal sealed class NodeGroup : SheetElement
     internal static NodeGroup FromXml(XElement element, int depth)
     {
         List<SheetElement> children = new List<SheetElement>();
-        // Descendants() walks the whole subtree, not just direct children, so nested elements are
-        // parsed as well as their parents; ToList snapshots it first.
-        foreach (XElement descendant in element.Descendants().ToList())
+        // Elements() walks only direct children, so nested elements are parsed by their parents;
+        // ToList snapshots it first.
+        foreach (XElement descendant in element.Elements().ToList())
         {
             SheetElement child = SheetElement.ParseElement(descendant, depth);
             // Elements ParseElement returns null for are skipped, so an unrecognised node never

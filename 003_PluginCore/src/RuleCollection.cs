@@ -73,9 +73,9 @@ internal sealed class RuleCollection : BaseRule {
   internal static RuleCollection FromDescendants(XElement datum, int d) {
     var node = new List<BaseRule>();
 
-    // Descendants walks all levels, so nested elements are parsed too. Elements that parse to null
-    // are skipped.
-    foreach (var element in datum.Descendants().ToList() ) {
+    // Elements walks only direct children; nested elements are parsed by their parents. Elements
+    // that parse to null are skipped.
+    foreach (var element in datum.Elements().ToList() ) {
       var parsedNode = BaseRule.fbv(element, d);
       if (parsedNode == null) {
         continue;

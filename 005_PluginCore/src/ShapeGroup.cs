@@ -78,14 +78,14 @@ internal sealed class ShapeGroup : ElementReader
     }
 
     /// <summary>
-    /// Walks all descendants, not only direct children, so nested elements are parsed too; elements
-    /// the parser returns null for are skipped.
+    /// Walks only direct children, so nested elements are parsed by their parents; elements the
+    /// parser returns null for are skipped.
     /// </summary>
     internal static ShapeGroup FromXml(XElement x, int rev)
     {
         ElementReader file = null;
         List<ElementReader> shapes = new List<ElementReader>();
-        List<XElement> list = x.Descendants().ToList();
+        List<XElement> list = x.Elements().ToList();
         foreach (XElement element in list)
         {
             ElementReader parsed = ElementReader.ParseElement(element, rev);

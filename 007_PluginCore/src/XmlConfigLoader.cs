@@ -41,9 +41,9 @@ internal sealed class XmlConfigLoader
                     parameterTable.IsEnabled = bool.Parse(data.Attribute("system").Value);
                     // revit parameters
                     parameterTableListTmp.Add(parameterTable);
-                    // Descendants includes nested elements at every depth, not only direct
-                    // children.
-                    foreach (XElement elem in data.Descendants().ToList())
+                    // Only direct children are read; nested elements are read by the element
+                    // that holds them.
+                    foreach (XElement elem in data.Elements().ToList())
                     {
                         // The filter applies to item element names; returning false skips that
                         // element.
