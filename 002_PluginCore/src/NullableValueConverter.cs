@@ -31,8 +31,8 @@ public class NullableValueConverter : XmlObjectMapper
 		if (type == typeof(int?))
 		{
 			type = typeof(int);
-			// A null nullable int is written as the marker text while the type is reported as int.
-			value = value ?? MissingIntegerText;
+			// A null nullable int is written as 0, which ConvertValue reads back as null.
+			value = value ?? 0;
 			return;
 		}
 		if (type == typeof(float?) || type == typeof(double?))
