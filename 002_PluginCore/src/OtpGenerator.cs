@@ -217,7 +217,7 @@ sealed partial class OtpGenerator : IDisposable
 
     public string BuildUri(string label, string issuer)
     {
-        return BuildUri(Mode, Hasher.Key, label, string.Empty,
+        return BuildUri(Mode, Hasher.Key, label, issuer,
             (OtpAlgorithm)Enum.Parse(typeof(OtpAlgorithm), Hasher.HashName),
             GetDigits(), GetCounter(), GetTimeStep());
     }
