@@ -34,7 +34,7 @@ internal sealed partial class PackageLoader : DrawingLoader
                     page = null;
                 }
                 elements = ReadPackage(workPath, out links, options, engine); //try convert to models
-            if (compressTextures && CompressOversizedTextures(workPath, elements)) 
+            if (compressTextures && CompressOversizedTextures(workPath, elements) && workPath != sourcePath) 
             {
                 Repack(workPath, sourcePath); 
             }
@@ -645,6 +645,9 @@ internal sealed partial class PackageLoader : DrawingLoader
                 }
             }
         }
+        if (curspmap != null) {
+            ret.Sections[ids] = curspmap;
+        }
         xmlr.Close();
         return ret;
     }   
@@ -682,7 +685,7 @@ internal sealed partial class PackageLoader : DrawingLoader
             return ret;
         }
         else {
-            return new System.Xml.Linq.XElement(element.Name.LocalName, element.Elements().Select(child => StripNamespaces(child)));
+            return new System.Xml.Linq.XElement(element.Name.LocalName, element.Attributes(), element.Elements().Select(child => StripNamespaces(child)));
         }
     }
     
