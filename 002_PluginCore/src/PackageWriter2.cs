@@ -534,7 +534,7 @@ internal sealed class PackageWriter2
 		// count as 2 triangles.
 		int byteHalfLengths = this.model.entries.Sum((ParallelTableBuilder pp) => Enumerable.Sum<SegmentedChunk>(pp.Components, (SegmentedChunk gm) => gm.Segments.Length / 2));
 		int msg = this.model.entries.Sum((ParallelTableBuilder pp) => pp.Groups.Sum((ShapeCollection gm) => gm.shapes.Length) + pp.Records.Sum((PatchItem gm) => gm.LocalVertices.Length)) + this.model.descriptors.Sum((KeyValuePair<string, DrawingSnapshot> pp) => pp.Value.Layers.Length);
-		int triangleCount = this.model.entries.Sum((ParallelTableBuilder pp) => pp.Groups.Sum((ShapeCollection gm) => gm.indices.Length / 3) + pp.Records.Sum((PatchItem gm) => gm.Indices.Length / 3)) + this.model.descriptors.Sum((KeyValuePair<string, DrawingSnapshot> pp) => pp.Value.Indices.Length / 3);
+		int triangleCount = this.model.entries.Sum((ParallelTableBuilder pp) => pp.Groups.Sum((ShapeCollection gm) => gm.indices.Length / 3) + pp.Records.Sum((PatchItem gm) => gm.Indices.Length / 3)) + this.model.descriptors.Sum((KeyValuePair<string, DrawingSnapshot> pp) => (pp.Value.Indices != null ? pp.Value.Indices.Length : 0) / 3);
 		long totalBytes = 0L;
 		List<BinaryBlocks.BlockType> types = new List<BinaryBlocks.BlockType>
 		{
