@@ -259,6 +259,7 @@ internal sealed class PageWriter
 
         pageValues.Add(string.Format(StringResolver.Decode(344100126), numberOfMaterialsCreated), offsetX.ToString());
         pageValues.Add(string.Format(StringResolver.Decode(344100144), numberOfMaterialsCreated), offsetY.ToString());
+        numberOfMaterialsCreated++;
         writer.Write(StringResolver.Decode(344100138)).Write(start).Write(end).Write(order).Write(Configuration.GetOffset())
             .Write(trail).Write(hasExtent).Write(min).Write(max).FinishLine();
         canWriteGeom = true;
@@ -352,7 +353,6 @@ internal sealed class PageWriter
                 DrawEntity(segment, transform, scale, links, bounds);
             }
         }
-        writer.Reset();
     }
 
     private void DrawArc(ArcShape arc, AffineTransform transform, double scale, BoundingBox4 bounds)
@@ -374,9 +374,9 @@ internal sealed class PageWriter
         Point2D2 start = transform.Transform(arc.StartPoint);
         Point2D2 end = transform.Transform(arc.EndPoint);
         Point2D2 center = transform.Transform(arc.Center);
-        Point2D2 checkedStart = transform.Transform(start);
-        Point2D2 checkedEnd = transform.Transform(end);
-        Point2D2 checkedCenter = transform.Transform(center);
+        Point2D2 checkedStart = start;
+        Point2D2 checkedEnd = end;
+        Point2D2 checkedCenter = center;
         if (bounds != null)
         {
             if (!bounds.Contains(checkedStart) || !bounds.Contains(checkedEnd) || !bounds.Contains(checkedCenter))
@@ -812,7 +812,7 @@ internal sealed class PageWriter
         DateTime now = DateTime.Now.ToLocalTime();
         return Path.Combine(SettingsPath, string.Format(StringResolver.Decode(344100303), new object[]
         {
-            now.Year, now.Month, now.Day, now.ToShortTimeString(), Path.GetFileNameWithoutExtension(InputModelPath)
+            now.Year, now.Month, now.Day, now.ToShortTimeString().Replace(':', '-'), Path.GetFileNameWithoutExtension(InputModelPath)
         }));
     }
 
