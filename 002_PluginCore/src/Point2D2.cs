@@ -48,13 +48,15 @@ public struct Point2D2 : IComparable<Point2D2>
     /// <returns></returns>
     public int CompareTo(Point2D2 other)
     {
-        // Orders by X, then by Y. It never returns 0: equal points compare as -1, so
-        // a.CompareTo(a) is -1.
+        // Orders by X, then by Y. Equal points compare as 0, so
+        // a.CompareTo(a) is 0.
         if (X > other.X)
             return 1;
         if (X == other.X)
             if (Y > other.Y)
                 return 1;
+        if (X == other.X && Y == other.Y)
+            return 0;
         return -1;
     }
 
