@@ -188,7 +188,7 @@ internal sealed class Polygon
 
         foreach (Point2D2 item in GetVertices())
         {
-            if (other.IsPointInside(GetVertices()[0]))
+            if (other.IsPointInside(item))
             {
                 return 0;
             }
