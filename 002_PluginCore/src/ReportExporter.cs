@@ -578,6 +578,7 @@ internal sealed class ReportExporter
             b.PreMultiply(xform);
             this.transform.Multiply(b);
         }
+        List<SheetElement> toRender = this.elements;
         if (GetClipToArea())
         {
             BoundingBox4 c = this.clipArea;
@@ -602,11 +603,11 @@ internal sealed class ReportExporter
             }
 
             // The page-space clip area is mapped back into drawing space with the inverse page
-            // transform, so clipping happens before the transform. Clipping replaces the stored
-            // element list.
+            // transform, so clipping happens before the transform. Clipping yields the list that is
+            // rendered; the stored element list is kept.
             AffineTransform inverse = ComputeTransform(this.drawingBounds, this.pageSize, out double scale).Invert();
             c = GeometryHelpers.TransformSegment(c, inverse);
-            this.elements = BoundaryClipper.ClipEntities(this.elements, c);
+            toRender = BoundaryClipper.ClipEntities(this.elements, c);
         }
 
         Dictionary<int, bool> dictionary = new Dictionary<int, bool>();
@@ -619,7 +620,7 @@ internal sealed class ReportExporter
                 dictionary.Add(link.PageIndex, GetVisibilityTest().Invoke(link.Destination, link.IsEnabled));
         }
 
-        foreach (var element in this.elements)
+        foreach (var element in toRender)
         {
             // Only elements whose depth has a visibility entry equal to false are rendered; depths
             // without an entry are skipped.
@@ -719,7 +720,7 @@ internal sealed class ReportExporter
         else if (GetScaleMode() == Mode.Fill)
             e = Math.Max(f, g);
         else if (GetScaleMode() == Mode.Scale)
-            e = 1 / this.scaleDenominator * MathUtil.MmToPoints(1);
+            e = 1 / this.scaleDenominator * MathUtil.MmToPoints(1000);
         // Scale shrinks with pageDivisor to match a page that was reduced to stay within the size
         // limit.
         e = e / pageDivisor;
@@ -771,10 +772,11 @@ internal sealed class ReportExporter
 
             }
         }
-        // Side effect: this rewrites clipArea in place on every call while the millimetre flag is
-        // set, so repeated calls convert it again.
+        // Side effect: this rewrites clipArea in place once and clears the millimetre flag, so
+        // later calls do not convert it again.
         if (clipAreaInMillimetres)
         {
+            clipAreaInMillimetres = false;
             this.clipArea.Min.X = MathUtil.PointsToMm((float)(this.clipArea.Min.X)) / 1000 * e;
             this.clipArea.Min.Y = MathUtil.PointsToMm((float)(this.clipArea.Min.Y)) / 1000 * e;
             this.clipArea.Max.X = MathUtil.PointsToMm((float)(this.clipArea.Max.X)) / 1000 * e;
