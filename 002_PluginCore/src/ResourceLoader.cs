@@ -64,10 +64,10 @@ public sealed class ResourceLoader
 		var uri = new Uri(Assembly.GetExecutingAssembly().CodeBase);
 		var assemblyPath = Path.GetDirectoryName(Uri.UnescapeDataString(uri.AbsolutePath));
 
-		// The leading slash becomes a second separator after the assembly folder; GetFullPath then
+		// The leading slash becomes the separator after the assembly folder; GetFullPath then
 		// normalises the joined path.
 		localPath = "/" + localPath;
-		return Path.GetFullPath(Path.Combine(assemblyPath, localPath));
+		return Path.GetFullPath(assemblyPath + localPath);
 	}
 
 	public static T LoadXml<T>(string filePath)
