@@ -254,8 +254,22 @@ public static partial class RevitDocumentHelpers
             return null;
         }
         text = text.Replace(StringResolver.Decode(344073356), string.Empty).Replace(StringResolver.Decode(344085212), string.Empty);
-        // VerifyXmlChars throws on characters that are not valid in XML; it does not strip them.
-        return XmlConvert.VerifyXmlChars(text);
+        // Characters that are not valid in XML are stripped; valid surrogate pairs are kept.
+        StringBuilder sb = new StringBuilder(text.Length);
+        for (int i = 0; i < text.Length; i++)
+        {
+            char c = text[i];
+            if (XmlConvert.IsXmlChar(c))
+            {
+                sb.Append(c);
+            }
+            else if (i + 1 < text.Length && XmlConvert.IsXmlSurrogatePair(text[i + 1], c))
+            {
+                sb.Append(c).Append(text[i + 1]);
+                i++;
+            }
+        }
+        return sb.ToString();
     }
 
     public static bool IsUnitBasedType(Parameter parameter)
