@@ -118,8 +118,8 @@ internal sealed class RevitElementHelper
             elementColor.SetColor(elementOverrides.ProjectionLineColor);
             return elementColor;
         }
-        // Reads category overrides using the line's element id rather than a category id.
-        OverrideGraphicSettings categoryOverrides = view.GetCategoryOverrides(((Element)modelLine).Id);
+        // Reads category overrides using the line's category id.
+        OverrideGraphicSettings categoryOverrides = view.GetCategoryOverrides(((Element)modelLine).Category.Id);
         if (categoryOverrides.ProjectionLineColor != null && categoryOverrides.ProjectionLineColor.IsValid)
         {
             ColorOverride categoryColor = new ColorOverride();
