@@ -246,12 +246,12 @@ public sealed class RevitProjectExtractor : IImportSource
     /// <returns></returns>
     public LocationImageBundle GetLocationImage(string viewId)
     {
-        // A view id that matches nothing gives null, and ExportViewImage then throws on view.Id.
+        // A view id that matches nothing gives no image.
         var view = RevitElementHelper.GetHasSupportedExportViews(document, includeThermalView: true, includeTemplates: true).
             FirstOrDefault(f => f.UniqueId == viewId);
 
         LocationImageBundle bundle = new LocationImageBundle();
-        bundle.Image = ExportViewImage(view);
+        bundle.Image = view == null ? null : ExportViewImage(view);
         bundle.Attributes = null;
         return bundle;
     }

@@ -233,11 +233,11 @@ public sealed class RevitProjectDataProvider : IExportSource
 
      public LocationImageBundle GetLocationImageRequest(string uniqueId) 
      {
-          // With no matching view, null is passed on and ExportImage fails when it reads view.Id.
+          // With no matching view, no image is exported and the request carries a null image.
           var view = RevitDocumentHelpers.GetViews(document, true, true).Where(v => v.UniqueId == uniqueId).FirstOrDefault();
           return new LocationImageBundle
           {
-               Image = ExportLocationImage(view),
+               Image = view == null ? null : ExportLocationImage(view),
                Attributes = null
           };
      }
