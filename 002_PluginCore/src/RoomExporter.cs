@@ -186,7 +186,7 @@ internal sealed partial class RoomExporter
                     }
                     if (!flag2)
                     {
-                        exporter.Attach(area.UniqueId, list, list2, area.Area);
+                        exporter.Attach(area.UniqueId, list, list2, UnitConversion.FeetToMeters(UnitConversion.FeetToMeters(area.Area)));
                     }
                 }
                 else

@@ -39,7 +39,7 @@ internal sealed partial class RoomExporter3
                     break;
                 case CalculationMode.RoomVolume:
                     List<List<Point2D2>> myBorderList = convertXYZ(roomElement, annotation, shiftOrigin);
-                    exporter.Attach(uniqueID, paramList, myBorderList, roomElement.Area);
+                    exporter.Attach(uniqueID, paramList, myBorderList, UnitConversion.FeetToMeters(UnitConversion.FeetToMeters(roomElement.Area)));
                     break;
             }
         }
