@@ -35,8 +35,8 @@ public sealed class ServiceBindings
     }
 
     /// <summary>
-    /// TCP binding with 1 MB buffers but a received-message limit of int.MaxValue, and one-minute
-    /// timeouts for every phase.
+    /// TCP binding with a 1 MB buffer pool, buffer and received-message limits of int.MaxValue, and
+    /// one-minute timeouts for every phase.
     /// </summary>
     public static NetTcpBinding CreateNetTcpBinding()
     {
@@ -47,7 +47,7 @@ public sealed class ServiceBindings
                 Mode = SecurityMode.None
             },
             TransferMode = TransferMode.Buffered,
-            MaxBufferSize = 1048576,
+            MaxBufferSize = int.MaxValue,
             MaxBufferPoolSize = 1048576L,
             MaxReceivedMessageSize = 2147483647L,
             ReaderQuotas =
@@ -84,7 +84,7 @@ public sealed class ServiceBindings
     }
 
     /// <summary>
-    /// MTOM streams only the request; the receive limit is about 10 GB (10067108864 bytes), beyond
+    /// MTOM streams only the response; the receive limit is about 10 GB (10067108864 bytes), beyond
     /// int range, which is why it is a long.
     /// </summary>
     public static BasicHttpBinding CreateMtomBinding()
@@ -93,7 +93,7 @@ public sealed class ServiceBindings
         {
             Name = StringResolver.Decode(344106735),
             MessageEncoding = WSMessageEncoding.Mtom,
-            TransferMode = TransferMode.StreamedRequest,
+            TransferMode = TransferMode.StreamedResponse,
             MaxReceivedMessageSize = 10067108864L
         };
     }

@@ -45,8 +45,8 @@ public sealed class BindingFactory
     }
 
     /// <summary>
-    /// The TCP buffer is 1 MB, but the received size and quotas are at int.MaxValue. Every timeout
-    /// is one minute.
+    /// The TCP buffer pool is 1 MB, but the buffer, received size and quotas are at int.MaxValue.
+    /// Every timeout is one minute.
     /// </summary>
     public static ServiceModel.NetTcpBinding CreateNetTcpBinding()
     {
@@ -54,7 +54,7 @@ public sealed class BindingFactory
         {
             Security = { Mode = ServiceModel.SecurityMode.None },
             TransferMode = ServiceModel.TransferMode.Buffered,
-            MaxBufferSize = (0x00100000),
+            MaxBufferSize = (0x7fffffff),
             MaxBufferPoolSize = (0x00100000),
             MaxReceivedMessageSize = (0x7fffffff),
             ReaderQuotas = { MaxArrayLength = int.MaxValue, MaxStringContentLength = int.MaxValue },
@@ -92,7 +92,7 @@ public sealed class BindingFactory
     }
 
     /// <summary>
-    /// Only the request is streamed. The receive cap of 10067108864 bytes is above the 4 GB int
+    /// Only the response is streamed. The receive cap of 10067108864 bytes is above the 4 GB int
     /// range, so it needs a long.
     /// </summary>
     public static ServiceModel.BasicHttpBinding CreateMtomStreamedBinding()
@@ -101,7 +101,7 @@ public sealed class BindingFactory
         {
             Name = ResourceDecoder.GetString(1125823357),
             MessageEncoding = ServiceModel.WSMessageEncoding.Mtom,
-            TransferMode = ServiceModel.TransferMode.StreamedRequest,
+            TransferMode = ServiceModel.TransferMode.StreamedResponse,
             MaxReceivedMessageSize = 10067108864L
         };
     }
