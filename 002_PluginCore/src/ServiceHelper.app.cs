@@ -118,7 +118,7 @@ internal sealed partial class AuthenticationHelper
                     // when storing it, so the nonce is applied on top of that hash rather than the
                     // plain password.
                     if (input.CodeType == NordeBex.ClientLib.UserService.UserAuthenticationInputTypeEnum.HashedPassword)
-                        code = HashCredential(client, login, input.Code).Hash;
+                        code = HashCredential(client, login ?? identity.Value, input.Code).Hash;
 
                     // Every input, hashed password or not, is salted with the nonce text before it
                     // leaves the client; the same nonce text is passed with the request.

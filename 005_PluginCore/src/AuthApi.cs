@@ -174,7 +174,7 @@ internal sealed partial class AuthApi
 					// the caller passes the plain password as Code.
 					if (userAuthenticationInput.CodeType == UserAuthenticationInputTypeEnum.HashedPassword)
 					{
-						code = ComputePasswordHash(context, login, userAuthenticationInput.Code).Digest;
+						code = ComputePasswordHash(context, login ?? identity.Value, userAuthenticationInput.Code).Digest;
 					}
 					// Each code is sent only as a hash bound to this attempt id, never as entered.
 					string hashedCode = CredentialHasher.dhe(code, attemptId);

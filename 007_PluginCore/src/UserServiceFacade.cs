@@ -113,7 +113,7 @@ internal sealed partial class UserServiceFacade
                         // A HashedPassword input carries the plain password here; it is replaced
                         // by the partial hash, not the full credential text, before being salted
                         // with the nonce.
-                        code = HashCredential(client, login, cred.Code).HashValue;
+                        code = HashCredential(client, login ?? userIdentity.Value, cred.Code).HashValue;
                     }
                     // Every code, including the hashed password, is salted with the same nonce
                     // that is sent to CreateSession, so the service can repeat the hash; a new
