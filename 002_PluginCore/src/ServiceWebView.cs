@@ -195,7 +195,13 @@ public sealed class ServiceWebView : Microsoft.Web.WebView2.Wpf.WebView2
     /// </summary>
     protected override async void Dispose(bool disposing)
     {
-        await initializationTask;
+        try
+        {
+            await initializationTask;
+        }
+        catch (Exception)
+        {
+        }
         Task_stopPendingRequestsQueueWatcher();
         Task_stopRevitCommandsExecutionQueueWatcher();
         base.Dispose(disposing);
