@@ -58,7 +58,7 @@ public static class ZipCodeGenerator
         }
         // Every entry is extracted and overwrites existing files; entry paths may contain
         // subfolders, hence the directory creation per file.
-        ZipArchive archive = ZipFile.OpenRead(outputZippedFile);
+        using (ZipArchive archive = ZipFile.OpenRead(outputZippedFile))
         foreach (ZipArchiveEntry entry in archive.Entries)
         {
 

@@ -51,7 +51,8 @@ public static class ShapeGenerator
 		}
 		// Extraction reopens the archive after the writing stream is closed; entries overwrite
 		// existing files and their folders are created as needed.
-		foreach (ZipArchiveEntry entry in ZipFile.OpenRead(text2).Entries)
+		using (ZipArchive archive = ZipFile.OpenRead(text2))
+		foreach (ZipArchiveEntry entry in archive.Entries)
 		{
 			string text4 = System.IO.Path.Combine(csDestinationLocation, entry.FullName);
 			System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(text4));
