@@ -296,6 +296,12 @@ using System.Runtime.InteropServices;
 				GetCommandHost()?.Dispose();
 				disposed = true;
 			}
+			if (GetSession() != null)
+			{
+				GetSession().SiteChanged -= OnSiteChanged;
+				GetSession().LoggedOut -= OnLoggedOut;
+				GetSession().ProjectChanged -= OnProjectChanged;
+			}
 			SetSession(null);
 		}
 	}
