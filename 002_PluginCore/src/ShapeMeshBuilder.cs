@@ -677,9 +677,9 @@ internal sealed class ShapeMeshBuilder
                         state.FlushLines();
                     }
                     uint color = pointColors[pointIndex];
-                    // The batch is flushed only when the colour changes, so vertex pairs of one
-                    // colour stay in the same batch.
-                    if (color != currentColor && state.VertexKeys.Count >= 65535)
+                    // The batch is flushed only between vertex pairs, so a pair always stays in
+                    // one batch.
+                    if (state.VertexKeys.Count >= 65535)
                     {
                         finishBatch();
                     }
