@@ -72,14 +72,14 @@ internal sealed class TempProcessTracker
         double halfX = Math.Abs(min.X - max.X) / 2;     // 计算矩形长度的一半
         double halfY = Math.Abs(min.Y - max.Y) / 2;     // 计算矩形宽度的一半
         double halfZ = Math.Abs(min.Z - max.Z) / 2;     // 计算矩形高度的一半
-        // Each face point keeps only its own axis, for example min (0,2,4) and max (2,6,8) give
-        // (0,0,0) and (2,0,0) for X; the other two axes are zeroed, not set to the center.
-        Vector32 minXPoint = new Vector32(center.X - halfX, 0, 0);
-        Vector32 maxXPoint = new Vector32(center.X + halfX, 0, 0);
-        Vector32 minYPoint = new Vector32(0, center.Y - halfY, 0);
-        Vector32 maxYPoint = new Vector32(0, center.Y + halfY, 0);
-        Vector32 minZPoint = new Vector32(0, 0, center.Z - halfZ);
-        Vector32 maxZPoint = new Vector32(0, 0, center.Z + halfZ);
+        // Each face point moves only along its own axis, for example min (0,2,4) and max (2,6,8) give
+        // (0,4,6) and (2,4,6) for X; the other two axes are set to the center.
+        Vector32 minXPoint = new Vector32(center.X - halfX, center.Y, center.Z);
+        Vector32 maxXPoint = new Vector32(center.X + halfX, center.Y, center.Z);
+        Vector32 minYPoint = new Vector32(center.X, center.Y - halfY, center.Z);
+        Vector32 maxYPoint = new Vector32(center.X, center.Y + halfY, center.Z);
+        Vector32 minZPoint = new Vector32(center.X, center.Y, center.Z - halfZ);
+        Vector32 maxZPoint = new Vector32(center.X, center.Y, center.Z + halfZ);
         return new System.Collections.Generic.List<Vector32>(new Vector32[] { minXPoint, maxXPoint, minYPoint, maxYPoint, minZPoint, maxZPoint });
     }
     public static Vector32 CreateVector(List<double> values)
