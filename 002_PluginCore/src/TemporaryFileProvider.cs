@@ -35,7 +35,16 @@ public sealed class TemporaryFileProvider : ScanEngineBase
 
 		foreach (string directory in createdDirectories)
 		{
-			foreach (string file in Directory.GetFiles(directory))
+			string[] files;
+			try
+			{
+				files = Directory.GetFiles(directory);
+			}
+			catch (Exception)
+			{
+				continue;
+			}
+			foreach (string file in files)
 			{
 				try
 				{

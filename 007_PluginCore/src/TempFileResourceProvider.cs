@@ -40,7 +40,15 @@ public sealed class TempFileResourceProvider : k
 
         foreach (string current in tempDirectories)
         {
-            string[] files = Directory.GetFiles(current);
+            string[] files;
+            try
+            {
+                files = Directory.GetFiles(current);
+            }
+            catch (Exception)
+            {
+                continue;
+            }
             foreach (string path in files)
             {
                 try
