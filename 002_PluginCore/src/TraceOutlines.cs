@@ -75,6 +75,7 @@ internal sealed class TraceOutlines : TracerBase
 
                     foreach (Cell p in a)
                         dyc(p, false);
+                    return;
                 }
 
                 if (c == TraceState.Inside)
