@@ -270,6 +270,7 @@ internal static partial class TypeNames
                     {
                         builder.Append(ToJsonPropertyName(segment.Name, false) + StringResolver.Decode(344105391));
                     }
+                    break;
                 }
             }
         }

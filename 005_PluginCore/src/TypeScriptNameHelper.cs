@@ -403,7 +403,7 @@ internal static class TypeScriptNameHelper
 				{
 					// This is reached for the first segment when it is unmatched, or when a
 					// matched segment's path starts with a replace key. It writes the whole
-					// reference namespace, and the walk then carries on to lower indexes.
+					// reference namespace, and the walk then ends.
 					builder.Append("_");
 					NamespaceSegment[] array3 = array2;
 					for (int m = 0; m < array3.Length; m++)
@@ -411,6 +411,7 @@ internal static class TypeScriptNameHelper
 						NamespaceSegment referenceSegment = array3[m];
 						builder.Append(ToCamelCaseName(referenceSegment.Name, false) + ".");
 					}
+					break;
 				}
 			}
 		}
