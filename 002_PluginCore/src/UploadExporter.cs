@@ -350,6 +350,12 @@ internal abstract partial class UploadExporter
                     // Each hook runs synchronously on the UI thread. RunUnlessCancelled checks for
                     // cancellation only before each step, never during one.
                     RunUnlessCancelled(() => uiContext.Send(_ => result = ExportModelFile(stripPackage, session, file), null), state);
+                    if (result != null)
+                    {
+                        RaiseResultReported(new ExportResultEventArgs(result, modelExternalId));
+                        return true;
+                    }
+
                     RunUnlessCancelled(() => uiContext.Send(_ => OnModelFileStarted(stripPackage, session), null), state);
 
                     if (!session.GetIsSynced())
@@ -367,6 +373,12 @@ internal abstract partial class UploadExporter
                 case AssetType.IFC:
                     stripPackage.SetMultiSheet(false);
                     RunUnlessCancelled(() => uiContext.Send(_ => result = ExportIfcFile(stripPackage, session, file), null), state);
+                    if (result != null)
+                    {
+                        RaiseResultReported(new ExportResultEventArgs(result, modelExternalId));
+                        return true;
+                    }
+
                     break;
                 default:
                     // Only model and IFC files are valid here; any other asset type aborts the
@@ -783,7 +795,7 @@ internal abstract partial class UploadExporter
     /// </summary>
     private PluginWeb_ExportResult AddSheetFile(ExportPackage package, UploadSession session, PluginWeb_File file)
     {
-        if (session.PririLorFiles.Exists(x => x.ExternalID == file?.ExternalID))
+        if (file == null ? session.PririLorFiles.Exists(x => x.ModelFile) : session.PririLorFiles.Exists(x => x.ExternalID == file.ExternalID))
         {
             PririLorFile fileFound = file != null
                 ? session.PririLorFiles.Single(x => x.ExternalID == file.ExternalID)

@@ -765,11 +765,11 @@ internal abstract partial class UploadOrchestrator
 
 	/// <summary>
 	/// Returns null on success. It fails when the file's ExternalID has no matching CAD file; with
-	/// a null file, that is a CAD file whose ExternalID is null.
+	/// a null file, when no CAD file is marked as model file.
 	/// </summary>
 	private PluginWeb_ExportResult AttachMetaData(ExportSession session, ExportRequest uploadSettings, PluginWeb_File file)
 	{
-		if (uploadSettings.CadFiles.Exists((PririLorFile fef) => fef.ExternalID == file?.ExternalID))
+		if ((file == null) ? uploadSettings.CadFiles.Exists((PririLorFile fef) => fef.ModelFile) : uploadSettings.CadFiles.Exists((PririLorFile fef) => fef.ExternalID == file.ExternalID))
 		{
 			// Single throws unless exactly one CAD file matches, whether by model flag or by
 			// ExternalID.

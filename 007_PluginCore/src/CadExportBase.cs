@@ -366,6 +366,11 @@ internal abstract partial class CadExportBase
                 case ExportItemKind.Model:
                     file.SetIsModel(true);
                     CadExportBase.InvokeUnlessCanceled(() => context.Send(o => result = this.ExportMainModel(file, uploadSession, current), null), this.session);
+                    if (result != null)
+                    {
+                        this.ReportResult(new ExportResultEventArgs(result, modelExternalId));
+                        return true;
+                    }
                     CadExportBase.InvokeUnlessCanceled(() => context.Send(o => this.BeginFile(file, uploadSession), null), this.session);
                     if (!uploadSession.GetIsModelLocked())
                     {
@@ -373,16 +378,21 @@ internal abstract partial class CadExportBase
                         CadExportBase.InvokeUnlessCanceled(() => context.Send(o => this.CompleteModelFile(file, uploadSession), null), this.session);
                         CadExportBase.InvokeUnlessCanceled(() => context.Send(o => this.FinishModelFile(file, uploadSession), null), this.session);
                     }
-                    // The result of ExportMainModel is overwritten here, so a model file is always
-                    // reported as successful at this point.
+                    // ExportMainModel succeeded, so the model file is reported as successful at
+                    // this point.
                     result = PluginWeb_ExportResult.Success(this.session.PluginSessionID, false, string.Empty);
                     this.ReportResult(new ExportResultEventArgs(result, modelExternalId));
                     break;
                 case ExportItemKind.IFC:
                     file.SetIsModel(false);
-                    // The IFC result is not checked; it is replaced by the result of
-                    // AttachBoxMetadata below.
+                    // A failed IFC result ends the export; otherwise AttachBoxMetadata below gives
+                    // the result.
                     CadExportBase.InvokeUnlessCanceled(() => context.Send(o => result = this.ExportIfc(file, uploadSession, current), null), this.session);
+                    if (result != null)
+                    {
+                        this.ReportResult(new ExportResultEventArgs(result, modelExternalId));
+                        return true;
+                    }
                     break;
                 default:
                     // Any other asset type aborts the whole export through the general catch in
@@ -754,12 +764,11 @@ internal abstract partial class CadExportBase
 
     /// <summary>
     /// Writes the box metadata file for a file whose web file has a matching box entry; returns a
-    /// failed result when there is none. A null webFile matches only a box file whose ExternalID is
-    /// null, and the model box file is then used.
+    /// failed result when there is none. A null webFile selects the model box file.
     /// </summary>
     private PluginWeb_ExportResult AttachBoxMetadata(FilesInExport file, UploadSession uploadSession, PluginWeb_File webFile)
     {
-        if (uploadSession.BoxFiles.Exists(x => x.ExternalID == webFile?.ExternalID))
+        if (webFile == null ? uploadSession.BoxFiles.Exists(x => x.ModelFile) : uploadSession.BoxFiles.Exists(x => x.ExternalID == webFile.ExternalID))
         {
             PririLorFile pririLorFile;
             if (webFile != null)
