@@ -24,7 +24,7 @@ internal sealed class UploadFileMapper : FileUploaderBase<WebPluginData>
             ExistingBoxName = boxFile?.ExistingBoxName ?? string.Empty,
             ParentGuid = string.Empty,
             FolderID = boxFile?.FolderID ?? -1,
-            Path = boxFile?.FolderID == -1 ? StringResolver.Decode(344145699) : boxFile?.Path,
+            Path = (boxFile?.FolderID ?? -1) == -1 ? StringResolver.Decode(344145699) : boxFile?.Path,
             SelectableStatusKeyValues = boxFile?.SelectableStatusKeyValues,
             MasterID = boxFile?.MasterID ?? null,
             AreaFileID = boxFile?.AreaFileID ?? null,

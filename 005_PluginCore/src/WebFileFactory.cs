@@ -21,7 +21,7 @@ internal sealed class WebFileFactory : FileConverterBase<WebPluginData>
         // A missing box file gives folder -1, which is also the case that gets the fixed path
         // below.
         file.FolderID = boxFile?.FolderID ?? -1;
-        file.Path = boxFile != null && boxFile.FolderID == -1
+        file.Path = boxFile == null || boxFile.FolderID == -1
             ? StringTable.GetString(-417568611)
             : boxFile?.Path;
         file.SelectableStatusKeyValues = boxFile?.SelectableStatusKeyValues;

@@ -175,9 +175,9 @@ internal sealed class BoxFileMapper : FileUploadBuilder<DrawingInfo3>
         fileResult.ParentGuid = string.Empty;
 
         // -1 stands for no folder, and in that case Path is emptied. A null value also gives
-        // FolderID -1, but Path then gets null from the null-conditional.
+        // FolderID -1 and an emptied Path.
         fileResult.FolderID = value?.FolderID ?? -1;
-        fileResult.Path = value?.FolderID == (-1) ? string.Empty : value?.Path;
+        fileResult.Path = (value?.FolderID ?? -1) == (-1) ? string.Empty : value?.Path;
         fileResult.SelectableStatusKeyValues = value?.SelectableStatusKeyValues;
         fileResult.MasterID = value?.MasterID ?? null;
         fileResult.AreaFileID = value?.AreaFileID ?? null;
