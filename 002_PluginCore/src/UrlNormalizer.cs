@@ -20,11 +20,11 @@ internal sealed class UrlNormalizer
     /// with R_Key and R_Secret in the query; group 1 is the host prefix and group 3 the
     /// port-and-path tail.
     /// </summary>
-    private static readonly Regex URI_REGEX_INVALID = new(@"^(.*).calbedex\.(de|com|au|us)(.*:11439/DownloadFile.aspx.*R_Key=.*R_Secret=.*)");
+    private static readonly Regex URI_REGEX_INVALID = new(@"([^""]*).calbedex\.(de|com|au|us)([^""]*:11439/DownloadFile.aspx[^""]*R_Key=[^""]*R_Secret=[^""]*)");
 
     /// <summary>
     /// Matches links that already carry the grid2.zenroto.de suffix after the calbedex domain;
-    /// group 4 holds the tail, so the "$3" in StripSecondaryPattern refers to the grid2 host group.
+    /// group 4 holds the tail, so StripSecondaryPattern keeps it through "$4".
     /// </summary>
     private static readonly Regex URI_REGEX_CORRECT = new(@"^^(.*).calbedex\.(de|com|au|us)\.(grid2\.zenroto\.de)(.*:11439/DownloadFile.aspx.*R_Key=.*R_Secret=.*)");
 
@@ -152,6 +152,6 @@ internal sealed class UrlNormalizer
 
     public static string StripSecondaryPattern(string jsonContent)
     {
-        return URI_REGEX_CORRECT.Replace(jsonContent, "$1.calbedex.de.grid2.zenroto.de$3");
+        return URI_REGEX_CORRECT.Replace(jsonContent, "$1.calbedex.de.grid2.zenroto.de$4");
     }
 }
