@@ -261,7 +261,7 @@ internal sealed class RevitViewManager : ViewCommentContainer.ExternalEventDispa
                 if (isPerspective)
                 {
                     temp1.SetOrientation(forientation3D);
-                    if (temp1.get_Parameter(BuiltInParameter.VIEW_ACTIVE_PHASE_ID).HasValue)
+                    if (temp1.get_Parameter(BuiltInParameter.VIEW_ACTIVE_PHASE_ID)?.HasValue == true)
                     {
                         // Runs only for perspective requests, and only when the parameter has a
                         // value.
@@ -280,9 +280,8 @@ internal sealed class RevitViewManager : ViewCommentContainer.ExternalEventDispa
                     temp1.Scale = 100;
                     temp1.SetOrientation(forientation3D);
 
-                    // Uses the active view's right direction, which may differ from temp1 until
-                    // RequestViewChange runs.
-                    var rightvectormove = uidoc.ActiveView.RightDirection;
+                    // Uses temp1's right direction, read after SetOrientation.
+                    var rightvectormove = temp1.RightDirection;
                     // Corners are the eye shifted by zoom along up and right in opposite senses.
                     // Example: zoom 10, up (0,0,1), right (1,0,0), eye at origin gives corners
                     // (-10,0,10) and (10,0,-10), a 20-by-20 rectangle centred on the eye.

@@ -216,7 +216,7 @@ internal sealed class ViewHandler : SnapshotTypes.QueuedEventHandler<CommentRequ
 
                     // Perspective views do not always expose this parameter, so it is checked
                     // before it is set.
-                    if (view3D.get_Parameter((BuiltInParameter)(-1005110)).HasValue)
+                    if (view3D.get_Parameter((BuiltInParameter)(-1005110))?.HasValue == true)
                         view3D.get_Parameter((BuiltInParameter)(-1005110)).Set(0);
 
                     var uiView = uiDoc.GetOpenUIViews().FirstOrDefault(o => o.ViewId == view3D.Id);
@@ -236,9 +236,9 @@ internal sealed class ViewHandler : SnapshotTypes.QueuedEventHandler<CommentRequ
                     view3D.Scale = 100;
                     view3D.SetOrientation(viewOrientation);
                     // The rectangle is centred on the eye point and spans ±Scale along the view's
-                    // up and right directions. The right direction is read from the active view
+                    // up and right directions. The right direction is read from the oriented view
                     // after SetOrientation, so it reflects the new camera.
-                    var currentZoom = uiDoc.ActiveView.RightDirection;
+                    var currentZoom = view3D.RightDirection;
 
                     XYZ zoomBoxPoint1 = (camPosition.GetFirstPoint() + camPosition.GetThirdPoint() * orthoZoomScale) - currentZoom * orthoZoomScale;
                     XYZ zoomBoxPoint2 = (camPosition.GetFirstPoint() - camPosition.GetThirdPoint() * orthoZoomScale) + currentZoom * orthoZoomScale;

@@ -229,7 +229,7 @@ internal sealed class ViewSelectionApplier : ExternalCommand<ResultEventArgs<Ele
 
                     // A perspective view keeps no section box, so the clip box parameter is
                     // switched off when it exists.
-                    if (view3D.get_Parameter(BuiltInParameter.VIEWER_MODEL_CLIP_BOX_ACTIVE).HasValue)
+                    if (view3D.get_Parameter(BuiltInParameter.VIEWER_MODEL_CLIP_BOX_ACTIVE)?.HasValue == true)
                         view3D.get_Parameter(BuiltInParameter.VIEWER_MODEL_CLIP_BOX_ACTIVE).Set(0);  // section box off
 
                     var d = uiDoc.GetOpenUIViews().FirstOrDefault(uiv => uiv.ViewId == view3D.Id);

@@ -260,7 +260,7 @@ internal sealed class RevitViewManager : ModelComponents.ViewManagerBase<RevitCo
                 if (flag6)
                 {
                     view3D.SetOrientation(viewOrientation);
-                    if (view3D.get_Parameter(BuiltInParameter.VIEWER_CROP_REGION_VISIBLE).HasValue)
+                    if (view3D.get_Parameter(BuiltInParameter.VIEWER_CROP_REGION_VISIBLE)?.HasValue == true)
                     {
                         view3D.get_Parameter(BuiltInParameter.VIEWER_CROP_REGION_VISIBLE).Set(0);
                     }
@@ -277,11 +277,11 @@ internal sealed class RevitViewManager : ModelComponents.ViewManagerBase<RevitCo
                     // below is always applied at the same scale.
                     view3D.Scale = 100;
                     view3D.SetOrientation(viewOrientation);
-                    XYZ rightDirection = this.uidoc.ActiveView.RightDirection;
+                    XYZ rightDirection = view3D.RightDirection;
                     // The corners lie ViewSize along up and right from the eye origin. With
                     // ViewSize 10, one corner is 10 up and 10 left and the other is 10 down and 10
                     // right, so the zoom area is 20 by 20. The right direction comes from the
-                    // document's active view.
+                    // oriented view.
                     XYZ xyz = frame.GetOrigin() + frame.GetUpDirection() * viewSize - rightDirection * viewSize;
                     XYZ xyz2 = frame.GetOrigin() - frame.GetUpDirection() * viewSize + rightDirection * viewSize;
                     UIView uiview2 = this.uidoc.GetOpenUIViews().FirstOrDefault((UIView uiv) => uiv.ViewId == view3D.Id);
