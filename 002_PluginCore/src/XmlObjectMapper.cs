@@ -273,7 +273,7 @@ public partial class XmlObjectMapper
     /* Reads the value of a base64-encoded attribute as a stream */
     public virtual Stream ReadStream(XElement element, string Name, Stream defaultNullable)
     {
-        byte[] array = this.ReadBytes(element, Name, null);
+        byte[] array = (defaultNullable != null && XmlObjectMapper.GetAttributeNode(element, Name, false) == null) ? null : this.ReadBytes(element, Name, null);
         if (array == null)
         {
             return defaultNullable;

@@ -226,9 +226,9 @@ public partial class XmlValueSerializer
     }
     public virtual Stream ReadStream(XElement ele, string name, Stream defaultValue)
     {
-        // ReadBytes is called with a null default here, so the attribute must exist. The stream
-        // default is used only when the attribute is empty.
-        byte[] array = ReadBytes(ele, name, null);
+        // Without a stream default the attribute must exist; with one, a missing or empty
+        // attribute gives the default.
+        byte[] array = (defaultValue != null && FindAttribute(ele, name, false) == null) ? null : ReadBytes(ele, name, null);
         if (array == null)
         {
             return defaultValue;
