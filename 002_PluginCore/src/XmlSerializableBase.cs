@@ -121,7 +121,10 @@ public class XmlSerializableBase : FileNode
 		AxisU *= Scale;
 		AxisV *= Scale;
 		// normal is set only by the eight-argument constructor.
-		SetNormal((Normal() / Scale));
+		if (Normal() != null)
+		{
+			SetNormal((Normal() / Scale));
+		}
 		UvBounds = new Autodesk.Revit.DB.BoundingBoxUV(UvBounds.Min.U / Scale, UvBounds.Min.V / Scale, UvBounds.Max.U / Scale, UvBounds.Max.V / Scale);
 		foreach (UvEntry entry in Entries)
 		{
@@ -144,17 +147,17 @@ public class XmlSerializableBase : FileNode
 		Autodesk.Revit.DB.XYZ position = Origin + ConversionExtensions.ToXYZ(shift);
 		// Invariant culture keeps "." as the decimal point whatever the user's locale.
 		element.SetAttributeValue("xc_vector", string.Format("{0}, {1}, {2}",
-			AxisU.X.ToString("N8", System.Globalization.CultureInfo.InvariantCulture),
-			AxisU.Y.ToString("N8", System.Globalization.CultureInfo.InvariantCulture),
-			AxisU.Z.ToString("N8", System.Globalization.CultureInfo.InvariantCulture)));
+			AxisU.X.ToString("F8", System.Globalization.CultureInfo.InvariantCulture),
+			AxisU.Y.ToString("F8", System.Globalization.CultureInfo.InvariantCulture),
+			AxisU.Z.ToString("F8", System.Globalization.CultureInfo.InvariantCulture)));
 		element.SetAttributeValue("yc_vector", string.Format("{0}, {1}, {2}",
-			AxisV.X.ToString("N8", System.Globalization.CultureInfo.InvariantCulture),
-			AxisV.Y.ToString("N8", System.Globalization.CultureInfo.InvariantCulture),
-			AxisV.Z.ToString("N8", System.Globalization.CultureInfo.InvariantCulture)));
+			AxisV.X.ToString("F8", System.Globalization.CultureInfo.InvariantCulture),
+			AxisV.Y.ToString("F8", System.Globalization.CultureInfo.InvariantCulture),
+			AxisV.Z.ToString("F8", System.Globalization.CultureInfo.InvariantCulture)));
 		element.SetAttributeValue("xyz_vector", string.Format("{0}, {1}, {2}",
-			position.X.ToString("N8", System.Globalization.CultureInfo.InvariantCulture),
-			position.Y.ToString("N8", System.Globalization.CultureInfo.InvariantCulture),
-			position.Z.ToString("N8", System.Globalization.CultureInfo.InvariantCulture)));
+			position.X.ToString("F8", System.Globalization.CultureInfo.InvariantCulture),
+			position.Y.ToString("F8", System.Globalization.CultureInfo.InvariantCulture),
+			position.Z.ToString("F8", System.Globalization.CultureInfo.InvariantCulture)));
 		if (Elevation.HasValue)
 		{
 			// The attribute is omitted when Elevation is null.

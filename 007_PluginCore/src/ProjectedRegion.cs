@@ -111,9 +111,11 @@ public class ProjectedRegion : FileNode
         // division yield infinity or NaN.
         UAxis = UAxis * Scale;
         VAxis = VAxis * Scale;
-        // GetNormal() is null unless the constructor that takes axisT was used, and dividing null
-        // here throws.
-        SetNormal(GetNormal() / Scale);
+        // GetNormal() is null unless the constructor that takes axisT was used.
+        if (GetNormal() != null)
+        {
+            SetNormal(GetNormal() / Scale);
+        }
         UvBox = new BoundingBoxUV(UvBox.Min.U / Scale, UvBox.Min.V / Scale, UvBox.Max.U / Scale, UvBox.Max.V / Scale);
 
         // Vertex coordinates are changed in place, so every holder of these RegionVertex objects
