@@ -116,7 +116,7 @@ public sealed class CylinderPairIndex
         double end = box.Max[1];
         XYZ startPoint = UnitConversion.FeetToMeters(transform.OfPoint(face.Origin + face.Axis * start));
         XYZ endPoint = UnitConversion.FeetToMeters(transform.OfPoint(face.Origin + face.Axis * end));
-        double radius = UnitConversion.FeetToMeters(transform.OfPoint(face.get_Radius(0)).GetLength());
+        double radius = UnitConversion.FeetToMeters(transform.OfVector(face.get_Radius(0)).GetLength());
         // Coordinates are reordered to (Y, Z, X) before the offset is added, so the offset is in
         // the reordered frame; an offset of (1,0,0) shifts the original Y.
         var first = new XYZ(startPoint.Y, startPoint.Z, startPoint.X) + this.offset;
@@ -148,7 +148,7 @@ public sealed class CylinderPairIndex
                     if (cylinder != null)
                     {
                         cylinders.Add(cylinder);
-                        radii.Add(UnitConversion.FeetToMeters(transform.OfPoint(cylinder.get_Radius(0))).GetLength());
+                        radii.Add(UnitConversion.FeetToMeters(transform.OfVector(cylinder.get_Radius(0))).GetLength());
                     }
                     else
                     {

@@ -153,9 +153,9 @@ public sealed class CylinderPairCache
         var cylLengthEnd = xb.Max.V;
         var startPnt = RevitUnits.FeetToMeters(transform.OfPoint(l.Origin + l.Axis * cylLength));
         var endPnt = RevitUnits.FeetToMeters(transform.OfPoint(l.Origin + l.Axis * cylLengthEnd));
-        // The radius vector is transformed as a point, so the transform's translation is included
-        // in its length.
-        var trueR = RevitUnits.FeetToMeters(transform.OfPoint(l.get_Radius(0)).GetLength());
+        // The radius vector is transformed as a vector, so the transform's translation stays out
+        // of its length.
+        var trueR = RevitUnits.FeetToMeters(transform.OfVector(l.get_Radius(0)).GetLength());
         // Axes are permuted to (Y, Z, X), and the region center is added after the conversion to
         // meters. For example, (1, 2, 3) with center (10, 0, 0) becomes (12, 3, 1).
         var refPnt1 = new XYZ(startPnt.Y, startPnt.Z, startPnt.X) + submissionRegionCenterPoint;
@@ -197,7 +197,7 @@ public sealed class CylinderPairCache
                 else if (item is CylindricalFace cys)
                 {
                     cyls.Add(cys);
-                    radiuses.Add(RevitUnits.FeetToMeters(transform.OfPoint(cys.get_Radius(0))).GetLength());
+                    radiuses.Add(RevitUnits.FeetToMeters(transform.OfVector(cys.get_Radius(0))).GetLength());
                 }
                 else
                     return null;
