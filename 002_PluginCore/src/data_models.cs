@@ -352,8 +352,8 @@ internal sealed class UploadSession2
         // files.
         this.UploadedFiles = exporter.ExportDrawings(this.GetSheets(), this.GetViews(), this.GetKeyValues());
 
-        // View conflicts run second and overwrite HasSheetConflict, so the final flag reflects
-        // views only.
+        // View conflicts run second and are combined into HasSheetConflict, so the final flag
+        // reflects sheets and views.
         this.UpdateSheetConflicts(this.GetSheets());
         this.UpdateViewConflicts(this.GetViews());
     }
@@ -368,7 +368,7 @@ internal sealed class UploadSession2
     private void UpdateViewConflicts(List<ReportSection> viewList)
     {
         // Unlike the sheet check, a null item list here throws.
-        this.HasSheetConflict = viewList.Exists(view => view.GetItems().Any());
+        this.HasSheetConflict |= viewList.Exists(view => view.GetItems().Any());
         this.HasLayoutConflict = viewList.Exists(view => view.GetSettings().Any());
     }
 

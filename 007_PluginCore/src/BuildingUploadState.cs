@@ -383,12 +383,12 @@ internal sealed class BuildingUploadState
 	}
 
 	/// <summary>
-	/// This overwrites the HasUnlinkedViews value set by UpdateViewFlags, so the sheet check
-	/// decides the final value.
+	/// This is combined with the HasUnlinkedViews value set by UpdateViewFlags, so both checks
+	/// decide the final value.
 	/// </summary>
 	private void UpdateSheetFlags(List<DrawingSheet> items)
 	{
-		HasUnlinkedViews = items.Exists(s => s.cej().Any());
+		HasUnlinkedViews |= items.Exists(s => s.cej().Any());
 		HasUnlinkedSheets = items.Exists(s => s.cen().Any());
 	}
 
