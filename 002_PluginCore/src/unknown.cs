@@ -190,6 +190,7 @@ internal sealed class SpatialPartitioner
         int pending = 1;
         var result = new List<KeyValuePair<PartitionNode, string>>();
         var ev = new ManualResetEvent(true);
+        Exception failure = null;
 
         while (Interlocked.CompareExchange(ref pending, 0, 0) > 0)
         {
@@ -218,6 +219,8 @@ internal sealed class SpatialPartitioner
                     Interlocked.Add(ref pending, 2);
                     Task.Run(() =>
                     {
+                        try
+                        {
                         int axis = current.bounds.Size().X > current.bounds.Size().Y ? 0 : 1;
                         // A merged chunk must exceed at least max, or an eighth of the node's
                         // indices, so a large node splits into a few coarse pieces rather than
@@ -236,6 +239,15 @@ internal sealed class SpatialPartitioner
                             }
                             ev.Set();
                         }
+                        }
+                        catch (Exception ex)
+                        {
+                            Volatile.Write(ref failure, ex);
+                            lock (queue)
+                            {
+                                ev.Set();
+                            }
+                        }
                     });
                 }
             }
@@ -250,7 +262,9 @@ internal sealed class SpatialPartitioner
             // set once a task has enqueued its children.
             if (remaining == 0 && Interlocked.CompareExchange(ref pending, 0, 0) > 0)
             {
-                ev.WaitOne();
+                if (Volatile.Read(ref failure) == null) ev.WaitOne();
+                var error = Volatile.Read(ref failure);
+                if (error != null) throw new AggregateException(error);
             }
         }
 
@@ -342,7 +356,7 @@ internal sealed class SpatialPartitioner
                 bool hasFace = faceIndex < fixedStarts.Count && i0 == fixedStarts[faceIndex];
                 // A fixed run covers six indices; any other item covers depth indices, which is 3
                 // for triangles and 2 for clusters.
-                int end = hasFace ? i0 + 6 : i0 + depth;
+                int end = hasFace ? i0 + 6 : Math.Min(i0 + depth, indices.Count);
 
                 float candidate = minVal;
                 if (axis == 0)
@@ -430,7 +444,7 @@ internal sealed class SpatialPartitioner
                     {
                         var target = j < mid ? left : right;
                         bool hasFace = f < fixedStarts.Count && j == fixedStarts[f];
-                        int end = hasFace ? j + 6 : j + depth;
+                        int end = hasFace ? j + 6 : Math.Min(j + depth, indices.Count);
 
                         if (hasFace)
                         {
