@@ -21,8 +21,8 @@ namespace BoxUpload
         }
 
         /// <summary>
-        /// These registered properties are separate from the CLR properties below, which use the
-        /// plain fields; the buttons follow the fields through PropertyChanged.
+        /// NextEnabled below reads and writes its registered property; PreviousEnabled uses a plain
+        /// field, which the buttons follow through PropertyChanged.
         /// </summary>
         public static readonly DependencyProperty NextEnabledProperty = DependencyProperty.Register(
           "NextEnabled", typeof(bool), typeof(WizardView), new PropertyMetadata(false));
@@ -54,14 +54,13 @@ namespace BoxUpload
         }
 
 
-        bool next = false;
         bool prev = false;
 
         /// <summary>
         /// Raising the event only on a real change keeps bindings from refreshing when the same
         /// value is set again.
         /// </summary>
-        public bool NextEnabled { get => next; set { if (next == value) return; next = value; OnPropertyChanged(nameof(NextEnabled)); } }
+        public bool NextEnabled { get => (bool)GetValue(NextEnabledProperty); set { if (NextEnabled == value) return; SetValue(NextEnabledProperty, value); OnPropertyChanged(nameof(NextEnabled)); } }
 
 
         public bool PreviousEnabled { get => prev; set { if (prev == value) return; prev = value; OnPropertyChanged(nameof(PreviousEnabled)); } }

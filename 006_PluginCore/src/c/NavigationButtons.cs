@@ -12,8 +12,6 @@ namespace c
 
 		private RoutedEventHandler secondButtonClicked;
 
-		private bool nextEnabled;
-
 		private bool previousEnabled;
 
 		private PropertyChangedEventHandler propertyChanged;
@@ -117,16 +115,16 @@ namespace c
 		{
 			get
 			{
-				return nextEnabled;
+				return (bool)GetValue(NextEnabledProperty);
 			}
 			set
 			{
 				// Equal values return early, so PropertyChanged fires only on a real change.
-				if (nextEnabled == value)
+				if (NextEnabled == value)
 				{
 					return;
 				}
-				nextEnabled = value;
+				SetValue(NextEnabledProperty, value);
 				OnPropertyChanged(pw.fiw(1487009373));
 			}
 		}

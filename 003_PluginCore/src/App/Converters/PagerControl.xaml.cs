@@ -41,16 +41,16 @@ namespace App.Converters
         {
             PreviousClicked -= handler;
         }
-        bool _nextEnabled, _previousEnabled;
+        bool _previousEnabled;
         public bool NextEnabled
         {
-            get { return _nextEnabled; }
+            get { return (bool)GetValue(NextEnabledProperty); }
             set
             {
                 // Setting the same value raises no PropertyChanged, so bound buttons update only
                 // on a real change.
-                if (_nextEnabled == value) return;
-                _nextEnabled = value;
+                if (NextEnabled == value) return;
+                SetValue(NextEnabledProperty, value);
                 OnPropertyChanged("NextEnabled");
             }
         }

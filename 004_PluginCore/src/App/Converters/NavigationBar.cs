@@ -21,8 +21,8 @@ namespace App.Converters
         }
 
         /// <summary>
-        /// The registered names match the CLR properties, but those properties use private fields
-        /// rather than GetValue and SetValue.
+        /// The registered names match the CLR properties. NextEnabled reads and writes its
+        /// registered property; PreviousEnabled uses a private field.
         /// </summary>
         public static readonly DependencyProperty NextEnabledProperty =
             DependencyProperty.Register("NextEnabled", typeof(bool), typeof(NavigationBar), new PropertyMetadata(false));
@@ -65,12 +65,11 @@ namespace App.Converters
             this.backClickHandler(sender, e);
         }
 
-        private bool nextEnabled;
         /// <summary>
         /// Assigning an unchanged value raises no notification, which avoids redundant binding
         /// updates.
         /// </summary>
-        public bool NextEnabled { get { return nextEnabled; } set { if (nextEnabled == value) return; nextEnabled = value; NotifyPropertyChanged("NextEnabled"); } }
+        public bool NextEnabled { get { return (bool)GetValue(NextEnabledProperty); } set { if (NextEnabled == value) return; SetValue(NextEnabledProperty, value); NotifyPropertyChanged("NextEnabled"); } }
         private bool previousEnabled;
         public bool PreviousEnabled { get { return previousEnabled; } set { if (previousEnabled == value) return; previousEnabled = value; NotifyPropertyChanged("PreviousEnabled"); } }
 
