@@ -73,7 +73,7 @@ namespace Calbedex.Plugins.Revit
 				{
 					try {
 						var serializer = new XmlSerializer(type);
-						var reader = new StreamReader(fileToLoad);
+						using var reader = new StreamReader(fileToLoad);
 						// An empty file falls back to the compiled defaults.
 						if (reader != null && !reader.EndOfStream) {
 							var data = serializer.Deserialize(reader) as Settings;

@@ -161,16 +161,17 @@ namespace Calbedex.Plugins.Revit
                     try
                     {
                         var loader = new XmlSerializer(settingsType);
-                        var reader = new StreamReader(file);
-
-                        // An empty file is treated as not set, and the defaults are kept.
-                        if (reader != null // valid input-file
-                        && !reader.EndOfStream) // new file
+                        using (var reader = new StreamReader(file))
                         {
-                            Settings customSettings = loader.Deserialize(reader) as Settings;
-                            reader.Close();
-                            if (customSettings != null)
-                                return customSettings;
+                            // An empty file is treated as not set, and the defaults are kept.
+                            if (reader != null // valid input-file
+                            && !reader.EndOfStream) // new file
+                            {
+                                Settings customSettings = loader.Deserialize(reader) as Settings;
+                                reader.Close();
+                                if (customSettings != null)
+                                    return customSettings;
+                            }
                         }
                     }
                     catch (Exception)

@@ -109,7 +109,7 @@ namespace Calbedex.Plugins.Revit
                     try
                     {
                         XmlSerializer xmlSerializer = new XmlSerializer(type);
-                        StreamReader streamReader = new StreamReader(text);
+                        using StreamReader streamReader = new StreamReader(text);
                         // An empty file, or one that fails to deserialize, falls back to a fresh
                         // instance with default field values.
                         if (streamReader != null && streamReader.EndOfStream == false)

@@ -96,7 +96,7 @@ namespace Calbedex.Plugins.Revit
                     try
                     {
                         XmlSerializer serializer = new XmlSerializer(type);
-                        StreamReader streamReader = new StreamReader(settingsFile);
+                        using StreamReader streamReader = new StreamReader(settingsFile);
                         // An empty file falls through to the defaults.
                         if (streamReader != null && !streamReader.EndOfStream)
                         {

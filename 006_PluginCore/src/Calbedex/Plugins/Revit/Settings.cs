@@ -72,7 +72,7 @@ namespace Calbedex.Plugins.Revit
                     try
                     {
                         XmlSerializer serializer = new XmlSerializer(type);
-                        StreamReader file = new StreamReader(path);
+                        using StreamReader file = new StreamReader(path);
                         // An empty file would make Deserialize throw, so it falls straight through
                         // to the defaults.
                         if (file != null && !(file.EndOfStream))

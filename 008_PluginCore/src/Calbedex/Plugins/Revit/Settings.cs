@@ -90,7 +90,7 @@ namespace Calbedex.Plugins.Revit
                     try
                     {
                         var serializer = new XmlSerializer(settingsType);
-                        var reader = new StreamReader(settingsFile);
+                        using var reader = new StreamReader(settingsFile);
                         // An empty file falls back to defaults instead of failing to deserialize.
                         if (reader != null && !reader.EndOfStream)
                         {
