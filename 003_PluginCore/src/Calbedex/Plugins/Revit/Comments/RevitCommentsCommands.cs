@@ -150,6 +150,7 @@ namespace Calbedex.Plugins.Revit.Comments
             if (!model.ViewPoint.IsValid() || !model.Direction.IsValid())
             {
                 _host.navigation.UnsupportedModel();
+                return;
             }
 
             CacheElements(doc);
