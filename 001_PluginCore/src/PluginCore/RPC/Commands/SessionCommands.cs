@@ -48,14 +48,14 @@ namespace PluginCore.RPC.Commands
                        }
 
                      /// <summary>
-                     /// Enum.TryParse is case-sensitive in this overload, and its result is
-                     /// ignored: an unknown or null name leaves modeEnum at the enum's default
-                     /// value, and that value is still checked.
+                     /// Enum.TryParse is case-sensitive in this overload; an unknown or null name
+                     /// is reported as not permitted.
                      /// </summary>
                      public bool IsModulePermittedForProject(string module)
                        {
                            CADModulesEnum modeEnum;
-                           Enum.TryParse<CADModulesEnum>(module, out modeEnum);
+                           if (!Enum.TryParse<CADModulesEnum>(module, out modeEnum))
+                               return false;
                            // The false argument is passed through as is; it only says whether
                            // an access-denied message is shown.
                            return AppSession.HasModuleAccess(modeEnum, false);

@@ -45,10 +45,13 @@ namespace PluginCore.RPC.Commands
 
         public bool IsModulePermittedForProject(string module)
         {
-            // When the name does not match a CADModulesEnum member, TryParse leaves cadModule at
-            // the enum's default (underlying value 0), and that value is what gets checked.
+            // When the name does not match a CADModulesEnum member, the module is reported as
+            // not permitted.
             // Matching is case-sensitive.
-            Enum.TryParse(module, out CADModulesEnum cadModule);
+            if (!Enum.TryParse(module, out CADModulesEnum cadModule))
+            {
+                return false;
+            }
             return SessionContext.IsModulePermittedForProject(cadModule, false);
         }
     }

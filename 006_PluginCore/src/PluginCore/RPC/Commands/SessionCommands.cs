@@ -16,9 +16,9 @@ namespace PluginCore.RPC.Commands
         public bool IsLoggedIn() => Session.Instance.IsLoggedIn();
         public bool IsModulePermittedForProject(string module)
         {
-            // Parsing is case-sensitive; a null or unknown name leaves castEnum at the enum's zero
-            // value, and that value is checked.
-            Enum.TryParse(module, out CADModulesEnum castEnum);
+            // Parsing is case-sensitive; a null or unknown name is reported as not permitted.
+            if (!Enum.TryParse(module, out CADModulesEnum castEnum))
+                return false;
             return Session.Instance.IsModulePermittedForProject(castEnum, false);
         }
     }

@@ -43,9 +43,9 @@ namespace PluginCore.RPC.Commands
 		/// </summary>
 		public bool IsModulePermittedForProject(string module)
 		{
-			// The parse result is ignored: a null, empty or unrecognised name leaves cadmodule at
-			// the enum's default value, and that value is what gets checked.
-			Enum.TryParse<CADModulesEnum>(module, out var cadmodule);
+			// A null, empty or unrecognised name is reported as not permitted.
+			if (!Enum.TryParse<CADModulesEnum>(module, out var cadmodule))
+				return false;
 			// The second argument is always false for calls arriving through this command.
 			return SessionState.IsModulePermittedForProject(cadmodule, false);
 		}

@@ -51,13 +51,12 @@ namespace PluginCore.RPC.Commands
         /// <returns></returns>
         public bool IsModulePermittedForProject(string module)
         {
-            // TryParse's result is ignored, so an unknown or null name leaves cadModule at
-            // default(CADModulesEnum), which is the enum's zero value. The check then runs against
-            // that value instead of failing.
+            // An unknown or null name is reported as not permitted.
             CADModulesEnum cadModule;
             // Matching is case-sensitive; a number as a string also parses, even if no member has
             // that value.
-            System.Enum.TryParse(module, out cadModule);
+            if (!System.Enum.TryParse(module, out cadModule))
+                return false;
             return ProjectSession.IsModulePermitted(cadModule, false);
         }
     }
