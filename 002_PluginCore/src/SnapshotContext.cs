@@ -84,8 +84,8 @@ internal sealed class FileScanResult
                 this.ItemsByKey[asp.FileName] = asp;
             }
         }
-        // Overwrites the file type reported by ParseDrawing with the parameter, which defaults to
+        // Overwrites the file type reported by ParseDrawing with the parameter, unless it is
         // unknown.
-        this.FileTypes = filetype;
+        if ( filetype != DrawingLoader.filetypes.unknown ) this.FileTypes = filetype;
     }
 }

@@ -53,7 +53,7 @@ internal sealed class ViewLoader {
       }
     }
 
-    // This overwrites the fileType output from lxl with fType, which defaults to unknown.
-    this.fileType = fType;
+    // This overwrites the fileType output from lxl with fType, unless fType is unknown.
+    if (fType != avz.filetypes.unknown) this.fileType = fType;
   }
 }
