@@ -132,8 +132,8 @@ internal abstract partial class BuildingSelectorBase<T> : WebPageBase, ICommitHa
 
         int? projectId = this.view.GetProject()?.ID;
 
-        // With no project, selection keeps its earlier value, which may be null or left from an
-        // earlier call.
+        // With no project, there is no selection and the commit is refused.
+        this.selection = null;
         if (projectId.HasValue)
         {
             this.selection = client.SelectBuildingModel(projectId.Value, model.BuildingID, model.BuildingModelID, modelGuid, modelName);
