@@ -107,7 +107,9 @@ namespace Calbedex.Plugins.Revit.Comments
             SelectedElements = GetSelectedElements(log);
             // Elements already recorded as drawn are excluded, leaving only candidates for the
             // hidden list.
-            ElementFilter filter = new ExclusionFilter(visibleIds);
+            ElementFilter filter = visibleIds.Count > 0
+                ? (ElementFilter)new ExclusionFilter(visibleIds)
+                : new ElementIsElementTypeFilter(true);
             List<Element> list = (from a in new FilteredElementCollector(uidoc.Document)
                                   .WhereElementIsNotElementType()
                                   .WhereElementIsViewIndependent()
