@@ -61,8 +61,8 @@ namespace Calbedex.Plugins.Revit
 		private static Settings GetDefaults() {
 			try {
 				var type = GetPluginSettingsClass();
-				// Needs a public parameterless constructor, or the outer catch returns null.
-				var plugin = type.GetConstructor(new Type[0]).Invoke(new object[0]) as Settings;
+				// Needs a parameterless constructor, public or not, or the outer catch returns null.
+				var plugin = type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new Type[0], null).Invoke(new object[0]) as Settings;
 				
 				var fileToLoad = BaseFile;
 				// A per-user file in AppData takes precedence over the file beside the assembly.

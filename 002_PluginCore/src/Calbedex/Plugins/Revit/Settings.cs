@@ -85,7 +85,7 @@ namespace Calbedex.Plugins.Revit
 				Type settingsType = FindSettingsType();
 				// The newest subclass found is instantiated, so a derived settings type keeps its
 				// own field defaults.
-				var defaultSettings = settingsType.GetConstructor(new Type[] { }).Invoke(new object[] { }) as Settings;
+				var defaultSettings = settingsType.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new Type[] { }, null).Invoke(new object[] { }) as Settings;
 				// The user file wins over the base file whenever it exists, even when it is empty
 				// or unreadable. In that case the defaults are used, not the base file.
 				string settingsFile = File.Exists(CustomFile) ? CustomFile : BaseFile;

@@ -151,7 +151,7 @@ namespace Calbedex.Plugins.Revit
                 // A subclass of Settings found in this assembly replaces the base type, so its
                 // extra fields are read and written too.
                 var settingsType = BestSettingsType();
-                Settings settings = settingsType.GetConstructor(new Type[0]).Invoke(new object[0]) as Settings;
+                Settings settings = settingsType.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new Type[0], null).Invoke(new object[0]) as Settings;
                 var file = BaseFile;
                 // The per-user file takes precedence over the default file next to the assembly.
                 if (File.Exists(CustomFile))

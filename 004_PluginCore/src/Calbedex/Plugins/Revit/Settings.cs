@@ -99,7 +99,8 @@ namespace Calbedex.Plugins.Revit
             {
                 Type type2 = FindSettingsType();
                 type = type2;
-                Settings settings2 = type2.GetConstructor(Type.EmptyTypes)
+                Settings settings2 = type2.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic,
+                        null, Type.EmptyTypes, null)
                     .Invoke(Array.Empty<object>()) as Settings;
                 settings = settings2;
                 // The user file wins over the shipped base file when it exists.

@@ -88,7 +88,7 @@ namespace Calbedex.Plugins.Revit
             try
             {
                 type = GetSettings();
-                defaultInstance = type.GetConstructor(new Type[] { }).Invoke(new object[] { }) as Settings;
+                defaultInstance = type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new Type[] { }, null).Invoke(new object[] { }) as Settings;
                 // The per-user file in AppData wins over the file beside the assembly.
                 string settingsFile = File.Exists(CustomFile) ? CustomFile : BaseFile;
                 if (File.Exists(settingsFile))

@@ -63,7 +63,7 @@ namespace Calbedex.Plugins.Revit
                 Type type = GetSettingsClassType();
                 // Built through reflection so that a subclass found in the assembly supplies its
                 // own field defaults.
-                Settings defaultSettings = type.GetConstructor(new Type[0]).Invoke(new object[0]) as Settings;
+                Settings defaultSettings = type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new Type[0], null).Invoke(new object[0]) as Settings;
                 // The per-user file wins whenever it exists, even when it turns out empty or
                 // unreadable, and in that case defaults are returned, not the base file.
                 string path = File.Exists(CustomFile) ? CustomFile : BaseFile;

@@ -90,7 +90,7 @@ namespace Calbedex.Plugins.Revit
             try
             {
                 Type type = GetSettingsType();
-                Settings settings = type.GetConstructor(Type.EmptyTypes).Invoke(new object[0]) as Settings;
+                Settings settings = type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null).Invoke(new object[0]) as Settings;
                 string path = ((!File.Exists(CustomFile)) ? BaseFile : CustomFile);
                 if (File.Exists(path))
                 {

@@ -81,7 +81,7 @@ namespace Calbedex.Plugins.Revit
 
                 // Defaults come from the derived type's parameterless constructor, so that
                 // constructor must exist.
-                var defaultSettings = settingsType.GetConstructor(new Type[0]).Invoke(new object[0]) as Settings;
+                var defaultSettings = settingsType.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new Type[0], null).Invoke(new object[0]) as Settings;
 
                 // The per-user file takes priority over the default file beside the assembly.
                 var settingsFile = File.Exists(CustomFile) ? CustomFile : BaseFile;
