@@ -42,9 +42,10 @@ namespace PluginCore.RPC.Commands
         public bool IsModulePermittedForProject(string module)
         {
             CADModulesEnum m;
-            // The parse result is ignored. If the name is unknown, null or differs in case, m
-            // stays default(CADModulesEnum) and the check runs for that value instead.
-            Enum.TryParse<CADModulesEnum>(module, out m);
+            // If the name is unknown, null or differs in case, the module is reported as
+            // not permitted.
+            if (!Enum.TryParse<CADModulesEnum>(module, out m))
+                return false;
             return AppInfo.glv(m, false);
         }
     }
