@@ -103,9 +103,8 @@ internal sealed class TableWriter
     /// </summary>
     public TableWriter Write(bool value)
     {
-       // The text already ends in a tab and Write(string) adds another, so a bool leaves an empty
-       // field after it in the row.
-       Write(value ? "true\t" : "false\t");
+       // Write(string) adds the tab that ends the field.
+       Write(value ? "true" : "false");
        return this;
     }
 
