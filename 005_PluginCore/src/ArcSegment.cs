@@ -20,31 +20,32 @@ internal sealed class ArcSegment : ElementReader
 
     public override string ToString()
     {
-        // Number formatting follows the current culture here, unlike Parse, which reads with
-        // Formats.jjo.
+        // Numbers are written with Formats.jjo, the format Parse reads with.
         return string.Concat(new string[12]
         {
             StringTable.cxg(-417470826),
-            StartPoint.X.ToString(),
+            StartPoint.X.ToString(Formats.jjo),
             StringTable.cxg(-417500752),
-            StartPoint.Y.ToString(),
+            StartPoint.Y.ToString(Formats.jjo),
             StringTable.cxg(-417500752),
-            EndPoint.X.ToString(),
+            EndPoint.X.ToString(Formats.jjo),
             StringTable.cxg(-417500752),
-            EndPoint.Y.ToString(),
+            EndPoint.Y.ToString(Formats.jjo),
             StringTable.cxg(-417500752),
-            CenterPoint.X.ToString(),
+            CenterPoint.X.ToString(Formats.jjo),
             StringTable.cxg(-417500752),
-            CenterPoint.Y.ToString()
+            CenterPoint.Y.ToString(Formats.jjo)
         });
     }
 
     /// <summary>
-    /// Only the start point is shifted; end and center stay as they were.
+    /// Start, end and center points are all shifted by the offset.
     /// </summary>
     public override void WriteItem(Point2D2 offset)
     {
         StartPoint += offset;
+        EndPoint += offset;
+        CenterPoint += offset;
     }
 
     public override void WriteNumber(double value)
