@@ -529,10 +529,10 @@ internal sealed class PackageWriter2
 
 	public void SavePackage(bool useBlocks, string path, string statsPath)
 	{
-		// Statistics are taken from the model before writing. The counts divide lengths by 2 for
-		// segment pairs and by 3 for triangles, with integer division. For example, 7 indices
+		// Statistics are taken from the model before writing. Each segment entry is one point, and
+		// triangles divide index lengths by 3 with integer division. For example, 7 indices
 		// count as 2 triangles.
-		int byteHalfLengths = this.model.entries.Sum((ParallelTableBuilder pp) => Enumerable.Sum<SegmentedChunk>(pp.Components, (SegmentedChunk gm) => gm.Segments.Length / 2));
+		int byteHalfLengths = this.model.entries.Sum((ParallelTableBuilder pp) => Enumerable.Sum<SegmentedChunk>(pp.Components, (SegmentedChunk gm) => gm.Segments.Length));
 		int msg = this.model.entries.Sum((ParallelTableBuilder pp) => pp.Groups.Sum((ShapeCollection gm) => gm.shapes.Length) + pp.Records.Sum((PatchItem gm) => gm.LocalVertices.Length)) + this.model.descriptors.Sum((KeyValuePair<string, DrawingSnapshot> pp) => pp.Value.Layers.Length);
 		int triangleCount = this.model.entries.Sum((ParallelTableBuilder pp) => pp.Groups.Sum((ShapeCollection gm) => gm.indices.Length / 3) + pp.Records.Sum((PatchItem gm) => gm.Indices.Length / 3)) + this.model.descriptors.Sum((KeyValuePair<string, DrawingSnapshot> pp) => (pp.Value.Indices != null ? pp.Value.Indices.Length : 0) / 3);
 		long totalBytes = 0L;

@@ -465,14 +465,14 @@ internal sealed class ArchiveExporter
 
     public void Export(bool useBuffers, string archivePath, string reportPath)
     {
-        // Each point takes two entries in ehv, so its length is halved. For example, 10 entries
-        // make 5 points.
-        int polygonPoints = _model.bor.Sum(layer => layer.Nodes.Sum(node => node.ehv.Length / 2));
+        // Each entry in ehv is one point, so its length is the point count. For example, 10 entries
+        // make 10 points.
+        int polygonPoints = _model.bor.Sum(layer => layer.Nodes.Sum(node => node.ehv.Length));
         int pointCount = _model.bor.Sum(layer => layer.Edges.Sum(edge => edge.loe.Length) + layer.Faces.Sum(face => face.jvr.Length))
             + _model.bot.Sum(style => style.Value.lqy.Length);
         // Every three indices form one triangle, and any remainder is dropped by integer division.
         int triangleCount = _model.bor.Sum(layer => layer.Edges.Sum(edge => edge.lof.Length / 3) + layer.Faces.Sum(face => face.jvs.Length / 3))
-            + _model.bot.Sum(style => style.Value.lqz.Length / 3);
+            + _model.bot.Sum(style => (style.Value.lqz != null ? style.Value.lqz.Length : 0) / 3);
         long imageBytes = 0L;
         List<Buffers.BufferUsage> list = new List<Buffers.BufferUsage>();
         list.Add(Buffers.BufferUsage.UShortIndices);
