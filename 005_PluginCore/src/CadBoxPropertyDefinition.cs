@@ -121,7 +121,11 @@ internal sealed class CadBoxPropertyDefinition : BasePropertyDefinition
                 // case.
                 return date.HasValue ? date.GetValueOrDefault().ToString() : null;
             case PropertyTypeEnum.Enum:
-                // Throws if DropdownValue is null; only a null SelectedEntry is handled.
+                // A null DropdownValue gives an empty string; a null SelectedEntry gives null.
+                if (boxProperty.DropdownValue == null)
+                {
+                    return string.Empty;
+                }
                 CAD_DropdownEntry entry = boxProperty.DropdownValue.SelectedEntry;
                 return entry?.ToString();
             default:
