@@ -15,7 +15,7 @@ namespace Calbedex.Plugins.Revit
         /// Field order and sizes must match the native OSVERSIONINFOEX layout, since RtlGetVersion
         /// writes straight into it.
         /// </summary>
-        [StructLayout(LayoutKind.Sequential)]
+        [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode)]
         internal struct OsVersionInfo
         {
             internal int Size;
