@@ -71,11 +71,15 @@ namespace Calbedex.Plugins.Revit.Comments
             #endregion
             // Excludes every id the export already reached, so the collector only yields elements
             // the export never reported.
-            ExclusionFilter filter = new ExclusionFilter(visibleIds);
+            ExclusionFilter filter = visibleIds.Count > 0 ? new ExclusionFilter(visibleIds) : null;
+            FilteredElementCollector collector = new FilteredElementCollector(doc).WhereElementIsNotElementType().WhereElementIsViewIndependent();
+            if (filter != null)
+            {
+                collector.WherePasses(filter);
+            }
             // Kept only if hidden in the active view or not shown under reveal-hidden mode, and
             // only if they have geometry in this view.
-            List<Element> visibleElements = new FilteredElementCollector(doc).WhereElementIsNotElementType().WhereElementIsViewIndependent()
-                                            .WherePasses(filter)
+            List<Element> visibleElements = collector
                                             .Where(a => a.IsHidden(doc.ActiveView) || !doc.ActiveView.IsElementVisibleInTemporaryViewMode(TemporaryViewMode.RevealHiddenElements, a.Id))
                                             .Where(a =>
                                             {
