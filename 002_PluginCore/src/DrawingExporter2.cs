@@ -304,8 +304,10 @@ internal sealed class DrawingExporter2
                     List<Curve> curves = new List<Curve>();
                     foreach (GeometryObject geometryObject in geometry)
                     {
-                        // Assumes every top-level geometry object is a GeometryInstance. Anything
-                        // else throws and the door is skipped.
+                        // Only the symbol geometry of each GeometryInstance gives curves; other
+                        // top-level objects are passed over.
+                        if (!(geometryObject is GeometryInstance))
+                            continue;
                         curves.AddRange((geometryObject as GeometryInstance).SymbolGeometry
                             .Where(g => g is Curve && (g as Curve).IsBound)
                             .Select(g => (Curve)g)

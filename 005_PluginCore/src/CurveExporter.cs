@@ -48,6 +48,10 @@ public sealed class CurveExporter
 						List<Curve> list3 = new List<Curve>();
 						foreach (GeometryObject geometryObject in geometry)
 						{
+							if (!(geometryObject is GeometryInstance))
+							{
+								continue;
+							}
 							// Only bound curves from the symbol geometry are kept, in symbol
 							// coordinates, so the instance transform is applied later when
 							// converting.

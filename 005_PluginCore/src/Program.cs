@@ -266,7 +266,8 @@ internal sealed class ExportUtilities
                     GeometryElement geometry = door.get_Geometry(options);
                     List<Curve> curves = new List<Curve>();
                     foreach (GeometryObject geometryObject in geometry)
-                        curves.AddRange((geometryObject as GeometryInstance).SymbolGeometry.Where(g => g is Curve && ((Curve)g).IsBound).Select(g => (Curve)g).ToList());
+                        if (geometryObject is GeometryInstance)
+                            curves.AddRange((geometryObject as GeometryInstance).SymbolGeometry.Where(g => g is Curve && ((Curve)g).IsBound).Select(g => (Curve)g).ToList());
                     if (curves.Count() < 1)
                         continue;
                     curveSet = new CurveSet();
