@@ -151,7 +151,7 @@ public sealed class FaceSignatureCache
         double v = bb.Max[1];
         XYZ startPoint = UnitConverter.FeetToMetres(transform.OfPoint(face.Origin + face.Axis * u));
         XYZ endPoint = UnitConverter.FeetToMetres(transform.OfPoint(face.Origin + face.Axis * v));
-        double radius = UnitConverter.FeetToMetres(transform.OfPoint(face.get_Radius(0)).GetLength());
+        double radius = UnitConverter.FeetToMetres(transform.OfVector(face.get_Radius(0)).GetLength());
         // Axes are rotated (X,Y,Z) to (Y,Z,X) after conversion to metres, then the offset is
         // added; e.g. (1,2,3) with zero offset becomes (2,3,1).
         XYZ transformedPointStart = new XYZ(startPoint.Y, startPoint.Z, startPoint.X) + transformOffset;
@@ -191,7 +191,7 @@ public sealed class FaceSignatureCache
                     if (cylinderFace != null)
                     {
                         cylindricalFaces.Add(cylinderFace);
-                        radii.Add(UnitConverter.FeetToMetres(transform.OfPoint(cylinderFace.get_Radius(0))).GetLength());
+                        radii.Add(UnitConverter.FeetToMetres(transform.OfVector(cylinderFace.get_Radius(0))).GetLength());
                         continue;
                     }
 
