@@ -41,8 +41,8 @@ internal sealed class GeometryHelper
         List<Point2D2> result = new List<Point2D2>();
         result.AddRange((IEnumerable<Point2D2>)GeometryHelper.IntersectCircle(sector.eks, sector.eku, view.ggx.X, view.ggx.Y, view.ggy.X - view.ggx.X, 0.0));
         result.AddRange((IEnumerable<Point2D2>)GeometryHelper.IntersectCircle(sector.eks, sector.eku, view.ggx.X, view.ggx.Y, 0.0, view.ggy.Y - view.ggx.Y));
-        result.AddRange((IEnumerable<Point2D2>)GeometryHelper.IntersectCircle(sector.eks, sector.eku, view.ggy.X, view.ggy.Y, view.ggy.X - view.ggx.X, 0.0));
-        result.AddRange((IEnumerable<Point2D2>)GeometryHelper.IntersectCircle(sector.eks, sector.eku, view.ggy.X, view.ggy.Y, 0.0, view.ggy.Y - view.ggx.Y));
+        result.AddRange((IEnumerable<Point2D2>)GeometryHelper.IntersectCircle(sector.eks, sector.eku, view.ggy.X, view.ggy.Y, view.ggx.X - view.ggy.X, 0.0));
+        result.AddRange((IEnumerable<Point2D2>)GeometryHelper.IntersectCircle(sector.eks, sector.eku, view.ggy.X, view.ggy.Y, 0.0, view.ggx.Y - view.ggy.Y));
         return result;
     }
 
