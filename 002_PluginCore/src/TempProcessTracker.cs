@@ -55,6 +55,12 @@ internal sealed class TempProcessTracker
             catch (ArgumentException)
             {
             }
+            catch (InvalidOperationException)
+            {
+            }
+            catch (System.ComponentModel.Win32Exception)
+            {
+            }
         }
         // Killed and exited entries are both left out, so the next call sees only processes that
         // are still running but did not match.

@@ -43,14 +43,20 @@ internal sealed class Helpers
             catch (ArgumentException)
             {
             }
+            catch (InvalidOperationException)
+            {
+            }
+            catch (System.ComponentModel.Win32Exception)
+            {
+            }
         }
         byte[] updated = Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(remaining));
         File.WriteAllBytes(registryPath, updated);
     }
 
     /// <summary>
-    /// Returns the six face-centre coordinates of the box. Each point carries one axis value and
-    /// zeros on the other two. For min (0,0,0) and max (2,4,6), left is (0,0,0) and top is (0,0,6).
+    /// Returns the six face-centre coordinates of the box. Each point moves from the centre along
+    /// one axis only. For min (0,0,0) and max (2,4,6), left is (0,2,3) and top is (1,2,6).
     /// </summary>
     public static List<Point3D> SplitBoundsIntoSix(Point3D min, Point3D max)
     {
@@ -62,12 +68,12 @@ internal sealed class Helpers
         double halfX = Math.Abs(min.X - max.X) / 2;
         double halfY = Math.Abs(min.Y - max.Y) / 2;
         double halfZ = Math.Abs(min.Z - max.Z) / 2;
-        Point3D left = new Point3D(center.X - halfX, 0, 0);
-        Point3D right = new Point3D(center.X + halfX, 0, 0);
-        Point3D front = new Point3D(0, center.Y - halfY, 0);
-        Point3D back = new Point3D(0, center.Y + halfY, 0);
-        Point3D bottom = new Point3D(0, 0, center.Z - halfZ);
-        Point3D top = new Point3D(0, 0, center.Z + halfZ);
+        Point3D left = new Point3D(center.X - halfX, center.Y, center.Z);
+        Point3D right = new Point3D(center.X + halfX, center.Y, center.Z);
+        Point3D front = new Point3D(center.X, center.Y - halfY, center.Z);
+        Point3D back = new Point3D(center.X, center.Y + halfY, center.Z);
+        Point3D bottom = new Point3D(center.X, center.Y, center.Z - halfZ);
+        Point3D top = new Point3D(center.X, center.Y, center.Z + halfZ);
         return new List<Point3D>(new Point3D[]
         {
             left, right, front, back, bottom, top
