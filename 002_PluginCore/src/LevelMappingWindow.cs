@@ -104,7 +104,7 @@ internal sealed class LevelMappingWindow : ViewRequest
 					int key = GetCustomInt(current.GetLevel().ExternalID);
 					mappedDatums.Entries.Add(new CAD_DropdownEntry
 					{
-						DisplayValue = current.GetLevel().Name + StringResolver.Decode(344078840) + current.GetLevel().Elevation.Value.ToString(StringResolver.Decode(344078823), CultureInfo.InvariantCulture) + StringResolver.Decode(344145056),
+						DisplayValue = current.GetLevel().Name + StringResolver.Decode(344078840) + current.GetLevel().Elevation?.ToString(StringResolver.Decode(344078823), CultureInfo.InvariantCulture) + StringResolver.Decode(344145056),
 						Key = key,
 						Id = current.GetLevel().ExternalID,
 						Details = null

@@ -135,7 +135,7 @@ internal sealed class LevelSelectionPanel : PageBase
 					int key = GetEntryKey(lC.dib().ExternalID);
 					dropdown.Entries.Add(new CAD_DropdownEntry
 					{
-						DisplayValue = lC.dib().Name + StringTable.cxg(-417501626) + lC.dib().Elevation.Value.ToString(StringTable.cxg(-417501607), System.Globalization.CultureInfo.InvariantCulture) + StringTable.cxg(-417567970),
+						DisplayValue = lC.dib().Name + StringTable.cxg(-417501626) + lC.dib().Elevation?.ToString(StringTable.cxg(-417501607), System.Globalization.CultureInfo.InvariantCulture) + StringTable.cxg(-417567970),
 						Key = key,
 						Id = lC.dib().ExternalID,
 						Details = null

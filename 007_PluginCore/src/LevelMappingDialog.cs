@@ -82,7 +82,7 @@ internal sealed class LevelMappingDialog : DialogWindowBase
           int externalId = this.HashExternalId(matcher.Row.csd().ExternalID);
           cadDropdown.Entries.Add(new CAD_DropdownEntry()
           {
-            DisplayValue = matcher.Row.csd().Name + ResourceDecoder.GetString(1125788732) + matcher.Row.csd().Elevation.Value.ToString(ResourceDecoder.GetString(1125788707), CultureInfo.InvariantCulture) + ResourceDecoder.GetString(1125853627),
+            DisplayValue = matcher.Row.csd().Name + ResourceDecoder.GetString(1125788732) + matcher.Row.csd().Elevation?.ToString(ResourceDecoder.GetString(1125788707), CultureInfo.InvariantCulture) + ResourceDecoder.GetString(1125853627),
             Key = new int?(externalId),
             Id = matcher.Row.csd().ExternalID,
             Details = null
