@@ -87,6 +87,6 @@ internal sealed class MainHostController : UploadPluginBase
 
     private void CloseWindow()
     {
-        window.Close();
+        window?.Close();
     }
 }
