@@ -25,6 +25,7 @@ internal sealed class PluginXmlState
         SetPrimaryDiscipline(string.Empty);
         SetSecondaryDiscipline(string.Empty);
         SetDisciplineSelection(new PluginWeb_DisciplineSelection());
+        SetMappings(new Dictionary<string, string>());
         // Null, not empty, so BuildPageXml omits the reference attribute until a name is set.
         SetReferenceName(null);
     }
@@ -126,8 +127,7 @@ internal sealed class PluginXmlState
         }
 
         WriteDisciplineSelection(root);
-        // GetMappings must be set before saving: it stays null until LoadMappings runs, and
-        // enumerating null throws.
+        // GetMappings starts empty and is replaced when LoadMappings runs.
         WriteMappings(root);
         if (!string.IsNullOrEmpty(selectionName))
         {
