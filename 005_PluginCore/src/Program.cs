@@ -1115,7 +1115,7 @@ internal sealed class ExportUtilities
                 uploadContext.cct[file.Guid] = view.Name;
                 try
                 {
-                    File.Delete(exported.jag);
+                    File.Delete(System.IO.Path.Combine(session.WorkDirectory, exported.jag));
                 }
                 catch (Exception)
                 {
@@ -1126,7 +1126,7 @@ internal sealed class ExportUtilities
                 AppLogger.GetInstance().Log(StringTable.cxg(-417517176) + (sheet != null ? StringTable.cxg(-417517132) : StringTable.cxg(-417510743)) + StringTable.cxg(-417517163) + view.Name, null, false, true);
                 try
                 {
-                    File.Delete(exported.jag);
+                    File.Delete(System.IO.Path.Combine(session.WorkDirectory, exported.jag));
                 }
                 catch (Exception)
                 {
@@ -2016,8 +2016,7 @@ internal sealed class ExportUtilities
             double width = 0d;
             double height = 0d;
             // The bounds start inverted so the first title block's box replaces them. With no
-            // title blocks they stay inverted, and the size below comes out negative, so the Max
-            // calls fall back to the width and height already found.
+            // title blocks the sheet outline is used instead.
             BoundingBoxUV titleBlockBounds = new BoundingBoxUV(float.MaxValue, float.MaxValue, -float.MaxValue, -float.MaxValue);
             foreach (Element element in titleBlocks)
             {
@@ -2044,6 +2043,8 @@ internal sealed class ExportUtilities
                 {
                 }
             }
+            if (titleBlockBounds.Min.U > titleBlockBounds.Max.U || titleBlockBounds.Min.V > titleBlockBounds.Max.V)
+                titleBlockBounds = vs.Outline;
             UV titleBlockSize = titleBlockBounds.Max - titleBlockBounds.Min;
             width = Math.Max(width, titleBlockSize.U);
             height = Math.Max(height, titleBlockSize.V);
