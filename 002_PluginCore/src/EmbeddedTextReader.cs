@@ -98,12 +98,10 @@ public sealed class EmbeddedTextReader
     {
         try
         {
-            // The first character read gives the number of bytes that follow. A value of -1 at end
-            // of file makes ReadBytes throw, and that is caught below.
+            // The whole file is read, using the stream length as the byte count.
             using (BinaryReader reader = new BinaryReader(File.Open(path, FileMode.Open, FileAccess.Read)))
             {
-                int length = reader.Read();
-                return reader.ReadBytes(length);
+                return reader.ReadBytes((int)reader.BaseStream.Length);
             }
         }
         catch (Exception)

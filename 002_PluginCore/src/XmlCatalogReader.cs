@@ -66,9 +66,9 @@ internal sealed class XmlCatalogReader
             if (placeholder != null)
             {
                 // Fills the placeholder marker in the text with the placeholder value; if the
-                // placeholder exists but the text attribute does not, Replace is called on null
-                // and the whole read drops into the empty-batch catch.
-                localizedText = localizedText.Replace(StringResolver.Decode(344109778) + placeholderKey + StringResolver.Decode(344109786), placeholderValue);
+                // placeholder exists but the text attribute does not, the text stays null so the
+                // fallback below builds it.
+                localizedText = localizedText?.Replace(StringResolver.Decode(344109778) + placeholderKey + StringResolver.Decode(344109786), placeholderValue);
             }
             string topic = item.Element(DefaultNamespace + StringResolver.Decode(344098393))?.Element(xns + StringResolver.Decode(344098331))?.Value;
             if (localizedText != null)

@@ -90,8 +90,8 @@ internal sealed class ProjectXmlReader
             if (referenceElement != null)
             {
                 // menuText is null here when the menu element or its attribute is absent, and
-                // Replace then throws; the catch in ReadFile turns that into empty lists.
-                menuText = menuText.Replace(StringTable.cxg(-417471124) + programRef + StringTable.cxg(-417471132), referenceReplacement);
+                // then stays null so the fallback below builds it.
+                menuText = menuText?.Replace(StringTable.cxg(-417471124) + programRef + StringTable.cxg(-417471132), referenceReplacement);
             }
 
             var priceElementPortion = currentHeader.Element(XmlNamespace + StringTable.cxg(-417476121))?.Element(nestedNamespace + StringTable.cxg(-417476187))?.Value;
@@ -393,9 +393,10 @@ internal sealed class ProjectXmlReader
 
 		var buildingTotalAmount = flattenElemnt.Element(XmlNamespace + StringTable.cxg(-417475443))
 		                             ?.Value;
-		// This parse uses the current culture instead of the fixed one above, so a decimal
-		// separator may be read differently on other machines.
+		// This parse uses the same fixed culture as the values above.
 		double.TryParse(buildingTotalAmount,
+		                NumberStyles.Any,
+		                invCultureInfo,
 		                out var resultAmount);
 
 		// Gradi strukturu bez memberInitializer-a
@@ -550,10 +551,8 @@ public sealed class DataBlockReader
             using (BinaryReader reader = new BinaryReader(File.Open(path, FileMode.Open,
                                                                    FileAccess.Read)))
             {
-                // The length passed to ReadBytes comes from reader.Read(), which consumes one
-                // character from the stream and returns its code, or -1 at end of file, so the
-                // number of bytes read depends on the first character of the file.
-                return reader.ReadBytes(reader.Read());
+                // The whole file is read, using the stream length as the byte count.
+                return reader.ReadBytes((int)reader.BaseStream.Length);
             }
         }
         catch (Exception)
