@@ -216,7 +216,7 @@ internal sealed class RecordDocument
             return x;
         }
 
-        else throw new NotImplementedException();
+        else return null;
     }
 
     private static string WriteValue(object value)

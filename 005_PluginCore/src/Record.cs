@@ -213,7 +213,7 @@ internal sealed class Record
             return DateTime.ParseExact(text.Substring(offset, text.Length - 1 - offset), StringTable.cxg(-417475566), CultureInfo.InvariantCulture);
         }
 
-        throw new NotSupportedException();
+        return null;
     }
 
     private static string Encode(object value)
