@@ -112,6 +112,8 @@ internal sealed class CommentsPaneApplication : CommentsModule
         // Marked inactive first so IsActive is false while base disposal runs; instance and
         // commands are cleared after it so the next GetInstance builds fresh ones.
         CommentsPaneApplication.SetActive(false);
+        if (CommentsPaneApplication.UiApplication != null)
+            CommentsPaneApplication.UiApplication.ViewActivating -= new EventHandler<ViewActivatingEventArgs>(this.OnViewActivating);
         base.Dispose();
         CommentsPaneApplication.instance = (CommentsPaneApplication) null;
         CommentsPaneApplication.commentsCommands = (RevitCommentsCommands) null;
@@ -267,7 +269,7 @@ internal sealed class CommentsPaneApplication : CommentsModule
     {
         // Switching views within one document keeps the pane; moving to another document hides and
         // disposes it.
-        if (object.Equals((object) args.NewActiveView.Document, (object) args.CurrentActiveView.Document))
+        if (object.Equals((object) args.NewActiveView.Document, (object) args.CurrentActiveView?.Document))
             return;
         this.HideAndDispose();
     }

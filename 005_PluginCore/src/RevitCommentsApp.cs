@@ -162,6 +162,10 @@ internal sealed class RevitCommentsApp : CommentsModuleBase
     public override void Dispose()
     {
         SetActive(false);
+        if (uiApp != null)
+        {
+            uiApp.ViewActivating -= OnViewActivating;
+        }
         base.Dispose();
         // Cleared without the lock, unlike SetInstance.
         instance = null;
@@ -183,6 +187,7 @@ internal sealed class RevitCommentsApp : CommentsModuleBase
         GetExporter().ShouldStopOnError = true;
 
         // Attach custom actions to view
+        uiApp.ActiveUIDocument.Application.ViewActivating -= OnViewActivating;
         uiApp.ActiveUIDocument.Application.ViewActivating += OnViewActivating;
         controlledApp.DockableFrameVisibilityChanged += OnDockableFrameVisibilityChanged;
 
@@ -342,7 +347,7 @@ internal sealed class RevitCommentsApp : CommentsModuleBase
     private void OnViewActivating(object sender, Autodesk.Revit.UI.Events.ViewActivatingEventArgs e)
     {
         // Switching views within the same document keeps the pane.
-        if (!Equals(e.NewActiveView.Document, e.CurrentActiveView.Document))
+        if (!Equals(e.NewActiveView.Document, e.CurrentActiveView?.Document))
         {
             DisposePane();
         }
