@@ -45,7 +45,7 @@ internal sealed partial class RoomAreaExporter
                     List<List<Point2D2>> boundaries = CreateSpace2DBoundaries(area, writer, offset);
                     // The parameterized path passes 2D loops and the area instead of triangles and
                     // heights.
-                    exporter.Attach(area.UniqueId, parameters, boundaries, area.Area);
+                    exporter.Attach(area.UniqueId, parameters, boundaries, UnitConversion.FeetToMeters(UnitConversion.FeetToMeters(area.Area)));
                     break;
             }
         }

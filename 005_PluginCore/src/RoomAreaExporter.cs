@@ -171,7 +171,7 @@ internal sealed class RoomAreaExporter
 				}
 				if (!handled)
 				{
-					writer.__n502fcc0625059a91045078c8(area.UniqueId, labels, loops, area.Area);
+					writer.__n502fcc0625059a91045078c8(area.UniqueId, labels, loops, UnitConverter.FeetToMetres(UnitConverter.FeetToMetres(area.Area)));
 				}
 				break;
 			}
