@@ -16,8 +16,8 @@ internal sealed class AxisRotation : SceneNode
 		{
 			throw new ArgumentException(string.Format(StringResolver.Decode(344142763), StringResolver.Decode(344067034), origin));
 		}
-		// Axis must pass IsNonFinite, be nonzero and have no negative component.
-		if (!axis.IsNonFinite() || axis == Vector32.Zero() || HasNegativeComponent(axis))
+		// Axis must pass IsNonFinite and be nonzero; a negative component is allowed.
+		if (!axis.IsNonFinite() || axis == Vector32.Zero())
 		{
 			throw new ArgumentException(string.Format(StringResolver.Decode(344142763), StringResolver.Decode(344067013), axis));
 		}

@@ -16,9 +16,9 @@ internal sealed class RotationOperation : TreeNode
         {
             throw new ArgumentException(string.Format(StringTable.cxg(-417569771), StringTable.cxg(-417506204), origin));
         }
-        // The axis must be valid, differ from Point3D.dqu(), and have no negative component; so
-        // (0, 1, 0) passes and (0, -1, 0) throws.
-        if (!axis.dsy() || axis == Point3D.dqu() || HasNegativeComponent(axis))
+        // The axis must be valid and differ from Point3D.dqu(); so
+        // (0, 1, 0) and (0, -1, 0) both pass.
+        if (!axis.dsy() || axis == Point3D.dqu())
         {
             throw new ArgumentException(string.Format(StringTable.cxg(-417569771), StringTable.cxg(-417506181), axis));
         }
