@@ -40,23 +40,33 @@ public abstract class ServiceClientBase
     protected ReturnType CallWithResult<ReturnType>(MethodBase b, object[] c)
     {
         string d = NewMessageId();
-        pendingCalls.Add(new ServiceWebView.PendingCall()
+        ServiceWebView.ReplyMessage item;
+        bool replied;
+        lock (replies)
         {
-            ServiceNamespace = ClientServiceNamespace,
-            CommandName = d,
-            Method = b,
-            Arguments = c,
-            IsSynchronous = false
-        });
-        // Waits up to callTimeout (five minutes) for one reply; if none arrives, the
-        // TimeoutException below is thrown and the queued call stays in pendingCalls.
-        if (replies.TryTake(out var item, callTimeout))
+            pendingCalls.Add(new ServiceWebView.PendingCall()
+            {
+                ServiceNamespace = ClientServiceNamespace,
+                CommandName = d,
+                Method = b,
+                Arguments = c,
+                IsSynchronous = false
+            });
+            // Calls wait for their reply one at a time, up to callTimeout (five minutes) in all;
+            // replies left over from earlier calls that timed out are skipped. If this call's
+            // reply does not arrive, the TimeoutException below is thrown and the queued call
+            // stays in pendingCalls.
+            DateTime deadline = DateTime.UtcNow + callTimeout;
+            do
+            {
+                TimeSpan remaining = deadline - DateTime.UtcNow;
+                replied = replies.TryTake(out item, remaining > TimeSpan.Zero ? remaining : TimeSpan.Zero);
+            } while (replied && item.Name != d);
+        }
+        if (replied)
         {
             var result = JObject.Parse(item.Value);
             var messageIdRequest = item.Name;
-            // Replies are taken in arrival order from one shared queue, so a reply whose Name
-            // differs from this call's id makes the call throw rather than return another call's
-            // result.
             if (d != messageIdRequest)
             {
                 throw new Exception(StringResolver.Decode(344128941));

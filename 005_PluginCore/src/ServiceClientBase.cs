@@ -59,19 +59,26 @@ public abstract class ServiceClientBase
             IsOneWay = false
         };
 
-        _messageOut.Add(message);
-
         WebView.RpcResponse result;
-        // The next reply on the shared incoming queue is taken whatever its id, so replies must
-        // come back in request order.
-        if (!_messageIn.TryTake(out result, _timeout))
-            throw new TimeoutException(String.Format(StringTable.GetString(-417486025),
-                methodInvocation.Name, _timeout.TotalSeconds));
+        lock (_messageIn)
+        {
+            _messageOut.Add(message);
+
+            var deadline = DateTime.UtcNow + _timeout;
+            // Requests on the shared incoming queue wait one at a time; replies left over from
+            // earlier requests that timed out are skipped until this request's reply arrives.
+            do
+            {
+                var remaining = deadline - DateTime.UtcNow;
+                if (remaining < TimeSpan.Zero) remaining = TimeSpan.Zero;
+                if (!_messageIn.TryTake(out result, remaining))
+                    throw new TimeoutException(String.Format(StringTable.GetString(-417486025),
+                        methodInvocation.Name, _timeout.TotalSeconds));
+            } while (guid != result.Guid);
+        }
 
         var jResult = JObject.Parse(result.ResultJson);
 
-        // A reply whose id differs from the request throws here, after the reply has already been
-        // removed from the queue.
         if (guid != result.Guid) throw new Exception(StringTable.GetString(-417486317));
 
         var value = jResult[StringTable.GetString(-417485847)].ToObject<ReturnType>();

@@ -71,19 +71,28 @@ public abstract class RpcClientBase
             IsSynchronous = false,
         };
 
-        _blockingCollection_Request_ForPipingServer.Add(requestSending);
+        ServiceWebView.ReplyMessage responseInfo;
+        bool responded;
+        lock (_blockingCollection_Response_ForPipingServer)
+        {
+            _blockingCollection_Request_ForPipingServer.Add(requestSending);
 
-        // Waits up to OvertimeForRequestAndWaiting (five minutes) for one response; if none
-        // arrives, a TimeoutException is thrown.
-        if (_blockingCollection_Response_ForPipingServer.TryTake(
-            out ServiceWebView.ReplyMessage responseInfo,
-            OvertimeForRequestAndWaiting))
+            // Requests wait for their response one at a time, up to OvertimeForRequestAndWaiting
+            // (five minutes) in all; responses left over from earlier requests that timed out are
+            // skipped. If this request's response does not arrive, a TimeoutException is thrown.
+            var deadline = DateTime.UtcNow + OvertimeForRequestAndWaiting;
+            do
+            {
+                var remaining = deadline - DateTime.UtcNow;
+                responded = _blockingCollection_Response_ForPipingServer.TryTake(
+                    out responseInfo,
+                    remaining > TimeSpan.Zero ? remaining : TimeSpan.Zero);
+            } while (responded && theSerialNumberOfPipingPacket != responseInfo.Name);
+        }
+        if (responded)
         {
             var json = JObject.Parse(responseInfo.Value);
 
-            // The response queue is shared, so a reply taken within the timeout may belong to
-            // another request; a serial number mismatch throws instead of returning the other
-            // caller's value.
             if (theSerialNumberOfPipingPacket != responseInfo.Name)
             {
                 throw new Exception(
