@@ -245,7 +245,7 @@ namespace SetupWizard
 					// the row, so all header combo boxes share one option list.
 					RelativeSource relativeSource = new RelativeSource(RelativeSourceMode.FindAncestor);
 					relativeSource.AncestorType = typeof(DataGrid);
-					comboBoxFactory.SetBinding(ItemsControl.ItemsSourceProperty, new Binding("Options.ComoBoxOptions")
+					comboBoxFactory.SetBinding(ItemsControl.ItemsSourceProperty, new Binding("DataContext.Options.ComoBoxOptions")
 					{
 						RelativeSource = relativeSource
 					});
