@@ -393,9 +393,9 @@ namespace BoxUpload
 
         private void Mail_Click(object sender, RoutedEventArgs e)
         {
-            // The text is path-encoded so the spaces and line breaks survive inside the mailto
+            // The text is URL-encoded so the spaces and line breaks survive inside the mailto
             // body.
-            string encoded = System.Web.HttpUtility.UrlPathEncode("The following error has been given:\r\n" + Text + "\r\nPlease find attached a screenshot.\r\nRight Click and select paste to attach screenshot\r\n" + "\r\n" + ErrorLogger.GetInstance().ReadPrimaryLog());
+            string encoded = System.Web.HttpUtility.UrlEncode("The following error has been given:\r\n" + Text + "\r\nPlease find attached a screenshot.\r\nRight Click and select paste to attach screenshot\r\n" + "\r\n" + ErrorLogger.GetInstance().ReadPrimaryLog()).Replace("+", "%20");
             Process.Start("mailto:support@vendor.example?Subject=Error%20Message&body=" + encoded);
         }
     }

@@ -51,7 +51,7 @@ namespace SetupWizard
         {
             // URL-encodes the body so spaces and line breaks survive in the mailto URI; a long log
             // can make the URI too long for the mail client.
-            string body = HttpUtility.UrlPathEncode("I am not receiving the real error message in this Outlook Mail.\nPlease paste it your self.\n" + Text + "Applikation Path: \n" + AppLogger.GetInstance().ReadLogFile());
+            string body = HttpUtility.UrlEncode("I am not receiving the real error message in this Outlook Mail.\nPlease paste it your self.\n" + Text + "Applikation Path: \n" + AppLogger.GetInstance().ReadLogFile()).Replace("+", "%20");
             // Process.Start on a mailto URI opens a draft in the user's default mail handler.
             Process.Start("mailto:support@vendor.example?subject=Plugin Error Message&body=" + body);
         }

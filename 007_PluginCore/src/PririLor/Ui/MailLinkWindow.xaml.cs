@@ -62,9 +62,9 @@ namespace PririLor.Ui
 
       private void MailButton_Click(object sender, RoutedEventArgs e)
       {
-         // The body is path-encoded before being appended to the mail link, so spaces and line
+         // The body is URL-encoded before being appended to the mail link, so spaces and line
          // breaks survive in the mail client.
-         string encoded = HttpUtility.UrlPathEncode(ResourceDecoder.GetString(1125796630) + Text + ResourceDecoder.GetString(1125796643) + ErrorLogger.GetInstance().ReadPrimaryLog());
+         string encoded = HttpUtility.UrlEncode(ResourceDecoder.GetString(1125796630) + Text + ResourceDecoder.GetString(1125796643) + ErrorLogger.GetInstance().ReadPrimaryLog()).Replace("+", "%20");
          Process.Start(ResourceDecoder.GetString(1125796050) + encoded);
       }
 
