@@ -163,7 +163,7 @@ namespace SetupWizard
                 MessageBox.Show("All filepaths must have filename.");
                 return false;
             }
-            if (files.Any(a => a.ModelFile))
+            if (files.Count(a => a.ModelFile) > 1)
             {
                 var modelfilenames = files.Where(a => a.ModelFile == true).Select(a => a.Name).ToArray();
                 MessageBox.Show("The following model files are uploaded: " + string.Join(", ", modelfilenames) + ". Ensure only one model file is uploaded. Delete extra model files and try again.","Error");
