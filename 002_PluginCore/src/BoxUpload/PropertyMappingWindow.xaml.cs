@@ -185,9 +185,9 @@ namespace BoxUpload
                             {
                                 hasChanges = true;
 
-                                // Cancel puts back the previous item. RemovedItems[0] is assumed
-                                // to exist, which holds only if something was selected before.
-                                var index = comboBox.Items.IndexOf(selectionChangedEventArgs.RemovedItems[0].ToString());
+                                // Cancel puts back the previous item, or item 0 if nothing was
+                                // selected before.
+                                var index = selectionChangedEventArgs.RemovedItems.Count > 0 ? comboBox.Items.IndexOf(selectionChangedEventArgs.RemovedItems[0].ToString()) : -1;
                                 comboBox.SelectedIndex = index != -1 ? index : 0;
                                 return;
                             }
@@ -351,7 +351,7 @@ namespace BoxUpload
                                     }
                                     hasChanges = true;
 
-                                    var index = comboBox.Items.IndexOf(selectionChangedEventArgs.RemovedItems[0].ToString());
+                                    var index = selectionChangedEventArgs.RemovedItems.Count > 0 ? comboBox.Items.IndexOf(selectionChangedEventArgs.RemovedItems[0].ToString()) : -1;
                                     comboBox.SelectedIndex = index != -1 ? index : 0;
                                     return;
 

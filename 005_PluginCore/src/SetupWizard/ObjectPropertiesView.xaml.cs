@@ -171,7 +171,7 @@ namespace SetupWizard
                                 // longer listed; the suppress flag stops this reselection from
                                 // re-entering the overwrite logic.
                                 suppressSelectionChange = true;
-                                int index = comboBox.Items.IndexOf(e.RemovedItems[0].ToString());
+                                int index = e.RemovedItems.Count > 0 ? comboBox.Items.IndexOf(e.RemovedItems[0].ToString()) : -1;
                                 comboBox.SelectedIndex = index == -1 ? 0 : index;
                                 return;
                             }
@@ -325,7 +325,7 @@ namespace SetupWizard
                                         i++;
                                     }
                                     suppressSelectionChange = true;
-                                    int index = comboBox.Items.IndexOf(e.RemovedItems[0].ToString());
+                                    int index = e.RemovedItems.Count > 0 ? comboBox.Items.IndexOf(e.RemovedItems[0].ToString()) : -1;
                                     comboBox.SelectedIndex = index == -1 ? 0 : index;
                                     return;
                                 }
