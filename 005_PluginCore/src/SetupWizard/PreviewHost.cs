@@ -39,7 +39,8 @@ namespace SetupWizard
             // The address is the status text, the progress number and the time-left text joined by
             // single spaces; for "x", 40 and null this gives "x 40 " with a trailing space.
             string source = JoinParts(new string[] { custom, i.ToString(), timeLeft ?? string.Empty });
-            if (webView != null)
+            Uri uri;
+            if (webView != null && Uri.TryCreate(source, UriKind.Absolute, out uri))
             {
                 // Invoke marshals the Source change onto the control's dispatcher thread, so this
                 // may be called from a worker thread; it blocks until the UI thread runs it.
@@ -47,7 +48,7 @@ namespace SetupWizard
                           new Action(
                             () =>
                             {
-                                webView.Source = new Uri(source);
+                                webView.Source = uri;
                             }
                           )
                         );
