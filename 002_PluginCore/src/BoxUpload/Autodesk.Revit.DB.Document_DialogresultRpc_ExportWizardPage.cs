@@ -311,8 +311,10 @@ namespace BoxUpload
             {
                 if (!this.ViewModel().SelectedFmBuilding.BimBuildingBaseId.HasValue)
                 {
-                    this.GetOptions().BuildPathTemplate().SetIntParameter(this.ViewModel().SelectedFmBuilding.MasterId);
+                    var masterId = this.ViewModel().SelectedFmBuilding.MasterId;
+                    this.GetOptions().BuildPathTemplate().SetIntParameter(masterId);
                     this.ViewModel().LoadBuildingsAsync(this.Dispatcher);
+                    this.ViewModel().SelectedFmBuilding = this.ViewModel().FmBuildingInfos?.FirstOrDefault(c => c.MasterId == masterId);
                 }
 
                 this.ViewModel().SelectedBuilding = this.ViewModel().Buildings.Where(item => item is ViewBuilding).FirstOrDefault(this.MatchesSelectedFmBuilding);
@@ -388,7 +390,7 @@ namespace BoxUpload
 
             if (item != null)
             {
-                if (dialog.DialogResult.HasValue)
+                if (dialog.DialogResult == true)
                 {
                     item.ModelName = dialog.ModelName;
                     item.Surroundings = dialog.Surroundings;

@@ -221,9 +221,9 @@ namespace SetupWizard
             }
 
             if(GetOptions().IsRevitFM) {
-               // These two site IDs use a proxy URL from resources instead of the site's own one;
-               // LoadBuildings applies the same rule to AdminSiteRightsID.
-               if(siteID == 1344 || siteID == 1345) {
+               // These two admin site rights IDs use a proxy URL from resources instead of the
+               // site's own one, the same rule LoadBuildings applies.
+               if(adminSiteRightsID == 1344 || adminSiteRightsID == 1345) {
                   GetOptions().ProxyUrl = ResourceText.GetString("IDS_STRING4283");
                }
 
@@ -286,8 +286,10 @@ namespace SetupWizard
       private void Buildings_SelectionChanged_1(object sender, SelectionChangedEventArgs e) {
          if(GetViewModel().SelectedFmBuilding != null) {
             if(!GetViewModel().SelectedFmBuilding.BimBuildingBaseId.HasValue) {
-               GetOptions().FmService().AttachNextPmasToBuilding(GetViewModel().SelectedFmBuilding.MasterId);
+               var masterId = GetViewModel().SelectedFmBuilding.MasterId;
+               GetOptions().FmService().AttachNextPmasToBuilding(masterId);
                GetViewModel().LoadBuildings(this.Dispatcher);
+               GetViewModel().SelectedFmBuilding = GetViewModel().FmBuildingInfos?.FirstOrDefault(c => c.MasterId == masterId);
             }
             // Manually set the current building, based on the BimBuildingBaseId
             GetViewModel().SelectedBuilding = GetViewModel().Buildings.Where(c => c is ViewBuilding).FirstOrDefault(c => (c as ViewBuilding).BaseID == GetViewModel().SelectedFmBuilding?.BimBuildingBaseId);
@@ -333,9 +335,8 @@ namespace SetupWizard
          WindowManager.GetInstance().ShowDialog(m, null, null);
 
          if(selectedBuildingModelItem != null) {
-            // Any dialog result, including false, copies the values back; only a closed dialog
-            // with no result skips it.
-            if(m.DialogResult.HasValue) {
+            // Only an accepted dialog copies the values back.
+            if(m.DialogResult == true) {
                selectedBuildingModelItem.ModelName = m.ModelName;
                selectedBuildingModelItem.HasSurroundings = m.Surroundings;
                ExportViewModel.ApplyModelName(selectedBuildingModelItem, true);
@@ -989,8 +990,12 @@ namespace SetupWizard
                buildingModels = null;
             }
 
-            // Not wrapped in try, so a failure here leaves the model list empty and disabled.
-            Options.MinLevel = service.GetSiteRestrictions(selectedBuilding.BuildingID, null).LevelsAllowed;
+            // A failure here leaves the model list empty and disabled.
+            try {
+               Options.MinLevel = service.GetSiteRestrictions(selectedBuilding.BuildingID, null).LevelsAllowed;
+            } catch {
+               return;
+            }
 
 
             {

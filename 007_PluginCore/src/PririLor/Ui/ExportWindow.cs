@@ -381,11 +381,13 @@ namespace PririLor.Ui
 				int? bimBuildingBaseId = this.GetViewModel().SelectedFmBuilding.BimBuildingBaseId;
 				if (bimBuildingBaseId == null)
 				{
-					this.GetOptions().GetFmClient().LinkBuilding(this.GetViewModel().SelectedFmBuilding.MasterId);
+					int masterId = this.GetViewModel().SelectedFmBuilding.MasterId;
+					this.GetOptions().GetFmClient().LinkBuilding(masterId);
 					// An unlinked FM building is linked first, and the building list is then
 					// reloaded synchronously on this thread so the newly linked building can be
 					// found below.
 					this.GetViewModel().LoadBuildingsWorker(base.Dispatcher);
+					this.GetViewModel().SelectedFmBuilding = this.GetViewModel().FmBuildingInfos?.FirstOrDefault((FmBuildingInfo info) => info.MasterId == masterId);
 				}
 				ExportViewModel viewModel = this.GetViewModel();
 				object selectedBuilding;
@@ -442,7 +444,7 @@ namespace PririLor.Ui
 			// model name. Without an entry, the model list is reloaded instead.
 			if (modelEntry != null)
 			{
-				if (dialog.DialogResult != null)
+				if (dialog.DialogResult == true)
 				{
 					modelEntry.ModelName = dialog.ModelName;
 					modelEntry.Surroundings = dialog.Surroundings;

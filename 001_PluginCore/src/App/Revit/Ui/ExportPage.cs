@@ -325,8 +325,10 @@ namespace App.Revit.Ui
 			// entry.
 			if (!GetViewModel().SelectedFmBuilding.BimBuildingBaseId.HasValue)
 			{
-				GetOptions().GetFmService().UpdateMasterBrikComponentInformation(GetViewModel().SelectedFmBuilding.MasterId);
+				int masterId = GetViewModel().SelectedFmBuilding.MasterId;
+				GetOptions().GetFmService().UpdateMasterBrikComponentInformation(masterId);
 				GetViewModel().ApplySelectedSite(base.Dispatcher);
+				GetViewModel().SelectedFmBuilding = GetViewModel().FmBuildingInfos?.FirstOrDefault((FmBuildingInfo a) => a.MasterId == masterId);
 			}
 			// This matches on BaseID against the FM building's BimBuildingBaseId. If no building
 			// matches, SelectedBuilding becomes null and the model fetch returns early.
@@ -379,7 +381,7 @@ namespace App.Revit.Ui
 			DialogService.GetDialogService().ShowModalDialog(editBuilding, null, null);
 			if (options != null)
 			{
-				if (editBuilding.DialogResult.HasValue)
+				if (editBuilding.DialogResult == true)
 				{
 					options.ModelName = editBuilding.ModelName;
 					options.Surroundings = editBuilding.Surroundings;
