@@ -244,7 +244,10 @@ namespace SetupWizard
             }
             menuItem.Visibility = visibility;
             (contextMenu.Items[1] as MenuItem).Visibility = ((!onExtraColumn) ? w.Visibility.Collapsed : w.Visibility.Visible);
-            (contextMenu.Items[1] as MenuItem).Tag = dataGridColumnHeader.DisplayIndex - 9;
+            if (dataGridColumnHeader != null)
+            {
+                (contextMenu.Items[1] as MenuItem).Tag = dataGridColumnHeader.DisplayIndex - 9;
+            }
             contextMenu.Visibility = ((!(canAddColumn | onExtraColumn)) ? w.Visibility.Collapsed : w.Visibility.Visible);
         }
 

@@ -207,12 +207,14 @@ namespace BoxUpload {
             System.Windows.Controls.ContextMenu menu = sender as System.Windows.Controls.ContextMenu;
             System.Windows.Controls.Primitives.DataGridColumnHeader header = menu.PlacementTarget as System.Windows.Controls.Primitives.DataGridColumnHeader;
             // Display indexes 9 and 10 are the two extra parameter columns, as long as the columns
-            // keep their declared order. When the header is null, the Tag line below throws.
+            // keep their declared order.
             bool canRemove = header != null && header.DisplayIndex >= 9 && header.DisplayIndex <= 10;
             bool canAdd = !GetModel().Extra1Visible || !GetModel().Extra2Visible;
             (menu.Items[0] as System.Windows.Controls.MenuItem).Visibility = canAdd ? System.Windows.Visibility.Visible : System.Windows.Visibility.Collapsed;
             (menu.Items[1] as System.Windows.Controls.MenuItem).Visibility = canRemove ? System.Windows.Visibility.Visible : System.Windows.Visibility.Collapsed;
-            (menu.Items[1] as System.Windows.Controls.MenuItem).Tag = (object)(header.DisplayIndex - 9);
+            if (header != null) {
+                (menu.Items[1] as System.Windows.Controls.MenuItem).Tag = (object)(header.DisplayIndex - 9);
+            }
             // The whole menu is hidden when it has neither item to show.
             menu.Visibility = canAdd | canRemove ? System.Windows.Visibility.Visible : System.Windows.Visibility.Collapsed;
         }
