@@ -56,8 +56,7 @@ public sealed class SiteSelectorPane : SessionCommandBase
                 ProxyUrl = viewSite.ProxyUrl
             });
         // Settings are matched to sites by AdminSiteRightsID; a setting with no matching site gets
-        // a new entry named after its project, but that entry is never added to uploadItemList, so
-        // only its ApplySetting call has an effect.
+        // a new entry named after its project, added to uploadItemList.
         if (list1 != null)
         {
             foreach (var pluginProjectSetting in list1)
@@ -69,9 +68,10 @@ public sealed class SiteSelectorPane : SessionCommandBase
                 {
                     uploadItem = new ProjectViewSite();
                     uploadItem.Name = pluginProjectSettingClref.ProjectName;
-                    // SiteRightID is nullable; .Value throws if a setting without a site-rights ID
-                    // matches no site.
-                    uploadItem.AdminSiteRightsID = pluginProjectSettingClref.SiteRightID.Value;
+                    // A null SiteRightID leaves the entry's AdminSiteRightsID unset.
+                    if (pluginProjectSettingClref.SiteRightID.HasValue)
+                        uploadItem.AdminSiteRightsID = pluginProjectSettingClref.SiteRightID.Value;
+                    uploadItemList.Add(uploadItem);
                 }
 
                 uploadItem.ApplySetting(pluginProjectSettingClref);

@@ -61,14 +61,16 @@ public sealed class SiteViewPanel : IServiceHost
                 // A setting joins the site whose AdminSiteRightsID equals its SiteRightID; a
                 // nullable ID that is null matches no site.
                 BuildingRecord record = records.Find(r => r.AdminSiteRightsID == setting.SiteRightID);
-                // With no match a new record is built but never added to records, so the setting
-                // does not appear in the list.
+                // With no match a new record is built and added to records, so the setting
+                // appears in the list.
                 if (record == null)
                 {
                     record = new BuildingRecord();
                     record.Name = setting.ProjectName;
-                    // Reading .Value throws if SiteRightID is null on an unmatched setting.
-                    record.AdminSiteRightsID = setting.SiteRightID.Value;
+                    // A null SiteRightID leaves the record's AdminSiteRightsID unset.
+                    if (setting.SiteRightID.HasValue)
+                        record.AdminSiteRightsID = setting.SiteRightID.Value;
+                    records.Add(record);
                 }
                 record.Add(setting);
             }
