@@ -60,11 +60,11 @@ internal sealed class StatementParser : ElementReader
 	private List<double> SolveQuadratic(double a, double b, double c)
 	{
 		double num = Math.Abs(a);
-		if (num == 0.0 || Math.Abs(b) < num)
+		if (num == 0.0 || Math.Abs(b) > num)
 		{
 			num = Math.Abs(b);
 		}
-		if (num == 0.0 || Math.Abs(c) < num)
+		if (num == 0.0 || Math.Abs(c) > num)
 		{
 			num = Math.Abs(c);
 		}
