@@ -115,7 +115,7 @@ internal sealed class TextFileStore : IRecordStore
 					{
 						streamWriter.WriteLine(text);
 						streamWriter.WriteLine(file.key);
-						streamWriter.WriteLine(file.value);
+						streamWriter.Write(file.value);
 					}
 				}
 				this.LogHandler.Invoke(StringTable.Get(-417487622) + name + StringTable.Get(-417487660));
