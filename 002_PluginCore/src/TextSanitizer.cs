@@ -47,7 +47,7 @@ internal sealed class TextSanitizer
             }
         }
         string p = StringResolver.Decode(344112878);
-        return Regex.IsMatch(text, p);
+        return !Regex.IsMatch(text, p);
     }
 
     public static string Sanitize(string text, string replacement)

@@ -22,7 +22,7 @@ internal sealed class TextSanitizer
     };
 
     /// <summary>
-    /// Text is accepted only if it holds no table key and also matches the pattern; a null text
+    /// Text is accepted only if it holds no table key and does not match the pattern; a null text
     /// throws at Contains.
     /// </summary>
     public static bool IsSafeText(string text)
@@ -36,7 +36,7 @@ internal sealed class TextSanitizer
         }
 
         string pattern = StringTable.cxg(-417470128);
-        return Regex.IsMatch(text, pattern);
+        return !Regex.IsMatch(text, pattern);
     }
 
     /// <summary>
