@@ -462,7 +462,7 @@ internal static class TypeScriptNameHelper
 			}
 			if (IsNumericType(type))
 			{
-				return "string";
+				return "number";
 			}
 			if (type == typeof(bool))
 			{
@@ -473,7 +473,7 @@ internal static class TypeScriptNameHelper
 		// namespace qualifies.
 		if (type.Name.ToLowerInvariant() == "string")
 		{
-			return "null";
+			return "string";
 		}
 		return "any";
 	}
