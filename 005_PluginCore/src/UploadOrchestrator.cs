@@ -357,6 +357,11 @@ internal abstract partial class UploadOrchestrator
 						result = ExportModelFile(session, uploadSettings, item);
 					}, null);
 				}, uploadContext);
+				if (result != null && result.Status != ExportStatus.SUCCESS)
+				{
+					RaiseFileResult(new ExportEventArgs(result, item.ExternalID));
+					return true;
+				}
 				RunIfNotCancelled(delegate
 				{
 					context.Send(delegate
@@ -403,6 +408,11 @@ internal abstract partial class UploadOrchestrator
 						result = ExportIfcFile(session, uploadSettings, item);
 					}, null);
 				}, uploadContext);
+				if (result != null && result.Status != ExportStatus.SUCCESS)
+				{
+					RaiseFileResult(new ExportEventArgs(result, item.ExternalID));
+					return true;
+				}
 				break;
 			default:
 				// Any asset type other than Model or IFC aborts the whole export. The exception
