@@ -176,9 +176,13 @@ internal abstract class UploadControllerBase : SessionCommandBase
 	{
 		try
 		{
-			// This expects a model file to exist. If none is found, file is null and the property
-			// lookup throws a NullReferenceException, which this catch does not handle.
+			// With no model file, file is null and an InvalidOperationException is raised, so the
+			// catch below shows the failure.
 			PluginWeb_File file = this.GetState().UploadedFiles.Find((PluginWeb_File item) => item.FileAssetType == AssetType.Model);
+			if (file == null)
+			{
+				throw new InvalidOperationException();
+			}
 			CAD_BoxProperty dropdownProperty = file.GetPropertyIfExists(-997);
 			if (dropdownProperty != null)
 			{

@@ -242,10 +242,11 @@ internal abstract class UploadPluginBase : IServiceHost
     {
         try
         {
-            // Find returns null when no file is a Model; the next line then throws
-            // NullReferenceException, which the InvalidOperationException handler below does not
-            // catch.
+            // Find returns null when no file is a Model; that case is raised as an
+            // InvalidOperationException so the handler below reports the failure.
             PluginWeb_File modelFile = GetUploadModel().bil.Find(f => f.FileAssetType == AssetType.Model);
+            if (modelFile == null)
+                throw new InvalidOperationException();
             CAD_BoxProperty assetType = modelFile.GetPropertyIfExists(-997);
             // Files without the -997 property are left as they are and still count as prepared.
             if (assetType != null)
