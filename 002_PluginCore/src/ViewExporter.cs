@@ -101,13 +101,13 @@ internal static class ViewExporter
     }
 
     /// <summary>
-    /// Location and direction swap Y and Z, with Y negated, before the inverse transforms; up is
-    /// passed through unswapped.
+    /// Location, direction and up swap Y and Z, with Y negated, before the inverse transforms.
     /// </summary>
     public static ViewExporter.PointTriple ToPointTriple(Vector32 location, Vector32 direction, Vector32 up, ProjectPosition projectPosition)
     {
         location = new Vector32(location.X, location.Z, -location.Y);
         direction = new Vector32(direction.X, direction.Z, -direction.Y);
+        up = new Vector32(up.X, up.Z, -up.Y);
         location = ViewExporter.ApplySiteTransform(location, projectPosition);
         direction = ViewExporter.UnrotateVector(direction, projectPosition.Angle);
         up = ViewExporter.UnrotateVector(up, projectPosition.Angle);

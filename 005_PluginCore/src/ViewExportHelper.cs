@@ -115,6 +115,7 @@ static class ViewExportHelper
     {
         location = new Point3D(location.X, location.Z, -location.Y);
         direction = new Point3D(direction.X, direction.Z, -direction.Y);
+        upDirection = new Point3D(upDirection.X, upDirection.Z, -upDirection.Y);
         location = ApplyProjectOffset(location, projectPosition);
         direction = RotateBackToProject(direction, projectPosition.Angle);
         upDirection = RotateBackToProject(upDirection, projectPosition.Angle);
