@@ -194,6 +194,7 @@ internal sealed class CommonStrings : FileUploadPolicy
 				return true;
 			}
 			PluginInfo IValue = A.GetState().GetExportBlocks().Find(_ => _.GetSummary() == sv);
+			if(IValue == null) { return false; }
 			if(IValue.GetViewLevel() != null)
 			{
 				KV.TextValue = IValue.GetViewLevel().Name + @":" +

@@ -212,6 +212,8 @@ internal sealed class ViewLevelFileProperty : BasePropertyDefinition
             // Matches on description, so with duplicate descriptions the first view in the list
             // wins.
             var view = plugin.GetUploadModel().bja().Find(v => v.GetDescription() == text);
+            if (view == null)
+                return false;
 
             // Uses the level already stored by SetTextValues, so a view not yet processed falls
             // back to name and scale.
