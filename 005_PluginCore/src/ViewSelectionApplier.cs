@@ -251,11 +251,10 @@ internal sealed class ViewSelectionApplier : ExternalCommand<ResultEventArgs<Ele
                     view3D.SetOrientation(codeOrientation);
 
                     // Adjust view looking at what is needed
-                    XYZ camW = uiDoc.ActiveView.RightDirection;
+                    XYZ camW = view3D.RightDirection;
                     // The zoom rectangle is centred on the eye point and spans ScaleFactor along
                     // the up and right directions, for example scale 5 gives a rectangle 10 units
-                    // wide and 10 units high. The right direction is read from the active view,
-                    // not from view3D.
+                    // wide and 10 units high. The right direction is read from view3D.
                     XYZ maxShow = axes.GetFirst() + axes.GetThird() * equivalentZoom - camW * equivalentZoom;
                     XYZ minShow = axes.GetFirst() - axes.GetThird() * equivalentZoom + camW * equivalentZoom;
                     var d = uiDoc.GetOpenUIViews().FirstOrDefault(uiv => uiv.ViewId == view3D.Id);
