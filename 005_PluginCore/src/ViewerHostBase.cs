@@ -68,10 +68,10 @@ internal abstract class ViewerHostBase : IServiceHost
         }
 
         m_process = null;
-        pipeServer?.Dispose();
-        pipeServer = null;
         // Set so a pipe callback that fires after disposal returns early.
         m_disposed = true;
+        pipeServer?.Dispose();
+        pipeServer = null;
         
         base.Dispose();
     }
@@ -199,11 +199,11 @@ internal abstract class ViewerHostBase : IServiceHost
     private void RestartProcess()
     {
         // The helper is restarted only if it was started before.
-        if (m_process == null)
+        if (m_process == null || !m_process.HasExited)
             return;
 
         var arguments = GetProcessArguments();
-        StartProcess(arguments);
+        StartJarFile(arguments);
     }
 
     protected override void OnModulesChanged(StatusEventArgs type)
