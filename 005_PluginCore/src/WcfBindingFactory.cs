@@ -37,13 +37,13 @@ public sealed class WcfBindingFactory
 
 	public static NetTcpBinding CreateNetTcpBinding()
 	{
-		// Message size and reader quotas are unbounded here, but the buffer stays at 1048576
+		// Message size, buffer size and reader quotas are unbounded here, but the buffer pool stays at 1048576
 		// bytes; every timeout is 60 seconds.
 		var serviceBinding = new NetTcpBinding()
 		{
 			Security = { Mode = SecurityMode.None },
 			TransferMode = TransferMode.Buffered,
-			MaxBufferSize = 1048576,
+			MaxBufferSize = 2147483647,
 			MaxBufferPoolSize = 1048576,
 			MaxReceivedMessageSize = 2147483647,
 			ReaderQuotas =
@@ -85,12 +85,12 @@ public sealed class WcfBindingFactory
 	public static BasicHttpBinding CreateMtomBinding()
 	{
 		// The receive limit 10067108864 exceeds int.MaxValue, which needs the long-typed
-		// MaxReceivedMessageSize; only requests are streamed.
+		// MaxReceivedMessageSize; only responses are streamed.
 		BasicHttpBinding binding = new BasicHttpBinding
 		{
 			Name = "BasicHttpBinding_StreamedResponse",
 			MessageEncoding = WSMessageEncoding.Mtom,
-			TransferMode = TransferMode.StreamedRequest,
+			TransferMode = TransferMode.StreamedResponse,
 			MaxReceivedMessageSize = 10067108864
 		};
 
