@@ -86,8 +86,8 @@ public sealed partial class WindowHost : IDisposable
     }
 
     /// <summary>
-    /// Re-entrancy guard: a nested call while one is running is logged and returns default(T). If
-    /// func throws, the flag is never reset and all later guarded calls are refused.
+    /// Re-entrancy guard: a nested call while one is running is logged and returns default(T). The
+    /// flag is reset even if func throws.
     /// </summary>
     public T RunGuarded<T>(Func<T> func)
     {
@@ -97,9 +97,14 @@ public sealed partial class WindowHost : IDisposable
             return default(T);
         }
         _isClosing = true;
-        T type = func();
-        _isClosing = false;
-        return type;
+        try
+        {
+            return func();
+        }
+        finally
+        {
+            _isClosing = false;
+        }
     }
 
     public void RunGuarded(Action func)
@@ -110,8 +115,14 @@ public sealed partial class WindowHost : IDisposable
             return;
         }
         _isClosing = true;
-        func();
-        _isClosing = false;
+        try
+        {
+            func();
+        }
+        finally
+        {
+            _isClosing = false;
+        }
     }
 
     /// <summary>
