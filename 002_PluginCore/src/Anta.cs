@@ -596,7 +596,7 @@ internal sealed class ContourFile
 						{
 							// The value is everything from the third token to the end of the line,
 							// so values that contain spaces or commas are kept whole.
-							int start = line.LastIndexOf(parts[2]);
+							int start = line.IndexOf(parts[2], line.IndexOf(parts[1], line.IndexOf(parts[0]) + parts[0].Length) + parts[1].Length);
 							value = line.Substring(start);
 						}
 						current.GetTags().Add(new TagEntry(parts[1], value));
