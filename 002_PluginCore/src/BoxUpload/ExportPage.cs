@@ -154,6 +154,7 @@ namespace BoxUpload
 				// Child sessions are rebuilt from ExportList on each call, so clearing first keeps
 				// earlier entries from being sent twice.
 				this.GetOptions().ChildSessions.Clear();
+				this.GetOptions().RetryCount = 0;
 				this.GetOptions().SourceCount = siteId;
 				this.GetOptions().PathTemplate = proxyUrl;
 				this.GetOptions().TargetCount = adminRightsId;
@@ -162,8 +163,7 @@ namespace BoxUpload
 				foreach (ExportViewModel.ExportItem item in this.GetViewModel().ExportList)
 				{
 					// RetryCount counts one per export item and is the only emptiness check below;
-					// it is not reset here, so a value left from an earlier call adds to the new
-					// count.
+					// it is reset before the loop, so each call counts only its own items.
 					this.GetOptions().RetryCount++;
 					// One child session per file, carrying the same site and building fields as
 					// the parent; the file path goes into OwnerEmail.
