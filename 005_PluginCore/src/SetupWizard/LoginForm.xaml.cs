@@ -163,6 +163,7 @@ namespace SetupWizard
 
         private void ResetPassword_Click(object sender, RoutedEventArgs e)
         {
+            GetViewModel().Email = this.EmailInput.Text;
             MessageBox.Show("Kennwort zurücksetzen für E-Mail-Adresse " + GetViewModel().Email);
             AuthApi.ChangePassword(string.Empty, GetViewModel().Email);
         }
