@@ -20,5 +20,26 @@ namespace CalbedexBIM.Tests
                 new[] { 0, 1, 2, 3, 4 }.Select(format => StringHelpers.ComposeLabel("Plan", "A1", format)));
             Assert.Equal("Plan", StringHelpers.ComposeLabel("Plan", null, 1));
         }
+
+        // Waiting on a task that fails (TaskWaitExtensions.WaitSynchronously) throws on the
+        // calling thread and leaves that thread's synchronization context as it was.
+        [Fact]
+        public void Waiting_on_a_failed_task_keeps_the_callers_synchronization_context()
+        {
+            var previous = System.Threading.SynchronizationContext.Current;
+            var context = new System.Threading.SynchronizationContext();
+            System.Threading.SynchronizationContext.SetSynchronizationContext(context);
+            try
+            {
+                Assert.Throws<System.AggregateException>(() => System.Threading.Tasks.Task.FromException(new System.InvalidOperationException()).WaitSynchronously());
+                Assert.Same(context, System.Threading.SynchronizationContext.Current);
+                Assert.Throws<System.AggregateException>(() => System.Threading.Tasks.Task.FromException<int>(new System.InvalidOperationException()).WaitSynchronously());
+                Assert.Same(context, System.Threading.SynchronizationContext.Current);
+            }
+            finally
+            {
+                System.Threading.SynchronizationContext.SetSynchronizationContext(previous);
+            }
+        }
     }
 }

@@ -200,5 +200,18 @@ namespace CalbedexBIM.Tests
             Assert.Equal("H1Okxp06yBHJnBYspiw2n9ixu2-SL7FoJ_jHYRjYoJE", KeyHasher.ComputeKey(System.Text.Encoding.ASCII.GetBytes("archive 7")));
             Assert.Null(KeyHasher.ComputeKey((byte[])null));
         }
+
+        // The downloader (HttpDownloader.DownloadAll) given no addresses hands the callback an
+        // empty result and sets its handle at once, so a caller waiting on it goes on.
+        [Fact]
+        public void Downloading_no_addresses_ends_at_once_with_no_streams()
+        {
+            System.IO.MemoryStream[] result = null;
+            using (var downloader = new HttpDownloader())
+            {
+                Assert.True(downloader.DownloadAll(new string[0], false, streams => result = streams, e => throw e).WaitOne(5000));
+            }
+            Assert.Empty(result);
+        }
     }
 }
