@@ -185,6 +185,20 @@ namespace CalbedexBIM.Tests
             Assert.Equal("h1", (string)xml.Descendants().Single(e => e.Attribute(StringResolver.Decode(344067503)) != null).Attribute(StringResolver.Decode(344067503)));
         }
 
+        // In the multipart body each boundary after the first starts a line of its own, so the
+        // XML part ends before the attachment's part begins.
+        [Fact]
+        public void Upload_client_starts_each_multipart_boundary_on_a_line_of_its_own()
+        {
+            string type = ServeRaw(url => new FileUploadClient(url).SendBytes(new byte[40], "h1", "a.dwg", "application/dwg"), out byte[] body);
+
+            string boundary = "--" + type.Substring(type.IndexOf("boundary=") + "boundary=".Length);
+            string[] parts = Encoding.UTF8.GetString(body).Split(new[] { boundary }, StringSplitOptions.None);
+            Assert.Equal(4, parts.Length);
+            Assert.EndsWith("\r\n", parts[1]);
+            Assert.EndsWith("\r\n", parts[2]);
+        }
+
         // The upload code's box client turns three refusals of the server into typed exceptions
         // (the box export and the upload catch each by its type). Each request names the partner
         // and the CAD program; this one carries the version text it was given.
