@@ -79,6 +79,20 @@ namespace CalbedexBIM.Tests
             Assert.Null(engine.CreateSignature("No Such Family", false, false));
         }
 
+        // A curve's bounds take in its bulge between the end points, also when its first two
+        // control points share an X.
+        [Fact]
+        public void A_curve_whose_first_control_points_share_an_x_is_bounded_by_its_bulge()
+        {
+            var curve = new CubicBezier(new Point2D2(0, 0), new Point2D2(0, 1), new Point2D2(1, 1), new Point2D2(1, 0), 0, 0, 0);
+            var bounds = new BoundingBox4();
+
+            curve.FillBounds(bounds);
+
+            Assert.Equal(0.75, bounds.Max.Y, 6);
+            Assert.Equal(1, bounds.Max.X, 6);
+        }
+
         private static MapRegion ReadPath(string geometry, string fill, string clip = null, string stroke = null)
         {
             var path = new XElement(StringResolver.Decode(344075498),
