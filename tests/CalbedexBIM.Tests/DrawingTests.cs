@@ -589,5 +589,30 @@ namespace CalbedexBIM.Tests
             Assert.Equal(new[] { "0 Plans True", "1 Sections False" }, page.PageLinks.Select(l => l.PageIndex + " " + l.Destination + " " + l.IsEnabled));
             Assert.Equal(new[] { 1, 0 }, page.Entities.Select(e => e.Depth));
         }
+
+        // A saved drawing's group that holds a group of one line is read once: each element is
+        // read by the element that holds it.
+        [Fact]
+        public void A_saved_drawing_reads_a_nested_group_once()
+        {
+            string path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            XElement line = new XElement(StringResolver.Decode(344089688), new XAttribute(StringResolver.Decode(344089669), "1 0"), new XAttribute(StringResolver.Decode(344089713), "1 5"));
+            new XElement("drawing", new XAttribute("application", "Dvg"),
+                new XElement("tableRowType", new XAttribute("tableName", "Plans"), new XAttribute("system", "false"),
+                    new XElement(StringResolver.Decode(344110456), new XElement(StringResolver.Decode(344110456), line)))).Save(path);
+            var page = new DrawingLoader.Page2();
+            try
+            {
+                XmlConfigLoader.LoadConfig(path, ref page, out _, new Dictionary<string, string[]>());
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+
+            NodeGroup outer = Assert.IsType<NodeGroup>(Assert.Single(page.Entities));
+            NodeGroup inner = Assert.IsType<NodeGroup>(Assert.Single(outer.Children));
+            Assert.IsType<LineSegment2>(Assert.Single(inner.Children));
+        }
 }
 }
