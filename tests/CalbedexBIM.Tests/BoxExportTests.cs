@@ -466,5 +466,16 @@ namespace CalbedexBIM.Tests
             Assert.Equal(new[] { "box-1:Level 1:d1:3.5:True", "rvt-2:Roof:d2:0:False" }, updated.Select(l => l.ExternalID + ":" + l.Name + ":" + l.DefaultDrawingExternalID + ":" + l.Elevation.ToString(System.Globalization.CultureInfo.InvariantCulture) + ":" + l.Has3D));
             Assert.Equal(new[] { "box-1", "rvt-2" }, drawings.Select(d => d.LevelExternalID));
         }
+
+        // A record's position and axes are written as three comma-separated numbers each, so a
+        // coordinate of a thousand or more carries no group separator.
+        [Fact]
+        public void A_records_vectors_are_written_without_group_separators()
+        {
+            var record = new XmlSerializableBase("sheet.dwfx", "L", new BoundingBoxUV(0, 0, 1, 1), new XYZ(1234.5, 0, 0), new XYZ(2000, 0, 0), new XYZ(0, 1, 0), null);
+            var element = record.ToXml(new Vector32(0, 0, 0));
+            Assert.Equal("1234.50000000, 0.00000000, 0.00000000", (string)element.Attribute("xyz_vector"));
+            Assert.Equal("2000.00000000, 0.00000000, 0.00000000", (string)element.Attribute("xc_vector"));
+        }
     }
 }

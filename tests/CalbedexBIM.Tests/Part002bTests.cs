@@ -423,5 +423,16 @@ namespace CalbedexBIM.Tests
                 Assert.EndsWith(StringResolver.Decode(344130834), new ModelFileValidator(false).Validate(package).Errors[0].ErrorMessage);
             }
         }
+
+        // Points over the batch size are clustered in pairs; with an odd count the last point
+        // stands alone, and the batches still hold every point once.
+        [Fact]
+        public void An_odd_number_of_points_is_clustered_into_batches_holding_each_point()
+        {
+            var points = Enumerable.Range(0, 5).Select(i => new Float2(i, 0)).ToList();
+            var clustering = System.Threading.Tasks.Task.Run(() => new SpatialPartitioner(points, points.Select((p, i) => (uint)i).ToList()).BuildClusters(2));
+            Assert.True(clustering.Wait(10000));
+            Assert.Equal(new uint[] { 0, 1, 2, 3, 4 }, clustering.Result.SelectMany(batch => batch.Indices).OrderBy(i => i));
+        }
     }
 }

@@ -88,7 +88,8 @@ namespace CalbedexBIM.Tests
             void Step(string step) { Steps.Add(step); if (step == Cancel) SetCancelled(true); }
             public RecordingExporter() : base(CADServiceCommandsCADProgramEnum.Revit, "1.0", "2021") { }
             public override void PrepareExport() => Step("prepare");
-            public override PluginWeb_ExportResult ExportModelFile(ExportPackage package, UploadSession session, PluginWeb_File file) { Step("model"); Packages.Add(package); return null; }
+            public PluginWeb_ExportResult ModelResult;
+            public override PluginWeb_ExportResult ExportModelFile(ExportPackage package, UploadSession session, PluginWeb_File file) { Step("model"); Packages.Add(package); return ModelResult; }
             public override PluginWeb_ExportResult ExportIfcFile(ExportPackage package, UploadSession session, PluginWeb_File file) { Step("ifc"); Packages.Add(package); return null; }
             public override void OnModelFileStarted(ExportPackage package, UploadSession session) => Step("model started");
             public override void OnModelPartStarted(ExportPackage package, UploadSession session) => Step("part started");
@@ -222,6 +223,30 @@ namespace CalbedexBIM.Tests
                 result = Upload(exporter, 0, 0, 0, 0, Model);
                 Assert.Equal(SettingsCatalog.Translate(StringResolver.Decode(344143446)), result.Message);
                 Assert.False(Directory.Exists(exporter.Packages[0].OutputDirectory));
+                exporter.Packages.ForEach(p => p.Dispose());
+            });
+        }
+
+        // A model whose export fails is reported failed under its box file's id, and the upload
+        // stops there: no success for it, none of its later steps, and the upload fails.
+        [Fact]
+        public void A_failed_model_export_is_reported_and_stops_the_upload()
+        {
+            RunOnOwnContext(() =>
+            {
+                var exporter = new RecordingExporter { ModelResult = PluginWeb_ExportResult.Failed(ExportStatus.FAILED, "no model", string.Empty, false, string.Empty) };
+                var reported = new List<string>();
+                exporter.AddResultHandler((sender, e) => reported.Add(e.GetResult().FileID + " " + e.GetResult().Status));
+                var result = Upload(exporter, 0, 0, 0, 0, session =>
+                {
+                    session.SetHasSurroundings(true);
+                    session.UploadModel.Files = new List<PluginWeb_File> { new PluginWeb_File { ExternalID = "m", FileAssetType = AssetType.Model } };
+                    session.PririLorFiles = new List<PririLorFile> { new PririLorFile { ExternalID = "m", FolderID = 4, ModelFile = true, Properties = new List<PririLorProperty>() } };
+                });
+
+                Assert.Equal(new[] { "prepare", "model" }, exporter.Steps);
+                Assert.Equal(new[] { "m " + ExportStatus.FAILED }, reported);
+                Assert.Equal(ExportStatus.FAILED, result.Status);
                 exporter.Packages.ForEach(p => p.Dispose());
             });
         }
