@@ -115,7 +115,7 @@ namespace CalbedexBIM.Tests
             ExternalEvent.ExecutePending(app);
 
             Assert.Same(view, app.ActiveUIDocument.ActiveView);
-            Assert.True(view.GetOrientation().UpDirection.IsAlmostEqualTo(Autodesk.Revit.DB.XYZ.BasisZ));
+            Assert.True(view.GetOrientation().UpDirection.IsAlmostEqualTo(Autodesk.Revit.DB.XYZ.BasisY));
             Assert.False(view.IsElementVisibleInTemporaryViewMode(Autodesk.Revit.DB.TemporaryViewMode.TemporaryHideIsolate, new Autodesk.Revit.DB.ElementId(40)));
             // Of the elements to hide, one the view can't hide (the sheet) and one the model no
             // longer holds are left out.

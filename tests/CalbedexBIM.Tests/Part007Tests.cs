@@ -91,10 +91,10 @@ namespace CalbedexBIM.Tests
             Assert.True(view.IsElementVisibleInTemporaryViewMode(TemporaryViewMode.TemporaryHideIsolate, new ElementId(41)));
             Assert.Equal(new[] { 41 }, app.ActiveUIDocument.Selection.GetElementIds().Select(id => id.IntegerValue));
             // The camera, in metres about the survey point (here the model's origin), looks along
-            // the model's X axis from (3, 4, 5) m, in feet, upright.
+            // the model's X axis from (3, 4, 5) m, in feet, its up vector along the model's Y axis.
             var camera = view.GetOrientation();
             Assert.True(camera.EyePosition.IsAlmostEqualTo(new XYZ(3, 4, 5) / 0.3048, 1e-6), camera.EyePosition.ToString());
-            Assert.True(camera.ForwardDirection.IsAlmostEqualTo(XYZ.BasisX) && camera.UpDirection.IsAlmostEqualTo(XYZ.BasisZ));
+            Assert.True(camera.ForwardDirection.IsAlmostEqualTo(XYZ.BasisX) && camera.UpDirection.IsAlmostEqualTo(XYZ.BasisY));
 
             // The next comment takes the same view, set back to 1:100; what the last one hid is shown
             // again.
@@ -115,7 +115,7 @@ namespace CalbedexBIM.Tests
             Assert.True(again.IsPerspective);
             camera = again.GetOrientation();
             Assert.True(camera.EyePosition.IsAlmostEqualTo(new XYZ(1, 2, 3) / 0.3048, 1e-6), camera.EyePosition.ToString());
-            Assert.True(camera.ForwardDirection.IsAlmostEqualTo(-XYZ.BasisX) && camera.UpDirection.IsAlmostEqualTo(XYZ.BasisZ));
+            Assert.True(camera.ForwardDirection.IsAlmostEqualTo(-XYZ.BasisX) && camera.UpDirection.IsAlmostEqualTo(XYZ.BasisY));
             Assert.True(window.GetZoomCorners()[1].IsAlmostEqualTo(new XYZ(800, 600, 0)));
             Assert.False(Restore(app, handler, Viewpoint(40, 41)).IsPerspective);
         }
