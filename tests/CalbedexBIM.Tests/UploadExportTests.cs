@@ -423,6 +423,25 @@ namespace CalbedexBIM.Tests
             Assert.Equal(string.Empty, level.TextValue);
         }
 
+        // A drawing's level column (-995) takes the level of the view named by the value; a value
+        // that names no view is refused.
+        [Fact]
+        public void A_drawings_level_column_refuses_a_value_naming_no_view()
+        {
+            var doc = RevitSession.Open().ActiveUIDocument.Document;
+            var state = Part002aTests.ListUploadFiles(doc);
+            var form = new Part002aTests.PageController();
+            form.SetState(state);
+            // (The views come from the host through UnitConversion, whose culture is a hidden
+            // string: the page is given an empty view list.)
+            typeof(UploadSession2).GetMethod("SetExportBlocks", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(state, new object[] { new List<PluginInfo>() });
+            var level = Part002aTests.ProcessedColumns(state).OfType<CommonStrings>().Single();
+            var sheet = state.UploadedFiles.Single(f => f.FileAssetType == AssetType.Drawing);
+            Assert.NotNull(sheet.GetPropertyIfExists(-995));
+            string message = null;
+            Assert.False(level.TryValidateFile(form, sheet, "No such view", ref message));
+        }
+
         // The page's columns fill the listed files (ApplyColumnVisibility, the end of
         // GetUploadComponentInfo): a sheet the box does not hold yet (folder -1) gets an editable
         // folder cell reading "no folder" and its sheet number; a folder the page then picks sets
