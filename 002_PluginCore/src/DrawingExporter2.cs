@@ -138,7 +138,7 @@ internal sealed class DrawingExporter2
         XElement xel = new XElement(StringResolver.Decode(344089639));
         xdoc.Add(xel);
 
-        foreach (Grid gr in new FilteredElementCollector(doc, view.Id).OfType<Grid>())
+        foreach (Grid gr in new FilteredElementCollector(doc, view.Id).OfClass(typeof(Grid)).OfType<Grid>())
         {
             // Curved grids cannot be written as a start/end pair, so they are skipped.
             if (gr.IsCurved)
@@ -304,8 +304,10 @@ internal sealed class DrawingExporter2
                     List<Curve> curves = new List<Curve>();
                     foreach (GeometryObject geometryObject in geometry)
                     {
-                        // Assumes every top-level geometry object is a GeometryInstance. Anything
-                        // else throws and the door is skipped.
+                        // Only the symbol geometry of each GeometryInstance gives curves; other
+                        // top-level objects are passed over.
+                        if (!(geometryObject is GeometryInstance))
+                            continue;
                         curves.AddRange((geometryObject as GeometryInstance).SymbolGeometry
                             .Where(g => g is Curve && (g as Curve).IsBound)
                             .Select(g => (Curve)g)
@@ -2017,10 +2019,9 @@ internal sealed class DrawingExporter2
                     viewInViewport.Area = size.X * size.X + size.Y * size.Y;
                 }
 
-                // The two comparisons are summed, so plan-likeness does not strictly dominate. A
-                // non-plan view with a larger area can compare equal to a plan view, and the sort
-                // order is then unspecified.
-                views.Sort((view1, view2) => view2.IsPlanLike.CompareTo(view1.IsPlanLike) + view2.Area.CompareTo(view1.Area));
+                // Plan-like views sort first, then larger ones; area is compared only when
+                // plan-likeness matches.
+                views.Sort((view1, view2) => view1.IsPlanLike != view2.IsPlanLike ? view2.IsPlanLike.CompareTo(view1.IsPlanLike) : view2.Area.CompareTo(view1.Area));
             }
 
             return views;
@@ -2145,7 +2146,7 @@ internal sealed class DrawingExporter2
             double maxVA = 0;
 
             // Starts inverted so that the first title block sets the bounds. With no title blocks
-            // it stays inverted, and sza below becomes negative.
+            // the sheet outline is used instead.
             BoundingBoxUV bbFiA = new BoundingBoxUV(
                     float.MaxValue,
                     float.MaxValue,
@@ -2190,6 +2191,9 @@ internal sealed class DrawingExporter2
                 {
                 }
             }
+
+            if (bbFiA.Min.U > bbFiA.Max.U || bbFiA.Min.V > bbFiA.Max.V)
+                bbFiA = sheet.Outline;
 
             UV sza = bbFiA.Max - bbFiA.Min;
             maxUA = Math.Max(maxUA, sza.U);

@@ -229,7 +229,7 @@ internal sealed class ViewSelectionApplier : ExternalCommand<ResultEventArgs<Ele
 
                     // A perspective view keeps no section box, so the clip box parameter is
                     // switched off when it exists.
-                    if (view3D.get_Parameter(BuiltInParameter.VIEWER_MODEL_CLIP_BOX_ACTIVE).HasValue)
+                    if (view3D.get_Parameter(BuiltInParameter.VIEWER_MODEL_CLIP_BOX_ACTIVE)?.HasValue == true)
                         view3D.get_Parameter(BuiltInParameter.VIEWER_MODEL_CLIP_BOX_ACTIVE).Set(0);  // section box off
 
                     var d = uiDoc.GetOpenUIViews().FirstOrDefault(uiv => uiv.ViewId == view3D.Id);
@@ -251,11 +251,10 @@ internal sealed class ViewSelectionApplier : ExternalCommand<ResultEventArgs<Ele
                     view3D.SetOrientation(codeOrientation);
 
                     // Adjust view looking at what is needed
-                    XYZ camW = uiDoc.ActiveView.RightDirection;
+                    XYZ camW = view3D.RightDirection;
                     // The zoom rectangle is centred on the eye point and spans ScaleFactor along
                     // the up and right directions, for example scale 5 gives a rectangle 10 units
-                    // wide and 10 units high. The right direction is read from the active view,
-                    // not from view3D.
+                    // wide and 10 units high. The right direction is read from view3D.
                     XYZ maxShow = axes.GetFirst() + axes.GetThird() * equivalentZoom - camW * equivalentZoom;
                     XYZ minShow = axes.GetFirst() - axes.GetThird() * equivalentZoom + camW * equivalentZoom;
                     var d = uiDoc.GetOpenUIViews().FirstOrDefault(uiv => uiv.ViewId == view3D.Id);

@@ -185,6 +185,20 @@ namespace CalbedexBIM.Tests
             Assert.Equal("h1", (string)xml.Descendants().Single(e => e.Attribute(StringResolver.Decode(344067503)) != null).Attribute(StringResolver.Decode(344067503)));
         }
 
+        // In the multipart body each boundary after the first starts a line of its own, so the
+        // XML part ends before the attachment's part begins.
+        [Fact]
+        public void Upload_client_starts_each_multipart_boundary_on_a_line_of_its_own()
+        {
+            string type = ServeRaw(url => new FileUploadClient(url).SendBytes(new byte[40], "h1", "a.dwg", "application/dwg"), out byte[] body);
+
+            string boundary = "--" + type.Substring(type.IndexOf("boundary=") + "boundary=".Length);
+            string[] parts = Encoding.UTF8.GetString(body).Split(new[] { boundary }, StringSplitOptions.None);
+            Assert.Equal(4, parts.Length);
+            Assert.EndsWith("\r\n", parts[1]);
+            Assert.EndsWith("\r\n", parts[2]);
+        }
+
         // The upload code's box client turns three refusals of the server into typed exceptions
         // (the box export and the upload catch each by its type). Each request names the partner
         // and the CAD program; this one carries the version text it was given.
@@ -589,7 +603,7 @@ namespace CalbedexBIM.Tests
             ListUploadFiles(doc, model, new PluginCore.RPC.DrawingExportSettings { Sheets = new System.Collections.Generic.List<PluginCore.RPC.ViewFragment>(), Views = new System.Collections.Generic.List<PluginCore.RPC.ViewFragment>() }, new System.Collections.Generic.List<PluginCore.RPC.CAD_BoxFile>(),
                 (path, request) => { if (path.EndsWith("GetViewsI")) search = request; else { settings = request; settingsPath = path; } });
 
-            Assert.Equal(new[] { "token", "7", "True", "Office", "MISSING_INTEGER", "9" }, new[] { "url", "port", "forceUpload", "revitAuth", "revitLinkId", "projectId" }.Select(name => (string)search.Attribute(name)));
+            Assert.Equal(new[] { "token", "7", "True", "Office", "0", "9" }, new[] { "url", "port", "forceUpload", "revitAuth", "revitLinkId", "projectId" }.Select(name => (string)search.Attribute(name)));
             Assert.EndsWith("Revit", (string)search.Attribute("program"));
             Assert.Equal(new[] { "3", "0" }, new[] { "projectId", "localId" }.Select(name => (string)settings.Attribute(name)));
             // It is sent under the command that 005's copy of the client sends for the same call.

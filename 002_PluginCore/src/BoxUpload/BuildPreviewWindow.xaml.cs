@@ -49,10 +49,11 @@ namespace BoxUpload
             path_ = _path;
             siteid_ = _siteid;
             GetViewModel().Success = false;
-            // The server is polled every 5 seconds; the timer is started here and is never stopped
-            // in this class.
+            // The server is polled every 5 seconds; the timer is started here and is stopped
+            // when the window closes.
             dispatcherTimer.Interval = new TimeSpan(0,0,5);
             dispatcherTimer.Tick += DispatcherTimer_Tick;
+            Closed += (s, e) => { dispatcherTimer.Stop(); dispatcherTimer.Tick -= DispatcherTimer_Tick; };
             dispatcherTimer.Start();
             GetViewModel().PreviewReady = false;
 
@@ -392,9 +393,9 @@ namespace BoxUpload
 
         private void Mail_Click(object sender, RoutedEventArgs e)
         {
-            // The text is path-encoded so the spaces and line breaks survive inside the mailto
+            // The text is URL-encoded so the spaces and line breaks survive inside the mailto
             // body.
-            string encoded = System.Web.HttpUtility.UrlPathEncode("The following error has been given:\r\n" + Text + "\r\nPlease find attached a screenshot.\r\nRight Click and select paste to attach screenshot\r\n" + "\r\n" + ErrorLogger.GetInstance().ReadPrimaryLog());
+            string encoded = System.Web.HttpUtility.UrlEncode("The following error has been given:\r\n" + Text + "\r\nPlease find attached a screenshot.\r\nRight Click and select paste to attach screenshot\r\n" + "\r\n" + ErrorLogger.GetInstance().ReadPrimaryLog()).Replace("+", "%20");
             Process.Start("mailto:support@vendor.example?Subject=Error%20Message&body=" + encoded);
         }
     }

@@ -297,9 +297,9 @@ namespace PririLor.Ui
 			}
 			if (this.GetOptions().IsRevitFm)
 			{
-				// For these two site ids the proxy URL is replaced by a fixed resource value
-				// before the FM configuration is read.
-				if (siteId == 1344 || siteId == 1345)
+				// For these two admin site rights ids the proxy URL is replaced by a fixed resource
+				// value before the FM configuration is read.
+				if (adminSiteRightsId == 1344 || adminSiteRightsId == 1345)
 				{
 					this.GetOptions().ProxyUrl = ResourceDecoder.GetString(1125788325);
 				}
@@ -381,11 +381,13 @@ namespace PririLor.Ui
 				int? bimBuildingBaseId = this.GetViewModel().SelectedFmBuilding.BimBuildingBaseId;
 				if (bimBuildingBaseId == null)
 				{
-					this.GetOptions().GetFmClient().LinkBuilding(this.GetViewModel().SelectedFmBuilding.MasterId);
+					int masterId = this.GetViewModel().SelectedFmBuilding.MasterId;
+					this.GetOptions().GetFmClient().LinkBuilding(masterId);
 					// An unlinked FM building is linked first, and the building list is then
 					// reloaded synchronously on this thread so the newly linked building can be
 					// found below.
 					this.GetViewModel().LoadBuildingsWorker(base.Dispatcher);
+					this.GetViewModel().SelectedFmBuilding = this.GetViewModel().FmBuildingInfos?.FirstOrDefault((FmBuildingInfo info) => info.MasterId == masterId);
 				}
 				ExportViewModel viewModel = this.GetViewModel();
 				object selectedBuilding;
@@ -442,7 +444,7 @@ namespace PririLor.Ui
 			// model name. Without an entry, the model list is reloaded instead.
 			if (modelEntry != null)
 			{
-				if (dialog.DialogResult != null)
+				if (dialog.DialogResult == true)
 				{
 					modelEntry.ModelName = dialog.ModelName;
 					modelEntry.Surroundings = dialog.Surroundings;
@@ -1238,9 +1240,13 @@ namespace PririLor.Ui
 				{
 					models = null;
 				}
-				// Building settings are fetched outside the try, so a failure here ends the worker
-				// with the list still disabled.
-				this.Options.LevelsAllowed = request.GetBuildingSettings(viewBuilding.BuildingID, null).LevelsAllowed;
+				try
+				{
+					this.Options.LevelsAllowed = request.GetBuildingSettings(viewBuilding.BuildingID, null).LevelsAllowed;
+				}
+				catch
+				{
+				}
 				List<object> modelItems = new List<object>();
 				object selectedModelItem = null;
 				if (models == null)

@@ -228,10 +228,10 @@ namespace App.Revit.Ui
 				}
 				if (GetOptions().mIsRevitFM)
 				{
-					// These two site ids get a server address from resources instead of the site's
-					// ProxyUrl. ApplySelectedSite makes the same substitution and must stay in
-					// step with this.
-					if (id == 1344 || id == 1345)
+					// These two admin site rights ids get a server address from resources instead of
+					// the site's ProxyUrl. ApplySelectedSite makes the same substitution and must
+					// stay in step with this.
+					if (adminSiteRightsID == 1344 || adminSiteRightsID == 1345)
 					{
 						GetOptions().serverIP = ResourceStrings.GetString(445985205);
 					}
@@ -325,8 +325,10 @@ namespace App.Revit.Ui
 			// entry.
 			if (!GetViewModel().SelectedFmBuilding.BimBuildingBaseId.HasValue)
 			{
-				GetOptions().GetFmService().UpdateMasterBrikComponentInformation(GetViewModel().SelectedFmBuilding.MasterId);
+				int masterId = GetViewModel().SelectedFmBuilding.MasterId;
+				GetOptions().GetFmService().UpdateMasterBrikComponentInformation(masterId);
 				GetViewModel().ApplySelectedSite(base.Dispatcher);
+				GetViewModel().SelectedFmBuilding = GetViewModel().FmBuildingInfos?.FirstOrDefault((FmBuildingInfo a) => a.MasterId == masterId);
 			}
 			// This matches on BaseID against the FM building's BimBuildingBaseId. If no building
 			// matches, SelectedBuilding becomes null and the model fetch returns early.
@@ -379,7 +381,7 @@ namespace App.Revit.Ui
 			DialogService.GetDialogService().ShowModalDialog(editBuilding, null, null);
 			if (options != null)
 			{
-				if (editBuilding.DialogResult.HasValue)
+				if (editBuilding.DialogResult == true)
 				{
 					options.ModelName = editBuilding.ModelName;
 					options.Surroundings = editBuilding.Surroundings;
@@ -1037,9 +1039,13 @@ namespace App.Revit.Ui
 				{
 					models = null;
 				}
-				// This call is not wrapped in a try block, so a failure here propagates out of the
-				// work item.
-				Options.mLevelsAllowed = client.GetBuildingSettings(building.BuildingID, null).LevelsAllowed;
+				try
+				{
+					Options.mLevelsAllowed = client.GetBuildingSettings(building.BuildingID, null).LevelsAllowed;
+				}
+				catch
+				{
+				}
 				List<object> items = new List<object>();
 				object selected = null;
 				if (models == null)
