@@ -65,7 +65,7 @@ internal sealed partial class HttpDownloader : IDisposable
         }
 
         // urls is enumerated twice, so it must yield the same sequence both times. With no urls,
-        // no continuation runs, so onCompleted gets the empty array and the handle is set here.
+        // no continuation runs, so the completion step runs at once with the empty array.
         int num = System.Linq.Enumerable.Count(urls);
         MemoryStream[] streams = new MemoryStream[num];
         object syncRoot = new object();
@@ -73,18 +73,37 @@ internal sealed partial class HttpDownloader : IDisposable
         int remaining = num;
         int num2 = 0;
         EventWaitHandle doneEvent = new EventWaitHandle(false, EventResetMode.ManualReset);
-        if (num == 0)
+        // The completion step runs once, after the last download has finished: onCompleted gets
+        // the streams unless a download failed, and the handle is set.
+        void Complete()
         {
-            try
+            if (!failed)
             {
-                onCompleted(streams);
-            }
-            catch (Exception ex)
-            {
-                onError?.Invoke(ex.InnerException ?? ex);
+                try
+                {
+                    onCompleted(streams);
+                }
+                catch (Exception ex)
+                {
+                    onError?.Invoke(ex.InnerException ?? ex);
+                }
             }
 
             doneEvent.Set();
+            // The streams are disposed right after onCompleted returns, so the callback must copy
+            // any data it keeps.
+            if (disposeStreams)
+            {
+                foreach (MemoryStream stream in streams)
+                {
+                    stream?.Dispose();
+                }
+            }
+        }
+
+        if (num == 0)
+        {
+            Complete();
         }
 
         foreach (string item in urls)
@@ -131,28 +150,7 @@ internal sealed partial class HttpDownloader : IDisposable
                     // down.
                     if (Interlocked.Decrement(ref remaining) == 0)
                     {
-                        if (!failed)
-                        {
-                            try
-                            {
-                                onCompleted(streams);
-                            }
-                            catch (Exception ex)
-                            {
-                                onError?.Invoke(ex.InnerException ?? ex);
-                            }
-                        }
-
-                        doneEvent.Set();
-                        // The streams are disposed right after onCompleted returns, so the
-                        // callback must copy any data it keeps.
-                        if (disposeStreams)
-                        {
-                            foreach (MemoryStream stream in streams)
-                            {
-                                stream?.Dispose();
-                            }
-                        }
+                        Complete();
                     }
                 }
             });
