@@ -66,11 +66,6 @@ public abstract class ServiceClientBase
         if (replied)
         {
             var result = JObject.Parse(item.Value);
-            var messageIdRequest = item.Name;
-            if (d != messageIdRequest)
-            {
-                throw new Exception(StringResolver.Decode(344128941));
-            }
             // The result token is read before the error token; a call is treated as failed only
             // when the result converts to null and an error string is present.
             var Return = ((JToken)result).Value<JToken>(StringResolver.Decode(344128599)).ToObject<ReturnType>();
