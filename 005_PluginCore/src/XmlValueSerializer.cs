@@ -316,7 +316,7 @@ public partial class XmlValueSerializer
         XElement xElement = GetRequiredElement(ele, name, !optional);
         // Elements marked xsi:nil are read as null. This matches the nil element WriteValue emits
         // for a null array or for values of types TypeHelpers.ijj accepts.
-        if (xElement == null || (xElement.Attribute("xsi:nil") != null && xElement.Attribute("xsi:nil").Value.ToLower() == "true"))
+        if (xElement == null || (xElement.Attribute(XNamespace.Get(System.Xml.Schema.XmlSchema.InstanceNamespace) + "nil") != null && xElement.Attribute(XNamespace.Get(System.Xml.Schema.XmlSchema.InstanceNamespace) + "nil").Value.ToLower() == "true"))
         {
             return null;
         }
@@ -575,7 +575,7 @@ public partial class XmlValueSerializer
             if ((type.IsArray || TypeHelpers.ijj(type)) && value == null)
             {
                 XElement xElement = new XElement(name);
-                xElement.SetAttributeValue("xsi:nil", "true");
+                xElement.SetAttributeValue(XNamespace.Get(System.Xml.Schema.XmlSchema.InstanceNamespace) + "nil", "true");
                 ele.Add(xElement);
                 return true;
             }
