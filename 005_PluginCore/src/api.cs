@@ -46,7 +46,7 @@ internal struct Point2D
     }
     public string ToFormattedString(int precision)
     {
-        string format = string.Format(@"{0}", precision, precision);
+        string format = string.Format(@"{{0:F{0}}},{{1:F{1}}}", precision, precision);
         return string.Format(format, X, Y);
     }
     public static bool operator ==(Point2D left, Point2D right)
