@@ -129,8 +129,9 @@ internal sealed class CommonStrings : FileUploadPolicy
 	{
 		// A drawing is matched through the selected dropdown entry of property -997, then the item
 		// with that Guid, then the first info whose summary equals the item's description.
-		string dx = B.GetPropertyIfExists(-997).
-			DropdownValue.SelectedEntry.Id;
+		CAD_BoxProperty P = B.GetPropertyIfExists(-997);
+		if(P == null) { return null; }
+		string dx = P.DropdownValue.SelectedEntry.Id;
 		WebAbstractRecord D = bar.GetItems().Find(_ =>
 												_.Guid == dx);
 		return (D == null) || (D.Description == null) ? null :

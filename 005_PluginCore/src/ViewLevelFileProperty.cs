@@ -176,6 +176,8 @@ internal sealed class ViewLevelFileProperty : BasePropertyDefinition
     {
         // The drawing's chosen view comes from the dropdown property with master id -997.
         var propertyhelper = file.GetPropertyIfExists(-997);
+        if (propertyhelper == null)
+            return null;
 
         var selectedId = propertyhelper.DropdownValue.SelectedEntry.Id;
         var entry = data.GetItems().Find(e => e.Guid == selectedId);

@@ -167,6 +167,10 @@ internal sealed class BoxPropertyProvider : BoxProperty
 	{
 		// The drawing level is taken from the dropdown selection stored under property id -997.
 		CAD_BoxProperty boxProperty = file.GetPropertyIfExists(-997);
+		if (boxProperty == null)
+		{
+			return null;
+		}
 		string id = boxProperty.DropdownValue.SelectedEntry.Id;
 		DrawingInfo2 found = drawing.glu().Find((DrawingInfo2 k) => k.Guid == id);
 		if (found == null || found.gjq == null)
@@ -199,6 +203,11 @@ internal sealed class BoxPropertyProvider : BoxProperty
 				return true;
 			}
 			BuildingLevel level = context.kuw().lwa().Find((BuildingLevel k) => k.kil() == text);
+			if (level == null)
+			{
+				error = file.Name + ": building level could not be found.";
+				return false;
+			}
 			if (level.kir() != null)
 			{
 				// A trailing asterisk marks a value set by the user rather than computed in
