@@ -393,15 +393,15 @@ public struct FloatVector3
 
 	public bool IsInvalid()
 	{
-		return !(float.IsNaN(X) || float.IsInfinity(X) || float.IsNaN(Y) || float.IsInfinity(Y)
-			|| float.IsNaN(Z) || float.IsInfinity(Z));
+		return float.IsNaN(X) || float.IsInfinity(X) || float.IsNaN(Y) || float.IsInfinity(Y)
+			|| float.IsNaN(Z) || float.IsInfinity(Z);
 	}
 
 	public static FloatVector3 Parse(string s)
 	{
 		try
 		{
-			string[] e = s.Split(separator);
+			string[] e = s.Split(separator, StringSplitOptions.RemoveEmptyEntries);
 
 			return new FloatVector3(
 				float.Parse(e[0], Cultures.Invariant),
