@@ -227,8 +227,8 @@ internal sealed class LevelMappingWindow : ViewRequest
 					{
 						string levelName = FileAssetTypeProperty.GetSelectedId(Current);
 						// An empty selected id skips the lookup; a non-empty id with no matching
-						// item makes Find return null and Description throws.
-						if (levelName != string.Empty && pluginData.GetItems().Find(x => x.Guid == levelName).Description == levelInfo.GetSummary() && levelNameHandlerService.TryValidateFile(logicData, Current, levelInfo.GetSummary(), ref currentErrorMessage))
+						// item leaves the file out of the batch.
+						if (levelName != string.Empty && pluginData.GetItems().Find(x => x.Guid == levelName)?.Description == levelInfo.GetSummary() && levelNameHandlerService.TryValidateFile(logicData, Current, levelInfo.GetSummary(), ref currentErrorMessage))
 						{
 							filteredViews.Add(Current);
 						}

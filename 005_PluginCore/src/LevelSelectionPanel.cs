@@ -255,7 +255,7 @@ internal sealed class LevelSelectionPanel : PageBase
 
 				holder.Guid = DropdownPropertyDefinition.GetSelectedId(item2);
 
-				if (!(holder.Guid == string.Empty) && data.GetItems().Find(holder.MatchesGuid).description == ud.GetDescription() && definition.__ne82958269ebee2463318a5b2(plugin, item2, ud.GetDescription(), ref errorMsg))
+				if (!(holder.Guid == string.Empty) && data.GetItems().Find(holder.MatchesGuid)?.description == ud.GetDescription() && definition.__ne82958269ebee2463318a5b2(plugin, item2, ud.GetDescription(), ref errorMsg))
 					list.Add(item2);
 			}
 			// Publishing runs once per row, so a file tied to several views may be published more

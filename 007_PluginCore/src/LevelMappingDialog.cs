@@ -198,9 +198,9 @@ internal sealed class LevelMappingDialog : DialogWindowBase
           if (pluginWebFileInfo.glu() != null && pluginWebFileInfo.glu().Count != 0)
           {
             fileMatcher.FileKey = FileKeyBuilder.eor(file);
-            // An empty file key skips the lookup. The Find result is read without a null check, so
-            // a key that has no match in glu() throws at this point.
-            if (!(fileMatcher.FileKey == string.Empty) && pluginWebFileInfo.glu().Find(new Predicate<DrawingInfo2>(fileMatcher.MatchesFileKey)).gjq == level.kil() && viewProperty.__n2827ddb008277572a3c35097(this.context, file, level.kil(), ref message))
+            // An empty file key skips the lookup. A key that has no match in glu() leaves the file
+            // out of the batch.
+            if (!(fileMatcher.FileKey == string.Empty) && pluginWebFileInfo.glu().Find(new Predicate<DrawingInfo2>(fileMatcher.MatchesFileKey))?.gjq == level.kil() && viewProperty.__n2827ddb008277572a3c35097(this.context, file, level.kil(), ref message))
               pluginWebFileList2.Add(file);
           }
         }
