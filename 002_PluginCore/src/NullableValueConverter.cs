@@ -57,6 +57,8 @@ public class NullableValueConverter : XmlObjectMapper
 				return;
 			}
 			var date = (DateTime?)value;
+			if (date.Value.Kind == DateTimeKind.Local)
+				date = date.Value.ToUniversalTime();
 			// Milliseconds since 1970-01-01 UTC; for example 1970-01-02 becomes 86400000. A null
 			// date becomes 0, the same as the epoch itself.
 			value = date.HasValue

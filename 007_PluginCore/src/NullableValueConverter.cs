@@ -42,6 +42,7 @@ public class NullableValueConverter : ValueConverterBase {
             else
             {
                 var dt = a == typeof(DateTime?) ? ((DateTime?)b).Value : (DateTime)b;
+                if (dt.Kind == DateTimeKind.Local) dt = dt.ToUniversalTime();
                 // Milliseconds since the Unix epoch, with the fraction cut off; for example, one
                 // second after midnight on 1 January 1970 UTC gives 1000.
                 var ts = dt.Subtract(new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc));
