@@ -33,21 +33,22 @@ public static class ThreadMarshal {
     #region [Methods] -- SendAcquire
     /// <summary> --- <br></br>
     /// 
-    /// Waits on the ThreadMarshal.Mutex object on the context's thread.
+    /// Waits on the ThreadMarshal.Mutex object on the calling thread, which then owns it.
     /// 
     /// --- </summary>
     public static void SendAcquire() 
-      => ThreadMarshal.SendSync(() => ThreadMarshal.Mutex.WaitOne(), null);
+      => ThreadMarshal.Mutex.WaitOne();
     #endregion
 
     #region [Methods] -- SendRelease
     /// <summary> --- <br></br>
     /// 
-    /// Release the ThreadMarshal.Mutex object on the context's thread.
+    /// Release the ThreadMarshal.Mutex object on the calling thread, which must be the one that
+    /// called SendAcquire.
     /// 
     /// --- </summary>
     public static void SendRelease()
-      => ThreadMarshal.SendSync(() => ThreadMarshal.Mutex.ReleaseMutex(), null);
+      => ThreadMarshal.Mutex.ReleaseMutex();
     #endregion
 
     #region [Methods] -- SendSync
@@ -92,9 +93,9 @@ public static class ThreadMarshal {
     /// --- </summary>
     /// <param name="Delegate">the thread routine to execute</param>
     public static void RunOnNewThread(Action Delegate) {
-        // Must be called after SendAcquire, and on the same context. A mutex is owned by the
-        // thread that waited on it, and ReleaseMutex throws on any other thread, so both calls go
-        // through that context's thread.
+        // A mutex is owned by the thread that waited on it, and ReleaseMutex throws on any other
+        // thread, so a SendAcquire made before this call is released by the same thread, not by
+        // the new one.
         void Anonymous() => Delegate();
         System.Threading.Thread worker = new System.Threading.Thread(Anonymous);
 

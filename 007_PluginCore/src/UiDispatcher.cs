@@ -31,8 +31,8 @@ public static class UiDispatcher
 	}
 
 	/// <summary>
-	/// WaitOne runs inside a synchronous Send, so the mutex is owned by the interface thread, not
-	/// by the caller.
+	/// WaitOne runs on the calling thread, so the mutex is owned by the caller, not by the
+	/// interface thread.
 	/// </summary>
 	public static void AcquireMutex()
 	{
@@ -40,11 +40,11 @@ public static class UiDispatcher
 		{
 			mutex.WaitOne();
 		});
-		SendToUi(action, null);
+		action();
 	}
 
 	/// <summary>
-	/// Releases on the interface thread, matching the thread that acquired it in AcquireMutex.
+	/// Releases on the calling thread, matching the thread that acquired it in AcquireMutex.
 	/// </summary>
 	public static void ReleaseLock()
 	{
@@ -52,7 +52,7 @@ public static class UiDispatcher
 		{
 			mutex.ReleaseMutex();
 		});
-		SendToUi(action, null);
+		action();
 	}
 
 	/// <summary>
