@@ -180,7 +180,7 @@ internal sealed partial class UserServiceFacade
         params UserAuthenticationInput[] userAuthenticationInputs)
     {
         var client = ServiceWrapper.Instance();
-        return LoginOrCreateSession(client, userIdentity, null, userAuthenticationInputs, softwareAuthorizationToken);
+        return LoginOrCreateSession(client, userIdentity, userIdentity?.Value, userAuthenticationInputs, softwareAuthorizationToken);
     }
 
     public static UserRecord GetUserRecord(string credential)
