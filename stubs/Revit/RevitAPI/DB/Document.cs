@@ -31,6 +31,7 @@ namespace Autodesk.Revit.DB
         public string PathName { get; }
         public bool IsFamilyDocument { get; internal set; }
         public bool IsReadOnly { get; internal set; }
+        public bool IsValidObject => true;
         public PrintManager PrintManager { get; }
         public View ActiveView { get; internal set; }
         public Application Application { get; internal set; }

@@ -12,6 +12,7 @@ namespace Calbedex.Plugins.Revit.Comments
 	{
 		private readonly PluginHost _host;
 		private static Dictionary<ElementId, string> _ElementCache;
+		private static Document _CacheDocument;
 
 		public RevitCommentsCommands(PluginHost host)
 		{
@@ -227,6 +228,11 @@ namespace Calbedex.Plugins.Revit.Comments
 			var errorFilter = new LogicalOrFilter(new ElementIsElementTypeFilter(false), new ElementIsElementTypeFilter(true));
 
 			var allElems = new FilteredElementCollector(doc).WherePasses(errorFilter).ToElements();
+			if (_CacheDocument == null || !_CacheDocument.IsValidObject || !_CacheDocument.Equals(doc))
+			{
+				_ElementCache.Clear();
+				_CacheDocument = doc;
+			}
 
 			var addElement = allElems.Where(a => !_ElementCache.ContainsKey(a.Id));
 

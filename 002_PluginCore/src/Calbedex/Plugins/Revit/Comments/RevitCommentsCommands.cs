@@ -272,6 +272,11 @@ namespace Calbedex.Plugins.Revit.Comments
             var allElements = new FilteredElementCollector(doc)
                 .WherePasses(notElementTypeFilter)
                 .ToElements();
+            if (_CacheDocument == null || !_CacheDocument.IsValidObject || !_CacheDocument.Equals(doc))
+            {
+                _ElementCache.Clear();
+                _CacheDocument = doc;
+            }
 
             // extract ifc guid
             var ifcElementsQuery = allElements
@@ -297,5 +302,6 @@ namespace Calbedex.Plugins.Revit.Comments
         /// dictionary.
         /// </summary>
         private static Dictionary<ElementId, string> _ElementCache;
+        private static Document _CacheDocument;
     }
 }

@@ -16,6 +16,7 @@ namespace Calbedex.Plugins.Revit.Comments
         /// constructor.
         /// </summary>
         private static Dictionary<ElementId, string> _ElementCache;
+        private static Document _CacheDocument;
         #region Constructor
         public RevitCommentsCommands(RevitHost host)
         {
@@ -220,6 +221,11 @@ namespace Calbedex.Plugins.Revit.Comments
             // the document.
             var filter1 = new LogicalOrFilter(new ElementIsElementTypeFilter(false), new ElementIsElementTypeFilter(true));
             var elements = new FilteredElementCollector(doc).WherePasses(filter1).ToElements();
+            if (_CacheDocument == null || !_CacheDocument.IsValidObject || !_CacheDocument.Equals(doc))
+            {
+                _ElementCache.Clear();
+                _CacheDocument = doc;
+            }
 
             // This query is lazy and runs only in the loop below, after line 203 has replaced the
             // cache, so the ContainsKey test sees the pruned cache. Ids already cached are

@@ -17,6 +17,7 @@ namespace Calbedex.Plugins.Revit.Comments
         /// element id to its short export guid.
         /// </summary>
         static Dictionary<ElementId, string> _ElementCache;
+        static Document _CacheDocument;
 
         public RevitCommentsCommands(RevitCommentsApp host)
         {
@@ -295,6 +296,11 @@ namespace Calbedex.Plugins.Revit.Comments
             var logCategory = new LogicalOrFilter(new ElementIsElementTypeFilter(false), new ElementIsElementTypeFilter(true));
 
             var coll = new FilteredElementCollector(doc).WherePasses(logCategory).ToElements();
+            if (_CacheDocument == null || !_CacheDocument.IsValidObject || !_CacheDocument.Equals(doc))
+            {
+                _ElementCache.Clear();
+                _CacheDocument = doc;
+            }
 
             // Must be built before the cache is replaced below: the query is lazy, but the
             // !_ElementCache.ContainsKey test still runs against the old cache because enumeration

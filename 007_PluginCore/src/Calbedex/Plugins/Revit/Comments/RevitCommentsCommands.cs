@@ -27,6 +27,7 @@ namespace Calbedex.Plugins.Revit.Comments
         /// one.
         /// </summary>
         private static Dictionary<ElementId, string> _ElementCache;
+        private static Document _CacheDocument;
 
         #endregion
 
@@ -294,6 +295,11 @@ namespace Calbedex.Plugins.Revit.Comments
 
             // Get all elements and element types in the filter
             var elements = new FilteredElementCollector(doc).WherePasses(filter).ToElements();
+            if (_CacheDocument == null || !_CacheDocument.IsValidObject || !_CacheDocument.Equals(doc))
+            {
+                _ElementCache.Clear();
+                _CacheDocument = doc;
+            }
 
             // Flatten out the IFC guids of all elements to be commented
             var elementIfcGuids = elements.Where(a => !_ElementCache.ContainsKey(a.Id))

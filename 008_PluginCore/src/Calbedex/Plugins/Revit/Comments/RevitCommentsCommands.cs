@@ -222,6 +222,11 @@ namespace Calbedex.Plugins.Revit.Comments
             // cache all unique ids for lookup later on
             LogicalOrFilter lf = new LogicalOrFilter(new ElementIsElementTypeFilter(false), new ElementIsElementTypeFilter(true));
             var docElements = new FilteredElementCollector(doc).WherePasses(lf).ToElements();
+            if (_CacheDocument == null || !_CacheDocument.IsValidObject || !_CacheDocument.Equals(doc))
+            {
+                _ElementCache.Clear();
+                _CacheDocument = doc;
+            }
 
             // This query is deferred and only runs in the foreach below, after the cache has been
             // rebuilt, so it picks the ids that were not cached before. Only those new elements
@@ -241,6 +246,8 @@ namespace Calbedex.Plugins.Revit.Comments
         /// Caching all elements in the document
         /// </summary>
         static private Dictionary<ElementId, string> _ElementCache;
+
+        static private Document _CacheDocument;
 
         private readonly RevitHost _host;
     }
