@@ -320,11 +320,11 @@ internal sealed class UploadSession2
     /// </summary>
     public void InitializeFromRequest(TypeNameBinder binder, CadServiceClient client, BuildingModel model)
     {
-        this.SetExportSettings(client.GetDrawingExportSettings(model.BuildingID, model.BuildingModelID));
+        // Without settings from the server the session takes empty ones, with no sheets or views.
+        this.SetExportSettings(client.GetDrawingExportSettings(model.BuildingID, model.BuildingModelID) ?? new DrawingExportSettings { Sheets = new List<ViewFragment>(), Views = new List<ViewFragment>() });
         this.SetExternalIds(BuildExternalIdMap(this.GetExportSettings()));
 
-        // Null settings or a missing model or main upload pass a null fragment to the controller
-        // builder.
+        // A missing model or main upload passes a null fragment to the controller builder.
         var mainUpload = this.GetExportSettings()?.BuildingModel?.MainUpload;
         var controller = this.BuildLayoutController(mainUpload);
         this.SetLayoutController(controller);

@@ -348,7 +348,7 @@ internal sealed class BuildingUploadState
 	public void InitializeFromBuilding(FmSession session, BuildingService service, BuildingModel building)
 	{
 		SetExportSettings(service.guh(building.BuildingID, building.BuildingModelID));
-		SetSheetNames(BuildSheetNameMap(GetExportSettings()));
+		SetSheetNames(GetExportSettings() == null ? new Dictionary<string, string>() : BuildSheetNameMap(GetExportSettings()));
 		// The fragment may be null when the settings or the building model are missing.
 		ViewFragment fragment = GetExportSettings()?.BuildingModel?.MainUpload;
 		MainUploadModel model = CreateMainUpload(fragment);
