@@ -43,9 +43,9 @@ namespace PluginCore.RPC.Commands
 
         public bool IsModulePermittedForProject(string module)
         {
-            // The TryParse result is ignored, so an unknown or null name leaves parsedModule at
-            // default(CADModulesEnum), and access is checked for that value.
-            Enum.TryParse(module, out CADModulesEnum parsedModule);
+            // An unknown or null name is reported as not permitted.
+            if (!Enum.TryParse(module, out CADModulesEnum parsedModule))
+                return false;
             return AppSession.HasModuleAccess(parsedModule, false);
         }
     }
