@@ -11,18 +11,17 @@ namespace BoxUpload
     {
 
         /// <summary>
-        /// DataContext is set to the control itself so the XAML bindings to NextEnabled and
-        /// PreviousEnabled resolve against it.
+        /// The content root's DataContext is set to the control itself so the XAML bindings to
+        /// NextEnabled and PreviousEnabled resolve against it; a DataContext set by the parent is kept.
         /// </summary>
         public WizardView()
         {
             InitializeComponent();
-            DataContext = this;
+            ((FrameworkElement)Content).DataContext = this;
         }
 
         /// <summary>
-        /// NextEnabled below reads and writes its registered property; PreviousEnabled uses a plain
-        /// field, which the buttons follow through PropertyChanged.
+        /// NextEnabled and PreviousEnabled below read and write these registered properties.
         /// </summary>
         public static readonly DependencyProperty NextEnabledProperty = DependencyProperty.Register(
           "NextEnabled", typeof(bool), typeof(WizardView), new PropertyMetadata(false));
@@ -54,8 +53,6 @@ namespace BoxUpload
         }
 
 
-        bool prev = false;
-
         /// <summary>
         /// Raising the event only on a real change keeps bindings from refreshing when the same
         /// value is set again.
@@ -63,7 +60,7 @@ namespace BoxUpload
         public bool NextEnabled { get => (bool)GetValue(NextEnabledProperty); set { if (NextEnabled == value) return; SetValue(NextEnabledProperty, value); OnPropertyChanged(nameof(NextEnabled)); } }
 
 
-        public bool PreviousEnabled { get => prev; set { if (prev == value) return; prev = value; OnPropertyChanged(nameof(PreviousEnabled)); } }
+        public bool PreviousEnabled { get => (bool)GetValue(PreviousEnabledProperty); set { if (PreviousEnabled == value) return; SetValue(PreviousEnabledProperty, value); OnPropertyChanged(nameof(PreviousEnabled)); } }
 
 
         private void btnNext_Click(object sender, RoutedEventArgs e)

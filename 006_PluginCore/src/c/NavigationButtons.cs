@@ -12,8 +12,6 @@ namespace c
 
 		private RoutedEventHandler secondButtonClicked;
 
-		private bool previousEnabled;
-
 		private PropertyChangedEventHandler propertyChanged;
 
 		/// <summary>
@@ -27,9 +25,9 @@ namespace c
 		public NavigationButtons()
 		{
 			InitializeComponent();
-			// The control is its own DataContext, so the template binds to NextEnabled and
-			// PreviousEnabled on this instance. A DataContext set by the parent is replaced.
-			base.DataContext = this;
+			// The content root uses the control as its DataContext, so the template binds to NextEnabled and
+			// PreviousEnabled on this instance. A DataContext set by the parent on the control is kept.
+			((FrameworkElement)base.Content).DataContext = this;
 		}
 
 		/// <summary>
@@ -133,15 +131,15 @@ namespace c
 		{
 			get
 			{
-				return previousEnabled;
+				return (bool)GetValue(PreviousEnabledProperty);
 			}
 			set
 			{
-				if (previousEnabled == value)
+				if (PreviousEnabled == value)
 				{
 					return;
 				}
-				previousEnabled = value;
+				SetValue(PreviousEnabledProperty, value);
 				OnPropertyChanged(pw.fiw(1487002451));
 			}
 		}

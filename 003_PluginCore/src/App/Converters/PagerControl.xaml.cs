@@ -10,9 +10,9 @@ namespace App.Converters
         {
             InitializeComponent();
 
-            // The XAML bindings on NextEnabled and PreviousEnabled resolve against this control,
-            // so this replaces any DataContext inherited from the host.
-            DataContext = this;
+            // The XAML bindings on NextEnabled and PreviousEnabled resolve against this control
+            // through the content root, so a DataContext inherited from the host is kept.
+            ((FrameworkElement)Content).DataContext = this;
         }
 
         public static readonly DependencyProperty NextEnabledProperty =
@@ -41,7 +41,6 @@ namespace App.Converters
         {
             PreviousClicked -= handler;
         }
-        bool _previousEnabled;
         public bool NextEnabled
         {
             get { return (bool)GetValue(NextEnabledProperty); }
@@ -56,11 +55,11 @@ namespace App.Converters
         }
         public bool PreviousEnabled
         {
-            get { return _previousEnabled; }
+            get { return (bool)GetValue(PreviousEnabledProperty); }
             set
             {
-                if (_previousEnabled == value) return;
-                _previousEnabled = value;
+                if (PreviousEnabled == value) return;
+                SetValue(PreviousEnabledProperty, value);
                 OnPropertyChanged("PreviousEnabled");
             }
         }

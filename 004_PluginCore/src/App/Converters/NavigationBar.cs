@@ -15,14 +15,14 @@ namespace App.Converters
         public NavigationBar()
         {
             InitializeComponent();
-            // The control is its own DataContext, so the Next and Back bindings in its XAML
-            // resolve against the CLR properties below.
-            this.DataContext = this;
+            // The content root uses the control as its DataContext, so the Next and Back bindings in
+            // its XAML resolve against the properties below; a DataContext set by the parent is kept.
+            ((FrameworkElement)this.Content).DataContext = this;
         }
 
         /// <summary>
-        /// The registered names match the CLR properties. NextEnabled reads and writes its
-        /// registered property; PreviousEnabled uses a private field.
+        /// The registered names match the CLR properties, which read and write these registered
+        /// properties.
         /// </summary>
         public static readonly DependencyProperty NextEnabledProperty =
             DependencyProperty.Register("NextEnabled", typeof(bool), typeof(NavigationBar), new PropertyMetadata(false));
@@ -70,8 +70,7 @@ namespace App.Converters
         /// updates.
         /// </summary>
         public bool NextEnabled { get { return (bool)GetValue(NextEnabledProperty); } set { if (NextEnabled == value) return; SetValue(NextEnabledProperty, value); NotifyPropertyChanged("NextEnabled"); } }
-        private bool previousEnabled;
-        public bool PreviousEnabled { get { return previousEnabled; } set { if (previousEnabled == value) return; previousEnabled = value; NotifyPropertyChanged("PreviousEnabled"); } }
+        public bool PreviousEnabled { get { return (bool)GetValue(PreviousEnabledProperty); } set { if (PreviousEnabled == value) return; SetValue(PreviousEnabledProperty, value); NotifyPropertyChanged("PreviousEnabled"); } }
 
         public event PropertyChangedEventHandler PropertyChanged;
 
