@@ -118,6 +118,13 @@ namespace CalbedexBIM.Tests
             Assert.True(camera.ForwardDirection.IsAlmostEqualTo(-XYZ.BasisX) && camera.UpDirection.IsAlmostEqualTo(XYZ.BasisY));
             Assert.True(window.GetZoomCorners()[1].IsAlmostEqualTo(new XYZ(800, 600, 0)));
             Assert.False(Restore(app, handler, Viewpoint(40, 41)).IsPerspective);
+
+            // A comment chosen while a plan is active goes onto the viewer's view, zoomed along that
+            // view's own up and right directions (here the model's Y and Z), not the plan's.
+            app.ActiveUIDocument.ActiveView = (View)app.ActiveUIDocument.Document.GetElement(new ElementId(20));
+            Assert.Equal(view.Id, Restore(app, handler, Viewpoint(40, 41)).Id);
+            var shown = window.GetZoomCorners();
+            Assert.True((shown[1] - shown[0]).IsAlmostEqualTo(new XYZ(0, 40, 40), 1e-6), (shown[1] - shown[0]).ToString());
         }
 
         // A comment on a drawing names its stored view: a sheet, or any other printable view such

@@ -118,7 +118,7 @@ namespace Autodesk.Revit.DB
         /// <summary>A new 3D view of the type, with the view parameters a new host view has.</summary>
         static View3D Create(Document document, ElementId viewFamilyTypeId, bool perspective)
         {
-            var view = document.Create(new View3D { ViewType = ViewType.ThreeD, IsPerspective = perspective, TypeId = viewFamilyTypeId }, "{3D}");
+            var view = document.Create(new View3D { ViewType = ViewType.ThreeD, IsPerspective = perspective, TypeId = viewFamilyTypeId, Category = document.GetOrAddCategory("Views", (int)BuiltInCategory.OST_Views) }, "{3D}");
             foreach (var p in new[] { -1005091, -1005094, -1005110, -1005090, -1011003 })
                 view.AddParameter(((BuiltInParameter)p).ToString(), StorageType.Integer, 0, (BuiltInParameter)p);
             return view;
