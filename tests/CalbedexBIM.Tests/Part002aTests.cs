@@ -400,8 +400,10 @@ namespace CalbedexBIM.Tests
                 requests?.Invoke(path, XElement.Parse(body).Elements().Single());
                 if (path.EndsWith("GetViewsI"))
                     reply.Add(mapper.ToElement(boxFiles, "Editor.Models.CL"));
-                else
+                else if (settings != null)
                     reply.Add(mapper.ToElement(settings, StringResolver.Decode(344073381)));
+                else
+                    reply.Add(new XElement(StringResolver.Decode(344073381), new XAttribute(StringResolver.Decode(344100665), StringResolver.Decode(344075166))));
                 Loopback.Reply(context, reply.ToString());
             }, url =>
             {
@@ -445,6 +447,23 @@ namespace CalbedexBIM.Tests
             Assert.Equal(new[] { uploaded.ToLocalTime().ToString(StringResolver.Decode(344067888)) }, state.UploadedFiles.Where(f => f.IsModel()).Select(f => f.LastUpload).Distinct());
             state = ListUploadFiles(doc, new PluginCore.RPC.ViewBuildingModel { ExternalID = "another", UploadedDate = uploaded }, boxModelFile);
             Assert.All(state.UploadedFiles.Where(f => f.Guid != sheetId), f => Assert.Null(f.LastUpload));
+        }
+
+        // A model the box holds no export settings for (the server answers none) is listed all
+        // the same: its sheet has no last upload, and the model-view column fills it.
+        [Fact]
+        public void Upload_page_lists_the_sheets_of_a_model_without_export_settings()
+        {
+            var doc = RevitSession.Open().ActiveUIDocument.Document;
+            var model = new PluginCore.Shared.Models.BuildingModel { BuildingID = 3, BuildingModelID = 4, BuildingBaseID = 9, ExternalID = "m-1", FileName = "Office.rvt" };
+            var state = ListUploadFiles(doc, model, null, new System.Collections.Generic.List<PluginCore.RPC.CAD_BoxFile>(), null);
+            var sheet = state.UploadedFiles.Single(f => f.FileAssetType == AssetType.Drawing);
+            Assert.Null(sheet.LastUpload);
+
+            var controller = new PageController();
+            controller.SetState(state);
+            ProcessedColumns(state).OfType<FileAssetTypeProperty>().Single().ApplyToFiles(controller, state.UploadedFiles);
+            Assert.NotNull(sheet.GetPropertyIfExists(-997).DropdownValue);
         }
 
         // The upload page's default columns (FileUploadHandler's DefaultViewModel) on the listed
