@@ -12,6 +12,7 @@ using System.Xml.Linq;
 public partial class XmlValueSerializer
 {
     private readonly bool writeNumberListsAsText = true;
+    private static readonly XName NilName = XNamespace.Get(System.Xml.Schema.XmlSchema.InstanceNamespace) + "nil";
     public static object DbNullValue()
     {
         return DBNull.Value;
@@ -316,7 +317,7 @@ public partial class XmlValueSerializer
         XElement xElement = GetRequiredElement(ele, name, !optional);
         // Elements marked xsi:nil are read as null. This matches the nil element WriteValue emits
         // for a null array or for values of types TypeHelpers.ijj accepts.
-        if (xElement == null || (xElement.Attribute(XNamespace.Get(System.Xml.Schema.XmlSchema.InstanceNamespace) + "nil") != null && xElement.Attribute(XNamespace.Get(System.Xml.Schema.XmlSchema.InstanceNamespace) + "nil").Value.ToLower() == "true"))
+        if (xElement == null || (xElement.Attribute(NilName) != null && xElement.Attribute(NilName).Value.ToLower() == "true"))
         {
             return null;
         }
@@ -575,7 +576,7 @@ public partial class XmlValueSerializer
             if ((type.IsArray || TypeHelpers.ijj(type)) && value == null)
             {
                 XElement xElement = new XElement(name);
-                xElement.SetAttributeValue(XNamespace.Get(System.Xml.Schema.XmlSchema.InstanceNamespace) + "nil", "true");
+                xElement.SetAttributeValue(NilName, "true");
                 ele.Add(xElement);
                 return true;
             }

@@ -36,11 +36,7 @@ public static class UiDispatcher
 	/// </summary>
 	public static void AcquireMutex()
 	{
-		Action action = new Action(delegate()
-		{
-			mutex.WaitOne();
-		});
-		action();
+		mutex.WaitOne();
 	}
 
 	/// <summary>
@@ -48,11 +44,7 @@ public static class UiDispatcher
 	/// </summary>
 	public static void ReleaseLock()
 	{
-		Action action = new Action(delegate()
-		{
-			mutex.ReleaseMutex();
-		});
-		action();
+		mutex.ReleaseMutex();
 	}
 
 	/// <summary>
