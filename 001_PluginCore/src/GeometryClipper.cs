@@ -3,15 +3,15 @@ using System.Collections.Generic;
 
 internal sealed class GeometryClipper
 {
-    public static bool IntersectThreePlanes(Plane2 first, Plane2 second, Plane2 third, out Vector32 point)
+    public static bool IntersectThreePlanes(Plane2 first, Plane2 second, Plane2 third, out Vector3D point)
     {
         double epsilon = 1E-05;
-        point = default(Vector32);
-        Vector32 cross = Vector32.Cross(second.GetNormal(), third.GetNormal());
+        point = default(Vector3D);
+        Vector3D cross = Vector3D.Cross(second.GetNormal(), third.GetNormal());
         // Planes are taken as n·p = d. This is Cramer's rule: p = (d1(n2×n3) + d2(n3×n1) +
         // d3(n1×n2)) / (n1·(n2×n3)). A determinant near zero means two planes are parallel or all
         // three share a line, so there is no single point.
-        double determinant = Vector32.Dot(first.GetNormal(), cross);
+        double determinant = Vector3D.Dot(first.GetNormal(), cross);
         if (Math.Abs(determinant) <= epsilon)
         {
             return false;
@@ -22,23 +22,23 @@ internal sealed class GeometryClipper
         point.X = first.offset * cross.X * determinant;
         point.Y = first.offset * cross.Y * determinant;
         point.Z = first.offset * cross.Z * determinant;
-        Vector32.Cross(third.GetNormal(), first.GetNormal(), ref cross);
+        Vector3D.Cross(third.GetNormal(), first.GetNormal(), ref cross);
         point.X += second.offset * cross.X * determinant;
         point.Y += second.offset * cross.Y * determinant;
         point.Z += second.offset * cross.Z * determinant;
-        Vector32.Cross(first.GetNormal(), second.GetNormal(), ref cross);
+        Vector3D.Cross(first.GetNormal(), second.GetNormal(), ref cross);
         point.X += third.offset * cross.X * determinant;
         point.Y += third.offset * cross.Y * determinant;
         point.Z += third.offset * cross.Z * determinant;
         return true;
     }
 
-    public static bool IntersectLinePlane(Vector32 direction, Vector32 origin, Plane2 plane, out Vector32 point)
+    public static bool IntersectLinePlane(Vector3D direction, Vector3D origin, Plane2 plane, out Vector3D point)
     {
-        double denominator = Vector32.Dot(direction, plane.GetNormal());
+        double denominator = Vector3D.Dot(direction, plane.GetNormal());
         if (Math.Abs(denominator) <= 1E-05)
         {
-            point = default(Vector32);
+            point = default(Vector3D);
             return false;
         }
 
@@ -54,18 +54,18 @@ internal sealed class GeometryClipper
     /// polygon gives an empty list. Each edge runs from vertex i to the next one, wrapping the last
     /// vertex back to the first.
     /// </summary>
-    public static List<Vector32> ClipPolygon(List<Vector32> polygon, Plane2 plane)
+    public static List<Vector3D> ClipPolygon(List<Vector3D> polygon, Plane2 plane)
     {
-        List<Vector32> result = new List<Vector32>();
+        List<Vector3D> result = new List<Vector3D>();
         for (int i = 0; i < polygon.Count; i++)
         {
-            Vector32 start = polygon[i];
-            Vector32 end = polygon[(i + 1) % polygon.Count];
-            Vector32 direction = end - start;
+            Vector3D start = polygon[i];
+            Vector3D end = polygon[(i + 1) % polygon.Count];
+            Vector3D direction = end - start;
             // With a unit direction, t in IntersectLinePlane is the distance from start along the
             // edge.
             direction.Normalize();
-            Vector32 normal = plane.GetNormal();
+            Vector3D normal = plane.GetNormal();
             double startDistance = normal.Dot(start);
             normal = plane.GetNormal();
             double endDistance = normal.Dot(end);
@@ -81,7 +81,7 @@ internal sealed class GeometryClipper
                 else
                 {
                     // The edge is leaving the kept side, so only the crossing point is added.
-                    if (IntersectLinePlane(direction, start, plane, out Vector32 intersection))
+                    if (IntersectLinePlane(direction, start, plane, out Vector3D intersection))
                     {
                         result.Add(intersection);
                     }
@@ -93,7 +93,7 @@ internal sealed class GeometryClipper
                 {
                     // The edge is entering the kept side, so the crossing point goes in before the
                     // end vertex.
-                    if (IntersectLinePlane(direction, start, plane, out Vector32 intersection))
+                    if (IntersectLinePlane(direction, start, plane, out Vector3D intersection))
                     {
                         result.Add(intersection);
                     }

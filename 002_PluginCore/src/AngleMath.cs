@@ -25,12 +25,12 @@ public sealed class AngleMath
         return m;
     }
 
-    public static AngleMath Translate(Vector32 offset)
+    public static AngleMath Translate(Vector3D offset)
     {
         return Translate(offset.X, offset.Y, offset.Z);
     }
 
-    public static AngleMath Translation(Vector32 offset)
+    public static AngleMath Translation(Vector3D offset)
     {
         return Translate(offset);
     }
@@ -96,21 +96,21 @@ public sealed class AngleMath
     /// The point p moved by this transform (w = 1; the result is divided by its w when that is
     /// not 1).
     /// </summary>
-    public Vector32 Transform(Vector32 p)
+    public Vector3D Transform(Vector3D p)
     {
         double x = p.X * M11 + p.Y * M21 + p.Z * M31 + M41;
         double y = p.X * M12 + p.Y * M22 + p.Z * M32 + M42;
         double z = p.X * M13 + p.Y * M23 + p.Z * M33 + M43;
         double w = p.X * M14 + p.Y * M24 + p.Z * M34 + M44;
-        return w == 1d || w == 0d ? new Vector32(x, y, z) : new Vector32(x / w, y / w, z / w);
+        return w == 1d || w == 0d ? new Vector3D(x, y, z) : new Vector3D(x / w, y / w, z / w);
     }
 
-    public Vector32 Apply(Vector32 p)
+    public Vector3D Apply(Vector3D p)
     {
         return Transform(p);
     }
 
-    public Vector32 jie(Vector32 p)
+    public Vector3D jie(Vector3D p)
     {
         return Transform(p);
     }
@@ -119,16 +119,16 @@ public sealed class AngleMath
     /// The rotation that turns the direction onto the +Z axis (about the axis perpendicular to
     /// both); a direction along -Z is turned half way round the X axis.
     /// </summary>
-    public static AngleMath jid(Vector32 direction)
+    public static AngleMath jid(Vector3D direction)
     {
-        Vector32 d = Vector32.Normalized(direction);
-        Vector32 z = new Vector32(0d, 0d, 1d);
-        double c = Vector32.Dot(d, z);
-        Vector32 k = Vector32.Cross(d, z);
+        Vector3D d = Vector3D.Normalized(direction);
+        Vector3D z = new Vector3D(0d, 0d, 1d);
+        double c = Vector3D.Dot(d, z);
+        Vector3D k = Vector3D.Cross(d, z);
         double s = k.Length();
         if (s < 1e-12)
             return c > 0 ? Identity() : Scale(1d, -1d, -1d);
-        k = Vector32.Normalized(k);
+        k = Vector3D.Normalized(k);
         double t = 1d - c;
         // Rodrigues' rotation about the unit axis k, written for row vectors (the transpose of
         // the column form).

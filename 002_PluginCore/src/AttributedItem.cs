@@ -15,7 +15,7 @@ sealed class AttributedItem : FileNode
     /// <summary>
     /// Adds the optional Name attribute on top of the element built by the base class.
     /// </summary>
-    public override XElement ToXml(Vector32 context)
+    public override XElement ToXml(Vector3D context)
     {
         XElement root = base.ToXml(context);
 

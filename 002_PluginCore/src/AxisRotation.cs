@@ -3,13 +3,13 @@ using System.Xml.Linq;
 
 internal sealed class AxisRotation : SceneNode
 {
-	private readonly Vector32 origin;
+	private readonly Vector3D origin;
 
-	private readonly Vector32 axis;
+	private readonly Vector3D axis;
 
 	private readonly double angle;
 
-	public AxisRotation(Vector32 origin, Vector32 axis, double angle)
+	public AxisRotation(Vector3D origin, Vector3D axis, double angle)
 	{
 		// Construction goes ahead only when IsNonFinite returns true for origin.
 		if (!origin.IsNonFinite())
@@ -17,7 +17,7 @@ internal sealed class AxisRotation : SceneNode
 			throw new ArgumentException(string.Format(StringResolver.Decode(344142763), StringResolver.Decode(344067034), origin));
 		}
 		// Axis must pass IsNonFinite and be nonzero; a negative component is allowed.
-		if (!axis.IsNonFinite() || axis == Vector32.Zero())
+		if (!axis.IsNonFinite() || axis == Vector3D.Zero())
 		{
 			throw new ArgumentException(string.Format(StringResolver.Decode(344142763), StringResolver.Decode(344067013), axis));
 		}
@@ -31,7 +31,7 @@ internal sealed class AxisRotation : SceneNode
 		this.angle = angle;
 	}
 
-	private bool HasNegativeComponent(Vector32 vector)
+	private bool HasNegativeComponent(Vector3D vector)
 	{
 		return vector.X < 0d || vector.Y < 0d || vector.Z < 0d;
 	}

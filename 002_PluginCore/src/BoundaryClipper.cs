@@ -421,23 +421,23 @@ internal sealed class BoundaryClipper
     /// </summary>
     private static bool IsInsideTriangle(List<Point2D2> triangle, Point2D2 point)
     {
-        Vector32 a = Vector32.Zero();
+        Vector3D a = Vector3D.Zero();
         a.XY = triangle[0];
-        Vector32 b = Vector32.Zero();
+        Vector3D b = Vector3D.Zero();
         b.XY = triangle[1];
-        Vector32 c = Vector32.Zero();
+        Vector3D c = Vector3D.Zero();
         c.XY = triangle[2];
-        Vector32 p = Vector32.Zero();
+        Vector3D p = Vector3D.Zero();
         p.XY = point;
-        Vector32 ab = b - a;
-        Vector32 bc = c - b;
-        Vector32 ca = a - c;
-        Vector32 ap = p - a;
-        Vector32 bp = p - b;
-        Vector32 cp = p - c;
-        Vector32 crossA = Vector32.Cross(ab, ap);
-        Vector32 crossB = Vector32.Cross(bc, bp);
-        Vector32 crossC = Vector32.Cross(ca, cp);
+        Vector3D ab = b - a;
+        Vector3D bc = c - b;
+        Vector3D ca = a - c;
+        Vector3D ap = p - a;
+        Vector3D bp = p - b;
+        Vector3D cp = p - c;
+        Vector3D crossA = Vector3D.Cross(ab, ap);
+        Vector3D crossB = Vector3D.Cross(bc, bp);
+        Vector3D crossC = Vector3D.Cross(ca, cp);
         return (crossA.Z > 0.0 && crossB.Z > 0.0 && crossC.Z > 0.0) || (crossA.Z < 0.0 && crossB.Z < 0.0 && crossC.Z < 0.0);
     }
 }

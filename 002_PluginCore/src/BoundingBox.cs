@@ -6,7 +6,7 @@ using System;
 /// </summary>
 internal sealed class BoundingBox
 {
-	public BoundingBox(Vector32 origin, Vector32 xAxis, Vector32 yAxis, Vector32 zAxis)
+	public BoundingBox(Vector3D origin, Vector3D xAxis, Vector3D yAxis, Vector3D zAxis)
 	{
 		this.origin = origin;
 		this.xAxis = xAxis;
@@ -39,38 +39,38 @@ internal sealed class BoundingBox
 	/// Projects all eight corners onto the normalized direction. For example, with axis-aligned
 	/// half-axes 3, 2, 1 and direction (1,0,0), the extent is 6.
 	/// </summary>
-	public double GetExtent(Vector32 direction)
+	public double GetExtent(Vector3D direction)
 	{
 		return this.GetMax(direction) - this.GetMin(direction);
 	}
 
-	public double GetMax(Vector32 direction)
+	public double GetMax(Vector3D direction)
 	{
 		// Normalizing makes results independent of the direction's length; a zero vector's
-		// behaviour depends on Vector32.Normalize.
+		// behaviour depends on Vector3D.Normalize.
 		direction = direction.Normalize();
 		double max = double.NegativeInfinity;
-		foreach (Vector32 corner in this.GetCorners())
+		foreach (Vector3D corner in this.GetCorners())
 		{
 			max = Math.Max(max, direction.Dot(corner));
 		}
 		return max;
 	}
 
-	public double GetMin(Vector32 direction)
+	public double GetMin(Vector3D direction)
 	{
 		direction = direction.Normalize();
 		double min = double.PositiveInfinity;
-		foreach (Vector32 corner in this.GetCorners())
+		foreach (Vector3D corner in this.GetCorners())
 		{
 			min = Math.Min(min, direction.Dot(corner));
 		}
 		return min;
 	}
 
-	private Vector32[] GetCorners()
+	private Vector3D[] GetCorners()
 	{
-		return new Vector32[]
+		return new Vector3D[]
 		{
 			this.origin + this.xAxis + this.yAxis + this.zAxis,
 			this.origin - this.xAxis + this.yAxis + this.zAxis,
@@ -83,11 +83,11 @@ internal sealed class BoundingBox
 		};
 	}
 
-	public readonly Vector32 origin;
+	public readonly Vector3D origin;
 
-	public readonly Vector32 xAxis;
+	public readonly Vector3D xAxis;
 
-	public readonly Vector32 yAxis;
+	public readonly Vector3D yAxis;
 
-	public readonly Vector32 zAxis;
+	public readonly Vector3D zAxis;
 }

@@ -12,8 +12,8 @@ sealed class BoundingBox3 : System.ICloneable
     /// </summary>
     /// <remarks>Currently the code permits a max extent less than min extent.</remarks>
 
-    public Vector32 Min = new Vector32(float.MaxValue, float.MaxValue, float.MaxValue);
-    public Vector32 Max = new Vector32(float.MinValue, float.MinValue, float.MinValue);
+    public Vector3D Min = new Vector3D(float.MaxValue, float.MaxValue, float.MaxValue);
+    public Vector3D Max = new Vector3D(float.MinValue, float.MinValue, float.MinValue);
 
     /// <summary>
     /// The default box starts inverted, with Min at float.MaxValue and Max at float.MinValue, so
@@ -39,10 +39,10 @@ sealed class BoundingBox3 : System.ICloneable
         Max.Z = double.Parse(vals[5], NumberFormats.enj);
     }
 
-    public BoundingBox3(Vector32 min, Vector32 max)
+    public BoundingBox3(Vector3D min, Vector3D max)
     {
-        Min = new Vector32(min.X, min.Y, min.Z);
-        Max = new Vector32(max.X, max.Y, max.Z);
+        Min = new Vector3D(min.X, min.Y, min.Z);
+        Max = new Vector3D(max.X, max.Y, max.Z);
     }
 
     public BoundingBox3(BoundingBox3 source)
@@ -51,14 +51,14 @@ sealed class BoundingBox3 : System.ICloneable
         Max = source.Max;
     }
 
-    public Vector32 Center()
+    public Vector3D Center()
     {
         return ((Min + Max) * 0.5);
     }
 
-    public Vector32 Size()
+    public Vector3D Size()
     {
-        return new Vector32(Max.X - Min.X, Max.Y - Min.Y, Max.Z - Min.Z);
+        return new Vector3D(Max.X - Min.X, Max.Y - Min.Y, Max.Z - Min.Z);
     }
 
     /// <summary>
@@ -137,7 +137,7 @@ sealed class BoundingBox3 : System.ICloneable
     /// Expand the bounds of this box to contain a given vector.
     /// </summary>
     /// <param name="point">A new vector to contain.</param>
-    public void Expand(Vector32 point)
+    public void Expand(Vector3D point)
     {
         // Each axis is widened on its own. Expanding a box from (0,0,0) to (1,1,1) by the point
         // (2,-1,0.5) gives a box from (0,-1,0) to (2,1,1).
@@ -167,7 +167,7 @@ sealed class BoundingBox3 : System.ICloneable
     /// Expand the bounds of this box to contain a collection of given vectors.
     /// </summary>
     /// <param name="points">A collection of new vectors to contain.</param>
-    public void Expand(IEnumerable<Vector32> points)
+    public void Expand(IEnumerable<Vector3D> points)
     {
         foreach (var pnt in points)
         {
@@ -198,7 +198,7 @@ sealed class BoundingBox3 : System.ICloneable
     {
         // A negative value shrinks the box on every side. Shrinking past half the smallest extent
         // leaves Min greater than Max.
-        return new BoundingBox3(Min - new Vector32(value, value, value), Max + new Vector32(value, value, value));
+        return new BoundingBox3(Min - new Vector3D(value, value, value), Max + new Vector3D(value, value, value));
     }
 
     /// <summary>
@@ -244,10 +244,10 @@ sealed class BoundingBox3 : System.ICloneable
         // (1..3) on X give 1..2. Disjoint inputs give Min greater than Max, which is why the
         // caller must check IsValid.
         return new BoundingBox3(
-         new Vector32(Math.Max(a.Min.X, b.Min.X),
+         new Vector3D(Math.Max(a.Min.X, b.Min.X),
                       Math.Max(a.Min.Y, b.Min.Y),
                       Math.Max(a.Min.Z, b.Min.Z)),
-         new Vector32(Math.Min(a.Max.X, b.Max.X),
+         new Vector3D(Math.Min(a.Max.X, b.Max.X),
                       Math.Min(a.Max.Y, b.Max.Y),
                       Math.Min(a.Max.Z, b.Max.Z)));
     }
@@ -256,20 +256,20 @@ sealed class BoundingBox3 : System.ICloneable
     /// Gets the 8 corners of the bbox; bit 0 of the index picks max z,
     /// bit 1 picks max y and bit 2 picks max x
     /// </summary>
-    public Vector32[] GetCorners()
+    public Vector3D[] GetCorners()
     {
         // Index bits select the axes: bit 2 is X, bit 1 is Y and bit 0 is Z. Index 5 (binary 101)
         // is therefore (Max.X, Min.Y, Max.Z).
-        Vector32[] coords = new Vector32[8];
+        Vector3D[] coords = new Vector3D[8];
 
-        coords[0] = new Vector32(Min.X, Min.Y, Min.Z);
-        coords[1] = new Vector32(Min.X, Min.Y, Max.Z);
-        coords[2] = new Vector32(Min.X, Max.Y, Min.Z);
-        coords[3] = new Vector32(Min.X, Max.Y, Max.Z);
-        coords[4] = new Vector32(Max.X, Min.Y, Min.Z);
-        coords[5] = new Vector32(Max.X, Min.Y, Max.Z);
-        coords[6] = new Vector32(Max.X, Max.Y, Min.Z);
-        coords[7] = new Vector32(Max.X, Max.Y, Max.Z);
+        coords[0] = new Vector3D(Min.X, Min.Y, Min.Z);
+        coords[1] = new Vector3D(Min.X, Min.Y, Max.Z);
+        coords[2] = new Vector3D(Min.X, Max.Y, Min.Z);
+        coords[3] = new Vector3D(Min.X, Max.Y, Max.Z);
+        coords[4] = new Vector3D(Max.X, Min.Y, Min.Z);
+        coords[5] = new Vector3D(Max.X, Min.Y, Max.Z);
+        coords[6] = new Vector3D(Max.X, Max.Y, Min.Z);
+        coords[7] = new Vector3D(Max.X, Max.Y, Max.Z);
 
         return coords;
     }
@@ -328,7 +328,7 @@ sealed class BoundingBox3 : System.ICloneable
     /// Checks if point is contained within bbox
     /// </summary>
     /// <param name="point"> The point to check</param>
-    public bool ContainsPoint(Vector32 point)
+    public bool ContainsPoint(Vector3D point)
     {
         // The bounds are inclusive, so a point on a face counts as contained.
         return point.X >= Min.X

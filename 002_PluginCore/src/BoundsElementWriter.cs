@@ -32,7 +32,7 @@ public class BoundsElementWriter : XmlSerializableBase
     /// Extents are written with the invariant culture and ten decimals, so 1.5 always becomes
     /// "1.5000000000" whatever the machine's locale.
     /// </summary>
-    public override XElement ToXml(Vector32 offset)
+    public override XElement ToXml(Vector3D offset)
     {
         XElement root = base.ToXml(offset);
 

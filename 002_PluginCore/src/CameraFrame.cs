@@ -2,11 +2,11 @@ using System;
 
 internal struct CameraFrame
 {
-    private Vector32 first;
-    private Vector32 second;
-    private Vector32 third;
+    private Vector3D first;
+    private Vector3D second;
+    private Vector3D third;
 
-    public CameraFrame(Vector32 a, Vector32 b, Vector32 c)
+    public CameraFrame(Vector3D a, Vector3D b, Vector3D c)
     {
         // All three vectors must pass IsNonFinite. Only b and c must also be longer than 0.001.
         if (!a.IsNonFinite() || !b.IsNonFinite() || !c.IsNonFinite())
@@ -22,24 +22,24 @@ internal struct CameraFrame
         third = c;
     }
 
-    public Vector32 FirstVertex()
+    public Vector3D FirstVertex()
     {
         return first;
     }
 
-    public Vector32 SecondVertex()
+    public Vector3D SecondVertex()
     {
         return second;
     }
 
-    public Vector32 ThirdVertex()
+    public Vector3D ThirdVertex()
     {
         return third;
     }
 
     public static CameraFrame Identity()
     {
-        return new CameraFrame(new Vector32(1d, 0d, 0d), new Vector32(0d, 1d, 0d), new Vector32(0d, 0d, 1d));
+        return new CameraFrame(new Vector3D(1d, 0d, 0d), new Vector3D(0d, 1d, 0d), new Vector3D(0d, 0d, 1d));
     }
 
     public bool IsValid()

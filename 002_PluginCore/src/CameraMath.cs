@@ -2,25 +2,25 @@ using System;
 
 internal sealed class CameraMath
 {
-	public static AngleMath LookAt(Vector32 eye, Vector32 target)
+	public static AngleMath LookAt(Vector3D eye, Vector3D target)
 	{
-		Vector32 offset = eye - target;
-		Vector32 direction = offset.Normalize();
+		Vector3D offset = eye - target;
+		Vector3D direction = offset.Normalize();
 		// Falls back to the X axis as up when the view is within about 18 degrees of vertical,
 		// where the cross product with Y would collapse.
 		return LookAt(eye, target,
-			direction.Y > -0.95 && direction.Y < 0.95 ? new Vector32(0d, 1d, 0d) : new Vector32(1d, 0d, 0d));
+			direction.Y > -0.95 && direction.Y < 0.95 ? new Vector3D(0d, 1d, 0d) : new Vector3D(1d, 0d, 0d));
 	}
 
-	public static AngleMath LookAt(Vector32 eye, Vector32 target, Vector32 up)
+	public static AngleMath LookAt(Vector3D eye, Vector3D target, Vector3D up)
 	{
 		AngleMath matrix = AngleMath.Identity();
-		Vector32 offset = eye - target;
-		Vector32 zAxis = offset.Normalize();
+		Vector3D offset = eye - target;
+		Vector3D zAxis = offset.Normalize();
 		// Right-handed basis: x = up × z, y = z × x, with z pointing from target back to eye.
-		Vector32 side = Vector32.Cross(up, zAxis);
-		Vector32 xAxis = side.Normalize();
-		Vector32 yAxis = Vector32.Cross(zAxis, xAxis);
+		Vector3D side = Vector3D.Cross(up, zAxis);
+		Vector3D xAxis = side.Normalize();
+		Vector3D yAxis = Vector3D.Cross(zAxis, xAxis);
 
 		matrix.M11 = xAxis.X;
 		matrix.M12 = yAxis.X;

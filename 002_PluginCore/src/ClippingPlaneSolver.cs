@@ -7,12 +7,12 @@ using PluginCore.RPC;
 [System.Runtime.InteropServices.ComVisible(false)]
 public sealed class ClippingPlaneSolver
 {
-    public static Plane2 CreatePlane(Vector32 direction, Vector32 location)
+    public static Plane2 CreatePlane(Vector3D direction, Vector3D location)
     {
         // The normal is normalized so the offset is a true signed distance; the plane holds points
         // p where normal·p + offset = 0.
-        var normal = Vector32.Normalized(direction);
-        var offset = -Vector32.Dot(normal, location);
+        var normal = Vector3D.Normalized(direction);
+        var offset = -Vector3D.Dot(normal, location);
         var plane = new Plane2(normal, offset);
         return plane;
     }
@@ -21,12 +21,12 @@ public sealed class ClippingPlaneSolver
     /// Requires exactly three planes and throws when their normals are nearly coplanar, because no
     /// single intersection point exists.
     /// </summary>
-    private static Vector32 IntersectThreePlanes(System.Collections.Generic.List<Plane2> planes)
+    private static Vector3D IntersectThreePlanes(System.Collections.Generic.List<Plane2> planes)
     {
         if (planes.Count != 3)
             throw new Exception($"panels number should be 3，actual {planes.Count}");
 
-        Vector32 point;
+        Vector3D point;
         if (!TrySolveIntersection(planes[0], planes[1], planes[2], out point))
             throw new Exception("ERROR|MULTI_EUB_CONCURRENT");
 
@@ -36,11 +36,11 @@ public sealed class ClippingPlaneSolver
     /// <summary>
     /// Calculate intersection of three planes
     /// </summary>
-    public static bool TryBuildCorners(System.Collections.Generic.List<BoxCommentLocationModelClippingPlane> planes, out System.Collections.Generic.List<Vector32> corners)
+    public static bool TryBuildCorners(System.Collections.Generic.List<BoxCommentLocationModelClippingPlane> planes, out System.Collections.Generic.List<Vector3D> corners)
     {
         // Corners are empty on any false return, and partly filled if an intersection later
         // throws.
-        corners = new List<Vector32>();
+        corners = new List<Vector3D>();
         if (planes.Count != 6)
             return false;
 
@@ -120,20 +120,20 @@ public sealed class ClippingPlaneSolver
     /// <summary>
     /// Returns the solution of three planes
     /// </summary>
-    private static bool TrySolveIntersection(Plane2 first, Plane2 second, Plane2 third, out Vector32 point)
+    private static bool TrySolveIntersection(Plane2 first, Plane2 second, Plane2 third, out Vector3D point)
     {
         // This is the scalar triple product n1·(n2×n3); a value near zero means the normals are
         // almost coplanar.
-        var determinant = Vector32.Dot(Vector32.Cross(first.GetNormal(), second.GetNormal()), third.GetNormal());
+        var determinant = Vector3D.Dot(Vector3D.Cross(first.GetNormal(), second.GetNormal()), third.GetNormal());
         if (Math.Abs(determinant) < 0.0001f)
         {
-            point = Vector32.Zero();
+            point = Vector3D.Zero();
             return false;
         }
         else
         {
             // Cramer-style solution: p = -(d1(n2×n3) + d2(n3×n1) + d3(n1×n2)) / det.
-            point = UnitConversion2.ScaleVector((-first.offset * Vector32.Cross(second.GetNormal(), third.GetNormal()) - second.offset * Vector32.Cross(third.GetNormal(), first.GetNormal()) - third.offset * Vector32.Cross(first.GetNormal(), second.GetNormal())), 1.0 / determinant);
+            point = UnitConversion2.ScaleVector((-first.offset * Vector3D.Cross(second.GetNormal(), third.GetNormal()) - second.offset * Vector3D.Cross(third.GetNormal(), first.GetNormal()) - third.offset * Vector3D.Cross(first.GetNormal(), second.GetNormal())), 1.0 / determinant);
             return true;
         }
     }
@@ -143,13 +143,13 @@ public sealed class ClippingPlaneSolver
     /// loses precision. For obtuse pairs it takes π minus the angle to −b. The tolerance parameter
     /// is not used.
     /// </summary>
-    public static double GetAngleBetween(Vector32 first, Vector32 second, double tolerance)
+    public static double GetAngleBetween(Vector3D first, Vector3D second, double tolerance)
     {
         // Normalizes the arguments in place before measuring.
         first.Normalize();
         second.Normalize();
 
-        if (!(Vector32.Dot(first, second) >= 0))
+        if (!(Vector3D.Dot(first, second) >= 0))
         {
             var pi = Math.PI;
             var angle = 2 * Math.Asin((-first - second).Length() / 2);
@@ -159,22 +159,22 @@ public sealed class ClippingPlaneSolver
         return 2 * Math.Asin((first - second).Length() / 2);
     }
 
-    public static AngleMath ApplyRotation(Vector32 axis, AngleMath rotation)
+    public static AngleMath ApplyRotation(Vector3D axis, AngleMath rotation)
     {
         var turn = AngleMath.jid(-axis);
         return turn * rotation * AngleMath.jih(turn);
     }
 
-    public static bool AreOrthogonal(Vector32 first, Vector32 second, double tolerance)
+    public static bool AreOrthogonal(Vector3D first, Vector3D second, double tolerance)
     {
         // Always passes 0.001 to GetAngleBetween; only the tolerance given here affects the
         // result.
         return Math.Abs(GetAngleBetween(first, second, 0.001) - Math.PI / 2) < tolerance;
     }
 
-    public static bool AreParallel(Vector32 first, Vector32 second, double tolerance)
+    public static bool AreParallel(Vector3D first, Vector3D second, double tolerance)
     {
         // Returns false or NaN when either vector has zero length.
-        return (Math.Abs(Vector32.Dot(first, second) / (first.Length() * second.Length()))) > (1 - tolerance);
+        return (Math.Abs(Vector3D.Dot(first, second) / (first.Length() * second.Length()))) > (1 - tolerance);
     }
 }

@@ -327,7 +327,7 @@ public sealed class SheetViewports
             return (MaxUv.U - MinUv.U) * (MaxUv.V - MinUv.V);
         }
 
-        public XElement ToXml(byte[] el, Vector32 format)
+        public XElement ToXml(byte[] el, Vector3D format)
         {
             var v = new XElement(StringResolver.Decode(344106375));
             v.SetAttributeValue(StringResolver.Decode(344106416), UnitConversion.FormatUV(MinUv));

@@ -29,7 +29,7 @@ abstract partial class ContractWriter
 		typeof(Float2),
 		typeof(Point2D2),
 		typeof(Vector33),
-		typeof(Vector32),
+		typeof(Vector3D),
 		typeof(Vector4),
 		typeof(Vector4D),
 		typeof(AngleMath)

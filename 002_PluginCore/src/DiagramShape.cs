@@ -7,7 +7,7 @@ internal sealed class DiagramShape
     private Frame frame;
     private Fill fill;
     private FitType stroke;
-    private Vector32 transform;
+    private Vector3D transform;
     private AffineTransform geometry;
     internal Point2D2 origin;
     internal double offsetY;
@@ -167,7 +167,7 @@ internal sealed class DiagramShape
     }
 
     /// <summary>
-    /// Returns the AffineTransform set by SetGeometry, not the Vector32 set by SetTransform.
+    /// Returns the AffineTransform set by SetGeometry, not the Vector3D set by SetTransform.
     /// </summary>
     public AffineTransform GetTransform()
     {
@@ -314,14 +314,14 @@ internal sealed class DiagramShape
     }
 
     /// <summary>
-    /// Returns the Vector32 set by SetTransform, not the origin point field.
+    /// Returns the Vector3D set by SetTransform, not the origin point field.
     /// </summary>
-    public Vector32 GetOrigin()
+    public Vector3D GetOrigin()
     {
         return transform;
     }
 
-    public void SetTransform(Vector32 value)
+    public void SetTransform(Vector3D value)
     {
         transform = value;
         transformChanged = true;

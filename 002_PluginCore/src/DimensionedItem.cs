@@ -36,7 +36,7 @@ internal sealed class DimensionedItem : FileNode
         return StringResolver.Decode(344066509);
     }
 
-    public override XElement ToXml(Vector32 offset)
+    public override XElement ToXml(Vector3D offset)
     {
         XElement element = base.ToXml(offset);
         element.SetAttributeValue(StringResolver.Decode(344094207), _width);

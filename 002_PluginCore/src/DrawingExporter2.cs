@@ -146,8 +146,8 @@ internal sealed class DrawingExporter2
 
             XYZ cPoint1 = gr.Curve.GetEndPoint(0);
             XYZ cPoint2 = gr.Curve.GetEndPoint(1);
-            Point2D2 localPoint1 = drawing.ToLocalPoint(new Vector32(cPoint1.X, cPoint1.Y, cPoint1.Z));
-            Point2D2 localPoint2 = drawing.ToLocalPoint(new Vector32(cPoint2.X, cPoint2.Y, cPoint2.Z));
+            Point2D2 localPoint1 = drawing.ToLocalPoint(new Vector3D(cPoint1.X, cPoint1.Y, cPoint1.Z));
+            Point2D2 localPoint2 = drawing.ToLocalPoint(new Vector3D(cPoint2.X, cPoint2.Y, cPoint2.Z));
             string start = localPoint1.X.ToString(StringResolver.Decode(344089644), CultureInfo.InvariantCulture)
                 + StringResolver.Decode(344073742) + localPoint1.Y.ToString(StringResolver.Decode(344089644), CultureInfo.InvariantCulture);
             string end = localPoint2.X.ToString(StringResolver.Decode(344089644), CultureInfo.InvariantCulture)
@@ -237,7 +237,7 @@ internal sealed class DrawingExporter2
                 // Labels sit at the centre of the view-specific bounding box. On sheets they are
                 // reprojected through the matching viewport item when one exists.
                 XYZ center = (box.Min + box.Max) * 0.5;
-                Vector32 point = new Vector32(center.X, center.Y, center.Z);
+                Vector3D point = new Vector3D(center.X, center.Y, center.Z);
                 Point2D2 localPoint = drawing.ToLocalPoint(point);
 
                 ShapeContainer container = drawing as ShapeContainer;
@@ -263,7 +263,7 @@ internal sealed class DrawingExporter2
         }
     }
 
-    public static CommandTitles ExportInstanceCurves(Document doc, string exportFolder, ElementIndexMap indexMap, View view, Vector32 offset, out int failureCount)
+    public static CommandTitles ExportInstanceCurves(Document doc, string exportFolder, ElementIndexMap indexMap, View view, Vector3D offset, out int failureCount)
     {
         failureCount = 0;
 
@@ -424,7 +424,7 @@ internal sealed class DrawingExporter2
         return new LineSegment2(new Point2D2(startPoint.Y, -startPoint.X), new Point2D2(endPoint.Y, -endPoint.X), 0, 0, null);
     }
 
-    private static DescriptorItem ExportGrids(Document doc, string exportFolder, byte[] salt, Vector32 offset)
+    private static DescriptorItem ExportGrids(Document doc, string exportFolder, byte[] salt, Vector3D offset)
     {
         List<IGrouping<string, Grid>> gridGroups = new FilteredElementCollector(doc)
             .OfClass(typeof(Grid))
@@ -455,7 +455,7 @@ internal sealed class DrawingExporter2
         return result;
     }
 
-    private static XElement CreateGridsElement(Document doc, IEnumerable<IGrouping<string, Grid>> gridGroups, IList<Level> levels, byte[] salt, Vector32 offset)
+    private static XElement CreateGridsElement(Document doc, IEnumerable<IGrouping<string, Grid>> gridGroups, IList<Level> levels, byte[] salt, Vector3D offset)
     {
         XElement result = new XElement(StringResolver.Decode(344089812));
 
@@ -1036,9 +1036,9 @@ internal sealed class DrawingExporter2
             BoundingBox4 box = new BoundingBox4(new Point2D2(bounds.Min.U, bounds.Min.V), new Point2D2(bounds.Max.U, bounds.Max.V));
             // Reorders to (Y, height, X) for the drawing frame. Plans use the cut-plane height
             // when it is available.
-            Vector32 position = new Vector32(origin.Y, planHeight.HasValue ? planHeight.Value : origin.Z, origin.X);
-            Vector32 axisX = new Vector32(view.RightDirection.Y, view.RightDirection.Z, view.RightDirection.X);
-            Vector32 axisY = new Vector32(view.UpDirection.Y, view.UpDirection.Z, view.UpDirection.X);
+            Vector3D position = new Vector3D(origin.Y, planHeight.HasValue ? planHeight.Value : origin.Z, origin.X);
+            Vector3D axisX = new Vector3D(view.RightDirection.Y, view.RightDirection.Z, view.RightDirection.X);
+            Vector3D axisY = new Vector3D(view.UpDirection.Y, view.UpDirection.Z, view.UpDirection.X);
             double? levelElevation = view.GenLevel != null ? new double?(UnitConversion.FeetToMeters(view.GenLevel.ProjectElevation)) : null;
 
             MapAnnotation drawing = new MapAnnotation(filename, view.UniqueId, box, position, axisX, axisY, levelElevation);
@@ -1381,23 +1381,23 @@ internal sealed class DrawingExporter2
                     if (volumeXml.Name.LocalName.ToLower() != StringResolver.Decode(344066952))
                         throw new Exception(StringResolver.Decode(344067006) + volume);
 
-                    Vector32 center = Vector32.Parse(volumeXml.Attribute(StringResolver.Decode(344067034)).Value);
-                    Vector32 size = Vector32.Parse(volumeXml.Attribute(StringResolver.Decode(344067013)).Value) + new Vector32(padding * 2d, padding * 2d, padding * 2d);
+                    Vector3D center = Vector3D.Parse(volumeXml.Attribute(StringResolver.Decode(344067034)).Value);
+                    Vector3D size = Vector3D.Parse(volumeXml.Attribute(StringResolver.Decode(344067013)).Value) + new Vector3D(padding * 2d, padding * 2d, padding * 2d);
                     AngleMath turn = AngleMath.ToFeet(double.Parse(volumeXml.Attribute(StringResolver.Decode(344067058)).Value, CultureInfo.InvariantCulture));
 
                     // Only four corners are expanded, and two of them have Y at 0. This is enough
                     // to cover the full X/Z extent under rotation about the vertical axis, and Y
                     // spans -size.Y to +size.Y after halving.
-                    Vector32[] corners = new Vector32[]
+                    Vector3D[] corners = new Vector3D[]
                     {
-                        new Vector32(-size.X, -size.Y, -size.Z),
-                        new Vector32(-size.X, size.Y, size.Z),
-                        new Vector32(size.X, 0d, -size.Z),
-                        new Vector32(size.X, 0d, size.Z)
+                        new Vector3D(-size.X, -size.Y, -size.Z),
+                        new Vector3D(-size.X, size.Y, size.Z),
+                        new Vector3D(size.X, 0d, -size.Z),
+                        new Vector3D(size.X, 0d, size.Z)
                     };
 
                     BoundingBox3 bounds = new BoundingBox3();
-                    foreach (Vector32 corner in corners)
+                    foreach (Vector3D corner in corners)
                         bounds.Expand(center + turn.Apply(corner * 0.5));
                     return bounds;
                 };
@@ -1501,9 +1501,9 @@ internal sealed class DrawingExporter2
         /// points. With no points the size is forced to zero, but the angle and centre still come
         /// from the loop.
         /// </summary>
-        private static void ComputeBoundingVolume(List<XYZ> points, Vector32 offset, double padding, Vector32 position, double rotation, out string localVolume, out string worldVolume)
+        private static void ComputeBoundingVolume(List<XYZ> points, Vector3D offset, double padding, Vector3D position, double rotation, out string localVolume, out string worldVolume)
         {
-            Vector32 center = default(Vector32);
+            Vector3D center = default(Vector3D);
             double bestAngle = 0d;
             double bestWidth = double.MaxValue;
             double bestDepth = double.MaxValue;
@@ -1517,7 +1517,7 @@ internal sealed class DrawingExporter2
 
                 foreach (XYZ point in points)
                 {
-                    Vector32 turned = turn.Apply(new Vector32(point.X, point.Y, point.Z));
+                    Vector3D turned = turn.Apply(new Vector3D(point.X, point.Y, point.Z));
                     if (turned.X < min.X)
                         min.X = turned.X;
                     if (turned.Z < min.Y)
@@ -1539,7 +1539,7 @@ internal sealed class DrawingExporter2
                     bestAngle = angle;
                     // The box centre is found in the turned frame and turned back by +angle to
                     // bring it into model coordinates.
-                    center = AngleMath.ToFeet(angle).Apply(new Vector32((min.X + max.X) / 2d, 0d, (min.Y + max.Y) / 2d));
+                    center = AngleMath.ToFeet(angle).Apply(new Vector3D((min.X + max.X) / 2d, 0d, (min.Y + max.Y) / 2d));
                 }
             }
 
@@ -1554,25 +1554,25 @@ internal sealed class DrawingExporter2
             }
             center.Y = (maxY + minY) / 2d;
 
-            Vector32 size;
+            Vector3D size;
             // Keeps size.X as the longer side. When depth is longer, the sides swap and the angle
             // gains a quarter turn (1.5707964f is pi/2 as a float), so the box still describes the
             // same footprint.
             if (bestWidth >= bestDepth)
             {
-                size = new Vector32(bestWidth, maxY - minY, bestDepth);
+                size = new Vector3D(bestWidth, maxY - minY, bestDepth);
             }
             else
             {
-                size = new Vector32(bestDepth, maxY - minY, bestWidth);
+                size = new Vector3D(bestDepth, maxY - minY, bestWidth);
                 bestAngle += 1.5707964f;
             }
 
             // Padding is added once per axis, not once per side. For example, 10 x 3 x 4 with
             // padding 0.5 becomes 10.5 x 3.5 x 4.5.
-            size += new Vector32(padding, padding, padding);
+            size += new Vector3D(padding, padding, padding);
             if (points.Count == 0)
-                size = Vector32.Zero();
+                size = Vector3D.Zero();
 
             // The local volume is written before rotation and position are applied. The world
             // volume below reuses the same size and adds the model placement.
@@ -1596,7 +1596,7 @@ internal sealed class DrawingExporter2
             return builder.ToString();
         }
 
-        private void ExportDrawing(PluginWeb_File file, ExportPackage package, UploadSession session, JoinedText parameterNames, byte[] salt, Vector32 position, double rotation, List<DrawingInfo> drawings, ref string hash)
+        private void ExportDrawing(PluginWeb_File file, ExportPackage package, UploadSession session, JoinedText parameterNames, byte[] salt, Vector3D position, double rotation, List<DrawingInfo> drawings, ref string hash)
         {
             // Rotation is applied after translation by position, so it is used to map drawing
             // origins into site coordinates.
@@ -1853,9 +1853,9 @@ internal sealed class DrawingExporter2
                 }
 
                 AngleMath turn = AngleMath.ToFeet(rotation);
-                Vector32 origin = placement.Apply(drawing.Origin);
-                Vector32 axisX = turn.Apply(drawing.AxisX);
-                Vector32 axisY = turn.Apply(drawing.AxisY);
+                Vector3D origin = placement.Apply(drawing.Origin);
+                Vector3D axisX = turn.Apply(drawing.AxisX);
+                Vector3D axisY = turn.Apply(drawing.AxisY);
 
                 DrawingInfo info = new DrawingInfo { ExternalID = file.ExternalID, Name = drawing.Title };
                 // NaN marks a drawing with no level elevation. Otherwise the elevation is shifted
@@ -2262,9 +2262,9 @@ internal sealed class DrawingExporter2
             return new ShapeContainer(filename,
                 sheet.UniqueId,
                 new BoundingBox4(new Point2D2(bb.Min.U, bb.Min.V), new Point2D2(bb.Max.U, bb.Max.V)),
-                new Vector32(origin.X, origin.Y, origin.Z),
-                new Vector32(right.X, right.Y, right.Z),
-                new Vector32(up.X, up.Y, up.Z),
+                new Vector3D(origin.X, origin.Y, origin.Z),
+                new Vector3D(right.X, right.Y, right.Z),
+                new Vector3D(up.X, up.Y, up.Z),
                 planHeight,
                 TextSanitizer.Sanitize(sheet.SheetNumber, StringResolver.Decode(344074151)))
             {
@@ -2284,9 +2284,9 @@ internal sealed class DrawingExporter2
             item.IsFlagged = placement.IsPlaced;
             item.StartPoint = new Point2D2(placement.MinUV.U, placement.MinUV.V);
             item.EndPoint = new Point2D2(placement.MaxUV.U, placement.MaxUV.V);
-            item.Origin = new Vector32(placement.Origin.X, placement.Origin.Y, placement.Origin.Z);
-            item.AxisX = new Vector32(placement.RightAxis.X, placement.RightAxis.Y, placement.RightAxis.Z);
-            item.AxisY = new Vector32(placement.UpAxis.X, placement.UpAxis.Y, placement.UpAxis.Z);
+            item.Origin = new Vector3D(placement.Origin.X, placement.Origin.Y, placement.Origin.Z);
+            item.AxisX = new Vector3D(placement.RightAxis.X, placement.RightAxis.Y, placement.RightAxis.Z);
+            item.AxisY = new Vector3D(placement.UpAxis.X, placement.UpAxis.Y, placement.UpAxis.Z);
             return item;
         }
 

@@ -22,9 +22,9 @@ internal sealed class ExportPackage : IDisposable
 	/*public fields*/
 	public string ProjectName;
 	public string ProjectKey;
-	public Vector32 BaseOrigin;
+	public Vector3D BaseOrigin;
 	public double Angle;
-	public Vector32 Location;
+	public Vector3D Location;
 	public List<LevelInfo> Levels;
 	public int Revision, Generation, Sequence;
 	public string Description;
@@ -280,7 +280,7 @@ internal sealed class ExportPackage : IDisposable
 		contextualPayload.SetAttributeValue(StringResolver.Decode(344066727), this.ProjectKey);
 		// The view layout writes a zero offset and a fixed angle instead of computing them from
 		// the location.
-		contextualPayload.SetAttributeValue(StringResolver.Decode(344066734), Vector32.Zero());
+		contextualPayload.SetAttributeValue(StringResolver.Decode(344066734), Vector3D.Zero());
 		contextualPayload.SetAttributeValue(StringResolver.Decode(344067058), StringResolver.Decode(344084849));
 		contextualPayload.SetAttributeValue(StringResolver.Decode(344066805), StringResolver.Decode(344066789));
 		contextualPayload.SetAttributeValue(StringResolver.Decode(344140152), this.IsPublished);

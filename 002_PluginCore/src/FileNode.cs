@@ -31,7 +31,7 @@ public abstract class FileNode
     /// Linked files write a fixed decoded value instead of the full path and add the file name as a
     /// separate attribute.
     /// </summary>
-    public virtual XElement ToXml(Vector32 vector)
+    public virtual XElement ToXml(Vector3D vector)
     {
         XElement xelement = new XElement(GetTagName());
         xelement.SetAttributeValue(StringResolver.Decode(344094091), IsLinked ? StringResolver.Decode(344094132) : Path);
@@ -42,7 +42,7 @@ public abstract class FileNode
         return xelement;
     }
 
-    public virtual XElement ToXmlTyped(Vector32 vector)
+    public virtual XElement ToXmlTyped(Vector3D vector)
     {
         var xelement = new XElement(GetTypedTagName());
         xelement.SetAttributeValue(StringResolver.Decode(344094091), IsLinked ? StringResolver.Decode(344094132) : Path);

@@ -560,7 +560,7 @@ internal sealed class TaggedValue : FileNode
         return StringResolver.Decode(344093646);
     }
 
-    public override XElement ToXml(Vector32 value)
+    public override XElement ToXml(Vector3D value)
     {
         XElement result = base.ToXml(value);
         // The node's own integer is written as an extra attribute. It is separate from the ToXml

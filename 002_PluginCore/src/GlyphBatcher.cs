@@ -116,15 +116,15 @@ internal sealed class GlyphBatcher
 					}
 					// All four transformed corners go into the bounds because rotation can make
 					// any corner an extreme.
-					Vector32 corner = m.Transform(new Vector32(value2.Model.Outline.Min.X, value2.Model.Outline.Min.Y, 0.0));
+					Vector3D corner = m.Transform(new Vector3D(value2.Model.Outline.Min.X, value2.Model.Outline.Min.Y, 0.0));
 					bounds.ExpandToInclude(corner.X + key.Position.X, corner.Y + key.Position.Y);
-					corner = m.Transform(new Vector32(value2.Model.Outline.Max.X, value2.Model.Outline.Max.Y, 0.0));
+					corner = m.Transform(new Vector3D(value2.Model.Outline.Max.X, value2.Model.Outline.Max.Y, 0.0));
 					bounds.ExpandToInclude(corner.X + key.Position.X, corner.Y + key.Position.Y);
-					corner = m.Transform(new Vector32(value2.Model.Outline.Min.X, value2.Model.Outline.Max.Y, 0.0));
+					corner = m.Transform(new Vector3D(value2.Model.Outline.Min.X, value2.Model.Outline.Max.Y, 0.0));
 					bounds.ExpandToInclude(corner.X + key.Position.X, corner.Y + key.Position.Y);
-					corner = m.Transform(new Vector32(value2.Model.Outline.Max.X, value2.Model.Outline.Min.Y, 0.0));
+					corner = m.Transform(new Vector3D(value2.Model.Outline.Max.X, value2.Model.Outline.Min.Y, 0.0));
 					bounds.ExpandToInclude(corner.X + key.Position.X, corner.Y + key.Position.Y);
-					Vector32 anchor = m.Transform(new Vector32(value2.Model.Outline.Min.X, value2.Model.Outline.Min.Y, 0.0));
+					Vector3D anchor = m.Transform(new Vector3D(value2.Model.Outline.Min.X, value2.Model.Outline.Min.Y, 0.0));
 					RotatedPoint key3 = new RotatedPoint((uint)styleIndex, color, num3, key.Rotation, false);
 					// Positions are stored relative to origin as floats, which keeps magnitudes
 					// small for single precision.
@@ -144,33 +144,33 @@ internal sealed class GlyphBatcher
 	/// Produces four line segments per placed character, listed as eight points in pairs, tracing
 	/// its outline box.
 	/// </summary>
-	internal static List<Point2D2> BuildGlyphQuads(Dictionary<string, PathBuilder> paths, Dictionary<string, List<Vector32>> positions, Glyph glyph)
+	internal static List<Point2D2> BuildGlyphQuads(Dictionary<string, PathBuilder> paths, Dictionary<string, List<Vector3D>> positions, Glyph glyph)
 	{
 		List<Point2D2> list = new List<Point2D2>();
 		float num = (float)glyph.Size * 1.15f;
 		AngleMath m = AngleMath.Rotate(glyph.Rotation) * AngleMath.Scale(num, num, num);
-		foreach (KeyValuePair<string, List<Vector32>> item2 in positions)
+		foreach (KeyValuePair<string, List<Vector3D>> item2 in positions)
 		{
 			if (!paths.TryGetValue(item2.Key, out var value))
 			{
 				throw new Exception(StringResolver.Decode(344107539));
 			}
-			foreach (Vector32 item in item2.Value)
+			foreach (Vector3D item in item2.Value)
 			{
-				Vector32 corner = m.Transform(new Vector32(value.Model.Outline.Min.X, value.Model.Outline.Min.Y, 0.0));
+				Vector3D corner = m.Transform(new Vector3D(value.Model.Outline.Min.X, value.Model.Outline.Min.Y, 0.0));
 				Point2D2 item3 = corner.XY;
-				corner = m.Transform(new Vector32(value.Model.Outline.Max.X, value.Model.Outline.Min.Y, 0.0));
+				corner = m.Transform(new Vector3D(value.Model.Outline.Max.X, value.Model.Outline.Min.Y, 0.0));
 				Point2D2 item4 = corner.XY;
 				// The top edge is raised by the shape depth, so the quad covers more than the
 				// outline height alone.
-				corner = m.Transform(new Vector32(value.Model.Outline.Min.X, value.Model.Outline.Max.Y + value.Model.Depth, 0.0));
+				corner = m.Transform(new Vector3D(value.Model.Outline.Min.X, value.Model.Outline.Max.Y + value.Model.Depth, 0.0));
 				Point2D2 item5 = corner.XY;
-				corner = m.Transform(new Vector32(value.Model.Outline.Max.X, value.Model.Outline.Max.Y + value.Model.Depth, 0.0));
+				corner = m.Transform(new Vector3D(value.Model.Outline.Max.X, value.Model.Outline.Max.Y + value.Model.Depth, 0.0));
 				Point2D2 item6 = corner.XY;
-				Vector32 anchor = m.Transform(new Vector32(value.Model.Outline.Min.X, value.Model.Outline.Min.Y, 0.0));
+				Vector3D anchor = m.Transform(new Vector3D(value.Model.Outline.Min.X, value.Model.Outline.Min.Y, 0.0));
 				// Each stored anchor is the transformed bottom-left corner, so subtracting the
 				// same corner here turns the quad corners back into positions around that anchor.
-				Vector32 offset = item - anchor;
+				Vector3D offset = item - anchor;
 				item3 = glyph.Position + offset.XY + item3;
 				item4 = glyph.Position + offset.XY + item4;
 				item5 = glyph.Position + offset.XY + item5;
@@ -217,9 +217,9 @@ internal sealed class GlyphBatcher
 	/// key instead of building batches; a glyph with no offsets returns an empty map with empty
 	/// bounds.
 	/// </summary>
-	internal static Dictionary<string, List<Vector32>> BuildGlyphPositions(Glyph glyph, Dictionary<string, IIndexedTable> tables, NameIndex index, out BoundingBox4 bounds)
+	internal static Dictionary<string, List<Vector3D>> BuildGlyphPositions(Glyph glyph, Dictionary<string, IIndexedTable> tables, NameIndex index, out BoundingBox4 bounds)
 	{
-		Dictionary<string, List<Vector32>> dictionary = new Dictionary<string, List<Vector32>>();
+		Dictionary<string, List<Vector3D>> dictionary = new Dictionary<string, List<Vector3D>>();
 		bounds = new BoundingBox4();
 		if (!index.Offsets.TryGetValue(glyph, out var value))
 		{
@@ -258,18 +258,18 @@ internal sealed class GlyphBatcher
 				{
 					continue;
 				}
-				Vector32 corner = m.Transform(new Vector32(value2.Outline.Min.X, value2.Outline.Min.Y, 0.0));
+				Vector3D corner = m.Transform(new Vector3D(value2.Outline.Min.X, value2.Outline.Min.Y, 0.0));
 				bounds.ExpandToInclude(corner.X + glyph.Position.X, corner.Y + glyph.Position.Y);
-				corner = m.Transform(new Vector32(value2.Outline.Max.X, value2.Outline.Max.Y, 0.0));
+				corner = m.Transform(new Vector3D(value2.Outline.Max.X, value2.Outline.Max.Y, 0.0));
 				bounds.ExpandToInclude(corner.X + glyph.Position.X, corner.Y + glyph.Position.Y);
-				corner = m.Transform(new Vector32(value2.Outline.Min.X, value2.Outline.Max.Y, 0.0));
+				corner = m.Transform(new Vector3D(value2.Outline.Min.X, value2.Outline.Max.Y, 0.0));
 				bounds.ExpandToInclude(corner.X + glyph.Position.X, corner.Y + glyph.Position.Y);
-				corner = m.Transform(new Vector32(value2.Outline.Max.X, value2.Outline.Min.Y, 0.0));
+				corner = m.Transform(new Vector3D(value2.Outline.Max.X, value2.Outline.Min.Y, 0.0));
 				bounds.ExpandToInclude(corner.X + glyph.Position.X, corner.Y + glyph.Position.Y);
-				Vector32 anchor = m.Transform(new Vector32(value2.Outline.Min.X, value2.Outline.Min.Y, 0.0));
+				Vector3D anchor = m.Transform(new Vector3D(value2.Outline.Min.X, value2.Outline.Min.Y, 0.0));
 				if (!dictionary.TryGetValue(text, out var value3))
 				{
-					value3 = new List<Vector32>();
+					value3 = new List<Vector3D>();
 					dictionary[text] = value3;
 				}
 				value3.Add(anchor);
@@ -306,7 +306,7 @@ internal sealed class GlyphBatcher
 		for (int i = 0; i < codes.Count; i++)
 		{
 			uint num2 = codes[i];
-			m = AngleMath.Translate(new Vector32(num, 0.0, 0.0)) * m;
+			m = AngleMath.Translate(new Vector3D(num, 0.0, 0.0)) * m;
 			if (i + 1 < codes.Count)
 			{
 				// The advance is cast through float here, which can differ slightly from the
@@ -314,8 +314,8 @@ internal sealed class GlyphBatcher
 				num = (float)(scale * (double)table.GetValue(num2));
 			}
 			BoundingBox4 node = table.GetNode(num2);
-			Vector32 min = m.Transform(new Vector32(scale * node.Min.X, node.Min.Y, 0.0));
-			Vector32 max = m.Transform(new Vector32(scale * node.Max.X, node.Max.Y, 0.0));
+			Vector3D min = m.Transform(new Vector3D(scale * node.Min.X, node.Min.Y, 0.0));
+			Vector3D max = m.Transform(new Vector3D(scale * node.Max.X, node.Max.Y, 0.0));
 			bounds.ExpandToInclude(min.X, min.Y);
 			bounds.ExpandToInclude(max.X, max.Y);
 		}

@@ -20,7 +20,7 @@ internal sealed class HostAdapter
 			return source;
 		}
 
-		public Vector32 GetSettings()
+		public Vector3D GetSettings()
 		{
 			return source.GetSettings();
 		}
@@ -74,7 +74,7 @@ internal sealed class HostAdapter
 			return source.GetDataItems();
 		}
 
-		public List<XElement> GetSectionElements(out Vector32 origin, out double rotation)
+		public List<XElement> GetSectionElements(out Vector3D origin, out double rotation)
 		{
 			return source.ReadXml(out origin, out rotation);
 		}

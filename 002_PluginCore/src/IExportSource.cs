@@ -17,7 +17,7 @@ internal interface IExportSource
     /// The origin and rotation come back with the XML elements so positions can be put in one
     /// frame.
     /// </summary>
-    List<XElement> ReadXml(out Vector32 origin, out double rotation);
-    Vector32 GetSettings();
+    List<XElement> ReadXml(out Vector3D origin, out double rotation);
+    Vector3D GetSettings();
     LocationImageBundle GetLocationImageRequest(string id);
 }

@@ -22,7 +22,7 @@ public sealed class IndexedItem : ProjectItem
 		return StringResolver.Decode(344093646);
 	}
 
-	public override XElement ToXml(Vector32 offset)
+	public override XElement ToXml(Vector3D offset)
 	{
 		XElement element = base.ToXml(offset);
 		element.SetAttributeValue(StringResolver.Decode(344094207), index);

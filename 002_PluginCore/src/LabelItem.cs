@@ -11,10 +11,10 @@ internal sealed class LabelItem : SheetElement
     public Point2D2 Position;
     public double Angle;
     public LabelItem.Alignment Align;
-    public Vector32 Start;
-    public Vector32 End;
+    public Vector3D Start;
+    public Vector3D End;
 
-    public LabelItem(string text, Point2D2 position, double angle, LabelItem.Alignment align, Vector32 start, Vector32 end, int order)
+    public LabelItem(string text, Point2D2 position, double angle, LabelItem.Alignment align, Vector3D start, Vector3D end, int order)
     {
         Text = text;
         Position = position;
@@ -105,8 +105,8 @@ internal sealed class LabelItem : SheetElement
             new Point2D2(double.Parse(parts[2], NumberFormats.Invariant), double.Parse(parts[3], NumberFormats.Invariant)),
             double.Parse(parts[4], NumberFormats.Invariant),
             (LabelItem.Alignment)Enum.Parse(typeof(LabelItem.Alignment), parts[5]),
-            new Vector32(double.Parse(parts[6], NumberFormats.Invariant), double.Parse(parts[7], NumberFormats.Invariant), double.Parse(parts[8], NumberFormats.Invariant)),
-            new Vector32(double.Parse(parts[9], NumberFormats.Invariant), double.Parse(parts[10], NumberFormats.Invariant), double.Parse(parts[11], NumberFormats.Invariant)),
+            new Vector3D(double.Parse(parts[6], NumberFormats.Invariant), double.Parse(parts[7], NumberFormats.Invariant), double.Parse(parts[8], NumberFormats.Invariant)),
+            new Vector3D(double.Parse(parts[9], NumberFormats.Invariant), double.Parse(parts[10], NumberFormats.Invariant), double.Parse(parts[11], NumberFormats.Invariant)),
             order);
     }
 
@@ -141,8 +141,8 @@ internal sealed class LabelItem : SheetElement
             position,
             double.Parse(element.Attribute(StringResolver.Decode(344109412)).Value, NumberFormats.Invariant),
             (LabelItem.Alignment)Enum.Parse(typeof(LabelItem.Alignment), element.Attribute(StringResolver.Decode(344109583)).Value),
-            Vector32.Parse(element.Attribute(StringResolver.Decode(344089669)).Value),
-            Vector32.Parse(element.Attribute(StringResolver.Decode(344089713)).Value),
+            Vector3D.Parse(element.Attribute(StringResolver.Decode(344089669)).Value),
+            Vector3D.Parse(element.Attribute(StringResolver.Decode(344089713)).Value),
             0);
     }
 

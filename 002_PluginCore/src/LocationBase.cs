@@ -10,7 +10,7 @@ internal abstract partial class LocationBase
 	/// </summary>
 	public double? Tolerance;
 
-	protected LocationBase(Vector32 origin, Vector32 primary, Vector32 secondary, double? tolerance)
+	protected LocationBase(Vector3D origin, Vector3D primary, Vector3D secondary, double? tolerance)
 	{
 		frame = new CameraFrame(primary, secondary, origin);
 		Tolerance = tolerance;
@@ -27,17 +27,17 @@ internal abstract partial class LocationBase
 		return frame;
 	}
 
-	public Vector32 GetPrimaryValue()
+	public Vector3D GetPrimaryValue()
 	{
 		return GetLocation().FirstVertex();
 	}
 
-	public Vector32 GetSecondaryValue()
+	public Vector3D GetSecondaryValue()
 	{
 		return GetLocation().SecondVertex();
 	}
 
-	public Vector32 GetTertiaryValue()
+	public Vector3D GetTertiaryValue()
 	{
 		return GetLocation().ThirdVertex();
 	}

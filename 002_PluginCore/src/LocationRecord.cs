@@ -4,7 +4,7 @@ using System.Xml.Linq;
 sealed class LocationRecord : SceneNode {
 
 	readonly string	mBimId;
-	readonly Vector32 mPropertyType;
+	readonly Vector3D mPropertyType;
 	readonly double mValue;
 	readonly string mUnit;
 
@@ -12,7 +12,7 @@ sealed class LocationRecord : SceneNode {
 	/// Every check throws ArgumentException before any field is set, so a half-built record never
 	/// exists.
 	/// </summary>
-	public LocationRecord(string bimId, Vector32 propertyType, double value, string unit) {
+	public LocationRecord(string bimId, Vector3D propertyType, double value, string unit) {
 
 		if (String.IsNullOrWhiteSpace(bimId))
 			throw new ArgumentException(StringResolver.Decode(344142403));

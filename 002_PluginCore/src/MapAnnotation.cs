@@ -13,13 +13,13 @@ internal class MapAnnotation : FileNode
     public bool IsHidden;
     public string Title, Author, Subject;
     private BoundingBox4 bounds;
-    public Vector32 AxisX, AxisY, Origin;
+    public Vector3D AxisX, AxisY, Origin;
     public double? Elevation;
     public int Level = 1;
     public string Description, Category, Status, Note;
     public List<ElementLabel> Labels = new List<ElementLabel>();
 
-    public MapAnnotation(string name, string description, BoundingBox4 bounds, Vector32 origin, Vector32 axisX, Vector32 axisY, double? elevation): base(name)
+    public MapAnnotation(string name, string description, BoundingBox4 bounds, Vector3D origin, Vector3D axisX, Vector3D axisY, double? elevation): base(name)
     {
         this.bounds = bounds;
         Origin = origin;
@@ -42,19 +42,19 @@ internal class MapAnnotation : FileNode
     /// Maps a model point into this annotation's plane, giving coordinates in units of AxisX and
     /// AxisY. A zero-length axis makes the division yield NaN or infinity.
     /// </summary>
-    public Point2D2 ToLocalPoint(Vector32 point)
+    public Point2D2 ToLocalPoint(Vector3D point)
     {
-        Vector32 local = UnitConversion2.VectorToMeters(point);
+        Vector3D local = UnitConversion2.VectorToMeters(point);
         // Axes are cycled (Y, Z, X) before subtracting Origin, so Origin and the axes must already
         // be in that reordered frame.
-        local = new Vector32(local.Y, local.Z, local.X);
+        local = new Vector3D(local.Y, local.Z, local.X);
         local -= Origin;
         // Dividing by the squared length projects onto an axis that need not be unit length: with
         // AxisX = (2,0,0) and local = (4,0,0), X is 16 / 4 = 4.
         return new Point2D2(AxisX.Dot(local) / AxisX.Dot(AxisX), AxisY.Dot(local) / AxisY.Dot(AxisY));
     }
 
-    public override XElement ToXml(Vector32 offset)
+    public override XElement ToXml(Vector3D offset)
     {
         XElement element = base.ToXml(offset);
         element.SetAttributeValue(StringResolver.Decode(344093462), TextSanitizer.Sanitize(Title, StringResolver.Decode(344074151)));
@@ -73,7 +73,7 @@ internal class MapAnnotation : FileNode
         element.SetAttributeValue(StringResolver.Decode(344093875), string.Format(StringResolver.Decode(344093825), bounds.Max.X.ToString(StringResolver.Decode(344089644), CultureInfo.InvariantCulture), bounds.Max.Y.ToString(StringResolver.Decode(344089644), CultureInfo.InvariantCulture)));
         // Only the origin is shifted by the offset; the axes are directions and are written
         // unchanged.
-        Vector32 origin = Origin + offset.XYZ;
+        Vector3D origin = Origin + offset.XYZ;
         element.SetAttributeValue(StringResolver.Decode(344093521), string.Format(StringResolver.Decode(344093534), AxisX.X.ToString(StringResolver.Decode(344066777), CultureInfo.InvariantCulture), AxisX.Y.ToString(StringResolver.Decode(344066777), CultureInfo.InvariantCulture), AxisX.Z.ToString(StringResolver.Decode(344066777), CultureInfo.InvariantCulture)));
         element.SetAttributeValue(StringResolver.Decode(344093516), string.Format(StringResolver.Decode(344093534), AxisY.X.ToString(StringResolver.Decode(344066777), CultureInfo.InvariantCulture), AxisY.Y.ToString(StringResolver.Decode(344066777), CultureInfo.InvariantCulture), AxisY.Z.ToString(StringResolver.Decode(344066777), CultureInfo.InvariantCulture)));
         element.SetAttributeValue(StringResolver.Decode(344066734), string.Format(StringResolver.Decode(344093534), origin.X.ToString(StringResolver.Decode(344066777), CultureInfo.InvariantCulture), origin.Y.ToString(StringResolver.Decode(344066777), CultureInfo.InvariantCulture), origin.Z.ToString(StringResolver.Decode(344066777), CultureInfo.InvariantCulture)));

@@ -79,14 +79,14 @@ internal sealed class MapProjection
 		return measurementSet.HasData();
 	}
 
-	public Vector32 ProjectToMap(double x, double y)
+	public Vector3D ProjectToMap(double x, double y)
 	{
 		return ProjectToMap(new Point2D2(x, y));
 	}
 
-	public Vector32 ProjectToMap(Point2D2 point)
+	public Vector3D ProjectToMap(Point2D2 point)
 	{
-		Vector32 result;
+		Vector3D result;
 		if (IsDirect)
 		{
 			result = ProjectDirect(point);
@@ -98,7 +98,7 @@ internal sealed class MapProjection
 		return result;
 	}
 
-	public Point2D2 Unproject(Vector32 point)
+	public Point2D2 Unproject(Vector3D point)
 	{
 		Point2D2 result;
 		if (IsDirect)
@@ -112,28 +112,28 @@ internal sealed class MapProjection
 		return result;
 	}
 
-	private Vector32 ProjectDirect(Point2D2 point)
+	private Vector3D ProjectDirect(Point2D2 point)
 	{
 		Point2D2 local = ToLocalMercator(point);
-		Vector32 result = RotateToModel(local);
+		Vector3D result = RotateToModel(local);
 		return result;
 	}
 
-	private Point2D2 UnprojectDirect(Vector32 point)
+	private Point2D2 UnprojectDirect(Vector3D point)
 	{
 		Point2D2 local = RotateFromModel(point);
 		return FromLocalMercator(local);
 	}
 
-	private Vector32 ProjectGrid(Point2D2 point)
+	private Vector3D ProjectGrid(Point2D2 point)
 	{
 		Point2D2 projected = GridProjection.Project(snapshotContext, point, coordinateTransform);
 		// Model Z is the negated grid Y; UnprojectGrid negates it back, so keep both signs in
 		// step.
-		return new Vector32(projected.X, 0.0, 0.0 - projected.Y);
+		return new Vector3D(projected.X, 0.0, 0.0 - projected.Y);
 	}
 
-	private Point2D2 UnprojectGrid(Vector32 point)
+	private Point2D2 UnprojectGrid(Vector3D point)
 	{
 		return GridProjection.Unproject(snapshotContext, new Point2D2(point.X, 0.0 - point.Z), coordinateTransform);
 	}
@@ -153,17 +153,17 @@ internal sealed class MapProjection
 		return MetersToLatLon(meters);
 	}
 
-	private Vector32 RotateToModel(Point2D2 point)
+	private Vector3D RotateToModel(Point2D2 point)
 	{
 		double angle = measurementSet.GetWeight();
 		// Rotates counterclockwise by GetWeight radians, then adds the offset. For example, an
 		// angle of pi/2 turns (1,0) into (0,1). The factor 1.0 is a unit scale.
 		Point2D2 rotated = new Point2D2(point.X * Math.Cos(angle) - point.Y * Math.Sin(angle), point.X * Math.Sin(angle) + point.Y * Math.Cos(angle)) * 1.0 + measurementSet.GetHeightDepth();
-		Vector32 result = new Vector32(rotated.X, 0.0, rotated.Y);
+		Vector3D result = new Vector3D(rotated.X, 0.0, rotated.Y);
 		return result;
 	}
 
-	private Point2D2 RotateFromModel(Vector32 point)
+	private Point2D2 RotateFromModel(Vector3D point)
 	{
 		// This reverses RotateToModel: it removes the offset first, then rotates by the negated
 		// angle.

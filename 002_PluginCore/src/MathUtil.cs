@@ -9,13 +9,13 @@ internal sealed class MathUtil
     /// <summary>
     /// Channels are scaled to the range 0 to 1; for example R = 51 gives 0.2.
     /// </summary>
-    public static void FromColor(Color color, out Vector32 rgb, out double alpha)
+    public static void FromColor(Color color, out Vector3D rgb, out double alpha)
     {
-        rgb = new Vector32(color.R / 255d, color.G / 255d, color.B / 255d);
+        rgb = new Vector3D(color.R / 255d, color.G / 255d, color.B / 255d);
         alpha = color.A / 255d;
     }
 
-    public static string ToHexString(Vector32 color)
+    public static string ToHexString(Vector3D color)
     {
         // Truncates instead of rounding, so 0.999 times 255 gives 254.
         int red = (int)(color.X * 255d);
@@ -27,14 +27,14 @@ internal sealed class MathUtil
             + blue.ToString(StringResolver.Decode(344100385));
     }
 
-    public static void FromColor(int argb, out Vector32 rgb, out double alpha)
+    public static void FromColor(int argb, out Vector3D rgb, out double alpha)
     {
         FromColor(Color.FromArgb(argb), out rgb, out alpha);
     }
 
-    public static Vector32 RandomColor()
+    public static Vector3D RandomColor()
     {
-        return new Vector32(random.NextDouble(), random.NextDouble(), random.NextDouble());
+        return new Vector3D(random.NextDouble(), random.NextDouble(), random.NextDouble());
     }
 
     public static double RandomAngle()

@@ -26,7 +26,7 @@ public sealed class MeshFaceEntry : BoundsElementWriter {
         return new Point2D2(((plane.RightAxis.DotProduct(xyz)) / (plane.RightAxis.DotProduct(plane.RightAxis))), (plane.UpAxis.DotProduct(xyz)) / (plane.UpAxis.DotProduct(plane.UpAxis)));
     }
 
-    public override XElement ToXml(Vector32 a) {
+    public override XElement ToXml(Vector3D a) {
         SheetViewports.Placement b = default;
         var element = base.ToXml(a);
         element.SetAttributeValue(StringResolver.Decode(344093675), StringResolver.Decode(344093211));

@@ -237,12 +237,12 @@ public sealed partial class ModelExporter
     /// <summary>
     /// This function solves the rotated bounding box based on the vertex points of the region or scope box that defines the crop region
     /// </summary>
-    private static void ComputeRotatedBounds(List<XYZ> pointList, Vector32 position, double padding, Vector32 offset, double rotation, out string xform, out string xformunscaled)
+    private static void ComputeRotatedBounds(List<XYZ> pointList, Vector3D position, double padding, Vector3D offset, double rotation, out string xform, out string xformunscaled)
     {
         double bestAngleRads = 0.0;
         double bestArea = double.MaxValue;
         double bestAreaY = double.MaxValue;
-        Vector32 center = default(Vector32);
+        Vector3D center = default(Vector3D);
         // Sweeps candidate angles from 0 up to but not including pi/2 in steps of 0.1 rad (0, 0.1,
         // ... 1.5, so 16 tries). A quarter turn is enough because a rectangle turned by 90 degrees
         // has the same area with width and depth swapped; that swap is handled after the loop.
@@ -256,7 +256,7 @@ public sealed partial class ModelExporter
             {
                 // The footprint is measured in the transformed X/Z plane, and Y is left for the
                 // separate vertical pass below.
-                var tp = m.Transform(new Vector32(p.X, p.Y, p.Z));
+                var tp = m.Transform(new Vector3D(p.X, p.Y, p.Z));
 
                 if (tp.X < minXYZ.X)
                 {
@@ -294,7 +294,7 @@ public sealed partial class ModelExporter
 
                 // The centre is found in the rotated frame, then rotated back by +a so that it
                 // lies in the original coordinates.
-                center = AngleMath.ToFeet(a).Transform(new Vector32((minXYZ.X + maxXYZ.X) / 2d, 0d, (minXYZ.Y + maxXYZ.Y) / 2d));
+                center = AngleMath.ToFeet(a).Transform(new Vector3D((minXYZ.X + maxXYZ.X) / 2d, 0d, (minXYZ.Y + maxXYZ.Y) / 2d));
             }
         }
 
@@ -318,31 +318,31 @@ public sealed partial class ModelExporter
 
         center.Y = (maxY2 + minY2) / 2d;
 
-        Vector32 size;
+        Vector3D size;
         // The longer horizontal side is always written as X. When depth wins, the sizes are
         // swapped and the angle turned by a further pi/2 to match, so a 2 x 5 box at 0.3 rad
         // becomes 5 x 2 at about 1.871 rad.
         if (bestArea >= bestAreaY)
         {
-            size = new Vector32(bestArea, maxY2 - minY2, bestAreaY);
+            size = new Vector3D(bestArea, maxY2 - minY2, bestAreaY);
         }
         else
         {
-            size = new Vector32(bestAreaY, maxY2 - minY2, bestArea);
+            size = new Vector3D(bestAreaY, maxY2 - minY2, bestArea);
 
             bestAngleRads = bestAngleRads + (float)(Math.PI / 2);
         }
 
         // The same padding is added to each axis, so each dimension grows by padding in total and
         // not by padding on each side.
-        size += new Vector32(padding, padding, padding);
+        size += new Vector3D(padding, padding, padding);
 
         // With no points the sweep never finds a winner, so the size would be built from the
         // MaxValue seeds. It is forced to zero here, after padding, so an empty list always
         // reports a zero size.
         if (pointList.Count == 0)
         {
-            size = Vector32.Zero();
+            size = Vector3D.Zero();
         }
 
         // xform is expressed in the element's own frame. It is built before rotation and offset
@@ -357,7 +357,7 @@ public sealed partial class ModelExporter
         xformunscaled = StringResolver.Decode(344090506) + center.Format("F9") + StringResolver.Decode(344090578) + size.Format("F9") + StringResolver.Decode(344090563) + bestAngleRads.ToString("F9", CultureInfo.InvariantCulture) + StringResolver.Decode(344090608);
     }
 
-    private static void ExportDrawing(BoxUpload.UploadSession.ChangeRecord change, ExportContext2 context, BoxUpload.UploadSession upload, BoxUpload.UploadSession.FileReference reference, byte[] salt, Vector32 origin, double rotation, List<DrawingInfo> drawings, List<LevelInfo> levels, Dictionary<int, LevelInfo> levelMap, ref Dictionary<string, string> skipped, ref string hash, Dictionary<string, string> previousHashes, ref Dictionary<string, string> unchangedViews)
+    private static void ExportDrawing(BoxUpload.UploadSession.ChangeRecord change, ExportContext2 context, BoxUpload.UploadSession upload, BoxUpload.UploadSession.FileReference reference, byte[] salt, Vector3D origin, double rotation, List<DrawingInfo> drawings, List<LevelInfo> levels, Dictionary<int, LevelInfo> levelMap, ref Dictionary<string, string> skipped, ref string hash, Dictionary<string, string> previousHashes, ref Dictionary<string, string> unchangedViews)
     {
         var session = new SheetExportContext();
         session.GenerationSettings = upload;
@@ -687,9 +687,9 @@ public sealed partial class ModelExporter
             AngleMath rotationMatrix = AngleMath.ToFeet(rotation);
             // The origin uses the full transform, rotation with translation, because it is a
             // point. The U and V directions are only rotated, because they are directions.
-            Vector32 off2 = transform.Transform(ConversionExtensions.ToVector3D(session.ViewBounds.Origin));
-            Vector32 scalem = rotationMatrix.Transform(ConversionExtensions.ToVector3D(session.ViewBounds.AxisU));
-            Vector32 scalem2 = rotationMatrix.Transform(ConversionExtensions.ToVector3D(session.ViewBounds.AxisV));
+            Vector3D off2 = transform.Transform(ConversionExtensions.ToVector3D(session.ViewBounds.Origin));
+            Vector3D scalem = rotationMatrix.Transform(ConversionExtensions.ToVector3D(session.ViewBounds.AxisU));
+            Vector3D scalem2 = rotationMatrix.Transform(ConversionExtensions.ToVector3D(session.ViewBounds.AxisV));
 
             var drawing = new DrawingInfo
             {

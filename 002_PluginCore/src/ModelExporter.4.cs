@@ -29,7 +29,7 @@ public sealed partial class ModelExporter
         }
     }
 
-    private static LabelledPlan BuildGridLevelFile(Document doc, string outputDirectory, byte[] config, Vector32 context)
+    private static LabelledPlan BuildGridLevelFile(Document doc, string outputDirectory, byte[] config, Vector3D context)
     {
         // Grids are grouped by name so that a name shared by several grids can be recognised and
         // skipped in BuildLevelSequence.
@@ -59,7 +59,7 @@ public sealed partial class ModelExporter
         return result;
     }
 
-    private static XElement BuildLevelSequence(Autodesk.Revit.DB.Document doc, IEnumerable<IGrouping<string, Autodesk.Revit.DB.Grid>> grids, IList<Autodesk.Revit.DB.Level> levels, byte[] configHash, Vector32 context)
+    private static XElement BuildLevelSequence(Autodesk.Revit.DB.Document doc, IEnumerable<IGrouping<string, Autodesk.Revit.DB.Grid>> grids, IList<Autodesk.Revit.DB.Level> levels, byte[] configHash, Vector3D context)
     {
         XElement root = new XElement("Levels");
         var firstLevel = levels.FirstOrDefault();

@@ -66,7 +66,7 @@ public sealed partial class ModelExporter
 				ShapeFactory.CreateDocument(Elements, SheetRefs, path, sheetShape);
 				return;
 			}
-			Vector32 center = ConversionExtensions.ToVector3D(ViewBounds.Normal());
+			Vector3D center = ConversionExtensions.ToVector3D(ViewBounds.Normal());
 			Point2D2 offset = center.XY;
 			// The minimum point is divided by Scale, the same value later used as the zoom.
 			Point2D2 min = new Point2D2(ViewBounds.GetUvBounds().Min.U, ViewBounds.GetUvBounds().Min.V) / ViewBounds.Scale;

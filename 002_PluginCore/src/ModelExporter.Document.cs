@@ -63,9 +63,9 @@ public sealed partial class ModelExporter
     /// </summary>
     /// <param name="doc">Revit project file to extract the Base Point locations from.</param>
     /// <returns>XNodes that can be appended to a xml file. </returns>
-    public static List<XElement> CollectBasePointData(Document doc, out Vector32 cameraPosition, out double dir)
+    public static List<XElement> CollectBasePointData(Document doc, out Vector3D cameraPosition, out double dir)
     {
-        cameraPosition = Vector32.Zero();
+        cameraPosition = Vector3D.Zero();
         dir = 0;
         var collector = new FilteredElementCollector(doc);
         var panos = new List<XElement>();
@@ -175,7 +175,7 @@ public sealed partial class ModelExporter
     /// </summary>
     /// <param name="doc">The Revit document to "scan" for sitting coordinates.</param>
     /// <returns>The desired point in meters, with its height set to zero.</returns>
-    public static Vector32 ComputeSiteCenter(Document doc)
+    public static Vector3D ComputeSiteCenter(Document doc)
     {
         var selector = new ElementSelector();
         var therealCenter = new List<XYZ>();
@@ -236,7 +236,7 @@ public sealed partial class ModelExporter
         if (therealCenter.Count < 1)
         {
             ErrorLogger.GetInstance().Log("Could not find camspawn with element types as well. Worst case... Upload will be aborted.", null, false, true);
-            return Vector32.Zero();
+            return Vector3D.Zero();
         }
 
         //average cam

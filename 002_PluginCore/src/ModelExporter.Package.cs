@@ -30,7 +30,7 @@ public sealed partial class ModelExporter
     /// caller gets a status rather than an exception. siteRestriction is always assigned, even on
     /// early failure paths.
     /// </summary>
-    private static ElementRequest BuildExportPackage(BoxUpload.UploadSession settings, List<XElement> exportStructureAbove, Vector32 projectOrigin, double rotation, Vector32 basePoint, string mainFileId, bool showUI, out SiteRestrictions siteRestriction, bool remakeModelIfOpen)
+    private static ElementRequest BuildExportPackage(BoxUpload.UploadSession settings, List<XElement> exportStructureAbove, Vector3D projectOrigin, double rotation, Vector3D basePoint, string mainFileId, bool showUI, out SiteRestrictions siteRestriction, bool remakeModelIfOpen)
     {
         AppPaths.CleanupStaleSessions();
         ErrorLogger.GetInstance().Log(StringTable.Get(-417512334), null, false, true);
@@ -186,18 +186,18 @@ public sealed partial class ModelExporter
                         {
                             throw new Exception(StringTable.Get(-417506304) + volumeXml);
                         }
-                        Vector32 center = Vector32.Parse(volume.Attribute(StringTable.Get(-417506204)).Value);
-                        Vector32 extent = Vector32.Parse(volume.Attribute(StringTable.Get(-417506181)).Value) + new Vector32(padding * 2d, padding * 2d, padding * 2d);
+                        Vector3D center = Vector3D.Parse(volume.Attribute(StringTable.Get(-417506204)).Value);
+                        Vector3D extent = Vector3D.Parse(volume.Attribute(StringTable.Get(-417506181)).Value) + new Vector3D(padding * 2d, padding * 2d, padding * 2d);
                         AngleMath transform = AngleMath.ToFeet(double.Parse(volume.Attribute(StringTable.Get(-417506228)).Value, CultureInfo.InvariantCulture));
-                        Vector32[] corners = new Vector32[]
+                        Vector3D[] corners = new Vector3D[]
                         {
-                            new Vector32(-extent.X, -extent.Y, -extent.Z),
-                            new Vector32(-extent.X, extent.Y, extent.Z),
-                            new Vector32(extent.X, 0d, -extent.Z),
-                            new Vector32(extent.X, 0d, extent.Z)
+                            new Vector3D(-extent.X, -extent.Y, -extent.Z),
+                            new Vector3D(-extent.X, extent.Y, extent.Z),
+                            new Vector3D(extent.X, 0d, -extent.Z),
+                            new Vector3D(extent.X, 0d, extent.Z)
                         };
                         BoundingBox3 footprint = new BoundingBox3();
-                        foreach (Vector32 corner in corners)
+                        foreach (Vector3D corner in corners)
                         {
                             footprint.Expand(center + transform.Transform(corner * 0.5));
                         }

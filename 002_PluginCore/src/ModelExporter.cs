@@ -55,7 +55,7 @@ public sealed partial class ModelExporter
         /// A new run: the wizard gets the enabled flag, the camera origin and the profile, then is
         /// shown modally at the top-left corner of the Revit window.
         /// </summary>
-        internal BoxUpload.UploadSession ShowWindow(Vector32 origin)
+        internal BoxUpload.UploadSession ShowWindow(Vector3D origin)
         {
             Context.GetSession().IsEnabled = IsEnabled;
             Context.SetViewOptions(origin);
@@ -183,7 +183,7 @@ public sealed partial class ModelExporter
     /// Returns null when the file name is empty, the version check fails, no base point exists, or
     /// the settings are cancelled.
     /// </summary>
-    internal static ElementRequest ExecuteExport(Document doc, FormatProfile rpcClient, Func<Vector32, BoxUpload.UploadSession> ShowSettings, Func<BoxUpload.UploadSession> quickUpload)
+    internal static ElementRequest ExecuteExport(Document doc, FormatProfile rpcClient, Func<Vector3D, BoxUpload.UploadSession> ShowSettings, Func<BoxUpload.UploadSession> quickUpload)
     {
         var dbePdfPath = GetDocumentFileName(doc);
         if (dbePdfPath == string.Empty || dbePdfPath == null)
@@ -233,7 +233,7 @@ public sealed partial class ModelExporter
         } while (retry++ < 3);
 
         var siteCenter = ComputeSiteCenter(doc);
-        var CamSpawn = Vector32.Zero();
+        var CamSpawn = Vector3D.Zero();
         var dir = 0.0;
         var aria = CollectBasePointData(doc, out CamSpawn, out dir);
         if (aria.Count == 0)

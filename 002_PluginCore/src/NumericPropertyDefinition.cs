@@ -6,7 +6,7 @@ internal sealed class NumericPropertyDefinition : LocationBase
 {
 	public double Length;
 
-	public NumericPropertyDefinition(Vector32 min, Vector32 max, Vector32 flags, double? tolerance, double length) : base(min, max, flags, tolerance)
+	public NumericPropertyDefinition(Vector3D min, Vector3D max, Vector3D flags, double? tolerance, double length) : base(min, max, flags, tolerance)
 	{
 		Length = length;
 		// Sets the tolerance again after the base constructor, so this value is what the item

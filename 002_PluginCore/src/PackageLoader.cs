@@ -387,7 +387,7 @@ internal sealed partial class PackageLoader : DrawingLoader
                         break;
                     case "isimperial": {
                             metadata.Origin =
-                                Vector32.Parse(val);
+                                Vector3D.Parse(val);
                         }
                         break;
                 }
@@ -706,10 +706,10 @@ internal sealed partial class PackageLoader : DrawingLoader
             ScanEngineBase engine, Dictionary<string, string[]> options, string folder) {
         bool buildFlag = false;
         double unitFactor = 1.0;
-        Vector32 xAxis =
-            new Vector32(0, 0, 1);
-        Vector32 yAxis =
-            new Vector32(-1, 0, 0);
+        Vector3D xAxis =
+            new Vector3D(0, 0, 1);
+        Vector3D yAxis =
+            new Vector3D(-1, 0, 0);
         foreach(var ios in options)
         {
             var name = ios.Key.ToUpper();
@@ -732,13 +732,13 @@ internal sealed partial class PackageLoader : DrawingLoader
                 case "HCIML":
                     {
                         xAxis =
-                            Vector32.Parse(ios.Value[0]);                           
+                            Vector3D.Parse(ios.Value[0]);                           
                     }
                     break;
                 case "CONSTPROJ":
                     {
-                        Vector32 vs =
-                            Vector32.Parse(ios.Value[0]);
+                        Vector3D vs =
+                            Vector3D.Parse(ios.Value[0]);
                         yAxis = vs;
                     }
                     break;
@@ -792,10 +792,10 @@ internal sealed partial class PackageLoader : DrawingLoader
                 xAxis = xAxis.Normalize();
                 yAxis = yAxis.Normalize();
                 sgrov.X =
-                            Vector32.Dot(metadata.Origin.YZX, xAxis)
+                            Vector3D.Dot(metadata.Origin.YZX, xAxis)
                                 ;
                 sgrov.Y =
-                            -Vector32.Dot(metadata.Origin.YZX, yAxis)
+                            -Vector3D.Dot(metadata.Origin.YZX, yAxis)
                                 ;
                 sgrov.Y =
                             metadata.Height * asdklh + sgrov.Y;
@@ -907,7 +907,7 @@ internal sealed partial class PackageLoader : DrawingLoader
         public double Height;
         public string Name = "meters";
         public string Description;
-        public Vector32 Origin = new Vector32(0, 0, 0);
+        public Vector3D Origin = new Vector3D(0, 0, 0);
         public double? Scale;
         public string Units;
         public Dictionary<string, object> Entries = new Dictionary<string, object>();

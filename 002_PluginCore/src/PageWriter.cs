@@ -185,7 +185,7 @@ internal sealed class PageWriter
         return imageIndex;
     }
 
-    private int ToArgb(Vector32 color, double alpha)
+    private int ToArgb(Vector3D color, double alpha)
     {
         // Components are truncated from the range 0..1. For example, (1, 0.5, 0) with alpha 1
         // gives 0xFFFF7F00. A component above 1 spills into the next byte because the parts are
@@ -197,13 +197,13 @@ internal sealed class PageWriter
         return (red << 16) + (green << 8) + blue + (opacity << 24);
     }
 
-    private Vector32 FromArgb(int color)
+    private Vector3D FromArgb(int color)
     {
         // >> binds tighter than &, so each byte is masked after the shift even for negative
         // colors. Alpha is ignored.
         double blue = color & 255;
         double green = color >> 8 & 255;
-        return new Vector32((color >> 16 & 255) / 255d, green / 255d, blue / 255d);
+        return new Vector3D((color >> 16 & 255) / 255d, green / 255d, blue / 255d);
     }
 
     public void BeginGroup(uint id, AffineTransform transform)
@@ -592,15 +592,15 @@ internal sealed class PageWriter
         if (Configuration.GetIsEnabled() && region.TriangleIndices.Count > 0)
         {
             double alpha = 1d;
-            Vector32 fill = FromArgb(fillColor);
+            Vector3D fill = FromArgb(fillColor);
             double gray = (fill.X + fill.Y + fill.Z) / 3d;
-            Vector32 shade;
+            Vector3D shade;
             // && binds tighter than ||, so the fill becomes gray when all three style components
             // are below 1, or when the fill is near white. For example, a fill of (0.2, 0.4, 0.6)
             // gives gray 0.4.
             if (Configuration.GetOrigin().X < 1d && Configuration.GetOrigin().Y < 1d && Configuration.GetOrigin().Z < 1d || gray > 0.999)
             {
-                shade = new Vector32(gray, gray, gray);
+                shade = new Vector3D(gray, gray, gray);
             }
             else if (gray < 0.001 && fill == FromArgb(lineColor))
             {

@@ -5,7 +5,7 @@ using System;
 /// </summary>
 public sealed class Plane2
 {
-    private Vector32 normalVector;
+    private Vector3D normalVector;
     /// <summary> The distance of the plane from the origin along its normal vector. </summary>
     public double offset;
 
@@ -14,7 +14,7 @@ public sealed class Plane2
     /// </summary>
     /// <param name="normal">Vector normal to the plane.</param> 
     /// <param name="scalarDistanceFromOrigin">The perpendicular distance from the origin to the plane.</param>
-    public Plane2(Vector32 normal, double scalarDistanceFromOrigin)
+    public Plane2(Vector3D normal, double scalarDistanceFromOrigin)
     {
         SetNormal(normal);
         offset = scalarDistanceFromOrigin;
@@ -26,11 +26,11 @@ public sealed class Plane2
     /// <param name="i">first point on the plane</param>
     /// <param name="j">second point on the plane</param>
     /// <param name="k">third point on the plane</param>
-    public Plane2(Vector32 i, Vector32 j, Vector32 k)
+    public Plane2(Vector3D i, Vector3D j, Vector3D k)
     {
         // The cross product of two edge vectors gives the normal; its direction follows the order
         // of the three points.
-        Vector32 normal = Vector32.Cross(k - j, i - j);
+        Vector3D normal = Vector3D.Cross(k - j, i - j);
         // Collinear or coincident points give a near-zero normal and no plane can be formed, so
         // construction fails rather than normalizing a zero vector.
         if (normal.LengthSquared() < 5e-323)
@@ -47,12 +47,12 @@ public sealed class Plane2
         // puts j on the plane.
         offset = SignedDistance(j);
     }
-    public Vector32 GetNormal()
+    public Vector3D GetNormal()
     {
         return normalVector;
     }
 
-    public void SetNormal(Vector32 normal)
+    public void SetNormal(Vector3D normal)
     {
         normalVector = normal;
     }
@@ -69,23 +69,23 @@ public sealed class Plane2
     /// Positive on the side the normal points to; this is the true distance only when the normal
     /// has unit length.
     /// </summary>
-    public double SignedDistance(Vector32 point)
+    public double SignedDistance(Vector3D point)
     {
         return normalVector.Dot(point) - offset;
     }
 
-    public double DistanceTo(Vector32 pt)
+    public double DistanceTo(Vector3D pt)
     {
         return System.Math.Abs(SignedDistance(pt));
     }
 
-    public Vector32 Project(Vector32 fromPosition)
+    public Vector3D Project(Vector3D fromPosition)
     {
         double projectedDistance = SignedDistance(fromPosition);
         return fromPosition - GetNormal() * projectedDistance;
     }
 
-    private bool IsInFront(Vector32 pt)
+    private bool IsInFront(Vector3D pt)
     {
         return SignedDistance(pt) > 0;
     }

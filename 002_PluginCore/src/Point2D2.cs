@@ -132,52 +132,52 @@ public struct Point2D2 : IComparable<Point2D2>
     }
 
     [ContractMarker]
-    public Vector32 XXY
+    public Vector3D XXY
     {
-        // Three-component swizzles return Vector32, built from the components in the named order.
-        get => new Vector32(X, X, Y);
+        // Three-component swizzles return Vector3D, built from the components in the named order.
+        get => new Vector3D(X, X, Y);
     }
 
     [ContractMarker]
-    public Vector32 XYX
+    public Vector3D XYX
     {
-        get => new Vector32(X, Y, X);
+        get => new Vector3D(X, Y, X);
     }
 
     [ContractMarker]
-    public Vector32 XYY
+    public Vector3D XYY
     {
-        get => new Vector32(X, Y, Y);
+        get => new Vector3D(X, Y, Y);
     }
 
     [ContractMarker]
-    public Vector32 YXX
+    public Vector3D YXX
     {
-        get => new Vector32(Y, X, X);
+        get => new Vector3D(Y, X, X);
     }
 
     [ContractMarker]
-    public Vector32 YXY
+    public Vector3D YXY
     {
-        get => new Vector32(Y, X, Y);
+        get => new Vector3D(Y, X, Y);
     }
 
     [ContractMarker]
-    public Vector32 YYX
+    public Vector3D YYX
     {
-        get => new Vector32(Y, Y, X);
+        get => new Vector3D(Y, Y, X);
     }
 
     [ContractMarker]
-    public Vector32 XXX
+    public Vector3D XXX
     {
-        get => new Vector32(X, X, X);
+        get => new Vector3D(X, X, X);
     }
 
     [ContractMarker]
-    public Vector32 YYY
+    public Vector3D YYY
     {
-        get => new Vector32(Y, Y, Y);
+        get => new Vector3D(Y, Y, Y);
     }
 
 

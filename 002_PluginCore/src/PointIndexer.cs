@@ -25,32 +25,32 @@ internal sealed class PointIndexer
 	public static int[] ToIndices(List<List<Point2D2>> contours, ComparisonKind kind)
 	{
 		// 2D points are lifted to z = 0.
-		return ToIndices(contours.Select(points => points.Select(point => new Vector32(point.X, point.Y, 0.0)).ToList()).ToList(), kind);
+		return ToIndices(contours.Select(points => points.Select(point => new Vector3D(point.X, point.Y, 0.0)).ToList()).ToList(), kind);
 	}
 
-	public static int[] ToIndices(List<List<Vector32>> contours, ComparisonKind kind)
+	public static int[] ToIndices(List<List<Vector3D>> contours, ComparisonKind kind)
 	{
 		return ComputeIndices(contours, 3, kind);
 	}
 
 	public static int[] ComputeIndices(List<List<Point2D2>> contours, int polygonSize, out List<Point2D2> addedPoints, ComparisonKind kind)
 	{
-		List<Vector32> outPoints;
-		int[] result = ComputeIndices(contours.Select(points => points.Select(point => new Vector32(point.X, point.Y, 0.0)).ToList()).ToList(), polygonSize, out outPoints, kind);
+		List<Vector3D> outPoints;
+		int[] result = ComputeIndices(contours.Select(points => points.Select(point => new Vector3D(point.X, point.Y, 0.0)).ToList()).ToList(), polygonSize, out outPoints, kind);
 		addedPoints = outPoints.Select(vector => new Point2D2(vector.X, vector.Y)).ToList();
 		return result;
 	}
 
-	public static int[] ComputeIndices(List<List<Vector32>> contours, int polygonSize, out List<Vector32> addedPoints, ComparisonKind kind)
+	public static int[] ComputeIndices(List<List<Vector3D>> contours, int polygonSize, out List<Vector3D> addedPoints, ComparisonKind kind)
 	{
-		Vector32 origin;
+		Vector3D origin;
 		Tessellator tessellator = CreateTessellator(contours, out origin);
 		// CombineNone leaves any new intersection vertex without a payload, which the loop below
 		// uses to find it.
 		tessellator.Tessellate(kind, ElementType.Polygons, polygonSize, new InvokeHandler(CombineNone), default(Vector3));
 		int total = 0;
 		contours.ForEach(points => total += points.Count);
-		addedPoints = new List<Vector32>();
+		addedPoints = new List<Vector3D>();
 		int added = 0;
 		int i = 0;
 		while (i < tessellator.GetVertices().Length)
@@ -63,14 +63,14 @@ internal sealed class PointIndexer
 				// matches index total + i.
 				vertex.Payload = total + added++;
 				// Tags are stored relative to origin, so origin is added back.
-				addedPoints.Add(new Vector32(tessellator.GetVertices()[i].Tag.X, tessellator.GetVertices()[i].Tag.Y, tessellator.GetVertices()[i].Tag.Z) + origin);
+				addedPoints.Add(new Vector3D(tessellator.GetVertices()[i].Tag.X, tessellator.GetVertices()[i].Tag.Y, tessellator.GetVertices()[i].Tag.Z) + origin);
 			}
 			i++;
 		}
 		return ReadIndices(tessellator);
 	}
 
-	public static int[] ComputeIndices(List<List<Vector32>> contours, int polygonSize, ComparisonKind kind)
+	public static int[] ComputeIndices(List<List<Vector3D>> contours, int polygonSize, ComparisonKind kind)
 	{
 		Tessellator tessellator = CreateTessellator(contours);
 		// CombineFirst gives a new vertex the payload of its first source vertex, so it reuses an
@@ -79,13 +79,13 @@ internal sealed class PointIndexer
 		return ReadIndices(tessellator);
 	}
 
-	private static Tessellator CreateTessellator(List<List<Vector32>> contours, out Vector32 origin)
+	private static Tessellator CreateTessellator(List<List<Vector3D>> contours, out Vector3D origin)
 	{
 		Tessellator tessellator = new Tessellator();
 		int num = 0;
 		bool flag = false;
-		origin = Vector32.Zero();
-		foreach (List<Vector32> item in contours)
+		origin = Vector3D.Zero();
+		foreach (List<Vector3D> item in contours)
 		{
 			TaggedVertex[] array = new TaggedVertex[item.Count];
 			if (!flag && array.Length != 0)
@@ -109,9 +109,9 @@ internal sealed class PointIndexer
 		return tessellator;
 	}
 
-	private static Tessellator CreateTessellator(List<List<Vector32>> contours)
+	private static Tessellator CreateTessellator(List<List<Vector3D>> contours)
 	{
-		Vector32 origin;
+		Vector3D origin;
 		return CreateTessellator(contours, out origin);
 	}
 

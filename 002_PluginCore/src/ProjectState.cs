@@ -13,9 +13,9 @@ internal sealed class ProjectState
     private List<PluginCore.Upload.RPC.Models.PluginWeb_File> uploadedFiles;
     private bool ready;
     private List<System.Xml.Linq.XElement> sectionElements;
-    private Vector32 primaryRecord;
+    private Vector3D primaryRecord;
     private double threshold;
-    private Vector32 secondaryRecord;
+    private Vector3D secondaryRecord;
     private bool flagged;
     public string ProjectName
     {
@@ -77,7 +77,7 @@ internal sealed class ProjectState
     {
         sectionElements = a;
     }
-    public Vector32 PrimaryRecord
+    public Vector3D PrimaryRecord
     {
         get
         {
@@ -99,7 +99,7 @@ internal sealed class ProjectState
             threshold = value;
         }
     }
-    public Vector32 SecondaryRecord
+    public Vector3D SecondaryRecord
     {
         get
         {

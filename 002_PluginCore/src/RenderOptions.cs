@@ -7,7 +7,7 @@ using System.Collections.Generic;
 internal sealed class RenderOptions
 {
 	private bool isVisible;
-	private Vector32 style;
+	private Vector3D style;
 	private bool isLocked;
 	private double offset;
 	private double scale;
@@ -40,12 +40,12 @@ internal sealed class RenderOptions
 		this.isVisible = value;
 	}
 
-	public Vector32 GetStyle()
+	public Vector3D GetStyle()
 	{
 		return this.style;
 	}
 
-	public void SetStyle(Vector32 value)
+	public void SetStyle(Vector3D value)
 	{
 		this.style = value;
 	}

@@ -9,7 +9,7 @@ internal sealed class ReportExporter
     private List<SheetElement> elements;
     private List<DrawingLoader.PageLink> pageLinks;
     private double padding = 0.15;
-    private Vector32 origin;
+    private Vector3D origin;
     private bool hasOrigin;
     private BoundingBox4 drawingBounds = new BoundingBox4(new Point2D2(0d, 0d), new Point2D2(0d, 0d));
     private PageSize pageSize;
@@ -987,10 +987,10 @@ internal sealed class ReportExporter
     /// </summary>
     public void ResetOrigin()
     {
-        SetOrigin(new Vector32(0, 0, 0));
+        SetOrigin(new Vector3D(0, 0, 0));
     }
 
-    public void SetOrigin(Vector32 a)
+    public void SetOrigin(Vector3D a)
     {
         this.origin = a;
         this.hasOrigin = true;

@@ -64,7 +64,7 @@ public sealed class RevitProjectDataProvider : IExportSource
           return names;
      }
 
-     public List<XElement> ReadXml(out Vector32 basePoint, out double angle) => ModelExporter.CollectBasePointData(document, out basePoint, out angle);
+     public List<XElement> ReadXml(out Vector3D basePoint, out double angle) => ModelExporter.CollectBasePointData(document, out basePoint, out angle);
 
      public string ResolvePath(string uniqueId, string parameterName) 
      {
@@ -206,7 +206,7 @@ public sealed class RevitProjectDataProvider : IExportSource
      /// <summary>
      /// Negated so the value shifts the model so that the site center sits at the origin.
      /// </summary>
-     public Vector32 GetSettings() => -ModelExporter.ComputeSiteCenter(document);
+     public Vector3D GetSettings() => -ModelExporter.ComputeSiteCenter(document);
 
      public List<SettingRecord> GetSettingRecords() 
      {

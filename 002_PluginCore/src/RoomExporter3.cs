@@ -91,9 +91,9 @@ internal sealed partial class RoomExporter3
                         // The model's (X, Y, Z) becomes (Y, Z, X) before the map origin is
                         // subtracted, so the model's height lands in the middle component. The
                         // shift is then added in its own X, Y, Z order without that swap.
-                        Vector32 maxPos = new Vector32(vert.Y, vert.Z, vert.X);
+                        Vector3D maxPos = new Vector3D(vert.Y, vert.Z, vert.X);
                         maxPos -= annotation.Origin;
-                        maxPos += new Vector32(shiftOrigin.X, shiftOrigin.Y, shiftOrigin.Z);
+                        maxPos += new Vector3D(shiftOrigin.X, shiftOrigin.Y, shiftOrigin.Z);
                         // Only the projections onto the two map axes are kept. For example, with
                         // AxisX = (1,0,0), AxisY = (0,0,1), origin zero and no shift, the model
                         // point (2, 3, 5) m becomes (3, 2).
@@ -120,9 +120,9 @@ internal sealed partial class RoomExporter3
                 for (int j = 0; j < 3; j++)
                 {
                     XYZ vert = UnitConversion.FeetToMeters(t.get_Vertex(j));
-                    Vector32 maxPos = new Vector32(vert.Y, vert.Z, vert.X);
+                    Vector3D maxPos = new Vector3D(vert.Y, vert.Z, vert.X);
                     maxPos -= annotation.Origin;
-                    maxPos += new Vector32(shiftOrigin.X, shiftOrigin.Y, shiftOrigin.Z);
+                    maxPos += new Vector3D(shiftOrigin.X, shiftOrigin.Y, shiftOrigin.Z);
                     triangle.Slots[j].X = annotation.AxisX.Dot(maxPos);
                     triangle.Slots[j].Y = annotation.AxisY.Dot(maxPos);
                 }
@@ -294,9 +294,9 @@ internal sealed partial class RoomExporter3
                     foreach (XYZ wrk2 in l2)
                     {
                         XYZ wrk = UnitConversion.FeetToMeters(wrk2);
-                        Vector32 maxPos = new Vector32(wrk.Y, wrk.Z, wrk.X);
+                        Vector3D maxPos = new Vector3D(wrk.Y, wrk.Z, wrk.X);
                         maxPos -= annotation.Origin;
-                        maxPos += new Vector32(shiftOrigin.X, shiftOrigin.Y, shiftOrigin.Z);
+                        maxPos += new Vector3D(shiftOrigin.X, shiftOrigin.Y, shiftOrigin.Z);
 
                         var px = annotation.AxisX.Dot(maxPos);
                         var py = annotation.AxisY.Dot(maxPos);

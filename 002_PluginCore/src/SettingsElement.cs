@@ -36,7 +36,7 @@ internal sealed class SettingsElement : ProjectItem
         return StringResolver.Decode(344066509);
     }
 
-    public override XElement ToXml(Vector32 vector)
+    public override XElement ToXml(Vector3D vector)
     {
         XElement element = base.ToXml(vector);
         element.SetAttributeValue(StringResolver.Decode(344094207), _firstNumber);

@@ -9,7 +9,7 @@ internal sealed class ShapeContainer : MapAnnotation
     public string Tag;
     public BoundingBox4 Owner;
     public List<ShapeItem> Items = new List<ShapeItem>();
-    public ShapeContainer(string id, string title, BoundingBox4 bounds, Vector32 first, Vector32 second, Vector32 third, double? value, string tag) : base(id, title, bounds, first, second, third, value)
+    public ShapeContainer(string id, string title, BoundingBox4 bounds, Vector3D first, Vector3D second, Vector3D third, double? value, string tag) : base(id, title, bounds, first, second, third, value)
     {
         Tag = tag;
         Subject = StringResolver.Decode(344093695);
@@ -27,10 +27,10 @@ internal sealed class ShapeContainer : MapAnnotation
 	/// item's frame. Dividing by the squared axis length gives axis units, so an axis of length 2
 	/// halves the coordinate. A zero-length axis divides by zero.
 	/// </summary>
-	public Point2D2 ProjectPoint(Vector32 point, ShapeItem item)
+	public Point2D2 ProjectPoint(Vector3D point, ShapeItem item)
     {
-        Vector32 local = UnitConversion2.VectorToMeters(point);
-        local = new Vector32(local.Y, local.Z, local.X);
+        Vector3D local = UnitConversion2.VectorToMeters(point);
+        local = new Vector3D(local.Y, local.Z, local.X);
         local -= item.Origin;
         return new Point2D2(item.AxisX.Dot(local) / item.AxisX.Dot(item.AxisX), item.AxisY.Dot(local) / item.AxisY.Dot(item.AxisY));
     }
@@ -38,7 +38,7 @@ internal sealed class ShapeContainer : MapAnnotation
     /// <summary>
     /// Items are written after the container's own attributes, each shifted by the same offset.
     /// </summary>
-    public override XElement ToXml(Vector32 offset)
+    public override XElement ToXml(Vector3D offset)
     {
         XElement element = base.ToXml(offset);
         element.SetAttributeValue(StringResolver.Decode(344093675), StringResolver.Decode(344093211));
@@ -58,9 +58,9 @@ internal sealed class ShapeContainer : MapAnnotation
         public bool IsFlagged;
         public Point2D2 StartPoint;
         public Point2D2 EndPoint;
-        public Vector32 Origin;
-        public Vector32 AxisX;
-        public Vector32 AxisY;
+        public Vector3D Origin;
+        public Vector3D AxisX;
+        public Vector3D AxisY;
         /// <summary>
         /// Signed area: it is negative when EndPoint lies left of or below StartPoint. For example,
         /// start (1, 1) and end (4, 3) give 3 × 2 = 6.
@@ -71,7 +71,7 @@ internal sealed class ShapeContainer : MapAnnotation
             return width * (EndPoint.Y - StartPoint.Y);
         }
 
-        public XElement ToXmlElement(Vector32 offset)
+        public XElement ToXmlElement(Vector3D offset)
         {
             XElement element = new XElement(StringResolver.Decode(344106375));
             element.SetAttributeValue(StringResolver.Decode(344106416), UnitConversion2.FormatPoint(StartPoint));
@@ -99,7 +99,7 @@ internal sealed class ShapeContainer : MapAnnotation
         /// least 2 and vectors 3 numbers separated by single spaces, parsed with the invariant
         /// culture. Doubled spaces produce empty parts that fail to parse.
         /// </summary>
-        public static ShapeItem FromXml(XElement element, Vector32 offset)
+        public static ShapeItem FromXml(XElement element, Vector3D offset)
         {
             List<double> startValues = (element.Attribute(StringResolver.Decode(344106416)).Value.Split(' ')).Select(new Func<string, double>(d =>
             {
@@ -115,17 +115,17 @@ internal sealed class ShapeContainer : MapAnnotation
             {
                 return double.Parse(d, (CultureInfo.InvariantCulture));
             })).ToList();
-            Vector32 origin = new Vector32(originValues[0], originValues[1], originValues[2]) - offset;
+            Vector3D origin = new Vector3D(originValues[0], originValues[1], originValues[2]) - offset;
             List<double> axisXValues = (element.Attribute(StringResolver.Decode(344106404)).Value.Split(' ')).Select(d =>
             {
                 return double.Parse(d, (CultureInfo.InvariantCulture));
             }).ToList();
-            Vector32 axisX = new Vector32(axisXValues[0], axisXValues[1], axisXValues[2]);
+            Vector3D axisX = new Vector3D(axisXValues[0], axisXValues[1], axisXValues[2]);
             var axisYValues = (element.Attribute(StringResolver.Decode(344106449)).Value.Split(' ')).Select(d =>
             {
                 return double.Parse(d, (CultureInfo.InvariantCulture));
             }).ToList();
-            Vector32 axisY = new Vector32(axisYValues[0], axisYValues[1], axisYValues[2]);
+            Vector3D axisY = new Vector3D(axisYValues[0], axisYValues[1], axisYValues[2]);
             return new ShapeItem
             {
                 Id = element.Attribute(StringResolver.Decode(344066496)).Value,

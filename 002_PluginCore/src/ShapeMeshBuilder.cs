@@ -557,7 +557,7 @@ internal sealed class ShapeMeshBuilder
 
                 GlyphBatcher.LoadGlyphs(state.TextLayouts, glyph, names);
                 BoundingBox4 glyphBounds;
-                Dictionary<string, List<Vector32>> positions = GlyphBatcher.BuildGlyphPositions(glyph, engine.ResultCache, names, out glyphBounds);
+                Dictionary<string, List<Vector3D>> positions = GlyphBatcher.BuildGlyphPositions(glyph, engine.ResultCache, names, out glyphBounds);
                 glyphBounds.Min -= origin;
                 glyphBounds.Max -= origin;
                 Extents.ExpandToInclude(glyphBounds);
@@ -605,9 +605,9 @@ internal sealed class ShapeMeshBuilder
                     }
                 }
                 RotatedPoint marker = new RotatedPoint(textLayer, textColor, glyph.Size * 1.15f, glyph.Rotation, false);
-                foreach (KeyValuePair<string, List<Vector32>> layout in positions)
+                foreach (KeyValuePair<string, List<Vector3D>> layout in positions)
                 {
-                    foreach (Vector32 position in layout.Value)
+                    foreach (Vector3D position in layout.Value)
                     {
                         if (glyph.Size > 0f)
                         {

@@ -72,9 +72,9 @@ internal sealed class SnapshotTypes
 
             // A null camera yields zero vectors for the view point, direction and up vector
             // instead of null.
-            model.ViewPoint = Camera?.GetPrimaryValue() ?? new Vector32(0d, 0d, 0d);
-            model.Direction = Camera?.GetSecondaryValue() ?? new Vector32(0d, 0d, 0d);
-            model.UpVector = Camera?.GetTertiaryValue() ?? new Vector32(0d, 0d, 0d);
+            model.ViewPoint = Camera?.GetPrimaryValue() ?? new Vector3D(0d, 0d, 0d);
+            model.Direction = Camera?.GetSecondaryValue() ?? new Vector3D(0d, 0d, 0d);
+            model.UpVector = Camera?.GetTertiaryValue() ?? new Vector3D(0d, 0d, 0d);
             model.ClippingPlanes = ClippingPlanes;
             model.SelectedElements = SelectedElements;
             model.ColorMappings = ColorMappings;

@@ -37,7 +37,7 @@ internal struct Sphere
 
     public bool IntersectsBox(BoundingBox3 a)
     {
-        Vector32 ba;
+        Vector3D ba;
 
         var minPoint = a.Min;
         var maxPoint = a.Max;

@@ -67,34 +67,34 @@ internal sealed class TempProcessTracker
         byte[] newBytes = System.Text.Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(remaining));      // 将剩余记录序列化为字节数组
         System.IO.File.WriteAllBytes(filePath, newBytes);                   // 使用新的字节数组覆盖原始文件的内容
     }
-    public static List<Vector32> GetBoxFacePoints(Vector32 min, Vector32 max)
+    public static List<Vector3D> GetBoxFacePoints(Vector3D min, Vector3D max)
     {
         // Equal coordinates pass, giving a flat box whose opposite face points coincide.
         if (min.X > max.X || min.Y > max.Y || min.Z > max.Z)
         {
             throw new ArgumentException(StringResolver.Decode(344113972));     // 如果第一个点的任何坐标大于第二个点，抛出异常
         }
-        Vector32 center = (min + max) * 0.5;    // 计算两点中心
+        Vector3D center = (min + max) * 0.5;    // 计算两点中心
         double halfX = Math.Abs(min.X - max.X) / 2;     // 计算矩形长度的一半
         double halfY = Math.Abs(min.Y - max.Y) / 2;     // 计算矩形宽度的一半
         double halfZ = Math.Abs(min.Z - max.Z) / 2;     // 计算矩形高度的一半
         // Each face point moves only along its own axis, for example min (0,2,4) and max (2,6,8) give
         // (0,4,6) and (2,4,6) for X; the other two axes are set to the center.
-        Vector32 minXPoint = new Vector32(center.X - halfX, center.Y, center.Z);
-        Vector32 maxXPoint = new Vector32(center.X + halfX, center.Y, center.Z);
-        Vector32 minYPoint = new Vector32(center.X, center.Y - halfY, center.Z);
-        Vector32 maxYPoint = new Vector32(center.X, center.Y + halfY, center.Z);
-        Vector32 minZPoint = new Vector32(center.X, center.Y, center.Z - halfZ);
-        Vector32 maxZPoint = new Vector32(center.X, center.Y, center.Z + halfZ);
-        return new System.Collections.Generic.List<Vector32>(new Vector32[] { minXPoint, maxXPoint, minYPoint, maxYPoint, minZPoint, maxZPoint });
+        Vector3D minXPoint = new Vector3D(center.X - halfX, center.Y, center.Z);
+        Vector3D maxXPoint = new Vector3D(center.X + halfX, center.Y, center.Z);
+        Vector3D minYPoint = new Vector3D(center.X, center.Y - halfY, center.Z);
+        Vector3D maxYPoint = new Vector3D(center.X, center.Y + halfY, center.Z);
+        Vector3D minZPoint = new Vector3D(center.X, center.Y, center.Z - halfZ);
+        Vector3D maxZPoint = new Vector3D(center.X, center.Y, center.Z + halfZ);
+        return new System.Collections.Generic.List<Vector3D>(new Vector3D[] { minXPoint, maxXPoint, minYPoint, maxYPoint, minZPoint, maxZPoint });
     }
-    public static Vector32 CreateVector(List<double> values)
+    public static Vector3D CreateVector(List<double> values)
     {
         // The null checks cover only a null list; fewer than three values throws.
         double x = values?[0] ?? 0;
         double y = values?[1] ?? 0;
         double z = values != null ? values[2] : 0;
-        Vector32 vector = new Vector32(x, y, z);
+        Vector3D vector = new Vector3D(x, y, z);
         return vector;
     }
     /// <summary>
@@ -107,11 +107,11 @@ internal sealed class TempProcessTracker
         {
             return false;    // 如果不为六个平面，则返回false
         }
-        Vector32 current = default(Vector32);
+        Vector3D current = default(Vector3D);
         Plane2 first = planes[0];
         foreach (Plane2 plane in planes)
         {
-            Vector32 normal = plane.GetNormal();
+            Vector3D normal = plane.GetNormal();
             current = normal;
             if (!(ClippingPlaneSolver.AreParallel(current, first.GetNormal(), 0.001) || ClippingPlaneSolver.AreOrthogonal(current, first.GetNormal(), 0.001)))
             {

@@ -20,19 +20,19 @@ public static class UnitConversion2
 
   public static double MetersToFeet(double a) => a / 0.3048;
 
-  public static Vector32 VectorToMeters(Vector32 a) => a * 0.3048;
+  public static Vector3D VectorToMeters(Vector3D a) => a * 0.3048;
 
   /// <summary>
   /// Reciprocal of 0.3048, so a round trip through VectorToMeters returns the input up to rounding.
   /// </summary>
-  public static Vector32 VectorToFeet(Vector32 a) => a * 3.280839895013123;
+  public static Vector3D VectorToFeet(Vector3D a) => a * 3.280839895013123;
 
   public static string FormatPoint(Point2D2 a)
   {
     return a.X.ToString(StringResolver.Decode(344066777), (IFormatProvider) UnitConversion2.InvariantFormat) + StringResolver.Decode(344073742) + a.Y.ToString(StringResolver.Decode(344066777), (IFormatProvider) UnitConversion2.InvariantFormat);
   }
 
-  public static string FormatVector(Vector32 a)
+  public static string FormatVector(Vector3D a)
   {
     return a.X.ToString(StringResolver.Decode(344066777), (IFormatProvider) UnitConversion2.InvariantFormat) + StringResolver.Decode(344073742) + a.Y.ToString(StringResolver.Decode(344066777), (IFormatProvider) UnitConversion2.InvariantFormat) + StringResolver.Decode(344073742) + a.Z.ToString(StringResolver.Decode(344066777), (IFormatProvider) UnitConversion2.InvariantFormat);
   }
@@ -41,13 +41,13 @@ public static class UnitConversion2
   /// Expects at least three space-separated numbers in meters and returns feet; fewer parts throw
   /// IndexOutOfRangeException and bad numbers throw FormatException.
   /// </summary>
-  public static Vector32 ParseVector(string a)
+  public static Vector3D ParseVector(string a)
   {
     string[] strArray = a.Split(' ');
-    return new Vector32(UnitConversion2.MetersToFeet(double.Parse(strArray[0], (IFormatProvider) UnitConversion2.InvariantFormat)), UnitConversion2.MetersToFeet(double.Parse(strArray[1], (IFormatProvider) UnitConversion2.InvariantFormat)), UnitConversion2.MetersToFeet(double.Parse(strArray[2], (IFormatProvider) UnitConversion2.InvariantFormat)));
+    return new Vector3D(UnitConversion2.MetersToFeet(double.Parse(strArray[0], (IFormatProvider) UnitConversion2.InvariantFormat)), UnitConversion2.MetersToFeet(double.Parse(strArray[1], (IFormatProvider) UnitConversion2.InvariantFormat)), UnitConversion2.MetersToFeet(double.Parse(strArray[2], (IFormatProvider) UnitConversion2.InvariantFormat)));
   }
 
-  public static string FormatVectorInMeters(Vector32 a)
+  public static string FormatVectorInMeters(Vector3D a)
   {
     // Converts to meters first, unlike FormatVector, which writes the feet values as they are.
     a = UnitConversion2.VectorToMeters(a);
@@ -69,9 +69,9 @@ public static class UnitConversion2
 
   public static Point2D2 PointToMeters(Point2D2 a) => a * 0.3048;
 
-  public static Vector32 ScaleVector(Vector32 a, double b)
+  public static Vector3D ScaleVector(Vector3D a, double b)
   {
-    return new Vector32(a.X * b, a.Y * b, a.Z * b);
+    return new Vector3D(a.X * b, a.Y * b, a.Z * b);
   }
 
   /// <summary>

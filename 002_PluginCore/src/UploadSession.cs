@@ -275,7 +275,7 @@ internal class UploadSession
 
         // GetSectionElements returns the origin and threshold through out parameters, and both are
         // stored on the model state.
-        Vector32 origin;
+        Vector3D origin;
         double threshold;
         UploadModel.SetXmlElements(host.GetSectionElements(out origin, out threshold));
         UploadModel.Origin = origin;

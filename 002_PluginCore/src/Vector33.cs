@@ -56,9 +56,9 @@ public struct Vector33
 		});
 	}
 
-	public Vector32 ToDoubleVector3()
+	public Vector3D ToDoubleVector3()
 	{
-		return new Vector32((double)this.X, (double)this.Y, (double)this.Z);
+		return new Vector3D((double)this.X, (double)this.Y, (double)this.Z);
 	}
 
 	[ContractMarker]

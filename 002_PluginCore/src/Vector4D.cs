@@ -21,7 +21,7 @@ public struct Vector4D
 	/// <summary>
 	/// W is not taken from xyz and must be supplied.
 	/// </summary>
-	public Vector4D(Vector32 xyz, double w)
+	public Vector4D(Vector3D xyz, double w)
 	{
 		X = xyz.X;
 		Y = xyz.Y;
@@ -176,76 +176,76 @@ public struct Vector4D
 	public Point2D2 ZZ => new Point2D2(Z, Z);
 
 	[ContractMarker]
-	public Vector32 XYZ => new Vector32(X, Y, Z);
+	public Vector3D XYZ => new Vector3D(X, Y, Z);
 
 	[ContractMarker]
-	public Vector32 XZY => new Vector32(X, Z, Y);
+	public Vector3D XZY => new Vector3D(X, Z, Y);
 
 	[ContractMarker]
-	public Vector32 YZX => new Vector32(Y, Z, X);
+	public Vector3D YZX => new Vector3D(Y, Z, X);
 
 	[ContractMarker]
-	public Vector32 YXZ => new Vector32(Y, X, Z);
+	public Vector3D YXZ => new Vector3D(Y, X, Z);
 
 	[ContractMarker]
-	public Vector32 ZXY => new Vector32(Z, X, Y);
+	public Vector3D ZXY => new Vector3D(Z, X, Y);
 
 	[ContractMarker]
-	public Vector32 ZYX => new Vector32(Z, Y, X);
+	public Vector3D ZYX => new Vector3D(Z, Y, X);
 
 	[ContractMarker]
-	public Vector32 XXY => new Vector32(X, X, Y);
+	public Vector3D XXY => new Vector3D(X, X, Y);
 
 	[ContractMarker]
-	public Vector32 XYX => new Vector32(X, Y, X);
+	public Vector3D XYX => new Vector3D(X, Y, X);
 
 	[ContractMarker]
-	public Vector32 YXX => new Vector32(Y, X, X);
+	public Vector3D YXX => new Vector3D(Y, X, X);
 
 	[ContractMarker]
-	public Vector32 XXZ => new Vector32(X, X, Z);
+	public Vector3D XXZ => new Vector3D(X, X, Z);
 
 	[ContractMarker]
-	public Vector32 XZX => new Vector32(X, Z, X);
+	public Vector3D XZX => new Vector3D(X, Z, X);
 
 	[ContractMarker]
-	public Vector32 ZXX => new Vector32(Z, X, X);
+	public Vector3D ZXX => new Vector3D(Z, X, X);
 
 	[ContractMarker]
-	public Vector32 YYX => new Vector32(Y, Y, X);
+	public Vector3D YYX => new Vector3D(Y, Y, X);
 
 	[ContractMarker]
-	public Vector32 YXY => new Vector32(Y, X, Y);
+	public Vector3D YXY => new Vector3D(Y, X, Y);
 
 	[ContractMarker]
-	public Vector32 XYY => new Vector32(X, Y, Y);
+	public Vector3D XYY => new Vector3D(X, Y, Y);
 
 	[ContractMarker]
-	public Vector32 YYZ => new Vector32(Y, Y, Z);
+	public Vector3D YYZ => new Vector3D(Y, Y, Z);
 
 	[ContractMarker]
-	public Vector32 YZY => new Vector32(Y, Z, Y);
+	public Vector3D YZY => new Vector3D(Y, Z, Y);
 
 	[ContractMarker]
-	public Vector32 ZYY => new Vector32(Z, Y, Y);
+	public Vector3D ZYY => new Vector3D(Z, Y, Y);
 
 	[ContractMarker]
-	public Vector32 ZZX => new Vector32(Z, Z, X);
+	public Vector3D ZZX => new Vector3D(Z, Z, X);
 
 	[ContractMarker]
-	public Vector32 ZXZ => new Vector32(Z, X, Z);
+	public Vector3D ZXZ => new Vector3D(Z, X, Z);
 
 	[ContractMarker]
-	public Vector32 XZZ => new Vector32(X, Z, Z);
+	public Vector3D XZZ => new Vector3D(X, Z, Z);
 
 	[ContractMarker]
-	public Vector32 ZZY => new Vector32(Z, Z, Y);
+	public Vector3D ZZY => new Vector3D(Z, Z, Y);
 
 	[ContractMarker]
-	public Vector32 ZYZ => new Vector32(Z, Y, Z);
+	public Vector3D ZYZ => new Vector3D(Z, Y, Z);
 
 	[ContractMarker]
-	public Vector32 YZZ => new Vector32(Y, Z, Z);
+	public Vector3D YZZ => new Vector3D(Y, Z, Z);
 
 	public static Vector4D operator +(Vector4D left, Vector4D right)
 	{

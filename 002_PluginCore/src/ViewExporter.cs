@@ -103,11 +103,11 @@ internal static class ViewExporter
     /// <summary>
     /// Location, direction and up swap Y and Z, with Y negated, before the inverse transforms.
     /// </summary>
-    public static ViewExporter.PointTriple ToPointTriple(Vector32 location, Vector32 direction, Vector32 up, ProjectPosition projectPosition)
+    public static ViewExporter.PointTriple ToPointTriple(Vector3D location, Vector3D direction, Vector3D up, ProjectPosition projectPosition)
     {
-        location = new Vector32(location.X, location.Z, -location.Y);
-        direction = new Vector32(direction.X, direction.Z, -direction.Y);
-        up = new Vector32(up.X, up.Z, -up.Y);
+        location = new Vector3D(location.X, location.Z, -location.Y);
+        direction = new Vector3D(direction.X, direction.Z, -direction.Y);
+        up = new Vector3D(up.X, up.Z, -up.Y);
         location = ViewExporter.ApplySiteTransform(location, projectPosition);
         direction = ViewExporter.UnrotateVector(direction, projectPosition.Angle);
         up = ViewExporter.UnrotateVector(up, projectPosition.Angle);
@@ -118,7 +118,7 @@ internal static class ViewExporter
     /// The components are reordered to YZX first, then rotated by the project angle and then by a
     /// quarter turn, the same rotation order ToSitePoint uses but without the offset and scale.
     /// </summary>
-    public static Vector32 ToRotatedVector(XYZ xyz, double angle)
+    public static Vector3D ToRotatedVector(XYZ xyz, double angle)
     {
         var quarterTurn = 1.5707963267948966;
         var vector = ConversionExtensions.ToVector3D(xyz);
@@ -132,7 +132,7 @@ internal static class ViewExporter
     /// Undoes ToRotatedVector in reverse order: the quarter turn first, then the project angle, and
     /// ZXY restores the original component order.
     /// </summary>
-    public static Vector32 UnrotateVector(Vector32 vector, double angle)
+    public static Vector3D UnrotateVector(Vector3D vector, double angle)
     {
         var unturned = AngleMath.ToFeet(-1.5707963267948966).Transform(vector);
         return AngleMath.ToFeet(-angle).Transform(unturned).ZXY;
@@ -143,7 +143,7 @@ internal static class ViewExporter
     /// the quarter turn is undone, the site offset is subtracted, the angle is undone and the
     /// components are reordered back. Every sign flips together through sign.
     /// </summary>
-    public static Vector32 ApplySiteTransform(Vector32 vector, ProjectPosition projectPosition)
+    public static Vector3D ApplySiteTransform(Vector3D vector, ProjectPosition projectPosition)
     {
         var sign = -1;
         var eastWest = sign * projectPosition.EastWest;
@@ -151,7 +151,7 @@ internal static class ViewExporter
         var elevation = sign * projectPosition.Elevation;
         var angle = sign * projectPosition.Angle;
         var quarterTurn = sign * 3.141592653589793 * 0.5;
-        var offset = new Vector32(northSouth, elevation, eastWest);
+        var offset = new Vector3D(northSouth, elevation, eastWest);
         var inFeet = vector * 3.280839895013123;
         var shifted = AngleMath.ToFeet(quarterTurn).Transform(inFeet);
         shifted += offset;
@@ -166,7 +166,7 @@ internal static class ViewExporter
     /// the angle rotation and before the quarter turn, or the inverse in ApplySiteTransform no
     /// longer matches.
     /// </summary>
-    public static Vector32 ToSitePoint(XYZ xyz, ProjectPosition projectPosition)
+    public static Vector3D ToSitePoint(XYZ xyz, ProjectPosition projectPosition)
     {
         var vector = xyz.ToVector3D();
         var eastWest = projectPosition.EastWest;
@@ -174,7 +174,7 @@ internal static class ViewExporter
         var elevation = projectPosition.Elevation;
         var angle = projectPosition.Angle;
         var quarterTurn = 1.5707963267948966;
-        var offset = new Vector32(northSouth, elevation, eastWest);
+        var offset = new Vector3D(northSouth, elevation, eastWest);
         var swizzled = vector.YZX;
         var result = AngleMath.ToFeet(angle).Transform(swizzled);
         result += offset;

@@ -30,7 +30,7 @@ public abstract class ProjectItem
         return itemElementName;
     }
 
-    public virtual XElement ToXml(Vector32 version)
+    public virtual XElement ToXml(Vector3D version)
     {
         var element = new XElement(GetElementName());
         element.SetAttributeValue(StringResolver.Decode(344094091), IsFile ? StringResolver.Decode(344094132) : FilePath);
@@ -41,7 +41,7 @@ public abstract class ProjectItem
         return element;
     }
 
-    public virtual XElement ToItemXml(Vector32 version)
+    public virtual XElement ToItemXml(Vector3D version)
     {
         var element = new XElement(GetItemElementName());
         element.SetAttributeValue(StringResolver.Decode(344094091), IsFile ? StringResolver.Decode(344094132) : FilePath);

@@ -13,7 +13,7 @@ internal sealed class XmlNamedNode : FileNode
     this.allowsMultiple = allowsMultiple;
   }
 
-  public override XElement ToXml(Vector32 vector)
+  public override XElement ToXml(Vector3D vector)
   {
     return base.ToXml(vector);
   }

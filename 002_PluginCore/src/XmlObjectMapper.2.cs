@@ -93,9 +93,9 @@ public partial class XmlObjectMapper
         {
             value = this.ParseAttribute(XParent, Name, Point2D2.Parse);
         }
-        else if (t == typeof(Vector32))
+        else if (t == typeof(Vector3D))
         {
-            value = this.ParseAttribute(XParent, Name, Vector32.Parse);
+            value = this.ParseAttribute(XParent, Name, Vector3D.Parse);
         }
         else if (t == typeof(Vector4D))
         {

@@ -347,7 +347,7 @@ public partial class XmlObjectMapper
         list.Add(typeof(Vector33?));
         list.Add(typeof(Vector4?));
         list.Add(typeof(Point2D2?));
-        list.Add(typeof(Vector32?));
+        list.Add(typeof(Vector3D?));
         list.Add(typeof(Vector4D?));
 
         return list.Contains(type);
@@ -598,10 +598,10 @@ public partial class XmlObjectMapper
                 typeof(Vector33?),
                 typeof(Vector4?),
                 typeof(Point2D2),
-                typeof(Vector32),
+                typeof(Vector3D),
                 typeof(Vector4D),
                 typeof(Point2D2?),
-                typeof(Vector32?),
+                typeof(Vector3D?),
                 typeof(Vector4D?),
                 typeof(AngleMath)
             }.Contains(t)

@@ -134,7 +134,7 @@ public class XmlSerializableBase : FileNode
 		SetScaled(true);
 	}
 
-	public override System.Xml.Linq.XElement ToXml(Vector32 shift)
+	public override System.Xml.Linq.XElement ToXml(Vector3D shift)
 	{
 		XElement element = base.ToXml(shift);
 		element.SetAttributeValue("par_kind", TextSanitizer.Sanitize(Reference, StringResolver.Decode(344074151)));

@@ -78,15 +78,15 @@ public sealed class UnitConversion
         return result;
     }
 
-    public static Vector32 FeetToMeters(Vector32 value)
+    public static Vector3D FeetToMeters(Vector3D value)
     {
-        Vector32 result = value * 0.3048;
+        Vector3D result = value * 0.3048;
         return result;
     }
 
-    public static Vector32 MetersToFeet(Vector32 value)
+    public static Vector3D MetersToFeet(Vector3D value)
     {
-        Vector32 result = value * 3.280839895013123;
+        Vector3D result = value * 3.280839895013123;
         return result;
     }
 
@@ -186,15 +186,15 @@ public sealed class UnitConversion
 
 internal static class ConversionExtensions
 {
-    public static Vector32 ToVector3D(this XYZ point)
+    public static Vector3D ToVector3D(this XYZ point)
     {
         double x = point.X;
         double y = point.Y;
-        Vector32 result = new Vector32(x, y, point.Z);
+        Vector3D result = new Vector3D(x, y, point.Z);
         return result;
     }
 
-    public static XYZ ToXYZ(this Vector32 vector)
+    public static XYZ ToXYZ(this Vector3D vector)
     {
         double x = vector.X;
         double y = vector.Y;

@@ -148,9 +148,9 @@ internal sealed class ExternalEventHosts {
 			}
 
 			// With no view, the position, direction and up vector fall back to zero vectors.
-			model.ViewPoint = view?.GetPrimaryValue() ?? new Vector32(0, 0, 0);
-			model.Direction = view?.GetSecondaryValue() ?? new Vector32(0, 0, 0);
-			model.UpVector = view?.GetTertiaryValue() ?? new Vector32(0, 0, 0);
+			model.ViewPoint = view?.GetPrimaryValue() ?? new Vector3D(0, 0, 0);
+			model.Direction = view?.GetSecondaryValue() ?? new Vector3D(0, 0, 0);
+			model.UpVector = view?.GetTertiaryValue() ?? new Vector3D(0, 0, 0);
 			// The model gets the builder's own lists, not copies, so later changes to the builder
 			// show in the model.
 			model.ClippingPlanes = clippingPlanes;

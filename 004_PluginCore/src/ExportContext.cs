@@ -23,11 +23,11 @@ internal sealed class ExportContext
 
     private List<XElement> _XmlElements;
 
-    private Vector32 _Origin;
+    private Vector3D _Origin;
 
     private double _Scale;
 
-    private Vector32 _Offset;
+    private Vector3D _Offset;
 
     private Boolean _IsDirty;
 
@@ -110,7 +110,7 @@ internal sealed class ExportContext
         this._XmlElements = value;
     }
 
-    public Vector32 Origin
+    public Vector3D Origin
     {
         get
         {
@@ -139,7 +139,7 @@ internal sealed class ExportContext
         }
     }
 
-    public Vector32 Offset
+    public Vector3D Offset
     {
         get
         {

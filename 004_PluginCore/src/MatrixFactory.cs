@@ -3,25 +3,25 @@ using System;
 
 internal sealed class MatrixFactory
 {
-    public static AngleMath LookAt(Vector32 eye, Vector32 pos)
+    public static AngleMath LookAt(Vector3D eye, Vector3D pos)
     {
-        Vector32 direction = eye - pos;
+        Vector3D direction = eye - pos;
         // This is the unit view direction, pointing from pos toward eye.
-        Vector32 x = direction.Normalize();
+        Vector3D x = direction.Normalize();
 
         // Checking the value between 0.95 and -0.95
-        Vector32 up = x.Y > -0.95 && x.Y < 0.95 ? new Vector32(0, 1, 0) : new Vector32(1, 0, 0);
+        Vector3D up = x.Y > -0.95 && x.Y < 0.95 ? new Vector3D(0, 1, 0) : new Vector3D(1, 0, 0);
         return LookAt(eye, pos, up);
     }
 
-    public static AngleMath LookAt(Vector32 eye, Vector32 pos, Vector32 up)
+    public static AngleMath LookAt(Vector3D eye, Vector3D pos, Vector3D up)
     {
-        Vector32 ldir = eye - pos;
-        Vector32 z = ldir.Normalize();
+        Vector3D ldir = eye - pos;
+        Vector3D z = ldir.Normalize();
         // If up is parallel to the view direction, the cross product is zero and normalizing it
         // gives no usable axis.
-        Vector32 x = Vector32.Cross(up, z).Normalize();
-        Vector32 y = Vector32.Cross(z, x);
+        Vector3D x = Vector3D.Cross(up, z).Normalize();
+        Vector3D y = Vector3D.Cross(z, x);
 
         AngleMath transform = AngleMath.Identity();
         transform.M11 = x.X;

@@ -18,7 +18,7 @@ public sealed class IndexedElement : ProjectItem
         return ResourceDecoder.GetString(1125803544);
     }
 
-    public override System.Xml.Linq.XElement ToXml(Vector32 origin)
+    public override System.Xml.Linq.XElement ToXml(Vector3D origin)
     {
         System.Xml.Linq.XElement xElement = base.ToXml(origin);
         xElement.SetAttributeValue(ResourceDecoder.GetString(1125801993), index);

@@ -133,7 +133,7 @@ public class ProjectedRegion : FileNode
     /// Only Origin is moved by the export offset; the axes are written unchanged because they are
     /// directions.
     /// </summary>
-    public override XElement ToXml(Vector32 offset)
+    public override XElement ToXml(Vector3D offset)
     {
         XElement xElement = base.ToXml(offset);
         // The same format string is used for every axis and origin component so all three points

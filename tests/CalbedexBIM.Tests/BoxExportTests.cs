@@ -190,14 +190,14 @@ namespace CalbedexBIM.Tests
                 // The manifest places the model by its origin less the turned base point, and
                 // each level at its elevation above the origin.
                 var manifest = System.Xml.Linq.XElement.Parse(EntryText(package.ArchivePath, "s344066430"));
-                Assert.Equal(new Vector32(10, 3, 2).Format(StringResolver.Decode(344066777)), (string)manifest.Attribute(StringResolver.Decode(344066734)));
+                Assert.Equal(new Vector3D(10, 3, 2).Format(StringResolver.Decode(344066777)), (string)manifest.Attribute(StringResolver.Decode(344066734)));
                 var level = Assert.Single(manifest.Elements(StringResolver.Decode(344066343)));
                 Assert.Equal(new[] { "Level 2", "True", "L2", "12.5" }, new[] { 344077602, 344066387, 344066399, 344066382 }.Select(id => (string)level.Attribute(StringResolver.Decode(id))));
                 // It names the project number and angle, the view by name and kind with its base point
                 // and extra elements, and lists every file, the linked one included.
                 Assert.Equal(new[] { "P1", (Math.PI / 2).ToString(StringResolver.Decode(344066756), System.Globalization.CultureInfo.InvariantCulture) }, new[] { 344066727, 344067058 }.Select(id => (string)manifest.Attribute(StringResolver.Decode(id))));
                 var view = manifest.Element(StringResolver.Decode(344066797));
-                Assert.Equal(new[] { "{3D}", StringResolver.Decode(344073041), new Vector32(2, 0, 0).Format(StringResolver.Decode(344066777)) }, new[] { 344066797, 344066329, 344066308 }.Select(id => (string)view.Attribute(StringResolver.Decode(id))));
+                Assert.Equal(new[] { "{3D}", StringResolver.Decode(344073041), new Vector3D(2, 0, 0).Format(StringResolver.Decode(344066777)) }, new[] { 344066797, 344066329, 344066308 }.Select(id => (string)view.Attribute(StringResolver.Decode(id))));
                 Assert.NotNull(view.Element("basepoint"));
                 Assert.Equal("drawing.dwfx", (string)manifest.Elements().Single(e => e.Attribute(StringResolver.Decode(344094127)) != null).Attribute(StringResolver.Decode(344094127)));
                 Assert.Equal(new[] { "curves.xml", StringResolver.Decode(344094132), "sheet.dwfx" }, manifest.Elements().Select(e => (string)e.Attribute(StringResolver.Decode(344094091))).Where(path => path != null));
@@ -236,12 +236,12 @@ namespace CalbedexBIM.Tests
                 var program = System.Xml.Linq.XElement.Parse(EntryText(package.ArchivePath, "s344066430"));
                 Assert.Equal(new[] { "Office 1", "P1", StringResolver.Decode(344066789) }, new[] { 344066737, 344066727, 344066805 }.Select(id => (string)program.Attribute(StringResolver.Decode(id))));
                 var revit = program.Element("revit");
-                Assert.Equal(new[] { "{3D}", StringResolver.Decode(344073041), "x", new Vector32(2, 0, 0).Format(StringResolver.Decode(344066777)) }, new[] { "revit", StringResolver.Decode(344066329), StringResolver.Decode(344066496), StringResolver.Decode(344066308) }.Select(name => (string)revit.Attribute(name)));
+                Assert.Equal(new[] { "{3D}", StringResolver.Decode(344073041), "x", new Vector3D(2, 0, 0).Format(StringResolver.Decode(344066777)) }, new[] { "revit", StringResolver.Decode(344066329), StringResolver.Decode(344066496), StringResolver.Decode(344066308) }.Select(name => (string)revit.Attribute(name)));
                 Assert.NotNull(revit.Element("basepoint"));
                 Assert.Equal(new[] { "meta.xml" }, program.Elements().Select(e => (string)e.Attribute(StringResolver.Decode(344094127))).Where(name => name != null));
                 // The index of the second archive carries the same origin and levels.
                 var index = System.Xml.Linq.XElement.Parse(EntryText(package.SecondArchivePath, "s344066430"));
-                Assert.Equal(new Vector32(10, 3, 2).Format(StringResolver.Decode(344066777)), (string)index.Attribute(StringResolver.Decode(344066734)));
+                Assert.Equal(new Vector3D(10, 3, 2).Format(StringResolver.Decode(344066777)), (string)index.Attribute(StringResolver.Decode(344066734)));
                 var level = Assert.Single(index.Element(StringResolver.Decode(344066050)).Elements());
                 Assert.Equal(new[] { "Level 2", "L2", "12.5" }, new[] { 344077602, 344066496, 344066382 }.Select(id => (string)level.Attribute(StringResolver.Decode(id))));
                 // The main file's entry carries its sizes and scale, and its bounding volume renamed
@@ -301,29 +301,29 @@ namespace CalbedexBIM.Tests
             var bounds = typeof(ModelExporter).GetMethod("ComputeRotatedBounds", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
             Func<System.Collections.Generic.List<XYZ>, double, string[]> run = (points, rotation) =>
             {
-                var args = new object[] { points, new Vector32(1, 0, 0), 0.5, new Vector32(100, 0, 0), rotation, null, null };
+                var args = new object[] { points, new Vector3D(1, 0, 0), 0.5, new Vector3D(100, 0, 0), rotation, null, null };
                 bounds.Invoke(null, args);
                 return new[] { (string)args[5], (string)args[6] };
             };
-            Func<Vector32, Vector32, double, string> volume = (center, size, angle) => StringResolver.Decode(344090506) + center.Format("F9") + StringResolver.Decode(344090578)
+            Func<Vector3D, Vector3D, double, string> volume = (center, size, angle) => StringResolver.Decode(344090506) + center.Format("F9") + StringResolver.Decode(344090578)
                 + size.Format("F9") + StringResolver.Decode(344090563) + angle.ToString("F9", System.Globalization.CultureInfo.InvariantCulture) + StringResolver.Decode(344090608);
             Func<double, double, AngleMath, System.Collections.Generic.List<XYZ>> box = (width, depth, turn) =>
-                new[] { 0d, width }.SelectMany(x => new[] { 1d, 4d }.SelectMany(y => new[] { 0d, depth }.Select(z => turn.Transform(new Vector32(x, y, z)))))
+                new[] { 0d, width }.SelectMany(x => new[] { 1d, 4d }.SelectMany(y => new[] { 0d, depth }.Select(z => turn.Transform(new Vector3D(x, y, z)))))
                 .Select(v => new XYZ(v.X, v.Y, v.Z)).ToList();
 
             // 4 wide and 10 deep: the sides swap and the box turns a quarter.
             float quarter = (float)(Math.PI / 2);
             var volumes = run(box(4, 10, AngleMath.Identity()), Math.PI / 2);
-            Assert.Equal(volume(new Vector32(2, 2.5, 5), new Vector32(10.5, 3.5, 4.5), quarter), volumes[0]);
-            Assert.Equal(volume(new Vector32(105, 2.5, -3), new Vector32(10.5, 3.5, 4.5), quarter + Math.PI / 2), volumes[1]);
+            Assert.Equal(volume(new Vector3D(2, 2.5, 5), new Vector3D(10.5, 3.5, 4.5), quarter), volumes[0]);
+            Assert.Equal(volume(new Vector3D(105, 2.5, -3), new Vector3D(10.5, 3.5, 4.5), quarter + Math.PI / 2), volumes[1]);
 
             // A footprint turned by the sweep's third step is found at that angle.
             float third = 0.1f + 0.1f + 0.1f;
-            Assert.Contains(StringResolver.Decode(344090578) + new Vector32(10.5, 3.5, 4.5).Format("F9") + StringResolver.Decode(344090563) + ((double)third).ToString("F9", System.Globalization.CultureInfo.InvariantCulture),
+            Assert.Contains(StringResolver.Decode(344090578) + new Vector3D(10.5, 3.5, 4.5).Format("F9") + StringResolver.Decode(344090563) + ((double)third).ToString("F9", System.Globalization.CultureInfo.InvariantCulture),
                 run(box(10, 4, AngleMath.ToFeet(third)), 0)[0]);
 
             // No points: no size.
-            Assert.Contains(StringResolver.Decode(344090578) + Vector32.Zero().Format("F9") + StringResolver.Decode(344090563), run(new System.Collections.Generic.List<XYZ>(), 0)[1]);
+            Assert.Contains(StringResolver.Decode(344090578) + Vector3D.Zero().Format("F9") + StringResolver.Decode(344090563), run(new System.Collections.Generic.List<XYZ>(), 0)[1]);
         }
 
         private static ModelExporter.ExportContext2 NewPackage()
@@ -332,8 +332,8 @@ namespace CalbedexBIM.Tests
             {
                 ProjectName = "Office\u001F1",
                 ProjectNumber = "P1",
-                Origin = new Vector32(10, 3, 0),
-                BasePoint = new Vector32(2, 0, 0),
+                Origin = new Vector3D(10, 3, 0),
+                BasePoint = new Vector3D(2, 0, 0),
                 Angle = Math.PI / 2,
                 LevelInfos = new System.Collections.Generic.List<PluginCore.RPC.LevelInfo> { new PluginCore.RPC.LevelInfo { Name = "Level\u001F2", ExternalID = "L2", Elevation = 15.5, Has3D = true } },
                 OutputSuffix = "x"
@@ -473,7 +473,7 @@ namespace CalbedexBIM.Tests
         public void A_records_vectors_are_written_without_group_separators()
         {
             var record = new XmlSerializableBase("sheet.dwfx", "L", new BoundingBoxUV(0, 0, 1, 1), new XYZ(1234.5, 0, 0), new XYZ(2000, 0, 0), new XYZ(0, 1, 0), null);
-            var element = record.ToXml(new Vector32(0, 0, 0));
+            var element = record.ToXml(new Vector3D(0, 0, 0));
             Assert.Equal("1234.50000000, 0.00000000, 0.00000000", (string)element.Attribute("xyz_vector"));
             Assert.Equal("2000.00000000, 0.00000000, 0.00000000", (string)element.Attribute("xc_vector"));
         }

@@ -315,7 +315,7 @@ namespace CalbedexBIM.Tests
         {
             var sheet = new MeshFaceEntry("sheet.dwfx", "unique", new Autodesk.Revit.DB.BoundingBoxUV(0, 0, 0.42, 0.297), Autodesk.Revit.DB.XYZ.Zero, Autodesk.Revit.DB.XYZ.BasisX, Autodesk.Revit.DB.XYZ.BasisY, 1.5, new byte[0], "A-101") { Remarks = "meta.xml" };
 
-            XElement record = sheet.ToXml(new Plugin.Interopability.Vector32(1, 2, 3));
+            XElement record = sheet.ToXml(new Plugin.Interopability.Vector3D(1, 2, 3));
 
             Assert.Equal(StringResolver.Decode(344093695), (string)record.Attribute("lib_library"));
             Assert.Equal(bool.TrueString, (string)record.Attribute("fixed"));

@@ -221,7 +221,7 @@ namespace CalbedexBIM.Tests
         // mutually perpendicular pairs; other sets of planes give no box. (The corners themselves
         // are scaled through UnitConversion2, whose culture is a hidden string: not run here.)
         static PluginCore.RPC.BoxCommentLocationModelClippingPlane Plane(double x, double y, double z, double dx, double dy, double dz) =>
-            new PluginCore.RPC.BoxCommentLocationModelClippingPlane { Location = new Vector32(x, y, z), Direction = new Vector32(dx, dy, dz) };
+            new PluginCore.RPC.BoxCommentLocationModelClippingPlane { Location = new Vector3D(x, y, z), Direction = new Vector3D(dx, dy, dz) };
 
         [Fact]
         public void Clipping_planes_that_are_not_three_perpendicular_pairs_give_no_box()
@@ -254,10 +254,10 @@ namespace CalbedexBIM.Tests
                 package.ProjectKey = "K1";
                 package.Items.Add(new ConstantNameDescriptor("model.xml"));
                 // The upload's levels go in with their elevations above the base origin's height.
-                package.BaseOrigin = new Vector32(0, 2.5, 0);
+                package.BaseOrigin = new Vector3D(0, 2.5, 0);
                 package.Levels = new System.Collections.Generic.List<PluginCore.RPC.LevelInfo> { new PluginCore.RPC.LevelInfo { Name = "Level\u001f1", ExternalID = "L1", Elevation = 12.5, Has3D = true } };
                 // The upload's placement, model elements and external id go in with the command.
-                package.Location = new Vector32(4, 0, 4);
+                package.Location = new Vector3D(4, 0, 4);
                 package.Angle = Math.PI / 2;
                 package.ExtraElements.Add(new XElement("site"));
                 package.Export(PluginCore.RPC.CADServiceCommandsCADProgramEnum.Revit, "2021", "cmd", "ext-1");
@@ -276,7 +276,7 @@ namespace CalbedexBIM.Tests
                 var context = descriptor.Element("revit");
                 Assert.Equal(new[] { "cmd", "2021", "ext-1" }, new[] { (string)context.Attribute(StringResolver.Decode(344066329)), (string)context.Attribute("revit"), (string)context.Attribute(StringResolver.Decode(344140107)) });
                 Assert.NotNull(context.Element("site"));
-                Assert.Equal(new Vector32(-4, 2.5, 4).Format(StringResolver.Decode(344066777)), (string)descriptor.Attribute(StringResolver.Decode(344066734)));
+                Assert.Equal(new Vector3D(-4, 2.5, 4).Format(StringResolver.Decode(344066777)), (string)descriptor.Attribute(StringResolver.Decode(344066734)));
 
                 Assert.Throws<Exception>(() => new ExportPackage(dir));
             }
@@ -300,7 +300,7 @@ namespace CalbedexBIM.Tests
                 package.Items.Add(new ConstantNameDescriptor("meta.xml"));
                 package.SetMultiSheet(true);
                 package.ViewKey = "view-1";
-                package.BaseOrigin = new Vector32(0, 2.5, 0);
+                package.BaseOrigin = new Vector3D(0, 2.5, 0);
                 package.Levels = new System.Collections.Generic.List<PluginCore.RPC.LevelInfo> { new PluginCore.RPC.LevelInfo { Name = "Level\u001f1", ExternalID = "L1", Elevation = 12.5 } };
 
                 package.Export(PluginCore.RPC.CADServiceCommandsCADProgramEnum.Revit, "2021", "cmd", null);

@@ -108,7 +108,7 @@ namespace CalbedexBIM.Tests
 
             handler.Raise(new CommentRequest<Autodesk.Revit.DB.ElementId>
             {
-                View = new OrthographicCamera(new CameraFrame(new Vector32(1, 2, 3), new Vector32(1, 0, 0), new Vector32(0, 1, 0)), 1, 10),
+                View = new OrthographicCamera(new CameraFrame(new Vector3D(1, 2, 3), new Vector3D(1, 0, 0), new Vector3D(0, 1, 0)), 1, 10),
                 IfcGuidsToHide = new List<Autodesk.Revit.DB.ElementId> { new Autodesk.Revit.DB.ElementId(40), new Autodesk.Revit.DB.ElementId(30), new Autodesk.Revit.DB.ElementId(99) },
                 IfcGuids = new List<Autodesk.Revit.DB.ElementId> { new Autodesk.Revit.DB.ElementId(41) }
             });
@@ -136,9 +136,9 @@ namespace CalbedexBIM.Tests
         [Fact]
         public void A_comment_location_carries_the_orthographic_camera()
         {
-            var frame = new CameraFrame(new Vector32(1, 2, 3), new Vector32(0, 1, 0), new Vector32(0, 0, 1));
+            var frame = new CameraFrame(new Vector3D(1, 2, 3), new Vector3D(0, 1, 0), new Vector3D(0, 0, 1));
             var builder = new SnapshotTypes.BoxCommentLocationBuilder { Camera = new OrthographicCamera(frame, 1.5, 40) };
-            builder.ClippingPlanes.Add(new BoxCommentLocationModelClippingPlane { Location = new Vector32(1, 2, 3), Direction = new Vector32(0, 0, 1) });
+            builder.ClippingPlanes.Add(new BoxCommentLocationModelClippingPlane { Location = new Vector3D(1, 2, 3), Direction = new Vector3D(0, 0, 1) });
 
             var model = builder.ToModel();
 
@@ -272,7 +272,7 @@ namespace CalbedexBIM.Tests
 
             new ViewHandler().Raise(new CommentRequest<Autodesk.Revit.DB.ElementId>
             {
-                View = new OrthographicCamera(new CameraFrame(new Vector32(1, 2, 3), new Vector32(1, 0, 0), new Vector32(0, 1, 0)), 1, 10),
+                View = new OrthographicCamera(new CameraFrame(new Vector3D(1, 2, 3), new Vector3D(1, 0, 0), new Vector3D(0, 1, 0)), 1, 10),
                 IfcGuids = new List<Autodesk.Revit.DB.ElementId>()
             });
             ExternalEvent.ExecutePending(app);

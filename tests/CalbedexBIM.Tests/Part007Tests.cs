@@ -63,7 +63,7 @@ namespace CalbedexBIM.Tests
         static CommentRequest<ElementId> Viewpoint(int hide, int select) => new CommentRequest<ElementId>
         {
             ViewUid = "context_box_comment",
-            View = new OrthographicCamera(new CameraFrame(new Vector32(3, 4, 5), new Vector32(1, 0, 0), new Vector32(0, 1, 0)), 1, 20),
+            View = new OrthographicCamera(new CameraFrame(new Vector3D(3, 4, 5), new Vector3D(1, 0, 0), new Vector3D(0, 1, 0)), 1, 20),
             IfcGuidsToHide = new List<ElementId> { new ElementId(hide) },
             IfcGuids = new List<ElementId> { new ElementId(select) }
         };
@@ -111,7 +111,7 @@ namespace CalbedexBIM.Tests
             // fits it to the window; an orthographic one turns it back.
             var window = app.ActiveUIDocument.GetOpenUIViews().Single(v => v.ViewId == view.Id);
             window.ZoomAndCenterRectangle(new XYZ(1, 1, 0), new XYZ(2, 2, 0));
-            Assert.Same(again, Restore(app, handler, new CommentRequest<ElementId> { ViewUid = "context_box_comment", View = new NumericPropertyDefinition(new Vector32(0, 1, 0), new Vector32(1, 2, 3), new Vector32(-1, 0, 0), 1.5, 60), IfcGuids = new List<ElementId>() }));
+            Assert.Same(again, Restore(app, handler, new CommentRequest<ElementId> { ViewUid = "context_box_comment", View = new NumericPropertyDefinition(new Vector3D(0, 1, 0), new Vector3D(1, 2, 3), new Vector3D(-1, 0, 0), 1.5, 60), IfcGuids = new List<ElementId>() }));
             Assert.True(again.IsPerspective);
             camera = again.GetOrientation();
             Assert.True(camera.EyePosition.IsAlmostEqualTo(new XYZ(1, 2, 3) / 0.3048, 1e-6), camera.EyePosition.ToString());

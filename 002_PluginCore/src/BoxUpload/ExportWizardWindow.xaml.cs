@@ -135,7 +135,7 @@ namespace BoxUpload
             GetSession().Initialize(document);
         }
 
-        internal void SetViewOptions(Vector32 options)
+        internal void SetViewOptions(Vector3D options)
         {
             GetSession().ApiClient = options;
         }

@@ -15,7 +15,7 @@ namespace BoxUpload
         private Document doc;
         private Thread thread;
         public FormatProfile AuthContext;
-        public Vector32 ApiClient;
+        public Vector3D ApiClient;
         public string ModelName;
         public string FileName;
         public bool IncludesLinks;

@@ -2,7 +2,7 @@ using System.Runtime.InteropServices;
 
 /// <summary>
 /// Four-component single-precision vector, the float counterpart of Vector4D as Vector33 is of
-/// Vector32.
+/// Vector3D.
 /// </summary>
 [StructLayout(LayoutKind.Sequential)]
 public struct Vector4

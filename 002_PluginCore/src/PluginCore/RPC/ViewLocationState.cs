@@ -51,17 +51,17 @@ namespace PluginCore.RPC
         /// <summary>
         ///       The 3d location of the view
         /// </summary>
-        public Vector32? View3 { get; set; }
+        public Vector3D? View3 { get; set; }
 
         /// <summary>
         /// The direction the camera has in 3d
         /// </summary>
-        public Vector32? Dir3 { get; set; }
+        public Vector3D? Dir3 { get; set; }
 
         /// <summary>
         /// The 3d location in 3d space of the mouse cursor
         /// </summary>
-        public Vector32? Click3 { get; set; }
+        public Vector3D? Click3 { get; set; }
 
         /// <summary>
         ///       The latitude and longtitude of the view.

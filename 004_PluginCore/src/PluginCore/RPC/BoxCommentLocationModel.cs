@@ -58,29 +58,29 @@ namespace PluginCore.RPC
         /// <summary>
         /// The X,Y,Z coordinates of the Revit camera
         /// </summary>
-        private Vector32 viewPoint;
+        private Vector3D viewPoint;
         /// <summary>
         /// Gets or sets either The X,Y,Z coordinates of the camera
         /// </summary>
-        public Vector32 ViewPoint { get { return viewPoint; } set { viewPoint = value; } }
+        public Vector3D ViewPoint { get { return viewPoint; } set { viewPoint = value; } }
 
         /// <summary>
         /// The X,Y,Z rotational coordinates of the Revit camera
         /// </summary>
-        private Vector32 direction;
+        private Vector3D direction;
         /// <summary>
         /// Gets or sets either The X,Y,Z rotational coordinates of the camera
         /// </summary>
-        public Vector32 Direction { get { return direction; } set { direction = value; } }
+        public Vector3D Direction { get { return direction; } set { direction = value; } }
 
         /// <summary>
         /// The UpVector of compare the camera to (useful for knowing which way is up)
         /// </summary>
-        private Vector32 upVector;
+        private Vector3D upVector;
         /// <summary>
         /// Gets or sets either The UpVector of compare the camera to (useful for knowing which way is up)
         /// </summary>
-        public Vector32 UpVector { get { return upVector; } set { upVector = value; } }
+        public Vector3D UpVector { get { return upVector; } set { upVector = value; } }
 
         /// <summary>
         /// The ratio of width to height (optional since Revit 2017)
@@ -236,20 +236,20 @@ namespace PluginCore.RPC
         /// <summary>
         /// The 3D (X,Y,Z) vector point where the clipping plane is drawn
         /// </summary>
-        private Vector32 location;
+        private Vector3D location;
         /// <summary>
         /// Gets or sets either The 3D (X,Y,Z) vector point where the clipping plane is drawn
         /// </summary>
-        public Vector32 Location { get { return location; } set { location = value; } }
+        public Vector3D Location { get { return location; } set { location = value; } }
 
         /// <summary>
         /// The 3D direction that the clipping plane moves towards
         /// </summary>
-        private Vector32 direction;
+        private Vector3D direction;
         /// <summary>
         /// Gets or sets either The 3D direction that the clipping plane moves towards
         /// </summary>
-        public Vector32 Direction { get { return direction; } set { direction = value; } }
+        public Vector3D Direction { get { return direction; } set { direction = value; } }
     }
 
 }

@@ -52,22 +52,22 @@ namespace PluginCore.RPC
             set { _View2 = value; }
         }
 
-        private Vector32? _View3;
-        public Vector32? View3
+        private Vector3D? _View3;
+        public Vector3D? View3
         {
             get { return _View3; }
             set { _View3 = value; }
         }
 
-        private Vector32? _Dir3;
-        public Vector32? Dir3
+        private Vector3D? _Dir3;
+        public Vector3D? Dir3
         {
             get { return _Dir3; }
             set { _Dir3 = value; }
         }
 
-        private Vector32? _Click3;
-        public Vector32? Click3
+        private Vector3D? _Click3;
+        public Vector3D? Click3
         {
             get { return _Click3; }
             set { _Click3 = value; }

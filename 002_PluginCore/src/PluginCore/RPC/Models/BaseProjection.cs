@@ -16,9 +16,9 @@ namespace PluginCore.RPC.Models
             Orthogonal = 2
         };
 
-        private readonly Vector32 _cameraViewPoint;
-        private readonly Vector32 _cameraDirection;
-        private readonly Vector32 _cameraUpVector;
+        private readonly Vector3D _cameraViewPoint;
+        private readonly Vector3D _cameraDirection;
+        private readonly Vector3D _cameraUpVector;
 
 
         /// <summary>
@@ -30,14 +30,14 @@ namespace PluginCore.RPC.Models
         /// Parameters come in the order up vector, view point, direction, which differs from the
         /// property order. A swap still compiles.
         /// </summary>
-        protected BaseProjection(Vector32 cameraUpVector, Vector32 cameraViewPoint, Vector32 cameraDirection)
+        protected BaseProjection(Vector3D cameraUpVector, Vector3D cameraViewPoint, Vector3D cameraDirection)
         {
             this._cameraUpVector = cameraUpVector;
             this._cameraViewPoint = cameraViewPoint;
             this._cameraDirection = cameraDirection;
         }
 
-        public Vector32 CameraViewPoint
+        public Vector3D CameraViewPoint
         {
             get
             {
@@ -45,7 +45,7 @@ namespace PluginCore.RPC.Models
             }
         }
 
-        public Vector32 CameraDirection
+        public Vector3D CameraDirection
         {
             get
             {
@@ -53,7 +53,7 @@ namespace PluginCore.RPC.Models
             }
         }
 
-        public Vector32 CameraUpVector
+        public Vector3D CameraUpVector
         {
             get
             {

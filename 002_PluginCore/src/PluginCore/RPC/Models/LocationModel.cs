@@ -11,12 +11,12 @@ namespace PluginCore.RPC.Models
 		/// <summary>
 		/// A point on the clipping plane.
 		/// </summary>
-		public Vector32 Location;
+		public Vector3D Location;
 
 		/// <summary>
 		/// Normal of the clipping plane.
 		/// </summary>
-		public Vector32 Direction;
+		public Vector3D Direction;
 	}
 
 	[System.Runtime.InteropServices.ComVisible(false)]

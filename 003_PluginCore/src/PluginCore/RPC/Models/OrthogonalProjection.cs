@@ -19,7 +19,7 @@ namespace PluginCore.RPC.Models
         /// Public mutable field, so it can be changed after construction unlike the camera vectors.
         /// </summary>
         public double ViewToWorldScale;
-        public OrthogonalProjection(Vector32 cameraUpVector, Vector32 cameraViewPoint, Vector32 cameraDirection, double viewToWorldScale) : base(cameraUpVector, cameraViewPoint, cameraDirection)
+        public OrthogonalProjection(Vector3D cameraUpVector, Vector3D cameraViewPoint, Vector3D cameraDirection, double viewToWorldScale) : base(cameraUpVector, cameraViewPoint, cameraDirection)
         {
             ViewToWorldScale = viewToWorldScale;
         }

@@ -19,7 +19,7 @@ namespace PluginCore.RPC.Models
         /// Public mutable field; the unit is whatever the caller passes in.
         /// </summary>
         public double FieldOfView;
-        public PerspectiveProjection(Vector32 cameraUpVector, Vector32 cameraViewPoint, Vector32 cameraDirection, double fieldOfView) : base(cameraUpVector, cameraViewPoint, cameraDirection)
+        public PerspectiveProjection(Vector3D cameraUpVector, Vector3D cameraViewPoint, Vector3D cameraDirection, double fieldOfView) : base(cameraUpVector, cameraViewPoint, cameraDirection)
         {
             FieldOfView = fieldOfView;
         }

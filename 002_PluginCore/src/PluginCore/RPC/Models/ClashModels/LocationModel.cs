@@ -11,11 +11,11 @@ namespace PluginCore.RPC.Models.ClashModels
 
 		public LocationImage Snapshot;
 
-		public Vector32 ViewPoint;
+		public Vector3D ViewPoint;
 
-		public Vector32 Direction;
+		public Vector3D Direction;
 
-		public Vector32 UpVector;
+		public Vector3D UpVector;
 
 		/// <summary>
 		/// Field of view for perspective cameras; it pairs with LocationType.

@@ -1,4 +1,4 @@
-// Puts Vector32's namespace in scope in every file: the files that use it have no using for it.
+// Puts Vector3D's namespace in scope in every file: the files that use it have no using for it.
 global using Plugin.Interopability;
 using System;
 using System.Globalization;
@@ -9,7 +9,7 @@ namespace Plugin.Interopability
     /// Mutable value type with public fields. Copies are independent, so changing a copy, or the
     /// value a method returns, leaves the original untouched.
     /// </summary>
-    public struct Vector32
+    public struct Vector3D
     {
         /// <summary>
         /// Parse splits on single spaces only. Two spaces in a row give an empty field, which fails
@@ -20,14 +20,14 @@ namespace Plugin.Interopability
             ' '
         };
 
-        public Vector32(double X, double Y, double Z)
+        public Vector3D(double X, double Y, double Z)
         {
             this.X = X;
             this.Y = Y;
             this.Z = Z;
         }
 
-        public Vector32(Vector32 v)
+        public Vector3D(Vector3D v)
         {
             this.X = v.X;
             this.Y = v.Y;
@@ -37,33 +37,33 @@ namespace Plugin.Interopability
         /// <summary>
         /// Only X, Y and Z are copied; any other component of the argument is dropped.
         /// </summary>
-        public Vector32(Vector4 v)
+        public Vector3D(Vector4 v)
         {
             this.X = v.X;
             this.Y = v.Y;
             this.Z = v.Z;
         }
 
-        public static Vector32 Zero()
+        public static Vector3D Zero()
         {
-            return new Vector32(0.0, 0.0, 0.0);
+            return new Vector3D(0.0, 0.0, 0.0);
         }
 
         /// <summary>
         /// Useful as a start value for a running Max over a set of points, since any finite
         /// component replaces it.
         /// </summary>
-        public static Vector32 NegativeInfinity()
+        public static Vector3D NegativeInfinity()
         {
-            return new Vector32(double.NegativeInfinity, double.NegativeInfinity, double.NegativeInfinity);
+            return new Vector3D(double.NegativeInfinity, double.NegativeInfinity, double.NegativeInfinity);
         }
 
         /// <summary>
         /// Useful as a start value for a running Min over a set of points.
         /// </summary>
-        public static Vector32 PositiveInfinity()
+        public static Vector3D PositiveInfinity()
         {
-            return new Vector32(double.PositiveInfinity, double.PositiveInfinity, double.PositiveInfinity);
+            return new Vector3D(double.PositiveInfinity, double.PositiveInfinity, double.PositiveInfinity);
         }
 
         /// <summary>
@@ -222,257 +222,257 @@ namespace Plugin.Interopability
         }
 
         [ContractMarker]
-        public Vector32 XYZ
+        public Vector3D XYZ
         {
             get
             {
-                return new Vector32(this.X, this.Y, this.Z);
+                return new Vector3D(this.X, this.Y, this.Z);
             }
         }
 
         [ContractMarker]
-        public Vector32 XZY
+        public Vector3D XZY
         {
             get
             {
-                return new Vector32(this.X, this.Z, this.Y);
+                return new Vector3D(this.X, this.Z, this.Y);
             }
         }
 
         [ContractMarker]
-        public Vector32 YZX
+        public Vector3D YZX
         {
             get
             {
-                return new Vector32(this.Y, this.Z, this.X);
+                return new Vector3D(this.Y, this.Z, this.X);
             }
         }
 
         [ContractMarker]
-        public Vector32 YXZ
+        public Vector3D YXZ
         {
             get
             {
-                return new Vector32(this.Y, this.X, this.Z);
+                return new Vector3D(this.Y, this.X, this.Z);
             }
         }
 
         [ContractMarker]
-        public Vector32 ZXY
+        public Vector3D ZXY
         {
             get
             {
-                return new Vector32(this.Z, this.X, this.Y);
+                return new Vector3D(this.Z, this.X, this.Y);
             }
         }
 
         [ContractMarker]
-        public Vector32 ZYX
+        public Vector3D ZYX
         {
             get
             {
-                return new Vector32(this.Z, this.Y, this.X);
+                return new Vector3D(this.Z, this.Y, this.X);
             }
         }
 
         [ContractMarker]
-        public Vector32 XXY
+        public Vector3D XXY
         {
             get
             {
-                return new Vector32(this.X, this.X, this.Y);
+                return new Vector3D(this.X, this.X, this.Y);
             }
         }
 
         [ContractMarker]
-        public Vector32 XYX
+        public Vector3D XYX
         {
             get
             {
-                return new Vector32(this.X, this.Y, this.X);
+                return new Vector3D(this.X, this.Y, this.X);
             }
         }
 
         [ContractMarker]
-        public Vector32 YXX
+        public Vector3D YXX
         {
             get
             {
-                return new Vector32(this.Y, this.X, this.X);
+                return new Vector3D(this.Y, this.X, this.X);
             }
         }
 
         [ContractMarker]
-        public Vector32 XXZ
+        public Vector3D XXZ
         {
             get
             {
-                return new Vector32(this.X, this.X, this.Z);
+                return new Vector3D(this.X, this.X, this.Z);
             }
         }
 
         [ContractMarker]
-        public Vector32 XZX
+        public Vector3D XZX
         {
             get
             {
-                return new Vector32(this.X, this.Z, this.X);
+                return new Vector3D(this.X, this.Z, this.X);
             }
         }
 
         [ContractMarker]
-        public Vector32 ZXX
+        public Vector3D ZXX
         {
             get
             {
-                return new Vector32(this.Z, this.X, this.X);
+                return new Vector3D(this.Z, this.X, this.X);
             }
         }
 
         [ContractMarker]
-        public Vector32 YYX
+        public Vector3D YYX
         {
             get
             {
-                return new Vector32(this.Y, this.Y, this.X);
+                return new Vector3D(this.Y, this.Y, this.X);
             }
         }
 
         [ContractMarker]
-        public Vector32 YXY
+        public Vector3D YXY
         {
             get
             {
-                return new Vector32(this.Y, this.X, this.Y);
+                return new Vector3D(this.Y, this.X, this.Y);
             }
         }
 
         [ContractMarker]
-        public Vector32 XYY
+        public Vector3D XYY
         {
             get
             {
-                return new Vector32(this.X, this.Y, this.Y);
+                return new Vector3D(this.X, this.Y, this.Y);
             }
         }
 
         [ContractMarker]
-        public Vector32 YYZ
+        public Vector3D YYZ
         {
             get
             {
-                return new Vector32(this.Y, this.Y, this.Z);
+                return new Vector3D(this.Y, this.Y, this.Z);
             }
         }
 
         [ContractMarker]
-        public Vector32 YZY
+        public Vector3D YZY
         {
             get
             {
-                return new Vector32(this.Y, this.Z, this.Y);
+                return new Vector3D(this.Y, this.Z, this.Y);
             }
         }
 
         [ContractMarker]
-        public Vector32 ZYY
+        public Vector3D ZYY
         {
             get
             {
-                return new Vector32(this.Z, this.Y, this.Y);
+                return new Vector3D(this.Z, this.Y, this.Y);
             }
         }
 
         [ContractMarker]
-        public Vector32 ZZX
+        public Vector3D ZZX
         {
             get
             {
-                return new Vector32(this.Z, this.Z, this.X);
+                return new Vector3D(this.Z, this.Z, this.X);
             }
         }
 
         [ContractMarker]
-        public Vector32 ZXZ
+        public Vector3D ZXZ
         {
             get
             {
-                return new Vector32(this.Z, this.X, this.Z);
+                return new Vector3D(this.Z, this.X, this.Z);
             }
         }
 
         [ContractMarker]
-        public Vector32 XZZ
+        public Vector3D XZZ
         {
             get
             {
-                return new Vector32(this.X, this.Z, this.Z);
+                return new Vector3D(this.X, this.Z, this.Z);
             }
         }
 
         [ContractMarker]
-        public Vector32 ZZY
+        public Vector3D ZZY
         {
             get
             {
-                return new Vector32(this.Z, this.Z, this.Y);
+                return new Vector3D(this.Z, this.Z, this.Y);
             }
         }
 
         [ContractMarker]
-        public Vector32 ZYZ
+        public Vector3D ZYZ
         {
             get
             {
-                return new Vector32(this.Z, this.Y, this.Z);
+                return new Vector3D(this.Z, this.Y, this.Z);
             }
         }
 
         [ContractMarker]
-        public Vector32 YZZ
+        public Vector3D YZZ
         {
             get
             {
-                return new Vector32(this.Y, this.Z, this.Z);
+                return new Vector3D(this.Y, this.Z, this.Z);
             }
         }
 
-        public static Vector32 operator +(Vector32 left, Vector32 right)
+        public static Vector3D operator +(Vector3D left, Vector3D right)
         {
-            return new Vector32(left.X + right.X, left.Y + right.Y, left.Z + right.Z);
+            return new Vector3D(left.X + right.X, left.Y + right.Y, left.Z + right.Z);
         }
 
-        public static Vector32 operator -(Vector32 left, Vector32 right)
+        public static Vector3D operator -(Vector3D left, Vector3D right)
         {
-            return new Vector32(left.X - right.X, left.Y - right.Y, left.Z - right.Z);
+            return new Vector3D(left.X - right.X, left.Y - right.Y, left.Z - right.Z);
         }
 
-        public static Vector32 operator -(Vector32 value)
+        public static Vector3D operator -(Vector3D value)
         {
-            return new Vector32(-value.X, -value.Y, -value.Z);
+            return new Vector3D(-value.X, -value.Y, -value.Z);
         }
 
         /// <summary>
         /// Adds the scalar to every component. For example, (1,2,3) + 1 gives (2,3,4).
         /// </summary>
-        public static Vector32 operator +(Vector32 vector, double scalar)
+        public static Vector3D operator +(Vector3D vector, double scalar)
         {
-            return new Vector32(vector.X + scalar, vector.Y + scalar, vector.Z + scalar);
+            return new Vector3D(vector.X + scalar, vector.Y + scalar, vector.Z + scalar);
         }
 
-        public static Vector32 operator -(Vector32 vector, double scalar)
+        public static Vector3D operator -(Vector3D vector, double scalar)
         {
-            return new Vector32(vector.X - scalar, vector.Y - scalar, vector.Z - scalar);
+            return new Vector3D(vector.X - scalar, vector.Y - scalar, vector.Z - scalar);
         }
 
-        public static Vector32 operator *(Vector32 vector, double scalar)
+        public static Vector3D operator *(Vector3D vector, double scalar)
         {
-            return new Vector32(vector.X * scalar, vector.Y * scalar, vector.Z * scalar);
+            return new Vector3D(vector.X * scalar, vector.Y * scalar, vector.Z * scalar);
         }
 
-        public static Vector32 operator *(double scalar, Vector32 vector)
+        public static Vector3D operator *(double scalar, Vector3D vector)
         {
-            return new Vector32(vector.X * scalar, vector.Y * scalar, vector.Z * scalar);
+            return new Vector3D(vector.X * scalar, vector.Y * scalar, vector.Z * scalar);
         }
 
         /// <summary>
@@ -480,18 +480,18 @@ namespace Plugin.Interopability
         /// </summary>
         public override bool Equals(object obj)
         {
-            return obj is Vector32 && this == (Vector32)obj;
+            return obj is Vector3D && this == (Vector3D)obj;
         }
 
         /// <summary>
         /// Exact comparison with no tolerance. Values that differ only by rounding compare unequal.
         /// </summary>
-        public static bool operator ==(Vector32 left, Vector32 right)
+        public static bool operator ==(Vector3D left, Vector3D right)
         {
             return left.X == right.X && left.Y == right.Y && left.Z == right.Z;
         }
 
-        public static bool operator !=(Vector32 left, Vector32 right)
+        public static bool operator !=(Vector3D left, Vector3D right)
         {
             return left.X != right.X || left.Y != right.Y || left.Z != right.Z;
         }
@@ -519,17 +519,17 @@ namespace Plugin.Interopability
             return Math.Sqrt(this.X * this.X + this.Y * this.Y + this.Z * this.Z);
         }
 
-        public double DistanceSquared(Vector32 other)
+        public double DistanceSquared(Vector3D other)
         {
             return (other - this).LengthSquared();
         }
 
-        public double Distance(Vector32 other)
+        public double Distance(Vector3D other)
         {
             return (other - this).Length();
         }
 
-        public double Dot(Vector32 other)
+        public double Dot(Vector3D other)
         {
             return this.X * other.X + this.Y * other.Y + this.Z * other.Z;
         }
@@ -538,23 +538,23 @@ namespace Plugin.Interopability
         /// Right-handed. For example, (1,0,0) x (0,1,0) gives (0,0,1). Swapping the arguments
         /// negates the result.
         /// </summary>
-        public static Vector32 Cross(Vector32 left, Vector32 right)
+        public static Vector3D Cross(Vector3D left, Vector3D right)
         {
-            return new Vector32(-left.Z * right.Y + left.Y * right.Z, left.Z * right.X - left.X * right.Z, -left.Y * right.X + left.X * right.Y);
+            return new Vector3D(-left.Z * right.Y + left.Y * right.Z, left.Z * right.X - left.X * right.Z, -left.Y * right.X + left.X * right.Y);
         }
 
         /// <summary>
         /// left and right arrive by value, so result may be the same variable as either input
         /// without corrupting the sum.
         /// </summary>
-        public static void Cross(Vector32 left, Vector32 right, ref Vector32 result)
+        public static void Cross(Vector3D left, Vector3D right, ref Vector3D result)
         {
             result.X = -left.Z * right.Y + left.Y * right.Z;
             result.Y = left.Z * right.X - left.X * right.Z;
             result.Z = -left.Y * right.X + left.X * right.Y;
         }
 
-        public static double Dot(Vector32 left, Vector32 right)
+        public static double Dot(Vector3D left, Vector3D right)
         {
             return left.Dot(right);
         }
@@ -562,17 +562,17 @@ namespace Plugin.Interopability
         /// <summary>
         /// A zero-length vector gives 1/0 = infinity, and 0 * infinity leaves every component NaN.
         /// </summary>
-        public static Vector32 Normalized(Vector32 vector)
+        public static Vector3D Normalized(Vector3D vector)
         {
             double num = 1.0 / vector.Length();
-            return new Vector32(vector.X * num, vector.Y * num, vector.Z * num);
+            return new Vector3D(vector.X * num, vector.Y * num, vector.Z * num);
         }
 
         /// <summary>
         /// Changes this vector in place and also returns a copy of the new value. A zero vector
         /// becomes all NaN.
         /// </summary>
-        public Vector32 Normalize()
+        public Vector3D Normalize()
         {
             double num = 1.0 / this.Length();
             this.X *= num;
@@ -598,7 +598,7 @@ namespace Plugin.Interopability
         /// amount is not clamped: 0 returns from, 1 returns to, and values outside 0..1
         /// extrapolate. For example, from (0,0,0) to (4,8,0) with 0.25 gives (1,2,0).
         /// </summary>
-        public static Vector32 Lerp(Vector32 from, Vector32 to, double amount)
+        public static Vector3D Lerp(Vector3D from, Vector3D to, double amount)
         {
             return from * (1.0 - amount) + to * amount;
         }
@@ -607,14 +607,14 @@ namespace Plugin.Interopability
         /// Works per component, so the result can be neither input. For example,
         /// Min((1,5,0),(3,2,0)) gives (1,2,0).
         /// </summary>
-        public static Vector32 Min(Vector32 left, Vector32 right)
+        public static Vector3D Min(Vector3D left, Vector3D right)
         {
-            return new Vector32(Math.Min(left.X, right.X), Math.Min(left.Y, right.Y), Math.Min(left.Z, right.Z));
+            return new Vector3D(Math.Min(left.X, right.X), Math.Min(left.Y, right.Y), Math.Min(left.Z, right.Z));
         }
 
-        public static Vector32 Max(Vector32 left, Vector32 right)
+        public static Vector3D Max(Vector3D left, Vector3D right)
         {
-            return new Vector32(Math.Max(left.X, right.X), Math.Max(left.Y, right.Y), Math.Max(left.Z, right.Z));
+            return new Vector3D(Math.Max(left.X, right.X), Math.Max(left.Y, right.Y), Math.Max(left.Z, right.Z));
         }
 
         public bool IsNonFinite()
@@ -629,14 +629,14 @@ namespace Plugin.Interopability
         /// Expects three space-separated invariant-culture numbers. Fields after the third are
         /// ignored.
         /// </summary>
-        public static Vector32 Parse(string text)
+        public static Vector3D Parse(string text)
         {
             // Null text, fewer than three fields, or a field that is not a number all end up in
             // the catch block.
             try
             {
-                Vector32 result = default(Vector32);
-                var array = text.Split(Vector32.Separators);
+                Vector3D result = default(Vector3D);
+                var array = text.Split(Vector3D.Separators);
                 result.X = double.Parse(array[0], NumberFormatInfo.InvariantInfo);
                 result.Y = double.Parse(array[1], NumberFormatInfo.InvariantInfo);
                 result.Z = double.Parse(array[2], NumberFormatInfo.InvariantInfo);
