@@ -153,7 +153,7 @@ sealed class BoundingBox3 : System.ICloneable
     /// Expand the bounds of this box to contain a given vector.
     /// </summary>
     /// <param name="point">A new vector to contain.</param>
-    public void Expand(Vector33 point)
+    public void Expand(FloatVector3 point)
     {
         Min.X = Math.Min(Min.X, point.X);
         Max.X = Math.Max(Max.X, point.X);

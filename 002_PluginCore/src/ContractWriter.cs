@@ -28,7 +28,7 @@ abstract partial class ContractWriter
 	{
 		typeof(Float2),
 		typeof(Point2D2),
-		typeof(Vector33),
+		typeof(FloatVector3),
 		typeof(Vector3D),
 		typeof(Vector4),
 		typeof(Vector4D),

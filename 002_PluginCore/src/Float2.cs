@@ -136,74 +136,74 @@ public struct Float2
     }
 
     [ContractMarker]
-    public Vector33 XXY
+    public FloatVector3 XXY
     {
         get
         {
-            return new Vector33(this.X, this.X, this.Y);
+            return new FloatVector3(this.X, this.X, this.Y);
         }
     }
 
     [ContractMarker]
-    public Vector33 XYX
+    public FloatVector3 XYX
     {
         get
         {
-            return new Vector33(this.X, this.Y, this.X);
+            return new FloatVector3(this.X, this.Y, this.X);
         }
     }
 
     [ContractMarker]
-    public Vector33 YXX
+    public FloatVector3 YXX
     {
         get
         {
-            return new Vector33(this.Y, this.X, this.X);
+            return new FloatVector3(this.Y, this.X, this.X);
         }
     }
 
     [ContractMarker]
-    public Vector33 YYX
+    public FloatVector3 YYX
     {
         get
         {
-            return new Vector33(this.Y, this.Y, this.X);
+            return new FloatVector3(this.Y, this.Y, this.X);
         }
     }
 
     [ContractMarker]
-    public Vector33 YXY
+    public FloatVector3 YXY
     {
         get
         {
-            return new Vector33(this.Y, this.X, this.Y);
+            return new FloatVector3(this.Y, this.X, this.Y);
         }
     }
 
     [ContractMarker]
-    public Vector33 XYY
+    public FloatVector3 XYY
     {
         get
         {
-            return new Vector33(this.X, this.Y, this.Y);
+            return new FloatVector3(this.X, this.Y, this.Y);
         }
     }
 
     [ContractMarker]
-    public Vector33 XXX
+    public FloatVector3 XXX
     {
         get
         {
-            return new Vector33(this.X, this.X, this.X);
+            return new FloatVector3(this.X, this.X, this.X);
         }
     }
 
     [ContractMarker]
-    public Vector33 YYY
+    public FloatVector3 YYY
     {
         get
         {
-            return new Vector33(this.Y, this.Y, this.Y);
+            return new FloatVector3(this.Y, this.Y, this.Y);
         }
     }
 

@@ -24,7 +24,7 @@ internal sealed class GlyphBatcher
 		}
 	}
 
-	internal static List<LookupTable> BuildRenderBatches(List<KeyValuePair<Glyph, int>> glyphs, Dictionary<Glyph, List<List<uint>>> lines, List<int> styleLimits, bool monochrome, Vector33 background, bool darkMode, Func<int, Vector33, bool, uint> resolveColor, Dictionary<string, IIndexedTable> tables, Dictionary<string, GlyphShape> shapes, Point2D2 origin, out BoundingBox4 bounds)
+	internal static List<LookupTable> BuildRenderBatches(List<KeyValuePair<Glyph, int>> glyphs, Dictionary<Glyph, List<List<uint>>> lines, List<int> styleLimits, bool monochrome, FloatVector3 background, bool darkMode, Func<int, FloatVector3, bool, uint> resolveColor, Dictionary<string, IIndexedTable> tables, Dictionary<string, GlyphShape> shapes, Point2D2 origin, out BoundingBox4 bounds)
 	{
 		BatchBuilder builder = new BatchBuilder();
 		builder.KeyIndices = new Dictionary<RotatedPoint, uint>();

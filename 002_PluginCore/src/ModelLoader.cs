@@ -8,7 +8,7 @@ internal sealed partial class ModelLoader
 	public List<ParallelTableBuilder> entries = new List<ParallelTableBuilder>();
 	public List<LayerNode> nodeList = new List<LayerNode>();
 	public Dictionary<string, DrawingSnapshot> descriptors = new Dictionary<string, DrawingSnapshot>();
-	public ModelLoader(FileScanResult scanResult, bool firstFlag, Vector33 scale, bool secondFlag, bool thirdFlag, ScanEngineBase engine, NameIndex nameIndex, bool fourthFlag, bool fifthFlag, Action<object> action, Action<object> action1)
+	public ModelLoader(FileScanResult scanResult, bool firstFlag, FloatVector3 scale, bool secondFlag, bool thirdFlag, ScanEngineBase engine, NameIndex nameIndex, bool fourthFlag, bool fifthFlag, Action<object> action, Action<object> action1)
 	{
 		Action<object> action2 = action;
 		if (action == null)
@@ -56,12 +56,12 @@ internal sealed partial class ModelLoader
 	{
 		descriptors = dictionary;
 	}
-	public static void Start(string sourcePath, string outputPath, bool firstFlag, Vector33 scale, bool secondFlag, bool scanOptionA, bool scanOptionB, bool scanOptionC, bool scanOptionD, bool scanOptionE, Dictionary<string, string[]> mappings, Action<object> action, Action<object> action1, string label, bool scanOptionF, bool scanOptionG, IImageEncoder encoder)
+	public static void Start(string sourcePath, string outputPath, bool firstFlag, FloatVector3 scale, bool secondFlag, bool scanOptionA, bool scanOptionB, bool scanOptionC, bool scanOptionD, bool scanOptionE, Dictionary<string, string[]> mappings, Action<object> action, Action<object> action1, string label, bool scanOptionF, bool scanOptionG, IImageEncoder encoder)
 	{
 		FileScanResult scanResult = new FileScanResult(sourcePath, scanOptionA, scanOptionB, scanOptionC, scanOptionD, scanOptionE, mappings, scanOptionF, scanOptionG, DrawingLoader.filetypes.unknown);
 		Start(outputPath, scanResult, firstFlag, scale, secondFlag, action, action1, label, encoder);
 	}
-	protected static void Start(string outputPath, FileScanResult scanResult, bool firstFlag, Vector33 scale, bool secondFlag, Action<object> action, Action<object> action1, string label, IImageEncoder encoder)
+	protected static void Start(string outputPath, FileScanResult scanResult, bool firstFlag, FloatVector3 scale, bool secondFlag, Action<object> action, Action<object> action1, string label, IImageEncoder encoder)
 	{
 		ScanEngineBase engine = new FontLoader();
 		string message;
@@ -89,7 +89,7 @@ internal sealed partial class ModelLoader
 			throw new Exception(StringResolver.Decode(344108807));
 		}
 		// Uses unit scale, with the second flag set.
-		Start(outputPath, scanResult, false, new Vector33(1f, 1f, 1f), true, action, action1, null, encoder);
+		Start(outputPath, scanResult, false, new FloatVector3(1f, 1f, 1f), true, action, action1, null, encoder);
 	}
 	protected static bool HasUnsupportedItem(List<SheetElement> items)
 	{

@@ -201,7 +201,7 @@ internal sealed class PackageWriter2
 		}
 	}
 
-	public static void WriteVector3Array(XmlWriter writer, BinaryBlocks.BlockSet blocks, Vector33[] values)
+	public static void WriteVector3Array(XmlWriter writer, BinaryBlocks.BlockSet blocks, FloatVector3[] values)
 	{
 		string name = "normal";
 		int count = values.Length;

@@ -9,7 +9,7 @@ internal sealed class ShapeMeshBuilder
     public List<LookupTable> LayerGroups;
     public BoundingBox4 Extents;
 
-    public ShapeMeshBuilder(FileScanResult scan, bool monochrome, Vector33 background, bool invertNearBackground, bool keepOriginalColors, ScanEngineBase engine, NameIndex names, bool drawGlyphOutlines, out Point2D2 origin, out ModelLoader.BlendMode blendMode, bool glyphsOnly)
+    public ShapeMeshBuilder(FileScanResult scan, bool monochrome, FloatVector3 background, bool invertNearBackground, bool keepOriginalColors, ScanEngineBase engine, NameIndex names, bool drawGlyphOutlines, out Point2D2 origin, out ModelLoader.BlendMode blendMode, bool glyphsOnly)
     {
         ResultBatches = new List<EntityBundle>();
         LayerGroups = new List<LookupTable>();
@@ -485,7 +485,7 @@ internal sealed class ShapeMeshBuilder
                     {
                         texture = new UploadPackage();
                         texture.data = region.ImageData;
-                        texture.attachments = new Vector33[0];
+                        texture.attachments = new FloatVector3[0];
                         texture.indexes = new int[0];
                         texture.shapes = new Float2[0];
                         texture.header = new BoundingBox4();
@@ -511,7 +511,7 @@ internal sealed class ShapeMeshBuilder
                             double u = region.Anchors[pointIndex].X;
                             double v = region.Anchors[pointIndex].Y;
                             texture.shapes[pointIndex + vertexBase] = new Float2((float)u, (float)v);
-                            texture.attachments[pointIndex + vertexBase] = new Vector33((float)(region.Points[pointIndex].X - origin.X), (float)(region.Points[pointIndex].Y - origin.Y), (float)imageLayer);
+                            texture.attachments[pointIndex + vertexBase] = new FloatVector3((float)(region.Points[pointIndex].X - origin.X), (float)(region.Points[pointIndex].Y - origin.Y), (float)imageLayer);
                         }
                         else
                         {
@@ -521,7 +521,7 @@ internal sealed class ShapeMeshBuilder
                             // 1 left to right, and v is flipped so that it runs from 1 to 0 bottom
                             // to top.
                             texture.shapes[pointIndex + vertexBase] = new Float2((float)(x - box.Min.X - origin.X) / (float)width, (float)(1.0 - (y - box.Min.Y - origin.Y) / height));
-                            texture.attachments[pointIndex + vertexBase] = new Vector33((float)(x - origin.X), (float)(y - origin.Y), (float)imageLayer);
+                            texture.attachments[pointIndex + vertexBase] = new FloatVector3((float)(x - origin.X), (float)(y - origin.Y), (float)imageLayer);
                         }
                         texture.header.ExpandToInclude((double)texture.attachments[pointIndex + vertexBase].X, (double)texture.attachments[pointIndex + vertexBase].Y);
                     }
@@ -1016,14 +1016,14 @@ internal sealed class ShapeMeshBuilder
         return a.Intersects(b);
     }
 
-    private uint ResolveColor(int color, Vector33 background, bool invertNearBackground)
+    private uint ResolveColor(int color, FloatVector3 background, bool invertNearBackground)
     {
         if (invertNearBackground)
         {
             int red = (color & 0xFF0000) >> 16;
             int green = (color & 0xFF00) >> 8;
             int blue = color & 0xFF;
-            Vector33 rgb = new Vector33(red / 255f, green / 255f, blue / 255f);
+            FloatVector3 rgb = new FloatVector3(red / 255f, green / 255f, blue / 255f);
             if ((background - rgb).Length() < 0.01)
             {
                 // A colour within 0.01 of the background in RGB distance is replaced by its

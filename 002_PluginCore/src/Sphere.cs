@@ -6,16 +6,16 @@ using System;
 /// </summary>
 internal struct Sphere
 {
-    public Vector33 center;
+    public FloatVector3 center;
     public float radius;
 
-    public bool IntersectsSegment(Vector33 a, Vector33 b)
+    public bool IntersectsSegment(FloatVector3 a, FloatVector3 b)
     {
         var m = center - a;
 
         // mab is the distance along the segment direction to the point nearest the center, and foo
         // the squared distance from the center to the infinite line.
-        var mab = m.Dot(Vector33.Normalized(b - a));
+        var mab = m.Dot(FloatVector3.Normalized(b - a));
         var foo = m.Dot(m) - (mab*mab);
 
         var delta = radius * radius - foo;

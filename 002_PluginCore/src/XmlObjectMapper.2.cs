@@ -85,9 +85,9 @@ public partial class XmlObjectMapper
         {
             value = this.ParseAttribute(XParent, Name, Float2.Parse);
         }
-        else if (t == typeof(Vector33))
+        else if (t == typeof(FloatVector3))
         {
-            value = this.ParseAttribute(XParent, Name, Vector33.Parse);
+            value = this.ParseAttribute(XParent, Name, FloatVector3.Parse);
         }
         else if (t == typeof(Point2D2))
         {

@@ -344,7 +344,7 @@ public partial class XmlObjectMapper
         list.Add(typeof(DateTime?));
         list.Add(typeof(DateTimeOffset?));
         list.Add(typeof(Float2?));
-        list.Add(typeof(Vector33?));
+        list.Add(typeof(FloatVector3?));
         list.Add(typeof(Vector4?));
         list.Add(typeof(Point2D2?));
         list.Add(typeof(Vector3D?));
@@ -592,10 +592,10 @@ public partial class XmlObjectMapper
                 typeof(bool?),
                 typeof(uint?),
                 typeof(Float2),
-                typeof(Vector33),
+                typeof(FloatVector3),
                 typeof(Vector4),
                 typeof(Float2?),
-                typeof(Vector33?),
+                typeof(FloatVector3?),
                 typeof(Vector4?),
                 typeof(Point2D2),
                 typeof(Vector3D),

@@ -100,9 +100,9 @@ namespace Plugin.Interopability
         /// <summary>
         /// Narrowing to float drops precision. Magnitudes beyond the float range become infinity.
         /// </summary>
-        public Vector33 ToSingleVector()
+        public FloatVector3 ToSingleVector()
         {
-            return new Vector33((float)this.X, (float)this.Y, (float)this.Z);
+            return new FloatVector3((float)this.X, (float)this.Y, (float)this.Z);
         }
 
         [ContractMarker]

@@ -1,7 +1,7 @@
 using System.Runtime.InteropServices;
 
 /// <summary>
-/// Four-component single-precision vector, the float counterpart of Vector4D as Vector33 is of
+/// Four-component single-precision vector, the float counterpart of Vector4D as FloatVector3 is of
 /// Vector3D.
 /// </summary>
 [StructLayout(LayoutKind.Sequential)]

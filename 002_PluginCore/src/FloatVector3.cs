@@ -3,9 +3,9 @@ using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 
 [StructLayout(LayoutKind.Sequential)]
-public struct Vector33
+public struct FloatVector3
 {
-	public Vector33(float x, float y, float z)
+	public FloatVector3(float x, float y, float z)
 	{
 		this.X = x;
 		this.Y = y;
@@ -16,16 +16,16 @@ public struct Vector33
 	/// The explicit casts narrow Float2's components to float. Float2's component type is whatever
 	/// that struct defines.
 	/// </summary>
-	public Vector33(Float2 xy, float z)
+	public FloatVector3(Float2 xy, float z)
 	{
 		this.X = (float)xy.X;
 		this.Y = (float)xy.Y;
 		this.Z = z;
 	}
 
-	public static Vector33 Zero()
+	public static FloatVector3 Zero()
 	{
-		return new Vector33(0f, 0f, 0f);
+		return new FloatVector3(0f, 0f, 0f);
 	}
 
 	/// <summary>
@@ -179,269 +179,269 @@ public struct Vector33
 	}
 
 	[ContractMarker]
-	public Vector33 XYZ
+	public FloatVector3 XYZ
 	{
 		get
 		{
-			return new Vector33(this.X, this.Y, this.Z);
+			return new FloatVector3(this.X, this.Y, this.Z);
 		}
 	}
 
 	[ContractMarker]
-	public Vector33 XZY
+	public FloatVector3 XZY
 	{
 		get
 		{
-			return new Vector33(this.X, this.Z, this.Y);
+			return new FloatVector3(this.X, this.Z, this.Y);
 		}
 	}
 
 	[ContractMarker]
-	public Vector33 YZX
+	public FloatVector3 YZX
 	{
 		get
 		{
-			return new Vector33(this.Y, this.Z, this.X);
+			return new FloatVector3(this.Y, this.Z, this.X);
 		}
 	}
 
 	[ContractMarker]
-	public Vector33 YXZ
+	public FloatVector3 YXZ
 	{
 		get
 		{
-			return new Vector33(this.Y, this.X, this.Z);
+			return new FloatVector3(this.Y, this.X, this.Z);
 		}
 	}
 
 	[ContractMarker]
-	public Vector33 ZXY
+	public FloatVector3 ZXY
 	{
 		get
 		{
-			return new Vector33(this.Z, this.X, this.Y);
+			return new FloatVector3(this.Z, this.X, this.Y);
 		}
 	}
 
 	[ContractMarker]
-	public Vector33 ZYX
+	public FloatVector3 ZYX
 	{
 		get
 		{
-			return new Vector33(this.Z, this.Y, this.X);
+			return new FloatVector3(this.Z, this.Y, this.X);
 		}
 	}
 
 	[ContractMarker]
-	public Vector33 XXY
+	public FloatVector3 XXY
 	{
 		get
 		{
-			return new Vector33(this.X, this.X, this.Y);
+			return new FloatVector3(this.X, this.X, this.Y);
 		}
 	}
 
 	[ContractMarker]
-	public Vector33 XYX
+	public FloatVector3 XYX
 	{
 		get
 		{
-			return new Vector33(this.X, this.Y, this.X);
+			return new FloatVector3(this.X, this.Y, this.X);
 		}
 	}
 
 	[ContractMarker]
-	public Vector33 YXX
+	public FloatVector3 YXX
 	{
 		get
 		{
-			return new Vector33(this.Y, this.X, this.X);
+			return new FloatVector3(this.Y, this.X, this.X);
 		}
 	}
 
 	[ContractMarker]
-	public Vector33 XXZ
+	public FloatVector3 XXZ
 	{
 		get
 		{
-			return new Vector33(this.X, this.X, this.Z);
+			return new FloatVector3(this.X, this.X, this.Z);
 		}
 	}
 
 	[ContractMarker]
-	public Vector33 XZX
+	public FloatVector3 XZX
 	{
 		get
 		{
-			return new Vector33(this.X, this.Z, this.X);
+			return new FloatVector3(this.X, this.Z, this.X);
 		}
 	}
 
 	[ContractMarker]
-	public Vector33 ZXX
+	public FloatVector3 ZXX
 	{
 		get
 		{
-			return new Vector33(this.Z, this.X, this.X);
+			return new FloatVector3(this.Z, this.X, this.X);
 		}
 	}
 
 	[ContractMarker]
-	public Vector33 YYX
+	public FloatVector3 YYX
 	{
 		get
 		{
-			return new Vector33(this.Y, this.Y, this.X);
+			return new FloatVector3(this.Y, this.Y, this.X);
 		}
 	}
 
 	[ContractMarker]
-	public Vector33 YXY
+	public FloatVector3 YXY
 	{
 		get
 		{
-			return new Vector33(this.Y, this.X, this.Y);
+			return new FloatVector3(this.Y, this.X, this.Y);
 		}
 	}
 
 	[ContractMarker]
-	public Vector33 XYY
+	public FloatVector3 XYY
 	{
 		get
 		{
-			return new Vector33(this.X, this.Y, this.Y);
+			return new FloatVector3(this.X, this.Y, this.Y);
 		}
 	}
 
 	[ContractMarker]
-	public Vector33 YYZ
+	public FloatVector3 YYZ
 	{
 		get
 		{
-			return new Vector33(this.Y, this.Y, this.Z);
+			return new FloatVector3(this.Y, this.Y, this.Z);
 		}
 	}
 
 	[ContractMarker]
-	public Vector33 YZY
+	public FloatVector3 YZY
 	{
 		get
 		{
-			return new Vector33(this.Y, this.Z, this.Y);
+			return new FloatVector3(this.Y, this.Z, this.Y);
 		}
 	}
 
 	[ContractMarker]
-	public Vector33 ZYY
+	public FloatVector3 ZYY
 	{
 		get
 		{
-			return new Vector33(this.Z, this.Y, this.Y);
+			return new FloatVector3(this.Z, this.Y, this.Y);
 		}
 	}
 
 	[ContractMarker]
-	public Vector33 ZZX
+	public FloatVector3 ZZX
 	{
 		get
 		{
-			return new Vector33(this.Z, this.Z, this.X);
+			return new FloatVector3(this.Z, this.Z, this.X);
 		}
 	}
 
 	[ContractMarker]
-	public Vector33 ZXZ
+	public FloatVector3 ZXZ
 	{
 		get
 		{
-			return new Vector33(this.Z, this.X, this.Z);
+			return new FloatVector3(this.Z, this.X, this.Z);
 		}
 	}
 
 	[ContractMarker]
-	public Vector33 XZZ
+	public FloatVector3 XZZ
 	{
 		get
 		{
-			return new Vector33(this.X, this.Z, this.Z);
+			return new FloatVector3(this.X, this.Z, this.Z);
 		}
 	}
 
 	[ContractMarker]
-	public Vector33 ZZY
+	public FloatVector3 ZZY
 	{
 		get
 		{
-			return new Vector33(this.Z, this.Z, this.Y);
+			return new FloatVector3(this.Z, this.Z, this.Y);
 		}
 	}
 
 	[ContractMarker]
-	public Vector33 ZYZ
+	public FloatVector3 ZYZ
 	{
 		get
 		{
-			return new Vector33(this.Z, this.Y, this.Z);
+			return new FloatVector3(this.Z, this.Y, this.Z);
 		}
 	}
 
 	[ContractMarker]
-	public Vector33 YZZ
+	public FloatVector3 YZZ
 	{
 		get
 		{
-			return new Vector33(this.Y, this.Z, this.Z);
+			return new FloatVector3(this.Y, this.Z, this.Z);
 		}
 	}
 
-	public static Vector33 operator +(Vector33 a, Vector33 b)
+	public static FloatVector3 operator +(FloatVector3 a, FloatVector3 b)
 	{
-		return new Vector33(a.X + b.X, a.Y + b.Y, a.Z + b.Z);
+		return new FloatVector3(a.X + b.X, a.Y + b.Y, a.Z + b.Z);
 	}
 
-	public static Vector33 operator -(Vector33 a, Vector33 b)
+	public static FloatVector3 operator -(FloatVector3 a, FloatVector3 b)
 	{
-		return new Vector33(a.X - b.X, a.Y - b.Y, a.Z - b.Z);
+		return new FloatVector3(a.X - b.X, a.Y - b.Y, a.Z - b.Z);
 	}
 
-	public static Vector33 operator -(Vector33 a)
+	public static FloatVector3 operator -(FloatVector3 a)
 	{
-		return new Vector33(-a.X, -a.Y, -a.Z);
+		return new FloatVector3(-a.X, -a.Y, -a.Z);
 	}
 
-	public static Vector33 operator +(Vector33 a, float b)
+	public static FloatVector3 operator +(FloatVector3 a, float b)
 	{
-		return new Vector33(a.X + b, a.Y + b, a.Z + b);
+		return new FloatVector3(a.X + b, a.Y + b, a.Z + b);
 	}
 
-	public static Vector33 operator -(Vector33 a, float b)
+	public static FloatVector3 operator -(FloatVector3 a, float b)
 	{
-		return new Vector33(a.X - b, a.Y - b, a.Z - b);
+		return new FloatVector3(a.X - b, a.Y - b, a.Z - b);
 	}
 
-	public static Vector33 operator *(Vector33 a, float b)
+	public static FloatVector3 operator *(FloatVector3 a, float b)
 	{
-		return new Vector33(a.X * b, a.Y * b, a.Z * b);
+		return new FloatVector3(a.X * b, a.Y * b, a.Z * b);
 	}
 
-	public static Vector33 operator *(float a, Vector33 b)
+	public static FloatVector3 operator *(float a, FloatVector3 b)
 	{
-		return new Vector33(b.X * a, b.Y * a, b.Z * a);
+		return new FloatVector3(b.X * a, b.Y * a, b.Z * a);
 	}
 
 	public override bool Equals(object obj)
 	{
-		return obj is Vector33 && this == (Vector33)obj;
+		return obj is FloatVector3 && this == (FloatVector3)obj;
 	}
 
-	public static bool operator ==(Vector33 a, Vector33 b)
+	public static bool operator ==(FloatVector3 a, FloatVector3 b)
 	{
 		// Uses exact float comparison. A NaN component makes two otherwise identical vectors
 		// unequal, and 0 and -0 compare equal.
 		return a.X == b.X && a.Y == b.Y && a.Z == b.Z;
 	}
 
-	public static bool operator !=(Vector33 a, Vector33 b)
+	public static bool operator !=(FloatVector3 a, FloatVector3 b)
 	{
 		return a.X != b.X || a.Y != b.Y || a.Z != b.Z;
 	}
@@ -465,28 +465,28 @@ public struct Vector33
 		return (float)Math.Sqrt((double)(this.X * this.X + this.Y * this.Y + this.Z * this.Z));
 	}
 
-	public float DistanceSquared(Vector33 other)
+	public float DistanceSquared(FloatVector3 other)
 	{
 		// Distance is symmetric, so the operand order of the subtraction does not change the
 		// result.
 		return (other - this).LengthSquared();
 	}
 
-	public float Distance(Vector33 other)
+	public float Distance(FloatVector3 other)
 	{
 		return (other - this).Length();
 	}
 
-	public float Dot(Vector33 other)
+	public float Dot(FloatVector3 other)
 	{
 		return this.X * other.X + this.Y * other.Y + this.Z * other.Z;
 	}
 
-	public static Vector33 Cross(Vector33 a, Vector33 b)
+	public static FloatVector3 Cross(FloatVector3 a, FloatVector3 b)
 	{
 		// Right-handed cross product. For example, (1,0,0) x (0,1,0) gives (0,0,1). The operand
 		// order matters, since swapping a and b negates the result.
-		return new Vector33(-a.Z * b.Y + a.Y * b.Z, a.Z * b.X - a.X * b.Z, -a.Y * b.X + a.X * b.Y);
+		return new FloatVector3(-a.Z * b.Y + a.Y * b.Z, a.Z * b.X - a.X * b.Z, -a.Y * b.X + a.X * b.Y);
 	}
 
 	/// <summary>
@@ -494,31 +494,31 @@ public struct Vector33
 	/// receives the components one by one, but a and b are already copies, so the later components
 	/// still use the original inputs.
 	/// </summary>
-	public static void CrossInto(Vector33 a, Vector33 b, ref Vector33 o)
+	public static void CrossInto(FloatVector3 a, FloatVector3 b, ref FloatVector3 o)
 	{
 		o.X = -a.Z * b.Y + a.Y * b.Z;
 		o.Y = a.Z * b.X - a.X * b.Z;
 		o.Z = -a.Y * b.X + a.X * b.Y;
 	}
 
-	public static float Dot(Vector33 a, Vector33 b)
+	public static float Dot(FloatVector3 a, FloatVector3 b)
 	{
 		return a.Dot(b);
 	}
 
-	public static Vector33 Normalized(Vector33 a)
+	public static FloatVector3 Normalized(FloatVector3 a)
 	{
 		// A zero-length vector gives an infinite inverse length, so every component becomes NaN or
 		// infinity; nothing here guards against that, and IsFinite can detect it afterwards.
 		float inverseLength = 1f / a.Length();
-		return new Vector33(a.X * inverseLength, a.Y * inverseLength, a.Z * inverseLength);
+		return new FloatVector3(a.X * inverseLength, a.Y * inverseLength, a.Z * inverseLength);
 	}
 
 	/// <summary>
 	/// This mutates the instance and also returns the new value. Calling it on a copy, such as a
 	/// property getter's result, leaves the source unchanged.
 	/// </summary>
-	public Vector33 Normalize()
+	public FloatVector3 Normalize()
 	{
 		float inverseLength = 1f / this.Length();
 		this.X *= inverseLength;
@@ -527,20 +527,20 @@ public struct Vector33
 		return this;
 	}
 
-	public static Vector33 Lerp(Vector33 start, Vector33 end, float t)
+	public static FloatVector3 Lerp(FloatVector3 start, FloatVector3 end, float t)
 	{
 		// Unclamped. A t outside 0..1 extrapolates, so t=2 from (0,0,0) to (1,1,1) gives (2,2,2).
 		return start * (1f - t) + end * t;
 	}
 
-	public static Vector33 Min(Vector33 a, Vector33 b)
+	public static FloatVector3 Min(FloatVector3 a, FloatVector3 b)
 	{
-		return new Vector33(Math.Min(a.X, b.X), Math.Min(a.Y, b.Y), Math.Min(a.Z, b.Z));
+		return new FloatVector3(Math.Min(a.X, b.X), Math.Min(a.Y, b.Y), Math.Min(a.Z, b.Z));
 	}
 
-	public static Vector33 Max(Vector33 a, Vector33 b)
+	public static FloatVector3 Max(FloatVector3 a, FloatVector3 b)
 	{
-		return new Vector33(Math.Max(a.X, b.X), Math.Max(a.Y, b.Y), Math.Max(a.Z, b.Z));
+		return new FloatVector3(Math.Max(a.X, b.X), Math.Max(a.Y, b.Y), Math.Max(a.Z, b.Z));
 	}
 
 	/// <summary>
@@ -564,15 +564,15 @@ public struct Vector33
 		return !(flag || flag2 || flag4);
 	}
 
-	public static Vector33 Parse(string text)
+	public static FloatVector3 Parse(string text)
 	{
 		string[] parts;
 		try
 		{
-			Vector33 result = default(Vector33);
+			FloatVector3 result = default(FloatVector3);
 			// Splitting on a single separator char means extra parts past the third are ignored,
 			// so "1,2,3,4"-style input with more fields still parses from the first three.
-			string[] array = text.Split(Vector33.Separators);
+			string[] array = text.Split(FloatVector3.Separators);
 			parts = array;
 			result.X = float.Parse(parts[0], NumberFormats.Invariant);
 			result.Y = float.Parse(parts[1], NumberFormats.Invariant);
@@ -590,9 +590,9 @@ public struct Vector33
 	/// <summary>
 	/// The separator table is built once per AppDomain, before Parse first runs.
 	/// </summary>
-	static Vector33()
+	static FloatVector3()
 	{
-		Vector33.Separators = new char[]
+		FloatVector3.Separators = new char[]
 		{
 			StringResolver.Decode(344048597)[0]
 		};
