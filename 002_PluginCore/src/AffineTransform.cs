@@ -234,15 +234,15 @@ internal sealed class AffineTransform
         this.Set(1.0, 0.0, 0.0, 1.0, 0.0, 0.0);
     }
 
-    public Point2D2 Transform(Point2D2 point)
+    public Double2 Transform(Double2 point)
     {
         double x = this.GetM11() * point.X + this.GetM21() * point.Y + this.GetOffsetX();
-        return new Point2D2(x, this.GetM12() * point.X + this.GetM22() * point.Y + this.GetOffsetY());
+        return new Double2(x, this.GetM12() * point.X + this.GetM22() * point.Y + this.GetOffsetY());
     }
 
-    public Point2D2[] Transform(Point2D2[] points)
+    public Double2[] Transform(Double2[] points)
     {
-        var array = new Point2D2[points.Length];
+        var array = new Double2[points.Length];
         for (var i = 0; i < points.Length; i++)
         {
             array[i] = this.Transform(points[i]);

@@ -10,11 +10,11 @@ internal sealed class ContourFile
 	{
 		private List<TagEntry> tags = new List<TagEntry>();
 
-		private List<List<Point2D2>> paths = new List<List<Point2D2>>();
+		private List<List<Double2>> paths = new List<List<Double2>>();
 
-		private List<List<Point2D2>> alternatives = new List<List<Point2D2>>();
+		private List<List<Double2>> alternatives = new List<List<Double2>>();
 
-		public Point2D2? Start;
+		public Double2? Start;
 
 		public Contour()
 		{
@@ -25,12 +25,12 @@ internal sealed class ContourFile
 			return tags;
 		}
 
-		public List<List<Point2D2>> GetPaths()
+		public List<List<Double2>> GetPaths()
 		{
 			return paths;
 		}
 
-		public List<List<Point2D2>> GetAlternatives()
+		public List<List<Double2>> GetAlternatives()
 		{
 			return alternatives;
 		}
@@ -85,7 +85,7 @@ internal sealed class ContourFile
 			foreach (Contour candidate in candidates)
 			{
 				bool inside = true;
-				foreach (List<Point2D2> path in candidate.GetPaths())
+				foreach (List<Double2> path in candidate.GetPaths())
 				{
 					// A candidate matches only if the start point is inside every positively wound
 					// path and outside every other path. In effect, the point must lie in the
@@ -120,9 +120,9 @@ internal sealed class ContourFile
 		}
 	}
 
-	private static bool ContainsAll(List<Point2D2> outline, List<Point2D2> points)
+	private static bool ContainsAll(List<Double2> outline, List<Double2> points)
 	{
-		foreach (Point2D2 point in points)
+		foreach (Double2 point in points)
 		{
 			if (!PolygonGeometry.IsInsideByCrossing(point, outline))
 			{
@@ -210,7 +210,7 @@ internal sealed class ContourFile
 		}
 		foreach (Contour hole in unique)
 		{
-			foreach (List<Point2D2> path in hole.GetPaths())
+			foreach (List<Double2> path in hole.GetPaths())
 			{
 				if (path.Count <= 0)
 				{
@@ -219,7 +219,7 @@ internal sealed class ContourFile
 				bool added = false;
 				foreach (Contour target in targets)
 				{
-					foreach (List<Point2D2> targetPath in target.GetPaths())
+					foreach (List<Double2> targetPath in target.GetPaths())
 					{
 						if (PolygonGeometry.IsInsideByCrossing(path[0], targetPath))
 						{
@@ -256,14 +256,14 @@ internal sealed class ContourFile
 		List<Contour> list = new List<Contour>();
 		foreach (Contour contour in contours)
 		{
-			foreach (List<Point2D2> path in contour.GetPaths())
+			foreach (List<Double2> path in contour.GetPaths())
 			{
 				Contour single = new Contour();
 				single.GetTags().AddRange(contour.GetTags());
 				single.GetPaths().Add(path);
 				list.Add(single);
 			}
-			foreach (List<Point2D2> alternative in contour.GetAlternatives())
+			foreach (List<Double2> alternative in contour.GetAlternatives())
 			{
 				Contour single = new Contour();
 				single.GetTags().AddRange(contour.GetTags());
@@ -274,10 +274,10 @@ internal sealed class ContourFile
 		return list;
 	}
 
-	private static BoundingBox4 GetBounds(List<Point2D2> points)
+	private static BoundingBox4 GetBounds(List<Double2> points)
 	{
 		BoundingBox4 bounds = new BoundingBox4();
-		foreach (Point2D2 point in points)
+		foreach (Double2 point in points)
 		{
 			bounds.ExpandToInclude(point);
 		}
@@ -298,15 +298,15 @@ internal sealed class ContourFile
 		{
 			// This works on a copy, so the contour's own list is not changed while the cutters are
 			// applied.
-			List<List<Point2D2>> paths = new List<List<Point2D2>>(contour.GetPaths());
+			List<List<Double2>> paths = new List<List<Double2>>(contour.GetPaths());
 			foreach (Contour cutter in cutters)
 			{
-				foreach (List<Point2D2> cutterPath in cutter.GetPaths())
+				foreach (List<Double2> cutterPath in cutter.GetPaths())
 				{
 					paths = SubtractPath(paths, cutterPath);
 				}
 			}
-			contour.GetPaths().RemoveAll((List<Point2D2> path) => true);
+			contour.GetPaths().RemoveAll((List<Double2> path) => true);
 			contour.GetPaths().AddRange(paths);
 		}
 	}
@@ -322,11 +322,11 @@ internal sealed class ContourFile
 		return Math.Abs(a.Center().Y - b.Center().Y) * 2.0 < a.Size().Y + b.Size().Y;
 	}
 
-	private static List<List<Point2D2>> SubtractPath(List<List<Point2D2>> paths, List<Point2D2> cutter)
+	private static List<List<Double2>> SubtractPath(List<List<Double2>> paths, List<Double2> cutter)
 	{
-		List<List<Point2D2>> list = new List<List<Point2D2>>();
+		List<List<Double2>> list = new List<List<Double2>>();
 		BoundingBox4 cutterBounds = GetBounds(cutter);
-		foreach (List<Point2D2> path in paths)
+		foreach (List<Double2> path in paths)
 		{
 			// Paths whose bounds do not overlap the cutter are passed through as they are. The
 			// polygon work runs only where the boxes overlap.
@@ -418,7 +418,7 @@ internal sealed class ContourFile
 		double unit = 1.0;
 		double scale = 1.0;
 		Contour current = null;
-		Dictionary<Point2D2, int> pointCache = new Dictionary<Point2D2, int>();
+		Dictionary<Double2, int> pointCache = new Dictionary<Double2, int>();
 		for (int index = 0; index < 50; index++)
 		{
 			if (readers[index] == null)
@@ -460,7 +460,7 @@ internal sealed class ContourFile
 					list.Add(current);
 					if (parts.Length > 2)
 					{
-						current.Start = new Point2D2(double.Parse(parts[1], nt.enj) * scale, double.Parse(parts[2], nt.enj) * scale);
+						current.Start = new Double2(double.Parse(parts[1], nt.enj) * scale, double.Parse(parts[2], nt.enj) * scale);
 					}
 				}
 				else if (keyword == StringResolver.Decode(344109057))
@@ -468,7 +468,7 @@ internal sealed class ContourFile
 					// The whole coordinate range is passed so that no entity is clipped, and the
 					// shared point cache lets repeated vertices across all groups in this file map
 					// to the same entry.
-					NodeGroup group = DrawingLoader.ReadEntitiesFrom(readers[index], new Point2D2(double.MinValue, double.MinValue), new Point2D2(double.MaxValue, double.MaxValue), false, pointCache);
+					NodeGroup group = DrawingLoader.ReadEntitiesFrom(readers[index], new Double2(double.MinValue, double.MinValue), new Double2(double.MaxValue, double.MaxValue), false, pointCache);
 					if (group == null)
 					{
 						continue;
@@ -493,15 +493,15 @@ internal sealed class ContourFile
 					{
 						ordered.AddRange(leading);
 					}
-					List<Point2D2> segment = new List<Point2D2>();
-					List<Point2D2> points = new List<Point2D2>();
+					List<Double2> segment = new List<Double2>();
+					List<Double2> points = new List<Double2>();
 					foreach (SheetElement element in ordered)
 					{
 						List<int> indices = new List<int>();
 						element.SetScale(scale);
 						if (segment.Count == 0)
 						{
-							segment = new List<Point2D2>();
+							segment = new List<Double2>();
 							// Only every second point is taken below, which assumes
 							// CollectGeometry emits point pairs. A segment with fewer than two
 							// points adds nothing and is skipped.
@@ -517,8 +517,8 @@ internal sealed class ContourFile
 							}
 							continue;
 						}
-						List<Point2D2> previous = segment;
-						segment = new List<Point2D2>();
+						List<Double2> previous = segment;
+						segment = new List<Double2>();
 						element.CollectGeometry(ref segment, ref indices, null);
 						if (segment.Count < 2)
 						{
@@ -527,9 +527,9 @@ internal sealed class ContourFile
 							segment = previous;
 							continue;
 						}
-						Point2D2 last = previous[previous.Count - 1];
-						Point2D2 first = segment[0];
-						Point2D2 end = segment[segment.Count - 1];
+						Double2 last = previous[previous.Count - 1];
+						Double2 first = segment[0];
+						Double2 end = segment[segment.Count - 1];
 						// The segment is flipped when its far end lies nearer the previous end.
 						// This keeps the chain running in one direction whatever way each entity
 						// was drawn.
@@ -542,15 +542,15 @@ internal sealed class ContourFile
 							points.Add(segment[j]);
 						}
 					}
-					List<Point2D2> cleaned = new List<Point2D2>();
+					List<Double2> cleaned = new List<Double2>();
 					// Consecutive points closer than 1e-6 are dropped. The comparison is made
 					// against the raw previous point, not the last kept one. This assumes the
 					// group produced at least one point.
-					Point2D2 previousPoint = points[0];
+					Double2 previousPoint = points[0];
 					cleaned.Add(previousPoint);
 					for (int k = 1; k < points.Count; k++)
 					{
-						Point2D2 point = points[k];
+						Double2 point = points[k];
 						if (point.DistanceTo(previousPoint) > 1E-06)
 						{
 							cleaned.Add(point);
@@ -558,7 +558,7 @@ internal sealed class ContourFile
 						previousPoint = point;
 					}
 					points = cleaned;
-					Point2D2 lastPoint = segment[segment.Count - 1];
+					Double2 lastPoint = segment[segment.Count - 1];
 					// A path counts as closed when the final segment end lies within 0.05 units of
 					// the first point, in scaled units.
 					bool open = lastPoint.DistanceTo(points[0]) > 0.05;
@@ -619,7 +619,7 @@ internal sealed class ContourFile
 			xmlWriter.WriteStartElement(StringResolver.Decode(344106942));
 			if (contour.Start.HasValue)
 			{
-				Point2D2 start = contour.Start.Value;
+				Double2 start = contour.Start.Value;
 				xmlWriter.WriteAttributeString(StringResolver.Decode(344112556), start.X.ToString(nt.enj) + StringResolver.Decode(344073742) + start.Y.ToString(nt.enj));
 			}
 			foreach (TagEntry tag in contour.GetTags())
@@ -629,10 +629,10 @@ internal sealed class ContourFile
 				xmlWriter.WriteAttributeString(StringResolver.Decode(344110726), tag.Value);
 				xmlWriter.WriteEndElement();
 			}
-			foreach (List<Point2D2> path in contour.GetPaths())
+			foreach (List<Double2> path in contour.GetPaths())
 			{
 				xmlWriter.WriteStartElement(StringResolver.Decode(344110456));
-				foreach (Point2D2 point in path)
+				foreach (Double2 point in path)
 				{
 					xmlWriter.WriteStartElement(StringResolver.Decode(344094490));
 					xmlWriter.WriteAttributeString(StringResolver.Decode(344109379), point.X.ToString(nt.enj));

@@ -8,13 +8,13 @@ using System.Xml.Linq;
 /// </summary>
 internal sealed class ArcShape : SheetElement
 {
-	public Point2D2 StartPoint;
+	public Double2 StartPoint;
 
-	public Point2D2 EndPoint;
+	public Double2 EndPoint;
 
-	public Point2D2 Center;
+	public Double2 Center;
 
-	public ArcShape(Point2D2 start, Point2D2 end, Point2D2 center, int order, int depth, uint? groupId = null)
+	public ArcShape(Double2 start, Double2 end, Double2 center, int order, int depth, uint? groupId = null)
 	{
 		StartPoint = start;
 		EndPoint = end;
@@ -29,7 +29,7 @@ internal sealed class ArcShape : SheetElement
 	/// <summary>
 	/// The angle of a point about the centre, in radians counter-clockwise from +X.
 	/// </summary>
-	private double AngleOf(Point2D2 point) => Math.Atan2(point.Y - Center.Y, point.X - Center.X);
+	private double AngleOf(Double2 point) => Math.Atan2(point.Y - Center.Y, point.X - Center.X);
 
 	/// <summary>
 	/// The sweep from the start to the end, in (0, 2π]: equal ends give the full circle.
@@ -40,9 +40,9 @@ internal sealed class ArcShape : SheetElement
 		return sweep <= 0 ? sweep + 2 * Math.PI : sweep;
 	}
 
-	private Point2D2 PointAt(double angle) => Center + new Point2D2(Radius * Math.Cos(angle), Radius * Math.Sin(angle));
+	private Double2 PointAt(double angle) => Center + new Double2(Radius * Math.Cos(angle), Radius * Math.Sin(angle));
 
-	public override void SetPoint(Point2D2 vector)
+	public override void SetPoint(Double2 vector)
 	{
 		StartPoint += vector;
 		EndPoint += vector;
@@ -78,14 +78,14 @@ internal sealed class ArcShape : SheetElement
 	/// The arc as a chain of segments, added in pairs with one layer entry per point; a segment
 	/// spans at most 5 degrees.
 	/// </summary>
-	public override void CollectGeometry(ref List<Point2D2> lines, ref List<int> layers, BoundingBox4 extents)
+	public override void CollectGeometry(ref List<Double2> lines, ref List<int> layers, BoundingBox4 extents)
 	{
 		double start = AngleOf(StartPoint), sweep = Sweep();
 		int count = Math.Max(1, (int)Math.Ceiling(sweep / (Math.PI / 36)));
-		Point2D2 previous = StartPoint;
+		Double2 previous = StartPoint;
 		for (int i = 1; i <= count; i++)
 		{
-			Point2D2 next = i == count ? EndPoint : PointAt(start + sweep * i / count);
+			Double2 next = i == count ? EndPoint : PointAt(start + sweep * i / count);
 			lines.Add(previous);
 			lines.Add(next);
 			layers.Add(Order);
@@ -100,7 +100,7 @@ internal sealed class ArcShape : SheetElement
 	/// </summary>
 	public static ArcShape Parse(string[] kp)
 	{
-		return new ArcShape(new Point2D2(double.Parse(kp[1], NumberFormats.INV), double.Parse(kp[2], NumberFormats.INV)), new Point2D2(double.Parse(kp[3], NumberFormats.INV), double.Parse(kp[4], NumberFormats.INV)), new Point2D2(double.Parse(kp[5], NumberFormats.INV), double.Parse(kp[6], NumberFormats.INV)), int.Parse(kp[7]), int.Parse(kp[8]));
+		return new ArcShape(new Double2(double.Parse(kp[1], NumberFormats.INV), double.Parse(kp[2], NumberFormats.INV)), new Double2(double.Parse(kp[3], NumberFormats.INV), double.Parse(kp[4], NumberFormats.INV)), new Double2(double.Parse(kp[5], NumberFormats.INV), double.Parse(kp[6], NumberFormats.INV)), int.Parse(kp[7]), int.Parse(kp[8]));
 	}
 
 	public override XElement ToXml(bool saveParent)
@@ -119,7 +119,7 @@ internal sealed class ArcShape : SheetElement
 		int order = 0;
 		if (e.Attribute(StringResolver.Decode(344110512)) != null)
 			int.TryParse(e.Attribute(StringResolver.Decode(344110512)).Value, out order);
-		ArcShape arc = new ArcShape(Point2D2.Parse(e.Attribute(StringResolver.Decode(344089669)).Value), Point2D2.Parse(e.Attribute(StringResolver.Decode(344089713)).Value), Point2D2.Parse(e.Attribute(StringResolver.Decode(344067034)).Value), order, lay);
+		ArcShape arc = new ArcShape(Double2.Parse(e.Attribute(StringResolver.Decode(344089669)).Value), Double2.Parse(e.Attribute(StringResolver.Decode(344089713)).Value), Double2.Parse(e.Attribute(StringResolver.Decode(344067034)).Value), order, lay);
 		if (e.Attribute(StringResolver.Decode(344066222)) != null)
 			arc.GroupId = uint.Parse(e.Attribute(StringResolver.Decode(344066222)).Value);
 		return arc;

@@ -80,13 +80,13 @@ internal sealed class BoundaryClipper
     /// </summary>
     private static List<SheetElement> ClipArc(ArcShape arc, BoundingBox4 bounds)
     {
-        List<Tuple<double, Point2D2>> crossings = new List<Tuple<double, Point2D2>>();
+        List<Tuple<double, Double2>> crossings = new List<Tuple<double, Double2>>();
         Vector2 reference = new Vector2(1.0, 0.0);
-        foreach (Point2D2 point in Intersections.EdgeIntersections(bounds, arc))
+        foreach (Double2 point in Intersections.EdgeIntersections(bounds, arc))
         {
             Vector2 direction = new Vector2(point.X - arc.Center.X, point.Y - arc.Center.Y);
             direction.Normalize();
-            crossings.Add(new Tuple<double, Point2D2>((Vector2.SignedAngle(reference, direction) + 360.0) % 360.0, point));
+            crossings.Add(new Tuple<double, Double2>((Vector2.SignedAngle(reference, direction) + 360.0) % 360.0, point));
         }
         Vector2 startDirection = new Vector2(arc.StartPoint.X - arc.Center.X, arc.StartPoint.Y - arc.Center.Y);
         startDirection.Normalize();
@@ -102,20 +102,20 @@ internal sealed class BoundaryClipper
         }
         // Crossing angles below the start are unwrapped by 360 as well, so on an arc unwrapped
         // past 360 a crossing beyond the 0-degree mark stays inside the filter.
-        List<Tuple<double, Point2D2>> sorted = Enumerable.ToList<Tuple<double, Point2D2>>(from crossing in crossings
+        List<Tuple<double, Double2>> sorted = Enumerable.ToList<Tuple<double, Double2>>(from crossing in crossings
                                                                                        let angle = (crossing.Item1 < startAngle) ? crossing.Item1 + 360.0 : crossing.Item1
                                                                                        where angle >= startAngle && angle <= endAngle
                                                                                        orderby angle
-                                                                                       select new Tuple<double, Point2D2>(angle, crossing.Item2));
+                                                                                       select new Tuple<double, Double2>(angle, crossing.Item2));
         // An endpoint inside the bounds opens or closes a piece. The list then pairs as (enter,
         // leave), (enter, leave) and so on.
         if (bounds.Contains(arc.StartPoint))
         {
-            sorted.Insert(0, new Tuple<double, Point2D2>(startAngle, arc.StartPoint));
+            sorted.Insert(0, new Tuple<double, Double2>(startAngle, arc.StartPoint));
         }
         if (bounds.Contains(arc.EndPoint))
         {
-            sorted.Add(new Tuple<double, Point2D2>(endAngle, arc.EndPoint));
+            sorted.Add(new Tuple<double, Double2>(endAngle, arc.EndPoint));
         }
         List<SheetElement> pieces = new List<SheetElement>();
         // Pairs consecutive points into sub-arcs. With an odd count, the last point is left
@@ -135,7 +135,7 @@ internal sealed class BoundaryClipper
     {
         List<SheetElement> result = new List<SheetElement>();
         LineSegment2 clipped = new LineSegment2(segment.Start, segment.End, segment.Order, segment.Depth, null);
-        List<Point2D2> crossings = Intersections.SegmentIntersections(bounds, segment);
+        List<Double2> crossings = Intersections.SegmentIntersections(bounds, segment);
         if (bounds.Contains(segment.Start))
         {
             // Start inside and end outside: the single crossing becomes the new end. Both inside
@@ -169,22 +169,22 @@ internal sealed class BoundaryClipper
         MapRegion clipped = new MapRegion(region.Order, region.Layer, region.Scale2, region.Depth, region.ImageData, false, null);
         for (int i = 0; i < region.EdgeIndices.Count - 1; i += 2)
         {
-            Point2D2 start = region.Points[region.EdgeIndices[i]];
-            Point2D2 end = region.Points[region.EdgeIndices[i + 1]];
+            Double2 start = region.Points[region.EdgeIndices[i]];
+            Double2 end = region.Points[region.EdgeIndices[i + 1]];
             double x1 = start.X;
             double x2 = end.X;
             double y1 = start.Y;
             double y2 = end.Y;
             if (BoundaryClipper.ClipLine(ref x1, ref y1, ref x2, ref y2, bounds))
             {
-                Point2D2 clippedStart = new Point2D2(x1, y1);
+                Double2 clippedStart = new Double2(x1, y1);
                 // Reuses the previous point when the clipped edge continues from it, so connected
                 // edges share a point instead of duplicating it.
-                if (clipped.Points.Count == 0 || Enumerable.Last<Point2D2>(clipped.Points) != clippedStart)
+                if (clipped.Points.Count == 0 || Enumerable.Last<Double2>(clipped.Points) != clippedStart)
                 {
                     clipped.Points.Add(clippedStart);
                 }
-                clipped.Points.Add(new Point2D2(x2, y2));
+                clipped.Points.Add(new Double2(x2, y2));
                 // Each kept edge stores its two point indices as a pair. Index lists therefore
                 // always have even length.
                 clipped.EdgeIndices.Add(clipped.Points.Count - 2);
@@ -196,44 +196,44 @@ internal sealed class BoundaryClipper
             // Box corners that lie inside a triangle belong to the clipped triangle's polygon,
             // because edge clipping alone only yields points on or inside the triangle's own
             // edges.
-            List<Point2D2> corners = new List<Point2D2>
+            List<Double2> corners = new List<Double2>
             {
                 bounds.Min,
                 bounds.Max,
-                new Point2D2(bounds.Min.X, bounds.Max.Y),
-                new Point2D2(bounds.Max.X, bounds.Min.Y)
+                new Double2(bounds.Min.X, bounds.Max.Y),
+                new Double2(bounds.Max.X, bounds.Min.Y)
             };
-            List<List<Point2D2>> faces = new List<List<Point2D2>>();
+            List<List<Double2>> faces = new List<List<Double2>>();
             for (int j = 0; j < region.TriangleIndices.Count - 1; j += 3)
             {
-                Point2D2 first = region.Points[region.TriangleIndices[j]];
-                Point2D2 second = region.Points[region.TriangleIndices[j + 1]];
-                Point2D2 third = region.Points[region.TriangleIndices[j + 2]];
-                List<Point2D2> triangle = new List<Point2D2> { first, second, third };
+                Double2 first = region.Points[region.TriangleIndices[j]];
+                Double2 second = region.Points[region.TriangleIndices[j + 1]];
+                Double2 third = region.Points[region.TriangleIndices[j + 2]];
+                List<Double2> triangle = new List<Double2> { first, second, third };
                 // A HashSet drops repeated points. The face outline is ordered afterwards by angle
                 // around its centre.
-                HashSet<Point2D2> outline = new HashSet<Point2D2>();
+                HashSet<Double2> outline = new HashSet<Double2>();
                 for (int k = 0; k < 3; k++)
                 {
                     int fromIndex = k;
                     int toIndex = ((k != 2) ? (k + 1) : 0);
-                    Point2D2 edgeStart = triangle[fromIndex];
-                    Point2D2 edgeEnd = triangle[toIndex];
+                    Double2 edgeStart = triangle[fromIndex];
+                    Double2 edgeEnd = triangle[toIndex];
                     double startX = edgeStart.X;
                     double endX = edgeEnd.X;
                     double startY = edgeStart.Y;
                     double endY = edgeEnd.Y;
                     if (BoundaryClipper.ClipLine(ref startX, ref startY, ref endX, ref endY, bounds))
                     {
-                        Point2D2 item = new Point2D2(startX, startY);
-                        if (outline.Count == 0 || Enumerable.Last<Point2D2>(outline) != item)
+                        Double2 item = new Double2(startX, startY);
+                        if (outline.Count == 0 || Enumerable.Last<Double2>(outline) != item)
                         {
                             outline.Add(item);
                         }
-                        outline.Add(new Point2D2(endX, endY));
+                        outline.Add(new Double2(endX, endY));
                     }
                 }
-                foreach (Point2D2 corner in corners)
+                foreach (Double2 corner in corners)
                 {
                     if (BoundaryClipper.IsInsideTriangle(triangle, corner))
                     {
@@ -245,7 +245,7 @@ internal sealed class BoundaryClipper
                 {
                     double centerX = outline.Average(p => p.X);
                     double centerY = outline.Average(p => p.Y);
-                    List<Point2D2> ordered = outline.OrderBy(p => Math.Atan2(p.Y - centerY, p.X - centerX)).ToList();
+                    List<Double2> ordered = outline.OrderBy(p => Math.Atan2(p.Y - centerY, p.X - centerX)).ToList();
                     double winding = (second.X - first.X) * (third.Y - first.Y) - (second.Y - first.Y) * (third.X - first.X);
                     if (winding < 0.0)
                     {
@@ -313,7 +313,7 @@ internal sealed class BoundaryClipper
     /// </summary>
     private static List<SheetElement> ClipEllipticArc(EllipticArc arc, BoundingBox4 bounds)
     {
-        List<Point2D2> points = new List<Point2D2>();
+        List<Double2> points = new List<Double2>();
         List<int> orders = new List<int>();
         arc.CollectGeometry(ref points, ref orders, bounds);
         List<SheetElement> result = new List<SheetElement>();
@@ -419,7 +419,7 @@ internal sealed class BoundaryClipper
     /// Point-in-triangle test using the sign of the Z cross product on each edge. Both windings are
     /// accepted, and a point exactly on an edge counts as outside.
     /// </summary>
-    private static bool IsInsideTriangle(List<Point2D2> triangle, Point2D2 point)
+    private static bool IsInsideTriangle(List<Double2> triangle, Double2 point)
     {
         Vector3D a = Vector3D.Zero();
         a.XY = triangle[0];

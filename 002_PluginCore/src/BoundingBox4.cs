@@ -12,8 +12,8 @@ public sealed class BoundingBox4 : ICloneable
 	/// Starts inverted (Min at MaxValue, Max at MinValue) so the first ExpandToInclude sets both
 	/// corners to that point; until then IsNormalized is false.
 	/// </summary>
-	public Point2D2 Min = new Point2D2(float.MaxValue, float.MaxValue);
-	public Point2D2 Max = new Point2D2(float.MinValue, float.MinValue);
+	public Double2 Min = new Double2(float.MaxValue, float.MaxValue);
+	public Double2 Max = new Double2(float.MinValue, float.MinValue);
 	#region " Constructors 构造函数"
 
 	public BoundingBox4()
@@ -35,18 +35,18 @@ public sealed class BoundingBox4 : ICloneable
 		Max.Y = double.Parse(parts[3], NumberFormats.Invariant);
 	}
 
-	public BoundingBox4(Point2D2 min, Point2D2 max)
+	public BoundingBox4(Double2 min, Double2 max)
 	{
 		// Copies the coordinates so this box does not share the caller's points.
-		Min = new Point2D2(min.X, min.Y);
-		Max = new Point2D2(max.X, max.Y);
+		Min = new Double2(min.X, min.Y);
+		Max = new Double2(max.X, max.Y);
 	}
 
 	#endregion
 	#region " Methods定义方法"
 
 	//获取范围界限的中点。
-	public Point2D2 Center()
+	public Double2 Center()
 	{
 		// Example: Min (0,0) and Max (4,2) give centre (2,1). On a box that was never expanded,
 		// the sum is MaxValue + MinValue, which is zero.
@@ -57,11 +57,11 @@ public sealed class BoundingBox4 : ICloneable
 	/// 获取范围界限的宽。
 	/// </summary>
 	/// <returns>范围的宽。</returns>
-	public Point2D2 Size()
+	public Double2 Size()
 	{
 		double Dx = Max.X - Min.X;
 		double Dy = Max.Y - Min.Y;
-		return new Point2D2(Dx, Dy);
+		return new Double2(Dx, Dy);
 	}
 
 
@@ -104,7 +104,7 @@ public sealed class BoundingBox4 : ICloneable
 		Max.Y = Math.Max(Max.Y, b.Max.Y);
 	}
 
-	public void ExpandToInclude(Point2D2 p)
+	public void ExpandToInclude(Double2 p)
 	{
 		// Example: a box from (0,0) to (1,1) grown by point (3,-2) becomes (0,-2) to (3,1).
 		Min.X = Math.Min(Min.X, p.X);
@@ -119,7 +119,7 @@ public sealed class BoundingBox4 : ICloneable
 		Min.Y = Math.Min(Min.Y, Y);
 		Max.Y = Math.Max(Max.Y, Y);
 	}
-	public void ExpandToInclude(IEnumerable<Point2D2> points)
+	public void ExpandToInclude(IEnumerable<Double2> points)
 	{
 		foreach (var p in points)
 		{
@@ -153,7 +153,7 @@ public sealed class BoundingBox4 : ICloneable
 	{
 		// Does not check for overlap. Disjoint inputs give a box with Min greater than Max, which
 		// IsNormalized reports as false.
-		BoundingBox4 rb = new BoundingBox4(new Point2D2(Math.Max(a.Min.X, b.Min.X), Math.Max(a.Min.Y, b.Min.Y)), new Point2D2(Math.Min(a.Max.X, b.Max.X), Math.Min(a.Max.Y, b.Max.Y)));
+		BoundingBox4 rb = new BoundingBox4(new Double2(Math.Max(a.Min.X, b.Min.X), Math.Max(a.Min.Y, b.Min.Y)), new Double2(Math.Min(a.Max.X, b.Max.X), Math.Min(a.Max.Y, b.Max.Y)));
 		return rb;
 	}
 
@@ -178,7 +178,7 @@ public sealed class BoundingBox4 : ICloneable
 	/// </summary>
 	/// <param name="p"></param>
 	/// <returns></returns>
-	public bool Contains(Point2D2 p)
+	public bool Contains(Double2 p)
 	{
 		if (p.X >= Min.X)
 		{

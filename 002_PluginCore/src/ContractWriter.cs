@@ -27,7 +27,7 @@ abstract partial class ContractWriter
 	protected List<Type> KnownTypes = new List<Type>
 	{
 		typeof(Float2),
-		typeof(Point2D2),
+		typeof(Double2),
 		typeof(FloatVector3),
 		typeof(Vector3D),
 		typeof(Vector4),

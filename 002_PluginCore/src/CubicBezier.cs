@@ -4,13 +4,13 @@ using System.Xml.Linq;
 
 internal sealed class CubicBezier : SheetElement
 {
-    public Point2D2[] ControlPoints;
+    public Double2[] ControlPoints;
 
     public double Weight;
 
-    public CubicBezier(Point2D2 A, Point2D2 B, Point2D2 C, Point2D2 D, int id, int w, double w_w)
+    public CubicBezier(Double2 A, Double2 B, Double2 C, Double2 D, int id, int w, double w_w)
     {
-        ControlPoints = new Point2D2[4];
+        ControlPoints = new Double2[4];
         ControlPoints[0] = A;
         ControlPoints[1] = B;
         ControlPoints[2] = C;
@@ -24,12 +24,12 @@ internal sealed class CubicBezier : SheetElement
     /// This is the Bernstein form of the curve for q in [0,1]. q = 0 yields ControlPoints[0] and q
     /// = 1 yields ControlPoints[3].
     /// </summary>
-    protected Point2D2 PointAt(double q)
+    protected Double2 PointAt(double q)
     {
         return ControlPoints[0] * (1 - q) * (1 - q) * (1 - q) + ControlPoints[1] * 3 * (1 - q) * (1 - q) * q + ControlPoints[2] * 3 * (1 - q) * q * q + ControlPoints[3] * q * q * q;
     }
 
-    public override void SetPoint(Point2D2 v)
+    public override void SetPoint(Double2 v)
     {
         for (int i = 0; i < 4; ++i)
         {
@@ -95,9 +95,9 @@ internal sealed class CubicBezier : SheetElement
 
         // These are the coefficients of the derivative B'(t) = N3*t^2 + N2*t + N1. Its roots are
         // the axis extremes of the curve.
-        Point2D2 N3 = -ControlPoints[0] * 3 + ControlPoints[1] * 9 - ControlPoints[2] * 9 + ControlPoints[3] * 3;
-        Point2D2 N2 = ControlPoints[0] * 6 - ControlPoints[1] * 12 + ControlPoints[2] * 6;
-        Point2D2 N1 = ControlPoints[1] * 3 - ControlPoints[0] * 3;
+        Double2 N3 = -ControlPoints[0] * 3 + ControlPoints[1] * 9 - ControlPoints[2] * 9 + ControlPoints[3] * 3;
+        Double2 N2 = ControlPoints[0] * 6 - ControlPoints[1] * 12 + ControlPoints[2] * 6;
+        Double2 N1 = ControlPoints[1] * 3 - ControlPoints[0] * 3;
 
         // Only roots strictly inside (0,1) are used, because the two endpoints were already added
         // above.
@@ -128,7 +128,7 @@ internal sealed class CubicBezier : SheetElement
         );
     }
 
-    public override void CollectGeometry(ref List<Point2D2> points, ref List<int> colors, BoundingBox4 p)
+    public override void CollectGeometry(ref List<Double2> points, ref List<int> colors, BoundingBox4 p)
     {
         // The step is 0.02, which gives 50 segments. The j < 1 - i/2 test absorbs floating-point
         // drift so that no 51st segment past t = 1 is emitted.
@@ -152,10 +152,10 @@ internal sealed class CubicBezier : SheetElement
         if (element.Attribute("color") != null) Int32.TryParse(element.Attribute("color").Value, out order);
 
         return new CubicBezier(
-            Point2D2.Parse(element.Attribute("point_0").Value),
-            Point2D2.Parse(element.Attribute("point_1").Value),
-            Point2D2.Parse(element.Attribute("point_2").Value),
-            Point2D2.Parse(element.Attribute("point_3").Value),
+            Double2.Parse(element.Attribute("point_0").Value),
+            Double2.Parse(element.Attribute("point_1").Value),
+            Double2.Parse(element.Attribute("point_2").Value),
+            Double2.Parse(element.Attribute("point_3").Value),
             order,
             weight,
             Double.Parse(element.Attribute("w_w").Value, NumberFormats.Provider)
@@ -165,10 +165,10 @@ internal sealed class CubicBezier : SheetElement
     public static CubicBezier Parse(string[] v)
     {
         // v[0] is not read. Values start at v[1].
-        var point0 = new Point2D2(Double.Parse(v[1], NumberFormats.Provider), Double.Parse(v[2], NumberFormats.Provider));
-        var point1 = new Point2D2(Double.Parse(v[3], NumberFormats.Provider), Double.Parse(v[4], NumberFormats.Provider));
-        var point2 = new Point2D2(Double.Parse(v[5], NumberFormats.Provider), Double.Parse(v[6], NumberFormats.Provider));
-        var point3 = new Point2D2(Double.Parse(v[7], NumberFormats.Provider), Double.Parse(v[8], NumberFormats.Provider));
+        var point0 = new Double2(Double.Parse(v[1], NumberFormats.Provider), Double.Parse(v[2], NumberFormats.Provider));
+        var point1 = new Double2(Double.Parse(v[3], NumberFormats.Provider), Double.Parse(v[4], NumberFormats.Provider));
+        var point2 = new Double2(Double.Parse(v[5], NumberFormats.Provider), Double.Parse(v[6], NumberFormats.Provider));
+        var point3 = new Double2(Double.Parse(v[7], NumberFormats.Provider), Double.Parse(v[8], NumberFormats.Provider));
         int weight = int.Parse(v[9]);
         int color = int.Parse(v[10]);
         double w_w = Double.Parse(v[11], NumberFormats.Provider);
@@ -177,7 +177,7 @@ internal sealed class CubicBezier : SheetElement
 
     public override string ToString()
     {
-        List<Point2D2> p = new List<Point2D2>();
+        List<Double2> p = new List<Double2>();
         List<int> p2 = new List<int>();
         // The text form writes the flattened line segments, not the control points.
         CollectGeometry(ref p, ref p2, null);

@@ -202,12 +202,12 @@ internal sealed partial class DataChunkEncoder
     /// <summary>
     /// Convert point to string
     /// </summary>
-    public static String FormatPoint(Point2D2 a)
+    public static String FormatPoint(Double2 a)
     {
         return a.X.ToString(InvariantNumberFormat) + StringResolver.Decode(344073742) + a.Y.ToString(InvariantNumberFormat);
     }
 
-    public static void WriteAttributeValue(System.Xml.XmlWriter fd, string key, Point2D2 value)
+    public static void WriteAttributeValue(System.Xml.XmlWriter fd, string key, Double2 value)
     {
         fd.WriteAttributeString(key, FormatPoint(value));
     }

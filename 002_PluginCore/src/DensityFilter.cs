@@ -23,14 +23,14 @@ internal static class DensityFilter {
 		foreach (SheetElement element in elements) {
 			bounds = new BoundingBox4();
 			element.ContributeBounds(bounds);
-			Point2D2 center = bounds.Center() - extent.Min;
-			Point2D2 lowerLeft = bounds.Min - extent.Min;
-			Point2D2 lowerRight = ((new Point2D2(bounds.Max.X, bounds.Min.Y)) - extent.Min);
-			Point2D2 upperLeft = ((new Point2D2(bounds.Min.X, bounds.Max.Y)) - extent.Min);
-			Point2D2 upperRight = bounds.Max - extent.Min;
-			Point2D2[] corners = new Point2D2[]{center, lowerLeft, lowerRight, upperLeft, upperRight};
+			Double2 center = bounds.Center() - extent.Min;
+			Double2 lowerLeft = bounds.Min - extent.Min;
+			Double2 lowerRight = ((new Double2(bounds.Max.X, bounds.Min.Y)) - extent.Min);
+			Double2 upperLeft = ((new Double2(bounds.Min.X, bounds.Max.Y)) - extent.Min);
+			Double2 upperRight = bounds.Max - extent.Min;
+			Double2[] corners = new Double2[]{center, lowerLeft, lowerRight, upperLeft, upperRight};
 			for (int index = 0; index<corners.Length; index++) {
-				Point2D2 point = corners[index];
+				Double2 point = corners[index];
 				// Points are clamped into the grid so a corner on the far edge lands in the last
 				// cell rather than out of range.
 				int column = System.Math.Min(columns - 1, System.Math.Max(0, (int)(point.X / extent.Size().X * ((double)(columns)))));
@@ -46,8 +46,8 @@ internal static class DensityFilter {
 			for (int cellY = 0; cellY<rows; cellY++) {
 				if ((double)(counts[cellX, cellY]) < 0.1) emptyCells++;
 				if (counts[cellX, cellY] > threshold) {
-					Point2D2 cellCenter = new Point2D2(((double)(cellX)) * extent.Size().X / ((double)(columns)) + extent.Size().X / ((double)(columns)) / 2d + extent.Min.X, ((double)(cellY)) * extent.Size().Y / ((double)(rows)) + extent.Size().Y / ((double)(rows)) / 2d + extent.Min.Y);
-					Point2D2 cellSize = new Point2D2(extent.Size().X / ((double)(columns)), extent.Size().Y / ((double)(rows)));
+					Double2 cellCenter = new Double2(((double)(cellX)) * extent.Size().X / ((double)(columns)) + extent.Size().X / ((double)(columns)) / 2d + extent.Min.X, ((double)(cellY)) * extent.Size().Y / ((double)(rows)) + extent.Size().Y / ((double)(rows)) / 2d + extent.Min.Y);
+					Double2 cellSize = new Double2(extent.Size().X / ((double)(columns)), extent.Size().Y / ((double)(rows)));
 					foreach (SheetElement element in elements) {
 						BoundingBox4 elementBounds = new BoundingBox4();
 						element.ContributeBounds(elementBounds);

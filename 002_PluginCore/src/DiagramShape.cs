@@ -9,7 +9,7 @@ internal sealed class DiagramShape
     private FitType stroke;
     private Vector3D transform;
     private AffineTransform geometry;
-    internal Point2D2 origin;
+    internal Double2 origin;
     internal double offsetY;
     internal double offsetX;
     internal bool lineChanged;
@@ -20,7 +20,7 @@ internal sealed class DiagramShape
     internal bool geometryChanged;
     private string title;
     private Mode mode;
-    private Point2D2 anchor;
+    private Double2 anchor;
     private Func<string, bool, bool> predicate;
     private bool enabled;
     private double scaleX;
@@ -54,7 +54,7 @@ internal sealed class DiagramShape
         SetMode(Mode.Default);
         SetEditable(true);
         SetOpacity(50d);
-        SetAnchor(Point2D2.Zero());
+        SetAnchor(Double2.Zero());
         SetEnabled(false);
         SetZoom(1d);
     }
@@ -136,12 +136,12 @@ internal sealed class DiagramShape
         mode = value;
     }
 
-    public Point2D2 GetAnchor()
+    public Double2 GetAnchor()
     {
         return anchor;
     }
 
-    public void SetAnchor(Point2D2 value)
+    public void SetAnchor(Double2 value)
     {
         anchor = value;
     }
@@ -333,7 +333,7 @@ internal sealed class DiagramShape
     /// </summary>
     public BoundingBox4 ComputeLine()
     {
-        return new BoundingBox4(origin, new Point2D2(origin.X + offsetX, origin.Y + offsetY));
+        return new BoundingBox4(origin, new Double2(origin.X + offsetX, origin.Y + offsetY));
     }
 
     /// <summary>
@@ -358,7 +358,7 @@ internal sealed class DiagramShape
     /// The arguments take the Y offset before the X offset; the shape is locked and snapping is
     /// turned off.
     /// </summary>
-    public void MoveTo(Point2D2 point, double newOffsetY, double newOffsetX)
+    public void MoveTo(Double2 point, double newOffsetY, double newOffsetX)
     {
         SetLocked(true);
         origin = point;
@@ -371,7 +371,7 @@ internal sealed class DiagramShape
     /// <summary>
     /// The same as MoveTo, except that snapping is turned on.
     /// </summary>
-    public void MoveToWithSnap(Point2D2 point, double newOffsetY, double newOffsetX)
+    public void MoveToWithSnap(Double2 point, double newOffsetY, double newOffsetX)
     {
         SetLocked(true);
         origin = point;

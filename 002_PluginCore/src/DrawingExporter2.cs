@@ -146,8 +146,8 @@ internal sealed class DrawingExporter2
 
             XYZ cPoint1 = gr.Curve.GetEndPoint(0);
             XYZ cPoint2 = gr.Curve.GetEndPoint(1);
-            Point2D2 localPoint1 = drawing.ToLocalPoint(new Vector3D(cPoint1.X, cPoint1.Y, cPoint1.Z));
-            Point2D2 localPoint2 = drawing.ToLocalPoint(new Vector3D(cPoint2.X, cPoint2.Y, cPoint2.Z));
+            Double2 localPoint1 = drawing.ToLocalPoint(new Vector3D(cPoint1.X, cPoint1.Y, cPoint1.Z));
+            Double2 localPoint2 = drawing.ToLocalPoint(new Vector3D(cPoint2.X, cPoint2.Y, cPoint2.Z));
             string start = localPoint1.X.ToString(StringResolver.Decode(344089644), CultureInfo.InvariantCulture)
                 + StringResolver.Decode(344073742) + localPoint1.Y.ToString(StringResolver.Decode(344089644), CultureInfo.InvariantCulture);
             string end = localPoint2.X.ToString(StringResolver.Decode(344089644), CultureInfo.InvariantCulture)
@@ -238,7 +238,7 @@ internal sealed class DrawingExporter2
                 // reprojected through the matching viewport item when one exists.
                 XYZ center = (box.Min + box.Max) * 0.5;
                 Vector3D point = new Vector3D(center.X, center.Y, center.Z);
-                Point2D2 localPoint = drawing.ToLocalPoint(point);
+                Double2 localPoint = drawing.ToLocalPoint(point);
 
                 ShapeContainer container = drawing as ShapeContainer;
                 if (container != null && container.Items != null)
@@ -342,7 +342,7 @@ internal sealed class DrawingExporter2
                 instanceXml.Add(new XAttribute(StringResolver.Decode(344089344), height.ToString(StringResolver.Decode(344089644), UnitConversion.NumberFormat)));
 
                 Transform transform = instance.GetTransform();
-                Point2D2 shift = new Point2D2(offset.Z, offset.X);
+                Double2 shift = new Double2(offset.Z, offset.X);
 
                 XElement shapes = new XElement(StringResolver.Decode(344089392));
                 foreach (Curve curve in curveSet.Curves)
@@ -383,7 +383,7 @@ internal sealed class DrawingExporter2
         return new CommandTitles(fileName);
     }
 
-    private static ArcShape CreateArc(Arc arc, Transform transform, Point2D2 shift)
+    private static ArcShape CreateArc(Arc arc, Transform transform, Double2 shift)
     {
         XYZ center = arc.Center;
         XYZ start = arc.GetEndPoint(0);
@@ -401,16 +401,16 @@ internal sealed class DrawingExporter2
         end = UnitConversion.FeetToMeters(transform.OfPoint(end));
         center = UnitConversion.FeetToMeters(transform.OfPoint(center));
 
-        Point2D2 centerPoint = new Point2D2(center.X, center.Y) + shift;
-        Point2D2 startPoint = new Point2D2(start.X, start.Y) + shift;
-        Point2D2 endPoint = new Point2D2(end.X, end.Y) + shift;
+        Double2 centerPoint = new Double2(center.X, center.Y) + shift;
+        Double2 startPoint = new Double2(start.X, start.Y) + shift;
+        Double2 endPoint = new Double2(end.X, end.Y) + shift;
 
         // Converts to the output frame by (x,y) to (y,-x), a quarter turn clockwise. CreateLine
         // uses the same mapping and the two must stay in step.
-        return new ArcShape(new Point2D2(startPoint.Y, -startPoint.X), new Point2D2(endPoint.Y, -endPoint.X), new Point2D2(centerPoint.Y, -centerPoint.X), 0, 0, null);
+        return new ArcShape(new Double2(startPoint.Y, -startPoint.X), new Double2(endPoint.Y, -endPoint.X), new Double2(centerPoint.Y, -centerPoint.X), 0, 0, null);
     }
 
-    private static LineSegment2 CreateLine(Line line, Transform transform, Point2D2 shift)
+    private static LineSegment2 CreateLine(Line line, Transform transform, Double2 shift)
     {
         XYZ start = line.GetEndPoint(0);
         XYZ end = line.GetEndPoint(1);
@@ -418,10 +418,10 @@ internal sealed class DrawingExporter2
         start = UnitConversion.FeetToMeters(transform.OfPoint(start));
         end = UnitConversion.FeetToMeters(transform.OfPoint(end));
 
-        Point2D2 startPoint = new Point2D2(start.X, start.Y) + shift;
-        Point2D2 endPoint = new Point2D2(end.X, end.Y) + shift;
+        Double2 startPoint = new Double2(start.X, start.Y) + shift;
+        Double2 endPoint = new Double2(end.X, end.Y) + shift;
 
-        return new LineSegment2(new Point2D2(startPoint.Y, -startPoint.X), new Point2D2(endPoint.Y, -endPoint.X), 0, 0, null);
+        return new LineSegment2(new Double2(startPoint.Y, -startPoint.X), new Double2(endPoint.Y, -endPoint.X), 0, 0, null);
     }
 
     private static DescriptorItem ExportGrids(Document doc, string exportFolder, byte[] salt, Vector3D offset)
@@ -1033,7 +1033,7 @@ internal sealed class DrawingExporter2
             if (view.GenLevel != null && planHeight.HasValue)
                 planHeight = UnitConversion.FeetToMeters(planHeight.Value) + UnitConversion.FeetToMeters(view.GenLevel.ProjectElevation);
 
-            BoundingBox4 box = new BoundingBox4(new Point2D2(bounds.Min.U, bounds.Min.V), new Point2D2(bounds.Max.U, bounds.Max.V));
+            BoundingBox4 box = new BoundingBox4(new Double2(bounds.Min.U, bounds.Min.V), new Double2(bounds.Max.U, bounds.Max.V));
             // Reorders to (Y, height, X) for the drawing frame. Plans use the cut-plane height
             // when it is available.
             Vector3D position = new Vector3D(origin.Y, planHeight.HasValue ? planHeight.Value : origin.Z, origin.X);
@@ -1512,8 +1512,8 @@ internal sealed class DrawingExporter2
             for (float angle = 0f; angle < Math.PI / 2; angle += 0.1f)
             {
                 AngleMath turn = AngleMath.ToFeet(-angle);
-                Point2D2 min = new Point2D2(double.MaxValue, double.MaxValue);
-                Point2D2 max = new Point2D2(double.MinValue, double.MinValue);
+                Double2 min = new Double2(double.MaxValue, double.MaxValue);
+                Double2 max = new Double2(double.MinValue, double.MinValue);
 
                 foreach (XYZ point in points)
                 {
@@ -1681,7 +1681,7 @@ internal sealed class DrawingExporter2
             if (sheet != null)
             {
                 BoundingBoxUV sheetOutline = UnitConversion.FeetToMeters(sheet.Outline);
-                BoundingBox4 sheetBounds = new BoundingBox4(new Point2D2(sheetOutline.Min.U, sheetOutline.Min.V), new Point2D2(sheetOutline.Max.U, sheetOutline.Max.V));
+                BoundingBox4 sheetBounds = new BoundingBox4(new Double2(sheetOutline.Min.U, sheetOutline.Min.V), new Double2(sheetOutline.Max.U, sheetOutline.Max.V));
                 outsideSheet = !bounds.Intersects(sheetBounds);
             }
 
@@ -1721,8 +1721,8 @@ internal sealed class DrawingExporter2
                         ShapeContainer container = (ShapeContainer)drawing;
                         DiagramShape shape = new DiagramShape();
                         BoundingBox4 box = new BoundingBox4();
-                        box.Min = new Point2D2(container.Owner.Min.X, container.Owner.Min.Y);
-                        box.Max = new Point2D2(container.Owner.Max.X, container.Owner.Max.Y);
+                        box.Min = new Double2(container.Owner.Min.X, container.Owner.Min.Y);
+                        box.Max = new Double2(container.Owner.Max.X, container.Owner.Max.Y);
                         shape.SetLine(box);
                         shape.SetStroke(FitType.Bounds);
                         shape.SetFlag(DetailLevel.Fine);
@@ -1732,7 +1732,7 @@ internal sealed class DrawingExporter2
                     else
                     {
                         DiagramShape shape = new DiagramShape();
-                        shape.SetLine(new BoundingBox4(Point2D2.Zero(), Point2D2.Zero()));
+                        shape.SetLine(new BoundingBox4(Double2.Zero(), Double2.Zero()));
                         shape.SetStroke(FitType.Page);
                         shape.SetFlag(DetailLevel.Fine);
                         shape.SetEnabled(true);
@@ -2261,7 +2261,7 @@ internal sealed class DrawingExporter2
 
             return new ShapeContainer(filename,
                 sheet.UniqueId,
-                new BoundingBox4(new Point2D2(bb.Min.U, bb.Min.V), new Point2D2(bb.Max.U, bb.Max.V)),
+                new BoundingBox4(new Double2(bb.Min.U, bb.Min.V), new Double2(bb.Max.U, bb.Max.V)),
                 new Vector3D(origin.X, origin.Y, origin.Z),
                 new Vector3D(right.X, right.Y, right.Z),
                 new Vector3D(up.X, up.Y, up.Z),
@@ -2282,8 +2282,8 @@ internal sealed class DrawingExporter2
             item.Id = placement.View.UniqueId;
             item.Label = placement.View.Name;
             item.IsFlagged = placement.IsPlaced;
-            item.StartPoint = new Point2D2(placement.MinUV.U, placement.MinUV.V);
-            item.EndPoint = new Point2D2(placement.MaxUV.U, placement.MaxUV.V);
+            item.StartPoint = new Double2(placement.MinUV.U, placement.MinUV.V);
+            item.EndPoint = new Double2(placement.MaxUV.U, placement.MaxUV.V);
             item.Origin = new Vector3D(placement.Origin.X, placement.Origin.Y, placement.Origin.Z);
             item.AxisX = new Vector3D(placement.RightAxis.X, placement.RightAxis.Y, placement.RightAxis.Z);
             item.AxisY = new Vector3D(placement.UpAxis.X, placement.UpAxis.Y, placement.UpAxis.Z);

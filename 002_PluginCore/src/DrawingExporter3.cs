@@ -34,7 +34,7 @@ internal sealed class DrawingExporter3
         options.SetThreshold(renderScale);
         var writer = new PageWriter(outputPath, options, null);
 
-        Point2D2 offset = Point2D2.Zero();
+        Double2 offset = Double2.Zero();
         // Page units need no offset; the others are shifted by the crop box corner that matches
         // the page rotation.
         if (unit != DrawingUnit.Page)
@@ -42,19 +42,19 @@ internal sealed class DrawingExporter3
             // Rotations other than 0, 90, 180 and 270 leave the offset at zero.
             if (pageSize.GetRotation() % 360 == 0)
             {
-                offset += new Point2D2(pageSize.Left, pageSize.Top);
+                offset += new Double2(pageSize.Left, pageSize.Top);
             }
             else if (pageSize.GetRotation() % 360 == 90)
             {
-                offset += new Point2D2(pageSize.Top, -pageSize.Right);
+                offset += new Double2(pageSize.Top, -pageSize.Right);
             }
             else if (pageSize.GetRotation() % 360 == 180)
             {
-                offset += new Point2D2(-pageSize.Right, -pageSize.Bottom);
+                offset += new Double2(-pageSize.Right, -pageSize.Bottom);
             }
             else if (pageSize.GetRotation() % 360 == 270)
             {
-                offset += new Point2D2(-pageSize.Bottom, pageSize.Left);
+                offset += new Double2(-pageSize.Bottom, pageSize.Left);
             }
         }
 

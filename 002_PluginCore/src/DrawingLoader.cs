@@ -56,7 +56,7 @@ public class DrawingLoader
         foreach (SheetElement element in elements)
         {
             // Moves entities so that the minimum corner of their bounds lands on the origin.
-            element.SetPoint(new Point2D2(-bounds.Min.X, -bounds.Min.Y));
+            element.SetPoint(new Double2(-bounds.Min.X, -bounds.Min.Y));
             element.ResetBounds();
         }
     }
@@ -130,11 +130,11 @@ public class DrawingLoader
         double unitScale = 1d;
         double drawingScale = 1d;
         double limit = 1e+13;
-        Point2D2 min = new Point2D2(-limit, -limit);
-        Point2D2 max = new Point2D2(limit, limit);
+        Double2 min = new Double2(-limit, -limit);
+        Double2 max = new Double2(limit, limit);
         Dictionary<int, string> attachmentNames = new Dictionary<int, string>();
         Dictionary<string, byte[]> images = new Dictionary<string, byte[]>();
-        Dictionary<Point2D2, int> endpoints = new Dictionary<Point2D2, int>();
+        Dictionary<Double2, int> endpoints = new Dictionary<Double2, int>();
 
         for (int readerIndex = 0; readerIndex < 50; readerIndex++)
         {
@@ -177,7 +177,7 @@ public class DrawingLoader
                     }
                     else if (key == StringResolver.Decode(344109511))
                     {
-                        page.Offset = new Point2D2(double.Parse(fields[1], NumberFormats.Invariant), double.Parse(fields[2], NumberFormats.Invariant));
+                        page.Offset = new Double2(double.Parse(fields[1], NumberFormats.Invariant), double.Parse(fields[2], NumberFormats.Invariant));
                     }
                     else if (key == StringResolver.Decode(344109397))
                     {
@@ -203,8 +203,8 @@ public class DrawingLoader
                     }
                     else if (key == StringResolver.Decode(344109079))
                     {
-                        min = new Point2D2(Double.Parse(fields[1], NumberFormats.Invariant), Double.Parse(fields[2], NumberFormats.Invariant));
-                        max = new Point2D2(Double.Parse(fields[3], NumberFormats.Invariant), Double.Parse(fields[4], NumberFormats.Invariant));
+                        min = new Double2(Double.Parse(fields[1], NumberFormats.Invariant), Double.Parse(fields[2], NumberFormats.Invariant));
+                        max = new Double2(Double.Parse(fields[3], NumberFormats.Invariant), Double.Parse(fields[4], NumberFormats.Invariant));
                         min += (min - max) * 0.05;
                         max += (max - min) * 0.05;
                     }
@@ -266,7 +266,7 @@ public class DrawingLoader
                         // and back, so only its size changes.
                         if (textScale != 1d)
                         {
-                            Point2D2 position = glyph.Position;
+                            Double2 position = glyph.Position;
                             glyph.SetPoint(-position);
                             glyph.SetScale(textScale);
                             glyph.SetPoint(position);
@@ -279,12 +279,12 @@ public class DrawingLoader
                     else if (key == StringResolver.Decode(344109109))
                     {
                         EllipticArc arc = EllipticArc.Parse(fields);
-                        List<Point2D2> arcPoints = new List<Point2D2>();
+                        List<Double2> arcPoints = new List<Double2>();
                         List<int> arcIndices = new List<int>();
                         arc.CollectGeometry(ref arcPoints, ref arcIndices, null);
                         // An arc or curve is kept if any sampled point lies in the bounds. Only
                         // its first and last points are recorded as endpoints.
-                        foreach (Point2D2 point in arcPoints)
+                        foreach (Double2 point in arcPoints)
                         {
                             if (IsInside(min, max, point))
                             {
@@ -305,10 +305,10 @@ public class DrawingLoader
                     else if (key == StringResolver.Decode(344110486))
                     {
                         CubicBezier curve = CubicBezier.Parse(fields);
-                        List<Point2D2> curvePoints = new List<Point2D2>();
+                        List<Double2> curvePoints = new List<Double2>();
                         List<int> curveIndices = new List<int>();
                         curve.CollectGeometry(ref curvePoints, ref curveIndices, null);
-                        foreach (Point2D2 point in curvePoints)
+                        foreach (Double2 point in curvePoints)
                         {
                             if (IsInside(min, max, point))
                             {
@@ -355,7 +355,7 @@ public class DrawingLoader
                         // shared between pages.
                         if (collectEndpoints)
                         {
-                            foreach (KeyValuePair<Point2D2, int> endpoint in endpoints)
+                            foreach (KeyValuePair<Double2, int> endpoint in endpoints)
                             {
                                 page.Entities.Add(new PointShape(endpoint.Key));
                             }
@@ -381,7 +381,7 @@ public class DrawingLoader
 
         if (collectEndpoints)
         {
-            foreach (KeyValuePair<Point2D2, int> endpoint in endpoints)
+            foreach (KeyValuePair<Double2, int> endpoint in endpoints)
             {
                 page.Entities.Add(new PointShape(endpoint.Key));
             }
@@ -467,7 +467,7 @@ public class DrawingLoader
             EllipticArc arc = element as EllipticArc;
             if (arc != null)
             {
-                List<Point2D2> points = new List<Point2D2>();
+                List<Double2> points = new List<Double2>();
                 List<int> indices = new List<int>();
                 arc.CollectGeometry(ref points, ref indices, null);
                 if (points.Count == 0)
@@ -668,10 +668,10 @@ public class DrawingLoader
                 LineSegment2 segment = elements[j] as LineSegment2;
                 if (segment != null)
                 {
-                    List<Point2D2> ends = new List<Point2D2>();
+                    List<Double2> ends = new List<Double2>();
                     ends.Add(segment.Start);
                     ends.Add(segment.End);
-                    List<List<Point2D2>> outline = new List<List<Point2D2>> { region.Points };
+                    List<List<Double2>> outline = new List<List<Double2>> { region.Points };
                     if (PolygonGeometry.ClassifyContainment(ends, outline, 1) < 0)
                     {
                         continue;
@@ -695,7 +695,7 @@ public class DrawingLoader
                     }
                     if (otherRegion.EdgeIndices.Count > 0)
                     {
-                        List<List<Point2D2>> outline = new List<List<Point2D2>> { region.Points };
+                        List<List<Double2>> outline = new List<List<Double2>> { region.Points };
                         if (PolygonGeometry.ClassifyContainment(otherRegion.Points, outline, 1) < 0)
                         {
                             continue;
@@ -732,7 +732,7 @@ public class DrawingLoader
         XmlConfigLoader.LoadConfig(xml, ref page, out fileType, new Dictionary<string, string[]>(), fileExists);
     }
 
-    internal static NodeGroup ReadEntitiesFrom(TextReader reader, Point2D2 min, Point2D2 max, bool collectEndpoints, Dictionary<Point2D2, int> endpoints)
+    internal static NodeGroup ReadEntitiesFrom(TextReader reader, Double2 min, Double2 max, bool collectEndpoints, Dictionary<Double2, int> endpoints)
     {
         string line = reader.ReadLine();
         List<SheetElement> elements = new List<SheetElement>();
@@ -765,7 +765,7 @@ public class DrawingLoader
         return null;
     }
 
-    private static void ReadLineSegment(string[] fields, List<SheetElement> elements, Point2D2 min, Point2D2 max, bool collectEndpoints, Dictionary<Point2D2, int> endpoints)
+    private static void ReadLineSegment(string[] fields, List<SheetElement> elements, Double2 min, Double2 max, bool collectEndpoints, Dictionary<Double2, int> endpoints)
     {
         LineSegment2 segment = LineSegment2.Parse(fields);
 
@@ -783,7 +783,7 @@ public class DrawingLoader
         }
     }
 
-    private static void ReadArc(string[] fields, List<SheetElement> elements, Point2D2 min, Point2D2 max, bool collectEndpoints, Dictionary<Point2D2, int> endpoints)
+    private static void ReadArc(string[] fields, List<SheetElement> elements, Double2 min, Double2 max, bool collectEndpoints, Dictionary<Double2, int> endpoints)
     {
         ArcShape arc = ArcShape.Parse(fields);
 
@@ -801,11 +801,11 @@ public class DrawingLoader
         }
     }
 
-    private static void SetPolygons(MapRegion region, List<List<Point2D2>> polygons)
+    private static void SetPolygons(MapRegion region, List<List<Double2>> polygons)
     {
         region.Points.Clear();
         region.TriangleIndices.Clear();
-        foreach (List<Point2D2> polygon in polygons)
+        foreach (List<Double2> polygon in polygons)
         {
             region.Points.AddRange(polygon);
         }
@@ -821,7 +821,7 @@ public class DrawingLoader
         MapRegion region = new MapRegion(int.Parse(fields[2]), int.Parse(fields[2]), double.Parse(fields[3], NumberFormats.Invariant), int.Parse(fields[1]), null, false, null);
         for (int i = 6; i < fields.Length; i += 2)
         {
-            region.Points.Add(new Point2D2(double.Parse(fields[i], NumberFormats.Invariant), double.Parse(fields[i + 1], NumberFormats.Invariant)));
+            region.Points.Add(new Double2(double.Parse(fields[i], NumberFormats.Invariant), double.Parse(fields[i + 1], NumberFormats.Invariant)));
         }
 
         for (int i = 0; i < region.Points.Count - 1; i++)
@@ -835,7 +835,7 @@ public class DrawingLoader
         elements.Add(region);
     }
 
-    private static void SubdivideBezier(Point2D2 start, Point2D2 control1, Point2D2 control2, Point2D2 end, MapRegion region, double tolerance, int depth)
+    private static void SubdivideBezier(Double2 start, Double2 control1, Double2 control2, Double2 end, MapRegion region, double tolerance, int depth)
     {
         double chord = start.DistanceSquaredTo(end);
         double distance1 = Math.Abs((end.X - start.X) * (start.Y - control1.Y) - (start.X - control1.X) * (end.Y - start.Y));
@@ -848,12 +848,12 @@ public class DrawingLoader
         {
             // De Casteljau split at t = 0.5: middle lies on the curve, and the two halves together
             // reproduce the original curve exactly.
-            Point2D2 mid01 = (start + control1) / 2d;
-            Point2D2 mid12 = (control1 + control2) / 2d;
-            Point2D2 mid23 = (control2 + end) / 2d;
-            Point2D2 mid012 = (mid01 + mid12) / 2d;
-            Point2D2 mid123 = (mid12 + mid23) / 2d;
-            Point2D2 middle = (mid012 + mid123) / 2d;
+            Double2 mid01 = (start + control1) / 2d;
+            Double2 mid12 = (control1 + control2) / 2d;
+            Double2 mid23 = (control2 + end) / 2d;
+            Double2 mid012 = (mid01 + mid12) / 2d;
+            Double2 mid123 = (mid12 + mid23) / 2d;
+            Double2 middle = (mid012 + mid123) / 2d;
             SubdivideBezier(start, mid01, mid012, middle, region, tolerance, depth + 1);
             SubdivideBezier(middle, mid123, mid23, end, region, tolerance, depth + 1);
             return;
@@ -879,7 +879,7 @@ public class DrawingLoader
         {
             string[] values = part.Split(new char[] { ' ', ',' }, StringSplitOptions.RemoveEmptyEntries);
             string kind = values[0];
-            Point2D2 point = new Point2D2(double.Parse(values[1], NumberFormats.Invariant), double.Parse(values[2], NumberFormats.Invariant));
+            Double2 point = new Double2(double.Parse(values[1], NumberFormats.Invariant), double.Parse(values[2], NumberFormats.Invariant));
 
             bool startsNew;
             if (kind == StringResolver.Decode(344089688) && current.IsClosed)
@@ -934,15 +934,15 @@ public class DrawingLoader
                 current.IsClosed = false;
                 for (int i = 3; i < values.Length; i += 2)
                 {
-                    current.Points.Add(new Point2D2(double.Parse(values[i], NumberFormats.Invariant), double.Parse(values[i + 1], NumberFormats.Invariant)));
+                    current.Points.Add(new Double2(double.Parse(values[i], NumberFormats.Invariant), double.Parse(values[i + 1], NumberFormats.Invariant)));
                 }
             }
             else if (kind == StringResolver.Decode(344109267))
             {
                 current.IsClosed = true;
-                Point2D2 control1 = new Point2D2(double.Parse(values[3], NumberFormats.Invariant), double.Parse(values[4], NumberFormats.Invariant));
-                Point2D2 control2 = new Point2D2(double.Parse(values[5], NumberFormats.Invariant), double.Parse(values[6], NumberFormats.Invariant));
-                Point2D2 end = new Point2D2(double.Parse(values[7], NumberFormats.Invariant), double.Parse(values[8], NumberFormats.Invariant));
+                Double2 control1 = new Double2(double.Parse(values[3], NumberFormats.Invariant), double.Parse(values[4], NumberFormats.Invariant));
+                Double2 control2 = new Double2(double.Parse(values[5], NumberFormats.Invariant), double.Parse(values[6], NumberFormats.Invariant));
+                Double2 end = new Double2(double.Parse(values[7], NumberFormats.Invariant), double.Parse(values[8], NumberFormats.Invariant));
                 // Half the sum of the chord and the control polygon, as a rough arc length
                 // estimate. Shorter curves get a coarser flatness tolerance below. For example, a
                 // length of 5 uses 0.2 and a length of 30 uses 0.01.
@@ -976,9 +976,9 @@ public class DrawingLoader
             // unchanged. At least two points are needed here.
             if (capStyle == 2)
             {
-                Point2D2 startDirection = path.Points[0] - path.Points[1];
+                Double2 startDirection = path.Points[0] - path.Points[1];
                 startDirection.Normalize();
-                Point2D2 endDirection = path.Points[path.Points.Count - 1] - path.Points[path.Points.Count - 2];
+                Double2 endDirection = path.Points[path.Points.Count - 1] - path.Points[path.Points.Count - 2];
                 endDirection.Normalize();
                 if (!double.IsNaN(startDirection.X) && !double.IsNaN(endDirection.X))
                 {
@@ -997,10 +997,10 @@ public class DrawingLoader
 
     private static void ReadSegments(string[] fields, List<SheetElement> elements)
     {
-        List<Point2D2> points = new List<Point2D2>();
+        List<Double2> points = new List<Double2>();
         for (int i = 4; i < fields.Length; i += 2)
         {
-            points.Add(new Point2D2(double.Parse(fields[i], NumberFormats.Invariant), double.Parse(fields[i + 1], NumberFormats.Invariant)));
+            points.Add(new Double2(double.Parse(fields[i], NumberFormats.Invariant), double.Parse(fields[i + 1], NumberFormats.Invariant)));
         }
 
         for (int i = 0; i < points.Count - 1; i++)
@@ -1016,17 +1016,17 @@ public class DrawingLoader
 
         MapRegion region = new MapRegion(int.Parse(fields[1]), int.Parse(fields[2]), double.Parse(fields[3], NumberFormats.Invariant), int.Parse(fields[4]), null, false, null);
 
-        List<List<Point2D2>> polygons = new List<List<Point2D2>>();
+        List<List<Double2>> polygons = new List<List<Double2>>();
         for (int i = 0; i < rings.Length; i++)
         {
             string[] values = rings[i].Split(new char[] { ' ', ',' }, StringSplitOptions.RemoveEmptyEntries);
 
             int offset = 5;
             int count = int.Parse(values[offset]);
-            polygons.Add(new List<Point2D2>());
+            polygons.Add(new List<Double2>());
             for (int j = 0; j < count; j++)
             {
-                polygons[i].Add(new Point2D2(double.Parse(values[offset + 2 + j * 2], NumberFormats.Invariant), double.Parse(values[offset + 3 + j * 2], NumberFormats.Invariant)));
+                polygons[i].Add(new Double2(double.Parse(values[offset + 2 + j * 2], NumberFormats.Invariant), double.Parse(values[offset + 3 + j * 2], NumberFormats.Invariant)));
             }
         }
 
@@ -1046,10 +1046,10 @@ public class DrawingLoader
         {
             if (fields[2 + i] == StringResolver.Decode(344109278))
             {
-                settings.CurveGroups.Add(new List<Point2D2>());
+                settings.CurveGroups.Add(new List<Double2>());
                 i++;
             }
-            settings.CurveGroups[settings.CurveGroups.Count - 1].Add(new Point2D2(double.Parse(fields[2 + i], NumberFormats.Invariant), double.Parse(fields[2 + i + 1], NumberFormats.Invariant)));
+            settings.CurveGroups[settings.CurveGroups.Count - 1].Add(new Double2(double.Parse(fields[2 + i], NumberFormats.Invariant), double.Parse(fields[2 + i + 1], NumberFormats.Invariant)));
         }
 
         return settings;
@@ -1084,8 +1084,8 @@ public class DrawingLoader
 
     private static void AddBufferedRegion(MapRegion region, CurveSettings settings, List<SheetElement> elements)
     {
-        List<Point2D2> backward = new List<Point2D2>();
-        List<Point2D2> forward = new List<Point2D2>();
+        List<Double2> backward = new List<Double2>();
+        List<Double2> forward = new List<Double2>();
 
         // The number of steps in a round cap grows with the square root of the width. For example,
         // Scale2 = 16 gives 16 steps, spread evenly over pi / 17.
@@ -1093,13 +1093,13 @@ public class DrawingLoader
         float arcAngle = (float)(Math.PI / (arcSteps + 1));
         region.EdgeIndices.Clear();
 
-        Point2D2 backwardStart = new Point2D2(0d, 0d);
-        Point2D2 forwardStart = new Point2D2(0d, 0d);
-        Point2D2 backwardEnd = new Point2D2(0d, 0d);
-        Point2D2 forwardEnd = new Point2D2(0d, 0d);
-        Point2D2 offset = new Point2D2(0d, 0d);
-        Point2D2 from = new Point2D2(0d, 0d);
-        Point2D2 to = new Point2D2(0d, 0d);
+        Double2 backwardStart = new Double2(0d, 0d);
+        Double2 forwardStart = new Double2(0d, 0d);
+        Double2 backwardEnd = new Double2(0d, 0d);
+        Double2 forwardEnd = new Double2(0d, 0d);
+        Double2 offset = new Double2(0d, 0d);
+        Double2 from = new Double2(0d, 0d);
+        Double2 to = new Double2(0d, 0d);
 
         for (int i = 0; i < region.Points.Count - 1; i++)
         {
@@ -1124,12 +1124,12 @@ public class DrawingLoader
                         {
                             float x = (float)(region.Points[i].X + region.Scale2 * 0.5 * Math.Cos(k * circleAngle));
                             float y = (float)(region.Points[i].Y + region.Scale2 * 0.5 * Math.Sin(k * circleAngle));
-                            backward.Add(new Point2D2(x, y));
+                            backward.Add(new Double2(x, y));
                         }
 
-                        PolygonSet circle = new PolygonSet(new List<List<Point2D2>> { backward });
+                        PolygonSet circle = new PolygonSet(new List<List<Double2>> { backward });
                         PolygonSet clip = new PolygonSet(settings.CurveGroups);
-                        List<List<Point2D2>> circlePolygons = clip.Intersect(circle, settings.Precision, false, settings.Resolution).ToNestedLists();
+                        List<List<Double2>> circlePolygons = clip.Intersect(circle, settings.Precision, false, settings.Resolution).ToNestedLists();
                         SetPolygons(region, circlePolygons);
                         elements.Add(region);
                     }
@@ -1152,19 +1152,19 @@ public class DrawingLoader
 
             // The offset is the unit normal of the segment times half the width. backward and
             // forward are the two parallel sides of the stroke.
-            offset = Point2D2.Normalized((to - from).Transposed) * region.Scale2 * 0.5;
+            offset = Double2.Normalized((to - from).Transposed) * region.Scale2 * 0.5;
             offset.Y = -offset.Y;
             backwardStart = from + offset;
             forwardStart = from - offset;
             if (region.IsSolid && i == 0)
             {
-                Point2D2 direction = forwardStart - from;
+                Double2 direction = forwardStart - from;
                 float startAngle = (float)Math.Atan2(direction.Y, direction.X);
                 for (int k = arcSteps; k > 0; k--)
                 {
                     float x = (float)(region.Points[i].X + region.Scale2 * 0.5 * Math.Cos(startAngle + k * arcAngle));
                     float y = (float)(region.Points[i].Y + region.Scale2 * 0.5 * Math.Sin(startAngle + k * arcAngle));
-                    forward.Add(new Point2D2(x, y));
+                    forward.Add(new Double2(x, y));
                 }
             }
             backwardEnd = to + offset;
@@ -1177,13 +1177,13 @@ public class DrawingLoader
 
         if (region.IsSolid)
         {
-            Point2D2 direction = backwardEnd - to;
+            Double2 direction = backwardEnd - to;
             float endAngle = (float)Math.Atan2(direction.Y, direction.X);
             for (int k = arcSteps; k > 0; k--)
             {
                 float x = (float)(region.Points[region.Points.Count - 1].X + region.Scale2 * 0.5 * Math.Cos(endAngle + k * arcAngle));
                 float y = (float)(region.Points[region.Points.Count - 1].Y + region.Scale2 * 0.5 * Math.Sin(endAngle + k * arcAngle));
-                forward.Add(new Point2D2(x, y));
+                forward.Add(new Double2(x, y));
             }
         }
 
@@ -1194,10 +1194,10 @@ public class DrawingLoader
             forward.Add(backward[k]);
         }
 
-        PolygonSet outline = new PolygonSet(new List<List<Point2D2>> { forward });
+        PolygonSet outline = new PolygonSet(new List<List<Double2>> { forward });
         PolygonSet clipSet = new PolygonSet(settings.CurveGroups);
 
-        List<List<Point2D2>> polygons = clipSet.Intersect(outline, settings.Precision, false, settings.Resolution).ToNestedLists();
+        List<List<Double2>> polygons = clipSet.Intersect(outline, settings.Precision, false, settings.Resolution).ToNestedLists();
         SetPolygons(region, polygons);
         elements.Add(region);
     }
@@ -1261,7 +1261,7 @@ public class DrawingLoader
             {
                 PolygonSet path = new PolygonSet(region.Points);
                 PolygonSet clip = new PolygonSet(settings.CurveGroups);
-                List<List<Point2D2>> parts = clip.Intersect(path, settings.Precision, true, settings.Resolution).ToNestedLists();
+                List<List<Double2>> parts = clip.Intersect(path, settings.Precision, true, settings.Resolution).ToNestedLists();
                 // If clipping the polyline gives nothing, the buffered outline is used as a
                 // fallback, so a thin stroke that only overlaps by its width is not lost.
                 if (parts.Count == 0)
@@ -1342,7 +1342,7 @@ public class DrawingLoader
 
     private static void ReadImageFile(string[] fields, string directory, string line, Dictionary<string, byte[]> images, List<SheetElement> elements, CurveSettings settings)
     {
-        List<List<Point2D2>> clip = settings.CurveGroups;
+        List<List<Double2>> clip = settings.CurveGroups;
         int nameStart = line.IndexOf(StringResolver.Decode(344094366)) + 1;
         string fileName = Path.GetFileName(line.Substring(nameStart));
         string file = string.Concat(directory, StringResolver.Decode(344073795), fileName);
@@ -1360,21 +1360,21 @@ public class DrawingLoader
                 // v-axis toward Points[0]. mapU and mapV form the inverse 2x2 matrix. After
                 // clipping, each remaining vertex gets its (u, v) texture coordinate in the 0..1
                 // range of the original quad.
-                Point2D2 origin = region.Points[3];
-                Point2D2 corner = region.Points[2];
-                Point2D2 top = region.Points[0];
-                Point2D2 axisU = corner - origin;
-                Point2D2 axisV = top - origin;
-                Point2D2 normalU = new Point2D2(axisV.Y, -axisV.X);
-                Point2D2 normalV = new Point2D2(-axisU.Y, axisU.X);
+                Double2 origin = region.Points[3];
+                Double2 corner = region.Points[2];
+                Double2 top = region.Points[0];
+                Double2 axisU = corner - origin;
+                Double2 axisV = top - origin;
+                Double2 normalU = new Double2(axisV.Y, -axisV.X);
+                Double2 normalV = new Double2(-axisU.Y, axisU.X);
                 // This is the reciprocal of the determinant. A degenerate quad gives infinity and
                 // non-finite anchors.
                 double inverse = 1d / (axisU.X * axisV.Y - axisV.X * axisU.Y);
-                Point2D2 mapU = normalU * inverse;
-                Point2D2 mapV = normalV * inverse;
-                PolygonSet outline = new PolygonSet(new List<List<Point2D2>> { region.Points });
+                Double2 mapU = normalU * inverse;
+                Double2 mapV = normalV * inverse;
+                PolygonSet outline = new PolygonSet(new List<List<Double2>> { region.Points });
                 PolygonSet clipSet = new PolygonSet(clip);
-                List<List<Point2D2>> polygons = clipSet.Intersect(outline, 0, false, settings.Resolution).ToNestedLists();
+                List<List<Double2>> polygons = clipSet.Intersect(outline, 0, false, settings.Resolution).ToNestedLists();
                 SetPolygons(region, polygons);
                 if (region.Points.Count == 0)
                 {
@@ -1384,14 +1384,14 @@ public class DrawingLoader
                 {
                     double u = mapU.X * (region.Points[i] - origin).X + mapU.Y * (region.Points[i] - origin).Y;
                     double v = mapV.X * (region.Points[i] - origin).X + mapV.Y * (region.Points[i] - origin).Y;
-                    region.Anchors.Add(new Point2D2(u, v));
+                    region.Anchors.Add(new Double2(u, v));
                 }
             }
             else
             {
                 for (int i = 0; i < anchorCount * 2; i += 2)
                 {
-                    region.Anchors.Add(new Point2D2(double.Parse(fields[anchorStart + i], NumberFormats.Invariant), double.Parse(fields[anchorStart + i + 1], NumberFormats.Invariant)));
+                    region.Anchors.Add(new Double2(double.Parse(fields[anchorStart + i], NumberFormats.Invariant), double.Parse(fields[anchorStart + i + 1], NumberFormats.Invariant)));
                 }
             }
 
@@ -1453,7 +1453,7 @@ public class DrawingLoader
 
         for (int i = 0; i < anchorCount * 2; i += 2)
         {
-            region.Anchors.Add(new Point2D2(double.Parse(fields[anchorStart + i], NumberFormats.Invariant), double.Parse(fields[anchorStart + i + 1], NumberFormats.Invariant)));
+            region.Anchors.Add(new Double2(double.Parse(fields[anchorStart + i], NumberFormats.Invariant), double.Parse(fields[anchorStart + i + 1], NumberFormats.Invariant)));
         }
 
         elements.Add(region);
@@ -1468,7 +1468,7 @@ public class DrawingLoader
             .ToArray();
     }
 
-    private static bool IsInside(Point2D2 min, Point2D2 max, Point2D2 point)
+    private static bool IsInside(Double2 min, Double2 max, Double2 point)
     {
         if (point.X >= min.X && point.Y >= min.Y && point.X <= max.X)
         {
@@ -1602,7 +1602,7 @@ public class DrawingLoader
     {
         public List<SheetElement> Entities;
         public List<SheetElement> SecondaryEntities;
-        public Point2D2? Offset;
+        public Double2? Offset;
         public List<PageLink> PageLinks;
         public List<KeyValuePair<Glyph, int>> LabelIndices;
         public CurveSettings Settings;
@@ -1688,8 +1688,8 @@ public class DrawingLoader
     public sealed class CurveSettings
     {
         public float Tolerance;
-        public List<List<Point2D2>> CurveGroups = new List<List<Point2D2>>();
-        public List<List<Point2D2>> CachedGroups = new List<List<Point2D2>>();
+        public List<List<Double2>> CurveGroups = new List<List<Double2>>();
+        public List<List<Double2>> CachedGroups = new List<List<Double2>>();
         public int Precision = 1;
         public int Resolution = 8;
     }

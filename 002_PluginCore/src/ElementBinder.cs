@@ -8,7 +8,7 @@ internal sealed class ElementBinder : ViewScale
 	/// Scale 1000 is passed to the base. Each key pairs one path entry's start and end with the
 	/// shared extents and scale.
 	/// </summary>
-	public ElementBinder(DrawingSnapshot snapshot, PathBuilder path, Point2D2 origin) : base(path.Extents, origin, 1000)
+	public ElementBinder(DrawingSnapshot snapshot, PathBuilder path, Double2 origin) : base(path.Extents, origin, 1000)
 	{
 		owner = snapshot;
 		items = new GridKey[path.Entries.Count];

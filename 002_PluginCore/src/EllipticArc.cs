@@ -6,7 +6,7 @@ using System.Xml.Linq;
 
 internal sealed class EllipticArc : SheetElement
 {
-    public Point2D2 Center;
+    public Double2 Center;
     public double RadiusX;
     public double RadiusY;
     public double Rotation;
@@ -15,7 +15,7 @@ internal sealed class EllipticArc : SheetElement
 
     // Constructors:
     public EllipticArc(
-        Point2D2 o,
+        Double2 o,
         double tiltangle, double xradius, double yradius,
         double anglestart, double angleend,
         int path, int segment)
@@ -38,7 +38,7 @@ internal sealed class EllipticArc : SheetElement
     {
         string[] e = a;
 
-        Point2D2 o = new Point2D2(double.Parse(e[1], NumberFormats.enj), double.Parse(e[2], NumberFormats.enj));
+        Double2 o = new Double2(double.Parse(e[1], NumberFormats.enj), double.Parse(e[2], NumberFormats.enj));
 
         return new EllipticArc(
                          o,
@@ -53,7 +53,7 @@ internal sealed class EllipticArc : SheetElement
     }
     public override string ToString()
     {
-        List<Point2D2> polygon_points = new List<Point2D2>();
+        List<Double2> polygon_points = new List<Double2>();
         List<int> iss = new List<int>();
 
         CollectGeometry(ref polygon_points, ref iss, null);
@@ -70,7 +70,7 @@ internal sealed class EllipticArc : SheetElement
 
         return curve.ToString();
     }
-    public override void SetPoint(Point2D2 b)
+    public override void SetPoint(Double2 b)
     {
         Center += b;
     }
@@ -131,9 +131,9 @@ internal sealed class EllipticArc : SheetElement
             a.ExpandToInclude(PointAt(extreme));
         }
     }
-    private Point2D2 PointAt(double a)
+    private Double2 PointAt(double a)
     {
-        Point2D2 b = new Point2D2(RadiusX * Math.Cos(a), RadiusY * Math.Sin(a));
+        Double2 b = new Double2(RadiusX * Math.Cos(a), RadiusY * Math.Sin(a));
         b.Rotate(Rotation);
 
         return b + Center;
@@ -164,7 +164,7 @@ internal sealed class EllipticArc : SheetElement
 
         // Return:
         return new EllipticArc(
-            Point2D2.Parse(a.Attribute(StringResolver.Decode(344067034)).Value),
+            Double2.Parse(a.Attribute(StringResolver.Decode(344067034)).Value),
             double.Parse(a.Attribute(StringResolver.Decode(344110149)).Value, NumberFormats.enj),
             double.Parse(a.Attribute(StringResolver.Decode(344110121)).Value, NumberFormats.enj),
             double.Parse(a.Attribute(StringResolver.Decode(344110171)).Value, NumberFormats.enj),
@@ -174,7 +174,7 @@ internal sealed class EllipticArc : SheetElement
             b);
     }
 
-    public override void CollectGeometry(ref List<Point2D2> polygon_points, ref List<int> iss, BoundingBox4 MaxScale)
+    public override void CollectGeometry(ref List<Double2> polygon_points, ref List<int> iss, BoundingBox4 MaxScale)
     {
         double a = EndAngle;
         double aa = StartAngle;
@@ -191,12 +191,12 @@ internal sealed class EllipticArc : SheetElement
         double a2 = Math.Sin(a) * RadiusY;
         double a3 = Math.Cos(Rotation);
         double a4 = Math.Sin(Rotation);
-        Point2D2 a5_1 = new Point2D2(-(a3 * a1 + a4 * a2), a3 * a2 - a4 * a1);
+        Double2 a5_1 = new Double2(-(a3 * a1 + a4 * a2), a3 * a2 - a4 * a1);
 
         double q = 0.15;
         if (MaxScale != null)
         {
-            Point2D2 a_bb = MaxScale.Max - MaxScale.Min;
+            Double2 a_bb = MaxScale.Max - MaxScale.Min;
             double a_b6 = Math.Max(a_bb.X, a_bb.Y);
 
             if (RadiusX > a_b6 * 0.02)
@@ -220,7 +220,7 @@ internal sealed class EllipticArc : SheetElement
 
             a1 = Math.Cos(a) * RadiusX;
             a2 = Math.Sin(a) * RadiusY;
-            a5_1 = new Point2D2(-(a3 * a1 + a4 * a2), a3 * a2 - a4 * a1);
+            a5_1 = new Double2(-(a3 * a1 + a4 * a2), a3 * a2 - a4 * a1);
 
             polygon_points.Add(Center + a5_1);
         }

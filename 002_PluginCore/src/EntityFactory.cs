@@ -3,11 +3,11 @@ using System.Xml.Linq;
 
 internal sealed class TriangleShape : SheetElement
 {
-    public Point2D2 PointA;
-    public Point2D2 PointB;
-    public Point2D2 PointC;
+    public Double2 PointA;
+    public Double2 PointB;
+    public Double2 PointC;
 
-    public TriangleShape(Point2D2 a, Point2D2 b, Point2D2 c)
+    public TriangleShape(Double2 a, Double2 b, Double2 c)
     {
         PointA = a;
         PointB = b;
@@ -36,7 +36,7 @@ internal sealed class TriangleShape : SheetElement
         return string.Concat(parts);
     }
 
-    public override void SetPoint(Point2D2 offset)
+    public override void SetPoint(Double2 offset)
     {
         PointA += offset;
         PointB += offset;
@@ -51,7 +51,7 @@ internal sealed class TriangleShape : SheetElement
     {
     }
 
-    public override void CollectGeometry(ref List<Point2D2> points, ref List<int> indices, BoundingBox4 bounds)
+    public override void CollectGeometry(ref List<Double2> points, ref List<int> indices, BoundingBox4 bounds)
     {
     }
 
@@ -60,9 +60,9 @@ internal sealed class TriangleShape : SheetElement
         // parts[0] holds the tag. The six coordinates must be in parts[1] to parts[6] in invariant
         // format.
         return new TriangleShape(
-            new Point2D2(double.Parse(parts[1], NumberFormats.Invariant), double.Parse(parts[2], NumberFormats.Invariant)),
-            new Point2D2(double.Parse(parts[3], NumberFormats.Invariant), double.Parse(parts[4], NumberFormats.Invariant)),
-            new Point2D2(double.Parse(parts[5], NumberFormats.Invariant), double.Parse(parts[6], NumberFormats.Invariant)));
+            new Double2(double.Parse(parts[1], NumberFormats.Invariant), double.Parse(parts[2], NumberFormats.Invariant)),
+            new Double2(double.Parse(parts[3], NumberFormats.Invariant), double.Parse(parts[4], NumberFormats.Invariant)),
+            new Double2(double.Parse(parts[5], NumberFormats.Invariant), double.Parse(parts[6], NumberFormats.Invariant)));
     }
 
     public override XElement ToXml(bool withDepth)
@@ -80,8 +80,8 @@ internal sealed class TriangleShape : SheetElement
     {
         // A missing A, B or C attribute makes .Value throw NullReferenceException.
         return new TriangleShape(
-            Point2D2.Parse(element.Attribute("A").Value),
-            Point2D2.Parse(element.Attribute("B").Value),
-            Point2D2.Parse(element.Attribute("C").Value));
+            Double2.Parse(element.Attribute("A").Value),
+            Double2.Parse(element.Attribute("B").Value),
+            Double2.Parse(element.Attribute("C").Value));
     }
 }

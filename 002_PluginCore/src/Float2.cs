@@ -34,11 +34,11 @@ public struct Float2
     }
 
     /// <summary>
-    /// Initialize the vector from the double values of a <see cref="Point2D2"/>.
+    /// Initialize the vector from the double values of a <see cref="Double2"/>.
     /// </summary>
     /// <param name="vector">The value to construct this vector from.</param>
     [Obsolete("Use Double2.ToFloat2 instead to be more explicit", false)]
-    public Float2(Point2D2 vector)
+    public Float2(Double2 vector)
     {
         // The double components are narrowed to float, losing precision beyond float range and
         // digits.
@@ -55,10 +55,10 @@ public struct Float2
         return new Float2(0.0f, 0.0f);
     }
 
-    public Point2D2 ToDouble2()
+    public Double2 ToDouble2()
     {
         // The float components widen to double exactly.
-        return new Point2D2(this.X, this.Y);
+        return new Double2(this.X, this.Y);
     }
 
     /// <summary>

@@ -76,8 +76,8 @@ internal sealed partial class FreeTypeFont : IIndexedTable
     BoundingBox4 box = new BoundingBox4();
     // Box spans from the origin to (advance, ascender), so the glyph outline itself and descenders
     // are not included.
-    box.ExpandToInclude(new Point2D2(0.0, 0.0) / (1024.0 * this.scale));
-    box.ExpandToInclude(new Point2D2(glyph.HorizontalAdvance, glyph.Ascender) / (1024.0 * this.scale));
+    box.ExpandToInclude(new Double2(0.0, 0.0) / (1024.0 * this.scale));
+    box.ExpandToInclude(new Double2(glyph.HorizontalAdvance, glyph.Ascender) / (1024.0 * this.scale));
     return box;
   }
 
@@ -178,9 +178,9 @@ internal sealed partial class FreeTypeFont : IIndexedTable
   /// Flattens one closed contour of points start..end into a polyline. Curves are sampled into 5
   /// segments for quadratic and 10 for cubic.
   /// </summary>
-  protected List<Point2D2> ExpandContour(FTVector[] points, byte[] tags, int start, int end)
+  protected List<Double2> ExpandContour(FTVector[] points, byte[] tags, int start, int end)
   {
-    List<Point2D2> contour = new List<Point2D2>();
+    List<Double2> contour = new List<Double2>();
     // When a contour starts off-curve, the starting point is the last point if that is on-curve,
     // or else the midpoint of the last and first points.
     if (this.GetPointTag(tags[start]) == PointTag.Bezier2)
@@ -209,23 +209,23 @@ internal sealed partial class FreeTypeFont : IIndexedTable
           // ends one quadratic piece.
           while (i < end && this.GetPointTag(tags[next]) == PointTag.Bezier2)
           {
-            Point2D2 middle = (VectorExtensions.ToPoint(points[next]) + VectorExtensions.ToPoint(points[i])) * 0.5;
-            List<Point2D2> samples = this.SampleQuadratic(contour.Last<Point2D2>(), middle, VectorExtensions.ToPoint(points[i]), 5);
-            contour.AddRange((IEnumerable<Point2D2>) samples);
+            Double2 middle = (VectorExtensions.ToPoint(points[next]) + VectorExtensions.ToPoint(points[i])) * 0.5;
+            List<Double2> samples = this.SampleQuadratic(contour.Last<Double2>(), middle, VectorExtensions.ToPoint(points[i]), 5);
+            contour.AddRange((IEnumerable<Double2>) samples);
             contour.Add(middle);
             ++i;
             next = i == end ? start : i + 1;
           }
           if (i < end || this.GetPointTag(tags[start]) == PointTag.OnCurve)
           {
-            List<Point2D2> samples = this.SampleQuadratic(contour.Last<Point2D2>(), VectorExtensions.ToPoint(points[next]), VectorExtensions.ToPoint(points[i]), 5);
-            contour.AddRange((IEnumerable<Point2D2>) samples);
+            List<Double2> samples = this.SampleQuadratic(contour.Last<Double2>(), VectorExtensions.ToPoint(points[next]), VectorExtensions.ToPoint(points[i]), 5);
+            contour.AddRange((IEnumerable<Double2>) samples);
             continue;
           }
           // A trailing control in a contour that began off-curve closes the curve back to the
           // first emitted point.
-          List<Point2D2> closingSamples = this.SampleQuadratic(contour.Last<Point2D2>(), contour.First<Point2D2>(), VectorExtensions.ToPoint(points[end]), 5);
-          contour.AddRange((IEnumerable<Point2D2>) closingSamples);
+          List<Double2> closingSamples = this.SampleQuadratic(contour.Last<Double2>(), contour.First<Double2>(), VectorExtensions.ToPoint(points[end]), 5);
+          contour.AddRange((IEnumerable<Double2>) closingSamples);
           continue;
         case PointTag.Bezier3:
           break;
@@ -235,44 +235,44 @@ internal sealed partial class FreeTypeFont : IIndexedTable
       // A cubic uses two controls. Its end point wraps to start when the second control is the
       // last point of the contour.
       int endIndex = i + 1 == end ? start : i + 2;
-      List<Point2D2> cubicSamples = this.SampleCubic(contour.Last<Point2D2>(), VectorExtensions.ToPoint(points[endIndex]), VectorExtensions.ToPoint(points[i]), VectorExtensions.ToPoint(points[i + 1]), 10);
-      contour.AddRange((IEnumerable<Point2D2>) cubicSamples);
+      List<Double2> cubicSamples = this.SampleCubic(contour.Last<Double2>(), VectorExtensions.ToPoint(points[endIndex]), VectorExtensions.ToPoint(points[i]), VectorExtensions.ToPoint(points[i + 1]), 10);
+      contour.AddRange((IEnumerable<Double2>) cubicSamples);
       ++i;
     }
     return contour;
   }
 
-  protected List<Point2D2> SampleQuadratic(Point2D2 from, Point2D2 to, Point2D2 control, int steps)
+  protected List<Double2> SampleQuadratic(Double2 from, Double2 to, Double2 control, int steps)
   {
-    List<Point2D2> samples = new List<Point2D2>();
+    List<Double2> samples = new List<Double2>();
     // Sampling skips t=0 and t=1, because the start point is already in the contour and the end
     // point is added by the next step.
     for (int index = 1; index < steps; ++index)
     {
       double t = (double) index / (double) steps;
-      Point2D2 pt = from * (1.0 - t) * (1.0 - t) + control * 2.0 * (1.0 - t) * t + to * t * t;
+      Double2 pt = from * (1.0 - t) * (1.0 - t) + control * 2.0 * (1.0 - t) * t + to * t * t;
       samples.Add(pt);
     }
     return samples;
   }
 
-  protected List<Point2D2> SampleCubic(Point2D2 from, Point2D2 to, Point2D2 control1, Point2D2 control2, int steps)
+  protected List<Double2> SampleCubic(Double2 from, Double2 to, Double2 control1, Double2 control2, int steps)
   {
-    List<Point2D2> samples = new List<Point2D2>();
+    List<Double2> samples = new List<Double2>();
     for (int index = 1; index < steps; ++index)
     {
       double t = (double) index / (double) steps;
-      Point2D2 pt = from * (1.0 - t) * (1.0 - t) * (1.0 - t) + control1 * 3.0 * (1.0 - t) * (1.0 - t) * t + control2 * 3.0 * (1.0 - t) * t * t + to * t * t * t;
+      Double2 pt = from * (1.0 - t) * (1.0 - t) * (1.0 - t) + control1 * 3.0 * (1.0 - t) * (1.0 - t) * t + control2 * 3.0 * (1.0 - t) * t * t + to * t * t * t;
       samples.Add(pt);
     }
     return samples;
   }
 
-  public List<List<Point2D2>> GetRows(uint glyphIndex)
+  public List<List<Double2>> GetRows(uint glyphIndex)
   {
     FreeTypeFont.GlyphData glyph;
     this.LoadGlyph(glyphIndex, out glyph);
-    List<List<Point2D2>> contours = new List<List<Point2D2>>();
+    List<List<Double2>> contours = new List<List<Double2>>();
     if (glyph.ContourEnds != null)
     {
       // Outlines with at most one point yield no contours.
@@ -281,8 +281,8 @@ internal sealed partial class FreeTypeFont : IIndexedTable
       int start = 0;
       for (int i = 0; i < glyph.ContourEnds.Length; ++i)
       {
-        List<Point2D2> contour = this.ExpandContour(glyph.Points, glyph.Tags, start, glyph.ContourEnds[i]);
-        contour = contour.Select<Point2D2, Point2D2>(this.ScalePoint).ToList<Point2D2>();
+        List<Double2> contour = this.ExpandContour(glyph.Points, glyph.Tags, start, glyph.ContourEnds[i]);
+        contour = contour.Select<Double2, Double2>(this.ScalePoint).ToList<Double2>();
         contours.Add(this.RemoveDuplicatePoints(contour));
         // ContourEnds holds the inclusive end index of each contour, so the next contour starts
         // one past it.
@@ -299,9 +299,9 @@ internal sealed partial class FreeTypeFont : IIndexedTable
     return contours;
   }
 
-  protected List<Point2D2> RemoveDuplicatePoints(List<Point2D2> points)
+  protected List<Double2> RemoveDuplicatePoints(List<Double2> points)
   {
-    List<Point2D2> result = new List<Point2D2>();
+    List<Double2> result = new List<Double2>();
     if (points.Count > 0)
     {
       result.Add(points[0]);
@@ -313,7 +313,7 @@ internal sealed partial class FreeTypeFont : IIndexedTable
         if (points[index].DistanceSquaredTo(points[index - 1]) > FreeTypeFont.MinSegmentLength)
           result.Add(points[index]);
       }
-      while (result.Count > 1 && result.Last<Point2D2>().DistanceSquaredTo(result[0]) <= FreeTypeFont.MinSegmentLength)
+      while (result.Count > 1 && result.Last<Double2>().DistanceSquaredTo(result[0]) <= FreeTypeFont.MinSegmentLength)
         result.RemoveAt(result.Count - 1);
     }
     return result;
@@ -400,9 +400,9 @@ internal sealed partial class FreeTypeFont : IIndexedTable
     }
   }
 
-  private Point2D2 ScalePoint(Point2D2 point)
+  private Double2 ScalePoint(Double2 point)
   {
-    return new Point2D2(point.X / this.scale, point.Y / this.scale);
+    return new Double2(point.X / this.scale, point.Y / this.scale);
   }
   #endregion
 

@@ -9,7 +9,7 @@ internal sealed partial class GeometryFactory
         /// Builds an SVG-style arc from its start point, radii, rotation, large-arc and sweep flags
         /// and an end delta. Y is flipped on the way in and back on the way out.
         /// </summary>
-        public ArcSegment(Point2D2 start, Point2D2 radii, double rotation, bool largeArc, bool sweep, Point2D2 delta, int id) : base(id)
+        public ArcSegment(Double2 start, Double2 radii, double rotation, bool largeArc, bool sweep, Double2 delta, int id) : base(id)
         {
             // Flips Y into a Y-down frame so the angle math matches the SVG arc rules; line 924
             // flips the centre back.
@@ -18,7 +18,7 @@ internal sealed partial class GeometryFactory
             Rotation = rotation;
             Swapped = sweep;
             // Copies delta first so the rotation and scaling below leave the caller's point alone.
-            Point2D2 half = delta.Copy;
+            Double2 half = delta.Copy;
             half.Rotate(-Rotation);
             // Turns the half chord into unit-circle terms. A delta of (4,0) with radius 2 gives X
             // = 1, a half-circle.
@@ -62,7 +62,7 @@ internal sealed partial class GeometryFactory
             RadiusY = radii.Y;
             // Offset from the centre to the start point; subtracting it from start gives the
             // centre.
-            Point2D2 offset = new Point2D2(radii.X * Math.Cos(StartAngle), radii.Y * Math.Sin(StartAngle));
+            Double2 offset = new Double2(radii.X * Math.Cos(StartAngle), radii.Y * Math.Sin(StartAngle));
             offset.Rotate(Rotation);
             Center2 = start - offset;
             Center2.Y *= -1d;
@@ -79,7 +79,7 @@ internal sealed partial class GeometryFactory
         /// Adds polyline points along the arc about every 0.15 rad. With skipFirst set, the start
         /// point is left out so joined segments do not repeat a point.
         /// </summary>
-        public void AppendArcPoints(List<Point2D2> points, bool skipFirst)
+        public void AppendArcPoints(List<Double2> points, bool skipFirst)
         {
             double angle = StartAngle;
             double endAngle = EndAngle;
@@ -96,7 +96,7 @@ internal sealed partial class GeometryFactory
             double y = Math.Sin(angle) * RadiusY;
             double cos = Math.Cos(Rotation);
             double sin = Math.Sin(Rotation);
-            Point2D2 offset;
+            Double2 offset;
             offset.X = -(cos * x + sin * y);
             offset.Y = -(cos * y - sin * x);
             // The loop stops once angle passes endAngle. If the two angles are equal, Sign is 0
@@ -196,13 +196,13 @@ internal sealed partial class GeometryFactory
         /// Groups paths whose bounding boxes overlap a group's box. A group's box grows as paths
         /// are added, so the order of the input changes the grouping.
         /// </summary>
-        private List<ContourGroup> GroupPaths(List<List<Point2D2>> paths)
+        private List<ContourGroup> GroupPaths(List<List<Double2>> paths)
         {
             List<BoundingBox4> boxes = new List<BoundingBox4>();
             for (int i = 0; i < Paths.Count; i++)
             {
                 BoundingBox4 box = new BoundingBox4();
-                foreach (Point2D2 point in Paths[i])
+                foreach (Double2 point in Paths[i])
                 {
                     box.ExpandToInclude(point);
                 }
@@ -236,9 +236,9 @@ internal sealed partial class GeometryFactory
         public BoundingBox4 Flatten()
         {
             BoundingBox4 box = new BoundingBox4();
-            foreach (List<Point2D2> path in Paths)
+            foreach (List<Double2> path in Paths)
             {
-                foreach (Point2D2 point in path)
+                foreach (Double2 point in path)
                 {
                     box.ExpandToInclude(point);
                 }
@@ -246,7 +246,7 @@ internal sealed partial class GeometryFactory
             return box;
         }
 
-        private List<List<Point2D2>> ClipPaths(List<List<Point2D2>> paths, List<List<Point2D2>> clip)
+        private List<List<Double2>> ClipPaths(List<List<Double2>> paths, List<List<Double2>> clip)
         {
             // The clip shape is grown by 0.002 plus 0.6 times the line weight. A weight of 1 grows
             // it by 0.602.
@@ -258,13 +258,13 @@ internal sealed partial class GeometryFactory
             PolygonSet clipSet = new PolygonSet(clip);
             PolygonSet offsetSet = clipSet.Offset(offset, 6);
             clip = offsetSet.ToNestedLists();
-            List<List<Point2D2>> result = new List<List<Point2D2>>();
-            foreach (List<Point2D2> path in paths)
+            List<List<Double2>> result = new List<List<Double2>>();
+            foreach (List<Double2> path in paths)
             {
                 PolygonSet pathSet = new PolygonSet(path);
                 // Each path is intersected with the grown clip and may come back as several
                 // pieces.
-                List<List<Point2D2>> parts = offsetSet.Intersect(pathSet, 0, true, 6).ToNestedLists();
+                List<List<Double2>> parts = offsetSet.Intersect(pathSet, 0, true, 6).ToNestedLists();
                 result.AddRange(parts);
             }
             return result;
@@ -274,7 +274,7 @@ internal sealed partial class GeometryFactory
         /// Cohen–Sutherland clipping. Each kept segment adds both of its clipped endpoints, so
         /// neighbouring segments give repeated points.
         /// </summary>
-        private List<Point2D2> ClipToBounds(List<Point2D2> points, BoundingBox4 bounds)
+        private List<Double2> ClipToBounds(List<Double2> points, BoundingBox4 bounds)
         {
             // Bits 1 and 2 mark left and right of the box, 4 and 8 below and above; 0 means
             // inside.
@@ -300,12 +300,12 @@ internal sealed partial class GeometryFactory
                 return code;
             };
 
-            List<Point2D2> clipped = new List<Point2D2>();
+            List<Double2> clipped = new List<Double2>();
             // Fewer than two points give an empty result.
             for (int i = 0; i < points.Count - 1; i++)
             {
-                Point2D2 start = points[i];
-                Point2D2 end = points[i + 1];
+                Double2 start = points[i];
+                Double2 end = points[i + 1];
                 double x0 = start.X;
                 double x1 = end.X;
                 double y0 = start.Y;
@@ -369,8 +369,8 @@ internal sealed partial class GeometryFactory
                 }
                 if (accept)
                 {
-                    clipped.Add(new Point2D2(x0, y0));
-                    clipped.Add(new Point2D2(x1, y1));
+                    clipped.Add(new Double2(x0, y0));
+                    clipped.Add(new Double2(x1, y1));
                 }
             }
             return clipped;
@@ -381,11 +381,11 @@ internal sealed partial class GeometryFactory
         /// </summary>
         internal sealed class ContourGroup
         {
-            public List<List<Point2D2>> Contours = new List<List<Point2D2>>();
+            public List<List<Double2>> Contours = new List<List<Double2>>();
 
             public BoundingBox4 Bounds = new BoundingBox4();
 
-            public ContourGroup(BoundingBox4 bounds, List<Point2D2> contour)
+            public ContourGroup(BoundingBox4 bounds, List<Double2> contour)
             {
                 Bounds = bounds;
                 Contours.Add(contour);
@@ -395,7 +395,7 @@ internal sealed partial class GeometryFactory
 
     private sealed partial class StyledPolygon : Primitive
     {
-        public StyledPolygon(Point2D2 origin, float width, float height, float fillStyle, Glyph.GlyphKind style, int depth, string layerName, bool isFilled, bool isClosed, bool isHidden, string color, AffineTransform source, string text, byte[] pattern, int rotation) : base(depth)
+        public StyledPolygon(Double2 origin, float width, float height, float fillStyle, Glyph.GlyphKind style, int depth, string layerName, bool isFilled, bool isClosed, bool isHidden, string color, AffineTransform source, string text, byte[] pattern, int rotation) : base(depth)
         {
             LayerName = layerName;
             IsFilled = isFilled;
@@ -415,16 +415,16 @@ internal sealed partial class GeometryFactory
             // side; the source paths are then ignored.
             if (source.Bounds != null)
             {
-                BoundingBox4 expanded = new BoundingBox4(new Point2D2(source.Bounds.Min.X - 1d, source.Bounds.Min.Y - 1d), new Point2D2(source.Bounds.Max.X + 1d, source.Bounds.Max.Y + 1d));
-                Outline2 = new List<List<Point2D2>>
+                BoundingBox4 expanded = new BoundingBox4(new Double2(source.Bounds.Min.X - 1d, source.Bounds.Min.Y - 1d), new Double2(source.Bounds.Max.X + 1d, source.Bounds.Max.Y + 1d));
+                Outline2 = new List<List<Double2>>
                 {
-                    new List<Point2D2>
+                    new List<Double2>
                     {
                         // The first corner is repeated at the end to close the ring.
                         expanded.Min,
-                        new Point2D2(expanded.Max.X, expanded.Min.Y),
+                        new Double2(expanded.Max.X, expanded.Min.Y),
                         expanded.Max,
-                        new Point2D2(expanded.Min.X, expanded.Max.Y),
+                        new Double2(expanded.Min.X, expanded.Max.Y),
                         expanded.Min
                     }
                 };

@@ -32,7 +32,7 @@ internal sealed partial class GeometryFactory
 
         private double RadiusY;
 
-        private Point2D2 Center2;
+        private Double2 Center2;
     }
 
     public sealed partial class ImageEntry
@@ -40,13 +40,13 @@ internal sealed partial class GeometryFactory
         /// <summary>
         /// The outlines, in page coordinates.
         /// </summary>
-        public List<List<Point2D2>> Paths = new List<List<Point2D2>>();
+        public List<List<Double2>> Paths = new List<List<Double2>>();
 
         /// <summary>
         /// The texture coordinates of the points (MapRegion's anchors). A path's geometry carries
         /// none, so this stays empty and the page stretches the picture over the region.
         /// </summary>
-        public List<Point2D2> Holes = new List<Point2D2>();
+        public List<Double2> Holes = new List<Double2>();
 
         /// <summary>
         /// The fill colour, or null for no fill: a filled path is triangulated (Build).
@@ -84,21 +84,21 @@ internal sealed partial class GeometryFactory
             if (transform != null && transform.Bounds != null && fillColor.HasValue && Paths.Count > 0)
             {
                 BoundingBox4 box = transform.Bounds;
-                Paths = ClipArea(Paths, new List<List<Point2D2>> { new List<Point2D2> { box.Min, new Point2D2(box.Max.X, box.Min.Y), box.Max, new Point2D2(box.Min.X, box.Max.Y) } });
+                Paths = ClipArea(Paths, new List<List<Double2>> { new List<Double2> { box.Min, new Double2(box.Max.X, box.Min.Y), box.Max, new Double2(box.Min.X, box.Max.Y) } });
             }
             else if (transform != null && transform.Bounds != null)
             {
-                List<List<Point2D2>> clipped = new List<List<Point2D2>>();
-                foreach (List<Point2D2> path in Paths)
+                List<List<Double2>> clipped = new List<List<Double2>>();
+                foreach (List<Double2> path in Paths)
                 {
-                    List<Point2D2> part = ClipToBounds(path, transform.Bounds);
+                    List<Double2> part = ClipToBounds(path, transform.Bounds);
                     // ClipToBounds gives the two ends of each kept segment: a pair that does not
                     // start where the last one ended begins a new line.
                     for (int k = 0; k + 1 < part.Count; k += 2)
                     {
                         if (k == 0 || part[k] != part[k - 1])
                         {
-                            clipped.Add(new List<Point2D2>());
+                            clipped.Add(new List<Double2>());
                         }
                         clipped[clipped.Count - 1].Add(part[k]);
                         clipped[clipped.Count - 1].Add(part[k + 1]);
@@ -116,35 +116,35 @@ internal sealed partial class GeometryFactory
         /// A filled path cut as an area: the parts inside the clip (even-odd), each ring closed by
         /// its first point as the path syntax closes it. ClipPaths cuts outlines, as open lines.
         /// </summary>
-        private static List<List<Point2D2>> ClipArea(List<List<Point2D2>> paths, List<List<Point2D2>> clip)
+        private static List<List<Double2>> ClipArea(List<List<Double2>> paths, List<List<Double2>> clip)
         {
-            List<List<Point2D2>> parts = new PolygonSet(clip).Intersect(new PolygonSet(paths), 0, false, 6).ToNestedLists();
+            List<List<Double2>> parts = new PolygonSet(clip).Intersect(new PolygonSet(paths), 0, false, 6).ToNestedLists();
             parts.ForEach(part => part.Add(part[0]));
             return parts;
         }
 
-        private static List<List<Point2D2>> ParseGeometry(string geometry, AffineTransform transform)
+        private static List<List<Double2>> ParseGeometry(string geometry, AffineTransform transform)
         {
-            List<List<Point2D2>> paths = new List<List<Point2D2>>();
+            List<List<Double2>> paths = new List<List<Double2>>();
             List<string> tokens = Tokenize(geometry);
-            List<Point2D2> current = null;
-            Point2D2 point = Point2D2.Zero();
-            Point2D2 start = Point2D2.Zero();
-            Point2D2 lastControl = Point2D2.Zero();
+            List<Double2> current = null;
+            Double2 point = Double2.Zero();
+            Double2 start = Double2.Zero();
+            Double2 lastControl = Double2.Zero();
             char command = 'M';
             int i = 0;
             Func<double> next = () => double.Parse(tokens[i++], CultureInfo.InvariantCulture);
-            Func<bool, Point2D2> nextPoint = relative =>
+            Func<bool, Double2> nextPoint = relative =>
             {
                 double x = next();
                 double y = next();
-                return relative ? point + new Point2D2(x, y) : new Point2D2(x, y);
+                return relative ? point + new Double2(x, y) : new Double2(x, y);
             };
-            Action<Point2D2> lineTo = target =>
+            Action<Double2> lineTo = target =>
             {
                 if (current == null)
                 {
-                    current = new List<Point2D2> { point };
+                    current = new List<Double2> { point };
                     paths.Add(current);
                 }
                 current.Add(target);
@@ -183,7 +183,7 @@ internal sealed partial class GeometryFactory
                     case 'M':
                         point = nextPoint(relative);
                         start = point;
-                        current = new List<Point2D2> { point };
+                        current = new List<Double2> { point };
                         paths.Add(current);
                         // Further pairs after a move are lines.
                         command = relative ? 'l' : 'L';
@@ -194,22 +194,22 @@ internal sealed partial class GeometryFactory
                     case 'H':
                         {
                             double x = next();
-                            lineTo(new Point2D2(relative ? point.X + x : x, point.Y));
+                            lineTo(new Double2(relative ? point.X + x : x, point.Y));
                             break;
                         }
                     case 'V':
                         {
                             double y = next();
-                            lineTo(new Point2D2(point.X, relative ? point.Y + y : y));
+                            lineTo(new Double2(point.X, relative ? point.Y + y : y));
                             break;
                         }
                     case 'C':
                     case 'S':
                         {
-                            Point2D2 from = point;
-                            Point2D2 control1 = char.ToUpperInvariant(command) == 'C' ? nextPoint(relative) : point * 2 - lastControl;
-                            Point2D2 control2 = nextPoint(relative);
-                            Point2D2 end = nextPoint(relative);
+                            Double2 from = point;
+                            Double2 control1 = char.ToUpperInvariant(command) == 'C' ? nextPoint(relative) : point * 2 - lastControl;
+                            Double2 control2 = nextPoint(relative);
+                            Double2 end = nextPoint(relative);
                             for (int step = 1; step <= 16; step++)
                             {
                                 double t = step / 16d, u = 1 - t;
@@ -220,9 +220,9 @@ internal sealed partial class GeometryFactory
                         }
                     case 'Q':
                         {
-                            Point2D2 from = point;
-                            Point2D2 control = nextPoint(relative);
-                            Point2D2 end = nextPoint(relative);
+                            Double2 from = point;
+                            Double2 control = nextPoint(relative);
+                            Double2 end = nextPoint(relative);
                             for (int step = 1; step <= 16; step++)
                             {
                                 double t = step / 16d, u = 1 - t;
@@ -232,22 +232,22 @@ internal sealed partial class GeometryFactory
                         }
                     case 'A':
                         {
-                            Point2D2 radii = new Point2D2(Math.Abs(next()), Math.Abs(next()));
+                            Double2 radii = new Double2(Math.Abs(next()), Math.Abs(next()));
                             double rotation = next() * Math.PI / 180d;
                             bool largeArc = next() != 0d;
                             bool sweep = next() != 0d;
-                            Point2D2 end = nextPoint(relative);
+                            Double2 end = nextPoint(relative);
                             if (radii.X == 0d || radii.Y == 0d)
                             {
                                 lineTo(end);
                                 break;
                             }
-                            List<Point2D2> arc = new List<Point2D2>();
+                            List<Double2> arc = new List<Double2>();
                             // ArcSegment's first flag picks the side of the centre and its second
                             // goes the other way round, so the arc is large when the two differ;
                             // it turns the ellipse in the frame it flips Y into, so by -rotation here.
                             new ArcSegment(point, radii, -rotation, largeArc != sweep, sweep, end - point, 0).AppendArcPoints(arc, true);
-                            foreach (Point2D2 arcPoint in arc)
+                            foreach (Double2 arcPoint in arc)
                             {
                                 lineTo(arcPoint);
                             }
@@ -260,12 +260,12 @@ internal sealed partial class GeometryFactory
                 lastControl = point;
             }
             // Placed on the page and turned Y up, as ParseElements places a text's origin.
-            foreach (List<Point2D2> path in paths)
+            foreach (List<Double2> path in paths)
             {
                 for (int p = 0; p < path.Count; p++)
                 {
-                    Point2D2 placed = transform.Transform(path[p]);
-                    path[p] = new Point2D2(placed.X, -placed.Y);
+                    Double2 placed = transform.Transform(path[p]);
+                    path[p] = new Double2(placed.X, -placed.Y);
                 }
             }
             paths.RemoveAll(path => path.Count < 2);
@@ -312,7 +312,7 @@ internal sealed partial class GeometryFactory
         private bool IsClosed;
         private bool IsHidden;
         private string Color2;
-        private Point2D2 Origin;
+        private Double2 Origin;
         private float Width;
         private float Height2;
         private float FillStyle;
@@ -321,6 +321,6 @@ internal sealed partial class GeometryFactory
         private byte[] Pattern;
         private int Rotation;
         private AffineTransform Source;
-        private List<List<Point2D2>> Outline2;
+        private List<List<Double2>> Outline2;
     }
 }

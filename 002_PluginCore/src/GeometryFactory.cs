@@ -33,7 +33,7 @@ internal sealed partial class GeometryFactory
                 // Label holds "x,y" in invariant culture; fewer than two parts throws, and extra
                 // parts are ignored.
                 string[] parts = shapeInfo.Label.Split(',');
-                Point2D2 pt = new Point2D2(double.Parse(parts[0], CultureInfo.InvariantCulture),
+                Double2 pt = new Double2(double.Parse(parts[0], CultureInfo.InvariantCulture),
                               double.Parse(parts[1], CultureInfo.InvariantCulture));
                 // The label point goes through the current transform and is then flipped against
                 // the drawing height, so Position is in the same Y-down space as the later origin
@@ -223,7 +223,7 @@ internal sealed partial class GeometryFactory
             // invariant culture.
             scale *= float.Parse(element.Attribute(StringResolver.Decode(344112375)).Value, CultureInfo.InvariantCulture);
 
-            Point2D2 origin = new Point2D2((double)float.Parse(element.Attribute(StringResolver.Decode(344112365)).Value,
+            Double2 origin = new Double2((double)float.Parse(element.Attribute(StringResolver.Decode(344112365)).Value,
                                                   CultureInfo.InvariantCulture),
                               (double)float.Parse(element.Attribute(StringResolver.Decode(344111903)).Value,
                                                   CultureInfo.InvariantCulture));
@@ -403,7 +403,7 @@ internal sealed partial class GeometryFactory
 
         public BoundingBox4 Bounds;
 
-        public List<List<Point2D2>> Paths;
+        public List<List<Double2>> Paths;
 
         public AffineTransform()
         {
@@ -527,9 +527,9 @@ internal sealed partial class GeometryFactory
             return result;
         }
 
-        public Point2D2 Transform(Point2D2 point)
+        public Double2 Transform(Double2 point)
         {
-            var result = (new Point2D2(point.X * Matrix[0] + (point.Y * Matrix[2]) + Matrix[4], point.X * Matrix[1] + point.Y * Matrix[3] + Matrix[5]));
+            var result = (new Double2(point.X * Matrix[0] + (point.Y * Matrix[2]) + Matrix[4], point.X * Matrix[1] + point.Y * Matrix[3] + Matrix[5]));
             return result;
         }
 

@@ -17,7 +17,7 @@ internal sealed class GeometryHelpers
 		return double.IsNaN(value);
 	}
 
-	public static bool IsNonFinite(Point2D2 point)
+	public static bool IsNonFinite(Double2 point)
 	{
 		if (IsNonFinite(point.X))
 		{
@@ -36,10 +36,10 @@ internal sealed class GeometryHelpers
 	/// <summary>
 	/// An empty list returns a box from the default constructor.
 	/// </summary>
-	public static BoundingBox4 ToPolyline(List<Point2D2> points)
+	public static BoundingBox4 ToPolyline(List<Double2> points)
 	{
 		BoundingBox4 bounds = new BoundingBox4();
-		foreach (Point2D2 point in points)
+		foreach (Double2 point in points)
 		{
 			bounds.ExpandToInclude(point);
 		}
@@ -48,9 +48,9 @@ internal sealed class GeometryHelpers
 
 	public static BoundingBox4 MakeBounds(double x, double y, double width, double height)
 	{
-		Point2D2 start = new Point2D2(x, y);
+		Double2 start = new Double2(x, y);
 		// Negative width or height puts the second corner below or left of the first.
-		return new BoundingBox4(start, new Point2D2(x + width, y + height));
+		return new BoundingBox4(start, new Double2(x + width, y + height));
 	}
 
 	/// <summary>
@@ -59,7 +59,7 @@ internal sealed class GeometryHelpers
 	/// </summary>
 	public static BoundingBox4 TransformSegment(BoundingBox4 bounds, AffineTransform transform)
 	{
-		Point2D2 min = transform.Transform(bounds.Min);
+		Double2 min = transform.Transform(bounds.Min);
 		return new BoundingBox4(min, transform.Transform(bounds.Max));
 	}
 }

@@ -123,7 +123,7 @@ public sealed partial class Glyph : SheetElement
 
     public string Note;
 
-    public Point2D2 Position;
+    public Double2 Position;
     public float Rotation;
     public float Size;
     public float Scale;
@@ -138,18 +138,18 @@ public sealed partial class Glyph : SheetElement
     public GlyphKind Kind = GlyphKind.baseline;
 
     public bool IsGrouped, IsReversed;
-    public List<List<Point2D2>> Paths;
+    public List<List<Double2>> Paths;
 
     public override string ToString()
         {
         return @"_" + Position.X.ToString() + @"_" + Position.Y.ToString() + @"_" + Rotation.ToString() + @"_" + Size.ToString() + @"_" + ((int)Kind).ToString() + @"_" + Label;
         }
 
-    public Glyph(Point2D2 position, float rotation, float size, GlyphKind kind, int
+    public Glyph(Double2 position, float rotation, float size, GlyphKind kind, int
         order, string label, int depth, string note = null, bool
         isHidden = false, bool isLocked = false, bool isGrouped = false, bool
         isReversed = false, float scale = 1, float offset = 0, float spacing =
-        0, List<int> channelIds = null, List<List<Point2D2>> paths = null)
+        0, List<int> channelIds = null, List<List<Double2>> paths = null)
         {
         Position = position;
         Rotation = rotation;
@@ -170,7 +170,7 @@ public sealed partial class Glyph : SheetElement
         Paths = paths;
         }
 
-    public override void SetPoint(Point2D2 delta)
+    public override void SetPoint(Double2 delta)
         {
         Position += delta;
         // Null Paths stay null, and otherwise every point is moved.
@@ -187,7 +187,7 @@ public sealed partial class Glyph : SheetElement
         Size *= (float)factor;
         }
 
-    public override void CollectGeometry(ref List<Point2D2> points, ref List<int> pts, BoundingBox4 bounds)
+    public override void CollectGeometry(ref List<Double2> points, ref List<int> pts, BoundingBox4 bounds)
         {
         }
 
@@ -205,7 +205,7 @@ public sealed partial class Glyph : SheetElement
         // the width is 30 and the offset is (-30, -1) before rotation.
         double width = Size * Label.Length * 0.6;
 
-        Point2D2 offset = new Point2D2(-width, -Size * 0.1);
+        Double2 offset = new Double2(-width, -Size * 0.1);
 
         // Baseline text starts at Position. Hidden-vertical text is shifted back by half its
         // width, and other kinds by the full width.
@@ -219,7 +219,7 @@ public sealed partial class Glyph : SheetElement
             }
 
         offset.Rotate(Rotation);
-        Point2D2 p = new Point2D2(width, Size);
+        Double2 p = new Double2(width, Size);
         p.Rotate(Rotation);
 
         bounds.ExpandToInclude(Position + offset);
@@ -229,7 +229,7 @@ public sealed partial class Glyph : SheetElement
 
     public static Glyph FromRecord(string[] name, string line, string note, bool extended)
         {
-        Point2D2 coord = new Point2D2(double.Parse(name[1], NumberFormats.Invariant), double.Parse(name[2], NumberFormats.Invariant));
+        Double2 coord = new Double2(double.Parse(name[1], NumberFormats.Invariant), double.Parse(name[2], NumberFormats.Invariant));
         float height = float.Parse(name[3], NumberFormats.Invariant);
         float size = float.Parse(name[4], NumberFormats.Invariant);
 
@@ -383,7 +383,7 @@ public sealed partial class Glyph : SheetElement
             int.TryParse(w.Attribute("_").Value, out vt);
             }
 
-        Glyph ret = new Glyph(Point2D2.Parse(w.Attribute("_").Value), float.Parse(w.Attribute("_").Value, NumberFormats.Invariant), float.Parse(w.Attribute("_").Value, NumberFormats.Invariant), paralength, vt, w.Attribute("_").Value, id, w.Attribute("_") != null ? w.Attribute("_").Value : string.Empty);
+        Glyph ret = new Glyph(Double2.Parse(w.Attribute("_").Value), float.Parse(w.Attribute("_").Value, NumberFormats.Invariant), float.Parse(w.Attribute("_").Value, NumberFormats.Invariant), paralength, vt, w.Attribute("_").Value, id, w.Attribute("_") != null ? w.Attribute("_").Value : string.Empty);
 
         XAttribute attr = w.Attribute("_");
         if (attr != null)

@@ -24,7 +24,7 @@ internal sealed class GlyphBatcher
 		}
 	}
 
-	internal static List<LookupTable> BuildRenderBatches(List<KeyValuePair<Glyph, int>> glyphs, Dictionary<Glyph, List<List<uint>>> lines, List<int> styleLimits, bool monochrome, FloatVector3 background, bool darkMode, Func<int, FloatVector3, bool, uint> resolveColor, Dictionary<string, IIndexedTable> tables, Dictionary<string, GlyphShape> shapes, Point2D2 origin, out BoundingBox4 bounds)
+	internal static List<LookupTable> BuildRenderBatches(List<KeyValuePair<Glyph, int>> glyphs, Dictionary<Glyph, List<List<uint>>> lines, List<int> styleLimits, bool monochrome, FloatVector3 background, bool darkMode, Func<int, FloatVector3, bool, uint> resolveColor, Dictionary<string, IIndexedTable> tables, Dictionary<string, GlyphShape> shapes, Double2 origin, out BoundingBox4 bounds)
 	{
 		BatchBuilder builder = new BatchBuilder();
 		builder.KeyIndices = new Dictionary<RotatedPoint, uint>();
@@ -144,9 +144,9 @@ internal sealed class GlyphBatcher
 	/// Produces four line segments per placed character, listed as eight points in pairs, tracing
 	/// its outline box.
 	/// </summary>
-	internal static List<Point2D2> BuildGlyphQuads(Dictionary<string, PathBuilder> paths, Dictionary<string, List<Vector3D>> positions, Glyph glyph)
+	internal static List<Double2> BuildGlyphQuads(Dictionary<string, PathBuilder> paths, Dictionary<string, List<Vector3D>> positions, Glyph glyph)
 	{
-		List<Point2D2> list = new List<Point2D2>();
+		List<Double2> list = new List<Double2>();
 		float num = (float)glyph.Size * 1.15f;
 		AngleMath m = AngleMath.Rotate(glyph.Rotation) * AngleMath.Scale(num, num, num);
 		foreach (KeyValuePair<string, List<Vector3D>> item2 in positions)
@@ -158,15 +158,15 @@ internal sealed class GlyphBatcher
 			foreach (Vector3D item in item2.Value)
 			{
 				Vector3D corner = m.Transform(new Vector3D(value.Model.Outline.Min.X, value.Model.Outline.Min.Y, 0.0));
-				Point2D2 item3 = corner.XY;
+				Double2 item3 = corner.XY;
 				corner = m.Transform(new Vector3D(value.Model.Outline.Max.X, value.Model.Outline.Min.Y, 0.0));
-				Point2D2 item4 = corner.XY;
+				Double2 item4 = corner.XY;
 				// The top edge is raised by the shape depth, so the quad covers more than the
 				// outline height alone.
 				corner = m.Transform(new Vector3D(value.Model.Outline.Min.X, value.Model.Outline.Max.Y + value.Model.Depth, 0.0));
-				Point2D2 item5 = corner.XY;
+				Double2 item5 = corner.XY;
 				corner = m.Transform(new Vector3D(value.Model.Outline.Max.X, value.Model.Outline.Max.Y + value.Model.Depth, 0.0));
-				Point2D2 item6 = corner.XY;
+				Double2 item6 = corner.XY;
 				Vector3D anchor = m.Transform(new Vector3D(value.Model.Outline.Min.X, value.Model.Outline.Min.Y, 0.0));
 				// Each stored anchor is the transformed bottom-left corner, so subtracting the
 				// same corner here turns the quad corners back into positions around that anchor.

@@ -104,8 +104,8 @@ public sealed partial class GlyphFont : IIndexedTable, IDisposable
         // Despite its name this is the top edge: bottom plus advance height less the top and
         // bottom bearings.
         double width = height + typeface.AdvanceHeights[i] - typeface.BottomSideBearings[i] - typeface.TopSideBearings[i];
-        Point2D2 bottom = new Point2D2(typeface.LeftSideBearings[i], height);
-        Point2D2 top = new Point2D2(typeface.AdvanceWidths[i] - typeface.RightSideBearings[i], width);
+        Double2 bottom = new Double2(typeface.LeftSideBearings[i], height);
+        Double2 top = new Double2(typeface.AdvanceWidths[i] - typeface.RightSideBearings[i], width);
         offsets.ExpandToInclude(bottom);
         offsets.ExpandToInclude(top);
         return offsets;
@@ -142,9 +142,9 @@ public sealed partial class GlyphFont : IIndexedTable, IDisposable
                 value[8] = 10;
         }
     }
-    public List<List<Point2D2>> GetRows(uint gid)
+    public List<List<Double2>> GetRows(uint gid)
     {
-        List<List<Point2D2>> result;
+        List<List<Double2>> result;
         // Outlines are drawn at em size 10 and every point is divided by 10, so coordinates come
         // out in em units; for example a point at 7.5 becomes 0.75.
         double smallSize = 10;
@@ -152,15 +152,15 @@ public sealed partial class GlyphFont : IIndexedTable, IDisposable
         BoundingBox4 offsets = new BoundingBox4();
         PathGeometry pg = typeface.GetGlyphOutline((ushort)gid, smallSize, scale) as PathGeometry;
 
-        List<List<Point2D2>> vect2 = new List<List<Point2D2>>();
+        List<List<Double2>> vect2 = new List<List<Double2>>();
         double tolerance = 0.003;
         double toleranceistance = tolerance;
         // Flattening turns every curve into straight pieces, so each segment is expected to be a
         // polyline.
         foreach (PathFigure figure in pg.GetFlattenedPathGeometry(toleranceistance, ToleranceType.Relative).Figures)
         {
-            List<Point2D2> curvePts = new List<Point2D2>();
-            Point2D2 start = new Point2D2(figure.StartPoint.X / smallSize, figure.StartPoint.Y / smallSize);
+            List<Double2> curvePts = new List<Double2>();
+            Double2 start = new Double2(figure.StartPoint.X / smallSize, figure.StartPoint.Y / smallSize);
             curvePts.Add(start);
             foreach (PathSegment segment in figure.Segments)
             {
@@ -173,7 +173,7 @@ public sealed partial class GlyphFont : IIndexedTable, IDisposable
                 }
                 foreach (Point point in lines.Points)
                 {
-                    Point2D2 ptfont = new Point2D2(point.X / smallSize, point.Y / smallSize);
+                    Double2 ptfont = new Double2(point.X / smallSize, point.Y / smallSize);
                     curvePts.Add(ptfont);
                     // The box is filled before the points are rebased, so both adjustments use the
                     // raw outline extent. The start point of each figure is left out of it.
@@ -189,7 +189,7 @@ public sealed partial class GlyphFont : IIndexedTable, IDisposable
         {
             for (int i = 0; i < result[j].Count; i++)
             {
-                result[j][i] = new Point2D2(
+                result[j][i] = new Double2(
                     ApplyLeftSideBearing(result[j][i].X, gid, offsets)
                     , ApplyBaselineOffset(result[j][i].Y, gid, offsets)
                 );

@@ -18,7 +18,7 @@ public sealed class GlyphShape
 	/// Returns true if any two edges cross, comparing each contour with itself and every later
 	/// contour.
 	/// </summary>
-	private bool IntersectWithOutlines(List<List<Point2D2>> outline)
+	private bool IntersectWithOutlines(List<List<Double2>> outline)
 	{
 		for (int i = 0; i < outline.Count; i++)
 		{
@@ -53,8 +53,8 @@ public sealed class GlyphShape
 		this.Character = outlinesType;
 		this.FaceName = text;
 		double scale = setting.Scale;
-		List<Point2D2> wallOutlineWithDivision = new List<Point2D2>();
-		List<List<Point2D2>> outline = null;
+		List<Double2> wallOutlineWithDivision = new List<Double2>();
+		List<List<Double2>> outline = null;
 		// A reversed setting skips building the outline, so Points stays empty and IsEmpty ends up
 		// true.
 		if (!setting.IsReversed)
@@ -75,7 +75,7 @@ public sealed class GlyphShape
 					{
 						// Maps (x, y) to (x*Scale + y*Spacing, y + x*Scale*Offset); with Scale 2,
 						// Spacing 0.5, Offset 0.1, (1, 2) becomes (3, 2.2).
-						outline[i][j] = new Point2D2(outline[i][j].X * setting.Scale + outline[i][j].Y * setting.Spacing, outline[i][j].Y + outline[i][j].X * setting.Scale * setting.Offset);
+						outline[i][j] = new Double2(outline[i][j].X * setting.Scale + outline[i][j].Y * setting.Spacing, outline[i][j].Y + outline[i][j].X * setting.Scale * setting.Offset);
 					}
 				}
 			}
@@ -86,14 +86,14 @@ public sealed class GlyphShape
 				ModelLoader.defaultCallback.Invoke(StringResolver.Decode(344107998));
 				throw;
 			}
-			foreach (List<Point2D2> list in outline)
+			foreach (List<Double2> list in outline)
 			{
-				foreach (Point2D2 item in list)
+				foreach (Double2 item in list)
 				{
 					wallOutlineWithDivision.Add(item);
 				}
 			}
-			Point2D2[] array = wallOutlineWithDivision.ToArray();
+			Double2[] array = wallOutlineWithDivision.ToArray();
 			int[] array2 = PointIndexer.ToIndices(outline, indexedTable.ReadHeader());
 			// Stores the indices in the table under the same key the rows were read from.
 			indexedTable.SetValues(hashkCode, array2);
@@ -107,7 +107,7 @@ public sealed class GlyphShape
 				// Without appendInfos, points are expanded by index, so a shared vertex appears
 				// once per use and Indices stays empty.
 				int[] array3 = array2;
-				this.Points = new Point2D2[array3.Length];
+				this.Points = new Double2[array3.Length];
 				for (int k = 0; k < array3.Length; k++)
 				{
 					this.Points[k] = array[array3[k]];
@@ -121,14 +121,14 @@ public sealed class GlyphShape
 		}
 		// The advance range from the table node is added on the baseline, so the bounds cover it
 		// even for a glyph with no ink.
-		Point2D2 leftPoint = new Point2D2(scale * dimensionInfos.Min.X, 0.0);
-		Point2D2 rightPoint = new Point2D2(scale * dimensionInfos.Max.X, 0.0);
+		Double2 leftPoint = new Double2(scale * dimensionInfos.Min.X, 0.0);
+		Double2 rightPoint = new Double2(scale * dimensionInfos.Max.X, 0.0);
 		this.Outline.ExpandToInclude(leftPoint.X, leftPoint.Y);
 		this.Outline.ExpandToInclude(rightPoint.X, rightPoint.Y);
 		// A flat box gets a small height so later code never sees a zero height.
 		if (this.Outline.Size().Y <= 0.0)
 		{
-			this.Outline.ExpandToInclude(new Point2D2(leftPoint.X, 0.009999999776482582));
+			this.Outline.ExpandToInclude(new Double2(leftPoint.X, 0.009999999776482582));
 		}
 		// Depth is the gap between the node's top and the outline's top, and stays 0 when the
 		// outline reaches it.
@@ -146,7 +146,7 @@ public sealed class GlyphShape
 
 	public string FaceName;
 
-	public Point2D2[] Points = new Point2D2[0];
+	public Double2[] Points = new Double2[0];
 
 	public int[] Indices = new int[0];
 

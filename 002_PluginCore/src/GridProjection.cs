@@ -9,54 +9,54 @@ internal sealed class GridProjection
     /// Forward path: transform, add grid correction and offset, scale, rotate, then optionally swap
     /// axes. Unproject undoes these in reverse order.
     /// </summary>
-    public static Point2D2 Project(SnapshotContext context, Point2D2 point, Func<double[], string, string, double[]> transform)
+    public static Double2 Project(SnapshotContext context, Double2 point, Func<double[], string, string, double[]> transform)
     {
         // The transform takes coordinates as (Y, X), so the input is swapped here and the
         // correction is looked up in the same order.
         double[] transformed = transform(new double[] { point.Y, point.X }, ProjectionCode, context.Tag);
-        Point2D2 projected = new Point2D2(transformed[0], transformed[1]);
-        Point2D2 correction = GetCorrection(context.Source, new Point2D2(point.Y, point.X), true);
-        Point2D2 result = (projected + correction + new Point2D2(context.State.MinX, context.State.MinY)) * context.State.MaxX;
+        Double2 projected = new Double2(transformed[0], transformed[1]);
+        Double2 correction = GetCorrection(context.Source, new Double2(point.Y, point.X), true);
+        Double2 result = (projected + correction + new Double2(context.State.MinX, context.State.MinY)) * context.State.MaxX;
         result = Rotate(context, result);
         result = SwapIfNeeded(context, result);
         return result;
     }
 
-    public static Point2D2 Unproject(SnapshotContext context, Point2D2 point, Func<double[], string, string, double[]> transform)
+    public static Double2 Unproject(SnapshotContext context, Double2 point, Func<double[], string, string, double[]> transform)
     {
-        Point2D2 local = SwapIfNeeded(context, point);
+        Double2 local = SwapIfNeeded(context, point);
         // Inverse of the forward step: un-rotate, divide by Scale, then subtract the offset. A
         // Scale of zero yields infinities.
-        local = RotateBack(context, local) * (1d / context.State.MaxX) - new Point2D2(context.State.MinX, context.State.MinY);
-        Point2D2 correction = GetCorrection(context.Source, local, false);
-        Point2D2 corrected = local - correction;
+        local = RotateBack(context, local) * (1d / context.State.MaxX) - new Double2(context.State.MinX, context.State.MinY);
+        Double2 correction = GetCorrection(context.Source, local, false);
+        Double2 corrected = local - correction;
         double[] transformed = transform(new double[] { corrected.X, corrected.Y }, context.Tag, ProjectionCode);
         // The result is swapped back to (X, Y) to match Project's input order.
-        return new Point2D2(transformed[1], transformed[0]);
+        return new Double2(transformed[1], transformed[0]);
     }
 
-    private static Point2D2 Rotate(SnapshotContext context, Point2D2 point)
+    private static Double2 Rotate(SnapshotContext context, Double2 point)
     {
         double angle = context.State.MaxY;
         // Rotate and RotateBack use opposite signs on the sine terms, so each cancels the other
         // for the same angle.
         double x = point.X * Math.Cos(angle) + point.Y * Math.Sin(angle);
         double y = point.Y * Math.Cos(angle) - point.X * Math.Sin(angle);
-        return new Point2D2(x, y);
+        return new Double2(x, y);
     }
 
-    private static Point2D2 RotateBack(SnapshotContext context, Point2D2 point)
+    private static Double2 RotateBack(SnapshotContext context, Double2 point)
     {
         double angle = context.State.MaxY;
         double x = point.X * Math.Cos(angle) - point.Y * Math.Sin(angle);
         double y = point.X * Math.Sin(angle) + point.Y * Math.Cos(angle);
-        return new Point2D2(x, y);
+        return new Double2(x, y);
     }
 
-    private static Point2D2 SwapIfNeeded(SnapshotContext context, Point2D2 point)
+    private static Double2 SwapIfNeeded(SnapshotContext context, Double2 point)
     {
         if (context.State.IsValid)
-            return new Point2D2(point.Y, point.X);
+            return new Double2(point.Y, point.X);
         else
             return point;
     }
@@ -65,11 +65,11 @@ internal sealed class GridProjection
     /// Returns a zero correction when there is no grid or the point lies on or outside the box
     /// spanned by the first and last nodes, so edge points are left uncorrected.
     /// </summary>
-    private static Point2D2 GetCorrection(PathBuffer grid, Point2D2 point, bool backward)
+    private static Double2 GetCorrection(PathBuffer grid, Double2 point, bool backward)
     {
         if (grid == null)
         {
-            return new Point2D2(0d, 0d);
+            return new Double2(0d, 0d);
         }
 
         GridNode first = GetNode(grid, 0, 0, backward);
@@ -78,7 +78,7 @@ internal sealed class GridProjection
         if (Math.Max(first.Position.X, last.Position.X) <= point.X || Math.Min(first.Position.X, last.Position.X) >= point.X ||
             Math.Max(first.Position.Y, last.Position.Y) <= point.Y || Math.Min(first.Position.Y, last.Position.Y) >= point.Y)
         {
-            return new Point2D2(0d, 0d);
+            return new Double2(0d, 0d);
         }
 
         GridCellIndex cell = FindCell(grid, point.X, point.Y, backward);
@@ -95,7 +95,7 @@ internal sealed class GridProjection
     /// using the average of the two column fractions. This tolerates cells that are not exact
     /// rectangles.
     /// </summary>
-    private static Point2D2 Interpolate(double px, double py, GridNode lu, GridNode ru, GridNode ld, GridNode rd)
+    private static Double2 Interpolate(double px, double py, GridNode lu, GridNode ru, GridNode ld, GridNode rd)
     {
         double upperX = (lu.Position.Y - py) / (lu.Position.Y - ru.Position.Y) * ru.Value.X + (py - ru.Position.Y) / (lu.Position.Y - ru.Position.Y) * lu.Value.X;
         double upperY = (lu.Position.Y - py) / (lu.Position.Y - ru.Position.Y) * ru.Value.Y + (py - ru.Position.Y) / (lu.Position.Y - ru.Position.Y) * lu.Value.Y;
@@ -105,7 +105,7 @@ internal sealed class GridProjection
         double x = ((rd.Position.X - px) / (rd.Position.X - ru.Position.X) + (ld.Position.X - px) / (ld.Position.X - lu.Position.X)) / 2d * upperX + ((px - ru.Position.X) / (rd.Position.X - ru.Position.X) + (px - lu.Position.X) / (ld.Position.X - lu.Position.X)) / 2d * lowerX;
         double y = ((rd.Position.X - px) / (rd.Position.X - ru.Position.X) + (ld.Position.X - px) / (ld.Position.X - lu.Position.X)) / 2d * upperY + ((px - ru.Position.X) / (rd.Position.X - ru.Position.X) + (px - lu.Position.X) / (ld.Position.X - lu.Position.X)) / 2d * lowerY;
 
-        return new Point2D2(x, y);
+        return new Double2(x, y);
     }
 
     /// <summary>
@@ -193,7 +193,7 @@ internal sealed class GridProjection
             }
         }
 
-        Point2D2 p = new Point2D2(px, py);
+        Double2 p = new Double2(px, py);
         // Each pass steps one cell toward the first edge with the point on its negative side. The
         // grid covers the point, so the walk is expected to end inside.
         while (true)
@@ -236,11 +236,11 @@ internal sealed class GridProjection
     /// Sign of the cross product shows which side of the from-to edge the point lies on; zero means
     /// it sits on the edge.
     /// </summary>
-    private static double EdgeSide(GridNode from, GridNode to, Point2D2 point)
+    private static double EdgeSide(GridNode from, GridNode to, Double2 point)
     {
-        Point2D2 l = from.Position - to.Position;
-        Point2D2 p = point - to.Position;
-        return Point2D2.Cross(l, p);
+        Double2 l = from.Position - to.Position;
+        Double2 p = point - to.Position;
+        return Double2.Cross(l, p);
     }
 
     private static GridNode GetNode(PathBuffer grid, int column, int row, bool backward)
@@ -250,8 +250,8 @@ internal sealed class GridProjection
         Margins item = backward ? grid.BackwardItems[grid.StartIndex * row + column] : grid.ForwardItems[grid.StartIndex * row + column];
         return new GridNode
         {
-            Value = new Point2D2(item.Right, item.Bottom),
-            Position = new Point2D2(item.Left, item.Top)
+            Value = new Double2(item.Right, item.Bottom),
+            Position = new Double2(item.Left, item.Top)
         };
     }
 
@@ -265,7 +265,7 @@ internal sealed class GridProjection
 
     private struct GridNode
     {
-        public Point2D2 Value;
-        public Point2D2 Position;
+        public Double2 Value;
+        public Double2 Position;
     }
 }

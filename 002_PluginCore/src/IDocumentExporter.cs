@@ -15,13 +15,13 @@ internal interface IDocumentExporter
     /// single value.
     /// </summary>
     void Build(string name, List<StringPair> items, List<Quad> quads, List<ViewSet2> corners, double x, double y, double z);
-    void Build(string name, List<StringPair> items, List<Quad> quads, List<List<Point2D2>> outlines, double value);
+    void Build(string name, List<StringPair> items, List<Quad> quads, List<List<Double2>> outlines, double value);
     /// <summary>
     /// Attach adds to an item already built under the given name, so it should follow Build.
     /// </summary>
     void Attach(string name, List<Quad> quads, List<ViewSet2> corners);
-    void Attach(string name, List<Quad> quads, List<List<Point2D2>> outlines, double value);
-    void Link(string name, List<Quad> quads, List<List<Point2D2>> outlines);
+    void Attach(string name, List<Quad> quads, List<List<Double2>> outlines, double value);
+    void Link(string name, List<Quad> quads, List<List<Double2>> outlines);
     AreaMode GetPrimaryTable();
     AreaMode GetSecondaryTable();
     /// <summary>

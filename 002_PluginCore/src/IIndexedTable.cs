@@ -15,7 +15,7 @@ public interface IIndexedTable
     uint GetIndex(char character);
     double GetDistance(uint first, uint second);
     double GetWeight(uint index);
-    List<List<Point2D2>> GetRows(uint index);
+    List<List<Double2>> GetRows(uint index);
     /// <summary>
     /// Try pattern: returns false and leaves result unusable when nothing resolves.
     /// </summary>

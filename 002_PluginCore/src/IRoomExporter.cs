@@ -12,8 +12,8 @@ public interface IRoomExporter
     void SetProperty(string key, string value);
     NamePair CreateItem(string name, double value);
     void Build(Room room, string name, List<NamePair> items, List<TextQuad> quads, List<ViewSet2> slots, double x, double y, double z);
-    void Build(string name, List<NamePair> items, List<TextQuad> quads, List<List<Point2D2>> outlines, double value);
-    void Attach(string name, List<TextQuad> quads, List<List<Point2D2>> outlines, double value);
+    void Build(string name, List<NamePair> items, List<TextQuad> quads, List<List<Double2>> outlines, double value);
+    void Attach(string name, List<TextQuad> quads, List<List<Double2>> outlines, double value);
     void Attach(string name, string label, int index, double value, List<TextQuad> quads, List<ViewSet2> slots);
     CalculationMode GetPrimaryTable();
     CalculationMode ExportRoomsAs();
@@ -32,8 +32,8 @@ public interface IRoomExporterV2
     void SetProperty(string key, string value);
     StringPair2 CreateItem(string name, double value);
     void Build(Room room, string name, List<StringPair2> items, List<LabelSet2> labels, List<ViewSet2> views, double x, double y, double z);
-    void Build(string name, List<StringPair2> items, List<LabelSet2> labels, List<List<Point2D2>> outlines, double value);
-    void Attach(string name, List<LabelSet2> labels, List<List<Point2D2>> outlines, double value);
+    void Build(string name, List<StringPair2> items, List<LabelSet2> labels, List<List<Double2>> outlines, double value);
+    void Attach(string name, List<LabelSet2> labels, List<List<Double2>> outlines, double value);
     void Attach(string name, string label, int index, double value, List<LabelSet2> labels, List<ViewSet2> views);
     IFCParameterizedSpaceBoundaries GetPrimaryTable();
     IFCParameterizedSpaceBoundaries ExportParameterizedSpaceBoundaries();

@@ -6,11 +6,11 @@ internal sealed class Intersections
     /// <summary>
     /// Returns where the segment meets each of the four box edges, bottom, top, left, then right.
     /// </summary>
-    public static List<Point2D2> SegmentIntersections(BoundingBox4 box, LineSegment2 segment)
+    public static List<Double2> SegmentIntersections(BoundingBox4 box, LineSegment2 segment)
     {
-        List<Point2D2> points = new List<Point2D2>();
+        List<Double2> points = new List<Double2>();
         // With a2 = 0 and b2 = width, the line solved is y = Min.Y.
-        Point2D2? point = LineIntersection(segment, 0.0, box.Max.X - box.Min.X, (box.Max.X - box.Min.X) * box.Min.Y);
+        Double2? point = LineIntersection(segment, 0.0, box.Max.X - box.Min.X, (box.Max.X - box.Min.X) * box.Min.Y);
         if (point.HasValue)
         {
             // The hit must lie within the edge's x range and within the segment.
@@ -43,9 +43,9 @@ internal sealed class Intersections
     /// The arc is treated as a full circle through StartPoint; each edge is walked from a corner by
     /// a delta.
     /// </summary>
-    public static List<Point2D2> EdgeIntersections(BoundingBox4 box, ArcShape arc)
+    public static List<Double2> EdgeIntersections(BoundingBox4 box, ArcShape arc)
     {
-        List<Point2D2> points = new List<Point2D2>();
+        List<Double2> points = new List<Double2>();
         points.AddRange(CircleIntersections(arc.StartPoint, arc.Center, box.Min.X, box.Min.Y, box.Max.X - box.Min.X, 0.0));
         points.AddRange(CircleIntersections(arc.StartPoint, arc.Center, box.Min.X, box.Min.Y, 0.0, box.Max.Y - box.Min.Y));
         points.AddRange(CircleIntersections(arc.StartPoint, arc.Center, box.Max.X, box.Max.Y, box.Min.X - box.Max.X, 0.0));
@@ -53,7 +53,7 @@ internal sealed class Intersections
         return points;
     }
 
-    private static bool IsOnSegment(LineSegment2 segment, Point2D2 point)
+    private static bool IsOnSegment(LineSegment2 segment, Double2 point)
     {
         // Compares in both directions, so the segment may run either way.
         bool withinX = (segment.Start.X <= point.X && point.X <= segment.End.X) || (segment.End.X <= point.X && point.X <= segment.Start.X);
@@ -62,7 +62,7 @@ internal sealed class Intersections
         return (segment.Start.Y <= point.Y && point.Y <= segment.End.Y) || (segment.End.Y <= point.Y && point.Y <= segment.Start.Y);
     }
 
-    private static Point2D2? LineIntersection(LineSegment2 segment, double a2, double b2, double c2)
+    private static Double2? LineIntersection(LineSegment2 segment, double a2, double b2, double c2)
     {
         double a1 = segment.End.Y - segment.Start.Y;
         double b1 = segment.Start.X - segment.End.X;
@@ -75,12 +75,12 @@ internal sealed class Intersections
         // error.
         double x = Math.Round((b2 * c1 - b1 * c2) / determinant, 10);
         double y = Math.Round((a1 * c2 - a2 * c1) / determinant, 10);
-        return new Point2D2(x, y);
+        return new Double2(x, y);
     }
 
-    private static List<Point2D2> CircleIntersections(Point2D2 onCircle, Point2D2 center, double x, double y, double dx, double dy)
+    private static List<Double2> CircleIntersections(Double2 onCircle, Double2 center, double x, double y, double dx, double dy)
     {
-        List<Point2D2> points = new List<Point2D2>();
+        List<Double2> points = new List<Double2>();
         double radius = Math.Sqrt((onCircle.X - center.X) * (onCircle.X - center.X) + (onCircle.Y - center.Y) * (onCircle.Y - center.Y));
         // Solves |P + t*d - center|^2 = r^2 for t; only t in [0, 1] lies on the edge.
         double a = dx * dx + dy * dy;
@@ -93,17 +93,17 @@ internal sealed class Intersections
         {
             t = -b / (2.0 * a);
             if (0.0 <= t && t <= 1.0)
-                points.Add(new Point2D2(x + dx * t, y + dy * t));
+                points.Add(new Double2(x + dx * t, y + dy * t));
         }
         else if (discriminant > 0.0)
         {
             double root = Math.Sqrt(discriminant);
             t = (-b + root) / (2.0 * a);
             if (0.0 <= t && t <= 1.0)
-                points.Add(new Point2D2(x + dx * t, y + dy * t));
+                points.Add(new Double2(x + dx * t, y + dy * t));
             t = (-b - root) / (2.0 * a);
             if (0.0 <= t && t <= 1.0)
-                points.Add(new Point2D2(x + dx * t, y + dy * t));
+                points.Add(new Double2(x + dx * t, y + dy * t));
         }
         return points;
     }

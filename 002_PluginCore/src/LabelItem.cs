@@ -8,13 +8,13 @@ using System.Xml.Linq;
 internal sealed class LabelItem : SheetElement
 {
     public string Text;
-    public Point2D2 Position;
+    public Double2 Position;
     public double Angle;
     public LabelItem.Alignment Align;
     public Vector3D Start;
     public Vector3D End;
 
-    public LabelItem(string text, Point2D2 position, double angle, LabelItem.Alignment align, Vector3D start, Vector3D end, int order)
+    public LabelItem(string text, Double2 position, double angle, LabelItem.Alignment align, Vector3D start, Vector3D end, int order)
     {
         Text = text;
         Position = position;
@@ -61,7 +61,7 @@ internal sealed class LabelItem : SheetElement
     /// <summary>
     /// Only the XY of Start and End move; Position and Z stay unchanged.
     /// </summary>
-    public override void SetPoint(Point2D2 offset)
+    public override void SetPoint(Double2 offset)
     {
         Start.XY = Start.XY + offset;
         End.XY = End.XY + offset;
@@ -87,7 +87,7 @@ internal sealed class LabelItem : SheetElement
     /// <summary>
     /// Labels add no geometry to the point and index lists.
     /// </summary>
-    public override void CollectGeometry(ref List<Point2D2> points, ref List<int> indices, BoundingBox4 bounds)
+    public override void CollectGeometry(ref List<Double2> points, ref List<int> indices, BoundingBox4 bounds)
     {
     }
 
@@ -102,7 +102,7 @@ internal sealed class LabelItem : SheetElement
         int order = HashUtilities.ComputeHash(parts[6] + parts[7] + parts[8] + parts[9]) & 15790320;
         return new LabelItem(
             parts[1],
-            new Point2D2(double.Parse(parts[2], NumberFormats.Invariant), double.Parse(parts[3], NumberFormats.Invariant)),
+            new Double2(double.Parse(parts[2], NumberFormats.Invariant), double.Parse(parts[3], NumberFormats.Invariant)),
             double.Parse(parts[4], NumberFormats.Invariant),
             (LabelItem.Alignment)Enum.Parse(typeof(LabelItem.Alignment), parts[5]),
             new Vector3D(double.Parse(parts[6], NumberFormats.Invariant), double.Parse(parts[7], NumberFormats.Invariant), double.Parse(parts[8], NumberFormats.Invariant)),
@@ -135,7 +135,7 @@ internal sealed class LabelItem : SheetElement
         string text = element.Attribute(StringResolver.Decode(344109439)).Value;
         // Each required attribute must exist; a missing one causes a NullReferenceException on
         // Value.
-        Point2D2 position = Point2D2.Parse(element.Attribute(StringResolver.Decode(344067013)).Value);
+        Double2 position = Double2.Parse(element.Attribute(StringResolver.Decode(344067013)).Value);
         return new LabelItem(
             text,
             position,

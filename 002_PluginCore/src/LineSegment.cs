@@ -9,7 +9,7 @@ internal class LineSegment : SheetElement
 {
     public string Label;
 
-    public Point2D2 Position;
+    public Double2 Position;
 
     public Vector3D StartPoint;
 
@@ -17,7 +17,7 @@ internal class LineSegment : SheetElement
 
     public bool IsLocked;
 
-    public LineSegment(string label, Point2D2 position, bool isLocked, Vector3D startPoint, Vector3D endPoint, int order)
+    public LineSegment(string label, Double2 position, bool isLocked, Vector3D startPoint, Vector3D endPoint, int order)
     {
         this.Label = label;
         this.Position = position;
@@ -67,7 +67,7 @@ internal class LineSegment : SheetElement
     /// <summary>
     /// Only the start point's XY is moved; the end point and Position stay where they are.
     /// </summary>
-    public override void SetPoint(Point2D2 offset)
+    public override void SetPoint(Double2 offset)
     {
         this.StartPoint.XY += offset;
     }
@@ -86,7 +86,7 @@ internal class LineSegment : SheetElement
         bounds.ExpandToInclude(this.StartPoint.XY);
     }
 
-    public override void CollectGeometry(ref List<Point2D2> points, ref List<int> indices, BoundingBox4 bounds)
+    public override void CollectGeometry(ref List<Double2> points, ref List<int> indices, BoundingBox4 bounds)
     {
     }
 
@@ -100,7 +100,7 @@ internal class LineSegment : SheetElement
         int num = HashUtilities.ComputeHash(fields[2] + fields[3] + fields[5] + fields[6] + fields[8]) & 15790320;
         // The position goes through float, so it keeps only single precision before it is widened
         // to double.
-        return new LineSegment(fields[1], new Point2D2((double)float.Parse(fields[2], NumberFormats.Invariant), (double)float.Parse(fields[3], NumberFormats.Invariant)), int.Parse(fields[4]) > 0, new Vector3D(double.Parse(fields[5], NumberFormats.Invariant), double.Parse(fields[6], NumberFormats.Invariant), double.Parse(fields[7], NumberFormats.Invariant)), new Vector3D(double.Parse(fields[8], NumberFormats.Invariant), double.Parse(fields[9], NumberFormats.Invariant), double.Parse(fields[10], NumberFormats.Invariant)), num);
+        return new LineSegment(fields[1], new Double2((double)float.Parse(fields[2], NumberFormats.Invariant), (double)float.Parse(fields[3], NumberFormats.Invariant)), int.Parse(fields[4]) > 0, new Vector3D(double.Parse(fields[5], NumberFormats.Invariant), double.Parse(fields[6], NumberFormats.Invariant), double.Parse(fields[7], NumberFormats.Invariant)), new Vector3D(double.Parse(fields[8], NumberFormats.Invariant), double.Parse(fields[9], NumberFormats.Invariant), double.Parse(fields[10], NumberFormats.Invariant)), num);
     }
 
     /// <summary>
@@ -124,7 +124,7 @@ internal class LineSegment : SheetElement
 
     internal static LineSegment FromXml(XElement element)
     {
-        LineSegment segment = new LineSegment(element.Attribute("Name").Value, Point2D2.Parse(element.Attribute("Center").Value), bool.Parse(element.Attribute("DirectionRight").Value), Vector3D.Parse(element.Attribute("Normal").Value), Vector3D.Parse(element.Attribute("XAxis").Value), 0);
+        LineSegment segment = new LineSegment(element.Attribute("Name").Value, Double2.Parse(element.Attribute("Center").Value), bool.Parse(element.Attribute("DirectionRight").Value), Vector3D.Parse(element.Attribute("Normal").Value), Vector3D.Parse(element.Attribute("XAxis").Value), 0);
         // The subtype is read from a "kind" attribute, which ToXml does not write; if that
         // attribute is missing, .Value throws a NullReferenceException.
         string value = element.Attribute("kind").Value;

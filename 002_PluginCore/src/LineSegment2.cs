@@ -7,11 +7,11 @@ using System.Xml.Linq;
 /// </summary>
 internal sealed class LineSegment2 : SheetElement
 {
-	public Point2D2 Start;
+	public Double2 Start;
 
-	public Point2D2 End;
+	public Double2 End;
 
-	public LineSegment2(Point2D2 start, Point2D2 end, int order, int depth, uint? groupId = null)
+	public LineSegment2(Double2 start, Double2 end, int order, int depth, uint? groupId = null)
 	{
 		Start = start;
 		End = end;
@@ -27,7 +27,7 @@ internal sealed class LineSegment2 : SheetElement
 		return StringResolver.Decode(344110468) + Start.X + StringResolver.Decode(344073742) + Start.Y + StringResolver.Decode(344073742) + End.X + StringResolver.Decode(344073742) + End.Y;
 	}
 
-	public override void SetPoint(Point2D2 vector)
+	public override void SetPoint(Double2 vector)
 	{
 		// Moving shifts both ends by the same vector, so length and direction stay unchanged.
 		Start += vector;
@@ -47,7 +47,7 @@ internal sealed class LineSegment2 : SheetElement
 		p.ExpandToInclude(End);
 	}
 
-	public override void CollectGeometry(ref List<Point2D2> lines, ref List<int> layers, BoundingBox4 extents)
+	public override void CollectGeometry(ref List<Double2> lines, ref List<int> layers, BoundingBox4 extents)
 	{
 		// Points are added in pairs with one layer entry per point, keeping lines and layers the
 		// same length; extents is not used here.
@@ -61,7 +61,7 @@ internal sealed class LineSegment2 : SheetElement
 	{
 		// kp[0] is skipped; indexes 1 to 6 must exist or this throws, and GroupId is never read
 		// from this form.
-		return new LineSegment2(new Point2D2(double.Parse(kp[1], NumberFormats.INV), double.Parse(kp[2], NumberFormats.INV)), new Point2D2(double.Parse(kp[3], NumberFormats.INV), double.Parse(kp[4], NumberFormats.INV)), int.Parse(kp[5]), int.Parse(kp[6]));
+		return new LineSegment2(new Double2(double.Parse(kp[1], NumberFormats.INV), double.Parse(kp[2], NumberFormats.INV)), new Double2(double.Parse(kp[3], NumberFormats.INV), double.Parse(kp[4], NumberFormats.INV)), int.Parse(kp[5]), int.Parse(kp[6]));
 	}
 
 	public override XElement ToXml(bool saveParent)
@@ -87,7 +87,7 @@ internal sealed class LineSegment2 : SheetElement
 			int.TryParse(e.Attribute((XName)StringResolver.Decode(344110512)).Value, out width);
 		}
 		// Both point attributes are required; a missing one throws a NullReferenceException.
-		LineSegment2 segment = new LineSegment2(Point2D2.Parse(e.Attribute((XName)StringResolver.Decode(344089669)).Value), Point2D2.Parse(e.Attribute((XName)StringResolver.Decode(344089713)).Value), width, lay);
+		LineSegment2 segment = new LineSegment2(Double2.Parse(e.Attribute((XName)StringResolver.Decode(344089669)).Value), Double2.Parse(e.Attribute((XName)StringResolver.Decode(344089713)).Value), width, lay);
 		if (e.Attribute((XName)StringResolver.Decode(344066222)) != null)
 		{
 			segment.GroupId = uint.Parse(e.Attribute((XName)StringResolver.Decode(344066222)).Value);

@@ -1,5 +1,5 @@
 internal sealed class LinkedNode {
-	public Point2D2 payload;
+	public Double2 payload;
 	public LinkedNode next;
 	/// <summary>
 	/// A rank of -1 means no rank has been assigned yet.

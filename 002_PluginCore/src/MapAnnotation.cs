@@ -42,7 +42,7 @@ internal class MapAnnotation : FileNode
     /// Maps a model point into this annotation's plane, giving coordinates in units of AxisX and
     /// AxisY. A zero-length axis makes the division yield NaN or infinity.
     /// </summary>
-    public Point2D2 ToLocalPoint(Vector3D point)
+    public Double2 ToLocalPoint(Vector3D point)
     {
         Vector3D local = UnitConversion2.VectorToMeters(point);
         // Axes are cycled (Y, Z, X) before subtracting Origin, so Origin and the axes must already
@@ -51,7 +51,7 @@ internal class MapAnnotation : FileNode
         local -= Origin;
         // Dividing by the squared length projects onto an axis that need not be unit length: with
         // AxisX = (2,0,0) and local = (4,0,0), X is 16 / 4 = 4.
-        return new Point2D2(AxisX.Dot(local) / AxisX.Dot(AxisX), AxisY.Dot(local) / AxisY.Dot(AxisY));
+        return new Double2(AxisX.Dot(local) / AxisX.Dot(AxisX), AxisY.Dot(local) / AxisY.Dot(AxisY));
     }
 
     public override XElement ToXml(Vector3D offset)

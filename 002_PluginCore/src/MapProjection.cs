@@ -57,7 +57,7 @@ internal sealed class MapProjection
 		string iD = string.Empty;
 		string name = string.Empty;
 		string label = measurements.GetLabel();
-		Point2D2 origin = default(Point2D2);
+		Double2 origin = default(Double2);
 		// The flag is true only when a path buffer was supplied.
 		SnapshotContext snapshot = new SnapshotContext(code, iD, name, label, origin, pathBuffer, measurements.GetUnit(), pathBuffer != null, null);
 		snapshot.CaptureState(measurements);
@@ -81,10 +81,10 @@ internal sealed class MapProjection
 
 	public Vector3D ProjectToMap(double x, double y)
 	{
-		return ProjectToMap(new Point2D2(x, y));
+		return ProjectToMap(new Double2(x, y));
 	}
 
-	public Vector3D ProjectToMap(Point2D2 point)
+	public Vector3D ProjectToMap(Double2 point)
 	{
 		Vector3D result;
 		if (IsDirect)
@@ -98,9 +98,9 @@ internal sealed class MapProjection
 		return result;
 	}
 
-	public Point2D2 Unproject(Vector3D point)
+	public Double2 Unproject(Vector3D point)
 	{
-		Point2D2 result;
+		Double2 result;
 		if (IsDirect)
 		{
 			result = UnprojectDirect(point);
@@ -112,67 +112,67 @@ internal sealed class MapProjection
 		return result;
 	}
 
-	private Vector3D ProjectDirect(Point2D2 point)
+	private Vector3D ProjectDirect(Double2 point)
 	{
-		Point2D2 local = ToLocalMercator(point);
+		Double2 local = ToLocalMercator(point);
 		Vector3D result = RotateToModel(local);
 		return result;
 	}
 
-	private Point2D2 UnprojectDirect(Vector3D point)
+	private Double2 UnprojectDirect(Vector3D point)
 	{
-		Point2D2 local = RotateFromModel(point);
+		Double2 local = RotateFromModel(point);
 		return FromLocalMercator(local);
 	}
 
-	private Vector3D ProjectGrid(Point2D2 point)
+	private Vector3D ProjectGrid(Double2 point)
 	{
-		Point2D2 projected = GridProjection.Project(snapshotContext, point, coordinateTransform);
+		Double2 projected = GridProjection.Project(snapshotContext, point, coordinateTransform);
 		// Model Z is the negated grid Y; UnprojectGrid negates it back, so keep both signs in
 		// step.
 		return new Vector3D(projected.X, 0.0, 0.0 - projected.Y);
 	}
 
-	private Point2D2 UnprojectGrid(Vector3D point)
+	private Double2 UnprojectGrid(Vector3D point)
 	{
-		return GridProjection.Unproject(snapshotContext, new Point2D2(point.X, 0.0 - point.Z), coordinateTransform);
+		return GridProjection.Unproject(snapshotContext, new Double2(point.X, 0.0 - point.Z), coordinateTransform);
 	}
 
-	private Point2D2 ToLocalMercator(Point2D2 point)
+	private Double2 ToLocalMercator(Double2 point)
 	{
-		Point2D2 origin = LatLonToMeters(measurementSet.GetLengthWidth());
+		Double2 origin = LatLonToMeters(measurementSet.GetLengthWidth());
 		// X is treated as latitude and Y as longitude. The result is meters relative to the
 		// measurement origin.
-		Point2D2 result = LatLonToMeters(point) - origin;
+		Double2 result = LatLonToMeters(point) - origin;
 		return result;
 	}
 
-	private Point2D2 FromLocalMercator(Point2D2 point)
+	private Double2 FromLocalMercator(Double2 point)
 	{
-		Point2D2 meters = point + LatLonToMeters(measurementSet.GetLengthWidth());
+		Double2 meters = point + LatLonToMeters(measurementSet.GetLengthWidth());
 		return MetersToLatLon(meters);
 	}
 
-	private Vector3D RotateToModel(Point2D2 point)
+	private Vector3D RotateToModel(Double2 point)
 	{
 		double angle = measurementSet.GetWeight();
 		// Rotates counterclockwise by GetWeight radians, then adds the offset. For example, an
 		// angle of pi/2 turns (1,0) into (0,1). The factor 1.0 is a unit scale.
-		Point2D2 rotated = new Point2D2(point.X * Math.Cos(angle) - point.Y * Math.Sin(angle), point.X * Math.Sin(angle) + point.Y * Math.Cos(angle)) * 1.0 + measurementSet.GetHeightDepth();
+		Double2 rotated = new Double2(point.X * Math.Cos(angle) - point.Y * Math.Sin(angle), point.X * Math.Sin(angle) + point.Y * Math.Cos(angle)) * 1.0 + measurementSet.GetHeightDepth();
 		Vector3D result = new Vector3D(rotated.X, 0.0, rotated.Y);
 		return result;
 	}
 
-	private Point2D2 RotateFromModel(Vector3D point)
+	private Double2 RotateFromModel(Vector3D point)
 	{
 		// This reverses RotateToModel: it removes the offset first, then rotates by the negated
 		// angle.
-		Point2D2 shifted = (point.XZ - measurementSet.GetHeightDepth()) * 1.0;
+		Double2 shifted = (point.XZ - measurementSet.GetHeightDepth()) * 1.0;
 		double angle = 0.0 - measurementSet.GetWeight();
-		return new Point2D2(shifted.X * Math.Cos(angle) - shifted.Y * Math.Sin(angle), shifted.X * Math.Sin(angle) + shifted.Y * Math.Cos(angle));
+		return new Double2(shifted.X * Math.Cos(angle) - shifted.Y * Math.Sin(angle), shifted.X * Math.Sin(angle) + shifted.Y * Math.Cos(angle));
 	}
 
-	private Point2D2 LatLonToMeters(Point2D2 point)
+	private Double2 LatLonToMeters(Double2 point)
 	{
 		double scale = GetScaleFactor();
 		// The Mercator unit square is scaled by Earth's equatorial circumference times cos(origin
@@ -180,10 +180,10 @@ internal sealed class MapProjection
 		return LatLonToMercator(point) * (4.007501668557849E+07 * scale);
 	}
 
-	private Point2D2 MetersToLatLon(Point2D2 point)
+	private Double2 MetersToLatLon(Double2 point)
 	{
 		double scale = GetScaleFactor();
-		Point2D2 mercator = point * (1.0 / (4.007501668557849E+07 * scale));
+		Double2 mercator = point * (1.0 / (4.007501668557849E+07 * scale));
 		return MercatorToLatLon(mercator);
 	}
 
@@ -194,20 +194,20 @@ internal sealed class MapProjection
 		return Math.Cos(measurementSet.GetLengthWidth().X * 3.141592653589793 / 180.0);
 	}
 
-	private static Point2D2 LatLonToMercator(Point2D2 point)
+	private static Double2 LatLonToMercator(Double2 point)
 	{
 		// Longitude -180..180 maps to x 0..1. Latitude goes through the Mercator log-tan formula,
 		// with y growing southward.
 		double x = point.Y / 360.0 + 0.5;
-		return new Point2D2(x, 0.5 - Math.Log(Math.Tan((90.0 + point.X) * 3.141592653589793 / 360.0)) / 3.141592653589793 * 0.5);
+		return new Double2(x, 0.5 - Math.Log(Math.Tan((90.0 + point.X) * 3.141592653589793 / 360.0)) / 3.141592653589793 * 0.5);
 	}
 
-	private Point2D2 MercatorToLatLon(Point2D2 point)
+	private Double2 MercatorToLatLon(Double2 point)
 	{
 		// 0.008726646259971648 is pi/360. This line inverts the log-tan formula in
 		// LatLonToMercator.
 		double latitude = Math.Atan(Math.Exp(0.0 - (point.Y - 0.5) * 3.141592653589793 / 0.5)) / 0.008726646259971648 - 90.0;
-		return new Point2D2(latitude, (point.X - 0.5) * 360.0);
+		return new Double2(latitude, (point.X - 0.5) * 360.0);
 	}
 
 	public static PathBuffer LoadFromZip(byte[] data)
@@ -283,7 +283,7 @@ internal sealed class MapProjection
 	/// Without a snapshot the point is returned unchanged. Northing-first and YX orders swap the
 	/// axes; everything else keeps them.
 	/// </summary>
-	public Point2D2 SwapAxes(Point2D2 point)
+	public Double2 SwapAxes(Double2 point)
 	{
 		if (snapshotContext == null)
 		{
@@ -292,14 +292,14 @@ internal sealed class MapProjection
 		switch (snapshotContext.Context)
 		{
 		case Context.NorthingEasting:
-			return new Point2D2(point.Y, point.X);
+			return new Double2(point.Y, point.X);
 		case Context.EastingNorthing:
-			return new Point2D2(point.X, point.Y);
+			return new Double2(point.X, point.Y);
 		case Context.YX:
-			return new Point2D2(point.Y, point.X);
+			return new Double2(point.Y, point.X);
 		case Context.XY:
-			return new Point2D2(point.X, point.Y);
+			return new Double2(point.X, point.Y);
 		}
-		return new Point2D2(point.X, point.Y);
+		return new Double2(point.X, point.Y);
 	}
 }

@@ -24,7 +24,7 @@ internal sealed partial class MapRegion : SheetElement
     /// Points is shared storage: TriangleIndices and EdgeIndices index into it, so points must only
     /// be appended, never reordered or removed, once indices refer to them.
     /// </summary>
-    public List<Point2D2> Points = new List<Point2D2>();
+    public List<Double2> Points = new List<Double2>();
     public List<int> TriangleIndices = new List<int>();
     /// <summary>
     /// Edge indices come in pairs, each pair being one segment between two entries of Points.
@@ -33,7 +33,7 @@ internal sealed partial class MapRegion : SheetElement
     /// <summary>
     /// Anchors are written to and read from XML only together with an image.
     /// </summary>
-    public List<Point2D2> Anchors = new List<Point2D2>();
+    public List<Double2> Anchors = new List<Double2>();
     public bool IsSolid = true;
 
     public MapRegion(int order, int layer, double scale, int depth, byte[] imageData = null, bool isClosed = false, uint? groupId = null)
@@ -46,7 +46,7 @@ internal sealed partial class MapRegion : SheetElement
         this.IsClosed = isClosed;
         this.GroupId = groupId;
     }
-    public override void SetPoint(Point2D2 a)
+    public override void SetPoint(Double2 a)
     {
         // translate all points
         for (int i = 0; i < Points.Count; i++)
@@ -67,13 +67,13 @@ internal sealed partial class MapRegion : SheetElement
 
     public override void FillBounds(BoundingBox4 a)
     {
-        foreach (Point2D2 point in Points)
+        foreach (Double2 point in Points)
         {
             a.ExpandToInclude(point);
         }
     }
 
-    public override void CollectGeometry(ref List<Point2D2> points, ref List<int> ids, BoundingBox4 a)
+    public override void CollectGeometry(ref List<Double2> points, ref List<int> ids, BoundingBox4 a)
     {
         // Only edge endpoints are collected, so a region with triangles but no edges adds nothing;
         // each point is tagged with this region's Order.
@@ -120,14 +120,14 @@ internal sealed partial class MapRegion : SheetElement
         int num4 = int.Parse(data[num2]);
         for (int i = 0; i < num3; i++)
         {
-            region.Points.Add(new Point2D2(double.Parse(data[num + 2 + i * 2], NumberFormats.enj), double.Parse(data[num + 3 + i * 2], NumberFormats.enj)));
+            region.Points.Add(new Double2(double.Parse(data[num + 2 + i * 2], NumberFormats.enj), double.Parse(data[num + 3 + i * 2], NumberFormats.enj)));
         }
         int num5 = 0;
         // Polygon fields start after the count fields and the coordinates; with n = 3 they start
         // at 6 + 1 + 6 = 13.
         int num6 = num2 + 1 + num3 * 2;
-        List<List<Point2D2>> list = new List<List<Point2D2>>();
-        list.Add(new List<Point2D2>());
+        List<List<Double2>> list = new List<List<Double2>>();
+        list.Add(new List<Double2>());
         // num4 counts fields, not polygons: every count and index read advances num5, so a
         // triangle takes four fields.
         while (num4 > num5)
@@ -164,7 +164,7 @@ internal sealed partial class MapRegion : SheetElement
         return region;
     }
 
-    public void AddRing(List<Point2D2> ring, bool addEdges, bool triangulate)
+    public void AddRing(List<Double2> ring, bool addEdges, bool triangulate)
     {
         // Triangle and edge indices are shifted by the points already present, so several rings
         // can share Points.
@@ -195,14 +195,14 @@ internal sealed partial class MapRegion : SheetElement
         }
     }
 
-    public void AddRings(List<List<Point2D2>> rings, bool addEdges, bool triangulate)
+    public void AddRings(List<List<Double2>> rings, bool addEdges, bool triangulate)
     {
         // With neither edges nor triangles wanted, nothing is added, not even the points.
         if (!addEdges && !triangulate)
         {
             return;
         }
-        foreach (List<Point2D2> ring in rings)
+        foreach (List<Double2> ring in rings)
         {
             // Consecutive duplicate points are removed from the caller's rings in place, before
             // any index is taken.
@@ -226,7 +226,7 @@ internal sealed partial class MapRegion : SheetElement
             rings = rings.Where(ring => ring.Count > 2).ToList();
         }
         int offset = Points.Count;
-        foreach (List<Point2D2> ring in rings)
+        foreach (List<Double2> ring in rings)
         {
             if (addEdges)
             {
@@ -451,7 +451,7 @@ internal sealed partial class MapRegion : SheetElement
 
     /// <summary>
     /// Used for index lists; point lists use the overload below, which C# picks for
-    /// List&lt;Point2D2&gt;.
+    /// List&lt;Double2&gt;.
     /// </summary>
     private static string JoinList<T>(List<T> values)
     {
@@ -469,11 +469,11 @@ internal sealed partial class MapRegion : SheetElement
         return sb.ToString();
     }
 
-    private static string JoinList(List<Point2D2> points)
+    private static string JoinList(List<Double2> points)
     {
         StringBuilder sb = new StringBuilder();
         bool first = true;
-        foreach (Point2D2 point in points)
+        foreach (Double2 point in points)
         {
             if (!first)
             {
@@ -532,7 +532,7 @@ internal sealed partial class MapRegion : SheetElement
         string[] points = element.Attribute(StringResolver.Decode(344110299)).Value.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
         string[] triangles = element.Attribute(StringResolver.Decode(344110276)).Value.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
         string[] edges = element.Attribute(StringResolver.Decode(344110324)).Value.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
-        region.Points = points.Select(text => Point2D2.Parse(text)).ToList();
+        region.Points = points.Select(text => Double2.Parse(text)).ToList();
         region.TriangleIndices = triangles.Select(text => int.Parse(text)).ToList();
         region.EdgeIndices = edges.Select(text => int.Parse(text)).ToList();
         if (element.Attribute(StringResolver.Decode(344110304)) != null)
@@ -556,7 +556,7 @@ internal sealed partial class MapRegion : SheetElement
             if (element.Attribute(StringResolver.Decode(344109858)) != null)
             {
                 string[] anchors = element.Attribute(StringResolver.Decode(344109858)).Value.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
-                region.Anchors = anchors.Select(text => Point2D2.Parse(text)).ToList();
+                region.Anchors = anchors.Select(text => Double2.Parse(text)).ToList();
             }
         }
         return region;

@@ -45,20 +45,20 @@ internal sealed class MathUtil
 
     public static Polygon CreateRectangle(BoundingBox4 box)
     {
-        List<Point2D2> points = new List<Point2D2>();
+        List<Double2> points = new List<Double2>();
         points.Add(box.Min);
-        points.Add(new Point2D2(box.Min.X, box.Max.Y));
+        points.Add(new Double2(box.Min.X, box.Max.Y));
         points.Add(box.Max);
-        points.Add(new Point2D2(box.Max.X, box.Min.Y));
+        points.Add(new Double2(box.Max.X, box.Min.Y));
         return new Polygon(points);
     }
 
     /// <summary>
     /// Returns the midpoint of the box.
     /// </summary>
-    public static Point2D2 GetCenter(BoundingBox4 box)
+    public static Double2 GetCenter(BoundingBox4 box)
     {
-        return new Point2D2((box.Min.X + box.Max.X) / 2d, (box.Min.Y + box.Max.Y) / 2d);
+        return new Double2((box.Min.X + box.Max.X) / 2d, (box.Min.Y + box.Max.Y) / 2d);
     }
 
     public static double RandomBetween(double min, double max)

@@ -141,7 +141,7 @@ internal struct Matrix3x3
         return new Matrix3x3(1f, 0f, 0f, 0f, 1f, 0f, offset.X, offset.Y, 1f);
     }
 
-    public Float2 Transform(Point2D2 point)
+    public Float2 Transform(Double2 point)
     {
         double x = values[0] * point.X + values[3] * point.Y + values[6];
         double y = values[1] * point.X + values[4] * point.Y + values[7];

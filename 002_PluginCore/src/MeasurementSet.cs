@@ -246,22 +246,22 @@ internal sealed class MeasurementSet
         m_unit = value;
     }
 
-    public Point2D2 GetLengthWidth()
+    public Double2 GetLengthWidth()
     {
-        return new Point2D2(GetLength(), GetWidth());
+        return new Double2(GetLength(), GetWidth());
     }
 
-    public Point2D2 GetHeightDepth()
+    public Double2 GetHeightDepth()
     {
-        return new Point2D2(GetHeight(), GetDepth());
+        return new Double2(GetHeight(), GetDepth());
     }
 
     /// <summary>
     /// Although named for weight, this pairs tolerance with density.
     /// </summary>
-    public Point2D2 GetWeightDensity()
+    public Double2 GetWeightDensity()
     {
-        return new Point2D2(GetTolerance(), GetDensity());
+        return new Double2(GetTolerance(), GetDensity());
     }
 
     /// <summary>

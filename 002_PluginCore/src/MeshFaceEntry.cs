@@ -15,7 +15,7 @@ public sealed class MeshFaceEntry : BoundsElementWriter {
         this.IsClosed = true;
     }
 
-    public Point2D2 ProjectToUv(XYZ point, SheetViewports.Placement plane) {
+    public Double2 ProjectToUv(XYZ point, SheetViewports.Placement plane) {
         XYZ xyz = UnitConversion.FeetToMeters(point);
         // Reorders the axes so that (x, y, z) becomes (y, z, x), matching the placement frames.
         xyz = new XYZ(xyz.Y, xyz.Z, xyz.X);
@@ -23,7 +23,7 @@ public sealed class MeshFaceEntry : BoundsElementWriter {
         // Each coordinate is the component along that axis divided by the axis's squared length,
         // so the axes need not be unit length but must be non-zero. Right (2,0,0) with an offset
         // of (4,0,0) gives 8/4 = 2.
-        return new Point2D2(((plane.RightAxis.DotProduct(xyz)) / (plane.RightAxis.DotProduct(plane.RightAxis))), (plane.UpAxis.DotProduct(xyz)) / (plane.UpAxis.DotProduct(plane.UpAxis)));
+        return new Double2(((plane.RightAxis.DotProduct(xyz)) / (plane.RightAxis.DotProduct(plane.RightAxis))), (plane.UpAxis.DotProduct(xyz)) / (plane.UpAxis.DotProduct(plane.UpAxis)));
     }
 
     public override XElement ToXml(Vector3D a) {

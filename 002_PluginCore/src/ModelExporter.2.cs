@@ -250,8 +250,8 @@ public sealed partial class ModelExporter
         {
             AngleMath m = AngleMath.ToFeet(-a);
 
-            var minXYZ = new Point2D2(double.MaxValue, double.MaxValue);
-            var maxXYZ = new Point2D2(double.MinValue, double.MinValue);
+            var minXYZ = new Double2(double.MaxValue, double.MaxValue);
+            var maxXYZ = new Double2(double.MinValue, double.MinValue);
             foreach (var p in pointList)
             {
                 // The footprint is measured in the transformed X/Z plane, and Y is left for the
@@ -457,7 +457,7 @@ public sealed partial class ModelExporter
         if (session.Sheet != null)
         {
             BoundingBoxUV s2 = UnitConversion.FeetToMeters(session.Sheet.Outline);
-            var sheetBox = new BoundingBox4(new Point2D2(s2.Min.U, s2.Min.V), new Point2D2(s2.Max.U, s2.Max.V));
+            var sheetBox = new BoundingBox4(new Double2(s2.Min.U, s2.Min.V), new Double2(s2.Max.U, s2.Max.V));
             outsideSheet = !box.Intersects(sheetBox);
         }
 

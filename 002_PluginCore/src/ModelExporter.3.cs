@@ -448,8 +448,8 @@ public sealed partial class ModelExporter
                 continue;
             }
 
-            Point2D2 start = writer.ToUv(grid.Curve.GetEndPoint(0));
-            Point2D2 end = writer.ToUv(grid.Curve.GetEndPoint(1));
+            Double2 start = writer.ToUv(grid.Curve.GetEndPoint(0));
+            Double2 end = writer.ToUv(grid.Curve.GetEndPoint(1));
             // Invariant culture keeps the decimal separator the same whatever the user's locale
             // is.
             string startText = start.X.ToString(StringResolver.Decode(344089644), CultureInfo.InvariantCulture) + StringResolver.Decode(344073742) + start.Y.ToString(StringResolver.Decode(344089644), CultureInfo.InvariantCulture);
@@ -531,7 +531,7 @@ public sealed partial class ModelExporter
                 {
                     continue;
                 }
-                Point2D2 position = ResolvePointOffset((box.Min + box.Max) * 0.5, writer, labelView);
+                Double2 position = ResolvePointOffset((box.Min + box.Max) * 0.5, writer, labelView);
                 writer.Entries.Add(new XmlSerializableBase.UvEntry { OffsetU = position.X, OffsetV = position.Y, Label = referenced.UniqueId, Note = StringResolver.Decode(344089727) });
             }
         }
@@ -545,9 +545,9 @@ public sealed partial class ModelExporter
     /// Takes the writer's unscaled position, but when the writer is a sheet entry that has a
     /// placement for this view, the point is projected through that placement instead.
     /// </summary>
-    private static Point2D2 ResolvePointOffset(XYZ point, BoundsElementWriter writer, View view)
+    private static Double2 ResolvePointOffset(XYZ point, BoundsElementWriter writer, View view)
     {
-        Point2D2 position = writer.ToUv(point);
+        Double2 position = writer.ToUv(point);
         MeshFaceEntry entry = writer as MeshFaceEntry;
         if (entry != null && entry.Entries != null)
         {

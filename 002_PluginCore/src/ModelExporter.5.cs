@@ -58,7 +58,7 @@ public sealed partial class ModelExporter
 				// This cast throws if ViewBounds is not actually a MeshFaceEntry at runtime.
 				MeshFaceEntry bounds = (MeshFaceEntry)(object)ViewBounds;
 				DiagramShape sheetShape = new DiagramShape();
-				sheetShape.SetLine(new BoundingBox4 { Min = new Point2D2(bounds.UvBounds.Min.U, bounds.UvBounds.Min.V), Max = new Point2D2(bounds.UvBounds.Max.U, bounds.UvBounds.Max.V) });
+				sheetShape.SetLine(new BoundingBox4 { Min = new Double2(bounds.UvBounds.Min.U, bounds.UvBounds.Min.V), Max = new Double2(bounds.UvBounds.Max.U, bounds.UvBounds.Max.V) });
 				sheetShape.SetStroke(FitType.Perspective);
 				sheetShape.SetFlag(DetailLevel.Model);
 				sheetShape.SetEnabled(true);
@@ -67,9 +67,9 @@ public sealed partial class ModelExporter
 				return;
 			}
 			Vector3D center = ConversionExtensions.ToVector3D(ViewBounds.Normal());
-			Point2D2 offset = center.XY;
+			Double2 offset = center.XY;
 			// The minimum point is divided by Scale, the same value later used as the zoom.
-			Point2D2 min = new Point2D2(ViewBounds.GetUvBounds().Min.U, ViewBounds.GetUvBounds().Min.V) / ViewBounds.Scale;
+			Double2 min = new Double2(ViewBounds.GetUvBounds().Min.U, ViewBounds.GetUvBounds().Min.V) / ViewBounds.Scale;
 			foreach (SheetElement element in Elements)
 			{
 				// Every element gets the same offset of minus the view's world corner (Normal(), the min
@@ -88,7 +88,7 @@ public sealed partial class ModelExporter
 				zoom = ViewBounds.Scale;
 			}
 			DiagramShape viewShape = new DiagramShape();
-			viewShape.SetLine(new BoundingBox4(Point2D2.Zero(), Point2D2.Zero()));
+			viewShape.SetLine(new BoundingBox4(Double2.Zero(), Double2.Zero()));
 			viewShape.SetStroke(FitType.Orthogonal);
 			viewShape.SetFlag(DetailLevel.Model);
 			viewShape.SetEnabled(true);

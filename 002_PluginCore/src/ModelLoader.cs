@@ -26,7 +26,7 @@ internal sealed partial class ModelLoader
 			};
 		}
 		noopCallback = action3;
-		Point2D2 offset;
+		Double2 offset;
 		ShapeMeshBuilder builder = new ShapeMeshBuilder(scanResult, firstFlag, scale, secondFlag, thirdFlag, engine, nameIndex, fourthFlag, out offset, out handler, fifthFlag);
 		pathIndex = new BoundingBox4();
 		// Both extents are shifted by the same offset that is passed to the table builders and

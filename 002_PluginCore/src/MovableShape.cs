@@ -4,27 +4,27 @@
 internal sealed class MovableShape
 {
     private int sortOrder;
-    private Point2D2 startPoint = Point2D2.Zero();
-    private Point2D2 endPoint = Point2D2.Zero();
+    private Double2 startPoint = Double2.Zero();
+    private Double2 endPoint = Double2.Zero();
     private BoundingBox4 extent = new BoundingBox4();
     private AffineTransform trail = new AffineTransform();
 
-    public Point2D2 GetStartPoint()
+    public Double2 GetStartPoint()
     {
         return startPoint;
     }
 
-    public void SetStartPoint(Point2D2 value)
+    public void SetStartPoint(Double2 value)
     {
         startPoint = value;
     }
 
-    public Point2D2 GetEndPoint()
+    public Double2 GetEndPoint()
     {
         return endPoint;
     }
 
-    public void SetEndPoint(Point2D2 value)
+    public void SetEndPoint(Double2 value)
     {
         endPoint = value;
     }
@@ -63,7 +63,7 @@ internal sealed class MovableShape
     /// Moves both endpoints and the extent by the offset and also adds the translation to the
     /// trail, so the trail records every move made.
     /// </summary>
-    public void Translate(Point2D2 offset)
+    public void Translate(Double2 offset)
     {
         SetStartPoint(GetStartPoint() + offset);
         SetEndPoint(GetEndPoint() + offset);

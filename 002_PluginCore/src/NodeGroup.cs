@@ -32,7 +32,7 @@ internal sealed class NodeGroup : SheetElement
         return text;
     }
 
-    public override void SetPoint(Point2D2 point)
+    public override void SetPoint(Double2 point)
     {
         foreach (SheetElement child in this.Children)
         {
@@ -56,7 +56,7 @@ internal sealed class NodeGroup : SheetElement
         }
     }
 
-    public override void CollectGeometry(ref List<Point2D2> points, ref List<int> indices, BoundingBox4 bounds)
+    public override void CollectGeometry(ref List<Double2> points, ref List<int> indices, BoundingBox4 bounds)
     {
         foreach (SheetElement child in this.Children)
         {

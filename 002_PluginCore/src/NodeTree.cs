@@ -11,7 +11,7 @@ internal sealed class NodeTree
 
 	private List<Polygon> children = new List<Polygon>();
 
-	public NodeTree(List<Point2D2> points)
+	public NodeTree(List<Double2> points)
 	{
 		Initialize(points);
 	}
@@ -48,12 +48,12 @@ internal sealed class NodeTree
 		children = polygons;
 	}
 
-	public void Initialize(List<Point2D2> points)
+	public void Initialize(List<Double2> points)
 	{
 		root = new Polygon(points);
 	}
 
-	public void AddChildFromEntries(List<Point2D2> points)
+	public void AddChildFromEntries(List<Double2> points)
 	{
 		children.Add(new Polygon(points));
 	}

@@ -6,11 +6,11 @@ internal static class OffsetExtensions
     /// Appends the element's geometry shifted by minus offset and narrowed to float. Precision is
     /// lost for large coordinates, so subtracting first keeps values small.
     /// </summary>
-    public static void AppendOffsetPoints(this SheetElement element, ref List<Float2> points, ref List<int> indices, BoundingBox4 bounds, Point2D2 offset)
+    public static void AppendOffsetPoints(this SheetElement element, ref List<Float2> points, ref List<int> indices, BoundingBox4 bounds, Double2 offset)
     {
-        List<Point2D2> geometry = new List<Point2D2>();
+        List<Double2> geometry = new List<Double2>();
         element.CollectGeometry(ref geometry, ref indices, bounds);
-        foreach (Point2D2 point in geometry)
+        foreach (Double2 point in geometry)
         {
             points.Add(new Float2((float)(point.X - offset.X), (float)(point.Y - offset.Y)));
         }

@@ -158,7 +158,7 @@ internal sealed partial class PackageLoader : DrawingLoader
     /// <returns>The resolution of the texture.</returns>
     private static double ComputeTextureResolution(MapRegion region, int width, int height) {
         BoundingBox4 bounds = new BoundingBox4();
-        bounds.ExpandToInclude((IEnumerable<Point2D2>)region.Points);
+        bounds.ExpandToInclude((IEnumerable<Double2>)region.Points);
         double spanY = Math.Abs(bounds.Max.Y - bounds.Min.Y);
         double spanX = Math.Abs(bounds.Max.X - bounds.Min.X);
         double red = Math.Sqrt(height * height + width * width);
@@ -773,8 +773,8 @@ internal sealed partial class PackageLoader : DrawingLoader
                 }
                 double asdklh =
                             0.0002645833333333333;
-                Point2D2 sgrov =
-                            Point2D2.Zero();
+                Double2 sgrov =
+                            Double2.Zero();
             if (metadata.Scale != null && metadata.Scale != 0.0) {
                 asdklh =
                     unitFactor / (double)metadata.Scale *
@@ -918,7 +918,7 @@ internal sealed partial class PackageLoader : DrawingLoader
 
         public sealed class ShapeInfo {
             public string Label;
-            public Point2D2 Position;
+            public Double2 Position;
             public string Text;
             public bool IsBold;
             public bool IsItalic;

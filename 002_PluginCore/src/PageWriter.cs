@@ -212,7 +212,7 @@ internal sealed class PageWriter
         canWriteGeom = true;
     }
 
-    public void AddLink(Point2D2 from, Point2D2 to)
+    public void AddLink(Double2 from, Double2 to)
     {
         if (!canWriteGeom)
         {
@@ -235,22 +235,22 @@ internal sealed class PageWriter
         // an offsetX of 2 times the offset.
         double x = MathUtil.PointsToMm(page.GetStartPoint().X) / 1000d;
         double y = MathUtil.PointsToMm(page.GetStartPoint().Y) / 1000d;
-        Point2D2 origin = new Point2D2(Math.Truncate(x), Math.Truncate(y));
+        Double2 origin = new Double2(Math.Truncate(x), Math.Truncate(y));
         double offsetX = (int)Math.Truncate(x * scale) * Configuration.GetOffset();
         double offsetY = (int)Math.Truncate(y * scale) * Configuration.GetOffset();
 
         // Moves the page back to the origin of its sheet
-        Point2D2 shift = new Point2D2(MathUtil.MmToPoints(origin.X) * 1000d, MathUtil.MmToPoints(origin.Y) * 1000d);
+        Double2 shift = new Double2(MathUtil.MmToPoints(origin.X) * 1000d, MathUtil.MmToPoints(origin.Y) * 1000d);
         // The page is translated in place before its points and extent are read, so the written
         // coordinates are relative to the cell origin.
         page.Translate(-shift);
 
         AffineTransform trail = page.GetTrail();
-        Point2D2 start = new Point2D2(page.GetStartPoint().X, page.GetStartPoint().Y);
-        Point2D2 end = new Point2D2(page.GetEndPoint().X, page.GetEndPoint().Y);
+        Double2 start = new Double2(page.GetStartPoint().X, page.GetStartPoint().Y);
+        Double2 end = new Double2(page.GetEndPoint().X, page.GetEndPoint().Y);
         bool hasExtent = page.GetExtent() != null;
-        Point2D2 min = Point2D2.Zero();
-        Point2D2 max = Point2D2.Zero();
+        Double2 min = Double2.Zero();
+        Double2 max = Double2.Zero();
         if (hasExtent)
         {
             min = page.GetExtent().Min;
@@ -342,7 +342,7 @@ internal sealed class PageWriter
         else if (element is EllipticArc)
         {
             // Draws the arc as a chain of line segments
-            List<Point2D2> points = new List<Point2D2>();
+            List<Double2> points = new List<Double2>();
             List<int> orders = new List<int>();
             ((EllipticArc)element).CollectGeometry(ref points, ref orders, new BoundingBox4());
             // The collected points come in pairs, each pair being one segment. The order value is
@@ -371,12 +371,12 @@ internal sealed class PageWriter
         double width = Configuration.GetThreshold();
         // This flag is always true for arcs.
         bool closed = true;
-        Point2D2 start = transform.Transform(arc.StartPoint);
-        Point2D2 end = transform.Transform(arc.EndPoint);
-        Point2D2 center = transform.Transform(arc.Center);
-        Point2D2 checkedStart = start;
-        Point2D2 checkedEnd = end;
-        Point2D2 checkedCenter = center;
+        Double2 start = transform.Transform(arc.StartPoint);
+        Double2 end = transform.Transform(arc.EndPoint);
+        Double2 center = transform.Transform(arc.Center);
+        Double2 checkedStart = start;
+        Double2 checkedEnd = end;
+        Double2 checkedCenter = center;
         if (bounds != null)
         {
             if (!bounds.Contains(checkedStart) || !bounds.Contains(checkedEnd) || !bounds.Contains(checkedCenter))
@@ -402,18 +402,18 @@ internal sealed class PageWriter
         int color = Configuration.GetIsEnabled() ? ToArgb(Configuration.GetOrigin(), 1d) : ColorAbgr(line.Order);
         double width = Configuration.GetThreshold();
         bool locked = Configuration.GetIsVisible();
-        Point2D2 start = transform.Transform(line.Start);
-        Point2D2 end = transform.Transform(line.End);
+        Double2 start = transform.Transform(line.Start);
+        Double2 end = transform.Transform(line.End);
         writer.Write(StringResolver.Decode(344100239)).Write(color).Write(width).Write(locked)
             .Write(start).Write(end).FinishLine();
     }
 
     // Signed area of a closed polygon
-    private static double SignedArea(List<Point2D2> polygon)
+    private static double SignedArea(List<Double2> polygon)
     {
         // This uses the shoelace sum, which is positive for counter-clockwise points. For example,
         // (0,0), (1,0), (0,1) gives 0.5. The input list is not extended, and an empty list throws.
-        List<Point2D2> points = polygon.Select(point => new Point2D2(point)).ToList();
+        List<Double2> points = polygon.Select(point => new Double2(point)).ToList();
         points.Add(points.First());
         double sum = 0d;
         for (int i = 0; i < points.Count - 1; i++)
@@ -423,9 +423,9 @@ internal sealed class PageWriter
         return 0.5 * sum;
     }
 
-    private static double TriangleArea((Point2D2, Point2D2, Point2D2) triangle)
+    private static double TriangleArea((Double2, Double2, Double2) triangle)
     {
-        List<Point2D2> points = new List<Point2D2>();
+        List<Double2> points = new List<Double2>();
         points.Add(triangle.Item1);
         points.Add(triangle.Item2);
         points.Add(triangle.Item3);
@@ -444,20 +444,20 @@ internal sealed class PageWriter
     }
 
     // Chains directed edges into closed outlines
-    private static List<List<Point2D2>> BuildOutlines(IReadOnlyList<Point2D2> points, ICollection<(int, int)> edges)
+    private static List<List<Double2>> BuildOutlines(IReadOnlyList<Double2> points, ICollection<(int, int)> edges)
     {
         // Without edges there is no outline. Otherwise the first edge is the one with the lowest
         // start index, because the caller sorts them.
         if (edges.Count == 0)
         {
-            return new List<List<Point2D2>>();
+            return new List<List<Double2>>();
         }
 
         Dictionary<int, List<int>> nextIndices = edges
             .GroupBy(edge => edge.Item1)
             .ToDictionary(group => group.Key, group => group.Select(edge => edge.Item2).ToList());
-        List<List<Point2D2>> outlines = new List<List<Point2D2>>();
-        List<Point2D2> outline = new List<Point2D2>();
+        List<List<Double2>> outlines = new List<List<Double2>>();
+        List<Double2> outline = new List<Double2>();
 
         (int, int) current = edges.First();
         RemoveEdge(nextIndices, current.Item1, current.Item2);
@@ -482,7 +482,7 @@ internal sealed class PageWriter
             else
             {
                 outlines.Add(outline);
-                outline = new List<Point2D2>();
+                outline = new List<Double2>();
                 if (nextIndices.Count > 0)
                 {
                     KeyValuePair<int, List<int>> start = nextIndices.First();
@@ -501,16 +501,16 @@ internal sealed class PageWriter
     }
 
     // Finds the outer outlines of a triangle mesh
-    private static List<List<Point2D2>> FindOutlines(List<Point2D2> points, List<int> triangleIndices)
+    private static List<List<Double2>> FindOutlines(List<Double2> points, List<int> triangleIndices)
     {
         if (!triangleIndices.Any())
         {
-            return new List<List<Point2D2>>();
+            return new List<List<Double2>>();
         }
 
         // Points at the same place share one index
         Dictionary<int, int> indexRemap = new Dictionary<int, int>();
-        Dictionary<Point2D2, int> firstIndex = new Dictionary<Point2D2, int>();
+        Dictionary<Double2, int> firstIndex = new Dictionary<Double2, int>();
         for (int i = 0; i < points.Count; i++)
         {
             int existing;
@@ -538,7 +538,7 @@ internal sealed class PageWriter
         }
 
         // All triangles are turned counter-clockwise
-        List<(Point2D2, Point2D2, Point2D2)> corners = triangles.ConvertAll(t => (points[t.Item1], points[t.Item2], points[t.Item3]));
+        List<(Double2, Double2, Double2)> corners = triangles.ConvertAll(t => (points[t.Item1], points[t.Item2], points[t.Item3]));
         // Every triangle is turned counter-clockwise first, or the twin test below would miss
         // shared edges. A zero-area triangle is kept in its given order.
         for (int i = 0; i < corners.Count; i++)
@@ -573,12 +573,12 @@ internal sealed class PageWriter
             return;
         }
 
-        Point2D2 uv0 = Point2D2.Zero();
-        Point2D2 uv1 = Point2D2.Zero();
-        Point2D2 uv2 = Point2D2.Zero();
-        Point2D2 corner0 = Point2D2.Zero();
-        Point2D2 corner1 = Point2D2.Zero();
-        Point2D2 corner2 = Point2D2.Zero();
+        Double2 uv0 = Double2.Zero();
+        Double2 uv1 = Double2.Zero();
+        Double2 uv2 = Double2.Zero();
+        Double2 corner0 = Double2.Zero();
+        Double2 corner1 = Double2.Zero();
+        Double2 corner2 = Double2.Zero();
         int fillColor = ColorAbgr(region.Layer);
         int lineColor = ColorAbgr(region.Order);
         if (Configuration.GetIsEnabled())
@@ -627,13 +627,13 @@ internal sealed class PageWriter
         // AddImage may insert a line, so it runs before this region's line is written.
         int imageIndex = region.ImageData != null ? AddImage(region.ImageData) : -1;
 
-        List<Point2D2> points = region.Points.ConvertAll<Point2D2>(transform.Transform);
-        List<List<Point2D2>> outlines = FindOutlines(points, region.TriangleIndices);
+        List<Double2> points = region.Points.ConvertAll<Double2>(transform.Transform);
+        List<List<Double2>> outlines = FindOutlines(points, region.TriangleIndices);
 
         if (imageIndex >= 0)
         {
             // V is flipped, so an anchor of (0.25, 0.1) becomes (0.25, 0.9).
-            List<Point2D2> anchors = region.Anchors.Select(anchor => new Point2D2(anchor.X, 1d - anchor.Y)).ToList();
+            List<Double2> anchors = region.Anchors.Select(anchor => new Double2(anchor.X, 1d - anchor.Y)).ToList();
             if (anchors.Count > 0 && region.TriangleIndices.Count >= 3)
             {
                 // The first triangle's three vertices fix the image mapping. Anchors use the same
@@ -648,16 +648,16 @@ internal sealed class PageWriter
             else
             {
                 // Stretches the image over the bounding box
-                uv0 = new Point2D2(0d, 0d);
-                uv1 = new Point2D2(1d, 0d);
-                uv2 = new Point2D2(0d, 1d);
+                uv0 = new Double2(0d, 0d);
+                uv1 = new Double2(1d, 0d);
+                uv2 = new Double2(0d, 1d);
                 // This branch needs at least one point, because Min and Max throw on an empty
                 // list. The three corners span the bounding box along X and Y.
-                Point2D2 min = new Point2D2(points.Min(point => point.X), points.Min(point => point.Y));
-                Point2D2 max = new Point2D2(points.Max(point => point.X), points.Max(point => point.Y));
-                corner0 = new Point2D2(min.X, min.Y);
-                corner1 = new Point2D2(max.X, min.Y);
-                corner2 = new Point2D2(min.X, max.Y);
+                Double2 min = new Double2(points.Min(point => point.X), points.Min(point => point.Y));
+                Double2 max = new Double2(points.Max(point => point.X), points.Max(point => point.Y));
+                corner0 = new Double2(min.X, min.Y);
+                corner1 = new Double2(max.X, min.Y);
+                corner2 = new Double2(min.X, max.Y);
             }
         }
 
@@ -678,7 +678,7 @@ internal sealed class PageWriter
             return;
         }
 
-        Point2D2 position = transform.Transform(glyph.Position);
+        Double2 position = transform.Transform(glyph.Position);
         if (GeometryHelpers.IsNonFinite(position))
         {
             return;
@@ -699,14 +699,14 @@ internal sealed class PageWriter
             if (bounds != null && glyph.Kind == Glyph.GlyphKind.Left)
             {
                 // Skips text that reaches outside the bounds
-                List<Point2D2> corners = new List<Point2D2>
+                List<Double2> corners = new List<Double2>
                 {
-                    new Point2D2(position.X, position.Y),
-                    new Point2D2(position.X, position.Y + height),
-                    new Point2D2(position.X + width, position.Y),
-                    new Point2D2(position.X + width, position.Y + height)
+                    new Double2(position.X, position.Y),
+                    new Double2(position.X, position.Y + height),
+                    new Double2(position.X + width, position.Y),
+                    new Double2(position.X + width, position.Y + height)
                 };
-                foreach (Point2D2 corner in corners)
+                foreach (Double2 corner in corners)
                 {
                     if (!bounds.Contains(corner))
                     {
@@ -724,7 +724,7 @@ internal sealed class PageWriter
         }
 
         int color = Configuration.GetIsEnabled() ? ToArgb(Configuration.GetOrigin(), 1d) : ColorAbgr(glyph.Order);
-        Point2D2 anchor = position;
+        Double2 anchor = position;
         // The alignment codes are 0 for left, 1 for center and 2 for right. Any other kind is
         // written as 0.
         int alignment = 0;
@@ -759,12 +759,12 @@ internal sealed class PageWriter
             text = ReplaceKeyWithunicodeString(text);
         }
 
-        List<Point2D2> path = new List<Point2D2>();
+        List<Double2> path = new List<Double2>();
         if (glyph.Paths != null && glyph.Paths.Any())
         {
             // Only the first path is written.
             path = glyph.Paths[0];
-            path = path.ConvertAll<Point2D2>(transform.Transform);
+            path = path.ConvertAll<Double2>(transform.Transform);
         }
 
         writer.Write(StringResolver.Decode(344100257)).Write(color).Write(fontIndex).Write(anchor).Write(alignment)

@@ -24,7 +24,7 @@ internal sealed class ParallelTableBuilder
     /// Copies the marker hashes in order, then builds the three tables in parallel. Each index is
     /// written by exactly one iteration, so the writes do not share slots.
     /// </summary>
-    public ParallelTableBuilder(EntityBundle source, Point2D2 options)
+    public ParallelTableBuilder(EntityBundle source, Double2 options)
     {
         NameHashes = new uint[source.markers.Count];
         ValueHashes = new uint[source.markers.Count];

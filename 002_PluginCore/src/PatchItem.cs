@@ -7,7 +7,7 @@ internal sealed class PatchItem : ViewScale {
 	/// <summary>
 	/// Index, channel and data arrays are shared with the package, not copied.
 	/// </summary>
-	public PatchItem (ModelPayload package, Point2D2 origin) : base(package.header, origin, 1000) {
+	public PatchItem (ModelPayload package, Double2 origin) : base(package.header, origin, 1000) {
 		this.Data = package.rawData;
 		this.LocalVertices = new FloatVector3[package.items.Length];
 		for (int i = 0; i<LocalVertices.Length; i++) {

@@ -7,7 +7,7 @@ using System.Collections.Generic;
 internal static class PathGeometry2
 {
     // Compute contour defined by the given multi_edges.
-    public static List<Point2D2> ComputeConvexHull(List<Point2D2> multi_edges, double g_arg_tolerance)
+    public static List<Double2> ComputeConvexHull(List<Double2> multi_edges, double g_arg_tolerance)
     {
         // Find the lowest point.
         int min_p = 0;
@@ -23,16 +23,16 @@ internal static class PathGeometry2
 
     // Compute convex hull of the multi_edges.
     // Reference: http://en.wikipedia.org/wiki/Gift_wrapping_algorithm
-    static List<Point2D2> ComputeConvexHull(List<Point2D2> multi_edges, int start_point,
+    static List<Double2> ComputeConvexHull(List<Double2> multi_edges, int start_point,
                                              double g_arg_tolerance)
     {
         // Result.
-        Point2D2 min_p = multi_edges[start_point];
+        Double2 min_p = multi_edges[start_point];
         // The walk starts heading along +X from the lowest point, so the first turn picks the
         // point with the smallest angle to the right, giving a counter-clockwise hull.
-        Point2D2 dir = new Point2D2(1.0, 0.0);
+        Double2 dir = new Double2(1.0, 0.0);
 
-        List<Point2D2> result = new List<Point2D2>();
+        List<Double2> result = new List<Double2>();
 
         // Caps the walk at one pass per input point, so a tolerance that never lets the hull close
         // still ends.
@@ -42,13 +42,13 @@ internal static class PathGeometry2
             result.Add(min_p);
 
             // Detect the point whose normalized angle to dir is minimal.
-            Point2D2 new_min_p = new Point2D2(); // Initialization to avoid warnings.
+            Double2 new_min_p = new Double2(); // Initialization to avoid warnings.
             // Points closer than the tolerance to the current one are skipped; if none remain,
             // max_cos keeps this sentinel and the loop stops.
             double max_cos = Double.MinValue;
-            foreach (Point2D2 p in multi_edges)
+            foreach (Double2 p in multi_edges)
             {
-                Point2D2 e = p - min_p;
+                Double2 e = p - min_p;
                 double dist = e.Length();
                 if (dist >= g_arg_tolerance)
                 {
@@ -71,22 +71,22 @@ internal static class PathGeometry2
             if (result.Count > 1)
             {
                 // Detect a nearly straight configuration.
-                if (Point2D2.Normalized(result[0] - min_p).Dot(dir) >= max_cos - g_arg_tolerance)
+                if (Double2.Normalized(result[0] - min_p).Dot(dir) >= max_cos - g_arg_tolerance)
                     break;
             }
 
-            dir = Point2D2.Normalized(new_min_p - min_p);
+            dir = Double2.Normalized(new_min_p - min_p);
             min_p = new_min_p;
         }
         return result;
     }
 
     // Compute simple polygons implied by the given multi_edges.
-    public static List<Point2D2> BuildOutline(List<Point2D2> multi_edges)
+    public static List<Double2> BuildOutline(List<Double2> multi_edges)
     {
         // Empty input gives an empty outline rather than failing in the hull search.
         if (multi_edges.Count == 0)
-            return new List<Point2D2>();
+            return new List<Double2>();
 
         BoundingBox4 bounds = new BoundingBox4();
         int min_p = 0;
@@ -104,21 +104,21 @@ internal static class PathGeometry2
         double max_error_shortening = Math.Max(bounds.Max.X - bounds.Min.X, bounds.Max.Y - bounds.Min.Y) * 0.005;
         double error_shortening = max_error_shortening * 0.05;
 
-        List<Point2D2> initial_contour = ComputeConvexHull(multi_edges, min_p, 1e-05);
+        List<Double2> initial_contour = ComputeConvexHull(multi_edges, min_p, 1e-05);
         // Fewer than three hull points do not form a polygon, so the partial hull is returned as
         // is.
         if (initial_contour.Count < 3) // Failed.
             return initial_contour;
 
-        List<Point2D2> final_contour = new List<Point2D2>();
+        List<Double2> final_contour = new List<Double2>();
 
         // Connect the isolated segments into contours.
         for (int i = 0; i < initial_contour.Count; i++)
         {
-            Point2D2 p1 = initial_contour[i];
+            Double2 p1 = initial_contour[i];
             // p2 is the previous hull point, so the ray p2 to p1 runs along the hull edge that
             // ends at p1.
-            Point2D2 p2 = initial_contour[(i - 1 + initial_contour.Count) % initial_contour.Count];
+            Double2 p2 = initial_contour[(i - 1 + initial_contour.Count) % initial_contour.Count];
 
             bool s = false;
             // multi_edges holds segments as consecutive point pairs (j, j+1); an odd count makes j
@@ -143,23 +143,23 @@ internal static class PathGeometry2
             }
 
             // Connect p1 with a point which do not intersect with any edge.
-            List<Point2D2> local_contour = new List<Point2D2>();
+            List<Double2> local_contour = new List<Double2>();
             bool new_points = false;
             // Caps the detour at one step per input point so a cycle among segments cannot loop
             // forever.
             while (local_contour.Count < multi_edges.Count)
             {
-                Point2D2 new_point = new Point2D2(0.0, 0.0);
-                Point2D2 new_p_temp = new_point;
-                Point2D2 ray_start = p2;
-                Point2D2 ray_end = p1;
-                Point2D2 ray_vec = p1 - p2;
+                Double2 new_point = new Double2(0.0, 0.0);
+                Double2 new_p_temp = new_point;
+                Double2 ray_start = p2;
+                Double2 ray_end = p1;
+                Double2 ray_vec = p1 - p2;
                 // The ray is pushed past p1 by max_error_shortening so segments that only just
                 // fail to reach p1 still count as hit.
-                Point2D2 ray_vec_new = Point2D2.Normalized(ray_vec) * max_error_shortening;
+                Double2 ray_vec_new = Double2.Normalized(ray_vec) * max_error_shortening;
                 ray_end += ray_vec_new;
-                Point2D2 lower_p = ray_start;
-                Point2D2 higher_p = ray_start;
+                Double2 lower_p = ray_start;
+                Double2 higher_p = ray_start;
                 if (ray_end.X < ray_start.X)
                     lower_p.X = ray_end.X;
                 else
@@ -173,14 +173,14 @@ internal static class PathGeometry2
                 double min_angle = double.MaxValue;
                 for (int k = 0; k < multi_edges.Count; k += 2)
                 {
-                    Point2D2 q1 = multi_edges[k];
-                    Point2D2 q2 = multi_edges[k + 1];
+                    Double2 q1 = multi_edges[k];
+                    Double2 q2 = multi_edges[k + 1];
 
                     double dist_q1_p1 = q1.DistanceTo(p1);
                     double dist_q2_p1 = q2.DistanceTo(p1);
 
                     // If q1 or q2 is near to p1, do not calculate segment distance.
-                    Point2D2 interection;
+                    Double2 interection;
                     // Endpoints within max_error_shortening of p1 snap to that endpoint, avoiding
                     // unstable intersections of nearly touching segments.
                     if (dist_q1_p1 < dist_q2_p1 && dist_q1_p1 < max_error_shortening)
@@ -190,14 +190,14 @@ internal static class PathGeometry2
                     else
                     {
                         // Adjust segment length.
-                        Point2D2 vec_new = Point2D2.Normalized(q2 - q1) * max_error_shortening;
+                        Double2 vec_new = Double2.Normalized(q2 - q1) * max_error_shortening;
                         // Each candidate segment is lengthened at both ends by the same margin as
                         // the ray, for the same reason.
                         q1 -= vec_new;
                         q2 += vec_new;
 
-                        Point2D2 lower_q = q1;
-                        Point2D2 higher_q = q1;
+                        Double2 lower_q = q1;
+                        Double2 higher_q = q1;
                         if (q2.X < q1.X)
                             lower_q.X = q2.X;
                         else
@@ -218,14 +218,14 @@ internal static class PathGeometry2
 
                         // The intersection of the two infinite lines must lie within the stretched
                         // ray and the stretched segment; otherwise it is discarded.
-                        if (Point2D2.Dot(ray_vec, interection - ray_start) < 0.0 ||
-                            Point2D2.Dot(ray_vec, interection - ray_end) > 0.0 ||
-                            Point2D2.Dot(q2 - q1, interection - q1) < 0.0 ||
-                            Point2D2.Dot(q2 - q1, interection - q2) > 0.0)
+                        if (Double2.Dot(ray_vec, interection - ray_start) < 0.0 ||
+                            Double2.Dot(ray_vec, interection - ray_end) > 0.0 ||
+                            Double2.Dot(q2 - q1, interection - q1) < 0.0 ||
+                            Double2.Dot(q2 - q1, interection - q2) > 0.0)
                             continue;
                     }
 
-                    Point2D2 ip_vec = interection - p2;
+                    Double2 ip_vec = interection - p2;
                     double dist_s = ip_vec.Length();
 
                     // Hits at the ray start are ignored unless they are p1 itself, so the walk
@@ -328,34 +328,34 @@ internal static class PathGeometry2
         return final_contour;
     }
 
-    public static List<List<Point2D2>> JoinSegments(
-                                         List<Point2D2> multi_edges, double g_arg_tolerance)
+    public static List<List<Double2>> JoinSegments(
+                                         List<Double2> multi_edges, double g_arg_tolerance)
     {
         // Fewer than two points cannot make one segment. A trailing odd point is ignored because
         // of the integer division below.
         if (multi_edges.Count < 2)
-            return new List<List<Point2D2>>();
+            return new List<List<Double2>>();
 
-        List<List<Point2D2>> multi_edge_network = new List<List<Point2D2>>();
+        List<List<Double2>> multi_edge_network = new List<List<Double2>>();
 
         for (int i = 0; i < multi_edges.Count / 2; i++)
         {
             // Look for new edges and add them as temporary chains.
-            List<Point2D2> new_edge = new List<Point2D2>();
+            List<Double2> new_edge = new List<Double2>();
             new_edge.Add(multi_edges[i * 2]);
             new_edge.Add(multi_edges[i * 2 + 1]);
             multi_edge_network.Add(new_edge);
         }
 
         // Connect the chains to networks.
-        List<List<Point2D2>> multi_edge_networks = new List<List<Point2D2>>();
+        List<List<Double2>> multi_edge_networks = new List<List<Double2>>();
 
         // Chains are popped and merged; a merged chain goes back on the work list so it can join
         // others, and the loop ends when nothing more connects.
         while (multi_edge_network.Count > 0)
         {
             // Look for an edges chain and separate it from the list.
-            List<Point2D2> this_edge_network = multi_edge_network[multi_edge_network.Count - 1];
+            List<Double2> this_edge_network = multi_edge_network[multi_edge_network.Count - 1];
             multi_edge_network.RemoveAt(multi_edge_network.Count - 1);
 
             bool new_network = true;
@@ -363,7 +363,7 @@ internal static class PathGeometry2
             // Look for edge networks with a common endpoint.
             for (int j = multi_edge_networks.Count - 1; j >= 0; j--)
             {
-                List<Point2D2> test_net = multi_edge_networks[j];
+                List<Double2> test_net = multi_edge_networks[j];
 
                 bool u1 = test_net[0].DistanceTo(this_edge_network[0]) < g_arg_tolerance;
                 bool u2 = test_net[0].DistanceTo(this_edge_network[this_edge_network.Count - 1]) < g_arg_tolerance;
@@ -400,9 +400,9 @@ internal static class PathGeometry2
         }
 
         // Drop the closing point of each closed contour.
-        foreach (List<Point2D2> multi_edge in multi_edge_networks)
+        foreach (List<Double2> multi_edge in multi_edge_networks)
         {
-            Point2D2 p = multi_edge[0];
+            Double2 p = multi_edge[0];
             // A chain whose ends meet within the tolerance is a closed loop, and its repeated last
             // point is dropped.
             if (p.DistanceTo(multi_edge[multi_edge.Count - 1]) < g_arg_tolerance)

@@ -22,7 +22,7 @@ internal sealed class PointIndexer
 		return null;
 	}
 
-	public static int[] ToIndices(List<List<Point2D2>> contours, ComparisonKind kind)
+	public static int[] ToIndices(List<List<Double2>> contours, ComparisonKind kind)
 	{
 		// 2D points are lifted to z = 0.
 		return ToIndices(contours.Select(points => points.Select(point => new Vector3D(point.X, point.Y, 0.0)).ToList()).ToList(), kind);
@@ -33,11 +33,11 @@ internal sealed class PointIndexer
 		return ComputeIndices(contours, 3, kind);
 	}
 
-	public static int[] ComputeIndices(List<List<Point2D2>> contours, int polygonSize, out List<Point2D2> addedPoints, ComparisonKind kind)
+	public static int[] ComputeIndices(List<List<Double2>> contours, int polygonSize, out List<Double2> addedPoints, ComparisonKind kind)
 	{
 		List<Vector3D> outPoints;
 		int[] result = ComputeIndices(contours.Select(points => points.Select(point => new Vector3D(point.X, point.Y, 0.0)).ToList()).ToList(), polygonSize, out outPoints, kind);
-		addedPoints = outPoints.Select(vector => new Point2D2(vector.X, vector.Y)).ToList();
+		addedPoints = outPoints.Select(vector => new Double2(vector.X, vector.Y)).ToList();
 		return result;
 	}
 

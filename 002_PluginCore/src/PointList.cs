@@ -9,12 +9,12 @@ using System.Xml.Linq;
 internal sealed class PointList
 {
 	#region Fields
-	private List<Point2D2> basePointCoordinates = new List<Point2D2>();
+	private List<Double2> basePointCoordinates = new List<Double2>();
 	#endregion
 
 	#region Constructor
 
-	public PointList(List<Point2D2> list)
+	public PointList(List<Double2> list)
 	{
 		SetBasePointCoordinates(list);
 	}
@@ -27,7 +27,7 @@ internal sealed class PointList
 	/// <summary>
 	/// The empty list given to the chained constructor is the one the two points are added to.
 	/// </summary>
-	public PointList(Point2D2 cooridnatepoints1, Point2D2 cooridnatepoints2) : this(new List<Point2D2>())
+	public PointList(Double2 cooridnatepoints1, Double2 cooridnatepoints2) : this(new List<Double2>())
 	{
 		GetPoints().Add(cooridnatepoints1);
 		GetPoints().Add(cooridnatepoints2);
@@ -37,7 +37,7 @@ internal sealed class PointList
 
 	#region Properties
 
-	public List<Point2D2> GetPoints()
+	public List<Double2> GetPoints()
 	{
 		return basePointCoordinates;
 	}
@@ -46,27 +46,27 @@ internal sealed class PointList
 	/// <summary>
 	/// The list is stored by reference, so later changes by the caller show up in this point list.
 	/// </summary>
-	private void SetBasePointCoordinates(List<Point2D2> list)
+	private void SetBasePointCoordinates(List<Double2> list)
 	{
 		basePointCoordinates = list;
 	}
-	public Point2D2 GetCentroid()
+	public Double2 GetCentroid()
 	{
-		Point2D2 coordinatePoints = new Point2D2(0.0, 0.0);
-		foreach (Point2D2 Current in GetPoints())
+		Double2 coordinatePoints = new Double2(0.0, 0.0);
+		foreach (Double2 Current in GetPoints())
 		{
 			coordinatePoints.X += Current.X;
 			coordinatePoints.Y += Current.Y;
 		}
 		// With no points the count is zero and both coordinates become NaN, since 0.0 / 0 is NaN.
-		coordinatePoints.X /= (double)GetPoints().Count<Point2D2>();
-		coordinatePoints.Y /= (double)GetPoints().Count<Point2D2>();
+		coordinatePoints.X /= (double)GetPoints().Count<Double2>();
+		coordinatePoints.Y /= (double)GetPoints().Count<Double2>();
 		return coordinatePoints;
 	}
 	public XElement ToXElement()
 	{
 		XElement xElement = new XElement(StringResolver.Decode(344089688));
-		foreach (Point2D2 current in GetPoints())
+		foreach (Double2 current in GetPoints())
 		{
 
 			XElement xElement2 = new XElement(StringResolver.Decode(344111649));
@@ -81,12 +81,12 @@ internal sealed class PointList
 	{
 		return new PointList(xElement.Elements().Select(element =>
 		{
-			Point2D2 cp = default(Point2D2);
+			Double2 cp = default(Double2);
 			// Parsing uses the invariant culture to match the culture-independent values written
 			// by SetAttributeValue; a missing attribute throws.
 			cp.X = double.Parse(element.Attribute(StringResolver.Decode(344109379)).Value, NumberFormatInfo.InvariantInfo);
 			cp.Y = double.Parse(element.Attribute(StringResolver.Decode(344109387)).Value, NumberFormatInfo.InvariantInfo);
 			return cp;
-		}).ToList<Point2D2>());
+		}).ToList<Double2>());
 	}
 }

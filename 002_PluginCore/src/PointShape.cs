@@ -1,14 +1,14 @@
 using System.Collections.Generic;
 
 internal sealed class PointShape : SheetElement {
-	public Point2D2 Position;
-	public PointShape (Point2D2 position) {
+	public Double2 Position;
+	public PointShape (Double2 position) {
 		this.Position = position;
 	}
 	public override string ToString () {
 		return ((StringResolver.Decode(344110189) + this.Position.X.ToString()) + StringResolver.Decode(344073742)) + this.Position.Y.ToString();
 	}
-	public override void SetPoint (Point2D2 offset) {
+	public override void SetPoint (Double2 offset) {
 		this.Position += offset;
 	}
 	public override void SetScale (double scale) {
@@ -20,7 +20,7 @@ internal sealed class PointShape : SheetElement {
 	/// <summary>
 	/// A point contributes no mesh geometry.
 	/// </summary>
-	public override void CollectGeometry (ref List<Point2D2> points, ref List<int> indices, BoundingBox4 bounds) {}
+	public override void CollectGeometry (ref List<Double2> points, ref List<int> indices, BoundingBox4 bounds) {}
 	/// <summary>
 	/// The depth attribute is written only when requested; a null item is ignored by XElement.
 	/// </summary>
@@ -32,6 +32,6 @@ internal sealed class PointShape : SheetElement {
 	/// throws.
 	/// </summary>
 	internal static PointShape FromXml (System.Xml.Linq.XElement element) {
-		return new PointShape(Point2D2.Parse(element.Attribute((System.Xml.Linq.XName)StringResolver.Decode(344066242)).Value));
+		return new PointShape(Double2.Parse(element.Attribute((System.Xml.Linq.XName)StringResolver.Decode(344066242)).Value));
 	}
 }

@@ -10,7 +10,7 @@ using System.Xml.Linq;
 /// </summary>
 internal sealed class Polygon
 {
-    private List<Point2D2> vertices = new List<Point2D2>();
+    private List<Double2> vertices = new List<Double2>();
 
     private BoundingBox4 bounds = new BoundingBox4();
 
@@ -18,23 +18,23 @@ internal sealed class Polygon
     {
     }
 
-    public Polygon(List<Point2D2> coordinates)
+    public Polygon(List<Double2> coordinates)
     {
         // The given list is kept, not copied, so later changes by the caller also change the
         // vertices, but not the bounds.
         SetVertices(coordinates);
-        foreach (Point2D2 item in coordinates)
+        foreach (Double2 item in coordinates)
         {
             bounds.ExpandToInclude(item);
         }
     }
 
-    public List<Point2D2> GetVertices()
+    public List<Double2> GetVertices()
     {
         return vertices;
     }
 
-    private void SetVertices(List<Point2D2> coordinates)
+    private void SetVertices(List<Double2> coordinates)
     {
         vertices = coordinates;
     }
@@ -49,12 +49,12 @@ internal sealed class Polygon
         bounds = box;
     }
 
-    public Point2D2 GetCentroid()
+    public Double2 GetCentroid()
     {
         // Vertex average, not area centroid: for (0,0),(2,0),(2,2),(0,2) it is (1,1). An empty
         // polygon gives NaN from 0/0.
-        Point2D2 centroid = new Point2D2(0.0, 0.0);
-        foreach (Point2D2 vertex in GetVertices())
+        Double2 centroid = new Double2(0.0, 0.0);
+        foreach (Double2 vertex in GetVertices())
         {
             centroid.X += vertex.X;
             centroid.Y += vertex.Y;
@@ -84,20 +84,20 @@ internal sealed class Polygon
         // Includes the closing edge, so a unit square gives 4.
         for (int i = 0; i < GetVertices().Count; i++)
         {
-            Point2D2 next = GetVertices()[(i + 1) % GetVertices().Count];
+            Double2 next = GetVertices()[(i + 1) % GetVertices().Count];
             result += next.DistanceTo(GetVertices()[i]);
         }
 
         return result;
     }
 
-    public void AddVertex(Point2D2 point)
+    public void AddVertex(Double2 point)
     {
         bounds.ExpandToInclude(point);
         vertices.Add(point);
     }
 
-    private bool ContainsPoint(Point2D2 point)
+    private bool ContainsPoint(Double2 point)
     {
         if (GetVertices().Count <= 2)
         {
@@ -105,8 +105,8 @@ internal sealed class Polygon
         }
 
         bool inside = false;
-        Point2D2 previous = GetVertices()[GetVertices().Count - 1];
-        Point2D2 current = GetVertices()[0];
+        Double2 previous = GetVertices()[GetVertices().Count - 1];
+        Double2 current = GetVertices()[0];
         bool previousAbove = previous.Y >= point.Y;
         // Starting at 1 leaves the edge ending at the last vertex unchecked.
         for (int i = 1; i < GetVertices().Count; i++)
@@ -125,7 +125,7 @@ internal sealed class Polygon
         return inside;
     }
 
-    public bool IsPointInside(Point2D2 point)
+    public bool IsPointInside(Double2 point)
     {
         bool inside = false;
         // Fewer than three vertices never contain a point.
@@ -134,12 +134,12 @@ internal sealed class Polygon
             return false;
         }
 
-        Point2D2 previous = new Point2D2(GetVertices()[GetVertices().Count - 1].X, GetVertices()[GetVertices().Count - 1].Y);
+        Double2 previous = new Double2(GetVertices()[GetVertices().Count - 1].X, GetVertices()[GetVertices().Count - 1].Y);
         for (int i = 0; i < GetVertices().Count; i++)
         {
-            Point2D2 current = new Point2D2(GetVertices()[i].X, GetVertices()[i].Y);
-            Point2D2 left;
-            Point2D2 right;
+            Double2 current = new Double2(GetVertices()[i].X, GetVertices()[i].Y);
+            Double2 left;
+            Double2 right;
             if (current.X > previous.X)
             {
                 left = previous;
@@ -172,13 +172,13 @@ internal sealed class Polygon
     {
         for (int i = 0; i < vertices.Count; i++)
         {
-            Point2D2 start = vertices[i];
-            Point2D2 end = vertices[(i + 1) % vertices.Count];
+            Double2 start = vertices[i];
+            Double2 end = vertices[(i + 1) % vertices.Count];
             for (int j = 0; j < other.GetVertices().Count; j++)
             {
-                Point2D2 otherStart = other.GetVertices()[j];
-                Point2D2 otherEnd = other.GetVertices()[(j + 1) % other.GetVertices().Count];
-                Point2D2? intersection = IntersectSegments(start, end, otherStart, otherEnd);
+                Double2 otherStart = other.GetVertices()[j];
+                Double2 otherEnd = other.GetVertices()[(j + 1) % other.GetVertices().Count];
+                Double2? intersection = IntersectSegments(start, end, otherStart, otherEnd);
                 if (intersection.HasValue)
                 {
                     return 0;
@@ -186,7 +186,7 @@ internal sealed class Polygon
             }
         }
 
-        foreach (Point2D2 item in GetVertices())
+        foreach (Double2 item in GetVertices())
         {
             if (other.IsPointInside(item))
             {
@@ -194,7 +194,7 @@ internal sealed class Polygon
             }
         }
 
-        foreach (Point2D2 item2 in other.GetVertices())
+        foreach (Double2 item2 in other.GetVertices())
         {
             if (IsPointInside(item2))
             {
@@ -216,23 +216,23 @@ internal sealed class Polygon
         // Corners are added in order around the box so the edges form a closed rectangle.
         Polygon rectangle = new Polygon();
         rectangle.AddVertex(box.Min);
-        rectangle.AddVertex(new Point2D2(box.Min.X, box.Max.Y));
+        rectangle.AddVertex(new Double2(box.Min.X, box.Max.Y));
         rectangle.AddVertex(box.Max);
-        rectangle.AddVertex(new Point2D2(box.Max.X, box.Min.Y));
+        rectangle.AddVertex(new Double2(box.Max.X, box.Min.Y));
         return GetOverlapState(rectangle);
     }
 
-    public static Point2D2? IntersectSegments(Point2D2 firstStart, Point2D2 firstEnd, Point2D2 secondStart, Point2D2 secondEnd)
+    public static Double2? IntersectSegments(Double2 firstStart, Double2 firstEnd, Double2 secondStart, Double2 secondEnd)
     {
-        Point2D2 firstDirection = firstEnd - firstStart;
-        Point2D2 secondDirection = secondEnd - secondStart;
-        Point2D2 offset = secondStart - firstStart;
+        Double2 firstDirection = firstEnd - firstStart;
+        Double2 secondDirection = secondEnd - secondStart;
+        Double2 offset = secondStart - firstStart;
         // Hits within this tolerance of a segment end are rejected, so segments that only touch at
         // endpoints do not count as crossing.
         double tolerance = 2E-05;
-        double firstCross = Point2D2.Dot(offset, new Point2D2(-firstDirection.Y, firstDirection.X));
-        double secondCross = Point2D2.Dot(offset, new Point2D2(-secondDirection.Y, secondDirection.X));
-        double denominator = Point2D2.Dot(firstDirection, new Point2D2(-secondDirection.Y, secondDirection.X));
+        double firstCross = Double2.Dot(offset, new Double2(-firstDirection.Y, firstDirection.X));
+        double secondCross = Double2.Dot(offset, new Double2(-secondDirection.Y, secondDirection.X));
+        double denominator = Double2.Dot(firstDirection, new Double2(-secondDirection.Y, secondDirection.X));
         // The sign of the denominator sets which way the range checks run; both crossing
         // parameters must lie strictly between 0 and the denominator.
         if (denominator > 0.0)
@@ -268,7 +268,7 @@ internal sealed class Polygon
     public XElement ToXml()
     {
         XElement xElement = new XElement(StringResolver.Decode(344111044));
-        foreach (Point2D2 item in GetVertices())
+        foreach (Double2 item in GetVertices())
         {
             XElement xElement2 = new XElement(StringResolver.Decode(344111649));
             xElement2.SetAttributeValue(StringResolver.Decode(344109379), item.X);
@@ -289,9 +289,9 @@ internal sealed class Polygon
         Polygon result = new Polygon();
         foreach (XElement item in element.Elements(StringResolver.Decode(344111649)))
         {
-            // X and Y are joined with a separator into one string for Point2D2.Parse; a missing
+            // X and Y are joined with a separator into one string for Double2.Parse; a missing
             // attribute throws.
-            Point2D2 point = Point2D2.Parse(item.Attribute(StringResolver.Decode(344109379)).Value + StringResolver.Decode(344073742) + item.Attribute(StringResolver.Decode(344109387)).Value);
+            Double2 point = Double2.Parse(item.Attribute(StringResolver.Decode(344109379)).Value + StringResolver.Decode(344073742) + item.Attribute(StringResolver.Decode(344109387)).Value);
             result.AddVertex(point);
         }
 

@@ -6,10 +6,10 @@ internal sealed class PolygonGeometry {
 	public static double Determinant2x2(double a, double b, double c, double d) {
 		return a * d - b * c;
 	}
-	private static bool IsCounterClockwise(Point2D2 a, Point2D2 b, Point2D2 c) {
+	private static bool IsCounterClockwise(Double2 a, Double2 b, Double2 c) {
 		return (c.Y - a.Y) * (b.X - a.X) > (b.Y - a.Y) * (c.X - a.X);
 	}
-	public static bool SegmentsCross(Point2D2 a, Point2D2 b, Point2D2 c, Point2D2 d) {
+	public static bool SegmentsCross(Double2 a, Double2 b, Double2 c, Double2 d) {
 		// Strict test: endpoints exactly on the other segment count as on one side, so touching
 		// segments are not reported as crossing.
 		if (IsCounterClockwise(a, c, d) == IsCounterClockwise(b, c, d)) {
@@ -17,7 +17,7 @@ internal sealed class PolygonGeometry {
 		}
 		return !(IsCounterClockwise(a, b, c) == IsCounterClockwise(a, b, d));
 	}
-	public static Point2D2 IntersectLines(Point2D2 a, Point2D2 b, Point2D2 c, Point2D2 d) {
+	public static Double2 IntersectLines(Double2 a, Double2 b, Double2 c, Double2 d) {
 		double x1 = a.X;
 		double x2 = b.X;
 		double x3 = c.X;
@@ -30,15 +30,15 @@ internal sealed class PolygonGeometry {
 		// or NaN.
 		double x = Determinant2x2(Determinant2x2(x1, y1, x2, y2), x1 - x2, Determinant2x2(x3, y3, x4, y4), x3 - x4) / Determinant2x2(x1 - x2, y1 - y2, x3 - x4, y3 - y4);
 		double y = Determinant2x2(Determinant2x2(x1, y1, x2, y2), y1 - y2, Determinant2x2(x3, y3, x4, y4), y3 - y4) / Determinant2x2(x1 - x2, y1 - y2, x3 - x4, y3 - y4);
-		return new Point2D2(x, y);
+		return new Double2(x, y);
 	}
-	public static Point2D2? TryIntersectSegments(Point2D2 a, Point2D2 b, Point2D2 c, Point2D2 d, double tolerance) {
-		Point2D2 first = b - a;
-		Point2D2 second = d - c;
-		Point2D2 offset = c - a;
-		double firstCross = offset.Dot(new Point2D2(-first.Y, first.X));
-		double secondCross = offset.Dot(new Point2D2(-second.Y, second.X));
-		double denominator = first.Dot(new Point2D2(-second.Y, second.X));
+	public static Double2? TryIntersectSegments(Double2 a, Double2 b, Double2 c, Double2 d, double tolerance) {
+		Double2 first = b - a;
+		Double2 second = d - c;
+		Double2 offset = c - a;
+		double firstCross = offset.Dot(new Double2(-first.Y, first.X));
+		double secondCross = offset.Dot(new Double2(-second.Y, second.X));
+		double denominator = first.Dot(new Double2(-second.Y, second.X));
 		// The sign of the denominator sets which inequality direction bounds both parameters to
 		// (0, 1); the tolerance trims hits near either end.
 		if (denominator > 0.0) {
@@ -59,7 +59,7 @@ internal sealed class PolygonGeometry {
 		double factor = firstCross / denominator;
 		return c + (d - c) * factor;
 	}
-	public static double BoundingDistance(Point2D2 point, Point2D2 min, Point2D2 max) {
+	public static double BoundingDistance(Double2 point, Double2 min, Double2 max) {
 		double dx = Math.Max(0.0, Math.Max(min.X - point.X, point.X - max.X));
 		double dy = Math.Max(0.0, Math.Max(min.Y - point.Y, point.Y - max.Y));
 		return Math.Sqrt(dx * dx + dy * dy);
@@ -69,10 +69,10 @@ internal sealed class PolygonGeometry {
 	/// a path crossing a ring edge, or for an empty point list. A rule of 1 selects even-odd; any
 	/// other value selects non-zero winding.
 	/// </summary>
-	public static int ClassifyContainment(List<Point2D2> points, List<List<Point2D2>> rings, int rule) {
+	public static int ClassifyContainment(List<Double2> points, List<List<Double2>> rings, int rule) {
 		bool evenOdd = rule == 1;
 		// The ray endpoint far away acts as infinity; points beyond it are not handled.
-		Point2D2 far = new Point2D2(1E+30, 1E+30);
+		Double2 far = new Double2(1E+30, 1E+30);
 		bool inside = false;
 		bool outside = false;
 		for (int i = 0; i < points.Count; i++) {
@@ -80,8 +80,8 @@ internal sealed class PolygonGeometry {
 			int count = 0;
 			for (int r = 0; r < rings.Count; r++) {
 				for (int k = 0; k < rings[r].Count; k++) {
-					Point2D2 a = rings[r][k % rings[r].Count];
-					Point2D2 b = rings[r][(k + 1) % rings[r].Count];
+					Double2 a = rings[r][k % rings[r].Count];
+					Double2 b = rings[r][(k + 1) % rings[r].Count];
 					if (SegmentsCross(a, b, points[i], far)) {
 						count += evenOdd || !IsCounterClockwise(points[i], a, b) ? 1 : -1;
 					}
@@ -113,12 +113,12 @@ internal sealed class PolygonGeometry {
 		}
 		return 0;
 	}
-	public static bool HasPositiveArea(List<Point2D2> points) {
+	public static bool HasPositiveArea(List<Double2> points) {
 		// True when the signed area is negative, i.e. for clockwise order under the usual y-up
 		// convention.
 		return SignedArea(points) < 0.0;
 	}
-	public static double SignedArea(List<Point2D2> points) {
+	public static double SignedArea(List<Double2> points) {
 		double sum = 0.0;
 		int i = 0;
 		while (i < points.Count) {
@@ -127,14 +127,14 @@ internal sealed class PolygonGeometry {
 		}
 		return 0.5 * sum;
 	}
-	public static Point2D2? IntersectSegments(Point2D2 a, Point2D2 b, Point2D2 c, Point2D2 d) {
-		Point2D2? factors = SolveIntersection(a, b, c, d);
+	public static Double2? IntersectSegments(Double2 a, Double2 b, Double2 c, Double2 d) {
+		Double2? factors = SolveIntersection(a, b, c, d);
 		if (!factors.HasValue) {
 			return null;
 		}
-		return new Point2D2(a.X + factors.Value.X * (b.X - a.X), a.Y + factors.Value.X * (b.Y - a.Y));
+		return new Double2(a.X + factors.Value.X * (b.X - a.X), a.Y + factors.Value.X * (b.Y - a.Y));
 	}
-	public static Point2D2? SolveIntersection(Point2D2 a, Point2D2 b, Point2D2 c, Point2D2 d) {
+	public static Double2? SolveIntersection(Double2 a, Double2 b, Double2 c, Double2 d) {
 		double x1 = a.X;
 		double y1 = a.Y;
 		double x2 = b.X;
@@ -152,38 +152,38 @@ internal sealed class PolygonGeometry {
 		denominator = 1.0 / denominator;
 		double firstFactor = ((x4 - x3) * (y1 - y3) - (y4 - y3) * (x1 - x3)) * denominator;
 		double secondFactor = ((x2 - x1) * (y1 - y3) - (y2 - y1) * (x1 - x3)) * denominator;
-		return new Point2D2(firstFactor, secondFactor);
+		return new Double2(firstFactor, secondFactor);
 	}
-	public static double PointSegmentDistance(Point2D2 start, Point2D2 end, Point2D2 point) {
-		Point2D2 direction = end - start;
-		Point2D2 fromStart = point - start;
+	public static double PointSegmentDistance(Double2 start, Double2 end, Double2 point) {
+		Double2 direction = end - start;
+		Double2 fromStart = point - start;
 		// Past the start the nearest point is the start itself; past the end it is the end. A
 		// zero-length segment takes the first branch only if the dot is negative, otherwise it
 		// reaches a normalized zero vector.
 		if (direction.Dot(fromStart) < 0.0) {
 			return fromStart.Length();
 		}
-		Point2D2 fromEnd = point - end;
+		Double2 fromEnd = point - end;
 		if (direction.Dot(fromEnd) > 0.0) {
 			return fromEnd.Length();
 		}
-		Point2D2 normal = new Point2D2(0.0 - direction.Y, direction.X);
+		Double2 normal = new Double2(0.0 - direction.Y, direction.X);
 		normal.Normalize();
 		return Math.Abs(normal.Dot(fromStart));
 	}
-	public static double SignedLineDistance(Point2D2 start, Point2D2 end, Point2D2 point) {
-		Point2D2 direction = end - start;
+	public static double SignedLineDistance(Double2 start, Double2 end, Double2 point) {
+		Double2 direction = end - start;
 		direction.Normalize();
-		Point2D2 fromStart = point - start;
-		Point2D2 normal = new Point2D2(0.0 - direction.Y, direction.X);
+		Double2 fromStart = point - start;
+		Double2 normal = new Double2(0.0 - direction.Y, direction.X);
 		normal.Normalize();
 		return normal.Dot(fromStart);
 	}
-	public static bool IsInsideAnyRing(Point2D2 point, List<List<Point2D2>> rings, bool requireAll) {
+	public static bool IsInsideAnyRing(Double2 point, List<List<Double2>> rings, bool requireAll) {
 		// With requireAll, the result starts true and an empty list returns true; without it, the
 		// result starts false.
 		bool result = requireAll;
-		foreach (List<Point2D2> ring in rings) {
+		foreach (List<Double2> ring in rings) {
 			if (requireAll) {
 				result &= IsInsideByCrossing(point, ring);
 			} else {
@@ -192,14 +192,14 @@ internal sealed class PolygonGeometry {
 		}
 		return result;
 	}
-	public static double OrientationCross(Point2D2 a, Point2D2 b, Point2D2 c) {
+	public static double OrientationCross(Double2 a, Double2 b, Double2 c) {
 		return (b.X - a.X) * (c.Y - a.Y) - (c.X - a.X) * (b.Y - a.Y);
 	}
 	/// <summary>
 	/// Standard crossing-count winding number: upward edges with the point on their left add one,
 	/// downward edges with it on their right subtract one.
 	/// </summary>
-	public static int ComputeWindingNumber(Point2D2 point, List<Point2D2> ring) {
+	public static int ComputeWindingNumber(Double2 point, List<Double2> ring) {
 		int count = ring.Count;
 		int winding = 0;
 		for (int i = 0; i < count; i++) {
@@ -213,10 +213,10 @@ internal sealed class PolygonGeometry {
 		}
 		return winding;
 	}
-	public static bool IsInsideWinding(Point2D2 point, List<Point2D2> ring) {
+	public static bool IsInsideWinding(Double2 point, List<Double2> ring) {
 		return ComputeWindingNumber(point, ring) != 0;
 	}
-	public static bool IsInsideByCrossing(Point2D2 point, List<Point2D2> ring) {
+	public static bool IsInsideByCrossing(Double2 point, List<Double2> ring) {
 		int crossings = 0;
 		for (int i = 1; i <= ring.Count; i++) {
 			if (ring[i - 1].Y > point.Y != ring[i % ring.Count].Y > point.Y) {
@@ -226,7 +226,7 @@ internal sealed class PolygonGeometry {
 					crossings++;
 					continue;
 				}
-				if (ring[i - 1].X > point.X != ring[i % ring.Count].X > point.X && IntersectLines(ring[i - 1], ring[i % ring.Count], new Point2D2(point.X, point.Y), new Point2D2(point.X + 1.0, point.Y)).X > point.X) {
+				if (ring[i - 1].X > point.X != ring[i % ring.Count].X > point.X && IntersectLines(ring[i - 1], ring[i % ring.Count], new Double2(point.X, point.Y), new Double2(point.X + 1.0, point.Y)).X > point.X) {
 					crossings++;
 				}
 			}
@@ -236,7 +236,7 @@ internal sealed class PolygonGeometry {
 		}
 		return false;
 	}
-	public static void RemoveClosePoints(List<Point2D2> points, double tolerance) {
+	public static void RemoveClosePoints(List<Double2> points, double tolerance) {
 		// Walking backwards keeps unvisited indices valid after RemoveAt. At i = Count - 1 the
 		// comparison wraps to index 0, so the first point may be dropped.
 		for (int i = points.Count - 1; i >= 0; i--) {
@@ -245,13 +245,13 @@ internal sealed class PolygonGeometry {
 			}
 		}
 	}
-	public static void RemoveCollinearPoints(List<Point2D2> points, double tolerance) {
+	public static void RemoveCollinearPoints(List<Double2> points, double tolerance) {
 		for (int i = points.Count - 1; i >= 0; i--) {
-			Point2D2 previous = points[i];
-			Point2D2 current = points[(i + 1) % points.Count];
-			Point2D2 next = points[(i + 2) % points.Count];
-			Point2D2 incoming = current - previous;
-			Point2D2 outgoing = next - current;
+			Double2 previous = points[i];
+			Double2 current = points[(i + 1) % points.Count];
+			Double2 next = points[(i + 2) % points.Count];
+			Double2 incoming = current - previous;
+			Double2 outgoing = next - current;
 			incoming.Normalize();
 			outgoing.Normalize();
 			double alignment = Math.Abs(incoming.Dot(outgoing));

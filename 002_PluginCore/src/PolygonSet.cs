@@ -31,7 +31,7 @@ internal sealed class PolygonSet
 
         this.rings.Add(currentRing);
 
-        foreach (Point2D2 point in polygon.GetVertices())
+        foreach (Double2 point in polygon.GetVertices())
         {
             currentRing.Add(new Clipper2Lib.PointD(point.X, point.Y));
         }
@@ -47,7 +47,7 @@ internal sealed class PolygonSet
 
             this.rings.Add(currentRing);
 
-            foreach (Point2D2 point in polygon.GetVertices())
+            foreach (Double2 point in polygon.GetVertices())
             {
                 currentRing.Add(new Clipper2Lib.PointD(point.X, point.Y));
             }
@@ -56,13 +56,13 @@ internal sealed class PolygonSet
         UpdateExtent();
     }
 
-    public PolygonSet(List<Point2D2> points)
+    public PolygonSet(List<Double2> points)
     {
         PathD currentRing = new PathD(points.Count);
 
         this.rings.Add(currentRing);
 
-        foreach (Point2D2 point in points)
+        foreach (Double2 point in points)
         {
             currentRing.Add(new Clipper2Lib.PointD(point.X, point.Y));
         }
@@ -70,15 +70,15 @@ internal sealed class PolygonSet
         UpdateExtent();
     }
 
-    public PolygonSet(List<List<Point2D2>> sourceLists)
+    public PolygonSet(List<List<Double2>> sourceLists)
     {
-        foreach (List<Point2D2> sourceList in sourceLists)
+        foreach (List<Double2> sourceList in sourceLists)
         {
             PathD currentRing = new PathD(sourceList.Count);
 
             this.rings.Add(currentRing);
 
-            foreach (Point2D2 point in sourceList)
+            foreach (Double2 point in sourceList)
             {
                 currentRing.Add(new Clipper2Lib.PointD(point.X, point.Y));
             }
@@ -129,24 +129,24 @@ internal sealed class PolygonSet
 
         foreach (Clipper2Lib.PointD vector in this.rings[index])
         {
-            polygon.AddVertex(new Point2D2(vector.x, vector.y));
+            polygon.AddVertex(new Double2(vector.x, vector.y));
         }
 
         return polygon;
     }
 
 
-    public List<List<Point2D2>> ToNestedLists()
+    public List<List<Double2>> ToNestedLists()
     {
-        List<List<Point2D2>> outputLists = new List<List<Point2D2>>();
+        List<List<Double2>> outputLists = new List<List<Double2>>();
 
         for (int i = 0; i < this.rings.Count(); i++)
         {
-            outputLists.Add(new List<Point2D2>());
+            outputLists.Add(new List<Double2>());
 
             for (int j = 0; j < this.rings[i].Count(); j++)
             {
-                outputLists[i].Add(new Point2D2(this.rings[i][j].x, this.rings[i][j].y));
+                outputLists[i].Add(new Double2(this.rings[i][j].x, this.rings[i][j].y));
             }
         }
 

@@ -14,7 +14,7 @@ internal sealed class PolygonTriangulator
 	/// </summary>
 	bool isReversed;
 
-	public void ReportInvalidInput(List<Point2D2> outline, List<List<Point2D2>> holes, bool isClockwise)
+	public void ReportInvalidInput(List<Double2> outline, List<List<Double2>> holes, bool isClockwise)
 	{
 	}
 
@@ -23,7 +23,7 @@ internal sealed class PolygonTriangulator
 	/// corners is passed to ReportInvalidInput, which does nothing, so the indexing below that
 	/// assumes three corners is still reached.
 	/// </summary>
-	public List<Point2D2[]> Triangulate(List<Point2D2> outline, List<List<Point2D2>> holes)
+	public List<Double2[]> Triangulate(List<Double2> outline, List<List<Double2>> holes)
 	{
 		// Must be reset on every call because the same instance may be reused and AddContour only
 		// ever sets the flag to true.
@@ -38,17 +38,17 @@ internal sealed class PolygonTriangulator
 			// collecting those rings again yields the triangles.
 			triangles.AddRange(CollectPolygons(polygon));
 		}
-		List<Point2D2[]> result = new List<Point2D2[]>();
+		List<Double2[]> result = new List<Double2[]>();
 		foreach (List<TreeNode3> triangle in triangles)
 		{
 			if (triangle.Count != 3)
 			{
 				ReportInvalidInput(outline, holes, isClockwise: false);
 			}
-			Point2D2[] points;
+			Double2[] points;
 			if (isReversed)
 			{
-				points = new Point2D2[3]
+				points = new Double2[3]
 				{
 					triangle[1].Point,
 					triangle[0].Point,
@@ -57,7 +57,7 @@ internal sealed class PolygonTriangulator
 			}
 			else
 			{
-				points = new Point2D2[3]
+				points = new Double2[3]
 				{
 					triangle[0].Point,
 					triangle[1].Point,
@@ -73,26 +73,26 @@ internal sealed class PolygonTriangulator
 	/// Copies the arrays into lists. A null holes array throws here, although the list overload
 	/// accepts null holes.
 	/// </summary>
-	public int[] TriangulateIndices(Point2D2[] outline, Point2D2[][] holes)
+	public int[] TriangulateIndices(Double2[] outline, Double2[][] holes)
 	{
-		List<List<Point2D2>> list = new List<List<Point2D2>>();
+		List<List<Double2>> list = new List<List<Double2>>();
 		for (int i = 0; i < holes.Length; i++)
 		{
-			List<Point2D2> list2 = new List<Point2D2>();
+			List<Double2> list2 = new List<Double2>();
 			for (int j = 0; j < holes[i].Length; j++)
 			{
 				list2.Add(holes[i][j]);
 			}
 			list.Add(list2);
 		}
-		return TriangulateIndices(new List<Point2D2>(outline), list);
+		return TriangulateIndices(new List<Double2>(outline), list);
 	}
 
 	/// <summary>
 	/// Indices count outline points first, from 0, then each hole in order. A diagonal copy keeps
 	/// its source index, so split vertices still map back to the input.
 	/// </summary>
-	public int[] TriangulateIndices(List<Point2D2> outline, List<List<Point2D2>> holes)
+	public int[] TriangulateIndices(List<Double2> outline, List<List<Double2>> holes)
 	{
 		isReversed = false;
 		List<TreeNode3> nodes = BuildNodes(outline, holes);
@@ -229,7 +229,7 @@ internal sealed class PolygonTriangulator
 	/// of an active edge, stored on the edge's upper node. Any exception thrown during the sweep is
 	/// swallowed, and the nodes are returned as they were at that point.
 	/// </summary>
-	List<TreeNode3> BuildNodes(List<Point2D2> outline, List<List<Point2D2>> holes)
+	List<TreeNode3> BuildNodes(List<Double2> outline, List<List<Double2>> holes)
 	{
 		int nextIndex = 0;
 		List<TreeNode3> nodes = new List<TreeNode3>();
@@ -380,13 +380,13 @@ internal sealed class PolygonTriangulator
 	/// The outer ring is forced clockwise and holes counter-clockwise, so the interior is always on
 	/// the same side of every edge.
 	/// </summary>
-	void AddContour(List<TreeNode3> nodes, List<Point2D2> points, ref int nextIndex, bool isOuter)
+	void AddContour(List<TreeNode3> nodes, List<Double2> points, ref int nextIndex, bool isOuter)
 	{
 		List<TreeNode3> contour = new List<TreeNode3>();
 		int i = 0;
 		while (i < points.Count)
 		{
-			Point2D2 point = points[i];
+			Double2 point = points[i];
 			int index = nextIndex;
 			nextIndex = index + 1;
 			TreeNode3 node = new TreeNode3(point, index);
@@ -421,11 +421,11 @@ internal sealed class PolygonTriangulator
 		for (int i = 0; i < nodes.Count; i++)
 		{
 			TreeNode3 node = nodes[i];
-			Point2D2 point = node.Point;
-			Point2D2 next = node.Left.Point;
-			Point2D2 previous = node.Parent.Point;
-			Point2D2 toNext = next - point;
-			Point2D2 toPrevious = previous - point;
+			Double2 point = node.Point;
+			Double2 next = node.Left.Point;
+			Double2 previous = node.Parent.Point;
+			Double2 toNext = next - point;
+			Double2 toPrevious = previous - point;
 			// Interior angle measured from the next edge round to the previous one, brought into
 			// [0, 2π). A value below π means the vertex is convex.
 			double angle = GetAngle(toPrevious) - GetAngle(toNext);
@@ -463,7 +463,7 @@ internal sealed class PolygonTriangulator
 	/// Direction of the vector in [0, 2π). For example (1,-1) gives -π/4 + 2π = 7π/4. A zero vector
 	/// gives 3π/2.
 	/// </summary>
-	double GetAngle(Point2D2 vector)
+	double GetAngle(Double2 vector)
 	{
 		if (vector.X > 0.0)
 		{
@@ -626,23 +626,23 @@ internal sealed class PolygonTriangulator
 		return result;
 	}
 
-	TreeNode3 FindLeftEdge(List<TreeNode3> edges, Point2D2 point)
+	TreeNode3 FindLeftEdge(List<TreeNode3> edges, Double2 point)
 	{
 		double closestDistance = double.MaxValue;
 		TreeNode3 closest = null;
 		for (int i = 0; i < edges.Count; i++)
 		{
-			Point2D2 start = edges[i].Point;
-			Point2D2 end = edges[i].Left.Point;
+			Double2 start = edges[i].Point;
+			Double2 end = edges[i].Left.Point;
 			// Only edges that span the point's height are considered. The crossing X must be at or
 			// left of the point, and the nearest such edge is returned. It is null if none
 			// qualifies.
 			if (IsBelow(point, start) && !IsBelow(point, end) || (IsBelow(point, end) && !IsBelow(point, start)))
 			{
-				Point2D2 direction = end - start;
+				Double2 direction = end - start;
 				// The span test guarantees the edge is not horizontal, so direction.Y is not zero.
 				double factor = (point.Y - start.Y) / direction.Y;
-				Point2D2 crossing = start + direction * factor;
+				Double2 crossing = start + direction * factor;
 				if (!(crossing.X > point.X))
 				{
 					double distance = point.X - crossing.X;
@@ -659,8 +659,8 @@ internal sealed class PolygonTriangulator
 
 	bool IsPreviousAbove(TreeNode3 node)
 	{
-		Point2D2 point = node.Point;
-		Point2D2 previous = node.Parent.Point;
+		Double2 point = node.Point;
+		Double2 previous = node.Parent.Point;
 		if (previous.Y > point.Y)
 		{
 			return true;
@@ -682,9 +682,9 @@ internal sealed class PolygonTriangulator
 		return result;
 	}
 
-	List<Point2D2> Reverse(List<Point2D2> points)
+	List<Double2> Reverse(List<Double2> points)
 	{
-		List<Point2D2> result = new List<Point2D2>();
+		List<Double2> result = new List<Double2>();
 		for (int i = points.Count - 1; i >= 0; i--)
 		{
 			result.Add(points[i]);
@@ -709,12 +709,12 @@ internal sealed class PolygonTriangulator
 		return 0.5 * sum;
 	}
 
-	bool IsCounterClockwise(List<Point2D2> points)
+	bool IsCounterClockwise(List<Double2> points)
 	{
 		return SignedArea(points) > 0.0;
 	}
 
-	double SignedArea(List<Point2D2> points)
+	double SignedArea(List<Double2> points)
 	{
 		double sum = 0.0;
 		int i = 0;
@@ -730,7 +730,7 @@ internal sealed class PolygonTriangulator
 	/// "Below" in sweep order: lower Y, or the same Y with larger X. This matches CompareNodes, so
 	/// ties are still totally ordered.
 	/// </summary>
-	bool IsBelow(Point2D2 a, Point2D2 b)
+	bool IsBelow(Double2 a, Double2 b)
 	{
 		if (a.Y < b.Y)
 		{
@@ -747,12 +747,12 @@ internal sealed class PolygonTriangulator
 	/// Angle from the second point's direction to the first point's direction around the origin, in
 	/// [0, 2π]. If two points coincide, normalizing a zero vector can give NaN.
 	/// </summary>
-	double GetAngleBetween(Point2D2 origin, Point2D2 first, Point2D2 second)
+	double GetAngleBetween(Double2 origin, Double2 first, Double2 second)
 	{
-		Point2D2 toSecond = Point2D2.Normalized(second - origin);
-		Point2D2 toFirst = Point2D2.Normalized(first - origin);
-		double cross = Point2D2.Cross(toSecond, toFirst);
-		double angle = Math.Acos(Point2D2.Dot(toSecond, toFirst));
+		Double2 toSecond = Double2.Normalized(second - origin);
+		Double2 toFirst = Double2.Normalized(first - origin);
+		double cross = Double2.Cross(toSecond, toFirst);
+		double angle = Math.Acos(Double2.Dot(toSecond, toFirst));
 		if (cross > 0.0)
 		{
 			angle = 6.283185307179586 - angle;

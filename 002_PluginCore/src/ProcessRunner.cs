@@ -364,15 +364,15 @@ internal sealed partial class ProcessRunner
 			else if (key == StringResolver.Decode(344115092))
 			{
 				BoundingBox4 outline = new BoundingBox4();
-				outline.ExpandToInclude(new Point2D2(double.Parse(parts[1], CultureInfo.InvariantCulture), double.Parse(parts[2], CultureInfo.InvariantCulture)));
-				outline.ExpandToInclude(new Point2D2(double.Parse(parts[3], CultureInfo.InvariantCulture), double.Parse(parts[4], CultureInfo.InvariantCulture)));
+				outline.ExpandToInclude(new Double2(double.Parse(parts[1], CultureInfo.InvariantCulture), double.Parse(parts[2], CultureInfo.InvariantCulture)));
+				outline.ExpandToInclude(new Double2(double.Parse(parts[3], CultureInfo.InvariantCulture), double.Parse(parts[4], CultureInfo.InvariantCulture)));
 				result.Outline = outline;
 			}
 			else if (key == StringResolver.Decode(344115077))
 			{
 				BoundingBox4 innerOutline = new BoundingBox4();
-				innerOutline.ExpandToInclude(new Point2D2(double.Parse(parts[1], CultureInfo.InvariantCulture), double.Parse(parts[2], CultureInfo.InvariantCulture)));
-				innerOutline.ExpandToInclude(new Point2D2(double.Parse(parts[3], CultureInfo.InvariantCulture), double.Parse(parts[4], CultureInfo.InvariantCulture)));
+				innerOutline.ExpandToInclude(new Double2(double.Parse(parts[1], CultureInfo.InvariantCulture), double.Parse(parts[2], CultureInfo.InvariantCulture)));
+				innerOutline.ExpandToInclude(new Double2(double.Parse(parts[3], CultureInfo.InvariantCulture), double.Parse(parts[4], CultureInfo.InvariantCulture)));
 				result.InnerOutline = innerOutline;
 			}
 			else if (key == StringResolver.Decode(344115127))
@@ -392,8 +392,8 @@ internal sealed partial class ProcessRunner
 					else
 					{
 						BoundingBox4 bounds = new BoundingBox4();
-						bounds.ExpandToInclude(Point2D2.Zero());
-						bounds.ExpandToInclude(new Point2D2(double.Parse(parts[1], CultureInfo.InvariantCulture), double.Parse(parts[2], CultureInfo.InvariantCulture)));
+						bounds.ExpandToInclude(Double2.Zero());
+						bounds.ExpandToInclude(new Double2(double.Parse(parts[1], CultureInfo.InvariantCulture), double.Parse(parts[2], CultureInfo.InvariantCulture)));
 						result.InnerOutline = bounds.Copy();
 						result.Outline = bounds.Copy();
 					}
@@ -417,10 +417,10 @@ internal sealed partial class ProcessRunner
 				double num2 = 39.37 * result.Size.Item2 * 72.0;
 				// Both boxes must already exist; a size line before any outline throws a
 				// NullReferenceException.
-				result.Outline.Max += new Point2D2(num, num2);
-				result.Outline.Min += new Point2D2(num, num2);
-				result.InnerOutline.Max += new Point2D2(num, num2);
-				result.InnerOutline.Min += new Point2D2(num, num2);
+				result.Outline.Max += new Double2(num, num2);
+				result.Outline.Min += new Double2(num, num2);
+				result.InnerOutline.Max += new Double2(num, num2);
+				result.InnerOutline.Min += new Double2(num, num2);
 			}
 		}
 		return result;

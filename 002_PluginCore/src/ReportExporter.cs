@@ -11,7 +11,7 @@ internal sealed class ReportExporter
     private double padding = 0.15;
     private Vector3D origin;
     private bool hasOrigin;
-    private BoundingBox4 drawingBounds = new BoundingBox4(new Point2D2(0d, 0d), new Point2D2(0d, 0d));
+    private BoundingBox4 drawingBounds = new BoundingBox4(new Double2(0d, 0d), new Double2(0d, 0d));
     private PageSize pageSize;
     private int pageDivisor = 1;
     private bool hasCustomPageSize;
@@ -36,7 +36,7 @@ internal sealed class ReportExporter
     private Dictionary<string, FileAttachment> attachments = new Dictionary<string, FileAttachment>();
     private FitType fitMode;
     private Mode scaleMode;
-    private Point2D2 centerPoint;
+    private Double2 centerPoint;
     private Func<string, bool, bool> visibilityTest;
     private double rotationAngle;
     private DetailLevel viewMode;
@@ -63,7 +63,7 @@ internal sealed class ReportExporter
         SetClipToArea(false);
         SetShowLabels(false);
         SetVisibilityTest((string a, bool b) => b);
-        this.clipArea = new BoundingBox4(Point2D2.Zero(), new Point2D2(100d, 100d));
+        this.clipArea = new BoundingBox4(Double2.Zero(), new Double2(100d, 100d));
     }
 
     /// <summary>
@@ -156,8 +156,8 @@ internal sealed class ReportExporter
     /// <summary>
     /// Retrieves the anchor of the page.
     /// </summary>
-    /// <returns>The anchor of the page as an <see cref="Point2D2"/> object.</returns>
-    public Point2D2 GetCenterPoint()
+    /// <returns>The anchor of the page as an <see cref="Double2"/> object.</returns>
+    public Double2 GetCenterPoint()
     {
         return this.centerPoint;
     }
@@ -165,8 +165,8 @@ internal sealed class ReportExporter
     /// <summary>
     /// Sets the anchor of the page.
     /// </summary>
-    /// <param name="a">The anchor of the page as an <see cref="Point2D2"/> object.</param>
-    public void SetCenterPoint(Point2D2 a)
+    /// <param name="a">The anchor of the page as an <see cref="Double2"/> object.</param>
+    public void SetCenterPoint(Double2 a)
     {
         this.centerPoint = a;
     }
@@ -352,8 +352,8 @@ internal sealed class ReportExporter
         MovableShape shape = new MovableShape();
         shape.SetExtent(GetClipToArea() ? this.clipArea : null);
         shape.SetTrail(AffineTransform.CreateTranslation(bounds.Min.X, bounds.Min.Y));
-        shape.SetStartPoint(new Point2D2(bounds.Min.X, bounds.Min.Y));
-        shape.SetEndPoint(new Point2D2(bounds.Max.X, bounds.Max.Y));
+        shape.SetStartPoint(new Double2(bounds.Min.X, bounds.Min.Y));
+        shape.SetEndPoint(new Double2(bounds.Max.X, bounds.Max.Y));
         shape.SetSortOrder(pageCount);
         writer.BeginPage(shape, scale);
 
@@ -435,7 +435,7 @@ internal sealed class ReportExporter
         c = h.GetScaleX();
         double m = h.GetScaleY();
         // Drawing bounds scaled into page units with the scale-only factors.
-        d = new BoundingBox4(new Point2D2(d.Min.X * c, d.Min.Y * m), new Point2D2(d.Max.X * c, d.Max.Y * m));
+        d = new BoundingBox4(new Double2(d.Min.X * c, d.Min.Y * m), new Double2(d.Max.X * c, d.Max.Y * m));
         // pageDivisor multiplies the offset back up, because ComputeTransform already divided the
         // scale by it.
         double i = d.Min.X * pageDivisor;
@@ -506,8 +506,8 @@ internal sealed class ReportExporter
             }
 
         }
-        Point2D2 r = new Point2D2(i, j);
-        BoundingBox4 s = new BoundingBox4(new Point2D2(k.Left, k.Top) + r, new Point2D2(k.Right, k.Bottom) + r);
+        Double2 r = new Double2(i, j);
+        BoundingBox4 s = new BoundingBox4(new Double2(k.Left, k.Top) + r, new Double2(k.Right, k.Bottom) + r);
         // The third value is points per metre divided by the drawing scale: with a scale of 2, the
         // result is MmToPoints(1000) / 2.
         return (s, k.GetRotation(), MathUtil.MmToPoints(1000f) / g);
@@ -590,7 +590,7 @@ internal sealed class ReportExporter
                 d.Translate(c.Center().X, c.Center().Y);
                 d.Rotate(MathUtil.DegreesToRadians(-GetRotationAngle()));
                 d.Translate(-c.Center().X, -c.Center().Y);
-                Point2D2[] e = new Point2D2[4] { new Point2D2(c.Min.X, c.Min.Y), new Point2D2(c.Min.X, c.Max.Y), new Point2D2(c.Max.X, c.Min.Y), new Point2D2(c.Max.X, c.Max.Y) };
+                Double2[] e = new Double2[4] { new Double2(c.Min.X, c.Min.Y), new Double2(c.Min.X, c.Max.Y), new Double2(c.Max.X, c.Min.Y), new Double2(c.Max.X, c.Max.Y) };
                 d.Transform(e);
                 var rotated = new BoundingBox4();
                 foreach (var corner in e)
@@ -640,7 +640,7 @@ internal sealed class ReportExporter
 
         if (this.drawingBounds != null && GetRotationAngle() != 0)
         {
-            Point2D2[] b = new Point2D2[4] { new Point2D2(this.drawingBounds.Min.X, this.drawingBounds.Min.Y), new Point2D2(this.drawingBounds.Min.X, this.drawingBounds.Max.Y), new Point2D2(this.drawingBounds.Max.X, this.drawingBounds.Min.Y), new Point2D2(this.drawingBounds.Max.X, this.drawingBounds.Max.Y) };
+            Double2[] b = new Double2[4] { new Double2(this.drawingBounds.Min.X, this.drawingBounds.Min.Y), new Double2(this.drawingBounds.Min.X, this.drawingBounds.Max.Y), new Double2(this.drawingBounds.Max.X, this.drawingBounds.Min.Y), new Double2(this.drawingBounds.Max.X, this.drawingBounds.Max.Y) };
             a.Transform(b);
             var bounds = new BoundingBox4();
             foreach (var corner in b)
@@ -690,7 +690,7 @@ internal sealed class ReportExporter
     /// </summary>
     private AffineTransform ComputeTransform(BoundingBox4 a, PageSize b, out double e)
     {
-        Point2D2 anchor = Point2D2.Zero();
+        Double2 anchor = Double2.Zero();
         double c = a == null ? 1 : a.Size().X;
         double d = a == null ? 1 : a.Size().Y;
         double width, height;
@@ -996,20 +996,20 @@ internal sealed class ReportExporter
         this.hasOrigin = true;
     }
 
-    public void SetRenderArea(Point2D2 a, double b, double e)
+    public void SetRenderArea(Double2 a, double b, double e)
     {
         // Size arguments are height then width: b is added to Y and e to X.
         SetClipToArea(true);
-        this.clipArea = new BoundingBox4(a, new Point2D2(e + a.X, b + a.Y));
+        this.clipArea = new BoundingBox4(a, new Double2(e + a.X, b + a.Y));
     }
 
-    public void SetRenderAreaMetric(Point2D2 a, double b, double e)
+    public void SetRenderAreaMetric(Double2 a, double b, double e)
     {
         SetClipToArea(true);
-        Point2D2 start = new Point2D2(MathUtil.MmToPoints((float)a.X), MathUtil.MmToPoints((float)a.Y));
+        Double2 start = new Double2(MathUtil.MmToPoints((float)a.X), MathUtil.MmToPoints((float)a.Y));
         float f = MathUtil.MmToPoints((float)b);
         float g = MathUtil.MmToPoints((float)e);
-        Point2D2 end = new Point2D2(g + start.X, f + start.Y);
+        Double2 end = new Double2(g + start.X, f + start.Y);
         this.clipArea = new BoundingBox4(start, end);
         // Marks the clip area for conversion back into drawing units inside ComputeTransform.
         this.clipAreaInMillimetres = true;

@@ -42,7 +42,7 @@ internal sealed partial class RoomAreaExporter
                         parameters, geoms);
                     break;
                 case IFCParameterizedSpaceBoundaries.SpaceBoundaries_Parameterized:
-                    List<List<Point2D2>> boundaries = CreateSpace2DBoundaries(area, writer, offset);
+                    List<List<Double2>> boundaries = CreateSpace2DBoundaries(area, writer, offset);
                     // The parameterized path passes 2D loops and the area instead of triangles and
                     // heights.
                     exporter.Attach(area.UniqueId, parameters, boundaries, UnitConversion.FeetToMeters(UnitConversion.FeetToMeters(area.Area)));
@@ -311,13 +311,13 @@ internal sealed partial class RoomAreaExporter
     }
 
 
-    static List<List<Point2D2>> CreateSpace2DBoundaries(SpatialElement spatialElement, BoundsElementWriter writer, XYZ offset)
+    static List<List<Double2>> CreateSpace2DBoundaries(SpatialElement spatialElement, BoundsElementWriter writer, XYZ offset)
     {
         List<List<XYZ>> spaceBoundaries = CreateParameterizedSpaceBoundaries(spatialElement);
-        List<List<Point2D2>> polygons = new List<List<Point2D2>>();
+        List<List<Double2>> polygons = new List<List<Double2>>();
         foreach (var b in spaceBoundaries)
         {
-            List<Point2D2> polygon = new List<Point2D2>();
+            List<Double2> polygon = new List<Double2>();
             foreach (XYZ b1 in b)
             {
                 XYZ v1 = UnitConversion.FeetToMeters(b1);
@@ -326,7 +326,7 @@ internal sealed partial class RoomAreaExporter
                 v1 += offset;
                 double vx = writer.AxisU.DotProduct(v1);
                 double vy = writer.AxisV.DotProduct(v1);
-                polygon.Add(new Point2D2(vx, vy));
+                polygon.Add(new Double2(vx, vy));
             }
             polygons.Add(polygon);
         }
@@ -390,8 +390,8 @@ internal sealed partial class RoomAreaExporter
         XYZ endA = prevAPolygon[prevAPolygon.Count - 1];
         XYZ startB = prevBPolygon[0];
         XYZ endB = prevBPolygon[1];
-        Point2D2? UV = PolygonGeometry.IntersectSegments(new Point2D2(startA.X, startA.Y), new Point2D2(endA.X, endA.Y),
-            new Point2D2(startB.X, startB.Y), new Point2D2(endB.X, endB.Y));
+        Double2? UV = PolygonGeometry.IntersectSegments(new Double2(startA.X, startA.Y), new Double2(endA.X, endA.Y),
+            new Double2(startB.X, startB.Y), new Double2(endB.X, endB.Y));
 
         // With no intersection, the gap is closed by prepending the previous segment's end point.
         // Otherwise the start is moved onto the crossing point.
@@ -405,8 +405,8 @@ internal sealed partial class RoomAreaExporter
         startB = pts[0];
         endB = pts[1];
 
-        UV = PolygonGeometry.IntersectSegments(new Point2D2(startA.X, startA.Y), new Point2D2(endA.X, endA.Y),
-            new Point2D2(startB.X, startB.Y), new Point2D2(endB.X, endB.Y));
+        UV = PolygonGeometry.IntersectSegments(new Double2(startA.X, startA.Y), new Double2(endA.X, endA.Y),
+            new Double2(startB.X, startB.Y), new Double2(endB.X, endB.Y));
 
         // The end is trimmed only when a crossing exists. Otherwise it is left as it is.
         if (UV.HasValue)
@@ -635,11 +635,11 @@ internal sealed partial class RoomAreaExporter
         }
 
         // The outline form of Build writes nothing, as in RoomExporter3's RoomXmlWriter.
-        public void Build(string id, List<StringPair2> attributes, List<LabelSet2> parameters, List<List<Point2D2>> boundaries, double area)
+        public void Build(string id, List<StringPair2> attributes, List<LabelSet2> parameters, List<List<Double2>> boundaries, double area)
         {
         }
 
-        public void Attach(string id, List<LabelSet2> parameters, List<List<Point2D2>> boundaries, double area)
+        public void Attach(string id, List<LabelSet2> parameters, List<List<Double2>> boundaries, double area)
         {
         }
 

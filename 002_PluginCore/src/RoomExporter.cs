@@ -129,7 +129,7 @@ internal sealed partial class RoomExporter
                     {
                         throw new NotSupportedException();
                     }
-                    List<List<Point2D2>> list3 = GetBoundaryLoops(room, writer);
+                    List<List<Double2>> list3 = GetBoundaryLoops(room, writer);
                     exporter.Build(element.UniqueId, list, list2, list3, num);
                 }
                 else
@@ -173,7 +173,7 @@ internal sealed partial class RoomExporter
                     {
                         throw new NotSupportedException();
                     }
-                    List<List<Point2D2>> list2 = GetBoundaryLoops(area, writer);
+                    List<List<Double2>> list2 = GetBoundaryLoops(area, writer);
                     bool flag2 = false;
                     IEnumerable<Quad> enumerable = list.Where(pair => pair.FirstPart == "F_NAME");
                     // Enumerable.Contains compares whole strings, so only an F_NAME value exactly
@@ -364,13 +364,13 @@ internal sealed partial class RoomExporter
         return curve;
     }
 
-    private static List<List<Point2D2>> GetBoundaryLoops(SpatialElement spatialElement, BoundsElementWriter writer)
+    private static List<List<Double2>> GetBoundaryLoops(SpatialElement spatialElement, BoundsElementWriter writer)
     {
-        List<List<Point2D2>> list = new List<List<Point2D2>>();
+        List<List<Double2>> list = new List<List<Double2>>();
         List<List<XYZ>> list3 = GetBoundaryLoops(spatialElement);
         foreach (List<XYZ> list5 in list3)
         {
-            List<Point2D2> list6 = new List<Point2D2>();
+            List<Double2> list6 = new List<Double2>();
             foreach (XYZ xyz in list5)
             {
                 XYZ xyz2 = UnitConversion.FeetToMeters(xyz);
@@ -378,7 +378,7 @@ internal sealed partial class RoomExporter
                 xyz2 -= writer.Origin;
                 double num = writer.AxisU.DotProduct(xyz2);
                 double num2 = writer.AxisV.DotProduct(xyz2);
-                list6.Add(new Point2D2(num, num2));
+                list6.Add(new Double2(num, num2));
             }
             list.Add(list6);
         }
@@ -461,7 +461,7 @@ internal sealed partial class RoomExporter
             XYZ xyz2 = previous[previous.Count - 1];
             XYZ xyz3 = current[0];
             XYZ xyz4 = current[1];
-            Point2D2? intersection = PolygonGeometry.IntersectSegments(new Point2D2(xyz.X, xyz.Y), new Point2D2(xyz2.X, xyz2.Y), new Point2D2(xyz3.X, xyz3.Y), new Point2D2(xyz4.X, xyz4.Y));
+            Double2? intersection = PolygonGeometry.IntersectSegments(new Double2(xyz.X, xyz.Y), new Double2(xyz2.X, xyz2.Y), new Double2(xyz3.X, xyz3.Y), new Double2(xyz4.X, xyz4.Y));
             bool flag3 = !intersection.HasValue;
             if (flag3)
             {
@@ -479,7 +479,7 @@ internal sealed partial class RoomExporter
             xyz2 = current[current.Count - 1];
             xyz3 = next[0];
             xyz4 = next[1];
-            intersection = PolygonGeometry.IntersectSegments(new Point2D2(xyz.X, xyz.Y), new Point2D2(xyz2.X, xyz2.Y), new Point2D2(xyz3.X, xyz3.Y), new Point2D2(xyz4.X, xyz4.Y));
+            intersection = PolygonGeometry.IntersectSegments(new Double2(xyz.X, xyz.Y), new Double2(xyz2.X, xyz2.Y), new Double2(xyz3.X, xyz3.Y), new Double2(xyz4.X, xyz4.Y));
             bool flag4 = !intersection.HasValue;
             // At the far end, no point is inserted when there is no intersection. The next
             // segment's own start bridges that side.

@@ -38,7 +38,7 @@ internal sealed partial class RoomExporter3
                     exporter.Attach(uniqueID, roomElement.Name, level.Id.IntegerValue, UnitConversion.FeetToMeters(level.ProjectElevation), paramList, faces);
                     break;
                 case CalculationMode.RoomVolume:
-                    List<List<Point2D2>> myBorderList = convertXYZ(roomElement, annotation, shiftOrigin);
+                    List<List<Double2>> myBorderList = convertXYZ(roomElement, annotation, shiftOrigin);
                     exporter.Attach(uniqueID, paramList, myBorderList, UnitConversion.FeetToMeters(UnitConversion.FeetToMeters(roomElement.Area)));
                     break;
             }
@@ -282,14 +282,14 @@ internal sealed partial class RoomExporter3
      * Convert the boundary points of the element from feet to meters. 
      * Points are shifted according to shiftOrigin and projected onto the annotation axes
      **/
-    static List<List<Point2D2>> convertXYZ(SpatialElement roomElement, MapAnnotation annotation, XYZ shiftOrigin)
+    static List<List<Double2>> convertXYZ(SpatialElement roomElement, MapAnnotation annotation, XYZ shiftOrigin)
     {
         List<List<XYZ>> before = GetSpatialElementFaces2D(roomElement);
-        List<List<Point2D2>> after = new List<List<Point2D2>>();
+        List<List<Double2>> after = new List<List<Double2>>();
         {
             foreach (List<XYZ> l2 in before)
             {
-                List<Point2D2> l4 = new List<Point2D2>();
+                List<Double2> l4 = new List<Double2>();
                 {
                     foreach (XYZ wrk2 in l2)
                     {
@@ -300,7 +300,7 @@ internal sealed partial class RoomExporter3
 
                         var px = annotation.AxisX.Dot(maxPos);
                         var py = annotation.AxisY.Dot(maxPos);
-                        l4.Add(new Point2D2(px, py));
+                        l4.Add(new Double2(px, py));
                     }
                 }
                 after.Add(l4);
@@ -382,7 +382,7 @@ internal sealed partial class RoomExporter3
         XYZ end = previous[previous.Count - 1];
         XYZ nextStart = current[0];
         XYZ nextEnd = current[1];
-        Point2D2? intersection = PolygonGeometry.IntersectSegments(new Point2D2(start.X, start.Y), new Point2D2(end.X, end.Y), new Point2D2(nextStart.X, nextStart.Y), new Point2D2(nextEnd.X, nextEnd.Y));
+        Double2? intersection = PolygonGeometry.IntersectSegments(new Double2(start.X, start.Y), new Double2(end.X, end.Y), new Double2(nextStart.X, nextStart.Y), new Double2(nextEnd.X, nextEnd.Y));
         if (!intersection.HasValue)
         {
             current.Insert(0, end);
@@ -398,7 +398,7 @@ internal sealed partial class RoomExporter3
         end = current[current.Count - 1];
         nextStart = next[0];
         nextEnd = next[1];
-        intersection = PolygonGeometry.IntersectSegments(new Point2D2(start.X, start.Y), new Point2D2(end.X, end.Y), new Point2D2(nextStart.X, nextStart.Y), new Point2D2(nextEnd.X, nextEnd.Y));
+        intersection = PolygonGeometry.IntersectSegments(new Double2(start.X, start.Y), new Double2(end.X, end.Y), new Double2(nextStart.X, nextStart.Y), new Double2(nextEnd.X, nextEnd.Y));
         if (!intersection.HasValue)
         {
             // With no intersection at the outgoing corner, the current curve's end point is left
@@ -514,7 +514,7 @@ internal sealed partial class RoomExporter3
             return new NamePair(name, value.ToString(StringResolver.Decode(344089644), CultureInfo.InvariantCulture));
         }
 
-        public void Build(string id, List<NamePair> attributes, List<TextQuad> parameters, List<List<Point2D2>> borders, double area)
+        public void Build(string id, List<NamePair> attributes, List<TextQuad> parameters, List<List<Double2>> borders, double area)
         {
         }
 
@@ -620,7 +620,7 @@ internal sealed partial class RoomExporter3
             return element;
         }
 
-        public void Attach(string id, List<TextQuad> parameters, List<List<Point2D2>> borders, double area)
+        public void Attach(string id, List<TextQuad> parameters, List<List<Double2>> borders, double area)
         {
         }
 

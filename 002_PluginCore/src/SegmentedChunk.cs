@@ -1,7 +1,7 @@
 internal sealed class SegmentedChunk : ViewScale
 {
     public GridKey[] Segments;
-    public SegmentedChunk(PointBatch batch, Point2D2 origin)
+    public SegmentedChunk(PointBatch batch, Double2 origin)
         : base(batch.Bounds, origin, 1000)
     {
         Segments = new GridKey[batch.Vertices.Length];

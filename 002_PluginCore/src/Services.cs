@@ -72,8 +72,8 @@ public static class ZipCodeGenerator
 
 internal static class VectorExtensions
 {
-    public static Point2D2 ToDoubleVector(this SharpFont.FTVector ftVector)
+    public static Double2 ToDoubleVector(this SharpFont.FTVector ftVector)
     {
-        return new Point2D2(ftVector.X.ToDouble(), ftVector.Y.ToDouble());
+        return new Double2(ftVector.X.ToDouble(), ftVector.Y.ToDouble());
     }
 }

@@ -7,7 +7,7 @@ internal sealed class ShapeCollection : ViewScale
     public int[] indices;
     public int layer;
 
-    public ShapeCollection(GeometryBatch batch, Point2D2 origin)
+    public ShapeCollection(GeometryBatch batch, Double2 origin)
         : base(batch.Accumulator, origin, 1000)
     {
         indices = batch.Indices;

@@ -27,12 +27,12 @@ internal sealed class ShapeContainer : MapAnnotation
 	/// item's frame. Dividing by the squared axis length gives axis units, so an axis of length 2
 	/// halves the coordinate. A zero-length axis divides by zero.
 	/// </summary>
-	public Point2D2 ProjectPoint(Vector3D point, ShapeItem item)
+	public Double2 ProjectPoint(Vector3D point, ShapeItem item)
     {
         Vector3D local = UnitConversion2.VectorToMeters(point);
         local = new Vector3D(local.Y, local.Z, local.X);
         local -= item.Origin;
-        return new Point2D2(item.AxisX.Dot(local) / item.AxisX.Dot(item.AxisX), item.AxisY.Dot(local) / item.AxisY.Dot(item.AxisY));
+        return new Double2(item.AxisX.Dot(local) / item.AxisX.Dot(item.AxisX), item.AxisY.Dot(local) / item.AxisY.Dot(item.AxisY));
     }
 
     /// <summary>
@@ -56,8 +56,8 @@ internal sealed class ShapeContainer : MapAnnotation
         public string Id;
         public string Label;
         public bool IsFlagged;
-        public Point2D2 StartPoint;
-        public Point2D2 EndPoint;
+        public Double2 StartPoint;
+        public Double2 EndPoint;
         public Vector3D Origin;
         public Vector3D AxisX;
         public Vector3D AxisY;
@@ -105,12 +105,12 @@ internal sealed class ShapeContainer : MapAnnotation
             {
                 return double.Parse(d, (CultureInfo.InvariantCulture));
             })).ToList();
-            Point2D2 start = new Point2D2(startValues[0], startValues[1]);
+            Double2 start = new Double2(startValues[0], startValues[1]);
             List<double> endValues = (element.Attribute(StringResolver.Decode(344106430)).Value.Split(' ')).Select(d =>
             {
                 return double.Parse(d, (CultureInfo.InvariantCulture));
             }).ToList();
-            Point2D2 end = new Point2D2(endValues[0], endValues[1]);
+            Double2 end = new Double2(endValues[0], endValues[1]);
             List<double> originValues = (element.Attribute(StringResolver.Decode(344066734)).Value.Split(' ')).Select(new Func<string, double>(d =>
             {
                 return double.Parse(d, (CultureInfo.InvariantCulture));

@@ -9,7 +9,7 @@ internal sealed class ShapeMeshBuilder
     public List<LookupTable> LayerGroups;
     public BoundingBox4 Extents;
 
-    public ShapeMeshBuilder(FileScanResult scan, bool monochrome, FloatVector3 background, bool invertNearBackground, bool keepOriginalColors, ScanEngineBase engine, NameIndex names, bool drawGlyphOutlines, out Point2D2 origin, out ModelLoader.BlendMode blendMode, bool glyphsOnly)
+    public ShapeMeshBuilder(FileScanResult scan, bool monochrome, FloatVector3 background, bool invertNearBackground, bool keepOriginalColors, ScanEngineBase engine, NameIndex names, bool drawGlyphOutlines, out Double2 origin, out ModelLoader.BlendMode blendMode, bool glyphsOnly)
     {
         ResultBatches = new List<EntityBundle>();
         LayerGroups = new List<LookupTable>();
@@ -107,7 +107,7 @@ internal sealed class ShapeMeshBuilder
                 }
                 if (region.Scale2 > minWidth)
                 {
-                    Point2D2 halfExtent = new Point2D2(region.Scale2 / 2.0, region.Scale2 / 2.0);
+                    Double2 halfExtent = new Double2(region.Scale2 / 2.0, region.Scale2 / 2.0);
                     foreach (int edgeIndex in region.EdgeIndices)
                     {
                         box.ExpandToInclude(region.Points[edgeIndex] - halfExtent - origin);
@@ -174,20 +174,20 @@ internal sealed class ShapeMeshBuilder
                     // Layers are numbered from the bottom, so a deeper slot gets a smaller number.
                     // After 3 pushes, depth 0 is layer 3 and depth 2 is layer 1.
                     uint strokeLayer = (uint)(state.LayerIndices.Count - depth);
-                    Point2D2 previousLeft = Point2D2.Zero();
-                    Point2D2 previousRight = previousLeft;
+                    Double2 previousLeft = Double2.Zero();
+                    Double2 previousRight = previousLeft;
                     bool previousDegenerate = false;
                     int firstVertex = state.Vertices.Count;
                     uint vertexKey = GetMarkerIndex(strokeLayer, strokeColor, state.VertexKeyIndices, state.VertexKeys);
                     for (int edge = 0; edge < region.EdgeIndices.Count - 1; edge += 2)
                     {
-                        Point2D2 start = region.Points[region.EdgeIndices[edge]];
-                        Point2D2 end = region.Points[region.EdgeIndices[edge + 1]];
-                        Point2D2 direction = end - start;
+                        Double2 start = region.Points[region.EdgeIndices[edge]];
+                        Double2 end = region.Points[region.EdgeIndices[edge + 1]];
+                        Double2 direction = end - start;
                         // The normal at half the stroke width. NaN means the edge has zero length,
                         // and then an octagon of the stroke width is drawn at the point instead of
                         // a quad.
-                        Point2D2 offset = Point2D2.Normalized(direction.Transposed) * region.Scale2 * 0.5;
+                        Double2 offset = Double2.Normalized(direction.Transposed) * region.Scale2 * 0.5;
                         offset.Y = -offset.Y;
                         if (double.IsNaN(offset.X) || double.IsNaN(offset.Y))
                         {
@@ -196,8 +196,8 @@ internal sealed class ShapeMeshBuilder
                             continue;
                         }
 
-                        Point2D2 left = start + offset;
-                        Point2D2 right = start - offset;
+                        Double2 left = start + offset;
+                        Double2 right = start - offset;
                         // When the previous edge ends where this one starts, the gap on the outer
                         // side of the corner is filled. Sharp polygon corners get a miter vertex,
                         // and all other corners get a single bevel triangle. The indices refer to
@@ -208,9 +208,9 @@ internal sealed class ShapeMeshBuilder
                         {
                             if (region.Kind == MapRegion.PlanKind.Polygon && NeedsMiterJoin(region.Points[region.EdgeIndices[edge - 2]] - start, end - start))
                             {
-                                Point2D2 miter = ComputeMiterPoint(region.Points[region.EdgeIndices[edge - 2]] - start, end - start, region.Scale2, start);
+                                Double2 miter = ComputeMiterPoint(region.Points[region.EdgeIndices[edge - 2]] - start, end - start, region.Scale2, start);
                                 AddVertex(state.Vertices, state.VertexIndices, miter, origin, vertexKey);
-                                if (Point2D2.Cross(left - start, previousLeft - start) < 0.0)
+                                if (Double2.Cross(left - start, previousLeft - start) < 0.0)
                                 {
                                     state.TriangleIndices.Add(state.Vertices.Count - 3);
                                     state.TriangleIndices.Add(state.Vertices.Count);
@@ -219,7 +219,7 @@ internal sealed class ShapeMeshBuilder
                                     state.TriangleIndices.Add(state.Vertices.Count);
                                     state.TriangleIndices.Add(state.Vertices.Count - 3);
                                 }
-                                else if (Point2D2.Cross(previousRight - start, right - start) < 0.0)
+                                else if (Double2.Cross(previousRight - start, right - start) < 0.0)
                                 {
                                     state.TriangleIndices.Add(state.Vertices.Count + 1);
                                     state.TriangleIndices.Add(state.Vertices.Count - 2);
@@ -229,13 +229,13 @@ internal sealed class ShapeMeshBuilder
                                     state.TriangleIndices.Add(state.Vertices.Count + 1);
                                 }
                             }
-                            else if (Point2D2.Cross(left - start, previousLeft - start) < 0.0)
+                            else if (Double2.Cross(left - start, previousLeft - start) < 0.0)
                             {
                                 state.TriangleIndices.Add(state.Vertices.Count - 1);
                                 state.TriangleIndices.Add(state.Vertices.Count);
                                 state.TriangleIndices.Add(state.Vertices.Count - 2);
                             }
-                            else if (Point2D2.Cross(previousRight - start, right - start) < 0.0)
+                            else if (Double2.Cross(previousRight - start, right - start) < 0.0)
                             {
                                 state.TriangleIndices.Add(state.Vertices.Count - 2);
                                 state.TriangleIndices.Add(state.Vertices.Count - 1);
@@ -249,7 +249,7 @@ internal sealed class ShapeMeshBuilder
                             // first and last points meet and are joined instead.
                             if (region.Points[0] != region.Points[region.Points.Count - 1] || region.Kind != MapRegion.PlanKind.Polygon)
                             {
-                                Point2D2 cap = offset.Transposed;
+                                Double2 cap = offset.Transposed;
                                 cap.Y = -cap.Y;
                                 AddVertex(state.Vertices, state.VertexIndices, start + (cap + offset) * 0.6, origin, vertexKey);
                                 AddVertex(state.Vertices, state.VertexIndices, start + (cap - offset) * 0.6, origin, vertexKey);
@@ -284,15 +284,15 @@ internal sealed class ShapeMeshBuilder
                             // vertices of the first segment.
                             if (region.Kind == MapRegion.PlanKind.Polygon && region.Points[0] == end && NeedsMiterJoin(start - end, region.Points[1] - end))
                             {
-                                Point2D2 miter = ComputeMiterPoint(start - end, region.Points[1] - end, region.Scale2, end);
-                                Point2D2 first = region.Points[0];
+                                Double2 miter = ComputeMiterPoint(start - end, region.Points[1] - end, region.Scale2, end);
+                                Double2 first = region.Points[0];
                                 direction = region.Points[1] - first;
-                                Point2D2 firstOffset = Point2D2.Normalized(direction.Transposed) * region.Scale2 * 0.5;
+                                Double2 firstOffset = Double2.Normalized(direction.Transposed) * region.Scale2 * 0.5;
                                 firstOffset.Y = -firstOffset.Y;
-                                Point2D2 firstLeft = first + firstOffset;
-                                Point2D2 firstRight = first - firstOffset;
+                                Double2 firstLeft = first + firstOffset;
+                                Double2 firstRight = first - firstOffset;
                                 AddVertex(state.Vertices, state.VertexIndices, miter, origin, vertexKey);
-                                if (Point2D2.Cross(firstLeft - first, previousLeft - first) < 0.0)
+                                if (Double2.Cross(firstLeft - first, previousLeft - first) < 0.0)
                                 {
                                     state.TriangleIndices.Add(state.Vertices.Count - 3);
                                     state.TriangleIndices.Add(firstVertex);
@@ -301,7 +301,7 @@ internal sealed class ShapeMeshBuilder
                                     state.TriangleIndices.Add(firstVertex);
                                     state.TriangleIndices.Add(state.Vertices.Count - 3);
                                 }
-                                else if (Point2D2.Cross(previousRight - first, firstRight - first) < 0.0)
+                                else if (Double2.Cross(previousRight - first, firstRight - first) < 0.0)
                                 {
                                     state.TriangleIndices.Add(firstVertex + 1);
                                     state.TriangleIndices.Add(state.Vertices.Count - 2);
@@ -313,7 +313,7 @@ internal sealed class ShapeMeshBuilder
                             }
                             else if (region.IsSolid)
                             {
-                                Point2D2 cap = offset.Transposed;
+                                Double2 cap = offset.Transposed;
                                 cap.Y = -cap.Y;
                                 AddVertex(state.Vertices, state.VertexIndices, end - (cap - offset) * 0.6, origin, vertexKey);
                                 AddVertex(state.Vertices, state.VertexIndices, end - (cap + offset) * 0.6, origin, vertexKey);
@@ -401,7 +401,7 @@ internal sealed class ShapeMeshBuilder
                         // that share a corner but store it twice are then recognised as sharing an
                         // edge.
                         List<int> canonical = new List<int>();
-                        Dictionary<Point2D2, int> firstOccurrence = new Dictionary<Point2D2, int>();
+                        Dictionary<Double2, int> firstOccurrence = new Dictionary<Double2, int>();
                         for (int pointIndex = 0; pointIndex < region.Points.Count; pointIndex++)
                         {
                             int found;
@@ -596,10 +596,10 @@ internal sealed class ShapeMeshBuilder
                 uint textLayer = (uint)(state.LayerIndices.Count - depth);
                 if (drawGlyphOutlines)
                 {
-                    List<Point2D2> outline = GlyphBatcher.BuildGlyphQuads(state.TextLayouts, positions, glyph);
+                    List<Double2> outline = GlyphBatcher.BuildGlyphQuads(state.TextLayouts, positions, glyph);
                     for (int outlineIndex = 0; outlineIndex < outline.Count; outlineIndex++)
                     {
-                        Point2D2 relative = outline[outlineIndex] - origin;
+                        Double2 relative = outline[outlineIndex] - origin;
                         // The outline layer is clamped to 65535 once that many layers exist.
                         AddVertex(state.LineVertices, state.LineIndices, relative.ToFloatPoint(), state.LayerIndices.Count >= 65535 ? 65535u : textLayer, 0xFF0000u, state.VertexKeyIndices, state.VertexKeys);
                     }
@@ -1048,7 +1048,7 @@ internal sealed class ShapeMeshBuilder
     /// miter would reach too far, so a bevel is used. A NaN bisector means the edges are opposite
     /// and no miter is drawn.
     /// </summary>
-    private bool NeedsMiterJoin(Point2D2 incoming, Point2D2 outgoing)
+    private bool NeedsMiterJoin(Double2 incoming, Double2 outgoing)
     {
         double angle = Math.Atan2(incoming.Y, incoming.X) - Math.Atan2(outgoing.Y, outgoing.X);
         double factor = 1.0 / Math.Abs(Math.Sin(angle / 2.0));
@@ -1056,7 +1056,7 @@ internal sealed class ShapeMeshBuilder
         {
             return false;
         }
-        Point2D2 bisector = Point2D2.Normalized(Point2D2.Normalized(-incoming) + Point2D2.Normalized(-outgoing));
+        Double2 bisector = Double2.Normalized(Double2.Normalized(-incoming) + Double2.Normalized(-outgoing));
         if (factor < 2.3)
         {
             if (!double.IsNaN(bisector.X) && !double.IsNaN(bisector.Y))
@@ -1067,11 +1067,11 @@ internal sealed class ShapeMeshBuilder
         return false;
     }
 
-    private Point2D2 ComputeMiterPoint(Point2D2 incoming, Point2D2 outgoing, double width, Point2D2 corner)
+    private Double2 ComputeMiterPoint(Double2 incoming, Double2 outgoing, double width, Double2 corner)
     {
         double angle = Math.Atan2(incoming.Y, incoming.X) - Math.Atan2(outgoing.Y, outgoing.X);
         double length = Math.Abs(1.0 / Math.Sin(angle / 2.0)) * width;
-        Point2D2 bisector = Point2D2.Normalized(Point2D2.Normalized(-incoming) + Point2D2.Normalized(-outgoing));
+        Double2 bisector = Double2.Normalized(Double2.Normalized(-incoming) + Double2.Normalized(-outgoing));
         return corner + bisector * length * 0.5;
     }
 
@@ -1106,7 +1106,7 @@ internal sealed class ShapeMeshBuilder
         return index;
     }
 
-    private void AddVertex(List<Float2> vertices, List<uint> keys, Point2D2 point, Point2D2 origin, uint key)
+    private void AddVertex(List<Float2> vertices, List<uint> keys, Double2 point, Double2 origin, uint key)
     {
         vertices.Add(new Float2((float)(point.X - origin.X), (float)(point.Y - origin.Y)));
         keys.Add(key);
@@ -1118,23 +1118,23 @@ internal sealed class ShapeMeshBuilder
         keys.Add(GetMarkerIndex(layer, color, lookup, markers));
     }
 
-    private void AddVertex(List<Float2> vertices, List<uint> keys, Point2D2 point, uint layer, uint color, Dictionary<MarkerInfo, uint> lookup, List<MarkerInfo> markers, Point2D2 origin)
+    private void AddVertex(List<Float2> vertices, List<uint> keys, Double2 point, uint layer, uint color, Dictionary<MarkerInfo, uint> lookup, List<MarkerInfo> markers, Double2 origin)
     {
         vertices.Add(new Float2((float)(point.X - origin.X), (float)(point.Y - origin.Y)));
         keys.Add(GetMarkerIndex(layer, color, lookup, markers));
     }
 
-    private void AddOctagon(Point2D2 center, double width, List<Float2> vertices, List<uint> keys, List<int> triangles, Point2D2 origin, uint key)
+    private void AddOctagon(Double2 center, double width, List<Float2> vertices, List<uint> keys, List<int> triangles, Double2 origin, uint key)
     {
         double diagonal = 0.4142135;
-        AddVertex(vertices, keys, center + new Point2D2(1.0, diagonal) * width * 0.5, origin, key);
-        AddVertex(vertices, keys, center + new Point2D2(diagonal, 1.0) * width * 0.5, origin, key);
-        AddVertex(vertices, keys, center + new Point2D2(-diagonal, 1.0) * width * 0.5, origin, key);
-        AddVertex(vertices, keys, center + new Point2D2(-1.0, diagonal) * width * 0.5, origin, key);
-        AddVertex(vertices, keys, center + new Point2D2(-1.0, -diagonal) * width * 0.5, origin, key);
-        AddVertex(vertices, keys, center + new Point2D2(-diagonal, -1.0) * width * 0.5, origin, key);
-        AddVertex(vertices, keys, center + new Point2D2(diagonal, -1.0) * width * 0.5, origin, key);
-        AddVertex(vertices, keys, center + new Point2D2(1.0, -diagonal) * width * 0.5, origin, key);
+        AddVertex(vertices, keys, center + new Double2(1.0, diagonal) * width * 0.5, origin, key);
+        AddVertex(vertices, keys, center + new Double2(diagonal, 1.0) * width * 0.5, origin, key);
+        AddVertex(vertices, keys, center + new Double2(-diagonal, 1.0) * width * 0.5, origin, key);
+        AddVertex(vertices, keys, center + new Double2(-1.0, diagonal) * width * 0.5, origin, key);
+        AddVertex(vertices, keys, center + new Double2(-1.0, -diagonal) * width * 0.5, origin, key);
+        AddVertex(vertices, keys, center + new Double2(-diagonal, -1.0) * width * 0.5, origin, key);
+        AddVertex(vertices, keys, center + new Double2(diagonal, -1.0) * width * 0.5, origin, key);
+        AddVertex(vertices, keys, center + new Double2(1.0, -diagonal) * width * 0.5, origin, key);
         for (int fan = 1; fan < 7; fan++)
         {
             triangles.Add(vertices.Count - 8);
@@ -1160,7 +1160,7 @@ internal sealed class ShapeMeshBuilder
     /// Takes the centre of the first element whose bounds change the minimum X. That element's
     /// bounds become the origin used to keep coordinates small before they are converted to float.
     /// </summary>
-    private Point2D2 ComputeOrigin(List<SheetElement> elements)
+    private Double2 ComputeOrigin(List<SheetElement> elements)
     {
         BoundingBox4 bounds = new BoundingBox4();
         double initialMinX = bounds.Min.X;

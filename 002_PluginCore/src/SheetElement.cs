@@ -12,11 +12,11 @@ public abstract class SheetElement
     public int Depth;
     public uint? GroupId;
 
-    public abstract void SetPoint(Point2D2 offset);
+    public abstract void SetPoint(Double2 offset);
     public abstract void SetScale(double factor);
 
     public abstract void FillBounds(BoundingBox4 box);
-    public abstract void CollectGeometry(ref List<Point2D2> verts, ref List<int> inds, BoundingBox4 box);
+    public abstract void CollectGeometry(ref List<Double2> verts, ref List<int> inds, BoundingBox4 box);
 
     public abstract XElement ToXml(bool extendeddFormat);
 

@@ -6,13 +6,13 @@ internal sealed class SnapshotContext
     public string Path;
     public string Key;
     public string Tag;
-    public Point2D2 Options;
+    public Double2 Options;
     public PathBuffer Source;
     public Context Context;
     public bool IsEnabled;
     public BoundingBox2 State;
 
-    public SnapshotContext( string label, string path, string key, string tag, Point2D2 options, PathBuffer source, Context context, bool isEnabled, BoundingBox2 state )
+    public SnapshotContext( string label, string path, string key, string tag, Double2 options, PathBuffer source, Context context, bool isEnabled, BoundingBox2 state )
     {
         Label = label;
         Path = path;

@@ -119,13 +119,13 @@ internal sealed class Tessellator
         while (pending.Count > 0)
         {
             PolyPathD outer = pending.Pop();
-            List<Point2D2> outline = ToPoints(outer.Polygon);
-            List<List<Point2D2>> holes = new List<List<Point2D2>>();
-            List<Point2D2> all = new List<Point2D2>(outline);
+            List<Double2> outline = ToPoints(outer.Polygon);
+            List<List<Double2>> holes = new List<List<Double2>>();
+            List<Double2> all = new List<Double2>(outline);
             for (int i = 0; i < outer.Count; i++)
             {
                 PolyPathD hole = (PolyPathD)outer[i];
-                List<Point2D2> ring = ToPoints(hole.Polygon);
+                List<Double2> ring = ToPoints(hole.Polygon);
                 holes.Add(ring);
                 all.AddRange(ring);
                 // Islands inside a hole are outlines of their own.
@@ -156,12 +156,12 @@ internal sealed class Tessellator
         elementCount = result.Count / Math.Max(3, polygonSize);
     }
 
-    private static List<Point2D2> ToPoints(PathD path)
+    private static List<Double2> ToPoints(PathD path)
     {
-        List<Point2D2> points = new List<Point2D2>();
+        List<Double2> points = new List<Double2>();
         foreach (Clipper2Lib.PointD point in path)
         {
-            points.Add(new Point2D2(point.x, point.y));
+            points.Add(new Double2(point.x, point.y));
         }
         return points;
     }
@@ -170,7 +170,7 @@ internal sealed class Tessellator
     /// The index of the output vertex at a point: an input point keeps its payload, and a new point
     /// takes what the combine callback makes of its nearest input point.
     /// </summary>
-    private static int VertexOf(Point2D2 point, Dictionary<Tuple<long, long>, int> known, List<TaggedVertex> output, List<TaggedVertex> inputs, Dictionary<Tuple<long, long>, TaggedVertex> inputsAt, InvokeHandler combine)
+    private static int VertexOf(Double2 point, Dictionary<Tuple<long, long>, int> known, List<TaggedVertex> output, List<TaggedVertex> inputs, Dictionary<Tuple<long, long>, TaggedVertex> inputsAt, InvokeHandler combine)
     {
         Tuple<long, long> key = Tuple.Create(Key(point.X), Key(point.Y));
         if (known.TryGetValue(key, out int index))

@@ -8,7 +8,7 @@ internal sealed class TreeNode3
 	{
 		private int index;
 
-		public Point2D2 Point;
+		public Double2 Point;
 
 		public TreeNode3 Parent;
 
@@ -20,7 +20,7 @@ internal sealed class TreeNode3
 
 		public TreeNode3 Next;
 
-		public TreeNode3(Point2D2 point, int index)
+		public TreeNode3(Double2 point, int index)
 		{
 			this.index = index;
 			Point = point;

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 internal sealed class Triangulator
 {
     /// <summary>多边形顶点</summary>
-    public Point2D2[] Points;
+    public Double2[] Points;
 
     private LinkedNode _head;
 
@@ -17,14 +17,14 @@ internal sealed class Triangulator
     /// angle whatever the edge lengths are. Coincident points never count as a clockwise turn.
     /// Relaxed mode also treats near-collinear turns (cross below 1e-5) as clockwise.
     /// </summary>
-    private bool IsClockwiseTurn(Point2D2 a, Point2D2 b, Point2D2 c, bool relaxed)
+    private bool IsClockwiseTurn(Double2 a, Double2 b, Double2 c, bool relaxed)
     {
         if (c == a || b == a) return false;
-        Point2D2 ab = b - a;
-        Point2D2 ac = c - a;
+        Double2 ab = b - a;
+        Double2 ac = c - a;
         ab.Normalize();
         ac.Normalize();
-        double cross = Point2D2.Cross(ab, ac);
+        double cross = Double2.Cross(ab, ac);
         if (relaxed)
         {
             if (cross < 1e-05) return true;
@@ -33,7 +33,7 @@ internal sealed class Triangulator
         return false;
     }
 
-    private bool IsInsideTriangle(Point2D2 a, Point2D2 b, Point2D2 c, Point2D2 point, bool relaxed)
+    private bool IsInsideTriangle(Double2 a, Double2 b, Double2 c, Double2 point, bool relaxed)
     {
         // Each test rejects a point on the outer side of one edge. In relaxed mode, points on or
         // near an edge also count as outside, so fewer points block an ear.
@@ -43,9 +43,9 @@ internal sealed class Triangulator
         return true;
     }
 
-    private bool ContainsAnyPoint(Point2D2 a, Point2D2 b, Point2D2 c, bool relaxed)
+    private bool ContainsAnyPoint(Double2 a, Double2 b, Double2 c, bool relaxed)
     {
-        foreach (Point2D2 point in Points)
+        foreach (Double2 point in Points)
         {
             // Points equal to a corner are skipped, so the ear's own vertices never block it.
             if (point != a && point != b && point != c && IsInsideTriangle(a, b, c, point, relaxed)) return true;
@@ -60,12 +60,12 @@ internal sealed class Triangulator
     }
 
     /// <summary>计算包围盒尺寸</summary><param name="points">点数组</param>
-    public void GetBounds(Point2D2[] points, out float width, out float height)
+    public void GetBounds(Double2[] points, out float width, out float height)
     {
         // An empty array leaves min and max at their starting values, giving a width and height of
         // -2e10.
-        Point2D2 min = new Point2D2((double)MaxCoordinate, (double)MaxCoordinate);
-        Point2D2 max = new Point2D2((double)(-MaxCoordinate), (double)(-MaxCoordinate));
+        Double2 min = new Double2((double)MaxCoordinate, (double)MaxCoordinate);
+        Double2 max = new Double2((double)(-MaxCoordinate), (double)(-MaxCoordinate));
         for (var i = 0; i < points.Length; i++)
         {
             if (points[i].X < min.X) min.X = points[i].X;
@@ -84,30 +84,30 @@ internal sealed class Triangulator
     }
 
     /// <summary>计算有向面积</summary><param name="points">点数组</param>
-    public double GetArea(Point2D2[] points)
+    public double GetArea(Double2[] points)
     {
         // The polygon is fanned from points[0]. Fewer than three points give 0, and an empty array
         // throws.
         double area = 0d;
-        Point2D2 origin = points[0];
+        Double2 origin = points[0];
         for (var i = 1; i < points.Length - 1; i++)
         {
-            Point2D2 current = points[i];
-            Point2D2 next = points[i + 1];
-            area += Point2D2.Cross(next - origin, current - origin);
+            Double2 current = points[i];
+            Double2 next = points[i + 1];
+            area += Double2.Cross(next - origin, current - origin);
         }
         return area * 0.5;
     }
 
     /// <summary>三角剖分</summary><param name="polygon">多边形顶点</param><param name="keepWinding">保持原始环绕方向</param>
-    public int[] Triangulate(Point2D2[] polygon, bool keepWinding)
+    public int[] Triangulate(Double2[] polygon, bool keepWinding)
     {
         double area = GetArea(polygon);
         // Negatively oriented input is reversed, so the ear clipper always sees one winding. Ranks
         // are built reversed as well, so every index still refers to the caller's array.
         if (area < 0d)
         {
-            Points = new Point2D2[polygon.Length];
+            Points = new Double2[polygon.Length];
             for (var i = polygon.Length - 1; i >= 0; i--) Points[i] = polygon[polygon.Length - 1 - i];
             _head = BuildRing(Points, true);
         }
@@ -136,7 +136,7 @@ internal sealed class Triangulator
     /// Builds a circular list whose rank is each point's index in the caller's polygon. Needs at
     /// least two points, otherwise node is still null when the ring is closed.
     /// </summary>
-    private LinkedNode BuildRing(Point2D2[] points, bool reversed)
+    private LinkedNode BuildRing(Double2[] points, bool reversed)
     {
         LinkedNode head = new LinkedNode();
         LinkedNode current = head;
@@ -166,9 +166,9 @@ internal sealed class Triangulator
         while (iterations < 100 * Points.Length)
         {
             iterations++;
-            Point2D2 a = node.payload;
-            Point2D2 b = node.next.payload;
-            Point2D2 c = node.next.next.payload;
+            Double2 a = node.payload;
+            Double2 b = node.next.payload;
+            Double2 c = node.next.next.payload;
             if (IsClockwiseTurn(a, b, c, false) && !ContainsAnyPoint(a, b, c, iterations > 30 * Points.Length))
             {
                 indices.Add(node.rank);

@@ -74,7 +74,7 @@ internal sealed class TsvWriter
 		return this;
 	}
 
-	public TsvWriter Append7(Point2D2 point)
+	public TsvWriter Append7(Double2 point)
 	{
 		this.Append8(point.X);
 		this.Append8(point.Y);
@@ -116,9 +116,9 @@ internal sealed class TsvWriter
 		return this;
 	}
 
-	public TsvWriter Append12(List<Point2D2> items)
+	public TsvWriter Append12(List<Double2> items)
 	{
-		return this.AppendList<Point2D2>(items, new Func<Point2D2, TsvWriter>(this.Append7));
+		return this.AppendList<Double2>(items, new Func<Double2, TsvWriter>(this.Append7));
 	}
 
 	public TsvWriter Append12(List<string> items)
@@ -163,14 +163,14 @@ internal sealed class TsvWriter
 		return this.AppendList<List<int>>(items, new Func<List<int>, TsvWriter>(this.Append12));
 	}
 
-	public TsvWriter Append12(List<List<Point2D2>> items)
+	public TsvWriter Append12(List<List<Double2>> items)
 	{
-		return this.AppendList<List<Point2D2>>(items, new Func<List<Point2D2>, TsvWriter>(this.Append12));
+		return this.AppendList<List<Double2>>(items, new Func<List<Double2>, TsvWriter>(this.Append12));
 	}
 
-	public TsvWriter Append12(List<List<List<Point2D2>>> items)
+	public TsvWriter Append12(List<List<List<Double2>>> items)
 	{
-		return this.AppendList<List<List<Point2D2>>>(items, new Func<List<List<Point2D2>>, TsvWriter>(this.Append12));
+		return this.AppendList<List<List<Double2>>>(items, new Func<List<List<Double2>>, TsvWriter>(this.Append12));
 	}
 
 	public TsvWriter FinishLine()

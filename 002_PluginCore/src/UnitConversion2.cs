@@ -27,7 +27,7 @@ public static class UnitConversion2
   /// </summary>
   public static Vector3D VectorToFeet(Vector3D a) => a * 3.280839895013123;
 
-  public static string FormatPoint(Point2D2 a)
+  public static string FormatPoint(Double2 a)
   {
     return a.X.ToString(StringResolver.Decode(344066777), (IFormatProvider) UnitConversion2.InvariantFormat) + StringResolver.Decode(344073742) + a.Y.ToString(StringResolver.Decode(344066777), (IFormatProvider) UnitConversion2.InvariantFormat);
   }
@@ -67,7 +67,7 @@ public static class UnitConversion2
     return box;
   }
 
-  public static Point2D2 PointToMeters(Point2D2 a) => a * 0.3048;
+  public static Double2 PointToMeters(Double2 a) => a * 0.3048;
 
   public static Vector3D ScaleVector(Vector3D a, double b)
   {

@@ -80,11 +80,11 @@ public struct Vector4D
 	}
 
 	[ContractMarker]
-	public Point2D2 XY
+	public Double2 XY
 	{
 		get
 		{
-			return new Point2D2(X, Y);
+			return new Double2(X, Y);
 		}
 		set
 		{
@@ -97,11 +97,11 @@ public struct Vector4D
 	/// Swizzle setters write back by position, so here value.Y lands in Z.
 	/// </summary>
 	[ContractMarker]
-	public Point2D2 XZ
+	public Double2 XZ
 	{
 		get
 		{
-			return new Point2D2(X, Z);
+			return new Double2(X, Z);
 		}
 		set
 		{
@@ -111,11 +111,11 @@ public struct Vector4D
 	}
 
 	[ContractMarker]
-	public Point2D2 YX
+	public Double2 YX
 	{
 		get
 		{
-			return new Point2D2(Y, X);
+			return new Double2(Y, X);
 		}
 		set
 		{
@@ -125,11 +125,11 @@ public struct Vector4D
 	}
 
 	[ContractMarker]
-	public Point2D2 YZ
+	public Double2 YZ
 	{
 		get
 		{
-			return new Point2D2(Y, Z);
+			return new Double2(Y, Z);
 		}
 		set
 		{
@@ -139,11 +139,11 @@ public struct Vector4D
 	}
 
 	[ContractMarker]
-	public Point2D2 ZX
+	public Double2 ZX
 	{
 		get
 		{
-			return new Point2D2(Z, X);
+			return new Double2(Z, X);
 		}
 		set
 		{
@@ -153,11 +153,11 @@ public struct Vector4D
 	}
 
 	[ContractMarker]
-	public Point2D2 ZY
+	public Double2 ZY
 	{
 		get
 		{
-			return new Point2D2(Z, Y);
+			return new Double2(Z, Y);
 		}
 		set
 		{
@@ -167,13 +167,13 @@ public struct Vector4D
 	}
 
 	[ContractMarker]
-	public Point2D2 XX => new Point2D2(X, X);
+	public Double2 XX => new Double2(X, X);
 
 	[ContractMarker]
-	public Point2D2 YY => new Point2D2(Y, Y);
+	public Double2 YY => new Double2(Y, Y);
 
 	[ContractMarker]
-	public Point2D2 ZZ => new Point2D2(Z, Z);
+	public Double2 ZZ => new Double2(Z, Z);
 
 	[ContractMarker]
 	public Vector3D XYZ => new Vector3D(X, Y, Z);

@@ -7,7 +7,7 @@ class ViewScale
 {
     public BoundingBox4 Extents;
     public double Scale;
-    internal ViewScale(BoundingBox4 elementBox, Point2D2 padding, int width = 1000)
+    internal ViewScale(BoundingBox4 elementBox, Double2 padding, int width = 1000)
     {
         Extents = new BoundingBox4();
         Extents.ExpandToInclude(elementBox.Min + padding);

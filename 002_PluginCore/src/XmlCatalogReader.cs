@@ -136,7 +136,7 @@ internal sealed class XmlCatalogReader
                 // Weight and position are parsed strictly with NumberFormats.enj; a missing or bad
                 // value throws and sends the whole catalog to the catch.
                 double weight = Double.Parse(column.Element(DefaultNamespace + StringResolver.Decode(344098128))?.Value, NumberFormats.enj);
-                Point2D2 position = ParsePoint(column.Element(DefaultNamespace + StringResolver.Decode(344098121)));
+                Double2 position = ParsePoint(column.Element(DefaultNamespace + StringResolver.Decode(344098121)));
                 GridSettings grid = new GridSettings()
                 {
                     Label = label,
@@ -162,12 +162,12 @@ internal sealed class XmlCatalogReader
         return attachments;
     }
 
-    private static Point2D2 ParsePoint(XElement element)
+    private static Double2 ParsePoint(XElement element)
     {
         // The element text is split on single spaces and only the first two numbers are used;
         // fewer than two numbers throws.
         double[] values = Array.ConvertAll<string, double>(element.Value.Split(new char[] { ' ' }), new Converter<string, double>((string value) => double.Parse(value, NumberFormats.enj)));
-        return new Point2D2(values[0], values[1]);
+        return new Double2(values[0], values[1]);
     }
 
     /// <summary>

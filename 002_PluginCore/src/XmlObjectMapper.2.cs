@@ -89,9 +89,9 @@ public partial class XmlObjectMapper
         {
             value = this.ParseAttribute(XParent, Name, FloatVector3.Parse);
         }
-        else if (t == typeof(Point2D2))
+        else if (t == typeof(Double2))
         {
-            value = this.ParseAttribute(XParent, Name, Point2D2.Parse);
+            value = this.ParseAttribute(XParent, Name, Double2.Parse);
         }
         else if (t == typeof(Vector3D))
         {

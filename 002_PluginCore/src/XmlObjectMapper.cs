@@ -346,7 +346,7 @@ public partial class XmlObjectMapper
         list.Add(typeof(Float2?));
         list.Add(typeof(FloatVector3?));
         list.Add(typeof(Vector4?));
-        list.Add(typeof(Point2D2?));
+        list.Add(typeof(Double2?));
         list.Add(typeof(Vector3D?));
         list.Add(typeof(Vector4D?));
 
@@ -597,10 +597,10 @@ public partial class XmlObjectMapper
                 typeof(Float2?),
                 typeof(FloatVector3?),
                 typeof(Vector4?),
-                typeof(Point2D2),
+                typeof(Double2),
                 typeof(Vector3D),
                 typeof(Vector4D),
-                typeof(Point2D2?),
+                typeof(Double2?),
                 typeof(Vector3D?),
                 typeof(Vector4D?),
                 typeof(AngleMath)

@@ -93,7 +93,7 @@ public class XmlSerializableBase : FileNode
 		return UvBounds;
 	}
 
-	public Point2D2 ToUv(Autodesk.Revit.DB.XYZ point)
+	public Double2 ToUv(Autodesk.Revit.DB.XYZ point)
 	{
 		Autodesk.Revit.DB.XYZ local = UnitConversion.FeetToMeters(point);
 		// The point is converted to meters and its components are rotated, (X, Y, Z) to (Y, Z, X),
@@ -104,7 +104,7 @@ public class XmlSerializableBase : FileNode
 		// Dividing by each axis's squared length means the axes need not be unit length, but they
 		// must be non-zero. Example: AxisU (2, 0, 0) and local (4, 0, 0) give u = 8 / 4 = 2. The
 		// result is the exact plane coordinate only when the two axes are perpendicular.
-		return new Point2D2(AxisU.DotProduct(local) / AxisU.DotProduct(AxisU), AxisV.DotProduct(local) / AxisV.DotProduct(AxisV));
+		return new Double2(AxisU.DotProduct(local) / AxisU.DotProduct(AxisU), AxisV.DotProduct(local) / AxisV.DotProduct(AxisV));
 	}
 
 	public void ApplyScale()

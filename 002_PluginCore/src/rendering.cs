@@ -148,8 +148,8 @@ public sealed class UnitConversion
     {
         BoundingBox4 result = new BoundingBox4();
         // The bounds are copied without unit conversion, so they stay in feet.
-        result.Min = new Point2D2(bounds.Min.U, bounds.Min.V);
-        result.Max = new Point2D2(bounds.Max.U, bounds.Max.V);
+        result.Min = new Double2(bounds.Min.U, bounds.Min.V);
+        result.Max = new Double2(bounds.Max.U, bounds.Max.V);
         return result;
     }
 

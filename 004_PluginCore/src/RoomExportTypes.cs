@@ -17,8 +17,8 @@ public interface IRoomExportWriter
     /// element.
     /// </summary>
     void WriteRoom(Room room, string name, List<WriterRoomItem> rooms, List<WriterRoomSegment> segments, List<WriterRoomOpening> openings, double x, double y, double z);
-    void WriteRoom(string name, List<WriterRoomItem> rooms, List<WriterRoomSegment> segments, List<List<Point2D2>> outlines, double height);
-    void WriteSummary(string name, List<WriterRoomSegment> segments, List<List<Point2D2>> outlines, double height);
+    void WriteRoom(string name, List<WriterRoomItem> rooms, List<WriterRoomSegment> segments, List<List<Double2>> outlines, double height);
+    void WriteSummary(string name, List<WriterRoomSegment> segments, List<List<Double2>> outlines, double height);
     /// <summary>
     /// This overload takes a code, count and area that the first WriteSummary overload has no way
     /// to receive.
@@ -41,10 +41,10 @@ public interface IRoomExportSource
     SourceRoomItem AddRoom(string name, double area);
     SourceRoomItem AddSpace(string name, double area);
     void WriteRoom(string name, List<SourceRoomItem> rooms, List<SourceRoomSegment> segments, List<SourceRoomOpening> openings, double x, double y, double z);
-    void WriteRoom(string name, List<SourceRoomItem> rooms, List<SourceRoomSegment> segments, List<List<Point2D2>> outlines, double height);
+    void WriteRoom(string name, List<SourceRoomItem> rooms, List<SourceRoomSegment> segments, List<List<Double2>> outlines, double height);
     void WriteSummary(string name, List<SourceRoomSegment> segments, List<SourceRoomOpening> openings);
-    void WriteSummary(string name, List<SourceRoomSegment> segments, List<List<Point2D2>> outlines, double height);
-    void WriteDetails(string name, List<SourceRoomSegment> segments, List<List<Point2D2>> outlines);
+    void WriteSummary(string name, List<SourceRoomSegment> segments, List<List<Double2>> outlines, double height);
+    void WriteDetails(string name, List<SourceRoomSegment> segments, List<List<Double2>> outlines);
     SourceWarningList GetErrors();
     SourceWarningList GetWarnings();
     void SetOutputPath(string path);

@@ -245,17 +245,17 @@ internal sealed class AffineMatrix
         Set(1d, 0d, 0d, 1d, 0d, 0d);
     }
 
-    public Point2D2 Transform(Point2D2 point)
+    public Double2 Transform(Double2 point)
     {
-        return new Point2D2(
+        return new Double2(
             GetM11() * point.X + GetM21() * point.Y + GetDx(),
             GetM12() * point.X + GetM22() * point.Y + GetDy());
     }
 
-    public Point2D2[] Transform(Point2D2[] points)
+    public Double2[] Transform(Double2[] points)
     {
         // Returns a new array; the input array is not changed.
-        Point2D2[] result = new Point2D2[points.Length];
+        Double2[] result = new Double2[points.Length];
         for (int i = 0; i < points.Length; i++)
         {
             result[i] = Transform(points[i]);

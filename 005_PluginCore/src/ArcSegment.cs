@@ -6,11 +6,11 @@ using System.Xml.Linq;
 /// </summary>
 internal sealed class ArcSegment : ElementReader
 {
-    public Point2D2 StartPoint;
-    public Point2D2 EndPoint;
-    public Point2D2 CenterPoint;
+    public Double2 StartPoint;
+    public Double2 EndPoint;
+    public Double2 CenterPoint;
 
-    public ArcSegment(Point2D2 startPoint, Point2D2 endPoint, Point2D2 centerPoint)
+    public ArcSegment(Double2 startPoint, Double2 endPoint, Double2 centerPoint)
     {
         StartPoint = startPoint;
         EndPoint = endPoint;
@@ -41,7 +41,7 @@ internal sealed class ArcSegment : ElementReader
     /// <summary>
     /// Start, end and center points are all shifted by the offset.
     /// </summary>
-    public override void WriteItem(Point2D2 offset)
+    public override void WriteItem(Double2 offset)
     {
         StartPoint += offset;
         EndPoint += offset;
@@ -56,7 +56,7 @@ internal sealed class ArcSegment : ElementReader
     {
     }
 
-    public override void CollectItems(ref List<Point2D2> points, ref List<int> indices, BoundingBox2 bounds)
+    public override void CollectItems(ref List<Double2> points, ref List<int> indices, BoundingBox2 bounds)
     {
     }
 
@@ -65,9 +65,9 @@ internal sealed class ArcSegment : ElementReader
     /// </summary>
     public static ArcSegment Parse(string[] parts)
     {
-        Point2D2 startPoint = new Point2D2(double.Parse(parts[1], Formats.jjo), double.Parse(parts[2], Formats.jjo));
-        Point2D2 endPoint = new Point2D2(double.Parse(parts[3], Formats.jjo), double.Parse(parts[4], Formats.jjo));
-        Point2D2 centerPoint = new Point2D2(double.Parse(parts[5], Formats.jjo), double.Parse(parts[6], Formats.jjo));
+        Double2 startPoint = new Double2(double.Parse(parts[1], Formats.jjo), double.Parse(parts[2], Formats.jjo));
+        Double2 endPoint = new Double2(double.Parse(parts[3], Formats.jjo), double.Parse(parts[4], Formats.jjo));
+        Double2 centerPoint = new Double2(double.Parse(parts[5], Formats.jjo), double.Parse(parts[6], Formats.jjo));
         return new ArcSegment(startPoint, endPoint, centerPoint);
     }
 
@@ -90,9 +90,9 @@ internal sealed class ArcSegment : ElementReader
     /// </summary>
     internal static ArcSegment FromXml(XElement element)
     {
-        Point2D2 startPoint = Point2D2.fcn(element.Attribute(StringTable.cxg(-417506032)).Value);
-        Point2D2 endPoint = Point2D2.fcn(element.Attribute(StringTable.cxg(-417470723)).Value);
-        Point2D2 centerPoint = Point2D2.fcn(element.Attribute(StringTable.cxg(-417470731)).Value);
+        Double2 startPoint = Double2.fcn(element.Attribute(StringTable.cxg(-417506032)).Value);
+        Double2 endPoint = Double2.fcn(element.Attribute(StringTable.cxg(-417470723)).Value);
+        Double2 centerPoint = Double2.fcn(element.Attribute(StringTable.cxg(-417470731)).Value);
         return new ArcSegment(startPoint, endPoint, centerPoint);
     }
 }

@@ -22,7 +22,7 @@ internal sealed class SessionBuilder
 	public uint[] Revisions;
 	public Float2[] Owners;
 	public Glyph[] Sessions;
-	public SessionBuilder(SessionDescriptor descriptor, Dictionary<string, ConnectionInfo> definitions, Point2D2 options)
+	public SessionBuilder(SessionDescriptor descriptor, Dictionary<string, ConnectionInfo> definitions, Double2 options)
 	{
 		// Handles, Revisions and Owners are parallel arrays; index i in each one describes the
 		// same entry of dqd.

@@ -29,7 +29,7 @@ internal sealed class TexturedMesh : SheetViewport
         get { return ""; }
     }
 
-    public Point2D2 ToUv(Point3D point, MeshFace face)
+    public Double2 ToUv(Point3D point, MeshFace face)
     {
         Point3D local = LengthConverter.ScaleToMetres(point);
         // Swizzle to (Y, Z, X) after scaling, so the input's axes line up with the face's local
@@ -39,7 +39,7 @@ internal sealed class TexturedMesh : SheetViewport
         // Each coordinate is the projection onto an axis divided by that axis's squared length.
         // With PositionB = (2,0,0) and local = (3,0,0), U is 6 / 4 = 1.5. A zero-length axis
         // divides by zero and yields NaN or infinity, not an exception.
-        return new Point2D2(face.PositionB.Dot(local) / face.PositionB.Dot(face.PositionB), face.PositionC.Dot(local)
+        return new Double2(face.PositionB.Dot(local) / face.PositionB.Dot(face.PositionB), face.PositionC.Dot(local)
             / face.PositionC.Dot(face.PositionC));
     }
 
@@ -61,8 +61,8 @@ internal sealed class TexturedMesh : SheetViewport
         public string Id;
         public string Label;
         public bool IsVisible;
-        public Point2D2 UvFirst;
-        public Point2D2 UvSecond;
+        public Double2 UvFirst;
+        public Double2 UvSecond;
         public Point3D PositionA;
         public Point3D PositionB;
         public Point3D PositionC;
@@ -106,11 +106,11 @@ internal sealed class TexturedMesh : SheetViewport
             string[] firstParts = element.Attribute("p0").Value.Split(' ');
             List<double> firstValues = firstParts.Select(value => double.Parse(value, provider:
                 CultureInfo.InvariantCulture)).ToList();
-            Point2D2 uvFirst = new Point2D2(firstValues[0], firstValues[1]);
+            Double2 uvFirst = new Double2(firstValues[0], firstValues[1]);
             string[] secondParts = element.Attribute("p1").Value.Split(' ');
             List<double> secondValues = secondParts.Select(value => double.Parse(value, provider: CultureInfo
                 .InvariantCulture)).ToList();
-            Point2D2 uvSecond = new Point2D2(secondValues[0], secondValues[1]);
+            Double2 uvSecond = new Double2(secondValues[0], secondValues[1]);
             string[] originParts = element.Attribute("localOrigin").Value.Split(' ');
             List<double> originValues = originParts.Select(value => double.Parse(value, provider: CultureInfo.InvariantCulture)).ToList();
             // Subtracts the offset that ToXml added to localOrigin. Only the origin is shifted;
@@ -145,7 +145,7 @@ internal sealed class ParallelSceneBuilder
     public EdgeView[] Edges;
     public Channel[] Faces;
 
-    public ParallelSceneBuilder(SceneDocument source, Point2D2 offset)
+    public ParallelSceneBuilder(SceneDocument source, Double2 offset)
     {
         // Both key arrays keep the same index as source.Vertices.
         StartKeys = new uint[source.Vertices.Count];

@@ -98,7 +98,7 @@ public sealed class CurveExporter
 							Transform transform = familyInstance.GetTransform();
 							// The plan offset takes baseVector.Z as X and baseVector.X as Y,
 							// matching the axis swap applied to each point.
-							Point2D2 offsetPoint = new Point2D2(baseVector.Z, baseVector.X);
+							Double2 offsetPoint = new Double2(baseVector.Z, baseVector.X);
 							XElement xelement3 = new XElement(StringTable.cxg(-417516402));
 							foreach (Curve curve in curveSet.Curves)
 							{
@@ -157,7 +157,7 @@ public sealed class CurveExporter
 		return new ExportResult4(text);
 	}
 
-	private static ArcCurveData ConvertArc(Arc arc, Transform transform, Point2D2 offsetPoint)
+	private static ArcCurveData ConvertArc(Arc arc, Transform transform, Double2 offsetPoint)
 	{
 		XYZ xyz = arc.Center;
 		XYZ xyz2 = arc.GetEndPoint(0);
@@ -173,23 +173,23 @@ public sealed class CurveExporter
 		xyz2 = UnitConverter.FeetToMetres(transform.OfPoint(xyz2));
 		xyz3 = UnitConverter.FeetToMetres(transform.OfPoint(xyz3));
 		xyz = UnitConverter.FeetToMetres(transform.OfPoint(xyz));
-		Point2D2 center = new Point2D2(xyz.X, xyz.Y) + offsetPoint;
-		Point2D2 start = new Point2D2(xyz2.X, xyz2.Y) + offsetPoint;
-		Point2D2 end = new Point2D2(xyz3.X, xyz3.Y) + offsetPoint;
+		Double2 center = new Double2(xyz.X, xyz.Y) + offsetPoint;
+		Double2 start = new Double2(xyz2.X, xyz2.Y) + offsetPoint;
+		Double2 end = new Double2(xyz3.X, xyz3.Y) + offsetPoint;
 		// Each point (x, y) is written as (y, -x), a quarter turn clockwise; for example (2, 5)
 		// becomes (5, -2).
-		return new ArcCurveData(new Point2D2(start.Y, -start.X), new Point2D2(end.Y, -end.X), new Point2D2(center.Y, -center.X), 0, 0, default(uint?));
+		return new ArcCurveData(new Double2(start.Y, -start.X), new Double2(end.Y, -end.X), new Double2(center.Y, -center.X), 0, 0, default(uint?));
 	}
 
-	private static SegmentRecord ConvertLine(Line line, Transform transform, Point2D2 offsetPoint)
+	private static SegmentRecord ConvertLine(Line line, Transform transform, Double2 offsetPoint)
 	{
 		XYZ xyz = line.GetEndPoint(0);
 		XYZ xyz2 = line.GetEndPoint(1);
 		xyz = UnitConverter.FeetToMetres(transform.OfPoint(xyz));
 		xyz2 = UnitConverter.FeetToMetres(transform.OfPoint(xyz2));
-		Point2D2 start = new Point2D2(xyz.X, xyz.Y) + offsetPoint;
-		Point2D2 end = new Point2D2(xyz2.X, xyz2.Y) + offsetPoint;
-		return new SegmentRecord(new Point2D2(start.Y, -start.X), new Point2D2(end.Y, -end.X), 0, 0, default(uint?));
+		Double2 start = new Double2(xyz.X, xyz.Y) + offsetPoint;
+		Double2 end = new Double2(xyz2.X, xyz2.Y) + offsetPoint;
+		return new SegmentRecord(new Double2(start.Y, -start.X), new Double2(end.Y, -end.X), 0, 0, default(uint?));
 	}
 
 	public sealed class CurveSet

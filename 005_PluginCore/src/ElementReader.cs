@@ -18,13 +18,13 @@ internal abstract class ElementReader
 
     public uint? Sequence;
 
-    public abstract void WriteItem(Point2D2 point);
+    public abstract void WriteItem(Double2 point);
 
     public abstract void WriteNumber(double value);
 
     public abstract void CreateNode(BoundingBox4 node);
 
-    public abstract void CollectItems(ref List<Point2D2> points, ref List<int> indices, BoundingBox4 node);
+    public abstract void CollectItems(ref List<Double2> points, ref List<int> indices, BoundingBox4 node);
 
     public abstract XElement ToXml(bool full);
 

@@ -22,10 +22,10 @@ public sealed class FileAttachment : SheetElement
     /// <summary>
     /// Geometry writes and node building do nothing for an embedded item.
     /// </summary>
-    public override void SetPoint(Point2D2 point) { }
+    public override void SetPoint(Double2 point) { }
     public override void SetScale(double number) { }
     public override void FillBounds(BoundingBox4 bounds) { }
-    public override void CollectGeometry(ref List<Point2D2> points, ref List<int> indices, BoundingBox4 bounds) { }
+    public override void CollectGeometry(ref List<Double2> points, ref List<int> indices, BoundingBox4 bounds) { }
     /// <summary>
     /// The index attribute is added only on request; a null entry in the content array is ignored
     /// by XElement.

@@ -332,7 +332,7 @@ public sealed partial class ExportJob
         if (state.Sheet != null)
         {
             BoundingBoxUV boundingBoxUv = UnitConverter.FeetToMetres(((Autodesk.Revit.DB.View)state.Sheet).Outline);
-            var b = new BoundingBox2(new Point2D2(boundingBoxUv.Min.U, boundingBoxUv.Min.V), new Point2D2(boundingBoxUv.Max.U, boundingBoxUv.Max.V));
+            var b = new BoundingBox2(new Double2(boundingBoxUv.Min.U, boundingBoxUv.Min.V), new Double2(boundingBoxUv.Max.U, boundingBoxUv.Max.V));
             foundBadViewport = !bb.Intersects(b);
         }
         // The emptiness check runs before the checksum check, so an empty or off-sheet drawing is

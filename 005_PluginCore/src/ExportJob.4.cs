@@ -390,8 +390,8 @@ public sealed partial class ExportJob
         {
             if (!grid.IsCurved)
             {
-                Point2D2 start = result.ToPoint2D(grid.Curve.GetEndPoint(0));
-                Point2D2 end = result.ToPoint2D(grid.Curve.GetEndPoint(1));
+                Double2 start = result.ToPoint2D(grid.Curve.GetEndPoint(0));
+                Double2 end = result.ToPoint2D(grid.Curve.GetEndPoint(1));
                 // InvariantCulture keeps '.' as the decimal separator whatever the user's locale,
                 // so the XML reads the same on every machine.
                 string startText = start.X.ToString(StringTable.Get(-417516654), CultureInfo.InvariantCulture) + StringTable.Get(-417500752) + start.Y.ToString(StringTable.Get(-417516654), CultureInfo.InvariantCulture);
@@ -446,9 +446,9 @@ public sealed partial class ExportJob
     /// Uses the tile's per-view mapping when the tile holds an entry for this view. Otherwise it
     /// falls back to the result's general projection.
     /// </summary>
-    private static Point2D2 ProjectPointToView(XYZ point, ExportResult result, View view)
+    private static Double2 ProjectPointToView(XYZ point, ExportResult result, View view)
     {
-        Point2D2 projected = result.ToPoint2D(point);
+        Double2 projected = result.ToPoint2D(point);
         ExportTile tile = result as ExportTile;
         if (tile != null)
         {

@@ -229,8 +229,8 @@ public sealed partial class ExportJob
                 ExportTile tile = (ExportTile)(object)View;
                 ViewPlacement sheetPlacement = new ViewPlacement();
                 BoundingBox2 bounds = new BoundingBox2();
-                bounds.Min = new Point2D2(tile.Bounds.Min.U, tile.Bounds.Min.V);
-                bounds.Max = new Point2D2(tile.Bounds.Max.U, tile.Bounds.Max.V);
+                bounds.Min = new Double2(tile.Bounds.Min.U, tile.Bounds.Min.V);
+                bounds.Max = new Double2(tile.Bounds.Max.U, tile.Bounds.Max.V);
                 sheetPlacement.SetBounds(bounds);
                 sheetPlacement.SetScaleMode(ScaleMode.FitToSheet);
                 sheetPlacement.SetLayout(LayoutMode.Scaled);
@@ -241,11 +241,11 @@ public sealed partial class ExportJob
             }
 
             Point3D origin = AngleConverter.ToPoint(View.GetOrigin());
-            Point2D2 offset = origin.Offset;
+            Double2 offset = origin.Offset;
 
             // The view's minimum bounds are divided by the view scale. This moves them into the
             // same units as the origin offset before each element is shifted.
-            Point2D2 minimum = new Point2D2(View.GetBounds().Min.U, View.GetBounds().Min.V) / View.Scale;
+            Double2 minimum = new Double2(View.GetBounds().Min.U, View.GetBounds().Min.V) / View.Scale;
             foreach (ElementReader item in Elements)
             {
                 item.WriteItem(-offset + minimum);
@@ -267,7 +267,7 @@ public sealed partial class ExportJob
             ViewPlacement viewPlacement = new ViewPlacement();
             // Zero-size bounds together with Unscaled mode mean the placement relies on the
             // explicit scale set below rather than on fitting.
-            viewPlacement.SetBounds(new BoundingBox2(Point2D2.Origin(), Point2D2.Origin()));
+            viewPlacement.SetBounds(new BoundingBox2(Double2.Origin(), Double2.Origin()));
             viewPlacement.SetScaleMode(ScaleMode.Unscaled);
             viewPlacement.SetLayout(LayoutMode.Scaled);
             viewPlacement.SetEnabled(true);

@@ -36,12 +36,12 @@ public sealed class ExportTile :
     /// to the holder's bmy, then projects it onto bmz and bna. Dividing by each axis's squared
     /// length gives coordinates in units of those axes, so they need not be unit vectors.
     /// </summary>
-    public Point2D2 ToUv(XYZ point, ViewInfoSource.ElementHolder holder)
+    public Double2 ToUv(XYZ point, ViewInfoSource.ElementHolder holder)
     {
         XYZ e = UnitConverter.FeetToMetres(point);
         e = new XYZ(e.Y, e.Z, e.X);
         e -= holder.bmy;
-        return new Point2D2(holder.bmz.DotProduct(e) / holder.bmz.DotProduct(holder.bmz), holder.bna.DotProduct(e) / holder.bna.DotProduct(holder.bna));
+        return new Double2(holder.bmz.DotProduct(e) / holder.bmz.DotProduct(holder.bmz), holder.bna.DotProduct(e) / holder.bna.DotProduct(holder.bna));
     }
 
     public override XElement ToXml(Point3D offset)

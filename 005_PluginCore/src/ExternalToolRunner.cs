@@ -334,15 +334,15 @@ internal sealed partial class ExternalToolRunner
             else if (keyword == StringTable.Get(-417492950))
             {
                 BoundingBox4 leftBox = new BoundingBox4();
-                leftBox.ExpandToInclude(new Point2D2(double.Parse(parts[1], CultureInfo.InvariantCulture), double.Parse(parts[2], CultureInfo.InvariantCulture)));
-                leftBox.ExpandToInclude(new Point2D2(double.Parse(parts[3], CultureInfo.InvariantCulture), double.Parse(parts[4], CultureInfo.InvariantCulture)));
+                leftBox.ExpandToInclude(new Double2(double.Parse(parts[1], CultureInfo.InvariantCulture), double.Parse(parts[2], CultureInfo.InvariantCulture)));
+                leftBox.ExpandToInclude(new Double2(double.Parse(parts[3], CultureInfo.InvariantCulture), double.Parse(parts[4], CultureInfo.InvariantCulture)));
                 result.LeftEdge = leftBox;
             }
             else if (keyword == StringTable.Get(-417492933))
             {
                 BoundingBox4 rightBox = new BoundingBox4();
-                rightBox.ExpandToInclude(new Point2D2(double.Parse(parts[1], CultureInfo.InvariantCulture), double.Parse(parts[2], CultureInfo.InvariantCulture)));
-                rightBox.ExpandToInclude(new Point2D2(double.Parse(parts[3], CultureInfo.InvariantCulture), double.Parse(parts[4], CultureInfo.InvariantCulture)));
+                rightBox.ExpandToInclude(new Double2(double.Parse(parts[1], CultureInfo.InvariantCulture), double.Parse(parts[2], CultureInfo.InvariantCulture)));
+                rightBox.ExpandToInclude(new Double2(double.Parse(parts[3], CultureInfo.InvariantCulture), double.Parse(parts[4], CultureInfo.InvariantCulture)));
                 result.RightEdge = rightBox;
             }
             else if (keyword == StringTable.Get(-417492983))
@@ -365,8 +365,8 @@ internal sealed partial class ExternalToolRunner
                 }
                 // The fallback box spans from the origin to the given size.
                 BoundingBox4 fullBox = new BoundingBox4();
-                fullBox.ExpandToInclude(Point2D2.Zero());
-                fullBox.ExpandToInclude(new Point2D2(double.Parse(parts[1], CultureInfo.InvariantCulture), double.Parse(parts[2], CultureInfo.InvariantCulture)));
+                fullBox.ExpandToInclude(Double2.Zero());
+                fullBox.ExpandToInclude(new Double2(double.Parse(parts[1], CultureInfo.InvariantCulture), double.Parse(parts[2], CultureInfo.InvariantCulture)));
                 result.RightEdge = fullBox.Copy();
                 result.LeftEdge = fullBox.Copy();
             }
@@ -388,10 +388,10 @@ internal sealed partial class ExternalToolRunner
                 double offsetY = 39.37 * result.PageSize.Item2 * 72;
                 // Both edges must be set by earlier lines before this one, or this throws a
                 // NullReferenceException.
-                result.LeftEdge.Max += new Point2D2(offsetX, offsetY);
-                result.LeftEdge.Min += new Point2D2(offsetX, offsetY);
-                result.RightEdge.Max += new Point2D2(offsetX, offsetY);
-                result.RightEdge.Min += new Point2D2(offsetX, offsetY);
+                result.LeftEdge.Max += new Double2(offsetX, offsetY);
+                result.LeftEdge.Min += new Double2(offsetX, offsetY);
+                result.RightEdge.Max += new Double2(offsetX, offsetY);
+                result.RightEdge.Min += new Double2(offsetX, offsetY);
             }
         }
         return result;

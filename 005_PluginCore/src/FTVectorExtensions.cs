@@ -9,8 +9,8 @@ internal static class FTVectorExtensions
     /// <summary>
     /// Converts both fixed-point coordinates to double.
     /// </summary>
-    public static Point2D2 ToDoublePoint(this FTVector vector)
+    public static Double2 ToDoublePoint(this FTVector vector)
     {
-        return new Point2D2(vector.X.ToDouble(), vector.Y.ToDouble());
+        return new Double2(vector.X.ToDouble(), vector.Y.ToDouble());
     }
 }

@@ -18,7 +18,7 @@ public struct Float2
 	}
 
 	[Obsolete("Use Double2.ToFloat2 instead to be more explicit")]
-	public Float2(Point2D2 double2)
+	public Float2(Double2 double2)
 	{
 		X = (float)double2.X;
 		Y = (float)double2.Y;
@@ -29,9 +29,9 @@ public struct Float2
 		return new Float2(0f, 0f);
 	}
 
-	public Point2D2 ToDouble2()
+	public Double2 ToDouble2()
 	{
-		return new Point2D2(X, Y);
+		return new Double2(X, Y);
 	}
 
 	public override string ToString()

@@ -76,8 +76,8 @@ using SharpFont.TrueType;
             BoundingBox4 box = new BoundingBox4();
             // The box runs from the origin to the advance and ascender, so descenders lie outside
             // it.
-            Point2D2 min = new Point2D2(0.0, 0.0) / (1024.0 * scale);
-            Point2D2 max = new Point2D2(outline.HorizontalAdvance, outline.Ascender) / (1024.0 * scale);
+            Double2 min = new Double2(0.0, 0.0) / (1024.0 * scale);
+            Double2 max = new Double2(outline.HorizontalAdvance, outline.Ascender) / (1024.0 * scale);
             box.ExpandToInclude(min);
             box.ExpandToInclude(max);
             return box;
@@ -185,11 +185,11 @@ using SharpFont.TrueType;
             return PointTag.OnCurve;
         }
 
-        protected List<Point2D2> FlattenContour(FTVector[] points, byte[] tags, int start, int end)
+        protected List<Double2> FlattenContour(FTVector[] points, byte[] tags, int start, int end)
         {
             int quadraticSteps = 5;
             int cubicSteps = 10;
-            List<Point2D2> result = new List<Point2D2>();
+            List<Double2> result = new List<Double2>();
             // A contour that starts on a conic control point needs an on-curve start: either the
             // last point, or the midpoint of the last and first points when both are conic.
             if (GetPointTag(tags[start]) == PointTag.Conic)
@@ -222,7 +222,7 @@ using SharpFont.TrueType;
                         // each segment ends there.
                         while (i < end && GetPointTag(tags[next]) == PointTag.Conic)
                         {
-                            Point2D2 middle = (FTVectorExtensions.ToDoublePoint(points[next]) + FTVectorExtensions.ToDoublePoint(points[i])) * 0.5;
+                            Double2 middle = (FTVectorExtensions.ToDoublePoint(points[next]) + FTVectorExtensions.ToDoublePoint(points[i])) * 0.5;
                             result.AddRange(SubdivideQuadratic(result.Last(), middle, FTVectorExtensions.ToDoublePoint(points[i]), quadraticSteps));
                             result.Add(middle);
                             i++;
@@ -245,7 +245,7 @@ using SharpFont.TrueType;
                 // A cubic segment uses two control points followed by an end point, which wraps to
                 // the contour start at the end.
                 int cubicEnd = i + 1 == end ? start : i + 2;
-                List<Point2D2> cubicPoints = SubdivideCubic(result.Last(), FTVectorExtensions.ToDoublePoint(points[cubicEnd]), FTVectorExtensions.ToDoublePoint(points[i]), FTVectorExtensions.ToDoublePoint(points[i + 1]), cubicSteps);
+                List<Double2> cubicPoints = SubdivideCubic(result.Last(), FTVectorExtensions.ToDoublePoint(points[cubicEnd]), FTVectorExtensions.ToDoublePoint(points[i]), FTVectorExtensions.ToDoublePoint(points[i + 1]), cubicSteps);
                 result.AddRange(cubicPoints);
                 // Skips the second control point; the loop increment then moves past the end
                 // point.
@@ -254,37 +254,37 @@ using SharpFont.TrueType;
             return result;
         }
 
-        protected List<Point2D2> SubdivideQuadratic(Point2D2 start, Point2D2 end, Point2D2 control, int steps)
+        protected List<Double2> SubdivideQuadratic(Double2 start, Double2 end, Double2 control, int steps)
         {
-            List<Point2D2> result = new List<Point2D2>();
+            List<Double2> result = new List<Double2>();
             // Emits steps - 1 interior points and leaves out both endpoints; with 5 steps, t =
             // 0.2, 0.4, 0.6 and 0.8.
             for (int step = 1; step < steps; step++)
             {
                 double t = (double)step / (double)steps;
-                Point2D2 point = start * (1d - t) * (1d - t) + control * 2d * (1d - t) * t + end * t * t;
+                Double2 point = start * (1d - t) * (1d - t) + control * 2d * (1d - t) * t + end * t * t;
                 result.Add(point);
             }
             return result;
         }
 
-        protected List<Point2D2> SubdivideCubic(Point2D2 start, Point2D2 end, Point2D2 control1, Point2D2 control2, int steps)
+        protected List<Double2> SubdivideCubic(Double2 start, Double2 end, Double2 control1, Double2 control2, int steps)
         {
-            List<Point2D2> result = new List<Point2D2>();
+            List<Double2> result = new List<Double2>();
             for (int step = 1; step < steps; step++)
             {
                 double t = (double)step / (double)steps;
-                Point2D2 point = start * (1d - t) * (1d - t) * (1d - t) + control1 * 3d * (1d - t) * (1d - t) * t + control2 * 3d * (1d - t) * t * t + end * t * t * t;
+                Double2 point = start * (1d - t) * (1d - t) * (1d - t) + control1 * 3d * (1d - t) * (1d - t) * t + control2 * 3d * (1d - t) * t * t + end * t * t * t;
                 result.Add(point);
             }
             return result;
         }
 
-        public List<List<Point2D2>> GetGroups(uint glyphIndex)
+        public List<List<Double2>> GetGroups(uint glyphIndex)
         {
             GlyphOutlineData outline;
             LoadGlyphData(glyphIndex, out outline);
-            List<List<Point2D2>> contours = new List<List<Point2D2>>();
+            List<List<Double2>> contours = new List<List<Double2>>();
             if (outline.ContourEnds != null)
             {
                 // Outlines with zero or one point give no contours.
@@ -294,7 +294,7 @@ using SharpFont.TrueType;
                 int start = 0;
                 for (int i = 0; i < outline.ContourEnds.Length; i++)
                 {
-                    List<Point2D2> contour = FlattenContour(outline.Points, outline.Tags, start, outline.ContourEnds[i]);
+                    List<Double2> contour = FlattenContour(outline.Points, outline.Tags, start, outline.ContourEnds[i]);
                     contour = contour.Select(ScalePoint).ToList();
                     contours.Add(RemoveDuplicatePoints(contour));
                     // Contour end indices are inclusive, so the next contour starts one past them.
@@ -309,9 +309,9 @@ using SharpFont.TrueType;
             return contours;
         }
 
-        protected List<Point2D2> RemoveDuplicatePoints(List<Point2D2> points)
+        protected List<Double2> RemoveDuplicatePoints(List<Double2> points)
         {
-            List<Point2D2> result = new List<Point2D2>();
+            List<Double2> result = new List<Double2>();
             if (points.Count > 0)
             {
                 result.Add(points[0]);
@@ -407,9 +407,9 @@ using SharpFont.TrueType;
             }
         }
 
-        private Point2D2 ScalePoint(Point2D2 point)
+        private Double2 ScalePoint(Double2 point)
         {
-            return new Point2D2(point.X / scale, point.Y / scale);
+            return new Double2(point.X / scale, point.Y / scale);
         }
 
         protected sealed class GlyphOutlineData

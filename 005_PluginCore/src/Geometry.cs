@@ -53,18 +53,18 @@ internal sealed class Geometry
     /// </summary>
     public static ViewGroup BoundsToPolygon(BoundingBox2 box)
     {
-        List<Point2D2>       points = new List<Point2D2>();
+        List<Double2>       points = new List<Double2>();
         points.Add(box.ggx);
-        points.Add(new Point2D2(box.ggx.X, box.ggy.Y));
+        points.Add(new Double2(box.ggx.X, box.ggy.Y));
         points.Add(box.ggy);
-        points.Add(new Point2D2(box.ggy.X, box.ggx.Y));
+        points.Add(new Double2(box.ggy.X, box.ggx.Y));
         ViewGroup            polygon = new ViewGroup(points);
         return polygon;
     }
 
-    public static Point2D2 RandomPointIn(BoundingBox2 box)
+    public static Double2 RandomPointIn(BoundingBox2 box)
     {
-        Point2D2 point = new Point2D2(RandomBetween(box.ggx.X, box.ggy.X), RandomBetween(box.ggx.Y, box.ggy.Y));
+        Double2 point = new Double2(RandomBetween(box.ggx.X, box.ggy.X), RandomBetween(box.ggx.Y, box.ggy.Y));
         return point;
     }
 

@@ -7,26 +7,26 @@ internal sealed class GeometryHelper
     /// Clips a segment against the four box edges: two horizontal lines then two vertical lines,
     /// each kept only if the hit lies on the edge and on the segment.
     /// </summary>
-    public static List<Point2D2> Intersect(BoundingBox2 view, SegmentRecord rectangle)
+    public static List<Double2> Intersect(BoundingBox2 view, SegmentRecord rectangle)
     {
-        List<Point2D2> result = new List<Point2D2>();
+        List<Double2> result = new List<Double2>();
         
         // Line Ax + By = C with A = 0, B = box width: with width 10 and bottom y 2 it is 10y = 20,
         // i.e. y = 2.
-        Point2D2? cur1 =
+        Double2? cur1 =
             GeometryHelper.IntersectLine(rectangle, 0, view.ggy.X - view.ggx.X, (view.ggy.X - view.ggx.X) * view.ggx.Y);
         // A corner hit can be added twice, once from a horizontal and once from a vertical edge.
         if (cur1.HasValue && view.ggx.X <= cur1.Value.X && (cur1.Value.X <= view.ggy.X && GeometryHelper.IsOnSegment(rectangle, cur1.Value)))
             result.Add(cur1.Value);
-        Point2D2? cur2 = 
+        Double2? cur2 = 
             GeometryHelper.IntersectLine(rectangle, 0, view.ggy.X - view.ggx.X, (view.ggy.X - view.ggx.X) * view.ggy.Y);
         if (cur2.HasValue && view.ggx.X <= cur2.Value.X && (cur2.Value.X <= view.ggy.X && GeometryHelper.IsOnSegment(rectangle, cur2.Value)))
             result.Add(cur2.Value);
-        Point2D2? cur3 = 
+        Double2? cur3 = 
             GeometryHelper.IntersectLine(rectangle, view.ggy.Y - view.ggx.Y, 0, (view.ggy.Y - view.ggx.Y) * view.ggx.X);
         if (cur3.HasValue && view.ggx.Y <= cur3.Value.Y && (cur3.Value.Y <= view.ggy.Y && GeometryHelper.IsOnSegment(rectangle, cur3.Value)))
             result.Add(cur3.Value);
-        Point2D2? cur4 = 
+        Double2? cur4 = 
             GeometryHelper.IntersectLine(rectangle, view.ggy.Y - view.ggx.Y, 0, (view.ggy.Y - view.ggx.Y) * view.ggy.X);
         if (cur4.HasValue && view.ggx.Y <= cur4.Value.Y && (cur4.Value.Y <= view.ggy.Y && GeometryHelper.IsOnSegment(rectangle, cur4.Value)))
             result.Add(cur4.Value);
@@ -36,25 +36,25 @@ internal sealed class GeometryHelper
     /// <summary>
     /// Tests the circle against four edge segments, each given as start point plus direction.
     /// </summary>
-    public static List<Point2D2> Intersect(BoundingBox2 view, ArcCurveData sector)
+    public static List<Double2> Intersect(BoundingBox2 view, ArcCurveData sector)
     {
-        List<Point2D2> result = new List<Point2D2>();
-        result.AddRange((IEnumerable<Point2D2>)GeometryHelper.IntersectCircle(sector.eks, sector.eku, view.ggx.X, view.ggx.Y, view.ggy.X - view.ggx.X, 0.0));
-        result.AddRange((IEnumerable<Point2D2>)GeometryHelper.IntersectCircle(sector.eks, sector.eku, view.ggx.X, view.ggx.Y, 0.0, view.ggy.Y - view.ggx.Y));
-        result.AddRange((IEnumerable<Point2D2>)GeometryHelper.IntersectCircle(sector.eks, sector.eku, view.ggy.X, view.ggy.Y, view.ggx.X - view.ggy.X, 0.0));
-        result.AddRange((IEnumerable<Point2D2>)GeometryHelper.IntersectCircle(sector.eks, sector.eku, view.ggy.X, view.ggy.Y, 0.0, view.ggx.Y - view.ggy.Y));
+        List<Double2> result = new List<Double2>();
+        result.AddRange((IEnumerable<Double2>)GeometryHelper.IntersectCircle(sector.eks, sector.eku, view.ggx.X, view.ggx.Y, view.ggy.X - view.ggx.X, 0.0));
+        result.AddRange((IEnumerable<Double2>)GeometryHelper.IntersectCircle(sector.eks, sector.eku, view.ggx.X, view.ggx.Y, 0.0, view.ggy.Y - view.ggx.Y));
+        result.AddRange((IEnumerable<Double2>)GeometryHelper.IntersectCircle(sector.eks, sector.eku, view.ggy.X, view.ggy.Y, view.ggx.X - view.ggy.X, 0.0));
+        result.AddRange((IEnumerable<Double2>)GeometryHelper.IntersectCircle(sector.eks, sector.eku, view.ggy.X, view.ggy.Y, 0.0, view.ggx.Y - view.ggy.Y));
         return result;
     }
 
     /// <summary>
     /// Inclusive bounding-range test; assumes the point already lies on the segment's line.
     /// </summary>
-    private static bool IsOnSegment(SegmentRecord rectangle, Point2D2 i)
+    private static bool IsOnSegment(SegmentRecord rectangle, Double2 i)
     {
         return (rectangle.Start.X <= (double)i.X && (double)i.X <= rectangle.End.X || rectangle.End.X <= (double)i.X && (double)i.X <= rectangle.Start.X) && (rectangle.Start.Y <= (double)i.Y && (double)i.Y <= rectangle.End.Y || rectangle.End.Y <= (double)i.Y && (double)i.Y <= rectangle.Start.Y);
     }
 
-    private static Point2D2? IntersectLine(
+    private static Double2? IntersectLine(
       SegmentRecord rect,
       double A,
       double B,
@@ -68,18 +68,18 @@ internal sealed class GeometryHelper
         double d2 = num * B - A * y;
         // A zero determinant means parallel lines and yields no point; rounding to 10 places lets
         // boundary hits pass the inclusive range checks.
-        return d2 == 0.0 ? new Point2D2?() : new Point2D2?(new Point2D2(Math.Round((B * d1 - y * C) / d2, 10), Math.Round((num * C - A * d1) / d2, 10)));
+        return d2 == 0.0 ? new Double2?() : new Double2?(new Double2(Math.Round((B * d1 - y * C) / d2, 10), Math.Round((num * C - A * d1) / d2, 10)));
     }
 
-    private static List<Point2D2> IntersectCircle(
-      Point2D2 P1,
-      Point2D2 P2,
+    private static List<Double2> IntersectCircle(
+      Double2 P1,
+      Double2 P2,
       double Qx,
       double Qy,
       double Ax,
       double Ay)
     {
-        List<Point2D2> directionVectorList = new List<Point2D2>();
+        List<Double2> directionVectorList = new List<Double2>();
         // Radius is the distance between the two given points, with the second one taken as the
         // centre.
         double num1 = Math.Sqrt(((double)P1.X - (double)P2.X) * ((double)P1.X - (double)P2.X) + ((double)P1.Y - (double)P2.Y) * ((double)P1.Y - (double)P2.Y));
@@ -94,17 +94,17 @@ internal sealed class GeometryHelper
             double num4 = -num3 / (2.0 * num2);
             // Only parameters within [0,1] lie on the edge segment itself.
             if (0.0 <= num4 && num4 <= 1.0)
-                directionVectorList.Add(new Point2D2(Qx + Ax * num4, Qy + Ay * num4));
+                directionVectorList.Add(new Double2(Qx + Ax * num4, Qy + Ay * num4));
         }
         else if (d2 > 0.0)
         {
             double num4 = Math.Sqrt(d2);
             double num5 = (-num3 + num4) / (2.0 * num2);
             if (0.0 <= num5 && num5 <= 1.0)
-                directionVectorList.Add(new Point2D2(Qx + Ax * num5, Qy + Ay * num5));
+                directionVectorList.Add(new Double2(Qx + Ax * num5, Qy + Ay * num5));
             double num6 = (-num3 - num4) / (2.0 * num2);
             if (0.0 <= num6 && num6 <= 1.0)
-                directionVectorList.Add(new Point2D2(Qx + Ax * num6, Qy + Ay * num6));
+                directionVectorList.Add(new Double2(Qx + Ax * num6, Qy + Ay * num6));
         }
         return directionVectorList;
     }

@@ -8,7 +8,7 @@ internal sealed class Glyph : ScaleCalculator
 	/// Builds one segment per collected face, in the same order. Each segment uses the base Scale
 	/// and keeps the face's hole flag.
 	/// </summary>
-	public Glyph(ConnectionInfo source, VertexCollector collector, Point2D2 origin) : base(collector.extents, origin, 1000)
+	public Glyph(ConnectionInfo source, VertexCollector collector, Double2 origin) : base(collector.extents, origin, 1000)
 	{
 		this.Source = source;
 		this.Segments = new IntPoint2[collector.faces.Count];

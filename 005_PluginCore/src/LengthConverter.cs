@@ -57,7 +57,7 @@ internal static class LengthConverter
         return value;
     }
 
-    public static string FormatPoint2D(Point2D2 point) => $"{point.X.ToString(StringTable.cxg(-417505945), NumberFormat)}{StringTable.cxg(-417500752)}{point.Y.ToString(StringTable.cxg(-417505945), NumberFormat)}";
+    public static string FormatPoint2D(Double2 point) => $"{point.X.ToString(StringTable.cxg(-417505945), NumberFormat)}{StringTable.cxg(-417500752)}{point.Y.ToString(StringTable.cxg(-417505945), NumberFormat)}";
     public static string FormatPoint3D(Point3D point) => $"{point.X.ToString(StringTable.cxg(-417505945), NumberFormat)}{StringTable.cxg(-417500752)}{point.Y.ToString(StringTable.cxg(-417505945), NumberFormat)}{StringTable.cxg(-417500752)}{point.Z.ToString(StringTable.cxg(-417505945), NumberFormat)}";
     /// <summary>
     /// Expects three space-separated numbers in metres, read with NumberFormat, and returns them in
@@ -96,7 +96,7 @@ internal static class LengthConverter
         return result;
     }
 
-    public static Point2D2 ScalePoint2DToMetres(Point2D2 point)
+    public static Double2 ScalePoint2DToMetres(Double2 point)
     {
         var value = point * 0.3048d;
 

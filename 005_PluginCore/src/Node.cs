@@ -8,7 +8,7 @@ internal sealed class Node
 {
 	private int index;
 
-	public Point2D2 Position;
+	public Double2 Position;
 
 	public Node Parent;
 
@@ -20,7 +20,7 @@ internal sealed class Node
 
 	public Node Next;
 
-	public Node(Point2D2 position, int index)
+	public Node(Double2 position, int index)
 	{
 		// Index is fixed at construction and only readable through GetIndex.
 		this.index = index;

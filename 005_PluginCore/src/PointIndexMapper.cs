@@ -26,15 +26,15 @@ internal sealed class PointIndexMapper
 		return null;
 	}
 
-	public static int[] ComputeIndices(List<List<Point2D2>> contours, MappingOptions options)
+	public static int[] ComputeIndices(List<List<Double2>> contours, MappingOptions options)
 	{
-		Func<List<Point2D2>, List<Point3D>> converter;
+		Func<List<Double2>, List<Point3D>> converter;
 		// The converter delegate is created once, then cached in a static field and reused.
 		if ((converter = PointIndexMapper.PointConversions.PointListMapper) == null)
 		{
-			converter = (PointIndexMapper.PointConversions.PointListMapper = new Func<List<Point2D2>, List<Point3D>>(PointIndexMapper.PointConversions.Instance.ConvertPointLists));
+			converter = (PointIndexMapper.PointConversions.PointListMapper = new Func<List<Double2>, List<Point3D>>(PointIndexMapper.PointConversions.Instance.ConvertPointLists));
 		}
-		return PointIndexMapper.ComputeIndices(Enumerable.ToList<List<Point3D>>(Enumerable.Select<List<Point2D2>, List<Point3D>>(contours, converter)), options);
+		return PointIndexMapper.ComputeIndices(Enumerable.ToList<List<Point3D>>(Enumerable.Select<List<Double2>, List<Point3D>>(contours, converter)), options);
 	}
 
 	/// <summary>
@@ -49,21 +49,21 @@ internal sealed class PointIndexMapper
 	/// <summary>
 	/// 2D overload. Points are lifted to Z = 0 and the added points are projected back to X and Y.
 	/// </summary>
-	public static int[] ComputeIndexMap(List<List<Point2D2>> contours, int polygonSize, out List<Point2D2> addedPoints, MappingOptions options)
+	public static int[] ComputeIndexMap(List<List<Double2>> contours, int polygonSize, out List<Double2> addedPoints, MappingOptions options)
 	{
-		Func<List<Point2D2>, List<Point3D>> converter;
+		Func<List<Double2>, List<Point3D>> converter;
 		if ((converter = PointIndexMapper.PointConversions.PointListMapperAlt) == null)
 		{
-			converter = (PointIndexMapper.PointConversions.PointListMapperAlt = new Func<List<Point2D2>, List<Point3D>>(PointIndexMapper.PointConversions.Instance.ConvertPointListsAlt));
+			converter = (PointIndexMapper.PointConversions.PointListMapperAlt = new Func<List<Double2>, List<Point3D>>(PointIndexMapper.PointConversions.Instance.ConvertPointListsAlt));
 		}
 		List<Point3D> list;
-		int[] result = PointIndexMapper.ComputeIndexMap(Enumerable.ToList<List<Point3D>>(Enumerable.Select<List<Point2D2>, List<Point3D>>(contours, converter)), polygonSize, out list, options);
-		Func<Point3D, Point2D2> backConverter;
+		int[] result = PointIndexMapper.ComputeIndexMap(Enumerable.ToList<List<Point3D>>(Enumerable.Select<List<Double2>, List<Point3D>>(contours, converter)), polygonSize, out list, options);
+		Func<Point3D, Double2> backConverter;
 		if ((backConverter = PointIndexMapper.PointConversions.BackMapper) == null)
 		{
-			backConverter = (PointIndexMapper.PointConversions.BackMapper = new Func<Point3D, Point2D2>(PointIndexMapper.PointConversions.Instance.ConvertToPoint2D));
+			backConverter = (PointIndexMapper.PointConversions.BackMapper = new Func<Point3D, Double2>(PointIndexMapper.PointConversions.Instance.ConvertToPoint2D));
 		}
-		addedPoints = Enumerable.ToList<Point2D2>(Enumerable.Select<Point3D, Point2D2>(list, backConverter));
+		addedPoints = Enumerable.ToList<Double2>(Enumerable.Select<Point3D, Double2>(list, backConverter));
 		return result;
 	}
 
@@ -166,49 +166,49 @@ internal sealed class PointIndexMapper
 	{
 		public static readonly PointIndexMapper.PointConversions Instance = new PointIndexMapper.PointConversions();
 
-		public static Func<Point2D2, Point3D> PointMapper;
+		public static Func<Double2, Point3D> PointMapper;
 
-		public static Func<List<Point2D2>, List<Point3D>> PointListMapper;
+		public static Func<List<Double2>, List<Point3D>> PointListMapper;
 
-		public static Func<Point2D2, Point3D> PointMapperAlt;
+		public static Func<Double2, Point3D> PointMapperAlt;
 
-		public static Func<List<Point2D2>, List<Point3D>> PointListMapperAlt;
+		public static Func<List<Double2>, List<Point3D>> PointListMapperAlt;
 
-		public static Func<Point3D, Point2D2> BackMapper;
+		public static Func<Point3D, Double2> BackMapper;
 
-		internal List<Point3D> ConvertPointLists(List<Point2D2> points)
+		internal List<Point3D> ConvertPointLists(List<Double2> points)
 		{
-			Func<Point2D2, Point3D> converter;
+			Func<Double2, Point3D> converter;
 			if ((converter = PointIndexMapper.PointConversions.PointMapper) == null)
 			{
-				converter = (PointIndexMapper.PointConversions.PointMapper = new Func<Point2D2, Point3D>(PointIndexMapper.PointConversions.Instance.ConvertPoint));
+				converter = (PointIndexMapper.PointConversions.PointMapper = new Func<Double2, Point3D>(PointIndexMapper.PointConversions.Instance.ConvertPoint));
 			}
-			return Enumerable.ToList<Point3D>(Enumerable.Select<Point2D2, Point3D>(points, converter));
+			return Enumerable.ToList<Point3D>(Enumerable.Select<Double2, Point3D>(points, converter));
 		}
 
-		internal Point3D ConvertPoint(Point2D2 point)
+		internal Point3D ConvertPoint(Double2 point)
 		{
 			return new Point3D(point.X, point.Y, 0.0);
 		}
 
-		internal List<Point3D> ConvertPointListsAlt(List<Point2D2> points)
+		internal List<Point3D> ConvertPointListsAlt(List<Double2> points)
 		{
-			Func<Point2D2, Point3D> converter;
+			Func<Double2, Point3D> converter;
 			if ((converter = PointIndexMapper.PointConversions.PointMapperAlt) == null)
 			{
-				converter = (PointIndexMapper.PointConversions.PointMapperAlt = new Func<Point2D2, Point3D>(PointIndexMapper.PointConversions.Instance.ConvertPointAlt));
+				converter = (PointIndexMapper.PointConversions.PointMapperAlt = new Func<Double2, Point3D>(PointIndexMapper.PointConversions.Instance.ConvertPointAlt));
 			}
-			return Enumerable.ToList<Point3D>(Enumerable.Select<Point2D2, Point3D>(points, converter));
+			return Enumerable.ToList<Point3D>(Enumerable.Select<Double2, Point3D>(points, converter));
 		}
 
-		internal Point3D ConvertPointAlt(Point2D2 point)
+		internal Point3D ConvertPointAlt(Double2 point)
 		{
 			return new Point3D(point.X, point.Y, 0.0);
 		}
 
-		internal Point2D2 ConvertToPoint2D(Point3D point)
+		internal Double2 ConvertToPoint2D(Point3D point)
 		{
-			return new Point2D2(point.X, point.Y);
+			return new Double2(point.X, point.Y);
 		}
 	}
 

@@ -2,7 +2,7 @@ using SharpFont;
 
 internal sealed class PointNode
 {
-    public Point2D2 point;
+    public Double2 point;
     /// <summary>
     /// -1 marks a node that has not been given an index yet.
     /// </summary>

@@ -6,14 +6,14 @@ using System.Collections.Generic;
 /// </summary>
 internal sealed class PolygonTriangulator
 {
-    public Point2D2[] Points;
+    public Double2[] Points;
     private PointNode head;
     /// <summary>
     /// Starting extent bounds; coordinates beyond ±1e10 give wrong extents.
     /// </summary>
     public static float MaxCoordinate = 1e+10f;
 
-    private bool IsClockwiseTurn(Point2D2 origin, Point2D2 first, Point2D2 second, bool tolerant)
+    private bool IsClockwiseTurn(Double2 origin, Double2 first, Double2 second, bool tolerant)
     {
         // A point that coincides with the origin never counts as a clockwise turn.
         if (second == origin || first == origin)
@@ -21,11 +21,11 @@ internal sealed class PolygonTriangulator
             return false;
         }
 
-        Point2D2 firstDirection = first - origin;
-        Point2D2 secondDirection = second - origin;
+        Double2 firstDirection = first - origin;
+        Double2 secondDirection = second - origin;
         firstDirection.Normalize();
         secondDirection.Normalize();
-        double cross = Point2D2.Cross(firstDirection, secondDirection);
+        double cross = Double2.Cross(firstDirection, secondDirection);
         // Tolerant mode also treats near-collinear turns (cross below 1e-5) as clockwise, so
         // points on an edge count as outside.
         if (tolerant)
@@ -43,7 +43,7 @@ internal sealed class PolygonTriangulator
         return false;
     }
 
-    private bool IsPointInTriangle(Point2D2 a, Point2D2 b, Point2D2 c, Point2D2 point, bool tolerant)
+    private bool IsPointInTriangle(Double2 a, Double2 b, Double2 c, Double2 point, bool tolerant)
     {
         if (IsClockwiseTurn(b, a, point, tolerant))
         {
@@ -63,9 +63,9 @@ internal sealed class PolygonTriangulator
         return true;
     }
 
-    private bool AnyPointInTriangle(Point2D2 a, Point2D2 b, Point2D2 c, bool tolerant)
+    private bool AnyPointInTriangle(Double2 a, Double2 b, Double2 c, bool tolerant)
     {
-        foreach (Point2D2 point in Points)
+        foreach (Double2 point in Points)
         {
             // Matched by value, so duplicated vertices never block an ear.
             if (point != a && point != b && point != c && IsPointInTriangle(a, b, c, point, tolerant))
@@ -82,10 +82,10 @@ internal sealed class PolygonTriangulator
         GetExtent(Points, out width, out height);
     }
 
-    public void GetExtent(Point2D2[] points, out float width, out float height)
+    public void GetExtent(Double2[] points, out float width, out float height)
     {
-        Point2D2 min = new Point2D2(MaxCoordinate, MaxCoordinate);
-        Point2D2 max = new Point2D2(-MaxCoordinate, -MaxCoordinate);
+        Double2 min = new Double2(MaxCoordinate, MaxCoordinate);
+        Double2 max = new Double2(-MaxCoordinate, -MaxCoordinate);
         for (int i = 0; i < points.Length; i++)
         {
             if (points[i].X < min.X)
@@ -122,28 +122,28 @@ internal sealed class PolygonTriangulator
     /// Fan sum from points[0]. Example: (0,0),(1,0),(1,1) gives Cross((1,1),(1,0))*0.5, and the
     /// sign gives the winding; this code treats negative as reversed.
     /// </summary>
-    public double ComputeSignedArea(Point2D2[] points)
+    public double ComputeSignedArea(Double2[] points)
     {
         double area = 0d;
-        Point2D2 origin = points[0];
+        Double2 origin = points[0];
         for (int i = 1; i < points.Length - 1; i++)
         {
-            Point2D2 current = points[i];
-            Point2D2 next = points[i + 1];
-            area += Point2D2.Cross(next - origin, current - origin);
+            Double2 current = points[i];
+            Double2 next = points[i + 1];
+            area += Double2.Cross(next - origin, current - origin);
         }
 
         return area * 0.5;
     }
 
-    public int[] Triangulate(Point2D2[] points, bool keepWinding)
+    public int[] Triangulate(Double2[] points, bool keepWinding)
     {
         double area = ComputeSignedArea(points);
         // Reversed input is copied in reverse so clipping always sees one winding, while the nodes
         // keep the caller's original indices.
         if (area < 0d)
         {
-            Points = new Point2D2[points.Length];
+            Points = new Double2[points.Length];
             for (int i = points.Length - 1; i >= 0; i--)
             {
                 Points[i] = points[points.Length - 1 - i];
@@ -175,7 +175,7 @@ internal sealed class PolygonTriangulator
         return indices;
     }
 
-    private PointNode BuildRing(Point2D2[] points, bool reversed)
+    private PointNode BuildRing(Double2[] points, bool reversed)
     {
         PointNode first = new PointNode();
         PointNode current = first;
@@ -207,9 +207,9 @@ internal sealed class PolygonTriangulator
         while (iterations < 100 * Points.Length)
         {
             iterations++;
-            Point2D2 p0 = node.point;
-            Point2D2 p1 = node.next.point;
-            Point2D2 p2 = node.next.next.point;
+            Double2 p0 = node.point;
+            Double2 p1 = node.next.point;
+            Double2 p2 = node.next.next.point;
             // After 30 passes per point the tolerant test is used, so stuck collinear cases can
             // still clip.
             if (IsClockwiseTurn(p0, p1, p2, false) && !AnyPointInTriangle(p0, p1, p2, iterations > 30 * Points.Length))

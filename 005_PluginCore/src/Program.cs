@@ -136,8 +136,8 @@ internal sealed class ExportUtilities
                 XYZ pt1 = grid.Curve.GetEndPoint(0);
                 XYZ pt2 = grid.Curve.GetEndPoint(1);
 
-                Point2D2 realPt1 = exported.ToViewportUV(new Point3D(pt1.X, pt1.Y, pt1.Z));
-                Point2D2 realPt2 = exported.ToViewportUV(new Point3D(pt2.X, pt2.Y, pt2.Z));
+                Double2 realPt1 = exported.ToViewportUV(new Point3D(pt1.X, pt1.Y, pt1.Z));
+                Double2 realPt2 = exported.ToViewportUV(new Point3D(pt2.X, pt2.Y, pt2.Z));
                 string insert1 = realPt1.X.ToString(StringTable.cxg(-417516654), CultureInfo.InvariantCulture) + StringTable.cxg(-417500752) + realPt1.Y.ToString(StringTable.cxg(-417516654), CultureInfo.InvariantCulture);
                 string insert2 = realPt2.X.ToString(StringTable.cxg(-417516654), CultureInfo.InvariantCulture) + StringTable.cxg(-417500752) + realPt2.Y.ToString(StringTable.cxg(-417516654), CultureInfo.InvariantCulture);
 
@@ -213,7 +213,7 @@ internal sealed class ExportUtilities
                     continue;
                 XYZ center = (box.Min + box.Max) * 0.5;
                 Point3D point = new Point3D(center.X, center.Y, center.Z);
-                Point2D2 position = exported.ToViewportUV(point);
+                Double2 position = exported.ToViewportUV(point);
                 TexturedMesh mesh = exported as TexturedMesh;
                 // On a sheet export the label is placed through the matching viewport face when
                 // one exists. Otherwise the plain viewport mapping is used.
@@ -293,7 +293,7 @@ internal sealed class ExportUtilities
                 Transform transform = door.GetTransform();
                 // The plan offset takes Z then X from the rebase. This matches the swapped axis
                 // order used in the exported frame.
-                Point2D2 planOffset = new Point2D2(offset.Z, offset.X);
+                Double2 planOffset = new Double2(offset.Z, offset.X);
                 XElement segments = new XElement(StringTable.cxg(-417516402));
                 foreach (Curve curve in curveSet.curves)
                 {
@@ -329,7 +329,7 @@ internal sealed class ExportUtilities
         return new NamedItem(fileName);
     }
 
-    private static ArcCurveData ToArcData(Arc arc, Transform transform, Point2D2 offset)
+    private static ArcCurveData ToArcData(Arc arc, Transform transform, Double2 offset)
     {
         XYZ center = arc.Center;
         XYZ start = arc.GetEndPoint(0);
@@ -345,23 +345,23 @@ internal sealed class ExportUtilities
         start = UnitConverter.FeetToMetres(transform.OfPoint(start));
         end = UnitConverter.FeetToMetres(transform.OfPoint(end));
         center = UnitConverter.FeetToMetres(transform.OfPoint(center));
-        Point2D2 centerPoint = new Point2D2(center.X, center.Y) + offset;
-        Point2D2 startPoint = new Point2D2(start.X, start.Y) + offset;
-        Point2D2 endPoint = new Point2D2(end.X, end.Y) + offset;
+        Double2 centerPoint = new Double2(center.X, center.Y) + offset;
+        Double2 startPoint = new Double2(start.X, start.Y) + offset;
+        Double2 endPoint = new Double2(end.X, end.Y) + offset;
         // Plan (x, y) becomes (y, −x), a quarter turn into the exported frame. For example, (3, 1)
         // becomes (1, −3). ToSegment uses the same turn.
-        return new ArcCurveData(new Point2D2(startPoint.Y, -startPoint.X), new Point2D2(endPoint.Y, -endPoint.X), new Point2D2(centerPoint.Y, -centerPoint.X), 0, 0, (uint?)null);
+        return new ArcCurveData(new Double2(startPoint.Y, -startPoint.X), new Double2(endPoint.Y, -endPoint.X), new Double2(centerPoint.Y, -centerPoint.X), 0, 0, (uint?)null);
     }
 
-    private static SegmentRecord ToSegment(Line line, Transform transform, Point2D2 offset)
+    private static SegmentRecord ToSegment(Line line, Transform transform, Double2 offset)
     {
         XYZ start = line.GetEndPoint(0);
         XYZ end = line.GetEndPoint(1);
         start = UnitConverter.FeetToMetres(transform.OfPoint(start));
         end = UnitConverter.FeetToMetres(transform.OfPoint(end));
-        Point2D2 startPoint = new Point2D2(start.X, start.Y) + offset;
-        Point2D2 endPoint = new Point2D2(end.X, end.Y) + offset;
-        return new SegmentRecord(new Point2D2(startPoint.Y, -startPoint.X), new Point2D2(endPoint.Y, -endPoint.X), 0, 0, (uint?)null);
+        Double2 startPoint = new Double2(start.X, start.Y) + offset;
+        Double2 endPoint = new Double2(end.X, end.Y) + offset;
+        return new SegmentRecord(new Double2(startPoint.Y, -startPoint.X), new Double2(endPoint.Y, -endPoint.X), 0, 0, (uint?)null);
     }
 
     private static PlainItem ExportGridLevels(Document doc, string folder, byte[] key, Point3D offset)
@@ -955,8 +955,8 @@ internal sealed class ExportUtilities
             for (float angle = 0f; angle < Math.PI / 2; angle += 0.1f)
             {
                 PointMath turn = PointMath.cfc(-angle);
-                Point2D2 min = new Point2D2(double.MaxValue, double.MaxValue);
-                Point2D2 max = new Point2D2(double.MinValue, double.MinValue);
+                Double2 min = new Double2(double.MaxValue, double.MaxValue);
+                Double2 max = new Double2(double.MinValue, double.MinValue);
                 foreach (XYZ point in points)
                 {
                     Point3D rotated = turn.cfh(new Point3D(point.X, point.Y, point.Z));
@@ -1103,7 +1103,7 @@ internal sealed class ExportUtilities
             if (sheet != null)
             {
                 BoundingBoxUV sheetOutline = UnitConverter.FeetToMetres(sheet.Outline);
-                BoundingBox2 sheetBounds = new BoundingBox2(new Point2D2(sheetOutline.Min.U, sheetOutline.Min.V), new Point2D2(sheetOutline.Max.U, sheetOutline.Max.V));
+                BoundingBox2 sheetBounds = new BoundingBox2(new Double2(sheetOutline.Min.U, sheetOutline.Min.V), new Double2(sheetOutline.Max.U, sheetOutline.Max.V));
                 outsideSheet = !contentBounds.ghe(sheetBounds);
             }
             // Content with near-zero width, or a sheet whose content spills outside its outline,
@@ -1144,8 +1144,8 @@ internal sealed class ExportUtilities
                         TexturedMesh mesh = (TexturedMesh)exported;
                         ViewPlacement sheetPlacement = new ViewPlacement();
                         BoundingBox2 bounds = new BoundingBox2();
-                        bounds.ggx = new Point2D2(mesh.Origin2.ggx.X, mesh.Origin2.ggx.Y);
-                        bounds.ggy = new Point2D2(mesh.Origin2.ggy.X, mesh.Origin2.ggy.Y);
+                        bounds.ggx = new Double2(mesh.Origin2.ggx.X, mesh.Origin2.ggx.Y);
+                        bounds.ggy = new Double2(mesh.Origin2.ggy.X, mesh.Origin2.ggy.Y);
                         sheetPlacement.lwj(bounds);
                         sheetPlacement.lwp((ana)3);
                         sheetPlacement.lxh((gx)4);
@@ -1155,7 +1155,7 @@ internal sealed class ExportUtilities
                     else
                     {
                         ViewPlacement viewPlacement = new ViewPlacement();
-                        viewPlacement.lwj(new BoundingBox2(Point2D2.fbj(), Point2D2.fbj()));
+                        viewPlacement.lwj(new BoundingBox2(Double2.fbj(), Double2.fbj()));
                         viewPlacement.lwp((ana)1);
                         viewPlacement.lxh((gx)4);
                         viewPlacement.lwx(true);
@@ -1834,7 +1834,7 @@ internal sealed class ExportUtilities
             double? levelHeight = Encryptor.hja(v, PlanViewPlane.BottomClipPlane);
             if (v.GenLevel != null && levelHeight.HasValue)
                 levelHeight = UnitConverter.FeetToMetres(levelHeight.Value) + UnitConverter.FeetToMetres(v.GenLevel.ProjectElevation);
-            BoundingBox2 bounds = new BoundingBox2(new Point2D2(newOutline.Min.U, newOutline.Min.V), new Point2D2(newOutline.Max.U, newOutline.Max.V));
+            BoundingBox2 bounds = new BoundingBox2(new Double2(newOutline.Min.U, newOutline.Min.V), new Double2(newOutline.Max.U, newOutline.Max.V));
             // Revit X, Y and Z are written as Y, Z and X here. The exported frame uses Y as its
             // vertical axis, and the direction vectors below use the same remapping.
             Point3D origin = new Point3D(center.Y, levelHeight.HasValue ? levelHeight.Value : center.Z, center.X);
@@ -2108,7 +2108,7 @@ internal sealed class ExportUtilities
                 }
             }
 
-            return new TexturedMesh(OutputFilename, vs.UniqueId, new BoundingBox2(new Point2D2(bbox.Min.U, bbox.Min.V), new Point2D2(bbox.Max.U, bbox.Max.V)), new Point3D(BoundingBoxOrigin.X, BoundingBoxOrigin.Y, BoundingBoxOrigin.Z), new Point3D(BoundingBoxXvec.X, BoundingBoxXvec.Y, BoundingBoxXvec.Z), new Point3D(BoundingBoxYvec.X, BoundingBoxYvec.Y, BoundingBoxYvec.Z), biggest_level_elevation, TextSanitizer.ApplyReplacements(vs.SheetNumber, StringTable.cxg(-417501159)))
+            return new TexturedMesh(OutputFilename, vs.UniqueId, new BoundingBox2(new Double2(bbox.Min.U, bbox.Min.V), new Double2(bbox.Max.U, bbox.Max.V)), new Point3D(BoundingBoxOrigin.X, BoundingBoxOrigin.Y, BoundingBoxOrigin.Z), new Point3D(BoundingBoxXvec.X, BoundingBoxXvec.Y, BoundingBoxXvec.Z), new Point3D(BoundingBoxYvec.X, BoundingBoxYvec.Y, BoundingBoxYvec.Z), biggest_level_elevation, TextSanitizer.ApplyReplacements(vs.SheetNumber, StringTable.cxg(-417501159)))
             {
                 Faces = all_ViewCompsits.Select(layout => ToViewInfo(layout)).ToList(),
                 IsFixed = true,
@@ -2125,8 +2125,8 @@ internal sealed class ExportUtilities
             face.Id = layout.view.UniqueId;
             face.Label = layout.view.Name;
             face.IsVisible = layout.isSelected;
-            face.UvFirst = new Point2D2(layout.minCorner.U, layout.minCorner.V);
-            face.UvSecond = new Point2D2(layout.maxCorner.U, layout.maxCorner.V);
+            face.UvFirst = new Double2(layout.minCorner.U, layout.minCorner.V);
+            face.UvSecond = new Double2(layout.maxCorner.U, layout.maxCorner.V);
             face.PositionA = new Point3D(layout.origin.X, layout.origin.Y, layout.origin.Z);
             face.PositionB = new Point3D(layout.uAxis.X, layout.uAxis.Y, layout.uAxis.Z);
             face.PositionC = new Point3D(layout.vAxis.X, layout.vAxis.Y, layout.vAxis.Z);

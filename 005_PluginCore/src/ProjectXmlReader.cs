@@ -199,7 +199,7 @@ internal sealed class ProjectXmlReader
                                 Formats.jjo);
 
 				// Convert to coordinates
-				Point2D2 coordinates = ParsePoint(line.Element(XmlNamespace + StringTable.cxg(-417475849)));
+				Double2 coordinates = ParsePoint(line.Element(XmlNamespace + StringTable.cxg(-417475849)));
 
 				// Kreiramo Line objekt
 				ElementMetrics newLine = new ElementMetrics
@@ -233,14 +233,14 @@ internal sealed class ProjectXmlReader
     /// </summary>
     /// <param name="element">Element holding the coordinates</param>
     /// <returns>New coordinates on their respective axes</returns>
-    private static Point2D2 ParsePoint(XElement element)
+    private static Double2 ParsePoint(XElement element)
     {
         // The text must hold at least two space-separated numbers; extra parts are parsed but
         // ignored, and a double space yields an empty part that makes Parse throw.
         var parts = element.Value.Split(' ');
 		double[] vs = Array.ConvertAll(
             parts, s => double.Parse(s, Formats.jjo));
-        Point2D2 newVectors = new Point2D2(vs[0], vs[1]);
+        Double2 newVectors = new Double2(vs[0], vs[1]);
 		return newVectors;
 	}
 

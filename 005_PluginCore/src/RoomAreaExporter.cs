@@ -121,7 +121,7 @@ internal sealed class RoomAreaExporter
 			}
 			case GeometryMode.メッシュ頂点の最小値最大値XYZ:
 			{
-				List<List<Point2D2>> loops = GetProjectedBoundaryLoops(room, result);
+				List<List<Double2>> loops = GetProjectedBoundaryLoops(room, result);
 				writer.__n1f24c296c7b7d3d47b62d911(room.UniqueId, list, labels, loops, area);
 				break;
 			}
@@ -156,7 +156,7 @@ internal sealed class RoomAreaExporter
 			}
 			case GeometryMode.メッシュ頂点の最小値最大値XYZ:
 			{
-				List<List<Point2D2>> loops = GetProjectedBoundaryLoops(area, result);
+				List<List<Double2>> loops = GetProjectedBoundaryLoops(area, result);
 				bool handled = false;
 				// A loop-only write is chosen when a label with this name has this caption.
 				// Otherwise the area value is passed along as well.
@@ -335,13 +335,13 @@ internal sealed class RoomAreaExporter
 		return segment.GetCurve();
 	}
 
-	private static List<List<Point2D2>> GetProjectedBoundaryLoops(SpatialElement element, ExportResult result)
+	private static List<List<Double2>> GetProjectedBoundaryLoops(SpatialElement element, ExportResult result)
 	{
 		List<List<XYZ>> boundaryLoops = GetBoundaryLoops(element);
-		List<List<Point2D2>> loops = new List<List<Point2D2>>();
+		List<List<Double2>> loops = new List<List<Double2>>();
 		foreach (List<XYZ> current in boundaryLoops)
 		{
-			List<Point2D2> points = new List<Point2D2>();
+			List<Double2> points = new List<Double2>();
 			foreach (XYZ item in current)
 			{
 				XYZ point = UnitConverter.FeetToMetres(item);
@@ -349,7 +349,7 @@ internal sealed class RoomAreaExporter
 				point -= result.klk;
 				double x = result.kli.DotProduct(point);
 				double y = result.klj.DotProduct(point);
-				points.Add(new Point2D2(x, y));
+				points.Add(new Double2(x, y));
 			}
 			loops.Add(points);
 		}
@@ -416,7 +416,7 @@ internal sealed class RoomAreaExporter
 		XYZ item2 = before[before.Count - 1];
 		XYZ item3 = current[0];
 		XYZ item4 = current[1];
-		Point2D2? intersectionPoint = GeometryMath.eem(new Point2D2(item.X, item.Y), new Point2D2(item2.X, item2.Y), new Point2D2(item3.X, item3.Y), new Point2D2(item4.X, item4.Y));
+		Double2? intersectionPoint = GeometryMath.eem(new Double2(item.X, item.Y), new Double2(item2.X, item2.Y), new Double2(item3.X, item3.Y), new Double2(item4.X, item4.Y));
 		if (!intersectionPoint.HasValue)
 		{
 			// If the two edges do not intersect, the previous end point is prepended so the
@@ -432,7 +432,7 @@ internal sealed class RoomAreaExporter
 		item2 = current[current.Count - 1];
 		item3 = next[0];
 		item4 = next[1];
-		intersectionPoint = GeometryMath.eem(new Point2D2(item.X, item.Y), new Point2D2(item2.X, item2.Y), new Point2D2(item3.X, item3.Y), new Point2D2(item4.X, item4.Y));
+		intersectionPoint = GeometryMath.eem(new Double2(item.X, item.Y), new Double2(item2.X, item2.Y), new Double2(item3.X, item3.Y), new Double2(item4.X, item4.Y));
 		// Only the end point is moved here. No point is inserted when there is no intersection on
 		// this side.
 		if (intersectionPoint.HasValue)

@@ -66,7 +66,7 @@ internal sealed class RowWriter
         return this;
     }
 
-    public RowWriter Append5(Point2D2 point)
+    public RowWriter Append5(Double2 point)
     {
         Append8(point.X);
         Append8(point.Y);
@@ -102,9 +102,9 @@ internal sealed class RowWriter
         return this;
     }
 
-    public RowWriter Append12(List<Point2D2> items)
+    public RowWriter Append12(List<Double2> items)
     {
-        return AppendAll<Point2D2>(items, Append5);
+        return AppendAll<Double2>(items, Append5);
     }
 
     public RowWriter Append12(List<string> items)
@@ -150,14 +150,14 @@ internal sealed class RowWriter
         return AppendAll<List<int>>(items, Append12);
     }
 
-    public RowWriter Append12(List<List<Point2D2>> items)
+    public RowWriter Append12(List<List<Double2>> items)
     {
-        return AppendAll<List<Point2D2>>(items, Append12);
+        return AppendAll<List<Double2>>(items, Append12);
     }
 
-    public RowWriter Append12(List<List<List<Point2D2>>> items)
+    public RowWriter Append12(List<List<List<Double2>>> items)
     {
-        return AppendAll<List<List<Point2D2>>>(items, Append12);
+        return AppendAll<List<List<Double2>>>(items, Append12);
     }
 
     public RowWriter CommitLine()

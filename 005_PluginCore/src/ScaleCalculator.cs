@@ -9,7 +9,7 @@ class ScaleCalculator
   public BoundingBox2 Bounds;
   public double Scale;
 
-  internal ScaleCalculator( BoundingBox2 rect, Point2D2 offset, int dotsPerInch = 1000 )
+  internal ScaleCalculator( BoundingBox2 rect, Double2 offset, int dotsPerInch = 1000 )
   {
     //...calculate mapping from real world square to bitmap...
     Bounds = new BoundingBox2();

@@ -5,8 +5,8 @@
 internal sealed class Segment
 {
     private int            order;
-    private Point2D2       origin = Point2D2.fbj();
-    private Point2D2       target = Point2D2.fbj();
+    private Double2       origin = Double2.fbj();
+    private Double2       target = Double2.fbj();
     private BoundingBox2   bounds = new BoundingBox2();
     private AffineMatrix   path = new AffineMatrix();
 
@@ -14,22 +14,22 @@ internal sealed class Segment
     {
     }
 
-    public Point2D2 GetOrigin()
+    public Double2 GetOrigin()
     {
         return origin;
     }
 
-    public void SetOrigin(Point2D2 value)
+    public void SetOrigin(Double2 value)
     {
         origin = value;
     }
 
-    public Point2D2 GetTarget()
+    public Double2 GetTarget()
     {
         return target;
     }
 
-    public void SetTarget(Point2D2 value)
+    public void SetTarget(Double2 value)
     {
         target = value;
     }
@@ -68,7 +68,7 @@ internal sealed class Segment
     /// Moves every part of the segment by the same offset so that the end points, the path
     /// transform and the bounds stay consistent with each other.
     /// </summary>
-    public void Translate(Point2D2 offset)
+    public void Translate(Double2 offset)
     {
         SetOrigin(GetOrigin() + offset);
         SetTarget(GetTarget() + offset);

@@ -4,14 +4,14 @@ using System.Xml.Linq;
 
 internal sealed class SegmentRecord : ElementReader
 {
-	public Point2D2 Start;
+	public Double2 Start;
 
-	public Point2D2 End;
+	public Double2 End;
 
 	/// <summary>
 	/// Sequence is optional; when null the XML form omits its attribute.
 	/// </summary>
-	public SegmentRecord(Point2D2 start, Point2D2 end, int depth, int index, uint? sequence = null)
+	public SegmentRecord(Double2 start, Double2 end, int depth, int index, uint? sequence = null)
 	{
 		Start = start;
 		End = end;
@@ -37,7 +37,7 @@ internal sealed class SegmentRecord : ElementReader
 		return string.Concat(parts);
 	}
 
-	public override void WriteItem(Point2D2 offset)
+	public override void WriteItem(Double2 offset)
 	{
 		// Both endpoints move by the same offset, so the segment's length and direction are kept.
 		Start = Start + offset;
@@ -60,7 +60,7 @@ internal sealed class SegmentRecord : ElementReader
 	/// <summary>
 	/// One depth is added per point, keeping the points and depths lists the same length.
 	/// </summary>
-	public override void CollectItems(ref List<Point2D2> points, ref List<int> depths, BoundingBox2 bounds)
+	public override void CollectItems(ref List<Double2> points, ref List<int> depths, BoundingBox2 bounds)
 	{
 		points.Add(Start);
 		points.Add(End);
@@ -72,7 +72,7 @@ internal sealed class SegmentRecord : ElementReader
 	{
 		// Expects at least seven parts: a leading token, four coordinates, depth and index; the
 		// coordinates use the format from Formats.jjo, and Sequence is always left null.
-		return new SegmentRecord(new Point2D2(double.Parse(parts[1], Formats.jjo), double.Parse(parts[2], Formats.jjo)), new Point2D2(double.Parse(parts[3], Formats.jjo), double.Parse(parts[4], Formats.jjo)), int.Parse(parts[5]), int.Parse(parts[6]), default);
+		return new SegmentRecord(new Double2(double.Parse(parts[1], Formats.jjo), double.Parse(parts[2], Formats.jjo)), new Double2(double.Parse(parts[3], Formats.jjo), double.Parse(parts[4], Formats.jjo)), int.Parse(parts[5]), int.Parse(parts[6]), default);
 	}
 
 	public override XElement ToXml(bool includeIndex)
@@ -91,7 +91,7 @@ internal sealed class SegmentRecord : ElementReader
 		{
 			int.TryParse(element.Attribute((XName)StringTable.cxg(-417471986)).Value, out depth);
 		}
-		SegmentRecord record = new SegmentRecord(Point2D2.fcn(element.Attribute((XName)StringTable.cxg(-417516549)).Value), Point2D2.fcn(element.Attribute((XName)StringTable.cxg(-417516593)).Value), depth, index, default);
+		SegmentRecord record = new SegmentRecord(Double2.fcn(element.Attribute((XName)StringTable.cxg(-417516549)).Value), Double2.fcn(element.Attribute((XName)StringTable.cxg(-417516593)).Value), depth, index, default);
 		if (element.Attribute((XName)StringTable.cxg(-417505520)) != null)
 		{
 			// Unlike depth, a present but malformed sequence value throws here.

@@ -31,7 +31,7 @@ internal sealed class ShapeGroup : ElementReader
         return result;
     }
 
-    public override void WriteItem(Point2D2 snapVector)
+    public override void WriteItem(Double2 snapVector)
     {
         foreach (ElementReader shape in this.Shapes)
             shape.WriteItem(snapVector);
@@ -50,7 +50,7 @@ internal sealed class ShapeGroup : ElementReader
     }
 
     public override void CollectItems(
-      ref List<Point2D2> points,
+      ref List<Double2> points,
       ref List<int> segments,
       BoundingBox2 isomatView)
     {

@@ -53,12 +53,12 @@ class SheetViewport : ExportFile
   /// divides each axis projection by that axis's squared length, so non-unit axes still give
   /// coordinates in axis units; a zero-length axis yields NaN or infinity.
   /// </summary>
-  public Point2D2 ToViewportUV( Point3D point )
+  public Double2 ToViewportUV( Point3D point )
   {
     Point3D p = LengthConverter.ScaleToMetres( point );
     p = new Point3D( p.Y, p.Z, p.X );
     p -= Origin;
-    return new Point2D2( Axis1.dsq( p ) / Axis1.dsq( Axis1 ), Axis2.dsq( p ) / Axis2.dsq( Axis2 ) );
+    return new Double2( Axis1.dsq( p ) / Axis1.dsq( Axis1 ), Axis2.dsq( p ) / Axis2.dsq( Axis2 ) );
   }
 
   public override XElement ToXml( Point3D shift )

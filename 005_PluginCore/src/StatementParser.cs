@@ -9,13 +9,13 @@ using System.Xml.Linq;
 /// </summary>
 internal sealed class StatementParser : ElementReader
 {
-	public Point2D2[] ControlPoints;
+	public Double2[] ControlPoints;
 
 	public double Width;
 
-	public StatementParser(Point2D2 start, Point2D2 control1, Point2D2 control2, Point2D2 end, int depth, int index, double width)
+	public StatementParser(Double2 start, Double2 control1, Double2 control2, Double2 end, int depth, int index, double width)
 	{
-		this.ControlPoints = new Point2D2[]
+		this.ControlPoints = new Double2[]
 		{
 			start, control1, control2, end
 		};
@@ -24,14 +24,14 @@ internal sealed class StatementParser : ElementReader
 		this.Width = width;
 	}
 
-	protected Point2D2 PointAt(double t)
+	protected Double2 PointAt(double t)
 	{
 		// Bernstein form: t = 0 gives the start point and t = 1 the end point. At t = 0.5 the
 		// result is (P0 + 3P1 + 3P2 + P3) / 8.
 		return this.ControlPoints[0] * (1.0 - t) * (1.0 - t) * (1.0 - t) + this.ControlPoints[1] * 3.0 * (1.0 - t) * (1.0 - t) * t + this.ControlPoints[2] * 3.0 * (1.0 - t) * t * t + this.ControlPoints[3] * t * t * t;
 	}
 
-	public override void WriteItem(Point2D2 offset)
+	public override void WriteItem(Double2 offset)
 	{
 		for (int i = 0; i < 4; i++)
 		{
@@ -125,9 +125,9 @@ internal sealed class StatementParser : ElementReader
 	{
 		box.Include(this.PointAt(0.0));
 		box.Include(this.PointAt(1.0));
-		Point2D2 lhs = -this.ControlPoints[0] * 3.0 + this.ControlPoints[1] * 9.0 - this.ControlPoints[2] * 9.0 + this.ControlPoints[3] * 3.0;
-		Point2D2 lhs2 = this.ControlPoints[0] * 6.0 - this.ControlPoints[1] * 12.0 + this.ControlPoints[2] * 6.0;
-		Point2D2 rhs = this.ControlPoints[1] * 3.0 - this.ControlPoints[0] * 3.0;
+		Double2 lhs = -this.ControlPoints[0] * 3.0 + this.ControlPoints[1] * 9.0 - this.ControlPoints[2] * 9.0 + this.ControlPoints[3] * 3.0;
+		Double2 lhs2 = this.ControlPoints[0] * 6.0 - this.ControlPoints[1] * 12.0 + this.ControlPoints[2] * 6.0;
+		Double2 rhs = this.ControlPoints[1] * 3.0 - this.ControlPoints[0] * 3.0;
 		foreach (double rhs2 in this.SolveQuadratic(lhs.X, lhs2.X, rhs.X))
 		{
 			// Roots at exactly 0 or 1 are skipped because the endpoints are already included.
@@ -163,7 +163,7 @@ internal sealed class StatementParser : ElementReader
 		});
 	}
 
-	public override void CollectItems(ref List<Point2D2> points, ref List<int> depths, BoundingBox2 box)
+	public override void CollectItems(ref List<Double2> points, ref List<int> depths, BoundingBox2 box)
 	{
 		// A step of 0.02 gives 50 chords, each adding two points and two depths. The half-step
 		// bound stops float drift from adding a 51st chord.
@@ -188,7 +188,7 @@ internal sealed class StatementParser : ElementReader
 		{
 			int.TryParse(element.Attribute(StringTable.Get(-417471986)).Value, out num);
 		}
-		return new StatementParser(Point2D2.Parse(element.Attribute(StringTable.Get(-417471930)).Value), Point2D2.Parse(element.Attribute(StringTable.Get(-417471915)).Value), Point2D2.Parse(element.Attribute(StringTable.Get(-417471576)).Value), Point2D2.Parse(element.Attribute(StringTable.Get(-417471553)).Value), num, index, double.Parse(element.Attribute(StringTable.Get(-417471566)).Value, Formats.Invariant));
+		return new StatementParser(Double2.Parse(element.Attribute(StringTable.Get(-417471930)).Value), Double2.Parse(element.Attribute(StringTable.Get(-417471915)).Value), Double2.Parse(element.Attribute(StringTable.Get(-417471576)).Value), Double2.Parse(element.Attribute(StringTable.Get(-417471553)).Value), num, index, double.Parse(element.Attribute(StringTable.Get(-417471566)).Value, Formats.Invariant));
 	}
 
 	/// <summary>
@@ -199,16 +199,16 @@ internal sealed class StatementParser : ElementReader
 	{
 		double num = double.Parse(parts[1], Formats.Invariant);
 		double num2 = double.Parse(parts[2], Formats.Invariant);
-		Point2D2 start = new Point2D2(num, num2);
+		Double2 start = new Double2(num, num2);
 		double num3 = double.Parse(parts[3], Formats.Invariant);
 		double num4 = double.Parse(parts[4], Formats.Invariant);
-		Point2D2 control1 = new Point2D2(num3, num4);
+		Double2 control1 = new Double2(num3, num4);
 		double num5 = double.Parse(parts[5], Formats.Invariant);
 		double num6 = double.Parse(parts[6], Formats.Invariant);
-		Point2D2 control2 = new Point2D2(num5, num6);
+		Double2 control2 = new Double2(num5, num6);
 		double num7 = double.Parse(parts[7], Formats.Invariant);
 		double num8 = double.Parse(parts[8], Formats.Invariant);
-		Point2D2 end = new Point2D2(num7, num8);
+		Double2 end = new Double2(num7, num8);
 		int num9 = int.Parse(parts[9]);
 		int num10 = int.Parse(parts[10]);
 		double width = double.Parse(parts[11], Formats.Invariant);
@@ -221,7 +221,7 @@ internal sealed class StatementParser : ElementReader
 	/// </summary>
 	public override string ToString()
 	{
-		List<Point2D2> list = new List<Point2D2>();
+		List<Double2> list = new List<Double2>();
 		List<int> list2 = new List<int>();
 		this.CollectItems(ref list, ref list2, null);
 		StringBuilder result = new StringBuilder();

@@ -141,8 +141,8 @@ public sealed class UnitConverter
   public static BoundingBox2 ToUVBox( BoundingBoxUV p )
   {
     BoundingBox2 box = new BoundingBox2();
-    box.ggx = new Point2D2( p.Min.U, p.Min.V );
-    box.ggy = new Point2D2( p.Max.U, p.Max.V );
+    box.ggx = new Double2( p.Min.U, p.Min.V );
+    box.ggy = new Double2( p.Max.U, p.Max.V );
     return box;
   }
 

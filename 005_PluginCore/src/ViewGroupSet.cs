@@ -9,7 +9,7 @@ internal sealed class ViewGroupSet
     private ViewGroup rootGroup;
     private List<ViewGroup> childGroups = new List<ViewGroup>();
 
-    public ViewGroupSet(List<Point2D2> points)
+    public ViewGroupSet(List<Double2> points)
     {
         InitializeRoot(points);
     }
@@ -47,12 +47,12 @@ internal sealed class ViewGroupSet
         childGroups = groups;
     }
 
-    public void InitializeRoot(List<Point2D2> points)
+    public void InitializeRoot(List<Double2> points)
     {
         rootGroup = new ViewGroup(points);
     }
 
-    public void AddChildGroup(List<Point2D2> points)
+    public void AddChildGroup(List<Double2> points)
     {
         childGroups.Add(new ViewGroup(points));
     }

@@ -290,7 +290,7 @@ public partial class XmlValueSerializer
                     typeof(Float2?),
                     typeof(Float3?),
                     typeof(rp?),
-                    typeof(Point2D2?),
+                    typeof(Double2?),
                     typeof(Point3D?),
                     typeof(MeasurementPlane?)
                 };
@@ -524,10 +524,10 @@ public partial class XmlValueSerializer
                     typeof(Float2?),
                     typeof(Float3?),
                     typeof(rp?),
-                    typeof(Point2D2),
+                    typeof(Double2),
                     typeof(Point3D),
                     typeof(MeasurementPlane),
-                    typeof(Point2D2?),
+                    typeof(Double2?),
                     typeof(Point3D?),
                     typeof(MeasurementPlane?),
                     typeof(PointMath)

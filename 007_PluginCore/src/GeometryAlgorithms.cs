@@ -13,7 +13,7 @@ internal sealed class GeometryAlgorithms
 		/// Starts from the point with the lowest Y; on ties the earliest such point wins. An empty
 		/// list throws, since points[0] is read.
 		/// </summary>
-		public static List<Point2D2> GiftWrap(List<Point2D2> points, double epsilon)
+		public static List<Double2> GiftWrap(List<Double2> points, double epsilon)
 		{
 			int start = 0;
 			for (int i = 1; i < points.Count; i++)
@@ -30,24 +30,24 @@ internal sealed class GeometryAlgorithms
         /// least from the previous step. Stops after at most points.Count vertices, when no point
         /// lies farther than epsilon, or when the walk gets back to the first vertex.
         /// </summary>
-        private static List<Point2D2> GiftWrap(List<Point2D2> points, int start, double epsilon)
+        private static List<Double2> GiftWrap(List<Double2> points, int start, double epsilon)
 		{
-	        Point2D2 prev = points[start];
+	        Double2 prev = points[start];
 	        // The first step is compared with +X; with the lowest point as start, no point lies
 	        // below it.
-	        Point2D2 prevSeg = new Point2D2(1, 0);
-	        List<Point2D2> output = new List<Point2D2>();
+	        Double2 prevSeg = new Double2(1, 0);
+	        List<Double2> output = new List<Double2>();
 
 	        while (output.Count < points.Count)
 	        {
 		        output.Add(prev);
 
                 // compute best direction as a function of dot(segment, prev direction) / len(segment)
-		        Point2D2 nextPoint = default;
+		        Double2 nextPoint = default;
 		        double nextDot = double.MinValue;
-		        foreach (Point2D2 p in points)
+		        foreach (Double2 p in points)
 		        {
-			        Point2D2 dir = p - prev;
+			        Double2 dir = p - prev;
 			        double len = dir.Length();
 			        // Points within epsilon of the current vertex, the vertex itself included, are
 			        // skipped so a zero-length direction never wins.
@@ -66,9 +66,9 @@ internal sealed class GeometryAlgorithms
 			        break;
 		        // Stops early when heading back to the start turns no more than the best candidate
 		        // does, within epsilon, so collinear points beyond the start are not taken.
-		        if (output.Count > 1 && Point2D2.Normalized(output[0] - prev).Dot(prevSeg) >= nextDot - epsilon) // closing the loop is as good
+		        if (output.Count > 1 && Double2.Normalized(output[0] - prev).Dot(prevSeg) >= nextDot - epsilon) // closing the loop is as good
 			        break;
-		        prevSeg = Point2D2.Normalized(nextPoint - prev);
+		        prevSeg = Double2.Normalized(nextPoint - prev);
 		        prev = nextPoint;
 	        }
 
@@ -79,12 +79,12 @@ internal sealed class GeometryAlgorithms
         ///
         /// Where an edge of the hull is not one of the segments, it is replaced by the points at which
         /// the boundary hits the segments, found by walking from segment to segment.
-        public static List<Point2D2> TraceBoundary(List<Point2D2> segments)
+        public static List<Double2> TraceBoundary(List<Double2> segments)
         {
             // With no segments there is nothing to trace and the bounding box below would be
             // meaningless.
             if (segments.Count == 0)
-                return new List<Point2D2>();
+                return new List<Double2>();
 
             BoundingBox4 bounds = new BoundingBox4();
             int start = 0;
@@ -103,19 +103,19 @@ internal sealed class GeometryAlgorithms
 
             // The hull over every endpoint uses a fixed 0.00001 tolerance, which does not scale
             // with the drawing.
-            List<Point2D2> inputOutput = GiftWrap(segments, start, 0.00001);
+            List<Double2> inputOutput = GiftWrap(segments, start, 0.00001);
             // With fewer than three vertices there is no area, so the hull comes back as it is.
             if (inputOutput.Count < 3)
                 return inputOutput;
 
-            List<Point2D2> output = new List<Point2D2>();
+            List<Double2> output = new List<Double2>();
 
             for (int i = 0; i < inputOutput.Count; i++)
             {
-                Point2D2 p0 = inputOutput[i];
+                Double2 p0 = inputOutput[i];
                 // The previous hull vertex; together with p0 it fixes the edge direction used in
                 // the search.
-                Point2D2 dir = inputOutput[(i - 1 + inputOutput.Count) % inputOutput.Count];
+                Double2 dir = inputOutput[(i - 1 + inputOutput.Count) % inputOutput.Count];
 
                 bool found = false;
                 // Segments are read as pairs (j, j+1), so an odd count would index past the end.
@@ -137,22 +137,22 @@ internal sealed class GeometryAlgorithms
                     output.Add(p0);
                     continue;
                 }
-                List<Point2D2> edgeHits = new List<Point2D2>();
+                List<Double2> edgeHits = new List<Double2>();
                 bool addMore = false;
                 // Hits are capped at the segment count, so the walk always ends.
                 while (edgeHits.Count < segments.Count)
                 {
-                    Point2D2 iBest = new Point2D2(0, 0);
-                    Point2D2 sBest = iBest;
-                    Point2D2 origin = dir;
-                    Point2D2 a = p0;
+                    Double2 iBest = new Double2(0, 0);
+                    Double2 sBest = iBest;
+                    Double2 origin = dir;
+                    Double2 a = p0;
                     // The search reaches from the previous vertex to dist past p0 along the edge
                     // direction; minP and maxP box that reach.
-                    Point2D2 d = p0 - dir;
-                    Point2D2 offs = Point2D2.Normalized(d) * dist;
+                    Double2 d = p0 - dir;
+                    Double2 offs = Double2.Normalized(d) * dist;
                     a += offs;
-                    Point2D2 minP = origin;
-                    Point2D2 maxP = origin;
+                    Double2 minP = origin;
+                    Double2 maxP = origin;
                     if (a.X < origin.X)
                         minP.X = a.X;
                     else
@@ -166,9 +166,9 @@ internal sealed class GeometryAlgorithms
                     double minAngle = double.MaxValue;
                     for (int j = 0; j < segments.Count; j += 2)
                     {
-                        Point2D2 zi = segments[j];
-                        Point2D2 zj = segments[j + 1];
-                        Point2D2 pi;
+                        Double2 zi = segments[j];
+                        Double2 zj = segments[j + 1];
+                        Double2 pi;
                         double dia = zi.DistanceTo(p0);
                         double doa = zj.DistanceTo(p0);
                         // An endpoint within dist of p0 is taken directly, the nearer one when
@@ -182,11 +182,11 @@ internal sealed class GeometryAlgorithms
                             else
                             {
                                 // compute the intersection with the hull edge
-                                offs = Point2D2.Normalized(zj - zi) * dist;
+                                offs = Double2.Normalized(zj - zi) * dist;
                                 zi -= offs;
                                 zj += offs;
-                                Point2D2 minBB = zi;
-                                Point2D2 maxBB = zi;
+                                Double2 minBB = zi;
+                                Double2 maxBB = zi;
                                 if (zj.X < zi.X)
                                     minBB.X = zj.X;
                                 else
@@ -201,8 +201,8 @@ internal sealed class GeometryAlgorithms
                                 pi = PolygonGeometry.IntersectLines(dir, p0, segments[j], segments[j + 1]);
                                 // Rejects intersections that fall outside the search reach or
                                 // outside the original, unlengthened segment.
-                                if (Point2D2.Dot(d, pi - origin) < 0 || Point2D2.Dot(d, pi - a) > 0
-                                    || Point2D2.Dot(zj - zi, pi - zi) < 0 || Point2D2.Dot(zj - zi, pi - zj) > 0)
+                                if (Double2.Dot(d, pi - origin) < 0 || Double2.Dot(d, pi - a) > 0
+                                    || Double2.Dot(zj - zi, pi - zi) < 0 || Double2.Dot(zj - zi, pi - zj) > 0)
                                     continue;
                             }
                         }
@@ -211,7 +211,7 @@ internal sealed class GeometryAlgorithms
                             pi = dia < doa ? zi : zj;
                         }
 
-                        Point2D2 vab = pi - dir;
+                        Double2 vab = pi - dir;
                         double lab = vab.Length();
                         // Points within epsilon of the previous vertex are skipped, unless the
                         // point is p0 itself.
@@ -226,7 +226,7 @@ internal sealed class GeometryAlgorithms
                         // point, so that end never wins on angle.
                         double ai = 6.2831854820251465;
                         double bi = ai;
-                        Point2D2 rib = segments[j] - pi;
+                        Double2 rib = segments[j] - pi;
                         double lib = rib.Length();
                         rib = segments[j + 1] - pi;
                         double rbi = rib.Length();
@@ -311,15 +311,15 @@ internal sealed class GeometryAlgorithms
         }
 
         /// Converts a set of line segments into ordered polylines. The result may have multiple loops.
-        public static List<List<Point2D2>> JoinSegments(List<Point2D2> l, double epsilon)
+        public static List<List<Double2>> JoinSegments(List<Double2> l, double epsilon)
         {
             if (l.Count < 2)
-                return new List<List<Point2D2>>();
-            List<List<Point2D2>> loops = new List<List<Point2D2>>();
-            List<List<Point2D2>> lines = new List<List<Point2D2>>();
+                return new List<List<Double2>>();
+            List<List<Double2>> loops = new List<List<Double2>>();
+            List<List<Double2>> lines = new List<List<Double2>>();
             for (int i = 0; i < l.Count / 2; i++)
             {
-                List<Point2D2> line = new List<Point2D2>();
+                List<Double2> line = new List<Double2>();
                 line.Add(l[i * 2]);
                 line.Add(l[i * 2 + 1]);
                 lines.Add(line);
@@ -327,7 +327,7 @@ internal sealed class GeometryAlgorithms
 
             while (lines.Count > 0)
             {
-                List<Point2D2> line = lines[lines.Count - 1];
+                List<Double2> line = lines[lines.Count - 1];
                 lines.RemoveAt(lines.Count - 1);
                 // Stays true while the line touches no chain; such a line then starts a chain of
                 // its own.
@@ -335,11 +335,11 @@ internal sealed class GeometryAlgorithms
 
                 for (int i = loops.Count - 1; i >= 0; i--)
                 {
-                    List<Point2D2> loop = loops[i];
-                    Point2D2 loopFrontPt = loop[0];
+                    List<Double2> loop = loops[i];
+                    Double2 loopFrontPt = loop[0];
                     bool loopFrontAtLineBack = loopFrontPt.DistanceTo(line[0]) < epsilon;
                     bool loopFrontAtLineFront = loopFrontPt.DistanceTo(line[line.Count - 1]) < epsilon;
-                    Point2D2 loopBackPt = loop[loop.Count - 1];
+                    Double2 loopBackPt = loop[loop.Count - 1];
                     bool loopBackAtLineBack = loopBackPt.DistanceTo(line[0]) < epsilon;
                     bool loopBackAtLineFront = loopBackPt.DistanceTo(line[line.Count - 1]) < epsilon;
 
@@ -381,9 +381,9 @@ internal sealed class GeometryAlgorithms
                     loops.Add(line);
             }
 
-            foreach (List<Point2D2> loop in loops)
+            foreach (List<Double2> loop in loops)
             {
-                Point2D2 p = loop[0];
+                Double2 p = loop[0];
                 // A chain whose ends meet within epsilon is closed; the repeated closing point is
                 // removed.
                 if (p.DistanceTo(loop[loop.Count - 1]) < epsilon)

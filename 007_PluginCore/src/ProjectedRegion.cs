@@ -78,7 +78,7 @@ public class ProjectedRegion : FileNode
     /// Maps a model-space point in feet to (u, v) in this region's plane; a result of (1, 0) means
     /// the point sits one UAxis length from Origin along UAxis.
     /// </summary>
-    public Point2D2 ProjectToUv(XYZ position)
+    public Double2 ProjectToUv(XYZ position)
     {
         // The axes and Origin are compared in meters, so the feet input is converted before any
         // subtraction.
@@ -92,7 +92,7 @@ public class ProjectedRegion : FileNode
         // gives NaN.
         double u = UAxis.DotProduct(absolutOffset) / UAxis.DotProduct(UAxis);
         double v = VAxis.DotProduct(absolutOffset) / VAxis.DotProduct(VAxis);
-        return new Point2D2(u, v);
+        return new Double2(u, v);
     }
 
     /// <summary>

@@ -74,7 +74,7 @@ internal sealed class RowBuilder
     return this;
   }
 
-  public RowBuilder Write(Point2D2 v)
+  public RowBuilder Write(Double2 v)
   {
     // A point always takes two fields, X then Y.
     Write(v.X);
@@ -121,7 +121,7 @@ internal sealed class RowBuilder
     return this;
   }
 
-  public RowBuilder Write(List<Point2D2> v)
+  public RowBuilder Write(List<Double2> v)
   {
       return WriteCollection(v, Write);
   }
@@ -171,11 +171,11 @@ internal sealed class RowBuilder
       return WriteCollection(v, Write);
   }
 
-  public RowBuilder Write(List<List<Point2D2>> v) {
+  public RowBuilder Write(List<List<Double2>> v) {
       return WriteCollection(v, Write);
   }
 
-  public RowBuilder Write(List<List<List<Point2D2>>> v) {
+  public RowBuilder Write(List<List<List<Double2>>> v) {
       return WriteCollection(v, Write);
   }
 

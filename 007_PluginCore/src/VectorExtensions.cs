@@ -5,8 +5,8 @@ internal static class VectorExtensions
 	/// <summary>
 	/// Converts both coordinates of a SharpFont vector from fixed-point to double.
 	/// </summary>
-	public static Point2D2 ToPoint(this FTVector vector)
+	public static Double2 ToPoint(this FTVector vector)
 	{
-		return new Point2D2(vector.X.ToDouble(), vector.Y.ToDouble());
+		return new Double2(vector.X.ToDouble(), vector.Y.ToDouble());
 	}
 }

@@ -231,7 +231,7 @@ internal sealed class SceneData
 
     public MeshSet[] Meshes;
 
-    public SceneData(ModelData source, Point2D2 options)
+    public SceneData(ModelData source, Double2 options)
     {
         PrimaryIds = new uint[source.gnu.Count];
         SecondaryIds = new uint[source.gnu.Count];

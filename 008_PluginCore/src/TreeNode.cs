@@ -1,6 +1,6 @@
 internal sealed class TreeNode
 {
-    public Point2D2 Node;
+    public Double2 Node;
     public int Index;
     public TreeNode Parent;
 

@@ -78,17 +78,17 @@ namespace CalbedexBIM.Tests
             string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
             Directory.CreateDirectory(folder);
             var view = new DiagramShape();
-            view.SetLine(new BoundingBox4(Point2D2.Zero(), Point2D2.Zero()));
+            view.SetLine(new BoundingBox4(Double2.Zero(), Double2.Zero()));
             view.SetStroke(FitType.Page);
             var sheet = new DiagramShape();
-            sheet.SetLine(new BoundingBox4(Point2D2.Zero(), new Point2D2(0.42, 0.297)));
+            sheet.SetLine(new BoundingBox4(Double2.Zero(), new Double2(0.42, 0.297)));
             sheet.SetStroke(FitType.Bounds);
-            foreach (var (settings, min, max, size) in new[] { (view, new Point2D2(0.105, 0.205), new Point2D2(0.305, 0.355), new Point2D2(0.2, 0.15)), (sheet, new Point2D2(-0.04, 0.05), new Point2D2(0.46, 0.2), new Point2D2(0.5, 0.297)), (sheet, new Point2D2(0.1, -0.05), new Point2D2(0.3, 0.35), new Point2D2(0.42, 0.4)) })
+            foreach (var (settings, min, max, size) in new[] { (view, new Double2(0.105, 0.205), new Double2(0.305, 0.355), new Double2(0.2, 0.15)), (sheet, new Double2(-0.04, 0.05), new Double2(0.46, 0.2), new Double2(0.5, 0.297)), (sheet, new Double2(0.1, -0.05), new Double2(0.3, 0.35), new Double2(0.42, 0.4)) })
             {
                 var (page, transform) = DrawingTests.LayOut(settings, min, max, folder);
                 Assert.Equal(MathUtil.MmToPoints((float)(size.X * 1000)), page.Width, 1);
                 Assert.Equal(MathUtil.MmToPoints((float)(size.Y * 1000)), page.Height, 1);
-                Point2D2 corner = transform.Transform(min), opposite = transform.Transform(max);
+                Double2 corner = transform.Transform(min), opposite = transform.Transform(max);
                 Assert.Equal(new[] { max.X - min.X, max.Y - min.Y }.Select(v => Math.Round(MathUtil.MmToPoints((float)(v * 1000)))), new[] { opposite.X - corner.X, opposite.Y - corner.Y }.Select(v => Math.Round(v)));
                 if (settings == sheet)
                     Assert.Equal(new[] { Math.Round(page.Width / 2), Math.Round(page.Height / 2) }, new[] { Math.Round((corner.X + opposite.X) / 2), Math.Round((corner.Y + opposite.Y) / 2) });
@@ -413,7 +413,7 @@ namespace CalbedexBIM.Tests
 
             var glyphs = DrawingTests.Parse(page, DrawingTests.PageFonts()).SelectMany(primitive => primitive.Build(0, 0)).Cast<Glyph>().ToList();
 
-            Func<List<List<Point2D2>>, string> outline = paths => string.Join(" ", Assert.Single(paths).Select(p => p.X + "," + p.Y));
+            Func<List<List<Double2>>, string> outline = paths => string.Join(" ", Assert.Single(paths).Select(p => p.X + "," + p.Y));
             Assert.Equal(new[] { 102d, -6d }, new[] { glyphs[0].Position.X, glyphs[0].Position.Y });
             Assert.Equal("119,-41 151,-41 151,1 119,1 119,-41", outline(glyphs[0].Paths));
             Assert.Equal(new[] { 97d, -1d, Math.Round(-Math.PI / 2, 6) }, new[] { glyphs[1].Position.X, glyphs[1].Position.Y, Math.Round(glyphs[1].Rotation, 6) });
@@ -430,7 +430,7 @@ namespace CalbedexBIM.Tests
         {
             Func<float, Glyph.GlyphKind, double[]> bounds = (rotation, kind) =>
             {
-                var box = DrawingLoader.ComputeBounds(new List<SheetElement> { new Glyph(new Point2D2(1, 2), rotation, 10f, kind, 0, "Hello", 0, "DejaVu Sans") }, false, false);
+                var box = DrawingLoader.ComputeBounds(new List<SheetElement> { new Glyph(new Double2(1, 2), rotation, 10f, kind, 0, "Hello", 0, "DejaVu Sans") }, false, false);
                 return new[] { box.Min.X, box.Min.Y, box.Max.X, box.Max.Y }.Select(v => Math.Round(v, 4)).ToArray();
             };
 

@@ -20,23 +20,23 @@ namespace CalbedexBIM.Tests
 
         private static Glyph Text(string label, string font)
         {
-            return new Glyph(new Point2D2(1, 2), 0f, 10f, Glyph.GlyphKind.baseline, 0, label, 0, font);
+            return new Glyph(new Double2(1, 2), 0f, 10f, Glyph.GlyphKind.baseline, 0, label, 0, font);
         }
 
-        private static double Area(List<Point2D2> points, IList<int> triangles)
+        private static double Area(List<Double2> points, IList<int> triangles)
         {
             double area = 0;
             for (int i = 0; i + 2 < triangles.Count; i += 3)
             {
-                Point2D2 a = points[triangles[i]], b = points[triangles[i + 1]], c = points[triangles[i + 2]];
+                Double2 a = points[triangles[i]], b = points[triangles[i + 1]], c = points[triangles[i + 2]];
                 area += Math.Abs((b.X - a.X) * (c.Y - a.Y) - (c.X - a.X) * (b.Y - a.Y)) / 2;
             }
             return area;
         }
 
-        private static List<Point2D2> Square(double x, double y, double size)
+        private static List<Double2> Square(double x, double y, double size)
         {
-            return new List<Point2D2> { new Point2D2(x, y), new Point2D2(x + size, y), new Point2D2(x + size, y + size), new Point2D2(x, y + size) };
+            return new List<Double2> { new Double2(x, y), new Double2(x + size, y), new Double2(x + size, y + size), new Double2(x, y + size) };
         }
 
         [Fact]
@@ -84,7 +84,7 @@ namespace CalbedexBIM.Tests
         [Fact]
         public void A_curve_whose_first_control_points_share_an_x_is_bounded_by_its_bulge()
         {
-            var curve = new CubicBezier(new Point2D2(0, 0), new Point2D2(0, 1), new Point2D2(1, 1), new Point2D2(1, 0), 0, 0, 0);
+            var curve = new CubicBezier(new Double2(0, 0), new Double2(0, 1), new Double2(1, 1), new Double2(1, 0), 0, 0, 0);
             var bounds = new BoundingBox4();
 
             curve.FillBounds(bounds);
@@ -158,7 +158,7 @@ namespace CalbedexBIM.Tests
             // of the way along the cubic, along the smooth cubic (its first control the last one
             // mirrored about the start), and along the quadratic.
             MapRegion curves = ReadPath("M 0,0 C 0,4 4,8 8,8 S 16,4 16,0 Q 8,-10 0,0 Z", "#00FF00");
-            foreach (Point2D2 on in new[] { new Point2D2(0.6875, 2.9375), new Point2D2(10.9375, 7.3125), new Point2D2(12, -3.75) })
+            foreach (Double2 on in new[] { new Double2(0.6875, 2.9375), new Double2(10.9375, 7.3125), new Double2(12, -3.75) })
             {
                 Assert.Contains(curves.Points, p => Math.Abs(p.X - on.X) < 1e-9 && Math.Abs(-p.Y - on.Y) < 1e-9);
             }
@@ -232,10 +232,10 @@ namespace CalbedexBIM.Tests
         [Fact]
         public void The_winding_rule_decides_whether_two_overlapping_squares_fill_their_overlap()
         {
-            var squares = new List<List<Point2D2>> { Square(1, 1, 4), Square(3, 3, 4) };
+            var squares = new List<List<Double2>> { Square(1, 1, 4), Square(3, 3, 4) };
 
-            int[] odd = PointIndexer.ComputeIndices(squares, 3, out List<Point2D2> oddAdded, ComparisonKind.Odd);
-            int[] nonZero = PointIndexer.ComputeIndices(squares, 3, out List<Point2D2> nonZeroAdded, ComparisonKind.NonZero);
+            int[] odd = PointIndexer.ComputeIndices(squares, 3, out List<Double2> oddAdded, ComparisonKind.Odd);
+            int[] nonZero = PointIndexer.ComputeIndices(squares, 3, out List<Double2> nonZeroAdded, ComparisonKind.NonZero);
 
             // The crossings of the two outlines are new points, numbered after the input points, at
             // their places in the outlines' frame (the tessellator measures from the first point).
@@ -251,7 +251,7 @@ namespace CalbedexBIM.Tests
         static string[] PageScript(string folder, List<SheetElement> elements)
         {
             var sheet = new DiagramShape();
-            sheet.SetLine(new BoundingBox4(Point2D2.Zero(), new Point2D2(0.42, 0.297)));
+            sheet.SetLine(new BoundingBox4(Double2.Zero(), new Double2(0.42, 0.297)));
             sheet.SetStroke(FitType.Bounds);
             sheet.SetFlag(DetailLevel.Fine);
             sheet.SetEnabled(true);
@@ -271,13 +271,13 @@ namespace CalbedexBIM.Tests
             string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
             Directory.CreateDirectory(folder);
             // 2.5 mm text on an A3 sheet, in metres as the loader reads it.
-            var elements = new List<SheetElement> { new Glyph(new Point2D2(0.1, 0.1), 0f, 0.0025f, Glyph.GlyphKind.baseline, 0, "Hello", 0, "DejaVu Sans"), new LineSegment2(Point2D2.Zero(), new Point2D2(0.42, 0.297), 0, 0), new Glyph(new Point2D2(0.3, 0.1), 0f, 0.0025f, Glyph.GlyphKind.baseline, 0, "World", 0, "DejaVu Sans") };
+            var elements = new List<SheetElement> { new Glyph(new Double2(0.1, 0.1), 0f, 0.0025f, Glyph.GlyphKind.baseline, 0, "Hello", 0, "DejaVu Sans"), new LineSegment2(Double2.Zero(), new Double2(0.42, 0.297), 0, 0), new Glyph(new Double2(0.3, 0.1), 0f, 0.0025f, Glyph.GlyphKind.baseline, 0, "World", 0, "DejaVu Sans") };
             // A DWFx page's text names the font the package carries (PackageLoader hands it on as
             // an attachment under the same name), here inside a group, and its paths are filled
             // regions.
             byte[] fontBytes = File.ReadAllBytes(FontFile());
             elements.Add(new FileAttachment("fonts/1.odttf", fontBytes));
-            elements.Add(new NodeGroup(new List<SheetElement> { new Glyph(new Point2D2(0.2, 0.1), 0f, 0.0025f, Glyph.GlyphKind.baseline, 0, "Level 1", 0, "fonts/1.odttf") }, 0, 0));
+            elements.Add(new NodeGroup(new List<SheetElement> { new Glyph(new Double2(0.2, 0.1), 0f, 0.0025f, Glyph.GlyphKind.baseline, 0, "Level 1", 0, "fonts/1.odttf") }, 0, 0));
             MapRegion region = ReadPath("M 0,0 L 0.1,0 0.1,0.1 0,0.1 Z M 0.02,0.02 l 0.04,0 0,0.04 -0.04,0 z", "#00FF00");
             elements.Add(region);
 
@@ -328,7 +328,7 @@ namespace CalbedexBIM.Tests
         [Fact]
         public void A_written_point_is_read_back_as_a_point()
         {
-            XElement written = new PointShape(new Point2D2(3, -2)).ToXml(true);
+            XElement written = new PointShape(new Double2(3, -2)).ToXml(true);
 
             PointShape point = Assert.IsType<PointShape>(SheetElement.ParseElement(written, 0));
             Assert.Equal(new[] { 3d, -2d }, new[] { point.Position.X, point.Position.Y });
@@ -338,8 +338,8 @@ namespace CalbedexBIM.Tests
         [Fact]
         public void The_bounds_of_an_arc_take_in_the_quarter_points_it_passes()
         {
-            var quarter = new ArcShape(new Point2D2(1, 0), new Point2D2(0, 1), Point2D2.Zero(), 0, 0);
-            var threeQuarters = new ArcShape(new Point2D2(0, 1), new Point2D2(1, 0), Point2D2.Zero(), 0, 0);
+            var quarter = new ArcShape(new Double2(1, 0), new Double2(0, 1), Double2.Zero(), 0, 0);
+            var threeQuarters = new ArcShape(new Double2(0, 1), new Double2(1, 0), Double2.Zero(), 0, 0);
 
             BoundingBox4 small = DrawingLoader.ComputeBounds(new List<SheetElement> { quarter }, false, false);
             BoundingBox4 large = DrawingLoader.ComputeBounds(new List<SheetElement> { threeQuarters }, false, false);
@@ -347,7 +347,7 @@ namespace CalbedexBIM.Tests
             Assert.Equal(new[] { 0d, 0d, 1d, 1d }, new[] { small.Min.X, small.Min.Y, small.Max.X, small.Max.Y });
             Assert.Equal(new[] { -1d, -1d, 1d, 1d }, new[] { large.Min.X, large.Min.Y, large.Max.X, large.Max.Y });
             // A quarter from the top to the left passes no other quarter point.
-            BoundingBox4 upperLeft = DrawingLoader.ComputeBounds(new List<SheetElement> { new ArcShape(new Point2D2(0, 1), new Point2D2(-1, 0), Point2D2.Zero(), 0, 0) }, false, false);
+            BoundingBox4 upperLeft = DrawingLoader.ComputeBounds(new List<SheetElement> { new ArcShape(new Double2(0, 1), new Double2(-1, 0), Double2.Zero(), 0, 0) }, false, false);
             Assert.Equal(new[] { -1d, 0d, 0d, 1d }, new[] { upperLeft.Min.X, upperLeft.Min.Y, upperLeft.Max.X, upperLeft.Max.Y }.Select(v => Math.Round(v, 9)));
         }
 
@@ -437,7 +437,7 @@ namespace CalbedexBIM.Tests
             var edges = new List<string>();
             for (int i = 0; i + 1 < line.EdgeIndices.Count; i += 2)
             {
-                Point2D2 a = line.Points[line.EdgeIndices[i]], b = line.Points[line.EdgeIndices[i + 1]];
+                Double2 a = line.Points[line.EdgeIndices[i]], b = line.Points[line.EdgeIndices[i + 1]];
                 edges.Add(a.X + "," + -a.Y + "-" + b.X + "," + -b.Y);
             }
             return edges;
@@ -467,15 +467,15 @@ namespace CalbedexBIM.Tests
         {
             string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
             Directory.CreateDirectory(folder);
-            foreach (var titleBlock in new[] { new BoundingBox4(new Point2D2(0.1, 0.05), new Point2D2(0.52, 0.347)), new BoundingBox4(new Point2D2(0.1, 0.05), new Point2D2(6.1, 0.347)) })
+            foreach (var titleBlock in new[] { new BoundingBox4(new Double2(0.1, 0.05), new Double2(0.52, 0.347)), new BoundingBox4(new Double2(0.1, 0.05), new Double2(6.1, 0.347)) })
             {
                 var sheet = new DiagramShape();
                 sheet.SetLine(titleBlock);
                 sheet.SetStroke(FitType.Bounds);
 
-                var (page, transform) = LayOut(sheet, new Point2D2(0.2, 0.1), new Point2D2(0.3, 0.2), folder);
+                var (page, transform) = LayOut(sheet, new Double2(0.2, 0.1), new Double2(0.3, 0.2), folder);
 
-                Point2D2 corner = transform.Transform(titleBlock.Min), opposite = transform.Transform(titleBlock.Max);
+                Double2 corner = transform.Transform(titleBlock.Min), opposite = transform.Transform(titleBlock.Max);
                 Assert.Equal(new[] { 0d, 0d, Math.Round(page.Width), Math.Round(page.Height) }, new[] { corner.X, corner.Y, opposite.X, opposite.Y }.Select(v => Math.Round(v)));
                 Assert.InRange(page.Width, 0, 14400);
             }
@@ -487,7 +487,7 @@ namespace CalbedexBIM.Tests
         // export sets. The converter tool is not shipped, so the export stops after the page is laid
         // out, and the page script writes its numbers in a hidden format: both are read from the
         // exporter.
-        internal static (PageSize page, AffineTransform transform) LayOut(DiagramShape settings, Point2D2 min, Point2D2 max, string folder)
+        internal static (PageSize page, AffineTransform transform) LayOut(DiagramShape settings, Double2 min, Double2 max, string folder)
         {
             settings.SetFlag(DetailLevel.Fine);
             settings.SetEnabled(true);
@@ -539,15 +539,15 @@ namespace CalbedexBIM.Tests
         {
             string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
             Directory.CreateDirectory(folder);
-            var arc = new EllipticArc(new Point2D2(0.2, 0.15), 0, 0.05, 0.02, 0, Math.PI, 0, 0);
-            var elements = new List<SheetElement> { arc, new Glyph(new Point2D2(0.1, 0.1), 0f, 0.0025f, Glyph.GlyphKind.baseline, 0, "Hello", 0, "DejaVu Sans", isHidden: true) };
+            var arc = new EllipticArc(new Double2(0.2, 0.15), 0, 0.05, 0.02, 0, Math.PI, 0, 0);
+            var elements = new List<SheetElement> { arc, new Glyph(new Double2(0.1, 0.1), 0f, 0.0025f, Glyph.GlyphKind.baseline, 0, "Hello", 0, "DejaVu Sans", isHidden: true) };
 
             string[] lines = PageScript(folder, elements);
             string[] font = Assert.Single(lines, line => line.StartsWith(StringResolver.Decode(344107028))).Split('\t');
             Assert.Equal("Helo".Length, font.Count(field => field == StringResolver.Decode(344100446)));
             string[] text = Assert.Single(lines, line => line.StartsWith(StringResolver.Decode(344100257))).Split('\t');
             Assert.Equal(new[] { ResourceDecoder.GetString(1125785054), ResourceDecoder.GetString(1125795015) }, new[] { text[12], text[13] });
-            var chain = new List<Point2D2>();
+            var chain = new List<Double2>();
             var orders = new List<int>();
             arc.CollectGeometry(ref chain, ref orders, new BoundingBox4());
             Assert.True(chain.Count > 4);

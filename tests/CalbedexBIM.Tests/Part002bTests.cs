@@ -228,8 +228,8 @@ namespace CalbedexBIM.Tests
         [Fact]
         public void Polygon_set_reduce_merges_overlapping_rings()
         {
-            Func<double, double, List<Point2D2>> square = (x, w) => new List<Point2D2> { new Point2D2(x, 0), new Point2D2(x + w, 0), new Point2D2(x + w, 10), new Point2D2(x, 10) };
-            Assert.Equal(1, new PolygonSet(new List<List<Point2D2>> { square(0, 10), square(5, 10) }).Reduce(2).RingCount());
+            Func<double, double, List<Double2>> square = (x, w) => new List<Double2> { new Double2(x, 0), new Double2(x + w, 0), new Double2(x + w, 10), new Double2(x, 10) };
+            Assert.Equal(1, new PolygonSet(new List<List<Double2>> { square(0, 10), square(5, 10) }).Reduce(2).RingCount());
         }
 
         // The drawing upload's view data (DrawingExporter2's WriteElements) writes a node per element

@@ -106,11 +106,11 @@ namespace Plugin.Interopability
         }
 
         [ContractMarker]
-        public Point2D2 XY
+        public Double2 XY
         {
             get
             {
-                return new Point2D2(this.X, this.Y);
+                return new Double2(this.X, this.Y);
             }
             // The setter writes only X and Y; Z keeps its value.
             set
@@ -121,11 +121,11 @@ namespace Plugin.Interopability
         }
 
         [ContractMarker]
-        public Point2D2 XZ
+        public Double2 XZ
         {
             get
             {
-                return new Point2D2(this.X, this.Z);
+                return new Double2(this.X, this.Z);
             }
             set
             {
@@ -135,11 +135,11 @@ namespace Plugin.Interopability
         }
 
         [ContractMarker]
-        public Point2D2 YX
+        public Double2 YX
         {
             get
             {
-                return new Point2D2(this.Y, this.X);
+                return new Double2(this.Y, this.X);
             }
             // The first component of the value goes to Y and the second to X, the reverse of XY.
             set
@@ -150,11 +150,11 @@ namespace Plugin.Interopability
         }
 
         [ContractMarker]
-        public Point2D2 YZ
+        public Double2 YZ
         {
             get
             {
-                return new Point2D2(this.Y, this.Z);
+                return new Double2(this.Y, this.Z);
             }
             set
             {
@@ -164,11 +164,11 @@ namespace Plugin.Interopability
         }
 
         [ContractMarker]
-        public Point2D2 ZX
+        public Double2 ZX
         {
             get
             {
-                return new Point2D2(this.Z, this.X);
+                return new Double2(this.Z, this.X);
             }
             set
             {
@@ -178,11 +178,11 @@ namespace Plugin.Interopability
         }
 
         [ContractMarker]
-        public Point2D2 ZY
+        public Double2 ZY
         {
             get
             {
-                return new Point2D2(this.Z, this.Y);
+                return new Double2(this.Z, this.Y);
             }
             set
             {
@@ -195,29 +195,29 @@ namespace Plugin.Interopability
         /// Repeated-component views have no setter, because two components cannot take one value.
         /// </summary>
         [ContractMarker]
-        public Point2D2 XX
+        public Double2 XX
         {
             get
             {
-                return new Point2D2(this.X, this.X);
+                return new Double2(this.X, this.X);
             }
         }
 
         [ContractMarker]
-        public Point2D2 YY
+        public Double2 YY
         {
             get
             {
-                return new Point2D2(this.Y, this.Y);
+                return new Double2(this.Y, this.Y);
             }
         }
 
         [ContractMarker]
-        public Point2D2 ZZ
+        public Double2 ZZ
         {
             get
             {
-                return new Point2D2(this.Z, this.Z);
+                return new Double2(this.Z, this.Z);
             }
         }
 

@@ -46,7 +46,7 @@ namespace PluginCore.RPC
         /// <summary>
         /// The 2d location of the view
         /// </summary>
-        public Point2D2? View2 { get; set; }
+        public Double2? View2 { get; set; }
 
         /// <summary>
         ///       The 3d location of the view
@@ -66,7 +66,7 @@ namespace PluginCore.RPC
         /// <summary>
         ///       The latitude and longtitude of the view.
         /// </summary>
-        public Point2D2? LatLon { get; set; }
+        public Double2? LatLon { get; set; }
 
         /// <summary>
         ///       The zoom level.

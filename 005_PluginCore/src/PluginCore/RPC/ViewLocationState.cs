@@ -24,7 +24,7 @@ namespace PluginCore.RPC
 
         public string LevelExternalID { get; set; }
 
-        public Point2D2? View2 { get; set; }
+        public Double2? View2 { get; set; }
 
         public Point3D? View3 { get; set; }
 
@@ -32,7 +32,7 @@ namespace PluginCore.RPC
 
         public Point3D? Click3 { get; set; }
 
-        public Point2D2? LatLon { get; set; }
+        public Double2? LatLon { get; set; }
 
         public double? ZoomLevel { get; set; }
 

@@ -45,8 +45,8 @@ namespace PluginCore.RPC
         /// LatLon, Point3 and Plane3 are used with "?", so they must be value types; a null here is
         /// distinct from a zero coordinate.
         /// </summary>
-        private Point2D2? _View2;
-        public Point2D2? View2
+        private Double2? _View2;
+        public Double2? View2
         {
             get { return _View2; }
             set { _View2 = value; }
@@ -73,8 +73,8 @@ namespace PluginCore.RPC
             set { _Click3 = value; }
         }
 
-        private Point2D2? _LatLon;
-        public Point2D2? LatLon
+        private Double2? _LatLon;
+        public Double2? LatLon
         {
             get { return _LatLon; }
             set { _LatLon = value; }

@@ -53,9 +53,9 @@ public interface IExportSession
 
     void ExportArea(Room room, string name, List<StringPair> items, List<SheetRecord> sheets, List<DrawingRecord> drawings, double offsetX, double offsetY, double rotation);
 
-    void ExportArea(string name, List<StringPair> items, List<SheetRecord> sheets, List<List<Point2D2>> outlines, double scale);
+    void ExportArea(string name, List<StringPair> items, List<SheetRecord> sheets, List<List<Double2>> outlines, double scale);
 
-    void ExportDrawings(string name, List<SheetRecord> sheets, List<List<Point2D2>> outlines, double scale);
+    void ExportDrawings(string name, List<SheetRecord> sheets, List<List<Double2>> outlines, double scale);
 
     void ExportDrawings(string name, string title, int index, double scale, List<SheetRecord> sheets, List<DrawingRecord> drawings);
 
@@ -258,9 +258,9 @@ public interface IRoomExportSink
 
     void ExportSheetArea(Room room, string name, List<SheetItem> items, List<TextQuad> texts, List<ElementBuffer> elements, double offsetX, double offsetY, double rotation);
 
-    void ExportSheetArea(string name, List<SheetItem> items, List<TextQuad> texts, List<List<Point2D2>> outlines, double scale);
+    void ExportSheetArea(string name, List<SheetItem> items, List<TextQuad> texts, List<List<Double2>> outlines, double scale);
 
-    void ExportSheetDrawings(string name, List<TextQuad> texts, List<List<Point2D2>> outlines, double scale);
+    void ExportSheetDrawings(string name, List<TextQuad> texts, List<List<Double2>> outlines, double scale);
 
     void ExportSheetDrawings(string name, string title, int index, double scale, List<TextQuad> texts, List<ElementBuffer> elements);
 
@@ -285,13 +285,13 @@ public interface IPlanExportSink
 
     void ExportPlanArea(string name, List<PlanItem> items, List<PlanDrawing> drawings, List<PlanAnnotation> annotations, double offsetX, double offsetY, double rotation);
 
-    void ExportPlanArea(string name, List<PlanItem> items, List<PlanDrawing> drawings, List<List<Point2D2>> outlines, double scale);
+    void ExportPlanArea(string name, List<PlanItem> items, List<PlanDrawing> drawings, List<List<Double2>> outlines, double scale);
 
     void ExportPlanDrawing(string name, List<PlanDrawing> drawings, List<PlanAnnotation> annotations);
 
-    void ExportPlanDrawing(string name, List<PlanDrawing> drawings, List<List<Point2D2>> outlines, double scale);
+    void ExportPlanDrawing(string name, List<PlanDrawing> drawings, List<List<Double2>> outlines, double scale);
 
-    void ExportPlanSheet(string name, List<PlanDrawing> drawings, List<List<Point2D2>> outlines);
+    void ExportPlanSheet(string name, List<PlanDrawing> drawings, List<List<Double2>> outlines);
 
     PlanReport GetPlanPrimaryReport();
 

@@ -6,7 +6,7 @@ using System.Xml.Schema;
 /// <summary>
 /// class describing an point in 2dspace. created out of laziness.
 /// </summary>
-public struct Point2D2 : IComparable<Point2D2>
+public struct Double2 : IComparable<Double2>
 {
     /// <summary>
     /// x value
@@ -23,7 +23,7 @@ public struct Point2D2 : IComparable<Point2D2>
     /// </summary>
     /// <param name="x"></param>
     /// <param name="y"></param>
-    public Point2D2(double x, double y)
+    public Double2(double x, double y)
     {
         // Plain 2D value type used both as a position and as a vector; all operators work per
         // component.
@@ -35,7 +35,7 @@ public struct Point2D2 : IComparable<Point2D2>
     /// constructor
     /// </summary>
     /// <param name="new_point"></param>
-    public Point2D2(Point2D2 new_point)
+    public Double2(Double2 new_point)
     {
         X = new_point.X;
         Y = new_point.Y;
@@ -46,7 +46,7 @@ public struct Point2D2 : IComparable<Point2D2>
     /// </summary>
     /// <param name="other"></param>
     /// <returns></returns>
-    public int CompareTo(Point2D2 other)
+    public int CompareTo(Double2 other)
     {
         // Orders by X, then by Y. Equal points compare as 0, so
         // a.CompareTo(a) is 0.
@@ -65,9 +65,9 @@ public struct Point2D2 : IComparable<Point2D2>
     /// static constructor
     /// </summary>
     /// <returns></returns>
-    public static Point2D2 Zero()
+    public static Double2 Zero()
     {
-        return new Point2D2(0.0, 0.0);
+        return new Double2(0.0, 0.0);
     }
 
     /// <summary>
@@ -102,7 +102,7 @@ public struct Point2D2 : IComparable<Point2D2>
     }
 
     [ContractMarker]
-    public Point2D2 Copy
+    public Double2 Copy
     {
         // Assigning through the setter replaces both components of this struct at once.
         get => this;
@@ -110,25 +110,25 @@ public struct Point2D2 : IComparable<Point2D2>
     }
 
     [ContractMarker]
-    public Point2D2 Transposed
+    public Double2 Transposed
     {
-        get => new Point2D2(Y, X);
+        get => new Double2(Y, X);
         // Setting stores value with its components swapped: assigning (1,2) makes this (2,1).
-        set => this = new Point2D2(value.Y, value.X);
+        set => this = new Double2(value.Y, value.X);
     }
 
     [ContractMarker]
-    public Point2D2 XX
+    public Double2 XX
     {
         // Swizzle properties build new values from the components in the order their names give.
         // They have no setters.
-        get => new Point2D2(X, X);
+        get => new Double2(X, X);
     }
 
     [ContractMarker]
-    public Point2D2 YY
+    public Double2 YY
     {
-        get => new Point2D2(Y, Y);
+        get => new Double2(Y, Y);
     }
 
     [ContractMarker]
@@ -187,7 +187,7 @@ public struct Point2D2 : IComparable<Point2D2>
     /// <param name="a"></param>
     /// <param name="b"></param>
     /// <returns></returns>
-    public static Point2D2 operator +(Point2D2 a, Point2D2 b) { return new Point2D2(a.X + b.X, a.Y + b.Y); }
+    public static Double2 operator +(Double2 a, Double2 b) { return new Double2(a.X + b.X, a.Y + b.Y); }
 
     /// <summary>
     /// subtraction operator
@@ -195,14 +195,14 @@ public struct Point2D2 : IComparable<Point2D2>
     /// <param name="a"></param>
     /// <param name="b"></param>
     /// <returns></returns>
-    public static Point2D2 operator -(Point2D2 a, Point2D2 b) { return new Point2D2(a.X - b.X, a.Y - b.Y); }
+    public static Double2 operator -(Double2 a, Double2 b) { return new Double2(a.X - b.X, a.Y - b.Y); }
 
     /// <summary>
     /// negation operator
     /// </summary>
     /// <param name="a"></param>
     /// <returns></returns>
-    public static Point2D2 operator -(Point2D2 a) { return new Point2D2(-a.X, -a.Y); }
+    public static Double2 operator -(Double2 a) { return new Double2(-a.X, -a.Y); }
 
     /// <summary>
     /// scalar multiplication operator
@@ -210,7 +210,7 @@ public struct Point2D2 : IComparable<Point2D2>
     /// <param name="a"></param>
     /// <param name="b"></param>
     /// <returns></returns>
-    public static Point2D2 operator *(Point2D2 a, double b) { return new Point2D2(a.X * b, a.Y * b); }
+    public static Double2 operator *(Double2 a, double b) { return new Double2(a.X * b, a.Y * b); }
 
     /// <summary>
     /// component-wise multiplication operator
@@ -218,7 +218,7 @@ public struct Point2D2 : IComparable<Point2D2>
     /// <param name="a"></param>
     /// <param name="b"></param>
     /// <returns></returns>
-    public static Point2D2 operator *(Point2D2 a, Point2D2 b) { return new Point2D2(a.X * b.X, a.Y * b.Y); }
+    public static Double2 operator *(Double2 a, Double2 b) { return new Double2(a.X * b.X, a.Y * b.Y); }
 
     /// <summary>
     /// scalar division operator
@@ -226,7 +226,7 @@ public struct Point2D2 : IComparable<Point2D2>
     /// <param name="a"></param>
     /// <param name="b"></param>
     /// <returns></returns>
-    public static Point2D2 operator /(Point2D2 a, double b) { return new Point2D2(a.X / b, a.Y / b); }
+    public static Double2 operator /(Double2 a, double b) { return new Double2(a.X / b, a.Y / b); }
 
     /// <summary>
     /// component-wise division operator
@@ -234,7 +234,7 @@ public struct Point2D2 : IComparable<Point2D2>
     /// <param name="a"></param>
     /// <param name="b"></param>
     /// <returns></returns>
-    public static Point2D2 operator /(Point2D2 a, Point2D2 b) { return new Point2D2(a.X / b.X, a.Y / b.Y); }
+    public static Double2 operator /(Double2 a, Double2 b) { return new Double2(a.X / b.X, a.Y / b.Y); }
 
     /// <summary>
     /// equality comparison operator
@@ -243,11 +243,11 @@ public struct Point2D2 : IComparable<Point2D2>
     /// <returns></returns>
     public override bool Equals(object obj)
     {
-        if (!(obj is Point2D2))
+        if (!(obj is Double2))
             return false;
 
         // Forwards to ==, so NaN components never compare equal, not even to themselves.
-        return this == (Point2D2)obj;
+        return this == (Double2)obj;
     }
 
     /// <summary>
@@ -256,7 +256,7 @@ public struct Point2D2 : IComparable<Point2D2>
     /// <param name="a"></param>
     /// <param name="b"></param>
     /// <returns></returns>
-    public static bool operator ==(Point2D2 a, Point2D2 b)
+    public static bool operator ==(Double2 a, Double2 b)
     {
         // Exact floating-point comparison with no tolerance: 0.1+0.2 does not equal 0.3.
         if (a.X == b.X)
@@ -271,7 +271,7 @@ public struct Point2D2 : IComparable<Point2D2>
     /// <param name="a"></param>
     /// <param name="b"></param>
     /// <returns></returns>
-    public static bool operator !=(Point2D2 a, Point2D2 b)
+    public static bool operator !=(Double2 a, Double2 b)
     {
         // Exact inverse of ==, so NaN components always compare unequal.
         if (a.X == b.X)
@@ -330,7 +330,7 @@ public struct Point2D2 : IComparable<Point2D2>
     /// </summary>
     /// <param name="p"></param>
     /// <returns></returns>
-    public double DistanceSquaredTo(Point2D2 p)
+    public double DistanceSquaredTo(Double2 p)
     {
         // Distance is symmetric, so the order of subtraction does not matter.
         return (p - this).LengthSquared();
@@ -341,7 +341,7 @@ public struct Point2D2 : IComparable<Point2D2>
     /// </summary>
     /// <param name="p"></param>
     /// <returns></returns>
-    public double DistanceTo(Point2D2 p)
+    public double DistanceTo(Double2 p)
     {
         return (p - this).Length();
     }
@@ -361,7 +361,7 @@ public struct Point2D2 : IComparable<Point2D2>
     /// </summary>
     /// <param name="vec"></param>
     /// <returns></returns>
-    public double Dot(Point2D2 vec)
+    public double Dot(Double2 vec)
     {
         return X * vec.X + Y * vec.Y;
     }
@@ -398,7 +398,7 @@ public struct Point2D2 : IComparable<Point2D2>
     /// <param name="a"></param>
     /// <param name="b"></param>
     /// <returns></returns>
-    public static double Cross(Point2D2 a, Point2D2 b)
+    public static double Cross(Double2 a, Double2 b)
     {
         // Positive when b lies counterclockwise from a: Cross((1,0),(0,1)) = 1.
         return a.X * b.Y - a.Y * b.X;
@@ -410,7 +410,7 @@ public struct Point2D2 : IComparable<Point2D2>
     /// <param name="a"></param>
     /// <param name="b"></param>
     /// <returns></returns>
-    public static double Dot(Point2D2 a, Point2D2 b)
+    public static double Dot(Double2 a, Double2 b)
     {
         return a.Dot(b);
     }
@@ -433,7 +433,7 @@ public struct Point2D2 : IComparable<Point2D2>
     /// </summary>
     /// <param name="rad"></param>
     /// <param name="o"></param>
-    public void RotateAround(double rad, Point2D2 o)
+    public void RotateAround(double rad, Double2 o)
     {
         // Same as Rotate, with o moved to the origin first and moved back after.
         double store = X;
@@ -446,11 +446,11 @@ public struct Point2D2 : IComparable<Point2D2>
     /// </summary>
     /// <param name="a"></param>
     /// <returns></returns>
-    public static Point2D2 Normalized(Point2D2 a)
+    public static Double2 Normalized(Double2 a)
     {
         // A zero-length input gives infinity here, and the result then has NaN components.
         double invlen = 1.0 / a.Length();
-        return new Point2D2(a.X * invlen, a.Y * invlen);
+        return new Double2(a.X * invlen, a.Y * invlen);
     }
 
     /// <summary>
@@ -459,9 +459,9 @@ public struct Point2D2 : IComparable<Point2D2>
     /// <param name="a"></param>
     /// <param name="b"></param>
     /// <returns></returns>
-    public static double DistanceSquared(Point2D2 a, Point2D2 b)
+    public static double DistanceSquared(Double2 a, Double2 b)
     {
-        Point2D2 delta = b - a;
+        Double2 delta = b - a;
         return delta.X * delta.X + delta.Y * delta.Y;
     }
 
@@ -483,12 +483,12 @@ public struct Point2D2 : IComparable<Point2D2>
     /// <param name="second"></param>
     /// <param name="third"></param>
     /// <returns></returns>
-    public static double AngleBetween(Point2D2 first, Point2D2 second, Point2D2 third)
+    public static double AngleBetween(Double2 first, Double2 second, Double2 third)
     {
         // Measures the turn at the second point between the incoming and outgoing directions, not
         // the inner angle: (0,0),(1,0),(1,1) gives π/2.
-        Point2D2 va = Normalized(second - first);
-        Point2D2 vb = Normalized(third - second);
+        Double2 va = Normalized(second - first);
+        Double2 vb = Normalized(third - second);
 
         // Rounding can push the dot product just past ±1, and then Acos returns NaN.
         double answer = Math.Acos(va.Dot(vb));
@@ -505,7 +505,7 @@ public struct Point2D2 : IComparable<Point2D2>
     /// </summary>
     /// <param name="description"></param>
     /// <returns></returns>
-    public static Point2D2 Parse(string description)
+    public static Double2 Parse(string description)
     {
         int first_index = default;
         try
@@ -517,7 +517,7 @@ public struct Point2D2 : IComparable<Point2D2>
             {
                 double first_x = double.Parse(description.Substring(0, first_index), NumberFormats.Invariant);
                 double first_y = double.Parse(description.Substring(first_index + 1, description.Length - (first_index + 1)), NumberFormats.Invariant);
-                Point2D2 first = new Point2D2(first_x, first_y);
+                Double2 first = new Double2(first_x, first_y);
                 return first;
             }
         }

@@ -1,7 +1,7 @@
 /// <summary>
 /// Plain 2D point value type.
 /// </summary>
-public struct Point2D2
+public struct Double2
 {
     public double X;
     public double Y;
