@@ -274,9 +274,9 @@ internal sealed class ContourFile
 		return list;
 	}
 
-	private static BoundingBox4 GetBounds(List<Double2> points)
+	private static Bounds2D GetBounds(List<Double2> points)
 	{
-		BoundingBox4 bounds = new BoundingBox4();
+		Bounds2D bounds = new Bounds2D();
 		foreach (Double2 point in points)
 		{
 			bounds.ExpandToInclude(point);
@@ -311,7 +311,7 @@ internal sealed class ContourFile
 		}
 	}
 
-	private static bool Overlaps(BoundingBox4 a, BoundingBox4 b)
+	private static bool Overlaps(Bounds2D a, Bounds2D b)
 	{
 		// The boxes overlap only when the gap between their centres is less than half their summed
 		// sizes on both axes. Touching edges do not count.
@@ -325,7 +325,7 @@ internal sealed class ContourFile
 	private static List<List<Double2>> SubtractPath(List<List<Double2>> paths, List<Double2> cutter)
 	{
 		List<List<Double2>> list = new List<List<Double2>>();
-		BoundingBox4 cutterBounds = GetBounds(cutter);
+		Bounds2D cutterBounds = GetBounds(cutter);
 		foreach (List<Double2> path in paths)
 		{
 			// Paths whose bounds do not overlap the cutter are passed through as they are. The

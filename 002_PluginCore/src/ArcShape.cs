@@ -59,7 +59,7 @@ internal sealed class ArcShape : SheetElement
 	/// <summary>
 	/// The ends, and each quarter point of the circle that lies on the arc.
 	/// </summary>
-	public override void FillBounds(BoundingBox4 box)
+	public override void FillBounds(Bounds2D box)
 	{
 		box.ExpandToInclude(StartPoint);
 		box.ExpandToInclude(EndPoint);
@@ -78,7 +78,7 @@ internal sealed class ArcShape : SheetElement
 	/// The arc as a chain of segments, added in pairs with one layer entry per point; a segment
 	/// spans at most 5 degrees.
 	/// </summary>
-	public override void CollectGeometry(ref List<Double2> lines, ref List<int> layers, BoundingBox4 extents)
+	public override void CollectGeometry(ref List<Double2> lines, ref List<int> layers, Bounds2D extents)
 	{
 		double start = AngleOf(StartPoint), sweep = Sweep();
 		int count = Math.Max(1, (int)Math.Ceiling(sweep / (Math.PI / 36)));

@@ -29,7 +29,7 @@ internal sealed class BoundaryClipper
     /// Clips each entity on its own and flattens the results. One input entity may yield zero, one
     /// or several outputs, so output order follows input order but counts differ.
     /// </summary>
-    public static List<SheetElement> ClipEntities(List<SheetElement> entities, BoundingBox4 bounds)
+    public static List<SheetElement> ClipEntities(List<SheetElement> entities, Bounds2D bounds)
     {
         List<SheetElement> result = new List<SheetElement>();
         foreach (SheetElement entity in entities)
@@ -44,7 +44,7 @@ internal sealed class BoundaryClipper
     /// Dispatches by runtime type. An entity of any type not listed here is dropped from the
     /// output, not passed through.
     /// </summary>
-    private static List<SheetElement> ClipEntity(SheetElement entity, BoundingBox4 bounds)
+    private static List<SheetElement> ClipEntity(SheetElement entity, Bounds2D bounds)
     {
         List<SheetElement> list = new List<SheetElement>();
         if (entity is ArcShape)
@@ -78,7 +78,7 @@ internal sealed class BoundaryClipper
     /// Splits an arc into the pieces inside the bounds. Angles are measured counter-clockwise from
     /// +X and folded into [0, 360). For example, -90 becomes 270.
     /// </summary>
-    private static List<SheetElement> ClipArc(ArcShape arc, BoundingBox4 bounds)
+    private static List<SheetElement> ClipArc(ArcShape arc, Bounds2D bounds)
     {
         List<Tuple<double, Double2>> crossings = new List<Tuple<double, Double2>>();
         Vector2 reference = new Vector2(1.0, 0.0);
@@ -131,7 +131,7 @@ internal sealed class BoundaryClipper
     /// Keeps the part of a segment inside the bounds. The case is chosen by which endpoints are
     /// inside and how many boundary crossings were found.
     /// </summary>
-    private static List<SheetElement> ClipSegment(LineSegment2 segment, BoundingBox4 bounds)
+    private static List<SheetElement> ClipSegment(LineSegment2 segment, Bounds2D bounds)
     {
         List<SheetElement> result = new List<SheetElement>();
         LineSegment2 clipped = new LineSegment2(segment.Start, segment.End, segment.Order, segment.Depth, null);
@@ -164,7 +164,7 @@ internal sealed class BoundaryClipper
     /// Clips a region's outline edges and its fill triangles separately into a new region with the
     /// same attributes.
     /// </summary>
-    private static List<SheetElement> ClipRegion(MapRegion region, BoundingBox4 bounds)
+    private static List<SheetElement> ClipRegion(MapRegion region, Bounds2D bounds)
     {
         MapRegion clipped = new MapRegion(region.Order, region.Layer, region.Scale2, region.Depth, region.ImageData, false, null);
         for (int i = 0; i < region.EdgeIndices.Count - 1; i += 2)
@@ -280,9 +280,9 @@ internal sealed class BoundaryClipper
     /// Text is all-or-nothing. It is kept only when its full extent lies inside the bounds, and it
     /// is never cut.
     /// </summary>
-    private static List<SheetElement> ClipGlyph(Glyph glyph, BoundingBox4 bounds)
+    private static List<SheetElement> ClipGlyph(Glyph glyph, Bounds2D bounds)
     {
-        BoundingBox4 extent = new BoundingBox4(glyph.Position, glyph.Position);
+        Bounds2D extent = new Bounds2D(glyph.Position, glyph.Position);
         glyph.FillBounds(extent);
         List<SheetElement> list = new List<SheetElement>();
         if (bounds.Contains(extent.Min) && bounds.Contains(extent.Max))
@@ -296,7 +296,7 @@ internal sealed class BoundaryClipper
     /// Always returns one group, even when every child was clipped away, so the group survives with
     /// an empty child list.
     /// </summary>
-    private static List<SheetElement> ClipGroup(NodeGroup group, BoundingBox4 bounds)
+    private static List<SheetElement> ClipGroup(NodeGroup group, Bounds2D bounds)
     {
         List<SheetElement> list = new List<SheetElement>();
         foreach (SheetElement child in group.Children)
@@ -311,7 +311,7 @@ internal sealed class BoundaryClipper
     /// The elliptic arc is reduced to line segments, which are then clipped as lines. The output
     /// never contains an elliptic arc.
     /// </summary>
-    private static List<SheetElement> ClipEllipticArc(EllipticArc arc, BoundingBox4 bounds)
+    private static List<SheetElement> ClipEllipticArc(EllipticArc arc, Bounds2D bounds)
     {
         List<Double2> points = new List<Double2>();
         List<int> orders = new List<int>();
@@ -330,7 +330,7 @@ internal sealed class BoundaryClipper
     /// ends are inside (true) or both lie on the same outside side (false). The coordinates are
     /// changed in place.
     /// </summary>
-    private static bool ClipLine(ref double x1, ref double y1, ref double x2, ref double y2, BoundingBox4 bounds)
+    private static bool ClipLine(ref double x1, ref double y1, ref double x2, ref double y2, Bounds2D bounds)
     {
         int code1 = BoundaryClipper.ComputeOutCode(x1, y1, bounds);
         int code2 = BoundaryClipper.ComputeOutCode(x2, y2, bounds);
@@ -393,7 +393,7 @@ internal sealed class BoundaryClipper
     /// <summary>
     /// Bits: 1 left, 2 right, 4 below, 8 above. Points on an edge count as inside.
     /// </summary>
-    private static int ComputeOutCode(double x, double y, BoundingBox4 bounds)
+    private static int ComputeOutCode(double x, double y, Bounds2D bounds)
     {
         int code = 0;
         if (x < bounds.Min.X)

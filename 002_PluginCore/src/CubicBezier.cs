@@ -88,7 +88,7 @@ internal sealed class CubicBezier : SheetElement
         return ret;
     }
 
-    public override void FillBounds(BoundingBox4 bounds)
+    public override void FillBounds(Bounds2D bounds)
     {
         bounds.ExpandToInclude(PointAt(0));
         bounds.ExpandToInclude(PointAt(1));
@@ -128,7 +128,7 @@ internal sealed class CubicBezier : SheetElement
         );
     }
 
-    public override void CollectGeometry(ref List<Double2> points, ref List<int> colors, BoundingBox4 p)
+    public override void CollectGeometry(ref List<Double2> points, ref List<int> colors, Bounds2D p)
     {
         // The step is 0.02, which gives 50 segments. The j < 1 - i/2 test absorbs floating-point
         // drift so that no 51st segment past t = 1 is emitted.

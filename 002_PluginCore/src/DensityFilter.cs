@@ -2,11 +2,11 @@ using System.Collections.Generic;
 
 internal static class DensityFilter {
 	public static List<SheetElement> FilterByDensity (List<SheetElement> elements) {
-		BoundingBox4 bounds = default(BoundingBox4);
+		Bounds2D bounds = default(Bounds2D);
 		// Threshold is 4.5 times the element count; each element adds five samples (centre and
 		// four corners) to the grid.
 		float threshold = (float)((float)elements.Count) * 0.9f * 5f;
-		BoundingBox4 extent = DrawingLoader.ComputeBounds(elements, false, true);
+		Bounds2D extent = DrawingLoader.ComputeBounds(elements, false, true);
 		int columns;
 		int rows;
 		// The longer side of the extent gets 32 cells; the shorter side is scaled by aspect ratio
@@ -19,9 +19,9 @@ internal static class DensityFilter {
 			columns = System.Math.Min(32, System.Math.Max(1, (int)(32d / extent.Size().Y * extent.Size().X)));
 		}
 		float[,] counts = new float[columns, rows];
-		double emptyMaxX = new BoundingBox4().Max.X;
+		double emptyMaxX = new Bounds2D().Max.X;
 		foreach (SheetElement element in elements) {
-			bounds = new BoundingBox4();
+			bounds = new Bounds2D();
 			element.ContributeBounds(bounds);
 			Double2 center = bounds.Center() - extent.Min;
 			Double2 lowerLeft = bounds.Min - extent.Min;
@@ -49,7 +49,7 @@ internal static class DensityFilter {
 					Double2 cellCenter = new Double2(((double)(cellX)) * extent.Size().X / ((double)(columns)) + extent.Size().X / ((double)(columns)) / 2d + extent.Min.X, ((double)(cellY)) * extent.Size().Y / ((double)(rows)) + extent.Size().Y / ((double)(rows)) / 2d + extent.Min.Y);
 					Double2 cellSize = new Double2(extent.Size().X / ((double)(columns)), extent.Size().Y / ((double)(rows)));
 					foreach (SheetElement element in elements) {
-						BoundingBox4 elementBounds = new BoundingBox4();
+						Bounds2D elementBounds = new Bounds2D();
 						element.ContributeBounds(elementBounds);
 						// Elements whose bounds stayed at the empty-box maximum are always kept;
 						// others are kept when their centre lies within one cell size of this

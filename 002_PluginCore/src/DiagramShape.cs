@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 internal sealed class DiagramShape
 {
-    private BoundingBox4 line;
+    private Bounds2D line;
     private Frame frame;
     private Fill fill;
     private FitType stroke;
@@ -79,12 +79,12 @@ internal sealed class DiagramShape
         tags = value;
     }
 
-    public BoundingBox4 GetLine()
+    public Bounds2D GetLine()
     {
         return line;
     }
 
-    public void SetLine(BoundingBox4 value)
+    public void SetLine(Bounds2D value)
     {
         line = value;
         lineChanged = true;
@@ -331,16 +331,16 @@ internal sealed class DiagramShape
     /// Builds the box from origin and offsets, e.g. origin (1,2) with offsets 3 and 4 gives
     /// (1,2)-(4,6).
     /// </summary>
-    public BoundingBox4 ComputeLine()
+    public Bounds2D ComputeLine()
     {
-        return new BoundingBox4(origin, new Double2(origin.X + offsetX, origin.Y + offsetY));
+        return new Bounds2D(origin, new Double2(origin.X + offsetX, origin.Y + offsetY));
     }
 
     /// <summary>
     /// The reverse of ComputeLine: keeps the box minimum and size, locks the shape and raises
     /// originChanged but not lineChanged.
     /// </summary>
-    public void LoadLine(BoundingBox4 box)
+    public void LoadLine(Bounds2D box)
     {
         SetLocked(true);
         origin = box.Min;

@@ -1033,7 +1033,7 @@ internal sealed class DrawingExporter2
             if (view.GenLevel != null && planHeight.HasValue)
                 planHeight = UnitConversion.FeetToMeters(planHeight.Value) + UnitConversion.FeetToMeters(view.GenLevel.ProjectElevation);
 
-            BoundingBox4 box = new BoundingBox4(new Double2(bounds.Min.U, bounds.Min.V), new Double2(bounds.Max.U, bounds.Max.V));
+            Bounds2D box = new Bounds2D(new Double2(bounds.Min.U, bounds.Min.V), new Double2(bounds.Max.U, bounds.Max.V));
             // Reorders to (Y, height, X) for the drawing frame. Plans use the cut-plane height
             // when it is available.
             Vector3D position = new Vector3D(origin.Y, planHeight.HasValue ? planHeight.Value : origin.Z, origin.X);
@@ -1676,12 +1676,12 @@ internal sealed class DrawingExporter2
             // The drawing is skipped when it has zero width (under 1e-9) or, for sheets, when its
             // content lies wholly outside the sheet outline. Skipped drawings are recorded so that
             // ExportDrawingFile returns early.
-            BoundingBox4 bounds = DrawingLoader.ComputeBounds(entities, false, false);
+            Bounds2D bounds = DrawingLoader.ComputeBounds(entities, false, false);
             bool outsideSheet = false;
             if (sheet != null)
             {
                 BoundingBoxUV sheetOutline = UnitConversion.FeetToMeters(sheet.Outline);
-                BoundingBox4 sheetBounds = new BoundingBox4(new Double2(sheetOutline.Min.U, sheetOutline.Min.V), new Double2(sheetOutline.Max.U, sheetOutline.Max.V));
+                Bounds2D sheetBounds = new Bounds2D(new Double2(sheetOutline.Min.U, sheetOutline.Min.V), new Double2(sheetOutline.Max.U, sheetOutline.Max.V));
                 outsideSheet = !bounds.Intersects(sheetBounds);
             }
 
@@ -1720,7 +1720,7 @@ internal sealed class DrawingExporter2
                     {
                         ShapeContainer container = (ShapeContainer)drawing;
                         DiagramShape shape = new DiagramShape();
-                        BoundingBox4 box = new BoundingBox4();
+                        Bounds2D box = new Bounds2D();
                         box.Min = new Double2(container.Owner.Min.X, container.Owner.Min.Y);
                         box.Max = new Double2(container.Owner.Max.X, container.Owner.Max.Y);
                         shape.SetLine(box);
@@ -1732,7 +1732,7 @@ internal sealed class DrawingExporter2
                     else
                     {
                         DiagramShape shape = new DiagramShape();
-                        shape.SetLine(new BoundingBox4(Double2.Zero(), Double2.Zero()));
+                        shape.SetLine(new Bounds2D(Double2.Zero(), Double2.Zero()));
                         shape.SetStroke(FitType.Page);
                         shape.SetFlag(DetailLevel.Fine);
                         shape.SetEnabled(true);
@@ -2261,7 +2261,7 @@ internal sealed class DrawingExporter2
 
             return new ShapeContainer(filename,
                 sheet.UniqueId,
-                new BoundingBox4(new Double2(bb.Min.U, bb.Min.V), new Double2(bb.Max.U, bb.Max.V)),
+                new Bounds2D(new Double2(bb.Min.U, bb.Min.V), new Double2(bb.Max.U, bb.Max.V)),
                 new Vector3D(origin.X, origin.Y, origin.Z),
                 new Vector3D(right.X, right.Y, right.Z),
                 new Vector3D(up.X, up.Y, up.Z),

@@ -82,7 +82,7 @@ internal sealed class DrawingExporter3
         // the crop box.
         if (fitToContent)
         {
-            BoundingBox4 bounds = DrawingLoader.ComputeBounds(elements, false, false);
+            Bounds2D bounds = DrawingLoader.ComputeBounds(elements, false, false);
             writer.AddLink(bounds.Min * scale, bounds.Max * scale);
         }
 

@@ -29,9 +29,9 @@ public class DrawingLoader
         return result;
     }
 
-    public static BoundingBox4 ComputeBounds(List<SheetElement> elements, bool skipGlyphs, bool accumulate)
+    public static Bounds2D ComputeBounds(List<SheetElement> elements, bool skipGlyphs, bool accumulate)
     {
-        BoundingBox4 bounds = new BoundingBox4();
+        Bounds2D bounds = new Bounds2D();
 
         foreach (SheetElement element in elements)
         {
@@ -52,7 +52,7 @@ public class DrawingLoader
 
     public static void CenterEntities(List<SheetElement> elements, bool skipGlyphs)
     {
-        BoundingBox4 bounds = ComputeBounds(elements, skipGlyphs, true);
+        Bounds2D bounds = ComputeBounds(elements, skipGlyphs, true);
         foreach (SheetElement element in elements)
         {
             // Moves entities so that the minimum corner of their bounds lands on the origin.
@@ -493,7 +493,7 @@ public class DrawingLoader
 
         foreach (SheetElement element in elements)
         {
-            BoundingBox4 bounds = new BoundingBox4();
+            Bounds2D bounds = new Bounds2D();
 
             element.ContributeBounds(bounds);
 
@@ -638,7 +638,7 @@ public class DrawingLoader
                 continue;
             }
 
-            BoundingBox4 bounds = new BoundingBox4();
+            Bounds2D bounds = new Bounds2D();
             region.ContributeBounds(bounds);
             if (!IsCovered(elements, i, region))
             {
@@ -653,7 +653,7 @@ public class DrawingLoader
 
     private static bool IsCovered(List<SheetElement> elements, int index, MapRegion region)
     {
-        BoundingBox4 bounds = new BoundingBox4();
+        Bounds2D bounds = new Bounds2D();
         region.ContributeBounds(bounds);
         bool covered = false;
 
@@ -661,7 +661,7 @@ public class DrawingLoader
         // first intersecting element decides the result.
         for (int j = index - 1; j >= 0; j--)
         {
-            BoundingBox4 otherBounds = new BoundingBox4();
+            Bounds2D otherBounds = new Bounds2D();
             elements[j].ContributeBounds(otherBounds);
             if (bounds.Intersects(otherBounds))
             {
@@ -1479,7 +1479,7 @@ public class DrawingLoader
 
     public static void WriteXmlFile(List<SheetElement> elements, List<PageLink> links, filetypes fileType, string path, double scale)
     {
-        BoundingBox4 bounds = ComputeBounds(elements, false, true);
+        Bounds2D bounds = ComputeBounds(elements, false, true);
 
         using (StreamWriter streamWriter = new StreamWriter(path))
         {
@@ -1506,7 +1506,7 @@ public class DrawingLoader
         xElement.Add(new XAttribute(StringResolver.Decode(344074823), StringResolver.Decode(344108346)));
         if (elements != null)
         {
-            BoundingBox4 bounds = ComputeBounds(elements, false, true);
+            Bounds2D bounds = ComputeBounds(elements, false, true);
 
             xElement.Add(new XAttribute(StringResolver.Decode(344112725), bounds.Min.X.ToString(NumberFormats.Invariant) + StringResolver.Decode(344073742) + bounds.Min.Y.ToString(NumberFormats.Invariant)));
             xElement.Add(new XAttribute(StringResolver.Decode(344112704), bounds.Max.X.ToString(NumberFormats.Invariant) + StringResolver.Decode(344073742) + bounds.Max.Y.ToString(NumberFormats.Invariant)));

@@ -80,7 +80,7 @@ internal sealed class EllipticArc : SheetElement
         RadiusX *= b;
         RadiusY *= b;
     }
-    public override void FillBounds(BoundingBox4 a)
+    public override void FillBounds(Bounds2D a)
     {
         a.ExpandToInclude(PointAt(StartAngle));
         a.ExpandToInclude(PointAt(EndAngle));
@@ -174,7 +174,7 @@ internal sealed class EllipticArc : SheetElement
             b);
     }
 
-    public override void CollectGeometry(ref List<Double2> polygon_points, ref List<int> iss, BoundingBox4 MaxScale)
+    public override void CollectGeometry(ref List<Double2> polygon_points, ref List<int> iss, Bounds2D MaxScale)
     {
         double a = EndAngle;
         double aa = StartAngle;

@@ -47,11 +47,11 @@ internal sealed class TriangleShape : SheetElement
     {
     }
 
-    public override void FillBounds(BoundingBox4 bounds)
+    public override void FillBounds(Bounds2D bounds)
     {
     }
 
-    public override void CollectGeometry(ref List<Double2> points, ref List<int> indices, BoundingBox4 bounds)
+    public override void CollectGeometry(ref List<Double2> points, ref List<int> indices, Bounds2D bounds)
     {
     }
 

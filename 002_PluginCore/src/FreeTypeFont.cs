@@ -69,11 +69,11 @@ internal sealed partial class FreeTypeFont : IIndexedTable
     return this.face.Size.Metrics.Height.ToDouble() / (1024.0 * this.scale);
   }
 
-  public BoundingBox4 GetNode(uint glyphIndex)
+  public Bounds2D GetNode(uint glyphIndex)
   {
     FreeTypeFont.GlyphData glyph;
     this.LoadGlyph(glyphIndex, out glyph);
-    BoundingBox4 box = new BoundingBox4();
+    Bounds2D box = new Bounds2D();
     // Box spans from the origin to (advance, ascender), so the glyph outline itself and descenders
     // are not included.
     box.ExpandToInclude(new Double2(0.0, 0.0) / (1024.0 * this.scale));

@@ -8,15 +8,15 @@ internal sealed class GeometryBatch
     public Float2[] Elements;
     public int[] Indices;
     public uint[] Ids;
-    internal BoundingBox4 Accumulator;
+    internal Bounds2D Accumulator;
     internal int Level;
 
-    public GeometryBatch(List<Float2> points, List<uint> ids, int[] indices, bool useAll, BoundingBox4 bounds, int level)
+    public GeometryBatch(List<Float2> points, List<uint> ids, int[] indices, bool useAll, Bounds2D bounds, int level)
     {
         this.Initialize(points, ids, indices, useAll, bounds, level);
     }
 
-    public GeometryBatch(List<Float2> points, List<uint> ids, List<int> indices, bool useAll, BoundingBox4 bounds, int level)
+    public GeometryBatch(List<Float2> points, List<uint> ids, List<int> indices, bool useAll, Bounds2D bounds, int level)
     {
         this.Initialize(points, ids, indices.ToArray(), useAll, bounds, level);
     }
@@ -25,7 +25,7 @@ internal sealed class GeometryBatch
     /// With useAll the full point and id lists are kept and indices stored as given; otherwise
     /// points and ids are gathered through indices, so every index must be in range for both lists.
     /// </summary>
-    private void Initialize(List<Float2> points, List<uint> ids, int[] indices, bool useAll, BoundingBox4 bounds, int level)
+    private void Initialize(List<Float2> points, List<uint> ids, int[] indices, bool useAll, Bounds2D bounds, int level)
     {
         if (useAll)
         {
@@ -51,7 +51,7 @@ internal sealed class GeometryBatch
     /// Reserves a result slot under the lock before starting the task so batch order follows call
     /// order regardless of completion order.
     /// </summary>
-    internal static void ScheduleBatch(List<List<GeometryBatch>> results, List<Float2> points, List<uint> ids, List<int> elementIndices, List<int> order, int levelIndex, BoundingBox4 bounds, List<Task> tasks)
+    internal static void ScheduleBatch(List<List<GeometryBatch>> results, List<Float2> points, List<uint> ids, List<int> elementIndices, List<int> order, int levelIndex, Bounds2D bounds, List<Task> tasks)
     {
         int idx;
         lock (results)
@@ -62,7 +62,7 @@ internal sealed class GeometryBatch
         tasks.Add(Task.Run((Action)(() =>
         {
             // Bounds are computed locally first so the shared box is locked only once per task.
-            BoundingBox4 localBounds = new BoundingBox4();
+            Bounds2D localBounds = new Bounds2D();
             foreach (Float2 point in points)
                 localBounds.ExpandToInclude((double)point.X, (double)point.Y);
             // The shared bounds object is also the lock, so all tasks updating it must lock the

@@ -198,10 +198,10 @@ internal sealed partial class GeometryFactory
         /// </summary>
         private List<ContourGroup> GroupPaths(List<List<Double2>> paths)
         {
-            List<BoundingBox4> boxes = new List<BoundingBox4>();
+            List<Bounds2D> boxes = new List<Bounds2D>();
             for (int i = 0; i < Paths.Count; i++)
             {
-                BoundingBox4 box = new BoundingBox4();
+                Bounds2D box = new Bounds2D();
                 foreach (Double2 point in Paths[i])
                 {
                     box.ExpandToInclude(point);
@@ -233,9 +233,9 @@ internal sealed partial class GeometryFactory
             return groups;
         }
 
-        public BoundingBox4 Flatten()
+        public Bounds2D Flatten()
         {
-            BoundingBox4 box = new BoundingBox4();
+            Bounds2D box = new Bounds2D();
             foreach (List<Double2> path in Paths)
             {
                 foreach (Double2 point in path)
@@ -274,11 +274,11 @@ internal sealed partial class GeometryFactory
         /// Cohen–Sutherland clipping. Each kept segment adds both of its clipped endpoints, so
         /// neighbouring segments give repeated points.
         /// </summary>
-        private List<Double2> ClipToBounds(List<Double2> points, BoundingBox4 bounds)
+        private List<Double2> ClipToBounds(List<Double2> points, Bounds2D bounds)
         {
             // Bits 1 and 2 mark left and right of the box, 4 and 8 below and above; 0 means
             // inside.
-            Func<double, double, BoundingBox4, int> computeOutcode = (x, y, box) =>
+            Func<double, double, Bounds2D, int> computeOutcode = (x, y, box) =>
             {
                 int code = 0;
                 if (x < box.Min.X)
@@ -383,9 +383,9 @@ internal sealed partial class GeometryFactory
         {
             public List<List<Double2>> Contours = new List<List<Double2>>();
 
-            public BoundingBox4 Bounds = new BoundingBox4();
+            public Bounds2D Bounds = new Bounds2D();
 
-            public ContourGroup(BoundingBox4 bounds, List<Double2> contour)
+            public ContourGroup(Bounds2D bounds, List<Double2> contour)
             {
                 Bounds = bounds;
                 Contours.Add(contour);
@@ -415,7 +415,7 @@ internal sealed partial class GeometryFactory
             // side; the source paths are then ignored.
             if (source.Bounds != null)
             {
-                BoundingBox4 expanded = new BoundingBox4(new Double2(source.Bounds.Min.X - 1d, source.Bounds.Min.Y - 1d), new Double2(source.Bounds.Max.X + 1d, source.Bounds.Max.Y + 1d));
+                Bounds2D expanded = new Bounds2D(new Double2(source.Bounds.Min.X - 1d, source.Bounds.Min.Y - 1d), new Double2(source.Bounds.Max.X + 1d, source.Bounds.Max.Y + 1d));
                 Outline2 = new List<List<Double2>>
                 {
                     new List<Double2>

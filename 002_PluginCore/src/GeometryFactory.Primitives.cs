@@ -83,7 +83,7 @@ internal sealed partial class GeometryFactory
             }
             if (transform != null && transform.Bounds != null && fillColor.HasValue && Paths.Count > 0)
             {
-                BoundingBox4 box = transform.Bounds;
+                Bounds2D box = transform.Bounds;
                 Paths = ClipArea(Paths, new List<List<Double2>> { new List<Double2> { box.Min, new Double2(box.Max.X, box.Min.Y), box.Max, new Double2(box.Min.X, box.Max.Y) } });
             }
             else if (transform != null && transform.Bounds != null)

@@ -401,7 +401,7 @@ internal sealed partial class GeometryFactory
     {
         public double[] Matrix;
 
-        public BoundingBox4 Bounds;
+        public Bounds2D Bounds;
 
         public List<List<Double2>> Paths;
 

@@ -36,9 +36,9 @@ internal sealed class GeometryHelpers
 	/// <summary>
 	/// An empty list returns a box from the default constructor.
 	/// </summary>
-	public static BoundingBox4 ToPolyline(List<Double2> points)
+	public static Bounds2D ToPolyline(List<Double2> points)
 	{
-		BoundingBox4 bounds = new BoundingBox4();
+		Bounds2D bounds = new Bounds2D();
 		foreach (Double2 point in points)
 		{
 			bounds.ExpandToInclude(point);
@@ -46,20 +46,20 @@ internal sealed class GeometryHelpers
 		return bounds;
 	}
 
-	public static BoundingBox4 MakeBounds(double x, double y, double width, double height)
+	public static Bounds2D MakeBounds(double x, double y, double width, double height)
 	{
 		Double2 start = new Double2(x, y);
 		// Negative width or height puts the second corner below or left of the first.
-		return new BoundingBox4(start, new Double2(x + width, y + height));
+		return new Bounds2D(start, new Double2(x + width, y + height));
 	}
 
 	/// <summary>
 	/// Only the two corners are mapped, so under rotation the result need not enclose the rotated
 	/// rectangle.
 	/// </summary>
-	public static BoundingBox4 TransformSegment(BoundingBox4 bounds, AffineTransform transform)
+	public static Bounds2D TransformSegment(Bounds2D bounds, AffineTransform transform)
 	{
 		Double2 min = transform.Transform(bounds.Min);
-		return new BoundingBox4(min, transform.Transform(bounds.Max));
+		return new Bounds2D(min, transform.Transform(bounds.Max));
 	}
 }

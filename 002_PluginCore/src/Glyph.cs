@@ -187,7 +187,7 @@ public sealed partial class Glyph : SheetElement
         Size *= (float)factor;
         }
 
-    public override void CollectGeometry(ref List<Double2> points, ref List<int> pts, BoundingBox4 bounds)
+    public override void CollectGeometry(ref List<Double2> points, ref List<int> pts, Bounds2D bounds)
         {
         }
 
@@ -199,7 +199,7 @@ public sealed partial class Glyph : SheetElement
         if (Bounds.Min.X == float.MaxValue) Bounds = null;
         }
 
-    public override void FillBounds(BoundingBox4 bounds)
+    public override void FillBounds(Bounds2D bounds)
         {
         // The width is estimated as 0.6 × Size per character. For Size 10 and a 5-character label,
         // the width is 30 and the offset is (-30, -1) before rotation.

@@ -24,7 +24,7 @@ internal sealed class GlyphBatcher
 		}
 	}
 
-	internal static List<LookupTable> BuildRenderBatches(List<KeyValuePair<Glyph, int>> glyphs, Dictionary<Glyph, List<List<uint>>> lines, List<int> styleLimits, bool monochrome, FloatVector3 background, bool darkMode, Func<int, FloatVector3, bool, uint> resolveColor, Dictionary<string, IIndexedTable> tables, Dictionary<string, GlyphShape> shapes, Double2 origin, out BoundingBox4 bounds)
+	internal static List<LookupTable> BuildRenderBatches(List<KeyValuePair<Glyph, int>> glyphs, Dictionary<Glyph, List<List<uint>>> lines, List<int> styleLimits, bool monochrome, FloatVector3 background, bool darkMode, Func<int, FloatVector3, bool, uint> resolveColor, Dictionary<string, IIndexedTable> tables, Dictionary<string, GlyphShape> shapes, Double2 origin, out Bounds2D bounds)
 	{
 		BatchBuilder builder = new BatchBuilder();
 		builder.KeyIndices = new Dictionary<RotatedPoint, uint>();
@@ -33,7 +33,7 @@ internal sealed class GlyphBatcher
 		builder.Batches = new List<LookupTable>();
 		Action add = builder.FlushBatch;
 		int styleIndex = 0;
-		bounds = new BoundingBox4();
+		bounds = new Bounds2D();
 		// Glyphs are walked from last to first, so the style index only moves forward when the
 		// ints seen in that order fall below successive styleLimits entries.
 		for (int num2 = glyphs.Count - 1; num2 >= 0; num2--)
@@ -73,7 +73,7 @@ internal sealed class GlyphBatcher
 			for (int i = 0; i < value.Count; i++)
 			{
 				List<uint> list = value[i];
-				BoundingBox4 lineBounds = MeasureLine(table, list, key.Scale);
+				Bounds2D lineBounds = MeasureLine(table, list, key.Scale);
 				// Lines are centred vertically around the position; with 3 lines, line 0 shifts by
 				// +1, line 1 by 0 and line 2 by -1 times the table total, before rotation and
 				// scaling.
@@ -217,10 +217,10 @@ internal sealed class GlyphBatcher
 	/// key instead of building batches; a glyph with no offsets returns an empty map with empty
 	/// bounds.
 	/// </summary>
-	internal static Dictionary<string, List<Vector3D>> BuildGlyphPositions(Glyph glyph, Dictionary<string, IIndexedTable> tables, NameIndex index, out BoundingBox4 bounds)
+	internal static Dictionary<string, List<Vector3D>> BuildGlyphPositions(Glyph glyph, Dictionary<string, IIndexedTable> tables, NameIndex index, out Bounds2D bounds)
 	{
 		Dictionary<string, List<Vector3D>> dictionary = new Dictionary<string, List<Vector3D>>();
-		bounds = new BoundingBox4();
+		bounds = new Bounds2D();
 		if (!index.Offsets.TryGetValue(glyph, out var value))
 		{
 			return dictionary;
@@ -231,7 +231,7 @@ internal sealed class GlyphBatcher
 		for (int i = 0; i < value.Count; i++)
 		{
 			List<uint> list = value[i];
-			BoundingBox4 lineBounds = MeasureLine(table, list, glyph.Scale);
+			Bounds2D lineBounds = MeasureLine(table, list, glyph.Scale);
 			AngleMath m = AngleMath.Translate(0.0, -((double)i - (double)value.Count * 0.5 + 0.5) * (double)table.GetTotal(), 0.0) * AngleMath.Rotate(glyph.Rotation) * AngleMath.Scale(num, num, num);
 			switch (glyph.Kind)
 			{
@@ -298,9 +298,9 @@ internal sealed class GlyphBatcher
 	/// Measures in unscaled, unrotated line space: x is stretched by scale and y is not, matching
 	/// the horizontal advance used during layout.
 	/// </summary>
-	private static BoundingBox4 MeasureLine(IIndexedTable table, List<uint> codes, double scale)
+	private static Bounds2D MeasureLine(IIndexedTable table, List<uint> codes, double scale)
 	{
-		BoundingBox4 bounds = new BoundingBox4();
+		Bounds2D bounds = new Bounds2D();
 		double num = 0.0;
 		AngleMath m = AngleMath.Identity();
 		for (int i = 0; i < codes.Count; i++)
@@ -313,7 +313,7 @@ internal sealed class GlyphBatcher
 				// double advance used in layout.
 				num = (float)(scale * (double)table.GetValue(num2));
 			}
-			BoundingBox4 node = table.GetNode(num2);
+			Bounds2D node = table.GetNode(num2);
 			Vector3D min = m.Transform(new Vector3D(scale * node.Min.X, node.Min.Y, 0.0));
 			Vector3D max = m.Transform(new Vector3D(scale * node.Max.X, node.Max.Y, 0.0));
 			bounds.ExpandToInclude(min.X, min.Y);

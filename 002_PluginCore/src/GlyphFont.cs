@@ -41,13 +41,13 @@ public sealed partial class GlyphFont : IIndexedTable, IDisposable
         // to release.
         typeface.GetFontStream()?.Dispose();
     }
-    protected double ApplyLeftSideBearing(double x, uint gid, BoundingBox4 p)
+    protected double ApplyLeftSideBearing(double x, uint gid, Bounds2D p)
     {
         // Shifts the outline so its leftmost point sits at zero, then adds the glyph's left side
         // bearing from the font metrics.
         return x - p.Min.X + typeface.LeftSideBearings[(ushort)gid];
     }
-    protected double ApplyBaselineOffset(double y, uint gid, BoundingBox4 p)
+    protected double ApplyBaselineOffset(double y, uint gid, Bounds2D p)
     {
         // Flips the y axis from screen (down) to drawing (up) within the outline box, then drops
         // by the distance from baseline to black-box bottom.
@@ -92,13 +92,13 @@ public sealed partial class GlyphFont : IIndexedTable, IDisposable
     {
         return typeface.DistancesFromHorizontalBaselineToBlackBoxBottom[(ushort)gid];
     }
-    public BoundingBox4 GetNode(uint gid)
+    public Bounds2D GetNode(uint gid)
     {
         return GetGlyphMetrics((ushort)gid);
     }
-    protected BoundingBox4 GetGlyphMetrics(ushort i)
+    protected Bounds2D GetGlyphMetrics(ushort i)
     {
-        BoundingBox4 offsets = new BoundingBox4();
+        Bounds2D offsets = new Bounds2D();
         // Negated so that a glyph reaching below the baseline gets a negative bottom.
         double height = -typeface.DistancesFromHorizontalBaselineToBlackBoxBottom[i];
         // Despite its name this is the top edge: bottom plus advance height less the top and
@@ -149,7 +149,7 @@ public sealed partial class GlyphFont : IIndexedTable, IDisposable
         // out in em units; for example a point at 7.5 becomes 0.75.
         double smallSize = 10;
         double scale = 0;
-        BoundingBox4 offsets = new BoundingBox4();
+        Bounds2D offsets = new Bounds2D();
         PathGeometry pg = typeface.GetGlyphOutline((ushort)gid, smallSize, scale) as PathGeometry;
 
         List<List<Double2>> vect2 = new List<List<Double2>>();

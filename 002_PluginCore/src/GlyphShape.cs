@@ -114,7 +114,7 @@ public sealed class GlyphShape
 				}
 			}
 		}
-		BoundingBox4 dimensionInfos = indexedTable.GetNode(hashkCode);
+		Bounds2D dimensionInfos = indexedTable.GetNode(hashkCode);
 		for (int l = 0; l < wallOutlineWithDivision.Count; l++)
 		{
 			this.Outline.ExpandToInclude(wallOutlineWithDivision[l]);
@@ -152,7 +152,7 @@ public sealed class GlyphShape
 
 	public double Depth;
 
-	public BoundingBox4 Outline = new BoundingBox4();
+	public Bounds2D Outline = new Bounds2D();
 
 	public bool IsEmpty;
 }

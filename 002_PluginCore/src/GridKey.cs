@@ -5,7 +5,7 @@ internal struct GridKey
     internal uint KeyHigh, KeyLow;
 
 
-    public GridKey(Float2 point, BoundingBox4 bounds, double cellSize, uint index)
+    public GridKey(Float2 point, Bounds2D bounds, double cellSize, uint index)
         {
         uint column, row;
 

@@ -10,7 +10,7 @@ public interface IIndexedTable
     /// Indexes are unsigned, so negative positions cannot be passed.
     /// </summary>
     double GetValue(uint index);
-    BoundingBox4 GetNode(uint index);
+    Bounds2D GetNode(uint index);
     char GetChar(uint index);
     uint GetIndex(char character);
     double GetDistance(uint first, uint second);

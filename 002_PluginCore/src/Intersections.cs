@@ -6,7 +6,7 @@ internal sealed class Intersections
     /// <summary>
     /// Returns where the segment meets each of the four box edges, bottom, top, left, then right.
     /// </summary>
-    public static List<Double2> SegmentIntersections(BoundingBox4 box, LineSegment2 segment)
+    public static List<Double2> SegmentIntersections(Bounds2D box, LineSegment2 segment)
     {
         List<Double2> points = new List<Double2>();
         // With a2 = 0 and b2 = width, the line solved is y = Min.Y.
@@ -43,7 +43,7 @@ internal sealed class Intersections
     /// The arc is treated as a full circle through StartPoint; each edge is walked from a corner by
     /// a delta.
     /// </summary>
-    public static List<Double2> EdgeIntersections(BoundingBox4 box, ArcShape arc)
+    public static List<Double2> EdgeIntersections(Bounds2D box, ArcShape arc)
     {
         List<Double2> points = new List<Double2>();
         points.AddRange(CircleIntersections(arc.StartPoint, arc.Center, box.Min.X, box.Min.Y, box.Max.X - box.Min.X, 0.0));

@@ -6,7 +6,7 @@ internal static class ItemFilter
 	/// Attachments and factory elements are always kept regardless of bounds. Groups are flattened
 	/// into their children. Other elements are kept only if their bounds intersect.
 	/// </summary>
-	public static List<SheetElement> Filter(List<SheetElement> elements, BoundingBox4 bounds)
+	public static List<SheetElement> Filter(List<SheetElement> elements, Bounds2D bounds)
 	{
 		List<SheetElement> list = new List<SheetElement>();
 		foreach (SheetElement element in elements)
@@ -25,7 +25,7 @@ internal static class ItemFilter
 			}
 			else
 			{
-				BoundingBox4 box = new BoundingBox4();
+				Bounds2D box = new Bounds2D();
 				element.ContributeBounds(box);
 				if (bounds.Intersects(box))
 				{

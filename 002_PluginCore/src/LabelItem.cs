@@ -78,7 +78,7 @@ internal sealed class LabelItem : SheetElement
         Angle *= scale;
     }
 
-    public override void FillBounds(BoundingBox4 bounds)
+    public override void FillBounds(Bounds2D bounds)
     {
         bounds.ExpandToInclude(Start.XY);
         bounds.ExpandToInclude(End.XY);
@@ -87,7 +87,7 @@ internal sealed class LabelItem : SheetElement
     /// <summary>
     /// Labels add no geometry to the point and index lists.
     /// </summary>
-    public override void CollectGeometry(ref List<Double2> points, ref List<int> indices, BoundingBox4 bounds)
+    public override void CollectGeometry(ref List<Double2> points, ref List<int> indices, Bounds2D bounds)
     {
     }
 

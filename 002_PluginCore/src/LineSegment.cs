@@ -81,12 +81,12 @@ internal class LineSegment : SheetElement
         this.Position *= factor;
     }
 
-    public override void FillBounds(BoundingBox4 bounds)
+    public override void FillBounds(Bounds2D bounds)
     {
         bounds.ExpandToInclude(this.StartPoint.XY);
     }
 
-    public override void CollectGeometry(ref List<Double2> points, ref List<int> indices, BoundingBox4 bounds)
+    public override void CollectGeometry(ref List<Double2> points, ref List<int> indices, Bounds2D bounds)
     {
     }
 

@@ -41,13 +41,13 @@ internal sealed class LineSegment2 : SheetElement
 		End *= scale;
 	}
 
-	public override void FillBounds(BoundingBox4 p)
+	public override void FillBounds(Bounds2D p)
 	{
 		p.ExpandToInclude(Start);
 		p.ExpandToInclude(End);
 	}
 
-	public override void CollectGeometry(ref List<Double2> lines, ref List<int> layers, BoundingBox4 extents)
+	public override void CollectGeometry(ref List<Double2> lines, ref List<int> layers, Bounds2D extents)
 	{
 		// Points are added in pairs with one layer entry per point, keeping lines and layers the
 		// same length; extents is not used here.

@@ -12,14 +12,14 @@ internal class MapAnnotation : FileNode
     public bool IsLocked;
     public bool IsHidden;
     public string Title, Author, Subject;
-    private BoundingBox4 bounds;
+    private Bounds2D bounds;
     public Vector3D AxisX, AxisY, Origin;
     public double? Elevation;
     public int Level = 1;
     public string Description, Category, Status, Note;
     public List<ElementLabel> Labels = new List<ElementLabel>();
 
-    public MapAnnotation(string name, string description, BoundingBox4 bounds, Vector3D origin, Vector3D axisX, Vector3D axisY, double? elevation): base(name)
+    public MapAnnotation(string name, string description, Bounds2D bounds, Vector3D origin, Vector3D axisX, Vector3D axisY, double? elevation): base(name)
     {
         this.bounds = bounds;
         Origin = origin;
@@ -34,7 +34,7 @@ internal class MapAnnotation : FileNode
         return StringResolver.Decode(344093768);
     }
 
-    public BoundingBox4 GetBounds()
+    public Bounds2D GetBounds()
     {
         return bounds;
     }

@@ -65,7 +65,7 @@ internal sealed partial class MapRegion : SheetElement
         Scale2 *= a;
     }
 
-    public override void FillBounds(BoundingBox4 a)
+    public override void FillBounds(Bounds2D a)
     {
         foreach (Double2 point in Points)
         {
@@ -73,7 +73,7 @@ internal sealed partial class MapRegion : SheetElement
         }
     }
 
-    public override void CollectGeometry(ref List<Double2> points, ref List<int> ids, BoundingBox4 a)
+    public override void CollectGeometry(ref List<Double2> points, ref List<int> ids, Bounds2D a)
     {
         // Only edge endpoints are collected, so a region with triangles but no edges adds nothing;
         // each point is tagged with this region's Order.
@@ -288,7 +288,7 @@ internal sealed partial class MapRegion : SheetElement
                 // scanned.
                 if (bitmap.AlphaType != SKAlphaType.Unknown && bitmap.RowBytes >= bitmap.Width * 4)
                 {
-                    BoundingBox4 bounds = new BoundingBox4();
+                    Bounds2D bounds = new Bounds2D();
                     ContributeBounds(bounds);
                     // Area is the bounding box size times 1000, so pixelsPerArea relates pixel
                     // count to region size.

@@ -43,7 +43,7 @@ internal sealed class MathUtil
         return RandomBetween(0d, 6.283185307179586);
     }
 
-    public static Polygon CreateRectangle(BoundingBox4 box)
+    public static Polygon CreateRectangle(Bounds2D box)
     {
         List<Double2> points = new List<Double2>();
         points.Add(box.Min);
@@ -56,7 +56,7 @@ internal sealed class MathUtil
     /// <summary>
     /// Returns the midpoint of the box.
     /// </summary>
-    public static Double2 GetCenter(BoundingBox4 box)
+    public static Double2 GetCenter(Bounds2D box)
     {
         return new Double2((box.Min.X + box.Max.X) / 2d, (box.Min.Y + box.Max.Y) / 2d);
     }

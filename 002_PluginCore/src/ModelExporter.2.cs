@@ -451,13 +451,13 @@ public sealed partial class ModelExporter
             skip = previousHashes[session.KeyRange.ExternalId] == hash;
         }
 
-        BoundingBox4 box = DrawingLoader.ComputeBounds(session.Elements, false, false);
+        Bounds2D box = DrawingLoader.ComputeBounds(session.Elements, false, false);
 
         bool outsideSheet = false;
         if (session.Sheet != null)
         {
             BoundingBoxUV s2 = UnitConversion.FeetToMeters(session.Sheet.Outline);
-            var sheetBox = new BoundingBox4(new Double2(s2.Min.U, s2.Min.V), new Double2(s2.Max.U, s2.Max.V));
+            var sheetBox = new Bounds2D(new Double2(s2.Min.U, s2.Min.V), new Double2(s2.Max.U, s2.Max.V));
             outsideSheet = !box.Intersects(sheetBox);
         }
 

@@ -58,7 +58,7 @@ public sealed partial class ModelExporter
 				// This cast throws if ViewBounds is not actually a MeshFaceEntry at runtime.
 				MeshFaceEntry bounds = (MeshFaceEntry)(object)ViewBounds;
 				DiagramShape sheetShape = new DiagramShape();
-				sheetShape.SetLine(new BoundingBox4 { Min = new Double2(bounds.UvBounds.Min.U, bounds.UvBounds.Min.V), Max = new Double2(bounds.UvBounds.Max.U, bounds.UvBounds.Max.V) });
+				sheetShape.SetLine(new Bounds2D { Min = new Double2(bounds.UvBounds.Min.U, bounds.UvBounds.Min.V), Max = new Double2(bounds.UvBounds.Max.U, bounds.UvBounds.Max.V) });
 				sheetShape.SetStroke(FitType.Perspective);
 				sheetShape.SetFlag(DetailLevel.Model);
 				sheetShape.SetEnabled(true);
@@ -88,7 +88,7 @@ public sealed partial class ModelExporter
 				zoom = ViewBounds.Scale;
 			}
 			DiagramShape viewShape = new DiagramShape();
-			viewShape.SetLine(new BoundingBox4(Double2.Zero(), Double2.Zero()));
+			viewShape.SetLine(new Bounds2D(Double2.Zero(), Double2.Zero()));
 			viewShape.SetStroke(FitType.Orthogonal);
 			viewShape.SetFlag(DetailLevel.Model);
 			viewShape.SetEnabled(true);

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 internal sealed partial class ModelLoader
 {
-	public BoundingBox4 pathIndex;
+	public Bounds2D pathIndex;
 	public LoadHandler handler;
 	public List<ParallelTableBuilder> entries = new List<ParallelTableBuilder>();
 	public List<LayerNode> nodeList = new List<LayerNode>();
@@ -28,7 +28,7 @@ internal sealed partial class ModelLoader
 		noopCallback = action3;
 		Double2 offset;
 		ShapeMeshBuilder builder = new ShapeMeshBuilder(scanResult, firstFlag, scale, secondFlag, thirdFlag, engine, nameIndex, fourthFlag, out offset, out handler, fifthFlag);
-		pathIndex = new BoundingBox4();
+		pathIndex = new Bounds2D();
 		// Both extents are shifted by the same offset that is passed to the table builders and
 		// layer nodes, so all coordinates share one frame.
 		pathIndex.ExpandToInclude(builder.Extents.Min + offset);

@@ -6,7 +6,7 @@ internal sealed class MovableShape
     private int sortOrder;
     private Double2 startPoint = Double2.Zero();
     private Double2 endPoint = Double2.Zero();
-    private BoundingBox4 extent = new BoundingBox4();
+    private Bounds2D extent = new Bounds2D();
     private AffineTransform trail = new AffineTransform();
 
     public Double2 GetStartPoint()
@@ -29,12 +29,12 @@ internal sealed class MovableShape
         endPoint = value;
     }
 
-    public BoundingBox4 GetExtent()
+    public Bounds2D GetExtent()
     {
         return extent;
     }
 
-    public void SetExtent(BoundingBox4 value)
+    public void SetExtent(Bounds2D value)
     {
         extent = value;
     }

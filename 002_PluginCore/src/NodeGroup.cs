@@ -48,7 +48,7 @@ internal sealed class NodeGroup : SheetElement
         }
     }
 
-    public override void FillBounds(BoundingBox4 bounds)
+    public override void FillBounds(Bounds2D bounds)
     {
         foreach (SheetElement child in this.Children)
         {
@@ -56,7 +56,7 @@ internal sealed class NodeGroup : SheetElement
         }
     }
 
-    public override void CollectGeometry(ref List<Double2> points, ref List<int> indices, BoundingBox4 bounds)
+    public override void CollectGeometry(ref List<Double2> points, ref List<int> indices, Bounds2D bounds)
     {
         foreach (SheetElement child in this.Children)
         {

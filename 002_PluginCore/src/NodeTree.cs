@@ -23,7 +23,7 @@ internal sealed class NodeTree
 	/// <summary>
 	/// Throws if no root has been set.
 	/// </summary>
-	public BoundingBox4 CreateResult()
+	public Bounds2D CreateResult()
 	{
 		return root.GetSpatialIndex();
 	}

@@ -6,7 +6,7 @@ internal static class OffsetExtensions
     /// Appends the element's geometry shifted by minus offset and narrowed to float. Precision is
     /// lost for large coordinates, so subtracting first keeps values small.
     /// </summary>
-    public static void AppendOffsetPoints(this SheetElement element, ref List<Float2> points, ref List<int> indices, BoundingBox4 bounds, Double2 offset)
+    public static void AppendOffsetPoints(this SheetElement element, ref List<Float2> points, ref List<int> indices, Bounds2D bounds, Double2 offset)
     {
         List<Double2> geometry = new List<Double2>();
         element.CollectGeometry(ref geometry, ref indices, bounds);

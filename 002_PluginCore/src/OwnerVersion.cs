@@ -3,7 +3,7 @@ internal sealed class OwnerVersion {
 	internal Float2	Owner;
 	internal uint	Version;
 
-	public OwnerVersion(Float2 owner, uint version, BoundingBox4 bounds) {
+	public OwnerVersion(Float2 owner, uint version, Bounds2D bounds) {
 
 		this.Owner = owner;
 		this.Version = version;

@@ -157,7 +157,7 @@ internal sealed partial class PackageLoader : DrawingLoader
     /// <param name="height">The height of the texture in pixels.</param>
     /// <returns>The resolution of the texture.</returns>
     private static double ComputeTextureResolution(MapRegion region, int width, int height) {
-        BoundingBox4 bounds = new BoundingBox4();
+        Bounds2D bounds = new Bounds2D();
         bounds.ExpandToInclude((IEnumerable<Double2>)region.Points);
         double spanY = Math.Abs(bounds.Max.Y - bounds.Min.Y);
         double spanX = Math.Abs(bounds.Max.X - bounds.Min.X);

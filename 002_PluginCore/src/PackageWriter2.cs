@@ -246,7 +246,7 @@ internal sealed class PackageWriter2
 		}
 	}
 
-	private void WriteTransform(XmlWriter writer, BoundingBox4 bounds, double? angle)
+	private void WriteTransform(XmlWriter writer, Bounds2D bounds, double? angle)
 	{
 		BinaryBlocks.WriteBoundsAttribute(writer, "xMirror", bounds.Min);
 		BinaryBlocks.WriteBoundsAttribute(writer, "yMirror", bounds.Max);

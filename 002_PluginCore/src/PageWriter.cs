@@ -303,7 +303,7 @@ internal sealed class PageWriter
         return writer.ToText();
     }
 
-    public void DrawEntity(SheetElement element, AffineTransform transform, double scale, List<DrawingLoader.PageLink> links, BoundingBox4 bounds)
+    public void DrawEntity(SheetElement element, AffineTransform transform, double scale, List<DrawingLoader.PageLink> links, Bounds2D bounds)
     {
         // Depth must index into links. Elements outside that range are skipped together with all
         // their children.
@@ -344,7 +344,7 @@ internal sealed class PageWriter
             // Draws the arc as a chain of line segments
             List<Double2> points = new List<Double2>();
             List<int> orders = new List<int>();
-            ((EllipticArc)element).CollectGeometry(ref points, ref orders, new BoundingBox4());
+            ((EllipticArc)element).CollectGeometry(ref points, ref orders, new Bounds2D());
             // The collected points come in pairs, each pair being one segment. The order value is
             // taken from the start point.
             for (int i = 0; i < points.Count; i += 2)
@@ -355,7 +355,7 @@ internal sealed class PageWriter
         }
     }
 
-    private void DrawArc(ArcShape arc, AffineTransform transform, double scale, BoundingBox4 bounds)
+    private void DrawArc(ArcShape arc, AffineTransform transform, double scale, Bounds2D bounds)
     {
         if (arc == null)
         {
@@ -667,7 +667,7 @@ internal sealed class PageWriter
             .Write(points).Write(region.EdgeIndices).Write(outlines).FinishLine();
     }
 
-    private void DrawGlyph(Glyph glyph, AffineTransform transform, double scale, BoundingBox4 bounds)
+    private void DrawGlyph(Glyph glyph, AffineTransform transform, double scale, Bounds2D bounds)
     {
         if (glyph == null)
         {

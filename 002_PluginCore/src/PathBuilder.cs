@@ -5,7 +5,7 @@ internal sealed class PathBuilder
 {
   public GlyphShape Model;
   public List<OwnerVersion> Entries = new List<OwnerVersion>();
-  public BoundingBox4 Extents = new BoundingBox4();
+  public Bounds2D Extents = new Bounds2D();
 
   public PathBuilder(GlyphShape a) => this.Model = a;
 

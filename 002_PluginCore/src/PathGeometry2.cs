@@ -88,7 +88,7 @@ internal static class PathGeometry2
         if (multi_edges.Count == 0)
             return new List<Double2>();
 
-        BoundingBox4 bounds = new BoundingBox4();
+        Bounds2D bounds = new Bounds2D();
         int min_p = 0;
         // Starts at 1, so point 0 is never added to the bounds; the lowest point search still
         // compares against it.

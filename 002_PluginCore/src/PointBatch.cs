@@ -3,15 +3,15 @@ internal sealed class PointBatch {
 
 	public uint[] Indices;
 
-	public BoundingBox4 Bounds;
+	public Bounds2D Bounds;
 
-	public PointBatch(Float2[] vertices, uint[] indices, BoundingBox4 bounds) {
+	public PointBatch(Float2[] vertices, uint[] indices, Bounds2D bounds) {
 		Vertices = vertices;
 		Indices = indices;
 		Bounds = bounds;
 	}
 
-	public PointBatch(System.Collections.Generic.List<Float2> vertices, System.Collections.Generic.List<uint> indices, BoundingBox4 bounds) {
+	public PointBatch(System.Collections.Generic.List<Float2> vertices, System.Collections.Generic.List<uint> indices, Bounds2D bounds) {
 		Vertices = vertices.ToArray();
 		Indices = indices.ToArray();
 		Bounds = bounds;
@@ -21,7 +21,7 @@ internal sealed class PointBatch {
 	/// The result slot is reserved under a lock before the task starts, so output order follows
 	/// call order regardless of which task finishes first.
 	/// </summary>
-	internal static void ScheduleBatches(System.Collections.Generic.List<System.Collections.Generic.List<PointBatch>> results, System.Collections.Generic.List<Float2> points, System.Collections.Generic.List<uint> indices, int batchSize, BoundingBox4 accumulator, System.Collections.Generic.List<System.Threading.Tasks.Task> tasks) {
+	internal static void ScheduleBatches(System.Collections.Generic.List<System.Collections.Generic.List<PointBatch>> results, System.Collections.Generic.List<Float2> points, System.Collections.Generic.List<uint> indices, int batchSize, Bounds2D accumulator, System.Collections.Generic.List<System.Threading.Tasks.Task> tasks) {
 		BatchWorker worker = new BatchWorker();
 		worker.Points = points;
 		worker.Accumulator = accumulator;
@@ -38,7 +38,7 @@ internal sealed class PointBatch {
 	private sealed class BatchWorker {
 		public System.Collections.Generic.List<Float2> Points;
 
-		public BoundingBox4 Accumulator;
+		public Bounds2D Accumulator;
 
 		public int BatchSize;
 
@@ -53,7 +53,7 @@ internal sealed class PointBatch {
 		/// set even when it is later split into clusters.
 		/// </summary>
 		internal void ProcessBatch() {
-			BoundingBox4 bounds = new BoundingBox4();
+			Bounds2D bounds = new Bounds2D();
 			foreach (Float2 current in Points) {
 				bounds.ExpandToInclude((double)current.X, (double)current.Y);
 			}

@@ -14,13 +14,13 @@ internal sealed class PointShape : SheetElement {
 	public override void SetScale (double scale) {
 		this.Position *= scale;
 	}
-	public override void FillBounds (BoundingBox4 bounds) {
+	public override void FillBounds (Bounds2D bounds) {
 		bounds.ExpandToInclude(this.Position);
 	}
 	/// <summary>
 	/// A point contributes no mesh geometry.
 	/// </summary>
-	public override void CollectGeometry (ref List<Double2> points, ref List<int> indices, BoundingBox4 bounds) {}
+	public override void CollectGeometry (ref List<Double2> points, ref List<int> indices, Bounds2D bounds) {}
 	/// <summary>
 	/// The depth attribute is written only when requested; a null item is ignored by XElement.
 	/// </summary>

@@ -12,7 +12,7 @@ internal sealed class Polygon
 {
     private List<Double2> vertices = new List<Double2>();
 
-    private BoundingBox4 bounds = new BoundingBox4();
+    private Bounds2D bounds = new Bounds2D();
 
     public Polygon()
     {
@@ -39,12 +39,12 @@ internal sealed class Polygon
         vertices = coordinates;
     }
 
-    public BoundingBox4 GetSpatialIndex()
+    public Bounds2D GetSpatialIndex()
     {
         return bounds;
     }
 
-    private void SetSpatialIndex(BoundingBox4 box)
+    private void SetSpatialIndex(Bounds2D box)
     {
         bounds = box;
     }
@@ -205,7 +205,7 @@ internal sealed class Polygon
         return -1;
     }
 
-    public int GetRegionOverlap(BoundingBox4 box)
+    public int GetRegionOverlap(Bounds2D box)
     {
         // Bounding boxes that miss mean no overlap without testing any edges.
         if (!bounds.Intersects(box))

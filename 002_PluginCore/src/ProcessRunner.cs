@@ -31,9 +31,9 @@ internal sealed partial class ProcessRunner
 
 		public int Level;
 
-		public BoundingBox4 Outline;
+		public Bounds2D Outline;
 
-		public BoundingBox4 InnerOutline;
+		public Bounds2D InnerOutline;
 
 		public bool IsEnabled;
 
@@ -363,14 +363,14 @@ internal sealed partial class ProcessRunner
 			}
 			else if (key == StringResolver.Decode(344115092))
 			{
-				BoundingBox4 outline = new BoundingBox4();
+				Bounds2D outline = new Bounds2D();
 				outline.ExpandToInclude(new Double2(double.Parse(parts[1], CultureInfo.InvariantCulture), double.Parse(parts[2], CultureInfo.InvariantCulture)));
 				outline.ExpandToInclude(new Double2(double.Parse(parts[3], CultureInfo.InvariantCulture), double.Parse(parts[4], CultureInfo.InvariantCulture)));
 				result.Outline = outline;
 			}
 			else if (key == StringResolver.Decode(344115077))
 			{
-				BoundingBox4 innerOutline = new BoundingBox4();
+				Bounds2D innerOutline = new Bounds2D();
 				innerOutline.ExpandToInclude(new Double2(double.Parse(parts[1], CultureInfo.InvariantCulture), double.Parse(parts[2], CultureInfo.InvariantCulture)));
 				innerOutline.ExpandToInclude(new Double2(double.Parse(parts[3], CultureInfo.InvariantCulture), double.Parse(parts[4], CultureInfo.InvariantCulture)));
 				result.InnerOutline = innerOutline;
@@ -391,7 +391,7 @@ internal sealed partial class ProcessRunner
 					}
 					else
 					{
-						BoundingBox4 bounds = new BoundingBox4();
+						Bounds2D bounds = new Bounds2D();
 						bounds.ExpandToInclude(Double2.Zero());
 						bounds.ExpandToInclude(new Double2(double.Parse(parts[1], CultureInfo.InvariantCulture), double.Parse(parts[2], CultureInfo.InvariantCulture)));
 						result.InnerOutline = bounds.Copy();

@@ -11,7 +11,7 @@ internal sealed class ReportExporter
     private double padding = 0.15;
     private Vector3D origin;
     private bool hasOrigin;
-    private BoundingBox4 drawingBounds = new BoundingBox4(new Double2(0d, 0d), new Double2(0d, 0d));
+    private Bounds2D drawingBounds = new Bounds2D(new Double2(0d, 0d), new Double2(0d, 0d));
     private PageSize pageSize;
     private int pageDivisor = 1;
     private bool hasCustomPageSize;
@@ -27,8 +27,8 @@ internal sealed class ReportExporter
     /// Scale denominator. 50 represents 1:50
     /// </summary>
     private double scaleDenominator = 50.0;
-    private BoundingBox4 clipArea;
-    private BoundingBox4 renderRegion;
+    private Bounds2D clipArea;
+    private Bounds2D renderRegion;
     private double renderScale = 1.0;
     private AffineTransform transform;
     private bool hasTransform;
@@ -63,7 +63,7 @@ internal sealed class ReportExporter
         SetClipToArea(false);
         SetShowLabels(false);
         SetVisibilityTest((string a, bool b) => b);
-        this.clipArea = new BoundingBox4(Double2.Zero(), new Double2(100d, 100d));
+        this.clipArea = new Bounds2D(Double2.Zero(), new Double2(100d, 100d));
     }
 
     /// <summary>
@@ -343,7 +343,7 @@ internal sealed class ReportExporter
         }
 
         var pagebounds = ComputePageBounds(this.drawingBounds, this.pageSize);
-        BoundingBox4 bounds = pagebounds.Item1;
+        Bounds2D bounds = pagebounds.Item1;
         int pageCount = pagebounds.Item2;
         double scale = pagebounds.Item3;
 
@@ -394,7 +394,7 @@ internal sealed class ReportExporter
     /// taken off. With page width 842, drawing width 600 and a = 100, the result is 100 - 121 =
     /// -21.
     /// </summary>
-    private double AlignOffset(double a, BoundingBox4 b, PageSize e, bool g)
+    private double AlignOffset(double a, Bounds2D b, PageSize e, bool g)
     {
         if (g)
         {
@@ -415,12 +415,12 @@ internal sealed class ReportExporter
     /// Returns the page rectangle in drawing space, the page rotation used as sort order, and the
     /// points-per-metre factor divided by the drawing scale.
     /// </summary>
-    private (BoundingBox4 Bounds, int PageCount, double Scale) ComputePageBounds(BoundingBox4 a, PageSize b)
+    private (Bounds2D Bounds, int PageCount, double Scale) ComputePageBounds(Bounds2D a, PageSize b)
     {
 
         double c = 0;
 
-        BoundingBox4 d = a.Copy();
+        Bounds2D d = a.Copy();
 
         // The transform is computed with ScaleOnly and without the millimetre clip conversion so
         // that only the scale is read back; both settings are restored straight after.
@@ -435,7 +435,7 @@ internal sealed class ReportExporter
         c = h.GetScaleX();
         double m = h.GetScaleY();
         // Drawing bounds scaled into page units with the scale-only factors.
-        d = new BoundingBox4(new Double2(d.Min.X * c, d.Min.Y * m), new Double2(d.Max.X * c, d.Max.Y * m));
+        d = new Bounds2D(new Double2(d.Min.X * c, d.Min.Y * m), new Double2(d.Max.X * c, d.Max.Y * m));
         // pageDivisor multiplies the offset back up, because ComputeTransform already divided the
         // scale by it.
         double i = d.Min.X * pageDivisor;
@@ -507,7 +507,7 @@ internal sealed class ReportExporter
 
         }
         Double2 r = new Double2(i, j);
-        BoundingBox4 s = new BoundingBox4(new Double2(k.Left, k.Top) + r, new Double2(k.Right, k.Bottom) + r);
+        Bounds2D s = new Bounds2D(new Double2(k.Left, k.Top) + r, new Double2(k.Right, k.Bottom) + r);
         // The third value is points per metre divided by the drawing scale: with a scale of 2, the
         // result is MmToPoints(1000) / 2.
         return (s, k.GetRotation(), MathUtil.MmToPoints(1000f) / g);
@@ -516,7 +516,7 @@ internal sealed class ReportExporter
     /// <summary>
     /// Exports the given region of the loaded elements.
     /// </summary>
-    public void ExportRegion(string a, BoundingBox4 b, int c, string d, bool e)
+    public void ExportRegion(string a, Bounds2D b, int c, string d, bool e)
     {
         if (this.elements == null || this.elements.Count < 1)
             return;
@@ -581,7 +581,7 @@ internal sealed class ReportExporter
         List<SheetElement> toRender = this.elements;
         if (GetClipToArea())
         {
-            BoundingBox4 c = this.clipArea;
+            Bounds2D c = this.clipArea;
             // The clip area is rotated the opposite way about its centre and widened to the
             // bounding box of its corners, to line up with the rotated drawing.
             if (GetRotationAngle() != 0)
@@ -592,7 +592,7 @@ internal sealed class ReportExporter
                 d.Translate(-c.Center().X, -c.Center().Y);
                 Double2[] e = new Double2[4] { new Double2(c.Min.X, c.Min.Y), new Double2(c.Min.X, c.Max.Y), new Double2(c.Max.X, c.Min.Y), new Double2(c.Max.X, c.Max.Y) };
                 d.Transform(e);
-                var rotated = new BoundingBox4();
+                var rotated = new Bounds2D();
                 foreach (var corner in e)
                 {
                     rotated.ExpandToInclude(corner);
@@ -628,7 +628,7 @@ internal sealed class ReportExporter
                 a.DrawEntity(element, this.transform, this.renderScale, this.pageLinks, null);
         }
     }
-    private BoundingBox4 RotateBounds(out AffineTransform a)
+    private Bounds2D RotateBounds(out AffineTransform a)
     {
 
         a = new AffineTransform();
@@ -642,7 +642,7 @@ internal sealed class ReportExporter
         {
             Double2[] b = new Double2[4] { new Double2(this.drawingBounds.Min.X, this.drawingBounds.Min.Y), new Double2(this.drawingBounds.Min.X, this.drawingBounds.Max.Y), new Double2(this.drawingBounds.Max.X, this.drawingBounds.Min.Y), new Double2(this.drawingBounds.Max.X, this.drawingBounds.Max.Y) };
             a.Transform(b);
-            var bounds = new BoundingBox4();
+            var bounds = new Bounds2D();
             foreach (var corner in b)
             {
                 bounds.ExpandToInclude(corner);
@@ -688,7 +688,7 @@ internal sealed class ReportExporter
     /// size; otherwise the target is the drawing size converted from metres to points, or the raw
     /// size.
     /// </summary>
-    private AffineTransform ComputeTransform(BoundingBox4 a, PageSize b, out double e)
+    private AffineTransform ComputeTransform(Bounds2D a, PageSize b, out double e)
     {
         Double2 anchor = Double2.Zero();
         double c = a == null ? 1 : a.Size().X;
@@ -1000,7 +1000,7 @@ internal sealed class ReportExporter
     {
         // Size arguments are height then width: b is added to Y and e to X.
         SetClipToArea(true);
-        this.clipArea = new BoundingBox4(a, new Double2(e + a.X, b + a.Y));
+        this.clipArea = new Bounds2D(a, new Double2(e + a.X, b + a.Y));
     }
 
     public void SetRenderAreaMetric(Double2 a, double b, double e)
@@ -1010,7 +1010,7 @@ internal sealed class ReportExporter
         float f = MathUtil.MmToPoints((float)b);
         float g = MathUtil.MmToPoints((float)e);
         Double2 end = new Double2(g + start.X, f + start.Y);
-        this.clipArea = new BoundingBox4(start, end);
+        this.clipArea = new Bounds2D(start, end);
         // Marks the clip area for conversion back into drawing units inside ComputeTransform.
         this.clipAreaInMillimetres = true;
     }

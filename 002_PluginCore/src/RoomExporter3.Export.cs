@@ -13,7 +13,7 @@ internal sealed partial class RoomExporter3
 {
     internal static void Export(Document doc, IRoomExporter exporter, XYZ shiftOrigin)
     {
-        var frame = new MapAnnotation(string.Empty, string.Empty, new BoundingBox4(), Vector3D.Zero(), new Vector3D(0, 0, 1), new Vector3D(1, 0, 0), null);
+        var frame = new MapAnnotation(string.Empty, string.Empty, new Bounds2D(), Vector3D.Zero(), new Vector3D(0, 0, 1), new Vector3D(1, 0, 0), null);
         AddRooms(doc, exporter, string.Empty, frame, new FilteredElementCollector(doc).OfCategory(BuiltInCategory.OST_Rooms).WhereElementIsNotElementType(), null, shiftOrigin);
         // An area shown in several area plans is written once, with the first plan that shows it.
         var written = new HashSet<int>();

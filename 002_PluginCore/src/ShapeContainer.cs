@@ -7,9 +7,9 @@ using System.Xml.Linq;
 internal sealed class ShapeContainer : MapAnnotation
 {
     public string Tag;
-    public BoundingBox4 Owner;
+    public Bounds2D Owner;
     public List<ShapeItem> Items = new List<ShapeItem>();
-    public ShapeContainer(string id, string title, BoundingBox4 bounds, Vector3D first, Vector3D second, Vector3D third, double? value, string tag) : base(id, title, bounds, first, second, third, value)
+    public ShapeContainer(string id, string title, Bounds2D bounds, Vector3D first, Vector3D second, Vector3D third, double? value, string tag) : base(id, title, bounds, first, second, third, value)
     {
         Tag = tag;
         Subject = StringResolver.Decode(344093695);

@@ -7,17 +7,17 @@ internal sealed class ShapeMeshBuilder
 {
     public List<EntityBundle> ResultBatches;
     public List<LookupTable> LayerGroups;
-    public BoundingBox4 Extents;
+    public Bounds2D Extents;
 
     public ShapeMeshBuilder(FileScanResult scan, bool monochrome, FloatVector3 background, bool invertNearBackground, bool keepOriginalColors, ScanEngineBase engine, NameIndex names, bool drawGlyphOutlines, out Double2 origin, out ModelLoader.BlendMode blendMode, bool glyphsOnly)
     {
         ResultBatches = new List<EntityBundle>();
         LayerGroups = new List<LookupTable>();
-        Extents = new BoundingBox4();
+        Extents = new Bounds2D();
 
         BuildState state = new BuildState();
         state.Owner = this;
-        BoundingBox4 bounds = DrawingLoader.ComputeBounds(scan.Items, false, true);
+        Bounds2D bounds = DrawingLoader.ComputeBounds(scan.Items, false, true);
         origin = ComputeOrigin(scan.Items);
         blendMode = default(ModelLoader.BlendMode);
         state.PendingTasks = new List<Task>();
@@ -45,16 +45,16 @@ internal sealed class ShapeMeshBuilder
         state.TextLayouts = new Dictionary<string, PathBuilder>();
         Action finishLayer = state.FinishLayer;
         state.LayerDepth = 10;
-        state.PrimaryBuckets = new List<Dictionary<uint, BoundingBox4>>(state.LayerDepth + 1);
-        state.SecondaryBuckets = new List<Dictionary<uint, BoundingBox4>>(state.LayerDepth + 1);
-        state.TertiaryBuckets = new List<Dictionary<uint, BoundingBox4>>(state.LayerDepth + 1);
-        state.LayerBounds = new List<BoundingBox4>(state.LayerDepth + 1);
+        state.PrimaryBuckets = new List<Dictionary<uint, Bounds2D>>(state.LayerDepth + 1);
+        state.SecondaryBuckets = new List<Dictionary<uint, Bounds2D>>(state.LayerDepth + 1);
+        state.TertiaryBuckets = new List<Dictionary<uint, Bounds2D>>(state.LayerDepth + 1);
+        state.LayerBounds = new List<Bounds2D>(state.LayerDepth + 1);
         for (int layerSlot = 0; layerSlot < state.LayerDepth + 1; layerSlot++)
         {
-            state.PrimaryBuckets.Add(new Dictionary<uint, BoundingBox4>());
-            state.SecondaryBuckets.Add(new Dictionary<uint, BoundingBox4>());
-            state.TertiaryBuckets.Add(new Dictionary<uint, BoundingBox4>());
-            state.LayerBounds.Add(new BoundingBox4());
+            state.PrimaryBuckets.Add(new Dictionary<uint, Bounds2D>());
+            state.SecondaryBuckets.Add(new Dictionary<uint, Bounds2D>());
+            state.TertiaryBuckets.Add(new Dictionary<uint, Bounds2D>());
+            state.LayerBounds.Add(new Bounds2D());
         }
         state.LayerCoverages = new List<double>();
         Action<int> pushLayer = state.PushLayerIndex;
@@ -100,7 +100,7 @@ internal sealed class ShapeMeshBuilder
                 {
                     state.FlushTriangles();
                 }
-                BoundingBox4 box = new BoundingBox4();
+                Bounds2D box = new Bounds2D();
                 foreach (int triangleIndex in region.TriangleIndices)
                 {
                     box.ExpandToInclude(region.Points[triangleIndex] - origin);
@@ -160,7 +160,7 @@ internal sealed class ShapeMeshBuilder
                         {
                             depth++;
                         }
-                        BoundingBox4 existing;
+                        Bounds2D existing;
                         if (state.PrimaryBuckets[depth].TryGetValue(strokeColor, out existing))
                         {
                             existing.ExpandToInclude(box);
@@ -372,7 +372,7 @@ internal sealed class ShapeMeshBuilder
                         {
                             depth++;
                         }
-                        BoundingBox4 existing;
+                        Bounds2D existing;
                         if (state.PrimaryBuckets[depth].TryGetValue(fillColor, out existing))
                         {
                             existing.ExpandToInclude(box);
@@ -488,7 +488,7 @@ internal sealed class ShapeMeshBuilder
                         texture.attachments = new FloatVector3[0];
                         texture.indexes = new int[0];
                         texture.shapes = new Float2[0];
-                        texture.header = new BoundingBox4();
+                        texture.header = new Bounds2D();
                         texture.footer = region.GetEdgeKind();
                         state.Textures.Add(textureKey, texture);
                     }
@@ -556,7 +556,7 @@ internal sealed class ShapeMeshBuilder
                 }
 
                 GlyphBatcher.LoadGlyphs(state.TextLayouts, glyph, names);
-                BoundingBox4 glyphBounds;
+                Bounds2D glyphBounds;
                 Dictionary<string, List<Vector3D>> positions = GlyphBatcher.BuildGlyphPositions(glyph, engine.ResultCache, names, out glyphBounds);
                 glyphBounds.Min -= origin;
                 glyphBounds.Max -= origin;
@@ -582,7 +582,7 @@ internal sealed class ShapeMeshBuilder
                     {
                         depth++;
                     }
-                    BoundingBox4 existing;
+                    Bounds2D existing;
                     if (state.TertiaryBuckets[depth].TryGetValue(textColor, out existing))
                     {
                         existing.ExpandToInclude(glyphBounds);
@@ -633,7 +633,7 @@ internal sealed class ShapeMeshBuilder
                     pointColors.Add(monochrome ? 0u : ResolveColor(color, background, invertNearBackground));
                 }
 
-                Dictionary<uint, BoundingBox4> buckets = BuildVertexBuckets(points, pointColors);
+                Dictionary<uint, Bounds2D> buckets = BuildVertexBuckets(points, pointColors);
                 // A new layer is opened for hairlines only when they overlap text or other
                 // hairlines in the top layer. Fill and image bounds are checked only while the
                 // item sinks.
@@ -654,9 +654,9 @@ internal sealed class ShapeMeshBuilder
                     {
                         depth++;
                     }
-                    foreach (KeyValuePair<uint, BoundingBox4> bucket in buckets)
+                    foreach (KeyValuePair<uint, Bounds2D> bucket in buckets)
                     {
-                        BoundingBox4 existing;
+                        Bounds2D existing;
                         if (state.SecondaryBuckets[depth].TryGetValue(bucket.Key, out existing))
                         {
                             existing.ExpandToInclude(bucket.Value);
@@ -735,7 +735,7 @@ internal sealed class ShapeMeshBuilder
         // on from the entries PushLayerIndex added as layers fell out of the bottom slot.
         for (int layerSlot = state.LayerDepth; layerSlot >= 0; layerSlot--)
         {
-            double coverage = MeasureCoverage(new List<Dictionary<uint, BoundingBox4>>() { state.PrimaryBuckets[layerSlot], state.SecondaryBuckets[layerSlot], state.TertiaryBuckets[layerSlot] }, state.LayerBounds[layerSlot]);
+            double coverage = MeasureCoverage(new List<Dictionary<uint, Bounds2D>>() { state.PrimaryBuckets[layerSlot], state.SecondaryBuckets[layerSlot], state.TertiaryBuckets[layerSlot] }, state.LayerBounds[layerSlot]);
             state.LayerCoverages.Add(coverage);
         }
         // The last partial batch and the last text layer are always flushed before layers are
@@ -899,13 +899,13 @@ internal sealed class ShapeMeshBuilder
         return groups;
     }
 
-    protected double MeasureCoverage(List<Dictionary<uint, BoundingBox4>> buckets, BoundingBox4 layerBounds)
+    protected double MeasureCoverage(List<Dictionary<uint, Bounds2D>> buckets, Bounds2D layerBounds)
     {
-        BoundingBox4 total = new BoundingBox4();
+        Bounds2D total = new Bounds2D();
         total.ExpandToInclude(layerBounds);
-        foreach (Dictionary<uint, BoundingBox4> bucket in buckets)
+        foreach (Dictionary<uint, Bounds2D> bucket in buckets)
         {
-            foreach (BoundingBox4 box in bucket.Values)
+            foreach (Bounds2D box in bucket.Values)
             {
                 total.ExpandToInclude(box);
             }
@@ -917,21 +917,21 @@ internal sealed class ShapeMeshBuilder
     /// A box with zero width or zero height is padded by 0.0001 on each side along that axis, so
     /// straight horizontal or vertical runs can still intersect other boxes.
     /// </summary>
-    protected Dictionary<uint, BoundingBox4> BuildVertexBuckets(List<Float2> points, List<uint> colors)
+    protected Dictionary<uint, Bounds2D> BuildVertexBuckets(List<Float2> points, List<uint> colors)
     {
-        Dictionary<uint, BoundingBox4> buckets = new Dictionary<uint, BoundingBox4>();
+        Dictionary<uint, Bounds2D> buckets = new Dictionary<uint, Bounds2D>();
         for (int i = 0; i < points.Count; i++)
         {
             uint color = colors[i];
-            BoundingBox4 box;
+            Bounds2D box;
             if (!buckets.TryGetValue(color, out box))
             {
-                box = new BoundingBox4();
+                box = new Bounds2D();
                 buckets[color] = box;
             }
             box.ExpandToInclude(points[i].ToDouble2());
         }
-        foreach (BoundingBox4 box in buckets.Values)
+        foreach (Bounds2D box in buckets.Values)
         {
             double padding = 0.0001;
             if (box.Size().X == 0.0)
@@ -951,11 +951,11 @@ internal sealed class ShapeMeshBuilder
     /// <summary>
     /// Two buckets with the same colour key never count as overlapping each other.
     /// </summary>
-    protected bool Overlaps(Dictionary<uint, BoundingBox4> first, Dictionary<uint, BoundingBox4> second, bool strict)
+    protected bool Overlaps(Dictionary<uint, Bounds2D> first, Dictionary<uint, Bounds2D> second, bool strict)
     {
-        foreach (KeyValuePair<uint, BoundingBox4> a in first)
+        foreach (KeyValuePair<uint, Bounds2D> a in first)
         {
-            foreach (KeyValuePair<uint, BoundingBox4> b in second)
+            foreach (KeyValuePair<uint, Bounds2D> b in second)
             {
                 if (a.Key != b.Key && Overlaps(a.Value, b.Value, strict))
                 {
@@ -966,9 +966,9 @@ internal sealed class ShapeMeshBuilder
         return false;
     }
 
-    protected bool Overlaps(Dictionary<uint, BoundingBox4> buckets, BoundingBox4 box, uint ignoredKey, bool strict)
+    protected bool Overlaps(Dictionary<uint, Bounds2D> buckets, Bounds2D box, uint ignoredKey, bool strict)
     {
-        foreach (KeyValuePair<uint, BoundingBox4> bucket in buckets)
+        foreach (KeyValuePair<uint, Bounds2D> bucket in buckets)
         {
             if (bucket.Key == ignoredKey)
             {
@@ -982,9 +982,9 @@ internal sealed class ShapeMeshBuilder
         return false;
     }
 
-    protected bool Overlaps(Dictionary<uint, BoundingBox4> buckets, BoundingBox4 box, bool strict)
+    protected bool Overlaps(Dictionary<uint, Bounds2D> buckets, Bounds2D box, bool strict)
     {
-        foreach (KeyValuePair<uint, BoundingBox4> bucket in buckets)
+        foreach (KeyValuePair<uint, Bounds2D> bucket in buckets)
         {
             if (Overlaps(bucket.Value, box, strict))
             {
@@ -998,7 +998,7 @@ internal sealed class ShapeMeshBuilder
     /// In strict mode each box must reach 0.5% of the smaller box's size into the other before they
     /// count as overlapping, so shapes that only touch edge to edge stay in the same layer.
     /// </summary>
-    protected bool Overlaps(BoundingBox4 a, BoundingBox4 b, bool strict)
+    protected bool Overlaps(Bounds2D a, Bounds2D b, bool strict)
     {
         if (strict)
         {
@@ -1162,7 +1162,7 @@ internal sealed class ShapeMeshBuilder
     /// </summary>
     private Double2 ComputeOrigin(List<SheetElement> elements)
     {
-        BoundingBox4 bounds = new BoundingBox4();
+        Bounds2D bounds = new Bounds2D();
         double initialMinX = bounds.Min.X;
         for (int i = 0; i < elements.Count; i++)
         {
@@ -1200,10 +1200,10 @@ internal sealed class ShapeMeshBuilder
         public Dictionary<RotatedPoint, uint> MarkerIndices;
         public List<int> LayerIndices;
         public int LayerDepth;
-        public List<Dictionary<uint, BoundingBox4>> PrimaryBuckets;
-        public List<Dictionary<uint, BoundingBox4>> SecondaryBuckets;
-        public List<Dictionary<uint, BoundingBox4>> TertiaryBuckets;
-        public List<BoundingBox4> LayerBounds;
+        public List<Dictionary<uint, Bounds2D>> PrimaryBuckets;
+        public List<Dictionary<uint, Bounds2D>> SecondaryBuckets;
+        public List<Dictionary<uint, Bounds2D>> TertiaryBuckets;
+        public List<Bounds2D> LayerBounds;
         public List<double> LayerCoverages;
 
         internal void FlushTriangles2()
@@ -1287,7 +1287,7 @@ internal sealed class ShapeMeshBuilder
             LayerIndices.Add(index);
             if (LayerIndices.Count > LayerDepth)
             {
-                double coverage = Owner.MeasureCoverage(new List<Dictionary<uint, BoundingBox4>>() { PrimaryBuckets[LayerDepth], SecondaryBuckets[LayerDepth], TertiaryBuckets[LayerDepth] }, LayerBounds[LayerDepth]);
+                double coverage = Owner.MeasureCoverage(new List<Dictionary<uint, Bounds2D>>() { PrimaryBuckets[LayerDepth], SecondaryBuckets[LayerDepth], TertiaryBuckets[LayerDepth] }, LayerBounds[LayerDepth]);
                 LayerCoverages.Add(coverage);
             }
             for (int layerSlot = LayerDepth; layerSlot > 0; layerSlot--)
@@ -1297,10 +1297,10 @@ internal sealed class ShapeMeshBuilder
                 TertiaryBuckets[layerSlot] = TertiaryBuckets[layerSlot - 1];
                 LayerBounds[layerSlot] = LayerBounds[layerSlot - 1];
             }
-            PrimaryBuckets[0] = new Dictionary<uint, BoundingBox4>();
-            SecondaryBuckets[0] = new Dictionary<uint, BoundingBox4>();
-            TertiaryBuckets[0] = new Dictionary<uint, BoundingBox4>();
-            LayerBounds[0] = new BoundingBox4();
+            PrimaryBuckets[0] = new Dictionary<uint, Bounds2D>();
+            SecondaryBuckets[0] = new Dictionary<uint, Bounds2D>();
+            TertiaryBuckets[0] = new Dictionary<uint, Bounds2D>();
+            LayerBounds[0] = new Bounds2D();
         }
     }
 }

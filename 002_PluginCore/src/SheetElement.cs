@@ -6,7 +6,7 @@ using System.Xml.Linq;
 /// </summary>
 public abstract class SheetElement
 {
-    private protected BoundingBox4 Bounds;
+    private protected Bounds2D Bounds;
 
     public int Order;
     public int Depth;
@@ -15,8 +15,8 @@ public abstract class SheetElement
     public abstract void SetPoint(Double2 offset);
     public abstract void SetScale(double factor);
 
-    public abstract void FillBounds(BoundingBox4 box);
-    public abstract void CollectGeometry(ref List<Double2> verts, ref List<int> inds, BoundingBox4 box);
+    public abstract void FillBounds(Bounds2D box);
+    public abstract void CollectGeometry(ref List<Double2> verts, ref List<int> inds, Bounds2D box);
 
     public abstract XElement ToXml(bool extendeddFormat);
 
@@ -24,11 +24,11 @@ public abstract class SheetElement
     /// Bounds are filled once and reused; ResetBounds must be called after a change to the geometry
     /// so the next call recomputes them.
     /// </summary>
-    public void ContributeBounds(BoundingBox4 rBox)
+    public void ContributeBounds(Bounds2D rBox)
     {
         if (Bounds == null)
         {
-            Bounds = new BoundingBox4();
+            Bounds = new Bounds2D();
             FillBounds(Bounds);
         }
         rBox.ExpandToInclude(Bounds);

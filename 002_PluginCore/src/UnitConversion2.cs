@@ -59,9 +59,9 @@ public static class UnitConversion2
   /// </summary>
   public static string FormatMeters(double a) => UnitConversion2.FeetToMeters(a).ToString((IFormatProvider) UnitConversion2.InvariantFormat);
 
-  public static BoundingBox4 SegmentToMeters(BoundingBox4 a)
+  public static Bounds2D SegmentToMeters(Bounds2D a)
   {
-    BoundingBox4 box = new BoundingBox4();
+    Bounds2D box = new Bounds2D();
     box.Min = UnitConversion2.PointToMeters(a.Min);
     box.Max = UnitConversion2.PointToMeters(a.Max);
     return box;

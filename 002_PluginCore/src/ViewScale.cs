@@ -5,11 +5,11 @@ using System;
 /// </summary>
 class ViewScale
 {
-    public BoundingBox4 Extents;
+    public Bounds2D Extents;
     public double Scale;
-    internal ViewScale(BoundingBox4 elementBox, Double2 padding, int width = 1000)
+    internal ViewScale(Bounds2D elementBox, Double2 padding, int width = 1000)
     {
-        Extents = new BoundingBox4();
+        Extents = new Bounds2D();
         Extents.ExpandToInclude(elementBox.Min + padding);
         Extents.ExpandToInclude(elementBox.Max + padding);
         // Converts dots per inch to dots per metre; with width 1000, 1000 × 100 / 2.54 ≈ 39370

@@ -144,9 +144,9 @@ public sealed class UnitConversion
         return FeetToMeters(value).ToString(NumberFormat);
     }
 
-    public static BoundingBox4 ToUVBounds(Autodesk.Revit.DB.BoundingBoxUV bounds)
+    public static Bounds2D ToUVBounds(Autodesk.Revit.DB.BoundingBoxUV bounds)
     {
-        BoundingBox4 result = new BoundingBox4();
+        Bounds2D result = new Bounds2D();
         // The bounds are copied without unit conversion, so they stay in feet.
         result.Min = new Double2(bounds.Min.U, bounds.Min.V);
         result.Max = new Double2(bounds.Max.U, bounds.Max.V);

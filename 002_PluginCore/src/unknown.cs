@@ -317,7 +317,7 @@ internal sealed class SpatialPartitioner
         private readonly List<Float2> _points;
         private readonly List<uint> _attrs;
         internal List<int> indices;
-        internal BoundingBox4 bounds;
+        internal Bounds2D bounds;
         internal List<int> fixedStarts;
 
         internal PartitionNode(List<Float2> points, List<uint> attrs, List<int> faceIndices, List<int> faces = null)
@@ -325,7 +325,7 @@ internal sealed class SpatialPartitioner
             _points = points;
             _attrs = attrs;
             indices = faceIndices;
-            bounds = new BoundingBox4();
+            bounds = new Bounds2D();
             fixedStarts = faces ?? new List<int>();
 
             foreach (var index in faceIndices)

@@ -10,7 +10,7 @@ using System.Xml.Linq;
 
 internal abstract class ElementReader
 {
-    private protected BoundingBox4 CurrentNode;
+    private protected Bounds2D CurrentNode;
 
     public int Depth;
 
@@ -22,20 +22,20 @@ internal abstract class ElementReader
 
     public abstract void WriteNumber(double value);
 
-    public abstract void CreateNode(BoundingBox4 node);
+    public abstract void CreateNode(Bounds2D node);
 
-    public abstract void CollectItems(ref List<Double2> points, ref List<int> indices, BoundingBox4 node);
+    public abstract void CollectItems(ref List<Double2> points, ref List<int> indices, Bounds2D node);
 
     public abstract XElement ToXml(bool full);
 
     /// <summary>
     /// Builds and fills the node once, on first use, and reuses it until Detach clears it.
     /// </summary>
-    public void Attach(BoundingBox4 target)
+    public void Attach(Bounds2D target)
     {
         if (CurrentNode == null)
         {
-            CurrentNode = new BoundingBox4();
+            CurrentNode = new Bounds2D();
             CreateNode(CurrentNode);
         }
         target.ExpandToInclude(CurrentNode);

@@ -24,8 +24,8 @@ public sealed class FileAttachment : SheetElement
     /// </summary>
     public override void SetPoint(Double2 point) { }
     public override void SetScale(double number) { }
-    public override void FillBounds(BoundingBox4 bounds) { }
-    public override void CollectGeometry(ref List<Double2> points, ref List<int> indices, BoundingBox4 bounds) { }
+    public override void FillBounds(Bounds2D bounds) { }
+    public override void CollectGeometry(ref List<Double2> points, ref List<int> indices, Bounds2D bounds) { }
     /// <summary>
     /// The index attribute is added only on request; a null entry in the content array is ignored
     /// by XElement.

@@ -333,14 +333,14 @@ internal sealed partial class ExternalToolRunner
             }
             else if (keyword == StringTable.Get(-417492950))
             {
-                BoundingBox4 leftBox = new BoundingBox4();
+                Bounds2D leftBox = new Bounds2D();
                 leftBox.ExpandToInclude(new Double2(double.Parse(parts[1], CultureInfo.InvariantCulture), double.Parse(parts[2], CultureInfo.InvariantCulture)));
                 leftBox.ExpandToInclude(new Double2(double.Parse(parts[3], CultureInfo.InvariantCulture), double.Parse(parts[4], CultureInfo.InvariantCulture)));
                 result.LeftEdge = leftBox;
             }
             else if (keyword == StringTable.Get(-417492933))
             {
-                BoundingBox4 rightBox = new BoundingBox4();
+                Bounds2D rightBox = new Bounds2D();
                 rightBox.ExpandToInclude(new Double2(double.Parse(parts[1], CultureInfo.InvariantCulture), double.Parse(parts[2], CultureInfo.InvariantCulture)));
                 rightBox.ExpandToInclude(new Double2(double.Parse(parts[3], CultureInfo.InvariantCulture), double.Parse(parts[4], CultureInfo.InvariantCulture)));
                 result.RightEdge = rightBox;
@@ -364,7 +364,7 @@ internal sealed partial class ExternalToolRunner
                     continue;
                 }
                 // The fallback box spans from the origin to the given size.
-                BoundingBox4 fullBox = new BoundingBox4();
+                Bounds2D fullBox = new Bounds2D();
                 fullBox.ExpandToInclude(Double2.Zero());
                 fullBox.ExpandToInclude(new Double2(double.Parse(parts[1], CultureInfo.InvariantCulture), double.Parse(parts[2], CultureInfo.InvariantCulture)));
                 result.RightEdge = fullBox.Copy();
@@ -430,8 +430,8 @@ internal sealed partial class ExternalToolRunner
         public Tuple<int, int> PageSize;
         public string TargetName;
         public int Count;
-        public BoundingBox4 LeftEdge;
-        public BoundingBox4 RightEdge;
+        public Bounds2D LeftEdge;
+        public Bounds2D RightEdge;
         public bool IsEnabled;
         public string DisabledReason;
     }

@@ -69,11 +69,11 @@ using SharpFont.TrueType;
             return face.Size.Metrics.Height.ToDouble() / (1024.0 * scale);
         }
 
-        public BoundingBox4 GetLayerAt(uint glyphIndex)
+        public Bounds2D GetLayerAt(uint glyphIndex)
         {
             GlyphOutlineData outline;
             LoadGlyphData(glyphIndex, out outline);
-            BoundingBox4 box = new BoundingBox4();
+            Bounds2D box = new Bounds2D();
             // The box runs from the origin to the advance and ascender, so descenders lie outside
             // it.
             Double2 min = new Double2(0.0, 0.0) / (1024.0 * scale);

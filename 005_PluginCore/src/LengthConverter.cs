@@ -88,9 +88,9 @@ internal static class LengthConverter
     }
 
 
-    public static BoundingBox4 ScaleSegmentToMetres(BoundingBox4 box)
+    public static Bounds2D ScaleSegmentToMetres(Bounds2D box)
     {
-        var result = new BoundingBox4();
+        var result = new Bounds2D();
         result.Min = ScalePoint2DToMetres(box.Min);
         result.Max = ScalePoint2DToMetres(box.Max);
         return result;

@@ -14,7 +14,7 @@ internal sealed class ObjectSlot
 {
 	internal Float2 Handle;
 	internal uint Slot;
-	public ObjectSlot(Float2 handle, uint slot, BoundingBox4 bounds)
+	public ObjectSlot(Float2 handle, uint slot, Bounds2D bounds)
 	{
 		Handle = handle;
 		Slot = slot;

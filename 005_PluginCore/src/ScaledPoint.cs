@@ -5,7 +5,7 @@ internal struct ScaledPoint
     internal ushort X;
     internal ushort Y;
 
-    public ScaledPoint(Double2 point, BoundingBox4 bounds)
+    public ScaledPoint(Double2 point, Bounds2D bounds)
     {
         // Scales by the larger bounding-box extent so both axes share one factor; an extent of
         // 65536 maps one unit to one step.

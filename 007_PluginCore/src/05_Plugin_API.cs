@@ -80,7 +80,7 @@ internal sealed class ElementCollector
 {
     public ProjectSource Context;
     public List<EdgeSegment> Segments = new List<EdgeSegment>();
-    public BoundingBox4 Bounds = new BoundingBox4();
+    public Bounds2D Bounds = new Bounds2D();
 
     public ElementCollector(ProjectSource source)
     {

@@ -86,7 +86,7 @@ internal sealed class GeometryAlgorithms
             if (segments.Count == 0)
                 return new List<Double2>();
 
-            BoundingBox4 bounds = new BoundingBox4();
+            Bounds2D bounds = new Bounds2D();
             int start = 0;
             // The loop begins at 1, so segments[0] is never added to the bounds; it is still the
             // starting candidate for the lowest point.

@@ -4,6 +4,6 @@ internal sealed class ModelPayload
     public FloatVector3[] items;
     public int[] indices;
     public Float2[] entries;
-    public BoundingBox4 header;
+    public Bounds2D header;
     public EdgeKind metadata;
 }

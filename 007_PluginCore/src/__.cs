@@ -20,7 +20,7 @@ internal static class ItemFilter
     /// only if its loaded bounds pass obj. Items come out in input order, and an empty list gives
     /// an empty result.
     /// </summary>
-    public static List<DocumentItem> FilterItems(List<DocumentItem> s, BoundingBox4 obj)
+    public static List<DocumentItem> FilterItems(List<DocumentItem> s, Bounds2D obj)
     {
         List<DocumentItem> list = new List<DocumentItem>();
         foreach (DocumentItem item in s)
@@ -40,7 +40,7 @@ internal static class ItemFilter
             }
             else
             {
-                BoundingBox4 ser = new BoundingBox4();
+                Bounds2D ser = new Bounds2D();
                 item.LoadData(ser);
                 if (obj.CheckObjectPassFilter(ser)) list.Add(item);
             }

@@ -14,23 +14,23 @@ internal sealed class PointChunk
 
     public uint[] Ids;
 
-    public BoundingBox4 Bounds;
+    public Bounds2D Bounds;
 
-    public PointChunk(Float2[] points, uint[] ids, BoundingBox4 bounds)
+    public PointChunk(Float2[] points, uint[] ids, Bounds2D bounds)
     {
         Points = points;
         Ids = ids;
         Bounds = bounds;
     }
 
-    public PointChunk(List<Float2> points, List<uint> ids, BoundingBox4 bounds)
+    public PointChunk(List<Float2> points, List<uint> ids, Bounds2D bounds)
     {
         Points = points.ToArray();
         Ids = ids.ToArray();
         Bounds = bounds;
     }
 
-    internal static void ScheduleChunk(List<List<PointChunk>> results, List<Float2> points, List<uint> ids, int chunkSize, BoundingBox4 bounds, List<Task> tasks)
+    internal static void ScheduleChunk(List<List<PointChunk>> results, List<Float2> points, List<uint> ids, int chunkSize, Bounds2D bounds, List<Task> tasks)
     {
         int resultIndex;
         lock (results)
@@ -45,7 +45,7 @@ internal sealed class PointChunk
 
         tasks.Add(Task.Run(() =>
         {
-            BoundingBox4 localBounds = new BoundingBox4();
+            Bounds2D localBounds = new Bounds2D();
             foreach (Float2 point in points)
             {
                 localBounds.ExpandToInclude(point.bml, point.bmm);

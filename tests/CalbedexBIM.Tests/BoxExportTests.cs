@@ -78,10 +78,10 @@ namespace CalbedexBIM.Tests
             string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
             Directory.CreateDirectory(folder);
             var view = new DiagramShape();
-            view.SetLine(new BoundingBox4(Double2.Zero(), Double2.Zero()));
+            view.SetLine(new Bounds2D(Double2.Zero(), Double2.Zero()));
             view.SetStroke(FitType.Page);
             var sheet = new DiagramShape();
-            sheet.SetLine(new BoundingBox4(Double2.Zero(), new Double2(0.42, 0.297)));
+            sheet.SetLine(new Bounds2D(Double2.Zero(), new Double2(0.42, 0.297)));
             sheet.SetStroke(FitType.Bounds);
             foreach (var (settings, min, max, size) in new[] { (view, new Double2(0.105, 0.205), new Double2(0.305, 0.355), new Double2(0.2, 0.15)), (sheet, new Double2(-0.04, 0.05), new Double2(0.46, 0.2), new Double2(0.5, 0.297)), (sheet, new Double2(0.1, -0.05), new Double2(0.3, 0.35), new Double2(0.42, 0.4)) })
             {

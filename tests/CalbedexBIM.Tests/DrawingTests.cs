@@ -85,7 +85,7 @@ namespace CalbedexBIM.Tests
         public void A_curve_whose_first_control_points_share_an_x_is_bounded_by_its_bulge()
         {
             var curve = new CubicBezier(new Double2(0, 0), new Double2(0, 1), new Double2(1, 1), new Double2(1, 0), 0, 0, 0);
-            var bounds = new BoundingBox4();
+            var bounds = new Bounds2D();
 
             curve.FillBounds(bounds);
 
@@ -251,7 +251,7 @@ namespace CalbedexBIM.Tests
         static string[] PageScript(string folder, List<SheetElement> elements)
         {
             var sheet = new DiagramShape();
-            sheet.SetLine(new BoundingBox4(Double2.Zero(), new Double2(0.42, 0.297)));
+            sheet.SetLine(new Bounds2D(Double2.Zero(), new Double2(0.42, 0.297)));
             sheet.SetStroke(FitType.Bounds);
             sheet.SetFlag(DetailLevel.Fine);
             sheet.SetEnabled(true);
@@ -341,13 +341,13 @@ namespace CalbedexBIM.Tests
             var quarter = new ArcShape(new Double2(1, 0), new Double2(0, 1), Double2.Zero(), 0, 0);
             var threeQuarters = new ArcShape(new Double2(0, 1), new Double2(1, 0), Double2.Zero(), 0, 0);
 
-            BoundingBox4 small = DrawingLoader.ComputeBounds(new List<SheetElement> { quarter }, false, false);
-            BoundingBox4 large = DrawingLoader.ComputeBounds(new List<SheetElement> { threeQuarters }, false, false);
+            Bounds2D small = DrawingLoader.ComputeBounds(new List<SheetElement> { quarter }, false, false);
+            Bounds2D large = DrawingLoader.ComputeBounds(new List<SheetElement> { threeQuarters }, false, false);
 
             Assert.Equal(new[] { 0d, 0d, 1d, 1d }, new[] { small.Min.X, small.Min.Y, small.Max.X, small.Max.Y });
             Assert.Equal(new[] { -1d, -1d, 1d, 1d }, new[] { large.Min.X, large.Min.Y, large.Max.X, large.Max.Y });
             // A quarter from the top to the left passes no other quarter point.
-            BoundingBox4 upperLeft = DrawingLoader.ComputeBounds(new List<SheetElement> { new ArcShape(new Double2(0, 1), new Double2(-1, 0), Double2.Zero(), 0, 0) }, false, false);
+            Bounds2D upperLeft = DrawingLoader.ComputeBounds(new List<SheetElement> { new ArcShape(new Double2(0, 1), new Double2(-1, 0), Double2.Zero(), 0, 0) }, false, false);
             Assert.Equal(new[] { -1d, 0d, 0d, 1d }, new[] { upperLeft.Min.X, upperLeft.Min.Y, upperLeft.Max.X, upperLeft.Max.Y }.Select(v => Math.Round(v, 9)));
         }
 
@@ -467,7 +467,7 @@ namespace CalbedexBIM.Tests
         {
             string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
             Directory.CreateDirectory(folder);
-            foreach (var titleBlock in new[] { new BoundingBox4(new Double2(0.1, 0.05), new Double2(0.52, 0.347)), new BoundingBox4(new Double2(0.1, 0.05), new Double2(6.1, 0.347)) })
+            foreach (var titleBlock in new[] { new Bounds2D(new Double2(0.1, 0.05), new Double2(0.52, 0.347)), new Bounds2D(new Double2(0.1, 0.05), new Double2(6.1, 0.347)) })
             {
                 var sheet = new DiagramShape();
                 sheet.SetLine(titleBlock);
@@ -549,7 +549,7 @@ namespace CalbedexBIM.Tests
             Assert.Equal(new[] { ResourceDecoder.GetString(1125785054), ResourceDecoder.GetString(1125795015) }, new[] { text[12], text[13] });
             var chain = new List<Double2>();
             var orders = new List<int>();
-            arc.CollectGeometry(ref chain, ref orders, new BoundingBox4());
+            arc.CollectGeometry(ref chain, ref orders, new Bounds2D());
             Assert.True(chain.Count > 4);
             Assert.Equal(chain.Count / 2, lines.Count(line => line.StartsWith(StringResolver.Decode(344100239))));
             // The page the text is drawn on is closed after it, before the values line.

@@ -6,7 +6,7 @@ using System.Linq;
 /// <summary>
 /// 定义二维范围（矩形形体）
 /// </summary>
-public sealed class BoundingBox4 : ICloneable
+public sealed class Bounds2D : ICloneable
 {
 	/// <summary>
 	/// Starts inverted (Min at MaxValue, Max at MinValue) so the first ExpandToInclude sets both
@@ -16,7 +16,7 @@ public sealed class BoundingBox4 : ICloneable
 	public Double2 Max = new Double2(float.MinValue, float.MinValue);
 	#region " Constructors 构造函数"
 
-	public BoundingBox4()
+	public Bounds2D()
 	{
 	}
 
@@ -24,7 +24,7 @@ public sealed class BoundingBox4 : ICloneable
 	/// 从字符串解析范围界限。
 	/// </summary>
 	/// <param name="text"></param>
-	public BoundingBox4(string text)
+	public Bounds2D(string text)
 	{
 		// Expects four numbers in the order minX, minY, maxX, maxY. Separators may be spaces or
 		// commas, and empty parts between adjacent separators are skipped.
@@ -35,7 +35,7 @@ public sealed class BoundingBox4 : ICloneable
 		Max.Y = double.Parse(parts[3], NumberFormats.Invariant);
 	}
 
-	public BoundingBox4(Double2 min, Double2 max)
+	public Bounds2D(Double2 min, Double2 max)
 	{
 		// Copies the coordinates so this box does not share the caller's points.
 		Min = new Double2(min.X, min.Y);
@@ -94,7 +94,7 @@ public sealed class BoundingBox4 : ICloneable
 	/// 合并两个区域界限。
 	/// </summary>
 	/// <param name="b"></param>
-	public void ExpandToInclude(BoundingBox4 b)
+	public void ExpandToInclude(Bounds2D b)
 	{
 		// Union of both boxes. An unexpanded argument leaves this box unchanged, because its
 		// inverted corners never win Min or Max.
@@ -132,7 +132,7 @@ public sealed class BoundingBox4 : ICloneable
 	/// </summary>
 	/// <param name="b"></param>
 	/// <returns></returns>
-	public bool Intersects(BoundingBox4 b)
+	public bool Intersects(Bounds2D b)
 	{
 		// Strict comparisons, so boxes that only share an edge or a corner do not intersect.
 		if (Min.X < b.Max.X && Max.X > b.Min.X)
@@ -149,11 +149,11 @@ public sealed class BoundingBox4 : ICloneable
 	/// <param name="a">区域界限a。</param>
 	/// <param name="b">区域界限b。</param>
 	/// <returns>重叠部分区域界限。</returns>
-	public static BoundingBox4 Intersection(BoundingBox4 a, BoundingBox4 b)
+	public static Bounds2D Intersection(Bounds2D a, Bounds2D b)
 	{
 		// Does not check for overlap. Disjoint inputs give a box with Min greater than Max, which
 		// IsNormalized reports as false.
-		BoundingBox4 rb = new BoundingBox4(new Double2(Math.Max(a.Min.X, b.Min.X), Math.Max(a.Min.Y, b.Min.Y)), new Double2(Math.Min(a.Max.X, b.Max.X), Math.Min(a.Max.Y, b.Max.Y)));
+		Bounds2D rb = new Bounds2D(new Double2(Math.Max(a.Min.X, b.Min.X), Math.Max(a.Min.Y, b.Min.Y)), new Double2(Math.Min(a.Max.X, b.Max.X), Math.Min(a.Max.Y, b.Max.Y)));
 		return rb;
 	}
 
@@ -162,7 +162,7 @@ public sealed class BoundingBox4 : ICloneable
 	/// </summary>
 	/// <param name="b"></param>
 	/// <returns></returns>
-	public bool Contains(BoundingBox4 b)
+	public bool Contains(Bounds2D b)
 	{
 		// Inclusive comparisons: a box contains itself, and shared edges count as inside.
 		if (Min.X <= b.Min.X && Max.X >= b.Max.X)
@@ -191,9 +191,9 @@ public sealed class BoundingBox4 : ICloneable
 	/// <summary>
 	/// 克隆。
 	/// </summary>
-	public BoundingBox4 Copy()
+	public Bounds2D Copy()
 	{
-		BoundingBox4 b = new BoundingBox4();
+		Bounds2D b = new Bounds2D();
 		// Assigns the point values directly and does not go through the copying constructor.
 		b.Max = Max;
 		b.Min = Min;
