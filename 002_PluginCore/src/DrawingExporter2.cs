@@ -1375,7 +1375,7 @@ internal sealed class DrawingExporter2
                 // Turns a bounding-volume XML string into an axis-aligned box. Padding is applied
                 // on both sides, so 20 adds 40 to each dimension. This throws if the root name or
                 // attributes do not match.
-                Func<string, double, BoundingBox3> parseBounds = (volume, padding) =>
+                Func<string, double, Bounds3D> parseBounds = (volume, padding) =>
                 {
                     XElement volumeXml = XElement.Parse(volume);
                     if (volumeXml.Name.LocalName.ToLower() != StringResolver.Decode(344066952))
@@ -1396,7 +1396,7 @@ internal sealed class DrawingExporter2
                         new Vector3D(size.X, 0d, size.Z)
                     };
 
-                    BoundingBox3 bounds = new BoundingBox3();
+                    Bounds3D bounds = new Bounds3D();
                     foreach (Vector3D corner in corners)
                         bounds.Expand(center + turn.Apply(corner * 0.5));
                     return bounds;
@@ -1404,7 +1404,7 @@ internal sealed class DrawingExporter2
 
                 // Only this model's own volume gets 20 units of padding. The other models are
                 // parsed without padding, so a near miss still counts as an overlap.
-                BoundingBox3 modelBounds = parseBounds(description, 20d);
+                Bounds3D modelBounds = parseBounds(description, 20d);
                 ErrorLogger.GetInstance().Log(StringResolver.Decode(344068459), null, false, true);
 
                 int overlapping = 0;
@@ -1418,7 +1418,7 @@ internal sealed class DrawingExporter2
                     {
                         try
                         {
-                            BoundingBox3 otherBounds = parseBounds(buildingModel.MainUpload.BoundingVolume, 0d);
+                            Bounds3D otherBounds = parseBounds(buildingModel.MainUpload.BoundingVolume, 0d);
                             if (modelBounds.Overlaps(otherBounds))
                                 overlapping++;
                             else

@@ -179,7 +179,7 @@ public sealed partial class ModelExporter
                     // by padding on each side, so 2 * padding per axis. Corners are halved before
                     // rotation, so they lie at plus or minus half the padded extent around the
                     // center. It throws if the root element name doesn't match.
-                    Func<string, double, BoundingBox3> toFootprint = (volumeXml, padding) =>
+                    Func<string, double, Bounds3D> toFootprint = (volumeXml, padding) =>
                     {
                         XElement volume = XElement.Parse(volumeXml);
                         if (volume.Name.LocalName.ToLower() != StringTable.Get(-417506250))
@@ -196,7 +196,7 @@ public sealed partial class ModelExporter
                             new Vector3D(extent.X, 0d, -extent.Z),
                             new Vector3D(extent.X, 0d, extent.Z)
                         };
-                        BoundingBox3 footprint = new BoundingBox3();
+                        Bounds3D footprint = new Bounds3D();
                         foreach (Vector3D corner in corners)
                         {
                             footprint.Expand(center + transform.Transform(corner * 0.5));
@@ -206,7 +206,7 @@ public sealed partial class ModelExporter
 
                     // The own model gets 20 units of padding while other models get 0. This makes
                     // overlap detection more generous for the model being exported.
-                    BoundingBox3 mainFootprint = toFootprint(boundingVolume, 20d);
+                    Bounds3D mainFootprint = toFootprint(boundingVolume, 20d);
                     if (showUI)
                     {
                         ErrorLogger.GetInstance().Log(StringTable.Get(-417511723), null, false, true);
@@ -220,7 +220,7 @@ public sealed partial class ModelExporter
                                 // counts as neither overlapping nor separate.
                                 try
                                 {
-                                    BoundingBox3 otherFootprint = toFootprint(model.MainUpload.BoundingVolume, 0d);
+                                    Bounds3D otherFootprint = toFootprint(model.MainUpload.BoundingVolume, 0d);
                                     if (mainFootprint.Intersects(otherFootprint))
                                     {
                                         overlapping++;

@@ -35,7 +35,7 @@ internal struct Sphere
         return t1 < a.Distance(b) && t2 > 0;
     }
 
-    public bool IntersectsBox(BoundingBox3 a)
+    public bool IntersectsBox(Bounds3D a)
     {
         Vector3D ba;
 

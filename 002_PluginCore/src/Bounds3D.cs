@@ -4,7 +4,7 @@ using System.Linq;
 using System.Security.Cryptography;
 using Calbedex.Shared.Util;
 
-sealed class BoundingBox3 : System.ICloneable
+sealed class Bounds3D : System.ICloneable
 {
     /// <summary>
     /// Represents three dimensional cartesian space axis aligned bounding box.
@@ -20,9 +20,9 @@ sealed class BoundingBox3 : System.ICloneable
     /// IsValid is false and Volume is 0 until something is added. The first Expand then sets both
     /// Min and Max to that point.
     /// </summary>
-    public BoundingBox3() { }
+    public Bounds3D() { }
 
-    public BoundingBox3(string str)
+    public Bounds3D(string str)
     {
         // Fields are read in the order minX minY minZ maxX maxY maxZ, the same order ToString
         // writes them. Fewer than six fields throws, and fields after the sixth are ignored. Each
@@ -39,13 +39,13 @@ sealed class BoundingBox3 : System.ICloneable
         Max.Z = double.Parse(vals[5], NumberFormats.enj);
     }
 
-    public BoundingBox3(Vector3D min, Vector3D max)
+    public Bounds3D(Vector3D min, Vector3D max)
     {
         Min = new Vector3D(min.X, min.Y, min.Z);
         Max = new Vector3D(max.X, max.Y, max.Z);
     }
 
-    public BoundingBox3(BoundingBox3 source)
+    public Bounds3D(Bounds3D source)
     {
         Min = source.Min;
         Max = source.Max;
@@ -179,7 +179,7 @@ sealed class BoundingBox3 : System.ICloneable
     /// Expand the bounds of this box to contain a given box.
     /// </summary>
     /// <param name="boundingBox">A new boundingBox to incorporate.</param>
-    public void Expand(BoundingBox3 boundingBox)
+    public void Expand(Bounds3D boundingBox)
     {
         // Expand to contain if necessary
         Min.X = Math.Min(Min.X, boundingBox.Min.X);
@@ -194,18 +194,18 @@ sealed class BoundingBox3 : System.ICloneable
     /// Returns a new boundingbox expanded by the specified value in all directions
     /// </summary>
     /// <param name="value">The value to expand with</param>
-    public BoundingBox3 Inflate(double value)
+    public Bounds3D Inflate(double value)
     {
         // A negative value shrinks the box on every side. Shrinking past half the smallest extent
         // leaves Min greater than Max.
-        return new BoundingBox3(Min - new Vector3D(value, value, value), Max + new Vector3D(value, value, value));
+        return new Bounds3D(Min - new Vector3D(value, value, value), Max + new Vector3D(value, value, value));
     }
 
     /// <summary>
     /// Checks if this bbox and another overlap, touching boxes do not count
     /// </summary>
     /// <param name="other">The other bbox</param>
-    public bool Overlaps(BoundingBox3 other)
+    public bool Overlaps(Bounds3D other)
     {
         // The comparisons are strict, so boxes that only share a face, edge or corner return false
         // here. Intersects returns true for them.
@@ -221,7 +221,7 @@ sealed class BoundingBox3 : System.ICloneable
     /// Checks if two bounding boxes intersect
     /// </summary>
     /// <param name="other">The BBox to perform intersection with</param>
-    public bool Intersects(BoundingBox3 other)
+    public bool Intersects(Bounds3D other)
     {
         // The comparisons are inclusive, so touching boxes count as intersecting.
         return Min.X <= other.Max.X
@@ -238,12 +238,12 @@ sealed class BoundingBox3 : System.ICloneable
     /// </summary>
     /// <param name="a">First BBox to perform intersection with</param>
     /// <param name="b">Second BBox</param>
-    public static BoundingBox3 Union(BoundingBox3 a, BoundingBox3 b)
+    public static Bounds3D Union(Bounds3D a, Bounds3D b)
     {
         // The result takes the larger Min and the smaller Max on each axis. Boxes (0..2) and
         // (1..3) on X give 1..2. Disjoint inputs give Min greater than Max, which is why the
         // caller must check IsValid.
-        return new BoundingBox3(
+        return new Bounds3D(
          new Vector3D(Math.Max(a.Min.X, b.Min.X),
                       Math.Max(a.Min.Y, b.Min.Y),
                       Math.Max(a.Min.Z, b.Min.Z)),
@@ -288,7 +288,7 @@ sealed class BoundingBox3 : System.ICloneable
     /// Checks if a bbox is within this bbox
     /// </summary>
     /// <param name="box">The bbox to compare</param>
-    public bool Contains(BoundingBox3 box)
+    public bool Contains(Bounds3D box)
     {
         return Min.X <= box.Min.X
           && Max.X >= box.Max.X
@@ -302,7 +302,7 @@ sealed class BoundingBox3 : System.ICloneable
     /// Returns a squared distance between two bboxes
     /// </summary>
     /// <param name="bboxOther"> The BBox to query the distance from</param>
-    public double SquaredDistance(BoundingBox3 bboxOther)
+    public double SquaredDistance(Bounds3D bboxOther)
     {
         // Each term is the gap between the two boxes on one axis, or 0 where their ranges overlap.
         // X ranges 0..1 and 4..5 give a gap of 3, so the result is 0 only when the boxes
@@ -318,7 +318,7 @@ sealed class BoundingBox3 : System.ICloneable
     /// Returns the distance between two bboxes
     /// </summary>
     /// <param name="bboxOther"> The bbox to query the distance from</param>
-    public double Distance(BoundingBox3 bboxOther)
+    public double Distance(Bounds3D bboxOther)
     {
         // Callers that only compare distances can use SquaredDistance and skip the square root.
         return Math.Sqrt(SquaredDistance(bboxOther));
@@ -342,9 +342,9 @@ sealed class BoundingBox3 : System.ICloneable
     /// <summary>
     /// Returns a duplicate of the bbox
     /// </summary>
-    public BoundingBox3 Duplicate()
+    public Bounds3D Duplicate()
     {
-        return new BoundingBox3
+        return new Bounds3D
         {
             Max = Max,
             Min = Min
