@@ -480,7 +480,7 @@ internal sealed class ContourFile
 						// Elements before the first line segment are moved to the end, so the
 						// chain starts at a line segment. For example, [arc, line, arc] becomes
 						// [line, arc, arc].
-						if ((object)element is LineSegment2 || ordered.Count > 0)
+						if ((object)element is LineShape || ordered.Count > 0)
 						{
 							ordered.Add(element);
 						}

@@ -4,7 +4,7 @@ using System.Xml.Linq;
 
 /// <summary>
 /// A circular sheet arc from StartPoint to EndPoint about Center, running counter-clockwise; like
-/// LineSegment2, Order is written to Xml and used as the layer, Depth only when a parent is saved.
+/// LineShape, Order is written to Xml and used as the layer, Depth only when a parent is saved.
 /// </summary>
 internal sealed class ArcShape : SheetElement
 {

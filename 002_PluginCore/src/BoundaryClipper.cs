@@ -51,9 +51,9 @@ internal sealed class BoundaryClipper
         {
             list.AddRange(BoundaryClipper.ClipArc(entity as ArcShape, bounds));
         }
-        else if (entity is LineSegment2)
+        else if (entity is LineShape)
         {
-            list.AddRange(BoundaryClipper.ClipSegment(entity as LineSegment2, bounds));
+            list.AddRange(BoundaryClipper.ClipSegment(entity as LineShape, bounds));
         }
         else if (entity is MapRegion)
         {
@@ -131,10 +131,10 @@ internal sealed class BoundaryClipper
     /// Keeps the part of a segment inside the bounds. The case is chosen by which endpoints are
     /// inside and how many boundary crossings were found.
     /// </summary>
-    private static List<SheetElement> ClipSegment(LineSegment2 segment, Bounds2D bounds)
+    private static List<SheetElement> ClipSegment(LineShape segment, Bounds2D bounds)
     {
         List<SheetElement> result = new List<SheetElement>();
-        LineSegment2 clipped = new LineSegment2(segment.Start, segment.End, segment.Order, segment.Depth, null);
+        LineShape clipped = new LineShape(segment.Start, segment.End, segment.Order, segment.Depth, null);
         List<Double2> crossings = Intersections.SegmentIntersections(bounds, segment);
         if (bounds.Contains(segment.Start))
         {
@@ -319,7 +319,7 @@ internal sealed class BoundaryClipper
         List<SheetElement> result = new List<SheetElement>();
         for (int i = 0; i < points.Count - 1; i += 2)
         {
-            LineSegment2 segment = new LineSegment2(points[i], points[i + 1], orders[i], arc.Depth, null);
+            LineShape segment = new LineShape(points[i], points[i + 1], orders[i], arc.Depth, null);
             result.AddRange(BoundaryClipper.ClipSegment(segment, bounds));
         }
         return result;

@@ -410,7 +410,7 @@ internal sealed class DrawingExporter2
         return new ArcShape(new Double2(startPoint.Y, -startPoint.X), new Double2(endPoint.Y, -endPoint.X), new Double2(centerPoint.Y, -centerPoint.X), 0, 0, null);
     }
 
-    private static LineSegment2 CreateLine(Line line, Transform transform, Double2 shift)
+    private static LineShape CreateLine(Line line, Transform transform, Double2 shift)
     {
         XYZ start = line.GetEndPoint(0);
         XYZ end = line.GetEndPoint(1);
@@ -421,7 +421,7 @@ internal sealed class DrawingExporter2
         Double2 startPoint = new Double2(start.X, start.Y) + shift;
         Double2 endPoint = new Double2(end.X, end.Y) + shift;
 
-        return new LineSegment2(new Double2(startPoint.Y, -startPoint.X), new Double2(endPoint.Y, -endPoint.X), 0, 0, null);
+        return new LineShape(new Double2(startPoint.Y, -startPoint.X), new Double2(endPoint.Y, -endPoint.X), 0, 0, null);
     }
 
     private static DescriptorItem ExportGrids(Document doc, string exportFolder, byte[] salt, Vector3D offset)

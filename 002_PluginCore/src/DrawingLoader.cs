@@ -665,7 +665,7 @@ public class DrawingLoader
             elements[j].ContributeBounds(otherBounds);
             if (bounds.Intersects(otherBounds))
             {
-                LineSegment2 segment = elements[j] as LineSegment2;
+                LineShape segment = elements[j] as LineShape;
                 if (segment != null)
                 {
                     List<Double2> ends = new List<Double2>();
@@ -767,7 +767,7 @@ public class DrawingLoader
 
     private static void ReadLineSegment(string[] fields, List<SheetElement> elements, Double2 min, Double2 max, bool collectEndpoints, Dictionary<Double2, int> endpoints)
     {
-        LineSegment2 segment = LineSegment2.Parse(fields);
+        LineShape segment = LineShape.Parse(fields);
 
         if (IsInside(min, max, segment.Start))
         {
@@ -1005,7 +1005,7 @@ public class DrawingLoader
 
         for (int i = 0; i < points.Count - 1; i++)
         {
-            LineSegment2 segment = new LineSegment2(points[i], points[i + 1], int.Parse(fields[1]), int.Parse(fields[2]), null);
+            LineShape segment = new LineShape(points[i], points[i + 1], int.Parse(fields[1]), int.Parse(fields[2]), null);
             elements.Add(segment);
         }
     }
@@ -1062,7 +1062,7 @@ public class DrawingLoader
         {
             for (int i = 0; i < region.Points.Count - 1; i++)
             {
-                LineSegment2 segment = new LineSegment2(region.Points[i], region.Points[i + 1], region.Order, region.Depth, null);
+                LineShape segment = new LineShape(region.Points[i], region.Points[i + 1], region.Order, region.Depth, null);
                 elements.Add(segment);
             }
 

@@ -6,7 +6,7 @@ internal sealed class Intersections
     /// <summary>
     /// Returns where the segment meets each of the four box edges, bottom, top, left, then right.
     /// </summary>
-    public static List<Double2> SegmentIntersections(Bounds2D box, LineSegment2 segment)
+    public static List<Double2> SegmentIntersections(Bounds2D box, LineShape segment)
     {
         List<Double2> points = new List<Double2>();
         // With a2 = 0 and b2 = width, the line solved is y = Min.Y.
@@ -53,7 +53,7 @@ internal sealed class Intersections
         return points;
     }
 
-    private static bool IsOnSegment(LineSegment2 segment, Double2 point)
+    private static bool IsOnSegment(LineShape segment, Double2 point)
     {
         // Compares in both directions, so the segment may run either way.
         bool withinX = (segment.Start.X <= point.X && point.X <= segment.End.X) || (segment.End.X <= point.X && point.X <= segment.Start.X);
@@ -62,7 +62,7 @@ internal sealed class Intersections
         return (segment.Start.Y <= point.Y && point.Y <= segment.End.Y) || (segment.End.Y <= point.Y && point.Y <= segment.Start.Y);
     }
 
-    private static Double2? LineIntersection(LineSegment2 segment, double a2, double b2, double c2)
+    private static Double2? LineIntersection(LineShape segment, double a2, double b2, double c2)
     {
         double a1 = segment.End.Y - segment.Start.Y;
         double b1 = segment.Start.X - segment.End.X;

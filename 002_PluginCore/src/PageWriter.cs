@@ -313,7 +313,7 @@ internal sealed class PageWriter
         }
 
         ArcShape arc = element as ArcShape;
-        LineSegment2 line = element as LineSegment2;
+        LineShape line = element as LineShape;
         MapRegion region = element as MapRegion;
         Glyph glyph = element as Glyph;
         if (arc != null)
@@ -349,7 +349,7 @@ internal sealed class PageWriter
             // taken from the start point.
             for (int i = 0; i < points.Count; i += 2)
             {
-                LineSegment2 segment = new LineSegment2(points[i], points[i + 1], orders[i], element.Depth, null);
+                LineShape segment = new LineShape(points[i], points[i + 1], orders[i], element.Depth, null);
                 DrawEntity(segment, transform, scale, links, bounds);
             }
         }
@@ -388,7 +388,7 @@ internal sealed class PageWriter
             .Write(start).Write(end).Write(center).FinishLine();
     }
 
-    private void DrawLine(LineSegment2 line, AffineTransform transform, double scale)
+    private void DrawLine(LineShape line, AffineTransform transform, double scale)
     {
         if (line == null)
         {

@@ -50,7 +50,7 @@ public abstract class SheetElement
         if (nameStr == StringResolver.Decode(344110369)) return ArcShape.FromXml(el, ImageCacheCapacity);
         if (nameStr == StringResolver.Decode(344110383)) return EllipticArc.FromXml(el, ImageCacheCapacity);
         if (nameStr == StringResolver.Decode(344110429)) return PointShape.FromXml(el);
-        if (nameStr == StringResolver.Decode(344089688)) return LineSegment2.FromXml(el, ImageCacheCapacity);
+        if (nameStr == StringResolver.Decode(344089688)) return LineShape.FromXml(el, ImageCacheCapacity);
         if (nameStr == StringResolver.Decode(344110414)) return LineSegment.FromXml(el);
         if (nameStr == StringResolver.Decode(344110456)) return NodeGroup.FromXml(el, ImageCacheCapacity);
         if (nameStr == StringResolver.Decode(344088258)) return Glyph.FromXml(el, ImageCacheCapacity);

@@ -271,7 +271,7 @@ namespace CalbedexBIM.Tests
             string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
             Directory.CreateDirectory(folder);
             // 2.5 mm text on an A3 sheet, in metres as the loader reads it.
-            var elements = new List<SheetElement> { new Glyph(new Double2(0.1, 0.1), 0f, 0.0025f, Glyph.GlyphKind.baseline, 0, "Hello", 0, "DejaVu Sans"), new LineSegment2(Double2.Zero(), new Double2(0.42, 0.297), 0, 0), new Glyph(new Double2(0.3, 0.1), 0f, 0.0025f, Glyph.GlyphKind.baseline, 0, "World", 0, "DejaVu Sans") };
+            var elements = new List<SheetElement> { new Glyph(new Double2(0.1, 0.1), 0f, 0.0025f, Glyph.GlyphKind.baseline, 0, "Hello", 0, "DejaVu Sans"), new LineShape(Double2.Zero(), new Double2(0.42, 0.297), 0, 0), new Glyph(new Double2(0.3, 0.1), 0f, 0.0025f, Glyph.GlyphKind.baseline, 0, "World", 0, "DejaVu Sans") };
             // A DWFx page's text names the font the package carries (PackageLoader hands it on as
             // an attachment under the same name), here inside a group, and its paths are filled
             // regions.
@@ -494,7 +494,7 @@ namespace CalbedexBIM.Tests
             settings.SetTitle(folder);
             var exporter = new ReportExporter();
             exporter.ApplySettings(settings);
-            exporter.SetElements(new List<SheetElement> { new LineSegment2(min, max, 0, 0) }, new List<DrawingLoader.PageLink> { new DrawingLoader.PageLink { PageIndex = 0, Destination = string.Empty } });
+            exporter.SetElements(new List<SheetElement> { new LineShape(min, max, 0, 0) }, new List<DrawingLoader.PageLink> { new DrawingLoader.PageLink { PageIndex = 0, Destination = string.Empty } });
 
             Assert.ThrowsAny<Exception>(() => exporter.ExportToFile(Path.Combine(folder, "drawing.dwfx"), false));
 
@@ -612,7 +612,7 @@ namespace CalbedexBIM.Tests
 
             NodeGroup outer = Assert.IsType<NodeGroup>(Assert.Single(page.Entities));
             NodeGroup inner = Assert.IsType<NodeGroup>(Assert.Single(outer.Children));
-            Assert.IsType<LineSegment2>(Assert.Single(inner.Children));
+            Assert.IsType<LineShape>(Assert.Single(inner.Children));
         }
 }
 }

@@ -5,13 +5,13 @@ using System.Xml.Linq;
 /// A straight sheet segment between two points; Order is written to Xml and used as the layer,
 /// Depth only when a parent is saved.
 /// </summary>
-internal sealed class LineSegment2 : SheetElement
+internal sealed class LineShape : SheetElement
 {
 	public Double2 Start;
 
 	public Double2 End;
 
-	public LineSegment2(Double2 start, Double2 end, int order, int depth, uint? groupId = null)
+	public LineShape(Double2 start, Double2 end, int order, int depth, uint? groupId = null)
 	{
 		Start = start;
 		End = end;
@@ -57,11 +57,11 @@ internal sealed class LineSegment2 : SheetElement
 		layers.Add(Order);
 	}
 
-	public static LineSegment2 Parse(string[] kp)
+	public static LineShape Parse(string[] kp)
 	{
 		// kp[0] is skipped; indexes 1 to 6 must exist or this throws, and GroupId is never read
 		// from this form.
-		return new LineSegment2(new Double2(double.Parse(kp[1], NumberFormats.INV), double.Parse(kp[2], NumberFormats.INV)), new Double2(double.Parse(kp[3], NumberFormats.INV), double.Parse(kp[4], NumberFormats.INV)), int.Parse(kp[5]), int.Parse(kp[6]));
+		return new LineShape(new Double2(double.Parse(kp[1], NumberFormats.INV), double.Parse(kp[2], NumberFormats.INV)), new Double2(double.Parse(kp[3], NumberFormats.INV), double.Parse(kp[4], NumberFormats.INV)), int.Parse(kp[5]), int.Parse(kp[6]));
 	}
 
 	public override XElement ToXml(bool saveParent)
@@ -78,7 +78,7 @@ internal sealed class LineSegment2 : SheetElement
 		return new XElement(name, array);
 	}
 
-	internal static LineSegment2 FromXml(XElement e, int lay)
+	internal static LineShape FromXml(XElement e, int lay)
 	{
 		int width = 0;
 		// A missing or unreadable order attribute leaves the width at 0 instead of failing.
@@ -87,7 +87,7 @@ internal sealed class LineSegment2 : SheetElement
 			int.TryParse(e.Attribute((XName)StringResolver.Decode(344110512)).Value, out width);
 		}
 		// Both point attributes are required; a missing one throws a NullReferenceException.
-		LineSegment2 segment = new LineSegment2(Double2.Parse(e.Attribute((XName)StringResolver.Decode(344089669)).Value), Double2.Parse(e.Attribute((XName)StringResolver.Decode(344089713)).Value), width, lay);
+		LineShape segment = new LineShape(Double2.Parse(e.Attribute((XName)StringResolver.Decode(344089669)).Value), Double2.Parse(e.Attribute((XName)StringResolver.Decode(344089713)).Value), width, lay);
 		if (e.Attribute((XName)StringResolver.Decode(344066222)) != null)
 		{
 			segment.GroupId = uint.Parse(e.Attribute((XName)StringResolver.Decode(344066222)).Value);
