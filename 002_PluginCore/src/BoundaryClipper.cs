@@ -18,7 +18,7 @@ internal sealed class BoundaryClipper
         {
             throw new FileNotFoundException(StringResolver.Decode(344100363) + path);
         }
-        List<DrawingLoader.Page2> pages = DrawingLoader.LoadPagesWithOptions(path, false, true, true, true, true, new Dictionary<string, string[]>(), loadOption, false);
+        List<DrawingLoader.Page> pages = DrawingLoader.LoadPagesWithOptions(path, false, true, true, true, true, new Dictionary<string, string[]>(), loadOption, false);
         // Indexes page 0 with no count check. A file that yields no pages throws here.
         pageLinks = pages[0].PageLinks;
         result = pages[0].Entities;

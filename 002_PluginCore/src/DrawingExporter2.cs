@@ -1626,7 +1626,7 @@ internal sealed class DrawingExporter2
             // drawing.Path is the file name returned by the exporter, and it is resolved inside
             // the output folder.
             string archivePath = package.OutputDirectory + StringResolver.Decode(344073795) + drawing.Path;
-            List<DrawingLoader.Page2> pages = DrawingLoader.LoadPagesWithOptions(archivePath, false, true, true, true, true, loadOptions, false, true);
+            List<DrawingLoader.Page> pages = DrawingLoader.LoadPagesWithOptions(archivePath, false, true, true, true, true, loadOptions, false, true);
             // Only the first page is used. This assumes the loader returns at least one page.
             List<DrawingLoader.PageLink> links = pages[0].PageLinks;
             List<SheetElement> entities = pages[0].Entities;

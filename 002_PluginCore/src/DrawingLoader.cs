@@ -61,22 +61,22 @@ public class DrawingLoader
         }
     }
 
-    public static List<Page2> LoadPages(string path, bool collectEndpoints, bool keepScale, bool readGroups, bool vectorize, Dictionary<string, string[]> allowedNames)
+    public static List<Page> LoadPages(string path, bool collectEndpoints, bool keepScale, bool readGroups, bool vectorize, Dictionary<string, string[]> allowedNames)
     {
         return LoadPagesWithOptions(path, collectEndpoints, keepScale, false, readGroups, vectorize, allowedNames, false, false);
     }
 
-    public static List<Page2> LoadPagesWithOptions(string path, bool collectEndpoints, bool keepScale, bool useLayers, bool readGroups, bool vectorize, Dictionary<string, string[]> allowedNames, bool detailedVectorizing, bool packageOption)
+    public static List<Page> LoadPagesWithOptions(string path, bool collectEndpoints, bool keepScale, bool useLayers, bool readGroups, bool vectorize, Dictionary<string, string[]> allowedNames, bool detailedVectorizing, bool packageOption)
     {
         filetypes fileType;
         int pageCount;
         return ParseDrawing(path, collectEndpoints, keepScale, useLayers, out fileType, out pageCount, readGroups, vectorize, allowedNames, null, true, true, false, detailedVectorizing, packageOption);
     }
 
-    public static List<Page2> ParseDrawing(string path, bool collectEndpoints, bool keepScale, bool useLayers, out filetypes fileType, out int pageCount, bool readGroups, bool vectorize, Dictionary<string, string[]> allowedNames, ScanEngineBase scanEngine, bool pdfTextOption, bool pdfImageOption, bool pdfExtraOption, bool detailedVectorizing, bool packageOption)
+    public static List<Page> ParseDrawing(string path, bool collectEndpoints, bool keepScale, bool useLayers, out filetypes fileType, out int pageCount, bool readGroups, bool vectorize, Dictionary<string, string[]> allowedNames, ScanEngineBase scanEngine, bool pdfTextOption, bool pdfImageOption, bool pdfExtraOption, bool detailedVectorizing, bool packageOption)
     {
-        List<Page2> pages = new List<Page2>();
-        Page2 page = new Page2();
+        List<Page> pages = new List<Page>();
+        Page page = new Page();
         pages.Add(page);
         pageCount = 1;
         fileType = GetFileType(path);
@@ -361,7 +361,7 @@ public class DrawingLoader
                             }
                             endpoints.Clear();
                         }
-                        page = new Page2();
+                        page = new Page();
                         pages.Add(page);
                     }
                 }
@@ -395,7 +395,7 @@ public class DrawingLoader
         }
 
         pageCount = pages.Count;
-        foreach (Page2 currentPage in pages)
+        foreach (Page currentPage in pages)
         {
             foreach (SheetElement element in currentPage.Entities)
             {
@@ -726,7 +726,7 @@ public class DrawingLoader
         return filetypes.unknown;
     }
 
-    public static void LoadFromXml(XElement xml, ref Page2 page, Func<string, bool> fileExists)
+    public static void LoadFromXml(XElement xml, ref Page page, Func<string, bool> fileExists)
     {
         filetypes fileType;
         XmlConfigLoader.LoadConfig(xml, ref page, out fileType, new Dictionary<string, string[]>(), fileExists);
@@ -1530,7 +1530,7 @@ public class DrawingLoader
 
     public static void ConvertFileScaled(string source, string target, bool keepScale, bool useLayers, double scale, bool readGroups)
     {
-        Page2 page = LoadPagesWithOptions(source, false, keepScale, useLayers, readGroups, true, null, false, false)[0];
+        Page page = LoadPagesWithOptions(source, false, keepScale, useLayers, readGroups, true, null, false, false)[0];
         foreach (SheetElement element in page.Entities)
         {
             element.SetScale(scale);
@@ -1542,7 +1542,7 @@ public class DrawingLoader
 
     public static void ConvertFileScaledWithFlag(string source, string target, bool keepScale, bool useLayers, double scale, bool readGroups, bool vectorize)
     {
-        Page2 page = LoadPagesWithOptions(source, false, keepScale, useLayers, readGroups, vectorize, null, false, false)[0];
+        Page page = LoadPagesWithOptions(source, false, keepScale, useLayers, readGroups, vectorize, null, false, false)[0];
         foreach (SheetElement element in page.Entities)
         {
             element.SetScale(scale);
@@ -1598,7 +1598,7 @@ public class DrawingLoader
         return date.ToString();
     }
 
-    public sealed class Page2
+    public sealed class Page
     {
         public List<SheetElement> Entities;
         public List<SheetElement> SecondaryEntities;
@@ -1607,7 +1607,7 @@ public class DrawingLoader
         public List<KeyValuePair<Glyph, int>> LabelIndices;
         public CurveSettings Settings;
 
-        public Page2()
+        public Page()
         {
             Entities = new List<SheetElement>();
             PageLinks = new List<PageLink>();
@@ -1615,7 +1615,7 @@ public class DrawingLoader
             Settings = new CurveSettings();
         }
 
-        public Page2(List<SheetElement> entities, List<PageLink> links)
+        public Page(List<SheetElement> entities, List<PageLink> links)
         {
             Entities = entities;
             PageLinks = links;

@@ -12,7 +12,7 @@ internal sealed class GlyphXmlLoader
     /// When root is not null, page must not be null, because Entities and PageLinks are assigned at
     /// the end.
     /// </summary>
-    internal static void ParseElements(XElement root, ref DrawingLoader.Page2 page, out DrawingLoader.filetypes fileType, Dictionary<string, string[]> records, Func<string, bool> filter)
+    internal static void ParseElements(XElement root, ref DrawingLoader.Page page, out DrawingLoader.filetypes fileType, Dictionary<string, string[]> records, Func<string, bool> filter)
         {
         XElement current = default(XElement);
         List<SheetElement> entities = new List<SheetElement>();
@@ -76,7 +76,7 @@ internal sealed class GlyphXmlLoader
         page.Entities = entities;
         page.PageLinks = xmlContents;
         }
-    internal static void LoadFile(string path, ref DrawingLoader.Page2 page, out DrawingLoader.filetypes fileType, Dictionary<string, string[]> records)
+    internal static void LoadFile(string path, ref DrawingLoader.Page page, out DrawingLoader.filetypes fileType, Dictionary<string, string[]> records)
         {
         XElement root = default(XElement);
         try

@@ -397,7 +397,7 @@ public sealed partial class ModelExporter
 
         var pageCache = new Dictionary<string, string[]>();
         session.OutputName = context.GetPath() + StringResolver.Decode(344073795) + session.ViewBounds.Path;
-        List<DrawingLoader.Page2> pages = DrawingLoader.LoadPagesWithOptions(session.OutputName, false, false, true, true, true, pageCache, false, true);
+        List<DrawingLoader.Page> pages = DrawingLoader.LoadPagesWithOptions(session.OutputName, false, false, true, true, true, pageCache, false, true);
         session.Elements = pages[0].Entities;
         session.SheetRefs = pages[0].PageLinks;
 

@@ -6,11 +6,11 @@ public sealed class NameIndex
 
 	public Dictionary<Glyph, List<List<uint>>> Offsets;
 
-	public NameIndex(ScanEngineBase selectedJobData, List<DrawingLoader.Page2> attributes)
+	public NameIndex(ScanEngineBase selectedJobData, List<DrawingLoader.Page> attributes)
 	{
 		this.Entries = new Dictionary<string, GlyphShape>();
 		this.Offsets = new Dictionary<Glyph, List<List<uint>>>();
-		foreach (DrawingLoader.Page2 page in attributes)
+		foreach (DrawingLoader.Page page in attributes)
 		{
 			this.AddEntries(selectedJobData, page.LabelIndices, page.PageLinks);
 		}

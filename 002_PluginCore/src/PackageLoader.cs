@@ -22,7 +22,7 @@ internal sealed partial class PackageLoader : DrawingLoader
     /// <param name="options">The conversion options.</param>
     /// <param name="compressTextures">Whether oversized textures are compressed and the archive is rewritten.</param>
     /// <param name="engine">The scan engine passed on to the geometry parser.</param>
-    public static void Load(string sourcePath, ref DrawingLoader.Page2 page, Dictionary<string, string[]> options, bool compressTextures, ScanEngineBase engine) {
+    public static void Load(string sourcePath, ref DrawingLoader.Page page, Dictionary<string, string[]> options, bool compressTextures, ScanEngineBase engine) {
         List<DrawingLoader.PageLink> links = new List<DrawingLoader.PageLink>();
         List<SheetElement> elements = new List<SheetElement>();
         string workPath = null;

@@ -32,16 +32,16 @@ public abstract class ScanEngineBase
 
     public abstract bool IsAvailable();
 
-    public void ScanDocument(DrawingLoader.Page2 obj, Dictionary<string, FileAttachment> byteImages, DrawingLoader.filetypes filetype, out string exceptionMessages)
+    public void ScanDocument(DrawingLoader.Page obj, Dictionary<string, FileAttachment> byteImages, DrawingLoader.filetypes filetype, out string exceptionMessages)
     {
         exceptionMessages = string.Empty;
         ScanDocuments(obj.LabelIndices, byteImages, filetype, out exceptionMessages);
     }
 
-    public void ScanDocuments(List<DrawingLoader.Page2> revitObjects, Dictionary<string, FileAttachment> byteImages, DrawingLoader.filetypes filetype, out string exceptionMessages)
+    public void ScanDocuments(List<DrawingLoader.Page> revitObjects, Dictionary<string, FileAttachment> byteImages, DrawingLoader.filetypes filetype, out string exceptionMessages)
     {
         exceptionMessages = string.Empty;
-        foreach (DrawingLoader.Page2 revitObject in revitObjects)
+        foreach (DrawingLoader.Page revitObject in revitObjects)
         {
             // Each page overwrites exceptionMessages, so only the last page's message reaches the
             // caller.

@@ -12,7 +12,7 @@ internal sealed class XmlConfigLoader
     /// The target section must already exist because only its two lists are replaced; a null
     /// element also throws at the first attribute read.
     /// </summary>
-    internal static void LoadConfig(XElement saveInformation, ref DrawingLoader.Page2 revitObjectParameters, out DrawingLoader.filetypes fileTypeEnum, Dictionary<string,string[]> tableTypePrefix, System.Func<string,bool> filters)
+    internal static void LoadConfig(XElement saveInformation, ref DrawingLoader.Page revitObjectParameters, out DrawingLoader.filetypes fileTypeEnum, Dictionary<string,string[]> tableTypePrefix, System.Func<string,bool> filters)
     {
         if (saveInformation == null) { revitObjectParameters = null; }
 
@@ -83,7 +83,7 @@ internal sealed class XmlConfigLoader
     /// Falls back to a text repair only when the file is not well-formed XML; other load errors
     /// propagate.
     /// </summary>
-    internal static void LoadConfig(string filename, ref DrawingLoader.Page2 revitObjectParameters, out DrawingLoader.filetypes fileTypeEnum, Dictionary<string, string[]> tableTypePrefix)
+    internal static void LoadConfig(string filename, ref DrawingLoader.Page revitObjectParameters, out DrawingLoader.filetypes fileTypeEnum, Dictionary<string, string[]> tableTypePrefix)
     {
         XElement root;
         try

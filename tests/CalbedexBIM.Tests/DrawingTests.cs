@@ -574,7 +574,7 @@ namespace CalbedexBIM.Tests
                 new XElement("tableRowType", new XAttribute("tableName", "Plans"), new XAttribute("system", "true")),
                 new XElement("tableRowType", new XAttribute("tableName", "Sections"), new XAttribute("system", "false"), Line(1)),
                 Line(2, new XAttribute("revitObject", "0"))).Save(path);
-            var page = new DrawingLoader.Page2();
+            var page = new DrawingLoader.Page();
             DrawingLoader.filetypes type;
             try
             {
@@ -600,7 +600,7 @@ namespace CalbedexBIM.Tests
             new XElement("drawing", new XAttribute("application", "Dvg"),
                 new XElement("tableRowType", new XAttribute("tableName", "Plans"), new XAttribute("system", "false"),
                     new XElement(StringResolver.Decode(344110456), new XElement(StringResolver.Decode(344110456), line)))).Save(path);
-            var page = new DrawingLoader.Page2();
+            var page = new DrawingLoader.Page();
             try
             {
                 XmlConfigLoader.LoadConfig(path, ref page, out _, new Dictionary<string, string[]>());
