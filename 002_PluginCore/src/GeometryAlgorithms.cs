@@ -4,7 +4,7 @@ using System.Collections.Generic;
 /// <summary>
 /// Make edges into largest simple polygons
 /// </summary>
-internal static class PathGeometry2
+internal static class GeometryAlgorithms
 {
     // Compute contour defined by the given multi_edges.
     public static List<Double2> ComputeConvexHull(List<Double2> multi_edges, double g_arg_tolerance)
