@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 internal sealed class GeometryClipper
 {
-    public static bool IntersectThreePlanes(Plane2 first, Plane2 second, Plane2 third, out Vector3D point)
+    public static bool IntersectThreePlanes(Plane3D first, Plane3D second, Plane3D third, out Vector3D point)
     {
         double epsilon = 1E-05;
         point = default(Vector3D);
@@ -33,7 +33,7 @@ internal sealed class GeometryClipper
         return true;
     }
 
-    public static bool IntersectLinePlane(Vector3D direction, Vector3D origin, Plane2 plane, out Vector3D point)
+    public static bool IntersectLinePlane(Vector3D direction, Vector3D origin, Plane3D plane, out Vector3D point)
     {
         double denominator = Vector3D.Dot(direction, plane.GetNormal());
         if (Math.Abs(denominator) <= 1E-05)
@@ -54,7 +54,7 @@ internal sealed class GeometryClipper
     /// polygon gives an empty list. Each edge runs from vertex i to the next one, wrapping the last
     /// vertex back to the first.
     /// </summary>
-    public static List<Vector3D> ClipPolygon(List<Vector3D> polygon, Plane2 plane)
+    public static List<Vector3D> ClipPolygon(List<Vector3D> polygon, Plane3D plane)
     {
         List<Vector3D> result = new List<Vector3D>();
         for (int i = 0; i < polygon.Count; i++)

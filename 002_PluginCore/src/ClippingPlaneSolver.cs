@@ -7,13 +7,13 @@ using PluginCore.RPC;
 [System.Runtime.InteropServices.ComVisible(false)]
 public sealed class ClippingPlaneSolver
 {
-    public static Plane2 CreatePlane(Vector3D direction, Vector3D location)
+    public static Plane3D CreatePlane(Vector3D direction, Vector3D location)
     {
         // The normal is normalized so the offset is a true signed distance; the plane holds points
         // p where normal·p + offset = 0.
         var normal = Vector3D.Normalized(direction);
         var offset = -Vector3D.Dot(normal, location);
-        var plane = new Plane2(normal, offset);
+        var plane = new Plane3D(normal, offset);
         return plane;
     }
 
@@ -21,7 +21,7 @@ public sealed class ClippingPlaneSolver
     /// Requires exactly three planes and throws when their normals are nearly coplanar, because no
     /// single intersection point exists.
     /// </summary>
-    private static Vector3D IntersectThreePlanes(System.Collections.Generic.List<Plane2> planes)
+    private static Vector3D IntersectThreePlanes(System.Collections.Generic.List<Plane3D> planes)
     {
         if (planes.Count != 3)
             throw new Exception($"panels number should be 3，actual {planes.Count}");
@@ -88,7 +88,7 @@ public sealed class ClippingPlaneSolver
             new List<int> { panelIndexPairs.First().Item2, panelIndexPairs[panelIndexPairs.Count - 2].Item2, panelIndexPairs.Last().Item2}
         })
         {
-            var cornerPlanes = new List<Plane2>();
+            var cornerPlanes = new List<Plane3D>();
             foreach (var planeIndex in indices)
             {
                 var plane = CreatePlane(planes[planeIndex].Direction, planes[planeIndex].Location);
@@ -99,7 +99,7 @@ public sealed class ClippingPlaneSolver
             // otherwise the whole build fails.
             for (var index = 0; index < cornerPlanes.Count; index++)
             {
-                var panelOfDoubleLine = new List<Plane2>(cornerPlanes);
+                var panelOfDoubleLine = new List<Plane3D>(cornerPlanes);
                 panelOfDoubleLine.Remove(cornerPlanes[index]);
                 foreach (var other in panelOfDoubleLine)
                 {
@@ -120,7 +120,7 @@ public sealed class ClippingPlaneSolver
     /// <summary>
     /// Returns the solution of three planes
     /// </summary>
-    private static bool TrySolveIntersection(Plane2 first, Plane2 second, Plane2 third, out Vector3D point)
+    private static bool TrySolveIntersection(Plane3D first, Plane3D second, Plane3D third, out Vector3D point)
     {
         // This is the scalar triple product n1·(n2×n3); a value near zero means the normals are
         // almost coplanar.

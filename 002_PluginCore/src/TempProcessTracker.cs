@@ -101,15 +101,15 @@ internal sealed class TempProcessTracker
     /// Every normal is compared with the first plane's normal, so six planes pass only if each is
     /// parallel or perpendicular to that first one, within 0.001.
     /// </summary>
-    public static bool AllEqualWithinTolerance(List<Plane2> planes)
+    public static bool AllEqualWithinTolerance(List<Plane3D> planes)
     {
         if (planes.Count != 6)
         {
             return false;    // 如果不为六个平面，则返回false
         }
         Vector3D current = default(Vector3D);
-        Plane2 first = planes[0];
-        foreach (Plane2 plane in planes)
+        Plane3D first = planes[0];
+        foreach (Plane3D plane in planes)
         {
             Vector3D normal = plane.GetNormal();
             current = normal;

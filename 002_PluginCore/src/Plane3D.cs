@@ -3,7 +3,7 @@ using System;
 /// <summary>
 /// A plane kept as a normal and an offset, so a point p lies on it when normal·p equals offset.
 /// </summary>
-public sealed class Plane2
+public sealed class Plane3D
 {
     private Vector3D normalVector;
     /// <summary> The distance of the plane from the origin along its normal vector. </summary>
@@ -14,7 +14,7 @@ public sealed class Plane2
     /// </summary>
     /// <param name="normal">Vector normal to the plane.</param> 
     /// <param name="scalarDistanceFromOrigin">The perpendicular distance from the origin to the plane.</param>
-    public Plane2(Vector3D normal, double scalarDistanceFromOrigin)
+    public Plane3D(Vector3D normal, double scalarDistanceFromOrigin)
     {
         SetNormal(normal);
         offset = scalarDistanceFromOrigin;
@@ -26,7 +26,7 @@ public sealed class Plane2
     /// <param name="i">first point on the plane</param>
     /// <param name="j">second point on the plane</param>
     /// <param name="k">third point on the plane</param>
-    public Plane2(Vector3D i, Vector3D j, Vector3D k)
+    public Plane3D(Vector3D i, Vector3D j, Vector3D k)
     {
         // The cross product of two edge vectors gives the normal; its direction follows the order
         // of the three points.
