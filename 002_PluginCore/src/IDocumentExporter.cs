@@ -14,12 +14,12 @@ internal interface IDocumentExporter
     /// This overload takes corner sets and a 3D origin; the next one takes flat outlines and a
     /// single value.
     /// </summary>
-    void Build(string name, List<StringPair> items, List<Quad> quads, List<ViewSet2> corners, double x, double y, double z);
+    void Build(string name, List<StringPair> items, List<Quad> quads, List<Triangle2D> corners, double x, double y, double z);
     void Build(string name, List<StringPair> items, List<Quad> quads, List<List<Double2>> outlines, double value);
     /// <summary>
     /// Attach adds to an item already built under the given name, so it should follow Build.
     /// </summary>
-    void Attach(string name, List<Quad> quads, List<ViewSet2> corners);
+    void Attach(string name, List<Quad> quads, List<Triangle2D> corners);
     void Attach(string name, List<Quad> quads, List<List<Double2>> outlines, double value);
     void Link(string name, List<Quad> quads, List<List<Double2>> outlines);
     AreaMode GetPrimaryTable();

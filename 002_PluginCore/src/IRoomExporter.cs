@@ -11,10 +11,10 @@ public interface IRoomExporter
     Dictionary<string, object> GetProperties();
     void SetProperty(string key, string value);
     NamePair CreateItem(string name, double value);
-    void Build(Room room, string name, List<NamePair> items, List<TextQuad> quads, List<ViewSet2> slots, double x, double y, double z);
+    void Build(Room room, string name, List<NamePair> items, List<TextQuad> quads, List<Triangle2D> slots, double x, double y, double z);
     void Build(string name, List<NamePair> items, List<TextQuad> quads, List<List<Double2>> outlines, double value);
     void Attach(string name, List<TextQuad> quads, List<List<Double2>> outlines, double value);
-    void Attach(string name, string label, int index, double value, List<TextQuad> quads, List<ViewSet2> slots);
+    void Attach(string name, string label, int index, double value, List<TextQuad> quads, List<Triangle2D> slots);
     CalculationMode GetPrimaryTable();
     CalculationMode ExportRoomsAs();
     void AddMessage(string message);
@@ -31,10 +31,10 @@ public interface IRoomExporterV2
     Dictionary<string, object> GetProperties();
     void SetProperty(string key, string value);
     StringPair2 CreateItem(string name, double value);
-    void Build(Room room, string name, List<StringPair2> items, List<LabelSet2> labels, List<ViewSet2> views, double x, double y, double z);
+    void Build(Room room, string name, List<StringPair2> items, List<LabelSet2> labels, List<Triangle2D> views, double x, double y, double z);
     void Build(string name, List<StringPair2> items, List<LabelSet2> labels, List<List<Double2>> outlines, double value);
     void Attach(string name, List<LabelSet2> labels, List<List<Double2>> outlines, double value);
-    void Attach(string name, string label, int index, double value, List<LabelSet2> labels, List<ViewSet2> views);
+    void Attach(string name, string label, int index, double value, List<LabelSet2> labels, List<Triangle2D> views);
     IFCParameterizedSpaceBoundaries GetPrimaryTable();
     IFCParameterizedSpaceBoundaries ExportParameterizedSpaceBoundaries();
     void AddError(string message);

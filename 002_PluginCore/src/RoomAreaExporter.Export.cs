@@ -51,7 +51,7 @@ internal sealed partial class RoomAreaExporter
             {
                 case IFCParameterizedSpaceBoundaries.SpaceBoundaries_Preview:
                     double minHeight, maxHeight;
-                    List<ViewSet2> geoms = CreateSpaceBoundariesPreview(document, roomBoundingView, room, writer, offset, exporter, out minHeight, out maxHeight);
+                    List<Triangle2D> geoms = CreateSpaceBoundariesPreview(document, roomBoundingView, room, writer, offset, exporter, out minHeight, out maxHeight);
                     exporter.Build(room, room.UniqueId, items, parameters, geoms, area, minHeight, maxHeight);
                     break;
                 case IFCParameterizedSpaceBoundaries.SpaceBoundaries_Parameterized:

@@ -32,7 +32,7 @@ internal sealed partial class RoomAreaExporter
             switch (exporter.ExportParameterizedSpaceBoundaries())
             {
                 case IFCParameterizedSpaceBoundaries.SpaceBoundaries_Preview:
-                    List<ViewSet2> geoms;
+                    List<Triangle2D> geoms;
                     double minHeight; double maxHeight;
                     geoms = CreateSpaceBoundariesPreview(document, roomBoundingView, area,
                         writer, offset, exporter, out minHeight, out maxHeight);
@@ -51,7 +51,7 @@ internal sealed partial class RoomAreaExporter
         }
     }
 
-    static void LoadRoomGeomFromSolid(Solid solid, BoundsElementWriter writer, List<ViewSet2> geoms, ref double minHeight, ref double maxHeight,
+    static void LoadRoomGeomFromSolid(Solid solid, BoundsElementWriter writer, List<Triangle2D> geoms, ref double minHeight, ref double maxHeight,
         bool hasTransform, XYZ offset)
     {
         foreach (Object o in solid.Faces)
@@ -89,7 +89,7 @@ internal sealed partial class RoomAreaExporter
                     // filter out surfaces with normals not close to the downwards pointing, z-axis
                     if (normal.Z < -0.99)
                     {
-                        ViewSet2 gtos = new ViewSet2();
+                        Triangle2D gtos = new Triangle2D();
                         for (int j = 0; j < 3; j++)
                         {
                             XYZ v = UnitConversion.FeetToMeters(triangle.get_Vertex(j));
@@ -116,7 +116,7 @@ internal sealed partial class RoomAreaExporter
     /// This overload keeps every triangle regardless of orientation and does not track heights. It
     /// is used only for the bounding-view fallback mesh.
     /// </summary>
-    static void LoadRoomGeomFromSolid(Solid solid, BoundsElementWriter writer, List<ViewSet2> geoms,
+    static void LoadRoomGeomFromSolid(Solid solid, BoundsElementWriter writer, List<Triangle2D> geoms,
         bool hasTransform, XYZ offset)
     {
         foreach (Object o in solid.Faces)
@@ -127,7 +127,7 @@ internal sealed partial class RoomAreaExporter
                 for (int ii = 0; ii < m.NumTriangles; ii++)
                 {
                     MeshTriangle triangle = m.get_Triangle(ii);
-                    ViewSet2 gtos = new ViewSet2();
+                    Triangle2D gtos = new Triangle2D();
                     for (int j = 0; j < 3; j++)
                     {
                         XYZ v = UnitConversion.FeetToMeters(triangle.get_Vertex(j));
@@ -148,14 +148,14 @@ internal sealed partial class RoomAreaExporter
     /// meters, in the same shifted frame as the geometry. Errors are reported through the exporter
     /// or the log rather than thrown.
     /// </summary>
-    static List<ViewSet2> CreateSpaceBoundariesPreview(Document document, ViewPlan roomBoundingView, SpatialElement e, BoundsElementWriter writer,
+    static List<Triangle2D> CreateSpaceBoundariesPreview(Document document, ViewPlan roomBoundingView, SpatialElement e, BoundsElementWriter writer,
         XYZ offset, IRoomExporterV2 exporter, out double minHeight, out double maxHeight)
     {
         // The sentinels mark "no vertex seen yet". The fallback test below compares against them
         // to tell an empty solid from one that has only non-floor faces.
         minHeight = float.MaxValue;
         maxHeight = -float.MaxValue;
-        List<ViewSet2> geoms = new List<ViewSet2>();
+        List<Triangle2D> geoms = new List<Triangle2D>();
         bool roomFetchFailed = false;
         try
         {
@@ -242,7 +242,7 @@ internal sealed partial class RoomAreaExporter
         return geoms;
     }
 
-    private static void AddGeomsFromElementMesh(ViewPlan roomBoundingView, SpatialElement room, BoundsElementWriter writer, XYZ offset, List<ViewSet2> geoms)
+    private static void AddGeomsFromElementMesh(ViewPlan roomBoundingView, SpatialElement room, BoundsElementWriter writer, XYZ offset, List<Triangle2D> geoms)
     {
         Options geomOptions = new Options();
         geomOptions.ComputeReferences = true;
@@ -540,7 +540,7 @@ internal sealed partial class RoomAreaExporter
             SetName(GetName() + message + StringResolver.Decode(344074151));
         }
 
-        public void Build(Room room, string id, List<StringPair2> attributes, List<LabelSet2> parameters, List<ViewSet2> geoms, double area, double minHeight, double maxHeight)
+        public void Build(Room room, string id, List<StringPair2> attributes, List<LabelSet2> parameters, List<Triangle2D> geoms, double area, double minHeight, double maxHeight)
         {
             // Rooms without floor geometry are neither written nor counted, and they add nothing
             // to the total area.
@@ -612,10 +612,10 @@ internal sealed partial class RoomAreaExporter
             RoomCount++;
         }
 
-        private XElement CreateGeometryElement(List<ViewSet2> geoms)
+        private XElement CreateGeometryElement(List<Triangle2D> geoms)
         {
             StringBuilder builder = new StringBuilder();
-            foreach (ViewSet2 geom in geoms)
+            foreach (Triangle2D geom in geoms)
             {
                 for (int i = 0; i < 3; i++)
                 {
@@ -643,7 +643,7 @@ internal sealed partial class RoomAreaExporter
         {
         }
 
-        public void Attach(string id, string elementName, int levelId, double elevation, List<LabelSet2> parameters, List<ViewSet2> geoms)
+        public void Attach(string id, string elementName, int levelId, double elevation, List<LabelSet2> parameters, List<Triangle2D> geoms)
         {
             string levelName;
             // An unknown level, or one mapped to null, is written with an empty name.

@@ -138,7 +138,7 @@ internal sealed partial class RoomExporter
                     double num4;
                     // A null view makes GetFloorTriangles use the spatial geometry calculator
                     // instead of view geometry.
-                    List<ViewSet2> list4 = GetFloorTriangles(document, null, room, writer, exporter, out num3, out num4);
+                    List<Triangle2D> list4 = GetFloorTriangles(document, null, room, writer, exporter, out num3, out num4);
                     exporter.Build(element.UniqueId, list, list2, list4, num, num3, num4);
                 }
             }
@@ -193,7 +193,7 @@ internal sealed partial class RoomExporter
                 {
                     double num3;
                     double num4;
-                    List<ViewSet2> list3 = GetFloorTriangles(document, view, area, writer, exporter, out num3, out num4);
+                    List<Triangle2D> list3 = GetFloorTriangles(document, view, area, writer, exporter, out num3, out num4);
                     // The height range computed here is not passed on for areas.
                     exporter.Attach(area.UniqueId, list, list3);
                 }
@@ -201,7 +201,7 @@ internal sealed partial class RoomExporter
         }
     }
 
-    private static void CollectDownwardTriangles(Solid solid, BoundsElementWriter writer, List<ViewSet2> triangles, ref double minZ, ref double maxZ, bool reverseWinding)
+    private static void CollectDownwardTriangles(Solid solid, BoundsElementWriter writer, List<Triangle2D> triangles, ref double minZ, ref double maxZ, bool reverseWinding)
     {
         foreach (object obj in solid.Faces)
         {
@@ -235,7 +235,7 @@ internal sealed partial class RoomExporter
                     bool flag = xyz3.Z < -0.99;
                     if (flag)
                     {
-                        ViewSet2 cornerSet = new ViewSet2();
+                        Triangle2D cornerSet = new Triangle2D();
                         for (int j = 0; j < 3; j++)
                         {
                             XYZ xyz4 = UnitConversion.FeetToMeters(meshTriangle.get_Vertex(j));
@@ -254,7 +254,7 @@ internal sealed partial class RoomExporter
         }
     }
 
-    private static List<ViewSet2> GetFloorTriangles(Document document, ViewPlan view, SpatialElement spatialElement, BoundsElementWriter writer, IDocumentExporter exporter, out double minHeight, out double maxHeight)
+    private static List<Triangle2D> GetFloorTriangles(Document document, ViewPlan view, SpatialElement spatialElement, BoundsElementWriter writer, IDocumentExporter exporter, out double minHeight, out double maxHeight)
     {
         Options options = null;
         // These start at ±float max so the first vertex always replaces them. If no triangle is
@@ -262,7 +262,7 @@ internal sealed partial class RoomExporter
         // height.
         minHeight = 3.4028234663852886E+38;
         maxHeight = -3.4028234663852886E+38;
-        List<ViewSet2> list = new List<ViewSet2>();
+        List<Triangle2D> list = new List<Triangle2D>();
         try
         {
             if (view == null)

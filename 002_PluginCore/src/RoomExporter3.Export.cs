@@ -52,7 +52,7 @@ internal sealed partial class RoomExporter3
             {
                 case CalculationMode.RoomFace:
                     double bottom, top;
-                    List<ViewSet2> faces = GetSpatialElementFaces(doc, roomPlan, room, annotation, shiftOrigin, exporter, out bottom, out top);
+                    List<Triangle2D> faces = GetSpatialElementFaces(doc, roomPlan, room, annotation, shiftOrigin, exporter, out bottom, out top);
                     exporter.Build(room, room.UniqueId, items, parameters, faces, area, bottom, top);
                     break;
                 case CalculationMode.RoomVolume:

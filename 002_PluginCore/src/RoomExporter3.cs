@@ -31,7 +31,7 @@ internal sealed partial class RoomExporter3
             {
                 case CalculationMode.RoomFace:
                     double roomZ, roomZTop;
-                    List<ViewSet2> faces = GetSpatialElementFaces(doc, roomPlan, roomElement, annotation, shiftOrigin, exporter, out roomZ, out roomZTop);
+                    List<Triangle2D> faces = GetSpatialElementFaces(doc, roomPlan, roomElement, annotation, shiftOrigin, exporter, out roomZ, out roomZTop);
                     Level level = roomElement.Level;
                     // Elevation is the level's project elevation in metres. roomZ and roomZTop are
                     // computed but not passed to Attach.
@@ -48,7 +48,7 @@ internal sealed partial class RoomExporter3
     /*
      * Add the downward facing triangles of the solid and track the lowest and highest z value
      **/
-    static void AddImplicitFaces(Solid roomSolid, MapAnnotation annotation, List<ViewSet2> faceList, ref double minZ, ref double maxZ, bool flipped, XYZ shiftOrigin)
+    static void AddImplicitFaces(Solid roomSolid, MapAnnotation annotation, List<Triangle2D> faceList, ref double minZ, ref double maxZ, bool flipped, XYZ shiftOrigin)
     {
         foreach (Face face in roomSolid.Faces)
         {
@@ -81,7 +81,7 @@ internal sealed partial class RoomExporter3
                 // faces count as downward.
                 if ((v1 - v0).CrossProduct(v2 - v0).Normalize().Z < -0.99)
                 {
-                    ViewSet2 triangle = new ViewSet2();
+                    Triangle2D triangle = new Triangle2D();
                     // Vertices are read again from t in their stored order, not as v0/v1/v2, so
                     // the swap only affects the normal test and never the winding that is written
                     // out.
@@ -106,7 +106,7 @@ internal sealed partial class RoomExporter3
         }
     }
 
-    static void AddTriangles(Solid solid, MapAnnotation annotation, List<ViewSet2> faceList, bool flipped, XYZ shiftOrigin)
+    static void AddTriangles(Solid solid, MapAnnotation annotation, List<Triangle2D> faceList, bool flipped, XYZ shiftOrigin)
     {
         foreach (Face face in solid.Faces)
         {
@@ -116,7 +116,7 @@ internal sealed partial class RoomExporter3
             for (int i = 0; i < mesh.NumTriangles; i++)
             {
                 MeshTriangle t = mesh.get_Triangle(i);
-                ViewSet2 triangle = new ViewSet2();
+                Triangle2D triangle = new Triangle2D();
                 for (int j = 0; j < 3; j++)
                 {
                     XYZ vert = UnitConversion.FeetToMeters(t.get_Vertex(j));
@@ -134,13 +134,13 @@ internal sealed partial class RoomExporter3
     /*
      * Compute a list of faces 
      **/
-    static List<ViewSet2> GetSpatialElementFaces(Document doc, ViewPlan viewPlan, SpatialElement roomElement, MapAnnotation annotation, XYZ shiftOrigin, IRoomExporter ex, out double roomZ, out double roomZTop)
+    static List<Triangle2D> GetSpatialElementFaces(Document doc, ViewPlan viewPlan, SpatialElement roomElement, MapAnnotation annotation, XYZ shiftOrigin, IRoomExporter ex, out double roomZ, out double roomZTop)
     {
         // The float limits act as "nothing seen yet" markers. Line 136 uses them to tell whether
         // any triangle was processed at all.
         roomZ = float.MaxValue;
         roomZTop = -float.MaxValue;
-        List<ViewSet2> faceList = new List<ViewSet2>();
+        List<Triangle2D> faceList = new List<Triangle2D>();
 
         bool roomNotFound = false;
         try
@@ -217,7 +217,7 @@ internal sealed partial class RoomExporter3
         return faceList;
     }
 
-    static void AddFaces(ViewPlan viewPlan, SpatialElement roomElement, MapAnnotation annotation, XYZ shiftOrigin, List<ViewSet2> faceList)
+    static void AddFaces(ViewPlan viewPlan, SpatialElement roomElement, MapAnnotation annotation, XYZ shiftOrigin, List<Triangle2D> faceList)
     {
         Options opt = new Options();
         opt.ComputeReferences = true;
@@ -523,7 +523,7 @@ internal sealed partial class RoomExporter3
             SetMessages(GetName() + message + StringResolver.Decode(344074151));
         }
 
-        public void Build(Room room, string id, List<NamePair> attributes, List<TextQuad> parameters, List<ViewSet2> faces, double area, double bottom, double top)
+        public void Build(Room room, string id, List<NamePair> attributes, List<TextQuad> parameters, List<Triangle2D> faces, double area, double bottom, double top)
         {
             // Rooms without any triangles are not written and do not count.
             if (faces.Count == 0)
@@ -603,10 +603,10 @@ internal sealed partial class RoomExporter3
             RoomCount++;
         }
 
-        private XElement CreateTriangleElement(List<ViewSet2> triangles)
+        private XElement CreateTriangleElement(List<Triangle2D> triangles)
         {
             StringBuilder builder = new StringBuilder();
-            foreach (ViewSet2 triangle in triangles)
+            foreach (Triangle2D triangle in triangles)
             {
                 for (int i = 0; i < 3; i++)
                 {
@@ -624,7 +624,7 @@ internal sealed partial class RoomExporter3
         {
         }
 
-        public void Attach(string id, string name, int levelId, double elevation, List<TextQuad> parameters, List<ViewSet2> faces)
+        public void Attach(string id, string name, int levelId, double elevation, List<TextQuad> parameters, List<Triangle2D> faces)
         {
             string levelName;
             // A level id missing from the map, or mapped to null, gives an empty level name

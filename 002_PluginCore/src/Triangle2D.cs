@@ -1,4 +1,4 @@
-public sealed class ViewSet2
+public sealed class Triangle2D
 {
 	/// <summary>
 	/// Always starts with three entries, all default values.
