@@ -30,7 +30,7 @@ internal sealed class TextPair
     public string Value;
 }
 
-internal sealed class BoundingBox2
+internal sealed class ProjectionTransform
 {
     public double MinX;
     public double MinY;

@@ -10,9 +10,9 @@ internal sealed class SnapshotContext
     public PathBuffer Source;
     public Context Context;
     public bool IsEnabled;
-    public BoundingBox2 State;
+    public ProjectionTransform State;
 
-    public SnapshotContext( string label, string path, string key, string tag, Double2 options, PathBuffer source, Context context, bool isEnabled, BoundingBox2 state )
+    public SnapshotContext( string label, string path, string key, string tag, Double2 options, PathBuffer source, Context context, bool isEnabled, ProjectionTransform state )
     {
         Label = label;
         Path = path;
@@ -27,9 +27,9 @@ internal sealed class SnapshotContext
 
     public void CaptureState( MeasurementSet xmlLastCheck )
     {
-        State = new BoundingBox2();
+        State = new ProjectionTransform();
         // Copies the measurement values onto a new box, replacing any earlier State. MaxY keeps
-        // the default of a new BoundingBox2.
+        // the default of a new ProjectionTransform.
         State.MaxX = xmlLastCheck.GetMargin();
         State.IsValid = xmlLastCheck.IsLocked();
         State.MinY = xmlLastCheck.GetDensity();

@@ -101,14 +101,15 @@ internal sealed class RoomDimensions
     public double? MaxValue;
 }
 
-internal sealed class BoundingBox2
+internal sealed class ProjectionTransform
 {
     public double MinX;
     public double MinY;
     public double MaxX;
     public double MaxY;
     /// <summary>
-    /// MinX to MaxY are only meaningful when IsValid is true; an empty box keeps the default zeros.
+    /// GridProjection adds MinX and MinY as an offset, scales by MaxX, rotates by MaxY (radians)
+    /// and, when IsValid is true, swaps the axes.
     /// </summary>
     public bool IsValid;
 }

@@ -6,7 +6,7 @@ using System.Runtime.InteropServices;
 /// isValid is kept separately from the coordinates, so an empty box can be told apart from one at
 /// zero.
 /// </summary>
-internal sealed class BoundingBox2
+internal sealed class ProjectionTransform
 {
     public double minX;
     public double minY;
