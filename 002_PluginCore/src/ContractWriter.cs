@@ -27,9 +27,9 @@ abstract partial class ContractWriter
 	protected List<Type> KnownTypes = new List<Type>
 	{
 		typeof(Float2),
-		typeof(Point2D2),
-		typeof(Vector33),
-		typeof(Vector32),
+		typeof(Double2),
+		typeof(FloatVector3),
+		typeof(Vector3D),
 		typeof(Vector4),
 		typeof(Vector4D),
 		typeof(AngleMath)

@@ -3,13 +3,13 @@ using System.Collections.Generic;
 
 internal sealed class DiagramShape
 {
-    private BoundingBox4 line;
+    private Bounds2D line;
     private Frame frame;
     private Fill fill;
     private FitType stroke;
-    private Vector32 transform;
+    private Vector3D transform;
     private AffineTransform geometry;
-    internal Point2D2 origin;
+    internal Double2 origin;
     internal double offsetY;
     internal double offsetX;
     internal bool lineChanged;
@@ -20,7 +20,7 @@ internal sealed class DiagramShape
     internal bool geometryChanged;
     private string title;
     private Mode mode;
-    private Point2D2 anchor;
+    private Double2 anchor;
     private Func<string, bool, bool> predicate;
     private bool enabled;
     private double scaleX;
@@ -54,7 +54,7 @@ internal sealed class DiagramShape
         SetMode(Mode.Default);
         SetEditable(true);
         SetOpacity(50d);
-        SetAnchor(Point2D2.Zero());
+        SetAnchor(Double2.Zero());
         SetEnabled(false);
         SetZoom(1d);
     }
@@ -79,12 +79,12 @@ internal sealed class DiagramShape
         tags = value;
     }
 
-    public BoundingBox4 GetLine()
+    public Bounds2D GetLine()
     {
         return line;
     }
 
-    public void SetLine(BoundingBox4 value)
+    public void SetLine(Bounds2D value)
     {
         line = value;
         lineChanged = true;
@@ -136,12 +136,12 @@ internal sealed class DiagramShape
         mode = value;
     }
 
-    public Point2D2 GetAnchor()
+    public Double2 GetAnchor()
     {
         return anchor;
     }
 
-    public void SetAnchor(Point2D2 value)
+    public void SetAnchor(Double2 value)
     {
         anchor = value;
     }
@@ -167,7 +167,7 @@ internal sealed class DiagramShape
     }
 
     /// <summary>
-    /// Returns the AffineTransform set by SetGeometry, not the Vector32 set by SetTransform.
+    /// Returns the AffineTransform set by SetGeometry, not the Vector3D set by SetTransform.
     /// </summary>
     public AffineTransform GetTransform()
     {
@@ -314,14 +314,14 @@ internal sealed class DiagramShape
     }
 
     /// <summary>
-    /// Returns the Vector32 set by SetTransform, not the origin point field.
+    /// Returns the Vector3D set by SetTransform, not the origin point field.
     /// </summary>
-    public Vector32 GetOrigin()
+    public Vector3D GetOrigin()
     {
         return transform;
     }
 
-    public void SetTransform(Vector32 value)
+    public void SetTransform(Vector3D value)
     {
         transform = value;
         transformChanged = true;
@@ -331,16 +331,16 @@ internal sealed class DiagramShape
     /// Builds the box from origin and offsets, e.g. origin (1,2) with offsets 3 and 4 gives
     /// (1,2)-(4,6).
     /// </summary>
-    public BoundingBox4 ComputeLine()
+    public Bounds2D ComputeLine()
     {
-        return new BoundingBox4(origin, new Point2D2(origin.X + offsetX, origin.Y + offsetY));
+        return new Bounds2D(origin, new Double2(origin.X + offsetX, origin.Y + offsetY));
     }
 
     /// <summary>
     /// The reverse of ComputeLine: keeps the box minimum and size, locks the shape and raises
     /// originChanged but not lineChanged.
     /// </summary>
-    public void LoadLine(BoundingBox4 box)
+    public void LoadLine(Bounds2D box)
     {
         SetLocked(true);
         origin = box.Min;
@@ -358,7 +358,7 @@ internal sealed class DiagramShape
     /// The arguments take the Y offset before the X offset; the shape is locked and snapping is
     /// turned off.
     /// </summary>
-    public void MoveTo(Point2D2 point, double newOffsetY, double newOffsetX)
+    public void MoveTo(Double2 point, double newOffsetY, double newOffsetX)
     {
         SetLocked(true);
         origin = point;
@@ -371,7 +371,7 @@ internal sealed class DiagramShape
     /// <summary>
     /// The same as MoveTo, except that snapping is turned on.
     /// </summary>
-    public void MoveToWithSnap(Point2D2 point, double newOffsetY, double newOffsetX)
+    public void MoveToWithSnap(Double2 point, double newOffsetY, double newOffsetX)
     {
         SetLocked(true);
         origin = point;

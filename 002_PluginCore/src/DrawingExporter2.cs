@@ -146,8 +146,8 @@ internal sealed class DrawingExporter2
 
             XYZ cPoint1 = gr.Curve.GetEndPoint(0);
             XYZ cPoint2 = gr.Curve.GetEndPoint(1);
-            Point2D2 localPoint1 = drawing.ToLocalPoint(new Vector32(cPoint1.X, cPoint1.Y, cPoint1.Z));
-            Point2D2 localPoint2 = drawing.ToLocalPoint(new Vector32(cPoint2.X, cPoint2.Y, cPoint2.Z));
+            Double2 localPoint1 = drawing.ToLocalPoint(new Vector3D(cPoint1.X, cPoint1.Y, cPoint1.Z));
+            Double2 localPoint2 = drawing.ToLocalPoint(new Vector3D(cPoint2.X, cPoint2.Y, cPoint2.Z));
             string start = localPoint1.X.ToString(StringResolver.Decode(344089644), CultureInfo.InvariantCulture)
                 + StringResolver.Decode(344073742) + localPoint1.Y.ToString(StringResolver.Decode(344089644), CultureInfo.InvariantCulture);
             string end = localPoint2.X.ToString(StringResolver.Decode(344089644), CultureInfo.InvariantCulture)
@@ -237,8 +237,8 @@ internal sealed class DrawingExporter2
                 // Labels sit at the centre of the view-specific bounding box. On sheets they are
                 // reprojected through the matching viewport item when one exists.
                 XYZ center = (box.Min + box.Max) * 0.5;
-                Vector32 point = new Vector32(center.X, center.Y, center.Z);
-                Point2D2 localPoint = drawing.ToLocalPoint(point);
+                Vector3D point = new Vector3D(center.X, center.Y, center.Z);
+                Double2 localPoint = drawing.ToLocalPoint(point);
 
                 ShapeContainer container = drawing as ShapeContainer;
                 if (container != null && container.Items != null)
@@ -263,7 +263,7 @@ internal sealed class DrawingExporter2
         }
     }
 
-    public static CommandTitles ExportInstanceCurves(Document doc, string exportFolder, ElementIndexMap indexMap, View view, Vector32 offset, out int failureCount)
+    public static CommandTitles ExportInstanceCurves(Document doc, string exportFolder, ElementIndexMap indexMap, View view, Vector3D offset, out int failureCount)
     {
         failureCount = 0;
 
@@ -342,7 +342,7 @@ internal sealed class DrawingExporter2
                 instanceXml.Add(new XAttribute(StringResolver.Decode(344089344), height.ToString(StringResolver.Decode(344089644), UnitConversion.NumberFormat)));
 
                 Transform transform = instance.GetTransform();
-                Point2D2 shift = new Point2D2(offset.Z, offset.X);
+                Double2 shift = new Double2(offset.Z, offset.X);
 
                 XElement shapes = new XElement(StringResolver.Decode(344089392));
                 foreach (Curve curve in curveSet.Curves)
@@ -383,7 +383,7 @@ internal sealed class DrawingExporter2
         return new CommandTitles(fileName);
     }
 
-    private static ArcShape CreateArc(Arc arc, Transform transform, Point2D2 shift)
+    private static ArcShape CreateArc(Arc arc, Transform transform, Double2 shift)
     {
         XYZ center = arc.Center;
         XYZ start = arc.GetEndPoint(0);
@@ -401,16 +401,16 @@ internal sealed class DrawingExporter2
         end = UnitConversion.FeetToMeters(transform.OfPoint(end));
         center = UnitConversion.FeetToMeters(transform.OfPoint(center));
 
-        Point2D2 centerPoint = new Point2D2(center.X, center.Y) + shift;
-        Point2D2 startPoint = new Point2D2(start.X, start.Y) + shift;
-        Point2D2 endPoint = new Point2D2(end.X, end.Y) + shift;
+        Double2 centerPoint = new Double2(center.X, center.Y) + shift;
+        Double2 startPoint = new Double2(start.X, start.Y) + shift;
+        Double2 endPoint = new Double2(end.X, end.Y) + shift;
 
         // Converts to the output frame by (x,y) to (y,-x), a quarter turn clockwise. CreateLine
         // uses the same mapping and the two must stay in step.
-        return new ArcShape(new Point2D2(startPoint.Y, -startPoint.X), new Point2D2(endPoint.Y, -endPoint.X), new Point2D2(centerPoint.Y, -centerPoint.X), 0, 0, null);
+        return new ArcShape(new Double2(startPoint.Y, -startPoint.X), new Double2(endPoint.Y, -endPoint.X), new Double2(centerPoint.Y, -centerPoint.X), 0, 0, null);
     }
 
-    private static LineSegment2 CreateLine(Line line, Transform transform, Point2D2 shift)
+    private static LineShape CreateLine(Line line, Transform transform, Double2 shift)
     {
         XYZ start = line.GetEndPoint(0);
         XYZ end = line.GetEndPoint(1);
@@ -418,13 +418,13 @@ internal sealed class DrawingExporter2
         start = UnitConversion.FeetToMeters(transform.OfPoint(start));
         end = UnitConversion.FeetToMeters(transform.OfPoint(end));
 
-        Point2D2 startPoint = new Point2D2(start.X, start.Y) + shift;
-        Point2D2 endPoint = new Point2D2(end.X, end.Y) + shift;
+        Double2 startPoint = new Double2(start.X, start.Y) + shift;
+        Double2 endPoint = new Double2(end.X, end.Y) + shift;
 
-        return new LineSegment2(new Point2D2(startPoint.Y, -startPoint.X), new Point2D2(endPoint.Y, -endPoint.X), 0, 0, null);
+        return new LineShape(new Double2(startPoint.Y, -startPoint.X), new Double2(endPoint.Y, -endPoint.X), 0, 0, null);
     }
 
-    private static DescriptorItem ExportGrids(Document doc, string exportFolder, byte[] salt, Vector32 offset)
+    private static DescriptorItem ExportGrids(Document doc, string exportFolder, byte[] salt, Vector3D offset)
     {
         List<IGrouping<string, Grid>> gridGroups = new FilteredElementCollector(doc)
             .OfClass(typeof(Grid))
@@ -455,7 +455,7 @@ internal sealed class DrawingExporter2
         return result;
     }
 
-    private static XElement CreateGridsElement(Document doc, IEnumerable<IGrouping<string, Grid>> gridGroups, IList<Level> levels, byte[] salt, Vector32 offset)
+    private static XElement CreateGridsElement(Document doc, IEnumerable<IGrouping<string, Grid>> gridGroups, IList<Level> levels, byte[] salt, Vector3D offset)
     {
         XElement result = new XElement(StringResolver.Decode(344089812));
 
@@ -1033,12 +1033,12 @@ internal sealed class DrawingExporter2
             if (view.GenLevel != null && planHeight.HasValue)
                 planHeight = UnitConversion.FeetToMeters(planHeight.Value) + UnitConversion.FeetToMeters(view.GenLevel.ProjectElevation);
 
-            BoundingBox4 box = new BoundingBox4(new Point2D2(bounds.Min.U, bounds.Min.V), new Point2D2(bounds.Max.U, bounds.Max.V));
+            Bounds2D box = new Bounds2D(new Double2(bounds.Min.U, bounds.Min.V), new Double2(bounds.Max.U, bounds.Max.V));
             // Reorders to (Y, height, X) for the drawing frame. Plans use the cut-plane height
             // when it is available.
-            Vector32 position = new Vector32(origin.Y, planHeight.HasValue ? planHeight.Value : origin.Z, origin.X);
-            Vector32 axisX = new Vector32(view.RightDirection.Y, view.RightDirection.Z, view.RightDirection.X);
-            Vector32 axisY = new Vector32(view.UpDirection.Y, view.UpDirection.Z, view.UpDirection.X);
+            Vector3D position = new Vector3D(origin.Y, planHeight.HasValue ? planHeight.Value : origin.Z, origin.X);
+            Vector3D axisX = new Vector3D(view.RightDirection.Y, view.RightDirection.Z, view.RightDirection.X);
+            Vector3D axisY = new Vector3D(view.UpDirection.Y, view.UpDirection.Z, view.UpDirection.X);
             double? levelElevation = view.GenLevel != null ? new double?(UnitConversion.FeetToMeters(view.GenLevel.ProjectElevation)) : null;
 
             MapAnnotation drawing = new MapAnnotation(filename, view.UniqueId, box, position, axisX, axisY, levelElevation);
@@ -1375,36 +1375,36 @@ internal sealed class DrawingExporter2
                 // Turns a bounding-volume XML string into an axis-aligned box. Padding is applied
                 // on both sides, so 20 adds 40 to each dimension. This throws if the root name or
                 // attributes do not match.
-                Func<string, double, BoundingBox3> parseBounds = (volume, padding) =>
+                Func<string, double, Bounds3D> parseBounds = (volume, padding) =>
                 {
                     XElement volumeXml = XElement.Parse(volume);
                     if (volumeXml.Name.LocalName.ToLower() != StringResolver.Decode(344066952))
                         throw new Exception(StringResolver.Decode(344067006) + volume);
 
-                    Vector32 center = Vector32.Parse(volumeXml.Attribute(StringResolver.Decode(344067034)).Value);
-                    Vector32 size = Vector32.Parse(volumeXml.Attribute(StringResolver.Decode(344067013)).Value) + new Vector32(padding * 2d, padding * 2d, padding * 2d);
+                    Vector3D center = Vector3D.Parse(volumeXml.Attribute(StringResolver.Decode(344067034)).Value);
+                    Vector3D size = Vector3D.Parse(volumeXml.Attribute(StringResolver.Decode(344067013)).Value) + new Vector3D(padding * 2d, padding * 2d, padding * 2d);
                     AngleMath turn = AngleMath.ToFeet(double.Parse(volumeXml.Attribute(StringResolver.Decode(344067058)).Value, CultureInfo.InvariantCulture));
 
                     // Only four corners are expanded, and two of them have Y at 0. This is enough
                     // to cover the full X/Z extent under rotation about the vertical axis, and Y
                     // spans -size.Y to +size.Y after halving.
-                    Vector32[] corners = new Vector32[]
+                    Vector3D[] corners = new Vector3D[]
                     {
-                        new Vector32(-size.X, -size.Y, -size.Z),
-                        new Vector32(-size.X, size.Y, size.Z),
-                        new Vector32(size.X, 0d, -size.Z),
-                        new Vector32(size.X, 0d, size.Z)
+                        new Vector3D(-size.X, -size.Y, -size.Z),
+                        new Vector3D(-size.X, size.Y, size.Z),
+                        new Vector3D(size.X, 0d, -size.Z),
+                        new Vector3D(size.X, 0d, size.Z)
                     };
 
-                    BoundingBox3 bounds = new BoundingBox3();
-                    foreach (Vector32 corner in corners)
+                    Bounds3D bounds = new Bounds3D();
+                    foreach (Vector3D corner in corners)
                         bounds.Expand(center + turn.Apply(corner * 0.5));
                     return bounds;
                 };
 
                 // Only this model's own volume gets 20 units of padding. The other models are
                 // parsed without padding, so a near miss still counts as an overlap.
-                BoundingBox3 modelBounds = parseBounds(description, 20d);
+                Bounds3D modelBounds = parseBounds(description, 20d);
                 ErrorLogger.GetInstance().Log(StringResolver.Decode(344068459), null, false, true);
 
                 int overlapping = 0;
@@ -1418,7 +1418,7 @@ internal sealed class DrawingExporter2
                     {
                         try
                         {
-                            BoundingBox3 otherBounds = parseBounds(buildingModel.MainUpload.BoundingVolume, 0d);
+                            Bounds3D otherBounds = parseBounds(buildingModel.MainUpload.BoundingVolume, 0d);
                             if (modelBounds.Overlaps(otherBounds))
                                 overlapping++;
                             else
@@ -1501,9 +1501,9 @@ internal sealed class DrawingExporter2
         /// points. With no points the size is forced to zero, but the angle and centre still come
         /// from the loop.
         /// </summary>
-        private static void ComputeBoundingVolume(List<XYZ> points, Vector32 offset, double padding, Vector32 position, double rotation, out string localVolume, out string worldVolume)
+        private static void ComputeBoundingVolume(List<XYZ> points, Vector3D offset, double padding, Vector3D position, double rotation, out string localVolume, out string worldVolume)
         {
-            Vector32 center = default(Vector32);
+            Vector3D center = default(Vector3D);
             double bestAngle = 0d;
             double bestWidth = double.MaxValue;
             double bestDepth = double.MaxValue;
@@ -1512,12 +1512,12 @@ internal sealed class DrawingExporter2
             for (float angle = 0f; angle < Math.PI / 2; angle += 0.1f)
             {
                 AngleMath turn = AngleMath.ToFeet(-angle);
-                Point2D2 min = new Point2D2(double.MaxValue, double.MaxValue);
-                Point2D2 max = new Point2D2(double.MinValue, double.MinValue);
+                Double2 min = new Double2(double.MaxValue, double.MaxValue);
+                Double2 max = new Double2(double.MinValue, double.MinValue);
 
                 foreach (XYZ point in points)
                 {
-                    Vector32 turned = turn.Apply(new Vector32(point.X, point.Y, point.Z));
+                    Vector3D turned = turn.Apply(new Vector3D(point.X, point.Y, point.Z));
                     if (turned.X < min.X)
                         min.X = turned.X;
                     if (turned.Z < min.Y)
@@ -1539,7 +1539,7 @@ internal sealed class DrawingExporter2
                     bestAngle = angle;
                     // The box centre is found in the turned frame and turned back by +angle to
                     // bring it into model coordinates.
-                    center = AngleMath.ToFeet(angle).Apply(new Vector32((min.X + max.X) / 2d, 0d, (min.Y + max.Y) / 2d));
+                    center = AngleMath.ToFeet(angle).Apply(new Vector3D((min.X + max.X) / 2d, 0d, (min.Y + max.Y) / 2d));
                 }
             }
 
@@ -1554,25 +1554,25 @@ internal sealed class DrawingExporter2
             }
             center.Y = (maxY + minY) / 2d;
 
-            Vector32 size;
+            Vector3D size;
             // Keeps size.X as the longer side. When depth is longer, the sides swap and the angle
             // gains a quarter turn (1.5707964f is pi/2 as a float), so the box still describes the
             // same footprint.
             if (bestWidth >= bestDepth)
             {
-                size = new Vector32(bestWidth, maxY - minY, bestDepth);
+                size = new Vector3D(bestWidth, maxY - minY, bestDepth);
             }
             else
             {
-                size = new Vector32(bestDepth, maxY - minY, bestWidth);
+                size = new Vector3D(bestDepth, maxY - minY, bestWidth);
                 bestAngle += 1.5707964f;
             }
 
             // Padding is added once per axis, not once per side. For example, 10 x 3 x 4 with
             // padding 0.5 becomes 10.5 x 3.5 x 4.5.
-            size += new Vector32(padding, padding, padding);
+            size += new Vector3D(padding, padding, padding);
             if (points.Count == 0)
-                size = Vector32.Zero();
+                size = Vector3D.Zero();
 
             // The local volume is written before rotation and position are applied. The world
             // volume below reuses the same size and adds the model placement.
@@ -1596,7 +1596,7 @@ internal sealed class DrawingExporter2
             return builder.ToString();
         }
 
-        private void ExportDrawing(PluginWeb_File file, ExportPackage package, UploadSession session, JoinedText parameterNames, byte[] salt, Vector32 position, double rotation, List<DrawingInfo> drawings, ref string hash)
+        private void ExportDrawing(PluginWeb_File file, ExportPackage package, UploadSession session, JoinedText parameterNames, byte[] salt, Vector3D position, double rotation, List<DrawingInfo> drawings, ref string hash)
         {
             // Rotation is applied after translation by position, so it is used to map drawing
             // origins into site coordinates.
@@ -1626,7 +1626,7 @@ internal sealed class DrawingExporter2
             // drawing.Path is the file name returned by the exporter, and it is resolved inside
             // the output folder.
             string archivePath = package.OutputDirectory + StringResolver.Decode(344073795) + drawing.Path;
-            List<DrawingLoader.Page2> pages = DrawingLoader.LoadPagesWithOptions(archivePath, false, true, true, true, true, loadOptions, false, true);
+            List<DrawingLoader.Page> pages = DrawingLoader.LoadPagesWithOptions(archivePath, false, true, true, true, true, loadOptions, false, true);
             // Only the first page is used. This assumes the loader returns at least one page.
             List<DrawingLoader.PageLink> links = pages[0].PageLinks;
             List<SheetElement> entities = pages[0].Entities;
@@ -1676,12 +1676,12 @@ internal sealed class DrawingExporter2
             // The drawing is skipped when it has zero width (under 1e-9) or, for sheets, when its
             // content lies wholly outside the sheet outline. Skipped drawings are recorded so that
             // ExportDrawingFile returns early.
-            BoundingBox4 bounds = DrawingLoader.ComputeBounds(entities, false, false);
+            Bounds2D bounds = DrawingLoader.ComputeBounds(entities, false, false);
             bool outsideSheet = false;
             if (sheet != null)
             {
                 BoundingBoxUV sheetOutline = UnitConversion.FeetToMeters(sheet.Outline);
-                BoundingBox4 sheetBounds = new BoundingBox4(new Point2D2(sheetOutline.Min.U, sheetOutline.Min.V), new Point2D2(sheetOutline.Max.U, sheetOutline.Max.V));
+                Bounds2D sheetBounds = new Bounds2D(new Double2(sheetOutline.Min.U, sheetOutline.Min.V), new Double2(sheetOutline.Max.U, sheetOutline.Max.V));
                 outsideSheet = !bounds.Intersects(sheetBounds);
             }
 
@@ -1720,9 +1720,9 @@ internal sealed class DrawingExporter2
                     {
                         ShapeContainer container = (ShapeContainer)drawing;
                         DiagramShape shape = new DiagramShape();
-                        BoundingBox4 box = new BoundingBox4();
-                        box.Min = new Point2D2(container.Owner.Min.X, container.Owner.Min.Y);
-                        box.Max = new Point2D2(container.Owner.Max.X, container.Owner.Max.Y);
+                        Bounds2D box = new Bounds2D();
+                        box.Min = new Double2(container.Owner.Min.X, container.Owner.Min.Y);
+                        box.Max = new Double2(container.Owner.Max.X, container.Owner.Max.Y);
                         shape.SetLine(box);
                         shape.SetStroke(FitType.Bounds);
                         shape.SetFlag(DetailLevel.Fine);
@@ -1732,7 +1732,7 @@ internal sealed class DrawingExporter2
                     else
                     {
                         DiagramShape shape = new DiagramShape();
-                        shape.SetLine(new BoundingBox4(Point2D2.Zero(), Point2D2.Zero()));
+                        shape.SetLine(new Bounds2D(Double2.Zero(), Double2.Zero()));
                         shape.SetStroke(FitType.Page);
                         shape.SetFlag(DetailLevel.Fine);
                         shape.SetEnabled(true);
@@ -1853,9 +1853,9 @@ internal sealed class DrawingExporter2
                 }
 
                 AngleMath turn = AngleMath.ToFeet(rotation);
-                Vector32 origin = placement.Apply(drawing.Origin);
-                Vector32 axisX = turn.Apply(drawing.AxisX);
-                Vector32 axisY = turn.Apply(drawing.AxisY);
+                Vector3D origin = placement.Apply(drawing.Origin);
+                Vector3D axisX = turn.Apply(drawing.AxisX);
+                Vector3D axisY = turn.Apply(drawing.AxisY);
 
                 DrawingInfo info = new DrawingInfo { ExternalID = file.ExternalID, Name = drawing.Title };
                 // NaN marks a drawing with no level elevation. Otherwise the elevation is shifted
@@ -2261,10 +2261,10 @@ internal sealed class DrawingExporter2
 
             return new ShapeContainer(filename,
                 sheet.UniqueId,
-                new BoundingBox4(new Point2D2(bb.Min.U, bb.Min.V), new Point2D2(bb.Max.U, bb.Max.V)),
-                new Vector32(origin.X, origin.Y, origin.Z),
-                new Vector32(right.X, right.Y, right.Z),
-                new Vector32(up.X, up.Y, up.Z),
+                new Bounds2D(new Double2(bb.Min.U, bb.Min.V), new Double2(bb.Max.U, bb.Max.V)),
+                new Vector3D(origin.X, origin.Y, origin.Z),
+                new Vector3D(right.X, right.Y, right.Z),
+                new Vector3D(up.X, up.Y, up.Z),
                 planHeight,
                 TextSanitizer.Sanitize(sheet.SheetNumber, StringResolver.Decode(344074151)))
             {
@@ -2282,11 +2282,11 @@ internal sealed class DrawingExporter2
             item.Id = placement.View.UniqueId;
             item.Label = placement.View.Name;
             item.IsFlagged = placement.IsPlaced;
-            item.StartPoint = new Point2D2(placement.MinUV.U, placement.MinUV.V);
-            item.EndPoint = new Point2D2(placement.MaxUV.U, placement.MaxUV.V);
-            item.Origin = new Vector32(placement.Origin.X, placement.Origin.Y, placement.Origin.Z);
-            item.AxisX = new Vector32(placement.RightAxis.X, placement.RightAxis.Y, placement.RightAxis.Z);
-            item.AxisY = new Vector32(placement.UpAxis.X, placement.UpAxis.Y, placement.UpAxis.Z);
+            item.StartPoint = new Double2(placement.MinUV.U, placement.MinUV.V);
+            item.EndPoint = new Double2(placement.MaxUV.U, placement.MaxUV.V);
+            item.Origin = new Vector3D(placement.Origin.X, placement.Origin.Y, placement.Origin.Z);
+            item.AxisX = new Vector3D(placement.RightAxis.X, placement.RightAxis.Y, placement.RightAxis.Z);
+            item.AxisY = new Vector3D(placement.UpAxis.X, placement.UpAxis.Y, placement.UpAxis.Z);
             return item;
         }
 

@@ -34,11 +34,11 @@ public struct Float2
     }
 
     /// <summary>
-    /// Initialize the vector from the double values of a <see cref="Point2D2"/>.
+    /// Initialize the vector from the double values of a <see cref="Double2"/>.
     /// </summary>
     /// <param name="vector">The value to construct this vector from.</param>
     [Obsolete("Use Double2.ToFloat2 instead to be more explicit", false)]
-    public Float2(Point2D2 vector)
+    public Float2(Double2 vector)
     {
         // The double components are narrowed to float, losing precision beyond float range and
         // digits.
@@ -55,10 +55,10 @@ public struct Float2
         return new Float2(0.0f, 0.0f);
     }
 
-    public Point2D2 ToDouble2()
+    public Double2 ToDouble2()
     {
         // The float components widen to double exactly.
-        return new Point2D2(this.X, this.Y);
+        return new Double2(this.X, this.Y);
     }
 
     /// <summary>
@@ -136,74 +136,74 @@ public struct Float2
     }
 
     [ContractMarker]
-    public Vector33 XXY
+    public FloatVector3 XXY
     {
         get
         {
-            return new Vector33(this.X, this.X, this.Y);
+            return new FloatVector3(this.X, this.X, this.Y);
         }
     }
 
     [ContractMarker]
-    public Vector33 XYX
+    public FloatVector3 XYX
     {
         get
         {
-            return new Vector33(this.X, this.Y, this.X);
+            return new FloatVector3(this.X, this.Y, this.X);
         }
     }
 
     [ContractMarker]
-    public Vector33 YXX
+    public FloatVector3 YXX
     {
         get
         {
-            return new Vector33(this.Y, this.X, this.X);
+            return new FloatVector3(this.Y, this.X, this.X);
         }
     }
 
     [ContractMarker]
-    public Vector33 YYX
+    public FloatVector3 YYX
     {
         get
         {
-            return new Vector33(this.Y, this.Y, this.X);
+            return new FloatVector3(this.Y, this.Y, this.X);
         }
     }
 
     [ContractMarker]
-    public Vector33 YXY
+    public FloatVector3 YXY
     {
         get
         {
-            return new Vector33(this.Y, this.X, this.Y);
+            return new FloatVector3(this.Y, this.X, this.Y);
         }
     }
 
     [ContractMarker]
-    public Vector33 XYY
+    public FloatVector3 XYY
     {
         get
         {
-            return new Vector33(this.X, this.Y, this.Y);
+            return new FloatVector3(this.X, this.Y, this.Y);
         }
     }
 
     [ContractMarker]
-    public Vector33 XXX
+    public FloatVector3 XXX
     {
         get
         {
-            return new Vector33(this.X, this.X, this.X);
+            return new FloatVector3(this.X, this.X, this.X);
         }
     }
 
     [ContractMarker]
-    public Vector33 YYY
+    public FloatVector3 YYY
     {
         get
         {
-            return new Vector33(this.Y, this.Y, this.Y);
+            return new FloatVector3(this.Y, this.Y, this.Y);
         }
     }
 
@@ -560,7 +560,7 @@ internal sealed class TaggedValue : FileNode
         return StringResolver.Decode(344093646);
     }
 
-    public override XElement ToXml(Vector32 value)
+    public override XElement ToXml(Vector3D value)
     {
         XElement result = base.ToXml(value);
         // The node's own integer is written as an extra attribute. It is separate from the ToXml

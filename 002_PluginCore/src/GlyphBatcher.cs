@@ -24,7 +24,7 @@ internal sealed class GlyphBatcher
 		}
 	}
 
-	internal static List<LookupTable> BuildRenderBatches(List<KeyValuePair<Glyph, int>> glyphs, Dictionary<Glyph, List<List<uint>>> lines, List<int> styleLimits, bool monochrome, Vector33 background, bool darkMode, Func<int, Vector33, bool, uint> resolveColor, Dictionary<string, IIndexedTable> tables, Dictionary<string, GlyphShape> shapes, Point2D2 origin, out BoundingBox4 bounds)
+	internal static List<LookupTable> BuildRenderBatches(List<KeyValuePair<Glyph, int>> glyphs, Dictionary<Glyph, List<List<uint>>> lines, List<int> styleLimits, bool monochrome, FloatVector3 background, bool darkMode, Func<int, FloatVector3, bool, uint> resolveColor, Dictionary<string, IIndexedTable> tables, Dictionary<string, GlyphShape> shapes, Double2 origin, out Bounds2D bounds)
 	{
 		BatchBuilder builder = new BatchBuilder();
 		builder.KeyIndices = new Dictionary<RotatedPoint, uint>();
@@ -33,7 +33,7 @@ internal sealed class GlyphBatcher
 		builder.Batches = new List<LookupTable>();
 		Action add = builder.FlushBatch;
 		int styleIndex = 0;
-		bounds = new BoundingBox4();
+		bounds = new Bounds2D();
 		// Glyphs are walked from last to first, so the style index only moves forward when the
 		// ints seen in that order fall below successive styleLimits entries.
 		for (int num2 = glyphs.Count - 1; num2 >= 0; num2--)
@@ -73,7 +73,7 @@ internal sealed class GlyphBatcher
 			for (int i = 0; i < value.Count; i++)
 			{
 				List<uint> list = value[i];
-				BoundingBox4 lineBounds = MeasureLine(table, list, key.Scale);
+				Bounds2D lineBounds = MeasureLine(table, list, key.Scale);
 				// Lines are centred vertically around the position; with 3 lines, line 0 shifts by
 				// +1, line 1 by 0 and line 2 by -1 times the table total, before rotation and
 				// scaling.
@@ -116,15 +116,15 @@ internal sealed class GlyphBatcher
 					}
 					// All four transformed corners go into the bounds because rotation can make
 					// any corner an extreme.
-					Vector32 corner = m.Transform(new Vector32(value2.Model.Outline.Min.X, value2.Model.Outline.Min.Y, 0.0));
+					Vector3D corner = m.Transform(new Vector3D(value2.Model.Outline.Min.X, value2.Model.Outline.Min.Y, 0.0));
 					bounds.ExpandToInclude(corner.X + key.Position.X, corner.Y + key.Position.Y);
-					corner = m.Transform(new Vector32(value2.Model.Outline.Max.X, value2.Model.Outline.Max.Y, 0.0));
+					corner = m.Transform(new Vector3D(value2.Model.Outline.Max.X, value2.Model.Outline.Max.Y, 0.0));
 					bounds.ExpandToInclude(corner.X + key.Position.X, corner.Y + key.Position.Y);
-					corner = m.Transform(new Vector32(value2.Model.Outline.Min.X, value2.Model.Outline.Max.Y, 0.0));
+					corner = m.Transform(new Vector3D(value2.Model.Outline.Min.X, value2.Model.Outline.Max.Y, 0.0));
 					bounds.ExpandToInclude(corner.X + key.Position.X, corner.Y + key.Position.Y);
-					corner = m.Transform(new Vector32(value2.Model.Outline.Max.X, value2.Model.Outline.Min.Y, 0.0));
+					corner = m.Transform(new Vector3D(value2.Model.Outline.Max.X, value2.Model.Outline.Min.Y, 0.0));
 					bounds.ExpandToInclude(corner.X + key.Position.X, corner.Y + key.Position.Y);
-					Vector32 anchor = m.Transform(new Vector32(value2.Model.Outline.Min.X, value2.Model.Outline.Min.Y, 0.0));
+					Vector3D anchor = m.Transform(new Vector3D(value2.Model.Outline.Min.X, value2.Model.Outline.Min.Y, 0.0));
 					RotatedPoint key3 = new RotatedPoint((uint)styleIndex, color, num3, key.Rotation, false);
 					// Positions are stored relative to origin as floats, which keeps magnitudes
 					// small for single precision.
@@ -144,33 +144,33 @@ internal sealed class GlyphBatcher
 	/// Produces four line segments per placed character, listed as eight points in pairs, tracing
 	/// its outline box.
 	/// </summary>
-	internal static List<Point2D2> BuildGlyphQuads(Dictionary<string, PathBuilder> paths, Dictionary<string, List<Vector32>> positions, Glyph glyph)
+	internal static List<Double2> BuildGlyphQuads(Dictionary<string, PathBuilder> paths, Dictionary<string, List<Vector3D>> positions, Glyph glyph)
 	{
-		List<Point2D2> list = new List<Point2D2>();
+		List<Double2> list = new List<Double2>();
 		float num = (float)glyph.Size * 1.15f;
 		AngleMath m = AngleMath.Rotate(glyph.Rotation) * AngleMath.Scale(num, num, num);
-		foreach (KeyValuePair<string, List<Vector32>> item2 in positions)
+		foreach (KeyValuePair<string, List<Vector3D>> item2 in positions)
 		{
 			if (!paths.TryGetValue(item2.Key, out var value))
 			{
 				throw new Exception(StringResolver.Decode(344107539));
 			}
-			foreach (Vector32 item in item2.Value)
+			foreach (Vector3D item in item2.Value)
 			{
-				Vector32 corner = m.Transform(new Vector32(value.Model.Outline.Min.X, value.Model.Outline.Min.Y, 0.0));
-				Point2D2 item3 = corner.XY;
-				corner = m.Transform(new Vector32(value.Model.Outline.Max.X, value.Model.Outline.Min.Y, 0.0));
-				Point2D2 item4 = corner.XY;
+				Vector3D corner = m.Transform(new Vector3D(value.Model.Outline.Min.X, value.Model.Outline.Min.Y, 0.0));
+				Double2 item3 = corner.XY;
+				corner = m.Transform(new Vector3D(value.Model.Outline.Max.X, value.Model.Outline.Min.Y, 0.0));
+				Double2 item4 = corner.XY;
 				// The top edge is raised by the shape depth, so the quad covers more than the
 				// outline height alone.
-				corner = m.Transform(new Vector32(value.Model.Outline.Min.X, value.Model.Outline.Max.Y + value.Model.Depth, 0.0));
-				Point2D2 item5 = corner.XY;
-				corner = m.Transform(new Vector32(value.Model.Outline.Max.X, value.Model.Outline.Max.Y + value.Model.Depth, 0.0));
-				Point2D2 item6 = corner.XY;
-				Vector32 anchor = m.Transform(new Vector32(value.Model.Outline.Min.X, value.Model.Outline.Min.Y, 0.0));
+				corner = m.Transform(new Vector3D(value.Model.Outline.Min.X, value.Model.Outline.Max.Y + value.Model.Depth, 0.0));
+				Double2 item5 = corner.XY;
+				corner = m.Transform(new Vector3D(value.Model.Outline.Max.X, value.Model.Outline.Max.Y + value.Model.Depth, 0.0));
+				Double2 item6 = corner.XY;
+				Vector3D anchor = m.Transform(new Vector3D(value.Model.Outline.Min.X, value.Model.Outline.Min.Y, 0.0));
 				// Each stored anchor is the transformed bottom-left corner, so subtracting the
 				// same corner here turns the quad corners back into positions around that anchor.
-				Vector32 offset = item - anchor;
+				Vector3D offset = item - anchor;
 				item3 = glyph.Position + offset.XY + item3;
 				item4 = glyph.Position + offset.XY + item4;
 				item5 = glyph.Position + offset.XY + item5;
@@ -217,10 +217,10 @@ internal sealed class GlyphBatcher
 	/// key instead of building batches; a glyph with no offsets returns an empty map with empty
 	/// bounds.
 	/// </summary>
-	internal static Dictionary<string, List<Vector32>> BuildGlyphPositions(Glyph glyph, Dictionary<string, IIndexedTable> tables, NameIndex index, out BoundingBox4 bounds)
+	internal static Dictionary<string, List<Vector3D>> BuildGlyphPositions(Glyph glyph, Dictionary<string, IIndexedTable> tables, NameIndex index, out Bounds2D bounds)
 	{
-		Dictionary<string, List<Vector32>> dictionary = new Dictionary<string, List<Vector32>>();
-		bounds = new BoundingBox4();
+		Dictionary<string, List<Vector3D>> dictionary = new Dictionary<string, List<Vector3D>>();
+		bounds = new Bounds2D();
 		if (!index.Offsets.TryGetValue(glyph, out var value))
 		{
 			return dictionary;
@@ -231,7 +231,7 @@ internal sealed class GlyphBatcher
 		for (int i = 0; i < value.Count; i++)
 		{
 			List<uint> list = value[i];
-			BoundingBox4 lineBounds = MeasureLine(table, list, glyph.Scale);
+			Bounds2D lineBounds = MeasureLine(table, list, glyph.Scale);
 			AngleMath m = AngleMath.Translate(0.0, -((double)i - (double)value.Count * 0.5 + 0.5) * (double)table.GetTotal(), 0.0) * AngleMath.Rotate(glyph.Rotation) * AngleMath.Scale(num, num, num);
 			switch (glyph.Kind)
 			{
@@ -258,18 +258,18 @@ internal sealed class GlyphBatcher
 				{
 					continue;
 				}
-				Vector32 corner = m.Transform(new Vector32(value2.Outline.Min.X, value2.Outline.Min.Y, 0.0));
+				Vector3D corner = m.Transform(new Vector3D(value2.Outline.Min.X, value2.Outline.Min.Y, 0.0));
 				bounds.ExpandToInclude(corner.X + glyph.Position.X, corner.Y + glyph.Position.Y);
-				corner = m.Transform(new Vector32(value2.Outline.Max.X, value2.Outline.Max.Y, 0.0));
+				corner = m.Transform(new Vector3D(value2.Outline.Max.X, value2.Outline.Max.Y, 0.0));
 				bounds.ExpandToInclude(corner.X + glyph.Position.X, corner.Y + glyph.Position.Y);
-				corner = m.Transform(new Vector32(value2.Outline.Min.X, value2.Outline.Max.Y, 0.0));
+				corner = m.Transform(new Vector3D(value2.Outline.Min.X, value2.Outline.Max.Y, 0.0));
 				bounds.ExpandToInclude(corner.X + glyph.Position.X, corner.Y + glyph.Position.Y);
-				corner = m.Transform(new Vector32(value2.Outline.Max.X, value2.Outline.Min.Y, 0.0));
+				corner = m.Transform(new Vector3D(value2.Outline.Max.X, value2.Outline.Min.Y, 0.0));
 				bounds.ExpandToInclude(corner.X + glyph.Position.X, corner.Y + glyph.Position.Y);
-				Vector32 anchor = m.Transform(new Vector32(value2.Outline.Min.X, value2.Outline.Min.Y, 0.0));
+				Vector3D anchor = m.Transform(new Vector3D(value2.Outline.Min.X, value2.Outline.Min.Y, 0.0));
 				if (!dictionary.TryGetValue(text, out var value3))
 				{
-					value3 = new List<Vector32>();
+					value3 = new List<Vector3D>();
 					dictionary[text] = value3;
 				}
 				value3.Add(anchor);
@@ -298,24 +298,24 @@ internal sealed class GlyphBatcher
 	/// Measures in unscaled, unrotated line space: x is stretched by scale and y is not, matching
 	/// the horizontal advance used during layout.
 	/// </summary>
-	private static BoundingBox4 MeasureLine(IIndexedTable table, List<uint> codes, double scale)
+	private static Bounds2D MeasureLine(IIndexedTable table, List<uint> codes, double scale)
 	{
-		BoundingBox4 bounds = new BoundingBox4();
+		Bounds2D bounds = new Bounds2D();
 		double num = 0.0;
 		AngleMath m = AngleMath.Identity();
 		for (int i = 0; i < codes.Count; i++)
 		{
 			uint num2 = codes[i];
-			m = AngleMath.Translate(new Vector32(num, 0.0, 0.0)) * m;
+			m = AngleMath.Translate(new Vector3D(num, 0.0, 0.0)) * m;
 			if (i + 1 < codes.Count)
 			{
 				// The advance is cast through float here, which can differ slightly from the
 				// double advance used in layout.
 				num = (float)(scale * (double)table.GetValue(num2));
 			}
-			BoundingBox4 node = table.GetNode(num2);
-			Vector32 min = m.Transform(new Vector32(scale * node.Min.X, node.Min.Y, 0.0));
-			Vector32 max = m.Transform(new Vector32(scale * node.Max.X, node.Max.Y, 0.0));
+			Bounds2D node = table.GetNode(num2);
+			Vector3D min = m.Transform(new Vector3D(scale * node.Min.X, node.Min.Y, 0.0));
+			Vector3D max = m.Transform(new Vector3D(scale * node.Max.X, node.Max.Y, 0.0));
 			bounds.ExpandToInclude(min.X, min.Y);
 			bounds.ExpandToInclude(max.X, max.Y);
 		}

@@ -30,7 +30,7 @@ public sealed partial class ModelExporter
     /// caller gets a status rather than an exception. siteRestriction is always assigned, even on
     /// early failure paths.
     /// </summary>
-    private static ElementRequest BuildExportPackage(BoxUpload.UploadSession settings, List<XElement> exportStructureAbove, Vector32 projectOrigin, double rotation, Vector32 basePoint, string mainFileId, bool showUI, out SiteRestrictions siteRestriction, bool remakeModelIfOpen)
+    private static ElementRequest BuildExportPackage(BoxUpload.UploadSession settings, List<XElement> exportStructureAbove, Vector3D projectOrigin, double rotation, Vector3D basePoint, string mainFileId, bool showUI, out SiteRestrictions siteRestriction, bool remakeModelIfOpen)
     {
         AppPaths.CleanupStaleSessions();
         ErrorLogger.GetInstance().Log(StringTable.Get(-417512334), null, false, true);
@@ -179,25 +179,25 @@ public sealed partial class ModelExporter
                     // by padding on each side, so 2 * padding per axis. Corners are halved before
                     // rotation, so they lie at plus or minus half the padded extent around the
                     // center. It throws if the root element name doesn't match.
-                    Func<string, double, BoundingBox3> toFootprint = (volumeXml, padding) =>
+                    Func<string, double, Bounds3D> toFootprint = (volumeXml, padding) =>
                     {
                         XElement volume = XElement.Parse(volumeXml);
                         if (volume.Name.LocalName.ToLower() != StringTable.Get(-417506250))
                         {
                             throw new Exception(StringTable.Get(-417506304) + volumeXml);
                         }
-                        Vector32 center = Vector32.Parse(volume.Attribute(StringTable.Get(-417506204)).Value);
-                        Vector32 extent = Vector32.Parse(volume.Attribute(StringTable.Get(-417506181)).Value) + new Vector32(padding * 2d, padding * 2d, padding * 2d);
+                        Vector3D center = Vector3D.Parse(volume.Attribute(StringTable.Get(-417506204)).Value);
+                        Vector3D extent = Vector3D.Parse(volume.Attribute(StringTable.Get(-417506181)).Value) + new Vector3D(padding * 2d, padding * 2d, padding * 2d);
                         AngleMath transform = AngleMath.ToFeet(double.Parse(volume.Attribute(StringTable.Get(-417506228)).Value, CultureInfo.InvariantCulture));
-                        Vector32[] corners = new Vector32[]
+                        Vector3D[] corners = new Vector3D[]
                         {
-                            new Vector32(-extent.X, -extent.Y, -extent.Z),
-                            new Vector32(-extent.X, extent.Y, extent.Z),
-                            new Vector32(extent.X, 0d, -extent.Z),
-                            new Vector32(extent.X, 0d, extent.Z)
+                            new Vector3D(-extent.X, -extent.Y, -extent.Z),
+                            new Vector3D(-extent.X, extent.Y, extent.Z),
+                            new Vector3D(extent.X, 0d, -extent.Z),
+                            new Vector3D(extent.X, 0d, extent.Z)
                         };
-                        BoundingBox3 footprint = new BoundingBox3();
-                        foreach (Vector32 corner in corners)
+                        Bounds3D footprint = new Bounds3D();
+                        foreach (Vector3D corner in corners)
                         {
                             footprint.Expand(center + transform.Transform(corner * 0.5));
                         }
@@ -206,7 +206,7 @@ public sealed partial class ModelExporter
 
                     // The own model gets 20 units of padding while other models get 0. This makes
                     // overlap detection more generous for the model being exported.
-                    BoundingBox3 mainFootprint = toFootprint(boundingVolume, 20d);
+                    Bounds3D mainFootprint = toFootprint(boundingVolume, 20d);
                     if (showUI)
                     {
                         ErrorLogger.GetInstance().Log(StringTable.Get(-417511723), null, false, true);
@@ -220,7 +220,7 @@ public sealed partial class ModelExporter
                                 // counts as neither overlapping nor separate.
                                 try
                                 {
-                                    BoundingBox3 otherFootprint = toFootprint(model.MainUpload.BoundingVolume, 0d);
+                                    Bounds3D otherFootprint = toFootprint(model.MainUpload.BoundingVolume, 0d);
                                     if (mainFootprint.Intersects(otherFootprint))
                                     {
                                         overlapping++;

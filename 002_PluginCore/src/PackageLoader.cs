@@ -22,7 +22,7 @@ internal sealed partial class PackageLoader : DrawingLoader
     /// <param name="options">The conversion options.</param>
     /// <param name="compressTextures">Whether oversized textures are compressed and the archive is rewritten.</param>
     /// <param name="engine">The scan engine passed on to the geometry parser.</param>
-    public static void Load(string sourcePath, ref DrawingLoader.Page2 page, Dictionary<string, string[]> options, bool compressTextures, ScanEngineBase engine) {
+    public static void Load(string sourcePath, ref DrawingLoader.Page page, Dictionary<string, string[]> options, bool compressTextures, ScanEngineBase engine) {
         List<DrawingLoader.PageLink> links = new List<DrawingLoader.PageLink>();
         List<SheetElement> elements = new List<SheetElement>();
         string workPath = null;
@@ -157,8 +157,8 @@ internal sealed partial class PackageLoader : DrawingLoader
     /// <param name="height">The height of the texture in pixels.</param>
     /// <returns>The resolution of the texture.</returns>
     private static double ComputeTextureResolution(MapRegion region, int width, int height) {
-        BoundingBox4 bounds = new BoundingBox4();
-        bounds.ExpandToInclude((IEnumerable<Point2D2>)region.Points);
+        Bounds2D bounds = new Bounds2D();
+        bounds.ExpandToInclude((IEnumerable<Double2>)region.Points);
         double spanY = Math.Abs(bounds.Max.Y - bounds.Min.Y);
         double spanX = Math.Abs(bounds.Max.X - bounds.Min.X);
         double red = Math.Sqrt(height * height + width * width);
@@ -387,7 +387,7 @@ internal sealed partial class PackageLoader : DrawingLoader
                         break;
                     case "isimperial": {
                             metadata.Origin =
-                                Vector32.Parse(val);
+                                Vector3D.Parse(val);
                         }
                         break;
                 }
@@ -706,10 +706,10 @@ internal sealed partial class PackageLoader : DrawingLoader
             ScanEngineBase engine, Dictionary<string, string[]> options, string folder) {
         bool buildFlag = false;
         double unitFactor = 1.0;
-        Vector32 xAxis =
-            new Vector32(0, 0, 1);
-        Vector32 yAxis =
-            new Vector32(-1, 0, 0);
+        Vector3D xAxis =
+            new Vector3D(0, 0, 1);
+        Vector3D yAxis =
+            new Vector3D(-1, 0, 0);
         foreach(var ios in options)
         {
             var name = ios.Key.ToUpper();
@@ -732,13 +732,13 @@ internal sealed partial class PackageLoader : DrawingLoader
                 case "HCIML":
                     {
                         xAxis =
-                            Vector32.Parse(ios.Value[0]);                           
+                            Vector3D.Parse(ios.Value[0]);                           
                     }
                     break;
                 case "CONSTPROJ":
                     {
-                        Vector32 vs =
-                            Vector32.Parse(ios.Value[0]);
+                        Vector3D vs =
+                            Vector3D.Parse(ios.Value[0]);
                         yAxis = vs;
                     }
                     break;
@@ -773,8 +773,8 @@ internal sealed partial class PackageLoader : DrawingLoader
                 }
                 double asdklh =
                             0.0002645833333333333;
-                Point2D2 sgrov =
-                            Point2D2.Zero();
+                Double2 sgrov =
+                            Double2.Zero();
             if (metadata.Scale != null && metadata.Scale != 0.0) {
                 asdklh =
                     unitFactor / (double)metadata.Scale *
@@ -792,10 +792,10 @@ internal sealed partial class PackageLoader : DrawingLoader
                 xAxis = xAxis.Normalize();
                 yAxis = yAxis.Normalize();
                 sgrov.X =
-                            Vector32.Dot(metadata.Origin.YZX, xAxis)
+                            Vector3D.Dot(metadata.Origin.YZX, xAxis)
                                 ;
                 sgrov.Y =
-                            -Vector32.Dot(metadata.Origin.YZX, yAxis)
+                            -Vector3D.Dot(metadata.Origin.YZX, yAxis)
                                 ;
                 sgrov.Y =
                             metadata.Height * asdklh + sgrov.Y;
@@ -907,7 +907,7 @@ internal sealed partial class PackageLoader : DrawingLoader
         public double Height;
         public string Name = "meters";
         public string Description;
-        public Vector32 Origin = new Vector32(0, 0, 0);
+        public Vector3D Origin = new Vector3D(0, 0, 0);
         public double? Scale;
         public string Units;
         public Dictionary<string, object> Entries = new Dictionary<string, object>();
@@ -918,7 +918,7 @@ internal sealed partial class PackageLoader : DrawingLoader
 
         public sealed class ShapeInfo {
             public string Label;
-            public Point2D2 Position;
+            public Double2 Position;
             public string Text;
             public bool IsBold;
             public bool IsItalic;

@@ -31,14 +31,14 @@ internal sealed partial class RoomExporter3
             {
                 case CalculationMode.RoomFace:
                     double roomZ, roomZTop;
-                    List<ViewSet2> faces = GetSpatialElementFaces(doc, roomPlan, roomElement, annotation, shiftOrigin, exporter, out roomZ, out roomZTop);
+                    List<Triangle2D> faces = GetSpatialElementFaces(doc, roomPlan, roomElement, annotation, shiftOrigin, exporter, out roomZ, out roomZTop);
                     Level level = roomElement.Level;
                     // Elevation is the level's project elevation in metres. roomZ and roomZTop are
                     // computed but not passed to Attach.
                     exporter.Attach(uniqueID, roomElement.Name, level.Id.IntegerValue, UnitConversion.FeetToMeters(level.ProjectElevation), paramList, faces);
                     break;
                 case CalculationMode.RoomVolume:
-                    List<List<Point2D2>> myBorderList = convertXYZ(roomElement, annotation, shiftOrigin);
+                    List<List<Double2>> myBorderList = convertXYZ(roomElement, annotation, shiftOrigin);
                     exporter.Attach(uniqueID, paramList, myBorderList, UnitConversion.FeetToMeters(UnitConversion.FeetToMeters(roomElement.Area)));
                     break;
             }
@@ -48,7 +48,7 @@ internal sealed partial class RoomExporter3
     /*
      * Add the downward facing triangles of the solid and track the lowest and highest z value
      **/
-    static void AddImplicitFaces(Solid roomSolid, MapAnnotation annotation, List<ViewSet2> faceList, ref double minZ, ref double maxZ, bool flipped, XYZ shiftOrigin)
+    static void AddImplicitFaces(Solid roomSolid, MapAnnotation annotation, List<Triangle2D> faceList, ref double minZ, ref double maxZ, bool flipped, XYZ shiftOrigin)
     {
         foreach (Face face in roomSolid.Faces)
         {
@@ -81,7 +81,7 @@ internal sealed partial class RoomExporter3
                 // faces count as downward.
                 if ((v1 - v0).CrossProduct(v2 - v0).Normalize().Z < -0.99)
                 {
-                    ViewSet2 triangle = new ViewSet2();
+                    Triangle2D triangle = new Triangle2D();
                     // Vertices are read again from t in their stored order, not as v0/v1/v2, so
                     // the swap only affects the normal test and never the winding that is written
                     // out.
@@ -91,9 +91,9 @@ internal sealed partial class RoomExporter3
                         // The model's (X, Y, Z) becomes (Y, Z, X) before the map origin is
                         // subtracted, so the model's height lands in the middle component. The
                         // shift is then added in its own X, Y, Z order without that swap.
-                        Vector32 maxPos = new Vector32(vert.Y, vert.Z, vert.X);
+                        Vector3D maxPos = new Vector3D(vert.Y, vert.Z, vert.X);
                         maxPos -= annotation.Origin;
-                        maxPos += new Vector32(shiftOrigin.X, shiftOrigin.Y, shiftOrigin.Z);
+                        maxPos += new Vector3D(shiftOrigin.X, shiftOrigin.Y, shiftOrigin.Z);
                         // Only the projections onto the two map axes are kept. For example, with
                         // AxisX = (1,0,0), AxisY = (0,0,1), origin zero and no shift, the model
                         // point (2, 3, 5) m becomes (3, 2).
@@ -106,7 +106,7 @@ internal sealed partial class RoomExporter3
         }
     }
 
-    static void AddTriangles(Solid solid, MapAnnotation annotation, List<ViewSet2> faceList, bool flipped, XYZ shiftOrigin)
+    static void AddTriangles(Solid solid, MapAnnotation annotation, List<Triangle2D> faceList, bool flipped, XYZ shiftOrigin)
     {
         foreach (Face face in solid.Faces)
         {
@@ -116,13 +116,13 @@ internal sealed partial class RoomExporter3
             for (int i = 0; i < mesh.NumTriangles; i++)
             {
                 MeshTriangle t = mesh.get_Triangle(i);
-                ViewSet2 triangle = new ViewSet2();
+                Triangle2D triangle = new Triangle2D();
                 for (int j = 0; j < 3; j++)
                 {
                     XYZ vert = UnitConversion.FeetToMeters(t.get_Vertex(j));
-                    Vector32 maxPos = new Vector32(vert.Y, vert.Z, vert.X);
+                    Vector3D maxPos = new Vector3D(vert.Y, vert.Z, vert.X);
                     maxPos -= annotation.Origin;
-                    maxPos += new Vector32(shiftOrigin.X, shiftOrigin.Y, shiftOrigin.Z);
+                    maxPos += new Vector3D(shiftOrigin.X, shiftOrigin.Y, shiftOrigin.Z);
                     triangle.Slots[j].X = annotation.AxisX.Dot(maxPos);
                     triangle.Slots[j].Y = annotation.AxisY.Dot(maxPos);
                 }
@@ -134,13 +134,13 @@ internal sealed partial class RoomExporter3
     /*
      * Compute a list of faces 
      **/
-    static List<ViewSet2> GetSpatialElementFaces(Document doc, ViewPlan viewPlan, SpatialElement roomElement, MapAnnotation annotation, XYZ shiftOrigin, IRoomExporter ex, out double roomZ, out double roomZTop)
+    static List<Triangle2D> GetSpatialElementFaces(Document doc, ViewPlan viewPlan, SpatialElement roomElement, MapAnnotation annotation, XYZ shiftOrigin, IRoomExporter ex, out double roomZ, out double roomZTop)
     {
         // The float limits act as "nothing seen yet" markers. Line 136 uses them to tell whether
         // any triangle was processed at all.
         roomZ = float.MaxValue;
         roomZTop = -float.MaxValue;
-        List<ViewSet2> faceList = new List<ViewSet2>();
+        List<Triangle2D> faceList = new List<Triangle2D>();
 
         bool roomNotFound = false;
         try
@@ -217,7 +217,7 @@ internal sealed partial class RoomExporter3
         return faceList;
     }
 
-    static void AddFaces(ViewPlan viewPlan, SpatialElement roomElement, MapAnnotation annotation, XYZ shiftOrigin, List<ViewSet2> faceList)
+    static void AddFaces(ViewPlan viewPlan, SpatialElement roomElement, MapAnnotation annotation, XYZ shiftOrigin, List<Triangle2D> faceList)
     {
         Options opt = new Options();
         opt.ComputeReferences = true;
@@ -282,25 +282,25 @@ internal sealed partial class RoomExporter3
      * Convert the boundary points of the element from feet to meters. 
      * Points are shifted according to shiftOrigin and projected onto the annotation axes
      **/
-    static List<List<Point2D2>> convertXYZ(SpatialElement roomElement, MapAnnotation annotation, XYZ shiftOrigin)
+    static List<List<Double2>> convertXYZ(SpatialElement roomElement, MapAnnotation annotation, XYZ shiftOrigin)
     {
         List<List<XYZ>> before = GetSpatialElementFaces2D(roomElement);
-        List<List<Point2D2>> after = new List<List<Point2D2>>();
+        List<List<Double2>> after = new List<List<Double2>>();
         {
             foreach (List<XYZ> l2 in before)
             {
-                List<Point2D2> l4 = new List<Point2D2>();
+                List<Double2> l4 = new List<Double2>();
                 {
                     foreach (XYZ wrk2 in l2)
                     {
                         XYZ wrk = UnitConversion.FeetToMeters(wrk2);
-                        Vector32 maxPos = new Vector32(wrk.Y, wrk.Z, wrk.X);
+                        Vector3D maxPos = new Vector3D(wrk.Y, wrk.Z, wrk.X);
                         maxPos -= annotation.Origin;
-                        maxPos += new Vector32(shiftOrigin.X, shiftOrigin.Y, shiftOrigin.Z);
+                        maxPos += new Vector3D(shiftOrigin.X, shiftOrigin.Y, shiftOrigin.Z);
 
                         var px = annotation.AxisX.Dot(maxPos);
                         var py = annotation.AxisY.Dot(maxPos);
-                        l4.Add(new Point2D2(px, py));
+                        l4.Add(new Double2(px, py));
                     }
                 }
                 after.Add(l4);
@@ -382,7 +382,7 @@ internal sealed partial class RoomExporter3
         XYZ end = previous[previous.Count - 1];
         XYZ nextStart = current[0];
         XYZ nextEnd = current[1];
-        Point2D2? intersection = PolygonGeometry.IntersectSegments(new Point2D2(start.X, start.Y), new Point2D2(end.X, end.Y), new Point2D2(nextStart.X, nextStart.Y), new Point2D2(nextEnd.X, nextEnd.Y));
+        Double2? intersection = PolygonGeometry.IntersectSegments(new Double2(start.X, start.Y), new Double2(end.X, end.Y), new Double2(nextStart.X, nextStart.Y), new Double2(nextEnd.X, nextEnd.Y));
         if (!intersection.HasValue)
         {
             current.Insert(0, end);
@@ -398,7 +398,7 @@ internal sealed partial class RoomExporter3
         end = current[current.Count - 1];
         nextStart = next[0];
         nextEnd = next[1];
-        intersection = PolygonGeometry.IntersectSegments(new Point2D2(start.X, start.Y), new Point2D2(end.X, end.Y), new Point2D2(nextStart.X, nextStart.Y), new Point2D2(nextEnd.X, nextEnd.Y));
+        intersection = PolygonGeometry.IntersectSegments(new Double2(start.X, start.Y), new Double2(end.X, end.Y), new Double2(nextStart.X, nextStart.Y), new Double2(nextEnd.X, nextEnd.Y));
         if (!intersection.HasValue)
         {
             // With no intersection at the outgoing corner, the current curve's end point is left
@@ -514,7 +514,7 @@ internal sealed partial class RoomExporter3
             return new NamePair(name, value.ToString(StringResolver.Decode(344089644), CultureInfo.InvariantCulture));
         }
 
-        public void Build(string id, List<NamePair> attributes, List<TextQuad> parameters, List<List<Point2D2>> borders, double area)
+        public void Build(string id, List<NamePair> attributes, List<TextQuad> parameters, List<List<Double2>> borders, double area)
         {
         }
 
@@ -523,7 +523,7 @@ internal sealed partial class RoomExporter3
             SetMessages(GetName() + message + StringResolver.Decode(344074151));
         }
 
-        public void Build(Room room, string id, List<NamePair> attributes, List<TextQuad> parameters, List<ViewSet2> faces, double area, double bottom, double top)
+        public void Build(Room room, string id, List<NamePair> attributes, List<TextQuad> parameters, List<Triangle2D> faces, double area, double bottom, double top)
         {
             // Rooms without any triangles are not written and do not count.
             if (faces.Count == 0)
@@ -603,10 +603,10 @@ internal sealed partial class RoomExporter3
             RoomCount++;
         }
 
-        private XElement CreateTriangleElement(List<ViewSet2> triangles)
+        private XElement CreateTriangleElement(List<Triangle2D> triangles)
         {
             StringBuilder builder = new StringBuilder();
-            foreach (ViewSet2 triangle in triangles)
+            foreach (Triangle2D triangle in triangles)
             {
                 for (int i = 0; i < 3; i++)
                 {
@@ -620,11 +620,11 @@ internal sealed partial class RoomExporter3
             return element;
         }
 
-        public void Attach(string id, List<TextQuad> parameters, List<List<Point2D2>> borders, double area)
+        public void Attach(string id, List<TextQuad> parameters, List<List<Double2>> borders, double area)
         {
         }
 
-        public void Attach(string id, string name, int levelId, double elevation, List<TextQuad> parameters, List<ViewSet2> faces)
+        public void Attach(string id, string name, int levelId, double elevation, List<TextQuad> parameters, List<Triangle2D> faces)
         {
             string levelName;
             // A level id missing from the map, or mapped to null, gives an empty level name

@@ -6,17 +6,17 @@ using System.Xml.Linq;
 /// </summary>
 public abstract class SheetElement
 {
-    private protected BoundingBox4 Bounds;
+    private protected Bounds2D Bounds;
 
     public int Order;
     public int Depth;
     public uint? GroupId;
 
-    public abstract void SetPoint(Point2D2 offset);
+    public abstract void SetPoint(Double2 offset);
     public abstract void SetScale(double factor);
 
-    public abstract void FillBounds(BoundingBox4 box);
-    public abstract void CollectGeometry(ref List<Point2D2> verts, ref List<int> inds, BoundingBox4 box);
+    public abstract void FillBounds(Bounds2D box);
+    public abstract void CollectGeometry(ref List<Double2> verts, ref List<int> inds, Bounds2D box);
 
     public abstract XElement ToXml(bool extendeddFormat);
 
@@ -24,11 +24,11 @@ public abstract class SheetElement
     /// Bounds are filled once and reused; ResetBounds must be called after a change to the geometry
     /// so the next call recomputes them.
     /// </summary>
-    public void ContributeBounds(BoundingBox4 rBox)
+    public void ContributeBounds(Bounds2D rBox)
     {
         if (Bounds == null)
         {
-            Bounds = new BoundingBox4();
+            Bounds = new Bounds2D();
             FillBounds(Bounds);
         }
         rBox.ExpandToInclude(Bounds);
@@ -50,7 +50,7 @@ public abstract class SheetElement
         if (nameStr == StringResolver.Decode(344110369)) return ArcShape.FromXml(el, ImageCacheCapacity);
         if (nameStr == StringResolver.Decode(344110383)) return EllipticArc.FromXml(el, ImageCacheCapacity);
         if (nameStr == StringResolver.Decode(344110429)) return PointShape.FromXml(el);
-        if (nameStr == StringResolver.Decode(344089688)) return LineSegment2.FromXml(el, ImageCacheCapacity);
+        if (nameStr == StringResolver.Decode(344089688)) return LineShape.FromXml(el, ImageCacheCapacity);
         if (nameStr == StringResolver.Decode(344110414)) return LineSegment.FromXml(el);
         if (nameStr == StringResolver.Decode(344110456)) return NodeGroup.FromXml(el, ImageCacheCapacity);
         if (nameStr == StringResolver.Decode(344088258)) return Glyph.FromXml(el, ImageCacheCapacity);

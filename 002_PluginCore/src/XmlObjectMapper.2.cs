@@ -85,17 +85,17 @@ public partial class XmlObjectMapper
         {
             value = this.ParseAttribute(XParent, Name, Float2.Parse);
         }
-        else if (t == typeof(Vector33))
+        else if (t == typeof(FloatVector3))
         {
-            value = this.ParseAttribute(XParent, Name, Vector33.Parse);
+            value = this.ParseAttribute(XParent, Name, FloatVector3.Parse);
         }
-        else if (t == typeof(Point2D2))
+        else if (t == typeof(Double2))
         {
-            value = this.ParseAttribute(XParent, Name, Point2D2.Parse);
+            value = this.ParseAttribute(XParent, Name, Double2.Parse);
         }
-        else if (t == typeof(Vector32))
+        else if (t == typeof(Vector3D))
         {
-            value = this.ParseAttribute(XParent, Name, Vector32.Parse);
+            value = this.ParseAttribute(XParent, Name, Vector3D.Parse);
         }
         else if (t == typeof(Vector4D))
         {

@@ -344,10 +344,10 @@ public partial class XmlObjectMapper
         list.Add(typeof(DateTime?));
         list.Add(typeof(DateTimeOffset?));
         list.Add(typeof(Float2?));
-        list.Add(typeof(Vector33?));
+        list.Add(typeof(FloatVector3?));
         list.Add(typeof(Vector4?));
-        list.Add(typeof(Point2D2?));
-        list.Add(typeof(Vector32?));
+        list.Add(typeof(Double2?));
+        list.Add(typeof(Vector3D?));
         list.Add(typeof(Vector4D?));
 
         return list.Contains(type);
@@ -592,16 +592,16 @@ public partial class XmlObjectMapper
                 typeof(bool?),
                 typeof(uint?),
                 typeof(Float2),
-                typeof(Vector33),
+                typeof(FloatVector3),
                 typeof(Vector4),
                 typeof(Float2?),
-                typeof(Vector33?),
+                typeof(FloatVector3?),
                 typeof(Vector4?),
-                typeof(Point2D2),
-                typeof(Vector32),
+                typeof(Double2),
+                typeof(Vector3D),
                 typeof(Vector4D),
-                typeof(Point2D2?),
-                typeof(Vector32?),
+                typeof(Double2?),
+                typeof(Vector3D?),
                 typeof(Vector4D?),
                 typeof(AngleMath)
             }.Contains(t)

@@ -78,15 +78,15 @@ public sealed class UnitConversion
         return result;
     }
 
-    public static Vector32 FeetToMeters(Vector32 value)
+    public static Vector3D FeetToMeters(Vector3D value)
     {
-        Vector32 result = value * 0.3048;
+        Vector3D result = value * 0.3048;
         return result;
     }
 
-    public static Vector32 MetersToFeet(Vector32 value)
+    public static Vector3D MetersToFeet(Vector3D value)
     {
-        Vector32 result = value * 3.280839895013123;
+        Vector3D result = value * 3.280839895013123;
         return result;
     }
 
@@ -144,12 +144,12 @@ public sealed class UnitConversion
         return FeetToMeters(value).ToString(NumberFormat);
     }
 
-    public static BoundingBox4 ToUVBounds(Autodesk.Revit.DB.BoundingBoxUV bounds)
+    public static Bounds2D ToUVBounds(Autodesk.Revit.DB.BoundingBoxUV bounds)
     {
-        BoundingBox4 result = new BoundingBox4();
+        Bounds2D result = new Bounds2D();
         // The bounds are copied without unit conversion, so they stay in feet.
-        result.Min = new Point2D2(bounds.Min.U, bounds.Min.V);
-        result.Max = new Point2D2(bounds.Max.U, bounds.Max.V);
+        result.Min = new Double2(bounds.Min.U, bounds.Min.V);
+        result.Max = new Double2(bounds.Max.U, bounds.Max.V);
         return result;
     }
 
@@ -186,15 +186,15 @@ public sealed class UnitConversion
 
 internal static class ConversionExtensions
 {
-    public static Vector32 ToVector3D(this XYZ point)
+    public static Vector3D ToVector3D(this XYZ point)
     {
         double x = point.X;
         double y = point.Y;
-        Vector32 result = new Vector32(x, y, point.Z);
+        Vector3D result = new Vector3D(x, y, point.Z);
         return result;
     }
 
-    public static XYZ ToXYZ(this Vector32 vector)
+    public static XYZ ToXYZ(this Vector3D vector)
     {
         double x = vector.X;
         double y = vector.Y;

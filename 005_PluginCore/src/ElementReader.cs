@@ -10,7 +10,7 @@ using System.Xml.Linq;
 
 internal abstract class ElementReader
 {
-    private protected BoundingBox4 CurrentNode;
+    private protected Bounds2D CurrentNode;
 
     public int Depth;
 
@@ -18,24 +18,24 @@ internal abstract class ElementReader
 
     public uint? Sequence;
 
-    public abstract void WriteItem(Point2D2 point);
+    public abstract void WriteItem(Double2 point);
 
     public abstract void WriteNumber(double value);
 
-    public abstract void CreateNode(BoundingBox4 node);
+    public abstract void CreateNode(Bounds2D node);
 
-    public abstract void CollectItems(ref List<Point2D2> points, ref List<int> indices, BoundingBox4 node);
+    public abstract void CollectItems(ref List<Double2> points, ref List<int> indices, Bounds2D node);
 
     public abstract XElement ToXml(bool full);
 
     /// <summary>
     /// Builds and fills the node once, on first use, and reuses it until Detach clears it.
     /// </summary>
-    public void Attach(BoundingBox4 target)
+    public void Attach(Bounds2D target)
     {
         if (CurrentNode == null)
         {
-            CurrentNode = new BoundingBox4();
+            CurrentNode = new Bounds2D();
             CreateNode(CurrentNode);
         }
         target.ExpandToInclude(CurrentNode);

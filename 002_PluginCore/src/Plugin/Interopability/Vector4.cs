@@ -1,8 +1,8 @@
 using System.Runtime.InteropServices;
 
 /// <summary>
-/// Four-component single-precision vector, the float counterpart of Vector4D as Vector33 is of
-/// Vector32.
+/// Four-component single-precision vector, the float counterpart of Vector4D as FloatVector3 is of
+/// Vector3D.
 /// </summary>
 [StructLayout(LayoutKind.Sequential)]
 public struct Vector4

@@ -46,27 +46,27 @@ namespace PluginCore.RPC
         /// <summary>
         /// The 2d location of the view
         /// </summary>
-        public Point2D2? View2 { get; set; }
+        public Double2? View2 { get; set; }
 
         /// <summary>
         ///       The 3d location of the view
         /// </summary>
-        public Vector32? View3 { get; set; }
+        public Vector3D? View3 { get; set; }
 
         /// <summary>
         /// The direction the camera has in 3d
         /// </summary>
-        public Vector32? Dir3 { get; set; }
+        public Vector3D? Dir3 { get; set; }
 
         /// <summary>
         /// The 3d location in 3d space of the mouse cursor
         /// </summary>
-        public Vector32? Click3 { get; set; }
+        public Vector3D? Click3 { get; set; }
 
         /// <summary>
         ///       The latitude and longtitude of the view.
         /// </summary>
-        public Point2D2? LatLon { get; set; }
+        public Double2? LatLon { get; set; }
 
         /// <summary>
         ///       The zoom level.

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Security.Cryptography;
 using Calbedex.Shared.Util;
 
-sealed class BoundingBox3 : System.ICloneable
+sealed class Bounds3D : System.ICloneable
 {
     /// <summary>
     /// Represents three dimensional cartesian space axis aligned bounding box.
@@ -12,17 +12,17 @@ sealed class BoundingBox3 : System.ICloneable
     /// </summary>
     /// <remarks>Currently the code permits a max extent less than min extent.</remarks>
 
-    public Vector32 Min = new Vector32(float.MaxValue, float.MaxValue, float.MaxValue);
-    public Vector32 Max = new Vector32(float.MinValue, float.MinValue, float.MinValue);
+    public Vector3D Min = new Vector3D(float.MaxValue, float.MaxValue, float.MaxValue);
+    public Vector3D Max = new Vector3D(float.MinValue, float.MinValue, float.MinValue);
 
     /// <summary>
     /// The default box starts inverted, with Min at float.MaxValue and Max at float.MinValue, so
     /// IsValid is false and Volume is 0 until something is added. The first Expand then sets both
     /// Min and Max to that point.
     /// </summary>
-    public BoundingBox3() { }
+    public Bounds3D() { }
 
-    public BoundingBox3(string str)
+    public Bounds3D(string str)
     {
         // Fields are read in the order minX minY minZ maxX maxY maxZ, the same order ToString
         // writes them. Fewer than six fields throws, and fields after the sixth are ignored. Each
@@ -39,26 +39,26 @@ sealed class BoundingBox3 : System.ICloneable
         Max.Z = double.Parse(vals[5], NumberFormats.enj);
     }
 
-    public BoundingBox3(Vector32 min, Vector32 max)
+    public Bounds3D(Vector3D min, Vector3D max)
     {
-        Min = new Vector32(min.X, min.Y, min.Z);
-        Max = new Vector32(max.X, max.Y, max.Z);
+        Min = new Vector3D(min.X, min.Y, min.Z);
+        Max = new Vector3D(max.X, max.Y, max.Z);
     }
 
-    public BoundingBox3(BoundingBox3 source)
+    public Bounds3D(Bounds3D source)
     {
         Min = source.Min;
         Max = source.Max;
     }
 
-    public Vector32 Center()
+    public Vector3D Center()
     {
         return ((Min + Max) * 0.5);
     }
 
-    public Vector32 Size()
+    public Vector3D Size()
     {
-        return new Vector32(Max.X - Min.X, Max.Y - Min.Y, Max.Z - Min.Z);
+        return new Vector3D(Max.X - Min.X, Max.Y - Min.Y, Max.Z - Min.Z);
     }
 
     /// <summary>
@@ -137,7 +137,7 @@ sealed class BoundingBox3 : System.ICloneable
     /// Expand the bounds of this box to contain a given vector.
     /// </summary>
     /// <param name="point">A new vector to contain.</param>
-    public void Expand(Vector32 point)
+    public void Expand(Vector3D point)
     {
         // Each axis is widened on its own. Expanding a box from (0,0,0) to (1,1,1) by the point
         // (2,-1,0.5) gives a box from (0,-1,0) to (2,1,1).
@@ -153,7 +153,7 @@ sealed class BoundingBox3 : System.ICloneable
     /// Expand the bounds of this box to contain a given vector.
     /// </summary>
     /// <param name="point">A new vector to contain.</param>
-    public void Expand(Vector33 point)
+    public void Expand(FloatVector3 point)
     {
         Min.X = Math.Min(Min.X, point.X);
         Max.X = Math.Max(Max.X, point.X);
@@ -167,7 +167,7 @@ sealed class BoundingBox3 : System.ICloneable
     /// Expand the bounds of this box to contain a collection of given vectors.
     /// </summary>
     /// <param name="points">A collection of new vectors to contain.</param>
-    public void Expand(IEnumerable<Vector32> points)
+    public void Expand(IEnumerable<Vector3D> points)
     {
         foreach (var pnt in points)
         {
@@ -179,7 +179,7 @@ sealed class BoundingBox3 : System.ICloneable
     /// Expand the bounds of this box to contain a given box.
     /// </summary>
     /// <param name="boundingBox">A new boundingBox to incorporate.</param>
-    public void Expand(BoundingBox3 boundingBox)
+    public void Expand(Bounds3D boundingBox)
     {
         // Expand to contain if necessary
         Min.X = Math.Min(Min.X, boundingBox.Min.X);
@@ -194,18 +194,18 @@ sealed class BoundingBox3 : System.ICloneable
     /// Returns a new boundingbox expanded by the specified value in all directions
     /// </summary>
     /// <param name="value">The value to expand with</param>
-    public BoundingBox3 Inflate(double value)
+    public Bounds3D Inflate(double value)
     {
         // A negative value shrinks the box on every side. Shrinking past half the smallest extent
         // leaves Min greater than Max.
-        return new BoundingBox3(Min - new Vector32(value, value, value), Max + new Vector32(value, value, value));
+        return new Bounds3D(Min - new Vector3D(value, value, value), Max + new Vector3D(value, value, value));
     }
 
     /// <summary>
     /// Checks if this bbox and another overlap, touching boxes do not count
     /// </summary>
     /// <param name="other">The other bbox</param>
-    public bool Overlaps(BoundingBox3 other)
+    public bool Overlaps(Bounds3D other)
     {
         // The comparisons are strict, so boxes that only share a face, edge or corner return false
         // here. Intersects returns true for them.
@@ -221,7 +221,7 @@ sealed class BoundingBox3 : System.ICloneable
     /// Checks if two bounding boxes intersect
     /// </summary>
     /// <param name="other">The BBox to perform intersection with</param>
-    public bool Intersects(BoundingBox3 other)
+    public bool Intersects(Bounds3D other)
     {
         // The comparisons are inclusive, so touching boxes count as intersecting.
         return Min.X <= other.Max.X
@@ -238,16 +238,16 @@ sealed class BoundingBox3 : System.ICloneable
     /// </summary>
     /// <param name="a">First BBox to perform intersection with</param>
     /// <param name="b">Second BBox</param>
-    public static BoundingBox3 Union(BoundingBox3 a, BoundingBox3 b)
+    public static Bounds3D Union(Bounds3D a, Bounds3D b)
     {
         // The result takes the larger Min and the smaller Max on each axis. Boxes (0..2) and
         // (1..3) on X give 1..2. Disjoint inputs give Min greater than Max, which is why the
         // caller must check IsValid.
-        return new BoundingBox3(
-         new Vector32(Math.Max(a.Min.X, b.Min.X),
+        return new Bounds3D(
+         new Vector3D(Math.Max(a.Min.X, b.Min.X),
                       Math.Max(a.Min.Y, b.Min.Y),
                       Math.Max(a.Min.Z, b.Min.Z)),
-         new Vector32(Math.Min(a.Max.X, b.Max.X),
+         new Vector3D(Math.Min(a.Max.X, b.Max.X),
                       Math.Min(a.Max.Y, b.Max.Y),
                       Math.Min(a.Max.Z, b.Max.Z)));
     }
@@ -256,20 +256,20 @@ sealed class BoundingBox3 : System.ICloneable
     /// Gets the 8 corners of the bbox; bit 0 of the index picks max z,
     /// bit 1 picks max y and bit 2 picks max x
     /// </summary>
-    public Vector32[] GetCorners()
+    public Vector3D[] GetCorners()
     {
         // Index bits select the axes: bit 2 is X, bit 1 is Y and bit 0 is Z. Index 5 (binary 101)
         // is therefore (Max.X, Min.Y, Max.Z).
-        Vector32[] coords = new Vector32[8];
+        Vector3D[] coords = new Vector3D[8];
 
-        coords[0] = new Vector32(Min.X, Min.Y, Min.Z);
-        coords[1] = new Vector32(Min.X, Min.Y, Max.Z);
-        coords[2] = new Vector32(Min.X, Max.Y, Min.Z);
-        coords[3] = new Vector32(Min.X, Max.Y, Max.Z);
-        coords[4] = new Vector32(Max.X, Min.Y, Min.Z);
-        coords[5] = new Vector32(Max.X, Min.Y, Max.Z);
-        coords[6] = new Vector32(Max.X, Max.Y, Min.Z);
-        coords[7] = new Vector32(Max.X, Max.Y, Max.Z);
+        coords[0] = new Vector3D(Min.X, Min.Y, Min.Z);
+        coords[1] = new Vector3D(Min.X, Min.Y, Max.Z);
+        coords[2] = new Vector3D(Min.X, Max.Y, Min.Z);
+        coords[3] = new Vector3D(Min.X, Max.Y, Max.Z);
+        coords[4] = new Vector3D(Max.X, Min.Y, Min.Z);
+        coords[5] = new Vector3D(Max.X, Min.Y, Max.Z);
+        coords[6] = new Vector3D(Max.X, Max.Y, Min.Z);
+        coords[7] = new Vector3D(Max.X, Max.Y, Max.Z);
 
         return coords;
     }
@@ -288,7 +288,7 @@ sealed class BoundingBox3 : System.ICloneable
     /// Checks if a bbox is within this bbox
     /// </summary>
     /// <param name="box">The bbox to compare</param>
-    public bool Contains(BoundingBox3 box)
+    public bool Contains(Bounds3D box)
     {
         return Min.X <= box.Min.X
           && Max.X >= box.Max.X
@@ -302,7 +302,7 @@ sealed class BoundingBox3 : System.ICloneable
     /// Returns a squared distance between two bboxes
     /// </summary>
     /// <param name="bboxOther"> The BBox to query the distance from</param>
-    public double SquaredDistance(BoundingBox3 bboxOther)
+    public double SquaredDistance(Bounds3D bboxOther)
     {
         // Each term is the gap between the two boxes on one axis, or 0 where their ranges overlap.
         // X ranges 0..1 and 4..5 give a gap of 3, so the result is 0 only when the boxes
@@ -318,7 +318,7 @@ sealed class BoundingBox3 : System.ICloneable
     /// Returns the distance between two bboxes
     /// </summary>
     /// <param name="bboxOther"> The bbox to query the distance from</param>
-    public double Distance(BoundingBox3 bboxOther)
+    public double Distance(Bounds3D bboxOther)
     {
         // Callers that only compare distances can use SquaredDistance and skip the square root.
         return Math.Sqrt(SquaredDistance(bboxOther));
@@ -328,7 +328,7 @@ sealed class BoundingBox3 : System.ICloneable
     /// Checks if point is contained within bbox
     /// </summary>
     /// <param name="point"> The point to check</param>
-    public bool ContainsPoint(Vector32 point)
+    public bool ContainsPoint(Vector3D point)
     {
         // The bounds are inclusive, so a point on a face counts as contained.
         return point.X >= Min.X
@@ -342,9 +342,9 @@ sealed class BoundingBox3 : System.ICloneable
     /// <summary>
     /// Returns a duplicate of the bbox
     /// </summary>
-    public BoundingBox3 Duplicate()
+    public Bounds3D Duplicate()
     {
-        return new BoundingBox3
+        return new Bounds3D
         {
             Max = Max,
             Min = Min

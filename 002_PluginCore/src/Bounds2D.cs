@@ -6,17 +6,17 @@ using System.Linq;
 /// <summary>
 /// 定义二维范围（矩形形体）
 /// </summary>
-public sealed class BoundingBox4 : ICloneable
+public sealed class Bounds2D : ICloneable
 {
 	/// <summary>
 	/// Starts inverted (Min at MaxValue, Max at MinValue) so the first ExpandToInclude sets both
 	/// corners to that point; until then IsNormalized is false.
 	/// </summary>
-	public Point2D2 Min = new Point2D2(float.MaxValue, float.MaxValue);
-	public Point2D2 Max = new Point2D2(float.MinValue, float.MinValue);
+	public Double2 Min = new Double2(float.MaxValue, float.MaxValue);
+	public Double2 Max = new Double2(float.MinValue, float.MinValue);
 	#region " Constructors 构造函数"
 
-	public BoundingBox4()
+	public Bounds2D()
 	{
 	}
 
@@ -24,7 +24,7 @@ public sealed class BoundingBox4 : ICloneable
 	/// 从字符串解析范围界限。
 	/// </summary>
 	/// <param name="text"></param>
-	public BoundingBox4(string text)
+	public Bounds2D(string text)
 	{
 		// Expects four numbers in the order minX, minY, maxX, maxY. Separators may be spaces or
 		// commas, and empty parts between adjacent separators are skipped.
@@ -35,18 +35,18 @@ public sealed class BoundingBox4 : ICloneable
 		Max.Y = double.Parse(parts[3], NumberFormats.Invariant);
 	}
 
-	public BoundingBox4(Point2D2 min, Point2D2 max)
+	public Bounds2D(Double2 min, Double2 max)
 	{
 		// Copies the coordinates so this box does not share the caller's points.
-		Min = new Point2D2(min.X, min.Y);
-		Max = new Point2D2(max.X, max.Y);
+		Min = new Double2(min.X, min.Y);
+		Max = new Double2(max.X, max.Y);
 	}
 
 	#endregion
 	#region " Methods定义方法"
 
 	//获取范围界限的中点。
-	public Point2D2 Center()
+	public Double2 Center()
 	{
 		// Example: Min (0,0) and Max (4,2) give centre (2,1). On a box that was never expanded,
 		// the sum is MaxValue + MinValue, which is zero.
@@ -57,11 +57,11 @@ public sealed class BoundingBox4 : ICloneable
 	/// 获取范围界限的宽。
 	/// </summary>
 	/// <returns>范围的宽。</returns>
-	public Point2D2 Size()
+	public Double2 Size()
 	{
 		double Dx = Max.X - Min.X;
 		double Dy = Max.Y - Min.Y;
-		return new Point2D2(Dx, Dy);
+		return new Double2(Dx, Dy);
 	}
 
 
@@ -94,7 +94,7 @@ public sealed class BoundingBox4 : ICloneable
 	/// 合并两个区域界限。
 	/// </summary>
 	/// <param name="b"></param>
-	public void ExpandToInclude(BoundingBox4 b)
+	public void ExpandToInclude(Bounds2D b)
 	{
 		// Union of both boxes. An unexpanded argument leaves this box unchanged, because its
 		// inverted corners never win Min or Max.
@@ -104,7 +104,7 @@ public sealed class BoundingBox4 : ICloneable
 		Max.Y = Math.Max(Max.Y, b.Max.Y);
 	}
 
-	public void ExpandToInclude(Point2D2 p)
+	public void ExpandToInclude(Double2 p)
 	{
 		// Example: a box from (0,0) to (1,1) grown by point (3,-2) becomes (0,-2) to (3,1).
 		Min.X = Math.Min(Min.X, p.X);
@@ -119,7 +119,7 @@ public sealed class BoundingBox4 : ICloneable
 		Min.Y = Math.Min(Min.Y, Y);
 		Max.Y = Math.Max(Max.Y, Y);
 	}
-	public void ExpandToInclude(IEnumerable<Point2D2> points)
+	public void ExpandToInclude(IEnumerable<Double2> points)
 	{
 		foreach (var p in points)
 		{
@@ -132,7 +132,7 @@ public sealed class BoundingBox4 : ICloneable
 	/// </summary>
 	/// <param name="b"></param>
 	/// <returns></returns>
-	public bool Intersects(BoundingBox4 b)
+	public bool Intersects(Bounds2D b)
 	{
 		// Strict comparisons, so boxes that only share an edge or a corner do not intersect.
 		if (Min.X < b.Max.X && Max.X > b.Min.X)
@@ -149,11 +149,11 @@ public sealed class BoundingBox4 : ICloneable
 	/// <param name="a">区域界限a。</param>
 	/// <param name="b">区域界限b。</param>
 	/// <returns>重叠部分区域界限。</returns>
-	public static BoundingBox4 Intersection(BoundingBox4 a, BoundingBox4 b)
+	public static Bounds2D Intersection(Bounds2D a, Bounds2D b)
 	{
 		// Does not check for overlap. Disjoint inputs give a box with Min greater than Max, which
 		// IsNormalized reports as false.
-		BoundingBox4 rb = new BoundingBox4(new Point2D2(Math.Max(a.Min.X, b.Min.X), Math.Max(a.Min.Y, b.Min.Y)), new Point2D2(Math.Min(a.Max.X, b.Max.X), Math.Min(a.Max.Y, b.Max.Y)));
+		Bounds2D rb = new Bounds2D(new Double2(Math.Max(a.Min.X, b.Min.X), Math.Max(a.Min.Y, b.Min.Y)), new Double2(Math.Min(a.Max.X, b.Max.X), Math.Min(a.Max.Y, b.Max.Y)));
 		return rb;
 	}
 
@@ -162,7 +162,7 @@ public sealed class BoundingBox4 : ICloneable
 	/// </summary>
 	/// <param name="b"></param>
 	/// <returns></returns>
-	public bool Contains(BoundingBox4 b)
+	public bool Contains(Bounds2D b)
 	{
 		// Inclusive comparisons: a box contains itself, and shared edges count as inside.
 		if (Min.X <= b.Min.X && Max.X >= b.Max.X)
@@ -178,7 +178,7 @@ public sealed class BoundingBox4 : ICloneable
 	/// </summary>
 	/// <param name="p"></param>
 	/// <returns></returns>
-	public bool Contains(Point2D2 p)
+	public bool Contains(Double2 p)
 	{
 		if (p.X >= Min.X)
 		{
@@ -191,9 +191,9 @@ public sealed class BoundingBox4 : ICloneable
 	/// <summary>
 	/// 克隆。
 	/// </summary>
-	public BoundingBox4 Copy()
+	public Bounds2D Copy()
 	{
-		BoundingBox4 b = new BoundingBox4();
+		Bounds2D b = new Bounds2D();
 		// Assigns the point values directly and does not go through the copying constructor.
 		b.Max = Max;
 		b.Min = Min;
