@@ -57,7 +57,7 @@ internal sealed partial class ShapeFactory
 
     public static void Generate(string source, string target, List<SheetElement> elements, DrawingUnit options, bool flag)
     {
-        DrawingExporter3.ExportDrawing(source, target, elements, options, flag);
+        DrawingPageExporter.ExportDrawing(source, target, elements, options, flag);
     }
 
     /// <summary>

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 
-internal sealed class DrawingExporter3
+internal sealed class DrawingPageExporter
 {
     /// <summary>
     /// Writes the page of the drawing at drawingPath with the elements placed in drawing units,
