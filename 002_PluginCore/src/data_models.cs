@@ -347,7 +347,7 @@ internal sealed class UploadSession2
 
         this.SetKeyValues(BuildKeyValueList(this.GetSheets(), this.GetExportSettings(), model.ExternalID));
 
-        var exporter = new DrawingExporter4(binder, client, model, this.GetExportSettings(), this.GetLayoutController());
+        var exporter = new UploadFileListBuilder(binder, client, model, this.GetExportSettings(), this.GetLayoutController());
         // Replaces UploadedFiles wholesale, so earlier lookups by guid see only this export's
         // files.
         this.UploadedFiles = exporter.ExportDrawings(this.GetSheets(), this.GetViews(), this.GetKeyValues());

@@ -357,7 +357,7 @@ namespace CalbedexBIM.Tests
             Assert.Empty(model.Properties);
         }
 
-        // The upload page's file list (UploadSession2.PopulateSession through DrawingExporter4): the
+        // The upload page's file list (UploadSession2.PopulateSession through UploadFileListBuilder): the
         // box is asked for the files of the model's sheets, and a sheet the box already holds takes
         // that file's name, version and folder, with its last upload date from the export settings;
         // the model view becomes a model file and its child only when the box holds a model file.
@@ -608,7 +608,7 @@ namespace CalbedexBIM.Tests
             Assert.True(ListUploadFiles(doc).HasLayoutConflict);
         }
 
-        // The upload page's search for the box files it may replace (DrawingExporter4): with the
+        // The upload page's search for the box files it may replace (UploadFileListBuilder): with the
         // session's token, user and program, with the model listed, by the listed model's own name,
         // in the model's base building, and without a building model id while the model has none
         // (0). The export settings it first asks for are those of the model's building and model.

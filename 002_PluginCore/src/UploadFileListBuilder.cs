@@ -5,7 +5,7 @@ using PluginCore.RPC;
 using PluginCore.Shared.Models;
 using PluginCore.Upload.RPC.Models;
 
-internal sealed class DrawingExporter4
+internal sealed class UploadFileListBuilder
 {
 	private readonly TypeNameBinder exportRequest;
 
@@ -17,7 +17,7 @@ internal sealed class DrawingExporter4
 
 	private readonly SelectionExport selection;
 
-	public DrawingExporter4(TypeNameBinder exportRequest, CadServiceClient service, BuildingModel buildingModel, DrawingExportSettings settings, SelectionExport selection)
+	public UploadFileListBuilder(TypeNameBinder exportRequest, CadServiceClient service, BuildingModel buildingModel, DrawingExportSettings settings, SelectionExport selection)
 	{
 		this.exportRequest = exportRequest;
 		this.service = service;
