@@ -6,7 +6,7 @@ public class BoundsElementWriter : XmlSerializableBase
     public int ApplicationNumber;
     public double GeometricAccuracy;
     /// <summary>
-    /// Set on the DWFX export of a view and on a sheet, where DrawingExporter2 marks its drawing
+    /// Set on the DWFX export of a view and on a sheet, where ExportUtilities marks its drawing
     /// hidden; nothing reads it back.
     /// </summary>
     public bool CropBoxExists;

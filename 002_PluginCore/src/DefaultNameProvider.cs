@@ -1,5 +1,5 @@
 /// <summary>
-/// A package file named by its path, under a fixed tag: DrawingExporter2's grid lines, and the
+/// A package file named by its path, under a fixed tag: ExportUtilities's grid lines, and the
 /// base of DescriptorItem.
 /// </summary>
 internal class DefaultNameProvider : FileNode

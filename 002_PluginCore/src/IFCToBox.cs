@@ -23,7 +23,7 @@ namespace Calbedex.Plugins.Revit
       }
       // Created here, on Revit's thread: the exporter sends its document steps back to this
       // thread's context.
-      var exporter = new DrawingExporter2.ExportHandler(CadProgramRegistry.GetProgram(), CadProgramRegistry.GetUserName(), CadProgramRegistry.GetProjectPath(), document);
+      var exporter = new ExportUtilities.ExportHandler(CadProgramRegistry.GetProgram(), CadProgramRegistry.GetUserName(), CadProgramRegistry.GetProjectPath(), document);
       new DocumentExporter(document, controller, exporter).StartUpload();
       return Result.Succeeded;
     }

@@ -506,7 +506,7 @@ public sealed partial class ModelExporter
 
     /// <summary>
     /// Adds one entry per tagged element of the view at the centre of its bounding box in
-    /// labelView: the referenced element's UniqueId as the label (DrawingExporter2's
+    /// labelView: the referenced element's UniqueId as the label (ExportUtilities's
     /// AddElementLabels does the same for its drawings). A failure is logged and ends the view.
     /// </summary>
     private static void RegisterViews(BoundsElementWriter writer, Document document, Dictionary<string, View> views, View view, View labelView, byte[] data)

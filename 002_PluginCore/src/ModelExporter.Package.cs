@@ -285,7 +285,7 @@ public sealed partial class ModelExporter
                     }
 
                     int curveFailures;
-                    FileNode curveFile = DrawingExporter2.ExportInstanceCurves(doc, mainPackage.GetPath(), elementIds, view3D, basePoint, out curveFailures);
+                    FileNode curveFile = ExportUtilities.ExportInstanceCurves(doc, mainPackage.GetPath(), elementIds, view3D, basePoint, out curveFailures);
                     if (curveFailures > 0)
                     {
                         ErrorLogger.GetInstance().Log(StringTable.Get(-417511807) + curveFailures.ToString() + StringTable.Get(-417511358), null, false, true);

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 using System.Linq;
 
 /// <summary>
-/// The room step that DrawingExporter2's ExportRooms runs: the document's rooms and, per area
+/// The room step that ExportUtilities's ExportRooms runs: the document's rooms and, per area
 /// plan, its areas, written in the frame of an unrotated plan at the origin (model X and Y, stored
 /// as the drawing frames store a plan view's right and up directions).
 /// </summary>

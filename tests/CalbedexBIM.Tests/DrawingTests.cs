@@ -247,7 +247,7 @@ namespace CalbedexBIM.Tests
         }
 
         // The page script that ShapeFactory.CreateDocument writes into folder for an A3 sheet of
-        // these elements, with the settings that DrawingExporter2 gives it, by its lines.
+        // these elements, with the settings that ExportUtilities gives it, by its lines.
         static string[] PageScript(string folder, List<SheetElement> elements)
         {
             var sheet = new DiagramShape();
@@ -263,7 +263,7 @@ namespace CalbedexBIM.Tests
         }
 
         // The export draws each sheet through ShapeFactory.CreateDocument with the settings that
-        // DrawingExporter2 gives it; the page script is written before the converter tool (not
+        // ExportUtilities gives it; the page script is written before the converter tool (not
         // shipped) is started, each text in the font registered for it.
         [Fact]
         public void A_sheets_text_reaches_the_page_script_at_its_printed_size()
@@ -307,7 +307,7 @@ namespace CalbedexBIM.Tests
 
         // The box export writes each drawing's record into its manifest (ModelExporter, under the
         // package's base point): a sheet's record carries the kind and the fixed flag that
-        // DrawingExporter2's twin record carries; it names the sheet (its unique id and number) and
+        // ExportUtilities's twin record carries; it names the sheet (its unique id and number) and
         // its metadata file, and places the drawing: its origin moved by the base point, its two
         // axes, and its height (the elevation raised by the base point's Y).
         [Fact]
@@ -334,7 +334,7 @@ namespace CalbedexBIM.Tests
             Assert.Equal(new[] { 3d, -2d }, new[] { point.Position.X, point.Position.Y });
         }
 
-        // The export compares a drawing's bounds with its sheet (ModelExporter, DrawingExporter2).
+        // The export compares a drawing's bounds with its sheet (ModelExporter, ExportUtilities).
         [Fact]
         public void The_bounds_of_an_arc_take_in_the_quarter_points_it_passes()
         {

@@ -81,14 +81,14 @@ namespace CalbedexBIM.Tests
             }
         }
 
-        // The IFC upload's drawing step (DrawingExporter2.ExportHandler, which IFCToBox hands the
+        // The IFC upload's drawing step (ExportUtilities.ExportHandler, which IFCToBox hands the
         // upload page's files to) exports only a drawing that the session's box files list; any
         // other is refused before anything is exported.
         [Fact]
         public void The_upload_refuses_a_drawing_that_its_box_files_do_not_list()
         {
             var doc = RevitSession.Open().ActiveUIDocument.Document;
-            var exporter = new DrawingExporter2.ExportHandler(CADServiceCommandsCADProgramEnum.Revit, "1.0", "2021", doc);
+            var exporter = new ExportUtilities.ExportHandler(CADServiceCommandsCADProgramEnum.Revit, "1.0", "2021", doc);
             var session = new UploadSession { UploadModel = new ExportContext { Building = new PluginCore.Shared.Models.BuildingModel { ExternalID = "building" } }, PririLorFiles = new System.Collections.Generic.List<PririLorFile> { new PririLorFile { ExternalID = "d1" } } };
 
             using (var package = new ExportPackage())
@@ -106,7 +106,7 @@ namespace CalbedexBIM.Tests
         [Fact]
         public void The_upload_adds_no_room_file_for_a_surroundings_model_or_a_model_without_rooms()
         {
-            var exporter = new DrawingExporter2.ExportHandler(CADServiceCommandsCADProgramEnum.Revit, "1.0", "2021", RevitSession.Open().ActiveUIDocument.Document);
+            var exporter = new ExportUtilities.ExportHandler(CADServiceCommandsCADProgramEnum.Revit, "1.0", "2021", RevitSession.Open().ActiveUIDocument.Document);
             foreach (bool surroundings in new[] { true, false })
             {
                 var model = new ExportContext { Building = new PluginCore.Shared.Models.BuildingModel { ExternalID = "building" } };

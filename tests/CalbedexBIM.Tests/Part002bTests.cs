@@ -232,14 +232,14 @@ namespace CalbedexBIM.Tests
             Assert.Equal(1, new PolygonSet(new List<List<Point2D2>> { square(0, 10), square(5, 10) }).Reduce(2).RingCount());
         }
 
-        // The drawing upload's view data (DrawingExporter2's WriteElements) writes a node per element
+        // The drawing upload's view data (ExportUtilities's WriteElements) writes a node per element
         // through ElementNode: the node carries the element's unique id, as the twin writers of the
         // same data (ModelExporter.4's element section, 005's BuildElementsXml) write it.
         [Fact]
         public void A_view_data_node_carries_the_elements_unique_id()
         {
             var wall = RevitSession.Open().ActiveUIDocument.Document.GetElement(new Autodesk.Revit.DB.ElementId(40));
-            var node = new DrawingExporter2.ElementNode(wall, new ElementIndexMap()).GetFormAsXElement();
+            var node = new ExportUtilities.ElementNode(wall, new ElementIndexMap()).GetFormAsXElement();
 
             Assert.Equal(wall.UniqueId, (string)node.Attribute("UserRef"));
 
@@ -252,11 +252,11 @@ namespace CalbedexBIM.Tests
                     model.Root.Elements("element").Single(e => (string)e.Attribute("id") == pair[0]).Add(System.Xml.Linq.XElement.Parse("<parameter name=\"Family\" type=\"String\" value=\"" + pair[1] + "\" builtIn=\"ELEM_FAMILY_PARAM\" />"));
                 return model.ToString();
             }).ActiveUIDocument.Document;
-            Assert.Equal(new[] { "Wall" + StringResolver.Decode(344080250) + "Basic Wall", "Single Door" }, new[] { 40, 41 }.Select(id => (string)new DrawingExporter2.ElementNode(doc.GetElement(new Autodesk.Revit.DB.ElementId(id)), new ElementIndexMap()).GetFormAsXElement().Attribute("BuildDate")));
+            Assert.Equal(new[] { "Wall" + StringResolver.Decode(344080250) + "Basic Wall", "Single Door" }, new[] { 40, 41 }.Select(id => (string)new ExportUtilities.ElementNode(doc.GetElement(new Autodesk.Revit.DB.ElementId(id)), new ElementIndexMap()).GetFormAsXElement().Attribute("BuildDate")));
             // Each node is numbered by the element's place in the view's one index map, in the order
             // the elements are written.
             var map = new ElementIndexMap();
-            Assert.Equal(new[] { "1", "2" }, new[] { 41, 40 }.Select(id => (string)new DrawingExporter2.ElementNode(doc.GetElement(new Autodesk.Revit.DB.ElementId(id)), map).GetFormAsXElement().Attribute("BuildTime")));
+            Assert.Equal(new[] { "1", "2" }, new[] { 41, 40 }.Select(id => (string)new ExportUtilities.ElementNode(doc.GetElement(new Autodesk.Revit.DB.ElementId(id)), map).GetFormAsXElement().Attribute("BuildTime")));
         }
 
         // A model comment leaves the active 3-D view alone when a sheet shows it (changing it would

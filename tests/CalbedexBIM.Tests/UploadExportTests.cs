@@ -95,7 +95,7 @@ namespace CalbedexBIM.Tests
             public override void OnModelPartStarted(ExportPackage package, UploadSession session) => Step("part started");
             public override void OnModelPartCompleted(ExportPackage package, UploadSession session) => Step("part done");
             public override void OnIfcFileStarted(ExportPackage package, UploadSession session) => Step("ifc started");
-            // As DrawingExporter2 does, the drawing's archive is named in the package's notes.
+            // As ExportUtilities does, the drawing's archive is named in the package's notes.
             public override PluginWeb_ExportResult ExportDrawingFile(ExportPackage package, UploadSession session, PluginWeb_File file) { Step("drawing"); package.Notes = file.ExternalID + ".zip"; Packages.Add(package); return null; }
             public override void OnDrawingFileStarted(ExportPackage package, UploadSession session, PluginWeb_File file) => Step("drawing started");
         }

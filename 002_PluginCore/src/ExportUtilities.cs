@@ -13,7 +13,7 @@ using BIM.IFC.Export.UI;
 using PluginCore.RPC;
 using PluginCore.Upload.RPC.Models;
 
-internal sealed class DrawingExporter2
+internal sealed class ExportUtilities
 {
     /// <summary>
     /// Static and never reset, so numbers keep growing across documents in the same session.
@@ -1099,7 +1099,7 @@ internal sealed class DrawingExporter2
                     return;
 
                 ErrorLogger.GetInstance().Log(StringResolver.Decode(344072109), null, false, true);
-                FileNode viewData = DrawingExporter2.ExportViewXml(GetDocument(), salt, package.OutputDirectory, ExportOptions, view, IdMap);
+                FileNode viewData = ExportUtilities.ExportViewXml(GetDocument(), salt, package.OutputDirectory, ExportOptions, view, IdMap);
                 package.Items.Add(viewData);
             }
         }
@@ -1122,7 +1122,7 @@ internal sealed class DrawingExporter2
             // from the placed view, while the file name is keyed to the sheet.
             if (sheet == null)
             {
-                FileNode gridLines = DrawingExporter2.ExportGridLines(GetDocument(), view, drawing, package.OutputDirectory, null);
+                FileNode gridLines = ExportUtilities.ExportGridLines(GetDocument(), view, drawing, package.OutputDirectory, null);
                 if (gridLines != null)
                 {
                     package.Items.Add(gridLines);
@@ -1133,7 +1133,7 @@ internal sealed class DrawingExporter2
             {
                 Viewport viewport = (Viewport)GetDocument().GetElement(new ElementId(file.ActiveViewPortID.Value));
                 View placedView = (View)GetDocument().GetElement(viewport.ViewId);
-                DefaultNameProvider gridLines = DrawingExporter2.ExportGridLines(GetDocument(), placedView, drawing, package.OutputDirectory, sheet);
+                DefaultNameProvider gridLines = ExportUtilities.ExportGridLines(GetDocument(), placedView, drawing, package.OutputDirectory, sheet);
                 if (gridLines != null)
                     package.Items.Add(gridLines);
             }
@@ -1155,7 +1155,7 @@ internal sealed class DrawingExporter2
                     // Here the salt is taken from the UTF-8 bytes of the external ID instead of
                     // session.GetExternalIdBytes().
                     byte[] salt = Encoding.UTF8.GetBytes(binding.UploadModel.Building.ExternalID);
-                    DescriptorItem grids = DrawingExporter2.ExportGrids(GetDocument(), package.OutputDirectory, salt, binding.UploadModel.Offset);
+                    DescriptorItem grids = ExportUtilities.ExportGrids(GetDocument(), package.OutputDirectory, salt, binding.UploadModel.Offset);
                     if (grids != null)
                         package.Items.Add(grids);
                 }
@@ -1177,7 +1177,7 @@ internal sealed class DrawingExporter2
                     return;
 
                 int failureCount;
-                FileNode curves = DrawingExporter2.ExportInstanceCurves(GetDocument(), package.OutputDirectory, ExportOptions, view, binding.UploadModel.Offset, out failureCount);
+                FileNode curves = ExportUtilities.ExportInstanceCurves(GetDocument(), package.OutputDirectory, ExportOptions, view, binding.UploadModel.Offset, out failureCount);
                 if (failureCount > 0)
                     ErrorLogger.GetInstance().Log(StringResolver.Decode(344068415) + failureCount.ToString() + StringResolver.Decode(344072188), null, false, true);
 
@@ -1203,7 +1203,7 @@ internal sealed class DrawingExporter2
                     string name;
                     int roomCount;
                     int elementCount;
-                    TaggedValue rooms = DrawingExporter2.ExportRooms(GetDocument(), salt, package.OutputDirectory, binding.GetEntryId(), session.CreateLookup(), binding.GetLabel(), out scaleFactor, out name, out roomCount, out elementCount, offset);
+                    TaggedValue rooms = ExportUtilities.ExportRooms(GetDocument(), salt, package.OutputDirectory, binding.GetEntryId(), session.CreateLookup(), binding.GetLabel(), out scaleFactor, out name, out roomCount, out elementCount, offset);
                     package.Items.Add(rooms);
                     state.Status += name;
                     package.Revision = roomCount;
@@ -1615,11 +1615,11 @@ internal sealed class DrawingExporter2
             if (sheet != null)
             {
                 string drawingName = FormatDrawingName(file.Name, file.SheetNumber, session.GetRequestContext().NameFormatIndex);
-                drawing = DrawingExporter2.ExportSheet(GetDocument(), salt, package.OutputDirectory, sheet, file.ActiveViewPortID, drawingName, out level, session.GetSiteRestrictions().LevelsAllowed);
+                drawing = ExportUtilities.ExportSheet(GetDocument(), salt, package.OutputDirectory, sheet, file.ActiveViewPortID, drawingName, out level, session.GetSiteRestrictions().LevelsAllowed);
             }
             else
             {
-                drawing = DrawingExporter2.ExportViewFile(GetDocument(), salt, package.OutputDirectory, view);
+                drawing = ExportUtilities.ExportViewFile(GetDocument(), salt, package.OutputDirectory, view);
             }
 
             Dictionary<string, string[]> loadOptions = new Dictionary<string, string[]>();
@@ -1765,7 +1765,7 @@ internal sealed class DrawingExporter2
                         if (copyFormat == StringResolver.Decode(344090215))
                             File.Copy(Path.Combine(package.OutputDirectory, drawing.Path), Path.Combine(copyFolder, copyName));
                         else if (copyFormat == StringResolver.Decode(344090220))
-                            DrawingExporter2.ExportDwfCopy(view, copyFolder, copyName);
+                            ExportUtilities.ExportDwfCopy(view, copyFolder, copyName);
                         else if (copyFormat == StringResolver.Decode(344090266))
                             ViewExporter.ExportDwg(GetDocument(), copyFolder, copyName, view, salt);
                         else if (copyFormat == StringResolver.Decode(344090240))
@@ -1776,7 +1776,7 @@ internal sealed class DrawingExporter2
                     }
                 }
 
-                package.Notes = DrawingExporter2.GetUniqueFileName(view, package.OutputDirectory, StringResolver.Decode(344077238));
+                package.Notes = ExportUtilities.GetUniqueFileName(view, package.OutputDirectory, StringResolver.Decode(344077238));
                 // The uploaded archive gets its own unique file name, so it cannot overwrite the
                 // exported drawing file.
                 writeArchive(Path.Combine(package.OutputDirectory, package.Notes));
