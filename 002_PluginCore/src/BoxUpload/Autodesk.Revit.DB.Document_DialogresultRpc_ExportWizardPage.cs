@@ -110,7 +110,7 @@ namespace BoxUpload
             }
 
             var remote = this.GetOptions().BuildContext();
-            var context = new ElementFilter2();
+            var context = new UniqueIdFilter();
 
             var def = remote.GetBuildingModelSelection(site, buildingId, modelID, this.ViewModel().ProjectUniqueId, this.ViewModel().ProjectFingerprint);
             if (def == null)
@@ -1274,7 +1274,7 @@ namespace BoxUpload
             #endregion Public Classes
         }
 
-        private sealed class ElementFilter2
+        private sealed class UniqueIdFilter
         {
             public byte[] UniqueIdKey = null;
             public IEnumerable<string> KnownUniqueIds = null;
