@@ -357,7 +357,7 @@ public sealed partial class ModelExporter
         xformunscaled = StringResolver.Decode(344090506) + center.Format("F9") + StringResolver.Decode(344090578) + size.Format("F9") + StringResolver.Decode(344090563) + bestAngleRads.ToString("F9", CultureInfo.InvariantCulture) + StringResolver.Decode(344090608);
     }
 
-    private static void ExportDrawing(BoxUpload.UploadSession.ChangeRecord change, ExportContext2 context, BoxUpload.UploadSession upload, BoxUpload.UploadSession.FileReference reference, byte[] salt, Vector32 origin, double rotation, List<DrawingInfo> drawings, List<LevelInfo> levels, Dictionary<int, LevelInfo> levelMap, ref Dictionary<string, string> skipped, ref string hash, Dictionary<string, string> previousHashes, ref Dictionary<string, string> unchangedViews)
+    private static void ExportDrawing(BoxUpload.UploadSession.ChangeRecord change, PackageFolder context, BoxUpload.UploadSession upload, BoxUpload.UploadSession.FileReference reference, byte[] salt, Vector32 origin, double rotation, List<DrawingInfo> drawings, List<LevelInfo> levels, Dictionary<int, LevelInfo> levelMap, ref Dictionary<string, string> skipped, ref string hash, Dictionary<string, string> previousHashes, ref Dictionary<string, string> unchangedViews)
     {
         var session = new SheetExportContext();
         session.GenerationSettings = upload;

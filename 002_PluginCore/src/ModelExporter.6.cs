@@ -56,7 +56,7 @@ public sealed partial class ModelExporter
             return entry.IsLinked;
         }
 
-        internal long GetFileSize(ExportContext2 context)
+        internal long GetFileSize(PackageFolder context)
         {
             return new FileInfo(context.ArchivePath).Length;
         }
@@ -65,7 +65,7 @@ public sealed partial class ModelExporter
         /// A package counts as having content when one of its items is a file, or when it holds
         /// the native export.
         /// </summary>
-        internal bool HasEntries(ExportContext2 context)
+        internal bool HasEntries(PackageFolder context)
         {
             return context.Items.Any(IsFileItem) || context.IncludeAll;
         }
@@ -105,7 +105,7 @@ public sealed partial class ModelExporter
 
     private sealed class FragmentItem
     {
-        public ExportContext2 Package;
+        public PackageFolder Package;
 
         /// <summary>
         /// File items always match; other items match only when the package holds the native

@@ -64,8 +64,8 @@ public sealed partial class ModelExporter
         Dictionary<string, string> updatedInternalViews = new Dictionary<string, string>();
         Dictionary<string, string> geometrySelections = new Dictionary<string, string>();
 
-        ExportContext2 mainPackage = null;
-        List<ExportContext2> packages = new List<ExportContext2>();
+        PackageFolder mainPackage = null;
+        List<PackageFolder> packages = new List<PackageFolder>();
         bool hasModelFiles = false;
         ExceptionThrowingComparer client;
         try
@@ -137,7 +137,7 @@ public sealed partial class ModelExporter
             ErrorLogger.GetInstance().Log(StringTable.Get(-417512090), null, false, true);
             if (settings.ShouldUpload)
             {
-                mainPackage = new ExportContext2();
+                mainPackage = new PackageFolder();
                 string roomLog;
                 // Rooms go into the main package only when the export is not model-only. They set
                 // roomArea, roomCount and grossPolygonCount.
@@ -392,7 +392,7 @@ public sealed partial class ModelExporter
                     }
 
                     BoxUpload.UploadSession.FileReference format = doc.GetElement(new ElementId(item.ElementId)) is ViewSheet ? settings.SecondReference : settings.FirstReference;
-                    ExportContext2 package = new ExportContext2();
+                    PackageFolder package = new PackageFolder();
                     string geometrySelection = string.Empty;
                     // Every item needs either a matching model file or permission to create an
                     // upload; otherwise the whole export fails.
@@ -447,7 +447,7 @@ public sealed partial class ModelExporter
             }
 
             steps.Add(BuildStep.PACKAGING);
-            foreach (ExportContext2 package in packages)
+            foreach (PackageFolder package in packages)
             {
                 package.ProjectName = documentName;
                 package.ExtraElements.AddRange(exportStructureAbove);
@@ -523,7 +523,7 @@ public sealed partial class ModelExporter
             List<FragmentInfo> fragments = new List<FragmentInfo>();
             int totalBytes = 0;
 
-            foreach (ExportContext2 package in packages)
+            foreach (PackageFolder package in packages)
             {
                 // The archive is read fully into memory and then the temp file is removed. A
                 // failed delete is ignored, so a leftover file never aborts the upload.
@@ -679,7 +679,7 @@ public sealed partial class ModelExporter
             // Packages are disposed here whether upload succeeded, failed or threw. Early returns
             // from the first try skip this block, so packages built before such a return are not
             // disposed here.
-            foreach (ExportContext2 package in packages)
+            foreach (PackageFolder package in packages)
             {
                 package.Dispose();
             }

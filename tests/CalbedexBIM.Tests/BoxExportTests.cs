@@ -121,7 +121,7 @@ namespace CalbedexBIM.Tests
         [Fact]
         public void A_drawing_upload_writes_its_metadata_file_into_the_package()
         {
-            using (var package = new ModelExporter.ExportContext2())
+            using (var package = new ModelExporter.PackageFolder())
             {
                 var file = new PluginCore.RPC.PririLorFile { Name = "A101.dwfx", FolderID = 5, MasterID = 9, AreaFileID = 11, SelectedStatusID = 3, Properties = new System.Collections.Generic.List<PluginCore.RPC.PririLorProperty> { new PluginCore.RPC.PririLorProperty { PropertyDefinitionMasterID = 41, DummyString = "Design" } } };
 
@@ -153,7 +153,7 @@ namespace CalbedexBIM.Tests
             settings.ExtraFields = new RoomExporter().GetRoomLevelPairs(doc);
             settings.ExtraHeaders.Add(Tuple.Create("Area", "Comments"));
 
-            using (var package = new ModelExporter.ExportContext2())
+            using (var package = new ModelExporter.PackageFolder())
             {
                 var item = ModelExporter.SaveFmMetadataXml(package.GetPath(), settings);
                 Assert.Equal("Calbedex_MetaData.xml", item.Path);
@@ -326,9 +326,9 @@ namespace CalbedexBIM.Tests
             Assert.Contains(StringResolver.Decode(344090578) + Vector32.Zero().Format("F9") + StringResolver.Decode(344090563), run(new System.Collections.Generic.List<XYZ>(), 0)[1]);
         }
 
-        private static ModelExporter.ExportContext2 NewPackage()
+        private static ModelExporter.PackageFolder NewPackage()
         {
-            var package = new ModelExporter.ExportContext2
+            var package = new ModelExporter.PackageFolder
             {
                 ProjectName = "Office\u001F1",
                 ProjectNumber = "P1",
@@ -342,7 +342,7 @@ namespace CalbedexBIM.Tests
             return package;
         }
 
-        private static FileNode WriteItem(ModelExporter.ExportContext2 package, FileNode item)
+        private static FileNode WriteItem(ModelExporter.PackageFolder package, FileNode item)
         {
             File.WriteAllText(Path.Combine(package.GetPath(), item.Path), "data");
             return item;

@@ -10,7 +10,7 @@ using PluginCore.Upload.Models;
 
 public sealed partial class ModelExporter
 {
-	internal sealed partial class ExportContext2 : IDisposable
+	internal sealed partial class PackageFolder : IDisposable
 	{
 		private string path;
 		public string ProjectName;
@@ -34,7 +34,7 @@ public sealed partial class ModelExporter
 		/// A unique temp file name is reserved and deleted, so that a folder of this package's own
 		/// can be made at that path; Dispose deletes it again.
 		/// </summary>
-		public ExportContext2()
+		public PackageFolder()
 		{
 			string folder = AppPaths.CreateTempFile();
 			File.Delete(folder);
