@@ -252,7 +252,7 @@ public struct TextQuad
 /// </summary>
 internal abstract class SchemaWriter
 {
-    protected readonly List<ExportSettings2> EntityItems;
+    protected readonly List<MethodDefinition> EntityItems;
     protected readonly List<ColumnDefinition> ReferenceItems;
     private readonly TagReplacer replacer;
     private readonly HashSet<string> reservedNames = new() { ResourceDecoder.GetString(1125839724) };
@@ -261,7 +261,7 @@ internal abstract class SchemaWriter
 
     protected abstract StringBuilder BuildSuffix();
     
-    public SchemaWriter(TagReplacer replacer, List<ExportSettings2> entityItems, List<ColumnDefinition> referenceItems)
+    public SchemaWriter(TagReplacer replacer, List<MethodDefinition> entityItems, List<ColumnDefinition> referenceItems)
     {
         this.replacer = replacer;
         this.EntityItems = entityItems;
@@ -399,7 +399,7 @@ internal abstract class SchemaWriter
             dictionary.Add(column.Definition.GetClrType().FullName, column.Definition);
         }
 
-        foreach (ExportSettings2 item in this.EntityItems)
+        foreach (MethodDefinition item in this.EntityItems)
         {
             foreach (ColumnDefinition column in item.entries)
             {

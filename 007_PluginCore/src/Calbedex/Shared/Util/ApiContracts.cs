@@ -36,7 +36,7 @@ internal interface IExportProcessor
     /// <summary>
     /// A null replacer means no tag substitution is done during processing.
     /// </summary>
-    SchemaWriter Process(TagReplacer? replacer, List<ExportSettings2> settings, List<ColumnDefinition> columns, int index);
+    SchemaWriter Process(TagReplacer? replacer, List<MethodDefinition> settings, List<ColumnDefinition> columns, int index);
 }
 
 public interface IExportSession

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-internal sealed class ExportSettings2
+internal sealed class MethodDefinition
 {
     public string outputPath;
     public List<ColumnDefinition> entries;
