@@ -6,7 +6,7 @@ using System.Collections.Generic;
 /// </summary>
 public sealed class ElementRequest
 {
-    public ExportStatus2 Kind;
+    public ExportOutcome Kind;
 
     public List<BuildStep> Items;
 
@@ -19,13 +19,13 @@ public sealed class ElementRequest
         ElementRequest request = new ElementRequest();
         request.Items = items;
         // Defaults to Info with an empty subtitle.
-        request.Kind = ExportStatus2.Info;
+        request.Kind = ExportOutcome.Info;
         request.Subtitle = string.Empty;
         request.Title = title;
         return request;
     }
 
-    public static ElementRequest CreateWithKind(ExportStatus2 kind, string subtitle, List<BuildStep> items, string title)
+    public static ElementRequest CreateWithKind(ExportOutcome kind, string subtitle, List<BuildStep> items, string title)
     {
         ElementRequest request = new ElementRequest();
         request.Items = items;

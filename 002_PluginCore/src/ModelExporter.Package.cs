@@ -75,7 +75,7 @@ public sealed partial class ModelExporter
             if (siteRestriction == null)
             {
                 ErrorLogger.GetInstance().Log(StringTable.Get(-417512004), null, false, false);
-                return ElementRequest.CreateWithKind(ExportStatus2.Failed, StringTable.Get(-417511956), steps, fileLogData);
+                return ElementRequest.CreateWithKind(ExportOutcome.Failed, StringTable.Get(-417511956), steps, fileLogData);
             }
 
             string message;
@@ -83,7 +83,7 @@ public sealed partial class ModelExporter
             if (verifyRegularExportVersion(settings, siteRestriction, out message))
             {
                 steps.Add(BuildStep.EXPORTVIEWS);
-                return ElementRequest.CreateWithKind(ExportStatus2.Failed, message, steps, fileLogData);
+                return ElementRequest.CreateWithKind(ExportOutcome.Failed, message, steps, fileLogData);
             }
 
             if (settings.CadOptions != null)
@@ -109,9 +109,9 @@ public sealed partial class ModelExporter
                         if (showUI)
                         {
                             MessageBox.Show(StringTable.Get(-417512137) + string.Join(StringTable.Get(-417501159), validationProblems), StringTable.Get(-417512486));
-                            return ElementRequest.CreateWithKind(ExportStatus2.Cancelled, string.Join(StringTable.Get(-417501159), validationProblems), steps, fileLogData);
+                            return ElementRequest.CreateWithKind(ExportOutcome.Cancelled, string.Join(StringTable.Get(-417501159), validationProblems), steps, fileLogData);
                         }
-                        return ElementRequest.CreateWithKind(ExportStatus2.Failed, string.Join(StringTable.Get(-417501159), validationProblems), steps, fileLogData);
+                        return ElementRequest.CreateWithKind(ExportOutcome.Failed, string.Join(StringTable.Get(-417501159), validationProblems), steps, fileLogData);
                     }
                 }
 
@@ -126,9 +126,9 @@ public sealed partial class ModelExporter
                         if (showUI)
                         {
                             MessageBox.Show(lookup.Item2, StringTable.Get(-417512486));
-                            return ElementRequest.CreateWithKind(ExportStatus2.Cancelled, lookup.Item2, steps, fileLogData);
+                            return ElementRequest.CreateWithKind(ExportOutcome.Cancelled, lookup.Item2, steps, fileLogData);
                         }
-                        return ElementRequest.CreateWithKind(ExportStatus2.Failed, lookup.Item2, steps, fileLogData);
+                        return ElementRequest.CreateWithKind(ExportOutcome.Failed, lookup.Item2, steps, fileLogData);
                     }
                     settings.SourceId = lookup.Item1;
                 }
@@ -240,7 +240,7 @@ public sealed partial class ModelExporter
                         // steps or log data.
                         if (separate > 0 && overlapping == 0 && MessageBox.Show(StringTable.Get(-417511882), StringTable.Get(-417511525), MessageBoxButton.YesNo) == MessageBoxResult.Yes)
                         {
-                            return ElementRequest.CreateWithKind(ExportStatus2.Cancelled, StringTable.Get(-417511449), null, null);
+                            return ElementRequest.CreateWithKind(ExportOutcome.Cancelled, StringTable.Get(-417511449), null, null);
                         }
                     }
 
@@ -250,7 +250,7 @@ public sealed partial class ModelExporter
                     // limit.
                     if (polygonCount > 120000000)
                     {
-                        return ElementRequest.CreateWithKind(ExportStatus2.Failed, TextFormatter.FormatNumber(polygonCount), steps, fileLogData);
+                        return ElementRequest.CreateWithKind(ExportOutcome.Failed, TextFormatter.FormatNumber(polygonCount), steps, fileLogData);
                     }
                     // Worked example of the overage: max 1,000,000, used 600,000 and this export
                     // 500,000 gives 1,100,000 / 1,000,000 * 100 - 100 = 10, so 10% over. If
@@ -261,7 +261,7 @@ public sealed partial class ModelExporter
                             + string.Format(StringTable.Get(-417511652), siteRestriction.MaxBuildingPolygons) + StringTable.Get(-417501159)
                             + string.Format(StringTable.Get(-417511609), siteRestriction.UsedBuildingPolygons) + StringTable.Get(-417501159)
                             + string.Format(StringTable.Get(-417511263), polygonCount) + StringTable.Get(-417511295);
-                        return ElementRequest.CreateWithKind(ExportStatus2.Failed, limitMessage, steps, fileLogData);
+                        return ElementRequest.CreateWithKind(ExportOutcome.Failed, limitMessage, steps, fileLogData);
                     }
 
                     steps.Add(BuildStep.PROPERTIES);
@@ -342,7 +342,7 @@ public sealed partial class ModelExporter
                 }
                 else
                 {
-                    return ElementRequest.CreateWithKind(ExportStatus2.Failed, StringTable.Get(-417510767), steps, fileLogData);
+                    return ElementRequest.CreateWithKind(ExportOutcome.Failed, StringTable.Get(-417510767), steps, fileLogData);
                 }
 
                 // mainFileId is set only after all entries are added. The exception message above
@@ -398,7 +398,7 @@ public sealed partial class ModelExporter
                     // upload; otherwise the whole export fails.
                     if (!(hasModelFiles && settings.Files.Exists(filter.MatchesFile)) && !settings.IsPublic)
                     {
-                        return ElementRequest.CreateWithKind(ExportStatus2.Failed, StringTable.Get(-417510767), steps, fileLogData);
+                        return ElementRequest.CreateWithKind(ExportOutcome.Failed, StringTable.Get(-417510767), steps, fileLogData);
                     }
 
                     ExportDrawing(item, package, settings, format, settingsData, projectOrigin, rotation, drawingInfo, levelInfo, levelMap, ref drawingLogMessages, ref geometrySelection, serverSelections, ref updatedInternalViews);
@@ -435,7 +435,7 @@ public sealed partial class ModelExporter
                 }
                 if (MessageBox.Show(warning + StringTable.Get(-417510474), StringTable.Get(-417510455), MessageBoxButton.OKCancel) != MessageBoxResult.OK)
                 {
-                    return ElementRequest.CreateWithKind(ExportStatus2.Cancelled, StringTable.Get(-417510443), null, null);
+                    return ElementRequest.CreateWithKind(ExportOutcome.Cancelled, StringTable.Get(-417510443), null, null);
                 }
             }
 
@@ -482,36 +482,36 @@ public sealed partial class ModelExporter
             if (settings.AuthContext.NeedsConversion())
             {
                 MessageBox.Show(StringTable.Get(-417510259));
-                return ElementRequest.CreateWithKind(ExportStatus2.Failed, StringTable.Get(-417510169), steps, fileLogData);
+                return ElementRequest.CreateWithKind(ExportOutcome.Failed, StringTable.Get(-417510169), steps, fileLogData);
             }
         }
         catch (UploadExporter.ExportFailedException ex)
         {
             ErrorLogger.GetInstance().Log(ex.GetType()?.ToString() + StringTable.Get(-417510205) + ex.Message, null, false, false);
-            return ElementRequest.CreateWithKind(ExportStatus2.Failed, StringTable.Get(-417510189) + ex.Message, steps, fileLogData);
+            return ElementRequest.CreateWithKind(ExportOutcome.Failed, StringTable.Get(-417510189) + ex.Message, steps, fileLogData);
         }
         catch (Constants.SizeLimitExceededException ex)
         {
             ErrorLogger.GetInstance().Log(ex.GetType().ToString() + StringTable.Get(-417510205) + ex.Message, null, true, true);
-            return ElementRequest.CreateWithKind(ExportStatus2.Failed, StringTable.Get(-417510299) + ex.Message, steps, fileLogData);
+            return ElementRequest.CreateWithKind(ExportOutcome.Failed, StringTable.Get(-417510299) + ex.Message, steps, fileLogData);
         }
         catch (ThirdMatchException ex)
         {
             ErrorLogger.GetInstance().Log(StringTable.Get(-417510326) + ex.GetType() + StringTable.Get(-417500752) + ex.Message, null, true, true);
             ErrorLogger.GetInstance().Log(ex.StackTrace, null, true, true);
-            return ElementRequest.CreateWithKind(ExportStatus2.Failed, ex.Message, steps, fileLogData);
+            return ElementRequest.CreateWithKind(ExportOutcome.Failed, ex.Message, steps, fileLogData);
         }
         catch (ApiClient.ApiExceptionBase ex)
         {
             ErrorLogger.GetInstance().Log(StringTable.Get(-417510326) + ex.RequestUrl + StringTable.Get(-417500752) + ex.Message, null, true, true);
             ErrorLogger.GetInstance().Log(ex.StackTrace, null, true, true);
-            return ElementRequest.CreateWithKind(ExportStatus2.Failed, StringTable.Get(-417509973), steps, fileLogData);
+            return ElementRequest.CreateWithKind(ExportOutcome.Failed, StringTable.Get(-417509973), steps, fileLogData);
         }
         catch (Exception ex)
         {
             ErrorLogger.GetInstance().Log(StringTable.Get(-417509911) + ex.Message, null, true, true);
             ErrorLogger.GetInstance().Log(ex.StackTrace, null, true, true);
-            return ElementRequest.CreateWithKind(ExportStatus2.Failed, StringTable.Get(-417509904), steps, fileLogData);
+            return ElementRequest.CreateWithKind(ExportOutcome.Failed, StringTable.Get(-417509904), steps, fileLogData);
         }
 
         // Nothing is uploaded unless the first phase finishes without returning. Exceptions in
@@ -571,7 +571,7 @@ public sealed partial class ModelExporter
             TextPreset config = settings.AuthContext.PrimaryFormat();
             TimedSession archive = new TimedSession(config.GetNote(), 20);
             string errorMessage = string.Empty;
-            ExportStatus2 status = ExportStatus2.Success;
+            ExportOutcome status = ExportOutcome.Success;
             string accessToken = settings.ModelPath;
             config = settings.AuthContext.PrimaryFormat();
             ExceptionThrowingComparer uploadClient = new TimedFileRequest(accessToken, config.GetCode(), 20);
@@ -612,56 +612,56 @@ public sealed partial class ModelExporter
             catch (ApiClient.ApiTransportException ex)
             {
                 errorMessage = StringTable.Get(-417509711);
-                status = ExportStatus2.Failed;
+                status = ExportOutcome.Failed;
                 ErrorLogger.GetInstance().Log(errorMessage + StringTable.Get(-417500752) + ex.Message, null, true, true);
             }
             catch (FirstMatchException ex)
             {
                 errorMessage = StringTable.Get(-417509658);
-                status = ExportStatus2.Unauthorized;
+                status = ExportOutcome.Unauthorized;
                 ErrorLogger.GetInstance().Log(errorMessage + StringTable.Get(-417500752) + ex.Message, null, true, true);
             }
             catch (SecondMatchException ex)
             {
                 errorMessage = StringTable.Get(-417509711);
-                status = ExportStatus2.Failed;
+                status = ExportOutcome.Failed;
                 ErrorLogger.GetInstance().Log(errorMessage + StringTable.Get(-417500752) + ex.Message, null, true, true);
             }
             catch (ThirdMatchException ex)
             {
                 errorMessage = StringTable.Get(-417509853) + ex.Message;
-                status = ExportStatus2.Failed;
+                status = ExportOutcome.Failed;
                 ErrorLogger.GetInstance().Log(errorMessage + StringTable.Get(-417500752) + ex.Message, null, true, true);
             }
             catch (ApiClient.ApiTimeoutException ex)
             {
                 errorMessage = StringTable.Get(-417503227);
-                status = ExportStatus2.Error;
+                status = ExportOutcome.Error;
                 ErrorLogger.GetInstance().Log(errorMessage + StringTable.Get(-417500752) + ex.Message, null, true, true);
             }
             catch (ApiClient.ServiceFaultException ex)
             {
                 errorMessage = StringTable.Get(-417509885);
-                status = ExportStatus2.Error;
+                status = ExportOutcome.Error;
                 ErrorLogger.GetInstance().Log(errorMessage + StringTable.Get(-417500752) + ex.Message, null, true, true);
             }
             catch (ApiClient.ApiExceptionBase ex)
             {
                 errorMessage = StringTable.Get(-417509763);
-                status = ExportStatus2.Failed;
+                status = ExportOutcome.Failed;
                 ErrorLogger.GetInstance().Log(errorMessage + StringTable.Get(-417500752) + ex.Message, null, true, true);
             }
             catch (Exception ex)
             {
                 errorMessage = StringTable.Get(-417509885);
-                status = ExportStatus2.Error;
+                status = ExportOutcome.Error;
                 ErrorLogger.GetInstance().Log(errorMessage + StringTable.Get(-417500752) + ex.ToString(), null, true, true);
             }
 
             ErrorLogger.GetInstance().Log(StringTable.Get(-417509472), null, false, true);
             // Any mapped upload exception ends with its status and message. COMPLETE is added only
             // on success.
-            if (status != ExportStatus2.Success)
+            if (status != ExportOutcome.Success)
             {
                 return ElementRequest.CreateWithKind(status, errorMessage, steps, fileLogData);
             }
@@ -672,7 +672,7 @@ public sealed partial class ModelExporter
         {
             ErrorLogger.GetInstance().Log(ex.GetType().ToString() + StringTable.Get(-417510205) + ex.Message, null, true, true);
             ErrorLogger.GetInstance().Log(ex.StackTrace, null, true, true);
-            return ElementRequest.CreateWithKind(ExportStatus2.Error, StringTable.Get(-417509500), steps, fileLogData);
+            return ElementRequest.CreateWithKind(ExportOutcome.Error, StringTable.Get(-417509500), steps, fileLogData);
         }
         finally
         {

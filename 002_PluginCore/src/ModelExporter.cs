@@ -250,7 +250,7 @@ public sealed partial class ModelExporter
         var ret = BuildExportPackage(settings, aria, CamSpawn, dir, -siteCenter, projectInfoUniqueId, quickUpload != null, out restrictions, true);
         // While quick upload is available and the last build reports Exported, the user is asked
         // for new settings and the package is rebuilt.
-        while (ret != null && (ret.Kind == ExportStatus2.Exported && quickUpload != null))
+        while (ret != null && (ret.Kind == ExportOutcome.Exported && quickUpload != null))
         {
             settings = quickUpload();
             if (settings == null || !settings.IsValid) return null;
@@ -264,7 +264,7 @@ public sealed partial class ModelExporter
         // still returned.
         try
         {
-            if (ret.Kind == ExportStatus2.Failed || ret.Kind == ExportStatus2.Success)
+            if (ret.Kind == ExportOutcome.Failed || ret.Kind == ExportOutcome.Success)
                 new ExceptionThrowingComparer(settings.ModelPath, Session.PrimaryFormat().GetCode())
                     .RemoveByName(ret.Subtitle + "&LogId=" + ErrorLogger.GetInstance().ReadPrimaryLog());
         }

@@ -438,7 +438,7 @@ public sealed partial class ExportJob
         ReportRequest report = RunExport(options, basePoints, basePoint, angle, -center, projectId, nextOptions != null, out restrictions, true);
         // Status 4 asks for another round of options. The loop repeats until the status differs,
         // or until the callback cancels or returns null.
-        while (report != null && report.Kind == (ExportStatus2)4 && nextOptions != null)
+        while (report != null && report.Kind == (ExportOutcome)4 && nextOptions != null)
         {
             options = nextOptions();
             if (options == null || !options.mxt)
@@ -463,7 +463,7 @@ public sealed partial class ExportJob
         {
             // For statuses 1 and 3 the session is released with the log attached. Any failure in
             // doing so is ignored, so the report is still returned.
-            if (report.Kind == (ExportStatus2)1 || report.Kind == (ExportStatus2)3)
+            if (report.Kind == (ExportOutcome)1 || report.Kind == (ExportOutcome)3)
             {
                 new KeywordGuard(options.mvr, ProjectTable.jve().esk()).ReleaseSession(report.Name + StringTable.cxg(-417501159) + AppLogger.GetInstance().ReadLogFile());
             }

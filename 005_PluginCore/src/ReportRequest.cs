@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 public sealed class ReportRequest
 {
-    public ExportStatus2 Kind;
+    public ExportOutcome Kind;
     public List<BuildStep> Entries;
     public string Name;
     public string Description;
@@ -16,7 +16,7 @@ public sealed class ReportRequest
         return new ReportRequest
         {
             Entries = entries,
-            Kind = ExportStatus2.Message,
+            Kind = ExportOutcome.Message,
             Name = string.Empty,
             Description = description
         };
@@ -25,7 +25,7 @@ public sealed class ReportRequest
     /// <summary>
     /// Sets every field from the arguments; none is checked for null.
     /// </summary>
-    public static ReportRequest CreateFull(ExportStatus2 kind, string name, List<BuildStep> entries, string description)
+    public static ReportRequest CreateFull(ExportOutcome kind, string name, List<BuildStep> entries, string description)
     {
         return new ReportRequest
         {

@@ -67,14 +67,14 @@ namespace BoxUpload
             // timer runs from construction but waits for a result.
             if (exportsteps_ != null)
             {
-                GetViewModel().Success = exportsteps_.Kind == ExportStatus2.Completed;
+                GetViewModel().Success = exportsteps_.Kind == ExportOutcome.Completed;
                 // Processing is cleared on every tick and set again below while the server is
                 // still building, so the progress bar is hidden once the export stops.
                 GetViewModel().Processing = false;
                 // The server is asked about processing only after the export completed, and only
                 // until PreviewReady is set; after that each tick just refreshes Success and
                 // Processing.
-                if (exportsteps_.Kind == ExportStatus2.Completed && GetViewModel().PreviewReady == false)
+                if (exportsteps_.Kind == ExportOutcome.Completed && GetViewModel().PreviewReady == false)
                 {
                     GetViewModel().Processing = true;
                     try
@@ -172,7 +172,7 @@ namespace BoxUpload
             // The step that stopped an unfinished export carries the export's subtitle as its
             // detail; every other step falls through to the per-step text below, so only one step
             // gets the subtitle.
-            if (_exportsteps.Kind != ExportStatus2.Completed && _exportsteps.Items != null && _exportsteps.Items.LastOrDefault() == _step)
+            if (_exportsteps.Kind != ExportOutcome.Completed && _exportsteps.Items != null && _exportsteps.Items.LastOrDefault() == _step)
             {
                 return _exportsteps.Subtitle;
             }
@@ -222,7 +222,7 @@ namespace BoxUpload
             // A step counts as done when the whole export completed, or when it appears in the
             // list but is not the last one (the last step is the one still running or the one that
             // stopped the export).
-            bool previouscomplete = _exportsteps.Kind == ExportStatus2.Completed || (_exportsteps.Items.Contains(_step) && _exportsteps.Items.LastOrDefault() != _step);
+            bool previouscomplete = _exportsteps.Kind == ExportOutcome.Completed || (_exportsteps.Items.Contains(_step) && _exportsteps.Items.LastOrDefault() != _step);
             if (!detail && previouscomplete)
             {
                 return EmbeddedResourceLoader.LoadResourceImage(Assembly.GetExecutingAssembly(),"PluginCore.Resources.icons8_completed_16px_1.png");

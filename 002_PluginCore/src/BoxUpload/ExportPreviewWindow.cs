@@ -106,12 +106,12 @@ namespace BoxUpload
                 var ExportModel = this.GetViewModel().ExportModels[ModelIndex];
                 // Success reflects only the exported kind of the request. It is refreshed on every
                 // tick, even after polling has stopped.
-                this.GetViewModel().ExportModels[ModelIndex].Success = ExportModel.Data.Kind == ExportStatus2.Exported;
+                this.GetViewModel().ExportModels[ModelIndex].Success = ExportModel.Data.Kind == ExportOutcome.Exported;
 
                 // This clears the spinner before the check. The exported branch turns it back on
                 // while the service call runs.
                 this.GetViewModel().ExportModels[ModelIndex].Processing = false;
-                if (ExportModel.Data.Kind == ExportStatus2.Exported)
+                if (ExportModel.Data.Kind == ExportOutcome.Exported)
                 {
                     // Once PreviewReady is true the service is never asked again for this row, but
                     // the timer keeps ticking.

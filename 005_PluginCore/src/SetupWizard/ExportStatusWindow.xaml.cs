@@ -95,9 +95,9 @@ namespace SetupWizard
                 // within the range of ExportModels, which holds one entry per request.
                 int num = this.GetViewModel().ModelIndex;
                 ExportViewModel.ExportModelItem exportModel = this.GetViewModel().ExportModels[num];
-                this.GetViewModel().ExportModels[num].Success = (exportModel.Request.Kind == ExportStatus2.Complete);
+                this.GetViewModel().ExportModels[num].Success = (exportModel.Request.Kind == ExportOutcome.Complete);
                 exportModel.Processing = false;
-                if (exportModel.Request.Kind == ExportStatus2.Complete)
+                if (exportModel.Request.Kind == ExportOutcome.Complete)
                 {
                     // Once PreviewReady is true the server is no longer asked about this model,
                     // though Success and Processing are still reset on every tick.

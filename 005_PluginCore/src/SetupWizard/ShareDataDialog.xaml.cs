@@ -105,11 +105,11 @@ namespace SetupWizard
             {
                 return;
             }
-            GetViewModel().Success = uploadResult.Kind == ExportStatus2.Success;
+            GetViewModel().Success = uploadResult.Kind == ExportOutcome.Success;
             GetViewModel().Processing = false;
             // A failed build never polls the server. Once PreviewReady is set, every later tick
             // stops here, so PreviewReady acts as the "polling finished" flag.
-            if (uploadResult.Kind != ExportStatus2.Success || GetViewModel().PreviewReady)
+            if (uploadResult.Kind != ExportOutcome.Success || GetViewModel().PreviewReady)
             {
                 return;
             }
@@ -232,7 +232,7 @@ namespace SetupWizard
         {
             // On a failed build, the last entry is the step that failed, and it shows the result's
             // Name as its detail. Every other step shows at most the rooms description.
-            if (Result.Kind != ExportStatus2.Success
+            if (Result.Kind != ExportOutcome.Success
                 && Result.Entries != null && Result.Entries.LastOrDefault() == a)
             {
                 return Result.Name;
@@ -307,7 +307,7 @@ namespace SetupWizard
             var hasDetails = getDetail(a, Result) != string.Empty;
             // Despite its name, this is true for every step of a successful build and for
             // completed non-final steps of a failed one. It reads Entries without a null check.
-            var hasPastError = Result.Kind == ExportStatus2.Success
+            var hasPastError = Result.Kind == ExportOutcome.Success
                 || (Result.Entries.Contains(a) && !(Result.Entries.LastOrDefault() == a));
             if (!hasDetails && hasPastError)
             {

@@ -6,7 +6,7 @@
 /// Info, Message, Completed and Complete are the other names of Success: ElementRequest.Create
 /// gives a finished export Info, and BuildPreviewWindow takes it for success as Completed.
 /// </summary>
-public enum ExportStatus2
+public enum ExportOutcome
 {
     Failed = 1,
     Cancelled = 4,
