@@ -1,8 +1,8 @@
 using FluentValidation;
 
-internal sealed class ItemValidator2 : ReportingValidator<WebItemData>
+internal sealed class WebItemDataValidator : ReportingValidator<WebItemData>
 {
-  public ItemValidator2()
+  public WebItemDataValidator()
   {
     // Validation stops at the first failing rule, and each WebItemData is checked by
     // AbstractDataValidator.
