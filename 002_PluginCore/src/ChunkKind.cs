@@ -1,7 +1,7 @@
 /// <summary>
 /// How the values of a data chunk are stored: plain indices, deltas compressed to shorts or ints,
 /// vertex deltas, or Default (0): the untyped chunk of an unsplit collection, written unencoded, as
-/// ModelExporter2's BufferKind.None.
+/// GeometryExporter's BufferKind.None.
 /// </summary>
 internal enum ChunkKind
 {

@@ -1357,7 +1357,7 @@ internal sealed class ExportUtilities
                 string fileName = StringResolver.Decode(344068367);
 
                 IdMap = new CylinderPairIndex(offset);
-                ModelExporter2 exporter = new ModelExporter2();
+                GeometryExporter exporter = new GeometryExporter();
                 exporter.IndexSource = ExportOptions;
 
                 double scale = 0d;

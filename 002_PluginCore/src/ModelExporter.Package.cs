@@ -159,7 +159,7 @@ public sealed partial class ModelExporter
                     ErrorLogger.GetInstance().Log(StringTable.Get(-417511764) + view3D.Name + StringTable.Get(-417500218), null, false, true);
                     string mainFileName = StringTable.Get(-417511759);
                     CylinderPairIndex faceCache = new CylinderPairIndex(ConversionExtensions.ToXYZ(basePoint));
-                    ModelExporter2 exporter = new ModelExporter2();
+                    GeometryExporter exporter = new GeometryExporter();
                     exporter.IndexSource = elementIds;
                     double exportedArea = 0d;
                     List<XYZ> exportedPoints = new List<XYZ>();

@@ -184,17 +184,17 @@ internal sealed class RevitElementHelper
     /// Builds the export appearance. Colour comes from the override, then a valid material colour,
     /// then black; transparency combines both sources when both exist.
     /// </summary>
-    public static ModelExporter2.MaterialAppearance ToColorValue(Autodesk.Revit.DB.Material material, ColorOverride colorOverride)
+    public static GeometryExporter.MaterialAppearance ToColorValue(Autodesk.Revit.DB.Material material, ColorOverride colorOverride)
     {
         if (material == (Autodesk.Revit.DB.Material)null && colorOverride == null)
-            return ModelExporter2.MaterialAppearance.Unset;
+            return GeometryExporter.MaterialAppearance.Unset;
         // When only one source is present, its transparency is used alone.
         int num = material != (Autodesk.Revit.DB.Material)null && colorOverride != null ? CombineTransparency(material.Transparency, colorOverride.GetColorIndex()) : material?.Transparency ?? colorOverride.GetColorIndex();
         Autodesk.Revit.DB.Color color1 = colorOverride?.GetColor();
         if ((Autodesk.Revit.DB.Color)null == color1)
             color1 = material?.Color != null && material.Color.IsValid ? material.Color : RevitElementHelper.DefaultColor;
         Autodesk.Revit.DB.Color color2 = color1;
-        return !((Autodesk.Revit.DB.Color)null != color2) ? ModelExporter2.MaterialAppearance.Unset : new ModelExporter2.MaterialAppearance(color2.Red, color2.Green, color2.Blue, num);
+        return !((Autodesk.Revit.DB.Color)null != color2) ? GeometryExporter.MaterialAppearance.Unset : new GeometryExporter.MaterialAppearance(color2.Red, color2.Green, color2.Blue, num);
     }
 
     /// <summary>

@@ -260,7 +260,7 @@ namespace CalbedexBIM.Tests
             }
         }
 
-        // The 3-D model step (ModelExporter2, run by BuildExportPackage and by the upload's model
+        // The 3-D model step (GeometryExporter, run by BuildExportPackage and by the upload's model
         // file) writes the model XML and its buffers as parts of one package archive.
         [Fact]
         public void The_model_step_writes_its_geometry_and_buffers_into_one_archive()
@@ -269,7 +269,7 @@ namespace CalbedexBIM.Tests
             string path = Path.GetTempFileName();
             double area;
 
-            new ModelExporter2().ExportDocument(doc, path, false, true, (View)doc.GetElement(new ElementId(22)), out area, new System.Collections.Generic.List<XYZ>(), 1f, XYZ.Zero, null);
+            new GeometryExporter().ExportDocument(doc, path, false, true, (View)doc.GetElement(new ElementId(22)), out area, new System.Collections.Generic.List<XYZ>(), 1f, XYZ.Zero, null);
 
             Assert.Equal(new[] { "Model/Buffer_0000", "Model/Geometry_0001.xml", "[Content_Types].xml" }, EntryNames(path));
             // The model XML names its one data block by that buffer's entry.
@@ -282,7 +282,7 @@ namespace CalbedexBIM.Tests
                 "<element id=\"50\" name=\"Lamp\" category=\"Lighting Fixtures\" categoryId=\"-2001120\"><parameter name=\"Mark\" value=\"L1\" /></element>"
                 + "<element id=\"52\" name=\"Switch\" category=\"Lighting Devices\" categoryId=\"-2008087\"><parameter name=\"Mark\" value=\"D1\" /></element>"
                 + "<element id=\"51\" name=\"Sign\" category=\"Signs\" categoryId=\"-2000520\"><parameter name=\"Mark\" value=\"S1\" /></element></model>")).ActiveUIDocument.Document;
-            new ModelExporter2().ExportDocument(doc, path, false, true, (View)doc.GetElement(new ElementId(22)), out area, new System.Collections.Generic.List<XYZ>(), 1f, XYZ.Zero, null);
+            new GeometryExporter().ExportDocument(doc, path, false, true, (View)doc.GetElement(new ElementId(22)), out area, new System.Collections.Generic.List<XYZ>(), 1f, XYZ.Zero, null);
 
             // Each parameter with its value and its display string; each node with no material (-1).
             var nodes = System.Xml.Linq.XDocument.Parse(EntryText(path, "Model/Geometry_0001.xml")).Root.Elements("Element").ToList();

@@ -162,7 +162,7 @@ namespace CalbedexBIM.Tests
             Assert.Equal("a1b2-level", RevitDocumentHelpers.HashWithSalt("a1b2-level", null));
         }
 
-        // The model step colours each mesh batch (ModelExporter2.GetOrCreateBatch through
+        // The model step colours each mesh batch (GeometryExporter.GetOrCreateBatch through
         // RevitElementHelper.ToColorValue) from the view's override and the material: the
         // override's colour wins, a material without one is black, and both transparencies combine
         // as opacities (50 % over 20 % gives 60 %); with neither, the batch has no appearance.
@@ -175,7 +175,7 @@ namespace CalbedexBIM.Tests
             red.SetColorIndex(50);
             var halfSeen = new ColorOverride();
             halfSeen.SetColorIndex(40);
-            Func<ModelExporter2.MaterialAppearance, int[]> rgba = a => new[] { a.Red, a.Green, a.Blue, a.Transparency };
+            Func<GeometryExporter.MaterialAppearance, int[]> rgba = a => new[] { a.Red, a.Green, a.Blue, a.Transparency };
 
             Assert.Equal(new[] { 200, 0, 0, 60 }, rgba(RevitElementHelper.ToColorValue(brick, red)));
             Assert.Equal(new[] { 10, 20, 30, 20 }, rgba(RevitElementHelper.ToColorValue(brick, null)));

@@ -1,4 +1,4 @@
-public sealed partial class ModelExporter2
+public sealed partial class GeometryExporter
 {
     /// <summary>
     /// What a buffer stream holds: None is the untyped stream of an unsplit BufferSet.

@@ -11,7 +11,7 @@ using System.Xml.Linq;
 using Autodesk.Revit.DB;
 using Calbedex.Plugins.Revit;
 
-public sealed partial class ModelExporter2
+public sealed partial class GeometryExporter
 {
     private bool mirrorZ;
 
@@ -29,7 +29,7 @@ public sealed partial class ModelExporter2
 
     private readonly string systemNameLabel = LabelUtils.GetLabelFor((BuiltInParameter)(-1140324));
 
-    public ModelExporter2()
+    public GeometryExporter()
     {
     }
 
