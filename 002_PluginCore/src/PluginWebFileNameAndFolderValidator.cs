@@ -1,9 +1,9 @@
 using FluentValidation;
 using PluginCore.Upload.RPC.Models;
 
-internal sealed class PluginWebFileValidator2 : AbstractValidator<PluginWeb_File>
+internal sealed class PluginWebFileNameAndFolderValidator : AbstractValidator<PluginWeb_File>
 {
-	public PluginWebFileValidator2()
+	public PluginWebFileNameAndFolderValidator()
 	{
 		// NotEmpty rejects null, empty and default values.
 		base.RuleFor((PluginWeb_File x) => x.FileName).NotEmpty<PluginWeb_File, string>();
