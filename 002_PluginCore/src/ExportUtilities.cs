@@ -553,8 +553,8 @@ internal sealed class ExportUtilities
 
     private static TaggedValue ExportRooms(Document doc, byte[] salt, string exportFolder, string entryId, Dictionary<int, string> lookup, string label, out double scaleFactor, out string name, out int roomCount, out int elementCount, XYZ offset)
     {
-        RoomExporter3.RoomXmlWriter writer = new RoomExporter3.RoomXmlWriter(exportFolder, StringResolver.Decode(344089792), salt, entryId, lookup, label);
-        RoomExporter3.Export(doc, writer, offset);
+        RoomFileExporter.RoomXmlWriter writer = new RoomFileExporter.RoomXmlWriter(exportFolder, StringResolver.Decode(344089792), salt, entryId, lookup, label);
+        RoomFileExporter.Export(doc, writer, offset);
         scaleFactor = writer.GetScaleFactor();
         name = writer.GetName();
         roomCount = writer.RoomCount;

@@ -634,7 +634,7 @@ internal sealed partial class RoomAreaExporter
             return element;
         }
 
-        // The outline form of Build writes nothing, as in RoomExporter3's RoomXmlWriter.
+        // The outline form of Build writes nothing, as in RoomFileExporter's RoomXmlWriter.
         public void Build(string id, List<StringPair2> attributes, List<LabelSet2> parameters, List<List<Point2D2>> boundaries, double area)
         {
         }

@@ -1,5 +1,5 @@
 // Stand-in for the host's Autodesk.Revit.DB.Structure namespace, which the add-in's files import
-// (TempProcessTracker, ExportPreviewWindow, RoomExporter3): its StructuralType, the kind of a
+// (TempProcessTracker, ExportPreviewWindow, RoomFileExporter): its StructuralType, the kind of a
 // placed family instance.
 namespace Autodesk.Revit.DB.Structure
 {

@@ -9,7 +9,7 @@ using System.Linq;
 /// plan, its areas, written in the frame of an unrotated plan at the origin (model X and Y, stored
 /// as the drawing frames store a plan view's right and up directions).
 /// </summary>
-internal sealed partial class RoomExporter3
+internal sealed partial class RoomFileExporter
 {
     internal static void Export(Document doc, IRoomExporter exporter, XYZ shiftOrigin)
     {

@@ -8,7 +8,7 @@ using System.Linq;
 using System.Text;
 using System.Xml.Linq;
 
-internal sealed partial class RoomExporter3
+internal sealed partial class RoomFileExporter
 {
     static void AddRoomsPlan(Document doc, IRoomExporter exporter, string warningHeader, MapAnnotation annotation, IEnumerable<Element> spatialElements, ViewPlan roomPlan, XYZ shiftOrigin)
     {

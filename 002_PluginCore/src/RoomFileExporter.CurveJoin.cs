@@ -1,4 +1,4 @@
-internal sealed partial class RoomExporter3
+internal sealed partial class RoomFileExporter
 {
     /// <summary>
     /// How two boundary curves are joined at a corner (UpdateCurve): at the intersection of
