@@ -133,7 +133,7 @@ public sealed class ClippingPlaneSolver
         else
         {
             // Cramer-style solution: p = -(d1(n2×n3) + d2(n3×n1) + d3(n1×n2)) / det.
-            point = UnitConversion2.ScaleVector((-first.offset * Vector32.Cross(second.GetNormal(), third.GetNormal()) - second.offset * Vector32.Cross(third.GetNormal(), first.GetNormal()) - third.offset * Vector32.Cross(first.GetNormal(), second.GetNormal())), 1.0 / determinant);
+            point = LengthConversion.ScaleVector((-first.offset * Vector32.Cross(second.GetNormal(), third.GetNormal()) - second.offset * Vector32.Cross(third.GetNormal(), first.GetNormal()) - third.offset * Vector32.Cross(first.GetNormal(), second.GetNormal())), 1.0 / determinant);
             return true;
         }
     }

@@ -44,7 +44,7 @@ internal class MapAnnotation : FileNode
     /// </summary>
     public Point2D2 ToLocalPoint(Vector32 point)
     {
-        Vector32 local = UnitConversion2.VectorToMeters(point);
+        Vector32 local = LengthConversion.VectorToMeters(point);
         // Axes are cycled (Y, Z, X) before subtracting Origin, so Origin and the axes must already
         // be in that reordered frame.
         local = new Vector32(local.Y, local.Z, local.X);

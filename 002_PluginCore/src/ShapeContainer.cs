@@ -29,7 +29,7 @@ internal sealed class ShapeContainer : MapAnnotation
 	/// </summary>
 	public Point2D2 ProjectPoint(Vector32 point, ShapeItem item)
     {
-        Vector32 local = UnitConversion2.VectorToMeters(point);
+        Vector32 local = LengthConversion.VectorToMeters(point);
         local = new Vector32(local.Y, local.Z, local.X);
         local -= item.Origin;
         return new Point2D2(item.AxisX.Dot(local) / item.AxisX.Dot(item.AxisX), item.AxisY.Dot(local) / item.AxisY.Dot(item.AxisY));
@@ -74,16 +74,16 @@ internal sealed class ShapeContainer : MapAnnotation
         public XElement ToXmlElement(Vector32 offset)
         {
             XElement element = new XElement(StringResolver.Decode(344106375));
-            element.SetAttributeValue(StringResolver.Decode(344106416), UnitConversion2.FormatPoint(StartPoint));
-            element.SetAttributeValue(StringResolver.Decode(344106430), UnitConversion2.FormatPoint(EndPoint));
+            element.SetAttributeValue(StringResolver.Decode(344106416), LengthConversion.FormatPoint(StartPoint));
+            element.SetAttributeValue(StringResolver.Decode(344106430), LengthConversion.FormatPoint(EndPoint));
             element.SetAttributeValue(StringResolver.Decode(344077602), TextSanitizer.Sanitize(Label, StringResolver.Decode(344074151)));
             element.SetAttributeValue(StringResolver.Decode(344066496), Id);
             // Only the origin takes the offset; the axes are directions and are written unshifted.
             // FromXml subtracts the same offset, so a save and load with equal offsets
             // round-trips.
-            element.SetAttributeValue(StringResolver.Decode(344066734), UnitConversion2.FormatVector(Origin + offset.XYZ));
-            element.SetAttributeValue(StringResolver.Decode(344106404), UnitConversion2.FormatVector(AxisX));
-            element.SetAttributeValue(StringResolver.Decode(344106449), UnitConversion2.FormatVector(AxisY));
+            element.SetAttributeValue(StringResolver.Decode(344066734), LengthConversion.FormatVector(Origin + offset.XYZ));
+            element.SetAttributeValue(StringResolver.Decode(344106404), LengthConversion.FormatVector(AxisX));
+            element.SetAttributeValue(StringResolver.Decode(344106449), LengthConversion.FormatVector(AxisY));
             // The flag attribute is left out when false, and FromXml reads its mere presence as
             // true.
             if (IsFlagged)

@@ -219,7 +219,7 @@ namespace CalbedexBIM.Tests
 
         // The comment view's section box is built from six clipping planes in three parallel,
         // mutually perpendicular pairs; other sets of planes give no box. (The corners themselves
-        // are scaled through UnitConversion2, whose culture is a hidden string: not run here.)
+        // are scaled through LengthConversion, whose culture is a hidden string: not run here.)
         static PluginCore.RPC.BoxCommentLocationModelClippingPlane Plane(double x, double y, double z, double dx, double dy, double dz) =>
             new PluginCore.RPC.BoxCommentLocationModelClippingPlane { Location = new Vector32(x, y, z), Direction = new Vector32(dx, dy, dz) };
 

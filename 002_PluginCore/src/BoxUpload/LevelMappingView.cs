@@ -645,7 +645,7 @@ namespace BoxUpload
                                 CalbedexFmFloorList = revitLevelTypes,
                                 DefaultDrawingIndex = -1,
                                 DefaultDrawingList = new List<DrawingItem>(),
-                                Elevation = UnitConversion2.FeetToMeters(view.GenLevel.ProjectElevation) + Options.ApiClient.Y,
+                                Elevation = LengthConversion.FeetToMeters(view.GenLevel.ProjectElevation) + Options.ApiClient.Y,
                                 LevelName = view.GenLevel.Name,
                                 NewLevelText = view.GenLevel.Name
                             };

@@ -5,7 +5,7 @@ using System.Runtime.InteropServices;
 
 #nullable disable
 [ComVisible(false)]
-public static class UnitConversion2
+public static class LengthConversion
 {
   /// <summary>
   /// Shared mutable static; every format and parse below goes through it, so replacing it changes
@@ -29,12 +29,12 @@ public static class UnitConversion2
 
   public static string FormatPoint(Point2D2 a)
   {
-    return a.X.ToString(StringResolver.Decode(344066777), (IFormatProvider) UnitConversion2.InvariantFormat) + StringResolver.Decode(344073742) + a.Y.ToString(StringResolver.Decode(344066777), (IFormatProvider) UnitConversion2.InvariantFormat);
+    return a.X.ToString(StringResolver.Decode(344066777), (IFormatProvider) LengthConversion.InvariantFormat) + StringResolver.Decode(344073742) + a.Y.ToString(StringResolver.Decode(344066777), (IFormatProvider) LengthConversion.InvariantFormat);
   }
 
   public static string FormatVector(Vector32 a)
   {
-    return a.X.ToString(StringResolver.Decode(344066777), (IFormatProvider) UnitConversion2.InvariantFormat) + StringResolver.Decode(344073742) + a.Y.ToString(StringResolver.Decode(344066777), (IFormatProvider) UnitConversion2.InvariantFormat) + StringResolver.Decode(344073742) + a.Z.ToString(StringResolver.Decode(344066777), (IFormatProvider) UnitConversion2.InvariantFormat);
+    return a.X.ToString(StringResolver.Decode(344066777), (IFormatProvider) LengthConversion.InvariantFormat) + StringResolver.Decode(344073742) + a.Y.ToString(StringResolver.Decode(344066777), (IFormatProvider) LengthConversion.InvariantFormat) + StringResolver.Decode(344073742) + a.Z.ToString(StringResolver.Decode(344066777), (IFormatProvider) LengthConversion.InvariantFormat);
   }
 
   /// <summary>
@@ -44,26 +44,26 @@ public static class UnitConversion2
   public static Vector32 ParseVector(string a)
   {
     string[] strArray = a.Split(' ');
-    return new Vector32(UnitConversion2.MetersToFeet(double.Parse(strArray[0], (IFormatProvider) UnitConversion2.InvariantFormat)), UnitConversion2.MetersToFeet(double.Parse(strArray[1], (IFormatProvider) UnitConversion2.InvariantFormat)), UnitConversion2.MetersToFeet(double.Parse(strArray[2], (IFormatProvider) UnitConversion2.InvariantFormat)));
+    return new Vector32(LengthConversion.MetersToFeet(double.Parse(strArray[0], (IFormatProvider) LengthConversion.InvariantFormat)), LengthConversion.MetersToFeet(double.Parse(strArray[1], (IFormatProvider) LengthConversion.InvariantFormat)), LengthConversion.MetersToFeet(double.Parse(strArray[2], (IFormatProvider) LengthConversion.InvariantFormat)));
   }
 
   public static string FormatVectorInMeters(Vector32 a)
   {
     // Converts to meters first, unlike FormatVector, which writes the feet values as they are.
-    a = UnitConversion2.VectorToMeters(a);
-    return a.X.ToString(StringResolver.Decode(344087009), (IFormatProvider) UnitConversion2.InvariantFormat) + StringResolver.Decode(344073742) + a.Y.ToString(StringResolver.Decode(344087009), (IFormatProvider) UnitConversion2.InvariantFormat) + StringResolver.Decode(344073742) + a.Z.ToString(StringResolver.Decode(344087009), (IFormatProvider) UnitConversion2.InvariantFormat);
+    a = LengthConversion.VectorToMeters(a);
+    return a.X.ToString(StringResolver.Decode(344087009), (IFormatProvider) LengthConversion.InvariantFormat) + StringResolver.Decode(344073742) + a.Y.ToString(StringResolver.Decode(344087009), (IFormatProvider) LengthConversion.InvariantFormat) + StringResolver.Decode(344073742) + a.Z.ToString(StringResolver.Decode(344087009), (IFormatProvider) LengthConversion.InvariantFormat);
   }
 
   /// <summary>
   /// Input is feet and output is meters, with no explicit format string; 1 ft gives "0.3048".
   /// </summary>
-  public static string FormatMeters(double a) => UnitConversion2.FeetToMeters(a).ToString((IFormatProvider) UnitConversion2.InvariantFormat);
+  public static string FormatMeters(double a) => LengthConversion.FeetToMeters(a).ToString((IFormatProvider) LengthConversion.InvariantFormat);
 
   public static BoundingBox4 SegmentToMeters(BoundingBox4 a)
   {
     BoundingBox4 box = new BoundingBox4();
-    box.Min = UnitConversion2.PointToMeters(a.Min);
-    box.Max = UnitConversion2.PointToMeters(a.Max);
+    box.Min = LengthConversion.PointToMeters(a.Min);
+    box.Max = LengthConversion.PointToMeters(a.Max);
     return box;
   }
 
