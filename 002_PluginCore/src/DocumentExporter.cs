@@ -1,4 +1,4 @@
-internal sealed class DocumentExporter : UploadControllerBase2<ViewPortBinding>
+internal sealed class DocumentExporter : ExportOperationBase<ViewPortBinding>
 {
     private Autodesk.Revit.DB.Document document;
     public DocumentExporter(Autodesk.Revit.DB.Document document, UploadControllerBase controller, UploadExporter exporter)

@@ -2,7 +2,7 @@ using System;
 using System.Threading;
 using PluginCore.Upload.RPC.Models;
 
-internal abstract partial class UploadControllerBase2<T> where T : UploadSession
+internal abstract partial class ExportOperationBase<T> where T : UploadSession
 {
     private readonly UploadExporter exporter;
     private readonly UploadControllerBase controller;
@@ -10,7 +10,7 @@ internal abstract partial class UploadControllerBase2<T> where T : UploadSession
     private EventHandler<EventArgs> completedHandlers;
     private EventHandler<EventArgs> failedHandlers;
     protected abstract bool CanUpload(out string reason);
-    protected UploadControllerBase2(UploadControllerBase uploadController, UploadExporter uploadExporter)
+    protected ExportOperationBase(UploadControllerBase uploadController, UploadExporter uploadExporter)
     {
         controller = uploadController;
         exporter = uploadExporter;
