@@ -1190,7 +1190,7 @@ internal sealed class ExportUtilities
         {
             ViewPortBinding binding = (ViewPortBinding)session;
             // The model state's flags: IsDirty marks a surroundings model, HasErrors a document
-            // whose views carry rooms (UploadSession2.HasLayoutConflict).
+            // whose views carry rooms (BuildingUploadState.HasLayoutConflict).
             if (!binding.UploadModel.GetIsDirty())
             {
                 if (binding.UploadModel.GetHasErrors())

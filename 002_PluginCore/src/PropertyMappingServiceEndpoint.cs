@@ -51,7 +51,7 @@ internal sealed class PropertyMappingServiceEndpoint : ViewRequest
     public List<KeyValueIntString> CollectKeyValues()
     {
         var keyValues = new List<KeyValueIntString>();
-        UploadSession2 session = uploadController.GetState();
+        BuildingUploadState session = uploadController.GetState();
         foreach (FileUploadPolicy policy in session.FindColumns(p => BoxPropertyExtensions.HasMasterDefinition(p)))
         {
             keyValues.Add(new KeyValueIntString() { Key = policy.GetPropertyDefinitionId(), Value = policy.GetDisplayName() });
@@ -66,7 +66,7 @@ internal sealed class PropertyMappingServiceEndpoint : ViewRequest
     public List<KeyValueIntString> GetUniqueKeyValuesWithWarnings()
     {
         var keyValues = new List<KeyValueIntString>();
-        UploadSession2 session = uploadController.GetState();
+        BuildingUploadState session = uploadController.GetState();
         foreach (FileUploadPolicy policy in session.FindColumns(p => p.IsAvailable() && !BoxPropertyExtensions.HasMasterDefinition(p)))
         {
             KeyValueIntString existing = keyValues.Find(k =>

@@ -17,7 +17,7 @@ using System.Threading;
 /// </summary>
 internal abstract class UploadControllerBase : SessionCommandBase
 {
-	private UploadSession2 state;
+	private BuildingUploadState state;
 
 	private HostAdapter hostContext;
 
@@ -33,12 +33,12 @@ internal abstract class UploadControllerBase : SessionCommandBase
 	{
 	}
 
-	public UploadSession2 GetState()
+	public BuildingUploadState GetState()
 	{
 		return this.state;
 	}
 
-	internal void SetState(UploadSession2 value)
+	internal void SetState(BuildingUploadState value)
 	{
 		this.state = value;
 	}
@@ -83,9 +83,9 @@ internal abstract class UploadControllerBase : SessionCommandBase
 		this.GetCommandHost().LoadService<UploadClientService>(serviceView, action);
 	}
 
-	protected virtual UploadSession2 CreateState(BuildingModel buildingModel, bool? isDraft)
+	protected virtual BuildingUploadState CreateState(BuildingModel buildingModel, bool? isDraft)
 	{
-		return new UploadSession2(buildingModel, isDraft);
+		return new BuildingUploadState(buildingModel, isDraft);
 	}
 
 	public void AddUploadCompletedHandler(EventHandler handler)
@@ -507,7 +507,7 @@ internal abstract class UploadControllerBase : SessionCommandBase
 	internal PluginWeb_UploadLayout BuildLayout(List<FileUploadPolicy> columns, BuildingModel buildingModel)
 	{
 		PluginWeb_UploadLayout layout = new PluginWeb_UploadLayout();
-		ArgumentGuard.ThrowIfNull<UploadSession2>(this.GetState(), StringResolver.Decode(344134720), StringResolver.Decode(344134770));
+		ArgumentGuard.ThrowIfNull<BuildingUploadState>(this.GetState(), StringResolver.Decode(344134720), StringResolver.Decode(344134770));
 		List<PluginWeb_CustomButton> customButtons = this.CreateCustomButtons();
 		List<PluginWeb_CustomButton> extraButtons = this.CreateExtraButtons();
 		layout.CustomButtons = customButtons.Concat(extraButtons).ToList<PluginWeb_CustomButton>();

@@ -61,7 +61,7 @@ internal sealed class UploadFileListBuilder
 			PluginWeb_File item = uploadFileMapper.UploadFile(eachDrawing, cadBox, jediName, selection);
 			list.Add(item);
 		}
-		DrawingExporter.ApplyLastUploadDates(UploadSession2.BuildExternalIdMap(settings), list, settings);
+		DrawingExporter.ApplyLastUploadDates(BuildingUploadState.BuildExternalIdMap(settings), list, settings);
 		return list;
 	}
 

@@ -236,7 +236,7 @@ internal class UploadSession
     /// Custom hook to extend initialisation
     /// </summary>
     /// <param name="session"> </param>
-    protected virtual void OnBeforeApply(UploadSession2 session)
+    protected virtual void OnBeforeApply(BuildingUploadState session)
     {
     }
 
@@ -245,7 +245,7 @@ internal class UploadSession
     /// reads them to set the flagged state. The model, drawings and levels are rebuilt from the
     /// session each time, and OnBeforeApply runs only after all three are filled.
     /// </summary>
-    public void Apply(UploadSession2 session, AppSession appSession, HostAdapter host, SiteRestrictions restrictions, PririLorSettings pririlorSettings)
+    public void Apply(BuildingUploadState session, AppSession appSession, HostAdapter host, SiteRestrictions restrictions, PririLorSettings pririlorSettings)
     {
         SetSessionToken(appSession.GetAuthToken().GetAccessToken());
         SetUploadHandle(appSession.GetProject());
@@ -264,7 +264,7 @@ internal class UploadSession
         OnBeforeApply(session);
     }
 
-    private void InitializeModel(UploadSession2 session, HostAdapter host)
+    private void InitializeModel(BuildingUploadState session, HostAdapter host)
     {
         var state = new ExportContext();
         state.Files = session.GetPluginFiles().Where(f => f.IsModel()).ToList();
@@ -298,7 +298,7 @@ internal class UploadSession
         SetSelectedExternalId(modelFile.ExternalID);
     }
 
-    private void InitializeDrawings(UploadSession2 session)
+    private void InitializeDrawings(BuildingUploadState session)
     {
         SetHasModel(session.GetPluginFiles().Exists(f => f.IsDrawing()));
 
@@ -309,7 +309,7 @@ internal class UploadSession
         DrawingPackage = batch;
     }
 
-    private void InitializeLevels(UploadSession2 session)
+    private void InitializeLevels(BuildingUploadState session)
     {
         Levels = new List<LevelInfo>();
 
@@ -347,7 +347,7 @@ internal class UploadSession
     /// block's author. Any other file matches when its selected record's Description equals the
     /// block's summary. The first match ends the search.
     /// </summary>
-    private bool HasMatchingView(PluginInfo info, UploadSession2 session)
+    private bool HasMatchingView(PluginInfo info, BuildingUploadState session)
     {
         foreach (var file in session.GetPluginFiles())
         {

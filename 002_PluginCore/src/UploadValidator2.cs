@@ -4,7 +4,7 @@ using FluentValidation;
 /// Checks the upload page's state before the upload session is built from it: a valid building
 /// model, and valid views read from the host model.
 /// </summary>
-internal sealed class UploadValidator2 : ReportingValidator<UploadSession2>
+internal sealed class UploadValidator2 : ReportingValidator<BuildingUploadState>
 {
 	public UploadValidator2()
 	{

@@ -70,7 +70,7 @@ internal sealed class ViewPortBinding : UploadSession
 	/// Acts only when exactly one file is in the collection. With none, SingleOrDefault returns
 	/// null and nothing happens. With several, it throws.
 	/// </summary>
-	protected override void OnBeforeApply(UploadSession2 session)
+	protected override void OnBeforeApply(BuildingUploadState session)
 	{
 		PluginWeb_File file = Enumerable.SingleOrDefault(UploadModel.Files);
 		if (file != null)

@@ -7,9 +7,9 @@ using PluginCore.Upload.RPC.Models;
 using PluginCore.RPC;
 
 /// <summary>
-/// The Class UploadSession2.
+/// The Class BuildingUploadState.
 /// </summary>
-internal sealed class UploadSession2
+internal sealed class BuildingUploadState
 {
     public bool HasLayoutConflict;
 
@@ -51,10 +51,10 @@ internal sealed class UploadSession2
     private List<WebDataItem> customColumns = new List<WebDataItem>();
 
     /// <summary>
-    /// Initializes a new instance of the <see cref="UploadSession2"/> class.
+    /// Initializes a new instance of the <see cref="BuildingUploadState"/> class.
     /// </summary>
     /// <param name="model">The model.</param>
-    public UploadSession2(BuildingModel model, bool? isDraft)
+    public BuildingUploadState(BuildingModel model, bool? isDraft)
     {
         // The model is set before anything else so later calls that read GetBuildingModel see it;
         // no null check is made here.

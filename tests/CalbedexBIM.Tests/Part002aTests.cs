@@ -357,22 +357,22 @@ namespace CalbedexBIM.Tests
             Assert.Empty(model.Properties);
         }
 
-        // The upload page's file list (UploadSession2.PopulateSession through UploadFileListBuilder): the
+        // The upload page's file list (BuildingUploadState.PopulateSession through UploadFileListBuilder): the
         // box is asked for the files of the model's sheets, and a sheet the box already holds takes
         // that file's name, version and folder, with its last upload date from the export settings;
         // the model view becomes a model file and its child only when the box holds a model file.
-        internal static UploadSession2 ListUploadFiles(Autodesk.Revit.DB.Document doc, params PluginCore.RPC.CAD_BoxFile[] boxFiles) => ListUploadFiles(doc, null, boxFiles);
+        internal static BuildingUploadState ListUploadFiles(Autodesk.Revit.DB.Document doc, params PluginCore.RPC.CAD_BoxFile[] boxFiles) => ListUploadFiles(doc, null, boxFiles);
 
         // The page's own columns (no box data), each having read the listed files, as the page's
         // ApplyColumnVisibility first has them do.
-        internal static System.Collections.Generic.List<FileUploadPolicy> ProcessedColumns(UploadSession2 state)
+        internal static System.Collections.Generic.List<FileUploadPolicy> ProcessedColumns(BuildingUploadState state)
         {
             var columns = state.BuildColumns(new DefaultViewModel(), null);
             columns.ForEach(column => column.ProcessFiles(state.UploadedFiles));
             return columns;
         }
 
-        static UploadSession2 ListUploadFiles(Autodesk.Revit.DB.Document doc, PluginCore.RPC.ViewBuildingModel boxModel, params PluginCore.RPC.CAD_BoxFile[] boxFiles)
+        static BuildingUploadState ListUploadFiles(Autodesk.Revit.DB.Document doc, PluginCore.RPC.ViewBuildingModel boxModel, params PluginCore.RPC.CAD_BoxFile[] boxFiles)
         {
             var mapper = new XmlObjectMapper();
             string sheetId = doc.GetElement(new Autodesk.Revit.DB.ElementId(30)).UniqueId;
@@ -388,10 +388,10 @@ namespace CalbedexBIM.Tests
 
         // The upload page filled for the model from a box that answers the file search with
         // boxFiles and the export settings with settings (handing each request to requests).
-        static UploadSession2 ListUploadFiles(Autodesk.Revit.DB.Document doc, PluginCore.Shared.Models.BuildingModel model, PluginCore.RPC.DrawingExportSettings settings, System.Collections.Generic.List<PluginCore.RPC.CAD_BoxFile> boxFiles, Action<string, XElement> requests)
+        static BuildingUploadState ListUploadFiles(Autodesk.Revit.DB.Document doc, PluginCore.Shared.Models.BuildingModel model, PluginCore.RPC.DrawingExportSettings settings, System.Collections.Generic.List<PluginCore.RPC.CAD_BoxFile> boxFiles, Action<string, XElement> requests)
         {
             var mapper = new XmlObjectMapper();
-            var state = new UploadSession2(model, null);
+            var state = new BuildingUploadState(model, null);
             Loopback.Serve(context =>
             {
                 string path = context.Request.Url.AbsolutePath;
@@ -597,7 +597,7 @@ namespace CalbedexBIM.Tests
             Assert.Same(model.GetPropertyIfExists(-997).DropdownValue.Entries[0], FileAssetTypeProperty.GetSelectedEntry(model));
         }
 
-        // A model with rooms is listed as one whose views carry rooms (UploadSession2's layout
+        // A model with rooms is listed as one whose views carry rooms (BuildingUploadState's layout
         // flag, which the upload's model step reads to send the rooms with the model).
         [Fact]
         public void Upload_list_marks_a_model_with_rooms()

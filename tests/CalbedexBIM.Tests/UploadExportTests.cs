@@ -434,7 +434,7 @@ namespace CalbedexBIM.Tests
             form.SetState(state);
             // (The views come from the host through UnitConversion, whose culture is a hidden
             // string: the page is given an empty view list.)
-            typeof(UploadSession2).GetMethod("SetExportBlocks", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(state, new object[] { new List<PluginInfo>() });
+            typeof(BuildingUploadState).GetMethod("SetExportBlocks", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(state, new object[] { new List<PluginInfo>() });
             var level = Part002aTests.ProcessedColumns(state).OfType<CommonStrings>().Single();
             var sheet = state.UploadedFiles.Single(f => f.FileAssetType == AssetType.Drawing);
             Assert.NotNull(sheet.GetPropertyIfExists(-995));
