@@ -293,7 +293,7 @@ internal abstract class UploadControllerBase : SessionCommandBase
 			return result;
 		}
 		AppSession appSession = this.GetCurrentSession();
-		// A missing session or a session that fails UploadValidator2 gives an inactive view rather
+		// A missing session or a session that fails BuildingUploadStateValidator gives an inactive view rather
 		// than an exception.
 		if (!Guard.Always(appSession != null, StringResolver.Decode(344135395)))
 		{
@@ -304,7 +304,7 @@ internal abstract class UploadControllerBase : SessionCommandBase
 		// service calls are made even when validation then fails.
 		PririLorSettings cadSettings = appSession.GetClient().GetExportRequest().GetSettings(appSession.GetCurrentSite().AdminSiteRightsID, new int?(this.GetState().GetBuildingModel().BuildingModelID));
 		SiteRestrictions siteRestrictions = appSession.GetClient().GetService().GetSiteRestrictions(this.GetState().GetBuildingModel().BuildingID, new int?(this.GetState().GetBuildingModel().BuildingModelID));
-		if (!new UploadValidator2().Validate(this.GetState()).IsValid)
+		if (!new BuildingUploadStateValidator().Validate(this.GetState()).IsValid)
 		{
 			ErrorLogger.GetInstance().Log(StringResolver.Decode(344134955), null, false, true);
 			result.SetIsActive(false);

@@ -207,7 +207,7 @@ namespace CalbedexBIM.Tests
             Assert.False(rules.ValidateEach(new List<string> { "ok" }).HasFailures());
         }
 
-        // Before an upload the page checks each model section (UploadValidator2's section rule):
+        // Before an upload the page checks each model section (BuildingUploadStateValidator's section rule):
         // the section the export source makes for the model passes; a name with a dot is refused,
         // and a section without an id stops at that first failure.
         [Fact]

@@ -4,9 +4,9 @@ using FluentValidation;
 /// Checks the upload page's state before the upload session is built from it: a valid building
 /// model, and valid views read from the host model.
 /// </summary>
-internal sealed class UploadValidator2 : ReportingValidator<BuildingUploadState>
+internal sealed class BuildingUploadStateValidator : ReportingValidator<BuildingUploadState>
 {
-	public UploadValidator2()
+	public BuildingUploadStateValidator()
 	{
 		RuleFor(state => state.GetBuildingModel()).NotNull().SetValidator(new BuildingModelValidator());
 		RuleForEach(state => state.GetViews()).SetValidator(new PluginWebDataValidator());
