@@ -137,7 +137,7 @@ internal sealed class ExportPackage : IDisposable
 		this.TempArchivePath = AppPaths.CreateTempFile();
 		File.Delete(this.TempArchivePath);
 
-		var archive = new ZipWriter2(this.TempArchivePath, true);
+		var archive = new PackageZipWriter(this.TempArchivePath, true);
 
 		// Linked items are described in the descriptor but their files are left out of this
 		// archive.
@@ -153,7 +153,7 @@ internal sealed class ExportPackage : IDisposable
 		WriteViewDescriptor(cadProgram, programValue, commandID, externalID);
 
 		this.TempArchivePath = Path.ChangeExtension(Path.Combine(OutputDirectory, Path.GetRandomFileName()), StringResolver.Decode(344066699));
-		var archive = new ZipWriter2(this.TempArchivePath, true);
+		var archive = new PackageZipWriter(this.TempArchivePath, true);
 
 		// Find returns null when no item has this path, and the next line then throws
 		// NullReferenceException.
@@ -162,7 +162,7 @@ internal sealed class ExportPackage : IDisposable
 		archive.AddFileEntry(Path.Combine(OutputDirectory, StringResolver.Decode(344066430)), StringResolver.Decode(344066430));
 
 		var secondaryPath = Path.ChangeExtension(Path.Combine(OutputDirectory, Path.GetRandomFileName()), StringResolver.Decode(344140120));
-		var secondaryArchive = new ZipWriter2(secondaryPath, true);
+		var secondaryArchive = new PackageZipWriter(secondaryPath, true);
 
 		// The secondary archive is created in OutputDirectory, so deleting that directory on
 		// dispose also removes it; only its name is kept.
@@ -180,7 +180,7 @@ internal sealed class ExportPackage : IDisposable
 		WriteBackgroundDescriptor(cadProgram, programValue, commandID, externalID);
 
 		this.TempArchivePath = Path.ChangeExtension(Path.Combine(OutputDirectory, Path.GetRandomFileName()), StringResolver.Decode(344066699));
-		var archive = new ZipWriter2(this.TempArchivePath, true);
+		var archive = new PackageZipWriter(this.TempArchivePath, true);
 
 		// As in the view layout, a missing primary item leads to a NullReferenceException here.
 		var primaryFile = this.Items.Find(x => x.Path == StringResolver.Decode(344066586));
@@ -195,7 +195,7 @@ internal sealed class ExportPackage : IDisposable
 		WriteSheetDescriptor(cadProgram, programValue, commandID, externalID);
 
 		this.SecondaryArchivePath = Path.ChangeExtension(Path.Combine(OutputDirectory, Path.GetRandomFileName()), StringResolver.Decode(344066491));
-		var secondaryArchive = new ZipWriter2(this.SecondaryArchivePath, true);
+		var secondaryArchive = new PackageZipWriter(this.SecondaryArchivePath, true);
 
 		// The sheet descriptor also goes in under the shared entry name, so each archive carries
 		// exactly one descriptor under that name.

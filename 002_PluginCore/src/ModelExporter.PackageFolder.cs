@@ -124,7 +124,7 @@ public sealed partial class ModelExporter
 			// Any archive left from an earlier run is removed before the new one is written at the
 			// same path.
 			File.Delete(ArchivePath);
-			ZipWriter2 zip = new ZipWriter2(ArchivePath, true);
+			PackageZipWriter zip = new PackageZipWriter(ArchivePath, true);
 			// Only items whose IsLinked is false go into this archive, and the manifest is added
 			// last.
 			foreach (FileNode item in Items.Where(x => !x.IsLinked))
@@ -145,7 +145,7 @@ public sealed partial class ModelExporter
 			// A random file name keeps separate exports in the same folder from overwriting each
 			// other.
 			ArchivePath = Path.ChangeExtension(Path.Combine(GetPath(), Path.GetRandomFileName()), StringResolver.Decode(344066699));
-			ZipWriter2 zip = new ZipWriter2(ArchivePath, true);
+			PackageZipWriter zip = new PackageZipWriter(ArchivePath, true);
 			// Find returns null when no item has this path, and the next line would then throw.
 			FileNode mainItem = Items.Find(x => x.Path == StringResolver.Decode(344066586));
 			zip.AddFileEntry(Path.Combine(GetPath(), mainItem.Path), mainItem.Path);
@@ -157,7 +157,7 @@ public sealed partial class ModelExporter
 			// and hashes every item file.
 			WriteSheetIndex(program, viewName, viewType);
 			SecondArchivePath = Path.ChangeExtension(Path.Combine(GetPath(), Path.GetRandomFileName()), StringResolver.Decode(344066491));
-			ZipWriter2 secondZip = new ZipWriter2(SecondArchivePath, true);
+			PackageZipWriter secondZip = new PackageZipWriter(SecondArchivePath, true);
 			secondZip.AddFileEntry(Path.Combine(GetPath(), StringResolver.Decode(344066468)), StringResolver.Decode(344066430));
 			foreach (FileNode item in Items.Where(x => !(x is ConstantNameDescriptor)))
 			{

@@ -4,7 +4,7 @@ using System.Runtime.InteropServices;
 using System.Text;
 
 [ComVisible(false)]
-public sealed class ZipWriter2
+public sealed class PackageZipWriter
 {
 	private ZipArchive archive;
 
@@ -12,7 +12,7 @@ public sealed class ZipWriter2
 	/// With overwrite the old file is removed and a new archive is created. Otherwise an existing
 	/// file is opened for update and appended to. Entry names are UTF-8.
 	/// </summary>
-	public ZipWriter2(string path, bool overwrite)
+	public PackageZipWriter(string path, bool overwrite)
 	{
 		if (overwrite && File.Exists(path))
 		{
