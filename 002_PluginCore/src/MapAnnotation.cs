@@ -44,7 +44,7 @@ internal class MapAnnotation : FileNode
     /// </summary>
     public Double2 ToLocalPoint(Vector3D point)
     {
-        Vector3D local = UnitConversion2.VectorToMeters(point);
+        Vector3D local = LengthConversion.VectorToMeters(point);
         // Axes are cycled (Y, Z, X) before subtracting Origin, so Origin and the axes must already
         // be in that reordered frame.
         local = new Vector3D(local.Y, local.Z, local.X);

@@ -64,8 +64,8 @@ public sealed partial class ModelExporter
         Dictionary<string, string> updatedInternalViews = new Dictionary<string, string>();
         Dictionary<string, string> geometrySelections = new Dictionary<string, string>();
 
-        ExportContext2 mainPackage = null;
-        List<ExportContext2> packages = new List<ExportContext2>();
+        PackageFolder mainPackage = null;
+        List<PackageFolder> packages = new List<PackageFolder>();
         bool hasModelFiles = false;
         ExceptionThrowingComparer client;
         try
@@ -75,7 +75,7 @@ public sealed partial class ModelExporter
             if (siteRestriction == null)
             {
                 ErrorLogger.GetInstance().Log(StringTable.Get(-417512004), null, false, false);
-                return ElementRequest.CreateWithKind(ExportStatus2.Failed, StringTable.Get(-417511956), steps, fileLogData);
+                return ElementRequest.CreateWithKind(ExportOutcome.Failed, StringTable.Get(-417511956), steps, fileLogData);
             }
 
             string message;
@@ -83,7 +83,7 @@ public sealed partial class ModelExporter
             if (verifyRegularExportVersion(settings, siteRestriction, out message))
             {
                 steps.Add(BuildStep.EXPORTVIEWS);
-                return ElementRequest.CreateWithKind(ExportStatus2.Failed, message, steps, fileLogData);
+                return ElementRequest.CreateWithKind(ExportOutcome.Failed, message, steps, fileLogData);
             }
 
             if (settings.CadOptions != null)
@@ -109,9 +109,9 @@ public sealed partial class ModelExporter
                         if (showUI)
                         {
                             MessageBox.Show(StringTable.Get(-417512137) + string.Join(StringTable.Get(-417501159), validationProblems), StringTable.Get(-417512486));
-                            return ElementRequest.CreateWithKind(ExportStatus2.Cancelled, string.Join(StringTable.Get(-417501159), validationProblems), steps, fileLogData);
+                            return ElementRequest.CreateWithKind(ExportOutcome.Cancelled, string.Join(StringTable.Get(-417501159), validationProblems), steps, fileLogData);
                         }
-                        return ElementRequest.CreateWithKind(ExportStatus2.Failed, string.Join(StringTable.Get(-417501159), validationProblems), steps, fileLogData);
+                        return ElementRequest.CreateWithKind(ExportOutcome.Failed, string.Join(StringTable.Get(-417501159), validationProblems), steps, fileLogData);
                     }
                 }
 
@@ -126,9 +126,9 @@ public sealed partial class ModelExporter
                         if (showUI)
                         {
                             MessageBox.Show(lookup.Item2, StringTable.Get(-417512486));
-                            return ElementRequest.CreateWithKind(ExportStatus2.Cancelled, lookup.Item2, steps, fileLogData);
+                            return ElementRequest.CreateWithKind(ExportOutcome.Cancelled, lookup.Item2, steps, fileLogData);
                         }
-                        return ElementRequest.CreateWithKind(ExportStatus2.Failed, lookup.Item2, steps, fileLogData);
+                        return ElementRequest.CreateWithKind(ExportOutcome.Failed, lookup.Item2, steps, fileLogData);
                     }
                     settings.SourceId = lookup.Item1;
                 }
@@ -137,7 +137,7 @@ public sealed partial class ModelExporter
             ErrorLogger.GetInstance().Log(StringTable.Get(-417512090), null, false, true);
             if (settings.ShouldUpload)
             {
-                mainPackage = new ExportContext2();
+                mainPackage = new PackageFolder();
                 string roomLog;
                 // Rooms go into the main package only when the export is not model-only. They set
                 // roomArea, roomCount and grossPolygonCount.
@@ -159,7 +159,7 @@ public sealed partial class ModelExporter
                     ErrorLogger.GetInstance().Log(StringTable.Get(-417511764) + view3D.Name + StringTable.Get(-417500218), null, false, true);
                     string mainFileName = StringTable.Get(-417511759);
                     CylinderPairIndex faceCache = new CylinderPairIndex(ConversionExtensions.ToXYZ(basePoint));
-                    ModelExporter2 exporter = new ModelExporter2();
+                    GeometryExporter exporter = new GeometryExporter();
                     exporter.IndexSource = elementIds;
                     double exportedArea = 0d;
                     List<XYZ> exportedPoints = new List<XYZ>();
@@ -240,7 +240,7 @@ public sealed partial class ModelExporter
                         // steps or log data.
                         if (separate > 0 && overlapping == 0 && MessageBox.Show(StringTable.Get(-417511882), StringTable.Get(-417511525), MessageBoxButton.YesNo) == MessageBoxResult.Yes)
                         {
-                            return ElementRequest.CreateWithKind(ExportStatus2.Cancelled, StringTable.Get(-417511449), null, null);
+                            return ElementRequest.CreateWithKind(ExportOutcome.Cancelled, StringTable.Get(-417511449), null, null);
                         }
                     }
 
@@ -250,7 +250,7 @@ public sealed partial class ModelExporter
                     // limit.
                     if (polygonCount > 120000000)
                     {
-                        return ElementRequest.CreateWithKind(ExportStatus2.Failed, TextFormatter.FormatNumber(polygonCount), steps, fileLogData);
+                        return ElementRequest.CreateWithKind(ExportOutcome.Failed, TextFormatter.FormatNumber(polygonCount), steps, fileLogData);
                     }
                     // Worked example of the overage: max 1,000,000, used 600,000 and this export
                     // 500,000 gives 1,100,000 / 1,000,000 * 100 - 100 = 10, so 10% over. If
@@ -261,7 +261,7 @@ public sealed partial class ModelExporter
                             + string.Format(StringTable.Get(-417511652), siteRestriction.MaxBuildingPolygons) + StringTable.Get(-417501159)
                             + string.Format(StringTable.Get(-417511609), siteRestriction.UsedBuildingPolygons) + StringTable.Get(-417501159)
                             + string.Format(StringTable.Get(-417511263), polygonCount) + StringTable.Get(-417511295);
-                        return ElementRequest.CreateWithKind(ExportStatus2.Failed, limitMessage, steps, fileLogData);
+                        return ElementRequest.CreateWithKind(ExportOutcome.Failed, limitMessage, steps, fileLogData);
                     }
 
                     steps.Add(BuildStep.PROPERTIES);
@@ -285,7 +285,7 @@ public sealed partial class ModelExporter
                     }
 
                     int curveFailures;
-                    FileNode curveFile = DrawingExporter2.ExportInstanceCurves(doc, mainPackage.GetPath(), elementIds, view3D, basePoint, out curveFailures);
+                    FileNode curveFile = ExportUtilities.ExportInstanceCurves(doc, mainPackage.GetPath(), elementIds, view3D, basePoint, out curveFailures);
                     if (curveFailures > 0)
                     {
                         ErrorLogger.GetInstance().Log(StringTable.Get(-417511807) + curveFailures.ToString() + StringTable.Get(-417511358), null, false, true);
@@ -342,7 +342,7 @@ public sealed partial class ModelExporter
                 }
                 else
                 {
-                    return ElementRequest.CreateWithKind(ExportStatus2.Failed, StringTable.Get(-417510767), steps, fileLogData);
+                    return ElementRequest.CreateWithKind(ExportOutcome.Failed, StringTable.Get(-417510767), steps, fileLogData);
                 }
 
                 // mainFileId is set only after all entries are added. The exception message above
@@ -392,13 +392,13 @@ public sealed partial class ModelExporter
                     }
 
                     BoxUpload.UploadSession.FileReference format = doc.GetElement(new ElementId(item.ElementId)) is ViewSheet ? settings.SecondReference : settings.FirstReference;
-                    ExportContext2 package = new ExportContext2();
+                    PackageFolder package = new PackageFolder();
                     string geometrySelection = string.Empty;
                     // Every item needs either a matching model file or permission to create an
                     // upload; otherwise the whole export fails.
                     if (!(hasModelFiles && settings.Files.Exists(filter.MatchesFile)) && !settings.IsPublic)
                     {
-                        return ElementRequest.CreateWithKind(ExportStatus2.Failed, StringTable.Get(-417510767), steps, fileLogData);
+                        return ElementRequest.CreateWithKind(ExportOutcome.Failed, StringTable.Get(-417510767), steps, fileLogData);
                     }
 
                     ExportDrawing(item, package, settings, format, settingsData, projectOrigin, rotation, drawingInfo, levelInfo, levelMap, ref drawingLogMessages, ref geometrySelection, serverSelections, ref updatedInternalViews);
@@ -435,7 +435,7 @@ public sealed partial class ModelExporter
                 }
                 if (MessageBox.Show(warning + StringTable.Get(-417510474), StringTable.Get(-417510455), MessageBoxButton.OKCancel) != MessageBoxResult.OK)
                 {
-                    return ElementRequest.CreateWithKind(ExportStatus2.Cancelled, StringTable.Get(-417510443), null, null);
+                    return ElementRequest.CreateWithKind(ExportOutcome.Cancelled, StringTable.Get(-417510443), null, null);
                 }
             }
 
@@ -447,7 +447,7 @@ public sealed partial class ModelExporter
             }
 
             steps.Add(BuildStep.PACKAGING);
-            foreach (ExportContext2 package in packages)
+            foreach (PackageFolder package in packages)
             {
                 package.ProjectName = documentName;
                 package.ExtraElements.AddRange(exportStructureAbove);
@@ -482,36 +482,36 @@ public sealed partial class ModelExporter
             if (settings.AuthContext.NeedsConversion())
             {
                 MessageBox.Show(StringTable.Get(-417510259));
-                return ElementRequest.CreateWithKind(ExportStatus2.Failed, StringTable.Get(-417510169), steps, fileLogData);
+                return ElementRequest.CreateWithKind(ExportOutcome.Failed, StringTable.Get(-417510169), steps, fileLogData);
             }
         }
         catch (UploadExporter.ExportFailedException ex)
         {
             ErrorLogger.GetInstance().Log(ex.GetType()?.ToString() + StringTable.Get(-417510205) + ex.Message, null, false, false);
-            return ElementRequest.CreateWithKind(ExportStatus2.Failed, StringTable.Get(-417510189) + ex.Message, steps, fileLogData);
+            return ElementRequest.CreateWithKind(ExportOutcome.Failed, StringTable.Get(-417510189) + ex.Message, steps, fileLogData);
         }
         catch (Constants.SizeLimitExceededException ex)
         {
             ErrorLogger.GetInstance().Log(ex.GetType().ToString() + StringTable.Get(-417510205) + ex.Message, null, true, true);
-            return ElementRequest.CreateWithKind(ExportStatus2.Failed, StringTable.Get(-417510299) + ex.Message, steps, fileLogData);
+            return ElementRequest.CreateWithKind(ExportOutcome.Failed, StringTable.Get(-417510299) + ex.Message, steps, fileLogData);
         }
         catch (ThirdMatchException ex)
         {
             ErrorLogger.GetInstance().Log(StringTable.Get(-417510326) + ex.GetType() + StringTable.Get(-417500752) + ex.Message, null, true, true);
             ErrorLogger.GetInstance().Log(ex.StackTrace, null, true, true);
-            return ElementRequest.CreateWithKind(ExportStatus2.Failed, ex.Message, steps, fileLogData);
+            return ElementRequest.CreateWithKind(ExportOutcome.Failed, ex.Message, steps, fileLogData);
         }
         catch (ApiClient.ApiExceptionBase ex)
         {
             ErrorLogger.GetInstance().Log(StringTable.Get(-417510326) + ex.RequestUrl + StringTable.Get(-417500752) + ex.Message, null, true, true);
             ErrorLogger.GetInstance().Log(ex.StackTrace, null, true, true);
-            return ElementRequest.CreateWithKind(ExportStatus2.Failed, StringTable.Get(-417509973), steps, fileLogData);
+            return ElementRequest.CreateWithKind(ExportOutcome.Failed, StringTable.Get(-417509973), steps, fileLogData);
         }
         catch (Exception ex)
         {
             ErrorLogger.GetInstance().Log(StringTable.Get(-417509911) + ex.Message, null, true, true);
             ErrorLogger.GetInstance().Log(ex.StackTrace, null, true, true);
-            return ElementRequest.CreateWithKind(ExportStatus2.Failed, StringTable.Get(-417509904), steps, fileLogData);
+            return ElementRequest.CreateWithKind(ExportOutcome.Failed, StringTable.Get(-417509904), steps, fileLogData);
         }
 
         // Nothing is uploaded unless the first phase finishes without returning. Exceptions in
@@ -523,7 +523,7 @@ public sealed partial class ModelExporter
             List<FragmentInfo> fragments = new List<FragmentInfo>();
             int totalBytes = 0;
 
-            foreach (ExportContext2 package in packages)
+            foreach (PackageFolder package in packages)
             {
                 // The archive is read fully into memory and then the temp file is removed. A
                 // failed delete is ignored, so a leftover file never aborts the upload.
@@ -571,7 +571,7 @@ public sealed partial class ModelExporter
             TextPreset config = settings.AuthContext.PrimaryFormat();
             TimedSession archive = new TimedSession(config.GetNote(), 20);
             string errorMessage = string.Empty;
-            ExportStatus2 status = ExportStatus2.Success;
+            ExportOutcome status = ExportOutcome.Success;
             string accessToken = settings.ModelPath;
             config = settings.AuthContext.PrimaryFormat();
             ExceptionThrowingComparer uploadClient = new TimedFileRequest(accessToken, config.GetCode(), 20);
@@ -612,56 +612,56 @@ public sealed partial class ModelExporter
             catch (ApiClient.ApiTransportException ex)
             {
                 errorMessage = StringTable.Get(-417509711);
-                status = ExportStatus2.Failed;
+                status = ExportOutcome.Failed;
                 ErrorLogger.GetInstance().Log(errorMessage + StringTable.Get(-417500752) + ex.Message, null, true, true);
             }
             catch (FirstMatchException ex)
             {
                 errorMessage = StringTable.Get(-417509658);
-                status = ExportStatus2.Unauthorized;
+                status = ExportOutcome.Unauthorized;
                 ErrorLogger.GetInstance().Log(errorMessage + StringTable.Get(-417500752) + ex.Message, null, true, true);
             }
             catch (SecondMatchException ex)
             {
                 errorMessage = StringTable.Get(-417509711);
-                status = ExportStatus2.Failed;
+                status = ExportOutcome.Failed;
                 ErrorLogger.GetInstance().Log(errorMessage + StringTable.Get(-417500752) + ex.Message, null, true, true);
             }
             catch (ThirdMatchException ex)
             {
                 errorMessage = StringTable.Get(-417509853) + ex.Message;
-                status = ExportStatus2.Failed;
+                status = ExportOutcome.Failed;
                 ErrorLogger.GetInstance().Log(errorMessage + StringTable.Get(-417500752) + ex.Message, null, true, true);
             }
             catch (ApiClient.ApiTimeoutException ex)
             {
                 errorMessage = StringTable.Get(-417503227);
-                status = ExportStatus2.Error;
+                status = ExportOutcome.Error;
                 ErrorLogger.GetInstance().Log(errorMessage + StringTable.Get(-417500752) + ex.Message, null, true, true);
             }
             catch (ApiClient.ServiceFaultException ex)
             {
                 errorMessage = StringTable.Get(-417509885);
-                status = ExportStatus2.Error;
+                status = ExportOutcome.Error;
                 ErrorLogger.GetInstance().Log(errorMessage + StringTable.Get(-417500752) + ex.Message, null, true, true);
             }
             catch (ApiClient.ApiExceptionBase ex)
             {
                 errorMessage = StringTable.Get(-417509763);
-                status = ExportStatus2.Failed;
+                status = ExportOutcome.Failed;
                 ErrorLogger.GetInstance().Log(errorMessage + StringTable.Get(-417500752) + ex.Message, null, true, true);
             }
             catch (Exception ex)
             {
                 errorMessage = StringTable.Get(-417509885);
-                status = ExportStatus2.Error;
+                status = ExportOutcome.Error;
                 ErrorLogger.GetInstance().Log(errorMessage + StringTable.Get(-417500752) + ex.ToString(), null, true, true);
             }
 
             ErrorLogger.GetInstance().Log(StringTable.Get(-417509472), null, false, true);
             // Any mapped upload exception ends with its status and message. COMPLETE is added only
             // on success.
-            if (status != ExportStatus2.Success)
+            if (status != ExportOutcome.Success)
             {
                 return ElementRequest.CreateWithKind(status, errorMessage, steps, fileLogData);
             }
@@ -672,14 +672,14 @@ public sealed partial class ModelExporter
         {
             ErrorLogger.GetInstance().Log(ex.GetType().ToString() + StringTable.Get(-417510205) + ex.Message, null, true, true);
             ErrorLogger.GetInstance().Log(ex.StackTrace, null, true, true);
-            return ElementRequest.CreateWithKind(ExportStatus2.Error, StringTable.Get(-417509500), steps, fileLogData);
+            return ElementRequest.CreateWithKind(ExportOutcome.Error, StringTable.Get(-417509500), steps, fileLogData);
         }
         finally
         {
             // Packages are disposed here whether upload succeeded, failed or threw. Early returns
             // from the first try skip this block, so packages built before such a return are not
             // disposed here.
-            foreach (ExportContext2 package in packages)
+            foreach (PackageFolder package in packages)
             {
                 package.Dispose();
             }

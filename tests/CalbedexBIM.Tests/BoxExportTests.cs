@@ -121,7 +121,7 @@ namespace CalbedexBIM.Tests
         [Fact]
         public void A_drawing_upload_writes_its_metadata_file_into_the_package()
         {
-            using (var package = new ModelExporter.ExportContext2())
+            using (var package = new ModelExporter.PackageFolder())
             {
                 var file = new PluginCore.RPC.PririLorFile { Name = "A101.dwfx", FolderID = 5, MasterID = 9, AreaFileID = 11, SelectedStatusID = 3, Properties = new System.Collections.Generic.List<PluginCore.RPC.PririLorProperty> { new PluginCore.RPC.PririLorProperty { PropertyDefinitionMasterID = 41, DummyString = "Design" } } };
 
@@ -153,7 +153,7 @@ namespace CalbedexBIM.Tests
             settings.ExtraFields = new RoomExporter().GetRoomLevelPairs(doc);
             settings.ExtraHeaders.Add(Tuple.Create("Area", "Comments"));
 
-            using (var package = new ModelExporter.ExportContext2())
+            using (var package = new ModelExporter.PackageFolder())
             {
                 var item = ModelExporter.SaveFmMetadataXml(package.GetPath(), settings);
                 Assert.Equal("Calbedex_MetaData.xml", item.Path);
@@ -260,7 +260,7 @@ namespace CalbedexBIM.Tests
             }
         }
 
-        // The 3-D model step (ModelExporter2, run by BuildExportPackage and by the upload's model
+        // The 3-D model step (GeometryExporter, run by BuildExportPackage and by the upload's model
         // file) writes the model XML and its buffers as parts of one package archive.
         [Fact]
         public void The_model_step_writes_its_geometry_and_buffers_into_one_archive()
@@ -269,7 +269,7 @@ namespace CalbedexBIM.Tests
             string path = Path.GetTempFileName();
             double area;
 
-            new ModelExporter2().ExportDocument(doc, path, false, true, (View)doc.GetElement(new ElementId(22)), out area, new System.Collections.Generic.List<XYZ>(), 1f, XYZ.Zero, null);
+            new GeometryExporter().ExportDocument(doc, path, false, true, (View)doc.GetElement(new ElementId(22)), out area, new System.Collections.Generic.List<XYZ>(), 1f, XYZ.Zero, null);
 
             Assert.Equal(new[] { "Model/Buffer_0000", "Model/Geometry_0001.xml", "[Content_Types].xml" }, EntryNames(path));
             // The model XML names its one data block by that buffer's entry.
@@ -282,7 +282,7 @@ namespace CalbedexBIM.Tests
                 "<element id=\"50\" name=\"Lamp\" category=\"Lighting Fixtures\" categoryId=\"-2001120\"><parameter name=\"Mark\" value=\"L1\" /></element>"
                 + "<element id=\"52\" name=\"Switch\" category=\"Lighting Devices\" categoryId=\"-2008087\"><parameter name=\"Mark\" value=\"D1\" /></element>"
                 + "<element id=\"51\" name=\"Sign\" category=\"Signs\" categoryId=\"-2000520\"><parameter name=\"Mark\" value=\"S1\" /></element></model>")).ActiveUIDocument.Document;
-            new ModelExporter2().ExportDocument(doc, path, false, true, (View)doc.GetElement(new ElementId(22)), out area, new System.Collections.Generic.List<XYZ>(), 1f, XYZ.Zero, null);
+            new GeometryExporter().ExportDocument(doc, path, false, true, (View)doc.GetElement(new ElementId(22)), out area, new System.Collections.Generic.List<XYZ>(), 1f, XYZ.Zero, null);
 
             // Each parameter with its value and its display string; each node with no material (-1).
             var nodes = System.Xml.Linq.XDocument.Parse(EntryText(path, "Model/Geometry_0001.xml")).Root.Elements("Element").ToList();
@@ -326,9 +326,9 @@ namespace CalbedexBIM.Tests
             Assert.Contains(StringResolver.Decode(344090578) + Vector3D.Zero().Format("F9") + StringResolver.Decode(344090563), run(new System.Collections.Generic.List<XYZ>(), 0)[1]);
         }
 
-        private static ModelExporter.ExportContext2 NewPackage()
+        private static ModelExporter.PackageFolder NewPackage()
         {
-            var package = new ModelExporter.ExportContext2
+            var package = new ModelExporter.PackageFolder
             {
                 ProjectName = "Office\u001F1",
                 ProjectNumber = "P1",
@@ -342,7 +342,7 @@ namespace CalbedexBIM.Tests
             return package;
         }
 
-        private static FileNode WriteItem(ModelExporter.ExportContext2 package, FileNode item)
+        private static FileNode WriteItem(ModelExporter.PackageFolder package, FileNode item)
         {
             File.WriteAllText(Path.Combine(package.GetPath(), item.Path), "data");
             return item;
