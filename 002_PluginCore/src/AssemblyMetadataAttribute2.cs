@@ -30,7 +30,7 @@ public sealed class AssemblyMetadataAttribute2 : Attribute
 		}
 	}
 
-	[IgnoreAttribute2]
+	[CanBeNullAttribute]
 	public string Value
 	{
 		get

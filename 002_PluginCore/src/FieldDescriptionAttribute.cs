@@ -13,7 +13,7 @@ public sealed class FieldDescriptionAttribute : Attribute
 		this.description = description;
 	}
 
-	[IgnoreAttribute2]
+	[CanBeNullAttribute]
 	public string Description
 	{
 		get

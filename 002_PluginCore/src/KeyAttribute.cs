@@ -13,7 +13,7 @@ public sealed class KeyAttribute : Attribute
         this.key = key;
     }
 
-    [IgnoreAttribute2]
+    [CanBeNullAttribute]
     public string Key
     {
         get

@@ -20,5 +20,5 @@ public sealed class LookupNameAttribute : Attribute
         this.description = description;
     }
 
-    [IgnoreAttribute2] public string LookupName { get { return this.description; } }
+    [CanBeNullAttribute] public string LookupName { get { return this.description; } }
 }

@@ -8,7 +8,7 @@ public sealed class LabelAttribute : Attribute
     {
         this.label = a;
     }
-    [IgnoreAttribute2]
+    [CanBeNullAttribute]
     public string Label
     {
         get

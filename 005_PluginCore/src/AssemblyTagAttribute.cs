@@ -32,7 +32,7 @@ public sealed class AssemblyTagAttribute : Attribute
     /// <summary>
     /// Secondary may be null when the one-argument constructor was used.
     /// </summary>
-    [IgnoreAttribute2]
+    [CanBeNullAttribute]
     public string Secondary
     {
         get { return secondary; }

@@ -11,7 +11,7 @@ public sealed class CommandAttribute : Attribute {
     this.commandName = commandName;
   }
 
-  [IgnoreAttribute2]
+  [CanBeNullAttribute]
   public string CommandName {
     get {
       return commandName;

@@ -13,7 +13,7 @@ public sealed class MethodLabelAttribute : Attribute
         this.label = label;
     }
 
-    [IgnoreAttribute2]
+    [CanBeNullAttribute]
     public string Label
     {
         get { return label; }

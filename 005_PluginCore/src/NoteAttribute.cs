@@ -11,7 +11,7 @@ public sealed class NoteAttribute : Attribute
 		this.label = label;
 	}
 
-	[IgnoreAttribute2]
+	[CanBeNullAttribute]
 	public string Label
 	{
 		get

@@ -10,7 +10,7 @@ public sealed class ParamInfoAttribute : Attribute
     private int m_passConversion;
     private string m_methodOverride;
 
-    [IgnoreAttribute2]
+    [CanBeNullAttribute]
     public string ParamName
     {
         get { return m_parameter; }
@@ -18,7 +18,7 @@ public sealed class ParamInfoAttribute : Attribute
     }
 
     /// <summary>
-    /// This is the only property without IgnoreAttribute2.
+    /// This is the only property without CanBeNullAttribute.
     /// </summary>
     public int ParamIndex
     {
@@ -26,7 +26,7 @@ public sealed class ParamInfoAttribute : Attribute
         set { m_passConversion = value; }
     }
 
-    [IgnoreAttribute2]
+    [CanBeNullAttribute]
     public string ParamTag
     {
         get { return m_methodOverride; }

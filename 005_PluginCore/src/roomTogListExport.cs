@@ -13,7 +13,7 @@ using SharpFont.TrueType;
             this.name = name;
         }
 
-        [IgnoreAttribute2]
+        [CanBeNullAttribute]
         public string Name
         {
             get
