@@ -15,7 +15,7 @@ public sealed class ExportViewModel : INotifyPropertyChanged
 
     public event PropertyChangedEventHandler PropertyChanged;
 
-    [amo]
+    [NotifyPropertyChangedInvocator]
     protected void OnPropertyChanged(string propertyName)
     {
         // Copying the handler first keeps a subscriber removed on another thread from causing a

@@ -1,6 +1,7 @@
 // Marker attributes that the classes carry: [Kind(n)] holds the compiler's nullable-context flag
-// (the compiler reserves NullableContextAttribute for itself), and [amo] marks a property-changed
-// raiser. They carry their values and change no behaviour.
+// (the compiler reserves NullableContextAttribute for itself), and
+// [NotifyPropertyChangedInvocator] marks a property-changed raiser. They carry their values and
+// change no behaviour.
 using System;
 
 [AttributeUsage(AttributeTargets.All, Inherited = false)]
@@ -15,6 +16,6 @@ internal sealed class KindAttribute : Attribute
 }
 
 [AttributeUsage(AttributeTargets.Method, Inherited = false)]
-internal sealed class amoAttribute : Attribute
+internal sealed class NotifyPropertyChangedInvocatorAttribute : Attribute
 {
 }
