@@ -8,7 +8,7 @@ using System.Runtime.InteropServices;
 [ComVisible(false)]
 public static class ArgumentGuard
 {
-	public static void ThrowIfNull<T>([lu] T value, string paramName, string message) where T : class
+	public static void ThrowIfNull<T>([NotNull] T value, string paramName, string message) where T : class
 	{
 		if (value == null)
 		{

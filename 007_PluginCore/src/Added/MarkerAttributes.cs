@@ -30,7 +30,7 @@ internal sealed class EmbeddedAttribute : Attribute
 /// Marks a parameter that must not be null. A marker only: nothing reads it.
 /// </summary>
 [AttributeUsage(AttributeTargets.Parameter)]
-internal sealed class luAttribute : Attribute
+internal sealed class NotNullAttribute : Attribute
 {
 }
 
