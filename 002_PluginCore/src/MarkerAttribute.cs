@@ -8,8 +8,11 @@ internal sealed class MarkerAttribute : Attribute
 {
 }
 
+/// <summary>
+/// Marks a struct whose fields are all readonly (Segment).
+/// </summary>
 [AttributeUsage(AttributeTargets.All, Inherited = false)]
-internal sealed class MarkerAttribute2 : Attribute
+internal sealed class IsReadOnlyAttribute : Attribute
 {
 }
 

@@ -1,7 +1,7 @@
 /// <summary>
 /// Immutable link between two spatial nodes under a cell key.
 /// </summary>
-[MarkerAttribute2]
+[IsReadOnlyAttribute]
 [VersionAttribute(1)]
 internal struct Segment
 {
