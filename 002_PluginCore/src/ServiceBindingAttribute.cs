@@ -20,9 +20,9 @@ public sealed class ServiceBindingAttribute : Attribute
         this.implementation = implementation;
     }
 
-    [ServiceBindingAttribute2]
+    [UsedImplicitlyAttribute]
     public ServiceKey ServiceType => this.serviceType;
 
-    [ServiceBindingAttribute2]
+    [UsedImplicitlyAttribute]
     public HandlerType Implementation => this.implementation;
 }

@@ -1,21 +1,22 @@
 using System;
 
 /// <summary>
-/// Holds a service key and handler type pair; AllowMultiple is not set, so each target carries at
+/// Marks members that no code reads, such as ServiceBindingAttribute's two properties. Holds a
+/// service key and handler type pair; AllowMultiple is not set, so each target carries at
 /// most one.
 /// </summary>
 [AttributeUsage(AttributeTargets.All)]
-public sealed class ServiceBindingAttribute2 : Attribute
+public sealed class UsedImplicitlyAttribute : Attribute
 {
 	private readonly ServiceKey serviceKey;
 	private readonly HandlerType handlerType;
 
 
-	public ServiceBindingAttribute2()
+	public UsedImplicitlyAttribute()
 	{
 	}
 
-	public ServiceBindingAttribute2(
+	public UsedImplicitlyAttribute(
 		ServiceKey serviceKey, HandlerType handlerType)
 	{
 		this.serviceKey = serviceKey;
