@@ -30,9 +30,9 @@ public interface IRoomExporterV2
     string GetName();
     Dictionary<string, object> GetProperties();
     void SetProperty(string key, string value);
-    StringPair2 CreateItem(string name, double value);
-    void Build(Room room, string name, List<StringPair2> items, List<LabelSet2> labels, List<ViewSet2> views, double x, double y, double z);
-    void Build(string name, List<StringPair2> items, List<LabelSet2> labels, List<List<Point2D2>> outlines, double value);
+    AttributePair CreateItem(string name, double value);
+    void Build(Room room, string name, List<AttributePair> items, List<LabelSet2> labels, List<ViewSet2> views, double x, double y, double z);
+    void Build(string name, List<AttributePair> items, List<LabelSet2> labels, List<List<Point2D2>> outlines, double value);
     void Attach(string name, List<LabelSet2> labels, List<List<Point2D2>> outlines, double value);
     void Attach(string name, string label, int index, double value, List<LabelSet2> labels, List<ViewSet2> views);
     IFCParameterizedSpaceBoundaries GetPrimaryTable();

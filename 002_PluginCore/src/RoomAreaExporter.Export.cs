@@ -40,10 +40,10 @@ internal sealed partial class RoomAreaExporter
                 exporter.AddError(StringTable.cxg(-417500552) + room.Name + exportErrorProperty);
                 continue;
             }
-            var items = new List<StringPair2>
+            var items = new List<AttributePair>
             {
-                new StringPair2(StringTable.cxg(-417500585), room.Name),
-                new StringPair2(StringTable.cxg(-417500248), room.Number),
+                new AttributePair(StringTable.cxg(-417500585), room.Name),
+                new AttributePair(StringTable.cxg(-417500248), room.Number),
                 exporter.CreateItem(StringTable.cxg(-417500225), area)
             };
             List<LabelSet2> parameters = GetParameters(room, exporter.GetProperties());

@@ -528,9 +528,9 @@ internal sealed partial class RoomAreaExporter
             root.SetAttributeValue(key, value);
         }
 
-        public StringPair2 CreateItem(string key, double value)
+        public AttributePair CreateItem(string key, double value)
         {
-            return new StringPair2(key, value.ToString(StringResolver.Decode(344089644), CultureInfo.InvariantCulture));
+            return new AttributePair(key, value.ToString(StringResolver.Decode(344089644), CultureInfo.InvariantCulture));
         }
 
         public void AddError(string message)
@@ -540,7 +540,7 @@ internal sealed partial class RoomAreaExporter
             SetName(GetName() + message + StringResolver.Decode(344074151));
         }
 
-        public void Build(Room room, string id, List<StringPair2> attributes, List<LabelSet2> parameters, List<ViewSet2> geoms, double area, double minHeight, double maxHeight)
+        public void Build(Room room, string id, List<AttributePair> attributes, List<LabelSet2> parameters, List<ViewSet2> geoms, double area, double minHeight, double maxHeight)
         {
             // Rooms without floor geometry are neither written nor counted, and they add nothing
             // to the total area.
@@ -585,7 +585,7 @@ internal sealed partial class RoomAreaExporter
             roomElement.SetAttributeValue(StringResolver.Decode(344106923), id);
             roomElement.SetAttributeValue(StringResolver.Decode(344106969), minHeight.ToString(StringResolver.Decode(344090534), UnitConversion.NumberFormat));
             roomElement.SetAttributeValue(StringResolver.Decode(344106958), maxHeight.ToString(StringResolver.Decode(344090534), UnitConversion.NumberFormat));
-            foreach (StringPair2 pair in attributes)
+            foreach (AttributePair pair in attributes)
             {
                 string key = RevitDocumentHelpers.SanitizeXmlText(pair.First);
                 string value = RevitDocumentHelpers.SanitizeXmlText(pair.Second);
@@ -635,7 +635,7 @@ internal sealed partial class RoomAreaExporter
         }
 
         // The outline form of Build writes nothing, as in RoomExporter3's RoomXmlWriter.
-        public void Build(string id, List<StringPair2> attributes, List<LabelSet2> parameters, List<List<Point2D2>> boundaries, double area)
+        public void Build(string id, List<AttributePair> attributes, List<LabelSet2> parameters, List<List<Point2D2>> boundaries, double area)
         {
         }
 
