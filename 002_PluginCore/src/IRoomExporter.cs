@@ -31,10 +31,10 @@ public interface IRoomExporterV2
     Dictionary<string, object> GetProperties();
     void SetProperty(string key, string value);
     AttributePair CreateItem(string name, double value);
-    void Build(Room room, string name, List<AttributePair> items, List<LabelSet2> labels, List<ViewSet2> views, double x, double y, double z);
-    void Build(string name, List<AttributePair> items, List<LabelSet2> labels, List<List<Point2D2>> outlines, double value);
-    void Attach(string name, List<LabelSet2> labels, List<List<Point2D2>> outlines, double value);
-    void Attach(string name, string label, int index, double value, List<LabelSet2> labels, List<ViewSet2> views);
+    void Build(Room room, string name, List<AttributePair> items, List<ParameterRecord> labels, List<ViewSet2> views, double x, double y, double z);
+    void Build(string name, List<AttributePair> items, List<ParameterRecord> labels, List<List<Point2D2>> outlines, double value);
+    void Attach(string name, List<ParameterRecord> labels, List<List<Point2D2>> outlines, double value);
+    void Attach(string name, string label, int index, double value, List<ParameterRecord> labels, List<ViewSet2> views);
     IFCParameterizedSpaceBoundaries GetPrimaryTable();
     IFCParameterizedSpaceBoundaries ExportParameterizedSpaceBoundaries();
     void AddError(string message);

@@ -46,7 +46,7 @@ internal sealed partial class RoomAreaExporter
                 new AttributePair(StringTable.cxg(-417500248), room.Number),
                 exporter.CreateItem(StringTable.cxg(-417500225), area)
             };
-            List<LabelSet2> parameters = GetParameters(room, exporter.GetProperties());
+            List<ParameterRecord> parameters = GetParameters(room, exporter.GetProperties());
             switch (exporter.GetPrimaryTable())
             {
                 case IFCParameterizedSpaceBoundaries.SpaceBoundaries_Preview:

@@ -27,7 +27,7 @@ internal sealed partial class RoomAreaExporter
             }
 
             // Get all spatial element parameters.
-            List<LabelSet2> parameters = GetParameters(area, exporter.GetProperties());
+            List<ParameterRecord> parameters = GetParameters(area, exporter.GetProperties());
 
             switch (exporter.ExportParameterizedSpaceBoundaries())
             {
@@ -333,9 +333,9 @@ internal sealed partial class RoomAreaExporter
         return polygons;
     }
 
-    static List<LabelSet2> GetParameters(Element element, Dictionary<string, object> filter)
+    static List<ParameterRecord> GetParameters(Element element, Dictionary<string, object> filter)
     {
-        List<LabelSet2> propertySetData = new List<LabelSet2>();
+        List<ParameterRecord> propertySetData = new List<ParameterRecord>();
         ParameterSet parameterSet = element.Parameters;
         // Sorting by parameter id keeps the output order stable between runs.
         var orderParameters = ParameterSetExtensions.SortedParameters(parameterSet, p => p.Id.IntegerValue);
@@ -367,7 +367,7 @@ internal sealed partial class RoomAreaExporter
                 // When names repeat, the first one in id order wins and later ones are dropped.
                 if (propertySetData.All(p => p.Head != name))
                 {
-                    propertySetData.Add(new LabelSet2(name, value, unit, parameter.StorageType.ToString()));
+                    propertySetData.Add(new ParameterRecord(name, value, unit, parameter.StorageType.ToString()));
                 }
             }
         }
@@ -540,7 +540,7 @@ internal sealed partial class RoomAreaExporter
             SetName(GetName() + message + StringResolver.Decode(344074151));
         }
 
-        public void Build(Room room, string id, List<AttributePair> attributes, List<LabelSet2> parameters, List<ViewSet2> geoms, double area, double minHeight, double maxHeight)
+        public void Build(Room room, string id, List<AttributePair> attributes, List<ParameterRecord> parameters, List<ViewSet2> geoms, double area, double minHeight, double maxHeight)
         {
             // Rooms without floor geometry are neither written nor counted, and they add nothing
             // to the total area.
@@ -594,7 +594,7 @@ internal sealed partial class RoomAreaExporter
 
             XElement geometry = CreateGeometryElement(geoms);
             roomElement.Add(geometry);
-            foreach (LabelSet2 parameter in parameters.Where(p => p.Body != null && p.Body.Length != 0))
+            foreach (ParameterRecord parameter in parameters.Where(p => p.Body != null && p.Body.Length != 0))
             {
                 XElement property = new XElement(StringResolver.Decode(344073396));
                 property.SetAttributeValue(StringResolver.Decode(344073705), RevitDocumentHelpers.SanitizeXmlText(parameter.Head));
@@ -635,15 +635,15 @@ internal sealed partial class RoomAreaExporter
         }
 
         // The outline form of Build writes nothing, as in RoomExporter3's RoomXmlWriter.
-        public void Build(string id, List<AttributePair> attributes, List<LabelSet2> parameters, List<List<Point2D2>> boundaries, double area)
+        public void Build(string id, List<AttributePair> attributes, List<ParameterRecord> parameters, List<List<Point2D2>> boundaries, double area)
         {
         }
 
-        public void Attach(string id, List<LabelSet2> parameters, List<List<Point2D2>> boundaries, double area)
+        public void Attach(string id, List<ParameterRecord> parameters, List<List<Point2D2>> boundaries, double area)
         {
         }
 
-        public void Attach(string id, string elementName, int levelId, double elevation, List<LabelSet2> parameters, List<ViewSet2> geoms)
+        public void Attach(string id, string elementName, int levelId, double elevation, List<ParameterRecord> parameters, List<ViewSet2> geoms)
         {
             string levelName;
             // An unknown level, or one mapped to null, is written with an empty name.
