@@ -1,6 +1,6 @@
 /// <summary>
 /// The kind of a polygon vertex in the sweep that splits a polygon into monotone pieces
-/// (PolygonTriangulator, on TreeNode3 vertices); Free marks a vertex not yet classified.
+/// (PolygonTriangulator, on each PolygonVertex); Free marks a vertex not yet classified.
 /// </summary>
 internal enum NodeFlags2
 {

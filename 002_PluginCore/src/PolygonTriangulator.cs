@@ -28,10 +28,10 @@ internal sealed class PolygonTriangulator
 		// Must be reset on every call because the same instance may be reused and AddContour only
 		// ever sets the flag to true.
 		isReversed = false;
-		List<TreeNode3> nodes = BuildNodes(outline, holes);
-		List<List<TreeNode3>> polygons = CollectPolygons(nodes);
-		List<List<TreeNode3>> triangles = new List<List<TreeNode3>>();
-		foreach (List<TreeNode3> polygon in polygons)
+		List<PolygonVertex> nodes = BuildNodes(outline, holes);
+		List<List<PolygonVertex>> polygons = CollectPolygons(nodes);
+		List<List<PolygonVertex>> triangles = new List<List<PolygonVertex>>();
+		foreach (List<PolygonVertex> polygon in polygons)
 		{
 			TriangulateMonotone(polygon);
 			// The diagonals added by TriangulateMonotone split the piece into rings, and
@@ -39,7 +39,7 @@ internal sealed class PolygonTriangulator
 			triangles.AddRange(CollectPolygons(polygon));
 		}
 		List<Point2D2[]> result = new List<Point2D2[]>();
-		foreach (List<TreeNode3> triangle in triangles)
+		foreach (List<PolygonVertex> triangle in triangles)
 		{
 			if (triangle.Count != 3)
 			{
@@ -95,17 +95,17 @@ internal sealed class PolygonTriangulator
 	public int[] TriangulateIndices(List<Point2D2> outline, List<List<Point2D2>> holes)
 	{
 		isReversed = false;
-		List<TreeNode3> nodes = BuildNodes(outline, holes);
-		List<List<TreeNode3>> polygons = CollectPolygons(nodes);
-		List<List<TreeNode3>> triangles = new List<List<TreeNode3>>();
-		foreach (List<TreeNode3> polygon in polygons)
+		List<PolygonVertex> nodes = BuildNodes(outline, holes);
+		List<List<PolygonVertex>> polygons = CollectPolygons(nodes);
+		List<List<PolygonVertex>> triangles = new List<List<PolygonVertex>>();
+		foreach (List<PolygonVertex> polygon in polygons)
 		{
 			TriangulateMonotone(polygon);
 			triangles.AddRange(CollectPolygons(polygon));
 		}
 		int[] indices = new int[triangles.Count * 3];
 		int position = 0;
-		foreach (List<TreeNode3> triangle in triangles)
+		foreach (List<PolygonVertex> triangle in triangles)
 		{
 			if (triangle.Count != 3)
 			{
@@ -131,7 +131,7 @@ internal sealed class PolygonTriangulator
 	/// Sweep order: higher Y first, and on equal Y the smaller X first. For example (0,5) comes
 	/// before (3,2), and (1,2) before (3,2).
 	/// </summary>
-	static int CompareNodes(TreeNode3 a, TreeNode3 b)
+	static int CompareNodes(PolygonVertex a, PolygonVertex b)
 	{
 		if (a.GetY() != b.GetY())
 		{
@@ -144,10 +144,10 @@ internal sealed class PolygonTriangulator
 	/// Standard monotone triangulation. Flags are reused here as chain labels: Start marks one side
 	/// chain and Split the other, while Regular means not yet assigned.
 	/// </summary>
-	void TriangulateMonotone(List<TreeNode3> polygon)
+	void TriangulateMonotone(List<PolygonVertex> polygon)
 	{
 		polygon.Sort(PolygonTriangulator.CompareNodes);
-		foreach (TreeNode3 node in polygon)
+		foreach (PolygonVertex node in polygon)
 		{
 			node.Flags = NodeFlags2.Regular;
 		}
@@ -156,8 +156,8 @@ internal sealed class PolygonTriangulator
 		polygon[0].Left.Flags = NodeFlags2.Split;
 		polygon[0].Parent.Flags = NodeFlags2.Start;
 		AssignChain(polygon[1]);
-		List<TreeNode3[]> diagonals = new List<TreeNode3[]>();
-		Stack<TreeNode3> stack = new Stack<TreeNode3>();
+		List<PolygonVertex[]> diagonals = new List<PolygonVertex[]>();
+		Stack<PolygonVertex> stack = new Stack<PolygonVertex>();
 		stack.Push(polygon[0]);
 		stack.Push(polygon[1]);
 		for (int i = 2; i < polygon.Count - 1; i++)
@@ -170,7 +170,7 @@ internal sealed class PolygonTriangulator
 			{
 				while (stack.Count > 1)
 				{
-					diagonals.Add(new TreeNode3[2]
+					diagonals.Add(new PolygonVertex[2]
 					{
 						polygon[i],
 						stack.Pop()
@@ -181,7 +181,7 @@ internal sealed class PolygonTriangulator
 				stack.Push(polygon[i]);
 				continue;
 			}
-			TreeNode3 last = stack.Pop();
+			PolygonVertex last = stack.Pop();
 			bool popped = true;
 			while (popped && stack.Count > 0)
 			{
@@ -195,7 +195,7 @@ internal sealed class PolygonTriangulator
 					if ((angle <= Math.PI && polygon[i].Flags == NodeFlags2.Start) || (angle > Math.PI && polygon[i].Flags == NodeFlags2.Split))
 					{
 						last = stack.Pop();
-						diagonals.Add(new TreeNode3[2]
+						diagonals.Add(new PolygonVertex[2]
 						{
 							polygon[i],
 							last
@@ -212,13 +212,13 @@ internal sealed class PolygonTriangulator
 		stack.Pop();
 		while (stack.Count > 1)
 		{
-			diagonals.Add(new TreeNode3[2]
+			diagonals.Add(new PolygonVertex[2]
 			{
 				polygon[polygon.Count - 1],
 				stack.Pop()
 			});
 		}
-		foreach (TreeNode3[] diagonal in diagonals)
+		foreach (PolygonVertex[] diagonal in diagonals)
 		{
 			AddDiagonal(diagonal[0], diagonal[1], polygon);
 		}
@@ -229,10 +229,10 @@ internal sealed class PolygonTriangulator
 	/// of an active edge, stored on the edge's upper node. Any exception thrown during the sweep is
 	/// swallowed, and the nodes are returned as they were at that point.
 	/// </summary>
-	List<TreeNode3> BuildNodes(List<Point2D2> outline, List<List<Point2D2>> holes)
+	List<PolygonVertex> BuildNodes(List<Point2D2> outline, List<List<Point2D2>> holes)
 	{
 		int nextIndex = 0;
-		List<TreeNode3> nodes = new List<TreeNode3>();
+		List<PolygonVertex> nodes = new List<PolygonVertex>();
 		AddContour(nodes, outline, ref nextIndex, isOuter: true);
 		if (holes != null)
 		{
@@ -243,13 +243,13 @@ internal sealed class PolygonTriangulator
 		}
 		ClassifyVertices(nodes);
 		nodes.Sort(PolygonTriangulator.CompareNodes);
-		List<TreeNode3> edges = new List<TreeNode3>();
-		List<TreeNode3[]> diagonals = new List<TreeNode3[]>();
+		List<PolygonVertex> edges = new List<PolygonVertex>();
+		List<PolygonVertex[]> diagonals = new List<PolygonVertex[]>();
 		try
 		{
 			for (int i = 0; i < nodes.Count; i++)
 			{
-				TreeNode3 node = nodes[i];
+				PolygonVertex node = nodes[i];
 				switch (node.Flags)
 				{
 				case NodeFlags2.End:
@@ -269,7 +269,7 @@ internal sealed class PolygonTriangulator
 					break;
 				}
 			}
-			foreach (TreeNode3[] diagonal in diagonals)
+			foreach (PolygonVertex[] diagonal in diagonals)
 			{
 				// Diagonals are applied only after the sweep so the edge list stays consistent
 				// while it runs.
@@ -284,18 +284,18 @@ internal sealed class PolygonTriangulator
 		return nodes;
 	}
 
-	void HandleStartVertex(TreeNode3 node, List<TreeNode3> edges, List<TreeNode3[]> diagonals)
+	void HandleStartVertex(PolygonVertex node, List<PolygonVertex> edges, List<PolygonVertex[]> diagonals)
 	{
 		edges.Add(node);
 		node.Next = node;
 	}
 
-	void HandleEndVertex(TreeNode3 node, List<TreeNode3> edges, List<TreeNode3[]> diagonals)
+	void HandleEndVertex(PolygonVertex node, List<PolygonVertex> edges, List<PolygonVertex[]> diagonals)
 	{
-		TreeNode3 helper = node.Parent.Next;
+		PolygonVertex helper = node.Parent.Next;
 		if (helper.Flags == NodeFlags2.Merge)
 		{
-			diagonals.Add(new TreeNode3[2]
+			diagonals.Add(new PolygonVertex[2]
 			{
 				node,
 				helper
@@ -304,12 +304,12 @@ internal sealed class PolygonTriangulator
 		edges.Remove(node.Parent);
 	}
 
-	void HandleSplitVertex(TreeNode3 node, List<TreeNode3> edges, List<TreeNode3[]> diagonals)
+	void HandleSplitVertex(PolygonVertex node, List<PolygonVertex> edges, List<PolygonVertex[]> diagonals)
 	{
-		TreeNode3 leftEdge = FindLeftEdge(edges, node.Point);
+		PolygonVertex leftEdge = FindLeftEdge(edges, node.Point);
 		if (leftEdge != null)
 		{
-			diagonals.Add(new TreeNode3[2]
+			diagonals.Add(new PolygonVertex[2]
 			{
 				node,
 				leftEdge.Next
@@ -320,24 +320,24 @@ internal sealed class PolygonTriangulator
 		}
 	}
 
-	void HandleMergeVertex(TreeNode3 node, List<TreeNode3> edges, List<TreeNode3[]> diagonals)
+	void HandleMergeVertex(PolygonVertex node, List<PolygonVertex> edges, List<PolygonVertex[]> diagonals)
 	{
-		TreeNode3 helper = node.Parent.Next;
+		PolygonVertex helper = node.Parent.Next;
 		if (helper.Flags == NodeFlags2.Merge)
 		{
-			diagonals.Add(new TreeNode3[2]
+			diagonals.Add(new PolygonVertex[2]
 			{
 				node,
 				helper
 			});
 		}
 		edges.Remove(node.Parent);
-		TreeNode3 leftEdge = FindLeftEdge(edges, node.Point);
+		PolygonVertex leftEdge = FindLeftEdge(edges, node.Point);
 		// Throws a NullReferenceException when no edge lies left of the point. This is caught by
 		// the handler in BuildNodes.
 		if (leftEdge.Next.Flags == NodeFlags2.Merge)
 		{
-			diagonals.Add(new TreeNode3[2]
+			diagonals.Add(new PolygonVertex[2]
 			{
 				node,
 				leftEdge.Next
@@ -346,14 +346,14 @@ internal sealed class PolygonTriangulator
 		leftEdge.Next = node;
 	}
 
-	void HandleRegularVertex(TreeNode3 node, List<TreeNode3> edges, List<TreeNode3[]> diagonals)
+	void HandleRegularVertex(PolygonVertex node, List<PolygonVertex> edges, List<PolygonVertex[]> diagonals)
 	{
 		if (IsPreviousAbove(node))
 		{
-			TreeNode3 helper = node.Parent.Next;
+			PolygonVertex helper = node.Parent.Next;
 			if (helper.Flags == NodeFlags2.Merge)
 			{
-				diagonals.Add(new TreeNode3[2]
+				diagonals.Add(new PolygonVertex[2]
 				{
 					node,
 					helper
@@ -364,10 +364,10 @@ internal sealed class PolygonTriangulator
 			node.Next = node;
 			return;
 		}
-		TreeNode3 leftEdge = FindLeftEdge(edges, node.Point);
+		PolygonVertex leftEdge = FindLeftEdge(edges, node.Point);
 		if (leftEdge.Next.Flags == NodeFlags2.Merge)
 		{
-			diagonals.Add(new TreeNode3[2]
+			diagonals.Add(new PolygonVertex[2]
 			{
 				node,
 				leftEdge.Next
@@ -380,16 +380,16 @@ internal sealed class PolygonTriangulator
 	/// The outer ring is forced clockwise and holes counter-clockwise, so the interior is always on
 	/// the same side of every edge.
 	/// </summary>
-	void AddContour(List<TreeNode3> nodes, List<Point2D2> points, ref int nextIndex, bool isOuter)
+	void AddContour(List<PolygonVertex> nodes, List<Point2D2> points, ref int nextIndex, bool isOuter)
 	{
-		List<TreeNode3> contour = new List<TreeNode3>();
+		List<PolygonVertex> contour = new List<PolygonVertex>();
 		int i = 0;
 		while (i < points.Count)
 		{
 			Point2D2 point = points[i];
 			int index = nextIndex;
 			nextIndex = index + 1;
-			TreeNode3 node = new TreeNode3(point, index);
+			PolygonVertex node = new PolygonVertex(point, index);
 			contour.Add(node);
 			i++;
 		}
@@ -407,7 +407,7 @@ internal sealed class PolygonTriangulator
 		}
 		for (int j = 0; j < points.Count; j++)
 		{
-			TreeNode3 node = contour[j];
+			PolygonVertex node = contour[j];
 			// Parent and Left wrap around the ring; for a 4-point contour, node 0 has Parent 3 and
 			// Left 1.
 			node.Parent = contour[(j + points.Count - 1) % points.Count];
@@ -416,11 +416,11 @@ internal sealed class PolygonTriangulator
 		nodes.AddRange(contour);
 	}
 
-	void ClassifyVertices(List<TreeNode3> nodes)
+	void ClassifyVertices(List<PolygonVertex> nodes)
 	{
 		for (int i = 0; i < nodes.Count; i++)
 		{
-			TreeNode3 node = nodes[i];
+			PolygonVertex node = nodes[i];
 			Point2D2 point = node.Point;
 			Point2D2 next = node.Left.Point;
 			Point2D2 previous = node.Parent.Point;
@@ -489,14 +489,14 @@ internal sealed class PolygonTriangulator
 	/// nodes, or with an area of 1e-5 or less, are dropped as degenerate. Right links are cleared,
 	/// which ends the twin tracking.
 	/// </summary>
-	List<List<TreeNode3>> CollectPolygons(List<TreeNode3> nodes)
+	List<List<PolygonVertex>> CollectPolygons(List<PolygonVertex> nodes)
 	{
-		foreach (TreeNode3 node in nodes)
+		foreach (PolygonVertex node in nodes)
 		{
 			node.Flags = NodeFlags2.None;
 		}
-		List<List<TreeNode3>> polygons = new List<List<TreeNode3>>();
-		foreach (TreeNode3 start in nodes)
+		List<List<PolygonVertex>> polygons = new List<List<PolygonVertex>>();
+		foreach (PolygonVertex start in nodes)
 		{
 			start.Right = null;
 			if (start.Flags != NodeFlags2.None)
@@ -504,9 +504,9 @@ internal sealed class PolygonTriangulator
 				continue;
 			}
 			start.Flags = NodeFlags2.Start;
-			List<TreeNode3> polygon = new List<TreeNode3>();
+			List<PolygonVertex> polygon = new List<PolygonVertex>();
 			polygon.Add(start);
-			TreeNode3 current = start;
+			PolygonVertex current = start;
 			while (start != current.Left)
 			{
 				current = current.Left;
@@ -521,7 +521,7 @@ internal sealed class PolygonTriangulator
 		return polygons;
 	}
 
-	void AssignChain(TreeNode3 node)
+	void AssignChain(PolygonVertex node)
 	{
 		if (node.Flags != NodeFlags2.Regular)
 		{
@@ -553,14 +553,14 @@ internal sealed class PolygonTriangulator
 	/// the one chosen is the one whose outgoing edge makes the smallest angle toward the other end,
 	/// so the new diagonal enters the correct wedge.
 	/// </summary>
-	void AddDiagonal(TreeNode3 from, TreeNode3 to, List<TreeNode3> nodes)
+	void AddDiagonal(PolygonVertex from, PolygonVertex to, List<PolygonVertex> nodes)
 	{
-		List<TreeNode3> fromCandidates = GetCoincidentNodes(from);
-		List<TreeNode3> toCandidates = GetCoincidentNodes(to);
+		List<PolygonVertex> fromCandidates = GetCoincidentNodes(from);
+		List<PolygonVertex> toCandidates = GetCoincidentNodes(to);
 		if (fromCandidates.Count != 1)
 		{
 			double smallestAngle = 6.283185307179586;
-			foreach (TreeNode3 candidate in fromCandidates)
+			foreach (PolygonVertex candidate in fromCandidates)
 			{
 				double angle = GetAngleBetween(from.Point, candidate.Left.Point, to.Point);
 				if (angle < smallestAngle)
@@ -573,7 +573,7 @@ internal sealed class PolygonTriangulator
 		if (toCandidates.Count != 1)
 		{
 			double smallestAngle = 6.283185307179586;
-			foreach (TreeNode3 candidate in toCandidates)
+			foreach (PolygonVertex candidate in toCandidates)
 			{
 				double angle = GetAngleBetween(to.Point, candidate.Left.Point, from.Point);
 				if (angle < smallestAngle)
@@ -585,10 +585,10 @@ internal sealed class PolygonTriangulator
 		}
 		// Splits both rings. The original nodes keep one side and the copies take the other, so
 		// each resulting ring stays closed.
-		TreeNode3 fromCopy = new TreeNode3(from.Point, from.GetIndex());
+		PolygonVertex fromCopy = new PolygonVertex(from.Point, from.GetIndex());
 		fromCopy.Parent = from.Parent;
 		fromCopy.Left = to;
-		TreeNode3 toCopy = new TreeNode3(to.Point, to.GetIndex());
+		PolygonVertex toCopy = new PolygonVertex(to.Point, to.GetIndex());
 		toCopy.Parent = to.Parent;
 		toCopy.Left = from;
 		fromCopy.Right = toCopy;
@@ -605,10 +605,10 @@ internal sealed class PolygonTriangulator
 	/// Collects every node at the same vertex by following Right twins both ways. Throws if the
 	/// first walk ends on a node whose Parent is null.
 	/// </summary>
-	List<TreeNode3> GetCoincidentNodes(TreeNode3 node)
+	List<PolygonVertex> GetCoincidentNodes(PolygonVertex node)
 	{
-		List<TreeNode3> result = new List<TreeNode3>() { node };
-		TreeNode3 current = node;
+		List<PolygonVertex> result = new List<PolygonVertex>() { node };
+		PolygonVertex current = node;
 		while (current.Parent != null && current.Parent.Right != null && current.Parent.Right != node)
 		{
 			current = current.Parent.Right;
@@ -626,10 +626,10 @@ internal sealed class PolygonTriangulator
 		return result;
 	}
 
-	TreeNode3 FindLeftEdge(List<TreeNode3> edges, Point2D2 point)
+	PolygonVertex FindLeftEdge(List<PolygonVertex> edges, Point2D2 point)
 	{
 		double closestDistance = double.MaxValue;
-		TreeNode3 closest = null;
+		PolygonVertex closest = null;
 		for (int i = 0; i < edges.Count; i++)
 		{
 			Point2D2 start = edges[i].Point;
@@ -657,7 +657,7 @@ internal sealed class PolygonTriangulator
 		return closest;
 	}
 
-	bool IsPreviousAbove(TreeNode3 node)
+	bool IsPreviousAbove(PolygonVertex node)
 	{
 		Point2D2 point = node.Point;
 		Point2D2 previous = node.Parent.Point;
@@ -672,9 +672,9 @@ internal sealed class PolygonTriangulator
 		return false;
 	}
 
-	List<TreeNode3> Reverse(List<TreeNode3> nodes)
+	List<PolygonVertex> Reverse(List<PolygonVertex> nodes)
 	{
-		List<TreeNode3> result = new List<TreeNode3>();
+		List<PolygonVertex> result = new List<PolygonVertex>();
 		for (int i = nodes.Count - 1; i >= 0; i--)
 		{
 			result.Add(nodes[i]);
@@ -692,12 +692,12 @@ internal sealed class PolygonTriangulator
 		return result;
 	}
 
-	bool IsCounterClockwise(List<TreeNode3> nodes)
+	bool IsCounterClockwise(List<PolygonVertex> nodes)
 	{
 		return SignedArea(nodes) > 0.0;
 	}
 
-	double SignedArea(List<TreeNode3> nodes)
+	double SignedArea(List<PolygonVertex> nodes)
 	{
 		double sum = 0.0;
 		int i = 0;

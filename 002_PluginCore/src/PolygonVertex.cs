@@ -1,26 +1,27 @@
 using System;
 
 /// <summary>
-/// Node linked to a parent, two children and a next node; it starts unlinked with Free flags, and
+/// A vertex of a contour ring in PolygonTriangulator: Parent is the previous vertex, Left the next,
+/// Right the twin made when a diagonal splits the vertex. It starts unlinked with Free flags, and
 /// its index is fixed at construction.
 /// </summary>
-internal sealed class TreeNode3
+internal sealed class PolygonVertex
 	{
 		private int index;
 
 		public Point2D2 Point;
 
-		public TreeNode3 Parent;
+		public PolygonVertex Parent;
 
-		public TreeNode3 Left;
+		public PolygonVertex Left;
 
-		public TreeNode3 Right;
+		public PolygonVertex Right;
 
 		public NodeFlags2 Flags;
 
-		public TreeNode3 Next;
+		public PolygonVertex Next;
 
-		public TreeNode3(Point2D2 point, int index)
+		public PolygonVertex(Point2D2 point, int index)
 		{
 			this.index = index;
 			Point = point;
