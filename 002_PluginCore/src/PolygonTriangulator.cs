@@ -149,12 +149,12 @@ internal sealed class PolygonTriangulator
 		polygon.Sort(PolygonTriangulator.CompareNodes);
 		foreach (PolygonVertex node in polygon)
 		{
-			node.Flags = NodeFlags2.Regular;
+			node.Flags = VertexKind.Regular;
 		}
 		// The top vertex's two neighbours seed the two chains, so the others inherit a side
 		// through AssignChain.
-		polygon[0].Left.Flags = NodeFlags2.Split;
-		polygon[0].Parent.Flags = NodeFlags2.Start;
+		polygon[0].Left.Flags = VertexKind.Split;
+		polygon[0].Parent.Flags = VertexKind.Start;
 		AssignChain(polygon[1]);
 		List<PolygonVertex[]> diagonals = new List<PolygonVertex[]>();
 		Stack<PolygonVertex> stack = new Stack<PolygonVertex>();
@@ -192,7 +192,7 @@ internal sealed class PolygonTriangulator
 				double angle = GetAngleBetween(polygon[i].Point, last.Point, stack.Peek().Point);
 				if (angle != 0.0)
 				{
-					if ((angle <= Math.PI && polygon[i].Flags == NodeFlags2.Start) || (angle > Math.PI && polygon[i].Flags == NodeFlags2.Split))
+					if ((angle <= Math.PI && polygon[i].Flags == VertexKind.Start) || (angle > Math.PI && polygon[i].Flags == VertexKind.Split))
 					{
 						last = stack.Pop();
 						diagonals.Add(new PolygonVertex[2]
@@ -252,19 +252,19 @@ internal sealed class PolygonTriangulator
 				PolygonVertex node = nodes[i];
 				switch (node.Flags)
 				{
-				case NodeFlags2.End:
+				case VertexKind.End:
 					HandleEndVertex(node, edges, diagonals);
 					break;
-				case NodeFlags2.Merge:
+				case VertexKind.Merge:
 					HandleMergeVertex(node, edges, diagonals);
 					break;
-				case NodeFlags2.Regular:
+				case VertexKind.Regular:
 					HandleRegularVertex(node, edges, diagonals);
 					break;
-				case NodeFlags2.Split:
+				case VertexKind.Split:
 					HandleSplitVertex(node, edges, diagonals);
 					break;
-				case NodeFlags2.Start:
+				case VertexKind.Start:
 					HandleStartVertex(node, edges, diagonals);
 					break;
 				}
@@ -293,7 +293,7 @@ internal sealed class PolygonTriangulator
 	void HandleEndVertex(PolygonVertex node, List<PolygonVertex> edges, List<PolygonVertex[]> diagonals)
 	{
 		PolygonVertex helper = node.Parent.Next;
-		if (helper.Flags == NodeFlags2.Merge)
+		if (helper.Flags == VertexKind.Merge)
 		{
 			diagonals.Add(new PolygonVertex[2]
 			{
@@ -323,7 +323,7 @@ internal sealed class PolygonTriangulator
 	void HandleMergeVertex(PolygonVertex node, List<PolygonVertex> edges, List<PolygonVertex[]> diagonals)
 	{
 		PolygonVertex helper = node.Parent.Next;
-		if (helper.Flags == NodeFlags2.Merge)
+		if (helper.Flags == VertexKind.Merge)
 		{
 			diagonals.Add(new PolygonVertex[2]
 			{
@@ -335,7 +335,7 @@ internal sealed class PolygonTriangulator
 		PolygonVertex leftEdge = FindLeftEdge(edges, node.Point);
 		// Throws a NullReferenceException when no edge lies left of the point. This is caught by
 		// the handler in BuildNodes.
-		if (leftEdge.Next.Flags == NodeFlags2.Merge)
+		if (leftEdge.Next.Flags == VertexKind.Merge)
 		{
 			diagonals.Add(new PolygonVertex[2]
 			{
@@ -351,7 +351,7 @@ internal sealed class PolygonTriangulator
 		if (IsPreviousAbove(node))
 		{
 			PolygonVertex helper = node.Parent.Next;
-			if (helper.Flags == NodeFlags2.Merge)
+			if (helper.Flags == VertexKind.Merge)
 			{
 				diagonals.Add(new PolygonVertex[2]
 				{
@@ -365,7 +365,7 @@ internal sealed class PolygonTriangulator
 			return;
 		}
 		PolygonVertex leftEdge = FindLeftEdge(edges, node.Point);
-		if (leftEdge.Next.Flags == NodeFlags2.Merge)
+		if (leftEdge.Next.Flags == VertexKind.Merge)
 		{
 			diagonals.Add(new PolygonVertex[2]
 			{
@@ -433,27 +433,27 @@ internal sealed class PolygonTriangulator
 			{
 				angle = 6.283185307179586 + angle;
 			}
-			node.Flags = NodeFlags2.Regular;
+			node.Flags = VertexKind.Regular;
 			if (IsBelow(previous, point) && IsBelow(next, point))
 			{
 				if (angle < Math.PI)
 				{
-					node.Flags = NodeFlags2.Start;
+					node.Flags = VertexKind.Start;
 				}
 				else
 				{
-					node.Flags = NodeFlags2.Split;
+					node.Flags = VertexKind.Split;
 				}
 			}
 			if (!IsBelow(previous, point) && !IsBelow(next, point))
 			{
 				if (angle < Math.PI)
 				{
-					node.Flags = NodeFlags2.End;
+					node.Flags = VertexKind.End;
 				}
 				else
 				{
-					node.Flags = NodeFlags2.Merge;
+					node.Flags = VertexKind.Merge;
 				}
 			}
 		}
@@ -493,24 +493,24 @@ internal sealed class PolygonTriangulator
 	{
 		foreach (PolygonVertex node in nodes)
 		{
-			node.Flags = NodeFlags2.None;
+			node.Flags = VertexKind.None;
 		}
 		List<List<PolygonVertex>> polygons = new List<List<PolygonVertex>>();
 		foreach (PolygonVertex start in nodes)
 		{
 			start.Right = null;
-			if (start.Flags != NodeFlags2.None)
+			if (start.Flags != VertexKind.None)
 			{
 				continue;
 			}
-			start.Flags = NodeFlags2.Start;
+			start.Flags = VertexKind.Start;
 			List<PolygonVertex> polygon = new List<PolygonVertex>();
 			polygon.Add(start);
 			PolygonVertex current = start;
 			while (start != current.Left)
 			{
 				current = current.Left;
-				current.Flags = NodeFlags2.Start;
+				current.Flags = VertexKind.Start;
 				polygon.Add(current);
 			}
 			if (polygon.Count > 2 && Math.Abs(SignedArea(polygon)) > 1E-05)
@@ -523,11 +523,11 @@ internal sealed class PolygonTriangulator
 
 	void AssignChain(PolygonVertex node)
 	{
-		if (node.Flags != NodeFlags2.Regular)
+		if (node.Flags != VertexKind.Regular)
 		{
 			return;
 		}
-		if (node.Left.Flags != NodeFlags2.Regular && node.Parent.Flags != NodeFlags2.Regular)
+		if (node.Left.Flags != VertexKind.Regular && node.Parent.Flags != VertexKind.Regular)
 		{
 			if (IsBelow(node.Left.Point, node.Parent.Point))
 			{
@@ -538,11 +538,11 @@ internal sealed class PolygonTriangulator
 				node.Flags = node.Left.Flags;
 			}
 		}
-		else if (node.Left.Flags != NodeFlags2.Regular)
+		else if (node.Left.Flags != VertexKind.Regular)
 		{
 			node.Flags = node.Left.Flags;
 		}
-		else if (node.Parent.Flags != NodeFlags2.Regular)
+		else if (node.Parent.Flags != VertexKind.Regular)
 		{
 			node.Flags = node.Parent.Flags;
 		}

@@ -17,7 +17,7 @@ internal sealed class PolygonVertex
 
 		public PolygonVertex Right;
 
-		public NodeFlags2 Flags;
+		public VertexKind Flags;
 
 		public PolygonVertex Next;
 
@@ -28,7 +28,7 @@ internal sealed class PolygonVertex
 			Parent = null;
 			Left = null;
 			Right = null;
-			Flags = NodeFlags2.Free;
+			Flags = VertexKind.Free;
 			Next = null;
 		}
 
