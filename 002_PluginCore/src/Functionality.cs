@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 
-internal partial class TreeNode : TreeNode5
+internal partial class TreeNode : PolygonTreeNode
 {
     private Line2 value;
 
@@ -21,7 +21,7 @@ internal partial class TreeNode : TreeNode5
     /// callers can keep building below it.
     /// </summary>
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    internal override TreeNode5 Accept(Line2 line)
+    internal override PolygonTreeNode Accept(Line2 line)
     {
         var node = new TreeNode(this);
         node.SetValue(line);

@@ -10,7 +10,7 @@ internal sealed class NodeValue
 
 	public CircularNode Source;
 
-	public TreeNode5 Target;
+	public PolygonTreeNode Target;
 
 	public Bounds Options;
 

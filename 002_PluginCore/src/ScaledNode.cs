@@ -1,6 +1,6 @@
 using System;
 
-internal partial class ScaledNode : TreeNode5
+internal partial class ScaledNode : PolygonTreeNode
 {
     private double scale;
     private FixedCellList transform;
@@ -26,7 +26,7 @@ internal partial class ScaledNode : TreeNode5
     }
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.AggressiveInlining)]
-    internal override TreeNode5 Accept(Line2 line)
+    internal override PolygonTreeNode Accept(Line2 line)
     {
         // The child gets the parent's scale, and its transform is the line scaled by the inverse,
         // so a scale of 4 shrinks the line to a quarter.

@@ -4,20 +4,24 @@ using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 
 #nullable disable
-internal abstract class TreeNode5 : IEnumerable
+/// <summary>
+/// Base of the nodes of a tree of polygon paths: Accept adds a child node for a path (Line2), and a
+/// node counts its depth along its parent chain.
+/// </summary>
+internal abstract class PolygonTreeNode : IEnumerable
 {
-  internal TreeNode5 Parent;
-  internal List<TreeNode5> Children;
+  internal PolygonTreeNode Parent;
+  internal List<PolygonTreeNode> Children;
 
-  internal abstract TreeNode5 Accept(Line2 p0);
+  internal abstract PolygonTreeNode Accept(Line2 p0);
 
-  public TreeNode5(TreeNode5 a = null)
+  public PolygonTreeNode(PolygonTreeNode a = null)
   {
-    this.Children = new List<TreeNode5>();
+    this.Children = new List<PolygonTreeNode>();
     this.Parent = a;
   }
 
-  public IEnumerator GetEnumerator() => (IEnumerator) new TreeNode5.ChildEnumerator(this.Children);
+  public IEnumerator GetEnumerator() => (IEnumerator) new PolygonTreeNode.ChildEnumerator(this.Children);
 
   public bool HasEvenDepth() => this.ComputeHasEvenDepth();
 
@@ -26,7 +30,7 @@ internal abstract class TreeNode5 : IEnumerable
   {
     int num = 0;
     // Walks up the parent chain, so the cost is proportional to depth and a cycle would never end.
-    for (TreeNode5 node = this.Parent; node != null; node = node.Parent)
+    for (PolygonTreeNode node = this.Parent; node != null; node = node.Parent)
       ++num;
     return num;
   }
@@ -48,11 +52,11 @@ internal abstract class TreeNode5 : IEnumerable
 
   private sealed class ChildEnumerator : IEnumerator
   {
-    private readonly List<TreeNode5> items;
+    private readonly List<PolygonTreeNode> items;
     private int position = -1;
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    public ChildEnumerator(List<TreeNode5> a) => this.items = new List<TreeNode5>((IEnumerable<TreeNode5>) a);
+    public ChildEnumerator(List<PolygonTreeNode> a) => this.items = new List<PolygonTreeNode>((IEnumerable<PolygonTreeNode>) a);
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     public bool MoveNext()
