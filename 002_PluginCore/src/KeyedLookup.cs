@@ -1,13 +1,13 @@
 /// <summary>
 /// Forwards every call to a single cache entry and turns its Tuple results into value tuples.
 /// </summary>
-internal sealed class KeyedLookup<TConverter, TValue> where TConverter : IValueConverter2<TValue>
+internal sealed class KeyedLookup<TConverter, TValue> where TConverter : IValueConverter<TValue>
 {
 	private MessageEnvelope<TConverter, TValue> cache;
 
 	public KeyedLookup(TConverter converter)
 	{
-		cache = new MessageEnvelope<TConverter, TValue>(converter, (IValueConverter2<TValue>)converter);
+		cache = new MessageEnvelope<TConverter, TValue>(converter, (IValueConverter<TValue>)converter);
 	}
 
 	public (string, string) Lookup(TValue value)

@@ -448,7 +448,7 @@ public sealed class ServiceWebView : Microsoft.Web.WebView2.Wpf.WebView2
     /// ToText always yields an empty string. FromObject turns null into an empty string and returns
     /// other values unchanged.
     /// </summary>
-    internal sealed class EmptyStringConverter : IValueConverter2<object>
+    internal sealed class EmptyStringConverter : IValueConverter<object>
     {
         public string ToText(object value)
         {

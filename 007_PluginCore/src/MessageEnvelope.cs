@@ -13,7 +13,7 @@ using Newtonsoft.Json.Serialization;
 /// </summary>
 internal sealed class MessageEnvelope<TTarget, TResult>
 {
-	public MessageEnvelope(TTarget target, IValueConverter2<TResult> converter)
+	public MessageEnvelope(TTarget target, IValueConverter<TResult> converter)
 	{
 		this.Target = target;
 		this.Converter = converter;
@@ -235,5 +235,5 @@ internal sealed class MessageEnvelope<TTarget, TResult>
 
 	private readonly TTarget Target;
 
-	private readonly IValueConverter2<TResult> Converter;
+	private readonly IValueConverter<TResult> Converter;
 }

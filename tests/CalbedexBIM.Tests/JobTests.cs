@@ -25,7 +25,7 @@ namespace CalbedexBIM.Tests
 
         // The session provider as the embedded page reaches it: "id@method@{namespace, args}"
         // through the bridge's JobWorker, which answers with the method's value.
-        internal sealed class PassThrough : IValueConverter2<object>
+        internal sealed class PassThrough : IValueConverter<object>
         {
             public string ToText(object value) => string.Empty;
             public object FromObject(object value) => value ?? string.Empty;

@@ -23,7 +23,7 @@ namespace CalbedexBIM.Tests
             public string Hello(string name) => "hello " + name;
         }
 
-        sealed class TextConverter : IValueConverter2<object>
+        sealed class TextConverter : IValueConverter<object>
         {
             public string ToText(object value) => "error";
             public object FromObject(object value) => value is Exception e ? e.Message : value;

@@ -60,7 +60,7 @@ internal sealed class ElementRecord
     public double Top;
 }
 
-internal interface IValueConverter2<T>
+internal interface IValueConverter<T>
 {
     string ToText(T value);
 
