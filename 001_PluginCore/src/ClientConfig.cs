@@ -82,15 +82,15 @@ public struct ClientConfig
         closeHandler = value;
     }
 
-    public MessageBoxDialog.MessageBoxButton2[] GetRules()
+    public MessageBoxDialog.ButtonSpec[] GetRules()
     {
         return rules;
     }
 
-    public void SetRules(MessageBoxDialog.MessageBoxButton2[] value)
+    public void SetRules(MessageBoxDialog.ButtonSpec[] value)
     {
         rules = value;
     }
 
-    private MessageBoxDialog.MessageBoxButton2[] rules;
+    private MessageBoxDialog.ButtonSpec[] rules;
 }

@@ -110,9 +110,9 @@ public static class ValidationReports
         errMsg.Append(strErrMsg);
         String message = errMsg.ToString();
 
-        MessageBoxDialog.MessageBoxButton2[] defaultButtons = new MessageBoxDialog.MessageBoxButton2[]
+        MessageBoxDialog.ButtonSpec[] defaultButtons = new MessageBoxDialog.ButtonSpec[]
         {
-            new MessageBoxDialog.MessageBoxButton2() { Text = PathHelper.Resolve(ResourceStrings.Get(446023105)), ButtonType = MessageBoxButtonKind.OK }
+            new MessageBoxDialog.ButtonSpec() { Text = PathHelper.Resolve(ResourceStrings.Get(446023105)), ButtonType = MessageBoxButtonKind.OK }
         };
 
         // Each null config value falls back to the default title, default message or the single Ok

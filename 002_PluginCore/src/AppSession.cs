@@ -468,9 +468,9 @@ public sealed class AppSession
     {
         string title = SettingsCatalog.Translate(StringResolver.Decode(344140845));
         string message = SettingsCatalog.Translate(StringResolver.Decode(344140865));
-        MessageBoxDialog.MessageBoxButton2[] buttons = new MessageBoxDialog.MessageBoxButton2[]
+        MessageBoxDialog.ButtonSpec[] buttons = new MessageBoxDialog.ButtonSpec[]
         {
-            new MessageBoxDialog.MessageBoxButton2
+            new MessageBoxDialog.ButtonSpec
             {
                 ButtonType = MessageBoxButtonKind.Primary,
                 Text = SettingsCatalog.Translate(StringResolver.Decode(344141045)),

@@ -213,8 +213,8 @@ ICommitHandler<PluginCore.Shared.Models.BuildingModel, System.Collections.Generi
                 onClose = new System.Action(() => { });
                 BuildingModelCommitter<T>.MessageBoxPresenter.NoOpAction = onClose;
             }
-            MessageBoxDialog.MessageBoxButton2[] buttons = new MessageBoxDialog.MessageBoxButton2[1];
-            MessageBoxDialog.MessageBoxButton2 okButton = new MessageBoxDialog.MessageBoxButton2();
+            MessageBoxDialog.ButtonSpec[] buttons = new MessageBoxDialog.ButtonSpec[1];
+            MessageBoxDialog.ButtonSpec okButton = new MessageBoxDialog.ButtonSpec();
             okButton.Text = SettingsCatalog.Translate(StringResolver.Decode(344115989));
             okButton.ButtonType = TalbeZa.SharedCommands.MessageBoxCommands.MessageBoxButtonKind.OK;
             buttons[0] = okButton;

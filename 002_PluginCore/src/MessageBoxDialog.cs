@@ -77,12 +77,12 @@ public static partial class MessageBoxDialog
         return window;
     }
 
-    public static void ShowMessageBox(string header, string body, MessageBoxCommands.MessageBoxIconKind icon, Action onClosed =default, params MessageBoxButton2[] buttons)
+    public static void ShowMessageBox(string header, string body, MessageBoxCommands.MessageBoxIconKind icon, Action onClosed =default, params ButtonSpec[] buttons)
     {
         ShowMessageBox(string.Empty, header, body, icon, onClosed, buttons);
     }
 
-    public static void ShowMessageBox(string viewName, string header, string body, MessageBoxCommands.MessageBoxIconKind icon, Action onClosed =default, params MessageBoxButton2[] buttons)
+    public static void ShowMessageBox(string viewName, string header, string body, MessageBoxCommands.MessageBoxIconKind icon, Action onClosed =default, params ButtonSpec[] buttons)
     {
         ShowMessageBox(viewName, header, body, icon, defaultWidth, defaultMinHeight, onClosed, buttons);
     }
@@ -98,11 +98,11 @@ public static partial class MessageBoxDialog
         ShowMessageBox(viewName, header, body, MessageBoxCommands.MessageBoxIconKind.FaultError, delegate
         {
             result = default(ConfirmResult?);
-        }, new MessageBoxButton2 { Text = translate(StringResolver.Decode(344128051), new object[0]), ButtonType = MessageBoxCommands.MessageBoxButtonKind.Positive, Callback = delegate
+        }, new ButtonSpec { Text = translate(StringResolver.Decode(344128051), new object[0]), ButtonType = MessageBoxCommands.MessageBoxButtonKind.Positive, Callback = delegate
         {
             result = new ConfirmResult?(ConfirmResult.Positive);
         }
-        }, new MessageBoxButton2 { Text = translate(StringResolver.Decode(344128058), new object[0]), ButtonType = MessageBoxCommands.MessageBoxButtonKind.Negative, Callback = delegate
+        }, new ButtonSpec { Text = translate(StringResolver.Decode(344128058), new object[0]), ButtonType = MessageBoxCommands.MessageBoxButtonKind.Negative, Callback = delegate
         {
             result = new ConfirmResult?(ConfirmResult.Negative);
         }
@@ -114,7 +114,7 @@ public static partial class MessageBoxDialog
     /// Buttons get ids 1, 2, 3 in the order given, and a click is routed back by that id. With no
     /// buttons the box can only be closed directly, which runs onClosed.
     /// </summary>
-    public static void ShowMessageBox(string viewName, string header, string body, MessageBoxCommands.MessageBoxIconKind icon, int width, int minHeight, Action onClosed, params MessageBoxButton2[] buttons)
+    public static void ShowMessageBox(string viewName, string header, string body, MessageBoxCommands.MessageBoxIconKind icon, int width, int minHeight, Action onClosed, params ButtonSpec[] buttons)
     {
         dispatch(delegate
         {
@@ -159,7 +159,7 @@ public static partial class MessageBoxDialog
         });
     }
 
-    public sealed class MessageBoxButton2
+    public sealed class ButtonSpec
     {
         public string Text;
         public MessageBoxCommands.MessageBoxButtonKind ButtonType;

@@ -26,9 +26,9 @@ internal sealed class MessageDialogs
 		string message = string.Format(SettingsCatalog.Translate(StringResolver.Decode(344116336), new object[] { MessageDialogs.GetStatusLabel(a) }));
 		MessageBoxDialog.ShowMessageBox(SettingsCatalog.Translate(StringResolver.Decode(344116408)), message, MessageBoxIconKind.Warning, delegate
 		{
-		}, new MessageBoxDialog.MessageBoxButton2[]
+		}, new MessageBoxDialog.ButtonSpec[]
 		{
-			new MessageBoxDialog.MessageBoxButton2
+			new MessageBoxDialog.ButtonSpec
 			{
 				ButtonType = MessageBoxButtonKind.Primary,
 				Text = SettingsCatalog.Translate(StringResolver.Decode(344128058)),
@@ -39,7 +39,7 @@ internal sealed class MessageDialogs
 					Process.Start(MessageDialogs.GetHelpLink(a));
 				}
 			},
-			new MessageBoxDialog.MessageBoxButton2
+			new MessageBoxDialog.ButtonSpec
 			{
 				ButtonType = MessageBoxButtonKind.Secondary,
 				Text = SettingsCatalog.Translate(StringResolver.Decode(344128051)),
@@ -57,9 +57,9 @@ internal sealed class MessageDialogs
 	{
 		MessageBoxDialog.ShowMessageBox(SettingsCatalog.Translate(StringResolver.Decode(344116408)), SettingsCatalog.Translate(StringResolver.Decode(344116441)), MessageBoxIconKind.Warning, delegate
 		{
-		}, new MessageBoxDialog.MessageBoxButton2[]
+		}, new MessageBoxDialog.ButtonSpec[]
 		{
-			new MessageBoxDialog.MessageBoxButton2
+			new MessageBoxDialog.ButtonSpec
 			{
 				ButtonType = MessageBoxButtonKind.Primary,
 				Text = SettingsCatalog.Translate(StringResolver.Decode(344115989)),

@@ -111,9 +111,9 @@ public static class ValidationReporter
             sb.Append( s );
             var d = sb.ToString();
 
-            MessageBoxDialog.MessageBoxButton2[] mbcField = new[]
+            MessageBoxDialog.ButtonSpec[] mbcField = new[]
             {
-                new MessageBoxDialog.MessageBoxButton2
+                new MessageBoxDialog.ButtonSpec
                 {
                     Text = SettingsCatalog.Translate( StringResolver.Decode( 344115989 ) ),
                     ButtonType = MessageBoxButtonKind.OK

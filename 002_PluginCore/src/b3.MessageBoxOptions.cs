@@ -14,7 +14,7 @@ public struct MessageBoxOptions
     string tag;
     TalbeZa.SharedCommands.MessageBoxCommands.MessageBoxIconKind kind;
     Action callback;
-    MessageBoxDialog.MessageBoxButton2[] buttons;
+    MessageBoxDialog.ButtonSpec[] buttons;
     static MessageBoxOptions()
     {
         MessageBoxOptions a;
@@ -66,11 +66,11 @@ public struct MessageBoxOptions
     {
         this.callback = a;
     }
-    public MessageBoxDialog.MessageBoxButton2[] GetButtons()
+    public MessageBoxDialog.ButtonSpec[] GetButtons()
     {
         return this.buttons;
     }
-    public void SetButtons(MessageBoxDialog.MessageBoxButton2[] a)
+    public void SetButtons(MessageBoxDialog.ButtonSpec[] a)
     {
         this.buttons = a;
     }

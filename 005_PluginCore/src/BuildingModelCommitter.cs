@@ -142,9 +142,9 @@ internal abstract partial class BuildingModelCommitter<T0>
       string caption = Localizer.dbp(StringTable.cxg(-417568450));
       string message = Localizer.dbp(StringTable.cxg(-417568510));
       MessageBoxService.Show(caption, message, MessageBoxIconKind.Warning, () => { },
-          new MessageBoxService.MessageBoxButton2[1]
+          new MessageBoxService.ButtonSpec[1]
           {
-              new MessageBoxService.MessageBoxButton2()
+              new MessageBoxService.ButtonSpec()
               {
                   ButtonText = Localizer.dbp(StringTable.cxg(-417489749)),
                   ButtonType = MessageBoxButtonType.Primary

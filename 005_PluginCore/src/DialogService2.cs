@@ -33,15 +33,15 @@ internal sealed class DialogService2
         string title = Localizer.dbp(StringTable.cxg(-417490170));
         // Dismissing the dialog does nothing; only the primary button has an effect.
         Action onDismiss = () => { };
-        MessageBoxService.MessageBoxButton2[] buttons = new MessageBoxService.MessageBoxButton2[2]
+        MessageBoxService.ButtonSpec[] buttons = new MessageBoxService.ButtonSpec[2]
         {
-            new MessageBoxService.MessageBoxButton2
+            new MessageBoxService.ButtonSpec
             {
                 ButtonType = MessageBoxButtonType.Primary,
                 ButtonText = Localizer.dbp(StringTable.cxg(-417485436)),
                 Callback = () => Process.Start(GetHelpLink(kind))
             },
-            new MessageBoxService.MessageBoxButton2
+            new MessageBoxService.ButtonSpec
             {
                 ButtonType = MessageBoxButtonType.Secondary,
                 ButtonText = Localizer.dbp(StringTable.cxg(-417485427)),
@@ -60,9 +60,9 @@ internal sealed class DialogService2
         string messageText = Localizer.dbp(StringTable.cxg(-417490073));
         string title = Localizer.dbp(StringTable.cxg(-417490170));
         Action onDismiss = () => { };
-        MessageBoxService.MessageBoxButton2[] buttons = new MessageBoxService.MessageBoxButton2[1]
+        MessageBoxService.ButtonSpec[] buttons = new MessageBoxService.ButtonSpec[1]
         {
-            new MessageBoxService.MessageBoxButton2
+            new MessageBoxService.ButtonSpec
             {
                 ButtonType = MessageBoxButtonType.Primary,
                 ButtonText = Localizer.dbp(StringTable.cxg(-417489749)),

@@ -91,12 +91,12 @@ public static partial class MessageBoxService
         return window;
     }
 
-    public static void Show(string headerText, string bodyText, MessageBoxCommands.MessageBoxIconKind iconType, Action closeAction, MessageBoxButton2[] buttons)
+    public static void Show(string headerText, string bodyText, MessageBoxCommands.MessageBoxIconKind iconType, Action closeAction, ButtonSpec[] buttons)
     {
         Show(string.Empty, headerText, bodyText, iconType, closeAction, buttons);
     }
 
-    public static void Show(string title, string headerText, string bodyText, MessageBoxCommands.MessageBoxIconKind iconType, Action closeAction, MessageBoxButton2[] buttons)
+    public static void Show(string title, string headerText, string bodyText, MessageBoxCommands.MessageBoxIconKind iconType, Action closeAction, ButtonSpec[] buttons)
     {
         ShowWithSize(title, headerText, bodyText, iconType, DefaultWidth, DefaultHeight, closeAction, buttons);
     }
@@ -108,14 +108,14 @@ public static partial class MessageBoxService
     public static DialogAnswer? ShowDialog(string title, string headerText, string bodyText)
     {
         DialogAnswer? result = null;
-        MessageBoxButton2[] buttons = new MessageBoxButton2[2];
-        buttons[0] = new MessageBoxButton2()
+        ButtonSpec[] buttons = new ButtonSpec[2];
+        buttons[0] = new ButtonSpec()
         {
             ButtonType = MessageBoxCommands.MessageBoxButtonType.Primary,
             Callback = () => result = DialogAnswer.Yes,
             ButtonText = formatter.Invoke(StringTable.cxg(-417485427), new object[0])
         };
-        buttons[1] = new MessageBoxButton2()
+        buttons[1] = new ButtonSpec()
         {
             ButtonType = MessageBoxCommands.MessageBoxButtonType.Secondary,
             Callback = () => result = DialogAnswer.No,
@@ -125,7 +125,7 @@ public static partial class MessageBoxService
         return result;
     }
 
-    public static void ShowWithSize(string title, string headerText, string bodyText, MessageBoxCommands.MessageBoxIconKind iconType, int width, int height, Action closeAction, MessageBoxButton2[] buttons)
+    public static void ShowWithSize(string title, string headerText, string bodyText, MessageBoxCommands.MessageBoxIconKind iconType, int width, int height, Action closeAction, ButtonSpec[] buttons)
     {
         dispatcher.Invoke(() =>
         {
@@ -136,7 +136,7 @@ public static partial class MessageBoxService
             // Button ids start at 1 and follow array order; the page reports a click by id, which
             // is looked up in callbacks.
             int buttonId = 1;
-            foreach (MessageBoxButton2 button in buttons)
+            foreach (ButtonSpec button in buttons)
             {
                 buttonInfos.Add(new MessageBoxCommands.MessageBoxComponentButtonInfo()
                 {
@@ -169,7 +169,7 @@ public static partial class MessageBoxService
         });
     }
 
-    public sealed class MessageBoxButton2
+    public sealed class ButtonSpec
     {
         public string ButtonText;
 

@@ -19,7 +19,7 @@ public struct MessageBoxSettings
     private string m_Details;
     private MessageBoxCommands.MessageBoxIconKind m_Icon;
     private Action m_Callback;
-    private MessageBoxService.MessageBoxButton2[] m_Items;
+    private MessageBoxService.ButtonSpec[] m_Items;
 
     static MessageBoxSettings ()
     {
@@ -80,12 +80,12 @@ public struct MessageBoxSettings
         m_Callback = value;
     }
 
-    public MessageBoxService.MessageBoxButton2[] GetItems()
+    public MessageBoxService.ButtonSpec[] GetItems()
     {
         return m_Items;
     }
 
-    public void SetItems(MessageBoxService.MessageBoxButton2[] value)
+    public void SetItems(MessageBoxService.ButtonSpec[] value)
     {
         m_Items = value;
     }

@@ -393,7 +393,7 @@ public sealed class UserSession2
 
         var buttons = new[]
         {
-            new MessageBoxService.MessageBoxButton2
+            new MessageBoxService.ButtonSpec
             {
                 ButtonType = MessageBoxButtonType.Ok,
                 ButtonText = Localizer.Translate(StringTable.GetString(-417563829)),

@@ -96,9 +96,9 @@ public static class ValidationReporter
         string details = builder.ToString();
 
         // One OK button is used whenever the settings supply no items.
-        MessageBoxService.MessageBoxButton2[] defaultButtons =
+        MessageBoxService.ButtonSpec[] defaultButtons =
         {
-            new MessageBoxService.MessageBoxButton2
+            new MessageBoxService.ButtonSpec
             {
                 ButtonText = Localizer.dbp(StringTable.cxg(-417489749)),
                 ButtonType = MessageBoxCommands.MessageBoxButtonType.Ok
