@@ -7,7 +7,7 @@ using System;
     AttributeTargets.Interface |
     AttributeTargets.Delegate,
     AllowMultiple = false, Inherited = false)]
-[MetadataTagAttribute2]
+[EmbeddedAttribute]
 internal sealed class MetadataTagAttribute : System.Attribute
 {
     /// <summary>

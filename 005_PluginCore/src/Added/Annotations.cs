@@ -1,7 +1,7 @@
 using System;
 
-// Marker attributes that the attribute classes carry on their parameters and properties
-// ([CanBeNullAttribute], [MetadataTagAttribute2]). They hold no data; nothing reads them.
+// A marker attribute that the attribute classes carry on their properties ([CanBeNullAttribute]).
+// It holds no data; nothing reads it.
 
 /// <summary>
 /// Marks a property whose value may be null (an attribute's optional text); DataAttribute marks
@@ -9,10 +9,5 @@ using System;
 /// </summary>
 [AttributeUsage(AttributeTargets.Property | AttributeTargets.Field | AttributeTargets.Method | AttributeTargets.Parameter)]
 public sealed class CanBeNullAttribute : Attribute
-{
-}
-
-[AttributeUsage(AttributeTargets.Class)]
-internal sealed class MetadataTagAttribute2 : Attribute
 {
 }
