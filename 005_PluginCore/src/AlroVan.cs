@@ -65,7 +65,7 @@ public sealed class NotifyingCollection<T> :
     {
         if (ItemPropertyChanged != null)
         {
-            ItemPropertyChanged(this, new TaggedValue2(sender, args.PropertyName));
+            ItemPropertyChanged(this, new ItemPropertyChange(sender, args.PropertyName));
         }
     }
 
