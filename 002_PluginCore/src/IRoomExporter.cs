@@ -30,11 +30,11 @@ public interface IRoomExporterV2
     string GetName();
     Dictionary<string, object> GetProperties();
     void SetProperty(string key, string value);
-    StringPair2 CreateItem(string name, double value);
-    void Build(Room room, string name, List<StringPair2> items, List<LabelSet2> labels, List<Triangle2D> views, double x, double y, double z);
-    void Build(string name, List<StringPair2> items, List<LabelSet2> labels, List<List<Double2>> outlines, double value);
-    void Attach(string name, List<LabelSet2> labels, List<List<Double2>> outlines, double value);
-    void Attach(string name, string label, int index, double value, List<LabelSet2> labels, List<Triangle2D> views);
+    AttributePair CreateItem(string name, double value);
+    void Build(Room room, string name, List<AttributePair> items, List<ParameterRecord> labels, List<Triangle2D> views, double x, double y, double z);
+    void Build(string name, List<AttributePair> items, List<ParameterRecord> labels, List<List<Double2>> outlines, double value);
+    void Attach(string name, List<ParameterRecord> labels, List<List<Double2>> outlines, double value);
+    void Attach(string name, string label, int index, double value, List<ParameterRecord> labels, List<Triangle2D> views);
     IFCParameterizedSpaceBoundaries GetPrimaryTable();
     IFCParameterizedSpaceBoundaries ExportParameterizedSpaceBoundaries();
     void AddError(string message);
