@@ -10,24 +10,24 @@ internal sealed class Triple<T0, T1, T2>
 {
     #region Fields
     [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
-    private readonly T0 m_0;
+    private readonly T0 m_first;
     [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
-    private readonly T1 m_1;
+    private readonly T1 m_second;
     [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
-    private readonly T2 m_2;
+    private readonly T2 m_third;
     #endregion
 
     [System.Diagnostics.DebuggerHidden]
-    public Triple(T0 p1, T1 p2, T2 p3)
+    public Triple(T0 first, T1 second, T2 third)
     {
-        m_0 = p1;
-        m_1 = p2;
-        m_2 = p3;
+        m_first = first;
+        m_second = second;
+        m_third = third;
     }
 
-    public T0 GetFirst() { return m_0; }
-    public T1 GetSecond() { return m_1; }
-    public T2 GetThird() { return m_2; }
+    public T0 GetFirst() { return m_first; }
+    public T1 GetSecond() { return m_second; }
+    public T2 GetThird() { return m_third; }
 
     #region Object overrides
 
@@ -40,7 +40,7 @@ internal sealed class Triple<T0, T1, T2>
             return true;
         // Fields are compared with the default comparer, so null fields compare equal to null and
         // custom Equals overrides are honoured.
-        if ((other != null && System.Collections.Generic.EqualityComparer<T0>.Default.Equals(m_0, other.m_0) && (System.Collections.Generic.EqualityComparer<T1>.Default.Equals(m_1, other.m_1) && System.Collections.Generic.EqualityComparer<T2>.Default.Equals(m_2, other.m_2))))
+        if ((other != null && System.Collections.Generic.EqualityComparer<T0>.Default.Equals(m_first, other.m_first) && (System.Collections.Generic.EqualityComparer<T1>.Default.Equals(m_second, other.m_second) && System.Collections.Generic.EqualityComparer<T2>.Default.Equals(m_third, other.m_third))))
             return true;
 
         return false;
@@ -51,8 +51,8 @@ internal sealed class Triple<T0, T1, T2>
     {
         // Unchecked multiply-and-add hash; overflow wraps instead of throwing, and equal triples
         // always give equal hashes.
-        return ((unchecked(-315908141 * -1521134295) + System.Collections.Generic.EqualityComparer<T0>.Default.GetHashCode(m_0)) * -1521134295
-            + System.Collections.Generic.EqualityComparer<T1>.Default.GetHashCode(m_1)) * -1521134295 + System.Collections.Generic.EqualityComparer<T2>.Default.GetHashCode(m_2);
+        return ((unchecked(-315908141 * -1521134295) + System.Collections.Generic.EqualityComparer<T0>.Default.GetHashCode(m_first)) * -1521134295
+            + System.Collections.Generic.EqualityComparer<T1>.Default.GetHashCode(m_second)) * -1521134295 + System.Collections.Generic.EqualityComparer<T2>.Default.GetHashCode(m_third);
     }
 
     [System.Diagnostics.DebuggerHidden]
@@ -60,9 +60,9 @@ internal sealed class Triple<T0, T1, T2>
     {
         // Null fields turn into null strings, which string.Format prints as empty, giving for
         // example "(a, , 3)".
-        string str1 = m_0 != null ? m_0.ToString() : null;
-        string str2 = m_1 != null ? m_1.ToString() : null;
-        string str3 = m_2 != null ? m_2.ToString() : null;
+        string str1 = m_first != null ? m_first.ToString() : null;
+        string str2 = m_second != null ? m_second.ToString() : null;
+        string str3 = m_third != null ? m_third.ToString() : null;
 
         return string.Format(null, "({0}, {1}, {2})", str1, str2, str3);
     }
