@@ -32,8 +32,8 @@ namespace BoxUpload
             });
         }
 
-        public UploadSession GetOptions() { return GetViewModel().Options2; }
-        public UploadSession Options { set { GetViewModel().Options2 = value; } }
+        public UploadSession GetOptions() { return GetViewModel().Options; }
+        public UploadSession Options { set { GetViewModel().Options = value; } }
 
         public string Title { get { return ResourceStrings.Get(445975691); } }
         //! Empty page
@@ -41,13 +41,13 @@ namespace BoxUpload
         {
             get
             {
-                var options = GetViewModel().Options2;
+                var options = GetViewModel().Options;
 
                 // The page is skipped when sheet export is off, when there are no revisions, or
                 // when every revision is a Delete.
                 if ((options.ShouldValidate) && (options.PendingChanges != null))
                 {
-                    var sheets = GetViewModel().Options2.PendingChanges;
+                    var sheets = GetViewModel().Options.PendingChanges;
                     // Counts the revisions that are not deletes. A count of zero means there is
                     // nothing to show.
                     return sheets.Count(sheet => sheet.Kind != UploadSession.ChangeRecord.ChangeKind.Delete) == 0;
@@ -88,7 +88,7 @@ namespace BoxUpload
             if (completed == null)
                 return;
 
-            var sheetNames = GetViewModel().Options2.PendingChanges.Select(sheet => sheet.Description);
+            var sheetNames = GetViewModel().Options.PendingChanges.Select(sheet => sheet.Description);
             string repName = null;
 
             // Stops at the first invalid name and shows it, so no settings are written until every
@@ -114,7 +114,7 @@ namespace BoxUpload
             }
 
             // Store single Calbedex Revision ID.
-            foreach (var revision in GetViewModel().Options2.PendingChanges)
+            foreach (var revision in GetViewModel().Options.PendingChanges)
             {
                 if (calbedexViewPortLookup.ContainsKey(revision.ElementId))
                 {
@@ -126,9 +126,9 @@ namespace BoxUpload
             }
 
             // These options should be the same between all sheets.
-            GetViewModel().Options2.Version = GetViewModel().NameFormatIndex;
+            GetViewModel().Options.Version = GetViewModel().NameFormatIndex;
 
-            // Signals the wizard only after all choices are copied into Options2.
+            // Signals the wizard only after all choices are copied into Options.
             completed();
         }
 
@@ -155,7 +155,7 @@ namespace BoxUpload
             revision.SelectedViewPortIndex = viewportIndex;
 
             if (revision.SelectedViewPortIndex >= 0)
-                revision.LevelName = revision.ViewPortList[revision.SelectedViewPortIndex].LevelName2;
+                revision.LevelName = revision.ViewPortList[revision.SelectedViewPortIndex].LevelName;
             else
             {
                 // Falls back to the first viewport so that ViewPortText and the index used by
@@ -188,7 +188,7 @@ namespace BoxUpload
 
         public sealed class ExportViewModel : INotifyPropertyChanged
         {
-            public UploadSession Options2;
+            public UploadSession Options;
 
             private NotifyingCollection<SheetItem> list;
 
@@ -209,8 +209,8 @@ namespace BoxUpload
             /// <summary>
             /// Visible when either discipline parameter mapping is set to a non-empty name.
             /// </summary>
-            public bool DisciplineVisible { get { return ((Options2.SecondReference.Id != string.Empty) && (Options2.SecondReference.Id != null)) || ((Options2.SecondReference.Title != string.Empty) && (Options2.SecondReference.Title != null)); } }
-            public bool SubDisciplineVisible { get { return (Options2.SecondReference.Location != string.Empty) && (Options2.SecondReference.Location != null); } }
+            public bool DisciplineVisible { get { return ((Options.SecondReference.Id != string.Empty) && (Options.SecondReference.Id != null)) || ((Options.SecondReference.Title != string.Empty) && (Options.SecondReference.Title != null)); } }
+            public bool SubDisciplineVisible { get { return (Options.SecondReference.Location != string.Empty) && (Options.SecondReference.Location != null); } }
 
             public bool FileStoreVisible { get { return false; } }
 
@@ -272,7 +272,7 @@ namespace BoxUpload
                 // appear completely unresponsive.
 
                 var revisionLookup = new Dictionary<string, PluginCore.RPC.ViewFragment>();
-                var docSheets = Options2.BuildContext().GetDrawingExportSettings(Options2.ElementTotal, Options2.FamilyCount);
+                var docSheets = Options.BuildContext().GetDrawingExportSettings(Options.ElementTotal, Options.FamilyCount);
                 if (docSheets.Sheets != null)
                     foreach (var sheet in docSheets.Sheets)
                         revisionLookup[sheet.ExternalID] = sheet;
@@ -280,7 +280,7 @@ namespace BoxUpload
                 // Static, so all SheetItems read the name format from the most recently loaded
                 // view model.
                 SheetItem.ViewModel = this;
-                NameFormatIndex = Options2.Version;
+                NameFormatIndex = Options.Version;
 
                 var revit_sheet_recs = new List<SheetItem>();
                 // Syncronous dispatcher call.
@@ -288,7 +288,7 @@ namespace BoxUpload
 
                         // The sheets are the ones the sheet selection page put into the session
                         // (its PendingChanges), keyed on the server by their external id.
-                        revit_sheet_recs.AddRange(from sheet in Options2.PendingChanges
+                        revit_sheet_recs.AddRange(from sheet in Options.PendingChanges
                          where sheet.Kind != UploadSession.ChangeRecord.ChangeKind.Delete
                                && revisionLookup.ContainsKey(sheet.ExternalId)
                          select new SheetItem
@@ -304,9 +304,9 @@ namespace BoxUpload
 
                              // The server's record carries no viewports: they are read from the
                              // sheet in the document, with the level of each placed view.
-                             ViewPortList = ((Autodesk.Revit.DB.ViewSheet)Options2.GetDocument().GetElement(new Autodesk.Revit.DB.ElementId(sheet.ElementId))).GetAllViewports()
-                                                                          .Select(id => (Autodesk.Revit.DB.Viewport)Options2.GetDocument().GetElement(id))
-                                                                          .Select(vp => new ViewPortItem() { Name = vp.Name, ViewPortId = vp.Id.IntegerValue, LevelName2 = ((Autodesk.Revit.DB.View)Options2.GetDocument().GetElement(vp.ViewId)).GenLevel?.Name })
+                             ViewPortList = ((Autodesk.Revit.DB.ViewSheet)Options.GetDocument().GetElement(new Autodesk.Revit.DB.ElementId(sheet.ElementId))).GetAllViewports()
+                                                                          .Select(id => (Autodesk.Revit.DB.Viewport)Options.GetDocument().GetElement(id))
+                                                                          .Select(vp => new ViewPortItem() { Name = vp.Name, ViewPortId = vp.Id.IntegerValue, LevelName = ((Autodesk.Revit.DB.View)Options.GetDocument().GetElement(vp.ViewId)).GenLevel?.Name })
                                                                           .OrderBy(vp => vp.Name)
                                                                           .ToList()
                          })
@@ -386,7 +386,7 @@ namespace BoxUpload
             public sealed class ViewPortItem
             {
                 private string name;
-                public string LevelName2;
+                public string LevelName;
 
                 public int ViewPortId;
 
