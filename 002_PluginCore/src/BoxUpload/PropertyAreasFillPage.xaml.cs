@@ -20,7 +20,7 @@ namespace BoxUpload
     {
       private NotifyingCollection<ParameterMapping> _calbedexList;
 
-      public UploadSession Options2;
+      public UploadSession Options;
 
       private EventHandler _nextEnabledChanged;
       private bool _nextEnabled;
@@ -52,15 +52,15 @@ namespace BoxUpload
       public event PropertyChangedEventHandler PropertyChanged;
 
       /// <summary>
-      /// Setting this writes through to the session, so Options2 must be assigned first or a
+      /// Setting this writes through to the session, so Options must be assigned first or a
       /// NullReferenceException follows.
       /// </summary>
       public bool FmUpdateAreas
       {
-        get { return Options2.ShouldNotify; }
+        get { return Options.ShouldNotify; }
         set
         {
-          Options2.ShouldNotify = value;
+          Options.ShouldNotify = value;
           OnPropertyChanged(nameof(FmUpdateAreas));
           OnPropertyChanged(StringResolver.Decode(344064770));
         }
@@ -127,7 +127,7 @@ namespace BoxUpload
         NextEnabled = false;
         ((Dispatcher)a_dispatcher).Invoke(new System.Windows.Forms.MethodInvoker(() =>
         {
-          var Options = this.Options2;
+          var Options = this.Options;
 
           List<RevitFmRoomMapping> propMap = new List<RevitFmRoomMapping>();
 
@@ -316,12 +316,12 @@ namespace BoxUpload
 
     public UploadSession GetOptions()
     {
-      return GetViewModel().Options2;
+      return GetViewModel().Options;
     }
 
     public UploadSession Options
     {
-      set { GetViewModel().Options2 = value; }
+      set { GetViewModel().Options = value; }
     }
 
     public string Title
@@ -410,12 +410,12 @@ namespace BoxUpload
     {
       if (_mappingCompleted != null)
       {
-        GetViewModel().Options2.ExtraHeaders.Clear();
+        GetViewModel().Options.ExtraHeaders.Clear();
         foreach (MappingViewModel.ParameterMapping item in GetViewModel().CalbedexList)
         {
           if (item.SelectedParameter == null)
             continue;
-          GetViewModel().Options2.ExtraHeaders.Add(new Tuple<string, string>(item.Object.MatchName, item.SelectedParameter));
+          GetViewModel().Options.ExtraHeaders.Add(new Tuple<string, string>(item.Object.MatchName, item.SelectedParameter));
         }
         _mappingCompleted();
       }
