@@ -160,7 +160,7 @@ namespace BoxUpload
                     // general catch and leaves Next disabled.
                     var firstFile = uploadData.Files.First();
 
-                    Properties2 = firstFile.Properties;
+                    Properties = firstFile.Properties;
                     // HasModelFiles is decided by a property key prefix, not by the ModelFile flag
                     // of any file.
                     HasModelFiles = uploadData.Files.Any(x=>x.Properties.Any(p=>p.PropertyName.StartsWith("Calbedex")));

@@ -157,12 +157,12 @@ namespace BoxUpload
         private DataGridColumn CreateColumn(PririLorColumn column)
         {
             // Single throws when no property or more than one property has this master ID, so
-            // every PririLorColumns entry must match exactly one entry in Properties2.
-            var property = GetViewModel().Properties2.Single(p => p.PropertyDefinitionMasterID == column.PropertyDefinitionMasterID);
-            // The position in Properties2, not the master ID, is passed to the factory as the
-            // column's index, so Properties2 must keep its order while the grid shows these
+            // every PririLorColumns entry must match exactly one entry in Properties.
+            var property = GetViewModel().Properties.Single(p => p.PropertyDefinitionMasterID == column.PropertyDefinitionMasterID);
+            // The position in Properties, not the master ID, is passed to the factory as the
+            // column's index, so Properties must keep its order while the grid shows these
             // columns.
-            var index = GetViewModel().Properties2.IndexOf(property);
+            var index = GetViewModel().Properties.IndexOf(property);
             switch (column.ValueType)
             {
                 case PropertyTypeEnum.Text:
@@ -238,7 +238,7 @@ namespace BoxUpload
             private bool isInitializing;
             public List<PririLorFolder> Folders;
             public List<PririLorColumn> PririLorColumns;
-            public List<PririLorProperty> Properties2;
+            public List<PririLorProperty> Properties;
             public TypeNameBinder Settings;
             /// <summary>
             /// The operation is created when the view model is constructed, so it is tied to the

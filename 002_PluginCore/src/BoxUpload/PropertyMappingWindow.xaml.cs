@@ -176,7 +176,7 @@ namespace BoxUpload
                         {
                             var tagName = tag == -1
                                 ? @"IFC Name"
-                                : GetViewModel().Properties2[tag].PropertyName;
+                                : GetViewModel().Properties[tag].PropertyName;
 
                             if (MessageBox.Show(
                                     @"This action will overwrite the existing mapping for " + tagName +

@@ -439,7 +439,7 @@ namespace SetupWizard
       private List<string> removedNames;
       public List<PririLorFolder> Folders;
       public List<PririLorColumn> Columns;
-      public List<PririLorProperty> Properties2;
+      public List<PririLorProperty> Properties;
       public ExportClient Settings;
       private string statusText;
 

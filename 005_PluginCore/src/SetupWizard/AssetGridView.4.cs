@@ -139,7 +139,7 @@ namespace SetupWizard
 					this.ShowPackages = Options.projectToken.ShowPackages;
 					// First() throws when the service returns no files. The catch then reports it
 					// and keeps Next disabled.
-					this.Properties2 = data.Files.First().Properties;
+					this.Properties = data.Files.First().Properties;
 					this.IsBusy = data.Files.Any(x => x.ShowProperties);
 					this.HasChanges = data.ShowStatusColumn;
 				}

@@ -63,11 +63,11 @@ namespace SetupWizard
 			PropertyToColumnMatcher matcher = new PropertyToColumnMatcher();
 			matcher.Column = column;
 			// Single throws if no property, or more than one property, matches the column's master
-			// ID, so every column in Columns needs exactly one matching entry in Properties2.
-			PririLorProperty property = nbi().Properties2.Single(matcher.MatchesColumn);
-			// The index into Properties2 is handed to the factory as the cell's property position,
+			// ID, so every column in Columns needs exactly one matching entry in Properties.
+			PririLorProperty property = nbi().Properties.Single(matcher.MatchesColumn);
+			// The index into Properties is handed to the factory as the cell's property position,
 			// so it must line up with the row's property list order.
-			int propertyIndex = nbi().Properties2.IndexOf(property);
+			int propertyIndex = nbi().Properties.IndexOf(property);
 			switch (matcher.Column.ValueType)
 			{
 			case PropertyTypeEnum.Text:

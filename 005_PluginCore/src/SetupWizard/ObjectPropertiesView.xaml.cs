@@ -160,7 +160,7 @@ namespace SetupWizard
                         if (confirmOverwrite)
                         {
                             var propertyName = documentGUIDIndex == -1 ? ResourceText.Get(-417504688)
-                                : GetViewModel().Properties2[documentGUIDIndex].PropertyName;
+                                : GetViewModel().Properties[documentGUIDIndex].PropertyName;
 
                             //Warning message
                             if (MessageBox.Show(ResourceText.Get(-417504352) + propertyName +

@@ -223,7 +223,7 @@ namespace PririLor.Ui
 
             public List<PririLorFolder> Folders;
             public List<PririLorColumn> Columns;
-            public List<PririLorProperty> Properties2;
+            public List<PririLorProperty> Properties;
             public FmSession Session;
 
             private void RaisePropertyChanged(string propertyName)
