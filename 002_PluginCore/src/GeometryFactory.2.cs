@@ -64,8 +64,8 @@ internal sealed partial class GeometryFactory
             // centre.
             Point2D2 offset = new Point2D2(radii.X * Math.Cos(StartAngle), radii.Y * Math.Sin(StartAngle));
             offset.Rotate(Rotation);
-            Center2 = start - offset;
-            Center2.Y *= -1d;
+            Center = start - offset;
+            Center.Y *= -1d;
         }
 
         private void Swap<T>(ref T first, ref T second)
@@ -106,7 +106,7 @@ internal sealed partial class GeometryFactory
             {
                 if (!skipFirst)
                 {
-                    points.Add(Center2 + offset);
+                    points.Add(Center + offset);
                 }
                 return;
             }
@@ -115,7 +115,7 @@ internal sealed partial class GeometryFactory
             {
                 if (!skipFirst)
                 {
-                    points.Add(Center2 + offset);
+                    points.Add(Center + offset);
                 }
                 skipFirst = true;
                 angle += step;
@@ -128,7 +128,7 @@ internal sealed partial class GeometryFactory
                 y = Math.Sin(angle) * RadiusY;
                 offset.X = -(cos * x + sin * y);
                 offset.Y = -(cos * y - sin * x);
-                points.Add(Center2 + offset);
+                points.Add(Center + offset);
             }
         }
 
@@ -142,7 +142,7 @@ internal sealed partial class GeometryFactory
                 start = EndAngle;
                 end = StartAngle;
             }
-            elements.Add(new EllipticArc(Center2, Rotation, RadiusX, RadiusY, start, end, elementId, groupId));
+            elements.Add(new EllipticArc(Center, Rotation, RadiusX, RadiusY, start, end, elementId, groupId));
         }
     }
 
@@ -401,13 +401,13 @@ internal sealed partial class GeometryFactory
             IsFilled = isFilled;
             IsClosed = isClosed;
             IsHidden = isHidden;
-            Color2 = color;
+            Color = color;
             Origin = origin;
             Width = width;
-            Height2 = height;
+            Height = height;
             FillStyle = fillStyle;
             Depth = depth;
-            Style2 = style;
+            Style = style;
             Pattern = pattern;
             Rotation = rotation;
             Source = source;
@@ -416,7 +416,7 @@ internal sealed partial class GeometryFactory
             if (source.Bounds != null)
             {
                 BoundingBox4 expanded = new BoundingBox4(new Point2D2(source.Bounds.Min.X - 1d, source.Bounds.Min.Y - 1d), new Point2D2(source.Bounds.Max.X + 1d, source.Bounds.Max.Y + 1d));
-                Outline2 = new List<List<Point2D2>>
+                Outline = new List<List<Point2D2>>
                 {
                     new List<Point2D2>
                     {
@@ -430,22 +430,22 @@ internal sealed partial class GeometryFactory
                 };
                 return;
             }
-            // With neither bounds nor paths, Outline2 keeps its earlier value.
+            // With neither bounds nor paths, Outline keeps its earlier value.
             if (source.Paths != null)
             {
-                Outline2 = source.Paths;
+                Outline = source.Paths;
             }
         }
 
         public override void Build(List<SheetElement> elements, int elementId, int groupId)
         {
             // The flags passed here are replaced by the assignments below.
-            Glyph glyph = new Glyph(Origin, Width, Height2, Style2, elementId, Color2, groupId, LayerName, false, false, false, false, 1f, 0f, 0f, null, null);
+            Glyph glyph = new Glyph(Origin, Width, Height, Style, elementId, Color, groupId, LayerName, false, false, false, false, 1f, 0f, 0f, null, null);
             glyph.IsHidden = IsFilled;
             glyph.IsLocked = IsClosed;
             glyph.IsMirrored = IsHidden;
             glyph.Scale = FillStyle;
-            glyph.Paths = Outline2;
+            glyph.Paths = Outline;
             elements.Add(glyph);
         }
     }

@@ -32,7 +32,7 @@ internal sealed partial class GeometryFactory
 
         private double RadiusY;
 
-        private Point2D2 Center2;
+        private Point2D2 Center;
     }
 
     public sealed partial class ImageEntry
@@ -311,16 +311,16 @@ internal sealed partial class GeometryFactory
         private bool IsFilled;
         private bool IsClosed;
         private bool IsHidden;
-        private string Color2;
+        private string Color;
         private Point2D2 Origin;
         private float Width;
-        private float Height2;
+        private float Height;
         private float FillStyle;
         private int Depth;
-        private Glyph.GlyphKind Style2;
+        private Glyph.GlyphKind Style;
         private byte[] Pattern;
         private int Rotation;
         private AffineTransform Source;
-        private List<List<Point2D2>> Outline2;
+        private List<List<Point2D2>> Outline;
     }
 }
