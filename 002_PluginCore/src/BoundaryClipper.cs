@@ -166,7 +166,7 @@ internal sealed class BoundaryClipper
     /// </summary>
     private static List<SheetElement> ClipRegion(MapRegion region, BoundingBox4 bounds)
     {
-        MapRegion clipped = new MapRegion(region.Order, region.Layer, region.Scale2, region.Depth, region.ImageData, false, null);
+        MapRegion clipped = new MapRegion(region.Order, region.Layer, region.LineWidth, region.Depth, region.ImageData, false, null);
         for (int i = 0; i < region.EdgeIndices.Count - 1; i += 2)
         {
             Point2D2 start = region.Points[region.EdgeIndices[i]];

@@ -67,7 +67,7 @@ internal sealed class DrawingExporter3
 
         foreach (MapRegion region in elements.OfType<MapRegion>())
         {
-            region.Scale2 *= (float)scale;
+            region.LineWidth *= (float)scale;
         }
 
         writer.AddElements(elements);

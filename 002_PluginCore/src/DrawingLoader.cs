@@ -971,7 +971,7 @@ public class DrawingLoader
 
         foreach (MapRegion path in paths)
         {
-            // Cap style 2 pushes both ends outward by half the width (Scale2 / 2) along the end
+            // Cap style 2 pushes both ends outward by half the width (LineWidth / 2) along the end
             // direction. NaN means a zero-length end segment, and in that case the ends are left
             // unchanged. At least two points are needed here.
             if (capStyle == 2)
@@ -982,8 +982,8 @@ public class DrawingLoader
                 endDirection.Normalize();
                 if (!double.IsNaN(startDirection.X) && !double.IsNaN(endDirection.X))
                 {
-                    path.Points[0] += startDirection * path.Scale2 * 0.5;
-                    path.Points[path.Points.Count - 1] += endDirection * path.Scale2 * 0.5;
+                    path.Points[0] += startDirection * path.LineWidth * 0.5;
+                    path.Points[path.Points.Count - 1] += endDirection * path.LineWidth * 0.5;
                 }
             }
             // From here on only cap style 1 counts as solid (round-capped). Every other value
@@ -1058,7 +1058,7 @@ public class DrawingLoader
     private static void AddRegion(MapRegion region, List<SheetElement> elements)
     {
         // Zero-width paths are emitted as separate line segments rather than as a region.
-        if (region.Scale2 == 0d)
+        if (region.LineWidth == 0d)
         {
             for (int i = 0; i < region.Points.Count - 1; i++)
             {
@@ -1088,8 +1088,8 @@ public class DrawingLoader
         List<Point2D2> forward = new List<Point2D2>();
 
         // The number of steps in a round cap grows with the square root of the width. For example,
-        // Scale2 = 16 gives 16 steps, spread evenly over pi / 17.
-        int arcSteps = (int)(Math.Sqrt(region.Scale2) * 4d);
+        // LineWidth = 16 gives 16 steps, spread evenly over pi / 17.
+        int arcSteps = (int)(Math.Sqrt(region.LineWidth) * 4d);
         float arcAngle = (float)(Math.PI / (arcSteps + 1));
         region.EdgeIndices.Clear();
 
@@ -1107,7 +1107,7 @@ public class DrawingLoader
             to = region.Points[i + 1];
             bool reachedEnd = false;
             // Skips zero-length segments. If the whole polyline is one repeated point, a solid
-            // region becomes a circle of diameter Scale2, clipped to the curve groups, and a
+            // region becomes a circle of diameter LineWidth, clipped to the curve groups, and a
             // non-solid one is dropped.
             while (from == to)
             {
@@ -1115,15 +1115,15 @@ public class DrawingLoader
                 {
                     if (region.IsSolid)
                     {
-                        // A circle with Scale2 = 4 gets 16 vertices. If the width makes
+                        // A circle with LineWidth = 4 gets 16 vertices. If the width makes
                         // circleSteps 0, no circle points are produced.
-                        int circleSteps = (int)(Math.Sqrt(region.Scale2) * 8d);
+                        int circleSteps = (int)(Math.Sqrt(region.LineWidth) * 8d);
                         float circleAngle = (float)(2d * Math.PI / circleSteps);
 
                         for (int k = 0; k < circleSteps; k++)
                         {
-                            float x = (float)(region.Points[i].X + region.Scale2 * 0.5 * Math.Cos(k * circleAngle));
-                            float y = (float)(region.Points[i].Y + region.Scale2 * 0.5 * Math.Sin(k * circleAngle));
+                            float x = (float)(region.Points[i].X + region.LineWidth * 0.5 * Math.Cos(k * circleAngle));
+                            float y = (float)(region.Points[i].Y + region.LineWidth * 0.5 * Math.Sin(k * circleAngle));
                             backward.Add(new Point2D2(x, y));
                         }
 
@@ -1152,7 +1152,7 @@ public class DrawingLoader
 
             // The offset is the unit normal of the segment times half the width. backward and
             // forward are the two parallel sides of the stroke.
-            offset = Point2D2.Normalized((to - from).Transposed) * region.Scale2 * 0.5;
+            offset = Point2D2.Normalized((to - from).Transposed) * region.LineWidth * 0.5;
             offset.Y = -offset.Y;
             backwardStart = from + offset;
             forwardStart = from - offset;
@@ -1162,8 +1162,8 @@ public class DrawingLoader
                 float startAngle = (float)Math.Atan2(direction.Y, direction.X);
                 for (int k = arcSteps; k > 0; k--)
                 {
-                    float x = (float)(region.Points[i].X + region.Scale2 * 0.5 * Math.Cos(startAngle + k * arcAngle));
-                    float y = (float)(region.Points[i].Y + region.Scale2 * 0.5 * Math.Sin(startAngle + k * arcAngle));
+                    float x = (float)(region.Points[i].X + region.LineWidth * 0.5 * Math.Cos(startAngle + k * arcAngle));
+                    float y = (float)(region.Points[i].Y + region.LineWidth * 0.5 * Math.Sin(startAngle + k * arcAngle));
                     forward.Add(new Point2D2(x, y));
                 }
             }
@@ -1181,8 +1181,8 @@ public class DrawingLoader
             float endAngle = (float)Math.Atan2(direction.Y, direction.X);
             for (int k = arcSteps; k > 0; k--)
             {
-                float x = (float)(region.Points[region.Points.Count - 1].X + region.Scale2 * 0.5 * Math.Cos(endAngle + k * arcAngle));
-                float y = (float)(region.Points[region.Points.Count - 1].Y + region.Scale2 * 0.5 * Math.Sin(endAngle + k * arcAngle));
+                float x = (float)(region.Points[region.Points.Count - 1].X + region.LineWidth * 0.5 * Math.Cos(endAngle + k * arcAngle));
+                float y = (float)(region.Points[region.Points.Count - 1].Y + region.LineWidth * 0.5 * Math.Sin(endAngle + k * arcAngle));
                 forward.Add(new Point2D2(x, y));
             }
         }
@@ -1207,13 +1207,13 @@ public class DrawingLoader
         if (settings.CurveGroups.Count > 0)
         {
             // ClassifyContainment here uses -1 for outside, 1 for inside and 0 for crossing.
-            // Hairlines (Scale2 == 0) that lie fully outside are dropped right away. Stroked paths
+            // Hairlines (LineWidth == 0) that lie fully outside are dropped right away. Stroked paths
             // are checked again against an expanded boundary, because their width can reach
             // inside.
             int containment = PolygonGeometry.ClassifyContainment(region.Points, settings.CurveGroups, settings.Precision);
             if (containment == -1)
             {
-                if (region.Scale2 == 0d)
+                if (region.LineWidth == 0d)
                 {
                     return;
                 }
@@ -1228,7 +1228,7 @@ public class DrawingLoader
             // The clip boundary is grown by half the stroke width plus a small margin. The grown
             // boundary is cached in settings and rebuilt only when the tolerance changes, so paths
             // of equal width share one offset operation.
-            float tolerance = (float)(region.Scale2 == 0d ? 0.001 : region.Scale2 / 2d + 0.001);
+            float tolerance = (float)(region.LineWidth == 0d ? 0.001 : region.LineWidth / 2d + 0.001);
             // A tolerance of 0 with an empty cache always rebuilds on first use.
             if (settings.CachedGroups.Count == 0 || tolerance != settings.Tolerance)
             {
@@ -1249,9 +1249,9 @@ public class DrawingLoader
                 return;
             }
 
-            // Wide strokes (Scale2 > 5) that cross the boundary are turned into a buffered outline
+            // Wide strokes (LineWidth > 5) that cross the boundary are turned into a buffered outline
             // and clipped as area. Thinner ones are clipped as open polylines below.
-            if (region.Scale2 > 5d && expanded == 0)
+            if (region.LineWidth > 5d && expanded == 0)
             {
                 AddBufferedRegion(region, settings, elements);
                 return;
@@ -1272,7 +1272,7 @@ public class DrawingLoader
 
                 for (int i = 0; i < parts.Count; i++)
                 {
-                    AddRegion(new MapRegion(region.Order, region.Layer, region.Scale2, region.Depth, null, false, null) { Points = parts[i] }, elements);
+                    AddRegion(new MapRegion(region.Order, region.Layer, region.LineWidth, region.Depth, null, false, null) { Points = parts[i] }, elements);
                 }
                 return;
             }

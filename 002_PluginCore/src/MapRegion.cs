@@ -15,7 +15,7 @@ internal sealed partial class MapRegion : SheetElement
     /// anchor attributes of ToXml are skipped.
     /// </summary>
     public byte[] ImageData;
-    public double Scale2;
+    public double LineWidth;
     public PlanKind Kind;
     public bool IsClosed;
     private EdgeKind edgeKind;
@@ -36,11 +36,11 @@ internal sealed partial class MapRegion : SheetElement
     public List<Point2D2> Anchors = new List<Point2D2>();
     public bool IsSolid = true;
 
-    public MapRegion(int order, int layer, double scale, int depth, byte[] imageData = null, bool isClosed = false, uint? groupId = null)
+    public MapRegion(int order, int layer, double lineWidth, int depth, byte[] imageData = null, bool isClosed = false, uint? groupId = null)
     {
         this.Order = order;
         this.Layer = layer;
-        this.Scale2 = scale;
+        this.LineWidth = lineWidth;
         this.Depth = depth;
         this.ImageData = imageData;
         this.IsClosed = isClosed;
@@ -61,8 +61,8 @@ internal sealed partial class MapRegion : SheetElement
         {
             Points[i] *= a;
         }
-        // Scale2 follows the point scaling so the stored scale stays in step with the geometry.
-        Scale2 *= a;
+        // LineWidth follows the point scaling so the stored width stays in step with the geometry.
+        LineWidth *= a;
     }
 
     public override void FillBounds(BoundingBox4 a)
@@ -496,7 +496,7 @@ internal sealed partial class MapRegion : SheetElement
         {
             new XAttribute(StringResolver.Decode(344110512), Order.ToString()),
             new XAttribute(StringResolver.Decode(344110265), Layer.ToString()),
-            new XAttribute(StringResolver.Decode(344110251), Scale2.ToString(CultureInfo.InvariantCulture)),
+            new XAttribute(StringResolver.Decode(344110251), LineWidth.ToString(CultureInfo.InvariantCulture)),
             new XAttribute(StringResolver.Decode(344110299), JoinList(Points)),
             new XAttribute(StringResolver.Decode(344110276), JoinList(TriangleIndices)),
             new XAttribute(StringResolver.Decode(344110324), JoinList(EdgeIndices)),

@@ -618,7 +618,7 @@ internal sealed class PageWriter
         }
 
         // The line width never drops below the configured scale.
-        double lineWidth = region.Scale2 * scale;
+        double lineWidth = region.LineWidth * scale;
         if (lineWidth < Configuration.GetThreshold())
         {
             lineWidth = Configuration.GetThreshold();

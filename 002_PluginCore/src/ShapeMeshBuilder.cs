@@ -94,7 +94,7 @@ internal sealed class ShapeMeshBuilder
             // A region enters this path only when it has at least one triangle, or when it has
             // edges and a stroke wider than minWidth. A region whose stroke is too thin falls
             // through to the final else branch and is drawn as hairlines instead.
-            if (region != null && (region.TriangleIndices.Count > 2 || region.EdgeIndices.Count > 0 && region.Scale2 > minWidth))
+            if (region != null && (region.TriangleIndices.Count > 2 || region.EdgeIndices.Count > 0 && region.LineWidth > minWidth))
             {
                 if (state.TriangleIndices.Count >= flushLimit)
                 {
@@ -105,9 +105,9 @@ internal sealed class ShapeMeshBuilder
                 {
                     box.ExpandToInclude(region.Points[triangleIndex] - origin);
                 }
-                if (region.Scale2 > minWidth)
+                if (region.LineWidth > minWidth)
                 {
-                    Point2D2 halfExtent = new Point2D2(region.Scale2 / 2.0, region.Scale2 / 2.0);
+                    Point2D2 halfExtent = new Point2D2(region.LineWidth / 2.0, region.LineWidth / 2.0);
                     foreach (int edgeIndex in region.EdgeIndices)
                     {
                         box.ExpandToInclude(region.Points[edgeIndex] - halfExtent - origin);
@@ -116,7 +116,7 @@ internal sealed class ShapeMeshBuilder
                 }
 
                 // Strokes
-                if (region.EdgeIndices.Count > 1 && region.Scale2 > minWidth)
+                if (region.EdgeIndices.Count > 1 && region.LineWidth > minWidth)
                 {
                     // Flushes the batch before the key table grows past 65535 entries, so key
                     // indices fit the limit used throughout the builder.
@@ -187,11 +187,11 @@ internal sealed class ShapeMeshBuilder
                         // The normal at half the stroke width. NaN means the edge has zero length,
                         // and then an octagon of the stroke width is drawn at the point instead of
                         // a quad.
-                        Point2D2 offset = Point2D2.Normalized(direction.Transposed) * region.Scale2 * 0.5;
+                        Point2D2 offset = Point2D2.Normalized(direction.Transposed) * region.LineWidth * 0.5;
                         offset.Y = -offset.Y;
                         if (double.IsNaN(offset.X) || double.IsNaN(offset.Y))
                         {
-                            AddOctagon(start, region.Scale2, state.Vertices, state.VertexIndices, state.TriangleIndices, origin, vertexKey);
+                            AddOctagon(start, region.LineWidth, state.Vertices, state.VertexIndices, state.TriangleIndices, origin, vertexKey);
                             previousDegenerate = true;
                             continue;
                         }
@@ -208,7 +208,7 @@ internal sealed class ShapeMeshBuilder
                         {
                             if (region.Kind == MapRegion.PlanKind.Polygon && NeedsMiterJoin(region.Points[region.EdgeIndices[edge - 2]] - start, end - start))
                             {
-                                Point2D2 miter = ComputeMiterPoint(region.Points[region.EdgeIndices[edge - 2]] - start, end - start, region.Scale2, start);
+                                Point2D2 miter = ComputeMiterPoint(region.Points[region.EdgeIndices[edge - 2]] - start, end - start, region.LineWidth, start);
                                 AddVertex(state.Vertices, state.VertexIndices, miter, origin, vertexKey);
                                 if (Point2D2.Cross(left - start, previousLeft - start) < 0.0)
                                 {
@@ -284,10 +284,10 @@ internal sealed class ShapeMeshBuilder
                             // vertices of the first segment.
                             if (region.Kind == MapRegion.PlanKind.Polygon && region.Points[0] == end && NeedsMiterJoin(start - end, region.Points[1] - end))
                             {
-                                Point2D2 miter = ComputeMiterPoint(start - end, region.Points[1] - end, region.Scale2, end);
+                                Point2D2 miter = ComputeMiterPoint(start - end, region.Points[1] - end, region.LineWidth, end);
                                 Point2D2 first = region.Points[0];
                                 direction = region.Points[1] - first;
-                                Point2D2 firstOffset = Point2D2.Normalized(direction.Transposed) * region.Scale2 * 0.5;
+                                Point2D2 firstOffset = Point2D2.Normalized(direction.Transposed) * region.LineWidth * 0.5;
                                 firstOffset.Y = -firstOffset.Y;
                                 Point2D2 firstLeft = first + firstOffset;
                                 Point2D2 firstRight = first - firstOffset;
@@ -623,7 +623,7 @@ internal sealed class ShapeMeshBuilder
                 // Only non-region items, and regions with edges whose stroke is thinner than
                 // minWidth, produce points here. Every other element leaves the lists empty and
                 // draws nothing.
-                if (region == null || region.EdgeIndices.Count > 0 && region.Scale2 <= minWidth)
+                if (region == null || region.EdgeIndices.Count > 0 && region.LineWidth <= minWidth)
                 {
                     OffsetExtensions.AppendOffsetPoints(element, ref points, ref colors, bounds, origin);
                 }

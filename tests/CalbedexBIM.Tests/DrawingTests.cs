@@ -403,11 +403,11 @@ namespace CalbedexBIM.Tests
             List<SheetElement> placed = Parse(canvas, fonts).SelectMany(primitive => primitive.Build(0, 0)).ToList();
             Glyph clipped = Assert.Single(placed.OfType<Glyph>());
             MapRegion drawn = Assert.Single(placed.OfType<MapRegion>());
-            Assert.Equal(new[] { 12d, -26d, 1d, 0xFF0000, 0xFF0000 }, new[] { drawn.Points[0].X, drawn.Points[0].Y, drawn.Scale2, drawn.Order, drawn.Layer });
+            Assert.Equal(new[] { 12d, -26d, 1d, 0xFF0000, 0xFF0000 }, new[] { drawn.Points[0].X, drawn.Points[0].Y, drawn.LineWidth, drawn.Order, drawn.Layer });
             // A path with no stroke keeps no stroke thickness, whatever its thickness attribute says.
             line.Attribute(StringResolver.Decode(344112275)).Remove();
             line.Add(new XAttribute(StringResolver.Decode(344112246), "#00FF00"));
-            Assert.Equal(0, Assert.IsType<MapRegion>(Parse(line).Single().Build(0, 0).Single()).Scale2);
+            Assert.Equal(0, Assert.IsType<MapRegion>(Parse(line).Single().Build(0, 0).Single()).LineWidth);
             Assert.Equal(new[] { 12d, -26d }, new[] { clipped.Position.X, clipped.Position.Y });
             Assert.Equal(new[] { "-1,-31", "31,-31", "31,1", "-1,1", "-1,-31" }, Assert.Single(clipped.Paths).Select(p => p.X + "," + p.Y));
         }
