@@ -1244,7 +1244,7 @@ public sealed partial class ModelExporter2
             {
                 // GetBuffer returns the whole backing array, which can be longer than the written
                 // data, so the count comes from the stream length and not the array length.
-                int count = buffers.GetStream(index).GetLength2() / 2;
+                int count = buffers.GetStream(index).GetLength() / 2;
                 ByteShortIntView view = new ByteShortIntView
                 {
                     Bytes = ((MemoryStream)buffers.GetStream(index).Writer.BaseStream).GetBuffer()
@@ -1283,7 +1283,7 @@ public sealed partial class ModelExporter2
             }
             else if (buffers.GetStream(index).Kind == BufferKind.Int32)
             {
-                int count = buffers.GetStream(index).GetLength2() / 4;
+                int count = buffers.GetStream(index).GetLength() / 4;
                 ByteShortIntView view = new ByteShortIntView();
                 view.Bytes = ((MemoryStream)buffers.GetStream(index).Writer.BaseStream).GetBuffer();
                 int[] values = view.Ints;
@@ -1380,7 +1380,7 @@ public sealed partial class ModelExporter2
             return (int)Writer.BaseStream.Position;
         }
 
-        public int GetLength2()
+        public int GetLength()
         {
             return (int)Writer.BaseStream.Length;
         }
@@ -1635,7 +1635,7 @@ public sealed partial class ModelExporter2
         {
             int index = FindStreamIndex(kind);
 
-            if (Streams[index].GetLength2() + size > 700000000)
+            if (Streams[index].GetLength() + size > 700000000)
             {
                 Streams.Add(new BufferStream
                 {
