@@ -692,7 +692,7 @@ public abstract partial class ApiClient
         });
     }
 
-    protected void CallWithCallbacks3(ApiRequest xmlRequest, Action<Exception, XElement> onError, Action onSuccess)
+    protected void CallWithResultCallbacks(ApiRequest xmlRequest, Action<Exception, XElement> onError, Action onSuccess)
     {
         CallWithCallbacks(xmlRequest, onError, (response) =>
         {
@@ -700,7 +700,7 @@ public abstract partial class ApiClient
         });
     }
 
-    protected void CallWithCallbacks3<T>(ApiRequest xmlRequest, Action<Exception, XElement> onError, Action<T> onSuccess)
+    protected void CallWithResultCallbacks<T>(ApiRequest xmlRequest, Action<Exception, XElement> onError, Action<T> onSuccess)
     {
         CallWithCallbacks(xmlRequest, onError, (response) =>
         {

@@ -115,7 +115,7 @@ public class FmRpcClient : ApiClient
         ApiRequest req = CreateRequest(StringResolver.Decode(344139507)).AddAttribute<int>(StringResolver.Decode(344139497), index);
         // The non-generic overload takes a plain Action, which is called without a value on
         // success. Failures go to onRelayException with the exception and the reply XML.
-        this.CallWithCallbacks3(req, onRelayException, onEmit);
+        this.CallWithResultCallbacks(req, onRelayException, onEmit);
     }
 
     public void GetStringValueCallback(int index, Action<Exception, XElement> onRelayException, Action<string> onSuccess)
@@ -123,7 +123,7 @@ public class FmRpcClient : ApiClient
         ApiRequest req = CreateRequest(StringResolver.Decode(344139010)).AddAttribute<int>(StringResolver.Decode(344139047), index);
         // The type argument decides how the reply is turned into a value before onSuccess runs. It
         // must match the type the blocking GetStringValue casts to.
-        this.CallWithCallbacks3<string>(req, onRelayException, onSuccess);
+        this.CallWithResultCallbacks<string>(req, onRelayException, onSuccess);
     }
 
     public void GetBuildingsCallback(Action<Exception, XElement> onRelayException, Action<List<FmBuildingInfo>> onSuccess)
@@ -131,29 +131,29 @@ public class FmRpcClient : ApiClient
         ApiRequest req = CreateRequest(StringResolver.Decode(344139122));
         // Same command and result type as GetBuildings, delivered through callbacks instead of a
         // return value.
-        this.CallWithCallbacks3<List<FmBuildingInfo>>(req, onRelayException, onSuccess);
+        this.CallWithResultCallbacks<List<FmBuildingInfo>>(req, onRelayException, onSuccess);
     }
 
     public void GetProductsCallback(string spaceType, Action<Exception, XElement> onRelayException, Action<List<ProductItem>> onSuccess)
     {
         ApiRequest req = CreateRequest(StringResolver.Decode(344139093)).AddAttribute(StringResolver.Decode(344102632), spaceType);
         // spaceType is sent as an attribute, just as in GetProducts and GetProductsAsync.
-        this.CallWithCallbacks3<List<ProductItem>>(req, onRelayException, onSuccess);
+        this.CallWithResultCallbacks<List<ProductItem>>(req, onRelayException, onSuccess);
     }
     public void GetStringListCallback(Action<Exception, XElement> onRelayException, Action<List<string>> onSuccess)
     {
         ApiRequest req = CreateRequest(StringResolver.Decode(344139113));
-        this.CallWithCallbacks3<List<string>>(req, onRelayException, onSuccess);
+        this.CallWithResultCallbacks<List<string>>(req, onRelayException, onSuccess);
     }
     public void GetBooleanCallback(Action<Exception, XElement> onRelayException, Action<bool> onSuccess)
     {
         ApiRequest req = CreateRequest(StringResolver.Decode(344139139));
-        this.CallWithCallbacks3<bool>(req, onRelayException, onSuccess);
+        this.CallWithResultCallbacks<bool>(req, onRelayException, onSuccess);
     }
     public void GetTitleCallback(Action<Exception, XElement> onRelayException, Action<string> onSuccess)
     {
         ApiRequest req = CreateRequest(StringResolver.Decode(344115645));
-        this.CallWithCallbacks3<string>(req, onRelayException, onSuccess);
+        this.CallWithResultCallbacks<string>(req, onRelayException, onSuccess);
     }
 
     public void GetRoomMappingsCallback(int typeId, Action<Exception, XElement> onRelayException, Action<List<RevitFmRoomMapping>> onSuccess)
@@ -161,31 +161,31 @@ public class FmRpcClient : ApiClient
         ApiRequest req = CreateRequest(StringResolver.Decode(344139196)).AddAttribute<int>(StringResolver.Decode(344139224), typeId);
         // typeId is sent as an int attribute under the same key as the other two room-mapping
         // forms.
-        this.CallWithCallbacks3<List<RevitFmRoomMapping>>(req, onRelayException, onSuccess);
+        this.CallWithResultCallbacks<List<RevitFmRoomMapping>>(req, onRelayException, onSuccess);
     }
 
     public void GetSystemAttributesCallback(Action<Exception, XElement> onRelayException, Action<List<RPC_SystemAttribute>> onSuccess)
     {
         ApiRequest req = CreateRequest(StringResolver.Decode(344139248));
-        this.CallWithCallbacks3<List<RPC_SystemAttribute>>(req, onRelayException, onSuccess);
+        this.CallWithResultCallbacks<List<RPC_SystemAttribute>>(req, onRelayException, onSuccess);
     }
     public void GetDescriptionCallback(Action<Exception, XElement> onRelayException, Action<string> onSuccess)
     {
         ApiRequest req = CreateRequest(StringResolver.Decode(344139240));
-        this.CallWithCallbacks3<string>(req, onRelayException, onSuccess);
+        this.CallWithResultCallbacks<string>(req, onRelayException, onSuccess);
     }
     public void HasItemCallback(string path, Action<Exception, XElement> onRelayException, Action<bool> onSuccess)
     {
         ApiRequest req = CreateRequest(StringResolver.Decode(344138781)).AddAttribute(StringResolver.Decode(344089389), path);
         // Both callbacks receive the outcome. This method returns as soon as the call has been
         // handed off.
-        this.CallWithCallbacks3<bool>(req, onRelayException, onSuccess);
+        this.CallWithResultCallbacks<bool>(req, onRelayException, onSuccess);
     }
     public void SetStringParameterCallback(string path, Action<Exception, XElement> onRelayException, Action onSuccess)
     {
         ApiRequest req = CreateRequest(StringResolver.Decode(344138800)).AddAttribute(StringResolver.Decode(344138795), path);
         // Uses the non-generic overload, so onSuccess gets no value, like SetIntParameterCallback.
-        this.CallWithCallbacks3(req, onRelayException, onSuccess);
+        this.CallWithResultCallbacks(req, onRelayException, onSuccess);
     }
 
     // async/await calls
