@@ -58,7 +58,7 @@ public sealed class AngleMath
     /// Turns by angle radians about the vertical Y axis, which carries plan points written as
     /// (x, 0, y); the X axis turns towards -Z.
     /// </summary>
-    public static AngleMath ToFeet(double angle)
+    public static AngleMath RotateAboutY(double angle)
     {
         double c = Math.Cos(angle), s = Math.Sin(angle);
         AngleMath m = Identity();

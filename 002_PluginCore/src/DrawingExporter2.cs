@@ -1383,7 +1383,7 @@ internal sealed class DrawingExporter2
 
                     Vector32 center = Vector32.Parse(volumeXml.Attribute(StringResolver.Decode(344067034)).Value);
                     Vector32 size = Vector32.Parse(volumeXml.Attribute(StringResolver.Decode(344067013)).Value) + new Vector32(padding * 2d, padding * 2d, padding * 2d);
-                    AngleMath turn = AngleMath.ToFeet(double.Parse(volumeXml.Attribute(StringResolver.Decode(344067058)).Value, CultureInfo.InvariantCulture));
+                    AngleMath turn = AngleMath.RotateAboutY(double.Parse(volumeXml.Attribute(StringResolver.Decode(344067058)).Value, CultureInfo.InvariantCulture));
 
                     // Only four corners are expanded, and two of them have Y at 0. This is enough
                     // to cover the full X/Z extent under rotation about the vertical axis, and Y
@@ -1511,7 +1511,7 @@ internal sealed class DrawingExporter2
             // A float loop variable, so the angles drift slightly from exact multiples of 0.1.
             for (float angle = 0f; angle < Math.PI / 2; angle += 0.1f)
             {
-                AngleMath turn = AngleMath.ToFeet(-angle);
+                AngleMath turn = AngleMath.RotateAboutY(-angle);
                 Point2D2 min = new Point2D2(double.MaxValue, double.MaxValue);
                 Point2D2 max = new Point2D2(double.MinValue, double.MinValue);
 
@@ -1539,7 +1539,7 @@ internal sealed class DrawingExporter2
                     bestAngle = angle;
                     // The box centre is found in the turned frame and turned back by +angle to
                     // bring it into model coordinates.
-                    center = AngleMath.ToFeet(angle).Apply(new Vector32((min.X + max.X) / 2d, 0d, (min.Y + max.Y) / 2d));
+                    center = AngleMath.RotateAboutY(angle).Apply(new Vector32((min.X + max.X) / 2d, 0d, (min.Y + max.Y) / 2d));
                 }
             }
 
@@ -1581,7 +1581,7 @@ internal sealed class DrawingExporter2
             bestAngle += rotation;
             // The offset is added before rotating, so the model offset is turned together with the
             // centre.
-            center = position + AngleMath.ToFeet(rotation).Apply(offset + center);
+            center = position + AngleMath.RotateAboutY(rotation).Apply(offset + center);
 
             worldVolume = StringResolver.Decode(344090506) + center.Format(StringResolver.Decode(344090534)) + StringResolver.Decode(344090578) + size.Format(StringResolver.Decode(344090534)) + StringResolver.Decode(344090563) + bestAngle.ToString(StringResolver.Decode(344090534), CultureInfo.InvariantCulture) + StringResolver.Decode(344090608);
         }
@@ -1600,7 +1600,7 @@ internal sealed class DrawingExporter2
         {
             // Rotation is applied after translation by position, so it is used to map drawing
             // origins into site coordinates.
-            AngleMath placement = AngleMath.ToFeet(rotation) * AngleMath.Translation(position);
+            AngleMath placement = AngleMath.RotateAboutY(rotation) * AngleMath.Translation(position);
             List<MapAnnotation> exported = new List<MapAnnotation>();
 
             int viewId;
@@ -1852,7 +1852,7 @@ internal sealed class DrawingExporter2
                     }
                 }
 
-                AngleMath turn = AngleMath.ToFeet(rotation);
+                AngleMath turn = AngleMath.RotateAboutY(rotation);
                 Vector32 origin = placement.Apply(drawing.Origin);
                 Vector32 axisX = turn.Apply(drawing.AxisX);
                 Vector32 axisY = turn.Apply(drawing.AxisY);

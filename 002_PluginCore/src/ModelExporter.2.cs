@@ -248,7 +248,7 @@ public sealed partial class ModelExporter
         // has the same area with width and depth swapped; that swap is handled after the loop.
         for (float a = 0; a < Math.PI / 2.0; a += 0.1f)
         {
-            AngleMath m = AngleMath.ToFeet(-a);
+            AngleMath m = AngleMath.RotateAboutY(-a);
 
             var minXYZ = new Point2D2(double.MaxValue, double.MaxValue);
             var maxXYZ = new Point2D2(double.MinValue, double.MinValue);
@@ -294,7 +294,7 @@ public sealed partial class ModelExporter
 
                 // The centre is found in the rotated frame, then rotated back by +a so that it
                 // lies in the original coordinates.
-                center = AngleMath.ToFeet(a).Transform(new Vector32((minXYZ.X + maxXYZ.X) / 2d, 0d, (minXYZ.Y + maxXYZ.Y) / 2d));
+                center = AngleMath.RotateAboutY(a).Transform(new Vector32((minXYZ.X + maxXYZ.X) / 2d, 0d, (minXYZ.Y + maxXYZ.Y) / 2d));
             }
         }
 
@@ -352,7 +352,7 @@ public sealed partial class ModelExporter
         // xformunscaled adds the project rotation to the angle, and the centre is moved by
         // position, rotated and then offset, in that order.
         bestAngleRads += rotation;
-        center = offset + AngleMath.ToFeet(rotation).Transform(position + center);
+        center = offset + AngleMath.RotateAboutY(rotation).Transform(position + center);
 
         xformunscaled = StringResolver.Decode(344090506) + center.Format("F9") + StringResolver.Decode(344090578) + size.Format("F9") + StringResolver.Decode(344090563) + bestAngleRads.ToString("F9", CultureInfo.InvariantCulture) + StringResolver.Decode(344090608);
     }
@@ -363,7 +363,7 @@ public sealed partial class ModelExporter
         session.GenerationSettings = upload;
         session.KeyRange = change;
 
-        AngleMath transform = AngleMath.ToFeet(rotation) * AngleMath.Translation(origin);
+        AngleMath transform = AngleMath.RotateAboutY(rotation) * AngleMath.Translation(origin);
         Document doc = session.GenerationSettings.GetDocument();
 
         var blocklist1 = new List<BoundsElementWriter>();
@@ -684,7 +684,7 @@ public sealed partial class ModelExporter
                 }
             }
 
-            AngleMath rotationMatrix = AngleMath.ToFeet(rotation);
+            AngleMath rotationMatrix = AngleMath.RotateAboutY(rotation);
             // The origin uses the full transform, rotation with translation, because it is a
             // point. The U and V directions are only rotated, because they are directions.
             Vector32 off2 = transform.Transform(ConversionExtensions.ToVector3D(session.ViewBounds.Origin));

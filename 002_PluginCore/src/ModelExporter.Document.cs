@@ -160,8 +160,8 @@ public sealed partial class ModelExporter
             cameraPosition = ConversionExtensions.ToVector3D(posOnPlane);
             // Subtracts the rotated bounding-box position from the plane position, then rotates
             // the result by a quarter turn.
-            cameraPosition = cameraPosition - AngleMath.ToFeet(dir).Transform(ConversionExtensions.ToVector3D(pos));
-            cameraPosition = AngleMath.ToFeet(Math.PI / 2).Transform(cameraPosition);
+            cameraPosition = cameraPosition - AngleMath.RotateAboutY(dir).Transform(ConversionExtensions.ToVector3D(pos));
+            cameraPosition = AngleMath.RotateAboutY(Math.PI / 2).Transform(cameraPosition);
         }
         // The quarter turn is added once after the loop. It is added even when no base point set
         // the camera, so the lowest value returned is pi/2.

@@ -188,7 +188,7 @@ public sealed partial class ModelExporter
                         }
                         Vector32 center = Vector32.Parse(volume.Attribute(StringTable.Get(-417506204)).Value);
                         Vector32 extent = Vector32.Parse(volume.Attribute(StringTable.Get(-417506181)).Value) + new Vector32(padding * 2d, padding * 2d, padding * 2d);
-                        AngleMath transform = AngleMath.ToFeet(double.Parse(volume.Attribute(StringTable.Get(-417506228)).Value, CultureInfo.InvariantCulture));
+                        AngleMath transform = AngleMath.RotateAboutY(double.Parse(volume.Attribute(StringTable.Get(-417506228)).Value, CultureInfo.InvariantCulture));
                         Vector32[] corners = new Vector32[]
                         {
                             new Vector32(-extent.X, -extent.Y, -extent.Z),

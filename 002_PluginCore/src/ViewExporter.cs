@@ -123,8 +123,8 @@ internal static class ViewExporter
         var quarterTurn = 1.5707963267948966;
         var vector = ConversionExtensions.ToVector3D(xyz);
         var swizzled = vector.YZX;
-        var rotated = AngleMath.ToFeet(angle).Transform(swizzled);
-        var result = AngleMath.ToFeet(quarterTurn).Transform(rotated);
+        var rotated = AngleMath.RotateAboutY(angle).Transform(swizzled);
+        var result = AngleMath.RotateAboutY(quarterTurn).Transform(rotated);
         return result;
     }
 
@@ -134,8 +134,8 @@ internal static class ViewExporter
     /// </summary>
     public static Vector32 UnrotateVector(Vector32 vector, double angle)
     {
-        var unturned = AngleMath.ToFeet(-1.5707963267948966).Transform(vector);
-        return AngleMath.ToFeet(-angle).Transform(unturned).ZXY;
+        var unturned = AngleMath.RotateAboutY(-1.5707963267948966).Transform(vector);
+        return AngleMath.RotateAboutY(-angle).Transform(unturned).ZXY;
     }
 
     /// <summary>
@@ -153,9 +153,9 @@ internal static class ViewExporter
         var quarterTurn = sign * 3.141592653589793 * 0.5;
         var offset = new Vector32(northSouth, elevation, eastWest);
         var inFeet = vector * 3.280839895013123;
-        var shifted = AngleMath.ToFeet(quarterTurn).Transform(inFeet);
+        var shifted = AngleMath.RotateAboutY(quarterTurn).Transform(inFeet);
         shifted += offset;
-        var result = AngleMath.ToFeet(angle).Transform(shifted).ZXY;
+        var result = AngleMath.RotateAboutY(angle).Transform(shifted).ZXY;
         return result;
     }
 
@@ -176,9 +176,9 @@ internal static class ViewExporter
         var quarterTurn = 1.5707963267948966;
         var offset = new Vector32(northSouth, elevation, eastWest);
         var swizzled = vector.YZX;
-        var result = AngleMath.ToFeet(angle).Transform(swizzled);
+        var result = AngleMath.RotateAboutY(angle).Transform(swizzled);
         result += offset;
-        result = AngleMath.ToFeet(quarterTurn).Transform(result);
+        result = AngleMath.RotateAboutY(quarterTurn).Transform(result);
         result *= 0.3048;
         return result;
     }

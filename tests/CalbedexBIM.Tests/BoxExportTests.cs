@@ -320,7 +320,7 @@ namespace CalbedexBIM.Tests
             // A footprint turned by the sweep's third step is found at that angle.
             float third = 0.1f + 0.1f + 0.1f;
             Assert.Contains(StringResolver.Decode(344090578) + new Vector32(10.5, 3.5, 4.5).Format("F9") + StringResolver.Decode(344090563) + ((double)third).ToString("F9", System.Globalization.CultureInfo.InvariantCulture),
-                run(box(10, 4, AngleMath.ToFeet(third)), 0)[0]);
+                run(box(10, 4, AngleMath.RotateAboutY(third)), 0)[0]);
 
             // No points: no size.
             Assert.Contains(StringResolver.Decode(344090578) + Vector32.Zero().Format("F9") + StringResolver.Decode(344090563), run(new System.Collections.Generic.List<XYZ>(), 0)[1]);
