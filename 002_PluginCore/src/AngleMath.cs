@@ -110,7 +110,7 @@ public sealed class AngleMath
         return Transform(p);
     }
 
-    public Vector32 jie(Vector32 p)
+    public Vector32 TransformPoint(Vector32 p)
     {
         return Transform(p);
     }
@@ -119,7 +119,7 @@ public sealed class AngleMath
     /// The rotation that turns the direction onto the +Z axis (about the axis perpendicular to
     /// both); a direction along -Z is turned half way round the X axis.
     /// </summary>
-    public static AngleMath jid(Vector32 direction)
+    public static AngleMath RotationOntoZ(Vector32 direction)
     {
         Vector32 d = Vector32.Normalized(direction);
         Vector32 z = new Vector32(0d, 0d, 1d);
@@ -143,7 +143,7 @@ public sealed class AngleMath
     /// The inverse of a rigid transform (a rotation and a translation): the transposed rotation,
     /// and the translation turned back and negated.
     /// </summary>
-    public static AngleMath jih(AngleMath m)
+    public static AngleMath InvertRigid(AngleMath m)
     {
         AngleMath r = new AngleMath
         {

@@ -161,8 +161,8 @@ public sealed class ClippingPlaneSolver
 
     public static AngleMath ApplyRotation(Vector32 axis, AngleMath rotation)
     {
-        var turn = AngleMath.jid(-axis);
-        return turn * rotation * AngleMath.jih(turn);
+        var turn = AngleMath.RotationOntoZ(-axis);
+        return turn * rotation * AngleMath.InvertRigid(turn);
     }
 
     public static bool AreOrthogonal(Vector32 first, Vector32 second, double tolerance)

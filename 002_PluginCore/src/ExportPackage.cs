@@ -223,7 +223,7 @@ internal sealed class ExportPackage : IDisposable
 		modelInformation.SetAttributeValue(StringResolver.Decode(344066727), this.ProjectKey);
 		// The offset is the base origin minus the rotated location, so the value written is
 		// relative to this package's location rather than absolute.
-		var relativeOffset = this.BaseOrigin - AngleMath.RotateAboutY(this.Angle).jie(this.Location);
+		var relativeOffset = this.BaseOrigin - AngleMath.RotateAboutY(this.Angle).TransformPoint(this.Location);
 		modelInformation.SetAttributeValue(StringResolver.Decode(344066734), relativeOffset.Format(StringResolver.Decode(344066777)));
 		modelInformation.SetAttributeValue(StringResolver.Decode(344067058), this.Angle.ToString(StringResolver.Decode(344066756), CultureInfo.InvariantCulture));
 		modelInformation.SetAttributeValue(StringResolver.Decode(344066805), StringResolver.Decode(344066789));
@@ -345,7 +345,7 @@ internal sealed class ExportPackage : IDisposable
 		XDocument xmlDom = new XDocument(new XDeclaration(StringResolver.Decode(344066667), StringResolver.Decode(344066705), StringResolver.Decode(344066717)));
 		XElement sheetPayload = new XElement(StringResolver.Decode(344066509));
 		sheetPayload.SetAttributeValue(StringResolver.Decode(344066496), this.ProjectKey);
-		var relativeOffset = this.BaseOrigin - AngleMath.RotateAboutY(this.Angle).jie(this.Location);
+		var relativeOffset = this.BaseOrigin - AngleMath.RotateAboutY(this.Angle).TransformPoint(this.Location);
 		sheetPayload.SetAttributeValue(StringResolver.Decode(344066734), relativeOffset.Format(StringResolver.Decode(344066777)));
 		sheetPayload.SetAttributeValue(StringResolver.Decode(344067058), this.Angle.ToString(StringResolver.Decode(344066756), CultureInfo.InvariantCulture));
 		xmlDom.Add(sheetPayload);

@@ -70,7 +70,7 @@ public sealed partial class ModelExporter
 			root.SetAttributeValue(StringResolver.Decode(344066727), ProjectNumber);
 			// The written origin is Origin minus the base point after it passes through the
 			// angle-derived transform, so the base point offset is removed before writing.
-			Vector32 origin = Origin - AngleMath.RotateAboutY(Angle).jie(BasePoint);
+			Vector32 origin = Origin - AngleMath.RotateAboutY(Angle).TransformPoint(BasePoint);
 			root.SetAttributeValue(StringResolver.Decode(344066734), origin.Format(StringResolver.Decode(344066777)));
 			// Invariant culture keeps the decimal separator a dot whatever the user's locale is.
 			root.SetAttributeValue(StringResolver.Decode(344067058), Angle.ToString(StringResolver.Decode(344066756), CultureInfo.InvariantCulture));
@@ -204,7 +204,7 @@ public sealed partial class ModelExporter
 			XDocument document = new XDocument(new XDeclaration(StringResolver.Decode(344066667), StringResolver.Decode(344066705), StringResolver.Decode(344066717)));
 			XElement root = new XElement(StringResolver.Decode(344066509));
 			root.SetAttributeValue(StringResolver.Decode(344066496), ProjectNumber);
-			Vector32 origin = Origin - AngleMath.RotateAboutY(Angle).jie(BasePoint);
+			Vector32 origin = Origin - AngleMath.RotateAboutY(Angle).TransformPoint(BasePoint);
 			root.SetAttributeValue(StringResolver.Decode(344066734), origin.Format(StringResolver.Decode(344066777)));
 			root.SetAttributeValue(StringResolver.Decode(344067058), Angle.ToString(StringResolver.Decode(344066756), CultureInfo.InvariantCulture));
 			document.Add(root);
