@@ -441,11 +441,11 @@ internal sealed class ContourFile
 				string keyword = parts[0];
 				if (keyword == StringResolver.Decode(344109554))
 				{
-					unit = double.Parse(parts[1], nt.enj);
+					unit = double.Parse(parts[1], nt.InvariantCulture);
 				}
 				else if (keyword == StringResolver.Decode(344109538))
 				{
-					scale = double.Parse(parts[1], nt.enj);
+					scale = double.Parse(parts[1], nt.InvariantCulture);
 					if (scale == 0.0)
 					{
 						// A zero scale falls back to the unit value, or to 0.001 when the unit is
@@ -460,7 +460,7 @@ internal sealed class ContourFile
 					list.Add(current);
 					if (parts.Length > 2)
 					{
-						current.Start = new Point2D2(double.Parse(parts[1], nt.enj) * scale, double.Parse(parts[2], nt.enj) * scale);
+						current.Start = new Point2D2(double.Parse(parts[1], nt.InvariantCulture) * scale, double.Parse(parts[2], nt.InvariantCulture) * scale);
 					}
 				}
 				else if (keyword == StringResolver.Decode(344109057))
@@ -620,7 +620,7 @@ internal sealed class ContourFile
 			if (contour.Start.HasValue)
 			{
 				Point2D2 start = contour.Start.Value;
-				xmlWriter.WriteAttributeString(StringResolver.Decode(344112556), start.X.ToString(nt.enj) + StringResolver.Decode(344073742) + start.Y.ToString(nt.enj));
+				xmlWriter.WriteAttributeString(StringResolver.Decode(344112556), start.X.ToString(nt.InvariantCulture) + StringResolver.Decode(344073742) + start.Y.ToString(nt.InvariantCulture));
 			}
 			foreach (TagEntry tag in contour.GetTags())
 			{
@@ -635,8 +635,8 @@ internal sealed class ContourFile
 				foreach (Point2D2 point in path)
 				{
 					xmlWriter.WriteStartElement(StringResolver.Decode(344094490));
-					xmlWriter.WriteAttributeString(StringResolver.Decode(344109379), point.X.ToString(nt.enj));
-					xmlWriter.WriteAttributeString(StringResolver.Decode(344109387), point.Y.ToString(nt.enj));
+					xmlWriter.WriteAttributeString(StringResolver.Decode(344109379), point.X.ToString(nt.InvariantCulture));
+					xmlWriter.WriteAttributeString(StringResolver.Decode(344109387), point.Y.ToString(nt.InvariantCulture));
 					xmlWriter.WriteEndElement();
 				}
 				xmlWriter.WriteEndElement();

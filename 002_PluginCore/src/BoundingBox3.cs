@@ -29,14 +29,14 @@ sealed class BoundingBox3 : System.ICloneable
         // separator must be a single space or comma: a comma followed by a space leaves an empty
         // field, which double.Parse rejects.
         var vals = str.Split(new char[] { ' ', ',' });
-        // Parsing uses the same NumberFormats.enj format as ToString, so the text reads back the
+        // Parsing uses the same NumberFormats.InvariantCulture format as ToString, so the text reads back the
         // same whatever the machine culture is.
-        Min.X = double.Parse(vals[0], NumberFormats.enj);
-        Min.Y = double.Parse(vals[1], NumberFormats.enj);
-        Min.Z = double.Parse(vals[2], NumberFormats.enj);
-        Max.X = double.Parse(vals[3], NumberFormats.enj);
-        Max.Y = double.Parse(vals[4], NumberFormats.enj);
-        Max.Z = double.Parse(vals[5], NumberFormats.enj);
+        Min.X = double.Parse(vals[0], NumberFormats.InvariantCulture);
+        Min.Y = double.Parse(vals[1], NumberFormats.InvariantCulture);
+        Min.Z = double.Parse(vals[2], NumberFormats.InvariantCulture);
+        Max.X = double.Parse(vals[3], NumberFormats.InvariantCulture);
+        Max.Y = double.Parse(vals[4], NumberFormats.InvariantCulture);
+        Max.Z = double.Parse(vals[5], NumberFormats.InvariantCulture);
     }
 
     public BoundingBox3(Vector32 min, Vector32 max)
@@ -130,7 +130,7 @@ sealed class BoundingBox3 : System.ICloneable
     /// </summary>
     public override string ToString()
     {
-        return Min.X.ToString(StringResolver.Decode(344112006), NumberFormats.enj) + StringResolver.Decode(344106979) + Min.Y.ToString(StringResolver.Decode(344112006), NumberFormats.enj) + StringResolver.Decode(344106979) + Min.Z.ToString(StringResolver.Decode(344112006), NumberFormats.enj) + StringResolver.Decode(344106979) + Max.X.ToString(StringResolver.Decode(344112006), NumberFormats.enj) + StringResolver.Decode(344106979) + Max.Y.ToString(StringResolver.Decode(344112006), NumberFormats.enj) + StringResolver.Decode(344106979) + Max.Z.ToString(StringResolver.Decode(344112006), NumberFormats.enj);
+        return Min.X.ToString(StringResolver.Decode(344112006), NumberFormats.InvariantCulture) + StringResolver.Decode(344106979) + Min.Y.ToString(StringResolver.Decode(344112006), NumberFormats.InvariantCulture) + StringResolver.Decode(344106979) + Min.Z.ToString(StringResolver.Decode(344112006), NumberFormats.InvariantCulture) + StringResolver.Decode(344106979) + Max.X.ToString(StringResolver.Decode(344112006), NumberFormats.InvariantCulture) + StringResolver.Decode(344106979) + Max.Y.ToString(StringResolver.Decode(344112006), NumberFormats.InvariantCulture) + StringResolver.Decode(344106979) + Max.Z.ToString(StringResolver.Decode(344112006), NumberFormats.InvariantCulture);
     }
 
     /// <summary>

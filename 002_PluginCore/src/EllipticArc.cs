@@ -38,16 +38,16 @@ internal sealed class EllipticArc : SheetElement
     {
         string[] e = a;
 
-        Point2D2 o = new Point2D2(double.Parse(e[1], NumberFormats.enj), double.Parse(e[2], NumberFormats.enj));
+        Point2D2 o = new Point2D2(double.Parse(e[1], NumberFormats.InvariantCulture), double.Parse(e[2], NumberFormats.InvariantCulture));
 
         return new EllipticArc(
                          o,
-                         double.Parse(e[3], NumberFormats.enj),
-                         double.Parse(a[4], NumberFormats.enj),
-                         double.Parse(a[5], NumberFormats.enj),
+                         double.Parse(e[3], NumberFormats.InvariantCulture),
+                         double.Parse(a[4], NumberFormats.InvariantCulture),
+                         double.Parse(a[5], NumberFormats.InvariantCulture),
 
-                         double.Parse(a[6], NumberFormats.enj),
-                         double.Parse(a[7], NumberFormats.enj),
+                         double.Parse(a[6], NumberFormats.InvariantCulture),
+                         double.Parse(a[7], NumberFormats.InvariantCulture),
                          int.Parse(a[8]),
                          int.Parse(a[9]));
     }
@@ -147,11 +147,11 @@ internal sealed class EllipticArc : SheetElement
     {
         return new XElement(StringResolver.Decode(344110383),
         new XAttribute(StringResolver.Decode(344067034), Center.ToString()),
-        new XAttribute(StringResolver.Decode(344110121), RadiusX.ToString(NumberFormats.enj)),
-        new XAttribute(StringResolver.Decode(344110171), RadiusY.ToString(NumberFormats.enj)),
-        new XAttribute(StringResolver.Decode(344110149), Rotation.ToString(NumberFormats.enj)),
-        new XAttribute(StringResolver.Decode(344110199), StartAngle.ToString(NumberFormats.enj)),
-        new XAttribute(StringResolver.Decode(344110177), EndAngle.ToString(NumberFormats.enj)),
+        new XAttribute(StringResolver.Decode(344110121), RadiusX.ToString(NumberFormats.InvariantCulture)),
+        new XAttribute(StringResolver.Decode(344110171), RadiusY.ToString(NumberFormats.InvariantCulture)),
+        new XAttribute(StringResolver.Decode(344110149), Rotation.ToString(NumberFormats.InvariantCulture)),
+        new XAttribute(StringResolver.Decode(344110199), StartAngle.ToString(NumberFormats.InvariantCulture)),
+        new XAttribute(StringResolver.Decode(344110177), EndAngle.ToString(NumberFormats.InvariantCulture)),
         new XAttribute(StringResolver.Decode(344110512), Order.ToString()),
         a ? new XAttribute(StringResolver.Decode(344107640), Depth.ToString()) : null);
     }
@@ -165,11 +165,11 @@ internal sealed class EllipticArc : SheetElement
         // Return:
         return new EllipticArc(
             Point2D2.Parse(a.Attribute(StringResolver.Decode(344067034)).Value),
-            double.Parse(a.Attribute(StringResolver.Decode(344110149)).Value, NumberFormats.enj),
-            double.Parse(a.Attribute(StringResolver.Decode(344110121)).Value, NumberFormats.enj),
-            double.Parse(a.Attribute(StringResolver.Decode(344110171)).Value, NumberFormats.enj),
-            double.Parse(a.Attribute(StringResolver.Decode(344110199)).Value, NumberFormats.enj),
-            double.Parse(a.Attribute(StringResolver.Decode(344110177)).Value, NumberFormats.enj),
+            double.Parse(a.Attribute(StringResolver.Decode(344110149)).Value, NumberFormats.InvariantCulture),
+            double.Parse(a.Attribute(StringResolver.Decode(344110121)).Value, NumberFormats.InvariantCulture),
+            double.Parse(a.Attribute(StringResolver.Decode(344110171)).Value, NumberFormats.InvariantCulture),
+            double.Parse(a.Attribute(StringResolver.Decode(344110199)).Value, NumberFormats.InvariantCulture),
+            double.Parse(a.Attribute(StringResolver.Decode(344110177)).Value, NumberFormats.InvariantCulture),
             f,
             b);
     }

@@ -106,7 +106,7 @@ internal sealed partial class MapRegion : SheetElement
     /// </summary>
     internal static MapRegion FromFields(string[] data, bool upscale)
     {
-        MapRegion region = new MapRegion(int.Parse(data[1]), int.Parse(data[2]), double.Parse(data[3], NumberFormats.enj), int.Parse(data[4]), null, false);
+        MapRegion region = new MapRegion(int.Parse(data[1]), int.Parse(data[2]), double.Parse(data[3], NumberFormats.InvariantCulture), int.Parse(data[4]), null, false);
         if (upscale)
         {
             // Setting the top byte of Order and Layer marks upscaled input; for example an order
@@ -120,7 +120,7 @@ internal sealed partial class MapRegion : SheetElement
         int num4 = int.Parse(data[num2]);
         for (int i = 0; i < num3; i++)
         {
-            region.Points.Add(new Point2D2(double.Parse(data[num + 2 + i * 2], NumberFormats.enj), double.Parse(data[num + 3 + i * 2], NumberFormats.enj)));
+            region.Points.Add(new Point2D2(double.Parse(data[num + 2 + i * 2], NumberFormats.InvariantCulture), double.Parse(data[num + 3 + i * 2], NumberFormats.InvariantCulture)));
         }
         int num5 = 0;
         // Polygon fields start after the count fields and the coordinates; with n = 3 they start

@@ -11,7 +11,7 @@ internal static class NumberFormats
     public static readonly CultureInfo Invariant = CultureInfo.InvariantCulture;
     public static readonly CultureInfo Provider = CultureInfo.InvariantCulture;
     public static readonly CultureInfo INV = CultureInfo.InvariantCulture;
-    public static readonly CultureInfo enj = CultureInfo.InvariantCulture;
+    public static readonly CultureInfo InvariantCulture = CultureInfo.InvariantCulture;
     public static readonly CultureInfo EnUsCulture = CultureInfo.GetCultureInfo("en-US");
 
     /// <summary>

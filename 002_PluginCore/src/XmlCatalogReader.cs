@@ -133,9 +133,9 @@ internal sealed class XmlCatalogReader
                 int.TryParse(column.Element(DefaultNamespace + StringResolver.Decode(344098061))?.Value, out depth);
                 int index;
                 int.TryParse(column.Element(DefaultNamespace + StringResolver.Decode(344098083))?.Value, out index);
-                // Weight and position are parsed strictly with NumberFormats.enj; a missing or bad
+                // Weight and position are parsed strictly with NumberFormats.InvariantCulture; a missing or bad
                 // value throws and sends the whole catalog to the catch.
-                double weight = Double.Parse(column.Element(DefaultNamespace + StringResolver.Decode(344098128))?.Value, NumberFormats.enj);
+                double weight = Double.Parse(column.Element(DefaultNamespace + StringResolver.Decode(344098128))?.Value, NumberFormats.InvariantCulture);
                 Point2D2 position = ParsePoint(column.Element(DefaultNamespace + StringResolver.Decode(344098121)));
                 GridSettings grid = new GridSettings()
                 {
@@ -166,7 +166,7 @@ internal sealed class XmlCatalogReader
     {
         // The element text is split on single spaces and only the first two numbers are used;
         // fewer than two numbers throws.
-        double[] values = Array.ConvertAll<string, double>(element.Value.Split(new char[] { ' ' }), new Converter<string, double>((string value) => double.Parse(value, NumberFormats.enj)));
+        double[] values = Array.ConvertAll<string, double>(element.Value.Split(new char[] { ' ' }), new Converter<string, double>((string value) => double.Parse(value, NumberFormats.InvariantCulture)));
         return new Point2D2(values[0], values[1]);
     }
 
@@ -278,10 +278,10 @@ internal sealed class XmlCatalogReader
         {
             // Optional values are parsed strictly; if the optional element lacks any of these
             // attributes, double.Parse throws and ReadIndexedCatalog returns null.
-            measures.OptionalMinValue = double.Parse(optional.Attribute(StringResolver.Decode(344097577))?.Value, NumberFormats.enj);
-            measures.OptionalMaxValue = double.Parse(optional.Attribute(StringResolver.Decode(344097622))?.Value, NumberFormats.enj);
-            measures.OptionalAverageValue = double.Parse(optional.Attribute(StringResolver.Decode(344097603))?.Value, NumberFormats.enj);
-            measures.OptionalTotalValue = double.Parse(optional.Attribute(StringResolver.Decode(344097608))?.Value, NumberFormats.enj);
+            measures.OptionalMinValue = double.Parse(optional.Attribute(StringResolver.Decode(344097577))?.Value, NumberFormats.InvariantCulture);
+            measures.OptionalMaxValue = double.Parse(optional.Attribute(StringResolver.Decode(344097622))?.Value, NumberFormats.InvariantCulture);
+            measures.OptionalAverageValue = double.Parse(optional.Attribute(StringResolver.Decode(344097603))?.Value, NumberFormats.InvariantCulture);
+            measures.OptionalTotalValue = double.Parse(optional.Attribute(StringResolver.Decode(344097608))?.Value, NumberFormats.InvariantCulture);
         }
         record.settings = measures;
         return record;
