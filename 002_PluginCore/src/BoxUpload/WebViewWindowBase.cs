@@ -36,7 +36,7 @@ namespace BoxUpload
 			// The Closing handler removes the web view from the grid, so this window cannot host
 			// it again after closing.
 			this.Closing += new System.ComponentModel.CancelEventHandler(this.OnWindowClosing);
-			aqg.kyx(this, StringResolver.Decode(344140344));
+			aqg.SetStyle(this, StringResolver.Decode(344140344));
 			this.Icon = ResourceLoader.LoadImage(StringResolver.Decode(344140335));
 			this.RootGrid.Children.Add((System.Windows.UIElement)webView);
 		}

@@ -5,7 +5,7 @@ using System.Windows;
 /// </summary>
 internal static class aqg
 {
-	public static void kyx(Window window, string styleKey)
+	public static void SetStyle(Window window, string styleKey)
 	{
 		window.SetResourceReference(FrameworkElement.StyleProperty, styleKey);
 	}
