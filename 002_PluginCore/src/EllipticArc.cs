@@ -15,22 +15,22 @@ internal sealed class EllipticArc : SheetElement
 
     // Constructors:
     public EllipticArc(
-        Point2D2 o,
-        double tiltangle, double xradius, double yradius,
-        double anglestart, double angleend,
-        int path, int segment)
+        Point2D2 center,
+        double rotation, double radiusX, double radiusY,
+        double startAngle, double endAngle,
+        int order, int depth)
     {
-        Center = o;
+        Center = center;
 
-        Rotation = tiltangle;
-        RadiusX = xradius;
-        RadiusY = yradius;
+        Rotation = rotation;
+        RadiusX = radiusX;
+        RadiusY = radiusY;
 
-        StartAngle = anglestart;
-        EndAngle = angleend;
+        StartAngle = startAngle;
+        EndAngle = endAngle;
 
-        Order = path;
-        Depth = segment;
+        Order = order;
+        Depth = depth;
     }
 
     // Factory:
@@ -53,37 +53,37 @@ internal sealed class EllipticArc : SheetElement
     }
     public override string ToString()
     {
-        List<Point2D2> polygon_points = new List<Point2D2>();
-        List<int> iss = new List<int>();
+        List<Point2D2> points = new List<Point2D2>();
+        List<int> indices = new List<int>();
 
-        CollectGeometry(ref polygon_points, ref iss, null);
+        CollectGeometry(ref points, ref indices, null);
 
         // "curve" string:
         StringBuilder curve = new StringBuilder();
-        for (int i = 0; i < polygon_points.Count; i += 2)
+        for (int i = 0; i < points.Count; i += 2)
         {
             curve.Append((
-                StringResolver.Decode(344110468) + polygon_points[i].X.ToString() + StringResolver.Decode(344073742) + polygon_points[i].Y.ToString()
-                + StringResolver.Decode(344073742) + polygon_points[i + 1].X.ToString() + StringResolver.Decode(344073742) + polygon_points[i + 1].Y.ToString()
+                StringResolver.Decode(344110468) + points[i].X.ToString() + StringResolver.Decode(344073742) + points[i].Y.ToString()
+                + StringResolver.Decode(344073742) + points[i + 1].X.ToString() + StringResolver.Decode(344073742) + points[i + 1].Y.ToString()
                 + StringResolver.Decode(344073742)));
         }
 
         return curve.ToString();
     }
-    public override void SetPoint(Point2D2 b)
+    public override void SetPoint(Point2D2 offset)
     {
-        Center += b;
+        Center += offset;
     }
-    public override void SetScale(double b)
+    public override void SetScale(double factor)
     {
-        Center *= b;
-        RadiusX *= b;
-        RadiusY *= b;
+        Center *= factor;
+        RadiusX *= factor;
+        RadiusY *= factor;
     }
-    public override void FillBounds(BoundingBox4 a)
+    public override void FillBounds(BoundingBox4 box)
     {
-        a.ExpandToInclude(PointAt(StartAngle));
-        a.ExpandToInclude(PointAt(EndAngle));
+        box.ExpandToInclude(PointAt(StartAngle));
+        box.ExpandToInclude(PointAt(EndAngle));
 
         double sweep = NormalizeAngle(EndAngle - StartAngle);
         if (EndAngle - StartAngle >= 6.283185307179586)
@@ -100,7 +100,7 @@ internal sealed class EllipticArc : SheetElement
             {
                 if (NormalizeAngle(angle - StartAngle) <= sweep)
                 {
-                    a.ExpandToInclude(PointAt(angle));
+                    box.ExpandToInclude(PointAt(angle));
                 }
             }
 
@@ -110,40 +110,40 @@ internal sealed class EllipticArc : SheetElement
         double extreme = Math.Atan(-RadiusY / RadiusX * Math.Tan(Rotation));
         if (NormalizeAngle(extreme - StartAngle) <= sweep)
         {
-            a.ExpandToInclude(PointAt(extreme));
+            box.ExpandToInclude(PointAt(extreme));
         }
 
         extreme += 3.141592653589793;
         if (NormalizeAngle(extreme - StartAngle) <= sweep)
         {
-            a.ExpandToInclude(PointAt(extreme));
+            box.ExpandToInclude(PointAt(extreme));
         }
 
         extreme = Math.Atan(RadiusY / RadiusX / Math.Tan(Rotation));
         if (NormalizeAngle(extreme - StartAngle) <= sweep)
         {
-            a.ExpandToInclude(PointAt(extreme));
+            box.ExpandToInclude(PointAt(extreme));
         }
 
         extreme += 3.141592653589793;
         if (NormalizeAngle(extreme - StartAngle) <= sweep)
         {
-            a.ExpandToInclude(PointAt(extreme));
+            box.ExpandToInclude(PointAt(extreme));
         }
     }
-    private Point2D2 PointAt(double a)
+    private Point2D2 PointAt(double angle)
     {
-        Point2D2 b = new Point2D2(RadiusX * Math.Cos(a), RadiusY * Math.Sin(a));
-        b.Rotate(Rotation);
+        Point2D2 point = new Point2D2(RadiusX * Math.Cos(angle), RadiusY * Math.Sin(angle));
+        point.Rotate(Rotation);
 
-        return b + Center;
+        return point + Center;
     }
-    private double NormalizeAngle(double a)   // Maps any angle into [0, 2 * pi).
+    private double NormalizeAngle(double angle)   // Maps any angle into [0, 2 * pi).
     {
-        a = a % 6.283185307179586;
-        return (a + 6.283185307179586) % 6.283185307179586;
+        angle = angle % 6.283185307179586;
+        return (angle + 6.283185307179586) % 6.283185307179586;
     }
-    public override XElement ToXml(bool a)
+    public override XElement ToXml(bool includeDepth)
     {
         return new XElement(StringResolver.Decode(344110383),
         new XAttribute(StringResolver.Decode(344067034), Center.ToString()),
@@ -153,76 +153,76 @@ internal sealed class EllipticArc : SheetElement
         new XAttribute(StringResolver.Decode(344110199), StartAngle.ToString(NumberFormats.InvariantCulture)),
         new XAttribute(StringResolver.Decode(344110177), EndAngle.ToString(NumberFormats.InvariantCulture)),
         new XAttribute(StringResolver.Decode(344110512), Order.ToString()),
-        a ? new XAttribute(StringResolver.Decode(344107640), Depth.ToString()) : null);
+        includeDepth ? new XAttribute(StringResolver.Decode(344107640), Depth.ToString()) : null);
     }
 
-    internal static EllipticArc FromXml(XElement a, int b)
+    internal static EllipticArc FromXml(XElement element, int depth)
     {
         // Order attribute is optional:
-        int f = 0;
-        if (a.Attribute(StringResolver.Decode(344110512)) != null) int.TryParse(a.Attribute(StringResolver.Decode(344110512)).Value, out f);
+        int order = 0;
+        if (element.Attribute(StringResolver.Decode(344110512)) != null) int.TryParse(element.Attribute(StringResolver.Decode(344110512)).Value, out order);
 
         // Return:
         return new EllipticArc(
-            Point2D2.Parse(a.Attribute(StringResolver.Decode(344067034)).Value),
-            double.Parse(a.Attribute(StringResolver.Decode(344110149)).Value, NumberFormats.InvariantCulture),
-            double.Parse(a.Attribute(StringResolver.Decode(344110121)).Value, NumberFormats.InvariantCulture),
-            double.Parse(a.Attribute(StringResolver.Decode(344110171)).Value, NumberFormats.InvariantCulture),
-            double.Parse(a.Attribute(StringResolver.Decode(344110199)).Value, NumberFormats.InvariantCulture),
-            double.Parse(a.Attribute(StringResolver.Decode(344110177)).Value, NumberFormats.InvariantCulture),
-            f,
-            b);
+            Point2D2.Parse(element.Attribute(StringResolver.Decode(344067034)).Value),
+            double.Parse(element.Attribute(StringResolver.Decode(344110149)).Value, NumberFormats.InvariantCulture),
+            double.Parse(element.Attribute(StringResolver.Decode(344110121)).Value, NumberFormats.InvariantCulture),
+            double.Parse(element.Attribute(StringResolver.Decode(344110171)).Value, NumberFormats.InvariantCulture),
+            double.Parse(element.Attribute(StringResolver.Decode(344110199)).Value, NumberFormats.InvariantCulture),
+            double.Parse(element.Attribute(StringResolver.Decode(344110177)).Value, NumberFormats.InvariantCulture),
+            order,
+            depth);
     }
 
-    public override void CollectGeometry(ref List<Point2D2> polygon_points, ref List<int> iss, BoundingBox4 MaxScale)
+    public override void CollectGeometry(ref List<Point2D2> points, ref List<int> indices, BoundingBox4 bounds)
     {
-        double a = EndAngle;
-        double aa = StartAngle;
+        double angle = EndAngle;
+        double limit = StartAngle;
 
-        a = 3.141592653589793 - a;
-        aa = 3.141592653589793 - aa;
+        angle = 3.141592653589793 - angle;
+        limit = 3.141592653589793 - limit;
 
-        if (a >= aa)
+        if (angle >= limit)
         {
-            aa = aa + 3.141592653589793 * 2.0;
+            limit = limit + 3.141592653589793 * 2.0;
         }
 
-        double a1 = Math.Cos(a) * RadiusX;
-        double a2 = Math.Sin(a) * RadiusY;
-        double a3 = Math.Cos(Rotation);
-        double a4 = Math.Sin(Rotation);
-        Point2D2 a5_1 = new Point2D2(-(a3 * a1 + a4 * a2), a3 * a2 - a4 * a1);
+        double x = Math.Cos(angle) * RadiusX;
+        double y = Math.Sin(angle) * RadiusY;
+        double cos = Math.Cos(Rotation);
+        double sin = Math.Sin(Rotation);
+        Point2D2 offset = new Point2D2(-(cos * x + sin * y), cos * y - sin * x);
 
-        double q = 0.15;
-        if (MaxScale != null)
+        double step = 0.15;
+        if (bounds != null)
         {
-            Point2D2 a_bb = MaxScale.Max - MaxScale.Min;
-            double a_b6 = Math.Max(a_bb.X, a_bb.Y);
+            Point2D2 size = bounds.Max - bounds.Min;
+            double extent = Math.Max(size.X, size.Y);
 
-            if (RadiusX > a_b6 * 0.02)
+            if (RadiusX > extent * 0.02)
             {
-                q = 0.05000000074505806;
+                step = 0.05000000074505806;
             }
-            else if (RadiusX < a_b6 * 0.001)
+            else if (RadiusX < extent * 0.001)
             {
-                q = 0.3f;
+                step = 0.3f;
             }
         }
 
-        while (a < aa)
+        while (angle < limit)
         {
-            iss.Add(Order);
-            iss.Add(Order);
-            polygon_points.Add(Center + a5_1);
-            a = a + q;
+            indices.Add(Order);
+            indices.Add(Order);
+            points.Add(Center + offset);
+            angle = angle + step;
 
-            if (a > aa) a = aa;
+            if (angle > limit) angle = limit;
 
-            a1 = Math.Cos(a) * RadiusX;
-            a2 = Math.Sin(a) * RadiusY;
-            a5_1 = new Point2D2(-(a3 * a1 + a4 * a2), a3 * a2 - a4 * a1);
+            x = Math.Cos(angle) * RadiusX;
+            y = Math.Sin(angle) * RadiusY;
+            offset = new Point2D2(-(cos * x + sin * y), cos * y - sin * x);
 
-            polygon_points.Add(Center + a5_1);
+            points.Add(Center + offset);
         }
     }
 }
