@@ -46,34 +46,34 @@ internal sealed partial class MapRegion : SheetElement
         this.IsClosed = isClosed;
         this.GroupId = groupId;
     }
-    public override void SetPoint(Point2D2 a)
+    public override void SetPoint(Point2D2 offset)
     {
         // translate all points
         for (int i = 0; i < Points.Count; i++)
         {
-            Points[i] += a;
+            Points[i] += offset;
         }
     }
-    public override void SetScale(double a)
+    public override void SetScale(double factor)
     {
         // scale all points
         for (int i = 0; i < Points.Count; i++)
         {
-            Points[i] *= a;
+            Points[i] *= factor;
         }
         // LineWidth follows the point scaling so the stored width stays in step with the geometry.
-        LineWidth *= a;
+        LineWidth *= factor;
     }
 
-    public override void FillBounds(BoundingBox4 a)
+    public override void FillBounds(BoundingBox4 box)
     {
         foreach (Point2D2 point in Points)
         {
-            a.ExpandToInclude(point);
+            box.ExpandToInclude(point);
         }
     }
 
-    public override void CollectGeometry(ref List<Point2D2> points, ref List<int> ids, BoundingBox4 a)
+    public override void CollectGeometry(ref List<Point2D2> points, ref List<int> ids, BoundingBox4 box)
     {
         // Only edge endpoints are collected, so a region with triangles but no edges adds nothing;
         // each point is tagged with this region's Order.
@@ -100,7 +100,7 @@ internal sealed partial class MapRegion : SheetElement
     }
 
     /// <summary>
-    /// Field layout: [1] order, [2] layer, [3] scale, [4] depth, [5] point count n, [6] number of
+    /// Field layout: [1] order, [2] layer, [3] line width, [4] depth, [5] point count n, [6] number of
     /// polygon fields, then 2n coordinates, then polygons, each a vertex count followed by that
     /// many point indices.
     /// </summary>
@@ -114,50 +114,50 @@ internal sealed partial class MapRegion : SheetElement
             region.Order = (int)((uint)region.Order | 0xFF000000U);
             region.Layer = (int)((uint)region.Layer | 0xFF000000U);
         }
-        int num = 5;
-        int num2 = 6;
-        int num3 = int.Parse(data[num]);
-        int num4 = int.Parse(data[num2]);
-        for (int i = 0; i < num3; i++)
+        int pointCountIndex = 5;
+        int fieldCountIndex = 6;
+        int pointCount = int.Parse(data[pointCountIndex]);
+        int fieldCount = int.Parse(data[fieldCountIndex]);
+        for (int i = 0; i < pointCount; i++)
         {
-            region.Points.Add(new Point2D2(double.Parse(data[num + 2 + i * 2], NumberFormats.InvariantCulture), double.Parse(data[num + 3 + i * 2], NumberFormats.InvariantCulture)));
+            region.Points.Add(new Point2D2(double.Parse(data[pointCountIndex + 2 + i * 2], NumberFormats.InvariantCulture), double.Parse(data[pointCountIndex + 3 + i * 2], NumberFormats.InvariantCulture)));
         }
-        int num5 = 0;
+        int fieldsRead = 0;
         // Polygon fields start after the count fields and the coordinates; with n = 3 they start
         // at 6 + 1 + 6 = 13.
-        int num6 = num2 + 1 + num3 * 2;
-        List<List<Point2D2>> list = new List<List<Point2D2>>();
-        list.Add(new List<Point2D2>());
-        // num4 counts fields, not polygons: every count and index read advances num5, so a
+        int polygonStart = fieldCountIndex + 1 + pointCount * 2;
+        List<List<Point2D2>> rings = new List<List<Point2D2>>();
+        rings.Add(new List<Point2D2>());
+        // fieldCount counts fields, not polygons: every count and index read advances fieldsRead, so a
         // triangle takes four fields.
-        while (num4 > num5)
+        while (fieldCount > fieldsRead)
         {
-            int num7 = int.Parse(data[num6 + num5++]);
+            int vertexCount = int.Parse(data[polygonStart + fieldsRead++]);
             // The sign of a vertex count is dropped; only its size decides how many indices
             // follow.
-            num7 = Math.Abs(num7);
-            if (num7 == 3)
+            vertexCount = Math.Abs(vertexCount);
+            if (vertexCount == 3)
             {
-                region.TriangleIndices.Add(int.Parse(data[num6 + num5++]));
-                region.TriangleIndices.Add(int.Parse(data[num6 + num5++]));
-                region.TriangleIndices.Add(int.Parse(data[num6 + num5++]));
+                region.TriangleIndices.Add(int.Parse(data[polygonStart + fieldsRead++]));
+                region.TriangleIndices.Add(int.Parse(data[polygonStart + fieldsRead++]));
+                region.TriangleIndices.Add(int.Parse(data[polygonStart + fieldsRead++]));
             }
             else
             {
                 // The single ring is reused for each polygon, so it must be cleared before
                 // filling.
-                list[0].Clear();
-                int[] array = new int[num7];
-                for (int j = 0; j < num7; j++)
+                rings[0].Clear();
+                int[] ringIndices = new int[vertexCount];
+                for (int j = 0; j < vertexCount; j++)
                 {
-                    array[j] = int.Parse(data[num6 + num5++]);
-                    list[0].Add(region.Points[array[j]]);
+                    ringIndices[j] = int.Parse(data[polygonStart + fieldsRead++]);
+                    rings[0].Add(region.Points[ringIndices[j]]);
                 }
-                foreach (int num8 in PointIndexer.ToIndices(list, default(ComparisonKind)))
+                foreach (int corner in PointIndexer.ToIndices(rings, default(ComparisonKind)))
                 {
                     // The triangulator returns positions within the ring, which are mapped back
-                    // through array to indices into Points.
-                    region.TriangleIndices.Add(array[num8]);
+                    // through ringIndices to indices into Points.
+                    region.TriangleIndices.Add(ringIndices[corner]);
                 }
             }
         }
