@@ -8,16 +8,16 @@ internal sealed class CubicBezier : SheetElement
 
     public double Weight;
 
-    public CubicBezier(Point2D2 A, Point2D2 B, Point2D2 C, Point2D2 D, int id, int w, double w_w)
+    public CubicBezier(Point2D2 A, Point2D2 B, Point2D2 C, Point2D2 D, int order, int depth, double weight)
     {
         ControlPoints = new Point2D2[4];
         ControlPoints[0] = A;
         ControlPoints[1] = B;
         ControlPoints[2] = C;
         ControlPoints[3] = D;
-        Order = id;
-        Depth = w;
-        Weight = w_w;
+        Order = order;
+        Depth = depth;
+        Weight = weight;
     }
 
     /// <summary>
@@ -29,25 +29,25 @@ internal sealed class CubicBezier : SheetElement
         return ControlPoints[0] * (1 - q) * (1 - q) * (1 - q) + ControlPoints[1] * 3 * (1 - q) * (1 - q) * q + ControlPoints[2] * 3 * (1 - q) * q * q + ControlPoints[3] * q * q * q;
     }
 
-    public override void SetPoint(Point2D2 v)
+    public override void SetPoint(Point2D2 offset)
     {
         for (int i = 0; i < 4; ++i)
         {
-            ControlPoints[i] += v;
+            ControlPoints[i] += offset;
         }
     }
 
     /// <summary>
     /// Scaling is about the origin. Weight is scaled too, so it stays in drawing units.
     /// </summary>
-    public override void SetScale(double f)
+    public override void SetScale(double factor)
     {
         for (int i = 0; i < 4; ++i)
         {
-            ControlPoints[i] *= f;
+            ControlPoints[i] *= factor;
         }
 
-        Weight *= f;
+        Weight *= factor;
     }
 
     /// <summary>
@@ -55,18 +55,18 @@ internal sealed class CubicBezier : SheetElement
     /// linear or the discriminant rounds to zero, two roots when it is positive, and none when it
     /// is negative.
     /// </summary>
-    List<double> q_S_function(double a, double b, double c)
+    List<double> SolveQuadratic(double a, double b, double c)
     {
-        double selection = Math.Abs(a);
-        if (b != 0 && (selection == 0 || Math.Abs(b) < selection)) selection = Math.Abs(b);
-        if (c != 0 && (selection == 0 || Math.Abs(c) < selection)) selection = Math.Abs(c);
+        double smallest = Math.Abs(a);
+        if (b != 0 && (smallest == 0 || Math.Abs(b) < smallest)) smallest = Math.Abs(b);
+        if (c != 0 && (smallest == 0 || Math.Abs(c) < smallest)) smallest = Math.Abs(c);
         // The coefficients are divided by the smallest nonzero magnitude so that the near-zero
         // cutoffs below are relative to each other. If all three are zero, for example when every
         // control point has the same X, this throws.
-        if (selection < 0.000000000000001) throw new Exception("Not detecting 2 points in a curve/all zero");
-        a /= selection; if (Math.Abs(a) < 0.0000000001) a = 0;
-        b /= selection; if (Math.Abs(b) < 0.0000000001) b = 0;
-        c /= selection; if (Math.Abs(c) < 0.0000000001) c = 0;
+        if (smallest < 0.000000000000001) throw new Exception("Not detecting 2 points in a curve/all zero");
+        a /= smallest; if (Math.Abs(a) < 0.0000000001) a = 0;
+        b /= smallest; if (Math.Abs(b) < 0.0000000001) b = 0;
+        c /= smallest; if (Math.Abs(c) < 0.0000000001) c = 0;
 
         List<double> ret = new List<double>();
 
@@ -101,20 +101,20 @@ internal sealed class CubicBezier : SheetElement
 
         // Only roots strictly inside (0,1) are used, because the two endpoints were already added
         // above.
-        foreach (double d in q_S_function(N3.X, N2.X, N1.X))
+        foreach (double d in SolveQuadratic(N3.X, N2.X, N1.X))
         {
             if (d > 0 && d < 1)
                 bounds.ExpandToInclude(PointAt(d));
         }
 
-        foreach (double d in q_S_function(N3.Y, N2.Y, N1.Y))
+        foreach (double d in SolveQuadratic(N3.Y, N2.Y, N1.Y))
         {
             if (d > 0 && d < 1)
                 bounds.ExpandToInclude(PointAt(d));
         }
     }
 
-    public override XElement ToXml(bool d)
+    public override XElement ToXml(bool includeDepth)
     {
         return new XElement(
             "BezierCurve",
@@ -124,11 +124,11 @@ internal sealed class CubicBezier : SheetElement
             new XAttribute("point_3", ControlPoints[3].ToString()),
             new XAttribute("color", Order.ToString()),
             new XAttribute("w_w", Weight),
-            d ? new XAttribute("weight", Depth.ToString()) : null
+            includeDepth ? new XAttribute("weight", Depth.ToString()) : null
         );
     }
 
-    public override void CollectGeometry(ref List<Point2D2> points, ref List<int> colors, BoundingBox4 p)
+    public override void CollectGeometry(ref List<Point2D2> points, ref List<int> colors, BoundingBox4 bounds)
     {
         // The step is 0.02, which gives 50 segments. The j < 1 - i/2 test absorbs floating-point
         // drift so that no 51st segment past t = 1 is emitted.
