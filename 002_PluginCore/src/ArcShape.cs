@@ -114,12 +114,12 @@ internal sealed class ArcShape : SheetElement
 			GroupId.HasValue ? new XAttribute(StringResolver.Decode(344066222), GroupId.Value) : null);
 	}
 
-	internal static ArcShape FromXml(XElement e, int lay)
+	internal static ArcShape FromXml(XElement e, int depth)
 	{
 		int order = 0;
 		if (e.Attribute(StringResolver.Decode(344110512)) != null)
 			int.TryParse(e.Attribute(StringResolver.Decode(344110512)).Value, out order);
-		ArcShape arc = new ArcShape(Point2D2.Parse(e.Attribute(StringResolver.Decode(344089669)).Value), Point2D2.Parse(e.Attribute(StringResolver.Decode(344089713)).Value), Point2D2.Parse(e.Attribute(StringResolver.Decode(344067034)).Value), order, lay);
+		ArcShape arc = new ArcShape(Point2D2.Parse(e.Attribute(StringResolver.Decode(344089669)).Value), Point2D2.Parse(e.Attribute(StringResolver.Decode(344089713)).Value), Point2D2.Parse(e.Attribute(StringResolver.Decode(344067034)).Value), order, depth);
 		if (e.Attribute(StringResolver.Decode(344066222)) != null)
 			arc.GroupId = uint.Parse(e.Attribute(StringResolver.Decode(344066222)).Value);
 		return arc;

@@ -361,7 +361,7 @@ public sealed partial class Glyph : SheetElement
         );
         }
 
-    internal static Glyph FromXml(XElement w, int id)
+    internal static Glyph FromXml(XElement w, int depth)
         {
         GlyphKind paralength = GlyphKind.baseline;
 
@@ -383,7 +383,7 @@ public sealed partial class Glyph : SheetElement
             int.TryParse(w.Attribute("_").Value, out vt);
             }
 
-        Glyph ret = new Glyph(Point2D2.Parse(w.Attribute("_").Value), float.Parse(w.Attribute("_").Value, NumberFormats.Invariant), float.Parse(w.Attribute("_").Value, NumberFormats.Invariant), paralength, vt, w.Attribute("_").Value, id, w.Attribute("_") != null ? w.Attribute("_").Value : string.Empty);
+        Glyph ret = new Glyph(Point2D2.Parse(w.Attribute("_").Value), float.Parse(w.Attribute("_").Value, NumberFormats.Invariant), float.Parse(w.Attribute("_").Value, NumberFormats.Invariant), paralength, vt, w.Attribute("_").Value, depth, w.Attribute("_") != null ? w.Attribute("_").Value : string.Empty);
 
         XAttribute attr = w.Attribute("_");
         if (attr != null)

@@ -130,7 +130,7 @@ internal sealed class LabelItem : SheetElement
     /// The order is always 0 here and the index is not used, so XML loading does not restore the
     /// order that FromStrings derives.
     /// </summary>
-    internal static LabelItem FromXml(XElement element, int index)
+    internal static LabelItem FromXml(XElement element, int depth)
     {
         string text = element.Attribute(StringResolver.Decode(344109439)).Value;
         // Each required attribute must exist; a missing one causes a NullReferenceException on

@@ -78,16 +78,16 @@ internal sealed class LineSegment2 : SheetElement
 		return new XElement(name, array);
 	}
 
-	internal static LineSegment2 FromXml(XElement e, int lay)
+	internal static LineSegment2 FromXml(XElement e, int depth)
 	{
-		int width = 0;
-		// A missing or unreadable order attribute leaves the width at 0 instead of failing.
+		int order = 0;
+		// A missing or unreadable order attribute leaves the order at 0 instead of failing.
 		if (e.Attribute((XName)StringResolver.Decode(344110512)) != null)
 		{
-			int.TryParse(e.Attribute((XName)StringResolver.Decode(344110512)).Value, out width);
+			int.TryParse(e.Attribute((XName)StringResolver.Decode(344110512)).Value, out order);
 		}
 		// Both point attributes are required; a missing one throws a NullReferenceException.
-		LineSegment2 segment = new LineSegment2(Point2D2.Parse(e.Attribute((XName)StringResolver.Decode(344089669)).Value), Point2D2.Parse(e.Attribute((XName)StringResolver.Decode(344089713)).Value), width, lay);
+		LineSegment2 segment = new LineSegment2(Point2D2.Parse(e.Attribute((XName)StringResolver.Decode(344089669)).Value), Point2D2.Parse(e.Attribute((XName)StringResolver.Decode(344089713)).Value), order, depth);
 		if (e.Attribute((XName)StringResolver.Decode(344066222)) != null)
 		{
 			segment.GroupId = uint.Parse(e.Attribute((XName)StringResolver.Decode(344066222)).Value);

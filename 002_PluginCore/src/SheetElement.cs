@@ -43,21 +43,21 @@ public abstract class SheetElement
     /// Maps an XML element name to its element type; unknown names and non-element nodes give null,
     /// so callers must skip nulls.
     /// </summary>
-    public static SheetElement ParseElement(XElement el, int ImageCacheCapacity)
+    public static SheetElement ParseElement(XElement el, int depth)
     {
         if (el.NodeType != System.Xml.XmlNodeType.Element) return null;
         var nameStr = el.Name.LocalName;
-        if (nameStr == StringResolver.Decode(344110369)) return ArcShape.FromXml(el, ImageCacheCapacity);
-        if (nameStr == StringResolver.Decode(344110383)) return EllipticArc.FromXml(el, ImageCacheCapacity);
+        if (nameStr == StringResolver.Decode(344110369)) return ArcShape.FromXml(el, depth);
+        if (nameStr == StringResolver.Decode(344110383)) return EllipticArc.FromXml(el, depth);
         if (nameStr == StringResolver.Decode(344110429)) return PointShape.FromXml(el);
-        if (nameStr == StringResolver.Decode(344089688)) return LineSegment2.FromXml(el, ImageCacheCapacity);
+        if (nameStr == StringResolver.Decode(344089688)) return LineSegment2.FromXml(el, depth);
         if (nameStr == StringResolver.Decode(344110414)) return LineSegment.FromXml(el);
-        if (nameStr == StringResolver.Decode(344110456)) return NodeGroup.FromXml(el, ImageCacheCapacity);
-        if (nameStr == StringResolver.Decode(344088258)) return Glyph.FromXml(el, ImageCacheCapacity);
-        if (nameStr == StringResolver.Decode(344110441)) return LabelItem.FromXml(el, ImageCacheCapacity);
-        if (nameStr == StringResolver.Decode(344108681)) return MapRegion.FromXml(el, ImageCacheCapacity);
+        if (nameStr == StringResolver.Decode(344110456)) return NodeGroup.FromXml(el, depth);
+        if (nameStr == StringResolver.Decode(344088258)) return Glyph.FromXml(el, depth);
+        if (nameStr == StringResolver.Decode(344110441)) return LabelItem.FromXml(el, depth);
+        if (nameStr == StringResolver.Decode(344108681)) return MapRegion.FromXml(el, depth);
         if (nameStr == StringResolver.Decode(344110630)) return FileAttachment.FromXml(el);
-        if (nameStr == StringResolver.Decode(344110486)) return CubicBezier.FromXml(el, ImageCacheCapacity);
+        if (nameStr == StringResolver.Decode(344110486)) return CubicBezier.FromXml(el, depth);
 
         return null;
     }
