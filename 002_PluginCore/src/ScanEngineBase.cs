@@ -52,52 +52,52 @@ public abstract class ScanEngineBase
     /// <summary>
     /// The success flag and the resulting messages are both ignored here.
     /// </summary>
-    public void ScanEntries(List<KeyValuePair<Glyph, int>> amds, Dictionary<string, FileAttachment> byteImages, DrawingLoader.filetypes filetype, bool success)
+    public void ScanEntries(List<KeyValuePair<Glyph, int>> glyphs, Dictionary<string, FileAttachment> byteImages, DrawingLoader.filetypes filetype, bool success)
     {
-        this.ScanDocuments(amds, byteImages, filetype, out string exceptionMessages);
+        this.ScanDocuments(glyphs, byteImages, filetype, out string exceptionMessages);
     }
 
     /// <summary>
     /// First pass gathers byte data only for visible, unlocked glyphs with non-empty data; the
     /// second pass resolves every glyph with a non-empty label, hidden ones included.
     /// </summary>
-    public void ScanDocuments(List<KeyValuePair<Glyph, int>> amds, Dictionary<string, FileAttachment> byteImages, DrawingLoader.filetypes filetype, out string exceptionMessages)
+    public void ScanDocuments(List<KeyValuePair<Glyph, int>> glyphs, Dictionary<string, FileAttachment> byteImages, DrawingLoader.filetypes filetype, out string exceptionMessages)
     {
         exceptionMessages = string.Empty;
 
         Dictionary<string, byte[]> bytes = new Dictionary<string, byte[]>();
 
-        foreach (KeyValuePair<Glyph, int> kvp in amds)
+        foreach (KeyValuePair<Glyph, int> kvp in glyphs)
         {
-            Glyph amd = kvp.Key;
+            Glyph glyph = kvp.Key;
 
-            if (amd.IsHidden)
+            if (glyph.IsHidden)
             {
                 continue;
             }
 
-            if (!amd.IsLocked && byteImages.TryGetValue(amd.Note, out FileAttachment ndb))
+            if (!glyph.IsLocked && byteImages.TryGetValue(glyph.Note, out FileAttachment attachment))
             {
-                if (ndb.Data != null && ndb.Data.Length > 0)
+                if (attachment.Data != null && attachment.Data.Length > 0)
                 {
-                    bytes[amd.Note] = ndb.Data;
+                    bytes[glyph.Note] = attachment.Data;
                 }
             }
         }
 
-        foreach (KeyValuePair<Glyph, int> kvp in amds)
+        foreach (KeyValuePair<Glyph, int> kvp in glyphs)
         {
-            Glyph amd = kvp.Key;
+            Glyph glyph = kvp.Key;
 
             // A null label passes this check and reaches BuildStyleKey.
-            if (amd.Label == string.Empty)
+            if (glyph.Label == string.Empty)
             {
                 continue;
             }
 
-            string dsk = GlyphBatcher.BuildStyleKey(amd);
+            string styleKey = GlyphBatcher.BuildStyleKey(glyph);
 
-            string underlay = amd.Note ?? string.Empty;
+            string underlay = glyph.Note ?? string.Empty;
 
             if (filetype == DrawingLoader.filetypes.pdf)
             {
@@ -107,30 +107,30 @@ public abstract class ScanEngineBase
                 underlay = underlay.Length >= 7 && underlay.Substring(0, 7) == StringResolver.Decode(344108272) ? underlay.Substring(7) : underlay;
             }
 
-            if (byteImages.TryGetValue(underlay, out FileAttachment ndb) == false)
+            if (byteImages.TryGetValue(underlay, out FileAttachment attachment) == false)
             {
-                SetViewpointOnly(amd);
+                SetViewpointOnly(glyph);
                 continue;
             }
 
             // On failure the first non-empty message is kept, and later ones do not overwrite it.
-            if (!this.GetJpgImage(dsk, underlay, bytes, ndb, amd, out string exceptionMessage, filetype))
+            if (!this.GetJpgImage(styleKey, underlay, bytes, attachment, glyph, out string exceptionMessage, filetype))
             {
                 exceptionMessages = exceptionMessages == string.Empty ? exceptionMessage : exceptionMessages;
                 if (filetype == DrawingLoader.filetypes.pdf)
                 {
                     // The prefix is added back to the note before the style key is rebuilt, so the
                     // fallback is cached under a key that differs from the byte-image key.
-                    amd.Note = StringResolver.Decode(344108272) + underlay;
-                    dsk = GlyphBatcher.BuildStyleKey(amd);
+                    glyph.Note = StringResolver.Decode(344108272) + underlay;
+                    styleKey = GlyphBatcher.BuildStyleKey(glyph);
                     underlay = this.DetermineUnderlay(underlay);
                 }
                 // When both the byte image and the fallback fail, the glyph is reduced to a
                 // label-only entry.
-                if (!this.GetPdfPaths(dsk, underlay, amd, out string message, filetype))
+                if (!this.GetPdfPaths(styleKey, underlay, glyph, out string message, filetype))
                 {
                     exceptionMessages = exceptionMessages == string.Empty ? message : exceptionMessages;
-                    SetViewpointOnly(amd);
+                    SetViewpointOnly(glyph);
                 }
             }
         }
@@ -140,59 +140,59 @@ public abstract class ScanEngineBase
     /// A cached null in LoadedSignatures means an earlier load failed; it returns false without
     /// retrying, so only the fallback path runs for that key.
     /// </summary>
-    private bool GetJpgImage(string key, string underlay, Dictionary<string, byte[]> byteImages, FileAttachment ncdb, Glyph amd, out string exceptionMessage, DrawingLoader.filetypes filetype)
+    private bool GetJpgImage(string key, string underlay, Dictionary<string, byte[]> byteImages, FileAttachment attachment, Glyph glyph, out string exceptionMessage, DrawingLoader.filetypes filetype)
     {
         exceptionMessage = string.Empty;
 
-        if (LoadedSignatures.TryGetValue(key, out IIndexedTable njp))
+        if (LoadedSignatures.TryGetValue(key, out IIndexedTable table))
         {
-            if (njp != null && njp.TryResolve(amd, out exceptionMessage))
+            if (table != null && table.TryResolve(glyph, out exceptionMessage))
             {
                 // An existing ResultCache entry and its alert flag are never replaced on a cache
                 // hit.
                 if (!ResultCache.ContainsKey(key))
                 {
-                    ResultCache[key] = njp;
-                    ResultIsAlert[key] = amd.IsGrouped;
+                    ResultCache[key] = table;
+                    ResultIsAlert[key] = glyph.IsGrouped;
                 }
                 return true;
             }
         }
         else
         {
-            FontFlags gnr = FontFlags.None;
+            FontFlags flags = FontFlags.None;
 
             // Locked and hidden flags apply only when this attachment's bytes equal the first-pass
             // bytes for the same underlay; since the first pass skips locked glyphs, that match
             // comes only from another glyph sharing the underlay.
-            if (byteImages.TryGetValue(underlay, out byte[] bFound) && ncdb.Data.SequenceEqual(bFound))
+            if (byteImages.TryGetValue(underlay, out byte[] bFound) && attachment.Data.SequenceEqual(bFound))
             {
-                if (amd.IsLocked)
+                if (glyph.IsLocked)
                 {
-                    gnr = gnr | FontFlags.Locked;
+                    flags = flags | FontFlags.Locked;
                 }
-                if (amd.IsHidden)
+                if (glyph.IsHidden)
                 {
-                    gnr = gnr | FontFlags.Hidden;
+                    flags = flags | FontFlags.Hidden;
                 }
             }
 
             // PDF always carries the glyph's own lock and hidden state when the byte match set
             // none.
-            if (filetype == DrawingLoader.filetypes.pdf && gnr == FontFlags.None)
+            if (filetype == DrawingLoader.filetypes.pdf && flags == FontFlags.None)
             {
-                if (amd.IsLocked)
+                if (glyph.IsLocked)
                 {
-                    gnr = gnr | FontFlags.Locked;
+                    flags = flags | FontFlags.Locked;
                 }
-                if (amd.IsHidden)
+                if (glyph.IsHidden)
                 {
-                    gnr = gnr | FontFlags.Hidden;
+                    flags = flags | FontFlags.Hidden;
                 }
             }
-            if (AddJpgImage(amd, key, ncdb.Data, gnr, out exceptionMessage))
+            if (AddJpgImage(glyph, key, attachment.Data, flags, out exceptionMessage))
             {
-                if (gnr != FontFlags.None)
+                if (flags != FontFlags.None)
                 {
                     FlaggedNames.Add(key);
                 }
@@ -215,22 +215,22 @@ public abstract class ScanEngineBase
     /// reuse it and skip LoadSignature. Exceptions are logged and rethrown, which aborts the whole
     /// scan.
     /// </summary>
-    private bool AddJpgImage(Glyph amd, string key, byte[] byteImages, FontFlags zk, out string exceptionMessage)
+    private bool AddJpgImage(Glyph glyph, string key, byte[] byteImages, FontFlags flags, out string exceptionMessage)
     {
         exceptionMessage = string.Empty;
 
         try
         {
-            IIndexedTable njp = LoadSignature(byteImages, zk);
-            if (njp != null)
+            IIndexedTable table = LoadSignature(byteImages, flags);
+            if (table != null)
             {
-                LoadedSignatures[key] = njp;
+                LoadedSignatures[key] = table;
 
-                if (njp.TryResolve(amd, out exceptionMessage))
+                if (table.TryResolve(glyph, out exceptionMessage))
                 {
-                    ResultCache[key] = njp;
+                    ResultCache[key] = table;
 
-                    ResultIsAlert[key] = amd.IsGrouped;
+                    ResultIsAlert[key] = glyph.IsGrouped;
 
                     return true;
                 }
@@ -245,20 +245,20 @@ public abstract class ScanEngineBase
         return false;
     }
 
-    private bool GetPdfPaths(string key, string underlay, Glyph amd, out string exceptionMessage, DrawingLoader.filetypes filetype)
+    private bool GetPdfPaths(string key, string underlay, Glyph glyph, out string exceptionMessage, DrawingLoader.filetypes filetype)
     {
         exceptionMessage = string.Empty;
 
-        if (FallbackSignatures.TryGetValue(key, out IIndexedTable npn))
+        if (FallbackSignatures.TryGetValue(key, out IIndexedTable table))
         {
             // A fallback result is never marked as an alert, so IsGrouped is cleared before
             // resolving.
-            amd.IsGrouped = false;
-            if (npn != null && npn.TryResolve(amd, out exceptionMessage))
+            glyph.IsGrouped = false;
+            if (table != null && table.TryResolve(glyph, out exceptionMessage))
             {
                 if (!ResultCache.ContainsKey(key))
                 {
-                    ResultCache[key] = npn;
+                    ResultCache[key] = table;
                     ResultIsAlert[key] = false;
                 }
                 return true;
@@ -266,7 +266,7 @@ public abstract class ScanEngineBase
         }
         else
         {
-            if (AddPngImage(amd, key, underlay, amd.IsLocked, amd.IsHidden))
+            if (AddPngImage(glyph, key, underlay, glyph.IsLocked, glyph.IsHidden))
             {
                 return true;
             }
@@ -282,18 +282,18 @@ public abstract class ScanEngineBase
     /// Tables created here are cached before TryResolve; "throw ex" resets the stack trace of the
     /// rethrown exception.
     /// </summary>
-    private bool AddPngImage(Glyph amd, string key, string path, bool isLocked, bool isHidden)
+    private bool AddPngImage(Glyph glyph, string key, string path, bool isLocked, bool isHidden)
     {
-        IIndexedTable njp;
+        IIndexedTable table;
         try
         {
-            amd.IsGrouped = false;
-            if ((njp = this.CreateSignature(path, isLocked, isHidden)) != null)
+            glyph.IsGrouped = false;
+            if ((table = this.CreateSignature(path, isLocked, isHidden)) != null)
             {
-                this.FallbackSignatures[key] = njp;
-                if (njp.TryResolve(amd, out string s))
+                this.FallbackSignatures[key] = table;
+                if (table.TryResolve(glyph, out string s))
                 {
-                    ResultCache[key] = njp;
+                    ResultCache[key] = table;
                     ResultIsAlert[key] = false;
                     return true;
                 }
@@ -355,40 +355,40 @@ public abstract class ScanEngineBase
     /// Replaces the note with a fixed value and removes every control character except '\n' from
     /// the label, walking backwards so removals do not shift indices still to be checked.
     /// </summary>
-    private void SetViewpointOnly(Glyph amd)
+    private void SetViewpointOnly(Glyph glyph)
     {
-        amd.Note = StringResolver.Decode(344106016);
+        glyph.Note = StringResolver.Decode(344106016);
 
-        string key = GlyphBatcher.BuildStyleKey(amd);
+        string key = GlyphBatcher.BuildStyleKey(glyph);
 
         int i;
 
         // The key is built before the label is cleaned and depends on the new note.
-        for (i = amd.Label.Length - 1; i > -1; i--)
+        for (i = glyph.Label.Length - 1; i > -1; i--)
         {
-            if (char.IsControl(amd.Label[i]))
+            if (char.IsControl(glyph.Label[i]))
             {
-                char c = amd.Label[i];
+                char c = glyph.Label[i];
                 if (!c.Equals('\n'))
                 {
-                    amd.Label = amd.Label.Remove(i, 1);
+                    glyph.Label = glyph.Label.Remove(i, 1);
                 }
             }
         }
 
         // A label left empty gets no table.
-        if (amd.Label.Length <= 0)
+        if (glyph.Label.Length <= 0)
         {
             return;
         }
 
-        if (FallbackSignatures.TryGetValue(key, out IIndexedTable npn) == false)
+        if (FallbackSignatures.TryGetValue(key, out IIndexedTable table) == false)
         {
-            npn = this.CreateSignature(StringResolver.Decode(344106016), amd.IsLocked, amd.IsHidden);
+            table = this.CreateSignature(StringResolver.Decode(344106016), glyph.IsLocked, glyph.IsHidden);
 
-            this.ResultCache[key] = npn;
+            this.ResultCache[key] = table;
 
-            this.FallbackSignatures[key] = npn;
+            this.FallbackSignatures[key] = table;
 
             this.ResultIsAlert[key] = false;
         }
