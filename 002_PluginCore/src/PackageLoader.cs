@@ -202,19 +202,19 @@ internal sealed partial class PackageLoader : DrawingLoader
     /// </summary>
     /// <param name="profile">The profile name.</param>
     private static ResourceKind GetResourceKind(string profile) {
-        string inxpath = profile.ToLower();
-        if (inxpath == StringResolver.Decode(344107755)) return ResourceKind.Catalog;
-        if (inxpath == StringResolver.Decode(344107270)) return ResourceKind.Metadata;
-        if (inxpath == StringResolver.Decode(344107298)) return ResourceKind.Geometry;
-        if (inxpath == StringResolver.Decode(344107358)) return ResourceKind.Geometry;
-        if (inxpath == StringResolver.Decode(344107383)) return ResourceKind.Settings;
-        if (inxpath == StringResolver.Decode(344107373)) return ResourceKind.Images;
-        if (inxpath == StringResolver.Decode(344107420)) return ResourceKind.Sections;
-        if (inxpath == StringResolver.Decode(344107444)) return ResourceKind.Links;
-        if (inxpath == StringResolver.Decode(344107428)) return ResourceKind.Layers;
-        if (inxpath == StringResolver.Decode(344107456)) return ResourceKind.Views;
-        if (inxpath == StringResolver.Decode(344107519)) return ResourceKind.Thumbnails;
-        if (inxpath == StringResolver.Decode(344107028)) return ResourceKind.Styles;
+        string name = profile.ToLower();
+        if (name == StringResolver.Decode(344107755)) return ResourceKind.Catalog;
+        if (name == StringResolver.Decode(344107270)) return ResourceKind.Metadata;
+        if (name == StringResolver.Decode(344107298)) return ResourceKind.Geometry;
+        if (name == StringResolver.Decode(344107358)) return ResourceKind.Geometry;
+        if (name == StringResolver.Decode(344107383)) return ResourceKind.Settings;
+        if (name == StringResolver.Decode(344107373)) return ResourceKind.Images;
+        if (name == StringResolver.Decode(344107420)) return ResourceKind.Sections;
+        if (name == StringResolver.Decode(344107444)) return ResourceKind.Links;
+        if (name == StringResolver.Decode(344107428)) return ResourceKind.Layers;
+        if (name == StringResolver.Decode(344107456)) return ResourceKind.Views;
+        if (name == StringResolver.Decode(344107519)) return ResourceKind.Thumbnails;
+        if (name == StringResolver.Decode(344107028)) return ResourceKind.Styles;
         return ResourceKind.Unknown;
         }
     /// <summary>
@@ -226,33 +226,33 @@ internal sealed partial class PackageLoader : DrawingLoader
     /// <param name="engine">The scan engine passed on to the geometry parser.</param>
     /// <returns>The elements of the package.</returns>
     private static List<SheetElement> ReadPackage(string folder, out List<DrawingLoader.PageLink> links, Dictionary<string, string[]> options, ScanEngineBase engine) {
-        System.Xml.XmlTextReader xmli;
+        System.Xml.XmlTextReader reader;
         List<SheetElement> elements = new List<SheetElement>();
 
-        string docm = System.IO.Path.Combine(folder, "document.xml");
-        if (!System.IO.File.Exists(docm))
+        string documentPath = System.IO.Path.Combine(folder, "document.xml");
+        if (!System.IO.File.Exists(documentPath))
         {
-            System.Xml.XmlTextReader thr = new System.Xml.XmlTextReader(System.IO.Path.Combine(folder,
+            System.Xml.XmlTextReader indexReader = new System.Xml.XmlTextReader(System.IO.Path.Combine(folder,
                 "Documents/index.xml")) { DtdProcessing = System.Xml.DtdProcessing.Ignore };
-            xmli = thr;
+            reader = indexReader;
 
             //get versioned project name                
-            xmli.ReadToFollowing("projectversion");                
-            xmli.MoveToAttribute("lid");
-            string f1 = System.IO.Path.Combine(folder, xmli.Value.Trim(new char[] { '/', '\\' }));
-            xmli.Close();
+            reader.ReadToFollowing("projectversion");                
+            reader.MoveToAttribute("lid");
+            string versionPath = System.IO.Path.Combine(folder, reader.Value.Trim(new char[] { '/', '\\' }));
+            reader.Close();
 
             //get versioned path                    
-            System.Xml.XmlTextReader thi =
-                new System.Xml.XmlTextReader(f1) { DtdProcessing = System.Xml.DtdProcessing.Ignore };
-            xmli = thi;
-            xmli.ReadToFollowing("model");
-            xmli.MoveToAttribute("docroot"); //get base path       
-            string f2 = System.IO.Path.Combine(folder, xmli.Value.Trim(new char[] { '/', '\\' }));
-            xmli.Close();
+            System.Xml.XmlTextReader versionReader =
+                new System.Xml.XmlTextReader(versionPath) { DtdProcessing = System.Xml.DtdProcessing.Ignore };
+            reader = versionReader;
+            reader.ReadToFollowing("model");
+            reader.MoveToAttribute("docroot"); //get base path       
+            string rootPath = System.IO.Path.Combine(folder, reader.Value.Trim(new char[] { '/', '\\' }));
+            reader.Close();
 
             //Old versions support
-            List<SheetElement> result = ReadGeometry(f2, new DrawingMetadata(),
+            List<SheetElement> result = ReadGeometry(rootPath, new DrawingMetadata(),
                 null, null, null, engine, options, folder);
             links = new List<DrawingLoader.PageLink>(1);
             links.Add(new DrawingLoader.PageLink());
@@ -261,28 +261,28 @@ internal sealed partial class PackageLoader : DrawingLoader
             links[0].Destination = System.IO.Path.GetFileName(folder);
             return result;
         }
-        xmli = new System.Xml.XmlTextReader(docm)
+        reader = new System.Xml.XmlTextReader(documentPath)
             {DtdProcessing = System.Xml.DtdProcessing.Ignore}; //new version of document xml document structure
-        xmli.ReadToFollowing("Document");
-        xmli.MoveToAttribute("href");
-        string f;
+        reader.ReadToFollowing("Document");
+        reader.MoveToAttribute("href");
+        string modelHref;
         //The result of reading href from document.xml can return pathes where is backslah at first character; Need to be removed, otherwice combining
         //folder with href would skip the current folder from the path!
-        var href = xmli.Value.Replace('/', '\\');
+        var href = reader.Value.Replace('/', '\\');
         if (href[0]=='\\')
-            f = href.Substring(1);
+            modelHref = href.Substring(1);
         else
-            f = href;
-                xmli.Close(); //close first info document
-        string dox = System.IO.Path.Combine(folder, f);
-        System.Xml.XmlTextReader dox2 =
-            new System.Xml.XmlTextReader(dox) { DtdProcessing = System.Xml.DtdProcessing.Ignore };
-        System.Xml.Linq.XDocument doc = System.Xml.Linq.XDocument.Load(dox);
-        dox2.Close();
-        string matlib = null;
-        SectionDocument lightsets = null;
-        DrawingMetadata geobob = new DrawingMetadata();
-        Catalog getSource = null;
+            modelHref = href;
+                reader.Close(); //close first info document
+        string modelPath = System.IO.Path.Combine(folder, modelHref);
+        System.Xml.XmlTextReader modelReader =
+            new System.Xml.XmlTextReader(modelPath) { DtdProcessing = System.Xml.DtdProcessing.Ignore };
+        System.Xml.Linq.XDocument doc = System.Xml.Linq.XDocument.Load(modelPath);
+        modelReader.Close();
+        string geometryPath = null;
+        SectionDocument sections = null;
+        DrawingMetadata metadata = new DrawingMetadata();
+        Catalog catalog = null;
         Dictionary<string, ImageEntry> images = new Dictionary<string, ImageEntry>();
         System.Xml.Linq.XNamespace ns = doc.Root.Name.Namespace;
         foreach (System.Xml.Linq.XElement el in
@@ -292,33 +292,33 @@ internal sealed partial class PackageLoader : DrawingLoader
             .Descendants(ns + "technique")
             .FirstOrDefault()
             .Descendants()) {                
-            ResourceKind reft = GetResourceKind(el.Attribute("profile").Value);
-            string fel = System.IO.Path.Combine(folder,
+            ResourceKind kind = GetResourceKind(el.Attribute("profile").Value);
+            string resourcePath = System.IO.Path.Combine(folder,
                 el.Attribute("href").Value.Replace('/', '\\')
                 .Substring(1));
-            switch (reft) {
+            switch (kind) {
                 case ResourceKind.Metadata: {
-                        ReadMetadata(fel, geobob);
+                        ReadMetadata(resourcePath, metadata);
                     }
                     break;
                 case ResourceKind.Sections: {
-                        lightsets = ReadSections(fel);
+                        sections = ReadSections(resourcePath);
                     }
                     break;
                 case ResourceKind.Geometry: {
-                        matlib = fel;
+                        geometryPath = resourcePath;
                     }
                     break;
                 case ResourceKind.Catalog: {
-                        getSource = ReadCatalog(fel);
+                        catalog = ReadCatalog(resourcePath);
                     }
                     break;
                 case ResourceKind.Settings: {
-                        ReadSettings(fel, geobob);
+                        ReadSettings(resourcePath, metadata);
                     }
                     break;
                 case ResourceKind.Images: {
-                        foreach (KeyValuePair<string, ImageEntry> img in ReadImages(fel, folder, geobob)) {
+                        foreach (KeyValuePair<string, ImageEntry> img in ReadImages(resourcePath, folder, metadata)) {
                             images.Add(img.Key,
                                 img.Value); //currnetly load all image (also not used) in import definition
                         }
@@ -327,18 +327,18 @@ internal sealed partial class PackageLoader : DrawingLoader
             }
         }
         //create elements from images
-        foreach (ImageEntry good in images.Values) {
-            elements.Add(new FileAttachment(good.Path, good.Bytes) { Extra = good.Name });
+        foreach (ImageEntry image in images.Values) {
+            elements.Add(new FileAttachment(image.Path, image.Bytes) { Extra = image.Name });
         }
-        if (matlib != null) {
-            elements.AddRange(ReadGeometry(matlib, geobob,
-                lightsets, getSource, images, engine, options, folder));
+        if (geometryPath != null) {
+            elements.AddRange(ReadGeometry(geometryPath, metadata,
+                sections, catalog, images, engine, options, folder));
         }
         links = new List<DrawingLoader.PageLink>(1);
         links.Add(new DrawingLoader.PageLink());
         links[0].PageIndex = 0;
         links[0].IsEnabled = false;
-        links[0].Destination = geobob.Name;
+        links[0].Destination = metadata.Name;
         return elements;
     }
 
@@ -350,15 +350,15 @@ internal sealed partial class PackageLoader : DrawingLoader
     private static Catalog ReadCatalog(string path) {
         Catalog ret = new Catalog();
         System.Xml.Linq.XDocument doc = System.Xml.Linq.XDocument.Load(path);
-        foreach (XElement astnode in StripNamespaces(doc.Root).Elements("asset")) {
-            Catalog.CatalogEntry thimage = new Catalog.CatalogEntry();
-            ret.Items[(from attr in astnode.Attributes()
+        foreach (XElement asset in StripNamespaces(doc.Root).Elements("asset")) {
+            Catalog.CatalogEntry entry = new Catalog.CatalogEntry();
+            ret.Items[(from attr in asset.Attributes()
                      where (attr.Name.LocalName == "nodeid")
-                     select attr).FirstOrDefault().Value] = thimage;
-            thimage.SourcePath =
+                     select attr).FirstOrDefault().Value] = entry;
+            entry.SourcePath =
                 Path.Combine(Path.GetDirectoryName(path),
-                    astnode.Attribute("path").Value);
-            thimage.Key = astnode.Attribute("type").Value;
+                    asset.Attribute("path").Value);
+            entry.Key = asset.Attribute("type").Value;
         }
         return ret;
     }
@@ -369,14 +369,14 @@ internal sealed partial class PackageLoader : DrawingLoader
     /// <param name="metadata">The metadata to update.</param>
     private static void ReadSettings(string path, DrawingMetadata metadata) {
         if (System.IO.File.Exists(path)) {
-            string[] li = System.IO.File.ReadAllLines(path);
-            foreach (string row in li) {
-                int smpos = row.IndexOf('=');
-                if (smpos <= 0)
+            string[] lines = System.IO.File.ReadAllLines(path);
+            foreach (string row in lines) {
+                int separator = row.IndexOf('=');
+                if (separator <= 0)
                     continue;
-                string id = row.Substring(0, smpos);
-                string val = row.Substring(smpos + 1);
-                switch (id) {
+                string key = row.Substring(0, separator);
+                string val = row.Substring(separator + 1);
+                switch (key) {
                     case "unit": {
                             metadata.Name = val;
                         }
