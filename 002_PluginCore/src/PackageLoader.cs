@@ -429,67 +429,67 @@ internal sealed partial class PackageLoader : DrawingLoader
     private static Dictionary<string, ImageEntry> ReadImages(string path, string folder, DrawingMetadata metadata) {
         System.Xml.Linq.XElement el;
         string name;
-        string hid;
+        string originalPath;
         Dictionary<string, ImageEntry> images = new Dictionary<string, ImageEntry>();
         System.Xml.Linq.XDocument doc = LoadWithNamespaces(path, new[] { "ext" });
-        foreach (System.Xml.Linq.XElement matrix in StripNamespaces(doc.Root).Element("ext_resources").Elements("image")) {
+        foreach (System.Xml.Linq.XElement imageElement in StripNamespaces(doc.Root).Element("ext_resources").Elements("image")) {
             name = String.Empty;
-            if (matrix.Attribute("display_name") != null) {
-                name = matrix.Attribute("display_name").Value;
+            if (imageElement.Attribute("display_name") != null) {
+                name = imageElement.Attribute("display_name").Value;
             }
-            else if (matrix.Attribute("href") != null) {
-                name = Path.GetFileName(matrix.Attribute("href").Value);
+            else if (imageElement.Attribute("href") != null) {
+                name = Path.GetFileName(imageElement.Attribute("href").Value);
             }
             else {
                 continue;
             }
-            hid = name;
-            if (matrix.Attribute("original_file_path") != null) {
-                hid = matrix.Attribute("original_file_path").Value;
+            originalPath = name;
+            if (imageElement.Attribute("original_file_path") != null) {
+                originalPath = imageElement.Attribute("original_file_path").Value;
             }
-            else if (matrix.Attribute("original_href") != null) {
-                hid = matrix.Attribute("original_href").Value;
+            else if (imageElement.Attribute("original_href") != null) {
+                originalPath = imageElement.Attribute("original_href").Value;
             }
 
-            string dmkep = matrix.Attribute("href").Value;
-            string imagePath = Path.Combine(folder, dmkep.Substring(1));
+            string href = imageElement.Attribute("href").Value;
+            string imagePath = Path.Combine(folder, href.Substring(1));
             if (!IsInsideFolder(imagePath, folder))
                 continue;
             byte[] arr = System.IO.File.ReadAllBytes(imagePath);
             #region PlainShit                
-            if (Path.GetExtension(matrix.Attribute("href").Value) == ".plainShit") {
+            if (Path.GetExtension(imageElement.Attribute("href").Value) == ".plainShit") {
                 string id = string.Empty;
-                if (matrix.Attribute("href") != null) {
-                    id = Path.GetFileNameWithoutExtension(matrix.Attribute("href").Value);
+                if (imageElement.Attribute("href") != null) {
+                    id = Path.GetFileNameWithoutExtension(imageElement.Attribute("href").Value);
                 }
-                Guid id12 = new Guid(id);
-                string hstr = id12.ToString("N");
-                byte[] abyte = new byte[16];
-                for (int rp = 0; rp < abyte.Length; rp++) {
-                    abyte[rp] = Convert.ToByte(hstr.Substring(rp * 2, 2), 16);
+                Guid guid = new Guid(id);
+                string hex = guid.ToString("N");
+                byte[] keyBytes = new byte[16];
+                for (int i = 0; i < keyBytes.Length; i++) {
+                    keyBytes[i] = Convert.ToByte(hex.Substring(i * 2, 2), 16);
                 }
-                for (int prlen = 0; prlen < 32; prlen++) {
-                    int parp = abyte.Length - prlen % abyte.Length - 1;
-                    arr[prlen] ^= abyte[parp];
+                for (int index = 0; index < 32; index++) {
+                    int keyIndex = keyBytes.Length - index % keyBytes.Length - 1;
+                    arr[index] ^= keyBytes[keyIndex];
                 }
             }
             #endregion //PlainShit
-            Uri koekjes = new Uri(folder + Path.GetDirectoryName(matrix.Attribute("href").Value)
-                + "/" + Path.GetFileNameWithoutExtension(matrix.Attribute("href").Value) + ".jpg");
-            if (!IsInsideFolder(koekjes.LocalPath, folder))
+            Uri jpgUri = new Uri(folder + Path.GetDirectoryName(imageElement.Attribute("href").Value)
+                + "/" + Path.GetFileNameWithoutExtension(imageElement.Attribute("href").Value) + ".jpg");
+            if (!IsInsideFolder(jpgUri.LocalPath, folder))
                 continue;
             //save image
             using (BinaryWriter bw =
-                    new BinaryWriter(System.IO.File.OpenWrite(koekjes.LocalPath))) {
+                    new BinaryWriter(System.IO.File.OpenWrite(jpgUri.LocalPath))) {
                 bw.Write(arr);
                 bw.Close();
             }
             images[name] =
                 new ImageEntry() {
                     Name = name,
-                    Path = hid,
+                    Path = originalPath,
                     Bytes = arr,
-                    Source = dmkep
+                    Source = href
                 };
         }
         el = StripNamespaces(doc.Root).Element("effect_profiles");
@@ -517,11 +517,11 @@ internal sealed partial class PackageLoader : DrawingLoader
     /// <param name="metadata">The metadata to fill.</param>
     private static void ReadMetadata(string path, DrawingMetadata metadata) {
         System.Xml.Linq.XElement e;
-        Dictionary<string, object> swmichte = new Dictionary<string, object>(); //shared layers by geometry id
+        Dictionary<string, object> layersByGeometryId = new Dictionary<string, object>(); //shared layers by geometry id
         System.Xml.Linq.XDocument doc = System.Xml.Linq.XDocument.Load(path);
         metadata.Version = doc.Root.Attribute("dataPath").Value;
-        string cureff = string.Empty;
-        string valuename = string.Empty;
+        string currentId = string.Empty;
+        string layerName = string.Empty;
         bool bb = false;
         bool aa = false;
         bool aa2 = false;
@@ -535,31 +535,31 @@ internal sealed partial class PackageLoader : DrawingLoader
                     }
                     break;
                 case "materialCInitions": {
-                        System.Xml.Linq.XElement glbs =
+                        System.Xml.Linq.XElement globals =
                             e.Element("materialCInitionGlobals");
-                        if (glbs != null && glbs.Attribute("skipColorAdjustment") != null) {
-                            metadata.Description = glbs.Attribute("skipColorAdjustment").Value;
+                        if (globals != null && globals.Attribute("skipColorAdjustment") != null) {
+                            metadata.Description = globals.Attribute("skipColorAdjustment").Value;
                         }
-                        cureff = e.Attribute("id").Value;
-                        string curdel = null;
-                        foreach (System.Xml.Linq.XElement fa11
+                        currentId = e.Attribute("id").Value;
+                        string elementName = null;
+                        foreach (System.Xml.Linq.XElement definition
                                 in e.Elements("materialCInitionElement")) {
-                            curdel = fa11.Attribute("name").Value;
+                            elementName = definition.Attribute("name").Value;
                         }
-                        System.Xml.Linq.XElement geomtreemode = e.Element("geometryMode");
-                        if (geomtreemode != null) {
-                            var doo = geomtreemode.Attribute("facedFront");
-                            bb = doo != null && doo.Value == "true";
-                            doo = geomtreemode.Attribute("facedBack");
-                            aa = doo != null && doo.Value == "true";
-                            doo = geomtreemode.Attribute("facedBack");
-                            aa2 = doo != null && doo.Value == "true";
+                        System.Xml.Linq.XElement geometryMode = e.Element("geometryMode");
+                        if (geometryMode != null) {
+                            var attribute = geometryMode.Attribute("facedFront");
+                            bb = attribute != null && attribute.Value == "true";
+                            attribute = geometryMode.Attribute("facedBack");
+                            aa = attribute != null && attribute.Value == "true";
+                            attribute = geometryMode.Attribute("facedBack");
+                            aa2 = attribute != null && attribute.Value == "true";
                         }
 
-                        if ((curdel == null) && bb == false && aa == false && aa2 == false)
+                        if ((elementName == null) && bb == false && aa == false && aa2 == false)
                             continue;
-                        metadata.Entries[cureff] = new DrawingMetadata.ShapeInfo {
-                            Text = curdel,
+                        metadata.Entries[currentId] = new DrawingMetadata.ShapeInfo {
+                            Text = elementName,
                             IsBold = bb,
                             IsItalic = aa,
                             IsUnderlined = aa2
@@ -569,38 +569,38 @@ internal sealed partial class PackageLoader : DrawingLoader
                 case "materialCInitionInstance": {
                         if (e.Attribute("cInitionUrisId") == null)
                             continue;
-                        cureff = e.Attribute("id").Value;
-                        if (metadata.Entries.TryGetValue(cureff, out object obj) && obj is DrawingMetadata.ShapeInfo) {
+                        currentId = e.Attribute("id").Value;
+                        if (metadata.Entries.TryGetValue(currentId, out object obj) && obj is DrawingMetadata.ShapeInfo) {
                             ((DrawingMetadata.ShapeInfo)obj).Label = e.Attribute("cInitionUrisId").Value;
                         }
                     }
                     break;
                 case "geometry": { //define geometry
-                        cureff = e.Attribute("id").Value;
-                        metadata.Entries[cureff] = new DrawingMetadata.GeometryInfo();
+                        currentId = e.Attribute("id").Value;
+                        metadata.Entries[currentId] = new DrawingMetadata.GeometryInfo();
                     }
                     break;
                 case "meshGeometry": { //defines mesh geometry                        
-                        cureff = e.Attribute("id").Value;
-                        if (!metadata.Entries.ContainsKey(cureff))
-                            metadata.Entries[cureff] = new DrawingMetadata.LayerInfo() { LayerName = valuename };
+                        currentId = e.Attribute("id").Value;
+                        if (!metadata.Entries.ContainsKey(currentId))
+                            metadata.Entries[currentId] = new DrawingMetadata.LayerInfo() { LayerName = layerName };
                     }
                     break;
                 case "geometryInstance": { //place already defined geometry
                         if (e.Attribute("displayName") != null) {
-                            valuename = e.Attribute("displayName").Value;
-                            DrawingMetadata.LayerInfo curmsh = new DrawingMetadata.LayerInfo() { LayerName = valuename };
-                            metadata.Entries[cureff] = curmsh;
+                            layerName = e.Attribute("displayName").Value;
+                            DrawingMetadata.LayerInfo layer = new DrawingMetadata.LayerInfo() { LayerName = layerName };
+                            metadata.Entries[currentId] = layer;
                             if (e.Attribute("geometryId") != null) {
-                                swmichte[e.Attribute("geometryId").Value] = curmsh;
+                                layersByGeometryId[e.Attribute("geometryId").Value] = layer;
                             }
                         }
                         else {
                             if (e.Attribute("geometryId") != null) {
-                                metadata.Entries[cureff] = swmichte[e.Attribute("geometryId").Value];
+                                metadata.Entries[currentId] = layersByGeometryId[e.Attribute("geometryId").Value];
                             }
                             else {
-                                metadata.Entries[cureff] = valuename;
+                                metadata.Entries[currentId] = layerName;
                             }
                         }
                     }
