@@ -615,40 +615,40 @@ internal sealed partial class PackageLoader : DrawingLoader
     /// <param name="path">The file path.</param>
     /// <returns>An instance of the <see cref="SectionDocument"/> class containing the parsed sections.</returns>
     private static SectionDocument ReadSections(string path) {
-        System.Xml.XmlTextReader xmlr = new System.Xml.XmlTextReader(path) { DtdProcessing = System.Xml.DtdProcessing.Ignore };
+        System.Xml.XmlTextReader reader = new System.Xml.XmlTextReader(path) { DtdProcessing = System.Xml.DtdProcessing.Ignore };
         SectionDocument ret = new SectionDocument();
-        Dictionary<string, string> curspmap = null;
-        string ids = string.Empty;
-        while (xmlr.Read()) {
-            if (xmlr.NodeType == System.Xml.XmlNodeType.Element) {
-                switch (xmlr.Name) {
+        Dictionary<string, string> parameters = null;
+        string id = string.Empty;
+        while (reader.Read()) {
+            if (reader.NodeType == System.Xml.XmlNodeType.Element) {
+                switch (reader.Name) {
                     case "genericClass": {
-                        if (curspmap != null) {
-                            ret.Sections[ids] = curspmap;
+                        if (parameters != null) {
+                            ret.Sections[id] = parameters;
                         }
-                        curspmap = new Dictionary<string, string>(); //at the start of each new type record is a new idependent variable
-                        xmlr.MoveToAttribute("revitID");
-                        ids = xmlr.Value;
+                        parameters = new Dictionary<string, string>(); //at the start of each new type record is a new idependent variable
+                        reader.MoveToAttribute("revitID");
+                        id = reader.Value;
                     }
                         break;
                     case "parameter": {
-                            if (curspmap == null) {
-                                curspmap = new Dictionary<string, string>();
+                            if (parameters == null) {
+                                parameters = new Dictionary<string, string>();
                             }
-                            xmlr.MoveToAttribute("typeName");
-                            string indep = xmlr.Value;
-                            xmlr.MoveToAttribute("values");
-                            string dep = xmlr.Value;
-                            curspmap[indep] = dep;
+                            reader.MoveToAttribute("typeName");
+                            string name = reader.Value;
+                            reader.MoveToAttribute("values");
+                            string value = reader.Value;
+                            parameters[name] = value;
                         }
                         break;
                 }
             }
         }
-        if (curspmap != null) {
-            ret.Sections[ids] = curspmap;
+        if (parameters != null) {
+            ret.Sections[id] = parameters;
         }
-        xmlr.Close();
+        reader.Close();
         return ret;
     }   
     /// <summary>
@@ -662,10 +662,10 @@ internal sealed partial class PackageLoader : DrawingLoader
             if (reader.NodeType == System.Xml.XmlNodeType.Element) {
                 if (reader.Name == "parameter") {
                     reader.MoveToAttribute("typeName");
-                    string indep = reader.Value;
+                    string name = reader.Value;
                     reader.MoveToAttribute("values");
-                    string dep = reader.Value;
-                    ret[indep] = dep;
+                    string value = reader.Value;
+                    ret[name] = value;
                 }
             }
         }
@@ -710,9 +710,9 @@ internal sealed partial class PackageLoader : DrawingLoader
             new Vector32(0, 0, 1);
         Vector32 yAxis =
             new Vector32(-1, 0, 0);
-        foreach(var ios in options)
+        foreach(var option in options)
         {
-            var name = ios.Key.ToUpper();
+            var name = option.Key.ToUpper();
             switch (name) {
                 case "BAUSCHDINJ": {
                         buildFlag = true;
@@ -720,93 +720,93 @@ internal sealed partial class PackageLoader : DrawingLoader
                     break;
                 case "SUBVG": {
                         unitFactor =
-                            Double.Parse(ios.Value[0],
+                            Double.Parse(option.Value[0],
                                 CultureInfo.InvariantCulture);
                     }
                     break;
                 case "DISCH": {
-                        Double.Parse(ios.Value[0],
+                        Double.Parse(option.Value[0],
                             CultureInfo.InvariantCulture);
                     }
                     break;
                 case "HCIML":
                     {
                         xAxis =
-                            Vector32.Parse(ios.Value[0]);                           
+                            Vector32.Parse(option.Value[0]);                           
                     }
                     break;
                 case "CONSTPROJ":
                     {
-                        Vector32 vs =
-                            Vector32.Parse(ios.Value[0]);
-                        yAxis = vs;
+                        Vector32 axis =
+                            Vector32.Parse(option.Value[0]);
+                        yAxis = axis;
                     }
                     break;
             }
             
         }
-        List<SheetElement> cmpl =
+        List<SheetElement> elements =
             new List<SheetElement>();
-        string nostiffener =
+        string filePath =
                     path.Contains("?") ? path.Substring(0, path.IndexOf('?')) : path;                
-                XmlReader xmldt = XmlReader.Create(nostiffener, new XmlReaderSettings() { CheckCharacters = false });
-                System.Xml.Linq.XDocument doc = System.Xml.Linq.XDocument.Load(xmldt, LoadOptions.None);
+                XmlReader reader = XmlReader.Create(filePath, new XmlReaderSettings() { CheckCharacters = false });
+                System.Xml.Linq.XDocument doc = System.Xml.Linq.XDocument.Load(reader, LoadOptions.None);
 
-                xmldt.Close();
+                reader.Close();
                 metadata.Width =
                     Double.Parse(doc.Root.Attribute("version").Value,
                         CultureInfo.InvariantCulture);
                 metadata.Height =
                     Double.Parse(doc.Root.Attribute("scalar").Value,
                         CultureInfo.InvariantCulture);
-                foreach (System.Xml.Linq.XElement inte in doc.Root.Elements()) {
-                    List<GeometryFactory.Primitive> vowvauw =
-                        GeometryFactory.ParseElements(inte,
+                foreach (System.Xml.Linq.XElement child in doc.Root.Elements()) {
+                    List<GeometryFactory.Primitive> primitives =
+                        GeometryFactory.ParseElements(child,
                             new
                                 GeometryFactory.AffineTransform("basics", null, null), metadata,
                             sections, catalog, images, engine, folder, null);
-                    foreach (var objn in vowvauw) {
-                        List<SheetElement> furst =
-                            objn.Build(0, buildFlag);
-                        cmpl.AddRange(furst);
+                    foreach (var primitive in primitives) {
+                        List<SheetElement> built =
+                            primitive.Build(0, buildFlag);
+                        elements.AddRange(built);
                     }
                 }
-                double asdklh =
+                double scale =
                             0.0002645833333333333;
-                Point2D2 sgrov =
+                Point2D2 offset =
                             Point2D2.Zero();
             if (metadata.Scale != null && metadata.Scale != 0.0) {
-                asdklh =
+                scale =
                     unitFactor / (double)metadata.Scale *
                     0.0067189;
                 #region SizeTest
-                string dkj = metadata.Units;
-                if (dkj == "XUnitsKey") {
+                string units = metadata.Units;
+                if (units == "XUnitsKey") {
                 }
-                else if (dkj == "inches") {
-                    asdklh /= 25.4;
+                else if (units == "inches") {
+                    scale /= 25.4;
                 }
                 #endregion //SizeTest
                 metadata.Origin *=
                             0.3048;
                 xAxis = xAxis.Normalize();
                 yAxis = yAxis.Normalize();
-                sgrov.X =
+                offset.X =
                             Vector32.Dot(metadata.Origin.YZX, xAxis)
                                 ;
-                sgrov.Y =
+                offset.Y =
                             -Vector32.Dot(metadata.Origin.YZX, yAxis)
                                 ;
-                sgrov.Y =
-                            metadata.Height * asdklh + sgrov.Y;
+                offset.Y =
+                            metadata.Height * scale + offset.Y;
             }
             
-            foreach (SheetElement hhh in
-                    cmpl) {
-                hhh.SetScale(asdklh);
-                hhh.SetPoint(sgrov);
+            foreach (SheetElement element in
+                    elements) {
+                element.SetScale(scale);
+                element.SetPoint(offset);
             }
-            return cmpl;
+            return elements;
     }
 
     /// <summary>
