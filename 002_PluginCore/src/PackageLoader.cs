@@ -68,12 +68,12 @@ internal sealed partial class PackageLoader : DrawingLoader
             ".jpg"
         };
         //try to find textures that are too big
-        foreach (SheetElement dd in elements) {
-            MapRegion d = dd as MapRegion;
-            if (d?.ImageData == null)
+        foreach (SheetElement element in elements) {
+            MapRegion region = element as MapRegion;
+            if (region?.ImageData == null)
                 continue; //jump over regions without image data
-            if (d.Points?.Count > 0){ //textured by uv
-                CollectOversizedTexture(d, 1000, oversized, imgNameToRevitObjs);
+            if (region.Points?.Count > 0){ //textured by uv
+                CollectOversizedTexture(region, 1000, oversized, imgNameToRevitObjs);
             }
         }
         if (oversized.Count > 0) { //there are textures that are too big
@@ -86,8 +86,8 @@ internal sealed partial class PackageLoader : DrawingLoader
                     groups[hash].Duplicates.Add(n);
                 else
                 {
-                    ImageGroup dis = new ImageGroup(n);
-                    groups.Add(hash, dis);
+                    ImageGroup group = new ImageGroup(n);
+                    groups.Add(hash, group);
                 }
             }
             //compress too big images   
@@ -126,25 +126,25 @@ internal sealed partial class PackageLoader : DrawingLoader
         if (arr.Length < 10)
             return; //image not compressed even when resized
         //store image back        
-        if (groups.TryGetValue(image.Key, out ImageGroup comprImage)) //if compressed image was detected
+        if (groups.TryGetValue(image.Key, out ImageGroup group)) //if compressed image was detected
         {
-            using (FileStream fs = new FileStream(fileNames[comprImage.Index],
+            using (FileStream fs = new FileStream(fileNames[group.Index],
                 FileMode.Create, System.IO.FileAccess.Write)) {
                 fs.Write(arr, 0, arr.Length);
             }       
             
-            foreach (int befsave in comprImage.Duplicates) //save image also to places where original was
+            foreach (int duplicate in group.Duplicates) //save image also to places where original was
             {
-                System.IO.File.Copy(fileNames[comprImage.Index],
-                fileNames[befsave], true);
+                System.IO.File.Copy(fileNames[group.Index],
+                fileNames[duplicate], true);
             }
 
-            List<MapRegion> tmpLs = regionsByImage[image.Key];                
-            foreach (MapRegion obj in tmpLs) {                    
-                int ind =
+            List<MapRegion> regions = regionsByImage[image.Key];                
+            foreach (MapRegion obj in regions) {                    
+                int index =
                 elements.FindIndex(p => obj == p); //both object and reference to object must be changed
                 obj.ImageData = arr;
-                elements[ind] = (MapRegion)obj;
+                elements[index] = (MapRegion)obj;
             }
         }
     }
@@ -161,9 +161,9 @@ internal sealed partial class PackageLoader : DrawingLoader
         bounds.ExpandToInclude((IEnumerable<Point2D2>)region.Points);
         double spanY = Math.Abs(bounds.Max.Y - bounds.Min.Y);
         double spanX = Math.Abs(bounds.Max.X - bounds.Min.X);
-        double red = Math.Sqrt(height * height + width * width);
-        double redarea = Math.Sqrt(spanY * spanY + spanX * spanX) / 0.0254;
-        return red / redarea;
+        double pixelDiagonal = Math.Sqrt(height * height + width * width);
+        double diagonalInches = Math.Sqrt(spanY * spanY + spanX * spanX) / 0.0254;
+        return pixelDiagonal / diagonalInches;
     }
     /// <summary>
     /// Gets the folder to read the package from, extracting an archive when needed.
@@ -834,17 +834,17 @@ internal sealed partial class PackageLoader : DrawingLoader
         else
             fileDrive = tmpPath;
         Guid id;
-        string shortId, edir;
+        string shortId, folder;
         do {
             id = Guid.NewGuid();
             shortId = Convert.ToBase64String(id.ToByteArray()).Replace("=", string.Empty).Replace("/",
                 string.Empty).Replace("+", string.Empty);
             shortId = shortId.Substring(shortId.Length - 6);
-            edir = Path.Combine(fileDrive, shortId);
-        } while (Directory.Exists(edir));
-        Directory.CreateDirectory(edir);
-        ExtractArchive(archivePath, edir, true);
-        return edir;
+            folder = Path.Combine(fileDrive, shortId);
+        } while (Directory.Exists(folder));
+        Directory.CreateDirectory(folder);
+        ExtractArchive(archivePath, folder, true);
+        return folder;
     }
 
     /// <summary>
@@ -859,15 +859,15 @@ internal sealed partial class PackageLoader : DrawingLoader
         }
         else {
             string root = System.IO.Path.GetFullPath(destination).TrimEnd('\\', '/') + System.IO.Path.DirectorySeparatorChar;
-            using (System.IO.Compression.ZipArchive ziparch = System.IO.Compression.ZipFile.OpenRead(archivePath)) {
-                foreach (System.IO.Compression.ZipArchiveEntry entr in ziparch.Entries) {
-                    var edir = System.IO.Path.GetFullPath(System.IO.Path.Combine(destination,entr.FullName));
-                    if (!edir.StartsWith(root, StringComparison.OrdinalIgnoreCase))
+            using (System.IO.Compression.ZipArchive archive = System.IO.Compression.ZipFile.OpenRead(archivePath)) {
+                foreach (System.IO.Compression.ZipArchiveEntry entry in archive.Entries) {
+                    var entryPath = System.IO.Path.GetFullPath(System.IO.Path.Combine(destination,entry.FullName));
+                    if (!entryPath.StartsWith(root, StringComparison.OrdinalIgnoreCase))
                         continue;
-                    var slog = System.IO.Path.GetDirectoryName(edir);
-                    if (!System.IO.Directory.Exists(slog)) System.IO.Directory.CreateDirectory(slog);
-                    if (entr.Name != String.Empty) {
-                        System.IO.Compression.ZipFileExtensions.ExtractToFile(entr, edir, true);
+                    var entryFolder = System.IO.Path.GetDirectoryName(entryPath);
+                    if (!System.IO.Directory.Exists(entryFolder)) System.IO.Directory.CreateDirectory(entryFolder);
+                    if (entry.Name != String.Empty) {
+                        System.IO.Compression.ZipFileExtensions.ExtractToFile(entry, entryPath, true);
                     }
                 }
             }
@@ -885,10 +885,10 @@ internal sealed partial class PackageLoader : DrawingLoader
     public static byte[] ResizeAndEncode(byte[] data, int width, int height, SkiaSharp.SKEncodedImageFormat format) {
         try {
             SkiaSharp.SKSizeI imageSize = new SkiaSharp.SKSizeI(width, height);
-            byte[] edres =
+            byte[] encoded =
                 SkiaSharp.SKBitmap.Decode(data).Resize(imageSize, SkiaSharp.SKFilterQuality.High)
                 .Encode(format, 1).ToArray();
-            return edres;
+            return encoded;
         }
         catch {
             throw new ImageCompressionException(); //corrupted image
