@@ -52,16 +52,16 @@ public sealed class AppPaths
     {
         var version = CadProgramRegistry.GetProgram();
 
-        var aa = version.ToString();
+        var programName = version.ToString();
         var temp = GetUserTempRoot();
-        var dxbim = rootFolderName;
-        var dxversion = aa;
+        var rootFolder = rootFolderName;
+        var programFolder = programName;
         var currentPath = Process.GetCurrentProcess().Id;
-        var dxthrend = currentPath;
+        var processId = currentPath;
 
         // The layout is <temp root>\RENVIZO2018\<program>\<process id>, one folder per running
         // process.
-        var tempPath = System.IO.Path.Combine(temp, dxbim, dxversion, dxthrend.ToString());
+        var tempPath = System.IO.Path.Combine(temp, rootFolder, programFolder, processId.ToString());
         if (!System.IO.Directory.Exists(tempPath))
         {
             System.IO.Directory.CreateDirectory(tempPath);
@@ -75,15 +75,15 @@ public sealed class AppPaths
     /// <returns></returns>
     public static string CreateUniqueName(string op)
     {
-        string opsoat = op == null ? string.Empty : "_" + op;
+        string suffix = op == null ? string.Empty : "_" + op;
         // Base64 of a 16-byte GUID has 24 characters. Stripping '/', '+' and '=' leaves at most 22
         // that are safe in a file name. The name sits in the temp root and is never created.
-        var dxthrend =
+        var name =
             GetUserTempRoot() +
            System.Convert.ToBase64String(Guid.NewGuid().ToByteArray()).Replace("/", string.Empty)
-                .Replace("+", string.Empty).Replace("=", string.Empty) + opsoat;
+                .Replace("+", string.Empty).Replace("=", string.Empty) + suffix;
 
-        return dxthrend;
+        return name;
     }
 
     /// <summary>

@@ -100,9 +100,9 @@ internal static class AssetTypeConversions
         return ffList;
     }
 
-    public static bool ContainsAssetType(this List<AssetTypeEnum> assetTypes, AssetType ambass)
+    public static bool ContainsAssetType(this List<AssetTypeEnum> assetTypes, AssetType assetType)
     {
-        switch (ambass)
+        switch (assetType)
         {
             case AssetType.View:
             case AssetType.Drawing:

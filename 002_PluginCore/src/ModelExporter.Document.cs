@@ -68,10 +68,10 @@ public sealed partial class ModelExporter
         cameraPosition = Vector32.Zero();
         dir = 0;
         var collector = new FilteredElementCollector(doc);
-        var panos = new List<XElement>();
-        var bps = collector.WhereElementIsNotElementType()
+        var basePointElements = new List<XElement>();
+        var basePoints = collector.WhereElementIsNotElementType()
             .WherePasses(new ElementClassFilter(typeof(BasePoint))).OfType<BasePoint>();
-        foreach (var bp in bps)
+        foreach (var bp in basePoints)
         {
             var isShared = bp.IsShared;
             var hasAngle = false;
@@ -135,21 +135,21 @@ public sealed partial class ModelExporter
 
 
 
-            var bp1 = new XElement("BasePoint");
+            var basePointElement = new XElement("BasePoint");
             var posOnPlane = UnitConversion.FeetToMeters(new XYZ(DistX, DistY, DistZ));
             var pos = new XYZ(0, 0, 0);
-            bp1.SetAttributeValue("PosOnPlane", UnitConversion.FormatXYZ(posOnPlane));
-            bp1.SetAttributeValue("YawAngle", yawAngle.ToString("F", System.Globalization.CultureInfo.InvariantCulture));
+            basePointElement.SetAttributeValue("PosOnPlane", UnitConversion.FormatXYZ(posOnPlane));
+            basePointElement.SetAttributeValue("YawAngle", yawAngle.ToString("F", System.Globalization.CultureInfo.InvariantCulture));
             if (bbox != null)
             {
                 var center = (bbox.Min + bbox.Max) / 2;
                 // The centre is reordered as (Y, Z, X) so that the bounding box position uses the
                 // same axis order as PosOnPlane.
                 pos = UnitConversion.FeetToMeters(new XYZ(center.Y, center.Z, center.X));
-                bp1.SetAttributeValue("Position", UnitConversion.FormatXYZ(pos));
+                basePointElement.SetAttributeValue("Position", UnitConversion.FormatXYZ(pos));
             }
-            bp1.SetAttributeValue("IsShared", isShared.ToString());
-            panos.Add(bp1);
+            basePointElement.SetAttributeValue("IsShared", isShared.ToString());
+            basePointElements.Add(basePointElement);
             // Only a base point that is not shared and has a bounding box sets the camera. If
             // several qualify, the last one wins, because each pass overwrites cameraPosition and
             // dir.
@@ -166,7 +166,7 @@ public sealed partial class ModelExporter
         // The quarter turn is added once after the loop. It is added even when no base point set
         // the camera, so the lowest value returned is pi/2.
         dir = dir + Math.PI / 2;
-        return panos;
+        return basePointElements;
     }
 
     #region get project cam position

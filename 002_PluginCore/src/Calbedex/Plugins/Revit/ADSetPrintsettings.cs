@@ -22,11 +22,11 @@ namespace Calbedex.Plugins.Revit
                                               // "CalbedexBIM" + 12345 = "CalbedexBIM12345"; the
                                               // suffix keeps runs from reusing one name, though a
                                               // repeat is possible.
-                                              int ranum = new System.Random().Next();
+                                              int randomNumber = new System.Random().Next();
 
             //random number
 
-            string printSetUpName = myRandomWord + ranum;
+            string printSetUpName = myRandomWord + randomNumber;
 
             // Print setting changes need an open transaction because the command uses manual
             // transaction mode.
