@@ -174,16 +174,16 @@ public sealed partial class ModelExporter
 
     private static PrintManager GetPrintManager(Document doc)
     {
-        PrintManager oma = null;
+        PrintManager printManager = null;
         try
         {
             var pm = doc.PrintManager;
-            oma = pm;
+            printManager = pm;
 
             //backup current parameters 
-            if (oma != null)
+            if (printManager != null)
             {
-                IPrintSetting current = oma.PrintSetup.CurrentPrintSetting;
+                IPrintSetting current = printManager.PrintSetup.CurrentPrintSetting;
                 PrintSetting = current;
             }
         }
@@ -191,10 +191,10 @@ public sealed partial class ModelExporter
         {
             ErrorLogger.GetInstance().Log("Error getting print manager from document", e, false, false);
 
-            oma = null;
+            printManager = null;
         }
 
-        return oma;
+        return printManager;
     }
 
     //this is done to clean the users settings file from our now temp output settings
@@ -687,9 +687,9 @@ public sealed partial class ModelExporter
             AngleMath rotationMatrix = AngleMath.RotateAboutY(rotation);
             // The origin uses the full transform, rotation with translation, because it is a
             // point. The U and V directions are only rotated, because they are directions.
-            Vector32 off2 = transform.Transform(ConversionExtensions.ToVector3D(session.ViewBounds.Origin));
-            Vector32 scalem = rotationMatrix.Transform(ConversionExtensions.ToVector3D(session.ViewBounds.AxisU));
-            Vector32 scalem2 = rotationMatrix.Transform(ConversionExtensions.ToVector3D(session.ViewBounds.AxisV));
+            Vector32 drawingOrigin = transform.Transform(ConversionExtensions.ToVector3D(session.ViewBounds.Origin));
+            Vector32 axisU = rotationMatrix.Transform(ConversionExtensions.ToVector3D(session.ViewBounds.AxisU));
+            Vector32 axisV = rotationMatrix.Transform(ConversionExtensions.ToVector3D(session.ViewBounds.AxisV));
 
             var drawing = new DrawingInfo
             {
@@ -698,11 +698,11 @@ public sealed partial class ModelExporter
                 OriginalElevation = session.ViewBounds.Elevation.HasValue ? session.ViewBounds.Elevation.Value + origin.Y : double.NaN,
                 LevelExternalID = null, // will be repopulated if appropriate below
                 Origin = new DrawingInfoVec3
-                { X = off2.X, Y = off2.Y, Z = off2.Z },
+                { X = drawingOrigin.X, Y = drawingOrigin.Y, Z = drawingOrigin.Z },
                 UVec = new DrawingInfoVec3
-                { X = scalem.X, Y = scalem.Y, Z = scalem.Z },
+                { X = axisU.X, Y = axisU.Y, Z = axisU.Z },
                 VVec = new DrawingInfoVec3
-                { X = scalem2.X, Y = scalem2.Y, Z = scalem2.Z },
+                { X = axisV.X, Y = axisV.Y, Z = axisV.Z },
                 Discipline = session.ViewBounds.Code,
                 SubDiscipline = session.ViewBounds.Comment,
                 Type = drawingType,
@@ -717,22 +717,22 @@ public sealed partial class ModelExporter
 
             if (lvl != null && session.GenerationSettings.IsActive)
             {
-                LevelInfo bloop = null;
+                LevelInfo levelInfo = null;
                 // Levels are cached by element id, so every drawing on the same level shares one
                 // LevelInfo and one salted ExternalID.
-                if (!levelMap.TryGetValue(lvl.Id.IntegerValue, out bloop))
+                if (!levelMap.TryGetValue(lvl.Id.IntegerValue, out levelInfo))
                 {
-                    bloop = new LevelInfo
+                    levelInfo = new LevelInfo
                     {
                         Elevation = UnitConversion.FeetToMeters(lvl.ProjectElevation) + origin.Y,
                         Has3D = true,
                         Name = lvl.Name,
                         ExternalID = RevitDocumentHelpers.HashWithSalt(lvl.UniqueId, salt),
                     };
-                    levelMap.Add(lvl.Id.IntegerValue, bloop);
+                    levelMap.Add(lvl.Id.IntegerValue, levelInfo);
                 }
 
-                drawing.LevelExternalID = bloop.ExternalID;
+                drawing.LevelExternalID = levelInfo.ExternalID;
             }
 
             context.DrawingInfo = drawing;
