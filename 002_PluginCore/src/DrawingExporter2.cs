@@ -2195,27 +2195,27 @@ internal sealed class DrawingExporter2
             if (bbFiA.Min.U > bbFiA.Max.U || bbFiA.Min.V > bbFiA.Max.V)
                 bbFiA = sheet.Outline;
 
-            UV sza = bbFiA.Max - bbFiA.Min;
-            maxUA = Math.Max(maxUA, sza.U);
-            maxVA = Math.Max(maxVA, sza.V);
+            UV boxSize = bbFiA.Max - bbFiA.Min;
+            maxUA = Math.Max(maxUA, boxSize.U);
+            maxVA = Math.Max(maxVA, boxSize.V);
 
             // The title-block box is grown to the larger of the parameter size and the
             // bounding-box size, while keeping its minimum corner.
             bbFiA.Max = bbFiA.Min + new UV(maxUA, maxVA);
 
-            var toptions = new DWFXExportOptions();
-            toptions.CropBoxVisible = false;
-            toptions.ExportingAreas = true;
-            toptions.ExportObjectData = false;
-            toptions.ImageFormat = DWFImageFormat.Lossless;
-            toptions.StopOnError = false;
-            toptions.PortraitLayout = (sz.U < sz.V);
-            toptions.PaperFormat = ExportPaperFormat.Default;
+            var dwfxOptions = new DWFXExportOptions();
+            dwfxOptions.CropBoxVisible = false;
+            dwfxOptions.ExportingAreas = true;
+            dwfxOptions.ExportObjectData = false;
+            dwfxOptions.ImageFormat = DWFImageFormat.Lossless;
+            dwfxOptions.StopOnError = false;
+            dwfxOptions.PortraitLayout = (sz.U < sz.V);
+            dwfxOptions.PaperFormat = ExportPaperFormat.Default;
 
             ViewSet viewSet = new ViewSet();
             viewSet.Insert(sheet);
 
-            doc.Export(dwgFolder, filename, viewSet, toptions);
+            doc.Export(dwgFolder, filename, viewSet, dwfxOptions);
 
             XYZ origin = XYZ.Zero;
             XYZ right = new XYZ(1d, 0d, 0d);

@@ -89,7 +89,7 @@ internal sealed partial class RoomAreaExporter
                     // filter out surfaces with normals not close to the downwards pointing, z-axis
                     if (normal.Z < -0.99)
                     {
-                        ViewSet2 gtos = new ViewSet2();
+                        ViewSet2 planTriangle = new ViewSet2();
                         for (int j = 0; j < 3; j++)
                         {
                             XYZ v = UnitConversion.FeetToMeters(triangle.get_Vertex(j));
@@ -102,10 +102,10 @@ internal sealed partial class RoomAreaExporter
                             // Each 3D point is projected onto the writer's two plan axes, so only
                             // X and Y survive. Triangles stay as three separate slots and are
                             // never merged.
-                            gtos.Slots[j].X = writer.AxisU.DotProduct(v);
-                            gtos.Slots[j].Y = writer.AxisV.DotProduct(v);
+                            planTriangle.Slots[j].X = writer.AxisU.DotProduct(v);
+                            planTriangle.Slots[j].Y = writer.AxisV.DotProduct(v);
                         }
-                        geoms.Add(gtos);
+                        geoms.Add(planTriangle);
                     }
                 }
             }

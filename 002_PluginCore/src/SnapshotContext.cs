@@ -69,11 +69,11 @@ internal sealed class FileScanResult
         // Items.
         for ( int i = 0; i < Items.Count; i++ )
         {
-            var eir = ( object )Items[i] as Glyph;
+            var glyph = ( object )Items[i] as Glyph;
             // Only glyphs with a non-empty label are indexed.
-            if ( eir != null && eir.Label != null && eir.Label != string.Empty )
+            if ( glyph != null && glyph.Label != null && glyph.Label != string.Empty )
             {
-                this.IndexedItems.Add( new KeyValuePair<Glyph, int>( eir, i ) );
+                this.IndexedItems.Add( new KeyValuePair<Glyph, int>( glyph, i ) );
             }
 
             var asp = ( object )Items[i] as FileAttachment;

@@ -253,11 +253,11 @@ namespace BoxUpload
             Hyperlink hyperlink = sender as Hyperlink;
             if (hyperlink == null)
                 return;
-            ShareLinkWindow ems = new ShareLinkWindow();
+            ShareLinkWindow shareLinkWindow = new ShareLinkWindow();
             // The hyperlink's Tag holds the step detail, bound in the window's template.
-            ems.Text = hyperlink.Tag as string;
-            ems.SetMailToVisible(true);
-            DialogService.GetInstance().ShowDialog(ems, null, null);
+            shareLinkWindow.Text = hyperlink.Tag as string;
+            shareLinkWindow.SetMailToVisible(true);
+            DialogService.GetInstance().ShowDialog(shareLinkWindow, null, null);
         }
 
         private void No_Click(object sender, RoutedEventArgs e)

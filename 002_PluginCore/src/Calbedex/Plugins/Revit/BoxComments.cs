@@ -49,9 +49,9 @@ namespace Calbedex.Plugins.Revit
     // before the call.
     versionInfo.OsVersionInfoSize = System.Runtime.InteropServices.Marshal.SizeOf(typeof(OsVersionInfo));
 
-    OsVersionInfo ros = versionInfo;
+    OsVersionInfo osVersion = versionInfo;
     // If the struct is left unfilled, MajorVersion stays 0 and the method returns false.
-    RtlGetVersion(ref ros);
+    RtlGetVersion(ref osVersion);
 
      System.OperatingSystem os = System.Environment.OSVersion;
 
@@ -60,7 +60,7 @@ namespace Calbedex.Plugins.Revit
           return false;
       }
 
-      if (ros.MajorVersion < 10)
+      if (osVersion.MajorVersion < 10)
       {
           return false;
       }
