@@ -227,51 +227,50 @@ public sealed partial class Glyph : SheetElement
         }
 
 
-    public static Glyph FromRecord(string[] name, string line, string note, bool extended)
+    public static Glyph FromRecord(string[] fields, string line, string note, bool extended)
         {
-        Point2D2 coord = new Point2D2(double.Parse(name[1], NumberFormats.Invariant), double.Parse(name[2], NumberFormats.Invariant));
-        float height = float.Parse(name[3], NumberFormats.Invariant);
-        float size = float.Parse(name[4], NumberFormats.Invariant);
+        Point2D2 coord = new Point2D2(double.Parse(fields[1], NumberFormats.Invariant), double.Parse(fields[2], NumberFormats.Invariant));
+        float rotation = float.Parse(fields[3], NumberFormats.Invariant);
+        float size = float.Parse(fields[4], NumberFormats.Invariant);
 
         int start = line.IndexOf(@"_") + 1;
-        string ch;
+        string label;
 
-        // A nonzero name[5] gives kind 0, and zero gives kind -1.
-        int paralength = int.Parse(name[5]) != 0 ? 0 : -1;
-        int indx;
-        bool multiline = false, math = false;
-        List<int> matrix = new List<int>();
+        // A nonzero fields[5] gives kind 0, and zero gives kind -1.
+        int kind = int.Parse(fields[5]) != 0 ? 0 : -1;
+        int firstChannel;
+        bool isGrouped = false, isReversed = false;
+        List<int> channelIds = new List<int>();
 
         float scale = 1, offset = 0, letterSpacing = 0;
-        // Extended records have fields 11–15 in fixed places, and the matrix values follow from
-        // index 16. The count comes from name[15].
+        // Extended records have fields 11–15 in fixed places, and the channel ids follow from
+        // index 16. The count comes from fields[15].
         if (extended)
             {
-            math = Convert.ToBoolean(int.Parse(name[11]));
-            scale = float.Parse(name[12], NumberFormats.Invariant);
-            offset = float.Parse(name[13], NumberFormats.Invariant);
-            letterSpacing = float.Parse(name[14], NumberFormats.Invariant);
-            int matrixSize = int.Parse(name[15]);
-            multiline = true;
-            indx = 16;
-            ch = DecodeEscapes(line.Substring(start), @"%");
+            isReversed = Convert.ToBoolean(int.Parse(fields[11]));
+            scale = float.Parse(fields[12], NumberFormats.Invariant);
+            offset = float.Parse(fields[13], NumberFormats.Invariant);
+            letterSpacing = float.Parse(fields[14], NumberFormats.Invariant);
+            int channelCount = int.Parse(fields[15]);
+            isGrouped = true;
+            firstChannel = 16;
+            label = DecodeEscapes(line.Substring(start), @"%");
 
-            for (int i = indx; i < matrixSize + indx; i++)
+            for (int i = firstChannel; i < channelCount + firstChannel; i++)
                 {
-                matrix.Add(int.Parse(name[i]));
+                channelIds.Add(int.Parse(fields[i]));
                 }
             }
         else
             {
-            ch = Sanitize(line.Substring(start), @"#");
+            label = Sanitize(line.Substring(start), @"#");
             }
 
-        bool stb = Convert.ToBoolean(int.Parse(name[9]));
-        bool btb = Convert.ToBoolean(int.Parse(name[10]));
+        bool isHidden = Convert.ToBoolean(int.Parse(fields[9]));
+        bool isLocked = Convert.ToBoolean(int.Parse(fields[10]));
 
-        // The arguments go in by position: name[3] fills Rotation, multiline fills isGrouped, math
-        // fills isReversed, stb fills isHidden and btb fills isLocked.
-        return new Glyph(coord, height, size, (GlyphKind)paralength, int.Parse(name[6]), ch, int.Parse(name[7]), note, stb, btb, multiline, math, scale, offset, letterSpacing, matrix);
+        // The arguments go in by position; fields[6] is the order and fields[7] the depth.
+        return new Glyph(coord, rotation, size, (GlyphKind)kind, int.Parse(fields[6]), label, int.Parse(fields[7]), note, isHidden, isLocked, isGrouped, isReversed, scale, offset, letterSpacing, channelIds);
         }
 
     static string RemoveCode(string input, string searchString)
@@ -361,31 +360,31 @@ public sealed partial class Glyph : SheetElement
         );
         }
 
-    internal static Glyph FromXml(XElement w, int depth)
+    internal static Glyph FromXml(XElement element, int depth)
         {
-        GlyphKind paralength = GlyphKind.baseline;
+        GlyphKind kind = GlyphKind.baseline;
 
         // A kind written as a number takes precedence. The older boolean form maps true to
         // baseline and false to hidden-vertical.
-        if (w.Attribute("_") != null)
+        if (element.Attribute("_") != null)
             {
-            paralength = (GlyphKind)int.Parse(w.Attribute("_").Value);
+            kind = (GlyphKind)int.Parse(element.Attribute("_").Value);
             }
-        else if (w.Attribute("_") != null)
+        else if (element.Attribute("_") != null)
             {
-            paralength = bool.Parse(w.Attribute("_").Value) ? GlyphKind.baseline : GlyphKind.hiddenvertical;
-            }
-
-        int vt = 0;
-        if (w.Attribute("_") != null)
-            {
-            // An unparsable order leaves vt at 0.
-            int.TryParse(w.Attribute("_").Value, out vt);
+            kind = bool.Parse(element.Attribute("_").Value) ? GlyphKind.baseline : GlyphKind.hiddenvertical;
             }
 
-        Glyph ret = new Glyph(Point2D2.Parse(w.Attribute("_").Value), float.Parse(w.Attribute("_").Value, NumberFormats.Invariant), float.Parse(w.Attribute("_").Value, NumberFormats.Invariant), paralength, vt, w.Attribute("_").Value, depth, w.Attribute("_") != null ? w.Attribute("_").Value : string.Empty);
+        int order = 0;
+        if (element.Attribute("_") != null)
+            {
+            // An unparsable value leaves order at 0.
+            int.TryParse(element.Attribute("_").Value, out order);
+            }
 
-        XAttribute attr = w.Attribute("_");
+        Glyph ret = new Glyph(Point2D2.Parse(element.Attribute("_").Value), float.Parse(element.Attribute("_").Value, NumberFormats.Invariant), float.Parse(element.Attribute("_").Value, NumberFormats.Invariant), kind, order, element.Attribute("_").Value, depth, element.Attribute("_") != null ? element.Attribute("_").Value : string.Empty);
+
+        XAttribute attr = element.Attribute("_");
         if (attr != null)
             {
             // TryParse writes straight into the field, so a value that fails to parse sets it to
@@ -393,20 +392,20 @@ public sealed partial class Glyph : SheetElement
             bool.TryParse(attr.Value, out ret.IsHidden);
             }
 
-        attr = w.Attribute("_");
+        attr = element.Attribute("_");
         if (attr != null)
             {
             bool.TryParse(attr.Value, out ret.IsLocked);
             }
 
-        attr = w.Attribute("_");
+        attr = element.Attribute("_");
         if (attr != null)
             {
             bool.TryParse(attr.Value, out ret.IsMirrored);
 
             }
 
-        attr = w.Attribute("_");
+        attr = element.Attribute("_");
         if (attr != null)
             {
             // The presence of the attribute alone marks the glyph as grouped. Each comma-separated
@@ -421,21 +420,21 @@ public sealed partial class Glyph : SheetElement
 
             }
 
-        attr = w.Attribute("_");
+        attr = element.Attribute("_");
         if (attr != null)
             {
             float.TryParse(attr.Value, NumberStyles.Any, NumberFormats.Invariant,
                 out ret.Offset);
             }
 
-        attr = w.Attribute("_");
+        attr = element.Attribute("_");
         if (attr != null)
             {
             float.TryParse(attr.Value, NumberStyles.Any, NumberFormats.Invariant,
                 out ret.Spacing);
             }
 
-        attr = w.Attribute("_");
+        attr = element.Attribute("_");
         if (attr != null)
             {
             float.TryParse(attr.Value, NumberStyles.Any,
