@@ -78,70 +78,70 @@ internal sealed class RecordDocument
 
         return document;
     }
-    public static RecordDocument Parse(string a)
+    public static RecordDocument Parse(string text)
     {
-        if (a.StartsWith(StringResolver.Decode(344097696)) == false)
+        if (text.StartsWith(StringResolver.Decode(344097696)) == false)
         {
-            return new RecordDocument() { Text = a };
+            return new RecordDocument() { Text = text };
         }
 
-        string[] A = a.Split('\n');
-        string B = null;
-        Dictionary<int, object> C = new Dictionary<int, object>();
+        string[] lines = text.Split('\n');
+        string path = null;
+        Dictionary<int, object> values = new Dictionary<int, object>();
 
         // Add items:
-        foreach (string aa in A)
+        foreach (string line in lines)
         {
-            KeyValuePair<string, object>? aaa = TryConvertLine(aa);
+            KeyValuePair<string, object>? entry = TryConvertLine(line);
 
-            if (aaa == null)
+            if (entry == null)
             {
-                return new RecordDocument() { Text = a };
+                return new RecordDocument() { Text = text };
             }
 
-            if (aaa.Value.Key == StringResolver.Decode(344112607)) B = (string)aaa.Value.Value;
+            if (entry.Value.Key == StringResolver.Decode(344112607)) path = (string)entry.Value.Value;
 
-            else if (int.TryParse(aaa.Value.Key, out int bb))
+            else if (int.TryParse(entry.Value.Key, out int index))
             {
-                if (C.ContainsKey(bb))
+                if (values.ContainsKey(index))
                 {
-                    return new RecordDocument() { Text = a };
+                    return new RecordDocument() { Text = text };
                 }
 
-                object bbb = aaa.Value.Value;
+                object value = entry.Value.Value;
 
-                C.Add(bb, bbb);
+                values.Add(index, value);
             }
         }
 
         // Path not set:
-        if (string.IsNullOrWhiteSpace(B))
+        if (string.IsNullOrWhiteSpace(path))
         {
-            return new RecordDocument() { Text = a };
+            return new RecordDocument() { Text = text };
         }
 
         // Return:
-        else return new RecordDocument() { Text = B, Values = C, IsValid = true };
+        else return new RecordDocument() { Text = path, Values = values, IsValid = true };
     }
-    public static string[] ToParts(RecordDocument a)
+    public static string[] ToParts(RecordDocument document)
     {
-        string A = a.Text;
+        string textPart = document.Text;
 
         // Is plain text:
-        if (A.StartsWith(StringResolver.Decode(344097696)) == false)
+        if (textPart.StartsWith(StringResolver.Decode(344097696)) == false)
         {
-            A = StringResolver.Decode(344097643) + WriteValue(A);
+            textPart = StringResolver.Decode(344097643) + WriteValue(textPart);
         }
 
         // Is data container:
-        string B = string.Empty;
+        string valuesPart = string.Empty;
 
-        if (a.Values.Count() > 0)
+        if (document.Values.Count() > 0)
         {
-            B = StringResolver.Decode(344074151) + string.Join(StringResolver.Decode(344074151), a.Values.Select(b => b.Key.ToString() + StringResolver.Decode(344105383) + WriteValue(b.Value)));
+            valuesPart = StringResolver.Decode(344074151) + string.Join(StringResolver.Decode(344074151), document.Values.Select(pair => pair.Key.ToString() + StringResolver.Decode(344105383) + WriteValue(pair.Value)));
         }
 
-        return new string[] { A, B };
+        return new string[] { textPart, valuesPart };
     }
 
     private static IEnumerable<string> EnumerateList(IEnumerable<object> a)
@@ -163,10 +163,10 @@ internal sealed class RecordDocument
         }
         else if (a is DateTime)
         {
-            DateTime b = (DateTime)a;
-            string b1 = b.ToString(StringResolver.Decode(344097708));
+            DateTime date = (DateTime)a;
+            string formatted = date.ToString(StringResolver.Decode(344097708));
 
-            return StringResolver.Decode(344097748) + b1 + StringResolver.Decode(344073336);
+            return StringResolver.Decode(344097748) + formatted + StringResolver.Decode(344073336);
         }
 
         else throw new NotImplementedException();
