@@ -189,12 +189,12 @@ internal sealed class FileAssetTypeProperty : FileUploadPolicy
 	/// Selection order: stored selection, else the item flagged as default, else the first entry,
 	/// else none.
 	/// </summary>
-	private void InstallModelDropdown(CAD_BoxProperty prop, ReportSection model, string initialSelection, bool hasnonull)
+	private void InstallModelDropdown(CAD_BoxProperty prop, ReportSection model, string initialSelection, bool includeNonBim)
 	{
 		var list = DropdownHelpers.CreateDropdown(model.GetItems());
 		// Adds the non-BIM choice, keyed by the hash of the shared static entry so verification
 		// can recognise it.
-		if (hasnonull) { DropdownHelpers.AddEntry(list, NonBimEntry.GetHashCode(), NonBimEntry.Name, null, NonBimEntry.GetLabel()); }
+		if (includeNonBim) { DropdownHelpers.AddEntry(list, NonBimEntry.GetHashCode(), NonBimEntry.Name, null, NonBimEntry.GetLabel()); }
 
 		var defaultType = model.GetItems().Find(n => n.GetFlag());
 		var autoSelect = list.Entries.Find(n => n.Id == defaultType?.GetLabel());

@@ -56,17 +56,17 @@ internal sealed partial class GeometryFactory
             {
                 metadata.IsVisible = false;
             }
-            string dgn = (element.Attribute(StringResolver.Decode(344112215)) != null
+            string clipPath = (element.Attribute(StringResolver.Decode(344112215)) != null
                                      ? element.Attribute(StringResolver.Decode(344112215)).Value
                                      : (string)null),
-            doc = (element.Attribute(StringResolver.Decode(344112220)) != null
+            matrixText = (element.Attribute(StringResolver.Decode(344112220)) != null
                                     ? element.Attribute(StringResolver.Decode(344112220)).Value
                                     : (string)null);
             // A nested transform is built only when the group has a matrix or a clip; otherwise
             // children share the parent transform object, including its Bounds and Paths.
-            if (dgn != null || doc != null)
+            if (clipPath != null || matrixText != null)
             {
-                transform = new AffineTransform(doc, dgn, transform);
+                transform = new AffineTransform(matrixText, clipPath, transform);
             }
 
             foreach (XElement child in element.Elements())

@@ -30,10 +30,10 @@ internal sealed class LevelMappingWindow : ViewRequest
 		return StringResolver.Decode(344145034);
 	}
 
-	public override void ConfigureChannel(ServiceWebView ccs)
+	public override void ConfigureChannel(ServiceWebView webView)
 	{
 		LevelMappingServiceCommands levelMappingServiceCommands = new LevelMappingServiceCommands(this);
-		ccs.TryRegisterService<LevelMappingServiceCommands>(levelMappingServiceCommands);
+		webView.TryRegisterService<LevelMappingServiceCommands>(levelMappingServiceCommands);
 	}
 
 

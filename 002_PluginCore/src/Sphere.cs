@@ -13,12 +13,12 @@ internal struct Sphere
     {
         var m = center - a;
 
-        // mab is the distance along the segment direction to the point nearest the center, and foo
-        // the squared distance from the center to the infinite line.
-        var mab = m.Dot(Vector33.Normalized(b - a));
-        var foo = m.Dot(m) - (mab*mab);
+        // nearestDistance is the distance along the segment direction to the point nearest the
+        // center, and lineDistanceSquared the squared distance from the center to the infinite line.
+        var nearestDistance = m.Dot(Vector33.Normalized(b - a));
+        var lineDistanceSquared = m.Dot(m) - (nearestDistance*nearestDistance);
 
-        var delta = radius * radius - foo;
+        var delta = radius * radius - lineDistanceSquared;
 
         if (delta < 0)
         {
@@ -29,8 +29,8 @@ internal struct Sphere
         var sd = (float)Math.Sqrt(delta);
         // t1 and t2 are the entry and exit distances along the line; the segment hits when they
         // overlap the range from 0 to its length.
-        var t1 = mab - sd;  //par1
-        var t2 = mab + sd;  //par2
+        var t1 = nearestDistance - sd;  //par1
+        var t2 = nearestDistance + sd;  //par2
 
         return t1 < a.Distance(b) && t2 > 0;
     }

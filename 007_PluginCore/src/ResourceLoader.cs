@@ -113,9 +113,9 @@ public sealed class ResourceLoader
         XmlSerializer xsSubmit = new XmlSerializer(typeof(T));
         // Opening with FileMode.Open throws if the file is missing; deserialization errors
         // propagate to the caller.
-        using (var sww = new FileStream(path, FileMode.Open))
+        using (var stream = new FileStream(path, FileMode.Open))
         {
-            T temp = (T)xsSubmit.Deserialize(sww);
+            T temp = (T)xsSubmit.Deserialize(stream);
             draw = temp;
         }
 

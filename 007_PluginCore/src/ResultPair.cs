@@ -57,8 +57,8 @@ internal sealed class ResultPair<T1, T2>
     {
         // The hash combines both fields with a fixed seed and multiplier and lets overflow wrap,
         // so pairs that are equal always hash alike.
-        int nume = 427138064;
-        int hashCode = unchecked(nume * -1521134295 + EqualityComparer<T1>.Default.GetHashCode(this._value));
+        int seed = 427138064;
+        int hashCode = unchecked(seed * -1521134295 + EqualityComparer<T1>.Default.GetHashCode(this._value));
         return unchecked(hashCode * -1521134295 + EqualityComparer<T2>.Default.GetHashCode(this._result));
     }
 

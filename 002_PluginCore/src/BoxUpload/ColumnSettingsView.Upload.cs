@@ -213,13 +213,13 @@ namespace BoxUpload
 					MessageBox.Show("Only drawing files of format " + string.Join(", ", this.GetViewModel().Options.CadOptions.AllowedDrawingExtension));
 				return false;
 			}
-			if (files.Any(pep =>
+			if (files.Any(file =>
 			{
 				// This compares the whole file name with each extension, so it matches only a name
 				// that is nothing but an extension.
-				if (this.GetViewModel().Options.CadOptions.AllowedDrawingExtension.Contains(pep.Name))
+				if (this.GetViewModel().Options.CadOptions.AllowedDrawingExtension.Contains(file.Name))
 					return true;
-				return this.GetViewModel().Options.CadOptions.AllowedModelExtension.Contains(pep.Name);
+				return this.GetViewModel().Options.CadOptions.AllowedModelExtension.Contains(file.Name);
 			}))
 			{
 				MessageBox.Show("One of the provided files did not exist");
