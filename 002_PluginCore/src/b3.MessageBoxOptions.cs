@@ -17,61 +17,61 @@ public struct MessageBoxOptions
     MessageBoxDialog.MessageBoxButton2[] buttons;
     static MessageBoxOptions()
     {
-        MessageBoxOptions a;
-        a = new MessageBoxOptions();
-        a.SetTitle("Notification");
+        MessageBoxOptions options;
+        options = new MessageBoxOptions();
+        options.SetTitle("Notification");
         // Only the description is translated; the title stays in English.
-        a.SetDescription(SettingsCatalog.Translate("Are you sure?"));
-        a.SetTag(string.Empty);
-        a.SetKind(TalbeZa.SharedCommands.MessageBoxCommands.MessageBoxIconKind.Question);
-        MessageBoxOptions.Default = a;
+        options.SetDescription(SettingsCatalog.Translate("Are you sure?"));
+        options.SetTag(string.Empty);
+        options.SetKind(TalbeZa.SharedCommands.MessageBoxCommands.MessageBoxIconKind.Question);
+        MessageBoxOptions.Default = options;
     }
     public string GetTitle()
     {
         return this.title;
     }
-    public void SetTitle(string a)
+    public void SetTitle(string title)
     {
-        this.title = a;
+        this.title = title;
     }
     public string GetDescription()
     {
         return this.description;
     }
-    public void SetDescription(string a)
+    public void SetDescription(string description)
     {
-        this.description = a;
+        this.description = description;
     }
     public string GetTag()
     {
         return this.tag;
     }
-    public void SetTag(string a)
+    public void SetTag(string tag)
     {
-        this.tag = a;
+        this.tag = tag;
     }
     public TalbeZa.SharedCommands.MessageBoxCommands.MessageBoxIconKind GetKind()
     {
         return this.kind;
     }
-    public void SetKind(TalbeZa.SharedCommands.MessageBoxCommands.MessageBoxIconKind a)
+    public void SetKind(TalbeZa.SharedCommands.MessageBoxCommands.MessageBoxIconKind kind)
     {
-        this.kind = a;
+        this.kind = kind;
     }
     public Action GetCallback()
     {
         return this.callback;
     }
-    public void SetCallback(Action a)
+    public void SetCallback(Action callback)
     {
-        this.callback = a;
+        this.callback = callback;
     }
     public MessageBoxDialog.MessageBoxButton2[] GetButtons()
     {
         return this.buttons;
     }
-    public void SetButtons(MessageBoxDialog.MessageBoxButton2[] a)
+    public void SetButtons(MessageBoxDialog.MessageBoxButton2[] buttons)
     {
-        this.buttons = a;
+        this.buttons = buttons;
     }
 }
