@@ -26,7 +26,7 @@ internal sealed class CommentsPaneApplication : CommentsModule
 
     internal static bool IsActive() => CommentsPaneApplication.isActive;
 
-    private static void SetActive(bool a) => CommentsPaneApplication.isActive = a;
+    private static void SetActive(bool active) => CommentsPaneApplication.isActive = active;
 
     public ViewHandler GetCommentsView()
     {
@@ -34,7 +34,7 @@ internal sealed class CommentsPaneApplication : CommentsModule
         return amCommentSave.commentsView;
     }
 
-    private void SetCommentsView(ViewHandler a) => this.commentsView = a;
+    private void SetCommentsView(ViewHandler commentsView) => this.commentsView = commentsView;
 
     public RevitCommentsExportContext GetExportContext()
     {
@@ -42,7 +42,7 @@ internal sealed class CommentsPaneApplication : CommentsModule
         return amCommentSave.exportContext;
     }
 
-    private void SetExportContext(RevitCommentsExportContext a) => this.exportContext = a;
+    private void SetExportContext(RevitCommentsExportContext exportContext) => this.exportContext = exportContext;
 
     public CustomExporter GetExporter()
     {
@@ -50,11 +50,11 @@ internal sealed class CommentsPaneApplication : CommentsModule
         return amCommentSave.exporter;
     }
 
-    private void SetExporter(CustomExporter a) => this.exporter = a;
+    private void SetExporter(CustomExporter exporter) => this.exporter = exporter;
 
-    public static void Initialize(UIControlledApplication a)
+    public static void Initialize(UIControlledApplication application)
     {
-        CommentsPaneApplication.ControlledApplication = a;
+        CommentsPaneApplication.ControlledApplication = application;
         // The pane id depends on the add-in name, so differently named add-ins register different
         // panes and do not collide.
         if (CommentsPaneApplication.ControlledApplication.ActiveAddInId.GetAddInName().Contains (StringResolver.Decode(344072617)))
@@ -94,15 +94,15 @@ internal sealed class CommentsPaneApplication : CommentsModule
         }
     }
 
-    private static void SetInstance(CommentsPaneApplication a)
+    private static void SetInstance(CommentsPaneApplication instance)
     {
         lock (CommentsPaneApplication.syncRoot)
-            CommentsPaneApplication.instance = a;
+            CommentsPaneApplication.instance = instance;
     }
 
-    protected override void OnCreated(params object[] a)
+    protected override void OnCreated(params object[] args)
     {
-        base.OnCreated(a);
+        base.OnCreated(args);
         CommentsPaneApplication.SetInstance(this);
         CommentsPaneApplication.SetActive(true);
     }
@@ -141,13 +141,13 @@ internal sealed class CommentsPaneApplication : CommentsModule
     /// </summary>
     public void Focus() => this.ShowPane();
 
-    internal void Startup(UIApplication a)
+    internal void Startup(UIApplication application)
     {
-        CommentsPaneApplication.UiApplication = a;
+        CommentsPaneApplication.UiApplication = application;
         this.SetExportContext(new RevitCommentsExportContext(CommentsPaneApplication.UiApplication.ActiveUIDocument));
         // The exporter is bound to the document active at startup; a document switch disposes this
         // instance rather than rebinding.
-        this.SetExporter(new CustomExporter(a.ActiveUIDocument.Document, (IExportContext) this.GetExportContext()));
+        this.SetExporter(new CustomExporter(application.ActiveUIDocument.Document, (IExportContext) this.GetExportContext()));
         // Geometry is skipped and the first error stops the export.
         this.GetExporter().IncludeGeometricObjects = false;
         this.GetExporter().ShouldStopOnError = true;
@@ -231,16 +231,16 @@ internal sealed class CommentsPaneApplication : CommentsModule
 
     protected override void OnSessionStopping() => this.HideAndDispose();
 
-    protected override void OnResultReceived(OperationCompletedEventArgs a)
+    protected override void OnResultReceived(OperationCompletedEventArgs args)
     {
         if (CommentsPaneApplication.paneHost != null)
         {
             DockablePaneHost host = CommentsPaneApplication.paneHost;
             // GetProjectId is nullable; .Value throws if the result carries no project id.
-            int? nullable = a.Result.GetProjectId();
+            int? nullable = args.Result.GetProjectId();
             host.SetImageSource(nullable.Value, this.GetCommandHost().GetHostTitle(), null);
         }
-        base.OnResultReceived(a);
+        base.OnResultReceived(args);
     }
 
     protected override void RegisterHandlers()
