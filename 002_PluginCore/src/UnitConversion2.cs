@@ -16,71 +16,71 @@ public static class UnitConversion2
   /// <summary>
   /// One international foot is exactly 0.3048 m, so 10 ft gives 3.048 m.
   /// </summary>
-  public static double FeetToMeters(double a) => 0.3048 * a;
+  public static double FeetToMeters(double feet) => 0.3048 * feet;
 
-  public static double MetersToFeet(double a) => a / 0.3048;
+  public static double MetersToFeet(double meters) => meters / 0.3048;
 
-  public static Vector32 VectorToMeters(Vector32 a) => a * 0.3048;
+  public static Vector32 VectorToMeters(Vector32 vector) => vector * 0.3048;
 
   /// <summary>
   /// Reciprocal of 0.3048, so a round trip through VectorToMeters returns the input up to rounding.
   /// </summary>
-  public static Vector32 VectorToFeet(Vector32 a) => a * 3.280839895013123;
+  public static Vector32 VectorToFeet(Vector32 vector) => vector * 3.280839895013123;
 
-  public static string FormatPoint(Point2D2 a)
+  public static string FormatPoint(Point2D2 point)
   {
-    return a.X.ToString(StringResolver.Decode(344066777), (IFormatProvider) UnitConversion2.InvariantFormat) + StringResolver.Decode(344073742) + a.Y.ToString(StringResolver.Decode(344066777), (IFormatProvider) UnitConversion2.InvariantFormat);
+    return point.X.ToString(StringResolver.Decode(344066777), (IFormatProvider) UnitConversion2.InvariantFormat) + StringResolver.Decode(344073742) + point.Y.ToString(StringResolver.Decode(344066777), (IFormatProvider) UnitConversion2.InvariantFormat);
   }
 
-  public static string FormatVector(Vector32 a)
+  public static string FormatVector(Vector32 vector)
   {
-    return a.X.ToString(StringResolver.Decode(344066777), (IFormatProvider) UnitConversion2.InvariantFormat) + StringResolver.Decode(344073742) + a.Y.ToString(StringResolver.Decode(344066777), (IFormatProvider) UnitConversion2.InvariantFormat) + StringResolver.Decode(344073742) + a.Z.ToString(StringResolver.Decode(344066777), (IFormatProvider) UnitConversion2.InvariantFormat);
+    return vector.X.ToString(StringResolver.Decode(344066777), (IFormatProvider) UnitConversion2.InvariantFormat) + StringResolver.Decode(344073742) + vector.Y.ToString(StringResolver.Decode(344066777), (IFormatProvider) UnitConversion2.InvariantFormat) + StringResolver.Decode(344073742) + vector.Z.ToString(StringResolver.Decode(344066777), (IFormatProvider) UnitConversion2.InvariantFormat);
   }
 
   /// <summary>
   /// Expects at least three space-separated numbers in meters and returns feet; fewer parts throw
   /// IndexOutOfRangeException and bad numbers throw FormatException.
   /// </summary>
-  public static Vector32 ParseVector(string a)
+  public static Vector32 ParseVector(string text)
   {
-    string[] strArray = a.Split(' ');
+    string[] strArray = text.Split(' ');
     return new Vector32(UnitConversion2.MetersToFeet(double.Parse(strArray[0], (IFormatProvider) UnitConversion2.InvariantFormat)), UnitConversion2.MetersToFeet(double.Parse(strArray[1], (IFormatProvider) UnitConversion2.InvariantFormat)), UnitConversion2.MetersToFeet(double.Parse(strArray[2], (IFormatProvider) UnitConversion2.InvariantFormat)));
   }
 
-  public static string FormatVectorInMeters(Vector32 a)
+  public static string FormatVectorInMeters(Vector32 vector)
   {
     // Converts to meters first, unlike FormatVector, which writes the feet values as they are.
-    a = UnitConversion2.VectorToMeters(a);
-    return a.X.ToString(StringResolver.Decode(344087009), (IFormatProvider) UnitConversion2.InvariantFormat) + StringResolver.Decode(344073742) + a.Y.ToString(StringResolver.Decode(344087009), (IFormatProvider) UnitConversion2.InvariantFormat) + StringResolver.Decode(344073742) + a.Z.ToString(StringResolver.Decode(344087009), (IFormatProvider) UnitConversion2.InvariantFormat);
+    vector = UnitConversion2.VectorToMeters(vector);
+    return vector.X.ToString(StringResolver.Decode(344087009), (IFormatProvider) UnitConversion2.InvariantFormat) + StringResolver.Decode(344073742) + vector.Y.ToString(StringResolver.Decode(344087009), (IFormatProvider) UnitConversion2.InvariantFormat) + StringResolver.Decode(344073742) + vector.Z.ToString(StringResolver.Decode(344087009), (IFormatProvider) UnitConversion2.InvariantFormat);
   }
 
   /// <summary>
   /// Input is feet and output is meters, with no explicit format string; 1 ft gives "0.3048".
   /// </summary>
-  public static string FormatMeters(double a) => UnitConversion2.FeetToMeters(a).ToString((IFormatProvider) UnitConversion2.InvariantFormat);
+  public static string FormatMeters(double feet) => UnitConversion2.FeetToMeters(feet).ToString((IFormatProvider) UnitConversion2.InvariantFormat);
 
-  public static BoundingBox4 SegmentToMeters(BoundingBox4 a)
+  public static BoundingBox4 SegmentToMeters(BoundingBox4 bounds)
   {
     BoundingBox4 box = new BoundingBox4();
-    box.Min = UnitConversion2.PointToMeters(a.Min);
-    box.Max = UnitConversion2.PointToMeters(a.Max);
+    box.Min = UnitConversion2.PointToMeters(bounds.Min);
+    box.Max = UnitConversion2.PointToMeters(bounds.Max);
     return box;
   }
 
-  public static Point2D2 PointToMeters(Point2D2 a) => a * 0.3048;
+  public static Point2D2 PointToMeters(Point2D2 point) => point * 0.3048;
 
-  public static Vector32 ScaleVector(Vector32 a, double b)
+  public static Vector32 ScaleVector(Vector32 vector, double factor)
   {
-    return new Vector32(a.X * b, a.Y * b, a.Z * b);
+    return new Vector32(vector.X * factor, vector.Y * factor, vector.Z * factor);
   }
 
   /// <summary>
-  /// If b exceeds e, a value below b returns b and is never compared with e.
+  /// If min exceeds max, a value below min returns min and is never compared with max.
   /// </summary>
-  public static T Clamp<T>(this T a, T b, T e) where T : IComparable<T>
+  public static T Clamp<T>(this T value, T min, T max) where T : IComparable<T>
   {
-    if (a.CompareTo(b) < 0)
-      return b;
-    return a.CompareTo(e) > 0 ? e : a;
+    if (value.CompareTo(min) < 0)
+      return min;
+    return value.CompareTo(max) > 0 ? max : value;
   }
 }

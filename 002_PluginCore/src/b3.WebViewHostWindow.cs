@@ -9,9 +9,9 @@ internal sealed class WebViewHostWindow : BoxUpload.WebViewWindowBase, IDialogWi
     /// The base receives height before width, so CreateWindow passes InitialHeight then
     /// InitialWidth.
     /// </summary>
-    public WebViewHostWindow(ServiceWebView a, int b, int e) : base(a, b, e)
+    public WebViewHostWindow(ServiceWebView webView, int height, int width) : base(webView, height, width)
     {
-        this.webView = a;
+        this.webView = webView;
     }
     static readonly int InitialWidth = 400;
     static readonly int InitialHeight = 200;
@@ -20,7 +20,7 @@ internal sealed class WebViewHostWindow : BoxUpload.WebViewWindowBase, IDialogWi
     /// Closing the window clears bindings and disposes the web view; the view must not be reused
     /// afterwards.
     /// </summary>
-    public override void OnWindowClosing(object a, EventArgs b)
+    public override void OnWindowClosing(object sender, EventArgs e)
     {
         this.ReleaseWebView();
     }
