@@ -93,33 +93,33 @@ internal sealed partial class RoomExporter
     private static void ExportRooms(Document document, BoundsElementWriter writer, IDocumentExporter exporter, string suffix, IEnumerable<Element> elements)
     {
         Autodesk.Revit.DB.Architecture.Room room = null;
-        double num;
+        double area;
         foreach (Element element in elements)
         {
-            Autodesk.Revit.DB.Architecture.Room room2 = element as Autodesk.Revit.DB.Architecture.Room;
-            if (room2 == null)
+            Autodesk.Revit.DB.Architecture.Room candidate = element as Autodesk.Revit.DB.Architecture.Room;
+            if (candidate == null)
             {
                 continue;
             }
-            room = room2;
+            room = candidate;
             // Room area comes in square feet, so the linear conversion is applied twice to scale
             // by 0.3048². For example, 100 sq ft becomes about 9.29 m².
-            double num2 = UnitConversion.FeetToMeters(UnitConversion.FeetToMeters(room.Area));
-            bool flag = num2 == 0.0;
-            if (flag)
+            double areaInSquareMeters = UnitConversion.FeetToMeters(UnitConversion.FeetToMeters(room.Area));
+            bool isEmpty = areaInSquareMeters == 0.0;
+            if (isEmpty)
             {
                 exporter.Log("跳过: 面积为0 - " + element.Name + suffix);
             }
             else
             {
-                num = num2;
-                List<StringPair> list = new List<StringPair>();
-                list.Add(new StringPair("id", element.Name));
-                list.Add(new StringPair("FJH", room.Number));
+                area = areaInSquareMeters;
+                List<StringPair> items = new List<StringPair>();
+                items.Add(new StringPair("id", element.Name));
+                items.Add(new StringPair("FJH", room.Number));
                 // The area value stored here is in square metres and is the same number passed to
                 // Build.
-                list.Add(exporter.CreateItem("FJMJ", num));
-                List<Quad> list2 = GetParameterPairs(room, exporter.GetProperties());
+                items.Add(exporter.CreateItem("FJMJ", area));
+                List<Quad> parameters = GetParameterPairs(room, exporter.GetProperties());
                 AreaMode mode = exporter.GetPrimaryTable();
                 // Mesh writes floor triangles with a height range. Outline writes boundary loops.
                 // Any other mode stops the export with an exception.
@@ -129,17 +129,17 @@ internal sealed partial class RoomExporter
                     {
                         throw new NotSupportedException();
                     }
-                    List<List<Point2D2>> list3 = GetBoundaryLoops(room, writer);
-                    exporter.Build(element.UniqueId, list, list2, list3, num);
+                    List<List<Point2D2>> loops = GetBoundaryLoops(room, writer);
+                    exporter.Build(element.UniqueId, items, parameters, loops, area);
                 }
                 else
                 {
-                    double num3;
-                    double num4;
+                    double minHeight;
+                    double maxHeight;
                     // A null view makes GetFloorTriangles use the spatial geometry calculator
                     // instead of view geometry.
-                    List<ViewSet2> list4 = GetFloorTriangles(document, null, room, writer, exporter, out num3, out num4);
-                    exporter.Build(element.UniqueId, list, list2, list4, num, num3, num4);
+                    List<ViewSet2> triangles = GetFloorTriangles(document, null, room, writer, exporter, out minHeight, out maxHeight);
+                    exporter.Build(element.UniqueId, items, parameters, triangles, area, minHeight, maxHeight);
                 }
             }
         }
@@ -150,22 +150,22 @@ internal sealed partial class RoomExporter
         Area area = null;
         foreach (Element element in elements)
         {
-            Area area2 = element as Area;
-            if (area2 == null)
+            Area candidate = element as Area;
+            if (candidate == null)
             {
                 continue;
             }
-            area = area2;
+            area = candidate;
             // Area elements are tested against zero in their native units. Any non-zero value gets
             // exported.
-            bool flag = area.Area == 0.0;
-            if (flag)
+            bool isEmpty = area.Area == 0.0;
+            if (isEmpty)
             {
                 exporter.Log("跳过: 面积为0 - " + area.Name + suffix);
             }
             else
             {
-                List<Quad> list = GetParameterPairs(area, exporter.GetProperties());
+                List<Quad> parameters = GetParameterPairs(area, exporter.GetProperties());
                 AreaMode mode = exporter.GetSecondaryTable();
                 if (mode != AreaMode.Mesh)
                 {
@@ -173,29 +173,29 @@ internal sealed partial class RoomExporter
                     {
                         throw new NotSupportedException();
                     }
-                    List<List<Point2D2>> list2 = GetBoundaryLoops(area, writer);
-                    bool flag2 = false;
-                    IEnumerable<Quad> enumerable = list.Where(pair => pair.FirstPart == "F_NAME");
+                    List<List<Point2D2>> loops = GetBoundaryLoops(area, writer);
+                    bool linked = false;
+                    IEnumerable<Quad> nameEntries = parameters.Where(pair => pair.FirstPart == "F_NAME");
                     // Enumerable.Contains compares whole strings, so only an F_NAME value exactly
                     // equal to "地下" sends the area to Link instead of Attach. A name that merely
                     // contains it is still attached.
-                    if (enumerable.Count<Quad>() > 0 && enumerable.Select(pair => pair.SecondPart).Contains("地下"))
+                    if (nameEntries.Count<Quad>() > 0 && nameEntries.Select(pair => pair.SecondPart).Contains("地下"))
                     {
-                        exporter.Link(area.UniqueId, list, list2);
-                        flag2 = true;
+                        exporter.Link(area.UniqueId, parameters, loops);
+                        linked = true;
                     }
-                    if (!flag2)
+                    if (!linked)
                     {
-                        exporter.Attach(area.UniqueId, list, list2, UnitConversion.FeetToMeters(UnitConversion.FeetToMeters(area.Area)));
+                        exporter.Attach(area.UniqueId, parameters, loops, UnitConversion.FeetToMeters(UnitConversion.FeetToMeters(area.Area)));
                     }
                 }
                 else
                 {
-                    double num3;
-                    double num4;
-                    List<ViewSet2> list3 = GetFloorTriangles(document, view, area, writer, exporter, out num3, out num4);
+                    double minHeight;
+                    double maxHeight;
+                    List<ViewSet2> triangles = GetFloorTriangles(document, view, area, writer, exporter, out minHeight, out maxHeight);
                     // The height range computed here is not passed on for areas.
-                    exporter.Attach(area.UniqueId, list, list3);
+                    exporter.Attach(area.UniqueId, parameters, triangles);
                 }
             }
         }
@@ -305,57 +305,57 @@ internal sealed partial class RoomExporter
     {
         SpatialElementBoundaryOptions spatialElementBoundaryOptions = new SpatialElementBoundaryOptions();
         spatialElementBoundaryOptions.StoreFreeBoundaryFaces = false;
-        IList<IList<BoundarySegment>> list2 = spatialElement.GetBoundarySegments(spatialElementBoundaryOptions);
-        List<List<XYZ>> list3 = new List<List<XYZ>>();
-        foreach (IList<BoundarySegment> list4 in list2)
+        IList<IList<BoundarySegment>> segmentLoops = spatialElement.GetBoundarySegments(spatialElementBoundaryOptions);
+        List<List<XYZ>> loops = new List<List<XYZ>>();
+        foreach (IList<BoundarySegment> segments in segmentLoops)
         {
-            List<XYZ> list5 = new List<XYZ>();
+            List<XYZ> loop = new List<XYZ>();
             // Indices wrap so that the previous segment is the second to last and the current is
             // the last. The first pass of the loop then treats segment 0 as next, closing the
             // loop. With a single segment both indices become 0.
-            int num = list4.Count - 2;
-            bool flag = num < 0;
+            int previousIndex = segments.Count - 2;
+            bool flag = previousIndex < 0;
             if (flag)
             {
-                num += list4.Count;
+                previousIndex += segments.Count;
             }
-            int index = list4.Count - 1;
-            bool flag2 = index < 0;
+            int currentIndex = segments.Count - 1;
+            bool flag2 = currentIndex < 0;
             if (flag2)
             {
-                index += list4.Count;
+                currentIndex += segments.Count;
             }
-            IList<XYZ> list6 = GetSegmentCurve(list4[num]).Tessellate();
-            IList<XYZ> list7 = GetSegmentCurve(list4[index]).Tessellate();
-            for (int i = 0; i < list4.Count; i++)
+            IList<XYZ> previous = GetSegmentCurve(segments[previousIndex]).Tessellate();
+            IList<XYZ> current = GetSegmentCurve(segments[currentIndex]).Tessellate();
+            for (int i = 0; i < segments.Count; i++)
             {
-                IList<XYZ> list8 = GetSegmentCurve(list4[i]).Tessellate();
-                bool flag3 = list8.Count < 2 || list7.Count < 2 || list8.Count < 2;
+                IList<XYZ> next = GetSegmentCurve(segments[i]).Tessellate();
+                bool flag3 = next.Count < 2 || current.Count < 2 || next.Count < 2;
                 if (!flag3)
                 {
                     // This rewrites the end points of the current point list in place, moving them
                     // to the intersections with its neighbours.
-                    AdjustSegmentEnds(list6, list7, list8, BoundaryMode.Left);
-                    bool flag4 = GetSegmentCurve(list4[i]).IsBound;
+                    AdjustSegmentEnds(previous, current, next, BoundaryMode.Left);
+                    bool flag4 = GetSegmentCurve(segments[i]).IsBound;
                     if (flag4)
                     {
                         // Each pass emits the current segment without its last point, because that
                         // point is the first point of the next segment. This keeps corners from
                         // appearing twice.
-                        for (int j = 0; j < list7.Count - 1; j++)
+                        for (int j = 0; j < current.Count - 1; j++)
                         {
-                            list5.Add(list7[j]);
+                            loop.Add(current[j]);
                         }
                         // The window shifts only for bound curves. After an unbound one, the same
                         // current segment is reused with the following segment as next.
-                        list6 = list7;
-                        list7 = list8;
+                        previous = current;
+                        current = next;
                     }
                 }
             }
-            list3.Add(list5);
+            loops.Add(loop);
         }
-        return list3;
+        return loops;
     }
 
     private static Autodesk.Revit.DB.Curve GetSegmentCurve(BoundarySegment segment)
@@ -366,23 +366,23 @@ internal sealed partial class RoomExporter
 
     private static List<List<Point2D2>> GetBoundaryLoops(SpatialElement spatialElement, BoundsElementWriter writer)
     {
-        List<List<Point2D2>> list = new List<List<Point2D2>>();
-        List<List<XYZ>> list3 = GetBoundaryLoops(spatialElement);
-        foreach (List<XYZ> list5 in list3)
+        List<List<Point2D2>> result = new List<List<Point2D2>>();
+        List<List<XYZ>> loops = GetBoundaryLoops(spatialElement);
+        foreach (List<XYZ> loop in loops)
         {
-            List<Point2D2> list6 = new List<Point2D2>();
-            foreach (XYZ xyz in list5)
+            List<Point2D2> points = new List<Point2D2>();
+            foreach (XYZ xyz in loop)
             {
-                XYZ xyz2 = UnitConversion.FeetToMeters(xyz);
-                xyz2 = new XYZ(xyz2.Y, xyz2.Z, xyz2.X);
-                xyz2 -= writer.Origin;
-                double num = writer.AxisU.DotProduct(xyz2);
-                double num2 = writer.AxisV.DotProduct(xyz2);
-                list6.Add(new Point2D2(num, num2));
+                XYZ local = UnitConversion.FeetToMeters(xyz);
+                local = new XYZ(local.Y, local.Z, local.X);
+                local -= writer.Origin;
+                double u = writer.AxisU.DotProduct(local);
+                double v = writer.AxisV.DotProduct(local);
+                points.Add(new Point2D2(u, v));
             }
-            list.Add(list6);
+            result.Add(points);
         }
-        return list;
+        return result;
     }
 
     private static List<Quad> GetParameterPairs(Element element, Dictionary<string, object> properties)
