@@ -154,39 +154,39 @@ internal sealed partial class GeometryFactory
             if (Paths.Count > 0)
             {
                 List<ContourGroup> groups = new List<ContourGroup>();
-                // Paths are grouped by overlapping bounds only when a layer is set; otherwise all
+                // Paths are grouped by overlapping bounds only when a fill colour is set; otherwise all
                 // paths go in as one set.
-                if (Layer.HasValue)
+                if (FillColor.HasValue)
                 {
                     groups = GroupPaths(Paths);
                 }
-                int layer = Layer.HasValue ? Layer.Value : 0;
-                if (Angle.HasValue)
+                int layer = FillColor.HasValue ? FillColor.Value : 0;
+                if (StrokeColor.HasValue)
                 {
-                    // With no layer, the angle value is used as the layer.
-                    if (!Layer.HasValue)
+                    // With no fill colour, the stroke colour is used as the layer.
+                    if (!FillColor.HasValue)
                     {
-                        layer = Angle.Value;
+                        layer = StrokeColor.Value;
                     }
                 }
-                MapRegion region = new MapRegion(Angle.HasValue ? Angle.Value : 0, layer, Weight.HasValue ? Weight.Value : 0d, groupId, LayerId, false, null);
+                MapRegion region = new MapRegion(StrokeColor.HasValue ? StrokeColor.Value : 0, layer, StrokeWidth.HasValue ? StrokeWidth.Value : 0d, groupId, ImageData, false, null);
                 // Anchors are replaced only when there are holes, so an empty list keeps the
                 // region's own value.
-                if (Holes.Count > 0)
+                if (Anchors.Count > 0)
                 {
-                    region.Anchors = Holes;
+                    region.Anchors = Anchors;
                 }
                 if (groups.Count > 0)
                 {
                     for (int i = 0; i < groups.Count; i++)
                     {
-                        // The second argument works out to Angle.HasValue || !Layer.HasValue.
-                        region.AddRings(groups[i].Contours, Angle.HasValue || !Angle.HasValue && !Layer.HasValue, Layer.HasValue);
+                        // The second argument works out to StrokeColor.HasValue || !FillColor.HasValue.
+                        region.AddRings(groups[i].Contours, StrokeColor.HasValue || !StrokeColor.HasValue && !FillColor.HasValue, FillColor.HasValue);
                     }
                 }
                 else
                 {
-                    region.AddRings(Paths, Angle.HasValue || !Angle.HasValue && !Layer.HasValue, Layer.HasValue);
+                    region.AddRings(Paths, StrokeColor.HasValue || !StrokeColor.HasValue && !FillColor.HasValue, FillColor.HasValue);
                 }
                 elements.Add(region);
             }
@@ -251,9 +251,9 @@ internal sealed partial class GeometryFactory
             // The clip shape is grown by 0.002 plus 0.6 times the line weight. A weight of 1 grows
             // it by 0.602.
             double offset = 0.002;
-            if (Weight.HasValue)
+            if (StrokeWidth.HasValue)
             {
-                offset += Weight.Value * 0.6;
+                offset += StrokeWidth.Value * 0.6;
             }
             PolygonSet clipSet = new PolygonSet(clip);
             PolygonSet offsetSet = clipSet.Offset(offset, 6);

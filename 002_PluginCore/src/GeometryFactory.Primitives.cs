@@ -46,34 +46,34 @@ internal sealed partial class GeometryFactory
         /// The texture coordinates of the points (MapRegion's anchors). A path's geometry carries
         /// none, so this stays empty and the page stretches the picture over the region.
         /// </summary>
-        public List<Point2D2> Holes = new List<Point2D2>();
+        public List<Point2D2> Anchors = new List<Point2D2>();
 
         /// <summary>
         /// The fill colour, or null for no fill: a filled path is triangulated (Build).
         /// </summary>
-        public int? Layer;
+        public int? FillColor;
 
         /// <summary>
         /// The stroke colour, or null for no outline: an outlined path keeps its edges (Build).
         /// </summary>
-        public int? Angle;
+        public int? StrokeColor;
 
         /// <summary>
         /// The stroke thickness.
         /// </summary>
-        public double? Weight;
+        public double? StrokeWidth;
 
         /// <summary>
         /// The bytes of the image brush, or null.
         /// </summary>
-        public byte[] LayerId;
+        public byte[] ImageData;
 
         public ImageEntry(int? strokeColor, int? fillColor, double? strokeWidth, byte[] image, string geometry, AffineTransform transform) : base(0)
         {
-            Angle = strokeColor;
-            Layer = fillColor;
-            Weight = strokeWidth;
-            LayerId = image;
+            StrokeColor = strokeColor;
+            FillColor = fillColor;
+            StrokeWidth = strokeWidth;
+            ImageData = image;
             Paths = ParseGeometry(geometry ?? string.Empty, transform ?? new AffineTransform());
             // A canvas's clip (AffineTransform's, with no colours) keeps its own points: a box clip
             // is cut to its parent's box there.
