@@ -19,8 +19,8 @@ public sealed class ColorOverride
 
     public Color GetColor()
     {
-        Color null2 = this.color;
-        return null2;
+        Color color = this.color;
+        return color;
     }
 
     public void SetColor(Color value)

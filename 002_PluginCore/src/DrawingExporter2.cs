@@ -135,8 +135,8 @@ internal sealed class DrawingExporter2
 
         XDocument xdoc = new XDocument();
 
-        XElement xel = new XElement(StringResolver.Decode(344089639));
-        xdoc.Add(xel);
+        XElement root = new XElement(StringResolver.Decode(344089639));
+        xdoc.Add(root);
 
         foreach (Grid gr in new FilteredElementCollector(doc, view.Id).OfClass(typeof(Grid)).OfType<Grid>())
         {
@@ -153,12 +153,12 @@ internal sealed class DrawingExporter2
             string end = localPoint2.X.ToString(StringResolver.Decode(344089644), CultureInfo.InvariantCulture)
                 + StringResolver.Decode(344073742) + localPoint2.Y.ToString(StringResolver.Decode(344089644), CultureInfo.InvariantCulture);
 
-            XElement xel2 = new XElement(StringResolver.Decode(344089688));
-            xel.Add(xel2);
+            XElement gridElement = new XElement(StringResolver.Decode(344089688));
+            root.Add(gridElement);
 
-            xel2.SetAttributeValue(StringResolver.Decode(344077602), TextSanitizer.Sanitize(gr.Name, StringResolver.Decode(344074151)));
-            xel2.SetAttributeValue(StringResolver.Decode(344089669), start);
-            xel2.SetAttributeValue(StringResolver.Decode(344089713), end);
+            gridElement.SetAttributeValue(StringResolver.Decode(344077602), TextSanitizer.Sanitize(gr.Name, StringResolver.Decode(344074151)));
+            gridElement.SetAttributeValue(StringResolver.Decode(344089669), start);
+            gridElement.SetAttributeValue(StringResolver.Decode(344089713), end);
         }
 
         xdoc.Save(Path.Combine(exportFolder, fileName));
@@ -178,11 +178,11 @@ internal sealed class DrawingExporter2
 
         foreach (Element elementInView in viewCollector)
         {
-            View doc2 = elementInView as View;
-            if (doc2 == null)
+            View candidate = elementInView as View;
+            if (candidate == null)
                 continue;
 
-            viewMap[doc2.Name] = doc2;
+            viewMap[candidate.Name] = candidate;
         }
 
         if (view is ViewSheet)
@@ -191,10 +191,10 @@ internal sealed class DrawingExporter2
             {
                 // Assumes every viewport ID resolves to a Viewport.
                 var vp = doc.GetElement(vpid) as Viewport;
-                View doc3 = doc.GetElement(vp.ViewId) as View;
+                View placedView = doc.GetElement(vp.ViewId) as View;
 
-                if (doc3 != null)
-                    AddElementLabels(drawing, doc, viewMap, doc3, doc3, salt);
+                if (placedView != null)
+                    AddElementLabels(drawing, doc, viewMap, placedView, placedView, salt);
             }
         }
         else

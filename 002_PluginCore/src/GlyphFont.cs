@@ -131,10 +131,10 @@ public sealed partial class GlyphFont : IIndexedTable, IDisposable
     }
     public void SetValues(uint index, int[] value)
     {
-        GlyphTypeface en0 = typeface;
-        if (en0 != null)
+        GlyphTypeface face = typeface;
+        if (face != null)
         {
-            IDictionary<System.Globalization.CultureInfo, string> dic = en0.FamilyNames;
+            IDictionary<System.Globalization.CultureInfo, string> dic = face.FamilyNames;
             ICollection<string> val = dic?.Values;
             // Only patches index 49 of a bold FreeSans face; the array must have at least nine
             // entries.
@@ -152,7 +152,7 @@ public sealed partial class GlyphFont : IIndexedTable, IDisposable
         BoundingBox4 offsets = new BoundingBox4();
         PathGeometry pg = typeface.GetGlyphOutline((ushort)gid, smallSize, scale) as PathGeometry;
 
-        List<List<Point2D2>> vect2 = new List<List<Point2D2>>();
+        List<List<Point2D2>> outlines = new List<List<Point2D2>>();
         double tolerance = 0.003;
         double toleranceistance = tolerance;
         // Flattening turns every curve into straight pieces, so each segment is expected to be a
@@ -180,9 +180,9 @@ public sealed partial class GlyphFont : IIndexedTable, IDisposable
                     offsets.ExpandToInclude(ptfont);
                 }
             }
-            vect2.Add(curvePts);
+            outlines.Add(curvePts);
         }
-        result = vect2;
+        result = outlines;
         // Points are rebased in place only after every figure has been read, because the offsets
         // depend on the complete box.
         for (int j = 0; j < result.Count; j++)

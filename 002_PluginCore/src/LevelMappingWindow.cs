@@ -151,8 +151,8 @@ internal sealed class LevelMappingWindow : ViewRequest
 	{
 		// Only the first floor set to the null entry is checked; others marked new are never
 		// compared.
-		CaptureViewOptions level3 = ds.Find(level => level.GetDropdown().SelectedEntry.Key == nullEntry.Key);
-		if (level3 == null)
+		CaptureViewOptions newLevel = ds.Find(level => level.GetDropdown().SelectedEntry.Key == nullEntry.Key);
+		if (newLevel == null)
 		{
 			return true;
 		}
@@ -163,9 +163,9 @@ internal sealed class LevelMappingWindow : ViewRequest
 			double elevation = Current.Elevation.Value;
 			// A new floor within 0.2 of an existing floor's elevation is rejected, e.g. 10.0
 			// against 10.15 warns, 10.0 against 10.25 passes.
-			if (Math.Abs(elevation - level3.GetScale()) <= 0.2)
+			if (Math.Abs(elevation - newLevel.GetScale()) <= 0.2)
 			{
-				logicData.GetMessageRouter().Report(StringResolver.Decode(344145070) + level3.GetDropdown().SelectedEntry.Details + StringResolver.Decode(344145116) + Current.Name, MessageNotifier.MessageKind.warning, 10000);
+				logicData.GetMessageRouter().Report(StringResolver.Decode(344145070) + newLevel.GetDropdown().SelectedEntry.Details + StringResolver.Decode(344145116) + Current.Name, MessageNotifier.MessageKind.warning, 10000);
 				return false;
 			}
 		}
