@@ -58,7 +58,7 @@ public sealed class AngleMath
     /// Turns by angle radians about the vertical Y axis, which carries plan points written as
     /// (x, 0, y); the X axis turns towards -Z.
     /// </summary>
-    public static AngleMath ToFeet(double angle)
+    public static AngleMath RotateAboutY(double angle)
     {
         double c = Math.Cos(angle), s = Math.Sin(angle);
         AngleMath m = Identity();
@@ -110,7 +110,7 @@ public sealed class AngleMath
         return Transform(p);
     }
 
-    public Vector3D jie(Vector3D p)
+    public Vector3D TransformPoint(Vector3D p)
     {
         return Transform(p);
     }
@@ -119,7 +119,7 @@ public sealed class AngleMath
     /// The rotation that turns the direction onto the +Z axis (about the axis perpendicular to
     /// both); a direction along -Z is turned half way round the X axis.
     /// </summary>
-    public static AngleMath jid(Vector3D direction)
+    public static AngleMath RotationOntoZ(Vector3D direction)
     {
         Vector3D d = Vector3D.Normalized(direction);
         Vector3D z = new Vector3D(0d, 0d, 1d);
@@ -143,7 +143,7 @@ public sealed class AngleMath
     /// The inverse of a rigid transform (a rotation and a translation): the transposed rotation,
     /// and the translation turned back and negated.
     /// </summary>
-    public static AngleMath jih(AngleMath m)
+    public static AngleMath InvertRigid(AngleMath m)
     {
         AngleMath r = new AngleMath
         {

@@ -161,8 +161,8 @@ public sealed class ClippingPlaneSolver
 
     public static AngleMath ApplyRotation(Vector3D axis, AngleMath rotation)
     {
-        var turn = AngleMath.jid(-axis);
-        return turn * rotation * AngleMath.jih(turn);
+        var turn = AngleMath.RotationOntoZ(-axis);
+        return turn * rotation * AngleMath.InvertRigid(turn);
     }
 
     public static bool AreOrthogonal(Vector3D first, Vector3D second, double tolerance)

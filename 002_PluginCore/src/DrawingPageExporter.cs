@@ -67,7 +67,7 @@ internal sealed class DrawingPageExporter
 
         foreach (MapRegion region in elements.OfType<MapRegion>())
         {
-            region.Scale2 *= (float)scale;
+            region.LineWidth *= (float)scale;
         }
 
         writer.AddElements(elements);

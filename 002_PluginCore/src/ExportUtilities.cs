@@ -135,8 +135,8 @@ internal sealed class ExportUtilities
 
         XDocument xdoc = new XDocument();
 
-        XElement xel = new XElement(StringResolver.Decode(344089639));
-        xdoc.Add(xel);
+        XElement root = new XElement(StringResolver.Decode(344089639));
+        xdoc.Add(root);
 
         foreach (Grid gr in new FilteredElementCollector(doc, view.Id).OfClass(typeof(Grid)).OfType<Grid>())
         {
@@ -153,12 +153,12 @@ internal sealed class ExportUtilities
             string end = localPoint2.X.ToString(StringResolver.Decode(344089644), CultureInfo.InvariantCulture)
                 + StringResolver.Decode(344073742) + localPoint2.Y.ToString(StringResolver.Decode(344089644), CultureInfo.InvariantCulture);
 
-            XElement xel2 = new XElement(StringResolver.Decode(344089688));
-            xel.Add(xel2);
+            XElement gridElement = new XElement(StringResolver.Decode(344089688));
+            root.Add(gridElement);
 
-            xel2.SetAttributeValue(StringResolver.Decode(344077602), TextSanitizer.Sanitize(gr.Name, StringResolver.Decode(344074151)));
-            xel2.SetAttributeValue(StringResolver.Decode(344089669), start);
-            xel2.SetAttributeValue(StringResolver.Decode(344089713), end);
+            gridElement.SetAttributeValue(StringResolver.Decode(344077602), TextSanitizer.Sanitize(gr.Name, StringResolver.Decode(344074151)));
+            gridElement.SetAttributeValue(StringResolver.Decode(344089669), start);
+            gridElement.SetAttributeValue(StringResolver.Decode(344089713), end);
         }
 
         xdoc.Save(Path.Combine(exportFolder, fileName));
@@ -178,11 +178,11 @@ internal sealed class ExportUtilities
 
         foreach (Element elementInView in viewCollector)
         {
-            View doc2 = elementInView as View;
-            if (doc2 == null)
+            View candidate = elementInView as View;
+            if (candidate == null)
                 continue;
 
-            viewMap[doc2.Name] = doc2;
+            viewMap[candidate.Name] = candidate;
         }
 
         if (view is ViewSheet)
@@ -191,10 +191,10 @@ internal sealed class ExportUtilities
             {
                 // Assumes every viewport ID resolves to a Viewport.
                 var vp = doc.GetElement(vpid) as Viewport;
-                View doc3 = doc.GetElement(vp.ViewId) as View;
+                View placedView = doc.GetElement(vp.ViewId) as View;
 
-                if (doc3 != null)
-                    AddElementLabels(drawing, doc, viewMap, doc3, doc3, salt);
+                if (placedView != null)
+                    AddElementLabels(drawing, doc, viewMap, placedView, placedView, salt);
             }
         }
         else
@@ -1383,7 +1383,7 @@ internal sealed class ExportUtilities
 
                     Vector3D center = Vector3D.Parse(volumeXml.Attribute(StringResolver.Decode(344067034)).Value);
                     Vector3D size = Vector3D.Parse(volumeXml.Attribute(StringResolver.Decode(344067013)).Value) + new Vector3D(padding * 2d, padding * 2d, padding * 2d);
-                    AngleMath turn = AngleMath.ToFeet(double.Parse(volumeXml.Attribute(StringResolver.Decode(344067058)).Value, CultureInfo.InvariantCulture));
+                    AngleMath turn = AngleMath.RotateAboutY(double.Parse(volumeXml.Attribute(StringResolver.Decode(344067058)).Value, CultureInfo.InvariantCulture));
 
                     // Only four corners are expanded, and two of them have Y at 0. This is enough
                     // to cover the full X/Z extent under rotation about the vertical axis, and Y
@@ -1511,7 +1511,7 @@ internal sealed class ExportUtilities
             // A float loop variable, so the angles drift slightly from exact multiples of 0.1.
             for (float angle = 0f; angle < Math.PI / 2; angle += 0.1f)
             {
-                AngleMath turn = AngleMath.ToFeet(-angle);
+                AngleMath turn = AngleMath.RotateAboutY(-angle);
                 Double2 min = new Double2(double.MaxValue, double.MaxValue);
                 Double2 max = new Double2(double.MinValue, double.MinValue);
 
@@ -1539,7 +1539,7 @@ internal sealed class ExportUtilities
                     bestAngle = angle;
                     // The box centre is found in the turned frame and turned back by +angle to
                     // bring it into model coordinates.
-                    center = AngleMath.ToFeet(angle).Apply(new Vector3D((min.X + max.X) / 2d, 0d, (min.Y + max.Y) / 2d));
+                    center = AngleMath.RotateAboutY(angle).Apply(new Vector3D((min.X + max.X) / 2d, 0d, (min.Y + max.Y) / 2d));
                 }
             }
 
@@ -1581,7 +1581,7 @@ internal sealed class ExportUtilities
             bestAngle += rotation;
             // The offset is added before rotating, so the model offset is turned together with the
             // centre.
-            center = position + AngleMath.ToFeet(rotation).Apply(offset + center);
+            center = position + AngleMath.RotateAboutY(rotation).Apply(offset + center);
 
             worldVolume = StringResolver.Decode(344090506) + center.Format(StringResolver.Decode(344090534)) + StringResolver.Decode(344090578) + size.Format(StringResolver.Decode(344090534)) + StringResolver.Decode(344090563) + bestAngle.ToString(StringResolver.Decode(344090534), CultureInfo.InvariantCulture) + StringResolver.Decode(344090608);
         }
@@ -1600,7 +1600,7 @@ internal sealed class ExportUtilities
         {
             // Rotation is applied after translation by position, so it is used to map drawing
             // origins into site coordinates.
-            AngleMath placement = AngleMath.ToFeet(rotation) * AngleMath.Translation(position);
+            AngleMath placement = AngleMath.RotateAboutY(rotation) * AngleMath.Translation(position);
             List<MapAnnotation> exported = new List<MapAnnotation>();
 
             int viewId;
@@ -1852,7 +1852,7 @@ internal sealed class ExportUtilities
                     }
                 }
 
-                AngleMath turn = AngleMath.ToFeet(rotation);
+                AngleMath turn = AngleMath.RotateAboutY(rotation);
                 Vector3D origin = placement.Apply(drawing.Origin);
                 Vector3D axisX = turn.Apply(drawing.AxisX);
                 Vector3D axisY = turn.Apply(drawing.AxisY);
@@ -2195,27 +2195,27 @@ internal sealed class ExportUtilities
             if (bbFiA.Min.U > bbFiA.Max.U || bbFiA.Min.V > bbFiA.Max.V)
                 bbFiA = sheet.Outline;
 
-            UV sza = bbFiA.Max - bbFiA.Min;
-            maxUA = Math.Max(maxUA, sza.U);
-            maxVA = Math.Max(maxVA, sza.V);
+            UV boxSize = bbFiA.Max - bbFiA.Min;
+            maxUA = Math.Max(maxUA, boxSize.U);
+            maxVA = Math.Max(maxVA, boxSize.V);
 
             // The title-block box is grown to the larger of the parameter size and the
             // bounding-box size, while keeping its minimum corner.
             bbFiA.Max = bbFiA.Min + new UV(maxUA, maxVA);
 
-            var toptions = new DWFXExportOptions();
-            toptions.CropBoxVisible = false;
-            toptions.ExportingAreas = true;
-            toptions.ExportObjectData = false;
-            toptions.ImageFormat = DWFImageFormat.Lossless;
-            toptions.StopOnError = false;
-            toptions.PortraitLayout = (sz.U < sz.V);
-            toptions.PaperFormat = ExportPaperFormat.Default;
+            var dwfxOptions = new DWFXExportOptions();
+            dwfxOptions.CropBoxVisible = false;
+            dwfxOptions.ExportingAreas = true;
+            dwfxOptions.ExportObjectData = false;
+            dwfxOptions.ImageFormat = DWFImageFormat.Lossless;
+            dwfxOptions.StopOnError = false;
+            dwfxOptions.PortraitLayout = (sz.U < sz.V);
+            dwfxOptions.PaperFormat = ExportPaperFormat.Default;
 
             ViewSet viewSet = new ViewSet();
             viewSet.Insert(sheet);
 
-            doc.Export(dwgFolder, filename, viewSet, toptions);
+            doc.Export(dwgFolder, filename, viewSet, dwfxOptions);
 
             XYZ origin = XYZ.Zero;
             XYZ right = new XYZ(1d, 0d, 0d);

@@ -64,8 +64,8 @@ internal sealed partial class GeometryFactory
             // centre.
             Double2 offset = new Double2(radii.X * Math.Cos(StartAngle), radii.Y * Math.Sin(StartAngle));
             offset.Rotate(Rotation);
-            Center2 = start - offset;
-            Center2.Y *= -1d;
+            Center = start - offset;
+            Center.Y *= -1d;
         }
 
         private void Swap<T>(ref T first, ref T second)
@@ -106,7 +106,7 @@ internal sealed partial class GeometryFactory
             {
                 if (!skipFirst)
                 {
-                    points.Add(Center2 + offset);
+                    points.Add(Center + offset);
                 }
                 return;
             }
@@ -115,7 +115,7 @@ internal sealed partial class GeometryFactory
             {
                 if (!skipFirst)
                 {
-                    points.Add(Center2 + offset);
+                    points.Add(Center + offset);
                 }
                 skipFirst = true;
                 angle += step;
@@ -128,7 +128,7 @@ internal sealed partial class GeometryFactory
                 y = Math.Sin(angle) * RadiusY;
                 offset.X = -(cos * x + sin * y);
                 offset.Y = -(cos * y - sin * x);
-                points.Add(Center2 + offset);
+                points.Add(Center + offset);
             }
         }
 
@@ -142,7 +142,7 @@ internal sealed partial class GeometryFactory
                 start = EndAngle;
                 end = StartAngle;
             }
-            elements.Add(new EllipticArc(Center2, Rotation, RadiusX, RadiusY, start, end, elementId, groupId));
+            elements.Add(new EllipticArc(Center, Rotation, RadiusX, RadiusY, start, end, elementId, groupId));
         }
     }
 
@@ -154,39 +154,39 @@ internal sealed partial class GeometryFactory
             if (Paths.Count > 0)
             {
                 List<ContourGroup> groups = new List<ContourGroup>();
-                // Paths are grouped by overlapping bounds only when a layer is set; otherwise all
+                // Paths are grouped by overlapping bounds only when a fill colour is set; otherwise all
                 // paths go in as one set.
-                if (Layer.HasValue)
+                if (FillColor.HasValue)
                 {
                     groups = GroupPaths(Paths);
                 }
-                int layer = Layer.HasValue ? Layer.Value : 0;
-                if (Angle.HasValue)
+                int layer = FillColor.HasValue ? FillColor.Value : 0;
+                if (StrokeColor.HasValue)
                 {
-                    // With no layer, the angle value is used as the layer.
-                    if (!Layer.HasValue)
+                    // With no fill colour, the stroke colour is used as the layer.
+                    if (!FillColor.HasValue)
                     {
-                        layer = Angle.Value;
+                        layer = StrokeColor.Value;
                     }
                 }
-                MapRegion region = new MapRegion(Angle.HasValue ? Angle.Value : 0, layer, Weight.HasValue ? Weight.Value : 0d, groupId, LayerId, false, null);
+                MapRegion region = new MapRegion(StrokeColor.HasValue ? StrokeColor.Value : 0, layer, StrokeWidth.HasValue ? StrokeWidth.Value : 0d, groupId, ImageData, false, null);
                 // Anchors are replaced only when there are holes, so an empty list keeps the
                 // region's own value.
-                if (Holes.Count > 0)
+                if (Anchors.Count > 0)
                 {
-                    region.Anchors = Holes;
+                    region.Anchors = Anchors;
                 }
                 if (groups.Count > 0)
                 {
                     for (int i = 0; i < groups.Count; i++)
                     {
-                        // The second argument works out to Angle.HasValue || !Layer.HasValue.
-                        region.AddRings(groups[i].Contours, Angle.HasValue || !Angle.HasValue && !Layer.HasValue, Layer.HasValue);
+                        // The second argument works out to StrokeColor.HasValue || !FillColor.HasValue.
+                        region.AddRings(groups[i].Contours, StrokeColor.HasValue || !StrokeColor.HasValue && !FillColor.HasValue, FillColor.HasValue);
                     }
                 }
                 else
                 {
-                    region.AddRings(Paths, Angle.HasValue || !Angle.HasValue && !Layer.HasValue, Layer.HasValue);
+                    region.AddRings(Paths, StrokeColor.HasValue || !StrokeColor.HasValue && !FillColor.HasValue, FillColor.HasValue);
                 }
                 elements.Add(region);
             }
@@ -251,9 +251,9 @@ internal sealed partial class GeometryFactory
             // The clip shape is grown by 0.002 plus 0.6 times the line weight. A weight of 1 grows
             // it by 0.602.
             double offset = 0.002;
-            if (Weight.HasValue)
+            if (StrokeWidth.HasValue)
             {
-                offset += Weight.Value * 0.6;
+                offset += StrokeWidth.Value * 0.6;
             }
             PolygonSet clipSet = new PolygonSet(clip);
             PolygonSet offsetSet = clipSet.Offset(offset, 6);
@@ -401,13 +401,13 @@ internal sealed partial class GeometryFactory
             IsFilled = isFilled;
             IsClosed = isClosed;
             IsHidden = isHidden;
-            Color2 = color;
+            Color = color;
             Origin = origin;
             Width = width;
-            Height2 = height;
+            Height = height;
             FillStyle = fillStyle;
             Depth = depth;
-            Style2 = style;
+            Style = style;
             Pattern = pattern;
             Rotation = rotation;
             Source = source;
@@ -416,7 +416,7 @@ internal sealed partial class GeometryFactory
             if (source.Bounds != null)
             {
                 Bounds2D expanded = new Bounds2D(new Double2(source.Bounds.Min.X - 1d, source.Bounds.Min.Y - 1d), new Double2(source.Bounds.Max.X + 1d, source.Bounds.Max.Y + 1d));
-                Outline2 = new List<List<Double2>>
+                Outline = new List<List<Double2>>
                 {
                     new List<Double2>
                     {
@@ -430,22 +430,22 @@ internal sealed partial class GeometryFactory
                 };
                 return;
             }
-            // With neither bounds nor paths, Outline2 keeps its earlier value.
+            // With neither bounds nor paths, Outline keeps its earlier value.
             if (source.Paths != null)
             {
-                Outline2 = source.Paths;
+                Outline = source.Paths;
             }
         }
 
         public override void Build(List<SheetElement> elements, int elementId, int groupId)
         {
             // The flags passed here are replaced by the assignments below.
-            Glyph glyph = new Glyph(Origin, Width, Height2, Style2, elementId, Color2, groupId, LayerName, false, false, false, false, 1f, 0f, 0f, null, null);
+            Glyph glyph = new Glyph(Origin, Width, Height, Style, elementId, Color, groupId, LayerName, false, false, false, false, 1f, 0f, 0f, null, null);
             glyph.IsHidden = IsFilled;
             glyph.IsLocked = IsClosed;
             glyph.IsMirrored = IsHidden;
             glyph.Scale = FillStyle;
-            glyph.Paths = Outline2;
+            glyph.Paths = Outline;
             elements.Add(glyph);
         }
     }

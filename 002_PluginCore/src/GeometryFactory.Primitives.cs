@@ -32,7 +32,7 @@ internal sealed partial class GeometryFactory
 
         private double RadiusY;
 
-        private Double2 Center2;
+        private Double2 Center;
     }
 
     public sealed partial class ImageEntry
@@ -46,34 +46,34 @@ internal sealed partial class GeometryFactory
         /// The texture coordinates of the points (MapRegion's anchors). A path's geometry carries
         /// none, so this stays empty and the page stretches the picture over the region.
         /// </summary>
-        public List<Double2> Holes = new List<Double2>();
+        public List<Double2> Anchors = new List<Double2>();
 
         /// <summary>
         /// The fill colour, or null for no fill: a filled path is triangulated (Build).
         /// </summary>
-        public int? Layer;
+        public int? FillColor;
 
         /// <summary>
         /// The stroke colour, or null for no outline: an outlined path keeps its edges (Build).
         /// </summary>
-        public int? Angle;
+        public int? StrokeColor;
 
         /// <summary>
         /// The stroke thickness.
         /// </summary>
-        public double? Weight;
+        public double? StrokeWidth;
 
         /// <summary>
         /// The bytes of the image brush, or null.
         /// </summary>
-        public byte[] LayerId;
+        public byte[] ImageData;
 
         public ImageEntry(int? strokeColor, int? fillColor, double? strokeWidth, byte[] image, string geometry, AffineTransform transform) : base(0)
         {
-            Angle = strokeColor;
-            Layer = fillColor;
-            Weight = strokeWidth;
-            LayerId = image;
+            StrokeColor = strokeColor;
+            FillColor = fillColor;
+            StrokeWidth = strokeWidth;
+            ImageData = image;
             Paths = ParseGeometry(geometry ?? string.Empty, transform ?? new AffineTransform());
             // A canvas's clip (AffineTransform's, with no colours) keeps its own points: a box clip
             // is cut to its parent's box there.
@@ -311,16 +311,16 @@ internal sealed partial class GeometryFactory
         private bool IsFilled;
         private bool IsClosed;
         private bool IsHidden;
-        private string Color2;
+        private string Color;
         private Double2 Origin;
         private float Width;
-        private float Height2;
+        private float Height;
         private float FillStyle;
         private int Depth;
-        private Glyph.GlyphKind Style2;
+        private Glyph.GlyphKind Style;
         private byte[] Pattern;
         private int Rotation;
         private AffineTransform Source;
-        private List<List<Double2>> Outline2;
+        private List<List<Double2>> Outline;
     }
 }

@@ -15,7 +15,7 @@ internal sealed partial class MapRegion : SheetElement
     /// anchor attributes of ToXml are skipped.
     /// </summary>
     public byte[] ImageData;
-    public double Scale2;
+    public double LineWidth;
     public PlanKind Kind;
     public bool IsClosed;
     private EdgeKind edgeKind;
@@ -36,44 +36,44 @@ internal sealed partial class MapRegion : SheetElement
     public List<Double2> Anchors = new List<Double2>();
     public bool IsSolid = true;
 
-    public MapRegion(int order, int layer, double scale, int depth, byte[] imageData = null, bool isClosed = false, uint? groupId = null)
+    public MapRegion(int order, int layer, double lineWidth, int depth, byte[] imageData = null, bool isClosed = false, uint? groupId = null)
     {
         this.Order = order;
         this.Layer = layer;
-        this.Scale2 = scale;
+        this.LineWidth = lineWidth;
         this.Depth = depth;
         this.ImageData = imageData;
         this.IsClosed = isClosed;
         this.GroupId = groupId;
     }
-    public override void SetPoint(Double2 a)
+    public override void SetPoint(Double2 offset)
     {
         // translate all points
         for (int i = 0; i < Points.Count; i++)
         {
-            Points[i] += a;
+            Points[i] += offset;
         }
     }
-    public override void SetScale(double a)
+    public override void SetScale(double factor)
     {
         // scale all points
         for (int i = 0; i < Points.Count; i++)
         {
-            Points[i] *= a;
+            Points[i] *= factor;
         }
-        // Scale2 follows the point scaling so the stored scale stays in step with the geometry.
-        Scale2 *= a;
+        // LineWidth follows the point scaling so the stored width stays in step with the geometry.
+        LineWidth *= factor;
     }
 
-    public override void FillBounds(Bounds2D a)
+    public override void FillBounds(Bounds2D box)
     {
         foreach (Double2 point in Points)
         {
-            a.ExpandToInclude(point);
+            box.ExpandToInclude(point);
         }
     }
 
-    public override void CollectGeometry(ref List<Double2> points, ref List<int> ids, Bounds2D a)
+    public override void CollectGeometry(ref List<Double2> points, ref List<int> ids, Bounds2D box)
     {
         // Only edge endpoints are collected, so a region with triangles but no edges adds nothing;
         // each point is tagged with this region's Order.
@@ -100,13 +100,13 @@ internal sealed partial class MapRegion : SheetElement
     }
 
     /// <summary>
-    /// Field layout: [1] order, [2] layer, [3] scale, [4] depth, [5] point count n, [6] number of
+    /// Field layout: [1] order, [2] layer, [3] line width, [4] depth, [5] point count n, [6] number of
     /// polygon fields, then 2n coordinates, then polygons, each a vertex count followed by that
     /// many point indices.
     /// </summary>
     internal static MapRegion FromFields(string[] data, bool upscale)
     {
-        MapRegion region = new MapRegion(int.Parse(data[1]), int.Parse(data[2]), double.Parse(data[3], NumberFormats.enj), int.Parse(data[4]), null, false);
+        MapRegion region = new MapRegion(int.Parse(data[1]), int.Parse(data[2]), double.Parse(data[3], NumberFormats.InvariantCulture), int.Parse(data[4]), null, false);
         if (upscale)
         {
             // Setting the top byte of Order and Layer marks upscaled input; for example an order
@@ -114,50 +114,50 @@ internal sealed partial class MapRegion : SheetElement
             region.Order = (int)((uint)region.Order | 0xFF000000U);
             region.Layer = (int)((uint)region.Layer | 0xFF000000U);
         }
-        int num = 5;
-        int num2 = 6;
-        int num3 = int.Parse(data[num]);
-        int num4 = int.Parse(data[num2]);
-        for (int i = 0; i < num3; i++)
+        int pointCountIndex = 5;
+        int fieldCountIndex = 6;
+        int pointCount = int.Parse(data[pointCountIndex]);
+        int fieldCount = int.Parse(data[fieldCountIndex]);
+        for (int i = 0; i < pointCount; i++)
         {
-            region.Points.Add(new Double2(double.Parse(data[num + 2 + i * 2], NumberFormats.enj), double.Parse(data[num + 3 + i * 2], NumberFormats.enj)));
+            region.Points.Add(new Double2(double.Parse(data[pointCountIndex + 2 + i * 2], NumberFormats.InvariantCulture), double.Parse(data[pointCountIndex + 3 + i * 2], NumberFormats.InvariantCulture)));
         }
-        int num5 = 0;
+        int fieldsRead = 0;
         // Polygon fields start after the count fields and the coordinates; with n = 3 they start
         // at 6 + 1 + 6 = 13.
-        int num6 = num2 + 1 + num3 * 2;
-        List<List<Double2>> list = new List<List<Double2>>();
-        list.Add(new List<Double2>());
-        // num4 counts fields, not polygons: every count and index read advances num5, so a
+        int polygonStart = fieldCountIndex + 1 + pointCount * 2;
+        List<List<Double2>> rings = new List<List<Double2>>();
+        rings.Add(new List<Double2>());
+        // fieldCount counts fields, not polygons: every count and index read advances fieldsRead, so a
         // triangle takes four fields.
-        while (num4 > num5)
+        while (fieldCount > fieldsRead)
         {
-            int num7 = int.Parse(data[num6 + num5++]);
+            int vertexCount = int.Parse(data[polygonStart + fieldsRead++]);
             // The sign of a vertex count is dropped; only its size decides how many indices
             // follow.
-            num7 = Math.Abs(num7);
-            if (num7 == 3)
+            vertexCount = Math.Abs(vertexCount);
+            if (vertexCount == 3)
             {
-                region.TriangleIndices.Add(int.Parse(data[num6 + num5++]));
-                region.TriangleIndices.Add(int.Parse(data[num6 + num5++]));
-                region.TriangleIndices.Add(int.Parse(data[num6 + num5++]));
+                region.TriangleIndices.Add(int.Parse(data[polygonStart + fieldsRead++]));
+                region.TriangleIndices.Add(int.Parse(data[polygonStart + fieldsRead++]));
+                region.TriangleIndices.Add(int.Parse(data[polygonStart + fieldsRead++]));
             }
             else
             {
                 // The single ring is reused for each polygon, so it must be cleared before
                 // filling.
-                list[0].Clear();
-                int[] array = new int[num7];
-                for (int j = 0; j < num7; j++)
+                rings[0].Clear();
+                int[] ringIndices = new int[vertexCount];
+                for (int j = 0; j < vertexCount; j++)
                 {
-                    array[j] = int.Parse(data[num6 + num5++]);
-                    list[0].Add(region.Points[array[j]]);
+                    ringIndices[j] = int.Parse(data[polygonStart + fieldsRead++]);
+                    rings[0].Add(region.Points[ringIndices[j]]);
                 }
-                foreach (int num8 in PointIndexer.ToIndices(list, default(ComparisonKind)))
+                foreach (int corner in PointIndexer.ToIndices(rings, default(ComparisonKind)))
                 {
                     // The triangulator returns positions within the ring, which are mapped back
-                    // through array to indices into Points.
-                    region.TriangleIndices.Add(array[num8]);
+                    // through ringIndices to indices into Points.
+                    region.TriangleIndices.Add(ringIndices[corner]);
                 }
             }
         }
@@ -496,7 +496,7 @@ internal sealed partial class MapRegion : SheetElement
         {
             new XAttribute(StringResolver.Decode(344110512), Order.ToString()),
             new XAttribute(StringResolver.Decode(344110265), Layer.ToString()),
-            new XAttribute(StringResolver.Decode(344110251), Scale2.ToString(CultureInfo.InvariantCulture)),
+            new XAttribute(StringResolver.Decode(344110251), LineWidth.ToString(CultureInfo.InvariantCulture)),
             new XAttribute(StringResolver.Decode(344110299), JoinList(Points)),
             new XAttribute(StringResolver.Decode(344110276), JoinList(TriangleIndices)),
             new XAttribute(StringResolver.Decode(344110324), JoinList(EdgeIndices)),

@@ -174,16 +174,16 @@ public sealed partial class ModelExporter
 
     private static PrintManager GetPrintManager(Document doc)
     {
-        PrintManager oma = null;
+        PrintManager printManager = null;
         try
         {
             var pm = doc.PrintManager;
-            oma = pm;
+            printManager = pm;
 
             //backup current parameters 
-            if (oma != null)
+            if (printManager != null)
             {
-                IPrintSetting current = oma.PrintSetup.CurrentPrintSetting;
+                IPrintSetting current = printManager.PrintSetup.CurrentPrintSetting;
                 PrintSetting = current;
             }
         }
@@ -191,10 +191,10 @@ public sealed partial class ModelExporter
         {
             ErrorLogger.GetInstance().Log("Error getting print manager from document", e, false, false);
 
-            oma = null;
+            printManager = null;
         }
 
-        return oma;
+        return printManager;
     }
 
     //this is done to clean the users settings file from our now temp output settings
@@ -248,7 +248,7 @@ public sealed partial class ModelExporter
         // has the same area with width and depth swapped; that swap is handled after the loop.
         for (float a = 0; a < Math.PI / 2.0; a += 0.1f)
         {
-            AngleMath m = AngleMath.ToFeet(-a);
+            AngleMath m = AngleMath.RotateAboutY(-a);
 
             var minXYZ = new Double2(double.MaxValue, double.MaxValue);
             var maxXYZ = new Double2(double.MinValue, double.MinValue);
@@ -294,7 +294,7 @@ public sealed partial class ModelExporter
 
                 // The centre is found in the rotated frame, then rotated back by +a so that it
                 // lies in the original coordinates.
-                center = AngleMath.ToFeet(a).Transform(new Vector3D((minXYZ.X + maxXYZ.X) / 2d, 0d, (minXYZ.Y + maxXYZ.Y) / 2d));
+                center = AngleMath.RotateAboutY(a).Transform(new Vector3D((minXYZ.X + maxXYZ.X) / 2d, 0d, (minXYZ.Y + maxXYZ.Y) / 2d));
             }
         }
 
@@ -352,7 +352,7 @@ public sealed partial class ModelExporter
         // xformunscaled adds the project rotation to the angle, and the centre is moved by
         // position, rotated and then offset, in that order.
         bestAngleRads += rotation;
-        center = offset + AngleMath.ToFeet(rotation).Transform(position + center);
+        center = offset + AngleMath.RotateAboutY(rotation).Transform(position + center);
 
         xformunscaled = StringResolver.Decode(344090506) + center.Format("F9") + StringResolver.Decode(344090578) + size.Format("F9") + StringResolver.Decode(344090563) + bestAngleRads.ToString("F9", CultureInfo.InvariantCulture) + StringResolver.Decode(344090608);
     }
@@ -363,7 +363,7 @@ public sealed partial class ModelExporter
         session.GenerationSettings = upload;
         session.KeyRange = change;
 
-        AngleMath transform = AngleMath.ToFeet(rotation) * AngleMath.Translation(origin);
+        AngleMath transform = AngleMath.RotateAboutY(rotation) * AngleMath.Translation(origin);
         Document doc = session.GenerationSettings.GetDocument();
 
         var blocklist1 = new List<BoundsElementWriter>();
@@ -684,12 +684,12 @@ public sealed partial class ModelExporter
                 }
             }
 
-            AngleMath rotationMatrix = AngleMath.ToFeet(rotation);
+            AngleMath rotationMatrix = AngleMath.RotateAboutY(rotation);
             // The origin uses the full transform, rotation with translation, because it is a
             // point. The U and V directions are only rotated, because they are directions.
-            Vector3D off2 = transform.Transform(ConversionExtensions.ToVector3D(session.ViewBounds.Origin));
-            Vector3D scalem = rotationMatrix.Transform(ConversionExtensions.ToVector3D(session.ViewBounds.AxisU));
-            Vector3D scalem2 = rotationMatrix.Transform(ConversionExtensions.ToVector3D(session.ViewBounds.AxisV));
+            Vector3D drawingOrigin = transform.Transform(ConversionExtensions.ToVector3D(session.ViewBounds.Origin));
+            Vector3D axisU = rotationMatrix.Transform(ConversionExtensions.ToVector3D(session.ViewBounds.AxisU));
+            Vector3D axisV = rotationMatrix.Transform(ConversionExtensions.ToVector3D(session.ViewBounds.AxisV));
 
             var drawing = new DrawingInfo
             {
@@ -698,11 +698,11 @@ public sealed partial class ModelExporter
                 OriginalElevation = session.ViewBounds.Elevation.HasValue ? session.ViewBounds.Elevation.Value + origin.Y : double.NaN,
                 LevelExternalID = null, // will be repopulated if appropriate below
                 Origin = new DrawingInfoVec3
-                { X = off2.X, Y = off2.Y, Z = off2.Z },
+                { X = drawingOrigin.X, Y = drawingOrigin.Y, Z = drawingOrigin.Z },
                 UVec = new DrawingInfoVec3
-                { X = scalem.X, Y = scalem.Y, Z = scalem.Z },
+                { X = axisU.X, Y = axisU.Y, Z = axisU.Z },
                 VVec = new DrawingInfoVec3
-                { X = scalem2.X, Y = scalem2.Y, Z = scalem2.Z },
+                { X = axisV.X, Y = axisV.Y, Z = axisV.Z },
                 Discipline = session.ViewBounds.Code,
                 SubDiscipline = session.ViewBounds.Comment,
                 Type = drawingType,
@@ -717,22 +717,22 @@ public sealed partial class ModelExporter
 
             if (lvl != null && session.GenerationSettings.IsActive)
             {
-                LevelInfo bloop = null;
+                LevelInfo levelInfo = null;
                 // Levels are cached by element id, so every drawing on the same level shares one
                 // LevelInfo and one salted ExternalID.
-                if (!levelMap.TryGetValue(lvl.Id.IntegerValue, out bloop))
+                if (!levelMap.TryGetValue(lvl.Id.IntegerValue, out levelInfo))
                 {
-                    bloop = new LevelInfo
+                    levelInfo = new LevelInfo
                     {
                         Elevation = UnitConversion.FeetToMeters(lvl.ProjectElevation) + origin.Y,
                         Has3D = true,
                         Name = lvl.Name,
                         ExternalID = RevitDocumentHelpers.HashWithSalt(lvl.UniqueId, salt),
                     };
-                    levelMap.Add(lvl.Id.IntegerValue, bloop);
+                    levelMap.Add(lvl.Id.IntegerValue, levelInfo);
                 }
 
-                drawing.LevelExternalID = bloop.ExternalID;
+                drawing.LevelExternalID = levelInfo.ExternalID;
             }
 
             context.DrawingInfo = drawing;

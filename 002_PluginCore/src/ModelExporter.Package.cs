@@ -188,7 +188,7 @@ public sealed partial class ModelExporter
                         }
                         Vector3D center = Vector3D.Parse(volume.Attribute(StringTable.Get(-417506204)).Value);
                         Vector3D extent = Vector3D.Parse(volume.Attribute(StringTable.Get(-417506181)).Value) + new Vector3D(padding * 2d, padding * 2d, padding * 2d);
-                        AngleMath transform = AngleMath.ToFeet(double.Parse(volume.Attribute(StringTable.Get(-417506228)).Value, CultureInfo.InvariantCulture));
+                        AngleMath transform = AngleMath.RotateAboutY(double.Parse(volume.Attribute(StringTable.Get(-417506228)).Value, CultureInfo.InvariantCulture));
                         Vector3D[] corners = new Vector3D[]
                         {
                             new Vector3D(-extent.X, -extent.Y, -extent.Z),

@@ -68,12 +68,12 @@ internal sealed partial class PackageLoader : DrawingLoader
             ".jpg"
         };
         //try to find textures that are too big
-        foreach (SheetElement dd in elements) {
-            MapRegion d = dd as MapRegion;
-            if (d?.ImageData == null)
+        foreach (SheetElement element in elements) {
+            MapRegion region = element as MapRegion;
+            if (region?.ImageData == null)
                 continue; //jump over regions without image data
-            if (d.Points?.Count > 0){ //textured by uv
-                CollectOversizedTexture(d, 1000, oversized, imgNameToRevitObjs);
+            if (region.Points?.Count > 0){ //textured by uv
+                CollectOversizedTexture(region, 1000, oversized, imgNameToRevitObjs);
             }
         }
         if (oversized.Count > 0) { //there are textures that are too big
@@ -86,8 +86,8 @@ internal sealed partial class PackageLoader : DrawingLoader
                     groups[hash].Duplicates.Add(n);
                 else
                 {
-                    ImageGroup dis = new ImageGroup(n);
-                    groups.Add(hash, dis);
+                    ImageGroup group = new ImageGroup(n);
+                    groups.Add(hash, group);
                 }
             }
             //compress too big images   
@@ -126,25 +126,25 @@ internal sealed partial class PackageLoader : DrawingLoader
         if (arr.Length < 10)
             return; //image not compressed even when resized
         //store image back        
-        if (groups.TryGetValue(image.Key, out ImageGroup comprImage)) //if compressed image was detected
+        if (groups.TryGetValue(image.Key, out ImageGroup group)) //if compressed image was detected
         {
-            using (FileStream fs = new FileStream(fileNames[comprImage.Index],
+            using (FileStream fs = new FileStream(fileNames[group.Index],
                 FileMode.Create, System.IO.FileAccess.Write)) {
                 fs.Write(arr, 0, arr.Length);
             }       
             
-            foreach (int befsave in comprImage.Duplicates) //save image also to places where original was
+            foreach (int duplicate in group.Duplicates) //save image also to places where original was
             {
-                System.IO.File.Copy(fileNames[comprImage.Index],
-                fileNames[befsave], true);
+                System.IO.File.Copy(fileNames[group.Index],
+                fileNames[duplicate], true);
             }
 
-            List<MapRegion> tmpLs = regionsByImage[image.Key];                
-            foreach (MapRegion obj in tmpLs) {                    
-                int ind =
+            List<MapRegion> regions = regionsByImage[image.Key];                
+            foreach (MapRegion obj in regions) {                    
+                int index =
                 elements.FindIndex(p => obj == p); //both object and reference to object must be changed
                 obj.ImageData = arr;
-                elements[ind] = (MapRegion)obj;
+                elements[index] = (MapRegion)obj;
             }
         }
     }
@@ -161,9 +161,9 @@ internal sealed partial class PackageLoader : DrawingLoader
         bounds.ExpandToInclude((IEnumerable<Double2>)region.Points);
         double spanY = Math.Abs(bounds.Max.Y - bounds.Min.Y);
         double spanX = Math.Abs(bounds.Max.X - bounds.Min.X);
-        double red = Math.Sqrt(height * height + width * width);
-        double redarea = Math.Sqrt(spanY * spanY + spanX * spanX) / 0.0254;
-        return red / redarea;
+        double pixelDiagonal = Math.Sqrt(height * height + width * width);
+        double diagonalInches = Math.Sqrt(spanY * spanY + spanX * spanX) / 0.0254;
+        return pixelDiagonal / diagonalInches;
     }
     /// <summary>
     /// Gets the folder to read the package from, extracting an archive when needed.
@@ -202,19 +202,19 @@ internal sealed partial class PackageLoader : DrawingLoader
     /// </summary>
     /// <param name="profile">The profile name.</param>
     private static ResourceKind GetResourceKind(string profile) {
-        string inxpath = profile.ToLower();
-        if (inxpath == StringResolver.Decode(344107755)) return ResourceKind.Catalog;
-        if (inxpath == StringResolver.Decode(344107270)) return ResourceKind.Metadata;
-        if (inxpath == StringResolver.Decode(344107298)) return ResourceKind.Geometry;
-        if (inxpath == StringResolver.Decode(344107358)) return ResourceKind.Geometry;
-        if (inxpath == StringResolver.Decode(344107383)) return ResourceKind.Settings;
-        if (inxpath == StringResolver.Decode(344107373)) return ResourceKind.Images;
-        if (inxpath == StringResolver.Decode(344107420)) return ResourceKind.Sections;
-        if (inxpath == StringResolver.Decode(344107444)) return ResourceKind.Links;
-        if (inxpath == StringResolver.Decode(344107428)) return ResourceKind.Layers;
-        if (inxpath == StringResolver.Decode(344107456)) return ResourceKind.Views;
-        if (inxpath == StringResolver.Decode(344107519)) return ResourceKind.Thumbnails;
-        if (inxpath == StringResolver.Decode(344107028)) return ResourceKind.Styles;
+        string name = profile.ToLower();
+        if (name == StringResolver.Decode(344107755)) return ResourceKind.Catalog;
+        if (name == StringResolver.Decode(344107270)) return ResourceKind.Metadata;
+        if (name == StringResolver.Decode(344107298)) return ResourceKind.Geometry;
+        if (name == StringResolver.Decode(344107358)) return ResourceKind.Geometry;
+        if (name == StringResolver.Decode(344107383)) return ResourceKind.Settings;
+        if (name == StringResolver.Decode(344107373)) return ResourceKind.Images;
+        if (name == StringResolver.Decode(344107420)) return ResourceKind.Sections;
+        if (name == StringResolver.Decode(344107444)) return ResourceKind.Links;
+        if (name == StringResolver.Decode(344107428)) return ResourceKind.Layers;
+        if (name == StringResolver.Decode(344107456)) return ResourceKind.Views;
+        if (name == StringResolver.Decode(344107519)) return ResourceKind.Thumbnails;
+        if (name == StringResolver.Decode(344107028)) return ResourceKind.Styles;
         return ResourceKind.Unknown;
         }
     /// <summary>
@@ -226,33 +226,33 @@ internal sealed partial class PackageLoader : DrawingLoader
     /// <param name="engine">The scan engine passed on to the geometry parser.</param>
     /// <returns>The elements of the package.</returns>
     private static List<SheetElement> ReadPackage(string folder, out List<DrawingLoader.PageLink> links, Dictionary<string, string[]> options, ScanEngineBase engine) {
-        System.Xml.XmlTextReader xmli;
+        System.Xml.XmlTextReader reader;
         List<SheetElement> elements = new List<SheetElement>();
 
-        string docm = System.IO.Path.Combine(folder, "document.xml");
-        if (!System.IO.File.Exists(docm))
+        string documentPath = System.IO.Path.Combine(folder, "document.xml");
+        if (!System.IO.File.Exists(documentPath))
         {
-            System.Xml.XmlTextReader thr = new System.Xml.XmlTextReader(System.IO.Path.Combine(folder,
+            System.Xml.XmlTextReader indexReader = new System.Xml.XmlTextReader(System.IO.Path.Combine(folder,
                 "Documents/index.xml")) { DtdProcessing = System.Xml.DtdProcessing.Ignore };
-            xmli = thr;
+            reader = indexReader;
 
             //get versioned project name                
-            xmli.ReadToFollowing("projectversion");                
-            xmli.MoveToAttribute("lid");
-            string f1 = System.IO.Path.Combine(folder, xmli.Value.Trim(new char[] { '/', '\\' }));
-            xmli.Close();
+            reader.ReadToFollowing("projectversion");                
+            reader.MoveToAttribute("lid");
+            string versionPath = System.IO.Path.Combine(folder, reader.Value.Trim(new char[] { '/', '\\' }));
+            reader.Close();
 
             //get versioned path                    
-            System.Xml.XmlTextReader thi =
-                new System.Xml.XmlTextReader(f1) { DtdProcessing = System.Xml.DtdProcessing.Ignore };
-            xmli = thi;
-            xmli.ReadToFollowing("model");
-            xmli.MoveToAttribute("docroot"); //get base path       
-            string f2 = System.IO.Path.Combine(folder, xmli.Value.Trim(new char[] { '/', '\\' }));
-            xmli.Close();
+            System.Xml.XmlTextReader versionReader =
+                new System.Xml.XmlTextReader(versionPath) { DtdProcessing = System.Xml.DtdProcessing.Ignore };
+            reader = versionReader;
+            reader.ReadToFollowing("model");
+            reader.MoveToAttribute("docroot"); //get base path       
+            string rootPath = System.IO.Path.Combine(folder, reader.Value.Trim(new char[] { '/', '\\' }));
+            reader.Close();
 
             //Old versions support
-            List<SheetElement> result = ReadGeometry(f2, new DrawingMetadata(),
+            List<SheetElement> result = ReadGeometry(rootPath, new DrawingMetadata(),
                 null, null, null, engine, options, folder);
             links = new List<DrawingLoader.PageLink>(1);
             links.Add(new DrawingLoader.PageLink());
@@ -261,28 +261,28 @@ internal sealed partial class PackageLoader : DrawingLoader
             links[0].Destination = System.IO.Path.GetFileName(folder);
             return result;
         }
-        xmli = new System.Xml.XmlTextReader(docm)
+        reader = new System.Xml.XmlTextReader(documentPath)
             {DtdProcessing = System.Xml.DtdProcessing.Ignore}; //new version of document xml document structure
-        xmli.ReadToFollowing("Document");
-        xmli.MoveToAttribute("href");
-        string f;
+        reader.ReadToFollowing("Document");
+        reader.MoveToAttribute("href");
+        string modelHref;
         //The result of reading href from document.xml can return pathes where is backslah at first character; Need to be removed, otherwice combining
         //folder with href would skip the current folder from the path!
-        var href = xmli.Value.Replace('/', '\\');
+        var href = reader.Value.Replace('/', '\\');
         if (href[0]=='\\')
-            f = href.Substring(1);
+            modelHref = href.Substring(1);
         else
-            f = href;
-                xmli.Close(); //close first info document
-        string dox = System.IO.Path.Combine(folder, f);
-        System.Xml.XmlTextReader dox2 =
-            new System.Xml.XmlTextReader(dox) { DtdProcessing = System.Xml.DtdProcessing.Ignore };
-        System.Xml.Linq.XDocument doc = System.Xml.Linq.XDocument.Load(dox);
-        dox2.Close();
-        string matlib = null;
-        SectionDocument lightsets = null;
-        DrawingMetadata geobob = new DrawingMetadata();
-        Catalog getSource = null;
+            modelHref = href;
+                reader.Close(); //close first info document
+        string modelPath = System.IO.Path.Combine(folder, modelHref);
+        System.Xml.XmlTextReader modelReader =
+            new System.Xml.XmlTextReader(modelPath) { DtdProcessing = System.Xml.DtdProcessing.Ignore };
+        System.Xml.Linq.XDocument doc = System.Xml.Linq.XDocument.Load(modelPath);
+        modelReader.Close();
+        string geometryPath = null;
+        SectionDocument sections = null;
+        DrawingMetadata metadata = new DrawingMetadata();
+        Catalog catalog = null;
         Dictionary<string, ImageEntry> images = new Dictionary<string, ImageEntry>();
         System.Xml.Linq.XNamespace ns = doc.Root.Name.Namespace;
         foreach (System.Xml.Linq.XElement el in
@@ -292,33 +292,33 @@ internal sealed partial class PackageLoader : DrawingLoader
             .Descendants(ns + "technique")
             .FirstOrDefault()
             .Descendants()) {                
-            ResourceKind reft = GetResourceKind(el.Attribute("profile").Value);
-            string fel = System.IO.Path.Combine(folder,
+            ResourceKind kind = GetResourceKind(el.Attribute("profile").Value);
+            string resourcePath = System.IO.Path.Combine(folder,
                 el.Attribute("href").Value.Replace('/', '\\')
                 .Substring(1));
-            switch (reft) {
+            switch (kind) {
                 case ResourceKind.Metadata: {
-                        ReadMetadata(fel, geobob);
+                        ReadMetadata(resourcePath, metadata);
                     }
                     break;
                 case ResourceKind.Sections: {
-                        lightsets = ReadSections(fel);
+                        sections = ReadSections(resourcePath);
                     }
                     break;
                 case ResourceKind.Geometry: {
-                        matlib = fel;
+                        geometryPath = resourcePath;
                     }
                     break;
                 case ResourceKind.Catalog: {
-                        getSource = ReadCatalog(fel);
+                        catalog = ReadCatalog(resourcePath);
                     }
                     break;
                 case ResourceKind.Settings: {
-                        ReadSettings(fel, geobob);
+                        ReadSettings(resourcePath, metadata);
                     }
                     break;
                 case ResourceKind.Images: {
-                        foreach (KeyValuePair<string, ImageEntry> img in ReadImages(fel, folder, geobob)) {
+                        foreach (KeyValuePair<string, ImageEntry> img in ReadImages(resourcePath, folder, metadata)) {
                             images.Add(img.Key,
                                 img.Value); //currnetly load all image (also not used) in import definition
                         }
@@ -327,18 +327,18 @@ internal sealed partial class PackageLoader : DrawingLoader
             }
         }
         //create elements from images
-        foreach (ImageEntry good in images.Values) {
-            elements.Add(new FileAttachment(good.Path, good.Bytes) { Extra = good.Name });
+        foreach (ImageEntry image in images.Values) {
+            elements.Add(new FileAttachment(image.Path, image.Bytes) { Extra = image.Name });
         }
-        if (matlib != null) {
-            elements.AddRange(ReadGeometry(matlib, geobob,
-                lightsets, getSource, images, engine, options, folder));
+        if (geometryPath != null) {
+            elements.AddRange(ReadGeometry(geometryPath, metadata,
+                sections, catalog, images, engine, options, folder));
         }
         links = new List<DrawingLoader.PageLink>(1);
         links.Add(new DrawingLoader.PageLink());
         links[0].PageIndex = 0;
         links[0].IsEnabled = false;
-        links[0].Destination = geobob.Name;
+        links[0].Destination = metadata.Name;
         return elements;
     }
 
@@ -350,15 +350,15 @@ internal sealed partial class PackageLoader : DrawingLoader
     private static Catalog ReadCatalog(string path) {
         Catalog ret = new Catalog();
         System.Xml.Linq.XDocument doc = System.Xml.Linq.XDocument.Load(path);
-        foreach (XElement astnode in StripNamespaces(doc.Root).Elements("asset")) {
-            Catalog.CatalogEntry thimage = new Catalog.CatalogEntry();
-            ret.Items[(from attr in astnode.Attributes()
+        foreach (XElement asset in StripNamespaces(doc.Root).Elements("asset")) {
+            Catalog.CatalogEntry entry = new Catalog.CatalogEntry();
+            ret.Items[(from attr in asset.Attributes()
                      where (attr.Name.LocalName == "nodeid")
-                     select attr).FirstOrDefault().Value] = thimage;
-            thimage.SourcePath =
+                     select attr).FirstOrDefault().Value] = entry;
+            entry.SourcePath =
                 Path.Combine(Path.GetDirectoryName(path),
-                    astnode.Attribute("path").Value);
-            thimage.Key = astnode.Attribute("type").Value;
+                    asset.Attribute("path").Value);
+            entry.Key = asset.Attribute("type").Value;
         }
         return ret;
     }
@@ -369,14 +369,14 @@ internal sealed partial class PackageLoader : DrawingLoader
     /// <param name="metadata">The metadata to update.</param>
     private static void ReadSettings(string path, DrawingMetadata metadata) {
         if (System.IO.File.Exists(path)) {
-            string[] li = System.IO.File.ReadAllLines(path);
-            foreach (string row in li) {
-                int smpos = row.IndexOf('=');
-                if (smpos <= 0)
+            string[] lines = System.IO.File.ReadAllLines(path);
+            foreach (string row in lines) {
+                int separator = row.IndexOf('=');
+                if (separator <= 0)
                     continue;
-                string id = row.Substring(0, smpos);
-                string val = row.Substring(smpos + 1);
-                switch (id) {
+                string key = row.Substring(0, separator);
+                string val = row.Substring(separator + 1);
+                switch (key) {
                     case "unit": {
                             metadata.Name = val;
                         }
@@ -429,67 +429,67 @@ internal sealed partial class PackageLoader : DrawingLoader
     private static Dictionary<string, ImageEntry> ReadImages(string path, string folder, DrawingMetadata metadata) {
         System.Xml.Linq.XElement el;
         string name;
-        string hid;
+        string originalPath;
         Dictionary<string, ImageEntry> images = new Dictionary<string, ImageEntry>();
         System.Xml.Linq.XDocument doc = LoadWithNamespaces(path, new[] { "ext" });
-        foreach (System.Xml.Linq.XElement matrix in StripNamespaces(doc.Root).Element("ext_resources").Elements("image")) {
+        foreach (System.Xml.Linq.XElement imageElement in StripNamespaces(doc.Root).Element("ext_resources").Elements("image")) {
             name = String.Empty;
-            if (matrix.Attribute("display_name") != null) {
-                name = matrix.Attribute("display_name").Value;
+            if (imageElement.Attribute("display_name") != null) {
+                name = imageElement.Attribute("display_name").Value;
             }
-            else if (matrix.Attribute("href") != null) {
-                name = Path.GetFileName(matrix.Attribute("href").Value);
+            else if (imageElement.Attribute("href") != null) {
+                name = Path.GetFileName(imageElement.Attribute("href").Value);
             }
             else {
                 continue;
             }
-            hid = name;
-            if (matrix.Attribute("original_file_path") != null) {
-                hid = matrix.Attribute("original_file_path").Value;
+            originalPath = name;
+            if (imageElement.Attribute("original_file_path") != null) {
+                originalPath = imageElement.Attribute("original_file_path").Value;
             }
-            else if (matrix.Attribute("original_href") != null) {
-                hid = matrix.Attribute("original_href").Value;
+            else if (imageElement.Attribute("original_href") != null) {
+                originalPath = imageElement.Attribute("original_href").Value;
             }
 
-            string dmkep = matrix.Attribute("href").Value;
-            string imagePath = Path.Combine(folder, dmkep.Substring(1));
+            string href = imageElement.Attribute("href").Value;
+            string imagePath = Path.Combine(folder, href.Substring(1));
             if (!IsInsideFolder(imagePath, folder))
                 continue;
             byte[] arr = System.IO.File.ReadAllBytes(imagePath);
             #region PlainShit                
-            if (Path.GetExtension(matrix.Attribute("href").Value) == ".plainShit") {
+            if (Path.GetExtension(imageElement.Attribute("href").Value) == ".plainShit") {
                 string id = string.Empty;
-                if (matrix.Attribute("href") != null) {
-                    id = Path.GetFileNameWithoutExtension(matrix.Attribute("href").Value);
+                if (imageElement.Attribute("href") != null) {
+                    id = Path.GetFileNameWithoutExtension(imageElement.Attribute("href").Value);
                 }
-                Guid id12 = new Guid(id);
-                string hstr = id12.ToString("N");
-                byte[] abyte = new byte[16];
-                for (int rp = 0; rp < abyte.Length; rp++) {
-                    abyte[rp] = Convert.ToByte(hstr.Substring(rp * 2, 2), 16);
+                Guid guid = new Guid(id);
+                string hex = guid.ToString("N");
+                byte[] keyBytes = new byte[16];
+                for (int i = 0; i < keyBytes.Length; i++) {
+                    keyBytes[i] = Convert.ToByte(hex.Substring(i * 2, 2), 16);
                 }
-                for (int prlen = 0; prlen < 32; prlen++) {
-                    int parp = abyte.Length - prlen % abyte.Length - 1;
-                    arr[prlen] ^= abyte[parp];
+                for (int index = 0; index < 32; index++) {
+                    int keyIndex = keyBytes.Length - index % keyBytes.Length - 1;
+                    arr[index] ^= keyBytes[keyIndex];
                 }
             }
             #endregion //PlainShit
-            Uri koekjes = new Uri(folder + Path.GetDirectoryName(matrix.Attribute("href").Value)
-                + "/" + Path.GetFileNameWithoutExtension(matrix.Attribute("href").Value) + ".jpg");
-            if (!IsInsideFolder(koekjes.LocalPath, folder))
+            Uri jpgUri = new Uri(folder + Path.GetDirectoryName(imageElement.Attribute("href").Value)
+                + "/" + Path.GetFileNameWithoutExtension(imageElement.Attribute("href").Value) + ".jpg");
+            if (!IsInsideFolder(jpgUri.LocalPath, folder))
                 continue;
             //save image
             using (BinaryWriter bw =
-                    new BinaryWriter(System.IO.File.OpenWrite(koekjes.LocalPath))) {
+                    new BinaryWriter(System.IO.File.OpenWrite(jpgUri.LocalPath))) {
                 bw.Write(arr);
                 bw.Close();
             }
             images[name] =
                 new ImageEntry() {
                     Name = name,
-                    Path = hid,
+                    Path = originalPath,
                     Bytes = arr,
-                    Source = dmkep
+                    Source = href
                 };
         }
         el = StripNamespaces(doc.Root).Element("effect_profiles");
@@ -517,11 +517,11 @@ internal sealed partial class PackageLoader : DrawingLoader
     /// <param name="metadata">The metadata to fill.</param>
     private static void ReadMetadata(string path, DrawingMetadata metadata) {
         System.Xml.Linq.XElement e;
-        Dictionary<string, object> swmichte = new Dictionary<string, object>(); //shared layers by geometry id
+        Dictionary<string, object> layersByGeometryId = new Dictionary<string, object>(); //shared layers by geometry id
         System.Xml.Linq.XDocument doc = System.Xml.Linq.XDocument.Load(path);
         metadata.Version = doc.Root.Attribute("dataPath").Value;
-        string cureff = string.Empty;
-        string valuename = string.Empty;
+        string currentId = string.Empty;
+        string layerName = string.Empty;
         bool bb = false;
         bool aa = false;
         bool aa2 = false;
@@ -535,31 +535,31 @@ internal sealed partial class PackageLoader : DrawingLoader
                     }
                     break;
                 case "materialCInitions": {
-                        System.Xml.Linq.XElement glbs =
+                        System.Xml.Linq.XElement globals =
                             e.Element("materialCInitionGlobals");
-                        if (glbs != null && glbs.Attribute("skipColorAdjustment") != null) {
-                            metadata.Description = glbs.Attribute("skipColorAdjustment").Value;
+                        if (globals != null && globals.Attribute("skipColorAdjustment") != null) {
+                            metadata.Description = globals.Attribute("skipColorAdjustment").Value;
                         }
-                        cureff = e.Attribute("id").Value;
-                        string curdel = null;
-                        foreach (System.Xml.Linq.XElement fa11
+                        currentId = e.Attribute("id").Value;
+                        string elementName = null;
+                        foreach (System.Xml.Linq.XElement definition
                                 in e.Elements("materialCInitionElement")) {
-                            curdel = fa11.Attribute("name").Value;
+                            elementName = definition.Attribute("name").Value;
                         }
-                        System.Xml.Linq.XElement geomtreemode = e.Element("geometryMode");
-                        if (geomtreemode != null) {
-                            var doo = geomtreemode.Attribute("facedFront");
-                            bb = doo != null && doo.Value == "true";
-                            doo = geomtreemode.Attribute("facedBack");
-                            aa = doo != null && doo.Value == "true";
-                            doo = geomtreemode.Attribute("facedBack");
-                            aa2 = doo != null && doo.Value == "true";
+                        System.Xml.Linq.XElement geometryMode = e.Element("geometryMode");
+                        if (geometryMode != null) {
+                            var attribute = geometryMode.Attribute("facedFront");
+                            bb = attribute != null && attribute.Value == "true";
+                            attribute = geometryMode.Attribute("facedBack");
+                            aa = attribute != null && attribute.Value == "true";
+                            attribute = geometryMode.Attribute("facedBack");
+                            aa2 = attribute != null && attribute.Value == "true";
                         }
 
-                        if ((curdel == null) && bb == false && aa == false && aa2 == false)
+                        if ((elementName == null) && bb == false && aa == false && aa2 == false)
                             continue;
-                        metadata.Entries[cureff] = new DrawingMetadata.ShapeInfo {
-                            Text = curdel,
+                        metadata.Entries[currentId] = new DrawingMetadata.ShapeInfo {
+                            Text = elementName,
                             IsBold = bb,
                             IsItalic = aa,
                             IsUnderlined = aa2
@@ -569,38 +569,38 @@ internal sealed partial class PackageLoader : DrawingLoader
                 case "materialCInitionInstance": {
                         if (e.Attribute("cInitionUrisId") == null)
                             continue;
-                        cureff = e.Attribute("id").Value;
-                        if (metadata.Entries.TryGetValue(cureff, out object obj) && obj is DrawingMetadata.ShapeInfo) {
+                        currentId = e.Attribute("id").Value;
+                        if (metadata.Entries.TryGetValue(currentId, out object obj) && obj is DrawingMetadata.ShapeInfo) {
                             ((DrawingMetadata.ShapeInfo)obj).Label = e.Attribute("cInitionUrisId").Value;
                         }
                     }
                     break;
                 case "geometry": { //define geometry
-                        cureff = e.Attribute("id").Value;
-                        metadata.Entries[cureff] = new DrawingMetadata.GeometryInfo();
+                        currentId = e.Attribute("id").Value;
+                        metadata.Entries[currentId] = new DrawingMetadata.GeometryInfo();
                     }
                     break;
                 case "meshGeometry": { //defines mesh geometry                        
-                        cureff = e.Attribute("id").Value;
-                        if (!metadata.Entries.ContainsKey(cureff))
-                            metadata.Entries[cureff] = new DrawingMetadata.LayerInfo() { LayerName = valuename };
+                        currentId = e.Attribute("id").Value;
+                        if (!metadata.Entries.ContainsKey(currentId))
+                            metadata.Entries[currentId] = new DrawingMetadata.LayerInfo() { LayerName = layerName };
                     }
                     break;
                 case "geometryInstance": { //place already defined geometry
                         if (e.Attribute("displayName") != null) {
-                            valuename = e.Attribute("displayName").Value;
-                            DrawingMetadata.LayerInfo curmsh = new DrawingMetadata.LayerInfo() { LayerName = valuename };
-                            metadata.Entries[cureff] = curmsh;
+                            layerName = e.Attribute("displayName").Value;
+                            DrawingMetadata.LayerInfo layer = new DrawingMetadata.LayerInfo() { LayerName = layerName };
+                            metadata.Entries[currentId] = layer;
                             if (e.Attribute("geometryId") != null) {
-                                swmichte[e.Attribute("geometryId").Value] = curmsh;
+                                layersByGeometryId[e.Attribute("geometryId").Value] = layer;
                             }
                         }
                         else {
                             if (e.Attribute("geometryId") != null) {
-                                metadata.Entries[cureff] = swmichte[e.Attribute("geometryId").Value];
+                                metadata.Entries[currentId] = layersByGeometryId[e.Attribute("geometryId").Value];
                             }
                             else {
-                                metadata.Entries[cureff] = valuename;
+                                metadata.Entries[currentId] = layerName;
                             }
                         }
                     }
@@ -615,40 +615,40 @@ internal sealed partial class PackageLoader : DrawingLoader
     /// <param name="path">The file path.</param>
     /// <returns>An instance of the <see cref="SectionDocument"/> class containing the parsed sections.</returns>
     private static SectionDocument ReadSections(string path) {
-        System.Xml.XmlTextReader xmlr = new System.Xml.XmlTextReader(path) { DtdProcessing = System.Xml.DtdProcessing.Ignore };
+        System.Xml.XmlTextReader reader = new System.Xml.XmlTextReader(path) { DtdProcessing = System.Xml.DtdProcessing.Ignore };
         SectionDocument ret = new SectionDocument();
-        Dictionary<string, string> curspmap = null;
-        string ids = string.Empty;
-        while (xmlr.Read()) {
-            if (xmlr.NodeType == System.Xml.XmlNodeType.Element) {
-                switch (xmlr.Name) {
+        Dictionary<string, string> parameters = null;
+        string id = string.Empty;
+        while (reader.Read()) {
+            if (reader.NodeType == System.Xml.XmlNodeType.Element) {
+                switch (reader.Name) {
                     case "genericClass": {
-                        if (curspmap != null) {
-                            ret.Sections[ids] = curspmap;
+                        if (parameters != null) {
+                            ret.Sections[id] = parameters;
                         }
-                        curspmap = new Dictionary<string, string>(); //at the start of each new type record is a new idependent variable
-                        xmlr.MoveToAttribute("revitID");
-                        ids = xmlr.Value;
+                        parameters = new Dictionary<string, string>(); //at the start of each new type record is a new idependent variable
+                        reader.MoveToAttribute("revitID");
+                        id = reader.Value;
                     }
                         break;
                     case "parameter": {
-                            if (curspmap == null) {
-                                curspmap = new Dictionary<string, string>();
+                            if (parameters == null) {
+                                parameters = new Dictionary<string, string>();
                             }
-                            xmlr.MoveToAttribute("typeName");
-                            string indep = xmlr.Value;
-                            xmlr.MoveToAttribute("values");
-                            string dep = xmlr.Value;
-                            curspmap[indep] = dep;
+                            reader.MoveToAttribute("typeName");
+                            string name = reader.Value;
+                            reader.MoveToAttribute("values");
+                            string value = reader.Value;
+                            parameters[name] = value;
                         }
                         break;
                 }
             }
         }
-        if (curspmap != null) {
-            ret.Sections[ids] = curspmap;
+        if (parameters != null) {
+            ret.Sections[id] = parameters;
         }
-        xmlr.Close();
+        reader.Close();
         return ret;
     }   
     /// <summary>
@@ -662,10 +662,10 @@ internal sealed partial class PackageLoader : DrawingLoader
             if (reader.NodeType == System.Xml.XmlNodeType.Element) {
                 if (reader.Name == "parameter") {
                     reader.MoveToAttribute("typeName");
-                    string indep = reader.Value;
+                    string name = reader.Value;
                     reader.MoveToAttribute("values");
-                    string dep = reader.Value;
-                    ret[indep] = dep;
+                    string value = reader.Value;
+                    ret[name] = value;
                 }
             }
         }
@@ -710,9 +710,9 @@ internal sealed partial class PackageLoader : DrawingLoader
             new Vector3D(0, 0, 1);
         Vector3D yAxis =
             new Vector3D(-1, 0, 0);
-        foreach(var ios in options)
+        foreach(var option in options)
         {
-            var name = ios.Key.ToUpper();
+            var name = option.Key.ToUpper();
             switch (name) {
                 case "BAUSCHDINJ": {
                         buildFlag = true;
@@ -720,93 +720,93 @@ internal sealed partial class PackageLoader : DrawingLoader
                     break;
                 case "SUBVG": {
                         unitFactor =
-                            Double.Parse(ios.Value[0],
+                            Double.Parse(option.Value[0],
                                 CultureInfo.InvariantCulture);
                     }
                     break;
                 case "DISCH": {
-                        Double.Parse(ios.Value[0],
+                        Double.Parse(option.Value[0],
                             CultureInfo.InvariantCulture);
                     }
                     break;
                 case "HCIML":
                     {
                         xAxis =
-                            Vector3D.Parse(ios.Value[0]);                           
+                            Vector3D.Parse(option.Value[0]);                           
                     }
                     break;
                 case "CONSTPROJ":
                     {
-                        Vector3D vs =
-                            Vector3D.Parse(ios.Value[0]);
-                        yAxis = vs;
+                        Vector3D axis =
+                            Vector3D.Parse(option.Value[0]);
+                        yAxis = axis;
                     }
                     break;
             }
             
         }
-        List<SheetElement> cmpl =
+        List<SheetElement> elements =
             new List<SheetElement>();
-        string nostiffener =
+        string filePath =
                     path.Contains("?") ? path.Substring(0, path.IndexOf('?')) : path;                
-                XmlReader xmldt = XmlReader.Create(nostiffener, new XmlReaderSettings() { CheckCharacters = false });
-                System.Xml.Linq.XDocument doc = System.Xml.Linq.XDocument.Load(xmldt, LoadOptions.None);
+                XmlReader reader = XmlReader.Create(filePath, new XmlReaderSettings() { CheckCharacters = false });
+                System.Xml.Linq.XDocument doc = System.Xml.Linq.XDocument.Load(reader, LoadOptions.None);
 
-                xmldt.Close();
+                reader.Close();
                 metadata.Width =
                     Double.Parse(doc.Root.Attribute("version").Value,
                         CultureInfo.InvariantCulture);
                 metadata.Height =
                     Double.Parse(doc.Root.Attribute("scalar").Value,
                         CultureInfo.InvariantCulture);
-                foreach (System.Xml.Linq.XElement inte in doc.Root.Elements()) {
-                    List<GeometryFactory.Primitive> vowvauw =
-                        GeometryFactory.ParseElements(inte,
+                foreach (System.Xml.Linq.XElement child in doc.Root.Elements()) {
+                    List<GeometryFactory.Primitive> primitives =
+                        GeometryFactory.ParseElements(child,
                             new
                                 GeometryFactory.AffineTransform("basics", null, null), metadata,
                             sections, catalog, images, engine, folder, null);
-                    foreach (var objn in vowvauw) {
-                        List<SheetElement> furst =
-                            objn.Build(0, buildFlag);
-                        cmpl.AddRange(furst);
+                    foreach (var primitive in primitives) {
+                        List<SheetElement> built =
+                            primitive.Build(0, buildFlag);
+                        elements.AddRange(built);
                     }
                 }
-                double asdklh =
+                double scale =
                             0.0002645833333333333;
-                Double2 sgrov =
+                Double2 offset =
                             Double2.Zero();
             if (metadata.Scale != null && metadata.Scale != 0.0) {
-                asdklh =
+                scale =
                     unitFactor / (double)metadata.Scale *
                     0.0067189;
                 #region SizeTest
-                string dkj = metadata.Units;
-                if (dkj == "XUnitsKey") {
+                string units = metadata.Units;
+                if (units == "XUnitsKey") {
                 }
-                else if (dkj == "inches") {
-                    asdklh /= 25.4;
+                else if (units == "inches") {
+                    scale /= 25.4;
                 }
                 #endregion //SizeTest
                 metadata.Origin *=
                             0.3048;
                 xAxis = xAxis.Normalize();
                 yAxis = yAxis.Normalize();
-                sgrov.X =
+                offset.X =
                             Vector3D.Dot(metadata.Origin.YZX, xAxis)
                                 ;
-                sgrov.Y =
+                offset.Y =
                             -Vector3D.Dot(metadata.Origin.YZX, yAxis)
                                 ;
-                sgrov.Y =
-                            metadata.Height * asdklh + sgrov.Y;
+                offset.Y =
+                            metadata.Height * scale + offset.Y;
             }
             
-            foreach (SheetElement hhh in
-                    cmpl) {
-                hhh.SetScale(asdklh);
-                hhh.SetPoint(sgrov);
+            foreach (SheetElement element in
+                    elements) {
+                element.SetScale(scale);
+                element.SetPoint(offset);
             }
-            return cmpl;
+            return elements;
     }
 
     /// <summary>
@@ -834,17 +834,17 @@ internal sealed partial class PackageLoader : DrawingLoader
         else
             fileDrive = tmpPath;
         Guid id;
-        string shortId, edir;
+        string shortId, folder;
         do {
             id = Guid.NewGuid();
             shortId = Convert.ToBase64String(id.ToByteArray()).Replace("=", string.Empty).Replace("/",
                 string.Empty).Replace("+", string.Empty);
             shortId = shortId.Substring(shortId.Length - 6);
-            edir = Path.Combine(fileDrive, shortId);
-        } while (Directory.Exists(edir));
-        Directory.CreateDirectory(edir);
-        ExtractArchive(archivePath, edir, true);
-        return edir;
+            folder = Path.Combine(fileDrive, shortId);
+        } while (Directory.Exists(folder));
+        Directory.CreateDirectory(folder);
+        ExtractArchive(archivePath, folder, true);
+        return folder;
     }
 
     /// <summary>
@@ -859,15 +859,15 @@ internal sealed partial class PackageLoader : DrawingLoader
         }
         else {
             string root = System.IO.Path.GetFullPath(destination).TrimEnd('\\', '/') + System.IO.Path.DirectorySeparatorChar;
-            using (System.IO.Compression.ZipArchive ziparch = System.IO.Compression.ZipFile.OpenRead(archivePath)) {
-                foreach (System.IO.Compression.ZipArchiveEntry entr in ziparch.Entries) {
-                    var edir = System.IO.Path.GetFullPath(System.IO.Path.Combine(destination,entr.FullName));
-                    if (!edir.StartsWith(root, StringComparison.OrdinalIgnoreCase))
+            using (System.IO.Compression.ZipArchive archive = System.IO.Compression.ZipFile.OpenRead(archivePath)) {
+                foreach (System.IO.Compression.ZipArchiveEntry entry in archive.Entries) {
+                    var entryPath = System.IO.Path.GetFullPath(System.IO.Path.Combine(destination,entry.FullName));
+                    if (!entryPath.StartsWith(root, StringComparison.OrdinalIgnoreCase))
                         continue;
-                    var slog = System.IO.Path.GetDirectoryName(edir);
-                    if (!System.IO.Directory.Exists(slog)) System.IO.Directory.CreateDirectory(slog);
-                    if (entr.Name != String.Empty) {
-                        System.IO.Compression.ZipFileExtensions.ExtractToFile(entr, edir, true);
+                    var entryFolder = System.IO.Path.GetDirectoryName(entryPath);
+                    if (!System.IO.Directory.Exists(entryFolder)) System.IO.Directory.CreateDirectory(entryFolder);
+                    if (entry.Name != String.Empty) {
+                        System.IO.Compression.ZipFileExtensions.ExtractToFile(entry, entryPath, true);
                     }
                 }
             }
@@ -885,10 +885,10 @@ internal sealed partial class PackageLoader : DrawingLoader
     public static byte[] ResizeAndEncode(byte[] data, int width, int height, SkiaSharp.SKEncodedImageFormat format) {
         try {
             SkiaSharp.SKSizeI imageSize = new SkiaSharp.SKSizeI(width, height);
-            byte[] edres =
+            byte[] encoded =
                 SkiaSharp.SKBitmap.Decode(data).Resize(imageSize, SkiaSharp.SKFilterQuality.High)
                 .Encode(format, 1).ToArray();
-            return edres;
+            return encoded;
         }
         catch {
             throw new ImageCompressionException(); //corrupted image
