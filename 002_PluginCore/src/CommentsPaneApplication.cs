@@ -115,8 +115,8 @@ internal sealed class CommentsPaneApplication : CommentsModule
         if (CommentsPaneApplication.UiApplication != null)
             CommentsPaneApplication.UiApplication.ViewActivating -= new EventHandler<ViewActivatingEventArgs>(this.OnViewActivating);
         base.Dispose();
-        CommentsPaneApplication.instance = (CommentsPaneApplication) null;
-        CommentsPaneApplication.commentsCommands = (RevitCommentsCommands) null;
+        CommentsPaneApplication.instance = null;
+        CommentsPaneApplication.commentsCommands = null;
     }
 
     /// <summary>
@@ -183,17 +183,17 @@ internal sealed class CommentsPaneApplication : CommentsModule
         }
         catch (Autodesk.Revit.Exceptions.ArgumentException ex)
         {
-            ErrorLogger.GetInstance().Log(string.Format(StringResolver.Decode(344088782), (object) CommentsPaneApplication.CommentsPaneId), (Exception) ex, false, false);
+            ErrorLogger.GetInstance().Log(string.Format(StringResolver.Decode(344088782), CommentsPaneApplication.CommentsPaneId), ex, false, false);
             return;
         }
         catch (ApplicationException ex)
         {
-            ErrorLogger.GetInstance().Log(ex.Message, (Exception) ex, false, false);
+            ErrorLogger.GetInstance().Log(ex.Message, ex, false, false);
             return;
         }
         catch (NullReferenceException ex)
         {
-            ErrorLogger.GetInstance().Log(StringResolver.Decode(344088674), (Exception) ex, false, false);
+            ErrorLogger.GetInstance().Log(StringResolver.Decode(344088674), ex, false, false);
             return;
         }
         if (this.GetCommentsView() == null)
@@ -201,12 +201,12 @@ internal sealed class CommentsPaneApplication : CommentsModule
         try
         {
             var packageRichControl = this.GetCommandHost().resolver.GetHost(ModalWindowManager.LoadMode.Static);
-            ((UIElement) packageRichControl).IsVisibleChanged += new DependencyPropertyChangedEventHandler(this.OnPaneVisibilityChanged);
+            packageRichControl.IsVisibleChanged += new DependencyPropertyChangedEventHandler(this.OnPaneVisibilityChanged);
             CommentsPaneApplication.paneHost.SetImage(packageRichControl);
         }
         catch (NullReferenceException ex)
         {
-            ErrorLogger.GetInstance().Log(StringResolver.Decode(344092455), (Exception) ex, false, false);
+            ErrorLogger.GetInstance().Log(StringResolver.Decode(344092455), ex, false, false);
         }
     }
 
@@ -269,7 +269,7 @@ internal sealed class CommentsPaneApplication : CommentsModule
     {
         // Switching views within one document keeps the pane; moving to another document hides and
         // disposes it.
-        if (object.Equals((object) args.NewActiveView.Document, (object) args.CurrentActiveView?.Document))
+        if (object.Equals(args.NewActiveView.Document, args.CurrentActiveView?.Document))
             return;
         this.HideAndDispose();
     }
@@ -278,7 +278,7 @@ internal sealed class CommentsPaneApplication : CommentsModule
     {
         // Only the transition to hidden matters; the handler is removed before Dispose so it fires
         // once.
-        if (!args.NewValue.Equals((object) false))
+        if (!args.NewValue.Equals(false))
             return;
         if (!(sender is ServiceWebView view))
             return;
@@ -318,7 +318,7 @@ internal sealed class CommentsPaneApplication : CommentsModule
         }
         catch (Autodesk.Revit.Exceptions.ArgumentException ex)
         {
-            ErrorLogger.GetInstance().Log(string.Format(StringResolver.Decode(344092190), (object) CommentsPaneApplication.CommentsPaneId), (Exception) ex, false, false);
+            ErrorLogger.GetInstance().Log(string.Format(StringResolver.Decode(344092190), CommentsPaneApplication.CommentsPaneId), ex, false, false);
         }
     }
 
@@ -328,7 +328,7 @@ internal sealed class CommentsPaneApplication : CommentsModule
         if (DockablePane.PaneExists(CommentsPaneApplication.CommentsPaneId))
             return;
         CommentsPaneApplication.paneHost = new DockablePaneHost();
-        CommentsPaneApplication.ControlledApplication.RegisterDockablePane(CommentsPaneApplication.CommentsPaneId, StringResolver.Decode(344092243) + CadProgramRegistry.GetUserName(), (IDockablePaneProvider) CommentsPaneApplication.paneHost);
+        CommentsPaneApplication.ControlledApplication.RegisterDockablePane(CommentsPaneApplication.CommentsPaneId, StringResolver.Decode(344092243) + CadProgramRegistry.GetUserName(), CommentsPaneApplication.paneHost);
     }
 
     public void ClearSelection()
@@ -337,7 +337,7 @@ internal sealed class CommentsPaneApplication : CommentsModule
         // is selected.
         if (CommentsPaneApplication.UiApplication.ActiveUIDocument.Selection.GetElementIds().Count <= 0)
             return;
-        CommentsPaneApplication.UiApplication.ActiveUIDocument.Selection.SetElementIds((ICollection<ElementId>) new List<ElementId>()
+        CommentsPaneApplication.UiApplication.ActiveUIDocument.Selection.SetElementIds(new List<ElementId>()
         {
             ElementId.InvalidElementId
         });

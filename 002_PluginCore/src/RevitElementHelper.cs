@@ -11,7 +11,7 @@ using System.Linq;
 /// </summary>
 internal sealed class RevitElementHelper
 {
-    private static readonly Autodesk.Revit.DB.Color DefaultColor = new Autodesk.Revit.DB.Color((byte)0, (byte)0, (byte)0);
+    private static readonly Autodesk.Revit.DB.Color DefaultColor = new Autodesk.Revit.DB.Color(0, 0, 0);
 
     public static IEnumerable<string> GetLibraryPaths(Document document) => document.Application.GetLibraryPaths().Keys;
 
@@ -22,7 +22,7 @@ internal sealed class RevitElementHelper
 
     public static bool MirrorFamilyInstance(Document document, FamilyInstance instance, Line axis)
     {
-        ElementTransformUtils.MirrorElement(document, ((Element)instance).Id, Plane.CreateByNormalAndOrigin(axis.Direction, axis.Origin));
+        ElementTransformUtils.MirrorElement(document, instance.Id, Plane.CreateByNormalAndOrigin(axis.Direction, axis.Origin));
         return true;
     }
 
@@ -33,8 +33,8 @@ internal sealed class RevitElementHelper
     public static Autodesk.Revit.DB.Material GetGeometryMaterial(Document document, GeometryObject geometryObject)
     {
         GraphicsStyle graphicsStyle = document.GetElement(geometryObject.GraphicsStyleId) as GraphicsStyle;
-        Autodesk.Revit.DB.Category category = graphicsStyle != null ? graphicsStyle.GraphicsStyleCategory : (Autodesk.Revit.DB.Category)null;
-        return category != (Autodesk.Revit.DB.Category)null && category.Material != (Autodesk.Revit.DB.Material)null ? category.Material : (Autodesk.Revit.DB.Material)null;
+        Autodesk.Revit.DB.Category category = graphicsStyle != null ? graphicsStyle.GraphicsStyleCategory : null;
+        return category != null && category.Material != null ? category.Material : null;
     }
 
     public static void EnableImmediateIdle(IdlingEventArgs args) => args.SetRaiseWithoutDelay();
@@ -48,7 +48,7 @@ internal sealed class RevitElementHelper
     {
         try
         {
-            ColorOverride initial = (ColorOverride)null;
+            ColorOverride initial = null;
             OverrideGraphicSettings elementOverrides = view.GetElementOverrides(element.Id);
             ColorOverride elementColor = RevitElementHelper.ApplyOverride(document, elementOverrides, initial);
             ColorOverride color = elementColor;
@@ -62,7 +62,7 @@ internal sealed class RevitElementHelper
                 // with a null Category throws here and the method returns null.
                 if (parameterFilterElement.GetCategories().Contains(element.Category.Id))
                 {
-                    OverrideGraphicSettings filterOverrides = view.GetFilterOverrides(((Element)parameterFilterElement).Id);
+                    OverrideGraphicSettings filterOverrides = view.GetFilterOverrides(parameterFilterElement.Id);
                     // A filter with no rules applies to every element in its categories, so its
                     // override is applied unconditionally.
                     if (parameterFilterElement.GetRules().Count > 0)
@@ -93,17 +93,17 @@ internal sealed class RevitElementHelper
         }
         catch (Exception ex)
         {
-            return (ColorOverride)null;
+            return null;
         }
     }
 
     public static ColorOverride GetSystemColor(Document document, MEPSystem system)
     {
         if (system == null)
-            return (ColorOverride)null;
-        Autodesk.Revit.DB.Mechanical.MechanicalSystemType mechanicalSystemType = document.GetElement(((Element)system).GetTypeId()) as Autodesk.Revit.DB.Mechanical.MechanicalSystemType;
-        if (mechanicalSystemType == (Autodesk.Revit.DB.Mechanical.MechanicalSystemType)null)
-            return (ColorOverride)null;
+            return null;
+        Autodesk.Revit.DB.Mechanical.MechanicalSystemType mechanicalSystemType = document.GetElement(system.GetTypeId()) as Autodesk.Revit.DB.Mechanical.MechanicalSystemType;
+        if (mechanicalSystemType == null)
+            return null;
         ColorOverride systemColor = new ColorOverride();
         systemColor.SetColor(mechanicalSystemType.LineColor);
         return systemColor;
@@ -111,7 +111,7 @@ internal sealed class RevitElementHelper
 
     public static ColorOverride GetModelLineOverride(Document document, View view, ModelLine modelLine)
     {
-        OverrideGraphicSettings elementOverrides = view.GetElementOverrides(((Element)modelLine).Id);
+        OverrideGraphicSettings elementOverrides = view.GetElementOverrides(modelLine.Id);
         if (elementOverrides.ProjectionLineColor != null && elementOverrides.ProjectionLineColor.IsValid)
         {
             ColorOverride elementColor = new ColorOverride();
@@ -119,7 +119,7 @@ internal sealed class RevitElementHelper
             return elementColor;
         }
         // Reads category overrides using the line's category id.
-        OverrideGraphicSettings categoryOverrides = view.GetCategoryOverrides(((Element)modelLine).Category.Id);
+        OverrideGraphicSettings categoryOverrides = view.GetCategoryOverrides(modelLine.Category.Id);
         if (categoryOverrides.ProjectionLineColor != null && categoryOverrides.ProjectionLineColor.IsValid)
         {
             ColorOverride categoryColor = new ColorOverride();
@@ -128,11 +128,11 @@ internal sealed class RevitElementHelper
         }
         // Falls back to the category's own line colour when no view override has a valid
         // projection line colour.
-        bool? isValid = ((Element)modelLine).Category?.LineColor?.IsValid;
+        bool? isValid = modelLine.Category?.LineColor?.IsValid;
         if (!isValid.HasValue || !isValid.Value)
-            return (ColorOverride)null;
+            return null;
         ColorOverride lineColor = new ColorOverride();
-        lineColor.SetColor(((Element)modelLine).Category.LineColor);
+        lineColor.SetColor(modelLine.Category.LineColor);
         return lineColor;
     }
 
@@ -149,7 +149,7 @@ internal sealed class RevitElementHelper
     private static ColorOverride ApplyOverride(Document document, OverrideGraphicSettings settings, ColorOverride color)
     {
         if (settings?.IsValidObject != true)
-            return (ColorOverride)null;
+            return null;
         // Only a visible solid projection fill counts as a colour; patterned fills are ignored.
         if (RevitElementHelper.HasVisibleProjectionFill(settings) && document.GetElement(settings.ProjectionFillPatternId) is FillPatternElement patternElement && patternElement.GetFillPattern().IsSolidFill)
         {
@@ -186,15 +186,15 @@ internal sealed class RevitElementHelper
     /// </summary>
     public static GeometryExporter.MaterialAppearance ToColorValue(Autodesk.Revit.DB.Material material, ColorOverride colorOverride)
     {
-        if (material == (Autodesk.Revit.DB.Material)null && colorOverride == null)
+        if (material == null && colorOverride == null)
             return GeometryExporter.MaterialAppearance.Unset;
         // When only one source is present, its transparency is used alone.
-        int num = material != (Autodesk.Revit.DB.Material)null && colorOverride != null ? CombineTransparency(material.Transparency, colorOverride.GetColorIndex()) : material?.Transparency ?? colorOverride.GetColorIndex();
+        int num = material != null && colorOverride != null ? CombineTransparency(material.Transparency, colorOverride.GetColorIndex()) : material?.Transparency ?? colorOverride.GetColorIndex();
         Autodesk.Revit.DB.Color color1 = colorOverride?.GetColor();
-        if ((Autodesk.Revit.DB.Color)null == color1)
+        if (null == color1)
             color1 = material?.Color != null && material.Color.IsValid ? material.Color : RevitElementHelper.DefaultColor;
         Autodesk.Revit.DB.Color color2 = color1;
-        return !((Autodesk.Revit.DB.Color)null != color2) ? GeometryExporter.MaterialAppearance.Unset : new GeometryExporter.MaterialAppearance(color2.Red, color2.Green, color2.Blue, num);
+        return !(null != color2) ? GeometryExporter.MaterialAppearance.Unset : new GeometryExporter.MaterialAppearance(color2.Red, color2.Green, color2.Blue, num);
     }
 
     /// <summary>
