@@ -53,26 +53,26 @@ internal struct RoundedPoint
 
     public static bool operator ==(RoundedPoint a, RoundedPoint b)
     {
-        return (long)a.X == (long)b.X && (long)a.Y == (long)b.Y;
+        return a.X == b.X && a.Y == b.Y;
     }
 
     public static bool operator !=(RoundedPoint a, RoundedPoint b)
     {
-        return (long)a.X != (long)b.X || (long)a.Y != (long)b.Y;
+        return a.X != b.X || a.Y != b.Y;
     }
 
     public static RoundedPoint operator +(RoundedPoint a, RoundedPoint b)
     {
         // Long arithmetic is unchecked here, so overflow wraps silently.
-        return new RoundedPoint((long)a.X + (long)b.X, (long)a.Y + (long)b.Y);
+        return new RoundedPoint(a.X + b.X, a.Y + b.Y);
     }
 
     public static RoundedPoint operator -(RoundedPoint a, RoundedPoint b)
     {
-        return new RoundedPoint((long)a.X - (long)b.X, (long)a.Y - (long)b.Y);
+        return new RoundedPoint(a.X - b.X, a.Y - b.Y);
     }
 
-    public override string ToString() => string.Format(ResourceDecoder.GetString(1125790706), (object)this.X, (object)this.Y);
+    public override string ToString() => string.Format(ResourceDecoder.GetString(1125790706), this.X, this.Y);
 
     public override bool Equals(object o)
     {

@@ -142,7 +142,7 @@ namespace BoxUpload {
         public void RequestRefresh() {
             // LoadData runs on a thread-pool thread and gets the dispatcher so it can reach Revit
             // and the bound collections on the UI thread.
-            System.Threading.ThreadPool.QueueUserWorkItem(new System.Threading.WaitCallback(GetModel().LoadData), (object)this.Dispatcher);
+            System.Threading.ThreadPool.QueueUserWorkItem(new System.Threading.WaitCallback(GetModel().LoadData), this.Dispatcher);
         }
 
         /// <summary>
@@ -213,7 +213,7 @@ namespace BoxUpload {
             (menu.Items[0] as System.Windows.Controls.MenuItem).Visibility = canAdd ? System.Windows.Visibility.Visible : System.Windows.Visibility.Collapsed;
             (menu.Items[1] as System.Windows.Controls.MenuItem).Visibility = canRemove ? System.Windows.Visibility.Visible : System.Windows.Visibility.Collapsed;
             if (header != null) {
-                (menu.Items[1] as System.Windows.Controls.MenuItem).Tag = (object)(header.DisplayIndex - 9);
+                (menu.Items[1] as System.Windows.Controls.MenuItem).Tag = header.DisplayIndex - 9;
             }
             // The whole menu is hidden when it has neither item to show.
             menu.Visibility = canAdd | canRemove ? System.Windows.Visibility.Visible : System.Windows.Visibility.Collapsed;
@@ -260,7 +260,7 @@ namespace BoxUpload {
             }
             // NextEnabled is set from a thread-pool thread. The refreshed callback is posted back
             // through the AsyncOperation created with the model.
-            System.Threading.ThreadPool.QueueUserWorkItem(new System.Threading.WaitCallback(GetModel().SetNextEnabled), (object)anySelected);
+            System.Threading.ThreadPool.QueueUserWorkItem(new System.Threading.WaitCallback(GetModel().SetNextEnabled), anySelected);
         }
 
         private void ChooseParameters_Click(object sender, System.Windows.RoutedEventArgs e) {
@@ -290,7 +290,7 @@ namespace BoxUpload {
                     anySelected = true;
                 }
             }
-            System.Threading.ThreadPool.QueueUserWorkItem(new System.Threading.WaitCallback(GetModel().SetNextEnabled), (object)anySelected);
+            System.Threading.ThreadPool.QueueUserWorkItem(new System.Threading.WaitCallback(GetModel().SetNextEnabled), anySelected);
         }
 
         private void PreviewButton_Click(object sender, System.Windows.RoutedEventArgs e) {
@@ -317,7 +317,7 @@ namespace BoxUpload {
         }
 
         public void SetModel(GeometryHelper.ExportModel a) {
-            this.DataContext = (object)a;
+            this.DataContext = a;
         }
 
         public sealed class ExportModel : System.ComponentModel.INotifyPropertyChanged {
@@ -333,7 +333,7 @@ namespace BoxUpload {
             /// Created on the constructing thread, normally the UI thread, so RaiseRefreshed runs
             /// there even when NextEnabled is set from a worker thread.
             /// </summary>
-            private System.ComponentModel.AsyncOperation asyncOperation = System.ComponentModel.AsyncOperationManager.CreateOperation((object)null);
+            private System.ComponentModel.AsyncOperation asyncOperation = System.ComponentModel.AsyncOperationManager.CreateOperation(null);
 
             private System.EventHandler refreshed;
 
@@ -392,7 +392,7 @@ namespace BoxUpload {
 
             private void OnPropertyChanged(string propertyName) {
                 if (PropertyChanged != null) {
-                    PropertyChanged.Invoke((object)this, new System.ComponentModel.PropertyChangedEventArgs(propertyName));
+                    PropertyChanged.Invoke(this, new System.ComponentModel.PropertyChangedEventArgs(propertyName));
                 }
             }
 
@@ -418,7 +418,7 @@ namespace BoxUpload {
                     OnPropertyChanged("NextEnabled");
                     // StateChanged listeners are reached only through this post, and only when the
                     // value really changes.
-                    asyncOperation.Post(new System.Threading.SendOrPostCallback(RaiseRefreshed), (object)null);
+                    asyncOperation.Post(new System.Threading.SendOrPostCallback(RaiseRefreshed), null);
                 }
             }
 
@@ -936,7 +936,7 @@ namespace BoxUpload {
                 // configured sheet sets. Rows that are selected only because they are Delete rows
                 // do not enable it here.
                 if (selectedIds.Count != 0) {
-                    SetNextEnabled((object)true);
+                    SetNextEnabled(true);
                 }
                 ExistingUploads = uploadNames;
             }
@@ -947,7 +947,7 @@ namespace BoxUpload {
 
             private void RaiseRefreshed(object a) {
                 if (refreshed != null) {
-                    refreshed.Invoke((object)null, (System.EventArgs)null);
+                    refreshed.Invoke(null, null);
                 }
             }
 
@@ -987,7 +987,7 @@ namespace BoxUpload {
 
                 public void RaisePropertyChanged(string propertyName) {
                     if (PropertyChanged != null) {
-                        PropertyChanged.Invoke((object)this, new System.ComponentModel.PropertyChangedEventArgs(propertyName));
+                        PropertyChanged.Invoke(this, new System.ComponentModel.PropertyChangedEventArgs(propertyName));
                     }
                 }
 

@@ -79,7 +79,7 @@ namespace BoxUpload
             if (e.PropertyName != "BasicsChecked" && e.PropertyName != "SheetsChecked" && e.PropertyName != "ViewsChecked")
                 return;
             if (this.StateChanged != null)
-                this.StateChanged(sender, (EventArgs)e);
+                this.StateChanged(sender, e);
 
         }
 
@@ -88,7 +88,7 @@ namespace BoxUpload
             // The load runs on a pool thread so the server call does not block the panel; the
             // dispatcher goes along as the work item's state so the view model can return to the
             // UI thread.
-            ThreadPool.QueueUserWorkItem(this.GetViewModel().LoadSheetData, (object)this.Dispatcher);
+            ThreadPool.QueueUserWorkItem(this.GetViewModel().LoadSheetData, this.Dispatcher);
         }
 
         void IWizardPage.Activate()
@@ -114,7 +114,7 @@ namespace BoxUpload
             options.ShouldValidate = viewModel.SheetsChecked;
             // Sheet sets reset to null on every commit and are rebuilt below only when both sheets
             // and sheet sets are checked.
-            options.Tags = (List<string>)null;
+            options.Tags = null;
             options.PendingChanges.Clear();
             options.Changes.Clear();
             if (viewModel.SelectedRoomPhaseIndex != 0)
@@ -122,10 +122,10 @@ namespace BoxUpload
                 // Index 0 means no rooms and is handled in the else branch. Index 1 is "<Vertical
                 // slice>" and gives a null phase. Only index 2 or higher names a real model phase,
                 // so two or fewer entries means the model has no phases to choose from.
-                options.Owner = viewModel.RoomPhases == null || viewModel.RoomPhases.Count <= 2 || viewModel.SelectedRoomPhaseIndex <= 1 ? (string)null : viewModel.RoomPhases[viewModel.SelectedRoomPhaseIndex];
+                options.Owner = viewModel.RoomPhases == null || viewModel.RoomPhases.Count <= 2 || viewModel.SelectedRoomPhaseIndex <= 1 ? null : viewModel.RoomPhases[viewModel.SelectedRoomPhaseIndex];
                 // The first entry, "<Architectural view>", gives null. A name is taken only when
                 // the design option list was filled and shown.
-                options.Region = viewModel.DesignOptionsEnabled != Visibility.Visible || viewModel.SelectedDesignOptionIndex <= 0 ? (string)null : viewModel.DesignOptions[viewModel.SelectedDesignOptionIndex];
+                options.Region = viewModel.DesignOptionsEnabled != Visibility.Visible || viewModel.SelectedDesignOptionIndex <= 0 ? null : viewModel.DesignOptions[viewModel.SelectedDesignOptionIndex];
             }
             else
                 options.ShouldExport = false;
@@ -152,8 +152,8 @@ namespace BoxUpload
             // is selected is deleted.
             foreach (ViewSheetSet viewSheetSet in RevitDocumentHelpers.GetViewSheetSets(this.GetSettings().GetDocument()).ToArray<ViewSheetSet>())
             {
-                if (this.SheetList.SelectedItems.Contains((object)((Element)viewSheetSet).Name))
-                    this.GetSettings().GetDocument().Delete(((Element)viewSheetSet).Id);
+                if (this.SheetList.SelectedItems.Contains(((Element)viewSheetSet).Name))
+                    this.GetSettings().GetDocument().Delete(viewSheetSet.Id);
             }
             // The list is rebuilt from the document so deleted sets disappear from the bound
             // ListBox.
@@ -190,7 +190,7 @@ namespace BoxUpload
             {
                 if (this.PropertyChanged == null)
                     return;
-                this.PropertyChanged((object)this, new PropertyChangedEventArgs(propertyName));
+                this.PropertyChanged(this, new PropertyChangedEventArgs(propertyName));
             }
 
             public event PropertyChangedEventHandler PropertyChanged;
@@ -455,8 +455,8 @@ namespace BoxUpload
 
             internal void LoadAllSheetSets()
             {
-                this.AllSheetSets = RevitDocumentHelpers.GetViewSheetSets(this.Settings.GetDocument()).Select<ViewSheetSet, string>((Func<ViewSheetSet, string>)(a =>
-                    ((Element)a).Name)).ToList<string>();
+                this.AllSheetSets = RevitDocumentHelpers.GetViewSheetSets(this.Settings.GetDocument()).Select<ViewSheetSet, string>(a =>
+                    ((Element)a).Name).ToList<string>();
             }
 
             public void LoadSheetData(object ob)
@@ -519,12 +519,12 @@ namespace BoxUpload
                 catch
                 {
                 }
-                ((Dispatcher)ob).Invoke((Delegate)new System.Windows.Forms.MethodInvoker(() =>
+                ((Dispatcher)ob).Invoke(new System.Windows.Forms.MethodInvoker(() =>
                 {
                     this.LoadAllSheetSets();
                     // Copy settings is offered only when the last building model publish came from
                     // this model's project information id and an earlier upload exists.
-                    string editingTeam = ((Element)this.Settings.GetDocument().ProjectInformation).UniqueId.ToString();
+                    string editingTeam = this.Settings.GetDocument().ProjectInformation.UniqueId.ToString();
                     this.BasicsEnabled = this.Settings.FileName == editingTeam && this.lastUploadDate.HasValue;
                     // Once checked, it stays checked. It is forced on when it cannot be changed or
                     // when the earlier upload had no drawings.
@@ -537,7 +537,7 @@ namespace BoxUpload
                         "<Architectural view>",
                         "<Vertical slice>"
                     };
-                    foreach (Phase allElement in new FilteredElementCollector(this.Settings.GetDocument()).WherePasses((ElementFilter)new ElementClassFilter(typeof(Phase))).OfType<Phase>())
+                    foreach (Phase allElement in new FilteredElementCollector(this.Settings.GetDocument()).WherePasses(new ElementClassFilter(typeof(Phase))).OfType<Phase>())
                         phaseNames.Add(((Element)allElement).Name);
                     this.RoomPhases = phaseNames;
                     // The default is "<Vertical slice>", which exports rooms without naming a
@@ -548,7 +548,7 @@ namespace BoxUpload
                         {
                             "<Architectural view>"
                         };
-                        foreach (DesignOption allElement in new FilteredElementCollector(this.Settings.GetDocument()).WherePasses((ElementFilter)new ElementClassFilter(typeof(DesignOption))).OfType<DesignOption>())
+                        foreach (DesignOption allElement in new FilteredElementCollector(this.Settings.GetDocument()).WherePasses(new ElementClassFilter(typeof(DesignOption))).OfType<DesignOption>())
                             designOptionNames.Add(((Element)allElement).Name);
                         // The picker stays collapsed unless the model has at least one design
                         // option beyond the fixed entry.
