@@ -5,7 +5,7 @@ internal static class DensityFilter {
 		Bounds2D bounds = default(Bounds2D);
 		// Threshold is 4.5 times the element count; each element adds five samples (centre and
 		// four corners) to the grid.
-		float threshold = (float)((float)elements.Count) * 0.9f * 5f;
+		float threshold = (float)elements.Count * 0.9f * 5f;
 		Bounds2D extent = DrawingLoader.ComputeBounds(elements, false, true);
 		int columns;
 		int rows;
@@ -54,7 +54,7 @@ internal static class DensityFilter {
 						// Elements whose bounds stayed at the empty-box maximum are always kept;
 						// others are kept when their centre lies within one cell size of this
 						// cell's centre.
-						if ((double)(elementBounds.Max.X) == emptyMaxX | ((System.Math.Abs(cellCenter.X - elementBounds.Center().X) < cellSize.X) & (System.Math.Abs(cellCenter.Y - elementBounds.Center().Y) < cellSize.Y))) result.Add(element);
+						if (elementBounds.Max.X == emptyMaxX | ((System.Math.Abs(cellCenter.X - elementBounds.Center().X) < cellSize.X) & (System.Math.Abs(cellCenter.Y - elementBounds.Center().Y) < cellSize.Y))) result.Add(element);
 					}
 					found = true;
 				}

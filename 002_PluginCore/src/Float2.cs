@@ -71,7 +71,7 @@ public struct Float2
     {
         // Both components use one fixed format provider so the text does not depend on the current
         // culture.
-        return this.X.ToString((IFormatProvider)NumberFormats.enj) + StringResolver.Decode(344073742) + this.Y.ToString((IFormatProvider)NumberFormats.enj);
+        return this.X.ToString(NumberFormats.enj) + StringResolver.Decode(344073742) + this.Y.ToString(NumberFormats.enj);
     }
 
     /// <summary>
@@ -84,7 +84,7 @@ public struct Float2
     public string ToFormattedString(string provider)
     {
         // The provider argument is really a numeric format string, applied to X and Y alike.
-        return this.X.ToString(provider, (IFormatProvider)NumberFormats.enj) + StringResolver.Decode(344073742) + this.Y.ToString(provider, (IFormatProvider)NumberFormats.enj);
+        return this.X.ToString(provider, NumberFormats.enj) + StringResolver.Decode(344073742) + this.Y.ToString(provider, NumberFormats.enj);
     }
 
     [ContractMarker]
@@ -525,8 +525,8 @@ public struct Float2
             {
                 // Parsing uses the same provider as ToString, so formatted output is meant to read
                 // back through this method.
-                float x = float.Parse(value.Substring(0, split), (IFormatProvider)NumberFormats.enj);
-                float y = float.Parse(value.Substring(split + 1, value.Length - (split + 1)), (IFormatProvider)NumberFormats.enj);
+                float x = float.Parse(value.Substring(0, split), NumberFormats.enj);
+                float y = float.Parse(value.Substring(split + 1, value.Length - (split + 1)), NumberFormats.enj);
 
                 return new Float2(x, y);
             }
@@ -565,7 +565,7 @@ internal sealed class TaggedValue : FileNode
         XElement result = base.ToXml(value);
         // The node's own integer is written as an extra attribute. It is separate from the ToXml
         // parameter of the same name, which is only passed to the base.
-        result.SetAttributeValue((XName)StringResolver.Decode(344094207), (object)this.value);
+        result.SetAttributeValue((XName)StringResolver.Decode(344094207), this.value);
         return result;
     }
 }

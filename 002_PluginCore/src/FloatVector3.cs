@@ -18,8 +18,8 @@ public struct FloatVector3
 	/// </summary>
 	public FloatVector3(Float2 xy, float z)
 	{
-		this.X = (float)xy.X;
-		this.Y = (float)xy.Y;
+		this.X = xy.X;
+		this.Y = xy.Y;
 		this.Z = z;
 	}
 

@@ -116,8 +116,8 @@ internal sealed partial class FreeTypeFont : IIndexedTable
       {
         Ascender = (double) this.face.Size.Metrics.Ascender,
         HorizontalAdvance = (double) this.face.Glyph.Metrics.HorizontalAdvance,
-        ContourEnds = this.face.Glyph.Outline.Contours == null ? (short[]) null : (short[]) this.face.Glyph.Outline.Contours.Clone(),
-        Points = points == null ? (FTVector[]) null : points.Select(point => new FTVector() { X = point.X, Y = point.Y }).ToArray(),
+        ContourEnds = this.face.Glyph.Outline.Contours == null ? null : (short[]) this.face.Glyph.Outline.Contours.Clone(),
+        Points = points == null ? null : points.Select(point => new FTVector() { X = point.X, Y = point.Y }).ToArray(),
         Tags = (byte[]) this.face.Glyph.Outline.Tags?.Clone()
       };
       this.glyphCache[glyphIndex] = glyph;
@@ -211,7 +211,7 @@ internal sealed partial class FreeTypeFont : IIndexedTable
           {
             Double2 middle = (VectorExtensions.ToPoint(points[next]) + VectorExtensions.ToPoint(points[i])) * 0.5;
             List<Double2> samples = this.SampleQuadratic(contour.Last<Double2>(), middle, VectorExtensions.ToPoint(points[i]), 5);
-            contour.AddRange((IEnumerable<Double2>) samples);
+            contour.AddRange(samples);
             contour.Add(middle);
             ++i;
             next = i == end ? start : i + 1;
@@ -219,13 +219,13 @@ internal sealed partial class FreeTypeFont : IIndexedTable
           if (i < end || this.GetPointTag(tags[start]) == PointTag.OnCurve)
           {
             List<Double2> samples = this.SampleQuadratic(contour.Last<Double2>(), VectorExtensions.ToPoint(points[next]), VectorExtensions.ToPoint(points[i]), 5);
-            contour.AddRange((IEnumerable<Double2>) samples);
+            contour.AddRange(samples);
             continue;
           }
           // A trailing control in a contour that began off-curve closes the curve back to the
           // first emitted point.
           List<Double2> closingSamples = this.SampleQuadratic(contour.Last<Double2>(), contour.First<Double2>(), VectorExtensions.ToPoint(points[end]), 5);
-          contour.AddRange((IEnumerable<Double2>) closingSamples);
+          contour.AddRange(closingSamples);
           continue;
         case PointTag.Bezier3:
           break;
@@ -236,7 +236,7 @@ internal sealed partial class FreeTypeFont : IIndexedTable
       // last point of the contour.
       int endIndex = i + 1 == end ? start : i + 2;
       List<Double2> cubicSamples = this.SampleCubic(contour.Last<Double2>(), VectorExtensions.ToPoint(points[endIndex]), VectorExtensions.ToPoint(points[i]), VectorExtensions.ToPoint(points[i + 1]), 10);
-      contour.AddRange((IEnumerable<Double2>) cubicSamples);
+      contour.AddRange(cubicSamples);
       ++i;
     }
     return contour;

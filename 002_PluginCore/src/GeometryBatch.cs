@@ -59,7 +59,7 @@ internal sealed class GeometryBatch
             idx = results.Count;
             results.Add(new List<GeometryBatch>());
         }
-        tasks.Add(Task.Run((Action)(() =>
+        tasks.Add(Task.Run(() =>
         {
             // Bounds are computed locally first so the shared box is locked only once per task.
             Bounds2D localBounds = new Bounds2D();
@@ -73,6 +73,6 @@ internal sealed class GeometryBatch
             List<GeometryBatch> batches = partitioner.Partition(elementIndices, levelIndex, order);
             lock (results)
                 results[idx] = batches;
-        })));
+        }));
     }
 }

@@ -58,10 +58,10 @@ internal sealed partial class GeometryFactory
             }
             string dgn = (element.Attribute(StringResolver.Decode(344112215)) != null
                                      ? element.Attribute(StringResolver.Decode(344112215)).Value
-                                     : (string)null),
+                                     : null),
             doc = (element.Attribute(StringResolver.Decode(344112220)) != null
                                     ? element.Attribute(StringResolver.Decode(344112220)).Value
-                                    : (string)null);
+                                    : null);
             // A nested transform is built only when the group has a matrix or a clip; otherwise
             // children share the parent transform object, including its Bounds and Paths.
             if (dgn != null || doc != null)
@@ -185,7 +185,7 @@ internal sealed partial class GeometryFactory
             if (!styleAttribute.Value.StartsWith(StringResolver.Decode(344109778)))
             {
                 list.Add(new ImageEntry(weight, color, width,
-                                 catalogEntry != null ? catalogEntry.Data : (byte[])null, styleAttribute.Value, transform));
+                                 catalogEntry != null ? catalogEntry.Data : null, styleAttribute.Value, transform));
                 // list[0] is the primitive just added, since a leaf node never adds more than one.
                 ApplyOverrides(list[0], sourceName, metadata, sections);
             }
@@ -211,7 +211,7 @@ internal sealed partial class GeometryFactory
                 // A file name missing from images still passes the bare name on as the path, with
                 // null bytes.
                 images.TryGetValue(fileName, out var image);
-                imageBytes = ((image == null) ? (byte[])null : image.Bytes);
+                imageBytes = ((image == null) ? null : image.Bytes);
                 imagePath = ((image == null) ? fileName : images[fileName].Path);
             }
 

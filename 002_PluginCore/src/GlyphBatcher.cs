@@ -64,10 +64,10 @@ internal sealed class GlyphBatcher
 			}
 			// Monochrome output and glyphs with Order 0 get the fixed colour; every other glyph
 			// asks resolveColor with the background and dark-mode flag.
-			uint color = (uint)((!monochrome && key.Order != 0) ? resolveColor(key.Order, background, darkMode) : 0xFF000000u);
+			uint color = (!monochrome && key.Order != 0) ? resolveColor(key.Order, background, darkMode) : 0xFF000000u;
 			// The glyph size is scaled by 1.15, so a size of 10 gives 11.5; BuildGlyphQuads and
 			// BuildGlyphPositions use the same factor.
-			float num3 = (float)key.Size * 1.15f;
+			float num3 = key.Size * 1.15f;
 			string key2 = BuildStyleKey(key);
 			IIndexedTable table = tables[key2];
 			for (int i = 0; i < value.Count; i++)
@@ -128,7 +128,7 @@ internal sealed class GlyphBatcher
 					RotatedPoint key3 = new RotatedPoint((uint)styleIndex, color, num3, key.Rotation, false);
 					// Positions are stored relative to origin as floats, which keeps magnitudes
 					// small for single precision.
-					builder.GlyphInstances[text].AddEntry(new Float2((float)((double)key.Position.X + anchor.X - origin.X), (float)((double)key.Position.Y + anchor.Y - origin.Y)), key3, builder.KeyIndices, builder.PendingBatchKeys);
+					builder.GlyphInstances[text].AddEntry(new Float2((float)(key.Position.X + anchor.X - origin.X), (float)(key.Position.Y + anchor.Y - origin.Y)), key3, builder.KeyIndices, builder.PendingBatchKeys);
 				}
 			}
 		}
@@ -147,7 +147,7 @@ internal sealed class GlyphBatcher
 	internal static List<Double2> BuildGlyphQuads(Dictionary<string, PathBuilder> paths, Dictionary<string, List<Vector3D>> positions, Glyph glyph)
 	{
 		List<Double2> list = new List<Double2>();
-		float num = (float)glyph.Size * 1.15f;
+		float num = glyph.Size * 1.15f;
 		AngleMath m = AngleMath.Rotate(glyph.Rotation) * AngleMath.Scale(num, num, num);
 		foreach (KeyValuePair<string, List<Vector3D>> item2 in positions)
 		{
@@ -225,7 +225,7 @@ internal sealed class GlyphBatcher
 		{
 			return dictionary;
 		}
-		float num = (float)glyph.Size * 1.15f;
+		float num = glyph.Size * 1.15f;
 		string key = BuildStyleKey(glyph);
 		IIndexedTable table = tables[key];
 		for (int i = 0; i < value.Count; i++)

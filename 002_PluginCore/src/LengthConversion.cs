@@ -29,12 +29,12 @@ public static class LengthConversion
 
   public static string FormatPoint(Double2 a)
   {
-    return a.X.ToString(StringResolver.Decode(344066777), (IFormatProvider) LengthConversion.InvariantFormat) + StringResolver.Decode(344073742) + a.Y.ToString(StringResolver.Decode(344066777), (IFormatProvider) LengthConversion.InvariantFormat);
+    return a.X.ToString(StringResolver.Decode(344066777), LengthConversion.InvariantFormat) + StringResolver.Decode(344073742) + a.Y.ToString(StringResolver.Decode(344066777), LengthConversion.InvariantFormat);
   }
 
   public static string FormatVector(Vector3D a)
   {
-    return a.X.ToString(StringResolver.Decode(344066777), (IFormatProvider) LengthConversion.InvariantFormat) + StringResolver.Decode(344073742) + a.Y.ToString(StringResolver.Decode(344066777), (IFormatProvider) LengthConversion.InvariantFormat) + StringResolver.Decode(344073742) + a.Z.ToString(StringResolver.Decode(344066777), (IFormatProvider) LengthConversion.InvariantFormat);
+    return a.X.ToString(StringResolver.Decode(344066777), LengthConversion.InvariantFormat) + StringResolver.Decode(344073742) + a.Y.ToString(StringResolver.Decode(344066777), LengthConversion.InvariantFormat) + StringResolver.Decode(344073742) + a.Z.ToString(StringResolver.Decode(344066777), LengthConversion.InvariantFormat);
   }
 
   /// <summary>
@@ -44,20 +44,20 @@ public static class LengthConversion
   public static Vector3D ParseVector(string a)
   {
     string[] strArray = a.Split(' ');
-    return new Vector3D(LengthConversion.MetersToFeet(double.Parse(strArray[0], (IFormatProvider) LengthConversion.InvariantFormat)), LengthConversion.MetersToFeet(double.Parse(strArray[1], (IFormatProvider) LengthConversion.InvariantFormat)), LengthConversion.MetersToFeet(double.Parse(strArray[2], (IFormatProvider) LengthConversion.InvariantFormat)));
+    return new Vector3D(LengthConversion.MetersToFeet(double.Parse(strArray[0], LengthConversion.InvariantFormat)), LengthConversion.MetersToFeet(double.Parse(strArray[1], LengthConversion.InvariantFormat)), LengthConversion.MetersToFeet(double.Parse(strArray[2], LengthConversion.InvariantFormat)));
   }
 
   public static string FormatVectorInMeters(Vector3D a)
   {
     // Converts to meters first, unlike FormatVector, which writes the feet values as they are.
     a = LengthConversion.VectorToMeters(a);
-    return a.X.ToString(StringResolver.Decode(344087009), (IFormatProvider) LengthConversion.InvariantFormat) + StringResolver.Decode(344073742) + a.Y.ToString(StringResolver.Decode(344087009), (IFormatProvider) LengthConversion.InvariantFormat) + StringResolver.Decode(344073742) + a.Z.ToString(StringResolver.Decode(344087009), (IFormatProvider) LengthConversion.InvariantFormat);
+    return a.X.ToString(StringResolver.Decode(344087009), LengthConversion.InvariantFormat) + StringResolver.Decode(344073742) + a.Y.ToString(StringResolver.Decode(344087009), LengthConversion.InvariantFormat) + StringResolver.Decode(344073742) + a.Z.ToString(StringResolver.Decode(344087009), LengthConversion.InvariantFormat);
   }
 
   /// <summary>
   /// Input is feet and output is meters, with no explicit format string; 1 ft gives "0.3048".
   /// </summary>
-  public static string FormatMeters(double a) => LengthConversion.FeetToMeters(a).ToString((IFormatProvider) LengthConversion.InvariantFormat);
+  public static string FormatMeters(double a) => LengthConversion.FeetToMeters(a).ToString(LengthConversion.InvariantFormat);
 
   public static Bounds2D SegmentToMeters(Bounds2D a)
   {

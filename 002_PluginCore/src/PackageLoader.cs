@@ -144,7 +144,7 @@ internal sealed partial class PackageLoader : DrawingLoader
                 int ind =
                 elements.FindIndex(p => obj == p); //both object and reference to object must be changed
                 obj.ImageData = arr;
-                elements[ind] = (MapRegion)obj;
+                elements[ind] = obj;
             }
         }
     }
@@ -158,7 +158,7 @@ internal sealed partial class PackageLoader : DrawingLoader
     /// <returns>The resolution of the texture.</returns>
     private static double ComputeTextureResolution(MapRegion region, int width, int height) {
         Bounds2D bounds = new Bounds2D();
-        bounds.ExpandToInclude((IEnumerable<Double2>)region.Points);
+        bounds.ExpandToInclude(region.Points);
         double spanY = Math.Abs(bounds.Max.Y - bounds.Min.Y);
         double spanX = Math.Abs(bounds.Max.X - bounds.Min.X);
         double red = Math.Sqrt(height * height + width * width);

@@ -25,7 +25,7 @@ internal sealed class PointShape : SheetElement {
 	/// The depth attribute is written only when requested; a null item is ignored by XElement.
 	/// </summary>
 	public override System.Xml.Linq.XElement ToXml (bool includeDepth) {
-		return new System.Xml.Linq.XElement((System.Xml.Linq.XName)StringResolver.Decode(344110429), (new object[]{(new System.Xml.Linq.XAttribute((System.Xml.Linq.XName)StringResolver.Decode(344066242), (object)this.Position.ToString())), includeDepth ? (new System.Xml.Linq.XAttribute((System.Xml.Linq.XName)StringResolver.Decode(344107640), (object)this.Depth.ToString())) : ((System.Xml.Linq.XAttribute)null)}));
+		return new System.Xml.Linq.XElement((System.Xml.Linq.XName)StringResolver.Decode(344110429), (new object[]{(new System.Xml.Linq.XAttribute((System.Xml.Linq.XName)StringResolver.Decode(344066242), this.Position.ToString())), includeDepth ? (new System.Xml.Linq.XAttribute((System.Xml.Linq.XName)StringResolver.Decode(344107640), this.Depth.ToString())) : null}));
 	}
 	/// <summary>
 	/// Only the position attribute is read back; depth is not restored, and a missing attribute

@@ -21,7 +21,7 @@ internal abstract class PolygonTreeNode : IEnumerable
     this.Parent = a;
   }
 
-  public IEnumerator GetEnumerator() => (IEnumerator) new PolygonTreeNode.ChildEnumerator(this.Children);
+  public IEnumerator GetEnumerator() => new PolygonTreeNode.ChildEnumerator(this.Children);
 
   public bool HasEvenDepth() => this.ComputeHasEvenDepth();
 
@@ -56,7 +56,7 @@ internal abstract class PolygonTreeNode : IEnumerable
     private int position = -1;
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    public ChildEnumerator(List<PolygonTreeNode> a) => this.items = new List<PolygonTreeNode>((IEnumerable<PolygonTreeNode>) a);
+    public ChildEnumerator(List<PolygonTreeNode> a) => this.items = new List<PolygonTreeNode>(a);
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     public bool MoveNext()
@@ -76,7 +76,7 @@ internal abstract class PolygonTreeNode : IEnumerable
         // null.
         if (this.position < 0 || this.position >= this.items.Count)
           throw new InvalidOperationException();
-        return (object) this.items[this.position];
+        return this.items[this.position];
       }
     }
   }

@@ -124,14 +124,14 @@ internal sealed class Tessellator
             List<Double2> all = new List<Double2>(outline);
             for (int i = 0; i < outer.Count; i++)
             {
-                PolyPathD hole = (PolyPathD)outer[i];
+                PolyPathD hole = outer[i];
                 List<Double2> ring = ToPoints(hole.Polygon);
                 holes.Add(ring);
                 all.AddRange(ring);
                 // Islands inside a hole are outlines of their own.
                 for (int j = 0; j < hole.Count; j++)
                 {
-                    pending.Push((PolyPathD)hole[j]);
+                    pending.Push(hole[j]);
                 }
             }
             if (outline.Count < 3)
