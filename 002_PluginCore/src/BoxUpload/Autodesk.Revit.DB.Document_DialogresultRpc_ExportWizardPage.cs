@@ -812,7 +812,7 @@ namespace BoxUpload
 
             internal void LoadSitesAsync(object a)
             {
-                ((Dispatcher)a).Invoke((Delegate)new System.Windows.Forms.MethodInvoker(() =>
+                ((Dispatcher)a).Invoke(new System.Windows.Forms.MethodInvoker(() =>
                 {
                     this.ProjectUniqueId = Options.GetDocument().ProjectInformation.UniqueId.ToString();
                     this.ProjectFingerprint = ModelExporter.GetDocumentFileName(Options.GetDocument());
@@ -971,7 +971,7 @@ namespace BoxUpload
                         context.VersionInfo = remote.GetVersionInfo(StringResolver.Decode(344073041));
                         context.Cancelled = false;
 
-                        ((Dispatcher)a).Invoke((Delegate)new System.Windows.Forms.MethodInvoker(context.Prompt));
+                        ((Dispatcher)a).Invoke(new System.Windows.Forms.MethodInvoker(context.Prompt));
                         if (context.Cancelled)
                         {
                             return;

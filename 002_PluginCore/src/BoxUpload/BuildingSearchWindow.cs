@@ -42,7 +42,7 @@ namespace BoxUpload
 		}
 		public void SetViewModel(BuildingSearchWindow.BuildingSearchViewModel viewModel)
 		{
-			this.DataContext = (object)viewModel;
+			this.DataContext = viewModel;
 		}
 		public System.Collections.Generic.List<PluginCore.RPC.FmBuildingInfo> Buildings
 		{
@@ -60,14 +60,14 @@ namespace BoxUpload
 		{
 			// Any building with a null Name, Location, Estate or Address throws here, because
 			// ToLower is called on each field.
-			System.Collections.Generic.IEnumerable<PluginCore.RPC.FmBuildingInfo> filtered = System.Linq.Enumerable.Where<PluginCore.RPC.FmBuildingInfo>((System.Collections.Generic.IEnumerable<PluginCore.RPC.FmBuildingInfo>)this.Buildings, new System.Func<PluginCore.RPC.FmBuildingInfo, bool>((PluginCore.RPC.FmBuildingInfo building) =>
+			System.Collections.Generic.IEnumerable<PluginCore.RPC.FmBuildingInfo> filtered = System.Linq.Enumerable.Where<PluginCore.RPC.FmBuildingInfo>(this.Buildings, new System.Func<PluginCore.RPC.FmBuildingInfo, bool>((PluginCore.RPC.FmBuildingInfo building) =>
 				building.Name.ToLower().Contains(this.SearchBox.Text.ToLower())
 				|| building.Location.ToLower().Contains(this.SearchBox.Text.ToLower())
 				|| building.Estate.ToLower().Contains(this.SearchBox.Text.ToLower())
 				|| building.Address.ToLower().Contains(this.SearchBox.Text.ToLower())));
 			// The query is deferred, so the grid re-evaluates it against the current list each
 			// time it enumerates.
-			this.BuildingGrid.ItemsSource = (System.Collections.IEnumerable)filtered;
+			this.BuildingGrid.ItemsSource = filtered;
 		}
 		public sealed class BuildingSearchViewModel : System.ComponentModel.INotifyPropertyChanged
 		{
@@ -82,7 +82,7 @@ namespace BoxUpload
 				{
 					// Both notifications are raised together, so the Select button's enabled state
 					// follows the grid selection.
-					if ((object)this.selectedBuilding != (object)value)
+					if (this.selectedBuilding != value)
 					{
 						this.selectedBuilding = value;
 						OnPropertyChanged(StringResolver.Decode(344076334));
@@ -105,7 +105,7 @@ namespace BoxUpload
 				{
 					return;
 				}
-				handler((object)this, new System.ComponentModel.PropertyChangedEventArgs(propertyName));
+				handler(this, new System.ComponentModel.PropertyChangedEventArgs(propertyName));
 			}
 		}
 	}

@@ -204,7 +204,7 @@ namespace BoxUpload
 			UploadSession options = this.GetOptions();
 			// With null options the UniqueId is null, so a model whose ExternalID is also null
 			// matches.
-			string uniqueId = (options != null) ? ((Element)options.GetDocument().ProjectInformation).UniqueId : null;
+			string uniqueId = (options != null) ? options.GetDocument().ProjectInformation.UniqueId : null;
 			return result == uniqueId;
 		}
 

@@ -17,7 +17,7 @@ namespace BoxUpload
 		public ModelSettingsWindow(System.Windows.Window owner, string modelName, bool surroundings, bool hasSheets)
 		{
 			this.HasNoSheets = !hasSheets;
-			this.DataContext = (object)this;
+			this.DataContext = this;
 			this.Owner = owner;
 			this.ModelName = modelName;
 			this.Surroundings = surroundings;

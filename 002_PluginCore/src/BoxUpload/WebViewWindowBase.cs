@@ -38,7 +38,7 @@ namespace BoxUpload
 			this.Closing += new System.ComponentModel.CancelEventHandler(this.OnWindowClosing);
 			WindowStyleBinder.kyx(this, StringResolver.Decode(344140344));
 			this.Icon = ResourceLoader.LoadImage(StringResolver.Decode(344140335));
-			this.RootGrid.Children.Add((System.Windows.UIElement)webView);
+			this.RootGrid.Children.Add(webView);
 		}
 		public virtual void OnWindowClosing(object sender, System.EventArgs e)
 		{
@@ -76,9 +76,9 @@ namespace BoxUpload
 		}
 		public void Dispose()
 		{
-			if (this.RootGrid.Children.Contains((System.Windows.UIElement)this.webView))
+			if (this.RootGrid.Children.Contains(this.webView))
 			{
-				this.RootGrid.Children.Remove((System.Windows.UIElement)this.webView);
+				this.RootGrid.Children.Remove(this.webView);
 			}
 		}
 		private sealed class SourceUrlNavigation

@@ -20,7 +20,7 @@ namespace App.Revit.Ui {
             previewControl = new PreviewControl(document, view.Id) ;
             // The control is hosted in row 0 beneath ThumbnailImage, which is declared later and
             // so draws on top.
-            PreviewHost.Children.Add((System.Windows.UIElement) previewControl) ;
+            PreviewHost.Children.Add(previewControl) ;
             Title = view.Name ;
             Closing += new System.ComponentModel.CancelEventHandler(OnWindowClosing) ;
         }
