@@ -36,7 +36,7 @@ internal sealed class Triple<T0, T1, T2>
     {
         Triple<T0, T1, T2> other = obj as Triple<T0, T1, T2>;
         // Same reference, or both null through a failed cast, counts as equal.
-        if ((object)this == (object)other)
+        if (this == other)
             return true;
         // Fields are compared with the default comparer, so null fields compare equal to null and
         // custom Equals overrides are honoured.

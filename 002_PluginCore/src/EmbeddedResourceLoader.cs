@@ -12,7 +12,7 @@ public sealed class EmbeddedResourceLoader
     {
         // Matches by substring, so the first resource whose full manifest name contains the given
         // name is used; a short name can pick a different resource.
-        IEnumerable<string> source = assembly.GetManifestResourceNames().Where<string>((Func<string, bool>)(candidate => candidate.Contains(resourceName)));
+        IEnumerable<string> source = assembly.GetManifestResourceNames().Where<string>(candidate => candidate.Contains(resourceName));
         if (source.Count<string>() < 1)
             throw new IOException("Resource[" + resourceName + "] not found.");
         string name = source.First<string>();
@@ -30,9 +30,9 @@ public sealed class EmbeddedResourceLoader
             System.IO.Stream source = EmbeddedResourceLoader.OpenResourceStream(assembly, resourceName);
             BitmapDecoder bitmapDecoder;
             if (resourceName.ToLower().EndsWith(".png"))
-                bitmapDecoder = (BitmapDecoder)new PngBitmapDecoder(source, BitmapCreateOptions.PreservePixelFormat, BitmapCacheOption.Default);
+                bitmapDecoder = new PngBitmapDecoder(source, BitmapCreateOptions.PreservePixelFormat, BitmapCacheOption.Default);
             else if (resourceName.ToLower().EndsWith(".gif"))
-                bitmapDecoder = (BitmapDecoder)new GifBitmapDecoder(source, BitmapCreateOptions.PreservePixelFormat, BitmapCacheOption.Default);
+                bitmapDecoder = new GifBitmapDecoder(source, BitmapCreateOptions.PreservePixelFormat, BitmapCacheOption.Default);
             else
                 throw new ArgumentException("Only Png & Gif format support image type in Package.");
             return bitmapDecoder.Frames[0];

@@ -48,8 +48,8 @@ internal sealed class FileDatePropertyProvider : FileUploadPolicy {
 		property.IsEditable = RequiresFolder();
 		property.PropertyType = GetPropertyType();
 		// Text and dropdown slots stay null because the value is carried only in DateTimeValue.
-		property.TextValue = (string)null;
-		property.DropdownValue = (PluginCore.RPC.CAD_Dropdown)null;
+		property.TextValue = null;
+		property.DropdownValue = null;
 		return property;
 	}
 

@@ -30,7 +30,7 @@ internal sealed class IfcUploadPage : ViewRequest
     /// </summary>
     public void ApplyIfcConfiguration(string configuration)
     {
-        PluginWeb_File pluginWebFile = this.controller.GetState().FindFile((Predicate<PluginWeb_File>)(file => file.FileAssetType == AssetType.IFC));
+        PluginWeb_File pluginWebFile = this.controller.GetState().FindFile(file => file.FileAssetType == AssetType.IFC);
         if (pluginWebFile != null)
         {
             pluginWebFile.IFCConfiguration = configuration;
@@ -45,12 +45,12 @@ internal sealed class IfcUploadPage : ViewRequest
                 return;
             }
         }
-        ErrorLogger.GetInstance().Log("Apply Error[" + pluginWebFile?.FileName + "]" + configuration, (Exception)null, false, true);
+        ErrorLogger.GetInstance().Log("Apply Error[" + pluginWebFile?.FileName + "]" + configuration, null, false, true);
     }
 
     public bool IsNotEmpty(string value) => !string.IsNullOrEmpty(value);
 
-    public List<string> GetSourceNames() => this.controller.GetState().GetCustomColumns().Select<WebDataItem, string>((Func<WebDataItem, string>)(item => item.Name)).ToList<string>();
+    public List<string> GetSourceNames() => this.controller.GetState().GetCustomColumns().Select<WebDataItem, string>(item => item.Name).ToList<string>();
 
     public string GetProjectName() => this.controller.GetState().GetLayoutController().GetOptionalValue();
 }

@@ -7,7 +7,7 @@ internal sealed class KeyedLookup<TConverter, TValue> where TConverter : IValueC
 
 	public KeyedLookup(TConverter converter)
 	{
-		cache = new MessageEnvelope<TConverter, TValue>(converter, (IValueConverter<TValue>)converter);
+		cache = new MessageEnvelope<TConverter, TValue>(converter, converter);
 	}
 
 	public (string, string) Lookup(TValue value)

@@ -20,12 +20,12 @@ public static class ObjectFileUtilities
             object source1 = original;
             T source2 = (T)Activator.CreateInstance(type, true);
             foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
-                field.SetValue((object)source2, field.GetValue(source1));
+                field.SetValue(source2, field.GetValue(source1));
             return source2;
         }
         catch (Exception ex)
         {
-            ErrorLogger.GetInstance().Log(string.Format("Error In CloneOperator[{0}] {1}", (object)original, (object)ex.Message), ex, true, true);
+            ErrorLogger.GetInstance().Log(string.Format("Error In CloneOperator[{0}] {1}", original, ex.Message), ex, true, true);
             return default(T);
         }
     }

@@ -43,7 +43,7 @@ public sealed class SiteSelectorPane : SessionCommandBase
         // otherwise an empty list stands in and the product pass does nothing.
         Func<PluginCore.RPC.ViewSite, bool> predicate1 = e => e.Applications.Contains(PluginCore.RPC.ViewSiteApplicationTypeEnum.CalbedexFM);
 
-        var productItemList = Enumerable.Any((IEnumerable<PluginCore.RPC.ViewSite>) source1, predicate1) ? this.GetSession().GetClient().GetRequest().GetProducts(AppSession.GetTokenValue()) : new List<PluginCore.RPC.ProductItem>();
+        var productItemList = Enumerable.Any(source1, predicate1) ? this.GetSession().GetClient().GetRequest().GetProducts(AppSession.GetTokenValue()) : new List<PluginCore.RPC.ProductItem>();
         var viewSiteList = source1;
         var uploadItemList = new List<ProjectViewSite>();
         foreach (var viewSite in viewSiteList)
@@ -91,7 +91,7 @@ public sealed class SiteSelectorPane : SessionCommandBase
 
         // Favourites first (true sorts above false when descending), then by name; for example
         // favourites "B","A" and plain "C" give A, B, C.
-        return Enumerable.ToList<ProjectViewSite>(Enumerable.ThenBy<ProjectViewSite, string>(Enumerable.OrderByDescending<ProjectViewSite, bool>((IEnumerable<ProjectViewSite>)uploadItemList, (Func<ProjectViewSite, bool>)(a => a.GetIsFavorited())), (Func<ProjectViewSite, string>)(a => a.Name)));
+        return Enumerable.ToList<ProjectViewSite>(Enumerable.ThenBy<ProjectViewSite, string>(Enumerable.OrderByDescending<ProjectViewSite, bool>(uploadItemList, a => a.GetIsFavorited()), a => a.Name));
     }
 
     private void SelectSite(ProjectViewSite a)

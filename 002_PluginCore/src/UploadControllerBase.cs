@@ -285,7 +285,7 @@ internal abstract class UploadControllerBase : SessionCommandBase
 	/// </summary>
 	internal T CreateView<T>() where T : UploadSession
 	{
-		T result = (T)((object)Activator.CreateInstance(typeof(T), true));
+		T result = (T)Activator.CreateInstance(typeof(T), true);
 		bool includeProjectDocuments = this.GetState().GetIsLoaded() && this.GetState().GetPluginFiles().Count > 0;
 		result.SetIsActive(includeProjectDocuments);
 		if (!includeProjectDocuments)
@@ -583,7 +583,7 @@ internal abstract class UploadControllerBase : SessionCommandBase
 	{
 		ServiceWebView view = this.GetCommandHost().resolver.FindHost<ViewRequest>();
 		// A hidden or missing request view falls back to the static host.
-		if (view == null || !((System.Windows.UIElement)view).IsVisible)
+		if (view == null || !view.IsVisible)
 		{
 			view = this.GetCommandHost().resolver.GetHost(ModalWindowManager.LoadMode.Static);
 		}

@@ -233,7 +233,7 @@ public partial class XmlObjectMapper
     public T ReadEnum<T>(XElement element, string Name)
     {
         string value = this.ReadElementValue(element, Name);
-        return (T)((object)this.ParseEnumValue(typeof(T), value));
+        return (T)this.ParseEnumValue(typeof(T), value);
     }
 
     /* Reads the value of a base64-encoded attribute */
@@ -494,7 +494,7 @@ public partial class XmlObjectMapper
     /* Creates an object of type T and fills it from the XML node */
     public T ReadObject<T>(XElement XParametersNode) where T : new()
     {
-        T t = (T)((object)this.CreateInstance(typeof(T), Array.Empty<object>()));
+        T t = (T)this.CreateInstance(typeof(T), Array.Empty<object>());
         this.PopulateMembers(XParametersNode, t, typeof(T));
         return t;
     }
@@ -668,7 +668,7 @@ public partial class XmlObjectMapper
                         text = ((Value == null) ?
                             string.Empty :
                             string.Join(StringResolver.Decode(344073742),
-                                ((IEnumerable<int>)((IList<int>)Value))
+                                ((IList<int>)Value)
                                 .Select((int number) => number.ToString(CultureInfo.InvariantCulture))));
                     }
                     else if (type == typeof(float))
@@ -676,7 +676,7 @@ public partial class XmlObjectMapper
                         text = (Value == null) ?
                             string.Empty :
                             string.Join(StringResolver.Decode(344073742),
-                                ((IEnumerable<float>)((IList<float>)Value))
+                                ((IList<float>)Value)
                                 .Select((float number) => number.ToString(CultureInfo.InvariantCulture)));
                     }
                     else if (type == typeof(double))
@@ -684,7 +684,7 @@ public partial class XmlObjectMapper
                         text = ((Value == null) ?
                             string.Empty :
                             string.Join(StringResolver.Decode(344073742),
-                                ((IEnumerable<double>)((IList<double>)Value))
+                                ((IList<double>)Value)
                                 .Select((double number) => number.ToString(CultureInfo.InvariantCulture))));
                     }
                     if (text != null)

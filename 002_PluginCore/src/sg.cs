@@ -68,8 +68,8 @@ public abstract class ServiceClientBase
             var result = JObject.Parse(item.Value);
             // The result token is read before the error token; a call is treated as failed only
             // when the result converts to null and an error string is present.
-            var Return = ((JToken)result).Value<JToken>(StringResolver.Decode(344128599)).ToObject<ReturnType>();
-            var errorMessage = (((JToken)result).Value<JToken>(StringResolver.Decode(344128578)).ToObject<string>());
+            var Return = result.Value<JToken>(StringResolver.Decode(344128599)).ToObject<ReturnType>();
+            var errorMessage = (result.Value<JToken>(StringResolver.Decode(344128578)).ToObject<string>());
             if (Return == null && errorMessage != null)
             {
                 throw new Exception(StringResolver.Decode(344128590) + b.Name + StringResolver.Decode(344128622) + errorMessage + StringResolver.Decode(344077387));
