@@ -45,8 +45,7 @@ internal sealed class JobWorker
 			try
 			{
 				string message = this.messageQueue.Take(this.token);
-				bool isCancellationRequested = this.token.IsCancellationRequested;
-				if (isCancellationRequested)
+				if (this.token.IsCancellationRequested)
 				{
 					break;
 				}
@@ -61,13 +60,11 @@ internal sealed class JobWorker
 					{
 						string json = null;
 						MessageEnvelope<CommandModuleBase, object> entry;
-						bool flag = this.cache.TryGetValue(key, out entry);
-						if (flag)
+						if (this.cache.TryGetValue(key, out entry))
 						{
 							// A null result sends no reply.
 							Tuple<string, string> result = entry.InvokeSafely(message, true);
-							bool flag2 = result != null;
-							if (flag2)
+							if (result != null)
 							{
 								json = result.Item2;
 							}
@@ -77,8 +74,7 @@ internal sealed class JobWorker
 							// An unknown key gets an error outcome with code 1 instead of silence.
 							json = JsonConvert.SerializeObject(new ResultPair<string, int>(StringResolver.Decode(344128767) + key + StringResolver.Decode(344077387), 1));
 						}
-						bool flag3 = json != null;
-						if (flag3)
+						if (json != null)
 						{
 							string msg = StringResolver.Decode(344128315) + name + StringResolver.Decode(344128292) + json + StringResolver.Decode(344128323);
 							this.sendMessageAction(msg);

@@ -208,8 +208,7 @@ public sealed partial class ModalWindowManager : IDisposable
 
 	private void ReloadIfPending()
 	{
-		bool flag = this.IsReloadPending();
-		if (flag)
+		if (this.IsReloadPending())
 		{
 			// A pending reload always uses the Static page, and the flag is cleared after the load
 			// has only been started, not finished.

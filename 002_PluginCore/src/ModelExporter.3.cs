@@ -294,8 +294,7 @@ public sealed partial class ModelExporter
         else
         {
             XDocument xdocument = XDocument.Parse(text.Substring(num));
-            bool flag2 = xdocument.Root.Attribute(StringResolver.Decode(344065123)) == null;
-            if (flag2)
+            if (xdocument.Root.Attribute(StringResolver.Decode(344065123)) == null)
             {
                 result = null;
             }
@@ -396,8 +395,7 @@ public sealed partial class ModelExporter
         {
             BoundingBoxUV boundingBoxUV = UnitConversion.FeetToMeters(view.Outline);
             UV uv = boundingBoxUV.Max - boundingBoxUV.Min;
-            bool flag2 = Math.Max(uv.U, uv.V) > 0.84;
-            if (flag2)
+            if (Math.Max(uv.U, uv.V) > 0.84)
             {
                 options.PaperFormat = (ExportPaperFormat)10;
             }

@@ -79,10 +79,9 @@ internal sealed partial class RoomExporter
             }
             // Rooms with no level are dropped. Any failure while reading them yields an empty list
             // rather than a partial one.
-            List<Tuple<string, string>> list2 = (from element in filteredElementCollector
+            return (from element in filteredElementCollector
                                                  where (element as Autodesk.Revit.DB.Architecture.Room).Level != null
                                                  select new Tuple<string, string>(element.UniqueId, (element as Autodesk.Revit.DB.Architecture.Room).Level.UniqueId)).ToList<Tuple<string, string>>();
-            return list2;
         }
         catch (Exception)
         {
@@ -105,8 +104,7 @@ internal sealed partial class RoomExporter
             // Room area comes in square feet, so the linear conversion is applied twice to scale
             // by 0.3048². For example, 100 sq ft becomes about 9.29 m².
             double num2 = UnitConversion.FeetToMeters(UnitConversion.FeetToMeters(room.Area));
-            bool flag = num2 == 0.0;
-            if (flag)
+            if (num2 == 0.0)
             {
                 exporter.Log("跳过: 面积为0 - " + element.Name + suffix);
             }
@@ -158,8 +156,7 @@ internal sealed partial class RoomExporter
             area = area2;
             // Area elements are tested against zero in their native units. Any non-zero value gets
             // exported.
-            bool flag = area.Area == 0.0;
-            if (flag)
+            if (area.Area == 0.0)
             {
                 exporter.Log("跳过: 面积为0 - " + area.Name + suffix);
             }
@@ -232,8 +229,7 @@ internal sealed partial class RoomExporter
                     // A unit normal with Z below -0.99 means the face points down within about 8
                     // degrees of vertical, so only the floor underside of the solid is kept.
                     XYZ xyz3 = (xyz - vertex).CrossProduct(xyz2 - vertex).Normalize();
-                    bool flag = xyz3.Z < -0.99;
-                    if (flag)
+                    if (xyz3.Z < -0.99)
                     {
                         Triangle2D cornerSet = new Triangle2D();
                         for (int j = 0; j < 3; j++)
@@ -279,8 +275,7 @@ internal sealed partial class RoomExporter
                 options.View = view;
                 foreach (GeometryObject geometryObject in spatialElement.get_Geometry(options))
                 {
-                    bool flag = geometryObject is Solid;
-                    if (flag)
+                    if (geometryObject is Solid)
                     {
                         CollectDownwardTriangles(geometryObject as Solid, writer, list, ref minHeight, ref maxHeight, true);
                     }
@@ -314,14 +309,12 @@ internal sealed partial class RoomExporter
             // the last. The first pass of the loop then treats segment 0 as next, closing the
             // loop. With a single segment both indices become 0.
             int num = list4.Count - 2;
-            bool flag = num < 0;
-            if (flag)
+            if (num < 0)
             {
                 num += list4.Count;
             }
             int index = list4.Count - 1;
-            bool flag2 = index < 0;
-            if (flag2)
+            if (index < 0)
             {
                 index += list4.Count;
             }
@@ -330,14 +323,12 @@ internal sealed partial class RoomExporter
             for (int i = 0; i < list4.Count; i++)
             {
                 IList<XYZ> list8 = GetSegmentCurve(list4[i]).Tessellate();
-                bool flag3 = list8.Count < 2 || list7.Count < 2 || list8.Count < 2;
-                if (!flag3)
+                if (!(list8.Count < 2 || list7.Count < 2 || list8.Count < 2))
                 {
                     // This rewrites the end points of the current point list in place, moving them
                     // to the intersections with its neighbours.
                     AdjustSegmentEnds(list6, list7, list8, BoundaryMode.Left);
-                    bool flag4 = GetSegmentCurve(list4[i]).IsBound;
-                    if (flag4)
+                    if (GetSegmentCurve(list4[i]).IsBound)
                     {
                         // Each pass emits the current segment without its last point, because that
                         // point is the first point of the next segment. This keeps corners from
@@ -395,12 +386,10 @@ internal sealed partial class RoomExporter
             // one of F_NAME, id or FJH, which are always exported.
             if (properties == null || properties.ContainsKey(name) || !(name != "F_NAME") || !(name != "id") || !(name != "FJH"))
             {
-                bool hasValue = parameter.HasValue;
-                if (hasValue)
+                if (parameter.HasValue)
                 {
                     string text = RevitDocumentHelpers.GetParameterDisplayValue(parameter, element.Document);
-                    bool flag2 = text != null;
-                    if (flag2)
+                    if (text != null)
                     {
                         string text2 = null;
                         try
@@ -408,8 +397,7 @@ internal sealed partial class RoomExporter
                             // A unit is recorded only for numeric parameters. Reading
                             // DisplayUnitType can throw for parameters without units, so the
                             // exception leaves the unit null.
-                            bool flag3 = parameter.StorageType != StorageType.ElementId && parameter.StorageType != StorageType.String && parameter.DisplayUnitType != DisplayUnitType.DUT_UNDEFINED;
-                            if (flag3)
+                            if (parameter.StorageType != StorageType.ElementId && parameter.StorageType != StorageType.String && parameter.DisplayUnitType != DisplayUnitType.DUT_UNDEFINED)
                             {
                                 text2 = parameter.DisplayUnitType.ToString();
                             }
@@ -462,8 +450,7 @@ internal sealed partial class RoomExporter
             XYZ xyz3 = current[0];
             XYZ xyz4 = current[1];
             Double2? intersection = PolygonGeometry.IntersectSegments(new Double2(xyz.X, xyz.Y), new Double2(xyz2.X, xyz2.Y), new Double2(xyz3.X, xyz3.Y), new Double2(xyz4.X, xyz4.Y));
-            bool flag3 = !intersection.HasValue;
-            if (flag3)
+            if (!intersection.HasValue)
             {
                 // When the lines do not meet, for example when parallel, the previous end point is
                 // inserted in front so the outline has no gap.
@@ -480,10 +467,9 @@ internal sealed partial class RoomExporter
             xyz3 = next[0];
             xyz4 = next[1];
             intersection = PolygonGeometry.IntersectSegments(new Double2(xyz.X, xyz.Y), new Double2(xyz2.X, xyz2.Y), new Double2(xyz3.X, xyz3.Y), new Double2(xyz4.X, xyz4.Y));
-            bool flag4 = !intersection.HasValue;
             // At the far end, no point is inserted when there is no intersection. The next
             // segment's own start bridges that side.
-            if (!flag4)
+            if (intersection.HasValue)
             {
                 current[current.Count - 1] = new XYZ(intersection.Value.X, intersection.Value.Y, xyz.Z);
             }
@@ -497,13 +483,11 @@ internal sealed partial class RoomExporter
             // AsString returns null for non-string storage. Those parameters, and empty strings,
             // never produce a PARA element.
             string text = (parameter.AsString() != null) ? parameter.AsString() : string.Empty;
-            bool flag3 = !(text != string.Empty);
-            if (!flag3)
+            if (text != string.Empty)
             {
                 // Names in excludedNames are skipped, so fields written elsewhere are not repeated
                 // under PARA.
-                bool flag4 = !excludedNames.Contains(parameter.Definition.Name);
-                if (flag4)
+                if (!excludedNames.Contains(parameter.Definition.Name))
                 {
                     XElement xelement = new XElement("PARA");
                     xelement.SetAttributeValue("id", parameter.Definition.Name);

@@ -262,9 +262,7 @@ internal sealed class ViewHandler : SnapshotTypes.QueuedEventHandler<CommentRequ
 
     public void UpdateView(View view, CommentRequest<ElementId> locationModel)
     {
-        bool flag = (locationModel.IfcGuidsToHide != null) && (locationModel.IfcGuidsToHide.Count > 0);
-
-        if (!flag)
+        if (!((locationModel.IfcGuidsToHide != null) && (locationModel.IfcGuidsToHide.Count > 0)))
             return;
 
         var activeView = view as View3D;

@@ -19,8 +19,7 @@ namespace BoxUpload
 			this.InitializeComponent();
 			// The view model is created only at run time, so the designer never starts the
 			// background loads.
-			bool isInDesignMode = DesignerProperties.GetIsInDesignMode(this);
-			if (!isInDesignMode)
+			if (!DesignerProperties.GetIsInDesignMode(this))
 			{
 				ExportViewModel viewModel = new ExportViewModel();
 				this.DataContext = viewModel;
@@ -63,8 +62,7 @@ namespace BoxUpload
 
 		private void OnViewModelCompleted(object sender, EventArgs e)
 		{
-			bool flag = this.Completed != null;
-			if (flag)
+			if (this.Completed != null)
 			{
 				this.Completed(sender, e);
 			}
@@ -91,8 +89,7 @@ namespace BoxUpload
 			this.GetViewModel().NextEnabled = (this.GetViewModel().ExportList.Count > 0);
 			// BuildingModels was replaced by an empty list just above, so this count is zero here
 			// and the branch is skipped.
-			bool flag = this.GetViewModel().BuildingModels.Count > 0;
-			if (flag)
+			if (this.GetViewModel().BuildingModels.Count > 0)
 			{
 				// Finds the building model whose ExternalID equals the open document's project
 				// UniqueId; FirstOrDefault yields null when none matches, and AddFile then stores
@@ -220,8 +217,7 @@ namespace BoxUpload
 				}
 				set
 				{
-					bool flag = this.exportList == value;
-					if (!flag)
+					if (!(this.exportList == value))
 					{
 						this.exportList = value;
 						this.RaisePropertyChanged("ExportList");
@@ -233,8 +229,7 @@ namespace BoxUpload
 			{
 				// File paths are compared exactly, so the same file under different casing counts
 				// as a new entry.
-				bool flag = Enumerable.All<ExportItem>(this.ExportList, x => x.FileName != filePath);
-				if (flag)
+				if (Enumerable.All<ExportItem>(this.ExportList, x => x.FileName != filePath))
 				{
 					NotifyingCollection<ExportItem> exportItems = this.ExportList;
 					ExportItem exportItem = new ExportItem();
@@ -249,22 +244,19 @@ namespace BoxUpload
 			internal void AddFiles(string[] fileNames)
 			{
 				// An empty selection leaves ExportList and NextEnabled unchanged.
-				bool flag = fileNames.Length < 1;
-				if (!flag)
+				if (!(fileNames.Length < 1))
 				{
 					foreach (string path in fileNames)
 					{
 						foreach (object obj in this.BuildingModels)
 						{
 							ModelItem modelItem = obj as ModelItem;
-							bool flag6 = modelItem != null;
-							if (flag6)
+							if (modelItem != null)
 							{
 								UploadSession options = this.Options;
 								// The open document's own file is skipped here; it is only added
 								// through the building selection path.
-								bool flag2 = ((options != null) ? options.GetDocument().PathName : null) != path;
-								if (flag2)
+								if (((options != null) ? options.GetDocument().PathName : null) != path)
 								{
 									this.AddFile(path, modelItem.Model);
 								}
