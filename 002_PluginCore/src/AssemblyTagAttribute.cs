@@ -16,8 +16,7 @@ public sealed class AssemblyTagAttribute : Attribute
     {
         get
         {
-            var result = tag;
-            return result;
+            return tag;
         }
     }
 }

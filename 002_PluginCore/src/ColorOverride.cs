@@ -8,8 +8,7 @@ public sealed class ColorOverride
 
     public int GetColorIndex()
     {
-        int l = this.colorIndex;
-        return l;
+        return this.colorIndex;
     }
 
     public void SetColorIndex(int value)
@@ -19,8 +18,7 @@ public sealed class ColorOverride
 
     public Color GetColor()
     {
-        Color null2 = this.color;
-        return null2;
+        return this.color;
     }
 
     public void SetColor(Color value)

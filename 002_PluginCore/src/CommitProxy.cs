@@ -26,20 +26,17 @@ internal sealed class CommitProxy : CommandModuleBase, ICommitHandler<string, Li
 
 	public bool CanCommit(string choice)
 	{
-		bool result = this.page.IsNotEmpty(choice);
-		return result;
+		return this.page.IsNotEmpty(choice);
 	}
 
 	public List<string> Initialize()
 	{
-		List<string> result = this.page.GetSourceNames();
-		return result;
+		return this.page.GetSourceNames();
 	}
 
 	public string GetDisplayName()
 	{
-		string result = this.page.GetProjectName();
-		return result;
+		return this.page.GetProjectName();
 	}
 
 	private readonly IfcUploadPage page;

@@ -30,8 +30,7 @@ public sealed partial class ModelExporter
             settingname = settingname.Replace("-Backup", string.Empty);
         }
 
-        var outputName = settingname;
-        return outputName;
+        return settingname;
     }
 
     public static string GetDocumentFileName(Document doc)

@@ -42,8 +42,7 @@ public static class ObjectFileUtilities
         }
         catch
         {
-            long num = 0;
-            return num;
+            return 0;
         }
     }
 

@@ -5,8 +5,7 @@ internal abstract class TwoCharBuffer
 {
 	public char GetFirstChar()
 	{
-		char result = this.buffer[0];
-		return result;
+		return this.buffer[0];
 	}
 
 	public void SetFirstChar(char value)
@@ -16,8 +15,7 @@ internal abstract class TwoCharBuffer
 
 	public char GetSecondChar()
 	{
-		char result = this.buffer[1];
-		return result;
+		return this.buffer[1];
 	}
 
 	public void SetSecondChar(char value)

@@ -115,8 +115,7 @@ internal sealed class VersionPropertyProvider : FileUploadPolicy
     {
         if (RequiresFolder())
         {
-            bool result = true;
-            return result;
+            return true;
         }
         message = file.Name + " not in db !";
         return false;

@@ -34,8 +34,7 @@ sealed class WebFetcher
 
     public TimeSpan GetTimeout()
     {
-        var result = timeout;
-        return result;
+        return timeout;
     }
 
     public void SetTimeout(TimeSpan value)
@@ -45,8 +44,7 @@ sealed class WebFetcher
 
     public Encoding GetEncoding()
     {
-        var result = encoding;
-        return result;
+        return encoding;
     }
 
     public void SetEncoding(Encoding value)

@@ -326,8 +326,7 @@ public partial class XmlObjectMapper
     /* Hook for derived types; returns the value unchanged */
     public virtual object ConvertValue(Type type, object value)
     {
-        object result = value;
-        return result;
+        return value;
     }
 
     /* Determines if the type is one of the supported Nullable types */

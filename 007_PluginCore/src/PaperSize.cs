@@ -94,8 +94,7 @@ internal sealed partial class PaperSize
     /// <returns></returns>
     public int GetRotation()
     {
-        var rotation = _rotationDegrees;
-        return rotation;
+        return _rotationDegrees;
     }
 
 

@@ -239,8 +239,7 @@ namespace BoxUpload
             public bool LoginEnabled
             {
                 get {
-                    bool enabled = loginEnabled;
-                    return enabled;
+                    return loginEnabled;
                 }
                 set
                 {

@@ -33,8 +33,7 @@ namespace PluginCore.Shared.Models
 		{
 			get
 			{
-				string externalId_ = this._externalId;
-				return externalId_;
+				return this._externalId;
 			}
 			set
 			{
@@ -46,8 +45,7 @@ namespace PluginCore.Shared.Models
 		{
 			get
 			{
-				string fileId_ = this._fileId;
-				return fileId_;
+				return this._fileId;
 			}
 			set
 			{
@@ -63,8 +61,7 @@ namespace PluginCore.Shared.Models
 		{
 			get
 			{
-				int buildingId_ = this._buildingId;
-				return buildingId_;
+				return this._buildingId;
 			}
 			set
 			{
@@ -76,8 +73,7 @@ namespace PluginCore.Shared.Models
 		{
 			get
 			{
-				int buildingBaseId_ = this._buildingBaseId;
-				return buildingBaseId_;
+				return this._buildingBaseId;
 			}
 			set
 			{
@@ -89,8 +85,7 @@ namespace PluginCore.Shared.Models
 		{
 			get
 			{
-				int buildingModelId_ = this._buildingModelId;
-				return buildingModelId_;
+				return this._buildingModelId;
 			}
 			set
 			{
@@ -102,8 +97,7 @@ namespace PluginCore.Shared.Models
 		{
 			get
 			{
-				string name_ = this._name;
-				return name_;
+				return this._name;
 			}
 			set
 			{
@@ -115,8 +109,7 @@ namespace PluginCore.Shared.Models
 		{
 			get
 			{
-				string fileName_ = this._fileName;
-				return fileName_;
+				return this._fileName;
 			}
 			set
 			{

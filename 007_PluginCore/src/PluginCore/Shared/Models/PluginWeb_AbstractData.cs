@@ -19,8 +19,7 @@ namespace PluginCore.Shared.Models
 		{
 			get
 			{
-				string name_ = this._name;
-				return name_;
+				return this._name;
 			}
 			set
 			{
@@ -32,8 +31,7 @@ namespace PluginCore.Shared.Models
 		{
 			get
 			{
-				string guid_ = this._guid;
-				return guid_;
+				return this._guid;
 			}
 			set
 			{
@@ -74,8 +72,7 @@ namespace PluginCore.Shared.Models
 
 		public override string ToString()
 		{
-			string str = string.Concat(this.Name, " - ", this.Guid);
-			return str;
+			return string.Concat(this.Name, " - ", this.Guid);
 		}
 	}
 }

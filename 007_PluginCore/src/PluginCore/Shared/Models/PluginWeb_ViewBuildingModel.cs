@@ -24,8 +24,7 @@ namespace PluginCore.Shared.Models
 		{
 			get
 			{
-				string fileName_ = this._fileName;
-				return fileName_;
+				return this._fileName;
 			}
 			set
 			{
@@ -37,8 +36,7 @@ namespace PluginCore.Shared.Models
 		{
 			get
 			{
-				string modelName_ = this._modelName;
-				return modelName_;
+				return this._modelName;
 			}
 			set
 			{
@@ -59,8 +57,7 @@ namespace PluginCore.Shared.Models
 			pluginWEBViewBuildingModel.FileName = (model.MainUpload != null ? model.MainUpload.FileName : string.Empty);
 			pluginWEBViewBuildingModel.ModelName = model.Name;
 			pluginWEBViewBuildingModel.Surroundings = model.Surroundings;
-			PluginWeb_ViewBuildingModel pluginWEBViewBuildingModel1 = pluginWEBViewBuildingModel;
-			return pluginWEBViewBuildingModel1;
+			return pluginWEBViewBuildingModel;
 		}
 	}
 }
