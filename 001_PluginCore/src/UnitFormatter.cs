@@ -38,15 +38,13 @@ internal sealed class UnitFormatter
         // Remaining eighths; 315%8=3, which selects Fractions[3].
         var num4 = num % 8L;
         // Zero takes the same prefix as negatives because the test is strictly greater than zero.
-        var result = string.Format(ResourceStrings.hws(446009029), decimalFeet > 0.0 ? string.Empty : ResourceStrings.hws(445988170),
+        return string.Format(ResourceStrings.hws(446009029), decimalFeet > 0.0 ? string.Empty : ResourceStrings.hws(445988170),
                                     num2, num3, Fractions[num4]);
-        return result;
     }
 
     public static double KilometersToMiles(double kilometers)
     {
-        var result = kilometers / 1.6093440055847168;
-        return result;
+        return kilometers / 1.6093440055847168;
     }
 
     public static string FormatDistancePair(bool metricUnits,
@@ -64,9 +62,7 @@ internal sealed class UnitFormatter
                 var num = Math.Round(width);
                 var text = num.ToString(format);
                 num = Math.Round(height);
-                var result = text + ResourceStrings.hws(445987137) + num.ToString(format) + ResourceStrings.hws(446009055);
-
-                return result;
+                return text + ResourceStrings.hws(445987137) + num.ToString(format) + ResourceStrings.hws(446009055);
             }
 
             // Above the threshold both sides are divided by 1000 and rounded; 12400 shows as 12.
@@ -96,8 +92,7 @@ internal sealed class UnitFormatter
 
     public static string FormatLength(double decimalFeet)
     {
-        var result = FormatFeetInches(decimalFeet);
-        return result;
+        return FormatFeetInches(decimalFeet);
     }
 
     public static string FormatArea(double squareFeet,
@@ -106,9 +101,7 @@ internal sealed class UnitFormatter
         // Divides by 0.3048 squared, about 10.764; 10.764 gives 1.0 to three decimals.
         var num = Math.Round(squareFeet / (MetersPerFoot * MetersPerFoot), 3);
 
-        var result = string.Format(ResourceStrings.hws(446009074), num.ToString(info));
-
-        return result;
+        return string.Format(ResourceStrings.hws(446009074), num.ToString(info));
     }
 
     public static string FormatDistance(bool metricUnits,

@@ -125,21 +125,18 @@ internal sealed class UrlHelpers
     public static string EncodeUrlComponent(string uri)
     {
         // Post-processes HttpUtility.UrlEncode output by substituting one fixed token for another.
-        var result = HttpUtility.UrlEncode(uri)
+        return HttpUtility.UrlEncode(uri)
                         .Replace(ResourceStrings.hws(446017387), ResourceStrings.hws(446007739));
-        return result;
     }
 
     public static string RemoveInvalidChars(string text)
     {
-        var result = InvalidCharsRegex.Replace(text, ResourceStrings.hws(445981272));
-        return result;
+        return InvalidCharsRegex.Replace(text, ResourceStrings.hws(445981272));
     }
 
     public static string RemoveControlChars(string text)
     {
-        var result = ControlCharsRegex.Replace(text, ResourceStrings.hws(445981272));
-        return result;
+        return ControlCharsRegex.Replace(text, ResourceStrings.hws(445981272));
     }
 
     [Serializable]

@@ -78,16 +78,14 @@ public sealed class Bounds2D : ICloneable
 	{
 		// Output joins values with " ," and so reads "1 ,2 ,3 ,4". Passing it back to the string
 		// constructor skips the empty parts between separators.
-		string str = Min.X.ToString("0.######", NumberFormats.Invariant) + " ," + Min.Y.ToString("0.######", NumberFormats.Invariant) + " ," + Max.X.ToString("0.######", NumberFormats.Invariant)+" ," + Max.Y.ToString("0.######", NumberFormats.Invariant);
-		return str;
+		return Min.X.ToString("0.######", NumberFormats.Invariant) + " ," + Min.Y.ToString("0.######", NumberFormats.Invariant) + " ," + Max.X.ToString("0.######", NumberFormats.Invariant)+" ," + Max.Y.ToString("0.######", NumberFormats.Invariant);
 	}
 
 	//返回不依赖区域设置的字符串值。
 	public string ToInvariantString()
 	{
 		string format = StringResolver.Decode(344069722);
-		string str = Min.X.ToString(format, NumberFormats.Invariant) + " ," + Min.Y.ToString(format, NumberFormats.Invariant) + " ," + Max.X.ToString(format, NumberFormats.Invariant) + " ," + Max.Y.ToString(format, NumberFormats.Invariant);
-		return str;
+		return Min.X.ToString(format, NumberFormats.Invariant) + " ," + Min.Y.ToString(format, NumberFormats.Invariant) + " ," + Max.X.ToString(format, NumberFormats.Invariant) + " ," + Max.Y.ToString(format, NumberFormats.Invariant);
 	}
 
 	/// <summary>

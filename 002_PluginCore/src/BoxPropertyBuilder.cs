@@ -61,7 +61,7 @@ internal sealed class BoxPropertyBuilder : FileUploadPolicy
     {
         // Editability starts from RequiresFolder, so the property is read-only until ApplyToFiles
         // unlocks it.
-        var result = new CAD_BoxProperty
+        return new CAD_BoxProperty
         {
             DisplayValue = GetDisplayName(),
             Name = GetDisplayName(),
@@ -73,8 +73,6 @@ internal sealed class BoxPropertyBuilder : FileUploadPolicy
             RequiredForAssetTypes = GetAssetTypes().ToAssetTypes(),
             DropdownValue = null
         };
-
-        return result;
     }
 
     public override void ApplyToFiles(UploadControllerBase appForm, List<PluginWeb_File> filesToUpload)

@@ -125,8 +125,7 @@ static class EnumerableExtensions
 
     public static HashSet<T> ToHashSet<T>(this IEnumerable<T> collection)
     {
-        var result = new HashSet<T>(collection.ToList());
-        return result;
+        return new HashSet<T>(collection.ToList());
     }
     public static IEnumerable<IReadOnlyList<TSource>> Chunk<TSource>(this IEnumerable<TSource> source, int size)
     {
@@ -173,8 +172,7 @@ static class EnumerableExtensions
 
     public static T[] WrapInArray<T>(this T value)
     {
-        var result = new T[] { value };
-        return result;
+        return new T[] { value };
     }
     public static List<T> WrapInList<T>(this T value)
     {

@@ -42,8 +42,7 @@ internal abstract class FileUploadPolicy
 	{
 		List<PluginWeb_File> source = evidentFiles;
 		// GetAssetTypes runs again for each file, so it must give the same list on every call.
-		List<PluginWeb_File> result = source.Where((PluginWeb_File x) => this.GetAssetTypes().Contains(x.FileAssetType)).ToList<PluginWeb_File>();
-		return result;
+		return source.Where((PluginWeb_File x) => this.GetAssetTypes().Contains(x.FileAssetType)).ToList<PluginWeb_File>();
 	}
 
 	/// <summary>

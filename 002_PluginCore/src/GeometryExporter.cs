@@ -1744,8 +1744,7 @@ public sealed partial class GeometryExporter
         {
             string format = "R{0:X2}G{1:X2}B{2:X2}A{3:X2}";
 
-            string text = string.Format(format, Red, Green, Blue, Transparency);
-            return text;
+            return string.Format(format, Red, Green, Blue, Transparency);
         }
     }
 

@@ -529,42 +529,36 @@ internal sealed partial class GeometryFactory
 
         public Double2 Transform(Double2 point)
         {
-            var result = (new Double2(point.X * Matrix[0] + (point.Y * Matrix[2]) + Matrix[4], point.X * Matrix[1] + point.Y * Matrix[3] + Matrix[5]));
-            return result;
+            return new Double2(point.X * Matrix[0] + (point.Y * Matrix[2]) + Matrix[4], point.X * Matrix[1] + point.Y * Matrix[3] + Matrix[5]);
         }
 
         public double GetRotation()
         {
             // Averages the angles taken from the two matrix columns, then negates the result, in
             // radians.
-            var result = -(Math.Atan2(Matrix[1], Matrix[3]) + Math.Atan2(-Matrix[2], Matrix[0])) * 0.5;
-            return result;
+            return -(Math.Atan2(Matrix[1], Matrix[3]) + Math.Atan2(-Matrix[2], Matrix[0])) * 0.5;
         }
 
         public double GetMeanScale()
         {
-            var result = (Math.Sqrt(Matrix[0] * Matrix[0] + Matrix[2] * Matrix[2])
+            return (Math.Sqrt(Matrix[0] * Matrix[0] + Matrix[2] * Matrix[2])
                     + Math.Sqrt(Matrix[1] * Matrix[1] + Matrix[3] * Matrix[3])) * 0.5;
-            return result;
         }
 
         public double GetMinScale()
         {
-            var result = Math.Min(Math.Sqrt(Matrix[0] * Matrix[0] + Matrix[2] * Matrix[2]),
+            return Math.Min(Math.Sqrt(Matrix[0] * Matrix[0] + Matrix[2] * Matrix[2]),
                                     Math.Sqrt(Matrix[1] * Matrix[1] + Matrix[3] * Matrix[3]));
-            return result;
         }
 
         public double GetScaleX()
         {
-            var result = (Math.Sqrt(Matrix[0] * Matrix[0] + Matrix[2] * Matrix[2]));
-            return result;
+            return Math.Sqrt(Matrix[0] * Matrix[0] + Matrix[2] * Matrix[2]);
         }
 
         public double GetScaleY()
         {
-            var result = (Math.Sqrt(Matrix[1] * Matrix[1] + Matrix[3] * Matrix[3]));
-            return result;
+            return Math.Sqrt(Matrix[1] * Matrix[1] + Matrix[3] * Matrix[3]);
         }
     }
 }

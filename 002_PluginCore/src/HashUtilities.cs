@@ -39,8 +39,6 @@ internal static class HashUtilities
     public static HashSet<T> ToHashSet<T>(this IEnumerable<T> hashableEnum)
     {
         IEnumerable<T> intermediate = hashableEnum;
-        HashSet<T> result = new HashSet<T>(intermediate);
-
-        return result;
+        return new HashSet<T>(intermediate);
     }
 }

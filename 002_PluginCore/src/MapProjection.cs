@@ -115,8 +115,7 @@ internal sealed class MapProjection
 	private Vector3D ProjectDirect(Double2 point)
 	{
 		Double2 local = ToLocalMercator(point);
-		Vector3D result = RotateToModel(local);
-		return result;
+		return RotateToModel(local);
 	}
 
 	private Double2 UnprojectDirect(Vector3D point)
@@ -143,8 +142,7 @@ internal sealed class MapProjection
 		Double2 origin = LatLonToMeters(measurementSet.GetLengthWidth());
 		// X is treated as latitude and Y as longitude. The result is meters relative to the
 		// measurement origin.
-		Double2 result = LatLonToMeters(point) - origin;
-		return result;
+		return LatLonToMeters(point) - origin;
 	}
 
 	private Double2 FromLocalMercator(Double2 point)
@@ -159,8 +157,7 @@ internal sealed class MapProjection
 		// Rotates counterclockwise by GetWeight radians, then adds the offset. For example, an
 		// angle of pi/2 turns (1,0) into (0,1). The factor 1.0 is a unit scale.
 		Double2 rotated = new Double2(point.X * Math.Cos(angle) - point.Y * Math.Sin(angle), point.X * Math.Sin(angle) + point.Y * Math.Cos(angle)) * 1.0 + measurementSet.GetHeightDepth();
-		Vector3D result = new Vector3D(rotated.X, 0.0, rotated.Y);
-		return result;
+		return new Vector3D(rotated.X, 0.0, rotated.Y);
 	}
 
 	private Double2 RotateFromModel(Vector3D point)

@@ -201,9 +201,7 @@ internal sealed class RecordDocument
                 return null;
             }
 
-            string a_value = a.Substring(1, a.Length - 2);
-
-            return a_value;
+            return a.Substring(1, a.Length - 2);
         }
 
         // Data is date-time:
@@ -211,9 +209,7 @@ internal sealed class RecordDocument
         {
             int a_prefixend = StringResolver.Decode(344097748).Length;
 
-            DateTime x = DateTime.ParseExact(a.Substring(a_prefixend, a.Length - 1 - a_prefixend), StringResolver.Decode(344097708), System.Globalization.CultureInfo.InvariantCulture);
-
-            return x;
+            return DateTime.ParseExact(a.Substring(a_prefixend, a.Length - 1 - a_prefixend), StringResolver.Decode(344097708), System.Globalization.CultureInfo.InvariantCulture);
         }
 
         else return null;

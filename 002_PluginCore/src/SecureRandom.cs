@@ -19,32 +19,28 @@ internal static class SecureRandom
         rng.GetBytes(bytes);
         // Covers the full range with uniform bits, so negative values are as likely as positive
         // ones.
-        var value = BitConverter.ToInt32(bytes, 0);
-        return value;
+        return BitConverter.ToInt32(bytes, 0);
     }
 
     public static uint NextUInt32()
     {
         var bytes = new byte[4];
         rng.GetBytes(bytes);
-        var value = BitConverter.ToUInt32(bytes, 0);
-        return value;
+        return BitConverter.ToUInt32(bytes, 0);
     }
 
     public static long NextInt64()
     {
         var bytes = new byte[8];
         rng.GetBytes(bytes);
-        var value = BitConverter.ToInt64(bytes, 0);
-        return value;
+        return BitConverter.ToInt64(bytes, 0);
     }
 
     public static ulong NextUInt64()
     {
         var bytes = new byte[8];
         rng.GetBytes(bytes);
-        var value = BitConverter.ToUInt64(bytes, 0);
-        return value;
+        return BitConverter.ToUInt64(bytes, 0);
     }
 
     public static double NextDouble()
@@ -55,7 +51,6 @@ internal static class SecureRandom
         // Keeps the top 53 bits, the precision of a double, and divides by 2^53, giving a value in
         // [0, 1) with equal spacing; 1.0 can never be returned.
         var asUInt = asByte >> 11;
-        var result = (double)asUInt / (1UL << 53);
-        return result;
+        return (double)asUInt / (1UL << 53);
     }
 }

@@ -96,8 +96,7 @@ internal static class ViewExporter
         var siteUp = ViewExporter.ToRotatedVector(up, projectPosition.Angle);
         siteDirection.Normalize();
         siteUp.Normalize();
-        var result = new CameraFrame(siteLocation, siteDirection, siteUp);
-        return result;
+        return new CameraFrame(siteLocation, siteDirection, siteUp);
     }
 
     /// <summary>
@@ -124,8 +123,7 @@ internal static class ViewExporter
         var vector = ConversionExtensions.ToVector3D(xyz);
         var swizzled = vector.YZX;
         var rotated = AngleMath.ToFeet(angle).Transform(swizzled);
-        var result = AngleMath.ToFeet(quarterTurn).Transform(rotated);
-        return result;
+        return AngleMath.ToFeet(quarterTurn).Transform(rotated);
     }
 
     /// <summary>
@@ -155,8 +153,7 @@ internal static class ViewExporter
         var inFeet = vector * 3.280839895013123;
         var shifted = AngleMath.ToFeet(quarterTurn).Transform(inFeet);
         shifted += offset;
-        var result = AngleMath.ToFeet(angle).Transform(shifted).ZXY;
-        return result;
+        return AngleMath.ToFeet(angle).Transform(shifted).ZXY;
     }
 
     /// <summary>

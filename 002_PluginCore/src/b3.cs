@@ -123,8 +123,7 @@ public sealed class CylinderPairIndex
         var second = new XYZ(endPoint.Y, endPoint.Z, endPoint.X) + this.offset;
         // Invariant culture keeps the decimal point a dot regardless of user locale, so keys
         // compare across machines.
-        var text = string.Join(",", new string[] { first.X.ToString(CultureInfo.InvariantCulture), first.Y.ToString(CultureInfo.InvariantCulture), first.Z.ToString(CultureInfo.InvariantCulture), second.X.ToString(CultureInfo.InvariantCulture), second.Y.ToString(CultureInfo.InvariantCulture), second.Z.ToString(CultureInfo.InvariantCulture), radius.ToString(CultureInfo.InvariantCulture) });
-        return text;
+        return string.Join(",", new string[] { first.X.ToString(CultureInfo.InvariantCulture), first.Y.ToString(CultureInfo.InvariantCulture), first.Z.ToString(CultureInfo.InvariantCulture), second.X.ToString(CultureInfo.InvariantCulture), second.Y.ToString(CultureInfo.InvariantCulture), second.Z.ToString(CultureInfo.InvariantCulture), radius.ToString(CultureInfo.InvariantCulture) });
     }
     List<string> BuildFromCylinderFaces(Solid solid, Transform transform)
     {

@@ -34,8 +34,7 @@ public sealed class UnitConversion
         XYZ xAxis = sketchPlane.GetPlane().XVec;
         XYZ yAxis = sketchPlane.GetPlane().YVec;
         XYZ normal = sketchPlane.GetPlane().Normal;
-        XYZ result = ComposePoint(origin, xAxis, yAxis, normal, point);
-        return result;
+        return ComposePoint(origin, xAxis, yAxis, normal, point);
     }
 
     /// <summary>
@@ -47,55 +46,47 @@ public sealed class UnitConversion
         double x = point.X * xAxis.X + point.Y * yAxis.X + point.Z * zAxis.X + origin.X;
         double y = point.X * xAxis.Y + point.Y * yAxis.Y + point.Z * zAxis.Y + origin.Y;
         double z = point.X * xAxis.Z + point.Y * yAxis.Z + point.Z * zAxis.Z + origin.Z;
-        XYZ result = new XYZ(x, y, z);
-        return result;
+        return new XYZ(x, y, z);
     }
 
     public static double FeetToMeters(double value)
     {
         double factor = 0.3048;
-        double result = factor * value;
-        return result;
+        return factor * value;
     }
 
     public static double MetersToFeet(double value)
     {
-        double result = value / 0.3048;
-        return result;
+        return value / 0.3048;
     }
 
     public static XYZ FeetToMeters(XYZ value)
     {
-        XYZ result = value.Multiply(0.3048);
-        return result;
+        return value.Multiply(0.3048);
     }
 
     public static XYZ MetersToFeet(XYZ value)
     {
         // This factor is 1 / 0.3048, so meter-to-feet conversion stays the exact inverse of
         // FeetToMeters; 1 meter gives 3.28084 feet.
-        XYZ result = value.Multiply(3.280839895013123);
-        return result;
+        return value.Multiply(3.280839895013123);
     }
 
     public static Vector3D FeetToMeters(Vector3D value)
     {
-        Vector3D result = value * 0.3048;
-        return result;
+        return value * 0.3048;
     }
 
     public static Vector3D MetersToFeet(Vector3D value)
     {
-        Vector3D result = value * 3.280839895013123;
-        return result;
+        return value * 3.280839895013123;
     }
 
     public static string FormatUV(Autodesk.Revit.DB.UV value)
     {
         string u = value.U.ToString(StringResolver.Decode(344066777), NumberFormat);
         string separator = StringResolver.Decode(344073742);
-        string result = u + separator + value.V.ToString(StringResolver.Decode(344066777), NumberFormat);
-        return result;
+        return u + separator + value.V.ToString(StringResolver.Decode(344066777), NumberFormat);
     }
 
     public static string FormatXYZ(XYZ value)
@@ -106,8 +97,7 @@ public sealed class UnitConversion
         parts[2] = value.Y.ToString(StringResolver.Decode(344066777), NumberFormat);
         parts[3] = StringResolver.Decode(344073742);
         parts[4] = value.Z.ToString(StringResolver.Decode(344066777), NumberFormat);
-        string result = string.Concat(parts);
-        return result;
+        return string.Concat(parts);
     }
 
     public static XYZ ParseXYZ(string text)
@@ -118,8 +108,7 @@ public sealed class UnitConversion
         double x = MetersToFeet(double.Parse(parts[0], NumberFormat));
         double y = MetersToFeet(double.Parse(parts[1], NumberFormat));
         double z = MetersToFeet(double.Parse(parts[2], NumberFormat));
-        XYZ result = new XYZ(x, y, z);
-        return result;
+        return new XYZ(x, y, z);
     }
 
     /// <summary>
@@ -134,8 +123,7 @@ public sealed class UnitConversion
         parts[2] = value.Y.ToString(StringResolver.Decode(344087009), NumberFormat);
         parts[3] = StringResolver.Decode(344073742);
         parts[4] = value.Z.ToString(StringResolver.Decode(344087009), NumberFormat);
-        string result = string.Concat(parts);
-        return result;
+        return string.Concat(parts);
     }
 
     public static string FormatMeters(double value)
@@ -178,8 +166,7 @@ public sealed class UnitConversion
 
     public static UV FeetToMeters(Autodesk.Revit.DB.UV value)
     {
-        Autodesk.Revit.DB.UV result = value.Multiply(0.3048);
-        return result;
+        return value.Multiply(0.3048);
     }
 
 }
@@ -190,16 +177,14 @@ internal static class ConversionExtensions
     {
         double x = point.X;
         double y = point.Y;
-        Vector3D result = new Vector3D(x, y, point.Z);
-        return result;
+        return new Vector3D(x, y, point.Z);
     }
 
     public static XYZ ToXYZ(this Vector3D vector)
     {
         double x = vector.X;
         double y = vector.Y;
-        XYZ result = new XYZ(x, y, vector.Z);
-        return result;
+        return new XYZ(x, y, vector.Z);
     }
 
 }

@@ -158,14 +158,13 @@ namespace BoxUpload
 
         private ItemViewModel StatusViewModelFromStep(BuildStep _step, ElementRequest _exportsteps)
         {
-            var ret = new ItemViewModel
+            return new ItemViewModel
             {
                 IconPath = IconFromStepStatus(_step, _exportsteps),
                 Status = DetailFromStepStatus(_step, _exportsteps),
                 ShowDetail = DisplayDetailForStep(_step, _exportsteps),
                 Detail = ErrorDetailFromStepStatus(_step, _exportsteps)
             };
-            return ret;
         }
         private static string ErrorDetailFromStepStatus(BuildStep _step, ElementRequest _exportsteps)
         {

@@ -52,8 +52,7 @@ namespace BoxUpload
 		{
 			string text = StringResolver.Decode(344105391);
 			string[] array = parts;
-			string result = string.Join(text, array);
-			return result;
+			return string.Join(text, array);
 		}
 
 		public void Dispose()
