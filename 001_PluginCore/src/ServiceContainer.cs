@@ -22,8 +22,7 @@ internal sealed class ServiceContainer : EntityFactory
         // Create throws unless a setting is registered for T and it yields an object of type T.
         if (settings.TryGetValue(typeof(T), out setting))
         {
-            T created = setting.GetObject() as T;
-            result = created;
+            result = setting.GetObject() as T;
         }
 
         if (result == null)

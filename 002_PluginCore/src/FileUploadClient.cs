@@ -16,8 +16,7 @@ public class FileUploadClient : ApiClient {
 	public void SendMetadata(string referenceFile, string referenceFileHash) {
 		var request = CreateRequest(StringResolver.Decode(344067458));
 		var fileKey = StringResolver.Decode(344067518);
-		var referenceFile1 = referenceFile;
-		ExecuteRequest(request.AddAttribute(fileKey, referenceFile1).AddAttribute(StringResolver.Decode(344067503), referenceFileHash));
+		ExecuteRequest(request.AddAttribute(fileKey, referenceFile).AddAttribute(StringResolver.Decode(344067503), referenceFileHash));
 	}
 	/// <summary>
 	/// Sends a whole file in one request, tagged with the same hash and file key that SendMetadata
@@ -26,8 +25,7 @@ public class FileUploadClient : ApiClient {
 	public void SendBytes(byte[] data, string referenceFileHash, string referenceFile, string contentType) {
 		var request = CreateRequest(StringResolver.Decode(344067544));
 		var dataKey = StringResolver.Decode(344067530);
-		var data1 = data;
-		ExecuteRequest(request.AddValue<byte[]>(dataKey, data1).AddAttribute(StringResolver.Decode(344067503), referenceFileHash).AddAttribute(StringResolver.Decode(344067518), referenceFile).AddAttribute(StringResolver.Decode(344067579), contentType));
+		ExecuteRequest(request.AddValue<byte[]>(dataKey, data).AddAttribute(StringResolver.Decode(344067503), referenceFileHash).AddAttribute(StringResolver.Decode(344067518), referenceFile).AddAttribute(StringResolver.Decode(344067579), contentType));
 	}
 	/// <summary>
 	/// Sends one slice of a file; offset and length describe where data sits in the whole file.
@@ -35,8 +33,7 @@ public class FileUploadClient : ApiClient {
 	public void SendRange(byte[] data, string referenceFileHash, string referenceFile, long offset, long length) {
 		var request = CreateRequest(StringResolver.Decode(344067556));
 		var dataKey = StringResolver.Decode(344067530);
-		var data1 = data;
-		ExecuteRequest(request.AddValue<byte[]>(dataKey, data1).AddAttribute(StringResolver.Decode(344067503), referenceFileHash).AddAttribute(StringResolver.Decode(344067518), referenceFile).AddAttribute<long>(StringResolver.Decode(344067099), offset).AddAttribute<long>(StringResolver.Decode(344067078), length));
+		ExecuteRequest(request.AddValue<byte[]>(dataKey, data).AddAttribute(StringResolver.Decode(344067503), referenceFileHash).AddAttribute(StringResolver.Decode(344067518), referenceFile).AddAttribute<long>(StringResolver.Decode(344067099), offset).AddAttribute<long>(StringResolver.Decode(344067078), length));
 	}
 	/// <summary>
 	/// Same as SendRange, plus the content type carried on the slice.
@@ -44,7 +41,6 @@ public class FileUploadClient : ApiClient {
 	public void SendRangeWithType(byte[] data, string referenceFileHash, string referenceFile, long offset, long length, string contentType) {
 		var request = CreateRequest(StringResolver.Decode(344067126));
 		var dataKey = StringResolver.Decode(344067530);
-		var data1 = data;
-		ExecuteRequest(request.AddValue<byte[]>(dataKey, data1).AddAttribute(StringResolver.Decode(344067503), referenceFileHash).AddAttribute(StringResolver.Decode(344067518), referenceFile).AddAttribute<long>(StringResolver.Decode(344067099), offset).AddAttribute<long>(StringResolver.Decode(344067078), length).AddAttribute(StringResolver.Decode(344067579), contentType));
+		ExecuteRequest(request.AddValue<byte[]>(dataKey, data).AddAttribute(StringResolver.Decode(344067503), referenceFileHash).AddAttribute(StringResolver.Decode(344067518), referenceFile).AddAttribute<long>(StringResolver.Decode(344067099), offset).AddAttribute<long>(StringResolver.Decode(344067078), length).AddAttribute(StringResolver.Decode(344067579), contentType));
 	}
 }

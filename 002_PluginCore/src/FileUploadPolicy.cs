@@ -40,9 +40,8 @@ internal abstract class FileUploadPolicy
 
 	protected virtual List<PluginWeb_File> FilterFiles(List<PluginWeb_File> evidentFiles)
 	{
-		List<PluginWeb_File> source = evidentFiles;
 		// GetAssetTypes runs again for each file, so it must give the same list on every call.
-		return source.Where((PluginWeb_File x) => this.GetAssetTypes().Contains(x.FileAssetType)).ToList<PluginWeb_File>();
+		return evidentFiles.Where((PluginWeb_File x) => this.GetAssetTypes().Contains(x.FileAssetType)).ToList<PluginWeb_File>();
 	}
 
 	/// <summary>

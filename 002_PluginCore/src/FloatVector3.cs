@@ -557,11 +557,9 @@ public struct FloatVector3
 		}
 		else
 		{
-			bool flag3 = float.IsInfinity(this.Z);
-			arg = flag3;
+			arg = float.IsInfinity(this.Z);
 		}
-		bool flag4 = arg;
-		return !(flag || flag2 || flag4);
+		return !(flag || flag2 || arg);
 	}
 
 	public static FloatVector3 Parse(string text)
@@ -572,8 +570,7 @@ public struct FloatVector3
 			FloatVector3 result = default(FloatVector3);
 			// Splitting on a single separator char means extra parts past the third are ignored,
 			// so "1,2,3,4"-style input with more fields still parses from the first three.
-			string[] array = text.Split(FloatVector3.Separators);
-			parts = array;
+			parts = text.Split(FloatVector3.Separators);
 			result.X = float.Parse(parts[0], NumberFormats.Invariant);
 			result.Y = float.Parse(parts[1], NumberFormats.Invariant);
 			result.Z = float.Parse(parts[2], NumberFormats.Invariant);

@@ -38,7 +38,6 @@ internal static class HashUtilities
     /// <returns>A HashSet of Type-{T} objects holding the distinct values of <paramref name="hashableEnum"/>.</returns>
     public static HashSet<T> ToHashSet<T>(this IEnumerable<T> hashableEnum)
     {
-        IEnumerable<T> intermediate = hashableEnum;
-        return new HashSet<T>(intermediate);
+        return new HashSet<T>(hashableEnum);
     }
 }

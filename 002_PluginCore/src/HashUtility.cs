@@ -89,8 +89,7 @@ internal sealed class HashUtility
 		int num2 = 0;
 		foreach (string item in files)
 		{
-			string s = item;
-			byte[] bytes = Encoding.UTF8.GetBytes(s.ToLower());
+			byte[] bytes = Encoding.UTF8.GetBytes(item.ToLower());
 			mD.TransformBlock(bytes, 0, bytes.Length, bytes, 0);
 			byte[] inputBuffer = File.ReadAllBytes(item);
 			// Only the last file's contents go through TransformFinalBlock, which is required

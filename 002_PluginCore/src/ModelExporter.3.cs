@@ -346,8 +346,7 @@ public sealed partial class ModelExporter
         int value;
         if (!ViewIndexes.TryGetValue(view, out value))
         {
-            int num = DefaultStep++;
-            value = num;
+            value = DefaultStep++;
             ViewIndexes.Add(view, value);
         }
         string text = value.ToString();

@@ -7,8 +7,7 @@ public sealed class StartupGuard {
 	public static void ConfirmAndThrow(string noDataFilePath) {
 		var logger = ErrorLogger.GetInstance();
 		var prefix = StringResolver.Decode(344113629);
-		var text = noDataFilePath;
-		var messageData = logger.Log(prefix + text + StringResolver.Decode(344113657), null, false, false);
+		var messageData = logger.Log(prefix + noDataFilePath + StringResolver.Decode(344113657), null, false, false);
 		var messageBoxResult = MessageDialog.ShowMessage(messageData, StringResolver.Decode(344113271), System.Windows.MessageBoxButton.OKCancel, System.Windows.MessageBoxImage.Exclamation);
 		if (messageBoxResult != System.Windows.MessageBoxResult.Cancel) {
 			return;

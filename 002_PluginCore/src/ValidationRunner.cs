@@ -46,8 +46,7 @@ public static class ValidationRunner
 		}
 		try
 		{
-			List<ValidationResult> list2 = ValidationExtensions.ValidateEach((AbstractValidator<T>)Activator.CreateInstance(type), items);
-			list = list2;
+			list = ValidationExtensions.ValidateEach((AbstractValidator<T>)Activator.CreateInstance(type), items);
 			return list;
 		}
 		catch (Exception ex)

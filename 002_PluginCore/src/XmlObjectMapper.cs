@@ -68,8 +68,7 @@ public partial class XmlObjectMapper
         long result;
         try
         {
-            long num = long.Parse(defaultNullable == null ? this.ReadElementValue(element, Name) : this.ReadAttributeOr(element, Name, defaultNullable.Value.ToString()));
-            result = num;
+            result = long.Parse(defaultNullable == null ? this.ReadElementValue(element, Name) : this.ReadAttributeOr(element, Name, defaultNullable.Value.ToString()));
         }
         catch (FormatException ex)
         {
@@ -84,8 +83,7 @@ public partial class XmlObjectMapper
         int result;
         try
         {
-            int num = int.Parse(defaultNullable == null ? this.ReadElementValue(element, Name) : this.ReadAttributeOr(element, Name, defaultNullable.Value.ToString()));
-            result = num;
+            result = int.Parse(defaultNullable == null ? this.ReadElementValue(element, Name) : this.ReadAttributeOr(element, Name, defaultNullable.Value.ToString()));
         }
         catch (FormatException ex)
         {
@@ -100,8 +98,7 @@ public partial class XmlObjectMapper
         long result;
         try
         {
-            long num = long.Parse(defaultNullable == null ? this.ReadElementValue(element, Name) : this.ReadAttributeOr(element, Name, defaultNullable.Value.ToString()));
-            result = num;
+            result = long.Parse(defaultNullable == null ? this.ReadElementValue(element, Name) : this.ReadAttributeOr(element, Name, defaultNullable.Value.ToString()));
         }
         catch (FormatException ex)
         {
@@ -132,8 +129,7 @@ public partial class XmlObjectMapper
         uint result;
         try
         {
-            uint num = uint.Parse(defaultNullable == null ? this.ReadElementValue(element, Name) : this.ReadAttributeOr(element, Name, defaultNullable.Value.ToString()));
-            result = num;
+            result = uint.Parse(defaultNullable == null ? this.ReadElementValue(element, Name) : this.ReadAttributeOr(element, Name, defaultNullable.Value.ToString()));
         }
         catch (FormatException ex)
         {
@@ -174,8 +170,7 @@ public partial class XmlObjectMapper
         double result;
         try
         {
-            double num = double.Parse(defaultNullable == null ? this.ReadElementValue(element, Name) : this.ReadAttributeOr(element, Name, defaultNullable.Value.ToString(CultureInfo.InvariantCulture)), CultureInfo.InvariantCulture);
-            result = num;
+            result = double.Parse(defaultNullable == null ? this.ReadElementValue(element, Name) : this.ReadAttributeOr(element, Name, defaultNullable.Value.ToString(CultureInfo.InvariantCulture)), CultureInfo.InvariantCulture);
         }
         catch (FormatException ex)
         {
@@ -249,18 +244,15 @@ public partial class XmlObjectMapper
         {
             if (xattribute.Value == string.Empty)
             {
-                byte[] array = null;
-                result = array;
+                result = null;
             }
             else if (xattribute.Value == StringResolver.Decode(344097017))
             {
-                byte[] array = new byte[0];
-                result = array;
+                result = new byte[0];
             }
             else
             {
-                byte[] array = Convert.FromBase64String(xattribute.Value);
-                result = array;
+                result = Convert.FromBase64String(xattribute.Value);
             }
         }
         catch (Exception ex)
@@ -287,8 +279,7 @@ public partial class XmlObjectMapper
         T result;
         try
         {
-            T t = f(this.ReadElementValue(element, Name));
-            result = t;
+            result = f(this.ReadElementValue(element, Name));
         }
         catch (Exception ex)
         {
@@ -514,8 +505,7 @@ public partial class XmlObjectMapper
             XmlResolver = null
         }))
         {
-            XElement xelement = XElement.Load(xmlReader);
-            result = xelement;
+            result = XElement.Load(xmlReader);
         }
         return result;
     }
@@ -549,8 +539,7 @@ public partial class XmlObjectMapper
         {
             while (enumerator.MoveNext())
             {
-                object obj2 = enumerator.Current;
-                obj = obj2;
+                obj = enumerator.Current;
                 if (TypeExtensions.IsClassType(type) && type != typeof(string) && type != typeof(DateTime) && type != typeof(DateTimeOffset))
                 {
                     element.Add(this.ToElement(obj, StringResolver.Decode(344100759)));

@@ -51,8 +51,7 @@ namespace BoxUpload
 		private string JoinParts(string[] parts)
 		{
 			string text = StringResolver.Decode(344105391);
-			string[] array = parts;
-			return string.Join(text, array);
+			return string.Join(text, parts);
 		}
 
 		public void Dispose()
