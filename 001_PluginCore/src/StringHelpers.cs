@@ -39,8 +39,7 @@ internal sealed class StringHelpers
             // Trim runs after the pattern removal so spaces left behind by removed characters do
             // not reach the label.
             var s = Regex.Replace(revisionDescription, pattern, string.Empty).Trim();
-            var text2 = text + ResourceStrings.hws(445981272) + s;
-            return text = text2;
+            return text + ResourceStrings.hws(445981272) + s;
         }
 
         return text += ResourceStrings.hws(445982569);

@@ -278,8 +278,7 @@ internal sealed class KeyValueItem<T0, T1>
 	[DebuggerHidden]
 	public override string ToString()
 	{
-		object[] objArray1 = new object[] { this.first, this.second };
 		// A null provider means the current culture formats the parts, for example "<1, a>".
-		return string.Format((IFormatProvider)null, @"<{0}, {1}>", objArray1);
+		return string.Format((IFormatProvider)null, @"<{0}, {1}>", new object[] { this.first, this.second });
 	}
 }

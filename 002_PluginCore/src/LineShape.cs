@@ -67,15 +67,14 @@ internal sealed class LineShape : SheetElement
 	public override XElement ToXml(bool saveParent)
 	{
 		XName name = (XName)StringResolver.Decode(344089688);
-		object[] array = new object[5]
+		return new XElement(name, new object[5]
 		{
 			new XAttribute((XName)StringResolver.Decode(344089669), Start.ToFormattedString(StringResolver.Decode(344110237))),
 			new XAttribute((XName)StringResolver.Decode(344089713), End.ToFormattedString(StringResolver.Decode(344110237))),
 			new XAttribute((XName)StringResolver.Decode(344110512), Order.ToString()),
 			saveParent ? new XAttribute((XName)StringResolver.Decode(344107640), Depth.ToString()) : null,
 			GroupId.HasValue ? new XAttribute((XName)StringResolver.Decode(344066222), GroupId.Value) : null
-		};
-		return new XElement(name, array);
+		});
 	}
 
 	internal static LineShape FromXml(XElement e, int lay)

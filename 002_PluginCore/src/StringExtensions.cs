@@ -5,14 +5,12 @@ internal static class StringExtensions
 {
 	public static string ToAsciiKey(this string source)
 	{
-		string text = source;
-		return NumberPadding.PadNumericRuns(text);
+		return NumberPadding.PadNumericRuns(source);
 	}
 
 	public static string ToAsciiLookup(this string source)
 	{
-		string text = source;
-		return NumberPadding.PadNumericRuns(text);
+		return NumberPadding.PadNumericRuns(source);
 	}
 
 	/// <summary>

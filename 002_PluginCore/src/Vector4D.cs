@@ -40,7 +40,7 @@ public struct Vector4D
 	/// </summary>
 	public override string ToString()
 	{
-		string[] obj = new string[7]
+		return string.Concat(new string[7]
 		{
 			X.ToString(NumberFormats.Invariant),
 			StringResolver.Decode(344073742),
@@ -49,8 +49,7 @@ public struct Vector4D
 			Z.ToString(NumberFormats.Invariant),
 			StringResolver.Decode(344073742),
 			W.ToString(NumberFormats.Invariant)
-		};
-		return string.Concat(obj);
+		});
 	}
 
 	/// <summary>
@@ -58,7 +57,7 @@ public struct Vector4D
 	/// </summary>
 	public string ToFormattedString(string format)
 	{
-		string[] obj = new string[7]
+		return string.Concat(new string[7]
 		{
 			X.ToString(format, NumberFormats.Invariant),
 			StringResolver.Decode(344073742),
@@ -67,8 +66,7 @@ public struct Vector4D
 			Z.ToString(format, NumberFormats.Invariant),
 			StringResolver.Decode(344073742),
 			W.ToString(format, NumberFormats.Invariant)
-		};
-		return string.Concat(obj);
+		});
 	}
 
 	/// <summary>

@@ -242,9 +242,7 @@ namespace BoxUpload
 
         private static bool DisplayDetailForStep(BuildStep _step, ElementRequest _exportsteps)
         {
-            BuildStep value = _step;
-            ElementRequest _exportsteps2 = _exportsteps;
-            return ErrorDetailFromStepStatus(value, _exportsteps2) != string.Empty;
+            return ErrorDetailFromStepStatus(_step, _exportsteps) != string.Empty;
         }
 
         private void OpenError_Click(object sender, RoutedEventArgs e)

@@ -505,8 +505,7 @@ namespace BoxUpload
 						item.UniqueId = view.UniqueId;
 						item.IsFineDetail = view.DetailLevel == Autodesk.Revit.DB.ViewDetailLevel.Fine;
 						int? elementId = item.ElementId;
-						int num = activeViewId;
-						if (elementId.GetValueOrDefault() == num && elementId.HasValue)
+						if (elementId.GetValueOrDefault() == activeViewId && elementId.HasValue)
 						{
 							item.Name = "[Ativo] " + item.Name;
 							items.Insert(1, item);

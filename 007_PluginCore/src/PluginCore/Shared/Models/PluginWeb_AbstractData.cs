@@ -46,8 +46,7 @@ namespace PluginCore.Shared.Models
 		public override bool Equals(object obj)
 		{
 			string guid = (obj as PluginWeb_AbstractData)?.Guid;
-			string guid1 = this.Guid;
-			return guid == guid1;
+			return guid == this.Guid;
 		}
 
 		/// <summary>
@@ -57,8 +56,7 @@ namespace PluginCore.Shared.Models
 		public int CompareTo(object obj)
 		{
 			string guid = this.Guid;
-			string guid1 = (obj as PluginWeb_AbstractData)?.Guid;
-			return guid.CompareTo(guid1);
+			return guid.CompareTo((obj as PluginWeb_AbstractData)?.Guid);
 		}
 
 		/// <summary>
