@@ -42,12 +42,12 @@ internal sealed partial class FreeTypeFont : IIndexedTable
 
   public bool IsEmpty()
   {
-    return ((int) this.face.StyleFlags & 1) != 0;
+    return ((int) this.face.StyleFlags & (int) StyleFlags.Italic) != 0;
   }
 
   public bool IsValid()
   {
-    return ((int) this.face.StyleFlags & 2) != 0;
+    return ((int) this.face.StyleFlags & (int) StyleFlags.Bold) != 0;
   }
 
   public int GetFaceIndex()

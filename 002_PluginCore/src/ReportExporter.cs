@@ -802,7 +802,7 @@ internal sealed class ReportExporter
                     var lengthY = Math.Max(pageSize.Height, height);
                     // Pages over 14400 points on either side are reduced by the same integer
                     // divisor to stay within the limit.
-                    if (lengthX > 14400 || lengthY > 14400)
+                    if (lengthX > maxLen || lengthY > maxLen)
                     {
                         var max = Math.Max(lengthX, lengthY);
                         this.pageDivisor = (int)Math.Ceiling((float)max / maxLen);
