@@ -261,7 +261,7 @@ internal sealed class KeyValueItem<T0, T1>
 	public override bool Equals(object o)
 	{
 		KeyValueItem<T0, T1> pair = default(KeyValueItem<T0, T1>);
-		if (this == ((pair = (o as KeyValueItem<T0, T1>)) as KeyValueItem<T0, T1>))
+		if (this == (pair = (o as KeyValueItem<T0, T1>)))
 		{
 			return true;
 		}

@@ -172,7 +172,7 @@ internal sealed class MessageEnvelope<TTarget, TResult>
 		{
 			// Arguments are matched by parameter name; absent ones fall back to the declared
 			// default or raise MissingParameterException.
-			JToken jtoken = arguments[parameterInfo.Name] as JToken;
+			JToken jtoken = arguments[parameterInfo.Name];
 			if (jtoken != null)
 			{
 				try

@@ -200,11 +200,11 @@ namespace BoxUpload
                     Mode = BindingMode.OneWay,
                     UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged
                 };
-                trigger1.Value = true as object;
+                trigger1.Value = true;
 
                 trigger1.Setters.Add(new Setter(TextBox.BorderThicknessProperty, new Thickness(0)));
                 trigger1.Setters.Add(new Setter(TextBox.BorderBrushProperty, (SolidColorBrush)(new BrushConverter().ConvertFrom("#00707070"))));
-                trigger1.Setters.Add(new Setter(TextBox.CursorProperty, Cursors.Arrow as object));
+                trigger1.Setters.Add(new Setter(TextBox.CursorProperty, Cursors.Arrow));
 
                 DataTrigger trigger2 = new DataTrigger();
                 trigger2.Binding = new Binding
@@ -213,10 +213,10 @@ namespace BoxUpload
                     Mode = BindingMode.OneWay,
                     UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged
                 };
-                trigger2.Value = false as object;
+                trigger2.Value = false;
                 trigger2.Setters.Add(new Setter(TextBox.BorderThicknessProperty, new Thickness(1)));
                 trigger2.Setters.Add(new Setter(TextBox.BorderBrushProperty, (SolidColorBrush)(new BrushConverter().ConvertFrom("#ABADB3"))));
-                trigger2.Setters.Add(new Setter(TextBox.CursorProperty, Cursors.IBeam as object));
+                trigger2.Setters.Add(new Setter(TextBox.CursorProperty, Cursors.IBeam));
 
                 style.Triggers.Add(trigger1);
                 style.Triggers.Add(trigger2);
