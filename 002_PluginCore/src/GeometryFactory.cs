@@ -58,10 +58,10 @@ internal sealed partial class GeometryFactory
             }
             string clipPath = (element.Attribute(StringResolver.Decode(344112215)) != null
                                      ? element.Attribute(StringResolver.Decode(344112215)).Value
-                                     : (string)null),
+                                     : null),
             matrixText = (element.Attribute(StringResolver.Decode(344112220)) != null
                                     ? element.Attribute(StringResolver.Decode(344112220)).Value
-                                    : (string)null);
+                                    : null);
             // A nested transform is built only when the group has a matrix or a clip; otherwise
             // children share the parent transform object, including its Bounds and Paths.
             if (clipPath != null || matrixText != null)
@@ -185,7 +185,7 @@ internal sealed partial class GeometryFactory
             if (!styleAttribute.Value.StartsWith(StringResolver.Decode(344109778)))
             {
                 list.Add(new ImageEntry(weight, color, width,
-                                 catalogEntry != null ? catalogEntry.Data : (byte[])null, styleAttribute.Value, transform));
+                                 catalogEntry != null ? catalogEntry.Data : null, styleAttribute.Value, transform));
                 // list[0] is the primitive just added, since a leaf node never adds more than one.
                 ApplyOverrides(list[0], sourceName, metadata, sections);
             }
@@ -211,7 +211,7 @@ internal sealed partial class GeometryFactory
                 // A file name missing from images still passes the bare name on as the path, with
                 // null bytes.
                 images.TryGetValue(fileName, out var image);
-                imageBytes = ((image == null) ? (byte[])null : image.Bytes);
+                imageBytes = ((image == null) ? null : image.Bytes);
                 imagePath = ((image == null) ? fileName : images[fileName].Path);
             }
 
@@ -529,42 +529,36 @@ internal sealed partial class GeometryFactory
 
         public Double2 Transform(Double2 point)
         {
-            var result = (new Double2(point.X * Matrix[0] + (point.Y * Matrix[2]) + Matrix[4], point.X * Matrix[1] + point.Y * Matrix[3] + Matrix[5]));
-            return result;
+            return new Double2(point.X * Matrix[0] + (point.Y * Matrix[2]) + Matrix[4], point.X * Matrix[1] + point.Y * Matrix[3] + Matrix[5]);
         }
 
         public double GetRotation()
         {
             // Averages the angles taken from the two matrix columns, then negates the result, in
             // radians.
-            var result = -(Math.Atan2(Matrix[1], Matrix[3]) + Math.Atan2(-Matrix[2], Matrix[0])) * 0.5;
-            return result;
+            return -(Math.Atan2(Matrix[1], Matrix[3]) + Math.Atan2(-Matrix[2], Matrix[0])) * 0.5;
         }
 
         public double GetMeanScale()
         {
-            var result = (Math.Sqrt(Matrix[0] * Matrix[0] + Matrix[2] * Matrix[2])
+            return (Math.Sqrt(Matrix[0] * Matrix[0] + Matrix[2] * Matrix[2])
                     + Math.Sqrt(Matrix[1] * Matrix[1] + Matrix[3] * Matrix[3])) * 0.5;
-            return result;
         }
 
         public double GetMinScale()
         {
-            var result = Math.Min(Math.Sqrt(Matrix[0] * Matrix[0] + Matrix[2] * Matrix[2]),
+            return Math.Min(Math.Sqrt(Matrix[0] * Matrix[0] + Matrix[2] * Matrix[2]),
                                     Math.Sqrt(Matrix[1] * Matrix[1] + Matrix[3] * Matrix[3]));
-            return result;
         }
 
         public double GetScaleX()
         {
-            var result = (Math.Sqrt(Matrix[0] * Matrix[0] + Matrix[2] * Matrix[2]));
-            return result;
+            return Math.Sqrt(Matrix[0] * Matrix[0] + Matrix[2] * Matrix[2]);
         }
 
         public double GetScaleY()
         {
-            var result = (Math.Sqrt(Matrix[1] * Matrix[1] + Matrix[3] * Matrix[3]));
-            return result;
+            return Math.Sqrt(Matrix[1] * Matrix[1] + Matrix[3] * Matrix[3]);
         }
     }
 }

@@ -158,14 +158,13 @@ namespace BoxUpload
 
         private ItemViewModel StatusViewModelFromStep(BuildStep _step, ElementRequest _exportsteps)
         {
-            var ret = new ItemViewModel
+            return new ItemViewModel
             {
                 IconPath = IconFromStepStatus(_step, _exportsteps),
                 Status = DetailFromStepStatus(_step, _exportsteps),
                 ShowDetail = DisplayDetailForStep(_step, _exportsteps),
                 Detail = ErrorDetailFromStepStatus(_step, _exportsteps)
             };
-            return ret;
         }
         private static string ErrorDetailFromStepStatus(BuildStep _step, ElementRequest _exportsteps)
         {
@@ -243,9 +242,7 @@ namespace BoxUpload
 
         private static bool DisplayDetailForStep(BuildStep _step, ElementRequest _exportsteps)
         {
-            BuildStep value = _step;
-            ElementRequest _exportsteps2 = _exportsteps;
-            return ErrorDetailFromStepStatus(value, _exportsteps2) != string.Empty;
+            return ErrorDetailFromStepStatus(_step, _exportsteps) != string.Empty;
         }
 
         private void OpenError_Click(object sender, RoutedEventArgs e)

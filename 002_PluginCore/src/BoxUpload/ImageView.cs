@@ -51,9 +51,7 @@ namespace BoxUpload
 		private string JoinParts(string[] parts)
 		{
 			string text = StringResolver.Decode(344105391);
-			string[] array = parts;
-			string result = string.Join(text, array);
-			return result;
+			return string.Join(text, parts);
 		}
 
 		public void Dispose()
