@@ -16,7 +16,7 @@ internal sealed class GridProjection
         double[] transformed = transform(new double[] { point.Y, point.X }, ProjectionCode, context.Tag);
         Double2 projected = new Double2(transformed[0], transformed[1]);
         Double2 correction = GetCorrection(context.Source, new Double2(point.Y, point.X), true);
-        Double2 result = (projected + correction + new Double2(context.State.MinX, context.State.MinY)) * context.State.MaxX;
+        Double2 result = (projected + correction + new Double2(context.State.OffsetX, context.State.OffsetY)) * context.State.Scale;
         result = Rotate(context, result);
         result = SwapIfNeeded(context, result);
         return result;
@@ -27,7 +27,7 @@ internal sealed class GridProjection
         Double2 local = SwapIfNeeded(context, point);
         // Inverse of the forward step: un-rotate, divide by Scale, then subtract the offset. A
         // Scale of zero yields infinities.
-        local = RotateBack(context, local) * (1d / context.State.MaxX) - new Double2(context.State.MinX, context.State.MinY);
+        local = RotateBack(context, local) * (1d / context.State.Scale) - new Double2(context.State.OffsetX, context.State.OffsetY);
         Double2 correction = GetCorrection(context.Source, local, false);
         Double2 corrected = local - correction;
         double[] transformed = transform(new double[] { corrected.X, corrected.Y }, context.Tag, ProjectionCode);
@@ -37,7 +37,7 @@ internal sealed class GridProjection
 
     private static Double2 Rotate(SnapshotContext context, Double2 point)
     {
-        double angle = context.State.MaxY;
+        double angle = context.State.Rotation;
         // Rotate and RotateBack use opposite signs on the sine terms, so each cancels the other
         // for the same angle.
         double x = point.X * Math.Cos(angle) + point.Y * Math.Sin(angle);
@@ -47,7 +47,7 @@ internal sealed class GridProjection
 
     private static Double2 RotateBack(SnapshotContext context, Double2 point)
     {
-        double angle = context.State.MaxY;
+        double angle = context.State.Rotation;
         double x = point.X * Math.Cos(angle) - point.Y * Math.Sin(angle);
         double y = point.X * Math.Sin(angle) + point.Y * Math.Cos(angle);
         return new Double2(x, y);
@@ -55,7 +55,7 @@ internal sealed class GridProjection
 
     private static Double2 SwapIfNeeded(SnapshotContext context, Double2 point)
     {
-        if (context.State.IsValid)
+        if (context.State.SwapAxes)
             return new Double2(point.Y, point.X);
         else
             return point;

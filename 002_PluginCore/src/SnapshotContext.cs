@@ -28,13 +28,13 @@ internal sealed class SnapshotContext
     public void CaptureState( MeasurementSet xmlLastCheck )
     {
         State = new ProjectionTransform();
-        // Copies the measurement values onto a new box, replacing any earlier State. MaxY keeps
+        // Copies the measurement values onto a new transform, replacing any earlier State. Rotation keeps
         // the default of a new ProjectionTransform.
-        State.MaxX = xmlLastCheck.GetMargin();
-        State.IsValid = xmlLastCheck.IsLocked();
-        State.MinY = xmlLastCheck.GetDensity();
-        State.MinX = xmlLastCheck.GetTolerance();
-        State.IsValid = xmlLastCheck.IsLocked();
+        State.Scale = xmlLastCheck.GetMargin();
+        State.SwapAxes = xmlLastCheck.IsLocked();
+        State.OffsetY = xmlLastCheck.GetDensity();
+        State.OffsetX = xmlLastCheck.GetTolerance();
+        State.SwapAxes = xmlLastCheck.IsLocked();
     }
 }
 

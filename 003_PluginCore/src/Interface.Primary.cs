@@ -103,13 +103,13 @@ internal sealed class RoomDimensions
 
 internal sealed class ProjectionTransform
 {
-    public double MinX;
-    public double MinY;
-    public double MaxX;
-    public double MaxY;
+    public double OffsetX;
+    public double OffsetY;
+    public double Scale;
+    public double Rotation;
     /// <summary>
-    /// GridProjection adds MinX and MinY as an offset, scales by MaxX, rotates by MaxY (radians)
-    /// and, when IsValid is true, swaps the axes.
+    /// GridProjection adds OffsetX and OffsetY, multiplies by Scale, rotates by Rotation (radians)
+    /// and, when SwapAxes is true, swaps the axes.
     /// </summary>
-    public bool IsValid;
+    public bool SwapAxes;
 }

@@ -3,14 +3,14 @@ using System.Collections.Generic;
 using System.Runtime.InteropServices;
 
 /// <summary>
-/// isValid is kept separately from the coordinates, so an empty box can be told apart from one at
-/// zero.
+/// The grid projection adds offsetX and offsetY, multiplies by scale, rotates by rotation (radians)
+/// and, when swapAxes is true, swaps the axes.
 /// </summary>
 internal sealed class ProjectionTransform
 {
-    public double minX;
-    public double minY;
-    public double maxX;
-    public double maxY;
-    public bool isValid;
+    public double offsetX;
+    public double offsetY;
+    public double scale;
+    public double rotation;
+    public bool swapAxes;
 }
