@@ -8,7 +8,7 @@ public sealed class LabelAttribute7 : Attribute
 	public LabelAttribute7([Data] string F)
 	{ label = F; }
 
-	[Data]
+	[CanBeNullAttribute]
 	public string Label
 	{
 		get { return label; }
