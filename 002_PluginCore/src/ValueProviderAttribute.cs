@@ -4,11 +4,11 @@ using System;
 /// May be applied more than once to the same member.
 /// </summary>
 [AttributeUsage(AttributeTargets.Property | AttributeTargets.Field | AttributeTargets.Parameter, AllowMultiple = true)]
-public sealed class NameAttribute2 : Attribute
+public sealed class ValueProviderAttribute : Attribute
 {
     private readonly string name;
 
-    public NameAttribute2([Data] string name)
+    public ValueProviderAttribute([Data] string name)
     {
         this.name = name;
     }
