@@ -4,11 +4,11 @@ using System;
 /// Marks a property, field or parameter with a fixed name that can be read back through Name.
 /// </summary>
 [AttributeUsage(AttributeTargets.Property | AttributeTargets.Field | AttributeTargets.Parameter)]
-public sealed class LabelAttribute4 : Attribute
+public sealed class HtmlAttributeValueAttribute : Attribute
 {
     private readonly string name;
 
-    public LabelAttribute4([Data] string name)
+    public HtmlAttributeValueAttribute([Data] string name)
     {
         this.name = name;
     }
