@@ -5,11 +5,11 @@ using System;
 /// Holds a single label string, fixed at construction.
 /// </summary>
 [AttributeUsage(AttributeTargets.Constructor | AttributeTargets.Method | AttributeTargets.Property | AttributeTargets.Delegate)]
-public sealed class LabelAttribute2 : Attribute
+public sealed class StringFormatMethodAttribute : Attribute
 {
     private readonly string label;
 
-    public LabelAttribute2([Data] string label)
+    public StringFormatMethodAttribute([Data] string label)
     {
         this.label = label;
     }
