@@ -35,7 +35,7 @@ internal sealed class NotNullAttribute : Attribute
 }
 
 /// <summary>
-/// Marks how far an attribute's usage reaches (TagAttribute2). A marker only: nothing reads it.
+/// Marks how far an attribute's usage reaches (PublicAPIAttribute). A marker only: nothing reads it.
 /// </summary>
 [AttributeUsage(AttributeTargets.Class)]
 internal sealed class ScopeAttribute : Attribute

@@ -5,11 +5,11 @@ using System;
 /// </summary>
 [AttributeUsage(AttributeTargets.All, Inherited = false)]
 [Scope(ScopeKind.WithMembers)]
-public sealed class TagAttribute2 : Attribute
+public sealed class PublicAPIAttribute : Attribute
 {
 	private readonly string _tag;
 
-	public TagAttribute2([ParameterSource] string tag)
+	public PublicAPIAttribute([ParameterSource] string tag)
 	{
 		_tag = tag;
 	}
