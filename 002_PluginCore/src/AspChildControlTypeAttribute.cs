@@ -4,12 +4,12 @@ using System;
 /// Can be placed several times on one class, recording an owner name and owner type each time.
 /// </summary>
 [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
-public sealed class TypeRegistrationAttribute : Attribute
+public sealed class AspChildControlTypeAttribute : Attribute
 {
     private readonly string _ownerName;
     private readonly Type _ownerType;
 
-    public TypeRegistrationAttribute([Data] string ownerName, [Data] Type ownerType)
+    public AspChildControlTypeAttribute([Data] string ownerName, [Data] Type ownerType)
     {
         _ownerName = ownerName;
         _ownerType = ownerType;
