@@ -4,11 +4,11 @@ using System;
 /// AllowMultiple lets one class carry several of these attributes.
 /// </summary>
 [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
-public sealed class ValueAttribute : Attribute
+public sealed class AspRequiredAttributeAttribute : Attribute
 {
     private readonly string _argumentValue;
 
-    public ValueAttribute([Data] string argumentValue)
+    public AspRequiredAttributeAttribute([Data] string argumentValue)
     {
         _argumentValue = argumentValue;
     }
