@@ -4,11 +4,11 @@ using System;
 /// A single bool flag attached to a property, for reading back by reflection.
 /// </summary>
 [AttributeUsage(AttributeTargets.Property)]
-public sealed class PropertyFlagAttribute : Attribute
+public sealed class AspTypePropertyAttribute : Attribute
 {
     private readonly bool flag;
 
-    public PropertyFlagAttribute(bool flag)
+    public AspTypePropertyAttribute(bool flag)
     {
         this.flag = flag;
     }

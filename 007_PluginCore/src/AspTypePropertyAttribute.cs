@@ -1,14 +1,14 @@
 using System;
 
 [AttributeUsage(AttributeTargets.Property)]
-public sealed class PropertyFlagAttribute : Attribute
+public sealed class AspTypePropertyAttribute : Attribute
 {
     private readonly bool _Value;
 
     /// <summary>
     /// Read through the Value() method, not a property.
     /// </summary>
-    public PropertyFlagAttribute(bool value)
+    public AspTypePropertyAttribute(bool value)
     {
         _Value = value;
     }
