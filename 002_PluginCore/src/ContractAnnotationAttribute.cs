@@ -4,9 +4,9 @@ using System;
 /// Several attributes may mark one method, each with its own name and enabled flag.
 /// </summary>
 [AttributeUsage(AttributeTargets.Method, AllowMultiple = true)]
-public sealed class CommandAttribute : Attribute
+public sealed class ContractAnnotationAttribute : Attribute
 {
-	public CommandAttribute([Data] string name, bool enabled)
+	public ContractAnnotationAttribute([Data] string name, bool enabled)
 	{
 		this.name = name;
 		this.enabled = enabled;
