@@ -4,11 +4,11 @@ using System;
 /// Can be placed on any kind of code element and carries a single on or off value.
 /// </summary>
 [AttributeUsage(AttributeTargets.All)]
-public sealed class FlagAttribute : Attribute
+public sealed class LocalizationRequiredAttribute : Attribute
 {
     readonly bool enabled;
 
-    public FlagAttribute(bool enabled)
+    public LocalizationRequiredAttribute(bool enabled)
     {
         this.enabled = enabled;
     }
