@@ -5,7 +5,7 @@ using System.Windows.Media;
 public sealed class ViewModel : INotifyPropertyChanged
 {
     public event PropertyChangedEventHandler PropertyChanged;
-    [LookupName]
+    [NotifyPropertyChangedInvocator]
     protected void RaisePropertyChanged(string name) => PropertyChanged?.Invoke(
         this, new PropertyChangedEventArgs(name));
 

@@ -1,7 +1,6 @@
-// Marker attributes that the classes carry: [Kind(n)] holds the compiler's nullable-context flag
-// (the compiler reserves NullableContextAttribute for itself), and
-// [NotifyPropertyChangedInvocator] marks a property-changed raiser. They carry their values and
-// change no behaviour.
+// A marker attribute that the classes carry: [Kind(n)] holds the compiler's nullable-context flag
+// (the compiler reserves NullableContextAttribute for itself). It carries its value and changes no
+// behaviour.
 using System;
 
 [AttributeUsage(AttributeTargets.All, Inherited = false)]
@@ -13,9 +12,4 @@ internal sealed class KindAttribute : Attribute
     {
         Flag = flag;
     }
-}
-
-[AttributeUsage(AttributeTargets.Method, Inherited = false)]
-internal sealed class NotifyPropertyChangedInvocatorAttribute : Attribute
-{
 }

@@ -273,7 +273,7 @@ namespace BoxUpload
 			{
 				public event PropertyChangedEventHandler PropertyChanged;
 
-				[LookupName]
+				[NotifyPropertyChangedInvocator]
 				protected void OnPropertyChanged(string propertyName)
 				{
 					PropertyChangedEventHandler handler = this.PropertyChanged;

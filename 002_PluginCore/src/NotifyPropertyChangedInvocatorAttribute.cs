@@ -1,21 +1,21 @@
 using System;
 
 [AttributeUsage(AttributeTargets.Method)]
-public sealed class LookupNameAttribute : Attribute
+public sealed class NotifyPropertyChangedInvocatorAttribute : Attribute
 {
     private readonly string description;
 
     /// <summary>
     /// Marks the method without naming the property (ViewModel's RaisePropertyChanged).
     /// </summary>
-    public LookupNameAttribute()
+    public NotifyPropertyChangedInvocatorAttribute()
     {
     }
 
     /// <summary>
     /// The description is stored unchanged and exposed as the lookup name.
     /// </summary>
-    public LookupNameAttribute([Data] string description)
+    public NotifyPropertyChangedInvocatorAttribute([Data] string description)
     {
         this.description = description;
     }
