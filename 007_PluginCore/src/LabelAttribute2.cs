@@ -7,7 +7,7 @@ public sealed class LabelAttribute2 : System.Attribute
     readonly string _name;
 
     // This is a positional argument
-    public LabelAttribute2([ParameterSource] string name)
+    public LabelAttribute2([NotNull] string name)
     {
         _name = name;
 

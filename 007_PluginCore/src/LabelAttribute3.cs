@@ -8,11 +8,11 @@ public sealed class LabelAttribute3 : Attribute
 {
 	private readonly string File;
 
-	public LabelAttribute3([ParameterSource] string file)
+	public LabelAttribute3([NotNull] string file)
 	{
 		this.File = file;
 	}
 
-	[ParameterSource]
+	[NotNull]
 	public string Label => File;
 }

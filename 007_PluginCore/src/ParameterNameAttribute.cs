@@ -8,7 +8,7 @@ public sealed class ParameterNameAttribute : System.Attribute
 	[ReadOnlyMetadata]
 	public string ParameterName => name;
 
-	public ParameterNameAttribute([ParameterSource] string name)
+	public ParameterNameAttribute([NotNull] string name)
 	{
 		this.name = name;
 	}

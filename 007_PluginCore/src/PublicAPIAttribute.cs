@@ -9,7 +9,7 @@ public sealed class PublicAPIAttribute : Attribute
 {
 	private readonly string _tag;
 
-	public PublicAPIAttribute([ParameterSource] string tag)
+	public PublicAPIAttribute([NotNull] string tag)
 	{
 		_tag = tag;
 	}

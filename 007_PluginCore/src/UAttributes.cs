@@ -7,7 +7,7 @@ public sealed class MethodTagAttribute : Attribute
     /// <summary>
     /// The tag is fixed at construction and exposed read-only.
     /// </summary>
-    public MethodTagAttribute([ParameterSource] string Tag)
+    public MethodTagAttribute([NotNull] string Tag)
     {
         _Tag = Tag;
     }
@@ -25,11 +25,11 @@ public sealed class AssemblyLabelAttribute : Attribute
     /// <summary>
     /// Multiple labels may be applied to one assembly; each keeps its own name.
     /// </summary>
-    public AssemblyLabelAttribute([ParameterSource] string Name)
+    public AssemblyLabelAttribute([NotNull] string Name)
     {
         _Name = Name;
     }
-    [ParameterSource]
+    [NotNull]
     public string Name
     {
         get { return _Name; }

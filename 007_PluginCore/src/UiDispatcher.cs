@@ -107,12 +107,12 @@ public sealed class AssemblyTagAttribute : Attribute
 {
 	private readonly string tag;
 
-	public AssemblyTagAttribute([ParameterSource] string tag)
+	public AssemblyTagAttribute([NotNull] string tag)
 	{
 		this.tag = tag;
 	}
 
-	[ParameterSource]
+	[NotNull]
 	public string Tag
 	{
 		get

@@ -200,11 +200,11 @@ public sealed class LabelAttribute : System.Attribute
 {
     private readonly string value;
 
-    public LabelAttribute([ParameterSource] string value)
+    public LabelAttribute([NotNull] string value)
     {
         this.value = value;
     }
 
-    [ParameterSource]
+    [NotNull]
     public string Label => value;
 }

@@ -3,14 +3,6 @@ using System;
 // Marker attributes that the attribute classes put on their constructor parameters and properties.
 
 /// <summary>
-/// Marks a parameter or property as the source of an attribute's text. A marker only: nothing reads it.
-/// </summary>
-[AttributeUsage(AttributeTargets.Parameter | AttributeTargets.Property | AttributeTargets.Field)]
-internal sealed class ParameterSourceAttribute : Attribute
-{
-}
-
-/// <summary>
 /// Marks a property as read-only metadata of its attribute. A marker only: nothing reads it.
 /// </summary>
 [AttributeUsage(AttributeTargets.Property | AttributeTargets.Field)]
@@ -27,9 +19,10 @@ internal sealed class EmbeddedAttribute : Attribute
 }
 
 /// <summary>
-/// Marks a parameter that must not be null. A marker only: nothing reads it.
+/// Marks a value that is never null: a parameter, or an attribute's text and the property that
+/// returns it. A marker only: nothing reads it.
 /// </summary>
-[AttributeUsage(AttributeTargets.Parameter)]
+[AttributeUsage(AttributeTargets.Class | AttributeTargets.Method | AttributeTargets.Property | AttributeTargets.Field | AttributeTargets.Event | AttributeTargets.Interface | AttributeTargets.Parameter | AttributeTargets.Delegate | AttributeTargets.GenericParameter)]
 internal sealed class NotNullAttribute : Attribute
 {
 }
