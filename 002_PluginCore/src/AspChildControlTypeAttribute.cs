@@ -9,19 +9,19 @@ public sealed class AspChildControlTypeAttribute : Attribute
     private readonly string _ownerName;
     private readonly Type _ownerType;
 
-    public AspChildControlTypeAttribute([Data] string ownerName, [Data] Type ownerType)
+    public AspChildControlTypeAttribute([NotNull] string ownerName, [NotNull] Type ownerType)
     {
         _ownerName = ownerName;
         _ownerType = ownerType;
     }
 
-    [Data]
+    [NotNull]
     public string OwnerName
     {
         get { return _ownerName; }
     }
 
-    [Data]
+    [NotNull]
     public Type OwnerType
     {
         get { return _ownerType; }

@@ -8,12 +8,12 @@ public sealed class AspRequiredAttributeAttribute : Attribute
 {
     private readonly string _argumentValue;
 
-    public AspRequiredAttributeAttribute([Data] string argumentValue)
+    public AspRequiredAttributeAttribute([NotNull] string argumentValue)
     {
         _argumentValue = argumentValue;
     }
 
-    [Data]
+    [NotNull]
     public string ArgumentValue
     {
         get { return _argumentValue; }

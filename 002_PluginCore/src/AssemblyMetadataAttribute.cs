@@ -10,19 +10,19 @@ public sealed class AssemblyMetadataAttribute : System.Attribute
     /// Both strings are stored as given; the attribute may be applied to an assembly more than
     /// once.
     /// </summary>
-    public AssemblyMetadataAttribute([Data] string key, [Data] string value)
+    public AssemblyMetadataAttribute([NotNull] string key, [NotNull] string value)
     {
         keyText = key;
         valueText = value;
     }
 
-    [Data]
+    [NotNull]
     public string Key
     {
         get { return keyText; }
     }
 
-    [Data]
+    [NotNull]
     public string Value
     {
         get { return valueText; }

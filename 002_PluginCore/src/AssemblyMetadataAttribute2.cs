@@ -10,18 +10,18 @@ public sealed class AssemblyMetadataAttribute2 : Attribute
 	/// <summary>
 	/// With this overload Value stays null.
 	/// </summary>
-	public AssemblyMetadataAttribute2([Data] string key)
+	public AssemblyMetadataAttribute2([NotNull] string key)
 	{
 		this.key = key;
 	}
 
-	public AssemblyMetadataAttribute2([Data] string key, string value)
+	public AssemblyMetadataAttribute2([NotNull] string key, string value)
 	{
 		this.key = key;
 		this.value = value;
 	}
 
-	[Data]
+	[NotNull]
 	public string Key
 	{
 		get

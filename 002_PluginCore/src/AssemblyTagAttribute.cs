@@ -6,12 +6,12 @@ public sealed class AssemblyTagAttribute : Attribute
 {
     readonly string tag;
 
-    public AssemblyTagAttribute([DataAttribute] string embedResource)
+    public AssemblyTagAttribute([NotNull] string embedResource)
     {
         this.tag = embedResource;
     }
 
-    [DataAttribute]
+    [NotNull]
     public string Tag
     {
         get

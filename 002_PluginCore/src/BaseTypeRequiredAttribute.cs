@@ -9,10 +9,10 @@ public sealed class BaseTypeRequiredAttribute : Attribute
 {
 	private readonly Type targetType;
 
-	[Data]
+	[NotNull]
 	public Type TargetType => targetType;
 
-	public BaseTypeRequiredAttribute([Data] Type t)
+	public BaseTypeRequiredAttribute([NotNull] Type t)
 	{
 		targetType = t;
 	}

@@ -6,13 +6,13 @@ using System;
 [AttributeUsage(AttributeTargets.Method, AllowMultiple = true)]
 public sealed class ContractAnnotationAttribute : Attribute
 {
-	public ContractAnnotationAttribute([Data] string name, bool enabled)
+	public ContractAnnotationAttribute([NotNull] string name, bool enabled)
 	{
 		this.name = name;
 		this.enabled = enabled;
 	}
 
-	[Data]
+	[NotNull]
 	public string Name
 	{
 		get

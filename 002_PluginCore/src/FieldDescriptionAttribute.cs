@@ -8,7 +8,7 @@ public sealed class FieldDescriptionAttribute : Attribute
 	/// <summary>
 	/// The description is kept as given; null is allowed.
 	/// </summary>
-	public FieldDescriptionAttribute([Data] string description)
+	public FieldDescriptionAttribute([NotNull] string description)
 	{
 		this.description = description;
 	}

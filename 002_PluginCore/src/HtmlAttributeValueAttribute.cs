@@ -8,12 +8,12 @@ public sealed class HtmlAttributeValueAttribute : Attribute
 {
     private readonly string name;
 
-    public HtmlAttributeValueAttribute([Data] string name)
+    public HtmlAttributeValueAttribute([NotNull] string name)
     {
         this.name = name;
     }
 
-    [Data]
+    [NotNull]
     public string Name
     {
         get { return name; }

@@ -8,7 +8,7 @@ public sealed class KeyAttribute : Attribute
 {
     private readonly string key;
 
-    public KeyAttribute([DataAttribute] string key)
+    public KeyAttribute([NotNull] string key)
     {
         this.key = key;
     }

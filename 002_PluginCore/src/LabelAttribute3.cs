@@ -8,12 +8,12 @@ public sealed class LabelAttribute3 : Attribute
 {
 	private readonly string label;
 
-	public LabelAttribute3([Data] string label)
+	public LabelAttribute3([NotNull] string label)
 	{
 		this.label = label;
 	}
 
-	[Data]
+	[NotNull]
 	public string Label
 	{
 		get { return label; }

@@ -8,12 +8,12 @@ public sealed class LabelAttribute6 : Attribute
 {
     private readonly string label;
 
-    public LabelAttribute6([Data] string label)
+    public LabelAttribute6([NotNull] string label)
     {
         this.label = label;
     }
 
-    [Data]
+    [NotNull]
     public string Label
     {
         get { return label; }

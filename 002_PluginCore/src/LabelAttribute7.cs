@@ -5,7 +5,7 @@ public sealed class LabelAttribute7 : Attribute
 {
 	private readonly string label;
 
-	public LabelAttribute7([Data] string F)
+	public LabelAttribute7([NotNull] string F)
 	{ label = F; }
 
 	[CanBeNullAttribute]

@@ -7,12 +7,12 @@ public sealed class LabelAttribute8 : System.Attribute
 {
 	private readonly string text;
 
-	public LabelAttribute8([DataAttribute] string value)
+	public LabelAttribute8([NotNull] string value)
 	{
 		text = value;
 	}
 
-	[DataAttribute]
+	[NotNull]
 	public string Value
 	{
 		get

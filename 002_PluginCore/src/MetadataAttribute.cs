@@ -8,12 +8,12 @@ public sealed class MetadataAttribute : Attribute
 {
     private readonly string value;
 
-    public MetadataAttribute([Data] string value)
+    public MetadataAttribute([NotNull] string value)
     {
         this.value = value;
     }
 
-    [Data]
+    [NotNull]
     public string Value
     {
         get { return value; }

@@ -8,7 +8,7 @@ public sealed class NameAttribute : Attribute
     /// </summary>
     private readonly string _value;
 
-    public NameAttribute([Data] string value)
+    public NameAttribute([NotNull] string value)
     {
         _value = value;
     }

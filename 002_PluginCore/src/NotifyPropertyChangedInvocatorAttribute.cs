@@ -15,7 +15,7 @@ public sealed class NotifyPropertyChangedInvocatorAttribute : Attribute
     /// <summary>
     /// The description is stored unchanged and exposed as the lookup name.
     /// </summary>
-    public NotifyPropertyChangedInvocatorAttribute([Data] string description)
+    public NotifyPropertyChangedInvocatorAttribute([NotNull] string description)
     {
         this.description = description;
     }

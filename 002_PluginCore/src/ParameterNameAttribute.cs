@@ -4,7 +4,7 @@ using System;
 public sealed class ParameterNameAttribute : Attribute
 {
     private readonly string name;
-    public ParameterNameAttribute([Data] string value)
+    public ParameterNameAttribute([NotNull] string value)
     {
         name = value;
     }

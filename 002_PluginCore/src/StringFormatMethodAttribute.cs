@@ -9,12 +9,12 @@ public sealed class StringFormatMethodAttribute : Attribute
 {
     private readonly string label;
 
-    public StringFormatMethodAttribute([Data] string label)
+    public StringFormatMethodAttribute([NotNull] string label)
     {
         this.label = label;
     }
 
-    [Data]
+    [NotNull]
     public string Label
     {
         get

@@ -8,12 +8,12 @@ public sealed class TagAttribute : Attribute
     /// <summary>
     /// AllowMultiple lets a member carry several tags, each with one string.
     /// </summary>
-    public TagAttribute([Data] string tag)
+    public TagAttribute([NotNull] string tag)
     {
         this.tag = tag;
     }
 
-    [Data]
+    [NotNull]
     public string Tag
     {
         get

@@ -8,12 +8,12 @@ public sealed class ValueProviderAttribute : Attribute
 {
     private readonly string name;
 
-    public ValueProviderAttribute([Data] string name)
+    public ValueProviderAttribute([NotNull] string name)
     {
         this.name = name;
     }
 
-    [Data]
+    [NotNull]
     public string Name
     {
         get { return name; }

@@ -4,7 +4,7 @@ using System;
 public sealed class LabelAttribute : Attribute
 {
     private readonly string label;
-    public LabelAttribute([Data] string a)
+    public LabelAttribute([NotNull] string a)
     {
         this.label = a;
     }

@@ -4,7 +4,7 @@ using System;
 // It holds no data; nothing reads it.
 
 /// <summary>
-/// Marks a property whose value may be null (an attribute's optional text); DataAttribute marks
+/// Marks a property whose value may be null (an attribute's optional text); NotNullAttribute marks
 /// the never-null ones.
 /// </summary>
 [AttributeUsage(AttributeTargets.Property | AttributeTargets.Field | AttributeTargets.Method | AttributeTargets.Parameter)]
