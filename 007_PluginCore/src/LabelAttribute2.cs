@@ -13,7 +13,7 @@ public sealed class LabelAttribute2 : System.Attribute
 
     }
 
-    [ReadOnlyMetadata]
+    [CanBeNull]
     public string Label
     {
         get { return _name; }

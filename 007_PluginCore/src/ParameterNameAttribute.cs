@@ -5,7 +5,7 @@ public sealed class ParameterNameAttribute : System.Attribute
 {
 	private readonly string name;
 
-	[ReadOnlyMetadata]
+	[CanBeNull]
 	public string ParameterName => name;
 
 	public ParameterNameAttribute([NotNull] string name)

@@ -14,6 +14,6 @@ public sealed class PublicAPIAttribute : Attribute
 		_tag = tag;
 	}
 
-	[ReadOnlyMetadata]
+	[CanBeNull]
 	public string Tag => _tag;
 }

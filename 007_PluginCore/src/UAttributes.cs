@@ -11,7 +11,7 @@ public sealed class MethodTagAttribute : Attribute
     {
         _Tag = Tag;
     }
-    [ReadOnlyMetadata]
+    [CanBeNull]
     public string Tag
     {
         get { return _Tag; }

@@ -1,14 +1,6 @@
 using System;
 
-// Marker attributes that the attribute classes put on their constructor parameters and properties.
-
-/// <summary>
-/// Marks a property as read-only metadata of its attribute. A marker only: nothing reads it.
-/// </summary>
-[AttributeUsage(AttributeTargets.Property | AttributeTargets.Field)]
-internal sealed class ReadOnlyMetadataAttribute : Attribute
-{
-}
+// Marker attributes that the classes carry on their types, constructor parameters and properties.
 
 /// <summary>
 /// Marks a type as embedded in this assembly only. A marker only: nothing reads it.
