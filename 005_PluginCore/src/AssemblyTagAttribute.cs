@@ -12,18 +12,18 @@ public sealed class AssemblyTagAttribute : Attribute
     /// <summary>
     /// The one-argument form leaves the secondary value null.
     /// </summary>
-    public AssemblyTagAttribute([Info] string primary)
+    public AssemblyTagAttribute([NotNull] string primary)
     {
         this.primary = primary;
     }
 
-    public AssemblyTagAttribute([Info] string primary, string secondary)
+    public AssemblyTagAttribute([NotNull] string primary, string secondary)
     {
         this.primary = primary;
         this.secondary = secondary;
     }
 
-    [Info]
+    [NotNull]
     public string Primary
     {
         get { return primary; }

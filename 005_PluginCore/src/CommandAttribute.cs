@@ -7,7 +7,7 @@ public sealed class CommandAttribute : Attribute {
   /// <summary>
   /// Stores the name unchanged; null is not checked.
   /// </summary>
-  public CommandAttribute([InfoAttribute] string commandName) {
+  public CommandAttribute([NotNull] string commandName) {
     this.commandName = commandName;
   }
 

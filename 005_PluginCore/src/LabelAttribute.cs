@@ -8,12 +8,12 @@ public sealed class LabelAttribute : Attribute
 {
     private readonly string label;
 
-    public LabelAttribute([Info] string label)
+    public LabelAttribute([NotNull] string label)
     {
         this.label = label;
     }
 
-    [Info]
+    [NotNull]
     public string Label
     {
         get

@@ -9,13 +9,13 @@ public sealed class MenuItemAttribute : Attribute
     private readonly string label;
     private readonly bool enabled;
 
-    public MenuItemAttribute([Info] string label, bool enabled)
+    public MenuItemAttribute([NotNull] string label, bool enabled)
     {
         this.label = label;
         this.enabled = enabled;
     }
 
-    [Info]
+    [NotNull]
     public string Label
     {
         get

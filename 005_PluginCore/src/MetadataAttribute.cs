@@ -9,20 +9,20 @@ public sealed class MetadataAttribute : System.Attribute
     private readonly string first;
     private readonly string second;
 
-    public MetadataAttribute([Info] string firstValue,
-                 [Info] string secondValue)
+    public MetadataAttribute([NotNull] string firstValue,
+                 [NotNull] string secondValue)
     {
         first = firstValue;
         second = secondValue;
     }
 
-    [Info]
+    [NotNull]
     public string FirstValue
     {
         get { return first; }
     }
 
-    [Info]
+    [NotNull]
     public string SecondValue
     {
         get { return second; }

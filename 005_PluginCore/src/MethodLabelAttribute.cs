@@ -8,7 +8,7 @@ public sealed class MethodLabelAttribute : Attribute
     /// <summary>
     /// Stores the label as given; a null or empty label is kept.
     /// </summary>
-    public MethodLabelAttribute([Info] string label)
+    public MethodLabelAttribute([NotNull] string label)
     {
         this.label = label;
     }

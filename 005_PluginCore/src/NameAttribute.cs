@@ -8,7 +8,7 @@ public sealed class NameAttribute : Attribute
 {
 	private readonly string name;
 
-	[Info]
+	[NotNull]
 	public string? Name
 	{
 		get
@@ -17,7 +17,7 @@ public sealed class NameAttribute : Attribute
 		}
 	}
 
-	public NameAttribute([Info] string? name)
+	public NameAttribute([NotNull] string? name)
 	{
 		this.name = name;
 	}

@@ -6,7 +6,7 @@ using System;
 [AttributeUsage(AttributeTargets.Property | AttributeTargets.Field | AttributeTargets.Parameter)]
 public sealed class NoteAttribute : Attribute
 {
-	public NoteAttribute([Info] string label)
+	public NoteAttribute([NotNull] string label)
 	{
 		this.label = label;
 	}

@@ -8,12 +8,12 @@ public sealed class PluginNameAttribute : Attribute
 {
     private readonly string name;
 
-    public PluginNameAttribute([Info] string name)
+    public PluginNameAttribute([NotNull] string name)
     {
         this.name = name;
     }
 
-    [Info]
+    [NotNull]
     public string Name
     {
         get { return name; }

@@ -447,12 +447,12 @@ public sealed class LabelAttribute3 : Attribute
 {
     private readonly string label;
 
-    public LabelAttribute3([InfoAttribute] string label)
+    public LabelAttribute3([NotNull] string label)
     {
         this.label = label;
     }
 
-    [InfoAttribute]
+    [NotNull]
     public string Label
     {
         get { return label; }
@@ -610,12 +610,12 @@ public sealed class TagAttribute : Attribute
 {
     private readonly string tag;
 
-    public TagAttribute([InfoAttribute] string tag)
+    public TagAttribute([NotNull] string tag)
     {
         this.tag = tag;
     }
 
-    [InfoAttribute]
+    [NotNull]
     public string Tag
     {
         get

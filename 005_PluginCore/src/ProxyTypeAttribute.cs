@@ -15,10 +15,10 @@ using System.Xml.Linq;
 public sealed class ProxyTypeAttribute : Attribute
 {
     readonly Type baseType;
-    public ProxyTypeAttribute([Info] Type baseType)
+    public ProxyTypeAttribute([NotNull] Type baseType)
     {
         this.baseType = baseType;
     }
-    [Info] public Type BaseType
+    [NotNull] public Type BaseType
     {get{ return baseType; }}
 }

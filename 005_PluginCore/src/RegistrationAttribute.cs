@@ -15,13 +15,13 @@ public sealed class RegistrationAttribute : Attribute
 {
 	readonly string name;
 	readonly Type targetType;
-	public RegistrationAttribute([Info] string name, [Info] Type targetType)
+	public RegistrationAttribute([NotNull] string name, [NotNull] Type targetType)
 	{
 		this.name = name;
 		this.targetType = targetType;
 	}
-	[Info] public string Name
+	[NotNull] public string Name
 	{get{ return name; }}
-	[Info] public Type TargetType
+	[NotNull] public Type TargetType
 	{get{ return targetType; }}
 }

@@ -8,7 +8,7 @@ public sealed class ResourceKeyAttribute : Attribute
     /// <summary>
     /// Holds a key naming a resource entry for the member it marks.
     /// </summary>
-    public ResourceKeyAttribute([Info] string key)
+    public ResourceKeyAttribute([NotNull] string key)
     {
         this.key = key;
     }

@@ -8,12 +8,12 @@ public sealed class TextAttribute : Attribute
 	/// <summary>
 	/// AllowMultiple lets one target carry several texts.
 	/// </summary>
-	public TextAttribute([Info] string text)
+	public TextAttribute([NotNull] string text)
 	{
 		this.text = text;
 	}
 
-	[Info]
+	[NotNull]
 	public string Text
 	{
 		get

@@ -8,7 +8,7 @@ using SharpFont.TrueType;
     {
         private readonly string name;
 
-        public LabelAttribute2([Info] string name)
+        public LabelAttribute2([NotNull] string name)
         {
             this.name = name;
         }

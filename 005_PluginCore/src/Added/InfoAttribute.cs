@@ -1,6 +1,0 @@
-using System;
-
-[AttributeUsage(AttributeTargets.Parameter | AttributeTargets.Property | AttributeTargets.Field | AttributeTargets.Method)]
-public sealed class InfoAttribute : Attribute
-{
-}
