@@ -9,11 +9,11 @@ public sealed class MetadataAttribute : Attribute {
   /// </summary>
   private readonly string text;
 
-  public MetadataAttribute([apq] string text) {
+  public MetadataAttribute([NotNull] string text) {
     this.text = text;
   }
 
-  [apq]
+  [NotNull]
   public string Text {
     get { return this.text; }
   }

@@ -1,20 +1,20 @@
 using System;
 
 /// <summary>
-/// Label text for members. The TextValue marker on the constructor argument and property tags it as
-/// text content.
+/// Label text for members. The NotNull marker on the constructor argument and property says the
+/// text is never null.
 /// </summary>
 [AttributeUsage(AttributeTargets.Constructor | AttributeTargets.Method | AttributeTargets.Property | AttributeTargets.Delegate)]
 public sealed class LabelAttribute : Attribute
 {
     private readonly string text;
 
-    public LabelAttribute([TextValue] string text)
+    public LabelAttribute([NotNull] string text)
     {
         this.text = text;
     }
 
-    [TextValue]
+    [NotNull]
     public string Text
     {
         get
