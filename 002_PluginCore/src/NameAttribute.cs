@@ -13,7 +13,7 @@ public sealed class NameAttribute : Attribute
         _value = value;
     }
 
-    [ResourceKey]
+    [CanBeNull]
     public string Name
     {
         get { return _value; }

@@ -9,7 +9,7 @@ public sealed class ParameterNameAttribute : Attribute
         name = value;
     }
 
-    [ResourceKey]
+    [CanBeNull]
     public string Value
     {
         get
