@@ -4,7 +4,7 @@ using System;
 /// One instance is allowed per target and it is not inherited.
 /// </summary>
 [AttributeUsage(AttributeTargets.Class | AttributeTargets.Property | AttributeTargets.Field | AttributeTargets.Event | AttributeTargets.Parameter | AttributeTargets.ReturnValue | AttributeTargets.GenericParameter, Inherited = false, AllowMultiple = false)]
-[Marker]
+[Embedded]
 internal sealed class PayloadAttribute : Attribute
 {
 	/// <summary>

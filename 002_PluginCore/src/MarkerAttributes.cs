@@ -3,11 +3,6 @@ using System;
 // Marker attributes that the code puts on its types and members. They carry no behaviour of
 // their own; VersionAttribute keeps the format version it is given.
 
-[AttributeUsage(AttributeTargets.All, Inherited = false)]
-internal sealed class MarkerAttribute : Attribute
-{
-}
-
 /// <summary>
 /// Marks a struct whose fields are all readonly (Segment).
 /// </summary>
