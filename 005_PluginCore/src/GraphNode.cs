@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-[BinaryTag(0)]
+[Nullable(0)]
 [MetadataTag(2)]
 internal sealed class GraphNode
 {
@@ -20,7 +20,7 @@ internal sealed class GraphNode
     /// <summary>
     /// Payload starts as an empty collection, so it is never null after construction.
     /// </summary>
-    [BinaryTag(1)]
+    [Nullable(1)]
     public ItemCollection Payload = new ItemCollection(0);
 
     public GraphNode()

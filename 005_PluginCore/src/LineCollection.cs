@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-[BinaryTag(0)]
+[Nullable(0)]
 [MetadataTag(1)]
 internal sealed class LineCollection : List<Point2D> {
 	/// <summary>

@@ -2,7 +2,7 @@ using System.Runtime.CompilerServices;
 using Autodesk.Revit.DB;
 
 
-[BinaryTag(0)]
+[Nullable(0)]
 [MetadataTag(1)]
 internal sealed class RoundedGeometryCodec : aix
 {

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 
 [MetadataTag(2)]
-[BinaryTag(0)]
+[Nullable(0)]
 internal sealed class TreeNode2
 {
     public TreeNode2            Parent;

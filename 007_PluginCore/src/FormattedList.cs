@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-[BinaryTag(new byte[] { 0, 1 })]
+[Nullable(new byte[] { 0, 1 })]
 [Tag(1)]
 internal sealed class FormattedList : List<Item>
 {

@@ -1,4 +1,4 @@
-[BinaryTag(0)]
+[Nullable(0)]
 [Kind(2)]
 internal sealed class PluginBinding
 {

@@ -1,16 +1,16 @@
 /// <summary>
 /// A single-node ring: First and Last point back at the node itself until it is linked.
 /// </summary>
-[BinaryTag(0)]
+[Nullable(0)]
 [Tag(1)]
 internal sealed class SceneNode
 {
 	public RoundedPoint Data;
-	[BinaryTag(2)]
+	[Nullable(2)]
 	public SceneNode First;
 	public SceneNode Last;
 	public ScheduleItem Owner;
-	[BinaryTag(2)]
+	[Nullable(2)]
 	public PluginBinding Cache;
 
 	public SceneNode(RoundedPoint data, ScheduleItem owner)

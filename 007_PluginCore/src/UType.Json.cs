@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 
 [Tag(2)]
-[BinaryTag(0)]
+[Nullable(0)]
 internal sealed class ScheduleItem
 {
     public int Priority;
@@ -11,7 +11,7 @@ internal sealed class ScheduleItem
     public SceneNode Owner;
     public ItemSettings Config;
     public ValueRange Range;
-    [BinaryTag(1)]
+    [Nullable(1)]
     public Item Metadata = new Item(0);
     public bool IsActive;
     public List<int> Tags;

@@ -91,7 +91,7 @@ internal sealed class ExportBundle
 /// pointers must be updated together on insert or removal, or traversal in one direction will
 /// disagree with the other.
 /// </summary>
-[BinaryTag(0)]
+[Nullable(0)]
 [Tag(2)]
 internal sealed class SpatialNode
 {

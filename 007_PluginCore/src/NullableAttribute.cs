@@ -3,7 +3,7 @@ using System.Diagnostics.CodeAnalysis;
 
 [AttributeUsage(AttributeTargets.Class | AttributeTargets.Property | AttributeTargets.Field | AttributeTargets.Event | AttributeTargets.Parameter | AttributeTargets.ReturnValue | AttributeTargets.GenericParameter, AllowMultiple = false, Inherited = false)]
 [Embedded]
-internal sealed class BinaryTagAttribute : Attribute
+internal sealed class NullableAttribute : Attribute
 {
     public readonly byte[] Payload;
 
@@ -11,7 +11,7 @@ internal sealed class BinaryTagAttribute : Attribute
     /// A single byte is stored as a one-element payload so both constructors expose the same array
     /// shape.
     /// </summary>
-    public BinaryTagAttribute(byte value)
+    public NullableAttribute(byte value)
     {
         this.Payload = new byte[] { value };
     }
@@ -19,7 +19,7 @@ internal sealed class BinaryTagAttribute : Attribute
     /// <summary>
     /// The array is kept as given, without a copy.
     /// </summary>
-    public BinaryTagAttribute(byte[] value)
+    public NullableAttribute(byte[] value)
     {
         this.Payload = value;
     }
