@@ -1,5 +1,5 @@
 [Nullable(0)]
-[MetadataTag(2)]
+[NullableContext(2)]
 internal sealed class EndpointPair
 {
 	public CacheNode First;

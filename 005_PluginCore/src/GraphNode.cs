@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 
 [Nullable(0)]
-[MetadataTag(2)]
+[NullableContext(2)]
 internal sealed class GraphNode
 {
     /// <summary>

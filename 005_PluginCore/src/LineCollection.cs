@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 
 [Nullable(0)]
-[MetadataTag(1)]
+[NullableContext(1)]
 internal sealed class LineCollection : List<Point2D> {
 	/// <summary>
 	/// Each point is followed by the separator, so a non-empty result ends with one trailing

@@ -3,7 +3,7 @@ using Autodesk.Revit.DB;
 
 
 [Nullable(0)]
-[MetadataTag(1)]
+[NullableContext(1)]
 internal sealed class RoundedGeometryCodec : aix
 {
 	private readonly double scale;

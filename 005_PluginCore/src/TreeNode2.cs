@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-[MetadataTag(2)]
+[NullableContext(2)]
 [Nullable(0)]
 internal sealed class TreeNode2
 {

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 
 [Nullable(new byte[] { 0, 1 })]
-[Tag(1)]
+[NullableContext(1)]
 internal sealed class FormattedList : List<Item>
 {
     // Every item is followed by the same separator, so a non-empty list ends with one and an empty

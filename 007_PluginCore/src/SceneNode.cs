@@ -2,7 +2,7 @@
 /// A single-node ring: First and Last point back at the node itself until it is linked.
 /// </summary>
 [Nullable(0)]
-[Tag(1)]
+[NullableContext(1)]
 internal sealed class SceneNode
 {
 	public RoundedPoint Data;

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-[Tag(2)]
+[NullableContext(2)]
 [Nullable(0)]
 internal sealed class ScheduleItem
 {

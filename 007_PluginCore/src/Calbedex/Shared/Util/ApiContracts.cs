@@ -92,7 +92,7 @@ internal sealed class ExportBundle
 /// disagree with the other.
 /// </summary>
 [Nullable(0)]
-[Tag(2)]
+[NullableContext(2)]
 internal sealed class SpatialNode
 {
     public RoundedPoint BoundsMin = null;

@@ -8,13 +8,13 @@ using System;
     AttributeTargets.Delegate,
     AllowMultiple = false, Inherited = false)]
 [EmbeddedAttribute]
-internal sealed class MetadataTagAttribute : System.Attribute
+internal sealed class NullableContextAttribute : System.Attribute
 {
     /// <summary>
     /// A single byte kept as given; the attribute allows one per target and is not inherited.
     /// </summary>
     public readonly byte Value;
-    public MetadataTagAttribute(byte buffer)
+    public NullableContextAttribute(byte buffer)
     {
         Value = buffer;
     }
