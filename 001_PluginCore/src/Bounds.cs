@@ -119,7 +119,7 @@ internal struct Bounds
         return left <= num && top <= num2;
     }
 
-    [Kind(1)]
+    [NullableContext(1)]
     public NodeValue GetCorners()
     {
         // Corners in order min-min, max-min, max-max, min-max, walking the edges in turn.

@@ -21,7 +21,7 @@ internal enum TypeKind
 /// Kind and BinaryData attributes drive external handling of this type; the arguments are kept as
 /// they are.
 /// </summary>
-[Kind(2)]
+[NullableContext(2)]
 [BinaryData(0)]
 internal sealed class TreeNode
 {

@@ -1,4 +1,4 @@
-[Kind(1)]
+[NullableContext(1)]
 [BinaryData(0)]
 internal sealed class ElementNode
 {

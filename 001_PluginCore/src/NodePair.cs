@@ -1,7 +1,7 @@
 /// <summary>
 /// Holds two node references without copying them; either may be null.
 /// </summary>
-[Kind(2)]
+[NullableContext(2)]
 [BinaryData(0)]
 internal sealed class NodePair
 {

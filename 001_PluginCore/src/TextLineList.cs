@@ -5,7 +5,7 @@ using System.Collections.Generic;
     0, 1
 }
 )]
-[Kind(1)]
+[NullableContext(1)]
 internal sealed class TextLineList : List<NodeValue>
 {
     public override string ToString()

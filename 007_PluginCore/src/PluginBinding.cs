@@ -1,5 +1,5 @@
 [Nullable(0)]
-[Kind(2)]
+[NullableContext(2)]
 internal sealed class PluginBinding
 {
     public PluginBinding(SceneNode documentElement)
