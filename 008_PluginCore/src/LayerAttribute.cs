@@ -13,17 +13,3 @@ internal sealed class LayerAttribute : Attribute
 
     public byte Flag { get; }
 }
-
-/// <summary>
-/// Marks a class with a channel flag (Stencil, SpaceNode); carries the flag and nothing else.
-/// </summary>
-[AttributeUsage(AttributeTargets.All, AllowMultiple = false)]
-internal sealed class ChannelAttribute : Attribute
-{
-    public ChannelAttribute(byte flag)
-    {
-        Flag = flag;
-    }
-
-    public byte Flag { get; }
-}

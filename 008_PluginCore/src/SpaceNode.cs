@@ -2,7 +2,7 @@
 /// Nodes form a linked tree through Parent and the child and sibling links; all of these links must
 /// be updated together. IsDirty and Owner are internal.
 /// </summary>
-[Channel(2)]
+[NullableContext(2)]
 [Layer(0)]
 internal sealed class SpaceNode
 {
