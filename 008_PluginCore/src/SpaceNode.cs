@@ -3,7 +3,7 @@
 /// be updated together. IsDirty and Owner are internal.
 /// </summary>
 [NullableContext(2)]
-[Layer(0)]
+[Nullable(0)]
 internal sealed class SpaceNode
 {
     public Point3D Start;

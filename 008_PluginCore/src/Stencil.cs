@@ -1,7 +1,7 @@
 using System;
 using Clipper2Lib;
 
-[Layer(0), NullableContext(1)]
+[Nullable(0), NullableContext(1)]
 internal sealed class Stencil
 {
     /// <summary>
