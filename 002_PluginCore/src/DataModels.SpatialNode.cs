@@ -2,7 +2,7 @@
 /// The version and payload attributes are read elsewhere; changing the field layout may need the
 /// version raised.
 /// </summary>
-[Version(2)]
+[NullableContext(2)]
 [Payload(0)]
 internal sealed class SpatialNode
 {

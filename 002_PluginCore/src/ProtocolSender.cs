@@ -1,7 +1,7 @@
 using System.Runtime.CompilerServices;
 
 [Payload(0)]
-[Version(1)]
+[NullableContext(1)]
 internal sealed class ProtocolSender : SenderBase
 {
 	[MethodImpl(MethodImplOptions.AggressiveInlining)]

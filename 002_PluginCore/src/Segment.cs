@@ -2,7 +2,7 @@
 /// Immutable link between two spatial nodes under a cell key.
 /// </summary>
 [IsReadOnlyAttribute]
-[VersionAttribute(1)]
+[NullableContext(1)]
 internal struct Segment
 {
     public readonly Cell Key;

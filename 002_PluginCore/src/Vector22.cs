@@ -25,7 +25,7 @@ internal struct Vector22 {
 		X = x;
 		Y = y;
 	}
-	[Version(1)]
+	[NullableContext(1)]
 	public string Describe(int decimals) {
 		string pattern = StringResolver.Decode(344073767);
 		string format = string.Format(pattern, decimals, decimals);
@@ -46,7 +46,7 @@ internal struct Vector22 {
 		}
 		return !Geometry.IsNearZero(a.Y - b.Y);
 	}
-	[Version(2)]
+	[NullableContext(2)]
 	public override bool Equals(object obj) {
 		if (obj != null && obj is Vector22) {
 			Vector22 other = (Vector22)obj;
