@@ -1,5 +1,5 @@
 /// <summary>
-/// The two values a ServiceBindingAttribute pairs: what kind of service use it marks, and which
+/// The two values a MeansImplicitUseAttribute pairs: what kind of service use it marks, and which
 /// handlers it covers (HandlerType.All: the target and its members).
 /// </summary>
 public enum ServiceKey

@@ -1,7 +1,7 @@
 using System;
 
 /// <summary>
-/// Marks members that no code reads, such as ServiceBindingAttribute's two properties. Holds a
+/// Marks members that no code reads, such as MeansImplicitUseAttribute's two properties. Holds a
 /// service key and handler type pair; AllowMultiple is not set, so each target carries at
 /// most one.
 /// </summary>

@@ -1,21 +1,21 @@
 using System;
 
 /// <summary>
-/// Binds a service key to its handler type on classes or parameters.
+/// Holds a kind of use and the targets it covers, on classes, parameters and generic parameters.
 /// </summary>
 [AttributeUsage(AttributeTargets.Class | AttributeTargets.Parameter | AttributeTargets.GenericParameter)]
-public sealed class ServiceBindingAttribute : Attribute
+public sealed class MeansImplicitUseAttribute : Attribute
 {
     private readonly ServiceKey serviceType;
     private readonly HandlerType implementation;
 
-    public ServiceBindingAttribute(ServiceKey serviceType, HandlerType implementation)
+    public MeansImplicitUseAttribute(ServiceKey serviceType, HandlerType implementation)
     {
         this.serviceType = serviceType;
         this.implementation = implementation;
     }
 
-    public ServiceBindingAttribute(HandlerType implementation)
+    public MeansImplicitUseAttribute(HandlerType implementation)
     {
         this.implementation = implementation;
     }
