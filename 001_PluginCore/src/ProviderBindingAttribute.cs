@@ -7,17 +7,17 @@ using System;
 [AttributeUsage(AttributeTargets.All)]
 public sealed class ProviderBindingAttribute : Attribute
 {
-    private readonly ServiceKey serviceKey;
+    private readonly ImplicitUseKindFlags serviceKey;
 
     private readonly LifetimeScope lifetimeScope;
 
-    public ProviderBindingAttribute(ServiceKey key, LifetimeScope scope)
+    public ProviderBindingAttribute(ImplicitUseKindFlags key, LifetimeScope scope)
     {
         this.serviceKey = key;
         this.lifetimeScope = scope;
     }
 
-    public ServiceKey GetServiceKey()
+    public ImplicitUseKindFlags GetServiceKey()
     {
         return this.serviceKey;
     }

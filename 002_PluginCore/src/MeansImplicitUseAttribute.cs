@@ -6,23 +6,23 @@ using System;
 [AttributeUsage(AttributeTargets.Class | AttributeTargets.Parameter | AttributeTargets.GenericParameter)]
 public sealed class MeansImplicitUseAttribute : Attribute
 {
-    private readonly ServiceKey serviceType;
-    private readonly HandlerType implementation;
+    private readonly ImplicitUseKindFlags serviceType;
+    private readonly ImplicitUseTargetFlags implementation;
 
-    public MeansImplicitUseAttribute(ServiceKey serviceType, HandlerType implementation)
+    public MeansImplicitUseAttribute(ImplicitUseKindFlags serviceType, ImplicitUseTargetFlags implementation)
     {
         this.serviceType = serviceType;
         this.implementation = implementation;
     }
 
-    public MeansImplicitUseAttribute(HandlerType implementation)
+    public MeansImplicitUseAttribute(ImplicitUseTargetFlags implementation)
     {
         this.implementation = implementation;
     }
 
     [UsedImplicitlyAttribute]
-    public ServiceKey ServiceType => this.serviceType;
+    public ImplicitUseKindFlags ServiceType => this.serviceType;
 
     [UsedImplicitlyAttribute]
-    public HandlerType Implementation => this.implementation;
+    public ImplicitUseTargetFlags Implementation => this.implementation;
 }

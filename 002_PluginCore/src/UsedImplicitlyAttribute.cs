@@ -8,8 +8,8 @@ using System;
 [AttributeUsage(AttributeTargets.All)]
 public sealed class UsedImplicitlyAttribute : Attribute
 {
-	private readonly ServiceKey serviceKey;
-	private readonly HandlerType handlerType;
+	private readonly ImplicitUseKindFlags serviceKey;
+	private readonly ImplicitUseTargetFlags handlerType;
 
 
 	public UsedImplicitlyAttribute()
@@ -17,17 +17,17 @@ public sealed class UsedImplicitlyAttribute : Attribute
 	}
 
 	public UsedImplicitlyAttribute(
-		ServiceKey serviceKey, HandlerType handlerType)
+		ImplicitUseKindFlags serviceKey, ImplicitUseTargetFlags handlerType)
 	{
 		this.serviceKey = serviceKey;
 		this.handlerType = handlerType;
 	}
 
-	public ServiceKey GetServiceType()
+	public ImplicitUseKindFlags GetServiceType()
 	{
 		return serviceKey;
 	}
-	public HandlerType GetHandlerType()
+	public ImplicitUseTargetFlags GetHandlerType()
 	{
 		return handlerType;
 	}

@@ -1,0 +1,12 @@
+/// <summary>
+/// The two values that MeansImplicitUseAttribute and UsedImplicitlyAttribute pair: what kind of use
+/// they mark, and which targets it covers (ImplicitUseTargetFlags.All: the target and its members).
+/// </summary>
+public enum ImplicitUseKindFlags
+{
+}
+
+public enum ImplicitUseTargetFlags
+{
+    All
+}
