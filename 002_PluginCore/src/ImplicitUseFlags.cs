@@ -1,6 +1,6 @@
 /// <summary>
 /// The two values that MeansImplicitUseAttribute and UsedImplicitlyAttribute pair: what kind of use
-/// they mark, and which targets it covers (ImplicitUseTargetFlags.All: the target and its members).
+/// they mark, and which targets it covers (ImplicitUseTargetFlags.WithMembers: the target and its members).
 /// </summary>
 public enum ImplicitUseKindFlags
 {
@@ -8,5 +8,5 @@ public enum ImplicitUseKindFlags
 
 public enum ImplicitUseTargetFlags
 {
-    All
+    WithMembers
 }

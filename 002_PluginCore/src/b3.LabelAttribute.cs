@@ -1,6 +1,6 @@
 using System;
 
-[AttributeUsage(AttributeTargets.All, Inherited = false), MeansImplicitUse(ImplicitUseTargetFlags.All)]
+[AttributeUsage(AttributeTargets.All, Inherited = false), MeansImplicitUse(ImplicitUseTargetFlags.WithMembers)]
 public sealed class LabelAttribute : Attribute
 {
     private readonly string label;

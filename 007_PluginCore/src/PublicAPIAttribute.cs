@@ -4,7 +4,7 @@ using System;
 /// Not inherited, so subclasses and overrides of a tagged member do not carry its tag.
 /// </summary>
 [AttributeUsage(AttributeTargets.All, Inherited = false)]
-[Scope(ScopeKind.WithMembers)]
+[MeansImplicitUse(ImplicitUseTargetFlags.WithMembers)]
 public sealed class PublicAPIAttribute : Attribute
 {
 	private readonly string _tag;

@@ -18,19 +18,3 @@ internal sealed class EmbeddedAttribute : Attribute
 internal sealed class NotNullAttribute : Attribute
 {
 }
-
-/// <summary>
-/// Marks how far an attribute's usage reaches (PublicAPIAttribute). A marker only: nothing reads it.
-/// </summary>
-[AttributeUsage(AttributeTargets.Class)]
-internal sealed class ScopeAttribute : Attribute
-{
-	public ScopeAttribute(ScopeKind kind)
-	{
-	}
-}
-
-internal enum ScopeKind
-{
-	WithMembers
-}
