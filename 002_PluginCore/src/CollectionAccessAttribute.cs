@@ -1,7 +1,7 @@
 using System;
 
 [AttributeUsage(AttributeTargets.Constructor | AttributeTargets.Method | AttributeTargets.Property)]
-public sealed class HandlerAttribute : Attribute
+public sealed class CollectionAccessAttribute : Attribute
 {
     private readonly Callback handler;
 
@@ -9,7 +9,7 @@ public sealed class HandlerAttribute : Attribute
     /// Keeps the callback given at the declaration site so that it can be read back through
     /// reflection.
     /// </summary>
-    public HandlerAttribute(Callback handler)
+    public CollectionAccessAttribute(Callback handler)
     {
         this.handler = handler;
     }
