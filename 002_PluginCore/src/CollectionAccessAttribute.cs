@@ -3,18 +3,18 @@ using System;
 [AttributeUsage(AttributeTargets.Constructor | AttributeTargets.Method | AttributeTargets.Property)]
 public sealed class CollectionAccessAttribute : Attribute
 {
-    private readonly Callback handler;
+    private readonly CollectionAccessType handler;
 
     /// <summary>
-    /// Keeps the callback given at the declaration site so that it can be read back through
+    /// Keeps the access kind given at the declaration site so that it can be read back through
     /// reflection.
     /// </summary>
-    public CollectionAccessAttribute(Callback handler)
+    public CollectionAccessAttribute(CollectionAccessType handler)
     {
         this.handler = handler;
     }
 
-    public Callback GetHandler()
+    public CollectionAccessType GetHandler()
     {
         return handler;
     }

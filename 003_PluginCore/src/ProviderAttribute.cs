@@ -5,13 +5,13 @@ using System;
     /// <summary>
     /// The value is set once in the constructor and returned unchanged by GetProvider.
     /// </summary>
-    private readonly Callback _context;
+    private readonly CollectionAccessType _context;
 
-    public ProviderAttribute(Callback context) {
+    public ProviderAttribute(CollectionAccessType context) {
       this._context = context;
     }
 
-    public Callback GetProvider() {
+    public CollectionAccessType GetProvider() {
       ProviderAttribute that = this;
       return that._context;
     }

@@ -3,6 +3,6 @@
 /// member is named by the code yet.
 /// </summary>
 [System.Flags]
-public enum Callback
+public enum CollectionAccessType
 {
 }
