@@ -1,5 +1,5 @@
 /// <summary>
-/// The tag a ParameterTagAttribute puts on a method parameter.
+/// The tag a AssertionConditionAttribute puts on a method parameter.
 /// </summary>
 public enum CacheTag
 {

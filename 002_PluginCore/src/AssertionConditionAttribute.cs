@@ -5,11 +5,11 @@ using Autodesk.Revit.DB;
 /// Marks a method parameter with a CacheTag, read back through GetTag.
 /// </summary>
 [System.AttributeUsage(System.AttributeTargets.Parameter)]
-public sealed class ParameterTagAttribute : System.Attribute
+public sealed class AssertionConditionAttribute : System.Attribute
 {
     private readonly CacheTag tag;
 
-    public ParameterTagAttribute(CacheTag tag)
+    public AssertionConditionAttribute(CacheTag tag)
     {
         this.tag = tag;
     }
