@@ -2,19 +2,19 @@ using System;
 using Autodesk.Revit.DB;
 
 /// <summary>
-/// Marks a method parameter with a CacheTag, read back through GetTag.
+/// Marks a method parameter with an AssertionConditionType, read back through GetTag.
 /// </summary>
 [System.AttributeUsage(System.AttributeTargets.Parameter)]
 public sealed class AssertionConditionAttribute : System.Attribute
 {
-    private readonly CacheTag tag;
+    private readonly AssertionConditionType tag;
 
-    public AssertionConditionAttribute(CacheTag tag)
+    public AssertionConditionAttribute(AssertionConditionType tag)
     {
         this.tag = tag;
     }
 
-    public CacheTag GetTag()
+    public AssertionConditionType GetTag()
     {
         return tag;
     }
