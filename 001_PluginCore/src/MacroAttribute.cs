@@ -5,7 +5,7 @@ using System.ComponentModel.DataAnnotations;
 /// Command metadata; it can appear several times on one method or parameter.
 /// </summary>
 [AttributeUsage(AttributeTargets.Method | AttributeTargets.Parameter, AllowMultiple = true)]
-public sealed class CommandInfoAttribute : Attribute
+public sealed class MacroAttribute : Attribute
 {
     private string category;
 
