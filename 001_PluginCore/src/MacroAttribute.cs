@@ -1,8 +1,7 @@
 using System;
-using System.ComponentModel.DataAnnotations;
 
 /// <summary>
-/// Command metadata; it can appear several times on one method or parameter.
+/// It can appear several times on one method or parameter.
 /// </summary>
 [AttributeUsage(AttributeTargets.Method | AttributeTargets.Parameter, AllowMultiple = true)]
 public sealed class MacroAttribute : Attribute
@@ -13,7 +12,7 @@ public sealed class MacroAttribute : Attribute
 
     private string label;
 
-    [Display]
+    [CanBeNull]
     public string Category
     {
         get
@@ -38,7 +37,7 @@ public sealed class MacroAttribute : Attribute
         }
     }
 
-    [Display]
+    [CanBeNull]
     public string Label
     {
         get
