@@ -18,11 +18,11 @@ internal enum TypeKind
 }
 
 /// <summary>
-/// Kind and BinaryData attributes drive external handling of this type; the arguments are kept as
-/// they are.
+/// The NullableContext and Nullable attributes hold the compiler's nullable metadata for this
+/// type; the arguments are kept as they are.
 /// </summary>
 [NullableContext(2)]
-[BinaryData(0)]
+[Nullable(0)]
 internal sealed class TreeNode
 {
     public ModelSource Start;

@@ -1,17 +1,17 @@
 [NullableContext(1)]
-[BinaryData(0)]
+[Nullable(0)]
 internal sealed class ElementNode
 {
     public ModelSource Source;
 
-    [BinaryData(2)]
+    [Nullable(2)]
     public ElementNode Parent;
 
     public ElementNode Next;
 
     public ModelOwner Owner;
 
-    [BinaryData(2)]
+    [Nullable(2)]
     public LinkedModel Link;
 
     /// <summary>

@@ -2,7 +2,7 @@
 /// Holds two node references without copying them; either may be null.
 /// </summary>
 [NullableContext(2)]
-[BinaryData(0)]
+[Nullable(0)]
 internal sealed class NodePair
 {
     public ElementNode First;

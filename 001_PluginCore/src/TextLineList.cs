@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-[BinaryData(new byte[]
+[Nullable(new byte[]
 {
     0, 1
 }
