@@ -234,7 +234,7 @@ namespace CalbedexBIM.Tests
 
         // The drawing upload's view data (DrawingExporter2's WriteElements) writes a node per element
         // through ElementNode: the node carries the element's unique id, as the twin writers of the
-        // same data (ModelExporter.4's element section, 005's BuildElementsXml) write it.
+        // same data (ModelExporter.ViewDataWriter's element section, 005's BuildElementsXml) write it.
         [Fact]
         public void A_view_data_node_carries_the_elements_unique_id()
         {
