@@ -67,8 +67,8 @@ namespace CalbedexBIM.Tests
 
         // The drawing step's page (ReportExporter, as ShapeFactory.CreateDocument runs it with the
         // box export's and the upload's settings): a view's page starts empty and grows to its
-        // drawing, drawn at its printed size (where on the page rests on the FitType.Page join, which
-        // the closing note lists as doubtful, so only the size is checked); a sheet whose drawing runs
+        // drawing, drawn at its printed size (where on the page rests on the FitType.Page join, so
+        // only the size is checked); a sheet whose drawing runs
         // past its title block's sides, or past its top and bottom, gets a page grown that way only,
         // and the drawing is centred on it both ways instead of being placed by the title block's
         // corner.

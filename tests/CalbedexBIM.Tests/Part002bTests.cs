@@ -399,8 +399,8 @@ namespace CalbedexBIM.Tests
         }
 
         // The package check that the upload runs on each package before it is written
-        // (ModelFileValidator): each rule reports its own message, the first commit's message
-        // builders standing in the order of the rules that use them (the first one's rule, on the
+        // (ModelFileValidator): each rule reports its own message, the message builders
+        // standing in the order of the rules that use them (the first one's rule, on the
         // view key, is not checked): an empty package, an empty file, two items of one name and an
         // item without a name.
         [Fact]
