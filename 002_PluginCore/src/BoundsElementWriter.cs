@@ -6,7 +6,7 @@ public class BoundsElementWriter : XmlSerializableBase
     public int ApplicationNumber;
     public double GeometricAccuracy;
     /// <summary>
-    /// Set on the DWFX export of a view and on a sheet, where DrawingExporter2 marks its drawing
+    /// Set on the DWFX export of a view and on a sheet, where ExportUtilities marks its drawing
     /// hidden; nothing reads it back.
     /// </summary>
     public bool CropBoxExists;
@@ -32,7 +32,7 @@ public class BoundsElementWriter : XmlSerializableBase
     /// Extents are written with the invariant culture and ten decimals, so 1.5 always becomes
     /// "1.5000000000" whatever the machine's locale.
     /// </summary>
-    public override XElement ToXml(Vector32 offset)
+    public override XElement ToXml(Vector3D offset)
     {
         XElement root = base.ToXml(offset);
 

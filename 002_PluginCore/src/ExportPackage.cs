@@ -22,9 +22,9 @@ internal sealed class ExportPackage : IDisposable
 	/*public fields*/
 	public string ProjectName;
 	public string ProjectKey;
-	public Vector32 BaseOrigin;
+	public Vector3D BaseOrigin;
 	public double Angle;
-	public Vector32 Location;
+	public Vector3D Location;
 	public List<LevelInfo> Levels;
 	public int Revision, Generation, Sequence;
 	public string Description;
@@ -137,7 +137,7 @@ internal sealed class ExportPackage : IDisposable
 		this.TempArchivePath = AppPaths.CreateTempFile();
 		File.Delete(this.TempArchivePath);
 
-		var archive = new ZipWriter2(this.TempArchivePath, true);
+		var archive = new PackageZipWriter(this.TempArchivePath, true);
 
 		// Linked items are described in the descriptor but their files are left out of this
 		// archive.
@@ -153,7 +153,7 @@ internal sealed class ExportPackage : IDisposable
 		WriteViewDescriptor(cadProgram, programValue, commandID, externalID);
 
 		this.TempArchivePath = Path.ChangeExtension(Path.Combine(OutputDirectory, Path.GetRandomFileName()), StringResolver.Decode(344066699));
-		var archive = new ZipWriter2(this.TempArchivePath, true);
+		var archive = new PackageZipWriter(this.TempArchivePath, true);
 
 		// Find returns null when no item has this path, and the next line then throws
 		// NullReferenceException.
@@ -162,7 +162,7 @@ internal sealed class ExportPackage : IDisposable
 		archive.AddFileEntry(Path.Combine(OutputDirectory, StringResolver.Decode(344066430)), StringResolver.Decode(344066430));
 
 		var secondaryPath = Path.ChangeExtension(Path.Combine(OutputDirectory, Path.GetRandomFileName()), StringResolver.Decode(344140120));
-		var secondaryArchive = new ZipWriter2(secondaryPath, true);
+		var secondaryArchive = new PackageZipWriter(secondaryPath, true);
 
 		// The secondary archive is created in OutputDirectory, so deleting that directory on
 		// dispose also removes it; only its name is kept.
@@ -180,7 +180,7 @@ internal sealed class ExportPackage : IDisposable
 		WriteBackgroundDescriptor(cadProgram, programValue, commandID, externalID);
 
 		this.TempArchivePath = Path.ChangeExtension(Path.Combine(OutputDirectory, Path.GetRandomFileName()), StringResolver.Decode(344066699));
-		var archive = new ZipWriter2(this.TempArchivePath, true);
+		var archive = new PackageZipWriter(this.TempArchivePath, true);
 
 		// As in the view layout, a missing primary item leads to a NullReferenceException here.
 		var primaryFile = this.Items.Find(x => x.Path == StringResolver.Decode(344066586));
@@ -195,7 +195,7 @@ internal sealed class ExportPackage : IDisposable
 		WriteSheetDescriptor(cadProgram, programValue, commandID, externalID);
 
 		this.SecondaryArchivePath = Path.ChangeExtension(Path.Combine(OutputDirectory, Path.GetRandomFileName()), StringResolver.Decode(344066491));
-		var secondaryArchive = new ZipWriter2(this.SecondaryArchivePath, true);
+		var secondaryArchive = new PackageZipWriter(this.SecondaryArchivePath, true);
 
 		// The sheet descriptor also goes in under the shared entry name, so each archive carries
 		// exactly one descriptor under that name.
@@ -223,7 +223,7 @@ internal sealed class ExportPackage : IDisposable
 		modelInformation.SetAttributeValue(StringResolver.Decode(344066727), this.ProjectKey);
 		// The offset is the base origin minus the rotated location, so the value written is
 		// relative to this package's location rather than absolute.
-		var relativeOffset = this.BaseOrigin - AngleMath.ToFeet(this.Angle).jie(this.Location);
+		var relativeOffset = this.BaseOrigin - AngleMath.RotateAboutY(this.Angle).TransformPoint(this.Location);
 		modelInformation.SetAttributeValue(StringResolver.Decode(344066734), relativeOffset.Format(StringResolver.Decode(344066777)));
 		modelInformation.SetAttributeValue(StringResolver.Decode(344067058), this.Angle.ToString(StringResolver.Decode(344066756), CultureInfo.InvariantCulture));
 		modelInformation.SetAttributeValue(StringResolver.Decode(344066805), StringResolver.Decode(344066789));
@@ -280,7 +280,7 @@ internal sealed class ExportPackage : IDisposable
 		contextualPayload.SetAttributeValue(StringResolver.Decode(344066727), this.ProjectKey);
 		// The view layout writes a zero offset and a fixed angle instead of computing them from
 		// the location.
-		contextualPayload.SetAttributeValue(StringResolver.Decode(344066734), Vector32.Zero());
+		contextualPayload.SetAttributeValue(StringResolver.Decode(344066734), Vector3D.Zero());
 		contextualPayload.SetAttributeValue(StringResolver.Decode(344067058), StringResolver.Decode(344084849));
 		contextualPayload.SetAttributeValue(StringResolver.Decode(344066805), StringResolver.Decode(344066789));
 		contextualPayload.SetAttributeValue(StringResolver.Decode(344140152), this.IsPublished);
@@ -345,7 +345,7 @@ internal sealed class ExportPackage : IDisposable
 		XDocument xmlDom = new XDocument(new XDeclaration(StringResolver.Decode(344066667), StringResolver.Decode(344066705), StringResolver.Decode(344066717)));
 		XElement sheetPayload = new XElement(StringResolver.Decode(344066509));
 		sheetPayload.SetAttributeValue(StringResolver.Decode(344066496), this.ProjectKey);
-		var relativeOffset = this.BaseOrigin - AngleMath.ToFeet(this.Angle).jie(this.Location);
+		var relativeOffset = this.BaseOrigin - AngleMath.RotateAboutY(this.Angle).TransformPoint(this.Location);
 		sheetPayload.SetAttributeValue(StringResolver.Decode(344066734), relativeOffset.Format(StringResolver.Decode(344066777)));
 		sheetPayload.SetAttributeValue(StringResolver.Decode(344067058), this.Angle.ToString(StringResolver.Decode(344066756), CultureInfo.InvariantCulture));
 		xmlDom.Add(sheetPayload);

@@ -33,7 +33,7 @@ internal sealed partial class GeometryFactory
                 // Label holds "x,y" in invariant culture; fewer than two parts throws, and extra
                 // parts are ignored.
                 string[] parts = shapeInfo.Label.Split(',');
-                Point2D2 pt = new Point2D2(double.Parse(parts[0], CultureInfo.InvariantCulture),
+                Double2 pt = new Double2(double.Parse(parts[0], CultureInfo.InvariantCulture),
                               double.Parse(parts[1], CultureInfo.InvariantCulture));
                 // The label point goes through the current transform and is then flipped against
                 // the drawing height, so Position is in the same Y-down space as the later origin
@@ -56,17 +56,17 @@ internal sealed partial class GeometryFactory
             {
                 metadata.IsVisible = false;
             }
-            string dgn = (element.Attribute(StringResolver.Decode(344112215)) != null
+            string clipPath = (element.Attribute(StringResolver.Decode(344112215)) != null
                                      ? element.Attribute(StringResolver.Decode(344112215)).Value
-                                     : (string)null),
-            doc = (element.Attribute(StringResolver.Decode(344112220)) != null
+                                     : null),
+            matrixText = (element.Attribute(StringResolver.Decode(344112220)) != null
                                     ? element.Attribute(StringResolver.Decode(344112220)).Value
-                                    : (string)null);
+                                    : null);
             // A nested transform is built only when the group has a matrix or a clip; otherwise
             // children share the parent transform object, including its Bounds and Paths.
-            if (dgn != null || doc != null)
+            if (clipPath != null || matrixText != null)
             {
-                transform = new AffineTransform(doc, dgn, transform);
+                transform = new AffineTransform(matrixText, clipPath, transform);
             }
 
             foreach (XElement child in element.Elements())
@@ -185,7 +185,7 @@ internal sealed partial class GeometryFactory
             if (!styleAttribute.Value.StartsWith(StringResolver.Decode(344109778)))
             {
                 list.Add(new ImageEntry(weight, color, width,
-                                 catalogEntry != null ? catalogEntry.Data : (byte[])null, styleAttribute.Value, transform));
+                                 catalogEntry != null ? catalogEntry.Data : null, styleAttribute.Value, transform));
                 // list[0] is the primitive just added, since a leaf node never adds more than one.
                 ApplyOverrides(list[0], sourceName, metadata, sections);
             }
@@ -211,7 +211,7 @@ internal sealed partial class GeometryFactory
                 // A file name missing from images still passes the bare name on as the path, with
                 // null bytes.
                 images.TryGetValue(fileName, out var image);
-                imageBytes = ((image == null) ? (byte[])null : image.Bytes);
+                imageBytes = ((image == null) ? null : image.Bytes);
                 imagePath = ((image == null) ? fileName : images[fileName].Path);
             }
 
@@ -223,7 +223,7 @@ internal sealed partial class GeometryFactory
             // invariant culture.
             scale *= float.Parse(element.Attribute(StringResolver.Decode(344112375)).Value, CultureInfo.InvariantCulture);
 
-            Point2D2 origin = new Point2D2((double)float.Parse(element.Attribute(StringResolver.Decode(344112365)).Value,
+            Double2 origin = new Double2((double)float.Parse(element.Attribute(StringResolver.Decode(344112365)).Value,
                                                   CultureInfo.InvariantCulture),
                               (double)float.Parse(element.Attribute(StringResolver.Decode(344111903)).Value,
                                                   CultureInfo.InvariantCulture));
@@ -401,9 +401,9 @@ internal sealed partial class GeometryFactory
     {
         public double[] Matrix;
 
-        public BoundingBox4 Bounds;
+        public Bounds2D Bounds;
 
-        public List<List<Point2D2>> Paths;
+        public List<List<Double2>> Paths;
 
         public AffineTransform()
         {
@@ -527,44 +527,38 @@ internal sealed partial class GeometryFactory
             return result;
         }
 
-        public Point2D2 Transform(Point2D2 point)
+        public Double2 Transform(Double2 point)
         {
-            var result = (new Point2D2(point.X * Matrix[0] + (point.Y * Matrix[2]) + Matrix[4], point.X * Matrix[1] + point.Y * Matrix[3] + Matrix[5]));
-            return result;
+            return new Double2(point.X * Matrix[0] + (point.Y * Matrix[2]) + Matrix[4], point.X * Matrix[1] + point.Y * Matrix[3] + Matrix[5]);
         }
 
         public double GetRotation()
         {
             // Averages the angles taken from the two matrix columns, then negates the result, in
             // radians.
-            var result = -(Math.Atan2(Matrix[1], Matrix[3]) + Math.Atan2(-Matrix[2], Matrix[0])) * 0.5;
-            return result;
+            return -(Math.Atan2(Matrix[1], Matrix[3]) + Math.Atan2(-Matrix[2], Matrix[0])) * 0.5;
         }
 
         public double GetMeanScale()
         {
-            var result = (Math.Sqrt(Matrix[0] * Matrix[0] + Matrix[2] * Matrix[2])
+            return (Math.Sqrt(Matrix[0] * Matrix[0] + Matrix[2] * Matrix[2])
                     + Math.Sqrt(Matrix[1] * Matrix[1] + Matrix[3] * Matrix[3])) * 0.5;
-            return result;
         }
 
         public double GetMinScale()
         {
-            var result = Math.Min(Math.Sqrt(Matrix[0] * Matrix[0] + Matrix[2] * Matrix[2]),
+            return Math.Min(Math.Sqrt(Matrix[0] * Matrix[0] + Matrix[2] * Matrix[2]),
                                     Math.Sqrt(Matrix[1] * Matrix[1] + Matrix[3] * Matrix[3]));
-            return result;
         }
 
         public double GetScaleX()
         {
-            var result = (Math.Sqrt(Matrix[0] * Matrix[0] + Matrix[2] * Matrix[2]));
-            return result;
+            return Math.Sqrt(Matrix[0] * Matrix[0] + Matrix[2] * Matrix[2]);
         }
 
         public double GetScaleY()
         {
-            var result = (Math.Sqrt(Matrix[1] * Matrix[1] + Matrix[3] * Matrix[3]));
-            return result;
+            return Math.Sqrt(Matrix[1] * Matrix[1] + Matrix[3] * Matrix[3]);
         }
     }
 }

@@ -41,13 +41,13 @@ public sealed partial class GlyphFont : IIndexedTable, IDisposable
         // to release.
         typeface.GetFontStream()?.Dispose();
     }
-    protected double ApplyLeftSideBearing(double x, uint gid, BoundingBox4 p)
+    protected double ApplyLeftSideBearing(double x, uint gid, Bounds2D p)
     {
         // Shifts the outline so its leftmost point sits at zero, then adds the glyph's left side
         // bearing from the font metrics.
         return x - p.Min.X + typeface.LeftSideBearings[(ushort)gid];
     }
-    protected double ApplyBaselineOffset(double y, uint gid, BoundingBox4 p)
+    protected double ApplyBaselineOffset(double y, uint gid, Bounds2D p)
     {
         // Flips the y axis from screen (down) to drawing (up) within the outline box, then drops
         // by the distance from baseline to black-box bottom.
@@ -92,20 +92,20 @@ public sealed partial class GlyphFont : IIndexedTable, IDisposable
     {
         return typeface.DistancesFromHorizontalBaselineToBlackBoxBottom[(ushort)gid];
     }
-    public BoundingBox4 GetNode(uint gid)
+    public Bounds2D GetNode(uint gid)
     {
         return GetGlyphMetrics((ushort)gid);
     }
-    protected BoundingBox4 GetGlyphMetrics(ushort i)
+    protected Bounds2D GetGlyphMetrics(ushort i)
     {
-        BoundingBox4 offsets = new BoundingBox4();
+        Bounds2D offsets = new Bounds2D();
         // Negated so that a glyph reaching below the baseline gets a negative bottom.
         double height = -typeface.DistancesFromHorizontalBaselineToBlackBoxBottom[i];
         // Despite its name this is the top edge: bottom plus advance height less the top and
         // bottom bearings.
         double width = height + typeface.AdvanceHeights[i] - typeface.BottomSideBearings[i] - typeface.TopSideBearings[i];
-        Point2D2 bottom = new Point2D2(typeface.LeftSideBearings[i], height);
-        Point2D2 top = new Point2D2(typeface.AdvanceWidths[i] - typeface.RightSideBearings[i], width);
+        Double2 bottom = new Double2(typeface.LeftSideBearings[i], height);
+        Double2 top = new Double2(typeface.AdvanceWidths[i] - typeface.RightSideBearings[i], width);
         offsets.ExpandToInclude(bottom);
         offsets.ExpandToInclude(top);
         return offsets;
@@ -131,10 +131,10 @@ public sealed partial class GlyphFont : IIndexedTable, IDisposable
     }
     public void SetValues(uint index, int[] value)
     {
-        GlyphTypeface en0 = typeface;
-        if (en0 != null)
+        GlyphTypeface face = typeface;
+        if (face != null)
         {
-            IDictionary<System.Globalization.CultureInfo, string> dic = en0.FamilyNames;
+            IDictionary<System.Globalization.CultureInfo, string> dic = face.FamilyNames;
             ICollection<string> val = dic?.Values;
             // Only patches index 49 of a bold FreeSans face; the array must have at least nine
             // entries.
@@ -142,25 +142,25 @@ public sealed partial class GlyphFont : IIndexedTable, IDisposable
                 value[8] = 10;
         }
     }
-    public List<List<Point2D2>> GetRows(uint gid)
+    public List<List<Double2>> GetRows(uint gid)
     {
-        List<List<Point2D2>> result;
+        List<List<Double2>> result;
         // Outlines are drawn at em size 10 and every point is divided by 10, so coordinates come
         // out in em units; for example a point at 7.5 becomes 0.75.
         double smallSize = 10;
         double scale = 0;
-        BoundingBox4 offsets = new BoundingBox4();
+        Bounds2D offsets = new Bounds2D();
         PathGeometry pg = typeface.GetGlyphOutline((ushort)gid, smallSize, scale) as PathGeometry;
 
-        List<List<Point2D2>> vect2 = new List<List<Point2D2>>();
+        List<List<Double2>> outlines = new List<List<Double2>>();
         double tolerance = 0.003;
         double toleranceistance = tolerance;
         // Flattening turns every curve into straight pieces, so each segment is expected to be a
         // polyline.
         foreach (PathFigure figure in pg.GetFlattenedPathGeometry(toleranceistance, ToleranceType.Relative).Figures)
         {
-            List<Point2D2> curvePts = new List<Point2D2>();
-            Point2D2 start = new Point2D2(figure.StartPoint.X / smallSize, figure.StartPoint.Y / smallSize);
+            List<Double2> curvePts = new List<Double2>();
+            Double2 start = new Double2(figure.StartPoint.X / smallSize, figure.StartPoint.Y / smallSize);
             curvePts.Add(start);
             foreach (PathSegment segment in figure.Segments)
             {
@@ -173,23 +173,23 @@ public sealed partial class GlyphFont : IIndexedTable, IDisposable
                 }
                 foreach (Point point in lines.Points)
                 {
-                    Point2D2 ptfont = new Point2D2(point.X / smallSize, point.Y / smallSize);
+                    Double2 ptfont = new Double2(point.X / smallSize, point.Y / smallSize);
                     curvePts.Add(ptfont);
                     // The box is filled before the points are rebased, so both adjustments use the
                     // raw outline extent. The start point of each figure is left out of it.
                     offsets.ExpandToInclude(ptfont);
                 }
             }
-            vect2.Add(curvePts);
+            outlines.Add(curvePts);
         }
-        result = vect2;
+        result = outlines;
         // Points are rebased in place only after every figure has been read, because the offsets
         // depend on the complete box.
         for (int j = 0; j < result.Count; j++)
         {
             for (int i = 0; i < result[j].Count; i++)
             {
-                result[j][i] = new Point2D2(
+                result[j][i] = new Double2(
                     ApplyLeftSideBearing(result[j][i].X, gid, offsets)
                     , ApplyBaselineOffset(result[j][i].Y, gid, offsets)
                 );

@@ -10,12 +10,12 @@ public interface IIndexedTable
     /// Indexes are unsigned, so negative positions cannot be passed.
     /// </summary>
     double GetValue(uint index);
-    BoundingBox4 GetNode(uint index);
+    Bounds2D GetNode(uint index);
     char GetChar(uint index);
     uint GetIndex(char character);
     double GetDistance(uint first, uint second);
     double GetWeight(uint index);
-    List<List<Point2D2>> GetRows(uint index);
+    List<List<Double2>> GetRows(uint index);
     /// <summary>
     /// Try pattern: returns false and leaves result unusable when nothing resolves.
     /// </summary>

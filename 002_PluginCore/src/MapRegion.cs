@@ -15,7 +15,7 @@ internal sealed partial class MapRegion : SheetElement
     /// anchor attributes of ToXml are skipped.
     /// </summary>
     public byte[] ImageData;
-    public double Scale2;
+    public double LineWidth;
     public PlanKind Kind;
     public bool IsClosed;
     private EdgeKind edgeKind;
@@ -24,7 +24,7 @@ internal sealed partial class MapRegion : SheetElement
     /// Points is shared storage: TriangleIndices and EdgeIndices index into it, so points must only
     /// be appended, never reordered or removed, once indices refer to them.
     /// </summary>
-    public List<Point2D2> Points = new List<Point2D2>();
+    public List<Double2> Points = new List<Double2>();
     public List<int> TriangleIndices = new List<int>();
     /// <summary>
     /// Edge indices come in pairs, each pair being one segment between two entries of Points.
@@ -33,47 +33,47 @@ internal sealed partial class MapRegion : SheetElement
     /// <summary>
     /// Anchors are written to and read from XML only together with an image.
     /// </summary>
-    public List<Point2D2> Anchors = new List<Point2D2>();
+    public List<Double2> Anchors = new List<Double2>();
     public bool IsSolid = true;
 
-    public MapRegion(int order, int layer, double scale, int depth, byte[] imageData = null, bool isClosed = false, uint? groupId = null)
+    public MapRegion(int order, int layer, double lineWidth, int depth, byte[] imageData = null, bool isClosed = false, uint? groupId = null)
     {
         this.Order = order;
         this.Layer = layer;
-        this.Scale2 = scale;
+        this.LineWidth = lineWidth;
         this.Depth = depth;
         this.ImageData = imageData;
         this.IsClosed = isClosed;
         this.GroupId = groupId;
     }
-    public override void SetPoint(Point2D2 a)
+    public override void SetPoint(Double2 offset)
     {
         // translate all points
         for (int i = 0; i < Points.Count; i++)
         {
-            Points[i] += a;
+            Points[i] += offset;
         }
     }
-    public override void SetScale(double a)
+    public override void SetScale(double factor)
     {
         // scale all points
         for (int i = 0; i < Points.Count; i++)
         {
-            Points[i] *= a;
+            Points[i] *= factor;
         }
-        // Scale2 follows the point scaling so the stored scale stays in step with the geometry.
-        Scale2 *= a;
+        // LineWidth follows the point scaling so the stored width stays in step with the geometry.
+        LineWidth *= factor;
     }
 
-    public override void FillBounds(BoundingBox4 a)
+    public override void FillBounds(Bounds2D box)
     {
-        foreach (Point2D2 point in Points)
+        foreach (Double2 point in Points)
         {
-            a.ExpandToInclude(point);
+            box.ExpandToInclude(point);
         }
     }
 
-    public override void CollectGeometry(ref List<Point2D2> points, ref List<int> ids, BoundingBox4 a)
+    public override void CollectGeometry(ref List<Double2> points, ref List<int> ids, Bounds2D box)
     {
         // Only edge endpoints are collected, so a region with triangles but no edges adds nothing;
         // each point is tagged with this region's Order.
@@ -100,13 +100,13 @@ internal sealed partial class MapRegion : SheetElement
     }
 
     /// <summary>
-    /// Field layout: [1] order, [2] layer, [3] scale, [4] depth, [5] point count n, [6] number of
+    /// Field layout: [1] order, [2] layer, [3] line width, [4] depth, [5] point count n, [6] number of
     /// polygon fields, then 2n coordinates, then polygons, each a vertex count followed by that
     /// many point indices.
     /// </summary>
     internal static MapRegion FromFields(string[] data, bool upscale)
     {
-        MapRegion region = new MapRegion(int.Parse(data[1]), int.Parse(data[2]), double.Parse(data[3], NumberFormats.enj), int.Parse(data[4]), null, false);
+        MapRegion region = new MapRegion(int.Parse(data[1]), int.Parse(data[2]), double.Parse(data[3], NumberFormats.InvariantCulture), int.Parse(data[4]), null, false);
         if (upscale)
         {
             // Setting the top byte of Order and Layer marks upscaled input; for example an order
@@ -114,57 +114,57 @@ internal sealed partial class MapRegion : SheetElement
             region.Order = (int)((uint)region.Order | 0xFF000000U);
             region.Layer = (int)((uint)region.Layer | 0xFF000000U);
         }
-        int num = 5;
-        int num2 = 6;
-        int num3 = int.Parse(data[num]);
-        int num4 = int.Parse(data[num2]);
-        for (int i = 0; i < num3; i++)
+        int pointCountIndex = 5;
+        int fieldCountIndex = 6;
+        int pointCount = int.Parse(data[pointCountIndex]);
+        int fieldCount = int.Parse(data[fieldCountIndex]);
+        for (int i = 0; i < pointCount; i++)
         {
-            region.Points.Add(new Point2D2(double.Parse(data[num + 2 + i * 2], NumberFormats.enj), double.Parse(data[num + 3 + i * 2], NumberFormats.enj)));
+            region.Points.Add(new Double2(double.Parse(data[pointCountIndex + 2 + i * 2], NumberFormats.InvariantCulture), double.Parse(data[pointCountIndex + 3 + i * 2], NumberFormats.InvariantCulture)));
         }
-        int num5 = 0;
+        int fieldsRead = 0;
         // Polygon fields start after the count fields and the coordinates; with n = 3 they start
         // at 6 + 1 + 6 = 13.
-        int num6 = num2 + 1 + num3 * 2;
-        List<List<Point2D2>> list = new List<List<Point2D2>>();
-        list.Add(new List<Point2D2>());
-        // num4 counts fields, not polygons: every count and index read advances num5, so a
+        int polygonStart = fieldCountIndex + 1 + pointCount * 2;
+        List<List<Double2>> rings = new List<List<Double2>>();
+        rings.Add(new List<Double2>());
+        // fieldCount counts fields, not polygons: every count and index read advances fieldsRead, so a
         // triangle takes four fields.
-        while (num4 > num5)
+        while (fieldCount > fieldsRead)
         {
-            int num7 = int.Parse(data[num6 + num5++]);
+            int vertexCount = int.Parse(data[polygonStart + fieldsRead++]);
             // The sign of a vertex count is dropped; only its size decides how many indices
             // follow.
-            num7 = Math.Abs(num7);
-            if (num7 == 3)
+            vertexCount = Math.Abs(vertexCount);
+            if (vertexCount == 3)
             {
-                region.TriangleIndices.Add(int.Parse(data[num6 + num5++]));
-                region.TriangleIndices.Add(int.Parse(data[num6 + num5++]));
-                region.TriangleIndices.Add(int.Parse(data[num6 + num5++]));
+                region.TriangleIndices.Add(int.Parse(data[polygonStart + fieldsRead++]));
+                region.TriangleIndices.Add(int.Parse(data[polygonStart + fieldsRead++]));
+                region.TriangleIndices.Add(int.Parse(data[polygonStart + fieldsRead++]));
             }
             else
             {
                 // The single ring is reused for each polygon, so it must be cleared before
                 // filling.
-                list[0].Clear();
-                int[] array = new int[num7];
-                for (int j = 0; j < num7; j++)
+                rings[0].Clear();
+                int[] ringIndices = new int[vertexCount];
+                for (int j = 0; j < vertexCount; j++)
                 {
-                    array[j] = int.Parse(data[num6 + num5++]);
-                    list[0].Add(region.Points[array[j]]);
+                    ringIndices[j] = int.Parse(data[polygonStart + fieldsRead++]);
+                    rings[0].Add(region.Points[ringIndices[j]]);
                 }
-                foreach (int num8 in PointIndexer.ToIndices(list, default(ComparisonKind)))
+                foreach (int corner in PointIndexer.ToIndices(rings, default(ComparisonKind)))
                 {
                     // The triangulator returns positions within the ring, which are mapped back
-                    // through array to indices into Points.
-                    region.TriangleIndices.Add(array[num8]);
+                    // through ringIndices to indices into Points.
+                    region.TriangleIndices.Add(ringIndices[corner]);
                 }
             }
         }
         return region;
     }
 
-    public void AddRing(List<Point2D2> ring, bool addEdges, bool triangulate)
+    public void AddRing(List<Double2> ring, bool addEdges, bool triangulate)
     {
         // Triangle and edge indices are shifted by the points already present, so several rings
         // can share Points.
@@ -195,14 +195,14 @@ internal sealed partial class MapRegion : SheetElement
         }
     }
 
-    public void AddRings(List<List<Point2D2>> rings, bool addEdges, bool triangulate)
+    public void AddRings(List<List<Double2>> rings, bool addEdges, bool triangulate)
     {
         // With neither edges nor triangles wanted, nothing is added, not even the points.
         if (!addEdges && !triangulate)
         {
             return;
         }
-        foreach (List<Point2D2> ring in rings)
+        foreach (List<Double2> ring in rings)
         {
             // Consecutive duplicate points are removed from the caller's rings in place, before
             // any index is taken.
@@ -226,7 +226,7 @@ internal sealed partial class MapRegion : SheetElement
             rings = rings.Where(ring => ring.Count > 2).ToList();
         }
         int offset = Points.Count;
-        foreach (List<Point2D2> ring in rings)
+        foreach (List<Double2> ring in rings)
         {
             if (addEdges)
             {
@@ -288,7 +288,7 @@ internal sealed partial class MapRegion : SheetElement
                 // scanned.
                 if (bitmap.AlphaType != SKAlphaType.Unknown && bitmap.RowBytes >= bitmap.Width * 4)
                 {
-                    BoundingBox4 bounds = new BoundingBox4();
+                    Bounds2D bounds = new Bounds2D();
                     ContributeBounds(bounds);
                     // Area is the bounding box size times 1000, so pixelsPerArea relates pixel
                     // count to region size.
@@ -451,7 +451,7 @@ internal sealed partial class MapRegion : SheetElement
 
     /// <summary>
     /// Used for index lists; point lists use the overload below, which C# picks for
-    /// List&lt;Point2D2&gt;.
+    /// List&lt;Double2&gt;.
     /// </summary>
     private static string JoinList<T>(List<T> values)
     {
@@ -469,11 +469,11 @@ internal sealed partial class MapRegion : SheetElement
         return sb.ToString();
     }
 
-    private static string JoinList(List<Point2D2> points)
+    private static string JoinList(List<Double2> points)
     {
         StringBuilder sb = new StringBuilder();
         bool first = true;
-        foreach (Point2D2 point in points)
+        foreach (Double2 point in points)
         {
             if (!first)
             {
@@ -496,7 +496,7 @@ internal sealed partial class MapRegion : SheetElement
         {
             new XAttribute(StringResolver.Decode(344110512), Order.ToString()),
             new XAttribute(StringResolver.Decode(344110265), Layer.ToString()),
-            new XAttribute(StringResolver.Decode(344110251), Scale2.ToString(CultureInfo.InvariantCulture)),
+            new XAttribute(StringResolver.Decode(344110251), LineWidth.ToString(CultureInfo.InvariantCulture)),
             new XAttribute(StringResolver.Decode(344110299), JoinList(Points)),
             new XAttribute(StringResolver.Decode(344110276), JoinList(TriangleIndices)),
             new XAttribute(StringResolver.Decode(344110324), JoinList(EdgeIndices)),
@@ -532,7 +532,7 @@ internal sealed partial class MapRegion : SheetElement
         string[] points = element.Attribute(StringResolver.Decode(344110299)).Value.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
         string[] triangles = element.Attribute(StringResolver.Decode(344110276)).Value.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
         string[] edges = element.Attribute(StringResolver.Decode(344110324)).Value.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
-        region.Points = points.Select(text => Point2D2.Parse(text)).ToList();
+        region.Points = points.Select(text => Double2.Parse(text)).ToList();
         region.TriangleIndices = triangles.Select(text => int.Parse(text)).ToList();
         region.EdgeIndices = edges.Select(text => int.Parse(text)).ToList();
         if (element.Attribute(StringResolver.Decode(344110304)) != null)
@@ -556,7 +556,7 @@ internal sealed partial class MapRegion : SheetElement
             if (element.Attribute(StringResolver.Decode(344109858)) != null)
             {
                 string[] anchors = element.Attribute(StringResolver.Decode(344109858)).Value.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
-                region.Anchors = anchors.Select(text => Point2D2.Parse(text)).ToList();
+                region.Anchors = anchors.Select(text => Double2.Parse(text)).ToList();
             }
         }
         return region;

@@ -30,8 +30,7 @@ public sealed partial class ModelExporter
             settingname = settingname.Replace("-Backup", string.Empty);
         }
 
-        var outputName = settingname;
-        return outputName;
+        return settingname;
     }
 
     public static string GetDocumentFileName(Document doc)
@@ -63,15 +62,15 @@ public sealed partial class ModelExporter
     /// </summary>
     /// <param name="doc">Revit project file to extract the Base Point locations from.</param>
     /// <returns>XNodes that can be appended to a xml file. </returns>
-    public static List<XElement> CollectBasePointData(Document doc, out Vector32 cameraPosition, out double dir)
+    public static List<XElement> CollectBasePointData(Document doc, out Vector3D cameraPosition, out double dir)
     {
-        cameraPosition = Vector32.Zero();
+        cameraPosition = Vector3D.Zero();
         dir = 0;
         var collector = new FilteredElementCollector(doc);
-        var panos = new List<XElement>();
-        var bps = collector.WhereElementIsNotElementType()
+        var basePointElements = new List<XElement>();
+        var basePoints = collector.WhereElementIsNotElementType()
             .WherePasses(new ElementClassFilter(typeof(BasePoint))).OfType<BasePoint>();
-        foreach (var bp in bps)
+        foreach (var bp in basePoints)
         {
             var isShared = bp.IsShared;
             var hasAngle = false;
@@ -135,21 +134,21 @@ public sealed partial class ModelExporter
 
 
 
-            var bp1 = new XElement("BasePoint");
+            var basePointElement = new XElement("BasePoint");
             var posOnPlane = UnitConversion.FeetToMeters(new XYZ(DistX, DistY, DistZ));
             var pos = new XYZ(0, 0, 0);
-            bp1.SetAttributeValue("PosOnPlane", UnitConversion.FormatXYZ(posOnPlane));
-            bp1.SetAttributeValue("YawAngle", yawAngle.ToString("F", System.Globalization.CultureInfo.InvariantCulture));
+            basePointElement.SetAttributeValue("PosOnPlane", UnitConversion.FormatXYZ(posOnPlane));
+            basePointElement.SetAttributeValue("YawAngle", yawAngle.ToString("F", System.Globalization.CultureInfo.InvariantCulture));
             if (bbox != null)
             {
                 var center = (bbox.Min + bbox.Max) / 2;
                 // The centre is reordered as (Y, Z, X) so that the bounding box position uses the
                 // same axis order as PosOnPlane.
                 pos = UnitConversion.FeetToMeters(new XYZ(center.Y, center.Z, center.X));
-                bp1.SetAttributeValue("Position", UnitConversion.FormatXYZ(pos));
+                basePointElement.SetAttributeValue("Position", UnitConversion.FormatXYZ(pos));
             }
-            bp1.SetAttributeValue("IsShared", isShared.ToString());
-            panos.Add(bp1);
+            basePointElement.SetAttributeValue("IsShared", isShared.ToString());
+            basePointElements.Add(basePointElement);
             // Only a base point that is not shared and has a bounding box sets the camera. If
             // several qualify, the last one wins, because each pass overwrites cameraPosition and
             // dir.
@@ -160,13 +159,13 @@ public sealed partial class ModelExporter
             cameraPosition = ConversionExtensions.ToVector3D(posOnPlane);
             // Subtracts the rotated bounding-box position from the plane position, then rotates
             // the result by a quarter turn.
-            cameraPosition = cameraPosition - AngleMath.ToFeet(dir).Transform(ConversionExtensions.ToVector3D(pos));
-            cameraPosition = AngleMath.ToFeet(Math.PI / 2).Transform(cameraPosition);
+            cameraPosition = cameraPosition - AngleMath.RotateAboutY(dir).Transform(ConversionExtensions.ToVector3D(pos));
+            cameraPosition = AngleMath.RotateAboutY(Math.PI / 2).Transform(cameraPosition);
         }
         // The quarter turn is added once after the loop. It is added even when no base point set
         // the camera, so the lowest value returned is pi/2.
         dir = dir + Math.PI / 2;
-        return panos;
+        return basePointElements;
     }
 
     #region get project cam position
@@ -175,7 +174,7 @@ public sealed partial class ModelExporter
     /// </summary>
     /// <param name="doc">The Revit document to "scan" for sitting coordinates.</param>
     /// <returns>The desired point in meters, with its height set to zero.</returns>
-    public static Vector32 ComputeSiteCenter(Document doc)
+    public static Vector3D ComputeSiteCenter(Document doc)
     {
         var selector = new ElementSelector();
         var therealCenter = new List<XYZ>();
@@ -236,7 +235,7 @@ public sealed partial class ModelExporter
         if (therealCenter.Count < 1)
         {
             ErrorLogger.GetInstance().Log("Could not find camspawn with element types as well. Worst case... Upload will be aborted.", null, false, true);
-            return Vector32.Zero();
+            return Vector3D.Zero();
         }
 
         //average cam

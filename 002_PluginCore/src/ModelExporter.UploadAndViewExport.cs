@@ -294,8 +294,7 @@ public sealed partial class ModelExporter
         else
         {
             XDocument xdocument = XDocument.Parse(text.Substring(num));
-            bool flag2 = xdocument.Root.Attribute(StringResolver.Decode(344065123)) == null;
-            if (flag2)
+            if (xdocument.Root.Attribute(StringResolver.Decode(344065123)) == null)
             {
                 result = null;
             }
@@ -347,8 +346,7 @@ public sealed partial class ModelExporter
         int value;
         if (!ViewIndexes.TryGetValue(view, out value))
         {
-            int num = DefaultStep++;
-            value = num;
+            value = DefaultStep++;
             ViewIndexes.Add(view, value);
         }
         string text = value.ToString();
@@ -396,8 +394,7 @@ public sealed partial class ModelExporter
         {
             BoundingBoxUV boundingBoxUV = UnitConversion.FeetToMeters(view.Outline);
             UV uv = boundingBoxUV.Max - boundingBoxUV.Min;
-            bool flag2 = Math.Max(uv.U, uv.V) > 0.84;
-            if (flag2)
+            if (Math.Max(uv.U, uv.V) > 0.84)
             {
                 options.PaperFormat = (ExportPaperFormat)10;
             }
@@ -448,8 +445,8 @@ public sealed partial class ModelExporter
                 continue;
             }
 
-            Point2D2 start = writer.ToUv(grid.Curve.GetEndPoint(0));
-            Point2D2 end = writer.ToUv(grid.Curve.GetEndPoint(1));
+            Double2 start = writer.ToUv(grid.Curve.GetEndPoint(0));
+            Double2 end = writer.ToUv(grid.Curve.GetEndPoint(1));
             // Invariant culture keeps the decimal separator the same whatever the user's locale
             // is.
             string startText = start.X.ToString(StringResolver.Decode(344089644), CultureInfo.InvariantCulture) + StringResolver.Decode(344073742) + start.Y.ToString(StringResolver.Decode(344089644), CultureInfo.InvariantCulture);
@@ -506,7 +503,7 @@ public sealed partial class ModelExporter
 
     /// <summary>
     /// Adds one entry per tagged element of the view at the centre of its bounding box in
-    /// labelView: the referenced element's UniqueId as the label (DrawingExporter2's
+    /// labelView: the referenced element's UniqueId as the label (ExportUtilities's
     /// AddElementLabels does the same for its drawings). A failure is logged and ends the view.
     /// </summary>
     private static void RegisterViews(BoundsElementWriter writer, Document document, Dictionary<string, View> views, View view, View labelView, byte[] data)
@@ -531,7 +528,7 @@ public sealed partial class ModelExporter
                 {
                     continue;
                 }
-                Point2D2 position = ResolvePointOffset((box.Min + box.Max) * 0.5, writer, labelView);
+                Double2 position = ResolvePointOffset((box.Min + box.Max) * 0.5, writer, labelView);
                 writer.Entries.Add(new XmlSerializableBase.UvEntry { OffsetU = position.X, OffsetV = position.Y, Label = referenced.UniqueId, Note = StringResolver.Decode(344089727) });
             }
         }
@@ -545,9 +542,9 @@ public sealed partial class ModelExporter
     /// Takes the writer's unscaled position, but when the writer is a sheet entry that has a
     /// placement for this view, the point is projected through that placement instead.
     /// </summary>
-    private static Point2D2 ResolvePointOffset(XYZ point, BoundsElementWriter writer, View view)
+    private static Double2 ResolvePointOffset(XYZ point, BoundsElementWriter writer, View view)
     {
-        Point2D2 position = writer.ToUv(point);
+        Double2 position = writer.ToUv(point);
         MeshFaceEntry entry = writer as MeshFaceEntry;
         if (entry != null && entry.Entries != null)
         {

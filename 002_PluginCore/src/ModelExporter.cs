@@ -55,7 +55,7 @@ public sealed partial class ModelExporter
         /// A new run: the wizard gets the enabled flag, the camera origin and the profile, then is
         /// shown modally at the top-left corner of the Revit window.
         /// </summary>
-        internal BoxUpload.UploadSession ShowWindow(Vector32 origin)
+        internal BoxUpload.UploadSession ShowWindow(Vector3D origin)
         {
             Context.GetSession().IsEnabled = IsEnabled;
             Context.SetViewOptions(origin);
@@ -183,7 +183,7 @@ public sealed partial class ModelExporter
     /// Returns null when the file name is empty, the version check fails, no base point exists, or
     /// the settings are cancelled.
     /// </summary>
-    internal static ElementRequest ExecuteExport(Document doc, FormatProfile rpcClient, Func<Vector32, BoxUpload.UploadSession> ShowSettings, Func<BoxUpload.UploadSession> quickUpload)
+    internal static ElementRequest ExecuteExport(Document doc, FormatProfile rpcClient, Func<Vector3D, BoxUpload.UploadSession> ShowSettings, Func<BoxUpload.UploadSession> quickUpload)
     {
         var dbePdfPath = GetDocumentFileName(doc);
         if (dbePdfPath == string.Empty || dbePdfPath == null)
@@ -233,7 +233,7 @@ public sealed partial class ModelExporter
         } while (retry++ < 3);
 
         var siteCenter = ComputeSiteCenter(doc);
-        var CamSpawn = Vector32.Zero();
+        var CamSpawn = Vector3D.Zero();
         var dir = 0.0;
         var aria = CollectBasePointData(doc, out CamSpawn, out dir);
         if (aria.Count == 0)
@@ -250,7 +250,7 @@ public sealed partial class ModelExporter
         var ret = BuildExportPackage(settings, aria, CamSpawn, dir, -siteCenter, projectInfoUniqueId, quickUpload != null, out restrictions, true);
         // While quick upload is available and the last build reports Exported, the user is asked
         // for new settings and the package is rebuilt.
-        while (ret != null && (ret.Kind == ExportStatus2.Exported && quickUpload != null))
+        while (ret != null && (ret.Kind == ExportOutcome.Exported && quickUpload != null))
         {
             settings = quickUpload();
             if (settings == null || !settings.IsValid) return null;
@@ -264,7 +264,7 @@ public sealed partial class ModelExporter
         // still returned.
         try
         {
-            if (ret.Kind == ExportStatus2.Failed || ret.Kind == ExportStatus2.Success)
+            if (ret.Kind == ExportOutcome.Failed || ret.Kind == ExportOutcome.Success)
                 new ExceptionThrowingComparer(settings.ModelPath, Session.PrimaryFormat().GetCode())
                     .RemoveByName(ret.Subtitle + "&LogId=" + ErrorLogger.GetInstance().ReadPrimaryLog());
         }

@@ -14,7 +14,7 @@ internal sealed class PolygonTriangulator
 	/// </summary>
 	bool isReversed;
 
-	public void ReportInvalidInput(List<Point2D2> outline, List<List<Point2D2>> holes, bool isClockwise)
+	public void ReportInvalidInput(List<Double2> outline, List<List<Double2>> holes, bool isClockwise)
 	{
 	}
 
@@ -23,32 +23,32 @@ internal sealed class PolygonTriangulator
 	/// corners is passed to ReportInvalidInput, which does nothing, so the indexing below that
 	/// assumes three corners is still reached.
 	/// </summary>
-	public List<Point2D2[]> Triangulate(List<Point2D2> outline, List<List<Point2D2>> holes)
+	public List<Double2[]> Triangulate(List<Double2> outline, List<List<Double2>> holes)
 	{
 		// Must be reset on every call because the same instance may be reused and AddContour only
 		// ever sets the flag to true.
 		isReversed = false;
-		List<TreeNode3> nodes = BuildNodes(outline, holes);
-		List<List<TreeNode3>> polygons = CollectPolygons(nodes);
-		List<List<TreeNode3>> triangles = new List<List<TreeNode3>>();
-		foreach (List<TreeNode3> polygon in polygons)
+		List<PolygonVertex> nodes = BuildNodes(outline, holes);
+		List<List<PolygonVertex>> polygons = CollectPolygons(nodes);
+		List<List<PolygonVertex>> triangles = new List<List<PolygonVertex>>();
+		foreach (List<PolygonVertex> polygon in polygons)
 		{
 			TriangulateMonotone(polygon);
 			// The diagonals added by TriangulateMonotone split the piece into rings, and
 			// collecting those rings again yields the triangles.
 			triangles.AddRange(CollectPolygons(polygon));
 		}
-		List<Point2D2[]> result = new List<Point2D2[]>();
-		foreach (List<TreeNode3> triangle in triangles)
+		List<Double2[]> result = new List<Double2[]>();
+		foreach (List<PolygonVertex> triangle in triangles)
 		{
 			if (triangle.Count != 3)
 			{
 				ReportInvalidInput(outline, holes, isClockwise: false);
 			}
-			Point2D2[] points;
+			Double2[] points;
 			if (isReversed)
 			{
-				points = new Point2D2[3]
+				points = new Double2[3]
 				{
 					triangle[1].Point,
 					triangle[0].Point,
@@ -57,7 +57,7 @@ internal sealed class PolygonTriangulator
 			}
 			else
 			{
-				points = new Point2D2[3]
+				points = new Double2[3]
 				{
 					triangle[0].Point,
 					triangle[1].Point,
@@ -73,39 +73,39 @@ internal sealed class PolygonTriangulator
 	/// Copies the arrays into lists. A null holes array throws here, although the list overload
 	/// accepts null holes.
 	/// </summary>
-	public int[] TriangulateIndices(Point2D2[] outline, Point2D2[][] holes)
+	public int[] TriangulateIndices(Double2[] outline, Double2[][] holes)
 	{
-		List<List<Point2D2>> list = new List<List<Point2D2>>();
+		List<List<Double2>> list = new List<List<Double2>>();
 		for (int i = 0; i < holes.Length; i++)
 		{
-			List<Point2D2> list2 = new List<Point2D2>();
+			List<Double2> list2 = new List<Double2>();
 			for (int j = 0; j < holes[i].Length; j++)
 			{
 				list2.Add(holes[i][j]);
 			}
 			list.Add(list2);
 		}
-		return TriangulateIndices(new List<Point2D2>(outline), list);
+		return TriangulateIndices(new List<Double2>(outline), list);
 	}
 
 	/// <summary>
 	/// Indices count outline points first, from 0, then each hole in order. A diagonal copy keeps
 	/// its source index, so split vertices still map back to the input.
 	/// </summary>
-	public int[] TriangulateIndices(List<Point2D2> outline, List<List<Point2D2>> holes)
+	public int[] TriangulateIndices(List<Double2> outline, List<List<Double2>> holes)
 	{
 		isReversed = false;
-		List<TreeNode3> nodes = BuildNodes(outline, holes);
-		List<List<TreeNode3>> polygons = CollectPolygons(nodes);
-		List<List<TreeNode3>> triangles = new List<List<TreeNode3>>();
-		foreach (List<TreeNode3> polygon in polygons)
+		List<PolygonVertex> nodes = BuildNodes(outline, holes);
+		List<List<PolygonVertex>> polygons = CollectPolygons(nodes);
+		List<List<PolygonVertex>> triangles = new List<List<PolygonVertex>>();
+		foreach (List<PolygonVertex> polygon in polygons)
 		{
 			TriangulateMonotone(polygon);
 			triangles.AddRange(CollectPolygons(polygon));
 		}
 		int[] indices = new int[triangles.Count * 3];
 		int position = 0;
-		foreach (List<TreeNode3> triangle in triangles)
+		foreach (List<PolygonVertex> triangle in triangles)
 		{
 			if (triangle.Count != 3)
 			{
@@ -131,7 +131,7 @@ internal sealed class PolygonTriangulator
 	/// Sweep order: higher Y first, and on equal Y the smaller X first. For example (0,5) comes
 	/// before (3,2), and (1,2) before (3,2).
 	/// </summary>
-	static int CompareNodes(TreeNode3 a, TreeNode3 b)
+	static int CompareNodes(PolygonVertex a, PolygonVertex b)
 	{
 		if (a.GetY() != b.GetY())
 		{
@@ -144,20 +144,20 @@ internal sealed class PolygonTriangulator
 	/// Standard monotone triangulation. Flags are reused here as chain labels: Start marks one side
 	/// chain and Split the other, while Regular means not yet assigned.
 	/// </summary>
-	void TriangulateMonotone(List<TreeNode3> polygon)
+	void TriangulateMonotone(List<PolygonVertex> polygon)
 	{
 		polygon.Sort(PolygonTriangulator.CompareNodes);
-		foreach (TreeNode3 node in polygon)
+		foreach (PolygonVertex node in polygon)
 		{
-			node.Flags = NodeFlags2.Regular;
+			node.Flags = VertexKind.Regular;
 		}
 		// The top vertex's two neighbours seed the two chains, so the others inherit a side
 		// through AssignChain.
-		polygon[0].Left.Flags = NodeFlags2.Split;
-		polygon[0].Parent.Flags = NodeFlags2.Start;
+		polygon[0].Left.Flags = VertexKind.Split;
+		polygon[0].Parent.Flags = VertexKind.Start;
 		AssignChain(polygon[1]);
-		List<TreeNode3[]> diagonals = new List<TreeNode3[]>();
-		Stack<TreeNode3> stack = new Stack<TreeNode3>();
+		List<PolygonVertex[]> diagonals = new List<PolygonVertex[]>();
+		Stack<PolygonVertex> stack = new Stack<PolygonVertex>();
 		stack.Push(polygon[0]);
 		stack.Push(polygon[1]);
 		for (int i = 2; i < polygon.Count - 1; i++)
@@ -170,7 +170,7 @@ internal sealed class PolygonTriangulator
 			{
 				while (stack.Count > 1)
 				{
-					diagonals.Add(new TreeNode3[2]
+					diagonals.Add(new PolygonVertex[2]
 					{
 						polygon[i],
 						stack.Pop()
@@ -181,7 +181,7 @@ internal sealed class PolygonTriangulator
 				stack.Push(polygon[i]);
 				continue;
 			}
-			TreeNode3 last = stack.Pop();
+			PolygonVertex last = stack.Pop();
 			bool popped = true;
 			while (popped && stack.Count > 0)
 			{
@@ -192,10 +192,10 @@ internal sealed class PolygonTriangulator
 				double angle = GetAngleBetween(polygon[i].Point, last.Point, stack.Peek().Point);
 				if (angle != 0.0)
 				{
-					if ((angle <= Math.PI && polygon[i].Flags == NodeFlags2.Start) || (angle > Math.PI && polygon[i].Flags == NodeFlags2.Split))
+					if ((angle <= Math.PI && polygon[i].Flags == VertexKind.Start) || (angle > Math.PI && polygon[i].Flags == VertexKind.Split))
 					{
 						last = stack.Pop();
-						diagonals.Add(new TreeNode3[2]
+						diagonals.Add(new PolygonVertex[2]
 						{
 							polygon[i],
 							last
@@ -212,13 +212,13 @@ internal sealed class PolygonTriangulator
 		stack.Pop();
 		while (stack.Count > 1)
 		{
-			diagonals.Add(new TreeNode3[2]
+			diagonals.Add(new PolygonVertex[2]
 			{
 				polygon[polygon.Count - 1],
 				stack.Pop()
 			});
 		}
-		foreach (TreeNode3[] diagonal in diagonals)
+		foreach (PolygonVertex[] diagonal in diagonals)
 		{
 			AddDiagonal(diagonal[0], diagonal[1], polygon);
 		}
@@ -229,10 +229,10 @@ internal sealed class PolygonTriangulator
 	/// of an active edge, stored on the edge's upper node. Any exception thrown during the sweep is
 	/// swallowed, and the nodes are returned as they were at that point.
 	/// </summary>
-	List<TreeNode3> BuildNodes(List<Point2D2> outline, List<List<Point2D2>> holes)
+	List<PolygonVertex> BuildNodes(List<Double2> outline, List<List<Double2>> holes)
 	{
 		int nextIndex = 0;
-		List<TreeNode3> nodes = new List<TreeNode3>();
+		List<PolygonVertex> nodes = new List<PolygonVertex>();
 		AddContour(nodes, outline, ref nextIndex, isOuter: true);
 		if (holes != null)
 		{
@@ -243,33 +243,33 @@ internal sealed class PolygonTriangulator
 		}
 		ClassifyVertices(nodes);
 		nodes.Sort(PolygonTriangulator.CompareNodes);
-		List<TreeNode3> edges = new List<TreeNode3>();
-		List<TreeNode3[]> diagonals = new List<TreeNode3[]>();
+		List<PolygonVertex> edges = new List<PolygonVertex>();
+		List<PolygonVertex[]> diagonals = new List<PolygonVertex[]>();
 		try
 		{
 			for (int i = 0; i < nodes.Count; i++)
 			{
-				TreeNode3 node = nodes[i];
+				PolygonVertex node = nodes[i];
 				switch (node.Flags)
 				{
-				case NodeFlags2.End:
+				case VertexKind.End:
 					HandleEndVertex(node, edges, diagonals);
 					break;
-				case NodeFlags2.Merge:
+				case VertexKind.Merge:
 					HandleMergeVertex(node, edges, diagonals);
 					break;
-				case NodeFlags2.Regular:
+				case VertexKind.Regular:
 					HandleRegularVertex(node, edges, diagonals);
 					break;
-				case NodeFlags2.Split:
+				case VertexKind.Split:
 					HandleSplitVertex(node, edges, diagonals);
 					break;
-				case NodeFlags2.Start:
+				case VertexKind.Start:
 					HandleStartVertex(node, edges, diagonals);
 					break;
 				}
 			}
-			foreach (TreeNode3[] diagonal in diagonals)
+			foreach (PolygonVertex[] diagonal in diagonals)
 			{
 				// Diagonals are applied only after the sweep so the edge list stays consistent
 				// while it runs.
@@ -284,18 +284,18 @@ internal sealed class PolygonTriangulator
 		return nodes;
 	}
 
-	void HandleStartVertex(TreeNode3 node, List<TreeNode3> edges, List<TreeNode3[]> diagonals)
+	void HandleStartVertex(PolygonVertex node, List<PolygonVertex> edges, List<PolygonVertex[]> diagonals)
 	{
 		edges.Add(node);
 		node.Next = node;
 	}
 
-	void HandleEndVertex(TreeNode3 node, List<TreeNode3> edges, List<TreeNode3[]> diagonals)
+	void HandleEndVertex(PolygonVertex node, List<PolygonVertex> edges, List<PolygonVertex[]> diagonals)
 	{
-		TreeNode3 helper = node.Parent.Next;
-		if (helper.Flags == NodeFlags2.Merge)
+		PolygonVertex helper = node.Parent.Next;
+		if (helper.Flags == VertexKind.Merge)
 		{
-			diagonals.Add(new TreeNode3[2]
+			diagonals.Add(new PolygonVertex[2]
 			{
 				node,
 				helper
@@ -304,12 +304,12 @@ internal sealed class PolygonTriangulator
 		edges.Remove(node.Parent);
 	}
 
-	void HandleSplitVertex(TreeNode3 node, List<TreeNode3> edges, List<TreeNode3[]> diagonals)
+	void HandleSplitVertex(PolygonVertex node, List<PolygonVertex> edges, List<PolygonVertex[]> diagonals)
 	{
-		TreeNode3 leftEdge = FindLeftEdge(edges, node.Point);
+		PolygonVertex leftEdge = FindLeftEdge(edges, node.Point);
 		if (leftEdge != null)
 		{
-			diagonals.Add(new TreeNode3[2]
+			diagonals.Add(new PolygonVertex[2]
 			{
 				node,
 				leftEdge.Next
@@ -320,24 +320,24 @@ internal sealed class PolygonTriangulator
 		}
 	}
 
-	void HandleMergeVertex(TreeNode3 node, List<TreeNode3> edges, List<TreeNode3[]> diagonals)
+	void HandleMergeVertex(PolygonVertex node, List<PolygonVertex> edges, List<PolygonVertex[]> diagonals)
 	{
-		TreeNode3 helper = node.Parent.Next;
-		if (helper.Flags == NodeFlags2.Merge)
+		PolygonVertex helper = node.Parent.Next;
+		if (helper.Flags == VertexKind.Merge)
 		{
-			diagonals.Add(new TreeNode3[2]
+			diagonals.Add(new PolygonVertex[2]
 			{
 				node,
 				helper
 			});
 		}
 		edges.Remove(node.Parent);
-		TreeNode3 leftEdge = FindLeftEdge(edges, node.Point);
+		PolygonVertex leftEdge = FindLeftEdge(edges, node.Point);
 		// Throws a NullReferenceException when no edge lies left of the point. This is caught by
 		// the handler in BuildNodes.
-		if (leftEdge.Next.Flags == NodeFlags2.Merge)
+		if (leftEdge.Next.Flags == VertexKind.Merge)
 		{
-			diagonals.Add(new TreeNode3[2]
+			diagonals.Add(new PolygonVertex[2]
 			{
 				node,
 				leftEdge.Next
@@ -346,14 +346,14 @@ internal sealed class PolygonTriangulator
 		leftEdge.Next = node;
 	}
 
-	void HandleRegularVertex(TreeNode3 node, List<TreeNode3> edges, List<TreeNode3[]> diagonals)
+	void HandleRegularVertex(PolygonVertex node, List<PolygonVertex> edges, List<PolygonVertex[]> diagonals)
 	{
 		if (IsPreviousAbove(node))
 		{
-			TreeNode3 helper = node.Parent.Next;
-			if (helper.Flags == NodeFlags2.Merge)
+			PolygonVertex helper = node.Parent.Next;
+			if (helper.Flags == VertexKind.Merge)
 			{
-				diagonals.Add(new TreeNode3[2]
+				diagonals.Add(new PolygonVertex[2]
 				{
 					node,
 					helper
@@ -364,10 +364,10 @@ internal sealed class PolygonTriangulator
 			node.Next = node;
 			return;
 		}
-		TreeNode3 leftEdge = FindLeftEdge(edges, node.Point);
-		if (leftEdge.Next.Flags == NodeFlags2.Merge)
+		PolygonVertex leftEdge = FindLeftEdge(edges, node.Point);
+		if (leftEdge.Next.Flags == VertexKind.Merge)
 		{
-			diagonals.Add(new TreeNode3[2]
+			diagonals.Add(new PolygonVertex[2]
 			{
 				node,
 				leftEdge.Next
@@ -380,16 +380,16 @@ internal sealed class PolygonTriangulator
 	/// The outer ring is forced clockwise and holes counter-clockwise, so the interior is always on
 	/// the same side of every edge.
 	/// </summary>
-	void AddContour(List<TreeNode3> nodes, List<Point2D2> points, ref int nextIndex, bool isOuter)
+	void AddContour(List<PolygonVertex> nodes, List<Double2> points, ref int nextIndex, bool isOuter)
 	{
-		List<TreeNode3> contour = new List<TreeNode3>();
+		List<PolygonVertex> contour = new List<PolygonVertex>();
 		int i = 0;
 		while (i < points.Count)
 		{
-			Point2D2 point = points[i];
+			Double2 point = points[i];
 			int index = nextIndex;
 			nextIndex = index + 1;
-			TreeNode3 node = new TreeNode3(point, index);
+			PolygonVertex node = new PolygonVertex(point, index);
 			contour.Add(node);
 			i++;
 		}
@@ -407,7 +407,7 @@ internal sealed class PolygonTriangulator
 		}
 		for (int j = 0; j < points.Count; j++)
 		{
-			TreeNode3 node = contour[j];
+			PolygonVertex node = contour[j];
 			// Parent and Left wrap around the ring; for a 4-point contour, node 0 has Parent 3 and
 			// Left 1.
 			node.Parent = contour[(j + points.Count - 1) % points.Count];
@@ -416,16 +416,16 @@ internal sealed class PolygonTriangulator
 		nodes.AddRange(contour);
 	}
 
-	void ClassifyVertices(List<TreeNode3> nodes)
+	void ClassifyVertices(List<PolygonVertex> nodes)
 	{
 		for (int i = 0; i < nodes.Count; i++)
 		{
-			TreeNode3 node = nodes[i];
-			Point2D2 point = node.Point;
-			Point2D2 next = node.Left.Point;
-			Point2D2 previous = node.Parent.Point;
-			Point2D2 toNext = next - point;
-			Point2D2 toPrevious = previous - point;
+			PolygonVertex node = nodes[i];
+			Double2 point = node.Point;
+			Double2 next = node.Left.Point;
+			Double2 previous = node.Parent.Point;
+			Double2 toNext = next - point;
+			Double2 toPrevious = previous - point;
 			// Interior angle measured from the next edge round to the previous one, brought into
 			// [0, 2π). A value below π means the vertex is convex.
 			double angle = GetAngle(toPrevious) - GetAngle(toNext);
@@ -433,27 +433,27 @@ internal sealed class PolygonTriangulator
 			{
 				angle = 6.283185307179586 + angle;
 			}
-			node.Flags = NodeFlags2.Regular;
+			node.Flags = VertexKind.Regular;
 			if (IsBelow(previous, point) && IsBelow(next, point))
 			{
 				if (angle < Math.PI)
 				{
-					node.Flags = NodeFlags2.Start;
+					node.Flags = VertexKind.Start;
 				}
 				else
 				{
-					node.Flags = NodeFlags2.Split;
+					node.Flags = VertexKind.Split;
 				}
 			}
 			if (!IsBelow(previous, point) && !IsBelow(next, point))
 			{
 				if (angle < Math.PI)
 				{
-					node.Flags = NodeFlags2.End;
+					node.Flags = VertexKind.End;
 				}
 				else
 				{
-					node.Flags = NodeFlags2.Merge;
+					node.Flags = VertexKind.Merge;
 				}
 			}
 		}
@@ -463,7 +463,7 @@ internal sealed class PolygonTriangulator
 	/// Direction of the vector in [0, 2π). For example (1,-1) gives -π/4 + 2π = 7π/4. A zero vector
 	/// gives 3π/2.
 	/// </summary>
-	double GetAngle(Point2D2 vector)
+	double GetAngle(Double2 vector)
 	{
 		if (vector.X > 0.0)
 		{
@@ -489,28 +489,28 @@ internal sealed class PolygonTriangulator
 	/// nodes, or with an area of 1e-5 or less, are dropped as degenerate. Right links are cleared,
 	/// which ends the twin tracking.
 	/// </summary>
-	List<List<TreeNode3>> CollectPolygons(List<TreeNode3> nodes)
+	List<List<PolygonVertex>> CollectPolygons(List<PolygonVertex> nodes)
 	{
-		foreach (TreeNode3 node in nodes)
+		foreach (PolygonVertex node in nodes)
 		{
-			node.Flags = NodeFlags2.None;
+			node.Flags = VertexKind.None;
 		}
-		List<List<TreeNode3>> polygons = new List<List<TreeNode3>>();
-		foreach (TreeNode3 start in nodes)
+		List<List<PolygonVertex>> polygons = new List<List<PolygonVertex>>();
+		foreach (PolygonVertex start in nodes)
 		{
 			start.Right = null;
-			if (start.Flags != NodeFlags2.None)
+			if (start.Flags != VertexKind.None)
 			{
 				continue;
 			}
-			start.Flags = NodeFlags2.Start;
-			List<TreeNode3> polygon = new List<TreeNode3>();
+			start.Flags = VertexKind.Start;
+			List<PolygonVertex> polygon = new List<PolygonVertex>();
 			polygon.Add(start);
-			TreeNode3 current = start;
+			PolygonVertex current = start;
 			while (start != current.Left)
 			{
 				current = current.Left;
-				current.Flags = NodeFlags2.Start;
+				current.Flags = VertexKind.Start;
 				polygon.Add(current);
 			}
 			if (polygon.Count > 2 && Math.Abs(SignedArea(polygon)) > 1E-05)
@@ -521,13 +521,13 @@ internal sealed class PolygonTriangulator
 		return polygons;
 	}
 
-	void AssignChain(TreeNode3 node)
+	void AssignChain(PolygonVertex node)
 	{
-		if (node.Flags != NodeFlags2.Regular)
+		if (node.Flags != VertexKind.Regular)
 		{
 			return;
 		}
-		if (node.Left.Flags != NodeFlags2.Regular && node.Parent.Flags != NodeFlags2.Regular)
+		if (node.Left.Flags != VertexKind.Regular && node.Parent.Flags != VertexKind.Regular)
 		{
 			if (IsBelow(node.Left.Point, node.Parent.Point))
 			{
@@ -538,11 +538,11 @@ internal sealed class PolygonTriangulator
 				node.Flags = node.Left.Flags;
 			}
 		}
-		else if (node.Left.Flags != NodeFlags2.Regular)
+		else if (node.Left.Flags != VertexKind.Regular)
 		{
 			node.Flags = node.Left.Flags;
 		}
-		else if (node.Parent.Flags != NodeFlags2.Regular)
+		else if (node.Parent.Flags != VertexKind.Regular)
 		{
 			node.Flags = node.Parent.Flags;
 		}
@@ -553,14 +553,14 @@ internal sealed class PolygonTriangulator
 	/// the one chosen is the one whose outgoing edge makes the smallest angle toward the other end,
 	/// so the new diagonal enters the correct wedge.
 	/// </summary>
-	void AddDiagonal(TreeNode3 from, TreeNode3 to, List<TreeNode3> nodes)
+	void AddDiagonal(PolygonVertex from, PolygonVertex to, List<PolygonVertex> nodes)
 	{
-		List<TreeNode3> fromCandidates = GetCoincidentNodes(from);
-		List<TreeNode3> toCandidates = GetCoincidentNodes(to);
+		List<PolygonVertex> fromCandidates = GetCoincidentNodes(from);
+		List<PolygonVertex> toCandidates = GetCoincidentNodes(to);
 		if (fromCandidates.Count != 1)
 		{
 			double smallestAngle = 6.283185307179586;
-			foreach (TreeNode3 candidate in fromCandidates)
+			foreach (PolygonVertex candidate in fromCandidates)
 			{
 				double angle = GetAngleBetween(from.Point, candidate.Left.Point, to.Point);
 				if (angle < smallestAngle)
@@ -573,7 +573,7 @@ internal sealed class PolygonTriangulator
 		if (toCandidates.Count != 1)
 		{
 			double smallestAngle = 6.283185307179586;
-			foreach (TreeNode3 candidate in toCandidates)
+			foreach (PolygonVertex candidate in toCandidates)
 			{
 				double angle = GetAngleBetween(to.Point, candidate.Left.Point, from.Point);
 				if (angle < smallestAngle)
@@ -585,10 +585,10 @@ internal sealed class PolygonTriangulator
 		}
 		// Splits both rings. The original nodes keep one side and the copies take the other, so
 		// each resulting ring stays closed.
-		TreeNode3 fromCopy = new TreeNode3(from.Point, from.GetIndex());
+		PolygonVertex fromCopy = new PolygonVertex(from.Point, from.GetIndex());
 		fromCopy.Parent = from.Parent;
 		fromCopy.Left = to;
-		TreeNode3 toCopy = new TreeNode3(to.Point, to.GetIndex());
+		PolygonVertex toCopy = new PolygonVertex(to.Point, to.GetIndex());
 		toCopy.Parent = to.Parent;
 		toCopy.Left = from;
 		fromCopy.Right = toCopy;
@@ -605,10 +605,10 @@ internal sealed class PolygonTriangulator
 	/// Collects every node at the same vertex by following Right twins both ways. Throws if the
 	/// first walk ends on a node whose Parent is null.
 	/// </summary>
-	List<TreeNode3> GetCoincidentNodes(TreeNode3 node)
+	List<PolygonVertex> GetCoincidentNodes(PolygonVertex node)
 	{
-		List<TreeNode3> result = new List<TreeNode3>() { node };
-		TreeNode3 current = node;
+		List<PolygonVertex> result = new List<PolygonVertex>() { node };
+		PolygonVertex current = node;
 		while (current.Parent != null && current.Parent.Right != null && current.Parent.Right != node)
 		{
 			current = current.Parent.Right;
@@ -626,23 +626,23 @@ internal sealed class PolygonTriangulator
 		return result;
 	}
 
-	TreeNode3 FindLeftEdge(List<TreeNode3> edges, Point2D2 point)
+	PolygonVertex FindLeftEdge(List<PolygonVertex> edges, Double2 point)
 	{
 		double closestDistance = double.MaxValue;
-		TreeNode3 closest = null;
+		PolygonVertex closest = null;
 		for (int i = 0; i < edges.Count; i++)
 		{
-			Point2D2 start = edges[i].Point;
-			Point2D2 end = edges[i].Left.Point;
+			Double2 start = edges[i].Point;
+			Double2 end = edges[i].Left.Point;
 			// Only edges that span the point's height are considered. The crossing X must be at or
 			// left of the point, and the nearest such edge is returned. It is null if none
 			// qualifies.
 			if (IsBelow(point, start) && !IsBelow(point, end) || (IsBelow(point, end) && !IsBelow(point, start)))
 			{
-				Point2D2 direction = end - start;
+				Double2 direction = end - start;
 				// The span test guarantees the edge is not horizontal, so direction.Y is not zero.
 				double factor = (point.Y - start.Y) / direction.Y;
-				Point2D2 crossing = start + direction * factor;
+				Double2 crossing = start + direction * factor;
 				if (!(crossing.X > point.X))
 				{
 					double distance = point.X - crossing.X;
@@ -657,10 +657,10 @@ internal sealed class PolygonTriangulator
 		return closest;
 	}
 
-	bool IsPreviousAbove(TreeNode3 node)
+	bool IsPreviousAbove(PolygonVertex node)
 	{
-		Point2D2 point = node.Point;
-		Point2D2 previous = node.Parent.Point;
+		Double2 point = node.Point;
+		Double2 previous = node.Parent.Point;
 		if (previous.Y > point.Y)
 		{
 			return true;
@@ -672,9 +672,9 @@ internal sealed class PolygonTriangulator
 		return false;
 	}
 
-	List<TreeNode3> Reverse(List<TreeNode3> nodes)
+	List<PolygonVertex> Reverse(List<PolygonVertex> nodes)
 	{
-		List<TreeNode3> result = new List<TreeNode3>();
+		List<PolygonVertex> result = new List<PolygonVertex>();
 		for (int i = nodes.Count - 1; i >= 0; i--)
 		{
 			result.Add(nodes[i]);
@@ -682,9 +682,9 @@ internal sealed class PolygonTriangulator
 		return result;
 	}
 
-	List<Point2D2> Reverse(List<Point2D2> points)
+	List<Double2> Reverse(List<Double2> points)
 	{
-		List<Point2D2> result = new List<Point2D2>();
+		List<Double2> result = new List<Double2>();
 		for (int i = points.Count - 1; i >= 0; i--)
 		{
 			result.Add(points[i]);
@@ -692,12 +692,12 @@ internal sealed class PolygonTriangulator
 		return result;
 	}
 
-	bool IsCounterClockwise(List<TreeNode3> nodes)
+	bool IsCounterClockwise(List<PolygonVertex> nodes)
 	{
 		return SignedArea(nodes) > 0.0;
 	}
 
-	double SignedArea(List<TreeNode3> nodes)
+	double SignedArea(List<PolygonVertex> nodes)
 	{
 		double sum = 0.0;
 		int i = 0;
@@ -709,12 +709,12 @@ internal sealed class PolygonTriangulator
 		return 0.5 * sum;
 	}
 
-	bool IsCounterClockwise(List<Point2D2> points)
+	bool IsCounterClockwise(List<Double2> points)
 	{
 		return SignedArea(points) > 0.0;
 	}
 
-	double SignedArea(List<Point2D2> points)
+	double SignedArea(List<Double2> points)
 	{
 		double sum = 0.0;
 		int i = 0;
@@ -730,7 +730,7 @@ internal sealed class PolygonTriangulator
 	/// "Below" in sweep order: lower Y, or the same Y with larger X. This matches CompareNodes, so
 	/// ties are still totally ordered.
 	/// </summary>
-	bool IsBelow(Point2D2 a, Point2D2 b)
+	bool IsBelow(Double2 a, Double2 b)
 	{
 		if (a.Y < b.Y)
 		{
@@ -747,12 +747,12 @@ internal sealed class PolygonTriangulator
 	/// Angle from the second point's direction to the first point's direction around the origin, in
 	/// [0, 2π]. If two points coincide, normalizing a zero vector can give NaN.
 	/// </summary>
-	double GetAngleBetween(Point2D2 origin, Point2D2 first, Point2D2 second)
+	double GetAngleBetween(Double2 origin, Double2 first, Double2 second)
 	{
-		Point2D2 toSecond = Point2D2.Normalized(second - origin);
-		Point2D2 toFirst = Point2D2.Normalized(first - origin);
-		double cross = Point2D2.Cross(toSecond, toFirst);
-		double angle = Math.Acos(Point2D2.Dot(toSecond, toFirst));
+		Double2 toSecond = Double2.Normalized(second - origin);
+		Double2 toFirst = Double2.Normalized(first - origin);
+		double cross = Double2.Cross(toSecond, toFirst);
+		double angle = Math.Acos(Double2.Dot(toSecond, toFirst));
 		if (cross > 0.0)
 		{
 			angle = 6.283185307179586 - angle;

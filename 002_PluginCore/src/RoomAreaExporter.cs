@@ -27,12 +27,12 @@ internal sealed partial class RoomAreaExporter
             }
 
             // Get all spatial element parameters.
-            List<LabelSet2> parameters = GetParameters(area, exporter.GetProperties());
+            List<ParameterRecord> parameters = GetParameters(area, exporter.GetProperties());
 
             switch (exporter.ExportParameterizedSpaceBoundaries())
             {
                 case IFCParameterizedSpaceBoundaries.SpaceBoundaries_Preview:
-                    List<ViewSet2> geoms;
+                    List<Triangle2D> geoms;
                     double minHeight; double maxHeight;
                     geoms = CreateSpaceBoundariesPreview(document, roomBoundingView, area,
                         writer, offset, exporter, out minHeight, out maxHeight);
@@ -42,7 +42,7 @@ internal sealed partial class RoomAreaExporter
                         parameters, geoms);
                     break;
                 case IFCParameterizedSpaceBoundaries.SpaceBoundaries_Parameterized:
-                    List<List<Point2D2>> boundaries = CreateSpace2DBoundaries(area, writer, offset);
+                    List<List<Double2>> boundaries = CreateSpace2DBoundaries(area, writer, offset);
                     // The parameterized path passes 2D loops and the area instead of triangles and
                     // heights.
                     exporter.Attach(area.UniqueId, parameters, boundaries, UnitConversion.FeetToMeters(UnitConversion.FeetToMeters(area.Area)));
@@ -51,7 +51,7 @@ internal sealed partial class RoomAreaExporter
         }
     }
 
-    static void LoadRoomGeomFromSolid(Solid solid, BoundsElementWriter writer, List<ViewSet2> geoms, ref double minHeight, ref double maxHeight,
+    static void LoadRoomGeomFromSolid(Solid solid, BoundsElementWriter writer, List<Triangle2D> geoms, ref double minHeight, ref double maxHeight,
         bool hasTransform, XYZ offset)
     {
         foreach (Object o in solid.Faces)
@@ -89,7 +89,7 @@ internal sealed partial class RoomAreaExporter
                     // filter out surfaces with normals not close to the downwards pointing, z-axis
                     if (normal.Z < -0.99)
                     {
-                        ViewSet2 gtos = new ViewSet2();
+                        Triangle2D planTriangle = new Triangle2D();
                         for (int j = 0; j < 3; j++)
                         {
                             XYZ v = UnitConversion.FeetToMeters(triangle.get_Vertex(j));
@@ -102,10 +102,10 @@ internal sealed partial class RoomAreaExporter
                             // Each 3D point is projected onto the writer's two plan axes, so only
                             // X and Y survive. Triangles stay as three separate slots and are
                             // never merged.
-                            gtos.Slots[j].X = writer.AxisU.DotProduct(v);
-                            gtos.Slots[j].Y = writer.AxisV.DotProduct(v);
+                            planTriangle.Slots[j].X = writer.AxisU.DotProduct(v);
+                            planTriangle.Slots[j].Y = writer.AxisV.DotProduct(v);
                         }
-                        geoms.Add(gtos);
+                        geoms.Add(planTriangle);
                     }
                 }
             }
@@ -116,7 +116,7 @@ internal sealed partial class RoomAreaExporter
     /// This overload keeps every triangle regardless of orientation and does not track heights. It
     /// is used only for the bounding-view fallback mesh.
     /// </summary>
-    static void LoadRoomGeomFromSolid(Solid solid, BoundsElementWriter writer, List<ViewSet2> geoms,
+    static void LoadRoomGeomFromSolid(Solid solid, BoundsElementWriter writer, List<Triangle2D> geoms,
         bool hasTransform, XYZ offset)
     {
         foreach (Object o in solid.Faces)
@@ -127,7 +127,7 @@ internal sealed partial class RoomAreaExporter
                 for (int ii = 0; ii < m.NumTriangles; ii++)
                 {
                     MeshTriangle triangle = m.get_Triangle(ii);
-                    ViewSet2 gtos = new ViewSet2();
+                    Triangle2D gtos = new Triangle2D();
                     for (int j = 0; j < 3; j++)
                     {
                         XYZ v = UnitConversion.FeetToMeters(triangle.get_Vertex(j));
@@ -148,14 +148,14 @@ internal sealed partial class RoomAreaExporter
     /// meters, in the same shifted frame as the geometry. Errors are reported through the exporter
     /// or the log rather than thrown.
     /// </summary>
-    static List<ViewSet2> CreateSpaceBoundariesPreview(Document document, ViewPlan roomBoundingView, SpatialElement e, BoundsElementWriter writer,
+    static List<Triangle2D> CreateSpaceBoundariesPreview(Document document, ViewPlan roomBoundingView, SpatialElement e, BoundsElementWriter writer,
         XYZ offset, IRoomExporterV2 exporter, out double minHeight, out double maxHeight)
     {
         // The sentinels mark "no vertex seen yet". The fallback test below compares against them
         // to tell an empty solid from one that has only non-floor faces.
         minHeight = float.MaxValue;
         maxHeight = -float.MaxValue;
-        List<ViewSet2> geoms = new List<ViewSet2>();
+        List<Triangle2D> geoms = new List<Triangle2D>();
         bool roomFetchFailed = false;
         try
         {
@@ -242,7 +242,7 @@ internal sealed partial class RoomAreaExporter
         return geoms;
     }
 
-    private static void AddGeomsFromElementMesh(ViewPlan roomBoundingView, SpatialElement room, BoundsElementWriter writer, XYZ offset, List<ViewSet2> geoms)
+    private static void AddGeomsFromElementMesh(ViewPlan roomBoundingView, SpatialElement room, BoundsElementWriter writer, XYZ offset, List<Triangle2D> geoms)
     {
         Options geomOptions = new Options();
         geomOptions.ComputeReferences = true;
@@ -311,13 +311,13 @@ internal sealed partial class RoomAreaExporter
     }
 
 
-    static List<List<Point2D2>> CreateSpace2DBoundaries(SpatialElement spatialElement, BoundsElementWriter writer, XYZ offset)
+    static List<List<Double2>> CreateSpace2DBoundaries(SpatialElement spatialElement, BoundsElementWriter writer, XYZ offset)
     {
         List<List<XYZ>> spaceBoundaries = CreateParameterizedSpaceBoundaries(spatialElement);
-        List<List<Point2D2>> polygons = new List<List<Point2D2>>();
+        List<List<Double2>> polygons = new List<List<Double2>>();
         foreach (var b in spaceBoundaries)
         {
-            List<Point2D2> polygon = new List<Point2D2>();
+            List<Double2> polygon = new List<Double2>();
             foreach (XYZ b1 in b)
             {
                 XYZ v1 = UnitConversion.FeetToMeters(b1);
@@ -326,16 +326,16 @@ internal sealed partial class RoomAreaExporter
                 v1 += offset;
                 double vx = writer.AxisU.DotProduct(v1);
                 double vy = writer.AxisV.DotProduct(v1);
-                polygon.Add(new Point2D2(vx, vy));
+                polygon.Add(new Double2(vx, vy));
             }
             polygons.Add(polygon);
         }
         return polygons;
     }
 
-    static List<LabelSet2> GetParameters(Element element, Dictionary<string, object> filter)
+    static List<ParameterRecord> GetParameters(Element element, Dictionary<string, object> filter)
     {
-        List<LabelSet2> propertySetData = new List<LabelSet2>();
+        List<ParameterRecord> propertySetData = new List<ParameterRecord>();
         ParameterSet parameterSet = element.Parameters;
         // Sorting by parameter id keeps the output order stable between runs.
         var orderParameters = ParameterSetExtensions.SortedParameters(parameterSet, p => p.Id.IntegerValue);
@@ -367,7 +367,7 @@ internal sealed partial class RoomAreaExporter
                 // When names repeat, the first one in id order wins and later ones are dropped.
                 if (propertySetData.All(p => p.Head != name))
                 {
-                    propertySetData.Add(new LabelSet2(name, value, unit, parameter.StorageType.ToString()));
+                    propertySetData.Add(new ParameterRecord(name, value, unit, parameter.StorageType.ToString()));
                 }
             }
         }
@@ -390,8 +390,8 @@ internal sealed partial class RoomAreaExporter
         XYZ endA = prevAPolygon[prevAPolygon.Count - 1];
         XYZ startB = prevBPolygon[0];
         XYZ endB = prevBPolygon[1];
-        Point2D2? UV = PolygonGeometry.IntersectSegments(new Point2D2(startA.X, startA.Y), new Point2D2(endA.X, endA.Y),
-            new Point2D2(startB.X, startB.Y), new Point2D2(endB.X, endB.Y));
+        Double2? UV = PolygonGeometry.IntersectSegments(new Double2(startA.X, startA.Y), new Double2(endA.X, endA.Y),
+            new Double2(startB.X, startB.Y), new Double2(endB.X, endB.Y));
 
         // With no intersection, the gap is closed by prepending the previous segment's end point.
         // Otherwise the start is moved onto the crossing point.
@@ -405,8 +405,8 @@ internal sealed partial class RoomAreaExporter
         startB = pts[0];
         endB = pts[1];
 
-        UV = PolygonGeometry.IntersectSegments(new Point2D2(startA.X, startA.Y), new Point2D2(endA.X, endA.Y),
-            new Point2D2(startB.X, startB.Y), new Point2D2(endB.X, endB.Y));
+        UV = PolygonGeometry.IntersectSegments(new Double2(startA.X, startA.Y), new Double2(endA.X, endA.Y),
+            new Double2(startB.X, startB.Y), new Double2(endB.X, endB.Y));
 
         // The end is trimmed only when a crossing exists. Otherwise it is left as it is.
         if (UV.HasValue)
@@ -528,9 +528,9 @@ internal sealed partial class RoomAreaExporter
             root.SetAttributeValue(key, value);
         }
 
-        public StringPair2 CreateItem(string key, double value)
+        public AttributePair CreateItem(string key, double value)
         {
-            return new StringPair2(key, value.ToString(StringResolver.Decode(344089644), CultureInfo.InvariantCulture));
+            return new AttributePair(key, value.ToString(StringResolver.Decode(344089644), CultureInfo.InvariantCulture));
         }
 
         public void AddError(string message)
@@ -540,7 +540,7 @@ internal sealed partial class RoomAreaExporter
             SetName(GetName() + message + StringResolver.Decode(344074151));
         }
 
-        public void Build(Room room, string id, List<StringPair2> attributes, List<LabelSet2> parameters, List<ViewSet2> geoms, double area, double minHeight, double maxHeight)
+        public void Build(Room room, string id, List<AttributePair> attributes, List<ParameterRecord> parameters, List<Triangle2D> geoms, double area, double minHeight, double maxHeight)
         {
             // Rooms without floor geometry are neither written nor counted, and they add nothing
             // to the total area.
@@ -585,7 +585,7 @@ internal sealed partial class RoomAreaExporter
             roomElement.SetAttributeValue(StringResolver.Decode(344106923), id);
             roomElement.SetAttributeValue(StringResolver.Decode(344106969), minHeight.ToString(StringResolver.Decode(344090534), UnitConversion.NumberFormat));
             roomElement.SetAttributeValue(StringResolver.Decode(344106958), maxHeight.ToString(StringResolver.Decode(344090534), UnitConversion.NumberFormat));
-            foreach (StringPair2 pair in attributes)
+            foreach (AttributePair pair in attributes)
             {
                 string key = RevitDocumentHelpers.SanitizeXmlText(pair.First);
                 string value = RevitDocumentHelpers.SanitizeXmlText(pair.Second);
@@ -594,7 +594,7 @@ internal sealed partial class RoomAreaExporter
 
             XElement geometry = CreateGeometryElement(geoms);
             roomElement.Add(geometry);
-            foreach (LabelSet2 parameter in parameters.Where(p => p.Body != null && p.Body.Length != 0))
+            foreach (ParameterRecord parameter in parameters.Where(p => p.Body != null && p.Body.Length != 0))
             {
                 XElement property = new XElement(StringResolver.Decode(344073396));
                 property.SetAttributeValue(StringResolver.Decode(344073705), RevitDocumentHelpers.SanitizeXmlText(parameter.Head));
@@ -612,10 +612,10 @@ internal sealed partial class RoomAreaExporter
             RoomCount++;
         }
 
-        private XElement CreateGeometryElement(List<ViewSet2> geoms)
+        private XElement CreateGeometryElement(List<Triangle2D> geoms)
         {
             StringBuilder builder = new StringBuilder();
-            foreach (ViewSet2 geom in geoms)
+            foreach (Triangle2D geom in geoms)
             {
                 for (int i = 0; i < 3; i++)
                 {
@@ -634,16 +634,16 @@ internal sealed partial class RoomAreaExporter
             return element;
         }
 
-        // The outline form of Build writes nothing, as in RoomExporter3's RoomXmlWriter.
-        public void Build(string id, List<StringPair2> attributes, List<LabelSet2> parameters, List<List<Point2D2>> boundaries, double area)
+        // The outline form of Build writes nothing, as in RoomFileExporter's RoomXmlWriter.
+        public void Build(string id, List<AttributePair> attributes, List<ParameterRecord> parameters, List<List<Double2>> boundaries, double area)
         {
         }
 
-        public void Attach(string id, List<LabelSet2> parameters, List<List<Point2D2>> boundaries, double area)
+        public void Attach(string id, List<ParameterRecord> parameters, List<List<Double2>> boundaries, double area)
         {
         }
 
-        public void Attach(string id, string elementName, int levelId, double elevation, List<LabelSet2> parameters, List<ViewSet2> geoms)
+        public void Attach(string id, string elementName, int levelId, double elevation, List<ParameterRecord> parameters, List<Triangle2D> geoms)
         {
             string levelName;
             // An unknown level, or one mapped to null, is written with an empty name.

@@ -79,10 +79,9 @@ internal sealed partial class RoomExporter
             }
             // Rooms with no level are dropped. Any failure while reading them yields an empty list
             // rather than a partial one.
-            List<Tuple<string, string>> list2 = (from element in filteredElementCollector
+            return (from element in filteredElementCollector
                                                  where (element as Autodesk.Revit.DB.Architecture.Room).Level != null
                                                  select new Tuple<string, string>(element.UniqueId, (element as Autodesk.Revit.DB.Architecture.Room).Level.UniqueId)).ToList<Tuple<string, string>>();
-            return list2;
         }
         catch (Exception)
         {
@@ -93,33 +92,32 @@ internal sealed partial class RoomExporter
     private static void ExportRooms(Document document, BoundsElementWriter writer, IDocumentExporter exporter, string suffix, IEnumerable<Element> elements)
     {
         Autodesk.Revit.DB.Architecture.Room room = null;
-        double num;
+        double area;
         foreach (Element element in elements)
         {
-            Autodesk.Revit.DB.Architecture.Room room2 = element as Autodesk.Revit.DB.Architecture.Room;
-            if (room2 == null)
+            Autodesk.Revit.DB.Architecture.Room candidate = element as Autodesk.Revit.DB.Architecture.Room;
+            if (candidate == null)
             {
                 continue;
             }
-            room = room2;
+            room = candidate;
             // Room area comes in square feet, so the linear conversion is applied twice to scale
             // by 0.3048². For example, 100 sq ft becomes about 9.29 m².
-            double num2 = UnitConversion.FeetToMeters(UnitConversion.FeetToMeters(room.Area));
-            bool flag = num2 == 0.0;
-            if (flag)
+            double areaInSquareMeters = UnitConversion.FeetToMeters(UnitConversion.FeetToMeters(room.Area));
+            if (areaInSquareMeters == 0.0)
             {
                 exporter.Log("跳过: 面积为0 - " + element.Name + suffix);
             }
             else
             {
-                num = num2;
-                List<StringPair> list = new List<StringPair>();
-                list.Add(new StringPair("id", element.Name));
-                list.Add(new StringPair("FJH", room.Number));
+                area = areaInSquareMeters;
+                List<StringPair> items = new List<StringPair>();
+                items.Add(new StringPair("id", element.Name));
+                items.Add(new StringPair("FJH", room.Number));
                 // The area value stored here is in square metres and is the same number passed to
                 // Build.
-                list.Add(exporter.CreateItem("FJMJ", num));
-                List<Quad> list2 = GetParameterPairs(room, exporter.GetProperties());
+                items.Add(exporter.CreateItem("FJMJ", area));
+                List<Quad> parameters = GetParameterPairs(room, exporter.GetProperties());
                 AreaMode mode = exporter.GetPrimaryTable();
                 // Mesh writes floor triangles with a height range. Outline writes boundary loops.
                 // Any other mode stops the export with an exception.
@@ -129,17 +127,17 @@ internal sealed partial class RoomExporter
                     {
                         throw new NotSupportedException();
                     }
-                    List<List<Point2D2>> list3 = GetBoundaryLoops(room, writer);
-                    exporter.Build(element.UniqueId, list, list2, list3, num);
+                    List<List<Double2>> loops = GetBoundaryLoops(room, writer);
+                    exporter.Build(element.UniqueId, items, parameters, loops, area);
                 }
                 else
                 {
-                    double num3;
-                    double num4;
+                    double minHeight;
+                    double maxHeight;
                     // A null view makes GetFloorTriangles use the spatial geometry calculator
                     // instead of view geometry.
-                    List<ViewSet2> list4 = GetFloorTriangles(document, null, room, writer, exporter, out num3, out num4);
-                    exporter.Build(element.UniqueId, list, list2, list4, num, num3, num4);
+                    List<Triangle2D> triangles = GetFloorTriangles(document, null, room, writer, exporter, out minHeight, out maxHeight);
+                    exporter.Build(element.UniqueId, items, parameters, triangles, area, minHeight, maxHeight);
                 }
             }
         }
@@ -150,22 +148,21 @@ internal sealed partial class RoomExporter
         Area area = null;
         foreach (Element element in elements)
         {
-            Area area2 = element as Area;
-            if (area2 == null)
+            Area candidate = element as Area;
+            if (candidate == null)
             {
                 continue;
             }
-            area = area2;
+            area = candidate;
             // Area elements are tested against zero in their native units. Any non-zero value gets
             // exported.
-            bool flag = area.Area == 0.0;
-            if (flag)
+            if (area.Area == 0.0)
             {
                 exporter.Log("跳过: 面积为0 - " + area.Name + suffix);
             }
             else
             {
-                List<Quad> list = GetParameterPairs(area, exporter.GetProperties());
+                List<Quad> parameters = GetParameterPairs(area, exporter.GetProperties());
                 AreaMode mode = exporter.GetSecondaryTable();
                 if (mode != AreaMode.Mesh)
                 {
@@ -173,35 +170,35 @@ internal sealed partial class RoomExporter
                     {
                         throw new NotSupportedException();
                     }
-                    List<List<Point2D2>> list2 = GetBoundaryLoops(area, writer);
-                    bool flag2 = false;
-                    IEnumerable<Quad> enumerable = list.Where(pair => pair.FirstPart == "F_NAME");
+                    List<List<Double2>> loops = GetBoundaryLoops(area, writer);
+                    bool linked = false;
+                    IEnumerable<Quad> nameEntries = parameters.Where(pair => pair.FirstPart == "F_NAME");
                     // Enumerable.Contains compares whole strings, so only an F_NAME value exactly
                     // equal to "地下" sends the area to Link instead of Attach. A name that merely
                     // contains it is still attached.
-                    if (enumerable.Count<Quad>() > 0 && enumerable.Select(pair => pair.SecondPart).Contains("地下"))
+                    if (nameEntries.Count<Quad>() > 0 && nameEntries.Select(pair => pair.SecondPart).Contains("地下"))
                     {
-                        exporter.Link(area.UniqueId, list, list2);
-                        flag2 = true;
+                        exporter.Link(area.UniqueId, parameters, loops);
+                        linked = true;
                     }
-                    if (!flag2)
+                    if (!linked)
                     {
-                        exporter.Attach(area.UniqueId, list, list2, UnitConversion.FeetToMeters(UnitConversion.FeetToMeters(area.Area)));
+                        exporter.Attach(area.UniqueId, parameters, loops, UnitConversion.FeetToMeters(UnitConversion.FeetToMeters(area.Area)));
                     }
                 }
                 else
                 {
-                    double num3;
-                    double num4;
-                    List<ViewSet2> list3 = GetFloorTriangles(document, view, area, writer, exporter, out num3, out num4);
+                    double minHeight;
+                    double maxHeight;
+                    List<Triangle2D> triangles = GetFloorTriangles(document, view, area, writer, exporter, out minHeight, out maxHeight);
                     // The height range computed here is not passed on for areas.
-                    exporter.Attach(area.UniqueId, list, list3);
+                    exporter.Attach(area.UniqueId, parameters, triangles);
                 }
             }
         }
     }
 
-    private static void CollectDownwardTriangles(Solid solid, BoundsElementWriter writer, List<ViewSet2> triangles, ref double minZ, ref double maxZ, bool reverseWinding)
+    private static void CollectDownwardTriangles(Solid solid, BoundsElementWriter writer, List<Triangle2D> triangles, ref double minZ, ref double maxZ, bool reverseWinding)
     {
         foreach (object obj in solid.Faces)
         {
@@ -232,10 +229,9 @@ internal sealed partial class RoomExporter
                     // A unit normal with Z below -0.99 means the face points down within about 8
                     // degrees of vertical, so only the floor underside of the solid is kept.
                     XYZ xyz3 = (xyz - vertex).CrossProduct(xyz2 - vertex).Normalize();
-                    bool flag = xyz3.Z < -0.99;
-                    if (flag)
+                    if (xyz3.Z < -0.99)
                     {
-                        ViewSet2 cornerSet = new ViewSet2();
+                        Triangle2D cornerSet = new Triangle2D();
                         for (int j = 0; j < 3; j++)
                         {
                             XYZ xyz4 = UnitConversion.FeetToMeters(meshTriangle.get_Vertex(j));
@@ -254,7 +250,7 @@ internal sealed partial class RoomExporter
         }
     }
 
-    private static List<ViewSet2> GetFloorTriangles(Document document, ViewPlan view, SpatialElement spatialElement, BoundsElementWriter writer, IDocumentExporter exporter, out double minHeight, out double maxHeight)
+    private static List<Triangle2D> GetFloorTriangles(Document document, ViewPlan view, SpatialElement spatialElement, BoundsElementWriter writer, IDocumentExporter exporter, out double minHeight, out double maxHeight)
     {
         Options options = null;
         // These start at ±float max so the first vertex always replaces them. If no triangle is
@@ -262,7 +258,7 @@ internal sealed partial class RoomExporter
         // height.
         minHeight = 3.4028234663852886E+38;
         maxHeight = -3.4028234663852886E+38;
-        List<ViewSet2> list = new List<ViewSet2>();
+        List<Triangle2D> list = new List<Triangle2D>();
         try
         {
             if (view == null)
@@ -279,8 +275,7 @@ internal sealed partial class RoomExporter
                 options.View = view;
                 foreach (GeometryObject geometryObject in spatialElement.get_Geometry(options))
                 {
-                    bool flag = geometryObject is Solid;
-                    if (flag)
+                    if (geometryObject is Solid)
                     {
                         CollectDownwardTriangles(geometryObject as Solid, writer, list, ref minHeight, ref maxHeight, true);
                     }
@@ -305,57 +300,53 @@ internal sealed partial class RoomExporter
     {
         SpatialElementBoundaryOptions spatialElementBoundaryOptions = new SpatialElementBoundaryOptions();
         spatialElementBoundaryOptions.StoreFreeBoundaryFaces = false;
-        IList<IList<BoundarySegment>> list2 = spatialElement.GetBoundarySegments(spatialElementBoundaryOptions);
-        List<List<XYZ>> list3 = new List<List<XYZ>>();
-        foreach (IList<BoundarySegment> list4 in list2)
+        IList<IList<BoundarySegment>> segmentLoops = spatialElement.GetBoundarySegments(spatialElementBoundaryOptions);
+        List<List<XYZ>> loops = new List<List<XYZ>>();
+        foreach (IList<BoundarySegment> segments in segmentLoops)
         {
-            List<XYZ> list5 = new List<XYZ>();
+            List<XYZ> loop = new List<XYZ>();
             // Indices wrap so that the previous segment is the second to last and the current is
             // the last. The first pass of the loop then treats segment 0 as next, closing the
             // loop. With a single segment both indices become 0.
-            int num = list4.Count - 2;
-            bool flag = num < 0;
-            if (flag)
+            int previousIndex = segments.Count - 2;
+            if (previousIndex < 0)
             {
-                num += list4.Count;
+                previousIndex += segments.Count;
             }
-            int index = list4.Count - 1;
-            bool flag2 = index < 0;
-            if (flag2)
+            int currentIndex = segments.Count - 1;
+            if (currentIndex < 0)
             {
-                index += list4.Count;
+                currentIndex += segments.Count;
             }
-            IList<XYZ> list6 = GetSegmentCurve(list4[num]).Tessellate();
-            IList<XYZ> list7 = GetSegmentCurve(list4[index]).Tessellate();
-            for (int i = 0; i < list4.Count; i++)
+            IList<XYZ> previous = GetSegmentCurve(segments[previousIndex]).Tessellate();
+            IList<XYZ> current = GetSegmentCurve(segments[currentIndex]).Tessellate();
+            for (int i = 0; i < segments.Count; i++)
             {
-                IList<XYZ> list8 = GetSegmentCurve(list4[i]).Tessellate();
-                bool flag3 = list8.Count < 2 || list7.Count < 2 || list8.Count < 2;
-                if (!flag3)
+                IList<XYZ> next = GetSegmentCurve(segments[i]).Tessellate();
+                if (!(next.Count < 2 || current.Count < 2 || next.Count < 2))
                 {
                     // This rewrites the end points of the current point list in place, moving them
                     // to the intersections with its neighbours.
-                    AdjustSegmentEnds(list6, list7, list8, BoundaryMode.Left);
-                    bool flag4 = GetSegmentCurve(list4[i]).IsBound;
-                    if (flag4)
+                    AdjustSegmentEnds(previous, current, next, BoundaryMode.Left);
+                    if (GetSegmentCurve(segments[i]).IsBound)
                     {
                         // Each pass emits the current segment without its last point, because that
                         // point is the first point of the next segment. This keeps corners from
                         // appearing twice.
-                        for (int j = 0; j < list7.Count - 1; j++)
+                        for (int j = 0; j < current.Count - 1; j++)
                         {
-                            list5.Add(list7[j]);
+                            loop.Add(current[j]);
                         }
                         // The window shifts only for bound curves. After an unbound one, the same
                         // current segment is reused with the following segment as next.
-                        list6 = list7;
-                        list7 = list8;
+                        previous = current;
+                        current = next;
                     }
                 }
             }
-            list3.Add(list5);
+            loops.Add(loop);
         }
-        return list3;
+        return loops;
     }
 
     private static Autodesk.Revit.DB.Curve GetSegmentCurve(BoundarySegment segment)
@@ -364,25 +355,25 @@ internal sealed partial class RoomExporter
         return curve;
     }
 
-    private static List<List<Point2D2>> GetBoundaryLoops(SpatialElement spatialElement, BoundsElementWriter writer)
+    private static List<List<Double2>> GetBoundaryLoops(SpatialElement spatialElement, BoundsElementWriter writer)
     {
-        List<List<Point2D2>> list = new List<List<Point2D2>>();
-        List<List<XYZ>> list3 = GetBoundaryLoops(spatialElement);
-        foreach (List<XYZ> list5 in list3)
+        List<List<Double2>> result = new List<List<Double2>>();
+        List<List<XYZ>> loops = GetBoundaryLoops(spatialElement);
+        foreach (List<XYZ> loop in loops)
         {
-            List<Point2D2> list6 = new List<Point2D2>();
-            foreach (XYZ xyz in list5)
+            List<Double2> points = new List<Double2>();
+            foreach (XYZ xyz in loop)
             {
-                XYZ xyz2 = UnitConversion.FeetToMeters(xyz);
-                xyz2 = new XYZ(xyz2.Y, xyz2.Z, xyz2.X);
-                xyz2 -= writer.Origin;
-                double num = writer.AxisU.DotProduct(xyz2);
-                double num2 = writer.AxisV.DotProduct(xyz2);
-                list6.Add(new Point2D2(num, num2));
+                XYZ local = UnitConversion.FeetToMeters(xyz);
+                local = new XYZ(local.Y, local.Z, local.X);
+                local -= writer.Origin;
+                double u = writer.AxisU.DotProduct(local);
+                double v = writer.AxisV.DotProduct(local);
+                points.Add(new Double2(u, v));
             }
-            list.Add(list6);
+            result.Add(points);
         }
-        return list;
+        return result;
     }
 
     private static List<Quad> GetParameterPairs(Element element, Dictionary<string, object> properties)
@@ -395,12 +386,10 @@ internal sealed partial class RoomExporter
             // one of F_NAME, id or FJH, which are always exported.
             if (properties == null || properties.ContainsKey(name) || !(name != "F_NAME") || !(name != "id") || !(name != "FJH"))
             {
-                bool hasValue = parameter.HasValue;
-                if (hasValue)
+                if (parameter.HasValue)
                 {
                     string text = RevitDocumentHelpers.GetParameterDisplayValue(parameter, element.Document);
-                    bool flag2 = text != null;
-                    if (flag2)
+                    if (text != null)
                     {
                         string text2 = null;
                         try
@@ -408,8 +397,7 @@ internal sealed partial class RoomExporter
                             // A unit is recorded only for numeric parameters. Reading
                             // DisplayUnitType can throw for parameters without units, so the
                             // exception leaves the unit null.
-                            bool flag3 = parameter.StorageType != StorageType.ElementId && parameter.StorageType != StorageType.String && parameter.DisplayUnitType != DisplayUnitType.DUT_UNDEFINED;
-                            if (flag3)
+                            if (parameter.StorageType != StorageType.ElementId && parameter.StorageType != StorageType.String && parameter.DisplayUnitType != DisplayUnitType.DUT_UNDEFINED)
                             {
                                 text2 = parameter.DisplayUnitType.ToString();
                             }
@@ -461,9 +449,8 @@ internal sealed partial class RoomExporter
             XYZ xyz2 = previous[previous.Count - 1];
             XYZ xyz3 = current[0];
             XYZ xyz4 = current[1];
-            Point2D2? intersection = PolygonGeometry.IntersectSegments(new Point2D2(xyz.X, xyz.Y), new Point2D2(xyz2.X, xyz2.Y), new Point2D2(xyz3.X, xyz3.Y), new Point2D2(xyz4.X, xyz4.Y));
-            bool flag3 = !intersection.HasValue;
-            if (flag3)
+            Double2? intersection = PolygonGeometry.IntersectSegments(new Double2(xyz.X, xyz.Y), new Double2(xyz2.X, xyz2.Y), new Double2(xyz3.X, xyz3.Y), new Double2(xyz4.X, xyz4.Y));
+            if (!intersection.HasValue)
             {
                 // When the lines do not meet, for example when parallel, the previous end point is
                 // inserted in front so the outline has no gap.
@@ -479,11 +466,10 @@ internal sealed partial class RoomExporter
             xyz2 = current[current.Count - 1];
             xyz3 = next[0];
             xyz4 = next[1];
-            intersection = PolygonGeometry.IntersectSegments(new Point2D2(xyz.X, xyz.Y), new Point2D2(xyz2.X, xyz2.Y), new Point2D2(xyz3.X, xyz3.Y), new Point2D2(xyz4.X, xyz4.Y));
-            bool flag4 = !intersection.HasValue;
+            intersection = PolygonGeometry.IntersectSegments(new Double2(xyz.X, xyz.Y), new Double2(xyz2.X, xyz2.Y), new Double2(xyz3.X, xyz3.Y), new Double2(xyz4.X, xyz4.Y));
             // At the far end, no point is inserted when there is no intersection. The next
             // segment's own start bridges that side.
-            if (!flag4)
+            if (intersection.HasValue)
             {
                 current[current.Count - 1] = new XYZ(intersection.Value.X, intersection.Value.Y, xyz.Z);
             }
@@ -497,13 +483,11 @@ internal sealed partial class RoomExporter
             // AsString returns null for non-string storage. Those parameters, and empty strings,
             // never produce a PARA element.
             string text = (parameter.AsString() != null) ? parameter.AsString() : string.Empty;
-            bool flag3 = !(text != string.Empty);
-            if (!flag3)
+            if (text != string.Empty)
             {
                 // Names in excludedNames are skipped, so fields written elsewhere are not repeated
                 // under PARA.
-                bool flag4 = !excludedNames.Contains(parameter.Definition.Name);
-                if (flag4)
+                if (!excludedNames.Contains(parameter.Definition.Name))
                 {
                     XElement xelement = new XElement("PARA");
                     xelement.SetAttributeValue("id", parameter.Definition.Name);

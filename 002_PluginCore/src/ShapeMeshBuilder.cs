@@ -7,17 +7,17 @@ internal sealed class ShapeMeshBuilder
 {
     public List<EntityBundle> ResultBatches;
     public List<LookupTable> LayerGroups;
-    public BoundingBox4 Extents;
+    public Bounds2D Extents;
 
-    public ShapeMeshBuilder(FileScanResult scan, bool monochrome, Vector33 background, bool invertNearBackground, bool keepOriginalColors, ScanEngineBase engine, NameIndex names, bool drawGlyphOutlines, out Point2D2 origin, out ModelLoader.BlendMode blendMode, bool glyphsOnly)
+    public ShapeMeshBuilder(FileScanResult scan, bool monochrome, FloatVector3 background, bool invertNearBackground, bool keepOriginalColors, ScanEngineBase engine, NameIndex names, bool drawGlyphOutlines, out Double2 origin, out ModelLoader.BlendMode blendMode, bool glyphsOnly)
     {
         ResultBatches = new List<EntityBundle>();
         LayerGroups = new List<LookupTable>();
-        Extents = new BoundingBox4();
+        Extents = new Bounds2D();
 
         BuildState state = new BuildState();
         state.Owner = this;
-        BoundingBox4 bounds = DrawingLoader.ComputeBounds(scan.Items, false, true);
+        Bounds2D bounds = DrawingLoader.ComputeBounds(scan.Items, false, true);
         origin = ComputeOrigin(scan.Items);
         blendMode = default(ModelLoader.BlendMode);
         state.PendingTasks = new List<Task>();
@@ -45,16 +45,16 @@ internal sealed class ShapeMeshBuilder
         state.TextLayouts = new Dictionary<string, PathBuilder>();
         Action finishLayer = state.FinishLayer;
         state.LayerDepth = 10;
-        state.PrimaryBuckets = new List<Dictionary<uint, BoundingBox4>>(state.LayerDepth + 1);
-        state.SecondaryBuckets = new List<Dictionary<uint, BoundingBox4>>(state.LayerDepth + 1);
-        state.TertiaryBuckets = new List<Dictionary<uint, BoundingBox4>>(state.LayerDepth + 1);
-        state.LayerBounds = new List<BoundingBox4>(state.LayerDepth + 1);
+        state.PrimaryBuckets = new List<Dictionary<uint, Bounds2D>>(state.LayerDepth + 1);
+        state.SecondaryBuckets = new List<Dictionary<uint, Bounds2D>>(state.LayerDepth + 1);
+        state.TertiaryBuckets = new List<Dictionary<uint, Bounds2D>>(state.LayerDepth + 1);
+        state.LayerBounds = new List<Bounds2D>(state.LayerDepth + 1);
         for (int layerSlot = 0; layerSlot < state.LayerDepth + 1; layerSlot++)
         {
-            state.PrimaryBuckets.Add(new Dictionary<uint, BoundingBox4>());
-            state.SecondaryBuckets.Add(new Dictionary<uint, BoundingBox4>());
-            state.TertiaryBuckets.Add(new Dictionary<uint, BoundingBox4>());
-            state.LayerBounds.Add(new BoundingBox4());
+            state.PrimaryBuckets.Add(new Dictionary<uint, Bounds2D>());
+            state.SecondaryBuckets.Add(new Dictionary<uint, Bounds2D>());
+            state.TertiaryBuckets.Add(new Dictionary<uint, Bounds2D>());
+            state.LayerBounds.Add(new Bounds2D());
         }
         state.LayerCoverages = new List<double>();
         Action<int> pushLayer = state.PushLayerIndex;
@@ -94,20 +94,20 @@ internal sealed class ShapeMeshBuilder
             // A region enters this path only when it has at least one triangle, or when it has
             // edges and a stroke wider than minWidth. A region whose stroke is too thin falls
             // through to the final else branch and is drawn as hairlines instead.
-            if (region != null && (region.TriangleIndices.Count > 2 || region.EdgeIndices.Count > 0 && region.Scale2 > minWidth))
+            if (region != null && (region.TriangleIndices.Count > 2 || region.EdgeIndices.Count > 0 && region.LineWidth > minWidth))
             {
                 if (state.TriangleIndices.Count >= flushLimit)
                 {
                     state.FlushTriangles();
                 }
-                BoundingBox4 box = new BoundingBox4();
+                Bounds2D box = new Bounds2D();
                 foreach (int triangleIndex in region.TriangleIndices)
                 {
                     box.ExpandToInclude(region.Points[triangleIndex] - origin);
                 }
-                if (region.Scale2 > minWidth)
+                if (region.LineWidth > minWidth)
                 {
-                    Point2D2 halfExtent = new Point2D2(region.Scale2 / 2.0, region.Scale2 / 2.0);
+                    Double2 halfExtent = new Double2(region.LineWidth / 2.0, region.LineWidth / 2.0);
                     foreach (int edgeIndex in region.EdgeIndices)
                     {
                         box.ExpandToInclude(region.Points[edgeIndex] - halfExtent - origin);
@@ -116,7 +116,7 @@ internal sealed class ShapeMeshBuilder
                 }
 
                 // Strokes
-                if (region.EdgeIndices.Count > 1 && region.Scale2 > minWidth)
+                if (region.EdgeIndices.Count > 1 && region.LineWidth > minWidth)
                 {
                     // Flushes the batch before the key table grows past 65535 entries, so key
                     // indices fit the limit used throughout the builder.
@@ -160,7 +160,7 @@ internal sealed class ShapeMeshBuilder
                         {
                             depth++;
                         }
-                        BoundingBox4 existing;
+                        Bounds2D existing;
                         if (state.PrimaryBuckets[depth].TryGetValue(strokeColor, out existing))
                         {
                             existing.ExpandToInclude(box);
@@ -174,30 +174,30 @@ internal sealed class ShapeMeshBuilder
                     // Layers are numbered from the bottom, so a deeper slot gets a smaller number.
                     // After 3 pushes, depth 0 is layer 3 and depth 2 is layer 1.
                     uint strokeLayer = (uint)(state.LayerIndices.Count - depth);
-                    Point2D2 previousLeft = Point2D2.Zero();
-                    Point2D2 previousRight = previousLeft;
+                    Double2 previousLeft = Double2.Zero();
+                    Double2 previousRight = previousLeft;
                     bool previousDegenerate = false;
                     int firstVertex = state.Vertices.Count;
                     uint vertexKey = GetMarkerIndex(strokeLayer, strokeColor, state.VertexKeyIndices, state.VertexKeys);
                     for (int edge = 0; edge < region.EdgeIndices.Count - 1; edge += 2)
                     {
-                        Point2D2 start = region.Points[region.EdgeIndices[edge]];
-                        Point2D2 end = region.Points[region.EdgeIndices[edge + 1]];
-                        Point2D2 direction = end - start;
+                        Double2 start = region.Points[region.EdgeIndices[edge]];
+                        Double2 end = region.Points[region.EdgeIndices[edge + 1]];
+                        Double2 direction = end - start;
                         // The normal at half the stroke width. NaN means the edge has zero length,
                         // and then an octagon of the stroke width is drawn at the point instead of
                         // a quad.
-                        Point2D2 offset = Point2D2.Normalized(direction.Transposed) * region.Scale2 * 0.5;
+                        Double2 offset = Double2.Normalized(direction.Transposed) * region.LineWidth * 0.5;
                         offset.Y = -offset.Y;
                         if (double.IsNaN(offset.X) || double.IsNaN(offset.Y))
                         {
-                            AddOctagon(start, region.Scale2, state.Vertices, state.VertexIndices, state.TriangleIndices, origin, vertexKey);
+                            AddOctagon(start, region.LineWidth, state.Vertices, state.VertexIndices, state.TriangleIndices, origin, vertexKey);
                             previousDegenerate = true;
                             continue;
                         }
 
-                        Point2D2 left = start + offset;
-                        Point2D2 right = start - offset;
+                        Double2 left = start + offset;
+                        Double2 right = start - offset;
                         // When the previous edge ends where this one starts, the gap on the outer
                         // side of the corner is filled. Sharp polygon corners get a miter vertex,
                         // and all other corners get a single bevel triangle. The indices refer to
@@ -208,9 +208,9 @@ internal sealed class ShapeMeshBuilder
                         {
                             if (region.Kind == MapRegion.PlanKind.Polygon && NeedsMiterJoin(region.Points[region.EdgeIndices[edge - 2]] - start, end - start))
                             {
-                                Point2D2 miter = ComputeMiterPoint(region.Points[region.EdgeIndices[edge - 2]] - start, end - start, region.Scale2, start);
+                                Double2 miter = ComputeMiterPoint(region.Points[region.EdgeIndices[edge - 2]] - start, end - start, region.LineWidth, start);
                                 AddVertex(state.Vertices, state.VertexIndices, miter, origin, vertexKey);
-                                if (Point2D2.Cross(left - start, previousLeft - start) < 0.0)
+                                if (Double2.Cross(left - start, previousLeft - start) < 0.0)
                                 {
                                     state.TriangleIndices.Add(state.Vertices.Count - 3);
                                     state.TriangleIndices.Add(state.Vertices.Count);
@@ -219,7 +219,7 @@ internal sealed class ShapeMeshBuilder
                                     state.TriangleIndices.Add(state.Vertices.Count);
                                     state.TriangleIndices.Add(state.Vertices.Count - 3);
                                 }
-                                else if (Point2D2.Cross(previousRight - start, right - start) < 0.0)
+                                else if (Double2.Cross(previousRight - start, right - start) < 0.0)
                                 {
                                     state.TriangleIndices.Add(state.Vertices.Count + 1);
                                     state.TriangleIndices.Add(state.Vertices.Count - 2);
@@ -229,13 +229,13 @@ internal sealed class ShapeMeshBuilder
                                     state.TriangleIndices.Add(state.Vertices.Count + 1);
                                 }
                             }
-                            else if (Point2D2.Cross(left - start, previousLeft - start) < 0.0)
+                            else if (Double2.Cross(left - start, previousLeft - start) < 0.0)
                             {
                                 state.TriangleIndices.Add(state.Vertices.Count - 1);
                                 state.TriangleIndices.Add(state.Vertices.Count);
                                 state.TriangleIndices.Add(state.Vertices.Count - 2);
                             }
-                            else if (Point2D2.Cross(previousRight - start, right - start) < 0.0)
+                            else if (Double2.Cross(previousRight - start, right - start) < 0.0)
                             {
                                 state.TriangleIndices.Add(state.Vertices.Count - 2);
                                 state.TriangleIndices.Add(state.Vertices.Count - 1);
@@ -249,7 +249,7 @@ internal sealed class ShapeMeshBuilder
                             // first and last points meet and are joined instead.
                             if (region.Points[0] != region.Points[region.Points.Count - 1] || region.Kind != MapRegion.PlanKind.Polygon)
                             {
-                                Point2D2 cap = offset.Transposed;
+                                Double2 cap = offset.Transposed;
                                 cap.Y = -cap.Y;
                                 AddVertex(state.Vertices, state.VertexIndices, start + (cap + offset) * 0.6, origin, vertexKey);
                                 AddVertex(state.Vertices, state.VertexIndices, start + (cap - offset) * 0.6, origin, vertexKey);
@@ -284,15 +284,15 @@ internal sealed class ShapeMeshBuilder
                             // vertices of the first segment.
                             if (region.Kind == MapRegion.PlanKind.Polygon && region.Points[0] == end && NeedsMiterJoin(start - end, region.Points[1] - end))
                             {
-                                Point2D2 miter = ComputeMiterPoint(start - end, region.Points[1] - end, region.Scale2, end);
-                                Point2D2 first = region.Points[0];
+                                Double2 miter = ComputeMiterPoint(start - end, region.Points[1] - end, region.LineWidth, end);
+                                Double2 first = region.Points[0];
                                 direction = region.Points[1] - first;
-                                Point2D2 firstOffset = Point2D2.Normalized(direction.Transposed) * region.Scale2 * 0.5;
+                                Double2 firstOffset = Double2.Normalized(direction.Transposed) * region.LineWidth * 0.5;
                                 firstOffset.Y = -firstOffset.Y;
-                                Point2D2 firstLeft = first + firstOffset;
-                                Point2D2 firstRight = first - firstOffset;
+                                Double2 firstLeft = first + firstOffset;
+                                Double2 firstRight = first - firstOffset;
                                 AddVertex(state.Vertices, state.VertexIndices, miter, origin, vertexKey);
-                                if (Point2D2.Cross(firstLeft - first, previousLeft - first) < 0.0)
+                                if (Double2.Cross(firstLeft - first, previousLeft - first) < 0.0)
                                 {
                                     state.TriangleIndices.Add(state.Vertices.Count - 3);
                                     state.TriangleIndices.Add(firstVertex);
@@ -301,7 +301,7 @@ internal sealed class ShapeMeshBuilder
                                     state.TriangleIndices.Add(firstVertex);
                                     state.TriangleIndices.Add(state.Vertices.Count - 3);
                                 }
-                                else if (Point2D2.Cross(previousRight - first, firstRight - first) < 0.0)
+                                else if (Double2.Cross(previousRight - first, firstRight - first) < 0.0)
                                 {
                                     state.TriangleIndices.Add(firstVertex + 1);
                                     state.TriangleIndices.Add(state.Vertices.Count - 2);
@@ -313,7 +313,7 @@ internal sealed class ShapeMeshBuilder
                             }
                             else if (region.IsSolid)
                             {
-                                Point2D2 cap = offset.Transposed;
+                                Double2 cap = offset.Transposed;
                                 cap.Y = -cap.Y;
                                 AddVertex(state.Vertices, state.VertexIndices, end - (cap - offset) * 0.6, origin, vertexKey);
                                 AddVertex(state.Vertices, state.VertexIndices, end - (cap + offset) * 0.6, origin, vertexKey);
@@ -372,7 +372,7 @@ internal sealed class ShapeMeshBuilder
                         {
                             depth++;
                         }
-                        BoundingBox4 existing;
+                        Bounds2D existing;
                         if (state.PrimaryBuckets[depth].TryGetValue(fillColor, out existing))
                         {
                             existing.ExpandToInclude(box);
@@ -401,7 +401,7 @@ internal sealed class ShapeMeshBuilder
                         // that share a corner but store it twice are then recognised as sharing an
                         // edge.
                         List<int> canonical = new List<int>();
-                        Dictionary<Point2D2, int> firstOccurrence = new Dictionary<Point2D2, int>();
+                        Dictionary<Double2, int> firstOccurrence = new Dictionary<Double2, int>();
                         for (int pointIndex = 0; pointIndex < region.Points.Count; pointIndex++)
                         {
                             int found;
@@ -485,10 +485,10 @@ internal sealed class ShapeMeshBuilder
                     {
                         texture = new UploadPackage();
                         texture.data = region.ImageData;
-                        texture.attachments = new Vector33[0];
+                        texture.attachments = new FloatVector3[0];
                         texture.indexes = new int[0];
                         texture.shapes = new Float2[0];
-                        texture.header = new BoundingBox4();
+                        texture.header = new Bounds2D();
                         texture.footer = region.GetEdgeKind();
                         state.Textures.Add(textureKey, texture);
                     }
@@ -511,7 +511,7 @@ internal sealed class ShapeMeshBuilder
                             double u = region.Anchors[pointIndex].X;
                             double v = region.Anchors[pointIndex].Y;
                             texture.shapes[pointIndex + vertexBase] = new Float2((float)u, (float)v);
-                            texture.attachments[pointIndex + vertexBase] = new Vector33((float)(region.Points[pointIndex].X - origin.X), (float)(region.Points[pointIndex].Y - origin.Y), (float)imageLayer);
+                            texture.attachments[pointIndex + vertexBase] = new FloatVector3((float)(region.Points[pointIndex].X - origin.X), (float)(region.Points[pointIndex].Y - origin.Y), (float)imageLayer);
                         }
                         else
                         {
@@ -521,7 +521,7 @@ internal sealed class ShapeMeshBuilder
                             // 1 left to right, and v is flipped so that it runs from 1 to 0 bottom
                             // to top.
                             texture.shapes[pointIndex + vertexBase] = new Float2((float)(x - box.Min.X - origin.X) / (float)width, (float)(1.0 - (y - box.Min.Y - origin.Y) / height));
-                            texture.attachments[pointIndex + vertexBase] = new Vector33((float)(x - origin.X), (float)(y - origin.Y), (float)imageLayer);
+                            texture.attachments[pointIndex + vertexBase] = new FloatVector3((float)(x - origin.X), (float)(y - origin.Y), (float)imageLayer);
                         }
                         texture.header.ExpandToInclude((double)texture.attachments[pointIndex + vertexBase].X, (double)texture.attachments[pointIndex + vertexBase].Y);
                     }
@@ -556,8 +556,8 @@ internal sealed class ShapeMeshBuilder
                 }
 
                 GlyphBatcher.LoadGlyphs(state.TextLayouts, glyph, names);
-                BoundingBox4 glyphBounds;
-                Dictionary<string, List<Vector32>> positions = GlyphBatcher.BuildGlyphPositions(glyph, engine.ResultCache, names, out glyphBounds);
+                Bounds2D glyphBounds;
+                Dictionary<string, List<Vector3D>> positions = GlyphBatcher.BuildGlyphPositions(glyph, engine.ResultCache, names, out glyphBounds);
                 glyphBounds.Min -= origin;
                 glyphBounds.Max -= origin;
                 Extents.ExpandToInclude(glyphBounds);
@@ -582,7 +582,7 @@ internal sealed class ShapeMeshBuilder
                     {
                         depth++;
                     }
-                    BoundingBox4 existing;
+                    Bounds2D existing;
                     if (state.TertiaryBuckets[depth].TryGetValue(textColor, out existing))
                     {
                         existing.ExpandToInclude(glyphBounds);
@@ -596,18 +596,18 @@ internal sealed class ShapeMeshBuilder
                 uint textLayer = (uint)(state.LayerIndices.Count - depth);
                 if (drawGlyphOutlines)
                 {
-                    List<Point2D2> outline = GlyphBatcher.BuildGlyphQuads(state.TextLayouts, positions, glyph);
+                    List<Double2> outline = GlyphBatcher.BuildGlyphQuads(state.TextLayouts, positions, glyph);
                     for (int outlineIndex = 0; outlineIndex < outline.Count; outlineIndex++)
                     {
-                        Point2D2 relative = outline[outlineIndex] - origin;
+                        Double2 relative = outline[outlineIndex] - origin;
                         // The outline layer is clamped to 65535 once that many layers exist.
                         AddVertex(state.LineVertices, state.LineIndices, relative.ToFloatPoint(), state.LayerIndices.Count >= 65535 ? 65535u : textLayer, 0xFF0000u, state.VertexKeyIndices, state.VertexKeys);
                     }
                 }
                 RotatedPoint marker = new RotatedPoint(textLayer, textColor, glyph.Size * 1.15f, glyph.Rotation, false);
-                foreach (KeyValuePair<string, List<Vector32>> layout in positions)
+                foreach (KeyValuePair<string, List<Vector3D>> layout in positions)
                 {
-                    foreach (Vector32 position in layout.Value)
+                    foreach (Vector3D position in layout.Value)
                     {
                         if (glyph.Size > 0f)
                         {
@@ -623,7 +623,7 @@ internal sealed class ShapeMeshBuilder
                 // Only non-region items, and regions with edges whose stroke is thinner than
                 // minWidth, produce points here. Every other element leaves the lists empty and
                 // draws nothing.
-                if (region == null || region.EdgeIndices.Count > 0 && region.Scale2 <= minWidth)
+                if (region == null || region.EdgeIndices.Count > 0 && region.LineWidth <= minWidth)
                 {
                     OffsetExtensions.AppendOffsetPoints(element, ref points, ref colors, bounds, origin);
                 }
@@ -633,7 +633,7 @@ internal sealed class ShapeMeshBuilder
                     pointColors.Add(monochrome ? 0u : ResolveColor(color, background, invertNearBackground));
                 }
 
-                Dictionary<uint, BoundingBox4> buckets = BuildVertexBuckets(points, pointColors);
+                Dictionary<uint, Bounds2D> buckets = BuildVertexBuckets(points, pointColors);
                 // A new layer is opened for hairlines only when they overlap text or other
                 // hairlines in the top layer. Fill and image bounds are checked only while the
                 // item sinks.
@@ -654,9 +654,9 @@ internal sealed class ShapeMeshBuilder
                     {
                         depth++;
                     }
-                    foreach (KeyValuePair<uint, BoundingBox4> bucket in buckets)
+                    foreach (KeyValuePair<uint, Bounds2D> bucket in buckets)
                     {
-                        BoundingBox4 existing;
+                        Bounds2D existing;
                         if (state.SecondaryBuckets[depth].TryGetValue(bucket.Key, out existing))
                         {
                             existing.ExpandToInclude(bucket.Value);
@@ -735,7 +735,7 @@ internal sealed class ShapeMeshBuilder
         // on from the entries PushLayerIndex added as layers fell out of the bottom slot.
         for (int layerSlot = state.LayerDepth; layerSlot >= 0; layerSlot--)
         {
-            double coverage = MeasureCoverage(new List<Dictionary<uint, BoundingBox4>>() { state.PrimaryBuckets[layerSlot], state.SecondaryBuckets[layerSlot], state.TertiaryBuckets[layerSlot] }, state.LayerBounds[layerSlot]);
+            double coverage = MeasureCoverage(new List<Dictionary<uint, Bounds2D>>() { state.PrimaryBuckets[layerSlot], state.SecondaryBuckets[layerSlot], state.TertiaryBuckets[layerSlot] }, state.LayerBounds[layerSlot]);
             state.LayerCoverages.Add(coverage);
         }
         // The last partial batch and the last text layer are always flushed before layers are
@@ -899,13 +899,13 @@ internal sealed class ShapeMeshBuilder
         return groups;
     }
 
-    protected double MeasureCoverage(List<Dictionary<uint, BoundingBox4>> buckets, BoundingBox4 layerBounds)
+    protected double MeasureCoverage(List<Dictionary<uint, Bounds2D>> buckets, Bounds2D layerBounds)
     {
-        BoundingBox4 total = new BoundingBox4();
+        Bounds2D total = new Bounds2D();
         total.ExpandToInclude(layerBounds);
-        foreach (Dictionary<uint, BoundingBox4> bucket in buckets)
+        foreach (Dictionary<uint, Bounds2D> bucket in buckets)
         {
-            foreach (BoundingBox4 box in bucket.Values)
+            foreach (Bounds2D box in bucket.Values)
             {
                 total.ExpandToInclude(box);
             }
@@ -917,21 +917,21 @@ internal sealed class ShapeMeshBuilder
     /// A box with zero width or zero height is padded by 0.0001 on each side along that axis, so
     /// straight horizontal or vertical runs can still intersect other boxes.
     /// </summary>
-    protected Dictionary<uint, BoundingBox4> BuildVertexBuckets(List<Float2> points, List<uint> colors)
+    protected Dictionary<uint, Bounds2D> BuildVertexBuckets(List<Float2> points, List<uint> colors)
     {
-        Dictionary<uint, BoundingBox4> buckets = new Dictionary<uint, BoundingBox4>();
+        Dictionary<uint, Bounds2D> buckets = new Dictionary<uint, Bounds2D>();
         for (int i = 0; i < points.Count; i++)
         {
             uint color = colors[i];
-            BoundingBox4 box;
+            Bounds2D box;
             if (!buckets.TryGetValue(color, out box))
             {
-                box = new BoundingBox4();
+                box = new Bounds2D();
                 buckets[color] = box;
             }
             box.ExpandToInclude(points[i].ToDouble2());
         }
-        foreach (BoundingBox4 box in buckets.Values)
+        foreach (Bounds2D box in buckets.Values)
         {
             double padding = 0.0001;
             if (box.Size().X == 0.0)
@@ -951,11 +951,11 @@ internal sealed class ShapeMeshBuilder
     /// <summary>
     /// Two buckets with the same colour key never count as overlapping each other.
     /// </summary>
-    protected bool Overlaps(Dictionary<uint, BoundingBox4> first, Dictionary<uint, BoundingBox4> second, bool strict)
+    protected bool Overlaps(Dictionary<uint, Bounds2D> first, Dictionary<uint, Bounds2D> second, bool strict)
     {
-        foreach (KeyValuePair<uint, BoundingBox4> a in first)
+        foreach (KeyValuePair<uint, Bounds2D> a in first)
         {
-            foreach (KeyValuePair<uint, BoundingBox4> b in second)
+            foreach (KeyValuePair<uint, Bounds2D> b in second)
             {
                 if (a.Key != b.Key && Overlaps(a.Value, b.Value, strict))
                 {
@@ -966,9 +966,9 @@ internal sealed class ShapeMeshBuilder
         return false;
     }
 
-    protected bool Overlaps(Dictionary<uint, BoundingBox4> buckets, BoundingBox4 box, uint ignoredKey, bool strict)
+    protected bool Overlaps(Dictionary<uint, Bounds2D> buckets, Bounds2D box, uint ignoredKey, bool strict)
     {
-        foreach (KeyValuePair<uint, BoundingBox4> bucket in buckets)
+        foreach (KeyValuePair<uint, Bounds2D> bucket in buckets)
         {
             if (bucket.Key == ignoredKey)
             {
@@ -982,9 +982,9 @@ internal sealed class ShapeMeshBuilder
         return false;
     }
 
-    protected bool Overlaps(Dictionary<uint, BoundingBox4> buckets, BoundingBox4 box, bool strict)
+    protected bool Overlaps(Dictionary<uint, Bounds2D> buckets, Bounds2D box, bool strict)
     {
-        foreach (KeyValuePair<uint, BoundingBox4> bucket in buckets)
+        foreach (KeyValuePair<uint, Bounds2D> bucket in buckets)
         {
             if (Overlaps(bucket.Value, box, strict))
             {
@@ -998,7 +998,7 @@ internal sealed class ShapeMeshBuilder
     /// In strict mode each box must reach 0.5% of the smaller box's size into the other before they
     /// count as overlapping, so shapes that only touch edge to edge stay in the same layer.
     /// </summary>
-    protected bool Overlaps(BoundingBox4 a, BoundingBox4 b, bool strict)
+    protected bool Overlaps(Bounds2D a, Bounds2D b, bool strict)
     {
         if (strict)
         {
@@ -1016,14 +1016,14 @@ internal sealed class ShapeMeshBuilder
         return a.Intersects(b);
     }
 
-    private uint ResolveColor(int color, Vector33 background, bool invertNearBackground)
+    private uint ResolveColor(int color, FloatVector3 background, bool invertNearBackground)
     {
         if (invertNearBackground)
         {
             int red = (color & 0xFF0000) >> 16;
             int green = (color & 0xFF00) >> 8;
             int blue = color & 0xFF;
-            Vector33 rgb = new Vector33(red / 255f, green / 255f, blue / 255f);
+            FloatVector3 rgb = new FloatVector3(red / 255f, green / 255f, blue / 255f);
             if ((background - rgb).Length() < 0.01)
             {
                 // A colour within 0.01 of the background in RGB distance is replaced by its
@@ -1048,7 +1048,7 @@ internal sealed class ShapeMeshBuilder
     /// miter would reach too far, so a bevel is used. A NaN bisector means the edges are opposite
     /// and no miter is drawn.
     /// </summary>
-    private bool NeedsMiterJoin(Point2D2 incoming, Point2D2 outgoing)
+    private bool NeedsMiterJoin(Double2 incoming, Double2 outgoing)
     {
         double angle = Math.Atan2(incoming.Y, incoming.X) - Math.Atan2(outgoing.Y, outgoing.X);
         double factor = 1.0 / Math.Abs(Math.Sin(angle / 2.0));
@@ -1056,7 +1056,7 @@ internal sealed class ShapeMeshBuilder
         {
             return false;
         }
-        Point2D2 bisector = Point2D2.Normalized(Point2D2.Normalized(-incoming) + Point2D2.Normalized(-outgoing));
+        Double2 bisector = Double2.Normalized(Double2.Normalized(-incoming) + Double2.Normalized(-outgoing));
         if (factor < 2.3)
         {
             if (!double.IsNaN(bisector.X) && !double.IsNaN(bisector.Y))
@@ -1067,11 +1067,11 @@ internal sealed class ShapeMeshBuilder
         return false;
     }
 
-    private Point2D2 ComputeMiterPoint(Point2D2 incoming, Point2D2 outgoing, double width, Point2D2 corner)
+    private Double2 ComputeMiterPoint(Double2 incoming, Double2 outgoing, double width, Double2 corner)
     {
         double angle = Math.Atan2(incoming.Y, incoming.X) - Math.Atan2(outgoing.Y, outgoing.X);
         double length = Math.Abs(1.0 / Math.Sin(angle / 2.0)) * width;
-        Point2D2 bisector = Point2D2.Normalized(Point2D2.Normalized(-incoming) + Point2D2.Normalized(-outgoing));
+        Double2 bisector = Double2.Normalized(Double2.Normalized(-incoming) + Double2.Normalized(-outgoing));
         return corner + bisector * length * 0.5;
     }
 
@@ -1106,7 +1106,7 @@ internal sealed class ShapeMeshBuilder
         return index;
     }
 
-    private void AddVertex(List<Float2> vertices, List<uint> keys, Point2D2 point, Point2D2 origin, uint key)
+    private void AddVertex(List<Float2> vertices, List<uint> keys, Double2 point, Double2 origin, uint key)
     {
         vertices.Add(new Float2((float)(point.X - origin.X), (float)(point.Y - origin.Y)));
         keys.Add(key);
@@ -1118,23 +1118,23 @@ internal sealed class ShapeMeshBuilder
         keys.Add(GetMarkerIndex(layer, color, lookup, markers));
     }
 
-    private void AddVertex(List<Float2> vertices, List<uint> keys, Point2D2 point, uint layer, uint color, Dictionary<MarkerInfo, uint> lookup, List<MarkerInfo> markers, Point2D2 origin)
+    private void AddVertex(List<Float2> vertices, List<uint> keys, Double2 point, uint layer, uint color, Dictionary<MarkerInfo, uint> lookup, List<MarkerInfo> markers, Double2 origin)
     {
         vertices.Add(new Float2((float)(point.X - origin.X), (float)(point.Y - origin.Y)));
         keys.Add(GetMarkerIndex(layer, color, lookup, markers));
     }
 
-    private void AddOctagon(Point2D2 center, double width, List<Float2> vertices, List<uint> keys, List<int> triangles, Point2D2 origin, uint key)
+    private void AddOctagon(Double2 center, double width, List<Float2> vertices, List<uint> keys, List<int> triangles, Double2 origin, uint key)
     {
         double diagonal = 0.4142135;
-        AddVertex(vertices, keys, center + new Point2D2(1.0, diagonal) * width * 0.5, origin, key);
-        AddVertex(vertices, keys, center + new Point2D2(diagonal, 1.0) * width * 0.5, origin, key);
-        AddVertex(vertices, keys, center + new Point2D2(-diagonal, 1.0) * width * 0.5, origin, key);
-        AddVertex(vertices, keys, center + new Point2D2(-1.0, diagonal) * width * 0.5, origin, key);
-        AddVertex(vertices, keys, center + new Point2D2(-1.0, -diagonal) * width * 0.5, origin, key);
-        AddVertex(vertices, keys, center + new Point2D2(-diagonal, -1.0) * width * 0.5, origin, key);
-        AddVertex(vertices, keys, center + new Point2D2(diagonal, -1.0) * width * 0.5, origin, key);
-        AddVertex(vertices, keys, center + new Point2D2(1.0, -diagonal) * width * 0.5, origin, key);
+        AddVertex(vertices, keys, center + new Double2(1.0, diagonal) * width * 0.5, origin, key);
+        AddVertex(vertices, keys, center + new Double2(diagonal, 1.0) * width * 0.5, origin, key);
+        AddVertex(vertices, keys, center + new Double2(-diagonal, 1.0) * width * 0.5, origin, key);
+        AddVertex(vertices, keys, center + new Double2(-1.0, diagonal) * width * 0.5, origin, key);
+        AddVertex(vertices, keys, center + new Double2(-1.0, -diagonal) * width * 0.5, origin, key);
+        AddVertex(vertices, keys, center + new Double2(-diagonal, -1.0) * width * 0.5, origin, key);
+        AddVertex(vertices, keys, center + new Double2(diagonal, -1.0) * width * 0.5, origin, key);
+        AddVertex(vertices, keys, center + new Double2(1.0, -diagonal) * width * 0.5, origin, key);
         for (int fan = 1; fan < 7; fan++)
         {
             triangles.Add(vertices.Count - 8);
@@ -1160,9 +1160,9 @@ internal sealed class ShapeMeshBuilder
     /// Takes the centre of the first element whose bounds change the minimum X. That element's
     /// bounds become the origin used to keep coordinates small before they are converted to float.
     /// </summary>
-    private Point2D2 ComputeOrigin(List<SheetElement> elements)
+    private Double2 ComputeOrigin(List<SheetElement> elements)
     {
-        BoundingBox4 bounds = new BoundingBox4();
+        Bounds2D bounds = new Bounds2D();
         double initialMinX = bounds.Min.X;
         for (int i = 0; i < elements.Count; i++)
         {
@@ -1200,10 +1200,10 @@ internal sealed class ShapeMeshBuilder
         public Dictionary<RotatedPoint, uint> MarkerIndices;
         public List<int> LayerIndices;
         public int LayerDepth;
-        public List<Dictionary<uint, BoundingBox4>> PrimaryBuckets;
-        public List<Dictionary<uint, BoundingBox4>> SecondaryBuckets;
-        public List<Dictionary<uint, BoundingBox4>> TertiaryBuckets;
-        public List<BoundingBox4> LayerBounds;
+        public List<Dictionary<uint, Bounds2D>> PrimaryBuckets;
+        public List<Dictionary<uint, Bounds2D>> SecondaryBuckets;
+        public List<Dictionary<uint, Bounds2D>> TertiaryBuckets;
+        public List<Bounds2D> LayerBounds;
         public List<double> LayerCoverages;
 
         internal void FlushTriangles2()
@@ -1287,7 +1287,7 @@ internal sealed class ShapeMeshBuilder
             LayerIndices.Add(index);
             if (LayerIndices.Count > LayerDepth)
             {
-                double coverage = Owner.MeasureCoverage(new List<Dictionary<uint, BoundingBox4>>() { PrimaryBuckets[LayerDepth], SecondaryBuckets[LayerDepth], TertiaryBuckets[LayerDepth] }, LayerBounds[LayerDepth]);
+                double coverage = Owner.MeasureCoverage(new List<Dictionary<uint, Bounds2D>>() { PrimaryBuckets[LayerDepth], SecondaryBuckets[LayerDepth], TertiaryBuckets[LayerDepth] }, LayerBounds[LayerDepth]);
                 LayerCoverages.Add(coverage);
             }
             for (int layerSlot = LayerDepth; layerSlot > 0; layerSlot--)
@@ -1297,10 +1297,10 @@ internal sealed class ShapeMeshBuilder
                 TertiaryBuckets[layerSlot] = TertiaryBuckets[layerSlot - 1];
                 LayerBounds[layerSlot] = LayerBounds[layerSlot - 1];
             }
-            PrimaryBuckets[0] = new Dictionary<uint, BoundingBox4>();
-            SecondaryBuckets[0] = new Dictionary<uint, BoundingBox4>();
-            TertiaryBuckets[0] = new Dictionary<uint, BoundingBox4>();
-            LayerBounds[0] = new BoundingBox4();
+            PrimaryBuckets[0] = new Dictionary<uint, Bounds2D>();
+            SecondaryBuckets[0] = new Dictionary<uint, Bounds2D>();
+            TertiaryBuckets[0] = new Dictionary<uint, Bounds2D>();
+            LayerBounds[0] = new Bounds2D();
         }
     }
 }

@@ -6,13 +6,13 @@ internal sealed class SnapshotContext
     public string Path;
     public string Key;
     public string Tag;
-    public Point2D2 Options;
+    public Double2 Options;
     public PathBuffer Source;
     public Context Context;
     public bool IsEnabled;
-    public BoundingBox2 State;
+    public ProjectionTransform State;
 
-    public SnapshotContext( string label, string path, string key, string tag, Point2D2 options, PathBuffer source, Context context, bool isEnabled, BoundingBox2 state )
+    public SnapshotContext( string label, string path, string key, string tag, Double2 options, PathBuffer source, Context context, bool isEnabled, ProjectionTransform state )
     {
         Label = label;
         Path = path;
@@ -27,14 +27,14 @@ internal sealed class SnapshotContext
 
     public void CaptureState( MeasurementSet xmlLastCheck )
     {
-        State = new BoundingBox2();
-        // Copies the measurement values onto a new box, replacing any earlier State. MaxY keeps
-        // the default of a new BoundingBox2.
-        State.MaxX = xmlLastCheck.GetMargin();
-        State.IsValid = xmlLastCheck.IsLocked();
-        State.MinY = xmlLastCheck.GetDensity();
-        State.MinX = xmlLastCheck.GetTolerance();
-        State.IsValid = xmlLastCheck.IsLocked();
+        State = new ProjectionTransform();
+        // Copies the measurement values onto a new transform, replacing any earlier State. Rotation keeps
+        // the default of a new ProjectionTransform.
+        State.Scale = xmlLastCheck.GetMargin();
+        State.SwapAxes = xmlLastCheck.IsLocked();
+        State.OffsetY = xmlLastCheck.GetDensity();
+        State.OffsetX = xmlLastCheck.GetTolerance();
+        State.SwapAxes = xmlLastCheck.IsLocked();
     }
 }
 
@@ -69,11 +69,11 @@ internal sealed class FileScanResult
         // Items.
         for ( int i = 0; i < Items.Count; i++ )
         {
-            var eir = ( object )Items[i] as Glyph;
+            var glyph = ( object )Items[i] as Glyph;
             // Only glyphs with a non-empty label are indexed.
-            if ( eir != null && eir.Label != null && eir.Label != string.Empty )
+            if ( glyph != null && glyph.Label != null && glyph.Label != string.Empty )
             {
-                this.IndexedItems.Add( new KeyValuePair<Glyph, int>( eir, i ) );
+                this.IndexedItems.Add( new KeyValuePair<Glyph, int>( glyph, i ) );
             }
 
             var asp = ( object )Items[i] as FileAttachment;

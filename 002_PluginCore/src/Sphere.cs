@@ -6,19 +6,19 @@ using System;
 /// </summary>
 internal struct Sphere
 {
-    public Vector33 center;
+    public FloatVector3 center;
     public float radius;
 
-    public bool IntersectsSegment(Vector33 a, Vector33 b)
+    public bool IntersectsSegment(FloatVector3 a, FloatVector3 b)
     {
         var m = center - a;
 
-        // mab is the distance along the segment direction to the point nearest the center, and foo
-        // the squared distance from the center to the infinite line.
-        var mab = m.Dot(Vector33.Normalized(b - a));
-        var foo = m.Dot(m) - (mab*mab);
+        // nearestDistance is the distance along the segment direction to the point nearest the
+        // center, and lineDistanceSquared the squared distance from the center to the infinite line.
+        var nearestDistance = m.Dot(FloatVector3.Normalized(b - a));
+        var lineDistanceSquared = m.Dot(m) - (nearestDistance*nearestDistance);
 
-        var delta = radius * radius - foo;
+        var delta = radius * radius - lineDistanceSquared;
 
         if (delta < 0)
         {
@@ -29,15 +29,15 @@ internal struct Sphere
         var sd = (float)Math.Sqrt(delta);
         // t1 and t2 are the entry and exit distances along the line; the segment hits when they
         // overlap the range from 0 to its length.
-        var t1 = mab - sd;  //par1
-        var t2 = mab + sd;  //par2
+        var t1 = nearestDistance - sd;  //par1
+        var t2 = nearestDistance + sd;  //par2
 
         return t1 < a.Distance(b) && t2 > 0;
     }
 
-    public bool IntersectsBox(BoundingBox3 a)
+    public bool IntersectsBox(Bounds3D a)
     {
-        Vector32 ba;
+        Vector3D ba;
 
         var minPoint = a.Min;
         var maxPoint = a.Max;

@@ -21,7 +21,7 @@ public struct Vector4D
 	/// <summary>
 	/// W is not taken from xyz and must be supplied.
 	/// </summary>
-	public Vector4D(Vector32 xyz, double w)
+	public Vector4D(Vector3D xyz, double w)
 	{
 		X = xyz.X;
 		Y = xyz.Y;
@@ -40,7 +40,7 @@ public struct Vector4D
 	/// </summary>
 	public override string ToString()
 	{
-		string[] obj = new string[7]
+		return string.Concat(new string[7]
 		{
 			X.ToString(NumberFormats.Invariant),
 			StringResolver.Decode(344073742),
@@ -49,8 +49,7 @@ public struct Vector4D
 			Z.ToString(NumberFormats.Invariant),
 			StringResolver.Decode(344073742),
 			W.ToString(NumberFormats.Invariant)
-		};
-		return string.Concat(obj);
+		});
 	}
 
 	/// <summary>
@@ -58,7 +57,7 @@ public struct Vector4D
 	/// </summary>
 	public string ToFormattedString(string format)
 	{
-		string[] obj = new string[7]
+		return string.Concat(new string[7]
 		{
 			X.ToString(format, NumberFormats.Invariant),
 			StringResolver.Decode(344073742),
@@ -67,8 +66,7 @@ public struct Vector4D
 			Z.ToString(format, NumberFormats.Invariant),
 			StringResolver.Decode(344073742),
 			W.ToString(format, NumberFormats.Invariant)
-		};
-		return string.Concat(obj);
+		});
 	}
 
 	/// <summary>
@@ -80,11 +78,11 @@ public struct Vector4D
 	}
 
 	[ContractMarker]
-	public Point2D2 XY
+	public Double2 XY
 	{
 		get
 		{
-			return new Point2D2(X, Y);
+			return new Double2(X, Y);
 		}
 		set
 		{
@@ -97,11 +95,11 @@ public struct Vector4D
 	/// Swizzle setters write back by position, so here value.Y lands in Z.
 	/// </summary>
 	[ContractMarker]
-	public Point2D2 XZ
+	public Double2 XZ
 	{
 		get
 		{
-			return new Point2D2(X, Z);
+			return new Double2(X, Z);
 		}
 		set
 		{
@@ -111,11 +109,11 @@ public struct Vector4D
 	}
 
 	[ContractMarker]
-	public Point2D2 YX
+	public Double2 YX
 	{
 		get
 		{
-			return new Point2D2(Y, X);
+			return new Double2(Y, X);
 		}
 		set
 		{
@@ -125,11 +123,11 @@ public struct Vector4D
 	}
 
 	[ContractMarker]
-	public Point2D2 YZ
+	public Double2 YZ
 	{
 		get
 		{
-			return new Point2D2(Y, Z);
+			return new Double2(Y, Z);
 		}
 		set
 		{
@@ -139,11 +137,11 @@ public struct Vector4D
 	}
 
 	[ContractMarker]
-	public Point2D2 ZX
+	public Double2 ZX
 	{
 		get
 		{
-			return new Point2D2(Z, X);
+			return new Double2(Z, X);
 		}
 		set
 		{
@@ -153,11 +151,11 @@ public struct Vector4D
 	}
 
 	[ContractMarker]
-	public Point2D2 ZY
+	public Double2 ZY
 	{
 		get
 		{
-			return new Point2D2(Z, Y);
+			return new Double2(Z, Y);
 		}
 		set
 		{
@@ -167,85 +165,85 @@ public struct Vector4D
 	}
 
 	[ContractMarker]
-	public Point2D2 XX => new Point2D2(X, X);
+	public Double2 XX => new Double2(X, X);
 
 	[ContractMarker]
-	public Point2D2 YY => new Point2D2(Y, Y);
+	public Double2 YY => new Double2(Y, Y);
 
 	[ContractMarker]
-	public Point2D2 ZZ => new Point2D2(Z, Z);
+	public Double2 ZZ => new Double2(Z, Z);
 
 	[ContractMarker]
-	public Vector32 XYZ => new Vector32(X, Y, Z);
+	public Vector3D XYZ => new Vector3D(X, Y, Z);
 
 	[ContractMarker]
-	public Vector32 XZY => new Vector32(X, Z, Y);
+	public Vector3D XZY => new Vector3D(X, Z, Y);
 
 	[ContractMarker]
-	public Vector32 YZX => new Vector32(Y, Z, X);
+	public Vector3D YZX => new Vector3D(Y, Z, X);
 
 	[ContractMarker]
-	public Vector32 YXZ => new Vector32(Y, X, Z);
+	public Vector3D YXZ => new Vector3D(Y, X, Z);
 
 	[ContractMarker]
-	public Vector32 ZXY => new Vector32(Z, X, Y);
+	public Vector3D ZXY => new Vector3D(Z, X, Y);
 
 	[ContractMarker]
-	public Vector32 ZYX => new Vector32(Z, Y, X);
+	public Vector3D ZYX => new Vector3D(Z, Y, X);
 
 	[ContractMarker]
-	public Vector32 XXY => new Vector32(X, X, Y);
+	public Vector3D XXY => new Vector3D(X, X, Y);
 
 	[ContractMarker]
-	public Vector32 XYX => new Vector32(X, Y, X);
+	public Vector3D XYX => new Vector3D(X, Y, X);
 
 	[ContractMarker]
-	public Vector32 YXX => new Vector32(Y, X, X);
+	public Vector3D YXX => new Vector3D(Y, X, X);
 
 	[ContractMarker]
-	public Vector32 XXZ => new Vector32(X, X, Z);
+	public Vector3D XXZ => new Vector3D(X, X, Z);
 
 	[ContractMarker]
-	public Vector32 XZX => new Vector32(X, Z, X);
+	public Vector3D XZX => new Vector3D(X, Z, X);
 
 	[ContractMarker]
-	public Vector32 ZXX => new Vector32(Z, X, X);
+	public Vector3D ZXX => new Vector3D(Z, X, X);
 
 	[ContractMarker]
-	public Vector32 YYX => new Vector32(Y, Y, X);
+	public Vector3D YYX => new Vector3D(Y, Y, X);
 
 	[ContractMarker]
-	public Vector32 YXY => new Vector32(Y, X, Y);
+	public Vector3D YXY => new Vector3D(Y, X, Y);
 
 	[ContractMarker]
-	public Vector32 XYY => new Vector32(X, Y, Y);
+	public Vector3D XYY => new Vector3D(X, Y, Y);
 
 	[ContractMarker]
-	public Vector32 YYZ => new Vector32(Y, Y, Z);
+	public Vector3D YYZ => new Vector3D(Y, Y, Z);
 
 	[ContractMarker]
-	public Vector32 YZY => new Vector32(Y, Z, Y);
+	public Vector3D YZY => new Vector3D(Y, Z, Y);
 
 	[ContractMarker]
-	public Vector32 ZYY => new Vector32(Z, Y, Y);
+	public Vector3D ZYY => new Vector3D(Z, Y, Y);
 
 	[ContractMarker]
-	public Vector32 ZZX => new Vector32(Z, Z, X);
+	public Vector3D ZZX => new Vector3D(Z, Z, X);
 
 	[ContractMarker]
-	public Vector32 ZXZ => new Vector32(Z, X, Z);
+	public Vector3D ZXZ => new Vector3D(Z, X, Z);
 
 	[ContractMarker]
-	public Vector32 XZZ => new Vector32(X, Z, Z);
+	public Vector3D XZZ => new Vector3D(X, Z, Z);
 
 	[ContractMarker]
-	public Vector32 ZZY => new Vector32(Z, Z, Y);
+	public Vector3D ZZY => new Vector3D(Z, Z, Y);
 
 	[ContractMarker]
-	public Vector32 ZYZ => new Vector32(Z, Y, Z);
+	public Vector3D ZYZ => new Vector3D(Z, Y, Z);
 
 	[ContractMarker]
-	public Vector32 YZZ => new Vector32(Y, Z, Z);
+	public Vector3D YZZ => new Vector3D(Y, Z, Z);
 
 	public static Vector4D operator +(Vector4D left, Vector4D right)
 	{

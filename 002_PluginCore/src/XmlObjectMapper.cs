@@ -68,8 +68,7 @@ public partial class XmlObjectMapper
         long result;
         try
         {
-            long num = long.Parse(defaultNullable == null ? this.ReadElementValue(element, Name) : this.ReadAttributeOr(element, Name, defaultNullable.Value.ToString()));
-            result = num;
+            result = long.Parse(defaultNullable == null ? this.ReadElementValue(element, Name) : this.ReadAttributeOr(element, Name, defaultNullable.Value.ToString()));
         }
         catch (FormatException ex)
         {
@@ -84,8 +83,7 @@ public partial class XmlObjectMapper
         int result;
         try
         {
-            int num = int.Parse(defaultNullable == null ? this.ReadElementValue(element, Name) : this.ReadAttributeOr(element, Name, defaultNullable.Value.ToString()));
-            result = num;
+            result = int.Parse(defaultNullable == null ? this.ReadElementValue(element, Name) : this.ReadAttributeOr(element, Name, defaultNullable.Value.ToString()));
         }
         catch (FormatException ex)
         {
@@ -100,8 +98,7 @@ public partial class XmlObjectMapper
         long result;
         try
         {
-            long num = long.Parse(defaultNullable == null ? this.ReadElementValue(element, Name) : this.ReadAttributeOr(element, Name, defaultNullable.Value.ToString()));
-            result = num;
+            result = long.Parse(defaultNullable == null ? this.ReadElementValue(element, Name) : this.ReadAttributeOr(element, Name, defaultNullable.Value.ToString()));
         }
         catch (FormatException ex)
         {
@@ -132,8 +129,7 @@ public partial class XmlObjectMapper
         uint result;
         try
         {
-            uint num = uint.Parse(defaultNullable == null ? this.ReadElementValue(element, Name) : this.ReadAttributeOr(element, Name, defaultNullable.Value.ToString()));
-            result = num;
+            result = uint.Parse(defaultNullable == null ? this.ReadElementValue(element, Name) : this.ReadAttributeOr(element, Name, defaultNullable.Value.ToString()));
         }
         catch (FormatException ex)
         {
@@ -174,8 +170,7 @@ public partial class XmlObjectMapper
         double result;
         try
         {
-            double num = double.Parse(defaultNullable == null ? this.ReadElementValue(element, Name) : this.ReadAttributeOr(element, Name, defaultNullable.Value.ToString(CultureInfo.InvariantCulture)), CultureInfo.InvariantCulture);
-            result = num;
+            result = double.Parse(defaultNullable == null ? this.ReadElementValue(element, Name) : this.ReadAttributeOr(element, Name, defaultNullable.Value.ToString(CultureInfo.InvariantCulture)), CultureInfo.InvariantCulture);
         }
         catch (FormatException ex)
         {
@@ -233,7 +228,7 @@ public partial class XmlObjectMapper
     public T ReadEnum<T>(XElement element, string Name)
     {
         string value = this.ReadElementValue(element, Name);
-        return (T)((object)this.ParseEnumValue(typeof(T), value));
+        return (T)this.ParseEnumValue(typeof(T), value);
     }
 
     /* Reads the value of a base64-encoded attribute */
@@ -249,18 +244,15 @@ public partial class XmlObjectMapper
         {
             if (xattribute.Value == string.Empty)
             {
-                byte[] array = null;
-                result = array;
+                result = null;
             }
             else if (xattribute.Value == StringResolver.Decode(344097017))
             {
-                byte[] array = new byte[0];
-                result = array;
+                result = new byte[0];
             }
             else
             {
-                byte[] array = Convert.FromBase64String(xattribute.Value);
-                result = array;
+                result = Convert.FromBase64String(xattribute.Value);
             }
         }
         catch (Exception ex)
@@ -287,8 +279,7 @@ public partial class XmlObjectMapper
         T result;
         try
         {
-            T t = f(this.ReadElementValue(element, Name));
-            result = t;
+            result = f(this.ReadElementValue(element, Name));
         }
         catch (Exception ex)
         {
@@ -326,8 +317,7 @@ public partial class XmlObjectMapper
     /* Hook for derived types; returns the value unchanged */
     public virtual object ConvertValue(Type type, object value)
     {
-        object result = value;
-        return result;
+        return value;
     }
 
     /* Determines if the type is one of the supported Nullable types */
@@ -344,10 +334,10 @@ public partial class XmlObjectMapper
         list.Add(typeof(DateTime?));
         list.Add(typeof(DateTimeOffset?));
         list.Add(typeof(Float2?));
-        list.Add(typeof(Vector33?));
+        list.Add(typeof(FloatVector3?));
         list.Add(typeof(Vector4?));
-        list.Add(typeof(Point2D2?));
-        list.Add(typeof(Vector32?));
+        list.Add(typeof(Double2?));
+        list.Add(typeof(Vector3D?));
         list.Add(typeof(Vector4D?));
 
         return list.Contains(type);
@@ -494,7 +484,7 @@ public partial class XmlObjectMapper
     /* Creates an object of type T and fills it from the XML node */
     public T ReadObject<T>(XElement XParametersNode) where T : new()
     {
-        T t = (T)((object)this.CreateInstance(typeof(T), Array.Empty<object>()));
+        T t = (T)this.CreateInstance(typeof(T), Array.Empty<object>());
         this.PopulateMembers(XParametersNode, t, typeof(T));
         return t;
     }
@@ -515,8 +505,7 @@ public partial class XmlObjectMapper
             XmlResolver = null
         }))
         {
-            XElement xelement = XElement.Load(xmlReader);
-            result = xelement;
+            result = XElement.Load(xmlReader);
         }
         return result;
     }
@@ -550,8 +539,7 @@ public partial class XmlObjectMapper
         {
             while (enumerator.MoveNext())
             {
-                object obj2 = enumerator.Current;
-                obj = obj2;
+                obj = enumerator.Current;
                 if (TypeExtensions.IsClassType(type) && type != typeof(string) && type != typeof(DateTime) && type != typeof(DateTimeOffset))
                 {
                     element.Add(this.ToElement(obj, StringResolver.Decode(344100759)));
@@ -592,16 +580,16 @@ public partial class XmlObjectMapper
                 typeof(bool?),
                 typeof(uint?),
                 typeof(Float2),
-                typeof(Vector33),
+                typeof(FloatVector3),
                 typeof(Vector4),
                 typeof(Float2?),
-                typeof(Vector33?),
+                typeof(FloatVector3?),
                 typeof(Vector4?),
-                typeof(Point2D2),
-                typeof(Vector32),
+                typeof(Double2),
+                typeof(Vector3D),
                 typeof(Vector4D),
-                typeof(Point2D2?),
-                typeof(Vector32?),
+                typeof(Double2?),
+                typeof(Vector3D?),
                 typeof(Vector4D?),
                 typeof(AngleMath)
             }.Contains(t)
@@ -668,7 +656,7 @@ public partial class XmlObjectMapper
                         text = ((Value == null) ?
                             string.Empty :
                             string.Join(StringResolver.Decode(344073742),
-                                ((IEnumerable<int>)((IList<int>)Value))
+                                ((IList<int>)Value)
                                 .Select((int number) => number.ToString(CultureInfo.InvariantCulture))));
                     }
                     else if (type == typeof(float))
@@ -676,7 +664,7 @@ public partial class XmlObjectMapper
                         text = (Value == null) ?
                             string.Empty :
                             string.Join(StringResolver.Decode(344073742),
-                                ((IEnumerable<float>)((IList<float>)Value))
+                                ((IList<float>)Value)
                                 .Select((float number) => number.ToString(CultureInfo.InvariantCulture)));
                     }
                     else if (type == typeof(double))
@@ -684,7 +672,7 @@ public partial class XmlObjectMapper
                         text = ((Value == null) ?
                             string.Empty :
                             string.Join(StringResolver.Decode(344073742),
-                                ((IEnumerable<double>)((IList<double>)Value))
+                                ((IList<double>)Value)
                                 .Select((double number) => number.ToString(CultureInfo.InvariantCulture))));
                     }
                     if (text != null)

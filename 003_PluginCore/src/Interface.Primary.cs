@@ -101,14 +101,15 @@ internal sealed class RoomDimensions
     public double? MaxValue;
 }
 
-internal sealed class BoundingBox2
+internal sealed class ProjectionTransform
 {
-    public double MinX;
-    public double MinY;
-    public double MaxX;
-    public double MaxY;
+    public double OffsetX;
+    public double OffsetY;
+    public double Scale;
+    public double Rotation;
     /// <summary>
-    /// MinX to MaxY are only meaningful when IsValid is true; an empty box keeps the default zeros.
+    /// GridProjection adds OffsetX and OffsetY, multiplies by Scale, rotates by Rotation (radians)
+    /// and, when SwapAxes is true, swaps the axes.
     /// </summary>
-    public bool IsValid;
+    public bool SwapAxes;
 }

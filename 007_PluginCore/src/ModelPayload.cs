@@ -1,9 +1,9 @@
 internal sealed class ModelPayload
 {
     public byte[] rawData;
-    public Vector33[] items;
+    public FloatVector3[] items;
     public int[] indices;
     public Float2[] entries;
-    public BoundingBox4 header;
+    public Bounds2D header;
     public EdgeKind metadata;
 }

@@ -78,17 +78,17 @@ namespace CalbedexBIM.Tests
             string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
             Directory.CreateDirectory(folder);
             var view = new DiagramShape();
-            view.SetLine(new BoundingBox4(Point2D2.Zero(), Point2D2.Zero()));
+            view.SetLine(new Bounds2D(Double2.Zero(), Double2.Zero()));
             view.SetStroke(FitType.Page);
             var sheet = new DiagramShape();
-            sheet.SetLine(new BoundingBox4(Point2D2.Zero(), new Point2D2(0.42, 0.297)));
+            sheet.SetLine(new Bounds2D(Double2.Zero(), new Double2(0.42, 0.297)));
             sheet.SetStroke(FitType.Bounds);
-            foreach (var (settings, min, max, size) in new[] { (view, new Point2D2(0.105, 0.205), new Point2D2(0.305, 0.355), new Point2D2(0.2, 0.15)), (sheet, new Point2D2(-0.04, 0.05), new Point2D2(0.46, 0.2), new Point2D2(0.5, 0.297)), (sheet, new Point2D2(0.1, -0.05), new Point2D2(0.3, 0.35), new Point2D2(0.42, 0.4)) })
+            foreach (var (settings, min, max, size) in new[] { (view, new Double2(0.105, 0.205), new Double2(0.305, 0.355), new Double2(0.2, 0.15)), (sheet, new Double2(-0.04, 0.05), new Double2(0.46, 0.2), new Double2(0.5, 0.297)), (sheet, new Double2(0.1, -0.05), new Double2(0.3, 0.35), new Double2(0.42, 0.4)) })
             {
                 var (page, transform) = DrawingTests.LayOut(settings, min, max, folder);
                 Assert.Equal(MathUtil.MmToPoints((float)(size.X * 1000)), page.Width, 1);
                 Assert.Equal(MathUtil.MmToPoints((float)(size.Y * 1000)), page.Height, 1);
-                Point2D2 corner = transform.Transform(min), opposite = transform.Transform(max);
+                Double2 corner = transform.Transform(min), opposite = transform.Transform(max);
                 Assert.Equal(new[] { max.X - min.X, max.Y - min.Y }.Select(v => Math.Round(MathUtil.MmToPoints((float)(v * 1000)))), new[] { opposite.X - corner.X, opposite.Y - corner.Y }.Select(v => Math.Round(v)));
                 if (settings == sheet)
                     Assert.Equal(new[] { Math.Round(page.Width / 2), Math.Round(page.Height / 2) }, new[] { Math.Round((corner.X + opposite.X) / 2), Math.Round((corner.Y + opposite.Y) / 2) });
@@ -121,7 +121,7 @@ namespace CalbedexBIM.Tests
         [Fact]
         public void A_drawing_upload_writes_its_metadata_file_into_the_package()
         {
-            using (var package = new ModelExporter.ExportContext2())
+            using (var package = new ModelExporter.PackageFolder())
             {
                 var file = new PluginCore.RPC.PririLorFile { Name = "A101.dwfx", FolderID = 5, MasterID = 9, AreaFileID = 11, SelectedStatusID = 3, Properties = new System.Collections.Generic.List<PluginCore.RPC.PririLorProperty> { new PluginCore.RPC.PririLorProperty { PropertyDefinitionMasterID = 41, DummyString = "Design" } } };
 
@@ -153,7 +153,7 @@ namespace CalbedexBIM.Tests
             settings.ExtraFields = new RoomExporter().GetRoomLevelPairs(doc);
             settings.ExtraHeaders.Add(Tuple.Create("Area", "Comments"));
 
-            using (var package = new ModelExporter.ExportContext2())
+            using (var package = new ModelExporter.PackageFolder())
             {
                 var item = ModelExporter.SaveFmMetadataXml(package.GetPath(), settings);
                 Assert.Equal("Calbedex_MetaData.xml", item.Path);
@@ -190,14 +190,14 @@ namespace CalbedexBIM.Tests
                 // The manifest places the model by its origin less the turned base point, and
                 // each level at its elevation above the origin.
                 var manifest = System.Xml.Linq.XElement.Parse(EntryText(package.ArchivePath, "s344066430"));
-                Assert.Equal(new Vector32(10, 3, 2).Format(StringResolver.Decode(344066777)), (string)manifest.Attribute(StringResolver.Decode(344066734)));
+                Assert.Equal(new Vector3D(10, 3, 2).Format(StringResolver.Decode(344066777)), (string)manifest.Attribute(StringResolver.Decode(344066734)));
                 var level = Assert.Single(manifest.Elements(StringResolver.Decode(344066343)));
                 Assert.Equal(new[] { "Level 2", "True", "L2", "12.5" }, new[] { 344077602, 344066387, 344066399, 344066382 }.Select(id => (string)level.Attribute(StringResolver.Decode(id))));
                 // It names the project number and angle, the view by name and kind with its base point
                 // and extra elements, and lists every file, the linked one included.
                 Assert.Equal(new[] { "P1", (Math.PI / 2).ToString(StringResolver.Decode(344066756), System.Globalization.CultureInfo.InvariantCulture) }, new[] { 344066727, 344067058 }.Select(id => (string)manifest.Attribute(StringResolver.Decode(id))));
                 var view = manifest.Element(StringResolver.Decode(344066797));
-                Assert.Equal(new[] { "{3D}", StringResolver.Decode(344073041), new Vector32(2, 0, 0).Format(StringResolver.Decode(344066777)) }, new[] { 344066797, 344066329, 344066308 }.Select(id => (string)view.Attribute(StringResolver.Decode(id))));
+                Assert.Equal(new[] { "{3D}", StringResolver.Decode(344073041), new Vector3D(2, 0, 0).Format(StringResolver.Decode(344066777)) }, new[] { 344066797, 344066329, 344066308 }.Select(id => (string)view.Attribute(StringResolver.Decode(id))));
                 Assert.NotNull(view.Element("basepoint"));
                 Assert.Equal("drawing.dwfx", (string)manifest.Elements().Single(e => e.Attribute(StringResolver.Decode(344094127)) != null).Attribute(StringResolver.Decode(344094127)));
                 Assert.Equal(new[] { "curves.xml", StringResolver.Decode(344094132), "sheet.dwfx" }, manifest.Elements().Select(e => (string)e.Attribute(StringResolver.Decode(344094091))).Where(path => path != null));
@@ -236,12 +236,12 @@ namespace CalbedexBIM.Tests
                 var program = System.Xml.Linq.XElement.Parse(EntryText(package.ArchivePath, "s344066430"));
                 Assert.Equal(new[] { "Office 1", "P1", StringResolver.Decode(344066789) }, new[] { 344066737, 344066727, 344066805 }.Select(id => (string)program.Attribute(StringResolver.Decode(id))));
                 var revit = program.Element("revit");
-                Assert.Equal(new[] { "{3D}", StringResolver.Decode(344073041), "x", new Vector32(2, 0, 0).Format(StringResolver.Decode(344066777)) }, new[] { "revit", StringResolver.Decode(344066329), StringResolver.Decode(344066496), StringResolver.Decode(344066308) }.Select(name => (string)revit.Attribute(name)));
+                Assert.Equal(new[] { "{3D}", StringResolver.Decode(344073041), "x", new Vector3D(2, 0, 0).Format(StringResolver.Decode(344066777)) }, new[] { "revit", StringResolver.Decode(344066329), StringResolver.Decode(344066496), StringResolver.Decode(344066308) }.Select(name => (string)revit.Attribute(name)));
                 Assert.NotNull(revit.Element("basepoint"));
                 Assert.Equal(new[] { "meta.xml" }, program.Elements().Select(e => (string)e.Attribute(StringResolver.Decode(344094127))).Where(name => name != null));
                 // The index of the second archive carries the same origin and levels.
                 var index = System.Xml.Linq.XElement.Parse(EntryText(package.SecondArchivePath, "s344066430"));
-                Assert.Equal(new Vector32(10, 3, 2).Format(StringResolver.Decode(344066777)), (string)index.Attribute(StringResolver.Decode(344066734)));
+                Assert.Equal(new Vector3D(10, 3, 2).Format(StringResolver.Decode(344066777)), (string)index.Attribute(StringResolver.Decode(344066734)));
                 var level = Assert.Single(index.Element(StringResolver.Decode(344066050)).Elements());
                 Assert.Equal(new[] { "Level 2", "L2", "12.5" }, new[] { 344077602, 344066496, 344066382 }.Select(id => (string)level.Attribute(StringResolver.Decode(id))));
                 // The main file's entry carries its sizes and scale, and its bounding volume renamed
@@ -260,7 +260,7 @@ namespace CalbedexBIM.Tests
             }
         }
 
-        // The 3-D model step (ModelExporter2, run by BuildExportPackage and by the upload's model
+        // The 3-D model step (GeometryExporter, run by BuildExportPackage and by the upload's model
         // file) writes the model XML and its buffers as parts of one package archive.
         [Fact]
         public void The_model_step_writes_its_geometry_and_buffers_into_one_archive()
@@ -269,7 +269,7 @@ namespace CalbedexBIM.Tests
             string path = Path.GetTempFileName();
             double area;
 
-            new ModelExporter2().ExportDocument(doc, path, false, true, (View)doc.GetElement(new ElementId(22)), out area, new System.Collections.Generic.List<XYZ>(), 1f, XYZ.Zero, null);
+            new GeometryExporter().ExportDocument(doc, path, false, true, (View)doc.GetElement(new ElementId(22)), out area, new System.Collections.Generic.List<XYZ>(), 1f, XYZ.Zero, null);
 
             Assert.Equal(new[] { "Model/Buffer_0000", "Model/Geometry_0001.xml", "[Content_Types].xml" }, EntryNames(path));
             // The model XML names its one data block by that buffer's entry.
@@ -282,7 +282,7 @@ namespace CalbedexBIM.Tests
                 "<element id=\"50\" name=\"Lamp\" category=\"Lighting Fixtures\" categoryId=\"-2001120\"><parameter name=\"Mark\" value=\"L1\" /></element>"
                 + "<element id=\"52\" name=\"Switch\" category=\"Lighting Devices\" categoryId=\"-2008087\"><parameter name=\"Mark\" value=\"D1\" /></element>"
                 + "<element id=\"51\" name=\"Sign\" category=\"Signs\" categoryId=\"-2000520\"><parameter name=\"Mark\" value=\"S1\" /></element></model>")).ActiveUIDocument.Document;
-            new ModelExporter2().ExportDocument(doc, path, false, true, (View)doc.GetElement(new ElementId(22)), out area, new System.Collections.Generic.List<XYZ>(), 1f, XYZ.Zero, null);
+            new GeometryExporter().ExportDocument(doc, path, false, true, (View)doc.GetElement(new ElementId(22)), out area, new System.Collections.Generic.List<XYZ>(), 1f, XYZ.Zero, null);
 
             // Each parameter with its value and its display string; each node with no material (-1).
             var nodes = System.Xml.Linq.XDocument.Parse(EntryText(path, "Model/Geometry_0001.xml")).Root.Elements("Element").ToList();
@@ -301,39 +301,39 @@ namespace CalbedexBIM.Tests
             var bounds = typeof(ModelExporter).GetMethod("ComputeRotatedBounds", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
             Func<System.Collections.Generic.List<XYZ>, double, string[]> run = (points, rotation) =>
             {
-                var args = new object[] { points, new Vector32(1, 0, 0), 0.5, new Vector32(100, 0, 0), rotation, null, null };
+                var args = new object[] { points, new Vector3D(1, 0, 0), 0.5, new Vector3D(100, 0, 0), rotation, null, null };
                 bounds.Invoke(null, args);
                 return new[] { (string)args[5], (string)args[6] };
             };
-            Func<Vector32, Vector32, double, string> volume = (center, size, angle) => StringResolver.Decode(344090506) + center.Format("F9") + StringResolver.Decode(344090578)
+            Func<Vector3D, Vector3D, double, string> volume = (center, size, angle) => StringResolver.Decode(344090506) + center.Format("F9") + StringResolver.Decode(344090578)
                 + size.Format("F9") + StringResolver.Decode(344090563) + angle.ToString("F9", System.Globalization.CultureInfo.InvariantCulture) + StringResolver.Decode(344090608);
             Func<double, double, AngleMath, System.Collections.Generic.List<XYZ>> box = (width, depth, turn) =>
-                new[] { 0d, width }.SelectMany(x => new[] { 1d, 4d }.SelectMany(y => new[] { 0d, depth }.Select(z => turn.Transform(new Vector32(x, y, z)))))
+                new[] { 0d, width }.SelectMany(x => new[] { 1d, 4d }.SelectMany(y => new[] { 0d, depth }.Select(z => turn.Transform(new Vector3D(x, y, z)))))
                 .Select(v => new XYZ(v.X, v.Y, v.Z)).ToList();
 
             // 4 wide and 10 deep: the sides swap and the box turns a quarter.
             float quarter = (float)(Math.PI / 2);
             var volumes = run(box(4, 10, AngleMath.Identity()), Math.PI / 2);
-            Assert.Equal(volume(new Vector32(2, 2.5, 5), new Vector32(10.5, 3.5, 4.5), quarter), volumes[0]);
-            Assert.Equal(volume(new Vector32(105, 2.5, -3), new Vector32(10.5, 3.5, 4.5), quarter + Math.PI / 2), volumes[1]);
+            Assert.Equal(volume(new Vector3D(2, 2.5, 5), new Vector3D(10.5, 3.5, 4.5), quarter), volumes[0]);
+            Assert.Equal(volume(new Vector3D(105, 2.5, -3), new Vector3D(10.5, 3.5, 4.5), quarter + Math.PI / 2), volumes[1]);
 
             // A footprint turned by the sweep's third step is found at that angle.
             float third = 0.1f + 0.1f + 0.1f;
-            Assert.Contains(StringResolver.Decode(344090578) + new Vector32(10.5, 3.5, 4.5).Format("F9") + StringResolver.Decode(344090563) + ((double)third).ToString("F9", System.Globalization.CultureInfo.InvariantCulture),
-                run(box(10, 4, AngleMath.ToFeet(third)), 0)[0]);
+            Assert.Contains(StringResolver.Decode(344090578) + new Vector3D(10.5, 3.5, 4.5).Format("F9") + StringResolver.Decode(344090563) + ((double)third).ToString("F9", System.Globalization.CultureInfo.InvariantCulture),
+                run(box(10, 4, AngleMath.RotateAboutY(third)), 0)[0]);
 
             // No points: no size.
-            Assert.Contains(StringResolver.Decode(344090578) + Vector32.Zero().Format("F9") + StringResolver.Decode(344090563), run(new System.Collections.Generic.List<XYZ>(), 0)[1]);
+            Assert.Contains(StringResolver.Decode(344090578) + Vector3D.Zero().Format("F9") + StringResolver.Decode(344090563), run(new System.Collections.Generic.List<XYZ>(), 0)[1]);
         }
 
-        private static ModelExporter.ExportContext2 NewPackage()
+        private static ModelExporter.PackageFolder NewPackage()
         {
-            var package = new ModelExporter.ExportContext2
+            var package = new ModelExporter.PackageFolder
             {
                 ProjectName = "Office\u001F1",
                 ProjectNumber = "P1",
-                Origin = new Vector32(10, 3, 0),
-                BasePoint = new Vector32(2, 0, 0),
+                Origin = new Vector3D(10, 3, 0),
+                BasePoint = new Vector3D(2, 0, 0),
                 Angle = Math.PI / 2,
                 LevelInfos = new System.Collections.Generic.List<PluginCore.RPC.LevelInfo> { new PluginCore.RPC.LevelInfo { Name = "Level\u001F2", ExternalID = "L2", Elevation = 15.5, Has3D = true } },
                 OutputSuffix = "x"
@@ -342,7 +342,7 @@ namespace CalbedexBIM.Tests
             return package;
         }
 
-        private static FileNode WriteItem(ModelExporter.ExportContext2 package, FileNode item)
+        private static FileNode WriteItem(ModelExporter.PackageFolder package, FileNode item)
         {
             File.WriteAllText(Path.Combine(package.GetPath(), item.Path), "data");
             return item;
@@ -413,7 +413,7 @@ namespace CalbedexBIM.Tests
 
             var glyphs = DrawingTests.Parse(page, DrawingTests.PageFonts()).SelectMany(primitive => primitive.Build(0, 0)).Cast<Glyph>().ToList();
 
-            Func<List<List<Point2D2>>, string> outline = paths => string.Join(" ", Assert.Single(paths).Select(p => p.X + "," + p.Y));
+            Func<List<List<Double2>>, string> outline = paths => string.Join(" ", Assert.Single(paths).Select(p => p.X + "," + p.Y));
             Assert.Equal(new[] { 102d, -6d }, new[] { glyphs[0].Position.X, glyphs[0].Position.Y });
             Assert.Equal("119,-41 151,-41 151,1 119,1 119,-41", outline(glyphs[0].Paths));
             Assert.Equal(new[] { 97d, -1d, Math.Round(-Math.PI / 2, 6) }, new[] { glyphs[1].Position.X, glyphs[1].Position.Y, Math.Round(glyphs[1].Rotation, 6) });
@@ -430,7 +430,7 @@ namespace CalbedexBIM.Tests
         {
             Func<float, Glyph.GlyphKind, double[]> bounds = (rotation, kind) =>
             {
-                var box = DrawingLoader.ComputeBounds(new List<SheetElement> { new Glyph(new Point2D2(1, 2), rotation, 10f, kind, 0, "Hello", 0, "DejaVu Sans") }, false, false);
+                var box = DrawingLoader.ComputeBounds(new List<SheetElement> { new Glyph(new Double2(1, 2), rotation, 10f, kind, 0, "Hello", 0, "DejaVu Sans") }, false, false);
                 return new[] { box.Min.X, box.Min.Y, box.Max.X, box.Max.Y }.Select(v => Math.Round(v, 4)).ToArray();
             };
 
@@ -473,7 +473,7 @@ namespace CalbedexBIM.Tests
         public void A_records_vectors_are_written_without_group_separators()
         {
             var record = new XmlSerializableBase("sheet.dwfx", "L", new BoundingBoxUV(0, 0, 1, 1), new XYZ(1234.5, 0, 0), new XYZ(2000, 0, 0), new XYZ(0, 1, 0), null);
-            var element = record.ToXml(new Vector32(0, 0, 0));
+            var element = record.ToXml(new Vector3D(0, 0, 0));
             Assert.Equal("1234.50000000, 0.00000000, 0.00000000", (string)element.Attribute("xyz_vector"));
             Assert.Equal("2000.00000000, 0.00000000, 0.00000000", (string)element.Attribute("xc_vector"));
         }

@@ -108,7 +108,7 @@ namespace CalbedexBIM.Tests
 
             handler.Raise(new CommentRequest<Autodesk.Revit.DB.ElementId>
             {
-                View = new OrthographicCamera(new CameraFrame(new Vector32(1, 2, 3), new Vector32(1, 0, 0), new Vector32(0, 1, 0)), 1, 10),
+                View = new OrthographicCamera(new CameraFrame(new Vector3D(1, 2, 3), new Vector3D(1, 0, 0), new Vector3D(0, 1, 0)), 1, 10),
                 IfcGuidsToHide = new List<Autodesk.Revit.DB.ElementId> { new Autodesk.Revit.DB.ElementId(40), new Autodesk.Revit.DB.ElementId(30), new Autodesk.Revit.DB.ElementId(99) },
                 IfcGuids = new List<Autodesk.Revit.DB.ElementId> { new Autodesk.Revit.DB.ElementId(41) }
             });
@@ -136,9 +136,9 @@ namespace CalbedexBIM.Tests
         [Fact]
         public void A_comment_location_carries_the_orthographic_camera()
         {
-            var frame = new CameraFrame(new Vector32(1, 2, 3), new Vector32(0, 1, 0), new Vector32(0, 0, 1));
+            var frame = new CameraFrame(new Vector3D(1, 2, 3), new Vector3D(0, 1, 0), new Vector3D(0, 0, 1));
             var builder = new SnapshotTypes.BoxCommentLocationBuilder { Camera = new OrthographicCamera(frame, 1.5, 40) };
-            builder.ClippingPlanes.Add(new BoxCommentLocationModelClippingPlane { Location = new Vector32(1, 2, 3), Direction = new Vector32(0, 0, 1) });
+            builder.ClippingPlanes.Add(new BoxCommentLocationModelClippingPlane { Location = new Vector3D(1, 2, 3), Direction = new Vector3D(0, 0, 1) });
 
             var model = builder.ToModel();
 
@@ -207,7 +207,7 @@ namespace CalbedexBIM.Tests
             Assert.False(rules.ValidateEach(new List<string> { "ok" }).HasFailures());
         }
 
-        // Before an upload the page checks each model section (UploadValidator2's section rule):
+        // Before an upload the page checks each model section (BuildingUploadStateValidator's section rule):
         // the section the export source makes for the model passes; a name with a dot is refused,
         // and a section without an id stops at that first failure.
         [Fact]
@@ -228,18 +228,18 @@ namespace CalbedexBIM.Tests
         [Fact]
         public void Polygon_set_reduce_merges_overlapping_rings()
         {
-            Func<double, double, List<Point2D2>> square = (x, w) => new List<Point2D2> { new Point2D2(x, 0), new Point2D2(x + w, 0), new Point2D2(x + w, 10), new Point2D2(x, 10) };
-            Assert.Equal(1, new PolygonSet(new List<List<Point2D2>> { square(0, 10), square(5, 10) }).Reduce(2).RingCount());
+            Func<double, double, List<Double2>> square = (x, w) => new List<Double2> { new Double2(x, 0), new Double2(x + w, 0), new Double2(x + w, 10), new Double2(x, 10) };
+            Assert.Equal(1, new PolygonSet(new List<List<Double2>> { square(0, 10), square(5, 10) }).Reduce(2).RingCount());
         }
 
-        // The drawing upload's view data (DrawingExporter2's WriteElements) writes a node per element
+        // The drawing upload's view data (ExportUtilities's WriteElements) writes a node per element
         // through ElementNode: the node carries the element's unique id, as the twin writers of the
         // same data (ModelExporter.ViewDataWriter's element section, 005's BuildElementsXml) write it.
         [Fact]
         public void A_view_data_node_carries_the_elements_unique_id()
         {
             var wall = RevitSession.Open().ActiveUIDocument.Document.GetElement(new Autodesk.Revit.DB.ElementId(40));
-            var node = new DrawingExporter2.ElementNode(wall, new ElementIndexMap()).GetFormAsXElement();
+            var node = new ExportUtilities.ElementNode(wall, new ElementIndexMap()).GetFormAsXElement();
 
             Assert.Equal(wall.UniqueId, (string)node.Attribute("UserRef"));
 
@@ -252,11 +252,11 @@ namespace CalbedexBIM.Tests
                     model.Root.Elements("element").Single(e => (string)e.Attribute("id") == pair[0]).Add(System.Xml.Linq.XElement.Parse("<parameter name=\"Family\" type=\"String\" value=\"" + pair[1] + "\" builtIn=\"ELEM_FAMILY_PARAM\" />"));
                 return model.ToString();
             }).ActiveUIDocument.Document;
-            Assert.Equal(new[] { "Wall" + StringResolver.Decode(344080250) + "Basic Wall", "Single Door" }, new[] { 40, 41 }.Select(id => (string)new DrawingExporter2.ElementNode(doc.GetElement(new Autodesk.Revit.DB.ElementId(id)), new ElementIndexMap()).GetFormAsXElement().Attribute("BuildDate")));
+            Assert.Equal(new[] { "Wall" + StringResolver.Decode(344080250) + "Basic Wall", "Single Door" }, new[] { 40, 41 }.Select(id => (string)new ExportUtilities.ElementNode(doc.GetElement(new Autodesk.Revit.DB.ElementId(id)), new ElementIndexMap()).GetFormAsXElement().Attribute("BuildDate")));
             // Each node is numbered by the element's place in the view's one index map, in the order
             // the elements are written.
             var map = new ElementIndexMap();
-            Assert.Equal(new[] { "1", "2" }, new[] { 41, 40 }.Select(id => (string)new DrawingExporter2.ElementNode(doc.GetElement(new Autodesk.Revit.DB.ElementId(id)), map).GetFormAsXElement().Attribute("BuildTime")));
+            Assert.Equal(new[] { "1", "2" }, new[] { 41, 40 }.Select(id => (string)new ExportUtilities.ElementNode(doc.GetElement(new Autodesk.Revit.DB.ElementId(id)), map).GetFormAsXElement().Attribute("BuildTime")));
         }
 
         // A model comment leaves the active 3-D view alone when a sheet shows it (changing it would
@@ -272,7 +272,7 @@ namespace CalbedexBIM.Tests
 
             new ViewHandler().Raise(new CommentRequest<Autodesk.Revit.DB.ElementId>
             {
-                View = new OrthographicCamera(new CameraFrame(new Vector32(1, 2, 3), new Vector32(1, 0, 0), new Vector32(0, 1, 0)), 1, 10),
+                View = new OrthographicCamera(new CameraFrame(new Vector3D(1, 2, 3), new Vector3D(1, 0, 0), new Vector3D(0, 1, 0)), 1, 10),
                 IfcGuids = new List<Autodesk.Revit.DB.ElementId>()
             });
             ExternalEvent.ExecutePending(app);

@@ -95,7 +95,7 @@ namespace CalbedexBIM.Tests
             public override void OnModelPartStarted(ExportPackage package, UploadSession session) => Step("part started");
             public override void OnModelPartCompleted(ExportPackage package, UploadSession session) => Step("part done");
             public override void OnIfcFileStarted(ExportPackage package, UploadSession session) => Step("ifc started");
-            // As DrawingExporter2 does, the drawing's archive is named in the package's notes.
+            // As ExportUtilities does, the drawing's archive is named in the package's notes.
             public override PluginWeb_ExportResult ExportDrawingFile(ExportPackage package, UploadSession session, PluginWeb_File file) { Step("drawing"); package.Notes = file.ExternalID + ".zip"; Packages.Add(package); return null; }
             public override void OnDrawingFileStarted(ExportPackage package, UploadSession session, PluginWeb_File file) => Step("drawing started");
         }
@@ -434,7 +434,7 @@ namespace CalbedexBIM.Tests
             form.SetState(state);
             // (The views come from the host through UnitConversion, whose culture is a hidden
             // string: the page is given an empty view list.)
-            typeof(UploadSession2).GetMethod("SetExportBlocks", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(state, new object[] { new List<PluginInfo>() });
+            typeof(BuildingUploadState).GetMethod("SetExportBlocks", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(state, new object[] { new List<PluginInfo>() });
             var level = Part002aTests.ProcessedColumns(state).OfType<CommonStrings>().Single();
             var sheet = state.UploadedFiles.Single(f => f.FileAssetType == AssetType.Drawing);
             Assert.NotNull(sheet.GetPropertyIfExists(-995));

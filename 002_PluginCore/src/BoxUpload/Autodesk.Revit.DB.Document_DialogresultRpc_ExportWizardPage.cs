@@ -110,7 +110,7 @@ namespace BoxUpload
             }
 
             var remote = this.GetOptions().BuildContext();
-            var context = new ElementFilter2();
+            var context = new UniqueIdFilter();
 
             var def = remote.GetBuildingModelSelection(site, buildingId, modelID, this.ViewModel().ProjectUniqueId, this.ViewModel().ProjectFingerprint);
             if (def == null)
@@ -812,7 +812,7 @@ namespace BoxUpload
 
             internal void LoadSitesAsync(object a)
             {
-                ((Dispatcher)a).Invoke((Delegate)new System.Windows.Forms.MethodInvoker(() =>
+                ((Dispatcher)a).Invoke(new System.Windows.Forms.MethodInvoker(() =>
                 {
                     this.ProjectUniqueId = Options.GetDocument().ProjectInformation.UniqueId.ToString();
                     this.ProjectFingerprint = ModelExporter.GetDocumentFileName(Options.GetDocument());
@@ -971,7 +971,7 @@ namespace BoxUpload
                         context.VersionInfo = remote.GetVersionInfo(StringResolver.Decode(344073041));
                         context.Cancelled = false;
 
-                        ((Dispatcher)a).Invoke((Delegate)new System.Windows.Forms.MethodInvoker(context.Prompt));
+                        ((Dispatcher)a).Invoke(new System.Windows.Forms.MethodInvoker(context.Prompt));
                         if (context.Cancelled)
                         {
                             return;
@@ -1274,7 +1274,7 @@ namespace BoxUpload
             #endregion Public Classes
         }
 
-        private sealed class ElementFilter2
+        private sealed class UniqueIdFilter
         {
             public byte[] UniqueIdKey = null;
             public IEnumerable<string> KnownUniqueIds = null;

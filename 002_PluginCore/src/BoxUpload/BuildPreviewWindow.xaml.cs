@@ -67,14 +67,14 @@ namespace BoxUpload
             // timer runs from construction but waits for a result.
             if (exportsteps_ != null)
             {
-                GetViewModel().Success = exportsteps_.Kind == ExportStatus2.Completed;
+                GetViewModel().Success = exportsteps_.Kind == ExportOutcome.Completed;
                 // Processing is cleared on every tick and set again below while the server is
                 // still building, so the progress bar is hidden once the export stops.
                 GetViewModel().Processing = false;
                 // The server is asked about processing only after the export completed, and only
                 // until PreviewReady is set; after that each tick just refreshes Success and
                 // Processing.
-                if (exportsteps_.Kind == ExportStatus2.Completed && GetViewModel().PreviewReady == false)
+                if (exportsteps_.Kind == ExportOutcome.Completed && GetViewModel().PreviewReady == false)
                 {
                     GetViewModel().Processing = true;
                     try
@@ -158,21 +158,20 @@ namespace BoxUpload
 
         private ItemViewModel StatusViewModelFromStep(BuildStep _step, ElementRequest _exportsteps)
         {
-            var ret = new ItemViewModel
+            return new ItemViewModel
             {
                 IconPath = IconFromStepStatus(_step, _exportsteps),
                 Status = DetailFromStepStatus(_step, _exportsteps),
                 ShowDetail = DisplayDetailForStep(_step, _exportsteps),
                 Detail = ErrorDetailFromStepStatus(_step, _exportsteps)
             };
-            return ret;
         }
         private static string ErrorDetailFromStepStatus(BuildStep _step, ElementRequest _exportsteps)
         {
             // The step that stopped an unfinished export carries the export's subtitle as its
             // detail; every other step falls through to the per-step text below, so only one step
             // gets the subtitle.
-            if (_exportsteps.Kind != ExportStatus2.Completed && _exportsteps.Items != null && _exportsteps.Items.LastOrDefault() == _step)
+            if (_exportsteps.Kind != ExportOutcome.Completed && _exportsteps.Items != null && _exportsteps.Items.LastOrDefault() == _step)
             {
                 return _exportsteps.Subtitle;
             }
@@ -222,7 +221,7 @@ namespace BoxUpload
             // A step counts as done when the whole export completed, or when it appears in the
             // list but is not the last one (the last step is the one still running or the one that
             // stopped the export).
-            bool previouscomplete = _exportsteps.Kind == ExportStatus2.Completed || (_exportsteps.Items.Contains(_step) && _exportsteps.Items.LastOrDefault() != _step);
+            bool previouscomplete = _exportsteps.Kind == ExportOutcome.Completed || (_exportsteps.Items.Contains(_step) && _exportsteps.Items.LastOrDefault() != _step);
             if (!detail && previouscomplete)
             {
                 return EmbeddedResourceLoader.LoadResourceImage(Assembly.GetExecutingAssembly(),"PluginCore.Resources.icons8_completed_16px_1.png");
@@ -243,9 +242,7 @@ namespace BoxUpload
 
         private static bool DisplayDetailForStep(BuildStep _step, ElementRequest _exportsteps)
         {
-            BuildStep value = _step;
-            ElementRequest _exportsteps2 = _exportsteps;
-            return ErrorDetailFromStepStatus(value, _exportsteps2) != string.Empty;
+            return ErrorDetailFromStepStatus(_step, _exportsteps) != string.Empty;
         }
 
         private void OpenError_Click(object sender, RoutedEventArgs e)
@@ -253,11 +250,11 @@ namespace BoxUpload
             Hyperlink hyperlink = sender as Hyperlink;
             if (hyperlink == null)
                 return;
-            ShareLinkWindow ems = new ShareLinkWindow();
+            ShareLinkWindow shareLinkWindow = new ShareLinkWindow();
             // The hyperlink's Tag holds the step detail, bound in the window's template.
-            ems.Text = hyperlink.Tag as string;
-            ems.SetMailToVisible(true);
-            DialogService.GetInstance().ShowDialog(ems, null, null);
+            shareLinkWindow.Text = hyperlink.Tag as string;
+            shareLinkWindow.SetMailToVisible(true);
+            DialogService.GetInstance().ShowDialog(shareLinkWindow, null, null);
         }
 
         private void No_Click(object sender, RoutedEventArgs e)

@@ -45,36 +45,36 @@ namespace PluginCore.RPC
         /// LatLon, Point3 and Plane3 are used with "?", so they must be value types; a null here is
         /// distinct from a zero coordinate.
         /// </summary>
-        private Point2D2? _View2;
-        public Point2D2? View2
+        private Double2? _View2;
+        public Double2? View2
         {
             get { return _View2; }
             set { _View2 = value; }
         }
 
-        private Vector32? _View3;
-        public Vector32? View3
+        private Vector3D? _View3;
+        public Vector3D? View3
         {
             get { return _View3; }
             set { _View3 = value; }
         }
 
-        private Vector32? _Dir3;
-        public Vector32? Dir3
+        private Vector3D? _Dir3;
+        public Vector3D? Dir3
         {
             get { return _Dir3; }
             set { _Dir3 = value; }
         }
 
-        private Vector32? _Click3;
-        public Vector32? Click3
+        private Vector3D? _Click3;
+        public Vector3D? Click3
         {
             get { return _Click3; }
             set { _Click3 = value; }
         }
 
-        private Point2D2? _LatLon;
-        public Point2D2? LatLon
+        private Double2? _LatLon;
+        public Double2? LatLon
         {
             get { return _LatLon; }
             set { _LatLon = value; }

@@ -19,8 +19,7 @@ namespace PluginCore.Shared.Models
 		{
 			get
 			{
-				string name_ = this._name;
-				return name_;
+				return this._name;
 			}
 			set
 			{
@@ -32,8 +31,7 @@ namespace PluginCore.Shared.Models
 		{
 			get
 			{
-				string guid_ = this._guid;
-				return guid_;
+				return this._guid;
 			}
 			set
 			{
@@ -48,8 +46,7 @@ namespace PluginCore.Shared.Models
 		public override bool Equals(object obj)
 		{
 			string guid = (obj as PluginWeb_AbstractData)?.Guid;
-			string guid1 = this.Guid;
-			return guid == guid1;
+			return guid == this.Guid;
 		}
 
 		/// <summary>
@@ -59,8 +56,7 @@ namespace PluginCore.Shared.Models
 		public int CompareTo(object obj)
 		{
 			string guid = this.Guid;
-			string guid1 = (obj as PluginWeb_AbstractData)?.Guid;
-			return guid.CompareTo(guid1);
+			return guid.CompareTo((obj as PluginWeb_AbstractData)?.Guid);
 		}
 
 		/// <summary>
@@ -74,8 +70,7 @@ namespace PluginCore.Shared.Models
 
 		public override string ToString()
 		{
-			string str = string.Concat(this.Name, " - ", this.Guid);
-			return str;
+			return string.Concat(this.Name, " - ", this.Guid);
 		}
 	}
 }

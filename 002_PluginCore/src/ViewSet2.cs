@@ -1,7 +1,0 @@
-public sealed class ViewSet2
-{
-	/// <summary>
-	/// Always starts with three entries, all default values.
-	/// </summary>
-	public Point2D[] Slots = new Point2D[3];
-}
