@@ -234,7 +234,7 @@ namespace CalbedexBIM.Tests
 
         // The drawing upload's view data (ExportUtilities's WriteElements) writes a node per element
         // through ElementNode: the node carries the element's unique id, as the twin writers of the
-        // same data (ModelExporter.4's element section, 005's BuildElementsXml) write it.
+        // same data (ModelExporter.ViewDataWriter's element section, 005's BuildElementsXml) write it.
         [Fact]
         public void A_view_data_node_carries_the_elements_unique_id()
         {
@@ -399,8 +399,8 @@ namespace CalbedexBIM.Tests
         }
 
         // The package check that the upload runs on each package before it is written
-        // (ModelFileValidator): each rule reports its own message, the first commit's message
-        // builders standing in the order of the rules that use them (the first one's rule, on the
+        // (ModelFileValidator): each rule reports its own message, the message builders
+        // standing in the order of the rules that use them (the first one's rule, on the
         // view key, is not checked): an empty package, an empty file, two items of one name and an
         // item without a name.
         [Fact]
