@@ -36,11 +36,11 @@ internal sealed class GlyphBatcher
 		bounds = new Bounds2D();
 		// Glyphs are walked from last to first, so the style index only moves forward when the
 		// ints seen in that order fall below successive styleLimits entries.
-		for (int num2 = glyphs.Count - 1; num2 >= 0; num2--)
+		for (int glyphIndex = glyphs.Count - 1; glyphIndex >= 0; glyphIndex--)
 		{
-			KeyValuePair<Glyph, int> keyValuePair = glyphs[num2];
-			Glyph key = keyValuePair.Key;
-			if (!lines.TryGetValue(key, out var value))
+			KeyValuePair<Glyph, int> keyValuePair = glyphs[glyphIndex];
+			Glyph glyph = keyValuePair.Key;
+			if (!lines.TryGetValue(glyph, out var glyphLines))
 			{
 				continue;
 			}
@@ -55,7 +55,7 @@ internal sealed class GlyphBatcher
 			// short.
 			while (styleIndex < styleLimits.Count - 1)
 			{
-				keyValuePair = glyphs[num2];
+				keyValuePair = glyphs[glyphIndex];
 				if (keyValuePair.Value >= styleLimits[styleIndex])
 				{
 					break;
@@ -64,21 +64,21 @@ internal sealed class GlyphBatcher
 			}
 			// Monochrome output and glyphs with Order 0 get the fixed colour; every other glyph
 			// asks resolveColor with the background and dark-mode flag.
-			uint color = (!monochrome && key.Order != 0) ? resolveColor(key.Order, background, darkMode) : 0xFF000000u;
+			uint color = (!monochrome && glyph.Order != 0) ? resolveColor(glyph.Order, background, darkMode) : 0xFF000000u;
 			// The glyph size is scaled by 1.15, so a size of 10 gives 11.5; BuildGlyphQuads and
 			// BuildGlyphPositions use the same factor.
-			float num3 = key.Size * 1.15f;
-			string key2 = BuildStyleKey(key);
-			IIndexedTable table = tables[key2];
-			for (int i = 0; i < value.Count; i++)
+			float size = glyph.Size * 1.15f;
+			string styleKey = BuildStyleKey(glyph);
+			IIndexedTable table = tables[styleKey];
+			for (int i = 0; i < glyphLines.Count; i++)
 			{
-				List<uint> list = value[i];
-				Bounds2D lineBounds = MeasureLine(table, list, key.Scale);
+				List<uint> codes = glyphLines[i];
+				Bounds2D lineBounds = MeasureLine(table, codes, glyph.Scale);
 				// Lines are centred vertically around the position; with 3 lines, line 0 shifts by
 				// +1, line 1 by 0 and line 2 by -1 times the table total, before rotation and
 				// scaling.
-				AngleMath m = AngleMath.Translate(0.0, -((double)i - (double)value.Count * 0.5 + 0.5) * (double)table.GetTotal(), 0.0) * AngleMath.Rotate(key.Rotation) * AngleMath.Scale(num3, num3, num3);
-				switch (key.Kind)
+				AngleMath m = AngleMath.Translate(0.0, -((double)i - (double)glyphLines.Count * 0.5 + 0.5) * (double)table.GetTotal(), 0.0) * AngleMath.Rotate(glyph.Rotation) * AngleMath.Scale(size, size, size);
+				switch (glyph.Kind)
 				{
 				case Glyph.GlyphKind.Center:
 					// Centre and right alignment shift the line left by half of, or all of, its
@@ -91,44 +91,44 @@ internal sealed class GlyphBatcher
 				}
 				double advanceX = 0.0;
 				double advanceY = 0.0;
-				for (int j = 0; j < list.Count; j++)
+				for (int j = 0; j < codes.Count; j++)
 				{
-					uint item = list[j];
-					string text = BuildGlyphKey(item, key);
+					uint code = codes[j];
+					string glyphKey = BuildGlyphKey(code, glyph);
 					// The advance from the previous character is applied before the current one is
 					// placed, so the first character sits at the line start.
 					m = AngleMath.Translate(advanceX, advanceY, 0.0) * m;
-					if (j + 1 < list.Count)
+					if (j + 1 < codes.Count)
 					{
-						advanceX = (double)key.Scale * (double)table.GetValue(item);
-						advanceY = (double)key.Offset * (double)table.GetValue(item);
+						advanceX = (double)glyph.Scale * (double)table.GetValue(code);
+						advanceY = (double)glyph.Offset * (double)table.GetValue(code);
 					}
 					// Shapes are shared per batch by key; a key with no shape is skipped, yet the
 					// advance computed above still applies to the next character.
-					if (!builder.GlyphInstances.TryGetValue(text, out var value2))
+					if (!builder.GlyphInstances.TryGetValue(glyphKey, out var path))
 					{
-						if (!shapes.TryGetValue(text, out var value3))
+						if (!shapes.TryGetValue(glyphKey, out var shape))
 						{
 							continue;
 						}
-						value2 = new PathBuilder(value3);
-						builder.GlyphInstances[text] = value2;
+						path = new PathBuilder(shape);
+						builder.GlyphInstances[glyphKey] = path;
 					}
 					// All four transformed corners go into the bounds because rotation can make
 					// any corner an extreme.
-					Vector3D corner = m.Transform(new Vector3D(value2.Model.Outline.Min.X, value2.Model.Outline.Min.Y, 0.0));
-					bounds.ExpandToInclude(corner.X + key.Position.X, corner.Y + key.Position.Y);
-					corner = m.Transform(new Vector3D(value2.Model.Outline.Max.X, value2.Model.Outline.Max.Y, 0.0));
-					bounds.ExpandToInclude(corner.X + key.Position.X, corner.Y + key.Position.Y);
-					corner = m.Transform(new Vector3D(value2.Model.Outline.Min.X, value2.Model.Outline.Max.Y, 0.0));
-					bounds.ExpandToInclude(corner.X + key.Position.X, corner.Y + key.Position.Y);
-					corner = m.Transform(new Vector3D(value2.Model.Outline.Max.X, value2.Model.Outline.Min.Y, 0.0));
-					bounds.ExpandToInclude(corner.X + key.Position.X, corner.Y + key.Position.Y);
-					Vector3D anchor = m.Transform(new Vector3D(value2.Model.Outline.Min.X, value2.Model.Outline.Min.Y, 0.0));
-					RotatedPoint key3 = new RotatedPoint((uint)styleIndex, color, num3, key.Rotation, false);
+					Vector3D corner = m.Transform(new Vector3D(path.Model.Outline.Min.X, path.Model.Outline.Min.Y, 0.0));
+					bounds.ExpandToInclude(corner.X + glyph.Position.X, corner.Y + glyph.Position.Y);
+					corner = m.Transform(new Vector3D(path.Model.Outline.Max.X, path.Model.Outline.Max.Y, 0.0));
+					bounds.ExpandToInclude(corner.X + glyph.Position.X, corner.Y + glyph.Position.Y);
+					corner = m.Transform(new Vector3D(path.Model.Outline.Min.X, path.Model.Outline.Max.Y, 0.0));
+					bounds.ExpandToInclude(corner.X + glyph.Position.X, corner.Y + glyph.Position.Y);
+					corner = m.Transform(new Vector3D(path.Model.Outline.Max.X, path.Model.Outline.Min.Y, 0.0));
+					bounds.ExpandToInclude(corner.X + glyph.Position.X, corner.Y + glyph.Position.Y);
+					Vector3D anchor = m.Transform(new Vector3D(path.Model.Outline.Min.X, path.Model.Outline.Min.Y, 0.0));
+					RotatedPoint pointKey = new RotatedPoint((uint)styleIndex, color, size, glyph.Rotation, false);
 					// Positions are stored relative to origin as floats, which keeps magnitudes
 					// small for single precision.
-					builder.GlyphInstances[text].AddEntry(new Float2((float)(key.Position.X + anchor.X - origin.X), (float)(key.Position.Y + anchor.Y - origin.Y)), key3, builder.KeyIndices, builder.PendingBatchKeys);
+					builder.GlyphInstances[glyphKey].AddEntry(new Float2((float)(glyph.Position.X + anchor.X - origin.X), (float)(glyph.Position.Y + anchor.Y - origin.Y)), pointKey, builder.KeyIndices, builder.PendingBatchKeys);
 				}
 			}
 		}
@@ -146,46 +146,46 @@ internal sealed class GlyphBatcher
 	/// </summary>
 	internal static List<Double2> BuildGlyphQuads(Dictionary<string, PathBuilder> paths, Dictionary<string, List<Vector3D>> positions, Glyph glyph)
 	{
-		List<Double2> list = new List<Double2>();
-		float num = glyph.Size * 1.15f;
-		AngleMath m = AngleMath.Rotate(glyph.Rotation) * AngleMath.Scale(num, num, num);
-		foreach (KeyValuePair<string, List<Vector3D>> item2 in positions)
+		List<Double2> points = new List<Double2>();
+		float size = glyph.Size * 1.15f;
+		AngleMath m = AngleMath.Rotate(glyph.Rotation) * AngleMath.Scale(size, size, size);
+		foreach (KeyValuePair<string, List<Vector3D>> entry in positions)
 		{
-			if (!paths.TryGetValue(item2.Key, out var value))
+			if (!paths.TryGetValue(entry.Key, out var path))
 			{
 				throw new Exception(StringResolver.Decode(344107539));
 			}
-			foreach (Vector3D item in item2.Value)
+			foreach (Vector3D storedAnchor in entry.Value)
 			{
-				Vector3D corner = m.Transform(new Vector3D(value.Model.Outline.Min.X, value.Model.Outline.Min.Y, 0.0));
-				Double2 item3 = corner.XY;
-				corner = m.Transform(new Vector3D(value.Model.Outline.Max.X, value.Model.Outline.Min.Y, 0.0));
-				Double2 item4 = corner.XY;
+				Vector3D corner = m.Transform(new Vector3D(path.Model.Outline.Min.X, path.Model.Outline.Min.Y, 0.0));
+				Double2 bottomLeft = corner.XY;
+				corner = m.Transform(new Vector3D(path.Model.Outline.Max.X, path.Model.Outline.Min.Y, 0.0));
+				Double2 bottomRight = corner.XY;
 				// The top edge is raised by the shape depth, so the quad covers more than the
 				// outline height alone.
-				corner = m.Transform(new Vector3D(value.Model.Outline.Min.X, value.Model.Outline.Max.Y + value.Model.Depth, 0.0));
-				Double2 item5 = corner.XY;
-				corner = m.Transform(new Vector3D(value.Model.Outline.Max.X, value.Model.Outline.Max.Y + value.Model.Depth, 0.0));
-				Double2 item6 = corner.XY;
-				Vector3D anchor = m.Transform(new Vector3D(value.Model.Outline.Min.X, value.Model.Outline.Min.Y, 0.0));
+				corner = m.Transform(new Vector3D(path.Model.Outline.Min.X, path.Model.Outline.Max.Y + path.Model.Depth, 0.0));
+				Double2 topLeft = corner.XY;
+				corner = m.Transform(new Vector3D(path.Model.Outline.Max.X, path.Model.Outline.Max.Y + path.Model.Depth, 0.0));
+				Double2 topRight = corner.XY;
+				Vector3D anchor = m.Transform(new Vector3D(path.Model.Outline.Min.X, path.Model.Outline.Min.Y, 0.0));
 				// Each stored anchor is the transformed bottom-left corner, so subtracting the
 				// same corner here turns the quad corners back into positions around that anchor.
-				Vector3D offset = item - anchor;
-				item3 = glyph.Position + offset.XY + item3;
-				item4 = glyph.Position + offset.XY + item4;
-				item5 = glyph.Position + offset.XY + item5;
-				item6 = glyph.Position + offset.XY + item6;
-				list.Add(item3);
-				list.Add(item4);
-				list.Add(item4);
-				list.Add(item6);
-				list.Add(item6);
-				list.Add(item5);
-				list.Add(item5);
-				list.Add(item3);
+				Vector3D offset = storedAnchor - anchor;
+				bottomLeft = glyph.Position + offset.XY + bottomLeft;
+				bottomRight = glyph.Position + offset.XY + bottomRight;
+				topLeft = glyph.Position + offset.XY + topLeft;
+				topRight = glyph.Position + offset.XY + topRight;
+				points.Add(bottomLeft);
+				points.Add(bottomRight);
+				points.Add(bottomRight);
+				points.Add(topRight);
+				points.Add(topRight);
+				points.Add(topLeft);
+				points.Add(topLeft);
+				points.Add(bottomLeft);
 			}
 		}
-		return list;
+		return points;
 	}
 
 	/// <summary>
@@ -194,19 +194,19 @@ internal sealed class GlyphBatcher
 	/// </summary>
 	internal static void LoadGlyphs(Dictionary<string, PathBuilder> paths, Glyph glyph, NameIndex index)
 	{
-		if (!index.Offsets.TryGetValue(glyph, out var value))
+		if (!index.Offsets.TryGetValue(glyph, out var glyphLines))
 		{
 			return;
 		}
-		foreach (List<uint> item in value)
+		foreach (List<uint> line in glyphLines)
 		{
-			foreach (uint item2 in item)
+			foreach (uint code in line)
 			{
-				string text = BuildGlyphKey(item2, glyph);
-				if (!paths.ContainsKey(text) && index.Entries.TryGetValue(text, out var value2))
+				string glyphKey = BuildGlyphKey(code, glyph);
+				if (!paths.ContainsKey(glyphKey) && index.Entries.TryGetValue(glyphKey, out var shape))
 				{
-					PathBuilder value3 = new PathBuilder(value2);
-					paths[text] = value3;
+					PathBuilder path = new PathBuilder(shape);
+					paths[glyphKey] = path;
 				}
 			}
 		}
@@ -219,20 +219,20 @@ internal sealed class GlyphBatcher
 	/// </summary>
 	internal static Dictionary<string, List<Vector3D>> BuildGlyphPositions(Glyph glyph, Dictionary<string, IIndexedTable> tables, NameIndex index, out Bounds2D bounds)
 	{
-		Dictionary<string, List<Vector3D>> dictionary = new Dictionary<string, List<Vector3D>>();
+		Dictionary<string, List<Vector3D>> positions = new Dictionary<string, List<Vector3D>>();
 		bounds = new Bounds2D();
-		if (!index.Offsets.TryGetValue(glyph, out var value))
+		if (!index.Offsets.TryGetValue(glyph, out var glyphLines))
 		{
-			return dictionary;
+			return positions;
 		}
-		float num = glyph.Size * 1.15f;
-		string key = BuildStyleKey(glyph);
-		IIndexedTable table = tables[key];
-		for (int i = 0; i < value.Count; i++)
+		float size = glyph.Size * 1.15f;
+		string styleKey = BuildStyleKey(glyph);
+		IIndexedTable table = tables[styleKey];
+		for (int i = 0; i < glyphLines.Count; i++)
 		{
-			List<uint> list = value[i];
-			Bounds2D lineBounds = MeasureLine(table, list, glyph.Scale);
-			AngleMath m = AngleMath.Translate(0.0, -((double)i - (double)value.Count * 0.5 + 0.5) * (double)table.GetTotal(), 0.0) * AngleMath.Rotate(glyph.Rotation) * AngleMath.Scale(num, num, num);
+			List<uint> codes = glyphLines[i];
+			Bounds2D lineBounds = MeasureLine(table, codes, glyph.Scale);
+			AngleMath m = AngleMath.Translate(0.0, -((double)i - (double)glyphLines.Count * 0.5 + 0.5) * (double)table.GetTotal(), 0.0) * AngleMath.Rotate(glyph.Rotation) * AngleMath.Scale(size, size, size);
 			switch (glyph.Kind)
 			{
 			case Glyph.GlyphKind.Center:
@@ -244,38 +244,38 @@ internal sealed class GlyphBatcher
 			}
 			double advanceX = 0.0;
 			double advanceY = 0.0;
-			for (int j = 0; j < list.Count; j++)
+			for (int j = 0; j < codes.Count; j++)
 			{
-				uint item = list[j];
-				string text = BuildGlyphKey(item, glyph);
+				uint code = codes[j];
+				string glyphKey = BuildGlyphKey(code, glyph);
 				m = AngleMath.Translate(advanceX, advanceY, 0.0) * m;
-				if (j + 1 < list.Count)
+				if (j + 1 < codes.Count)
 				{
-					advanceX = (double)glyph.Scale * (double)table.GetValue(item);
-					advanceY = (double)glyph.Offset * (double)table.GetValue(item);
+					advanceX = (double)glyph.Scale * (double)table.GetValue(code);
+					advanceY = (double)glyph.Offset * (double)table.GetValue(code);
 				}
-				if (!index.Entries.TryGetValue(text, out var value2))
+				if (!index.Entries.TryGetValue(glyphKey, out var shape))
 				{
 					continue;
 				}
-				Vector3D corner = m.Transform(new Vector3D(value2.Outline.Min.X, value2.Outline.Min.Y, 0.0));
+				Vector3D corner = m.Transform(new Vector3D(shape.Outline.Min.X, shape.Outline.Min.Y, 0.0));
 				bounds.ExpandToInclude(corner.X + glyph.Position.X, corner.Y + glyph.Position.Y);
-				corner = m.Transform(new Vector3D(value2.Outline.Max.X, value2.Outline.Max.Y, 0.0));
+				corner = m.Transform(new Vector3D(shape.Outline.Max.X, shape.Outline.Max.Y, 0.0));
 				bounds.ExpandToInclude(corner.X + glyph.Position.X, corner.Y + glyph.Position.Y);
-				corner = m.Transform(new Vector3D(value2.Outline.Min.X, value2.Outline.Max.Y, 0.0));
+				corner = m.Transform(new Vector3D(shape.Outline.Min.X, shape.Outline.Max.Y, 0.0));
 				bounds.ExpandToInclude(corner.X + glyph.Position.X, corner.Y + glyph.Position.Y);
-				corner = m.Transform(new Vector3D(value2.Outline.Max.X, value2.Outline.Min.Y, 0.0));
+				corner = m.Transform(new Vector3D(shape.Outline.Max.X, shape.Outline.Min.Y, 0.0));
 				bounds.ExpandToInclude(corner.X + glyph.Position.X, corner.Y + glyph.Position.Y);
-				Vector3D anchor = m.Transform(new Vector3D(value2.Outline.Min.X, value2.Outline.Min.Y, 0.0));
-				if (!dictionary.TryGetValue(text, out var value3))
+				Vector3D anchor = m.Transform(new Vector3D(shape.Outline.Min.X, shape.Outline.Min.Y, 0.0));
+				if (!positions.TryGetValue(glyphKey, out var anchors))
 				{
-					value3 = new List<Vector3D>();
-					dictionary[text] = value3;
+					anchors = new List<Vector3D>();
+					positions[glyphKey] = anchors;
 				}
-				value3.Add(anchor);
+				anchors.Add(anchor);
 			}
 		}
-		return dictionary;
+		return positions;
 	}
 
 	public static string BuildStyleKey(Glyph glyph)
@@ -301,19 +301,19 @@ internal sealed class GlyphBatcher
 	private static Bounds2D MeasureLine(IIndexedTable table, List<uint> codes, double scale)
 	{
 		Bounds2D bounds = new Bounds2D();
-		double num = 0.0;
+		double advance = 0.0;
 		AngleMath m = AngleMath.Identity();
 		for (int i = 0; i < codes.Count; i++)
 		{
-			uint num2 = codes[i];
-			m = AngleMath.Translate(new Vector3D(num, 0.0, 0.0)) * m;
+			uint code = codes[i];
+			m = AngleMath.Translate(new Vector3D(advance, 0.0, 0.0)) * m;
 			if (i + 1 < codes.Count)
 			{
 				// The advance is cast through float here, which can differ slightly from the
 				// double advance used in layout.
-				num = (float)(scale * (double)table.GetValue(num2));
+				advance = (float)(scale * (double)table.GetValue(code));
 			}
-			Bounds2D node = table.GetNode(num2);
+			Bounds2D node = table.GetNode(code);
 			Vector3D min = m.Transform(new Vector3D(scale * node.Min.X, node.Min.Y, 0.0));
 			Vector3D max = m.Transform(new Vector3D(scale * node.Max.X, node.Max.Y, 0.0));
 			bounds.ExpandToInclude(min.X, min.Y);
