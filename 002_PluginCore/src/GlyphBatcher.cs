@@ -16,8 +16,7 @@ internal sealed class GlyphBatcher
 
 		internal void FlushBatch()
 		{
-			LookupTable item = new LookupTable(GlyphInstances, PendingBatchKeys);
-			Batches.Add(item);
+			Batches.Add(new LookupTable(GlyphInstances, PendingBatchKeys));
 			GlyphInstances = new Dictionary<string, PathBuilder>();
 			KeyIndices.Clear();
 			PendingBatchKeys = new List<RotatedPoint>();
@@ -205,8 +204,7 @@ internal sealed class GlyphBatcher
 				string glyphKey = BuildGlyphKey(code, glyph);
 				if (!paths.ContainsKey(glyphKey) && index.Entries.TryGetValue(glyphKey, out var shape))
 				{
-					PathBuilder path = new PathBuilder(shape);
-					paths[glyphKey] = path;
+					paths[glyphKey] = new PathBuilder(shape);
 				}
 			}
 		}
