@@ -33,8 +33,8 @@ public sealed class NameIndex
 	/// </summary>
 	private void AddEntries(ScanEngineBase engine, List<KeyValuePair<Glyph, int>> labels, List<DrawingLoader.PageLink> links)
 	{
-		Dictionary<Glyph, List<List<char>>> dictionary;
-		this.CollectCodes(engine, labels, links, out dictionary);
+		Dictionary<Glyph, List<List<char>>> characters;
+		this.CollectCodes(engine, labels, links, out characters);
 		using (List<KeyValuePair<Glyph, int>>.Enumerator enumerator = labels.GetEnumerator())
 		{
 			while (enumerator.MoveNext())
@@ -44,28 +44,28 @@ public sealed class NameIndex
 				// there throws KeyNotFoundException on Offsets[key].
 				if (!(key.Label == string.Empty) && key.Depth >= 0 && !links[key.Depth].IsEnabled)
 				{
-					List<List<uint>> list = this.Offsets[key];
-					List<List<char>> list2 = dictionary[key];
-					string text = GlyphBatcher.BuildStyleKey(key);
-					IIndexedTable component = engine.ResultCache[text];
-					for (int i = 0; i < list.Count; i++)
+					List<List<uint>> codeLines = this.Offsets[key];
+					List<List<char>> charLines = characters[key];
+					string styleKey = GlyphBatcher.BuildStyleKey(key);
+					IIndexedTable table = engine.ResultCache[styleKey];
+					for (int i = 0; i < codeLines.Count; i++)
 					{
-						for (int j = 0; j < list[i].Count; j++)
+						for (int j = 0; j < codeLines[i].Count; j++)
 						{
-							uint dbNameCombination = list[i][j];
-							string text2 = GlyphBatcher.BuildGlyphKey(dbNameCombination, key);
+							uint code = codeLines[i][j];
+							string glyphKey = GlyphBatcher.BuildGlyphKey(code, key);
 							GlyphShape shape;
 							// Glyph keys are shared across labels with the same style, so each
 							// shape is built only once.
-							if (!this.Entries.TryGetValue(text2, out shape))
+							if (!this.Entries.TryGetValue(glyphKey, out shape))
 							{
-								shape = new GlyphShape(component, text2, list2[i][j], dbNameCombination, key, true);
+								shape = new GlyphShape(table, glyphKey, charLines[i][j], code, key, true);
 								// Shapes with fewer than three points, or with fewer than three
 								// indices, are never stored; GetEntries and Prune quietly skip
 								// their keys.
 								if (shape.IsEmpty || (shape.Points.Length >= 3 && (shape.Indices == null || shape.Indices.Length >= 3)))
 								{
-									this.Entries.Add(text2, shape);
+									this.Entries.Add(glyphKey, shape);
 								}
 							}
 						}
@@ -89,48 +89,48 @@ public sealed class NameIndex
 			{
 				if (key.Depth >= 0 && !links[key.Depth].IsEnabled)
 				{
-					string key2 = GlyphBatcher.BuildStyleKey(key);
-					IIndexedTable component = engine.ResultCache[key2];
-					string[] array = key.Label.Split(new char[]
+					string styleKey = GlyphBatcher.BuildStyleKey(key);
+					IIndexedTable table = engine.ResultCache[styleKey];
+					string[] lines = key.Label.Split(new char[]
 					{
 						'\n'
 					});
-					List<List<uint>> list = new List<List<uint>>();
-					List<List<char>> list2 = new List<List<char>>();
+					List<List<uint>> codeLines = new List<List<uint>>();
+					List<List<char>> charLines = new List<List<char>>();
 					// Dictionary.Add throws if the same label key appears twice in the list.
-					this.Offsets.Add(key, list);
-					characters.Add(key, list2);
-					for (int i = 0; i < array.Length; i++)
+					this.Offsets.Add(key, codeLines);
+					characters.Add(key, charLines);
+					for (int i = 0; i < lines.Length; i++)
 					{
-						List<uint> list3 = new List<uint>();
-						List<char> list4 = new List<char>();
-						list.Add(list3);
-						list2.Add(list4);
-						string text = array[i];
-						if (engine.ResultIsAlert[key2])
+						List<uint> lineCodes = new List<uint>();
+						List<char> lineChars = new List<char>();
+						codeLines.Add(lineCodes);
+						charLines.Add(lineChars);
+						string line = lines[i];
+						if (engine.ResultIsAlert[styleKey])
 						{
 							// For alert styles the codes come from ChannelIds, one per channel,
 							// and the character at the same position; a line shorter than
 							// ChannelIds throws IndexOutOfRangeException.
 							for (int j = 0; j < key.ChannelIds.Count; j++)
 							{
-								list4.Add(text[j]);
-								uint num = (uint)key.ChannelIds[j];
-								list3.Add(num);
+								lineChars.Add(line[j]);
+								uint code = (uint)key.ChannelIds[j];
+								lineCodes.Add(code);
 							}
 						}
 						else
 						{
-							for (int k = 0; k < text.Length; k++)
+							for (int k = 0; k < line.Length; k++)
 							{
-								char c = text[k];
-								uint num2 = component.GetIndex(c);
+								char c = line[k];
+								uint code = table.GetIndex(c);
 								// Whitespace with no code is dropped, so a line of "a b" with code
 								// 0 for the space yields two entries, not three.
-								if (num2 != 0U || !char.IsWhiteSpace(c))
+								if (code != 0U || !char.IsWhiteSpace(c))
 								{
-									list4.Add(c);
-									list3.Add(num2);
+									lineChars.Add(c);
+									lineCodes.Add(code);
 								}
 							}
 						}
@@ -146,7 +146,7 @@ public sealed class NameIndex
 	/// </summary>
 	public Dictionary<string, GlyphShape> GetEntries(List<KeyValuePair<Glyph, int>> labels)
 	{
-		Dictionary<string, GlyphShape> dictionary = new Dictionary<string, GlyphShape>();
+		Dictionary<string, GlyphShape> entries = new Dictionary<string, GlyphShape>();
 		foreach (KeyValuePair<Glyph, int> keyValuePair in labels)
 		{
 			Glyph key = keyValuePair.Key;
@@ -154,20 +154,20 @@ public sealed class NameIndex
 			{
 				continue;
 			}
-			List<List<uint>> list = this.Offsets[key];
-			for (int i = 0; i < list.Count; i++)
+			List<List<uint>> codeLines = this.Offsets[key];
+			for (int i = 0; i < codeLines.Count; i++)
 			{
-				for (int j = 0; j < list[i].Count; j++)
+				for (int j = 0; j < codeLines[i].Count; j++)
 				{
-					string key2 = GlyphBatcher.BuildGlyphKey(list[i][j], key);
-					if (this.Entries.ContainsKey(key2))
+					string glyphKey = GlyphBatcher.BuildGlyphKey(codeLines[i][j], key);
+					if (this.Entries.ContainsKey(glyphKey))
 					{
-						dictionary[key2] = this.Entries[key2];
+						entries[glyphKey] = this.Entries[glyphKey];
 					}
 				}
 			}
 		}
-		return dictionary;
+		return entries;
 	}
 
 	/// <summary>
@@ -176,31 +176,31 @@ public sealed class NameIndex
 	/// </summary>
 	public void Prune(List<KeyValuePair<Glyph, int>> labels)
 	{
-		Dictionary<string, GlyphShape> dictionary = new Dictionary<string, GlyphShape>();
+		Dictionary<string, GlyphShape> entries = new Dictionary<string, GlyphShape>();
 		Dictionary<Glyph, List<List<uint>>> offsets = new Dictionary<Glyph, List<List<uint>>>();
 		foreach (KeyValuePair<Glyph, int> keyValuePair in labels)
 		{
 			Glyph key = keyValuePair.Key;
 			if (!(key.Label == string.Empty))
 			{
-				List<List<uint>> list = this.Offsets[key];
-				offsets[key] = list;
-				for (int i = 0; i < list.Count; i++)
+				List<List<uint>> codeLines = this.Offsets[key];
+				offsets[key] = codeLines;
+				for (int i = 0; i < codeLines.Count; i++)
 				{
-					for (int j = 0; j < list[i].Count; j++)
+					for (int j = 0; j < codeLines[i].Count; j++)
 					{
-						string key2 = GlyphBatcher.BuildGlyphKey(list[i][j], key);
+						string glyphKey = GlyphBatcher.BuildGlyphKey(codeLines[i][j], key);
 						GlyphShape shape;
-						if (this.Entries.TryGetValue(key2, out shape))
+						if (this.Entries.TryGetValue(glyphKey, out shape))
 						{
-							dictionary[key2] = shape;
+							entries[glyphKey] = shape;
 						}
 					}
 				}
 			}
 		}
 		// Both maps are swapped together so Offsets and Entries stay in step.
-		this.Entries = dictionary;
+		this.Entries = entries;
 		this.Offsets = offsets;
 	}
 }
