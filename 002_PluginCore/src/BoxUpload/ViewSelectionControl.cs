@@ -74,81 +74,81 @@ namespace BoxUpload
 		{
 			add
 			{
-				EventHandler eventHandler = nextRequested;
-				EventHandler eventHandler2;
+				EventHandler current = nextRequested;
+				EventHandler previous;
 				do
 				{
-					eventHandler2 = eventHandler;
-					EventHandler value2 = (EventHandler)Delegate.Combine(eventHandler2, value);
-					eventHandler = Interlocked.CompareExchange(ref nextRequested, value2, eventHandler2);
+					previous = current;
+					EventHandler combined = (EventHandler)Delegate.Combine(previous, value);
+					current = Interlocked.CompareExchange(ref nextRequested, combined, previous);
 				}
-				while (eventHandler != eventHandler2);
+				while (current != previous);
 			}
 			remove
 			{
-				EventHandler eventHandler = nextRequested;
-				EventHandler eventHandler2;
+				EventHandler current = nextRequested;
+				EventHandler previous;
 				do
 				{
-					eventHandler2 = eventHandler;
-					EventHandler value2 = (EventHandler)Delegate.Remove(eventHandler2, value);
-					eventHandler = Interlocked.CompareExchange(ref nextRequested, value2, eventHandler2);
+					previous = current;
+					EventHandler remaining = (EventHandler)Delegate.Remove(previous, value);
+					current = Interlocked.CompareExchange(ref nextRequested, remaining, previous);
 				}
-				while (eventHandler != eventHandler2);
+				while (current != previous);
 			}
 		}
 
 		public void AddActionHandler(RoutedEventHandler handler)
 		{
-			RoutedEventHandler routedEventHandler = actionHandlers;
-			RoutedEventHandler routedEventHandler2;
+			RoutedEventHandler current = actionHandlers;
+			RoutedEventHandler previous;
 			do
 			{
-				routedEventHandler2 = routedEventHandler;
-				RoutedEventHandler value = (RoutedEventHandler)Delegate.Combine(routedEventHandler2, handler);
-				routedEventHandler = Interlocked.CompareExchange(ref actionHandlers, value, routedEventHandler2);
+				previous = current;
+				RoutedEventHandler combined = (RoutedEventHandler)Delegate.Combine(previous, handler);
+				current = Interlocked.CompareExchange(ref actionHandlers, combined, previous);
 			}
-			while (routedEventHandler != routedEventHandler2);
+			while (current != previous);
 		}
 
 		public void RemoveActionHandler(RoutedEventHandler handler)
 		{
-			RoutedEventHandler routedEventHandler = actionHandlers;
-			RoutedEventHandler routedEventHandler2;
+			RoutedEventHandler current = actionHandlers;
+			RoutedEventHandler previous;
 			do
 			{
-				routedEventHandler2 = routedEventHandler;
-				RoutedEventHandler value = (RoutedEventHandler)Delegate.Remove(routedEventHandler2, handler);
-				routedEventHandler = Interlocked.CompareExchange(ref actionHandlers, value, routedEventHandler2);
+				previous = current;
+				RoutedEventHandler remaining = (RoutedEventHandler)Delegate.Remove(previous, handler);
+				current = Interlocked.CompareExchange(ref actionHandlers, remaining, previous);
 			}
-			while (routedEventHandler != routedEventHandler2);
+			while (current != previous);
 		}
 
 		public event SelectionChangedHandler SelectionChanged
 		{
 			add
 			{
-				SelectionChangedHandler handler = selectionChanged;
-				SelectionChangedHandler handler2;
+				SelectionChangedHandler current = selectionChanged;
+				SelectionChangedHandler previous;
 				do
 				{
-					handler2 = handler;
-					SelectionChangedHandler value2 = (SelectionChangedHandler)Delegate.Combine(handler2, value);
-					handler = Interlocked.CompareExchange(ref selectionChanged, value2, handler2);
+					previous = current;
+					SelectionChangedHandler combined = (SelectionChangedHandler)Delegate.Combine(previous, value);
+					current = Interlocked.CompareExchange(ref selectionChanged, combined, previous);
 				}
-				while (handler != handler2);
+				while (current != previous);
 			}
 			remove
 			{
-				SelectionChangedHandler handler = selectionChanged;
-				SelectionChangedHandler handler2;
+				SelectionChangedHandler current = selectionChanged;
+				SelectionChangedHandler previous;
 				do
 				{
-					handler2 = handler;
-					SelectionChangedHandler value2 = (SelectionChangedHandler)Delegate.Remove(handler2, value);
-					handler = Interlocked.CompareExchange(ref selectionChanged, value2, handler2);
+					previous = current;
+					SelectionChangedHandler remaining = (SelectionChangedHandler)Delegate.Remove(previous, value);
+					current = Interlocked.CompareExchange(ref selectionChanged, remaining, previous);
 				}
-				while (handler != handler2);
+				while (current != previous);
 			}
 		}
 
@@ -216,54 +216,54 @@ namespace BoxUpload
 			{
 				add
 				{
-					PropertyChangedEventHandler propertyChangedEventHandler = this.propertyChanged;
-					PropertyChangedEventHandler propertyChangedEventHandler2;
+					PropertyChangedEventHandler current = this.propertyChanged;
+					PropertyChangedEventHandler previous;
 					do
 					{
-						propertyChangedEventHandler2 = propertyChangedEventHandler;
-						PropertyChangedEventHandler value2 = (PropertyChangedEventHandler)Delegate.Combine(propertyChangedEventHandler2, value);
-						propertyChangedEventHandler = Interlocked.CompareExchange(ref this.propertyChanged, value2, propertyChangedEventHandler2);
+						previous = current;
+						PropertyChangedEventHandler combined = (PropertyChangedEventHandler)Delegate.Combine(previous, value);
+						current = Interlocked.CompareExchange(ref this.propertyChanged, combined, previous);
 					}
-					while (propertyChangedEventHandler != propertyChangedEventHandler2);
+					while (current != previous);
 				}
 				remove
 				{
-					PropertyChangedEventHandler propertyChangedEventHandler = this.propertyChanged;
-					PropertyChangedEventHandler propertyChangedEventHandler2;
+					PropertyChangedEventHandler current = this.propertyChanged;
+					PropertyChangedEventHandler previous;
 					do
 					{
-						propertyChangedEventHandler2 = propertyChangedEventHandler;
-						PropertyChangedEventHandler value2 = (PropertyChangedEventHandler)Delegate.Remove(propertyChangedEventHandler2, value);
-						propertyChangedEventHandler = Interlocked.CompareExchange(ref this.propertyChanged, value2, propertyChangedEventHandler2);
+						previous = current;
+						PropertyChangedEventHandler remaining = (PropertyChangedEventHandler)Delegate.Remove(previous, value);
+						current = Interlocked.CompareExchange(ref this.propertyChanged, remaining, previous);
 					}
-					while (propertyChangedEventHandler != propertyChangedEventHandler2);
+					while (current != previous);
 				}
 			}
 
 			public void AddViewChangedHandler(EventHandler handler)
 			{
-				EventHandler eventHandler = viewChanged;
-				EventHandler eventHandler2;
+				EventHandler current = viewChanged;
+				EventHandler previous;
 				do
 				{
-					eventHandler2 = eventHandler;
-					EventHandler value = (EventHandler)Delegate.Combine(eventHandler2, handler);
-					eventHandler = Interlocked.CompareExchange(ref viewChanged, value, eventHandler2);
+					previous = current;
+					EventHandler combined = (EventHandler)Delegate.Combine(previous, handler);
+					current = Interlocked.CompareExchange(ref viewChanged, combined, previous);
 				}
-				while (eventHandler != eventHandler2);
+				while (current != previous);
 			}
 
 			public void RemoveViewChangedHandler(EventHandler handler)
 			{
-				EventHandler eventHandler = viewChanged;
-				EventHandler eventHandler2;
+				EventHandler current = viewChanged;
+				EventHandler previous;
 				do
 				{
-					eventHandler2 = eventHandler;
-					EventHandler value = (EventHandler)Delegate.Remove(eventHandler2, handler);
-					eventHandler = Interlocked.CompareExchange(ref viewChanged, value, eventHandler2);
+					previous = current;
+					EventHandler remaining = (EventHandler)Delegate.Remove(previous, handler);
+					current = Interlocked.CompareExchange(ref viewChanged, remaining, previous);
 				}
-				while (eventHandler != eventHandler2);
+				while (current != previous);
 			}
 
 			public bool NextEnabled
@@ -445,27 +445,27 @@ namespace BoxUpload
 				{
 					add
 					{
-						PropertyChangedEventHandler propertyChangedEventHandler = this.propertyChanged;
-						PropertyChangedEventHandler propertyChangedEventHandler2;
+						PropertyChangedEventHandler current = this.propertyChanged;
+						PropertyChangedEventHandler previous;
 						do
 						{
-							propertyChangedEventHandler2 = propertyChangedEventHandler;
-							PropertyChangedEventHandler value2 = (PropertyChangedEventHandler)Delegate.Combine(propertyChangedEventHandler2, value);
-							propertyChangedEventHandler = Interlocked.CompareExchange(ref this.propertyChanged, value2, propertyChangedEventHandler2);
+							previous = current;
+							PropertyChangedEventHandler combined = (PropertyChangedEventHandler)Delegate.Combine(previous, value);
+							current = Interlocked.CompareExchange(ref this.propertyChanged, combined, previous);
 						}
-						while (propertyChangedEventHandler != propertyChangedEventHandler2);
+						while (current != previous);
 					}
 					remove
 					{
-						PropertyChangedEventHandler propertyChangedEventHandler = this.propertyChanged;
-						PropertyChangedEventHandler propertyChangedEventHandler2;
+						PropertyChangedEventHandler current = this.propertyChanged;
+						PropertyChangedEventHandler previous;
 						do
 						{
-							propertyChangedEventHandler2 = propertyChangedEventHandler;
-							PropertyChangedEventHandler value2 = (PropertyChangedEventHandler)Delegate.Remove(propertyChangedEventHandler2, value);
-							propertyChangedEventHandler = Interlocked.CompareExchange(ref this.propertyChanged, value2, propertyChangedEventHandler2);
+							previous = current;
+							PropertyChangedEventHandler remaining = (PropertyChangedEventHandler)Delegate.Remove(previous, value);
+							current = Interlocked.CompareExchange(ref this.propertyChanged, remaining, previous);
 						}
-						while (propertyChangedEventHandler != propertyChangedEventHandler2);
+						while (current != previous);
 					}
 				}
 			}
