@@ -517,14 +517,14 @@ namespace BoxUpload
 						}
 					}
 					owner.LinkWarningVisible = new Autodesk.Revit.DB.FilteredElementCollector(owner.options.GetDocument()).OfCategory(Autodesk.Revit.DB.BuiltInCategory.OST_RvtLinks).OfClass(typeof(Autodesk.Revit.DB.RevitLinkType)).Count() > 0;
-					string text = GetMainUploadGeometry(owner.options);
+					string mainGeometry = GetMainUploadGeometry(owner.options);
 					for (int i = 1; i < items.Count; i++)
 					{
 						if (matchedIndex == -1 && items[i].Name == "[Ativo]")
 						{
 							matchedIndex = i;
 						}
-						if (items[i].UniqueId == text || RevitDocumentHelpers.HashWithSalt(items[i].UniqueId, keyBytes) == text)
+						if (items[i].UniqueId == mainGeometry || RevitDocumentHelpers.HashWithSalt(items[i].UniqueId, keyBytes) == mainGeometry)
 						{
 							matchedIndex = i;
 						}
