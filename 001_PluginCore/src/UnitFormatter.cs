@@ -30,16 +30,16 @@ internal sealed class UnitFormatter
     {
         // Counts eighths of an inch from the absolute value; sign is added separately. Example:
         // 1.0 gives round(8*39.37)=315 eighths.
-        var num = (long)Math.Round(8.0 * InchesPerMeter * Math.Abs(decimalFeet));
+        var totalEighths = (long)Math.Round(8.0 * InchesPerMeter * Math.Abs(decimalFeet));
         // 96 eighths per foot; 315 gives 3.
-        var num2 = num / 96L;
+        var feet = totalEighths / 96L;
         // Inches left after whole feet; 315/8=39, 39%12=3.
-        var num3 = num / 8L % 12L;
+        var inches = totalEighths / 8L % 12L;
         // Remaining eighths; 315%8=3, which selects Fractions[3].
-        var num4 = num % 8L;
+        var eighths = totalEighths % 8L;
         // Zero takes the same prefix as negatives because the test is strictly greater than zero.
         return string.Format(ResourceStrings.hws(446009029), decimalFeet > 0.0 ? string.Empty : ResourceStrings.hws(445988170),
-                                    num2, num3, Fractions[num4]);
+                                    feet, inches, Fractions[eighths]);
     }
 
     public static double KilometersToMiles(double kilometers)
@@ -59,35 +59,35 @@ internal sealed class UnitFormatter
             if (width < 5000.0
              || height < 5000.0)
             {
-                var num = Math.Round(width);
-                var text = num.ToString(format);
-                num = Math.Round(height);
-                return text + ResourceStrings.hws(445987137) + num.ToString(format) + ResourceStrings.hws(446009055);
+                var rounded = Math.Round(width);
+                var widthRounded = rounded.ToString(format);
+                rounded = Math.Round(height);
+                return widthRounded + ResourceStrings.hws(445987137) + rounded.ToString(format) + ResourceStrings.hws(446009055);
             }
 
             // Above the threshold both sides are divided by 1000 and rounded; 12400 shows as 12.
-            var num2 = Math.Round(width / 1000.0);
-            var result2 = num2.ToString(format) + ResourceStrings.hws(445987137);
-            num2 = Math.Round(height / 1000.0);
+            var thousands = Math.Round(width / 1000.0);
+            var widthThousands = thousands.ToString(format) + ResourceStrings.hws(445987137);
+            thousands = Math.Round(height / 1000.0);
 
-            return result2 + num2.ToString(format) + ResourceStrings.hws(446009062);
+            return widthThousands + thousands.ToString(format) + ResourceStrings.hws(446009062);
         }
 
         if (width < 5000.0
          || height < 5000.0)
         {
-            var text = FormatLength(width);
-            var text2 = FormatLength(height);
-            return text + ResourceStrings.hws(445987137) + text2;
+            var widthText = FormatLength(width);
+            var heightText = FormatLength(height);
+            return widthText + ResourceStrings.hws(445987137) + heightText;
         }
 
         // Imperial large values are divided by 1000 as in the metric branch, then go through the
         // kilometer-to-mile ratio.
-        var num3 = Math.Round(KilometersToMiles(width / 1000.0));
-        var result3 = num3.ToString(format) + ResourceStrings.hws(445987137);
-        num3 = Math.Round(KilometersToMiles(height / 1000.0));
+        var miles = Math.Round(KilometersToMiles(width / 1000.0));
+        var widthMiles = miles.ToString(format) + ResourceStrings.hws(445987137);
+        miles = Math.Round(KilometersToMiles(height / 1000.0));
 
-        return result3 + num3.ToString(format) + ResourceStrings.hws(446009068);
+        return widthMiles + miles.ToString(format) + ResourceStrings.hws(446009068);
     }
 
     public static string FormatLength(double decimalFeet)
@@ -99,9 +99,9 @@ internal sealed class UnitFormatter
                                     CultureInfo info)
     {
         // Divides by 0.3048 squared, about 10.764; 10.764 gives 1.0 to three decimals.
-        var num = Math.Round(squareFeet / (MetersPerFoot * MetersPerFoot), 3);
+        var squareMeters = Math.Round(squareFeet / (MetersPerFoot * MetersPerFoot), 3);
 
-        return string.Format(ResourceStrings.hws(446009074), num.ToString(info));
+        return string.Format(ResourceStrings.hws(446009074), squareMeters.ToString(info));
     }
 
     public static string FormatDistance(bool metricUnits,
