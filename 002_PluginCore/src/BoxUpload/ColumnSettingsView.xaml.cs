@@ -26,13 +26,13 @@ namespace BoxUpload
 				// Each path indexes Properties by n, so n must be this column's position in every
 				// row's Properties list; a shorter list leaves the binding unresolved and the cell
 				// shows nothing.
-				PropertyPath path = new PropertyPath("Properties[" + n.ToString() + "].Date", new object[0]);
-				PropertyPath path2 = new PropertyPath("Properties[" + n.ToString() + "].IsReadOnly", new object[0]);
-				PropertyPath path3 = new PropertyPath("Properties[" + n.ToString() + "].Drawing", new object[0]);
+				PropertyPath datePath = new PropertyPath("Properties[" + n.ToString() + "].Date", new object[0]);
+				PropertyPath readOnlyPath = new PropertyPath("Properties[" + n.ToString() + "].IsReadOnly", new object[0]);
+				PropertyPath drawingPath = new PropertyPath("Properties[" + n.ToString() + "].Drawing", new object[0]);
 				frameworkElementFactory = new FrameworkElementFactory(typeof(DatePicker));
 				frameworkElementFactory.SetBinding(DatePicker.SelectedDateProperty, new Binding
 				{
-					Path = path,
+					Path = datePath,
 					UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged
 				});
 				// Read-only cells stay visible but stop taking mouse input through
@@ -40,7 +40,7 @@ namespace BoxUpload
 				// instead of the disabled look.
 				frameworkElementFactory.SetBinding(UIElement.IsHitTestVisibleProperty, new Binding
 				{
-					Path = path2,
+					Path = readOnlyPath,
 					Converter = new InverseBooleanConverter(),
 					Mode = BindingMode.OneWay,
 					UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged
@@ -49,59 +49,59 @@ namespace BoxUpload
 				frameworkElementFactory.SetValue(Control.VerticalContentAlignmentProperty, VerticalAlignment.Center);
 				Style style = new Style();
 				style.TargetType = typeof(DatePicker);
-				MultiDataTrigger multiDataTrigger = new MultiDataTrigger();
+				MultiDataTrigger readOnlyNoDateTrigger = new MultiDataTrigger();
 				// The Condition values are strings because a DataTrigger compares the bound bool
-				// against "True" and "False" after type conversion; item is shared by the first
+				// against "True" and "False" after type conversion; readOnlyCondition is shared by the first
 				// two triggers.
-				Condition item = new Condition
+				Condition readOnlyCondition = new Condition
 				{
 					Binding = new Binding
 					{
-						Path = path2,
+						Path = readOnlyPath,
 						Mode = BindingMode.OneWay,
 						UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged
 					},
 					Value = "True"
 				};
-				// Together with item, this greys the text only when the cell is read-only and has
+				// Together with readOnlyCondition, this greys the text only when the cell is read-only and has
 				// no date set.
-				Condition item2 = new Condition
+				Condition noDateCondition = new Condition
 				{
 					Binding = new Binding
 					{
-						Path = path,
+						Path = datePath,
 						Mode = BindingMode.OneWay,
 						UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged
 					},
 					Value = null
 				};
-				multiDataTrigger.Conditions.Add(item);
-				multiDataTrigger.Conditions.Add(item2);
-				multiDataTrigger.Setters.Add(new Setter(Control.ForegroundProperty, (SolidColorBrush)new BrushConverter().ConvertFrom("#ffc4c6cb")));
+				readOnlyNoDateTrigger.Conditions.Add(readOnlyCondition);
+				readOnlyNoDateTrigger.Conditions.Add(noDateCondition);
+				readOnlyNoDateTrigger.Setters.Add(new Setter(Control.ForegroundProperty, (SolidColorBrush)new BrushConverter().ConvertFrom("#ffc4c6cb")));
 				// Every read-only cell gets a grey border whether or not it holds a date; editable
 				// cells get the blue text and border from the third trigger.
-				MultiDataTrigger multiDataTrigger2 = new MultiDataTrigger();
-				multiDataTrigger2.Conditions.Add(item);
-				multiDataTrigger2.Setters.Add(new Setter(Control.BorderBrushProperty, (SolidColorBrush)new BrushConverter().ConvertFrom("#ffc4c6cb")));
-				MultiDataTrigger multiDataTrigger3 = new MultiDataTrigger();
-				Condition item3 = new Condition
+				MultiDataTrigger readOnlyTrigger = new MultiDataTrigger();
+				readOnlyTrigger.Conditions.Add(readOnlyCondition);
+				readOnlyTrigger.Setters.Add(new Setter(Control.BorderBrushProperty, (SolidColorBrush)new BrushConverter().ConvertFrom("#ffc4c6cb")));
+				MultiDataTrigger editableTrigger = new MultiDataTrigger();
+				Condition editableCondition = new Condition
 				{
 					Binding = new Binding
 					{
-						Path = path2,
+						Path = readOnlyPath,
 						Mode = BindingMode.OneWay,
 						UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged
 					},
 					Value = "False"
 				};
-				multiDataTrigger3.Conditions.Add(item3);
-				multiDataTrigger3.Setters.Add(new Setter(Control.ForegroundProperty, (SolidColorBrush)new BrushConverter().ConvertFrom("#ff066ba5")));
-				multiDataTrigger3.Setters.Add(new Setter(Control.BorderBrushProperty, (SolidColorBrush)new BrushConverter().ConvertFrom("#ff066ba5")));
+				editableTrigger.Conditions.Add(editableCondition);
+				editableTrigger.Setters.Add(new Setter(Control.ForegroundProperty, (SolidColorBrush)new BrushConverter().ConvertFrom("#ff066ba5")));
+				editableTrigger.Setters.Add(new Setter(Control.BorderBrushProperty, (SolidColorBrush)new BrushConverter().ConvertFrom("#ff066ba5")));
 				// Triggers are mutually exclusive on IsReadOnly, so their order does not matter
 				// today; if later ones set the same property, the last matching trigger wins.
-				style.Triggers.Add(multiDataTrigger);
-				style.Triggers.Add(multiDataTrigger2);
-				style.Triggers.Add(multiDataTrigger3);
+				style.Triggers.Add(readOnlyNoDateTrigger);
+				style.Triggers.Add(readOnlyTrigger);
+				style.Triggers.Add(editableTrigger);
 				frameworkElementFactory.SetValue(FrameworkElement.StyleProperty, style);
 				// A column tagged for both asset types is always visible; one tagged for only one
 				// type follows the cell's Drawing flag, shown when true for drawings and when false
@@ -114,7 +114,7 @@ namespace BoxUpload
 				{
 					frameworkElementFactory.SetBinding(UIElement.VisibilityProperty, new Binding
 					{
-						Path = path3,
+						Path = drawingPath,
 						Converter = new BoolToVisibilityConverter(),
 						UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged
 					});
@@ -123,7 +123,7 @@ namespace BoxUpload
 				{
 					frameworkElementFactory.SetBinding(UIElement.VisibilityProperty, new Binding
 					{
-						Path = path3,
+						Path = drawingPath,
 						Converter = new BoolToVisibilityConverter
 						{
 							Invert = true
@@ -151,27 +151,27 @@ namespace BoxUpload
 				dataGridTemplateColumn.HeaderTemplate = CreateCellTemplate(boxcadcolumn.Name, Math.Max(100, boxcadcolumn.ColumnWidth), boxcadcolumn.PropertyDefinitionMasterID, true, clickHandler, selectionHandler, n, 2);
 				dataGridTemplateColumn.Width = Math.Max(100, boxcadcolumn.ColumnWidth);
 				DataTemplate dataTemplate = new DataTemplate();
-				PropertyPath path = new PropertyPath("Properties[" + n.ToString() + "].DropdownValues", new object[0]);
-				PropertyPath path2 = new PropertyPath("Properties[" + n.ToString() + "].DisplayValue", new object[0]);
-				PropertyPath path3 = new PropertyPath("Properties[" + n.ToString() + "].Drawing", new object[0]);
-				PropertyPath path4 = new PropertyPath("Properties[" + n.ToString() + "].IsReadOnly", new object[0]);
+				PropertyPath dropdownValuesPath = new PropertyPath("Properties[" + n.ToString() + "].DropdownValues", new object[0]);
+				PropertyPath displayValuePath = new PropertyPath("Properties[" + n.ToString() + "].DisplayValue", new object[0]);
+				PropertyPath drawingPath = new PropertyPath("Properties[" + n.ToString() + "].Drawing", new object[0]);
+				PropertyPath readOnlyPath = new PropertyPath("Properties[" + n.ToString() + "].IsReadOnly", new object[0]);
 				frameworkElementFactory = new FrameworkElementFactory(typeof(ComboBox));
 				// SelectedItem is bound straight to DisplayValue, so a selection is written back as
 				// the item itself and should match an entry in DropdownValues.
 				frameworkElementFactory.SetBinding(Selector.SelectedItemProperty, new Binding
 				{
-					Path = path2,
+					Path = displayValuePath,
 					UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged
 				});
 				frameworkElementFactory.SetBinding(ItemsControl.ItemsSourceProperty, new Binding
 				{
-					Path = path,
+					Path = dropdownValuesPath,
 					UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged
 				});
 				// Unlike the date picker, the list is disabled outright when read-only.
 				frameworkElementFactory.SetBinding(UIElement.IsEnabledProperty, new Binding
 				{
-					Path = path4,
+					Path = readOnlyPath,
 					Converter = new InverseBooleanConverter(),
 					UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged
 				});
@@ -184,7 +184,7 @@ namespace BoxUpload
 				{
 					frameworkElementFactory.SetBinding(UIElement.VisibilityProperty, new Binding
 					{
-						Path = path3,
+						Path = drawingPath,
 						Converter = new BoolToVisibilityConverter(),
 						UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged
 					});
@@ -193,7 +193,7 @@ namespace BoxUpload
 				{
 					frameworkElementFactory.SetBinding(UIElement.VisibilityProperty, new Binding
 					{
-						Path = path3,
+						Path = drawingPath,
 						Converter = new BoolToVisibilityConverter
 						{
 							Invert = true
@@ -223,32 +223,28 @@ namespace BoxUpload
 				// no click or selection behaviour.
 				dataGridTemplateColumn.HeaderTemplate = CreateCellTemplate("Version", Math.Max(100, (int)dataGridTemplateColumn.Width.Value), 0, false, null, null, 0, 0);
 				DataTemplate dataTemplate = new DataTemplate();
-				string str = "SelectableStatuses";
-				string str2 = "SelectedStatus";
-				string str3 = "Value";
-				string str4 = "Key";
-				PropertyPath path = new PropertyPath(str, new object[0]);
-				PropertyPath path2 = new PropertyPath(str2, new object[0]);
-				PropertyPath path3 = new PropertyPath("ShowStatusColumn", new object[0]);
+				PropertyPath statusesPath = new PropertyPath("SelectableStatuses", new object[0]);
+				PropertyPath selectedStatusPath = new PropertyPath("SelectedStatus", new object[0]);
+				PropertyPath showStatusPath = new PropertyPath("ShowStatusColumn", new object[0]);
 				FrameworkElementFactory frameworkElementFactory = new FrameworkElementFactory(typeof(ComboBox));
 				// The selection is stored by Key through SelectedValuePath, while the list shows
 				// each status's Value.
 				frameworkElementFactory.SetBinding(Selector.SelectedValueProperty, new Binding
 				{
-					Path = path2,
+					Path = selectedStatusPath,
 					UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged
 				});
 				frameworkElementFactory.SetBinding(ItemsControl.ItemsSourceProperty, new Binding
 				{
-					Path = path,
+					Path = statusesPath,
 					UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged
 				});
-				frameworkElementFactory.SetValue(ItemsControl.DisplayMemberPathProperty, str3);
-				frameworkElementFactory.SetValue(Selector.SelectedValuePathProperty, str4);
+				frameworkElementFactory.SetValue(ItemsControl.DisplayMemberPathProperty, "Value");
+				frameworkElementFactory.SetValue(Selector.SelectedValuePathProperty, "Key");
 				frameworkElementFactory.SetValue(Control.VerticalContentAlignmentProperty, VerticalAlignment.Center);
 				frameworkElementFactory.SetBinding(UIElement.VisibilityProperty, new Binding
 				{
-					Path = path3,
+					Path = showStatusPath,
 					Converter = new BoolToVisibilityConverter(),
 					UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged
 				});
