@@ -21,8 +21,8 @@ internal sealed class MessageEnvelope<TTarget, TResult>
 
 	public Tuple<string, string> SerializeResult(TResult result)
 	{
-		string text = JsonConvert.SerializeObject(new ResultPair<TResult, ResultStatus>(result, ResultStatus.Success), MessageEnvelope<TTarget, TResult>.SerializerSettings);
-		return new Tuple<string, string>(this.Converter.ToText(default(TResult)), text);
+		string json = JsonConvert.SerializeObject(new ResultPair<TResult, ResultStatus>(result, ResultStatus.Success), MessageEnvelope<TTarget, TResult>.SerializerSettings);
+		return new Tuple<string, string>(this.Converter.ToText(default(TResult)), json);
 	}
 
 	public string ExtractPayload(string message)
@@ -43,12 +43,12 @@ internal sealed class MessageEnvelope<TTarget, TResult>
 	/// </summary>
 	private static string[] SplitMessage(string message)
 	{
-		string[] array = message.Split(MessageEnvelope<TTarget, TResult>.Separator, 3);
-		if (array.Length != 3)
+		string[] parts = message.Split(MessageEnvelope<TTarget, TResult>.Separator, 3);
+		if (parts.Length != 3)
 		{
 			throw new InvalidValueException(ResourceDecoder.GetString(1125835768) + message);
 		}
-		return array;
+		return parts;
 	}
 
 	/// <summary>
@@ -57,10 +57,10 @@ internal sealed class MessageEnvelope<TTarget, TResult>
 	/// </summary>
 	public Tuple<string, string> InvokeSafely(string message, bool rethrow)
 	{
-		string[] array;
+		string[] parts;
 		try
 		{
-			array = MessageEnvelope<TTarget, TResult>.SplitMessage(message);
+			parts = MessageEnvelope<TTarget, TResult>.SplitMessage(message);
 		}
 		catch (InvalidValueException ex)
 		{
@@ -68,18 +68,18 @@ internal sealed class MessageEnvelope<TTarget, TResult>
 			{
 				throw;
 			}
-			ResultPair<TResult, ResultStatus> value = new ResultPair<TResult, ResultStatus>(this.Converter.FromObject(ex), ResultStatus.InvalidArgument);
-			return new Tuple<string, string>(this.Converter.ToText(default(TResult)), JsonConvert.SerializeObject(value, MessageEnvelope<TTarget, TResult>.SerializerSettings));
+			ResultPair<TResult, ResultStatus> errorResult = new ResultPair<TResult, ResultStatus>(this.Converter.FromObject(ex), ResultStatus.InvalidArgument);
+			return new Tuple<string, string>(this.Converter.ToText(default(TResult)), JsonConvert.SerializeObject(errorResult, MessageEnvelope<TTarget, TResult>.SerializerSettings));
 		}
-		string text = array[0];
-		string methodName = array[1];
-		IDictionary<string, JToken> dictionary = JsonConvert.DeserializeObject(array[2], MessageEnvelope<TTarget, TResult>.SerializerSettings) as IDictionary<string, JToken>;
-		bool isNotification = text.StartsWith(MessageEnvelope<TTarget, TResult>.NotificationPrefix);
-		object obj;
+		string messageId = parts[0];
+		string methodName = parts[1];
+		IDictionary<string, JToken> body = JsonConvert.DeserializeObject(parts[2], MessageEnvelope<TTarget, TResult>.SerializerSettings) as IDictionary<string, JToken>;
+		bool isNotification = messageId.StartsWith(MessageEnvelope<TTarget, TResult>.NotificationPrefix);
+		object result;
 		ResultStatus status;
 		try
 		{
-			obj = this.InvokeMethod(methodName, dictionary[ResourceDecoder.GetString(1125835721)]);
+			result = this.InvokeMethod(methodName, body[ResourceDecoder.GetString(1125835721)]);
 			status = ResultStatus.Success;
 		}
 		catch (Exception ex)
@@ -105,12 +105,12 @@ internal sealed class MessageEnvelope<TTarget, TResult>
 			{
 				status = ResultStatus.Error;
 			}
-			obj = this.Converter.FromObject(ex);
+			result = this.Converter.FromObject(ex);
 		}
-		string text2 = string.Empty;
+		string response = string.Empty;
 		try
 		{
-			text2 = JsonConvert.SerializeObject(new ResultPair<object, ResultStatus>(obj, status), MessageEnvelope<TTarget, TResult>.SerializerSettings);
+			response = JsonConvert.SerializeObject(new ResultPair<object, ResultStatus>(result, status), MessageEnvelope<TTarget, TResult>.SerializerSettings);
 		}
 		catch (Exception ex3)
 		{
@@ -118,31 +118,31 @@ internal sealed class MessageEnvelope<TTarget, TResult>
 			{
 				throw;
 			}
-			object obj2;
+			object error;
 			// The serializer error handler pushes a readable message before throwing, so the
 			// pushed text is preferred over the thrown wrapper.
 			if (MessageEnvelope<TTarget, TResult>.ErrorMessages.Any<string>())
 			{
-				obj2 = MessageEnvelope<TTarget, TResult>.ErrorMessages.Pop();
+				error = MessageEnvelope<TTarget, TResult>.ErrorMessages.Pop();
 			}
 			else
 			{
-				obj2 = ex3;
+				error = ex3;
 			}
-			ResultPair<TResult, ResultStatus> obj3 = new ResultPair<TResult, ResultStatus>(this.Converter.FromObject(obj2), ResultStatus.Error);
-			return new Tuple<string, string>(this.Converter.ToText(default(TResult)), JsonConvert.SerializeObject(obj3, MessageEnvelope<TTarget, TResult>.SerializerSettings));
+			ResultPair<TResult, ResultStatus> errorResult = new ResultPair<TResult, ResultStatus>(this.Converter.FromObject(error), ResultStatus.Error);
+			return new Tuple<string, string>(this.Converter.ToText(default(TResult)), JsonConvert.SerializeObject(errorResult, MessageEnvelope<TTarget, TResult>.SerializerSettings));
 		}
 		// Non-notifications are answered under their own id; notifications get a reply only on
 		// failure.
 		if (!isNotification)
 		{
-			return new Tuple<string, string>(text, text2);
+			return new Tuple<string, string>(messageId, response);
 		}
 		if (status == ResultStatus.Success)
 		{
 			return null;
 		}
-		return new Tuple<string, string>(this.Converter.ToText(default(TResult)), text2);
+		return new Tuple<string, string>(this.Converter.ToText(default(TResult)), response);
 	}
 
 	private static void OnSerializationError(object sender, ErrorEventArgs e)
@@ -160,7 +160,7 @@ internal sealed class MessageEnvelope<TTarget, TResult>
 	internal object InvokeMethod(string methodName, JToken arguments)
 	{
 		TTarget target = this.Target;
-		List<object> list = new List<object>();
+		List<object> args = new List<object>();
 		// Lookup is by name only, so overloaded public methods make GetMethod throw
 		// AmbiguousMatchException, reported as Error.
 		MethodInfo method = target.GetType().GetMethod(methodName);
@@ -177,7 +177,7 @@ internal sealed class MessageEnvelope<TTarget, TResult>
 			{
 				try
 				{
-					list.Add(jtoken.ToObject(parameterInfo.ParameterType));
+					args.Add(jtoken.ToObject(parameterInfo.ParameterType));
 					continue;
 				}
 				catch (Exception ex)
@@ -187,7 +187,7 @@ internal sealed class MessageEnvelope<TTarget, TResult>
 			}
 			if (parameterInfo.HasDefaultValue)
 			{
-				list.Add(parameterInfo.DefaultValue);
+				args.Add(parameterInfo.DefaultValue);
 			}
 			else
 			{
@@ -196,7 +196,7 @@ internal sealed class MessageEnvelope<TTarget, TResult>
 		}
 		try
 		{
-			return method.Invoke(target, list.ToArray());
+			return method.Invoke(target, args.ToArray());
 		}
 		catch (TargetInvocationException ex2)
 		{
