@@ -372,19 +372,19 @@ internal sealed class ViewHandler : SnapshotTypes.QueuedEventHandler<CommentRequ
                 // mix is logged and no box is set.
                 if (modelPlanes.Where(pem => Math.Abs(pem.Direction.Z) <= 0.01f).Count() == 4)
                 {
-                    var obj = modelPlanes.First(pem => Math.Abs(pem.Direction.Z) <= 0.01f).Direction;
+                    var normal = modelPlanes.First(pem => Math.Abs(pem.Direction.Z) <= 0.01f).Direction;
                     var inverseRotationMatrix = AngleMath.Identity();
-                    double num = obj.X, num2 = obj.Y;
-                    var num3 = (num * num) + (num2 * num2);
-                    inverseRotationMatrix.M11 = num / num3;
-                    inverseRotationMatrix.M12 = -num2 / num3;
-                    inverseRotationMatrix.M21 = num2 / num3;
-                    inverseRotationMatrix.M22 = num / num3;
+                    double x = normal.X, y = normal.Y;
+                    var lengthSquared = (x * x) + (y * y);
+                    inverseRotationMatrix.M11 = x / lengthSquared;
+                    inverseRotationMatrix.M12 = -y / lengthSquared;
+                    inverseRotationMatrix.M21 = y / lengthSquared;
+                    inverseRotationMatrix.M22 = x / lengthSquared;
 
                     // Rotate every corner into the frame of the first horizontal plane normal (x,
                     // y). The matrix is the inverse of that rotation divided by x²+y², so a normal
                     // that is not unit length still gives a pure rotation. Example: normal (0, 2)
-                    // gives num3 = 4 and maps (0, 1) to (0.5, 0).
+                    // gives lengthSquared = 4 and maps (0, 1) to (0.5, 0).
                     for (var j = 0; j < cornerPointsInLocal.Count; j++)
                         cornerPointsInLocal[j] = inverseRotationMatrix.Apply(cornerPointsInLocal[j]);
 
@@ -398,8 +398,8 @@ internal sealed class ViewHandler : SnapshotTypes.QueuedEventHandler<CommentRequ
                     // frame. They are only unit length when the plane normal is, and BasisZ stays
                     // the identity Z.
                     Transform additionalTransform = Transform.Identity;
-                    additionalTransform.BasisX = new XYZ(num, num2, 0);
-                    additionalTransform.BasisY = new XYZ(-num2, num, 0);
+                    additionalTransform.BasisX = new XYZ(x, y, 0);
+                    additionalTransform.BasisY = new XYZ(-y, x, 0);
 
                     boundingBox.Transform = boundingBox.Transform.Multiply(additionalTransform); // Apply the additional transformation
 
