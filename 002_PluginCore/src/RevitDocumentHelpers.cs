@@ -75,10 +75,10 @@ public static partial class RevitDocumentHelpers
         {
             while (enumerator.MoveNext())
             {
-                if (enumerator.Current is T value)
+                if (enumerator.Current is T view)
                 {
                     // This repeats the 'is T' check made above.
-                    if (value is T t && viewTypes.Contains(t.ViewType) && t.CanBePrinted && !t.IsTemplate)
+                    if (view is T t && viewTypes.Contains(t.ViewType) && t.CanBePrinted && !t.IsTemplate)
                     {
                         list.Add(t);
                     }
@@ -319,7 +319,7 @@ public static partial class RevitDocumentHelpers
                 break;
             case StorageType.Double:
                 {
-                    string text = string.Empty;
+                    string formatted = string.Empty;
                     if (!IsUnitBasedType(parameter))
                     {
                         result = parameter.AsDouble().ToString(CultureInfo.InvariantCulture);
@@ -333,63 +333,62 @@ public static partial class RevitDocumentHelpers
                         // options below.
                         if (displayUnitType == DisplayUnitType.DUT_METERS || displayUnitType == DisplayUnitType.DUT_SQUARE_METERS || displayUnitType == DisplayUnitType.DUT_CUBIC_METERS)
                         {
-                            string text2 = parameter.AsValueString(new FormatOptions(parameter.DisplayUnitType, 0.001)
+                            formatted = parameter.AsValueString(new FormatOptions(parameter.DisplayUnitType, 0.001)
                             {
                                 UseDefault = false,
                                 UseDigitGrouping = false
                             });
-                            text = text2;
                         }
                         // Only the non-metric path runs the formatter and the numeric trim; the
                         // metric result is used as it stands.
-                        if (text == string.Empty)
+                        if (formatted == string.Empty)
                         {
                             try
                             {
-                                text = parameter.AsValueString(GetFormatOptions(parameter));
+                                formatted = parameter.AsValueString(GetFormatOptions(parameter));
                             }
                             catch (Exception)
                             {
-                                text = parameter.AsValueString();
+                                formatted = parameter.AsValueString();
                             }
-                            if (!string.IsNullOrEmpty(text))
+                            if (!string.IsNullOrEmpty(formatted))
                             {
                                 // Find where the number starts: the first digit, '.' or ',' in the
                                 // formatted text. A leading sign or unit prefix before it is
                                 // dropped.
-                                int num = text.IndexOfAny(NumericCharacters);
-                                int num2 = num;
+                                int start = formatted.IndexOfAny(NumericCharacters);
+                                int end = start;
                                 // Extend the span over digits and the separators used by
                                 // feet-inch, fraction, slope and signed formats, stopping at the
                                 // first other character, so a trailing unit symbol is cut off. For
                                 // example "12.500 m²" becomes "12.500".
-                                while (num2 < text.Length)
+                                while (end < formatted.Length)
                                 {
-                                    char c = text[num2];
+                                    char c = formatted[end];
                                     if ((c < '0' || c > '9') && c != '.' && c != ',' && c != '"' && c != '/' && c != ' ' && c != '-' && c != '\'' && c != '+' && c != ':')
                                     {
                                         break;
                                     }
-                                    num2++;
+                                    end++;
                                 }
-                                // If no numeric character was found, num is -1 and the text is
-                                // kept unchanged. When a span exists, num2 is never below num, so
+                                // If no numeric character was found, start is -1 and the text is
+                                // kept unchanged. When a span exists, end is never below start, so
                                 // the length passed to Substring is zero or more.
-                                if (num >= 0 && num <= num2)
+                                if (start >= 0 && start <= end)
                                 {
-                                    text = text.Substring(num, num2 - num).Trim();
+                                    formatted = formatted.Substring(start, end - start).Trim();
                                 }
                             }
                         }
                         // If formatting produced nothing, the raw internal double is written with
                         // the invariant culture, so the decimal separator is always '.'.
-                        if (string.IsNullOrEmpty(text))
+                        if (string.IsNullOrEmpty(formatted))
                         {
                             result = parameter.AsDouble().ToString(CultureInfo.InvariantCulture);
                         }
                         else
                         {
-                            result = text;
+                            result = formatted;
                         }
                     }
                     break;
@@ -427,11 +426,11 @@ public static partial class RevitDocumentHelpers
         else
         {
             string sharedParametersFilename = uiApplication.Application.SharedParametersFilename;
-            string text = AppPaths.CreateTempFile() + StringResolver.Decode(344085188);
+            string tempFileName = AppPaths.CreateTempFile() + StringResolver.Decode(344085188);
             // Creating an empty file here lets OpenSharedParameterFile open it. If the file
             // already exists, it is truncated.
-            File.Create(text).Dispose();
-            uiApplication.Application.SharedParametersFilename = text;
+            File.Create(tempFileName).Dispose();
+            uiApplication.Application.SharedParametersFilename = tempFileName;
             definitionGroup = uiApplication.Application.OpenSharedParameterFile().Groups[groupName];
             if (definitionGroup == null)
             {
@@ -440,7 +439,7 @@ public static partial class RevitDocumentHelpers
             uiApplication.Application.SharedParametersFilename = sharedParametersFilename;
             // The definition keeps working after its file is deleted, because it is inserted into
             // the document's bindings below.
-            File.Delete(text);
+            File.Delete(tempFileName);
         }
         ExternalDefinitionCreationOptions externalDefinitionCreationOptions = new ExternalDefinitionCreationOptions(name, parameterType)
         {
@@ -696,8 +695,8 @@ public static partial class RevitDocumentHelpers
         // Matches are collected first and removed after the loop, because removing entries from
         // the binding map while iterating would break the iterator.
         definitionBindingMapIterator.Reset();
-        bool result = false;
-        List<Definition> list = new List<Definition>();
+        bool found = false;
+        List<Definition> matches = new List<Definition>();
         while (definitionBindingMapIterator.MoveNext())
         {
             if (definitionBindingMapIterator.Key != null)
@@ -718,17 +717,17 @@ public static partial class RevitDocumentHelpers
                     Definition key = definitionBindingMapIterator.Key;
                     if (key != null)
                     {
-                        list.Add(key);
-                        result = true;
+                        matches.Add(key);
+                        found = true;
                     }
                 }
             }
         }
-        foreach (Definition definition in list)
+        foreach (Definition definition in matches)
         {
             parameterBindings.Remove(definition);
         }
-        return result;
+        return found;
     }
 
     /// <summary>
@@ -749,10 +748,10 @@ public static partial class RevitDocumentHelpers
         // The 16-byte digest gives 24 Base64 characters, and the trailing "==" is trimmed, leaving
         // 22.
         byte[] bytes = Encoding.UTF8.GetBytes(text);
-        byte[] array = new byte[salt.Length + bytes.Length];
-        salt.CopyTo(array, 0);
-        bytes.CopyTo(array, salt.Length);
-        return Convert.ToBase64String(UniqueIdHasher.ComputeHash(array)).TrimEnd(new char[]
+        byte[] buffer = new byte[salt.Length + bytes.Length];
+        salt.CopyTo(buffer, 0);
+        bytes.CopyTo(buffer, salt.Length);
+        return Convert.ToBase64String(UniqueIdHasher.ComputeHash(buffer)).TrimEnd(new char[]
         {
             '='
         });
