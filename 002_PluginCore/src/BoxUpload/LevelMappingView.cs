@@ -134,26 +134,26 @@ namespace BoxUpload
         /// </summary>
         public void AddActionRequestedHandler(RoutedEventHandler value)
         {
-            RoutedEventHandler eventHandler = this.actionRequested;
-            RoutedEventHandler temp;
+            RoutedEventHandler current = this.actionRequested;
+            RoutedEventHandler previous;
             do
             {
-                temp = eventHandler;
-                RoutedEventHandler newValue = (RoutedEventHandler)Delegate.Combine(temp, value);
-                eventHandler = Interlocked.CompareExchange(ref this.actionRequested, newValue, temp);
-            } while (eventHandler != temp);
+                previous = current;
+                RoutedEventHandler combined = (RoutedEventHandler)Delegate.Combine(previous, value);
+                current = Interlocked.CompareExchange(ref this.actionRequested, combined, previous);
+            } while (current != previous);
         }
 
         public void RemoveActionRequestedHandler(RoutedEventHandler value)
         {
-            RoutedEventHandler eventHandler = this.actionRequested;
-            RoutedEventHandler temp;
+            RoutedEventHandler current = this.actionRequested;
+            RoutedEventHandler previous;
             do
             {
-                temp = eventHandler;
-                RoutedEventHandler newValue = (RoutedEventHandler)Delegate.Remove(temp, value);
-                eventHandler = Interlocked.CompareExchange(ref this.actionRequested, newValue, temp);
-            } while (eventHandler != temp);
+                previous = current;
+                RoutedEventHandler remaining = (RoutedEventHandler)Delegate.Remove(previous, value);
+                current = Interlocked.CompareExchange(ref this.actionRequested, remaining, previous);
+            } while (current != previous);
         }
 
         private void OnViewModelStateChanged(object sender, EventArgs e)
@@ -257,9 +257,9 @@ namespace BoxUpload
         private void OnLevelSelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             var parentLevel = ((ComboBox)sender).DataContext as MappingViewModel.LevelRow;
-            var list = (ComboBox)sender;
-            int newIndex = list.SelectedIndex;
-            if (list.Name == StringResolver.Decode(344078508))
+            var comboBox = (ComboBox)sender;
+            int newIndex = comboBox.SelectedIndex;
+            if (comboBox.Name == StringResolver.Decode(344078508))
             {
                 // Handles only a real change to a valid entry. A refresh with the same index, or a
                 // cleared selection (-1), skips the list rebuild.
@@ -372,9 +372,9 @@ namespace BoxUpload
                 parentLevel.NotifyChanged(StringResolver.Decode(344078586));
                 parentLevel.NotifyChanged(StringResolver.Decode(344078572));
             }
-            if (list.Name == StringResolver.Decode(344065807))
+            if (comboBox.Name == StringResolver.Decode(344065807))
             {
-                parentLevel.DefaultDrawingIndex = list.SelectedIndex;
+                parentLevel.DefaultDrawingIndex = comboBox.SelectedIndex;
                 foreach (var levelEntry in GetViewModel().List)
                 {
                     // Copies a drawing choice to the other rows on the same target, unless either
@@ -382,14 +382,14 @@ namespace BoxUpload
                     // level stay independent.
                     if (levelEntry.CalbedexLevelIndex == parentLevel.CalbedexLevelIndex && levelEntry != parentLevel && parentLevel.CalbedexLevelList[parentLevel.CalbedexLevelIndex].Name != StringResolver.Decode(344078363) && levelEntry.CalbedexLevelList[levelEntry.CalbedexLevelIndex].Name != StringResolver.Decode(344078363))
                     {
-                        levelEntry.DefaultDrawingIndex = list.SelectedIndex;
+                        levelEntry.DefaultDrawingIndex = comboBox.SelectedIndex;
                     }
                 }
             }
-            if (GetViewModel().IsRevitFM && list.Name == StringResolver.Decode(344065831))
+            if (GetViewModel().IsRevitFM && comboBox.Name == StringResolver.Decode(344065831))
             {
                 // SelectedIndex + 1 undoes the first-value skip in LevelUserTypes.
-                parentLevel.LevelUserType = (LevelUserTypeEnum)(list.SelectedIndex + 1);
+                parentLevel.LevelUserType = (LevelUserTypeEnum)(comboBox.SelectedIndex + 1);
             }
         }
 
@@ -400,19 +400,19 @@ namespace BoxUpload
         private void OnFmFloorSelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             var parentLevel = ((ComboBox)sender).DataContext as MappingViewModel.LevelRow;
-            var list = (ComboBox)sender;
-            int newIndex = list.SelectedIndex;
-            if (list.Name == StringResolver.Decode(344065882))
+            var comboBox = (ComboBox)sender;
+            int newIndex = comboBox.SelectedIndex;
+            if (comboBox.Name == StringResolver.Decode(344065882))
             {
                 parentLevel.CalbedexFmFloorIndex = newIndex;
             }
-            if (GetViewModel().IsRevitFM && list.Name == StringResolver.Decode(344065807))
+            if (GetViewModel().IsRevitFM && comboBox.Name == StringResolver.Decode(344065807))
             {
-                parentLevel.DefaultDrawingIndex = list.SelectedIndex;
+                parentLevel.DefaultDrawingIndex = comboBox.SelectedIndex;
             }
-            if (GetViewModel().IsRevitFM && list.Name == StringResolver.Decode(344065831))
+            if (GetViewModel().IsRevitFM && comboBox.Name == StringResolver.Decode(344065831))
             {
-                parentLevel.LevelUserType = (LevelUserTypeEnum)(list.SelectedIndex + 1);
+                parentLevel.LevelUserType = (LevelUserTypeEnum)(comboBox.SelectedIndex + 1);
             }
         }
 
@@ -517,14 +517,14 @@ namespace BoxUpload
             /// </summary>
             public void AddStateChangedHandler(EventHandler value)
             {
-                EventHandler temp = this.stateChanged;
-                EventHandler nextTemp;
+                EventHandler current = this.stateChanged;
+                EventHandler previous;
                 do
                 {
-                    nextTemp = temp;
-                    EventHandler newValue = (EventHandler)Delegate.Combine(nextTemp, value);
-                    temp = Interlocked.CompareExchange(ref this.stateChanged, newValue, nextTemp);
-                } while ((object)temp != (object)nextTemp);
+                    previous = current;
+                    EventHandler combined = (EventHandler)Delegate.Combine(previous, value);
+                    current = Interlocked.CompareExchange(ref this.stateChanged, combined, previous);
+                } while ((object)current != (object)previous);
             }
 
             /// <summary>
@@ -532,14 +532,14 @@ namespace BoxUpload
             /// </summary>
             public void RemoveStateChangedHandler(EventHandler value)
             {
-                EventHandler eventHandler = this.stateChanged;
-                EventHandler newValue;
+                EventHandler current = this.stateChanged;
+                EventHandler previous;
                 do
                 {
-                    newValue = eventHandler;
-                    EventHandler temp = (EventHandler)Delegate.Remove(newValue, value);
-                    eventHandler = Interlocked.CompareExchange(ref this.stateChanged, temp, newValue);
-                } while (eventHandler != newValue);
+                    previous = current;
+                    EventHandler remaining = (EventHandler)Delegate.Remove(previous, value);
+                    current = Interlocked.CompareExchange(ref this.stateChanged, remaining, previous);
+                } while (current != previous);
             }
 
             /// <summary>
@@ -666,7 +666,7 @@ namespace BoxUpload
                             // Both the DrawingId and the ContainsKey check keep a level's list
                             // free of duplicate views. Views whose level has no row are ignored.
                             string viewDrawingId = RevitDocumentHelpers.HashWithSalt(view.UniqueId, projectIdBytes);
-                            if (DefaultDrawingList.ContainsKey(view.GenLevel.Id.IntegerValue) && !DefaultDrawingList[view.GenLevel.Id.IntegerValue].Any(item1 => item1.DrawingId == viewDrawingId))
+                            if (DefaultDrawingList.ContainsKey(view.GenLevel.Id.IntegerValue) && !DefaultDrawingList[view.GenLevel.Id.IntegerValue].Any(drawing => drawing.DrawingId == viewDrawingId))
                             {
                                 DefaultDrawingList[view.GenLevel.Id.IntegerValue].Add(new DrawingItem() { DrawingId = viewDrawingId, DefaultDrawingName = view.Name });
                             }
@@ -684,7 +684,7 @@ namespace BoxUpload
                                 // comes from the viewport's view. The description becomes the
                                 // display name.
                                 string modelDrawingId = RevitDocumentHelpers.HashWithSalt((Options.GetDocument().GetElement(new ElementId(item.ElementId)) as Autodesk.Revit.DB.View).UniqueId, projectIdBytes);
-                                if (DefaultDrawingList.ContainsKey(view.GenLevel.Id.IntegerValue) && !DefaultDrawingList[view.GenLevel.Id.IntegerValue].Any(item1 => item1.DrawingId == modelDrawingId))
+                                if (DefaultDrawingList.ContainsKey(view.GenLevel.Id.IntegerValue) && !DefaultDrawingList[view.GenLevel.Id.IntegerValue].Any(drawing => drawing.DrawingId == modelDrawingId))
                                 {
                                     DefaultDrawingList[view.GenLevel.Id.IntegerValue].Add(new DrawingItem() { DrawingId = modelDrawingId, DefaultDrawingName = item.Description });
                                 }
@@ -768,7 +768,7 @@ namespace BoxUpload
                         var drawings = new List<DrawingItem>();
                         drawings.Add(default_drawing);
                         var levelDrawing = new DrawingItem() { DrawingId = item.CalbedexLevelList[item.CalbedexLevelIndex].GetDrawing()?.DrawingId, DefaultDrawingName = item.CalbedexLevelList[item.CalbedexLevelIndex].GetDrawing()?.DefaultDrawingName };
-                        if (!string.IsNullOrEmpty(levelDrawing.DrawingId) && !string.IsNullOrEmpty(levelDrawing.DefaultDrawingName) && !DefaultDrawingList.Values.Any(list => list.Any(item1 => item1.DrawingId == levelDrawing.DrawingId)))
+                        if (!string.IsNullOrEmpty(levelDrawing.DrawingId) && !string.IsNullOrEmpty(levelDrawing.DefaultDrawingName) && !DefaultDrawingList.Values.Any(drawings => drawings.Any(drawing => drawing.DrawingId == levelDrawing.DrawingId)))
                         {
                             drawings.Add(levelDrawing);
                         }
