@@ -113,8 +113,8 @@ public partial class XmlObjectMapper
         int? result;
         try
         {
-            int num = int.Parse(this.ReadElementValue(element, Name));
-            result = ((num > 0) ? new int?(num) : null);
+            int parsed = int.Parse(this.ReadElementValue(element, Name));
+            result = ((parsed > 0) ? new int?(parsed) : null);
         }
         catch (FormatException ex)
         {
@@ -145,12 +145,12 @@ public partial class XmlObjectMapper
         {
             return defaultNullable;
         }
-        long num = this.ReadInt64(element, Name, null);
-        if (num == 0L)
+        long milliseconds = this.ReadInt64(element, Name, null);
+        if (milliseconds == 0L)
         {
             return null;
         }
-        return new DateTime?(new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc).AddMilliseconds((double)num));
+        return new DateTime?(new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc).AddMilliseconds((double)milliseconds));
     }
 
     /* Returns a required timestamp attribute from Xml, parsed and converted to a DateTime */
@@ -185,8 +185,8 @@ public partial class XmlObjectMapper
         double? result;
         try
         {
-            double num = double.Parse(this.ReadElementValue(element, Name), CultureInfo.InvariantCulture);
-            result = (double.IsNaN(num) ? null : new double?(num));
+            double parsed = double.Parse(this.ReadElementValue(element, Name), CultureInfo.InvariantCulture);
+            result = (double.IsNaN(parsed) ? null : new double?(parsed));
         }
         catch (FormatException ex)
         {
@@ -265,12 +265,12 @@ public partial class XmlObjectMapper
     /* Reads the value of a base64-encoded attribute as a stream */
     public virtual Stream ReadStream(XElement element, string Name, Stream defaultNullable)
     {
-        byte[] array = (defaultNullable != null && XmlObjectMapper.GetAttributeNode(element, Name, false) == null) ? null : this.ReadBytes(element, Name, null);
-        if (array == null)
+        byte[] bytes = (defaultNullable != null && XmlObjectMapper.GetAttributeNode(element, Name, false) == null) ? null : this.ReadBytes(element, Name, null);
+        if (bytes == null)
         {
             return defaultNullable;
         }
-        return new MemoryStream(array);
+        return new MemoryStream(bytes);
     }
 
     /* Reads an attribute and passes its value to the function f */
@@ -291,13 +291,13 @@ public partial class XmlObjectMapper
     /* Builds the path of a node by prepending the names of its parent elements */
     protected static string GetElementPath(XElement element, string Name)
     {
-        string text = Name;
+        string path = Name;
         while (element.Parent != null)
         {
-            text = element.Name + StringResolver.Decode(344090239) + text;
+            path = element.Name + StringResolver.Decode(344090239) + path;
             element = element.Parent;
         }
-        return text;
+        return path;
     }
 
     /* Returns the XML attribute; if required and missing, a MissingNodeException is thrown */
@@ -365,35 +365,35 @@ public partial class XmlObjectMapper
         {
             return null;
         }
-        object obj = t.IsArray ? this.CreateInstance(t, new object[] { xelement.Elements().Count<XElement>() }) : this.CreateInstance(t, Array.Empty<object>());
-        if (obj == null)
+        object instance = t.IsArray ? this.CreateInstance(t, new object[] { xelement.Elements().Count<XElement>() }) : this.CreateInstance(t, Array.Empty<object>());
+        if (instance == null)
         {
             throw new InvalidValueException(StringResolver.Decode(344100647) + t.ToString() + StringResolver.Decode(344100632) + ParentNetname);
         }
         if (t.IsArray)
         {
             Type elementType = t.GetElementType();
-            IList list = (IList)obj;
-            int num = 0;
-            foreach (object obj2 in this.EnumerateItems(xelement.Elements(), elementType, Name))
+            IList items = (IList)instance;
+            int index = 0;
+            foreach (object item in this.EnumerateItems(xelement.Elements(), elementType, Name))
             {
-                list[num] = obj2;
-                num++;
+                items[index] = item;
+                index++;
             }
-            return obj;
+            return instance;
         }
         if (TypeExtensions.IsConstructedGeneric(t) && t.GetGenericTypeDefinition() == typeof(List<>))
         {
             Type type = TypeExtensions.GetFirstGenericArgument(t);
-            IList list2 = (IList)obj;
-            foreach (object obj3 in this.EnumerateItems(xelement.Elements(), type, Name))
+            IList items = (IList)instance;
+            foreach (object item in this.EnumerateItems(xelement.Elements(), type, Name))
             {
-                list2.Add(obj3);
+                items.Add(item);
             }
-            return obj;
+            return instance;
         }
-        this.PopulateMembers(xelement, obj, t);
-        return obj;
+        this.PopulateMembers(xelement, instance, t);
+        return instance;
     }
 
     /* Reads each element of a collection as an item of the given type */
@@ -424,12 +424,12 @@ public partial class XmlObjectMapper
     {
         if (value.IndexOf(StringResolver.Decode(344094366)) > 0)
         {
-            string[] array = value.Split(new char[] { ':' });
-            if (Enum.IsDefined(t, array[1]))
+            string[] parts = value.Split(new char[] { ':' });
+            if (Enum.IsDefined(t, parts[1]))
             {
-                return Enum.Parse(t, array[1], true);
+                return Enum.Parse(t, parts[1], true);
             }
-            return Enum.ToObject(t, int.Parse(array[0]));
+            return Enum.ToObject(t, int.Parse(parts[0]));
         }
         else
         {
@@ -440,19 +440,19 @@ public partial class XmlObjectMapper
     /* Returns the current value of a non-required data member in obj, otherwise the Null representative */
     protected object GetMemberValue(MemberInfo memberInfo, object obj)
     {
-        object obj2 = XmlObjectMapper.DbNullValue();
+        object value = XmlObjectMapper.DbNullValue();
         object[] customAttributes = memberInfo.GetCustomAttributes(typeof(DataMemberAttribute), true);
-        for (int num = 0; num != customAttributes.Length; num++)
+        for (int i = 0; i != customAttributes.Length; i++)
         {
-            DataMemberAttribute dataMemberAttribute = (DataMemberAttribute)customAttributes[num];
+            DataMemberAttribute dataMemberAttribute = (DataMemberAttribute)customAttributes[i];
             if (!dataMemberAttribute.IsRequired)
             {
-                obj2 = ((memberInfo is FieldInfo) ?
+                value = ((memberInfo is FieldInfo) ?
                     ((FieldInfo)memberInfo).GetValue(obj) :
                     ((PropertyInfo)memberInfo).GetValue(obj, null));
             }
         }
-        return obj2;
+        return value;
     }
 
     /* Fills all fields and properties of the object from the XML node */
@@ -532,23 +532,23 @@ public partial class XmlObjectMapper
     /* Writes each item of an array or list as a child element */
     public bool WriteList(Type t, object list, XElement element, Type _partof)
     {
-        object obj = null;
+        object item = null;
         Type type = t.IsArray ? t.GetElementType() : TypeExtensions.GetFirstGenericArgument(t);
         IEnumerator enumerator = ((IList)list).GetEnumerator();
         using (enumerator as IDisposable)
         {
             while (enumerator.MoveNext())
             {
-                obj = enumerator.Current;
+                item = enumerator.Current;
                 if (TypeExtensions.IsClassType(type) && type != typeof(string) && type != typeof(DateTime) && type != typeof(DateTimeOffset))
                 {
-                    element.Add(this.ToElement(obj, StringResolver.Decode(344100759)));
+                    element.Add(this.ToElement(item, StringResolver.Decode(344100759)));
                 }
                 else
                 {
                     XElement xelement = new XElement((XName)StringResolver.Decode(344100759));
                     element.Add(xelement);
-                    this.WriteValue(type, StringResolver.Decode(344110726), obj, xelement, _partof);
+                    this.WriteValue(type, StringResolver.Decode(344110726), item, xelement, _partof);
                 }
             }
         }
@@ -646,14 +646,14 @@ public partial class XmlObjectMapper
             }
             else
             {
-                bool flag = false;
+                bool writtenAsAttribute = false;
                 if (this.writeNumericListsAsAttributes && (t.IsArray || (TypeExtensions.IsConstructedGeneric(t) && t.GetGenericTypeDefinition() == typeof(List<>))))
                 {
                     Type type = t.IsArray ? t.GetElementType() : TypeExtensions.GetFirstGenericArgument(t);
-                    string text = null;
+                    string attributeText = null;
                     if (type == typeof(int))
                     {
-                        text = ((Value == null) ?
+                        attributeText = ((Value == null) ?
                             string.Empty :
                             string.Join(StringResolver.Decode(344073742),
                                 ((IList<int>)Value)
@@ -661,7 +661,7 @@ public partial class XmlObjectMapper
                     }
                     else if (type == typeof(float))
                     {
-                        text = (Value == null) ?
+                        attributeText = (Value == null) ?
                             string.Empty :
                             string.Join(StringResolver.Decode(344073742),
                                 ((IList<float>)Value)
@@ -669,19 +669,19 @@ public partial class XmlObjectMapper
                     }
                     else if (type == typeof(double))
                     {
-                        text = ((Value == null) ?
+                        attributeText = ((Value == null) ?
                             string.Empty :
                             string.Join(StringResolver.Decode(344073742),
                                 ((IList<double>)Value)
                                 .Select((double number) => number.ToString(CultureInfo.InvariantCulture))));
                     }
-                    if (text != null)
+                    if (attributeText != null)
                     {
-                        flag = true;
-                        element.SetAttributeValue((XName)Name, text);
+                        writtenAsAttribute = true;
+                        element.SetAttributeValue((XName)Name, attributeText);
                     }
                 }
-                if (!flag)
+                if (!writtenAsAttribute)
                 {
                     element.Add(this.ToElement(Value, Name));
                 }
@@ -709,22 +709,22 @@ public partial class XmlObjectMapper
         }
         else
         {
-            bool flag = false;
+            bool wroteMember = false;
             foreach (PropertyInfo propertyInfo in TypeExtensions.GetPublicInstanceProperties(value.GetType()))
             {
                 if (propertyInfo.CanRead && this.WriteValue(propertyInfo.PropertyType, propertyInfo.Name, propertyInfo.GetValue(value, null), target, value.GetType()))
                 {
-                    flag = true;
+                    wroteMember = true;
                 }
             }
             foreach (FieldInfo fieldInfo in TypeExtensions.GetPublicInstanceFields(value.GetType()))
             {
                 if (this.WriteValue(fieldInfo.FieldType, fieldInfo.Name, fieldInfo.GetValue(value), target, value.GetType()))
                 {
-                    flag = true;
+                    wroteMember = true;
                 }
             }
-            if (!flag)
+            if (!wroteMember)
             {
                 throw new Exception(StringResolver.Decode(344100819) + value.GetType().ToString());
             }
@@ -735,8 +735,8 @@ public partial class XmlObjectMapper
     /* Serializes the object to an XML string, optionally wrapped in an element with the given label */
     public string ToXmlString(object value, string label)
     {
-        XElement xelement = (!string.IsNullOrWhiteSpace(label)) ? new XElement((XName)label) : null;
-        XElement xelement2 = this.SerializeInto(value, xelement);
+        XElement wrapper = (!string.IsNullOrWhiteSpace(label)) ? new XElement((XName)label) : null;
+        XElement root = this.SerializeInto(value, wrapper);
         string result;
         using (StringWriter stringWriter = new StringWriter())
         {
@@ -746,7 +746,7 @@ public partial class XmlObjectMapper
             };
             using (XmlWriter xmlWriter = XmlWriter.Create(stringWriter, xmlWriterSettings))
             {
-                xelement2.WriteTo(xmlWriter);
+                root.WriteTo(xmlWriter);
             }
             result = stringWriter.ToString();
         }
