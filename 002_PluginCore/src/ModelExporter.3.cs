@@ -261,18 +261,18 @@ public sealed partial class ModelExporter
         }
         catch (Exception ex)
         {
-            string item2;
+            string message;
             if (ex is TypeNameBinder.AuthenticationException || ex is TypeNameBinder.AuthException)
             {
-                item2 = StringResolver.Decode(344090030) + ex.Message;
+                message = StringResolver.Decode(344090030) + ex.Message;
             }
             else
             {
-                item2 = StringResolver.Decode(344090100);
+                message = StringResolver.Decode(344090100);
             }
             ErrorLogger.GetInstance().Log(ex.GetType().ToString() + StringResolver.Decode(344071037) + ex.Message, null, true, true);
             ErrorLogger.GetInstance().Log(ex.StackTrace, null, true, true);
-            result = new Tuple<int?, string>(null, item2);
+            result = new Tuple<int?, string>(null, message);
         }
         return result;
     }
@@ -343,20 +343,20 @@ public sealed partial class ModelExporter
     /// </summary>
     internal static string MakeUniqueFileName(View view, string folder, string extension)
     {
-        int value;
-        if (!ViewIndexes.TryGetValue(view, out value))
+        int index;
+        if (!ViewIndexes.TryGetValue(view, out index))
         {
-            value = DefaultStep++;
-            ViewIndexes.Add(view, value);
+            index = DefaultStep++;
+            ViewIndexes.Add(view, index);
         }
-        string text = value.ToString();
-        int num2 = 0;
-        string str = text;
-        for (; File.Exists(Path.Combine(folder, str + extension));)
+        string baseName = index.ToString();
+        int counter = 0;
+        string candidate = baseName;
+        for (; File.Exists(Path.Combine(folder, candidate + extension));)
         {
-            str = text + StringResolver.Decode(344077214) + num2++;
+            candidate = baseName + StringResolver.Decode(344077214) + counter++;
         }
-        return str + extension;
+        return candidate + extension;
     }
 
     private static MeshFaceEntry ExportSheet(Document document, byte[] data, string folder, ViewSheet sheet, int? number, string label, out Level level, bool option)

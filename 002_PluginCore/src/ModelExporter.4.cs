@@ -71,28 +71,28 @@ public sealed partial class ModelExporter
         // Only the lowest level receives grid children. The highest level, if one is added below,
         // carries just its id and elevation.
         XElement levelElem = BuildLevelElement(configHash, firstLevel, 0);
-        foreach (var grid in grids)
+        foreach (var namedGrids in grids)
         {
             // A grid name used by more than one grid is ambiguous, so only names that belong to
             // exactly one grid are written.
-            if (grid.Count() > 1)
+            if (namedGrids.Count() > 1)
             {
                 continue; //一つだけ対象にする
             }
-            var item1 = grid.FirstOrDefault();
-            if (item1 != null)
+            var grid = namedGrids.FirstOrDefault();
+            if (grid != null)
             {
                 // Curved grids are skipped because only a straight start and end point can be
                 // written.
-                if (item1.IsCurved)
+                if (grid.IsCurved)
                 {
                     continue;
                 }
 
                 // The Revit API returns lengths in feet, and this layout file is written in
                 // metres.
-                var startPoint = UnitConversion.FeetToMeters(item1.Curve.GetEndPoint(0));
-                var endPoint = UnitConversion.FeetToMeters(item1.Curve.GetEndPoint(1));
+                var startPoint = UnitConversion.FeetToMeters(grid.Curve.GetEndPoint(0));
+                var endPoint = UnitConversion.FeetToMeters(grid.Curve.GetEndPoint(1));
                 //    Autodesk側のプラスマイナス変換
                 startPoint = new XYZ(-(startPoint.X + context.Z), startPoint.Y + context.X, startPoint.Z);
                 endPoint = new XYZ(-(endPoint.X + context.Z), endPoint.Y + context.X, endPoint.Z);
@@ -103,7 +103,7 @@ public sealed partial class ModelExporter
                 string end = endPoint.Y.ToString(StringResolver.Decode(344089644), CultureInfo.InvariantCulture) + StringResolver.Decode(344073742) + endPoint.X.ToString(StringResolver.Decode(344089644), CultureInfo.InvariantCulture);
                 XElement gridElem = new XElement("Grid");
                 levelElem.Add(gridElem);
-                gridElem.SetAttributeValue(StringResolver.Decode(344077602), TextSanitizer.Sanitize(item1.Name, StringResolver.Decode(344074151)));
+                gridElem.SetAttributeValue(StringResolver.Decode(344077602), TextSanitizer.Sanitize(grid.Name, StringResolver.Decode(344074151)));
                 gridElem.SetAttributeValue("Start", start);
                 gridElem.SetAttributeValue("End", end);
             }
@@ -317,9 +317,9 @@ public sealed partial class ModelExporter
             var elementsElem = new XElement("Elements");
             string name = null;
 
-            foreach (var element2 in exportedElements)
+            foreach (var exportedElement in exportedElements)
             {
-                element = element2;
+                element = exportedElement;
                 try
                 {
                     // The control characters U+001F and U+001D are replaced with spaces before the
