@@ -20,29 +20,29 @@ internal static class DateExtensions {
 		return CultureInfo.InvariantCulture.Calendar.GetWeekOfYear(date, CalendarWeekRule.FirstFourDayWeek, DayOfWeek.Monday);
 	}
 	public static DateTime AddWeeksSameDay(this DateTime date, int weeks) {
-		int num = ((weeks > 0) ? 1 : (-1));
+		int step = ((weeks > 0) ? 1 : (-1));
 		DateTime result = date;
-		int num2 = date.GetIso8601WeekOfYear();
-		int num3 = 0;
+		int currentWeek = date.GetIso8601WeekOfYear();
+		int counted = 0;
 		// Steps one day at a time and counts a week only when the ISO week number changes. With
 		// weeks == 0 the loop is skipped; the sign is taken as -1 for zero, but it is unused then.
-		while (num3 != weeks) {
-			result = result.AddDays(num);
-			int num4 = result.GetIso8601WeekOfYear();
-			if (num4 != num2) {
-				num2 = num4;
-				num3 += num;
+		while (counted != weeks) {
+			result = result.AddDays(step);
+			int week = result.GetIso8601WeekOfYear();
+			if (week != currentWeek) {
+				currentWeek = week;
+				counted += step;
 			}
 		}
 		// Walks on toward the original weekday, stopping before the step that would leave the
 		// reached ISO week, so the result stays in the target week even if that weekday cannot be
 		// reached within it.
 		while (result.DayOfWeek != date.DayOfWeek) {
-			DateTime dateTime = result.AddDays(num);
-			if (dateTime.GetIso8601WeekOfYear() != num2) {
+			DateTime next = result.AddDays(step);
+			if (next.GetIso8601WeekOfYear() != currentWeek) {
 				break;
 			}
-			result = dateTime;
+			result = next;
 		}
 		return result;
 	}
