@@ -7,26 +7,26 @@ internal sealed class StringHelpers
     /// A null second part always yields the first, whatever the position; an unknown position also
     /// falls back to the first.
     /// </summary>
-    public static string ComposeLabel(string str1, string str2, int positionStrings)
+    public static string ComposeLabel(string first, string second, int positionStrings)
     {
-        if (str2 == null)
+        if (second == null)
         {
-            return str1;
+            return first;
         }
 
         switch (positionStrings)
         {
             case 0:
-                return str1;
+                return first;
             case 1:
-                return str2;
+                return second;
             case 2:
-                return str2 + ResourceStrings.hws(445988216) + str1;
+                return second + ResourceStrings.hws(445988216) + first;
             case 3:
-                return str1 + ResourceStrings.hws(445988216) + str2;
+                return first + ResourceStrings.hws(445988216) + second;
         }
 
-        return str1;
+        return first;
     }
 
     public static string AppendCleanedName(string text, string revisionDescription)
@@ -38,8 +38,8 @@ internal sealed class StringHelpers
             var pattern = ResourceStrings.hws(445982566);
             // Trim runs after the pattern removal so spaces left behind by removed characters do
             // not reach the label.
-            var s = Regex.Replace(revisionDescription, pattern, string.Empty).Trim();
-            return text + ResourceStrings.hws(445981272) + s;
+            var cleaned = Regex.Replace(revisionDescription, pattern, string.Empty).Trim();
+            return text + ResourceStrings.hws(445981272) + cleaned;
         }
 
         return text += ResourceStrings.hws(445982569);
@@ -49,7 +49,6 @@ internal sealed class StringHelpers
     {
         // Only the last path segment is kept and its final extension dropped, so "a.b.c" gives
         // "a.b".
-        var fileNameWithoutExtension = Path.GetFileNameWithoutExtension(typeName);
-        return fileNameWithoutExtension;
+        return Path.GetFileNameWithoutExtension(typeName);
     }
 }
