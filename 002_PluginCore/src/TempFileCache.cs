@@ -25,9 +25,9 @@ internal sealed class TempFileCache
 		lock (SyncRoot)
 		{
 			Guid guid = Guid.NewGuid();
-			string value = Convert.ToBase64String(guid.ToByteArray()).Replace(StringResolver.Decode(344105407), string.Empty).Replace(StringResolver.Decode(344105383), string.Empty)
+			string folderName = Convert.ToBase64String(guid.ToByteArray()).Replace(StringResolver.Decode(344105407), string.Empty).Replace(StringResolver.Decode(344105383), string.Empty)
 				.Replace(StringResolver.Decode(344105391), string.Empty);
-			return new TemporaryFileProvider(Path.Combine(cacheDirectory, value));
+			return new TemporaryFileProvider(Path.Combine(cacheDirectory, folderName));
 		}
 	}
 
@@ -70,14 +70,14 @@ internal sealed class TempFileCache
 				return;
 			}
 			string[] directories = Directory.GetDirectories(cacheDirectory);
-			foreach (string text in directories)
+			foreach (string directory in directories)
 			{
-				DateTime creationTime = Directory.GetCreationTime(text);
+				DateTime creationTime = Directory.GetCreationTime(directory);
 				if ((DateTime.Now - creationTime).TotalMinutes > 1440.0)
 				{
 					try
 					{
-						Directory.Delete(text, recursive: true);
+						Directory.Delete(directory, recursive: true);
 					}
 					catch (Exception)
 					{
@@ -91,34 +91,34 @@ internal sealed class TempFileCache
 	{
 		DeleteExpiredDirectories();
 		ScanEngineBase scanEngine = CreateArchive();
-		List<KeyValuePair<Glyph, int>> list = new List<KeyValuePair<Glyph, int>>();
-		Dictionary<string, FileAttachment> dictionary = new Dictionary<string, FileAttachment>();
-		foreach (SheetElement item in elements)
+		List<KeyValuePair<Glyph, int>> glyphs = new List<KeyValuePair<Glyph, int>>();
+		Dictionary<string, FileAttachment> attachments = new Dictionary<string, FileAttachment>();
+		foreach (SheetElement element in elements)
 		{
-			if (item is Glyph item2)
+			if (element is Glyph glyph)
 			{
-				list.Add(new KeyValuePair<Glyph, int>(item2, 0));
+				glyphs.Add(new KeyValuePair<Glyph, int>(glyph, 0));
 			}
 			// Attachments with an empty file name are ignored; a repeated name keeps the last
 			// attachment.
-			if (item is FileAttachment attachment && !string.IsNullOrEmpty(attachment.FileName))
+			if (element is FileAttachment attachment && !string.IsNullOrEmpty(attachment.FileName))
 			{
-				dictionary[attachment.FileName] = attachment;
+				attachments[attachment.FileName] = attachment;
 			}
 		}
-		scanEngine.ScanEntries(list, dictionary, DrawingLoader.filetypes.Dwfx, false);
+		scanEngine.ScanEntries(glyphs, attachments, DrawingLoader.filetypes.Dwfx, false);
 		foreach (KeyValuePair<string, IIndexedTable> entry in scanEngine.ResultCache)
 		{
-			byte[] value = ReadStreamBytes((GlyphFont)entry.Value);
+			byte[] bytes = ReadStreamBytes((GlyphFont)entry.Value);
 			// The part before the first '|' is the attachment file name the entry came from.
-			string key = entry.Key.Split('|')[0];
-			FileAttachment value2;
-			IIndexedTable value3;
+			string fileName = entry.Key.Split('|')[0];
+			FileAttachment source;
+			IIndexedTable signature;
 			// Bytes are cached only when the source attachment has data and a fallback signature
 			// exists for the same key.
-			if (dictionary.TryGetValue(key, out value2) && value2.Data != null && value2.Data.Length != 0 && scanEngine.FallbackSignatures.TryGetValue(entry.Key, out value3) && value3 != null)
+			if (attachments.TryGetValue(fileName, out source) && source.Data != null && source.Data.Length != 0 && scanEngine.FallbackSignatures.TryGetValue(entry.Key, out signature) && signature != null)
 			{
-				CachedFiles[entry.Key] = value;
+				CachedFiles[entry.Key] = bytes;
 			}
 		}
 		try
@@ -129,11 +129,10 @@ internal sealed class TempFileCache
 			}
 			// Collapses entries to one per file name, taking the first by sorted key; any failure
 			// leaves the ungrouped cache in place.
-			Dictionary<string, byte[]> dictionary2 = (from kv in CachedFiles
+			CachedFiles = (from kv in CachedFiles
 				orderby kv.Key
 				group new KeyValueItem<string, byte[]>(kv.Key, kv.Value) by kv.Key.Split('|')[0] into g
 				select g).ToDictionary((IGrouping<string, KeyValueItem<string, byte[]>> g) => g.Key, (IGrouping<string, KeyValueItem<string, byte[]>> g) => g.First().GetSecond());
-			CachedFiles = dictionary2;
 		}
 		catch
 		{
