@@ -17,23 +17,23 @@ internal sealed class NumberPadding
         int startIndex = 0;
         // The first character sets the run type, so the loop starts at index 1 and closes a run
         // whenever digit-ness changes.
-        bool flag = char.IsNumber(value[0]);
+        bool inNumber = char.IsNumber(value[0]);
         for (int i = 1; i != value.Length; i++)
         {
-            bool flag2 = char.IsNumber(value[i]);
-            if (flag != flag2)
+            bool isNumber = char.IsNumber(value[i]);
+            if (inNumber != isNumber)
             {
-                AppendPart(ref stringBuilder, value, startIndex, i - 1, flag);
+                AppendPart(ref stringBuilder, value, startIndex, i - 1, inNumber);
                 startIndex = i;
-                flag = flag2;
+                inNumber = isNumber;
             }
         }
         // Text with no digits never creates a builder and comes back as the same instance.
-        if (stringBuilder == null && !flag)
+        if (stringBuilder == null && !inNumber)
         {
             return value;
         }
-        AppendPart(ref stringBuilder, value, startIndex, value.Length - 1, flag);
+        AppendPart(ref stringBuilder, value, startIndex, value.Length - 1, inNumber);
         return stringBuilder.ToString();
     }
 
@@ -43,14 +43,14 @@ internal sealed class NumberPadding
         {
             result = new StringBuilder(value.Length + 10);
         }
-        int num = endIndex - startIndex + 1;
+        int length = endIndex - startIndex + 1;
         // Digit runs shorter than ten are left-padded with zeros to ten characters, e.g. "a7"
         // becomes "a0000000007"; longer runs are copied unchanged.
-        if (isNumber && num < 10)
+        if (isNumber && length < 10)
         {
-            result.Append(new string('0', 10 - num));
+            result.Append(new string('0', 10 - length));
         }
-        result.Append(value.Substring(startIndex, num));
+        result.Append(value.Substring(startIndex, length));
     }
 
     public static string CompactNumbers(string value)
@@ -70,7 +70,7 @@ internal sealed class NumberPadding
     private static NumberSpanSet ParseNumbers(string value)
     {
         NumberSpanSet numberParseResult = null;
-        int num = 0;
+        int digitCount = 0;
         NumberSpan numberDescriptor = null;
         for (int i = 0; i != value.Length; i++)
         {
@@ -91,10 +91,10 @@ internal sealed class NumberPadding
                 }
                 // char.IsNumber also accepts non-ASCII digits, for which subtracting 48 does not
                 // give the digit value.
-                int num2 = c - 48;
+                int digit = c - 48;
                 // Value is an int with no overflow check, so long digit runs wrap around.
-                numberDescriptor.Value = numberDescriptor.Value * 10 + num2;
-                num++;
+                numberDescriptor.Value = numberDescriptor.Value * 10 + digit;
+                digitCount++;
             }
             else if (numberDescriptor != null)
             {
@@ -102,14 +102,14 @@ internal sealed class NumberPadding
                 numberDescriptor = null;
                 // ExtraWidth only sizes the builder; runs longer than eight digits make it
                 // smaller, and a negative total would throw in FixNumbers.
-                numberParseResult.ExtraWidth += 8 - num;
-                num = 0;
+                numberParseResult.ExtraWidth += 8 - digitCount;
+                digitCount = 0;
             }
         }
         if (numberDescriptor != null)
         {
             numberDescriptor.End = value.Length - 1;
-            numberParseResult.ExtraWidth += 8 - num;
+            numberParseResult.ExtraWidth += 8 - digitCount;
         }
         return numberParseResult;
     }
@@ -156,18 +156,18 @@ internal sealed class NumberPadding
         StringBuilder stringBuilder = new StringBuilder();
         // Only the digit runs are kept and all other text is discarded, so "a5b10" gives
         // "0000000500000010".
-        string[] array = (from Match match in NumberFinder.Matches(text)
+        string[] runs = (from Match match in NumberFinder.Matches(text)
                           select match.Value).ToArray();
-        foreach (string s in array)
+        foreach (string run in runs)
         {
-            if (int.TryParse(s, out int num))
+            if (int.TryParse(run, out int number))
             {
-                stringBuilder.Append(num.ToString("00000000"));
+                stringBuilder.Append(number.ToString("00000000"));
             }
             else
             {
                 // Runs too large for int are appended unpadded.
-                stringBuilder.Append(s);
+                stringBuilder.Append(run);
             }
         }
         return stringBuilder.ToString();
@@ -182,13 +182,13 @@ internal sealed class NumberPadding
             return hashCodes[0];
         }
 
-        int num = 17;
-        foreach (int num2 in hashCodes)
+        int hash = 17;
+        foreach (int hashCode in hashCodes)
         {
             // Unchecked by default, so overflow wraps instead of throwing.
-            num = num * 23 + num2;
+            hash = hash * 23 + hashCode;
         }
-        return num;
+        return hash;
     }
 
     private sealed class NumberSpanSet
