@@ -245,35 +245,35 @@ internal sealed class MapProjection
 
 	private static List<Margins> ReadMargins(StreamReader reader, ref int columns, ref int rows)
 	{
-		List<Margins> list = new List<Margins>();
+		List<Margins> result = new List<Margins>();
 		rows = 0;
 		columns = 0;
 		while (reader.Peek() >= 0)
 		{
-			string text = reader.ReadLine();
-			if (!(text == string.Empty))
+			string line = reader.ReadLine();
+			if (!(line == string.Empty))
 			{
-				string[] array = text.Split(',');
-				int num = array.Length;
-				int num2 = 0;
+				string[] values = line.Split(',');
+				int count = values.Length;
+				int offset = 0;
 				// Each line is read in groups of four values: left, top, right, bottom.
-				while (num > num2)
+				while (count > offset)
 				{
 					Margins margins = new Margins();
-					margins.Left = double.Parse(array[num2], CultureInfo.InvariantCulture);
-					margins.Top = double.Parse(array[num2 + 1], CultureInfo.InvariantCulture);
-					margins.Right = double.Parse(array[num2 + 2], CultureInfo.InvariantCulture);
-					margins.Bottom = double.Parse(array[num2 + 3], CultureInfo.InvariantCulture);
-					num2 += 4;
-					list.Add(margins);
+					margins.Left = double.Parse(values[offset], CultureInfo.InvariantCulture);
+					margins.Top = double.Parse(values[offset + 1], CultureInfo.InvariantCulture);
+					margins.Right = double.Parse(values[offset + 2], CultureInfo.InvariantCulture);
+					margins.Bottom = double.Parse(values[offset + 3], CultureInfo.InvariantCulture);
+					offset += 4;
+					result.Add(margins);
 				}
 				// columns is the group count of the last non-empty line, and rows counts the
 				// non-empty lines. For example, two lines of 12 values give columns 3 and rows 2.
-				columns = num / 4;
+				columns = count / 4;
 				rows++;
 			}
 		}
-		return list;
+		return result;
 	}
 
 	/// <summary>
