@@ -28,16 +28,16 @@ public sealed class GlyphShape
 				{
 					for (int l = 0; l < outline[j].Count; l++)
 					{
-						int num = l;
+						int otherIndex = l;
 						if (i == j)
 						{
-							num = k + l + 2;
-							if (num >= outline[j].Count - 1)
+							otherIndex = k + l + 2;
+							if (otherIndex >= outline[j].Count - 1)
 							{
 								break;
 							}
 						}
-						if (PolygonGeometry.SegmentsCross(outline[i][k], outline[i][(k + 1) % outline[i].Count], outline[j][num], outline[j][(num + 1) % outline[j].Count]))
+						if (PolygonGeometry.SegmentsCross(outline[i][k], outline[i][(k + 1) % outline[i].Count], outline[j][otherIndex], outline[j][(otherIndex + 1) % outline[j].Count]))
 						{
 							return true;
 						}
@@ -86,31 +86,30 @@ public sealed class GlyphShape
 				ModelLoader.defaultCallback.Invoke(StringResolver.Decode(344107998));
 				throw;
 			}
-			foreach (List<Double2> list in outline)
+			foreach (List<Double2> contour in outline)
 			{
-				foreach (Double2 item in list)
+				foreach (Double2 point in contour)
 				{
-					wallOutlineWithDivision.Add(item);
+					wallOutlineWithDivision.Add(point);
 				}
 			}
-			Double2[] array = wallOutlineWithDivision.ToArray();
-			int[] array2 = PointIndexer.ToIndices(outline, indexedTable.ReadHeader());
+			Double2[] points = wallOutlineWithDivision.ToArray();
+			int[] indices = PointIndexer.ToIndices(outline, indexedTable.ReadHeader());
 			// Stores the indices in the table under the same key the rows were read from.
-			indexedTable.SetValues(hashkCode, array2);
+			indexedTable.SetValues(hashkCode, indices);
 			if (appendInfos)
 			{
-				this.Points = array;
-				this.Indices = array2;
+				this.Points = points;
+				this.Indices = indices;
 			}
 			else
 			{
 				// Without appendInfos, points are expanded by index, so a shared vertex appears
 				// once per use and Indices stays empty.
-				int[] array3 = array2;
-				this.Points = new Double2[array3.Length];
-				for (int k = 0; k < array3.Length; k++)
+				this.Points = new Double2[indices.Length];
+				for (int k = 0; k < indices.Length; k++)
 				{
-					this.Points[k] = array[array3[k]];
+					this.Points[k] = points[indices[k]];
 				}
 			}
 		}
