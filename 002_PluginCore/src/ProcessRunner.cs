@@ -267,9 +267,9 @@ internal sealed partial class ProcessRunner
 
 	public static ParsedReport RunAndParseReport(string filePath, int mode, bool metres, int timeoutSeconds, double memoryLimit, string engineName)
 	{
-		int num = (metres ? 1 : 0);
+		int metresFlag = (metres ? 1 : 0);
 		string path = NumberFormats.CreateTempFilePath(StringResolver.Decode(344090597));
-		ProcessStartInfo processStartInfo = ((!string.IsNullOrEmpty(engineName)) ? CreateStartInfo(StringResolver.Decode(344127721) + filePath + StringResolver.Decode(344073742) + path + StringResolver.Decode(344073742) + mode + StringResolver.Decode(344073742) + num, StringResolver.Decode(344127634), engineName) : CreateStartInfo(StringResolver.Decode(344127721) + filePath + StringResolver.Decode(344073742) + path + StringResolver.Decode(344073742) + mode + StringResolver.Decode(344073742) + num, StringResolver.Decode(344127634), string.Empty));
+		ProcessStartInfo processStartInfo = ((!string.IsNullOrEmpty(engineName)) ? CreateStartInfo(StringResolver.Decode(344127721) + filePath + StringResolver.Decode(344073742) + path + StringResolver.Decode(344073742) + mode + StringResolver.Decode(344073742) + metresFlag, StringResolver.Decode(344127634), engineName) : CreateStartInfo(StringResolver.Decode(344127721) + filePath + StringResolver.Decode(344073742) + path + StringResolver.Decode(344073742) + mode + StringResolver.Decode(344073742) + metresFlag, StringResolver.Decode(344127634), string.Empty));
 		try
 		{
 			RunProcess(processStartInfo, timeoutSeconds, memoryLimit);
@@ -301,8 +301,8 @@ internal sealed partial class ProcessRunner
 
 	public static string RunWithArguments(string filePath, string outputPath, int first, int second, int third, bool flag, int timeoutSeconds, double memoryLimit)
 	{
-		int num = (flag ? 1 : 0);
-		ProcessStartInfo startInfo = CreateStartInfo(StringResolver.Decode(344114998) + filePath + StringResolver.Decode(344073742) + outputPath + StringResolver.Decode(344073742) + first + StringResolver.Decode(344073742) + second + StringResolver.Decode(344073742) + third + StringResolver.Decode(344073742) + num, StringResolver.Decode(344127634), string.Empty);
+		int flagValue = (flag ? 1 : 0);
+		ProcessStartInfo startInfo = CreateStartInfo(StringResolver.Decode(344114998) + filePath + StringResolver.Decode(344073742) + outputPath + StringResolver.Decode(344073742) + first + StringResolver.Decode(344073742) + second + StringResolver.Decode(344073742) + third + StringResolver.Decode(344073742) + flagValue, StringResolver.Decode(344127634), string.Empty);
 		RunProcess(startInfo, timeoutSeconds, memoryLimit);
 		return outputPath;
 	}
@@ -317,8 +317,8 @@ internal sealed partial class ProcessRunner
 
 	public static Process StartWithArguments(string filePath, int first, int second, int third, bool flag, string outputPath)
 	{
-		int num = (flag ? 1 : 0);
-		ProcessStartInfo startInfo = CreateStartInfo(StringResolver.Decode(344115011) + filePath + StringResolver.Decode(344073742) + outputPath + StringResolver.Decode(344073742) + first + StringResolver.Decode(344073742) + second + StringResolver.Decode(344073742) + third + StringResolver.Decode(344073742) + num, StringResolver.Decode(344127634), string.Empty);
+		int flagValue = (flag ? 1 : 0);
+		ProcessStartInfo startInfo = CreateStartInfo(StringResolver.Decode(344115011) + filePath + StringResolver.Decode(344073742) + outputPath + StringResolver.Decode(344073742) + first + StringResolver.Decode(344073742) + second + StringResolver.Decode(344073742) + third + StringResolver.Decode(344073742) + flagValue, StringResolver.Decode(344127634), string.Empty);
 		// Returns at once without waiting, so limits, exit code and disposal fall to the caller.
 		return StartProcess(startInfo);
 	}
@@ -413,14 +413,14 @@ internal sealed partial class ProcessRunner
 				result.Size = Tuple.Create(int.Parse(parts[1]), int.Parse(parts[2]));
 				// Size is multiplied by 39.37 and 72, which is metres to inches to points; for
 				// example 2 becomes 5669.28.
-				double num = 39.37 * result.Size.Item1 * 72.0;
-				double num2 = 39.37 * result.Size.Item2 * 72.0;
+				double offsetX = 39.37 * result.Size.Item1 * 72.0;
+				double offsetY = 39.37 * result.Size.Item2 * 72.0;
 				// Both boxes must already exist; a size line before any outline throws a
 				// NullReferenceException.
-				result.Outline.Max += new Double2(num, num2);
-				result.Outline.Min += new Double2(num, num2);
-				result.InnerOutline.Max += new Double2(num, num2);
-				result.InnerOutline.Min += new Double2(num, num2);
+				result.Outline.Max += new Double2(offsetX, offsetY);
+				result.Outline.Min += new Double2(offsetX, offsetY);
+				result.InnerOutline.Max += new Double2(offsetX, offsetY);
+				result.InnerOutline.Min += new Double2(offsetX, offsetY);
 			}
 		}
 		return result;
