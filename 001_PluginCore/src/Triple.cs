@@ -60,11 +60,11 @@ internal sealed class Triple<T0, T1, T2>
     {
         // Null fields turn into null strings, which string.Format prints as empty, giving for
         // example "(a, , 3)".
-        string str1 = m_first != null ? m_first.ToString() : null;
-        string str2 = m_second != null ? m_second.ToString() : null;
-        string str3 = m_third != null ? m_third.ToString() : null;
+        string first = m_first != null ? m_first.ToString() : null;
+        string second = m_second != null ? m_second.ToString() : null;
+        string third = m_third != null ? m_third.ToString() : null;
 
-        return string.Format(null, "({0}, {1}, {2})", str1, str2, str3);
+        return string.Format(null, "({0}, {1}, {2})", first, second, third);
     }
     #endregion
 }

@@ -42,16 +42,16 @@ public sealed class SystemInfoHelper
 	/// </summary>
 	public static string FormatException(Exception exception)
 	{
-		string text = exception.Message;
-		string text2 = exception.StackTrace;
-		int num = GetLineNumber(exception);
+		string message = exception.Message;
+		string stackTrace = exception.StackTrace;
+		int lineNumber = GetLineNumber(exception);
 		while (exception.InnerException != null)
 		{
 			exception = exception.InnerException;
-			text = text + StringResolver.Decode(344116893) + exception.Message;
-			text2 = text2 + StringResolver.Decode(344116873) + exception.StackTrace;
+			message = message + StringResolver.Decode(344116893) + exception.Message;
+			stackTrace = stackTrace + StringResolver.Decode(344116873) + exception.StackTrace;
 		}
-		return string.Format(StringResolver.Decode(344116924), text, exception.GetType(), text2, num);
+		return string.Format(StringResolver.Decode(344116924), message, exception.GetType(), stackTrace, lineNumber);
 	}
 
 	/// <summary>

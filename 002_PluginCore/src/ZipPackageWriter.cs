@@ -9,17 +9,17 @@ internal sealed class ZipPackageWriter
 	/// </summary>
 	public static void CopyStream(Stream source, Stream destination)
 	{
-		int num = 0;
+		int bytesSinceFlush = 0;
 		byte[] buffer = new byte[16384];
-		int num2;
-		while ((num2 = source.Read(buffer, 0, 16384)) > 0)
+		int bytesRead;
+		while ((bytesRead = source.Read(buffer, 0, 16384)) > 0)
 		{
-			destination.Write(buffer, 0, num2);
-			num += num2;
-			if (num > 4000000)
+			destination.Write(buffer, 0, bytesRead);
+			bytesSinceFlush += bytesRead;
+			if (bytesSinceFlush > 4000000)
 			{
 				destination.Flush();
-				num = 0;
+				bytesSinceFlush = 0;
 			}
 		}
 	}
