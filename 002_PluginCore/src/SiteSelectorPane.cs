@@ -37,14 +37,13 @@ public sealed class SiteSelectorPane : SessionCommandBase
 
     private List<ProjectViewSite> GetSites()
     {
-        var source1 = this.GetSession().GetClient().GetService().GetSites();
-        var list1 = this.GetSession().GetClient().GetExportRequest().GetProjectSettings();
+        var viewSiteList = this.GetSession().GetClient().GetService().GetSites();
+        var projectSettings = this.GetSession().GetClient().GetExportRequest().GetProjectSettings();
         // Products are fetched only when at least one site lists the CalbedexFM application;
         // otherwise an empty list stands in and the product pass does nothing.
-        Func<PluginCore.RPC.ViewSite, bool> predicate1 = e => e.Applications.Contains(PluginCore.RPC.ViewSiteApplicationTypeEnum.CalbedexFM);
+        Func<PluginCore.RPC.ViewSite, bool> hasFmApplication = e => e.Applications.Contains(PluginCore.RPC.ViewSiteApplicationTypeEnum.CalbedexFM);
 
-        var productItemList = Enumerable.Any(source1, predicate1) ? this.GetSession().GetClient().GetRequest().GetProducts(AppSession.GetTokenValue()) : new List<PluginCore.RPC.ProductItem>();
-        var viewSiteList = source1;
+        var productItemList = Enumerable.Any(viewSiteList, hasFmApplication) ? this.GetSession().GetClient().GetRequest().GetProducts(AppSession.GetTokenValue()) : new List<PluginCore.RPC.ProductItem>();
         var uploadItemList = new List<ProjectViewSite>();
         foreach (var viewSite in viewSiteList)
             uploadItemList.Add(new ProjectViewSite()
@@ -57,9 +56,9 @@ public sealed class SiteSelectorPane : SessionCommandBase
             });
         // Settings are matched to sites by AdminSiteRightsID; a setting with no matching site gets
         // a new entry named after its project, added to uploadItemList.
-        if (list1 != null)
+        if (projectSettings != null)
         {
-            foreach (var pluginProjectSetting in list1)
+            foreach (var pluginProjectSetting in projectSettings)
             {
                 // Copied to a local so the lambda captures this iteration's setting.
                 var pluginProjectSettingClref = pluginProjectSetting;
