@@ -548,18 +548,18 @@ public struct FloatVector3
 	/// </summary>
 	public bool IsFinite()
 	{
-		bool flag = float.IsNaN(this.X) || float.IsInfinity(this.X);
-		bool flag2 = float.IsNaN(this.Y) || float.IsInfinity(this.Y);
-		bool arg;
+		bool xNonFinite = float.IsNaN(this.X) || float.IsInfinity(this.X);
+		bool yNonFinite = float.IsNaN(this.Y) || float.IsInfinity(this.Y);
+		bool zNonFinite;
 		if (float.IsNaN(this.Z))
 		{
-			arg = true;
+			zNonFinite = true;
 		}
 		else
 		{
-			arg = float.IsInfinity(this.Z);
+			zNonFinite = float.IsInfinity(this.Z);
 		}
-		return !(flag || flag2 || arg);
+		return !(xNonFinite || yNonFinite || zNonFinite);
 	}
 
 	public static FloatVector3 Parse(string text)

@@ -75,17 +75,17 @@ internal sealed class PolygonTriangulator
 	/// </summary>
 	public int[] TriangulateIndices(Double2[] outline, Double2[][] holes)
 	{
-		List<List<Double2>> list = new List<List<Double2>>();
+		List<List<Double2>> holeLists = new List<List<Double2>>();
 		for (int i = 0; i < holes.Length; i++)
 		{
-			List<Double2> list2 = new List<Double2>();
+			List<Double2> hole = new List<Double2>();
 			for (int j = 0; j < holes[i].Length; j++)
 			{
-				list2.Add(holes[i][j]);
+				hole.Add(holes[i][j]);
 			}
-			list.Add(list2);
+			holeLists.Add(hole);
 		}
-		return TriangulateIndices(new List<Double2>(outline), list);
+		return TriangulateIndices(new List<Double2>(outline), holeLists);
 	}
 
 	/// <summary>

@@ -388,10 +388,10 @@ internal sealed partial class RoomExporter
             {
                 if (parameter.HasValue)
                 {
-                    string text = RevitDocumentHelpers.GetParameterDisplayValue(parameter, element.Document);
-                    if (text != null)
+                    string displayValue = RevitDocumentHelpers.GetParameterDisplayValue(parameter, element.Document);
+                    if (displayValue != null)
                     {
-                        string text2 = null;
+                        string unit = null;
                         try
                         {
                             // A unit is recorded only for numeric parameters. Reading
@@ -399,7 +399,7 @@ internal sealed partial class RoomExporter
                             // exception leaves the unit null.
                             if (parameter.StorageType != StorageType.ElementId && parameter.StorageType != StorageType.String && parameter.DisplayUnitType != DisplayUnitType.DUT_UNDEFINED)
                             {
-                                text2 = parameter.DisplayUnitType.ToString();
+                                unit = parameter.DisplayUnitType.ToString();
                             }
                         }
                         catch (Exception)
@@ -407,7 +407,7 @@ internal sealed partial class RoomExporter
                         }
                         // Each entry holds name, display value, unit or null, and storage type
                         // name, in that order.
-                        list.Add(new Quad(name, text, text2, parameter.StorageType.ToString()));
+                        list.Add(new Quad(name, displayValue, unit, parameter.StorageType.ToString()));
                     }
                 }
             }

@@ -619,10 +619,10 @@ namespace Plugin.Interopability
 
         public bool IsNonFinite()
         {
-            bool flag = double.IsNaN(this.X) || double.IsInfinity(this.X);
-            bool flag2 = double.IsNaN(this.Y) || double.IsInfinity(this.Y);
-            bool flag3 = double.IsNaN(this.Z) || double.IsInfinity(this.Z);
-            return !flag && !flag2 && !flag3;
+            bool xNonFinite = double.IsNaN(this.X) || double.IsInfinity(this.X);
+            bool yNonFinite = double.IsNaN(this.Y) || double.IsInfinity(this.Y);
+            bool zNonFinite = double.IsNaN(this.Z) || double.IsInfinity(this.Z);
+            return !xNonFinite && !yNonFinite && !zNonFinite;
         }
 
         /// <summary>
