@@ -21,11 +21,10 @@ internal sealed class UrlHelpers
             return text;
         }
 
-        var text2 = text;
-        Uri result;
-        if (Uri.TryCreate(text2, UriKind.Absolute, out result) && TryNormalizeUrl(result, out result))
+        Uri uri;
+        if (Uri.TryCreate(text, UriKind.Absolute, out uri) && TryNormalizeUrl(uri, out uri))
         {
-            return result.ToString();
+            return uri.ToString();
         }
 
         return text;

@@ -84,26 +84,26 @@ internal sealed class HashUtility
 	public static string ComputeFilesHash(IEnumerable<string> files)
 	{
 		files = files.OrderBy((string app) => app).ToList();
-		MD5 mD = MD5.Create();
-		int num = files.Count();
-		int num2 = 0;
-		foreach (string item in files)
+		MD5 md5 = MD5.Create();
+		int count = files.Count();
+		int position = 0;
+		foreach (string file in files)
 		{
-			byte[] bytes = Encoding.UTF8.GetBytes(item.ToLower());
-			mD.TransformBlock(bytes, 0, bytes.Length, bytes, 0);
-			byte[] inputBuffer = File.ReadAllBytes(item);
+			byte[] bytes = Encoding.UTF8.GetBytes(file.ToLower());
+			md5.TransformBlock(bytes, 0, bytes.Length, bytes, 0);
+			byte[] inputBuffer = File.ReadAllBytes(file);
 			// Only the last file's contents go through TransformFinalBlock, which is required
 			// before Hash can be read.
-			if (num2 == num - 1)
+			if (position == count - 1)
 			{
-				mD.TransformFinalBlock(inputBuffer, 0, inputBuffer.Length);
+				md5.TransformFinalBlock(inputBuffer, 0, inputBuffer.Length);
 			}
 			else
 			{
-				mD.TransformBlock(inputBuffer, 0, inputBuffer.Length, inputBuffer, 0);
+				md5.TransformBlock(inputBuffer, 0, inputBuffer.Length, inputBuffer, 0);
 			}
-			num2++;
+			position++;
 		}
-		return Convert.ToBase64String(mD.Hash);
+		return Convert.ToBase64String(md5.Hash);
 	}
 }

@@ -9,11 +9,11 @@ public partial class NameMatchValidator : FileUploadClient
     /// the same code) carrying the value, so the true
     /// branch never returns; every other name returns false.
     /// </summary>
-    public override bool IsHandledError(string name1, string value2)
+    public override bool IsHandledError(string errorCode, string message)
     {
-        if (name1 == StringResolver.Decode(344089443))
+        if (errorCode == StringResolver.Decode(344089443))
         {
-            throw new SecondMatchException(value2);
+            throw new SecondMatchException(message);
         }
 
         return false;

@@ -186,17 +186,17 @@ internal sealed class Polygon
             }
         }
 
-        foreach (Double2 item in GetVertices())
+        foreach (Double2 vertex in GetVertices())
         {
-            if (other.IsPointInside(item))
+            if (other.IsPointInside(vertex))
             {
                 return 0;
             }
         }
 
-        foreach (Double2 item2 in other.GetVertices())
+        foreach (Double2 otherVertex in other.GetVertices())
         {
-            if (IsPointInside(item2))
+            if (IsPointInside(otherVertex))
             {
                 return 1;
             }

@@ -66,12 +66,12 @@ internal sealed partial class HttpDownloader : IDisposable
 
         // urls is enumerated twice, so it must yield the same sequence both times. With no urls,
         // no continuation runs, so the completion step runs at once with the empty array.
-        int num = System.Linq.Enumerable.Count(urls);
-        MemoryStream[] streams = new MemoryStream[num];
+        int count = System.Linq.Enumerable.Count(urls);
+        MemoryStream[] streams = new MemoryStream[count];
         object syncRoot = new object();
         bool failed = false;
-        int remaining = num;
-        int num2 = 0;
+        int remaining = count;
+        int nextIndex = 0;
         EventWaitHandle doneEvent = new EventWaitHandle(false, EventResetMode.ManualReset);
         // The completion step runs once, after the last download has finished: onCompleted gets
         // the streams unless a download failed, and the handle is set.
@@ -101,16 +101,16 @@ internal sealed partial class HttpDownloader : IDisposable
             }
         }
 
-        if (num == 0)
+        if (count == 0)
         {
             Complete();
         }
 
-        foreach (string item in urls)
+        foreach (string url in urls)
         {
             // The index is copied per URL, so each continuation fills its own slot in streams.
-            int index = num2++;
-            client.GetByteArrayAsync(item).ContinueWith(task =>
+            int index = nextIndex++;
+            client.GetByteArrayAsync(url).ContinueWith(task =>
             {
                 try
                 {
