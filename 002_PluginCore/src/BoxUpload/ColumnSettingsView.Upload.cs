@@ -31,22 +31,22 @@ namespace BoxUpload
 				var source = this.GetViewModel().Options.PendingChanges.Concat<UploadSession.ChangeRecord>(this.GetViewModel().Options.Changes);
 				// The delegate is created once and cached in a static field, so later clicks reuse
 				// the same instance method.
-				var func1 = FileFilterCache.IsNamedFile;
-				if (func1 == null)
+				var isDeleted = FileFilterCache.IsNamedFile;
+				if (isDeleted == null)
 				{
-					func1 = FileFilterCache.Instance.IsDeleted;
-					FileFilterCache.IsNamedFile = func1;
+					isDeleted = FileFilterCache.Instance.IsDeleted;
+					FileFilterCache.IsNamedFile = isDeleted;
 				}
-				var source1 = source.Where<UploadSession.ChangeRecord>(func1);
-				var func2 = FileFilterCache.GetFileName;
-				if (func2 == null)
+				var deletedChanges = source.Where<UploadSession.ChangeRecord>(isDeleted);
+				var getExternalId = FileFilterCache.GetFileName;
+				if (getExternalId == null)
 				{
-					func2 = FileFilterCache.Instance.GetMinValue;
-					FileFilterCache.GetFileName = func2;
+					getExternalId = FileFilterCache.Instance.GetMinValue;
+					FileFilterCache.GetFileName = getExternalId;
 				}
 
-				var stringList2 = source1.Select<UploadSession.ChangeRecord, string>(func2).ToList<string>();
-				var valResult = this.GetViewModel().Settings.ValidateSelectionWithLimit(list, stringList2, this.GetOptions().ViewCount, false);
+				var deletedIds = deletedChanges.Select<UploadSession.ChangeRecord, string>(getExternalId).ToList<string>();
+				var valResult = this.GetViewModel().Settings.ValidateSelectionWithLimit(list, deletedIds, this.GetOptions().ViewCount, false);
 				if (valResult != null)
 				{
 					var errors = valResult.errors;
@@ -145,28 +145,28 @@ namespace BoxUpload
 		/// </summary>
 		private bool ValidateFiles(List<PririLorFile> files)
 		{
-			var func1 = FileFilterCache.HasName;
-			if (func1 == null)
+			var hasBlankName = FileFilterCache.HasName;
+			if (hasBlankName == null)
 			{
-				func1 = FileFilterCache.Instance.HasBlankName;
-				FileFilterCache.HasName = func1;
+				hasBlankName = FileFilterCache.Instance.HasBlankName;
+				FileFilterCache.HasName = hasBlankName;
 			}
-			if (files.Any<PririLorFile>(func1))
+			if (files.Any<PririLorFile>(hasBlankName))
 			{
 				MessageBox.Show("One of the provided files did not exist");
 				return false;
 			}
-			var source1 = files.Where<PririLorFile>(msg => TextUtilities.ContainsControlChar(msg.Name));
-			var func2 = FileFilterCache.FileNameOf;
-			if (func2 == null)
+			var withControlChars = files.Where<PririLorFile>(msg => TextUtilities.ContainsControlChar(msg.Name));
+			var getName = FileFilterCache.FileNameOf;
+			if (getName == null)
 			{
-				func2 = FileFilterCache.Instance.GetName;
-				FileFilterCache.FileNameOf = func2;
+				getName = FileFilterCache.Instance.GetName;
+				FileFilterCache.FileNameOf = getName;
 			}
-			var array = source1.Select<PririLorFile, string>(func2).ToArray<string>();
-			if (array.Length != 0)
+			var badNames = withControlChars.Select<PririLorFile, string>(getName).ToArray<string>();
+			if (badNames.Length != 0)
 			{
-				MessageBox.Show("The following file(s) cannot have special characters in Calbedex: " + string.Join(", ", array) + ". Please rename the file, reupload and try again.", "Error Uploading");
+				MessageBox.Show("The following file(s) cannot have special characters in Calbedex: " + string.Join(", ", badNames) + ". Please rename the file, reupload and try again.", "Error Uploading");
 				return false;
 			}
 			if (this.GetViewModel().PackagesRequired && this.GetViewModel().SelectedPackage == null)
@@ -174,14 +174,14 @@ namespace BoxUpload
 				MessageBox.Show("A package must be selected for this project.");
 				return false;
 			}
-			var func3 = FileFilterCache.IsFileEntry;
-			if (func3 == null)
+			var hasNoFolder = FileFilterCache.IsFileEntry;
+			if (hasNoFolder == null)
 			{
-				func3 = file => !file.FolderID.HasValue;
-				FileFilterCache.IsFileEntry = func3;
+				hasNoFolder = file => !file.FolderID.HasValue;
+				FileFilterCache.IsFileEntry = hasNoFolder;
 			}
 			// A file with no FolderID would go to the root, which is refused.
-			if (files.Any<PririLorFile>(func3))
+			if (files.Any<PririLorFile>(hasNoFolder))
 			{
 				MessageBox.Show("Please select a subfolder (this does not refer to a Calbedex Package), as we cannot upload to the root.");
 				return false;
