@@ -366,7 +366,7 @@ public sealed partial class ModelExporter
         AngleMath transform = AngleMath.RotateAboutY(rotation) * AngleMath.Translation(origin);
         Document doc = session.GenerationSettings.GetDocument();
 
-        var blocklist1 = new List<BoundsElementWriter>();
+        var boundsWriters = new List<BoundsElementWriter>();
 
         View view = doc.GetElement(new ElementId(session.KeyRange.ElementId)) as View;
 
@@ -492,7 +492,7 @@ public sealed partial class ModelExporter
         else
         {
             Action<string> imageGenerated = session.Run;
-            blocklist1.Add(session.ViewBounds);
+            boundsWriters.Add(session.ViewBounds);
 
             // Extra copies are made only for sheets, and only when OwnerEmail names an existing
             // directory. Any failure here is swallowed, so the main export carries on.
@@ -741,7 +741,7 @@ public sealed partial class ModelExporter
 
         // This runs for every drawing, including skipped ones, and adds the whole map each time.
         levels.AddRange(levelMap.Values);
-        context.Items.AddRange(blocklist1.Cast<FileNode>());
+        context.Items.AddRange(boundsWriters.Cast<FileNode>());
 
         // Any file starting with "export" that no item claims yet is added afterwards, so side
         // files written by the exporters are still uploaded. The name comparison is made in lower

@@ -17,11 +17,11 @@ public static class ObjectFileUtilities
         try
         {
             Type type = typeof(T);
-            object source1 = original;
-            T source2 = (T)Activator.CreateInstance(type, true);
+            object source = original;
+            T clone = (T)Activator.CreateInstance(type, true);
             foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
-                field.SetValue(source2, field.GetValue(source1));
-            return source2;
+                field.SetValue(clone, field.GetValue(source));
+            return clone;
         }
         catch (Exception ex)
         {

@@ -522,9 +522,9 @@ internal sealed partial class PackageLoader : DrawingLoader
         metadata.Version = doc.Root.Attribute("dataPath").Value;
         string currentId = string.Empty;
         string layerName = string.Empty;
-        bool bb = false;
-        bool aa = false;
-        bool aa2 = false;
+        bool isBold = false;
+        bool isItalic = false;
+        bool isUnderlined = false;
         foreach (System.Xml.Linq.XElement el in doc.Root.Elements()) {
             e = el;
             switch (e.Name.LocalName) {
@@ -549,20 +549,20 @@ internal sealed partial class PackageLoader : DrawingLoader
                         System.Xml.Linq.XElement geometryMode = e.Element("geometryMode");
                         if (geometryMode != null) {
                             var attribute = geometryMode.Attribute("facedFront");
-                            bb = attribute != null && attribute.Value == "true";
+                            isBold = attribute != null && attribute.Value == "true";
                             attribute = geometryMode.Attribute("facedBack");
-                            aa = attribute != null && attribute.Value == "true";
+                            isItalic = attribute != null && attribute.Value == "true";
                             attribute = geometryMode.Attribute("facedBack");
-                            aa2 = attribute != null && attribute.Value == "true";
+                            isUnderlined = attribute != null && attribute.Value == "true";
                         }
 
-                        if ((elementName == null) && bb == false && aa == false && aa2 == false)
+                        if ((elementName == null) && isBold == false && isItalic == false && isUnderlined == false)
                             continue;
                         metadata.Entries[currentId] = new DrawingMetadata.ShapeInfo {
                             Text = elementName,
-                            IsBold = bb,
-                            IsItalic = aa,
-                            IsUnderlined = aa2
+                            IsBold = isBold,
+                            IsItalic = isItalic,
+                            IsUnderlined = isUnderlined
                         };
                     }
                     break;

@@ -65,9 +65,7 @@ internal static class StringExtensions
 	/// </summary>
 	public static string JoinNonEmpty(string separator, object[] strings)
 	{
-		string separator2 = separator;
-		object[] values = strings;
 		// Skips nulls and items whose ToString is empty; whitespace items are kept.
-		return string.Join(separator2, values.Where((object o) => o != null && !string.IsNullOrEmpty(o.ToString())));
+		return string.Join(separator, strings.Where((object o) => o != null && !string.IsNullOrEmpty(o.ToString())));
 	}
 }
