@@ -29,9 +29,8 @@ internal sealed class RowBuilder
   {
     // Writes the raw IEEE bits of the float as an integer instead of decimal text, so the value
     // round-trips exactly; for example, 1.0f has the bits 0x3F800000.
-    var num = BitConverter.ToInt32(BitConverter.GetBytes(value), 0);
-    var s = num.ToString(ResourceDecoder.GetString(1125816894));
-    Write(s);
+    var bits = BitConverter.ToInt32(BitConverter.GetBytes(value), 0);
+    Write(bits.ToString(ResourceDecoder.GetString(1125816894)));
     return this;
   }
 
@@ -45,24 +44,21 @@ internal sealed class RowBuilder
   public RowBuilder Write(int value)
   {
     // The byte round-trip leaves an int unchanged, so ints use the same text format as float bits.
-    var num = BitConverter.ToInt32(BitConverter.GetBytes(value), 0);
-    var s = num.ToString(ResourceDecoder.GetString(1125816894));
-    Write(s);
+    var bits = BitConverter.ToInt32(BitConverter.GetBytes(value), 0);
+    Write(bits.ToString(ResourceDecoder.GetString(1125816894)));
     return this;
   }
 
   public RowBuilder Write(uint value) {
-      var num = BitConverter.ToUInt32(BitConverter.GetBytes(value), 0);
-      var s = num.ToString(ResourceDecoder.GetString(1125816894));
-      Write(s);
+      var bits = BitConverter.ToUInt32(BitConverter.GetBytes(value), 0);
+      Write(bits.ToString(ResourceDecoder.GetString(1125816894)));
       return this;
   }
 
   public RowBuilder Write(ushort value)
   {
-    var num = BitConverter.ToUInt16(BitConverter.GetBytes(value), 0);
-    var s = num.ToString(ResourceDecoder.GetString(1125816869));
-    Write(s);
+    var bits = BitConverter.ToUInt16(BitConverter.GetBytes(value), 0);
+    Write(bits.ToString(ResourceDecoder.GetString(1125816869)));
     return this;
   }
 
@@ -204,12 +200,12 @@ internal sealed class RowBuilder
   /// </summary>
   /// <returns>String value of RowBuilder instance.</returns>
   public string ToText() {
-      var str = new StringBuilder();
+      var text = new StringBuilder();
       foreach (var line in lines) {
           // AppendLine adds Environment.NewLine after every line, including the last.
-          str.AppendLine(line);
+          text.AppendLine(line);
       }
-      return str.ToString();
+      return text.ToString();
   }
 
   /// <summary>
