@@ -82,29 +82,29 @@ internal sealed class PointIndexer
 	private static Tessellator CreateTessellator(List<List<Vector3D>> contours, out Vector3D origin)
 	{
 		Tessellator tessellator = new Tessellator();
-		int num = 0;
-		bool flag = false;
+		int nextPayload = 0;
+		bool originSet = false;
 		origin = Vector3D.Zero();
-		foreach (List<Vector3D> item in contours)
+		foreach (List<Vector3D> contour in contours)
 		{
-			TaggedVertex[] array = new TaggedVertex[item.Count];
-			if (!flag && array.Length != 0)
+			TaggedVertex[] vertices = new TaggedVertex[contour.Count];
+			if (!originSet && vertices.Length != 0)
 			{
-				flag = true;
+				originSet = true;
 				// The origin is the first point of the first non-empty contour. Subtracting it
 				// before the float cast keeps precision for large coordinates.
-				origin = item[0];
+				origin = contour[0];
 			}
-			for (int i = 0; i < array.Length; i++)
+			for (int i = 0; i < vertices.Length; i++)
 			{
-				array[i].Tag.X = (float)(item[i].X - origin.X);
-				array[i].Tag.Y = (float)(item[i].Y - origin.Y);
-				array[i].Tag.Z = (float)(item[i].Z - origin.Z);
-				ref TaggedVertex reference = ref array[i];
+				vertices[i].Tag.X = (float)(contour[i].X - origin.X);
+				vertices[i].Tag.Y = (float)(contour[i].Y - origin.Y);
+				vertices[i].Tag.Z = (float)(contour[i].Z - origin.Z);
+				ref TaggedVertex vertex = ref vertices[i];
 				// Payloads number the input points consecutively across all contours.
-				reference.Payload = num++;
+				vertex.Payload = nextPayload++;
 			}
-			tessellator.AddContour(array, ContourOrientation.Original);
+			tessellator.AddContour(vertices, ContourOrientation.Original);
 		}
 		return tessellator;
 	}
@@ -121,14 +121,14 @@ internal sealed class PointIndexer
 		{
 			return new int[0];
 		}
-		int[] array = new int[tessellator.GetElements().Length];
+		int[] indices = new int[tessellator.GetElements().Length];
 		for (int i = 0; i < tessellator.GetElements().Length; i++)
 		{
-			int num = tessellator.GetElements()[i];
+			int element = tessellator.GetElements()[i];
 			// A -1 element passes through as -1; any other element is mapped to its vertex
 			// payload.
-			array[i] = ((num != -1) ? ((int)tessellator.GetVertices()[num].Payload) : (-1));
+			indices[i] = ((element != -1) ? ((int)tessellator.GetVertices()[element].Payload) : (-1));
 		}
-		return array;
+		return indices;
 	}
 }
