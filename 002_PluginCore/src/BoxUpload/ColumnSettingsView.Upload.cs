@@ -98,10 +98,10 @@ namespace BoxUpload
 						var index = this.GetViewModel().PririLorColumns.FindIndex(new Predicate<PririLorColumn>(filter.MatchesMasterId));
 						// A column missing from PririLorColumns counts as required; a found column
 						// counts only if its Types include Model.
-						var flag = index < 0 || this.GetViewModel().PririLorColumns[index].Types.Contains(AssetTypeEnum.Model);
+						var isRequired = index < 0 || this.GetViewModel().PririLorColumns[index].Types.Contains(AssetTypeEnum.Model);
 						// Only columns that offer dropdown values need a choice; free-text columns
 						// may stay empty.
-						if ((filter.Column.DropdownValues.Count > 0 && filter.Column.DisplayValue == null) & flag)
+						if ((filter.Column.DropdownValues.Count > 0 && filter.Column.DisplayValue == null) & isRequired)
 						{
 							MessageBox.Show("All values in the properties section are required for upload. The value for " + filter.Column.SourceProperty.PropertyName + " is empty.");
 							return;
@@ -115,8 +115,8 @@ namespace BoxUpload
 					matcher.Column = property;
 					var index = this.GetViewModel().PririLorColumns.FindIndex(new Predicate<PririLorColumn>(matcher.MatchesMasterId));
 					// Same rule as for model files, but the found column must list Drawing.
-					var flag = index < 0 || this.GetViewModel().PririLorColumns[index].Types.Contains(AssetTypeEnum.Drawing);
-					if ((matcher.Column.DropdownValues.Count > 0 && matcher.Column.DisplayValue == null) & flag)
+					var isRequired = index < 0 || this.GetViewModel().PririLorColumns[index].Types.Contains(AssetTypeEnum.Drawing);
+					if ((matcher.Column.DropdownValues.Count > 0 && matcher.Column.DisplayValue == null) & isRequired)
 					{
 						MessageBox.Show("All values in the properties section are required for upload. The value for " + matcher.Column.SourceProperty.PropertyName + " is empty.");
 						return;
@@ -233,13 +233,12 @@ namespace BoxUpload
 			if (xml == null)
 				return;
 			// Any text before the "<plugindata" root is skipped so the parser sees one document.
-			var num = xml.IndexOf("<plugindata");
-			if (num >= 0)
+			var start = xml.IndexOf("<plugindata");
+			if (start >= 0)
 			{
 				try
 				{
-					var str = xml.Substring(num);
-					var xdocument = XDocument.Parse(str);
+					var xdocument = XDocument.Parse(xml.Substring(start));
 					// Cleared only after parsing succeeds; a parse failure leaves the earlier
 					// options untouched.
 					this.GetOptions().LoadedOptions.Clear();
