@@ -284,16 +284,15 @@ public sealed partial class ModelExporter
     /// </summary>
     private static string ExtractXmlAttribute(string text)
     {
-        int num = text.IndexOf(StringResolver.Decode(344065165));
-        bool flag = num < 0;
+        int start = text.IndexOf(StringResolver.Decode(344065165));
         string result;
-        if (flag)
+        if (start < 0)
         {
             result = null;
         }
         else
         {
-            XDocument xdocument = XDocument.Parse(text.Substring(num));
+            XDocument xdocument = XDocument.Parse(text.Substring(start));
             if (xdocument.Root.Attribute(StringResolver.Decode(344065123)) == null)
             {
                 result = null;
@@ -322,11 +321,11 @@ public sealed partial class ModelExporter
     /// </summary>
     public static string SanitizeFileName(string fileName)
     {
-        string text = fileName;
+        string original = fileName;
         fileName = string.Empty;
-        for (int i = 0; i < text.Length; i++)
+        for (int i = 0; i < original.Length; i++)
         {
-            char c = text[i];
+            char c = original[i];
             fileName += ((c >= 'a' && c <= 'z') || (c >= 'A' && c <= 'Z') || (c >= '0' && c <= '9') || c == '.' || c == ',' || c == '_' ? c : '-').ToString();
         }
         return fileName;

@@ -200,9 +200,9 @@ internal sealed partial class RoomExporter
 
     private static void CollectDownwardTriangles(Solid solid, BoundsElementWriter writer, List<Triangle2D> triangles, ref double minZ, ref double maxZ, bool reverseWinding)
     {
-        foreach (object obj in solid.Faces)
+        foreach (object face in solid.Faces)
         {
-            Mesh mesh = ((Face)obj).Triangulate();
+            Mesh mesh = ((Face)face).Triangulate();
             if (mesh != null)
             {
                 for (int i = 0; i < mesh.NumTriangles; i++)
@@ -417,11 +417,10 @@ internal sealed partial class RoomExporter
 
     public static string SanitizeXmlText(string value)
     {
-        bool flag = value == null;
-        string text;
-        if (flag)
+        string sanitized;
+        if (value == null)
         {
-            text = null;
+            sanitized = null;
         }
         else
         {
@@ -429,9 +428,9 @@ internal sealed partial class RoomExporter
             // unchanged or throws if any character is invalid in XML; it does not strip
             // characters.
             value = value.Replace("&nbsp;", string.Empty);
-            text = XmlConvert.VerifyXmlChars(value);
+            sanitized = XmlConvert.VerifyXmlChars(value);
         }
-        return text;
+        return sanitized;
     }
 
     private static void AdjustSegmentEnds(IList<XYZ> previous, IList<XYZ> current, IList<XYZ> next, BoundaryMode mode)
