@@ -384,12 +384,12 @@ internal sealed partial class GeometryFactory
         /// </summary>
         public void Build(List<SheetElement> target, int value, bool raised)
         {
-            var num = Id;
+            var id = Id;
             if (raised)
             {
-                num = Math.Max(0, num + 1 + 256 + 65536);
+                id = Math.Max(0, id + 1 + 256 + 65536);
             }
-            Build(target, num, value);
+            Build(target, id, value);
         }
     }
 
@@ -420,10 +420,10 @@ internal sealed partial class GeometryFactory
 
         public AffineTransform(string matrixText, string clipPath = null, AffineTransform parent = null)
         {
-            double[] array;
+            double[] inner;
             if (matrixText == null)
             {
-                array = new double[]
+                inner = new double[]
                 {
                     1.0,
                     0.0,
@@ -437,12 +437,12 @@ internal sealed partial class GeometryFactory
             {
                 // The matrix text must hold six comma-separated numbers; fewer make the
                 // composition below throw.
-                array = (from part in matrixText.Split(',')
+                inner = (from part in matrixText.Split(',')
                          select ParseCoordinate(part)).ToArray<double>();
             }
             if (parent == null)
             {
-                Matrix = array;
+                Matrix = inner;
             }
             else
             {
@@ -450,12 +450,12 @@ internal sealed partial class GeometryFactory
                 // after it.
                 var outer = parent.Matrix;
                 Matrix = new double[6];
-                Matrix[0] = (outer[0] * array[0] + outer[2] * array[1]);
-                Matrix[1] = (outer[1] * array[0] + outer[3] * array[1]);
-                Matrix[2] = (outer[0] * array[2] + outer[2] * array[3]);
-                Matrix[3] = (outer[1] * array[2] + outer[3] * array[3]);
-                Matrix[4] = (outer[0] * array[4] + outer[2] * array[5] + outer[4]);
-                Matrix[5] = (outer[1] * array[4] + outer[3] * array[5] + outer[5]);
+                Matrix[0] = (outer[0] * inner[0] + outer[2] * inner[1]);
+                Matrix[1] = (outer[1] * inner[0] + outer[3] * inner[1]);
+                Matrix[2] = (outer[0] * inner[2] + outer[2] * inner[3]);
+                Matrix[3] = (outer[1] * inner[2] + outer[3] * inner[3]);
+                Matrix[4] = (outer[0] * inner[4] + outer[2] * inner[5] + outer[4]);
+                Matrix[5] = (outer[1] * inner[4] + outer[3] * inner[5] + outer[5]);
             }
             // With no clip of its own the transform inherits the parent's clip, sharing the same
             // objects.
