@@ -97,10 +97,10 @@ internal class LineSegment : SheetElement
     /// </summary>
     public static LineSegment Parse(string[] fields)
     {
-        int num = HashUtilities.ComputeHash(fields[2] + fields[3] + fields[5] + fields[6] + fields[8]) & 15790320;
+        int hash = HashUtilities.ComputeHash(fields[2] + fields[3] + fields[5] + fields[6] + fields[8]) & 15790320;
         // The position goes through float, so it keeps only single precision before it is widened
         // to double.
-        return new LineSegment(fields[1], new Double2((double)float.Parse(fields[2], NumberFormats.Invariant), (double)float.Parse(fields[3], NumberFormats.Invariant)), int.Parse(fields[4]) > 0, new Vector3D(double.Parse(fields[5], NumberFormats.Invariant), double.Parse(fields[6], NumberFormats.Invariant), double.Parse(fields[7], NumberFormats.Invariant)), new Vector3D(double.Parse(fields[8], NumberFormats.Invariant), double.Parse(fields[9], NumberFormats.Invariant), double.Parse(fields[10], NumberFormats.Invariant)), num);
+        return new LineSegment(fields[1], new Double2((double)float.Parse(fields[2], NumberFormats.Invariant), (double)float.Parse(fields[3], NumberFormats.Invariant)), int.Parse(fields[4]) > 0, new Vector3D(double.Parse(fields[5], NumberFormats.Invariant), double.Parse(fields[6], NumberFormats.Invariant), double.Parse(fields[7], NumberFormats.Invariant)), new Vector3D(double.Parse(fields[8], NumberFormats.Invariant), double.Parse(fields[9], NumberFormats.Invariant), double.Parse(fields[10], NumberFormats.Invariant)), hash);
     }
 
     /// <summary>
@@ -110,16 +110,16 @@ internal class LineSegment : SheetElement
     /// </summary>
     public override XElement ToXml(bool includeHash)
     {
-        object[] array = new object[6];
-        array[0] = new XAttribute("Name", this.Label);
-        array[1] = new XAttribute("Normal", this.StartPoint.ToString());
-        array[2] = new XAttribute("XAxis", this.EndPoint.ToString());
-        array[3] = new XAttribute("Center", this.Position.ToString());
-        array[4] = new XAttribute("DirectionRight", this.IsLocked.ToString());
+        object[] attributes = new object[6];
+        attributes[0] = new XAttribute("Name", this.Label);
+        attributes[1] = new XAttribute("Normal", this.StartPoint.ToString());
+        attributes[2] = new XAttribute("XAxis", this.EndPoint.ToString());
+        attributes[3] = new XAttribute("Center", this.Position.ToString());
+        attributes[4] = new XAttribute("DirectionRight", this.IsLocked.ToString());
         // XElement ignores a null content item, so the HashCode attribute is left out when
         // includeHash is false.
-        array[5] = ((!includeHash) ? null : new XAttribute("HashCode", this.Depth.ToString()));
-        return new XElement("kind", array);
+        attributes[5] = ((!includeHash) ? null : new XAttribute("HashCode", this.Depth.ToString()));
+        return new XElement("kind", attributes);
     }
 
     internal static LineSegment FromXml(XElement element)

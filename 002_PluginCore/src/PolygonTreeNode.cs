@@ -28,11 +28,11 @@ internal abstract class PolygonTreeNode : IEnumerable
   [MethodImpl(MethodImplOptions.AggressiveInlining)]
   private int ComputeDepth()
   {
-    int num = 0;
+    int depth = 0;
     // Walks up the parent chain, so the cost is proportional to depth and a cycle would never end.
     for (PolygonTreeNode node = this.Parent; node != null; node = node.Parent)
-      ++num;
-    return num;
+      ++depth;
+    return depth;
   }
 
   public int Depth() => this.ComputeDepth();
@@ -40,9 +40,9 @@ internal abstract class PolygonTreeNode : IEnumerable
   [MethodImpl(MethodImplOptions.AggressiveInlining)]
   private bool ComputeHasEvenDepth()
   {
-    int num = this.ComputeDepth();
+    int depth = this.ComputeDepth();
     // Depth 0 (the root) counts as odd, so only depths 2, 4 and so on give true.
-    return num != 0 && (num & 1) == 0;
+    return depth != 0 && (depth & 1) == 0;
   }
 
   public int ChildCount() => this.Children.Count;

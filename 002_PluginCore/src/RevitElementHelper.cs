@@ -189,12 +189,11 @@ internal sealed class RevitElementHelper
         if (material == null && colorOverride == null)
             return GeometryExporter.MaterialAppearance.Unset;
         // When only one source is present, its transparency is used alone.
-        int num = material != null && colorOverride != null ? CombineTransparency(material.Transparency, colorOverride.GetColorIndex()) : material?.Transparency ?? colorOverride.GetColorIndex();
-        Autodesk.Revit.DB.Color color1 = colorOverride?.GetColor();
-        if (null == color1)
-            color1 = material?.Color != null && material.Color.IsValid ? material.Color : RevitElementHelper.DefaultColor;
-        Autodesk.Revit.DB.Color color2 = color1;
-        return !(null != color2) ? GeometryExporter.MaterialAppearance.Unset : new GeometryExporter.MaterialAppearance(color2.Red, color2.Green, color2.Blue, num);
+        int transparency = material != null && colorOverride != null ? CombineTransparency(material.Transparency, colorOverride.GetColorIndex()) : material?.Transparency ?? colorOverride.GetColorIndex();
+        Autodesk.Revit.DB.Color color = colorOverride?.GetColor();
+        if (null == color)
+            color = material?.Color != null && material.Color.IsValid ? material.Color : RevitElementHelper.DefaultColor;
+        return !(null != color) ? GeometryExporter.MaterialAppearance.Unset : new GeometryExporter.MaterialAppearance(color.Red, color.Green, color.Blue, transparency);
     }
 
     /// <summary>
@@ -203,9 +202,9 @@ internal sealed class RevitElementHelper
     /// </summary>
     private static int CombineTransparency(int first, int second)
     {
-        double num = (double)(100 - first) / 100.0;
-        double d1 = (100.0 - (double)second) / 100.0;
-        double d2 = num * d1;
-        return (int)Math.Round((1.0 - d2) * 100.0);
+        double firstOpacity = (double)(100 - first) / 100.0;
+        double secondOpacity = (100.0 - (double)second) / 100.0;
+        double opacity = firstOpacity * secondOpacity;
+        return (int)Math.Round((1.0 - opacity) * 100.0);
     }
 }

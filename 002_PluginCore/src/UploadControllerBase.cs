@@ -777,13 +777,13 @@ internal abstract class UploadControllerBase : SessionCommandBase
 			});
 		}
 		// Only accepted files are pushed back to the page. False means none were accepted.
-		bool flag = acceptedFiles.Count > 0;
-		if (flag)
+		bool anyAccepted = acceptedFiles.Count > 0;
+		if (anyAccepted)
 		{
 			ErrorLogger.GetInstance().Log(string.Format(StringResolver.Decode(344134459), columnId, string.Join<PluginWeb_File>(StringResolver.Decode(344106979), acceptedFiles), value), null, false, false);
 			this.UpdateAngularFiles(acceptedFiles, ModalWindowManager.LoadMode.Static);
 		}
-		return flag;
+		return anyAccepted;
 	}
 
 	public void SetColumnVisibility(int columnId)
@@ -844,20 +844,20 @@ internal abstract class UploadControllerBase : SessionCommandBase
 		select property.PropertyDefinitionMasterID).ToList<int>().ForEach(delegate(int propertyId)
 		{
 			FileUploadPolicy column = this.GetState().FindColumn((FileUploadPolicy item) => item.GetPropertyDefinitionId() == propertyId);
-			string text = string.Empty;
+			string displayValue = string.Empty;
 			if (column != null)
 			{
-				text = column.GetDisplayPath(file);
+				displayValue = column.GetDisplayPath(file);
 			}
 			else
 			{
 				CAD_BoxProperty propertyIfExists = file.GetPropertyIfExists(propertyId);
-				text = ((propertyIfExists != null) ? propertyIfExists.TextValue : null);
+				displayValue = ((propertyIfExists != null) ? propertyIfExists.TextValue : null);
 			}
 			keyValueList.Add(new KeyValueIntString
 			{
 				Key = propertyId,
-				Value = (text ?? string.Empty)
+				Value = (displayValue ?? string.Empty)
 			});
 		});
 		return keyValueList;

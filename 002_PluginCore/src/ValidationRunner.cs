@@ -28,9 +28,9 @@ public static class ValidationRunner
 		}
 		catch (Exception ex)
 		{
-			string text = string.Format(StringResolver.Decode(344135720), ex.GetType(), typeof(T).FullName, ex);
-			ErrorLogger.GetInstance().Log(text, ex, true, true);
-			ValidationFailure validationFailure = new ValidationFailure(string.Empty, text);
+			string message = string.Format(StringResolver.Decode(344135720), ex.GetType(), typeof(T).FullName, ex);
+			ErrorLogger.GetInstance().Log(message, ex, true, true);
+			ValidationFailure validationFailure = new ValidationFailure(string.Empty, message);
 			return new ValidationResult(new List<ValidationFailure> { validationFailure });
 		}
 	}
@@ -51,9 +51,9 @@ public static class ValidationRunner
 		}
 		catch (Exception ex)
 		{
-			string text = string.Format(StringResolver.Decode(344135827), ex.GetType(), typeof(T).FullName, ex);
-			ErrorLogger.GetInstance().Log(text, ex, true, true);
-			ValidationFailure validationFailure = new ValidationFailure(string.Empty, text);
+			string message = string.Format(StringResolver.Decode(344135827), ex.GetType(), typeof(T).FullName, ex);
+			ErrorLogger.GetInstance().Log(message, ex, true, true);
+			ValidationFailure validationFailure = new ValidationFailure(string.Empty, message);
 			// On an exception, a single result is returned rather than one per item.
 			return new List<ValidationResult> { new ValidationResult(new List<ValidationFailure> { validationFailure }) };
 		}

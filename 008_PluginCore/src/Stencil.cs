@@ -68,8 +68,8 @@ internal sealed class Stencil
     {
         // Coordinates are multiplied by 10^decimals before combining and by the inverse after;
         // decimals 2 means 100, then 0.01.
-        double num = Math.Pow(10.0, decimals);
-        return Clipper.ScalePathsD(Clipper.Union(Combine(Clipper.ScalePath64(pattern, num), Clipper.ScalePath64(path, num), true, closed), FillRule.NonZero), 1.0 / num);
+        double scale = Math.Pow(10.0, decimals);
+        return Clipper.ScalePathsD(Clipper.Union(Combine(Clipper.ScalePath64(pattern, scale), Clipper.ScalePath64(path, scale), true, closed), FillRule.NonZero), 1.0 / scale);
     }
 
     public static Paths64 Difference(Path64 pattern, Path64 path, bool closed)
@@ -79,7 +79,7 @@ internal sealed class Stencil
 
     public static PathsD DifferenceScaled(PathD pattern, PathD path, bool closed, int decimals)
     {
-        double num = Math.Pow(10.0, decimals);
-        return Clipper.ScalePathsD(Clipper.Union(Combine(Clipper.ScalePath64(pattern, num), Clipper.ScalePath64(path, num), false, closed), FillRule.NonZero), 1.0 / num);
+        double scale = Math.Pow(10.0, decimals);
+        return Clipper.ScalePathsD(Clipper.Union(Combine(Clipper.ScalePath64(pattern, scale), Clipper.ScalePath64(path, scale), false, closed), FillRule.NonZero), 1.0 / scale);
     }
 }

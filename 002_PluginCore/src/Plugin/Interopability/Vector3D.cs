@@ -564,8 +564,8 @@ namespace Plugin.Interopability
         /// </summary>
         public static Vector3D Normalized(Vector3D vector)
         {
-            double num = 1.0 / vector.Length();
-            return new Vector3D(vector.X * num, vector.Y * num, vector.Z * num);
+            double inverseLength = 1.0 / vector.Length();
+            return new Vector3D(vector.X * inverseLength, vector.Y * inverseLength, vector.Z * inverseLength);
         }
 
         /// <summary>
@@ -574,10 +574,10 @@ namespace Plugin.Interopability
         /// </summary>
         public Vector3D Normalize()
         {
-            double num = 1.0 / this.Length();
-            this.X *= num;
-            this.Y *= num;
-            this.Z *= num;
+            double inverseLength = 1.0 / this.Length();
+            this.X *= inverseLength;
+            this.Y *= inverseLength;
+            this.Z *= inverseLength;
             return this;
         }
 
@@ -636,10 +636,10 @@ namespace Plugin.Interopability
             try
             {
                 Vector3D result = default(Vector3D);
-                var array = text.Split(Vector3D.Separators);
-                result.X = double.Parse(array[0], NumberFormatInfo.InvariantInfo);
-                result.Y = double.Parse(array[1], NumberFormatInfo.InvariantInfo);
-                result.Z = double.Parse(array[2], NumberFormatInfo.InvariantInfo);
+                var parts = text.Split(Vector3D.Separators);
+                result.X = double.Parse(parts[0], NumberFormatInfo.InvariantInfo);
+                result.Y = double.Parse(parts[1], NumberFormatInfo.InvariantInfo);
+                result.Z = double.Parse(parts[2], NumberFormatInfo.InvariantInfo);
                 return result;
             }
             catch
