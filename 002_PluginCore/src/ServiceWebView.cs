@@ -218,8 +218,8 @@ public sealed class ServiceWebView : Microsoft.Web.WebView2.Wpf.WebView2
         {
             '@'
         });
-        string text = args[0];
-        if (text.Equals("CompleteInvocation"))
+        string messageKind = args[0];
+        if (messageKind.Equals("CompleteInvocation"))
         {
             string clientServiceNamespace = args[1];
             BindingSlot slot;
@@ -243,7 +243,7 @@ public sealed class ServiceWebView : Microsoft.Web.WebView2.Wpf.WebView2
         {
             // Needs at least four parts. A reply for an unknown namespace is dropped and is not
             // forwarded to the requests queue.
-            if (text.Equals("RevitCommandCompleted"))
+            if (messageKind.Equals("RevitCommandCompleted"))
             {
                 string clientServiceNamespace = args[1];
                 string name = args[2];
@@ -265,7 +265,7 @@ public sealed class ServiceWebView : Microsoft.Web.WebView2.Wpf.WebView2
             }
             else
             {
-                if (text.Equals("WindowExceptionCaptured"))
+                if (messageKind.Equals("WindowExceptionCaptured"))
                 {
                     // Page-side exceptions raise Ready, not a separate event.
                     EvtReady?.Invoke(this, null);
@@ -362,14 +362,14 @@ public sealed class ServiceWebView : Microsoft.Web.WebView2.Wpf.WebView2
     public Task<ClientServiceType> GetServiceAsync<ClientServiceType>() where ClientServiceType : ServiceClientBase, new()
     {
         ClientServiceType service = new ClientServiceType();
-        string text = service.ClientServiceNamespace;
+        string clientServiceNamespace = service.ClientServiceNamespace;
         BindingSlot slot;
-        if (mRevitCommandsExecutionSyncContext.TryGetValue(text, out slot))
+        if (mRevitCommandsExecutionSyncContext.TryGetValue(clientServiceNamespace, out slot))
         {
             if (slot.IsPlaceholder())
             {
                 slot = this.CreateServiceBinding<ClientServiceType>(service);
-                mRevitCommandsExecutionSyncContext[text] = slot;
+                mRevitCommandsExecutionSyncContext[clientServiceNamespace] = slot;
                 slot.Complete();
                 return ((ServiceBinding<ClientServiceType>)slot).Completion.Task;
             }
@@ -377,7 +377,7 @@ public sealed class ServiceWebView : Microsoft.Web.WebView2.Wpf.WebView2
         else
         {
             slot = this.CreateServiceBinding<ClientServiceType>(service);
-            mRevitCommandsExecutionSyncContext[text] = slot;
+            mRevitCommandsExecutionSyncContext[clientServiceNamespace] = slot;
         }
         return ((ServiceBinding<ClientServiceType>)slot).Completion.Task;
     }
