@@ -33,18 +33,18 @@ internal sealed class CsvWriter : TwoCharBuffer, IDisposable
             this.quotedFormat = string.Format(ResourceStrings.hws(446019543), this.GetSecondChar());
         }
 
-        var flag = true;
+        var isFirst = true;
 
         // A null element throws NullReferenceException at IndexOfAny.
         foreach (var text in values)
         {
-            if (!flag)
+            if (!isFirst)
             {
                 // Separator goes before every value except the first, so no trailing separator.
                 this.writer.Write(this.GetFirstChar());
             }
 
-            flag = false;
+            isFirst = false;
             if (text.IndexOfAny(this.buffer) == -1)
             {
                 this.writer.Write(text);

@@ -59,11 +59,11 @@ internal sealed class HashUtility
 		using (MD5 mD = MD5.Create())
 		{
 			byte[] bytes = Encoding.ASCII.GetBytes(value);
-			byte[] array = mD.ComputeHash(bytes);
+			byte[] hash = mD.ComputeHash(bytes);
 			StringBuilder stringBuilder = new StringBuilder();
-			for (int i = 0; i < array.Length; i++)
+			for (int i = 0; i < hash.Length; i++)
 			{
-				stringBuilder.Append(array[i].ToString(StringResolver.Decode(344089628)));
+				stringBuilder.Append(hash[i].ToString(StringResolver.Decode(344089628)));
 			}
 			return stringBuilder.ToString();
 		}

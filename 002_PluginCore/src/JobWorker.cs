@@ -25,11 +25,11 @@ internal sealed class JobWorker
 	{
 		// The message must split into at least three parts; the third part is JSON whose keyed
 		// field names the cache entry.
-		string[] array = StringSplitter.SplitKey(jsonMessage);
-		string name = array[0];
+		string[] parts = StringSplitter.SplitKey(jsonMessage);
+		string name = parts[0];
 		// MaxDepth 128 limits how deeply the payload may nest. A non-object payload or a missing
 		// key throws, and the error is logged by the loop.
-		string key = (JsonConvert.DeserializeObject<object>(array[2], new JsonSerializerSettings
+		string key = (JsonConvert.DeserializeObject<object>(parts[2], new JsonSerializerSettings
 		{
 			MaxDepth = new int?(128)
 		}) as IDictionary<string, JToken>)[StringResolver.Decode(344128403)].ToObject<string>();

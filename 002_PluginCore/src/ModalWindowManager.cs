@@ -32,18 +32,18 @@ public sealed partial class ModalWindowManager : IDisposable
 	public Control GetTopWindow()
 	{
 		Stack<Control> stack = ModalWindowManager.windows;
-		bool flag;
+		bool isEmpty;
 		// A null stack yields false here and then null below; an empty stack yields null without
 		// calling Peek, which would throw.
 		if (stack != null)
 		{
-			flag = stack.Count == 0;
+			isEmpty = stack.Count == 0;
 		}
 		else
 		{
-			flag = false;
+			isEmpty = false;
 		}
-		if (flag)
+		if (isEmpty)
 		{
 			return null;
 		}

@@ -10,14 +10,14 @@ internal struct RotatedPoint
         {
             // For each byte of Flags that is not 0xFF, its two lowest bits are cleared; mask 3
             // moves up eight bits per byte.
-            uint num = 3U;
+            uint mask = 3U;
             for (int i = 0; i <= 24; i += 8)
             {
                 if ((this.Flags >> i & 255U) != 255U)
                 {
-                    this.Flags -= this.Flags & num;
+                    this.Flags -= this.Flags & mask;
                 }
-                num <<= 8;
+                mask <<= 8;
             }
             // Snaps the angle to whole steps of 2 degrees (pi/90); 0.05 rad is about 2.86 degrees
             // and becomes 4 degrees.

@@ -12,11 +12,11 @@ public sealed class SaltedHasher {
 			return value;
 		}
 		byte[] bytes = System.Text.Encoding.UTF8.GetBytes(value);
-		byte[] array = new byte[salt.Length + bytes.Length];
-		salt.CopyTo(array, 0);
-		bytes.CopyTo(array, salt.Length);
+		byte[] buffer = new byte[salt.Length + bytes.Length];
+		salt.CopyTo(buffer, 0);
+		bytes.CopyTo(buffer, salt.Length);
 		// Base64 padding is trimmed, so a 16-byte MD5 digest yields 22 characters instead of 24.
-		return System.Convert.ToBase64String(hashAlgorithm.ComputeHash(array)).TrimEnd(new char[1] {
+		return System.Convert.ToBase64String(hashAlgorithm.ComputeHash(buffer)).TrimEnd(new char[1] {
 			'='
 		});
 	}

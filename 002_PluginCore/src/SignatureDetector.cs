@@ -16,9 +16,9 @@ internal static partial class SignatureDetector
         ImageFormat result = ImageFormat.Unknown;
         using (MemoryStream memoryStream = new MemoryStream(data))
         {
-            int num = Math.Min(data.Length, 8);
-            byte[] header = new byte[num];
-            memoryStream.Read(header, 0, num);
+            int length = Math.Min(data.Length, 8);
+            byte[] header = new byte[length];
+            memoryStream.Read(header, 0, length);
             // The loop does not stop at the first hit, so when several signatures match, the one
             // listed last wins.
             for (int i = 0; i < SignatureDetector.signatures.Length; i++)

@@ -24,13 +24,13 @@ internal static class StringExtensions
 			return null;
 		}
 		StringBuilder stringBuilder = new StringBuilder();
-		bool flag = true;
+		bool atWordStart = true;
 		foreach (char c in value)
 		{
-			if (flag && char.IsLetter(c))
+			if (atWordStart && char.IsLetter(c))
 			{
 				stringBuilder.Append(char.ToUpper(c));
-				flag = false;
+				atWordStart = false;
 			}
 			else
 			{
@@ -38,7 +38,7 @@ internal static class StringExtensions
 			}
 			if (char.IsWhiteSpace(c))
 			{
-				flag = true;
+				atWordStart = true;
 			}
 		}
 		return stringBuilder.ToString();

@@ -13,13 +13,13 @@ internal static class TextFormatter
 		/// </summary>
 		public static string FormatPair(string text, int value)
 		{
-			string[] array = new string[6];
-			array[0] = text;
-			array[1] = StringResolver.Decode(344132091);
-			array[2] = text;
-			array[3] = StringResolver.Decode(344131637);
-			array[4] = value.ToString(StringResolver.Decode(344131992));
-			array[5] = StringResolver.Decode(344131617);
-			return string.Concat(array);
+			string[] parts = new string[6];
+			parts[0] = text;
+			parts[1] = StringResolver.Decode(344132091);
+			parts[2] = text;
+			parts[3] = StringResolver.Decode(344131637);
+			parts[4] = value.ToString(StringResolver.Decode(344131992));
+			parts[5] = StringResolver.Decode(344131617);
+			return string.Concat(parts);
 		}
 	}

@@ -23,9 +23,9 @@ internal sealed class Vector2
     /// </summary>
     public void Normalize()
     {
-        double num = this.Length();
-        this.X /= num;
-        this.Y /= num;
+        double length = this.Length();
+        this.X /= length;
+        this.Y /= length;
     }
 
     public static double SignedAngle(Vector2 first, Vector2 second)

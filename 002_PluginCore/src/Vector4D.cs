@@ -336,11 +336,11 @@ public struct Vector4D
 			Vector4D result = default(Vector4D);
 			// Splits on the same separator characters that ToString writes between components, so
 			// ToString output parses back to the same four values.
-			string[] array = text.Split(separators);
-			result.X = double.Parse(array[0], NumberFormats.Invariant);
-			result.Y = double.Parse(array[1], NumberFormats.Invariant);
-			result.Z = double.Parse(array[2], NumberFormats.Invariant);
-			result.W = double.Parse(array[3], NumberFormats.Invariant);
+			string[] parts = text.Split(separators);
+			result.X = double.Parse(parts[0], NumberFormats.Invariant);
+			result.Y = double.Parse(parts[1], NumberFormats.Invariant);
+			result.Z = double.Parse(parts[2], NumberFormats.Invariant);
+			result.W = double.Parse(parts[3], NumberFormats.Invariant);
 			return result;
 		}
 		catch

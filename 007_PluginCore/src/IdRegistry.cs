@@ -37,10 +37,10 @@ public sealed class IdRegistry
 	{
 		if (!ids.ContainsKey(id))
 		{
-			int num = 0;
+			int count = 0;
 			// Low 24 bits hold the assigned id and the high 8 bits a count, which starts at zero;
 			// e.g. the third new key stores 3.
-			ids[id] = (nextId & 0xFFFFFF) | (num << 24);
+			ids[id] = (nextId & 0xFFFFFF) | (count << 24);
 			nextId++;
 		}
 		if (!includeRefCount)
