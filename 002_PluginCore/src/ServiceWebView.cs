@@ -74,54 +74,54 @@ public sealed class ServiceWebView : Microsoft.Web.WebView2.Wpf.WebView2
     /// </summary>
     public void AddNavigationCompleted(EventHandler handler)
     {
-        EventHandler HandlerNavigation = EvtNavigationCompleted;
-        EventHandler TempNavigation;
+        EventHandler current = EvtNavigationCompleted;
+        EventHandler previous;
         do
         {
-            TempNavigation = HandlerNavigation;
-            EventHandler NewWatcher = (EventHandler)Delegate.Combine(TempNavigation, handler);
-            HandlerNavigation = System.Threading.Interlocked.CompareExchange<EventHandler>(ref EvtNavigationCompleted, NewWatcher, TempNavigation);
+            previous = current;
+            EventHandler combined = (EventHandler)Delegate.Combine(previous, handler);
+            current = System.Threading.Interlocked.CompareExchange<EventHandler>(ref EvtNavigationCompleted, combined, previous);
         }
-        while (HandlerNavigation != TempNavigation);
+        while (current != previous);
     }
 
     public void RemoveNavigationCompleted(EventHandler handler)
     {
-        EventHandler HandlerNavigation = EvtNavigationCompleted;
-        EventHandler TempNavigation;
+        EventHandler current = EvtNavigationCompleted;
+        EventHandler previous;
         do
         {
-            TempNavigation = HandlerNavigation;
-            EventHandler NewWatcher = (EventHandler)Delegate.Remove(TempNavigation, handler);
-            HandlerNavigation = System.Threading.Interlocked.CompareExchange<EventHandler>(ref EvtNavigationCompleted, NewWatcher, TempNavigation);
+            previous = current;
+            EventHandler remaining = (EventHandler)Delegate.Remove(previous, handler);
+            current = System.Threading.Interlocked.CompareExchange<EventHandler>(ref EvtNavigationCompleted, remaining, previous);
         }
-        while (HandlerNavigation != TempNavigation);
+        while (current != previous);
     }
 
     public void AddReady(EventHandler handler)
     {
-        EventHandler HandlerReady = EvtReady;
-        EventHandler TempReady;
+        EventHandler current = EvtReady;
+        EventHandler previous;
         do
         {
-            TempReady = HandlerReady;
-            EventHandler NewWatcher = (EventHandler)Delegate.Combine(TempReady, handler);
-            HandlerReady = System.Threading.Interlocked.CompareExchange<EventHandler>(ref EvtReady, NewWatcher, TempReady);
+            previous = current;
+            EventHandler combined = (EventHandler)Delegate.Combine(previous, handler);
+            current = System.Threading.Interlocked.CompareExchange<EventHandler>(ref EvtReady, combined, previous);
         }
-        while (HandlerReady != TempReady);
+        while (current != previous);
     }
 
     public void RemoveReady(EventHandler handler)
     {
-        EventHandler HandlerReady = EvtReady;
-        EventHandler TempReady;
+        EventHandler current = EvtReady;
+        EventHandler previous;
         do
         {
-            TempReady = HandlerReady;
-            EventHandler NewWatcher = (EventHandler)Delegate.Remove(TempReady, handler);
-            HandlerReady = System.Threading.Interlocked.CompareExchange<EventHandler>(ref EvtReady, NewWatcher, TempReady);
+            previous = current;
+            EventHandler remaining = (EventHandler)Delegate.Remove(previous, handler);
+            current = System.Threading.Interlocked.CompareExchange<EventHandler>(ref EvtReady, remaining, previous);
         }
-        while (HandlerReady != TempReady);
+        while (current != previous);
     }
 
     public void AddScaleChanged(EventHandler<double> handler)

@@ -92,56 +92,56 @@ internal abstract class UploadControllerBase : SessionCommandBase
 	{
 		// This is a lock-free add. If another thread replaces the delegate between the read and
 		// the CompareExchange, the loop retries with the new value, so no handler is lost.
-		EventHandler eventHandler = this.uploadCompleted;
-		EventHandler eventHandler2;
+		EventHandler current = this.uploadCompleted;
+		EventHandler previous;
 		do
 		{
-			eventHandler2 = eventHandler;
-			EventHandler eventHandler3 = (EventHandler)Delegate.Combine(eventHandler2, handler);
-			eventHandler = Interlocked.CompareExchange<EventHandler>(ref this.uploadCompleted, eventHandler3, eventHandler2);
+			previous = current;
+			EventHandler combined = (EventHandler)Delegate.Combine(previous, handler);
+			current = Interlocked.CompareExchange<EventHandler>(ref this.uploadCompleted, combined, previous);
 		}
-		while (eventHandler != eventHandler2);
+		while (current != previous);
 	}
 
 	public void RemoveUploadCompletedHandler(EventHandler handler)
 	{
 		// This is a lock-free remove. It retries until the field still holds the delegate this
 		// pass read.
-		EventHandler eventHandler = this.uploadCompleted;
-		EventHandler eventHandler2;
+		EventHandler current = this.uploadCompleted;
+		EventHandler previous;
 		do
 		{
-			eventHandler2 = eventHandler;
-			EventHandler eventHandler3 = (EventHandler)Delegate.Remove(eventHandler2, handler);
-			eventHandler = Interlocked.CompareExchange<EventHandler>(ref this.uploadCompleted, eventHandler3, eventHandler2);
+			previous = current;
+			EventHandler remaining = (EventHandler)Delegate.Remove(previous, handler);
+			current = Interlocked.CompareExchange<EventHandler>(ref this.uploadCompleted, remaining, previous);
 		}
-		while (eventHandler != eventHandler2);
+		while (current != previous);
 	}
 
 	public void AddRefreshedHandler(EventHandler handler)
 	{
-		EventHandler eventHandler = this.refreshed;
-		EventHandler eventHandler2;
+		EventHandler current = this.refreshed;
+		EventHandler previous;
 		do
 		{
-			eventHandler2 = eventHandler;
-			EventHandler eventHandler3 = (EventHandler)Delegate.Combine(eventHandler2, handler);
-			eventHandler = Interlocked.CompareExchange<EventHandler>(ref this.refreshed, eventHandler3, eventHandler2);
+			previous = current;
+			EventHandler combined = (EventHandler)Delegate.Combine(previous, handler);
+			current = Interlocked.CompareExchange<EventHandler>(ref this.refreshed, combined, previous);
 		}
-		while (eventHandler != eventHandler2);
+		while (current != previous);
 	}
 
 	public void RemoveRefreshedHandler(EventHandler handler)
 	{
-		EventHandler eventHandler = this.refreshed;
-		EventHandler eventHandler2;
+		EventHandler current = this.refreshed;
+		EventHandler previous;
 		do
 		{
-			eventHandler2 = eventHandler;
-			EventHandler eventHandler3 = (EventHandler)Delegate.Remove(eventHandler2, handler);
-			eventHandler = Interlocked.CompareExchange<EventHandler>(ref this.refreshed, eventHandler3, eventHandler2);
+			previous = current;
+			EventHandler remaining = (EventHandler)Delegate.Remove(previous, handler);
+			current = Interlocked.CompareExchange<EventHandler>(ref this.refreshed, remaining, previous);
 		}
-		while (eventHandler != eventHandler2);
+		while (current != previous);
 	}
 
 	internal void CommitFileSelection(List<string> fileGuids, string target)

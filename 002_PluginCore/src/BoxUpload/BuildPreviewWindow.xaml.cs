@@ -330,28 +330,28 @@ namespace BoxUpload
             {
                 add
                 {
-                    System.ComponentModel.PropertyChangedEventHandler handler_ = PropertyChanged_;
-                    System.ComponentModel.PropertyChangedEventHandler assumed;
+                    System.ComponentModel.PropertyChangedEventHandler current = PropertyChanged_;
+                    System.ComponentModel.PropertyChangedEventHandler previous;
                     do
                     {
-                        assumed = handler_;
-                        System.ComponentModel.PropertyChangedEventHandler handler2 = (System.ComponentModel.PropertyChangedEventHandler)System.Delegate.Combine(assumed, value);
-                        handler_ = System.Threading.Interlocked.CompareExchange(ref PropertyChanged_, handler2, assumed);
+                        previous = current;
+                        System.ComponentModel.PropertyChangedEventHandler combined = (System.ComponentModel.PropertyChangedEventHandler)System.Delegate.Combine(previous, value);
+                        current = System.Threading.Interlocked.CompareExchange(ref PropertyChanged_, combined, previous);
                     }
-                    while (handler_ != assumed);
+                    while (current != previous);
                 }
 
                 remove
                 {
-                    System.ComponentModel.PropertyChangedEventHandler handler_ = PropertyChanged_;
-                    System.ComponentModel.PropertyChangedEventHandler assumed;
+                    System.ComponentModel.PropertyChangedEventHandler current = PropertyChanged_;
+                    System.ComponentModel.PropertyChangedEventHandler previous;
                     do
                     {
-                        assumed = handler_;
-                        System.ComponentModel.PropertyChangedEventHandler handler2 = (System.ComponentModel.PropertyChangedEventHandler)System.Delegate.Remove(assumed, value);
-                        handler_ = System.Threading.Interlocked.CompareExchange(ref PropertyChanged_, handler2, assumed);
+                        previous = current;
+                        System.ComponentModel.PropertyChangedEventHandler remaining = (System.ComponentModel.PropertyChangedEventHandler)System.Delegate.Remove(previous, value);
+                        current = System.Threading.Interlocked.CompareExchange(ref PropertyChanged_, remaining, previous);
                     }
-                    while (handler_ != assumed);
+                    while (current != previous);
                 }
             }
 

@@ -72,28 +72,28 @@ namespace BoxUpload
       /// </summary>
       public void AddCanExecuteChanged(EventHandler a)
       {
-        EventHandler nextEnabledChanged = _nextEnabledChanged;
-        EventHandler eventHandler;
+        EventHandler current = _nextEnabledChanged;
+        EventHandler previous;
         do
         {
-          eventHandler = nextEnabledChanged;
-          EventHandler value = (EventHandler)Delegate.Combine(eventHandler, a);
-          nextEnabledChanged = Interlocked.CompareExchange(ref _nextEnabledChanged, value, eventHandler);
+          previous = current;
+          EventHandler combined = (EventHandler)Delegate.Combine(previous, a);
+          current = Interlocked.CompareExchange(ref _nextEnabledChanged, combined, previous);
         }
-        while ((object)nextEnabledChanged != eventHandler);
+        while ((object)current != previous);
       }
 
       public void RemoveCanExecuteChanged(EventHandler a)
       {
-        EventHandler nextEnabledChanged = _nextEnabledChanged;
-        EventHandler eventHandler;
+        EventHandler current = _nextEnabledChanged;
+        EventHandler previous;
         do
         {
-          eventHandler = nextEnabledChanged;
-          EventHandler value = (EventHandler)Delegate.Remove(eventHandler, a);
-          nextEnabledChanged = Interlocked.CompareExchange(ref _nextEnabledChanged, value, eventHandler);
+          previous = current;
+          EventHandler remaining = (EventHandler)Delegate.Remove(previous, a);
+          current = Interlocked.CompareExchange(ref _nextEnabledChanged, remaining, previous);
         }
-        while ((object)nextEnabledChanged != eventHandler);
+        while ((object)current != previous);
       }
 
       public bool NextEnabled
@@ -251,27 +251,27 @@ namespace BoxUpload
     {
       add
       {
-        ProgressCallback mappingCompleted = _mappingCompleted;
-        ProgressCallback handler;
+        ProgressCallback current = _mappingCompleted;
+        ProgressCallback previous;
         do
         {
-          handler = mappingCompleted;
-          ProgressCallback combined = (ProgressCallback)Delegate.Combine(handler, value);
-          mappingCompleted = Interlocked.CompareExchange(ref _mappingCompleted, combined, handler);
+          previous = current;
+          ProgressCallback combined = (ProgressCallback)Delegate.Combine(previous, value);
+          current = Interlocked.CompareExchange(ref _mappingCompleted, combined, previous);
         }
-        while ((object)mappingCompleted != handler);
+        while ((object)current != previous);
       }
       remove
       {
-        ProgressCallback mappingCompleted = _mappingCompleted;
-        ProgressCallback handler;
+        ProgressCallback current = _mappingCompleted;
+        ProgressCallback previous;
         do
         {
-          handler = mappingCompleted;
-          ProgressCallback removed = (ProgressCallback)Delegate.Remove(handler, value);
-          mappingCompleted = Interlocked.CompareExchange(ref _mappingCompleted, removed, handler);
+          previous = current;
+          ProgressCallback remaining = (ProgressCallback)Delegate.Remove(previous, value);
+          current = Interlocked.CompareExchange(ref _mappingCompleted, remaining, previous);
         }
-        while ((object)mappingCompleted != handler);
+        while ((object)current != previous);
       }
     }
 
@@ -279,27 +279,27 @@ namespace BoxUpload
     {
       add
       {
-        EventHandler nextEnabledChanged = _nextEnabledChanged;
-        EventHandler eventHandler;
+        EventHandler current = _nextEnabledChanged;
+        EventHandler previous;
         do
         {
-          eventHandler = nextEnabledChanged;
-          EventHandler combined = (EventHandler)Delegate.Combine(eventHandler, value);
-          nextEnabledChanged = Interlocked.CompareExchange(ref _nextEnabledChanged, combined, eventHandler);
+          previous = current;
+          EventHandler combined = (EventHandler)Delegate.Combine(previous, value);
+          current = Interlocked.CompareExchange(ref _nextEnabledChanged, combined, previous);
         }
-        while ((object)nextEnabledChanged != eventHandler);
+        while ((object)current != previous);
       }
       remove
       {
-        EventHandler nextEnabledChanged = _nextEnabledChanged;
-        EventHandler eventHandler;
+        EventHandler current = _nextEnabledChanged;
+        EventHandler previous;
         do
         {
-          eventHandler = nextEnabledChanged;
-          EventHandler removed = (EventHandler)Delegate.Remove(eventHandler, value);
-          nextEnabledChanged = Interlocked.CompareExchange(ref _nextEnabledChanged, removed, eventHandler);
+          previous = current;
+          EventHandler remaining = (EventHandler)Delegate.Remove(previous, value);
+          current = Interlocked.CompareExchange(ref _nextEnabledChanged, remaining, previous);
         }
-        while ((object)nextEnabledChanged != eventHandler);
+        while ((object)current != previous);
       }
     }
 
@@ -334,28 +334,28 @@ namespace BoxUpload
 
     public void AddPropertyChangedHandler(PropertyChangedEventHandler a)
     {
-      PropertyChangedEventHandler propertyChanged = _propertyChanged;
-      PropertyChangedEventHandler handler;
+      PropertyChangedEventHandler current = _propertyChanged;
+      PropertyChangedEventHandler previous;
       do
       {
-        handler = propertyChanged;
-        PropertyChangedEventHandler combined = (PropertyChangedEventHandler)Delegate.Combine(handler, a);
-        propertyChanged = Interlocked.CompareExchange(ref _propertyChanged, combined, handler);
+        previous = current;
+        PropertyChangedEventHandler combined = (PropertyChangedEventHandler)Delegate.Combine(previous, a);
+        current = Interlocked.CompareExchange(ref _propertyChanged, combined, previous);
       }
-      while ((object)propertyChanged != handler);
+      while ((object)current != previous);
     }
 
     public void RemovePropertyChangedHandler(PropertyChangedEventHandler a)
     {
-      PropertyChangedEventHandler propertyChanged = _propertyChanged;
-      PropertyChangedEventHandler handler;
+      PropertyChangedEventHandler current = _propertyChanged;
+      PropertyChangedEventHandler previous;
       do
       {
-        handler = propertyChanged;
-        PropertyChangedEventHandler removed = (PropertyChangedEventHandler)Delegate.Remove(handler, a);
-        propertyChanged = Interlocked.CompareExchange(ref _propertyChanged, removed, handler);
+        previous = current;
+        PropertyChangedEventHandler remaining = (PropertyChangedEventHandler)Delegate.Remove(previous, a);
+        current = Interlocked.CompareExchange(ref _propertyChanged, remaining, previous);
       }
-      while ((object)propertyChanged != handler);
+      while ((object)current != previous);
     }
 
     /// <summary>
