@@ -68,20 +68,20 @@ internal sealed class NodeTree
 
 	public XElement ToXml()
 	{
-		XElement xElement = new XElement("AutoCADExport");
-		XElement xElement2 = new XElement("MetaData");
+		XElement export = new XElement("AutoCADExport");
+		XElement metaData = new XElement("MetaData");
 		// The root goes under MetaData and the children under BoxData; FromXml reads them back
 		// from these same element names.
-		xElement2.Add(root.ToXml());
-		XElement xElement3 = new XElement("BoxData");
+		metaData.Add(root.ToXml());
+		XElement boxData = new XElement("BoxData");
 		foreach (Polygon child in children)
 		{
 			XElement content = child.ToXml();
-			xElement3.Add(content);
+			boxData.Add(content);
 		}
-		xElement.Add(xElement2);
-		xElement.Add(xElement3);
-		return xElement;
+		export.Add(metaData);
+		export.Add(boxData);
+		return export;
 	}
 
 	/// <summary>
@@ -90,15 +90,15 @@ internal sealed class NodeTree
 	/// </summary>
 	public static NodeTree FromXml(XElement element)
 	{
-		XElement xElement = element.Element("MetaData");
-		XElement xContainer = element.Element("BoxData");
+		XElement metaData = element.Element("MetaData");
+		XElement boxData = element.Element("BoxData");
 		NodeTree tree = new NodeTree();
-		XElement xElement2 = xElement.Element("GenericModelFile");
-		if (xElement2 != null)
+		XElement rootElement = metaData.Element("GenericModelFile");
+		if (rootElement != null)
 		{
-			tree.SetRoot(Polygon.FromXml(xElement2));
+			tree.SetRoot(Polygon.FromXml(rootElement));
 		}
-		foreach (XElement item in xContainer.Elements("GenericModelFile"))
+		foreach (XElement item in boxData.Elements("GenericModelFile"))
 		{
 			tree.AddChild(Polygon.FromXml(item));
 		}

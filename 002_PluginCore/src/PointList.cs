@@ -65,17 +65,17 @@ internal sealed class PointList
 	}
 	public XElement ToXElement()
 	{
-		XElement xElement = new XElement(StringResolver.Decode(344089688));
+		XElement listElement = new XElement(StringResolver.Decode(344089688));
 		foreach (Double2 current in GetPoints())
 		{
 
-			XElement xElement2 = new XElement(StringResolver.Decode(344111649));
-			xElement2.SetAttributeValue(StringResolver.Decode(344109379), current.X);
-			xElement2.SetAttributeValue(StringResolver.Decode(344109387), current.Y);
-			xElement.Add(xElement2);
+			XElement pointElement = new XElement(StringResolver.Decode(344111649));
+			pointElement.SetAttributeValue(StringResolver.Decode(344109379), current.X);
+			pointElement.SetAttributeValue(StringResolver.Decode(344109387), current.Y);
+			listElement.Add(pointElement);
 
 		}
-		return xElement;
+		return listElement;
 	}
 	public static PointList FromXElement(XElement xElement)
 	{

@@ -267,16 +267,16 @@ internal sealed class Polygon
 
     public XElement ToXml()
     {
-        XElement xElement = new XElement(StringResolver.Decode(344111044));
+        XElement polygonElement = new XElement(StringResolver.Decode(344111044));
         foreach (Double2 item in GetVertices())
         {
-            XElement xElement2 = new XElement(StringResolver.Decode(344111649));
-            xElement2.SetAttributeValue(StringResolver.Decode(344109379), item.X);
-            xElement2.SetAttributeValue(StringResolver.Decode(344109387), item.Y);
-            xElement.Add(xElement2);
+            XElement vertexElement = new XElement(StringResolver.Decode(344111649));
+            vertexElement.SetAttributeValue(StringResolver.Decode(344109379), item.X);
+            vertexElement.SetAttributeValue(StringResolver.Decode(344109387), item.Y);
+            polygonElement.Add(vertexElement);
         }
 
-        return xElement;
+        return polygonElement;
     }
 
     public static Polygon Parse(string xml)
