@@ -480,17 +480,17 @@ public static partial class RevitDocumentHelpers
         DefinitionBindingMapIterator definitionBindingMapIterator = document.ParameterBindings.ForwardIterator();
         while (definitionBindingMapIterator.MoveNext())
         {
-            Definition definition2 = definitionBindingMapIterator.Key;
+            Definition boundDefinition = definitionBindingMapIterator.Key;
             ElementBinding elementBinding = (ElementBinding)definitionBindingMapIterator.Current;
             // Internal definitions left over from deleted parameters can be invalid, and reading
             // them would throw, so they are skipped.
-            if (!(definition2 is InternalDefinition) || (definition2 as InternalDefinition).IsValidObject)
+            if (!(boundDefinition is InternalDefinition) || (boundDefinition as InternalDefinition).IsValidObject)
             {
                 // Does not stop at the first match, so the last matching binding in iteration
                 // order wins.
-                if (name == definition2.Name && parameterType == definition2.ParameterType)
+                if (name == boundDefinition.Name && parameterType == boundDefinition.ParameterType)
                 {
-                    definition = definition2;
+                    definition = boundDefinition;
                 }
             }
         }
@@ -542,13 +542,13 @@ public static partial class RevitDocumentHelpers
         DefinitionBindingMapIterator definitionBindingMapIterator = document.ParameterBindings.ForwardIterator();
         while (definitionBindingMapIterator.MoveNext())
         {
-            Definition definition2 = definitionBindingMapIterator.Key;
+            Definition boundDefinition = definitionBindingMapIterator.Key;
             ElementBinding elementBinding = (ElementBinding)definitionBindingMapIterator.Current;
-            if (!(definition2 is InternalDefinition) || (definition2 as InternalDefinition).IsValidObject)
+            if (!(boundDefinition is InternalDefinition) || (boundDefinition as InternalDefinition).IsValidObject)
             {
                 // Name and type together must match. A parameter with the same name but another
                 // type counts as absent, and a new one gets created.
-                if (name == definition2.Name && parameterType == definition2.ParameterType)
+                if (name == boundDefinition.Name && parameterType == boundDefinition.ParameterType)
                 {
                     // When the parameter is already bound to this category, nothing is rebound;
                     // only vary-between-groups is updated for instance parameters.
@@ -556,9 +556,9 @@ public static partial class RevitDocumentHelpers
                     {
                         if (isInstance)
                         {
-                            ApplyVaryBetweenGroups(document, definition2, true);
+                            ApplyVaryBetweenGroups(document, boundDefinition, true);
                         }
-                        return definition2;
+                        return boundDefinition;
                     }
                     // The existing categories are merged into the new set, because re-binding
                     // replaces the whole category set and would otherwise unbind them.
@@ -566,7 +566,7 @@ public static partial class RevitDocumentHelpers
                     {
                         categorySet.Insert(boundCategory);
                     }
-                    definition = definition2;
+                    definition = boundDefinition;
                 }
             }
         }
@@ -585,10 +585,9 @@ public static partial class RevitDocumentHelpers
             {
                 elementBinding = document.Application.Create.NewInstanceBinding(categorySet);
             }
-            ElementBinding elementBinding2 = elementBinding;
             // Insert fails for a definition that is already bound, so ReInsert is tried next to
             // replace its binding. The method throws only if both fail.
-            if (!document.ParameterBindings.Insert(definition, elementBinding2) && !document.ParameterBindings.ReInsert(definition, elementBinding2))
+            if (!document.ParameterBindings.Insert(definition, elementBinding) && !document.ParameterBindings.ReInsert(definition, elementBinding))
             {
                 throw new Exception(StringResolver.Decode(344085219));
             }
@@ -605,13 +604,13 @@ public static partial class RevitDocumentHelpers
         InternalDefinition internalDefinition = null;
         if (definition is InternalDefinition)
         {
-            InternalDefinition internalDefinition2;
+            InternalDefinition asInternal;
             // This null branch cannot be reached after the type check above.
-            if ((internalDefinition2 = (definition as InternalDefinition)) == null)
+            if ((asInternal = (definition as InternalDefinition)) == null)
             {
                 return;
             }
-            internalDefinition = internalDefinition2;
+            internalDefinition = asInternal;
         }
         else
         {
