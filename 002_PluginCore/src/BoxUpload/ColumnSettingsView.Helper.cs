@@ -40,7 +40,7 @@ namespace BoxUpload
             /// separator, then the label. The label width is i; j and k only end up in the
             /// dropdown's Tag as "j_k".
             /// </summary>
-            public static DataTemplate CreateCellTemplate(string s, int i, int id, bool editable, RoutedEventHandler handler, SelectionChangedEventHandler handler2, int j, int k)
+            public static DataTemplate CreateCellTemplate(string s, int i, int id, bool editable, RoutedEventHandler handler, SelectionChangedEventHandler selectionHandler, int j, int k)
             {
                 FrameworkElementFactory TemplateFactory = new FrameworkElementFactory(typeof(StackPanel));
 
@@ -76,7 +76,7 @@ namespace BoxUpload
                     });
                     // Both handlers are attached even when null; callers that pass editable as
                     // true are expected to supply them.
-                    ComboBoxFactory.AddHandler(ComboBox.SelectionChangedEvent, handler2);
+                    ComboBoxFactory.AddHandler(ComboBox.SelectionChangedEvent, selectionHandler);
                     ComboBoxFactory.AddHandler(ComboBox.LoadedEvent, handler);
 
                     TemplateFactory.AppendChild(ComboBoxFactory);
@@ -147,7 +147,7 @@ namespace BoxUpload
             /// Editable template column for one property. ColumnReadOnlyType goes to the header as
             /// the j of the Tag and is the index of the row's Properties entry that the cell binds.
             /// </summary>
-            public static DataGridColumn CreatePririLorColumn(PririLorColumn C, int ColumnReadOnlyType, RoutedEventHandler handler, SelectionChangedEventHandler handler2 )
+            public static DataGridColumn CreatePririLorColumn(PririLorColumn C, int ColumnReadOnlyType, RoutedEventHandler handler, SelectionChangedEventHandler selectionHandler )
             {
                 // Visibility depends on which asset types the column declares. Both types means
                 // always shown, one type means it follows the row's Drawing flag, neither means
@@ -157,7 +157,7 @@ namespace BoxUpload
 
                  DataGridTemplateColumn col = new DataGridTemplateColumn
                 {
-                    HeaderTemplate = CreateCellTemplate(C.Name, Math.Max(100, C.ColumnWidth), C.PropertyDefinitionMasterID, true, handler, handler2, ColumnReadOnlyType, 0),
+                    HeaderTemplate = CreateCellTemplate(C.Name, Math.Max(100, C.ColumnWidth), C.PropertyDefinitionMasterID, true, handler, selectionHandler, ColumnReadOnlyType, 0),
                     Width = Math.Max(100, C.ColumnWidth)
                 };
 
@@ -167,22 +167,22 @@ namespace BoxUpload
 
                 // With collection "Properties", index 3 and binding "DisplayValue", the path becomes
                 // "Properties[3].DisplayValue". Only the Path is used afterwards.
-                Binding bind1 = new Binding(string.Format("{0}[{1}].{2}", collection, ColumnReadOnlyType, binding));
-                Binding bind2 = new Binding(string.Format("{0}[{1}].{2}", collection, ColumnReadOnlyType, "IsReadOnly"));
-                Binding bind3 = new Binding(string.Format("{0}[{1}].{2}", collection, ColumnReadOnlyType, "Drawing"));
+                Binding displayValueBinding = new Binding(string.Format("{0}[{1}].{2}", collection, ColumnReadOnlyType, binding));
+                Binding readOnlyBinding = new Binding(string.Format("{0}[{1}].{2}", collection, ColumnReadOnlyType, "IsReadOnly"));
+                Binding drawingBinding = new Binding(string.Format("{0}[{1}].{2}", collection, ColumnReadOnlyType, "Drawing"));
 
                 FrameworkElementFactory Factory = new FrameworkElementFactory(typeof(TextBox));
                 // TwoWay with a PropertyChanged trigger writes every keystroke straight back to
                 // the row.
                 Factory.SetBinding(TextBox.TextProperty, new Binding
                 {
-                    Path = bind1.Path,
+                    Path = displayValueBinding.Path,
                     Mode = BindingMode.TwoWay,
                     UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged
                 });
                 Factory.SetBinding(TextBox.IsReadOnlyProperty, new Binding
                 {
-                    Path = bind2.Path,
+                    Path = readOnlyBinding.Path,
                     Mode = BindingMode.OneWay,
                     UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged
                 });
@@ -193,33 +193,33 @@ namespace BoxUpload
 
                 // Read-only cells lose their border and I-beam cursor so they read as plain text.
                 // Editable cells get a 1-pixel grey border.
-                DataTrigger trigger1 = new DataTrigger();
-                trigger1.Binding = new Binding
+                DataTrigger readOnlyTrigger = new DataTrigger();
+                readOnlyTrigger.Binding = new Binding
                 {
-                    Path = bind2.Path,
+                    Path = readOnlyBinding.Path,
                     Mode = BindingMode.OneWay,
                     UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged
                 };
-                trigger1.Value = true;
+                readOnlyTrigger.Value = true;
 
-                trigger1.Setters.Add(new Setter(TextBox.BorderThicknessProperty, new Thickness(0)));
-                trigger1.Setters.Add(new Setter(TextBox.BorderBrushProperty, (SolidColorBrush)(new BrushConverter().ConvertFrom("#00707070"))));
-                trigger1.Setters.Add(new Setter(TextBox.CursorProperty, Cursors.Arrow));
+                readOnlyTrigger.Setters.Add(new Setter(TextBox.BorderThicknessProperty, new Thickness(0)));
+                readOnlyTrigger.Setters.Add(new Setter(TextBox.BorderBrushProperty, (SolidColorBrush)(new BrushConverter().ConvertFrom("#00707070"))));
+                readOnlyTrigger.Setters.Add(new Setter(TextBox.CursorProperty, Cursors.Arrow));
 
-                DataTrigger trigger2 = new DataTrigger();
-                trigger2.Binding = new Binding
+                DataTrigger editableTrigger = new DataTrigger();
+                editableTrigger.Binding = new Binding
                 {
-                    Path = bind2.Path,
+                    Path = readOnlyBinding.Path,
                     Mode = BindingMode.OneWay,
                     UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged
                 };
-                trigger2.Value = false;
-                trigger2.Setters.Add(new Setter(TextBox.BorderThicknessProperty, new Thickness(1)));
-                trigger2.Setters.Add(new Setter(TextBox.BorderBrushProperty, (SolidColorBrush)(new BrushConverter().ConvertFrom("#ABADB3"))));
-                trigger2.Setters.Add(new Setter(TextBox.CursorProperty, Cursors.IBeam));
+                editableTrigger.Value = false;
+                editableTrigger.Setters.Add(new Setter(TextBox.BorderThicknessProperty, new Thickness(1)));
+                editableTrigger.Setters.Add(new Setter(TextBox.BorderBrushProperty, (SolidColorBrush)(new BrushConverter().ConvertFrom("#ABADB3"))));
+                editableTrigger.Setters.Add(new Setter(TextBox.CursorProperty, Cursors.IBeam));
 
-                style.Triggers.Add(trigger1);
-                style.Triggers.Add(trigger2);
+                style.Triggers.Add(readOnlyTrigger);
+                style.Triggers.Add(editableTrigger);
 
                 Factory.SetValue(TextBox.StyleProperty, style);
 
@@ -231,7 +231,7 @@ namespace BoxUpload
                 {
                     Factory.SetBinding(TextBox.VisibilityProperty, new Binding
                     {
-                        Path = bind3.Path,
+                        Path = drawingBinding.Path,
                         Converter = new BoolToVisibilityConverter(),
                         UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged
                     });
@@ -242,7 +242,7 @@ namespace BoxUpload
                     // Drawing flag is false.
                     Factory.SetBinding(TextBox.VisibilityProperty, new Binding
                     {
-                        Path = bind3.Path,
+                        Path = drawingBinding.Path,
                         Converter = new BoolToVisibilityConverter()
                         {
                             Invert = true
