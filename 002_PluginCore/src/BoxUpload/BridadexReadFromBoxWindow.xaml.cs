@@ -18,11 +18,9 @@ namespace BoxUpload
 				/// </summary>
 				public void OnPropertyChanged(string propertyName)
 				{
-					PackageSelectorViewModel.StatusOption statusOption = this;
-					if (statusOption.PropertyChanged != null)
+					if (this.PropertyChanged != null)
 					{
-						PackageSelectorViewModel.StatusOption statusOption2 = this;
-						statusOption2.PropertyChanged.Invoke(statusOption, new global::System.ComponentModel.PropertyChangedEventArgs(propertyName));
+						this.PropertyChanged.Invoke(this, new global::System.ComponentModel.PropertyChangedEventArgs(propertyName));
 					}
 				}
 
@@ -341,21 +339,20 @@ namespace BoxUpload
 				{
 					get
 					{
-						PririLorFile pririLorFile = new PririLorFile();
-						pririLorFile.ExternalID = this.ExternalId;
-						pririLorFile.Name = this.FileName;
-						pririLorFile.MasterID = this.MasterId;
-						pririLorFile.AreaFileID = this.AreaFileId;
-						pririLorFile.FolderID = this.FolderId;
-						pririLorFile.ModelFile = this.ModelFile;
-						PririLorFile pririLorFile2 = pririLorFile;
+						PririLorFile file = new PririLorFile();
+						file.ExternalID = this.ExternalId;
+						file.Name = this.FileName;
+						file.MasterID = this.MasterId;
+						file.AreaFileID = this.AreaFileId;
+						file.FolderID = this.FolderId;
+						file.ModelFile = this.ModelFile;
 						// Each column is converted through ToBoxProperty into a new list that
 						// keeps the column order of Properties.
-						pririLorFile2.Properties = this.Properties.Select(property => property.ToBoxProperty()).ToList();
-						pririLorFile2.SelectedStatusID = this.SelectedStatus;
-						pririLorFile2.StatusCodeRequired = this.StatusCodeRequired;
-						pririLorFile2.Path = this.Path;
-						return pririLorFile2;
+						file.Properties = this.Properties.Select(property => property.ToBoxProperty()).ToList();
+						file.SelectedStatusID = this.SelectedStatus;
+						file.StatusCodeRequired = this.StatusCodeRequired;
+						file.Path = this.Path;
+						return file;
 					}
 				}
 
