@@ -480,40 +480,39 @@ namespace BoxUpload
                         // forced on below, so Next stays enabled.
                         hasNoExports = remoteDrawingsSettings.Sheets.Count == 0 && remoteDrawingsSettings.Views.Count == 0;
                         DateTime lastDateChanged = this.lastUploadDate.Value;
-                        DateTime? nullable1;
+                        DateTime? maxDate;
                         if (remoteDrawingsSettings.Sheets.Count <= 0)
                         {
-                            nullable1 = new DateTime?();
+                            maxDate = new DateTime?();
                         }
                         else
                         {
                             IEnumerable<ViewFragment> sheets = remoteDrawingsSettings.Sheets;
-                            nullable1 = new DateTime?(sheets.Max(on => on.UploadedDate));
+                            maxDate = new DateTime?(sheets.Max(on => on.UploadedDate));
                         }
-                        DateTime? nullable2 = nullable1;
+                        DateTime? maxUploadDateFromSheets = maxDate;
                         DateTime? maxUploadDateFromViews;
                         if (remoteDrawingsSettings.Views.Count <= 0)
                         {
-                            nullable1 = new DateTime?();
-                            maxUploadDateFromViews = nullable1;
+                            maxDate = new DateTime?();
+                            maxUploadDateFromViews = maxDate;
                         }
                         else
                         {
                             IEnumerable<ViewFragment> views = remoteDrawingsSettings.Views;
                             maxUploadDateFromViews = new DateTime?(views.Max(on => on.UploadedDate));
                         }
-                        DateTime? nullable3 = maxUploadDateFromViews;
                         // lastDateChanged ends as the newest of the main upload, the newest sheet
                         // and the newest view.
-                        if (nullable2.HasValue && nullable2.Value > lastDateChanged)
-                            lastDateChanged = nullable2.Value;
-                        if (nullable3.HasValue && nullable3.Value > lastDateChanged)
-                            lastDateChanged = nullable3.Value;
+                        if (maxUploadDateFromSheets.HasValue && maxUploadDateFromSheets.Value > lastDateChanged)
+                            lastDateChanged = maxUploadDateFromSheets.Value;
+                        if (maxUploadDateFromViews.HasValue && maxUploadDateFromViews.Value > lastDateChanged)
+                            lastDateChanged = maxUploadDateFromViews.Value;
                         // A group is preselected only if its newest upload is the newest of all
                         // three. Example: main at 10:00, sheets at 11:00, views at 09:00 gives
                         // sheets checked and views unchecked.
-                        this.SheetsChecked = remoteDrawingsSettings.Sheets.Count > 0 && nullable2.Value >= lastDateChanged && Settings.IncludesWorksets;
-                        this.ViewsChecked = remoteDrawingsSettings.Views.Count > 0 && nullable3.Value >= lastDateChanged && Settings.IncludesLinks;
+                        this.SheetsChecked = remoteDrawingsSettings.Sheets.Count > 0 && maxUploadDateFromSheets.Value >= lastDateChanged && Settings.IncludesWorksets;
+                        this.ViewsChecked = remoteDrawingsSettings.Views.Count > 0 && maxUploadDateFromViews.Value >= lastDateChanged && Settings.IncludesLinks;
                     }
                 }
                 catch
