@@ -45,10 +45,10 @@ internal sealed class UrlHelpers
     }
 
     private static bool TryNormalizeUrl(Uri uri,
-                                          out Uri uri2)
+                                          out Uri normalized)
     {
         // Set first so every early false still hands back the original URI.
-        uri2 = uri;
+        normalized = uri;
 
         if (uri == null)
         {
@@ -116,7 +116,7 @@ internal sealed class UrlHelpers
         }
 
         // Can throw if the rewritten text is not a valid absolute URI.
-        uri2 = new Uri(value);
+        normalized = new Uri(value);
 
         return true;
     }

@@ -96,9 +96,9 @@ public sealed class DrawingViewHelper
 			{
 				throw new NotSupportedException();
 			}
-			ViewSet viewSet2 = new ViewSet();
-			viewSet2.Insert(view);
-			document.Export(folder, fileName, viewSet2, (DWFExportOptions)exportOptions);
+			ViewSet viewSet = new ViewSet();
+			viewSet.Insert(view);
+			document.Export(folder, fileName, viewSet, (DWFExportOptions)exportOptions);
 		}
 		// The bottom clip offset is relative to the level, so the level elevation is added.
 		// Without a level the offset is left unconverted, although the origin Z replaces it only

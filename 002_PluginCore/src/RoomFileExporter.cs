@@ -287,23 +287,23 @@ internal sealed partial class RoomFileExporter
         List<List<XYZ>> before = GetSpatialElementFaces2D(roomElement);
         List<List<Double2>> after = new List<List<Double2>>();
         {
-            foreach (List<XYZ> l2 in before)
+            foreach (List<XYZ> face in before)
             {
-                List<Double2> l4 = new List<Double2>();
+                List<Double2> projected = new List<Double2>();
                 {
-                    foreach (XYZ wrk2 in l2)
+                    foreach (XYZ pointInFeet in face)
                     {
-                        XYZ wrk = UnitConversion.FeetToMeters(wrk2);
-                        Vector3D maxPos = new Vector3D(wrk.Y, wrk.Z, wrk.X);
+                        XYZ point = UnitConversion.FeetToMeters(pointInFeet);
+                        Vector3D maxPos = new Vector3D(point.Y, point.Z, point.X);
                         maxPos -= annotation.Origin;
                         maxPos += new Vector3D(shiftOrigin.X, shiftOrigin.Y, shiftOrigin.Z);
 
                         var px = annotation.AxisX.Dot(maxPos);
                         var py = annotation.AxisY.Dot(maxPos);
-                        l4.Add(new Double2(px, py));
+                        projected.Add(new Double2(px, py));
                     }
                 }
-                after.Add(l4);
+                after.Add(projected);
             }
             return after;
         }
