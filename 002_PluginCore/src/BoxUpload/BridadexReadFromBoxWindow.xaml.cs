@@ -61,11 +61,9 @@ namespace BoxUpload
 			{
 				private void OnPropertyChanged(string propertyName)
 				{
-					PackageSelectorViewModel.ListItem listItem = this;
-					if (listItem.PropertyChanged != null)
+					if (this.PropertyChanged != null)
 					{
-						PackageSelectorViewModel.ListItem listItem2 = this;
-						listItem2.PropertyChanged.Invoke(listItem, new global::System.ComponentModel.PropertyChangedEventArgs(propertyName));
+						this.PropertyChanged.Invoke(this, new global::System.ComponentModel.PropertyChangedEventArgs(propertyName));
 					}
 				}
 
@@ -455,11 +453,9 @@ namespace BoxUpload
 
 				public void OnPropertyChanged(string propertyName)
 				{
-					PackageSelectorViewModel.ColumnInfo columnInfo = this;
-					if (columnInfo.PropertyChanged != null)
+					if (this.PropertyChanged != null)
 					{
-						PackageSelectorViewModel.ColumnInfo columnInfo2 = this;
-						columnInfo2.PropertyChanged.Invoke(columnInfo, new global::System.ComponentModel.PropertyChangedEventArgs(propertyName));
+						this.PropertyChanged.Invoke(this, new global::System.ComponentModel.PropertyChangedEventArgs(propertyName));
 					}
 				}
 
