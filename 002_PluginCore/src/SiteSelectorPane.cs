@@ -82,9 +82,9 @@ public sealed class SiteSelectorPane : SessionCommandBase
             foreach (var productItem in productItemList)
             {
                 var productItemClref = productItem;
-                Predicate<ProjectViewSite> match1 = (e => { return e.AdminSiteRightsID == productItemClref.SiteUserId; });
+                Predicate<ProjectViewSite> matchesProduct = (e => { return e.AdminSiteRightsID == productItemClref.SiteUserId; });
                 // A product whose SiteUserId matches no site is dropped.
-                uploadItemList.Find(match1)?.ApplyProduct(productItemClref);
+                uploadItemList.Find(matchesProduct)?.ApplyProduct(productItemClref);
             }
         }
 

@@ -36,13 +36,11 @@ internal sealed class UploadFileListBuilder
 		List<PluginWeb_File> list = new List<PluginWeb_File>();
 		if (drawings.Count > 0)
 		{
-			List<PluginWeb_File> collection = CreateDrawingFiles(drawings, boxFiles.Where((CAD_BoxFile arg1) => !arg1.ModelFile).ToList(), buildingModel);
-			list.AddRange(collection);
+			list.AddRange(CreateDrawingFiles(drawings, boxFiles.Where((CAD_BoxFile arg1) => !arg1.ModelFile).ToList(), buildingModel));
 		}
 		if (models.Count > 0)
 		{
-			List<PluginWeb_File> collection2 = CreateModelFiles(models, boxFiles.Where((CAD_BoxFile arg) => arg.ModelFile).ToList());
-			list.AddRange(collection2);
+			list.AddRange(CreateModelFiles(models, boxFiles.Where((CAD_BoxFile arg) => arg.ModelFile).ToList()));
 		}
 		return list;
 	}

@@ -178,9 +178,7 @@ public sealed class ErrorLogger
                             _performPreviousExceptionLogCheck = true;
                         }
 
-                        var dirInfo1 = GetLogDirectory( StringResolver.Decode( 344117011 ) );
-
-                        PurgeOldFiles( dirInfo1 );
+                        PurgeOldFiles( GetLogDirectory( StringResolver.Decode( 344117011 ) ) );
 
                         File.AppendAllText( _secondaryFilename, fullException );
                     }

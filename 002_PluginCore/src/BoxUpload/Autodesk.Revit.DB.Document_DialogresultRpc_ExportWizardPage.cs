@@ -863,21 +863,21 @@ namespace BoxUpload
                 {
                     if (found < this.SiteGroups.Count() && !localFound)
                     {
-                        ExportSettings export1 = null;
+                        ExportSettings remoteSettings = null;
                         try
                         {
-                            export1 = remote.GetExportSettings(0, this.ProjectUniqueId, this.ProjectFingerprint, 0);
+                            remoteSettings = remote.GetExportSettings(0, this.ProjectUniqueId, this.ProjectFingerprint, 0);
                         }
                         catch { }
-                        this.ExportSettings = export1;
-                        if (export1 != null && export1.SelectedSiteID != 0)
+                        this.ExportSettings = remoteSettings;
+                        if (remoteSettings != null && remoteSettings.SelectedSiteID != 0)
                         {
                             foreach (var local in all)
                             {
                                 if (local is ViewSite)
                                 {
                                     var convert = local as ViewSite;
-                                    if (convert.ID == export1.SelectedSiteID && this.SiteGroups[found].Contains(convert))
+                                    if (convert.ID == remoteSettings.SelectedSiteID && this.SiteGroups[found].Contains(convert))
                                     {
                                         select = convert;
                                         localFound = true;
