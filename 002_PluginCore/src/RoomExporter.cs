@@ -200,9 +200,9 @@ internal sealed partial class RoomExporter
 
     private static void CollectDownwardTriangles(Solid solid, BoundsElementWriter writer, List<Triangle2D> triangles, ref double minZ, ref double maxZ, bool reverseWinding)
     {
-        foreach (object obj in solid.Faces)
+        foreach (object face in solid.Faces)
         {
-            Mesh mesh = ((Face)obj).Triangulate();
+            Mesh mesh = ((Face)face).Triangulate();
             if (mesh != null)
             {
                 for (int i = 0; i < mesh.NumTriangles; i++)
@@ -388,10 +388,10 @@ internal sealed partial class RoomExporter
             {
                 if (parameter.HasValue)
                 {
-                    string text = RevitDocumentHelpers.GetParameterDisplayValue(parameter, element.Document);
-                    if (text != null)
+                    string displayValue = RevitDocumentHelpers.GetParameterDisplayValue(parameter, element.Document);
+                    if (displayValue != null)
                     {
-                        string text2 = null;
+                        string unit = null;
                         try
                         {
                             // A unit is recorded only for numeric parameters. Reading
@@ -399,7 +399,7 @@ internal sealed partial class RoomExporter
                             // exception leaves the unit null.
                             if (parameter.StorageType != StorageType.ElementId && parameter.StorageType != StorageType.String && parameter.DisplayUnitType != DisplayUnitType.DUT_UNDEFINED)
                             {
-                                text2 = parameter.DisplayUnitType.ToString();
+                                unit = parameter.DisplayUnitType.ToString();
                             }
                         }
                         catch (Exception)
@@ -407,7 +407,7 @@ internal sealed partial class RoomExporter
                         }
                         // Each entry holds name, display value, unit or null, and storage type
                         // name, in that order.
-                        list.Add(new Quad(name, text, text2, parameter.StorageType.ToString()));
+                        list.Add(new Quad(name, displayValue, unit, parameter.StorageType.ToString()));
                     }
                 }
             }
@@ -417,11 +417,10 @@ internal sealed partial class RoomExporter
 
     public static string SanitizeXmlText(string value)
     {
-        bool flag = value == null;
-        string text;
-        if (flag)
+        string sanitized;
+        if (value == null)
         {
-            text = null;
+            sanitized = null;
         }
         else
         {
@@ -429,9 +428,9 @@ internal sealed partial class RoomExporter
             // unchanged or throws if any character is invalid in XML; it does not strip
             // characters.
             value = value.Replace("&nbsp;", string.Empty);
-            text = XmlConvert.VerifyXmlChars(value);
+            sanitized = XmlConvert.VerifyXmlChars(value);
         }
-        return text;
+        return sanitized;
     }
 
     private static void AdjustSegmentEnds(IList<XYZ> previous, IList<XYZ> current, IList<XYZ> next, BoundaryMode mode)

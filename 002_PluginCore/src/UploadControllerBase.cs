@@ -92,56 +92,56 @@ internal abstract class UploadControllerBase : SessionCommandBase
 	{
 		// This is a lock-free add. If another thread replaces the delegate between the read and
 		// the CompareExchange, the loop retries with the new value, so no handler is lost.
-		EventHandler eventHandler = this.uploadCompleted;
-		EventHandler eventHandler2;
+		EventHandler current = this.uploadCompleted;
+		EventHandler previous;
 		do
 		{
-			eventHandler2 = eventHandler;
-			EventHandler eventHandler3 = (EventHandler)Delegate.Combine(eventHandler2, handler);
-			eventHandler = Interlocked.CompareExchange<EventHandler>(ref this.uploadCompleted, eventHandler3, eventHandler2);
+			previous = current;
+			EventHandler combined = (EventHandler)Delegate.Combine(previous, handler);
+			current = Interlocked.CompareExchange<EventHandler>(ref this.uploadCompleted, combined, previous);
 		}
-		while (eventHandler != eventHandler2);
+		while (current != previous);
 	}
 
 	public void RemoveUploadCompletedHandler(EventHandler handler)
 	{
 		// This is a lock-free remove. It retries until the field still holds the delegate this
 		// pass read.
-		EventHandler eventHandler = this.uploadCompleted;
-		EventHandler eventHandler2;
+		EventHandler current = this.uploadCompleted;
+		EventHandler previous;
 		do
 		{
-			eventHandler2 = eventHandler;
-			EventHandler eventHandler3 = (EventHandler)Delegate.Remove(eventHandler2, handler);
-			eventHandler = Interlocked.CompareExchange<EventHandler>(ref this.uploadCompleted, eventHandler3, eventHandler2);
+			previous = current;
+			EventHandler remaining = (EventHandler)Delegate.Remove(previous, handler);
+			current = Interlocked.CompareExchange<EventHandler>(ref this.uploadCompleted, remaining, previous);
 		}
-		while (eventHandler != eventHandler2);
+		while (current != previous);
 	}
 
 	public void AddRefreshedHandler(EventHandler handler)
 	{
-		EventHandler eventHandler = this.refreshed;
-		EventHandler eventHandler2;
+		EventHandler current = this.refreshed;
+		EventHandler previous;
 		do
 		{
-			eventHandler2 = eventHandler;
-			EventHandler eventHandler3 = (EventHandler)Delegate.Combine(eventHandler2, handler);
-			eventHandler = Interlocked.CompareExchange<EventHandler>(ref this.refreshed, eventHandler3, eventHandler2);
+			previous = current;
+			EventHandler combined = (EventHandler)Delegate.Combine(previous, handler);
+			current = Interlocked.CompareExchange<EventHandler>(ref this.refreshed, combined, previous);
 		}
-		while (eventHandler != eventHandler2);
+		while (current != previous);
 	}
 
 	public void RemoveRefreshedHandler(EventHandler handler)
 	{
-		EventHandler eventHandler = this.refreshed;
-		EventHandler eventHandler2;
+		EventHandler current = this.refreshed;
+		EventHandler previous;
 		do
 		{
-			eventHandler2 = eventHandler;
-			EventHandler eventHandler3 = (EventHandler)Delegate.Remove(eventHandler2, handler);
-			eventHandler = Interlocked.CompareExchange<EventHandler>(ref this.refreshed, eventHandler3, eventHandler2);
+			previous = current;
+			EventHandler remaining = (EventHandler)Delegate.Remove(previous, handler);
+			current = Interlocked.CompareExchange<EventHandler>(ref this.refreshed, remaining, previous);
 		}
-		while (eventHandler != eventHandler2);
+		while (current != previous);
 	}
 
 	internal void CommitFileSelection(List<string> fileGuids, string target)
@@ -777,13 +777,13 @@ internal abstract class UploadControllerBase : SessionCommandBase
 			});
 		}
 		// Only accepted files are pushed back to the page. False means none were accepted.
-		bool flag = acceptedFiles.Count > 0;
-		if (flag)
+		bool anyAccepted = acceptedFiles.Count > 0;
+		if (anyAccepted)
 		{
 			ErrorLogger.GetInstance().Log(string.Format(StringResolver.Decode(344134459), columnId, string.Join<PluginWeb_File>(StringResolver.Decode(344106979), acceptedFiles), value), null, false, false);
 			this.UpdateAngularFiles(acceptedFiles, ModalWindowManager.LoadMode.Static);
 		}
-		return flag;
+		return anyAccepted;
 	}
 
 	public void SetColumnVisibility(int columnId)
@@ -844,20 +844,20 @@ internal abstract class UploadControllerBase : SessionCommandBase
 		select property.PropertyDefinitionMasterID).ToList<int>().ForEach(delegate(int propertyId)
 		{
 			FileUploadPolicy column = this.GetState().FindColumn((FileUploadPolicy item) => item.GetPropertyDefinitionId() == propertyId);
-			string text = string.Empty;
+			string displayValue = string.Empty;
 			if (column != null)
 			{
-				text = column.GetDisplayPath(file);
+				displayValue = column.GetDisplayPath(file);
 			}
 			else
 			{
 				CAD_BoxProperty propertyIfExists = file.GetPropertyIfExists(propertyId);
-				text = ((propertyIfExists != null) ? propertyIfExists.TextValue : null);
+				displayValue = ((propertyIfExists != null) ? propertyIfExists.TextValue : null);
 			}
 			keyValueList.Add(new KeyValueIntString
 			{
 				Key = propertyId,
-				Value = (text ?? string.Empty)
+				Value = (displayValue ?? string.Empty)
 			});
 		});
 		return keyValueList;
