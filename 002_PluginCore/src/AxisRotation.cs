@@ -11,13 +11,13 @@ internal sealed class AxisRotation : SceneNode
 
 	public AxisRotation(Vector3D origin, Vector3D axis, double angle)
 	{
-		// Construction goes ahead only when IsNonFinite returns true for origin.
-		if (!origin.IsNonFinite())
+		// Construction goes ahead only when origin is finite.
+		if (!origin.IsFinite())
 		{
 			throw new ArgumentException(string.Format(StringResolver.Decode(344142763), StringResolver.Decode(344067034), origin));
 		}
-		// Axis must pass IsNonFinite and be nonzero; a negative component is allowed.
-		if (!axis.IsNonFinite() || axis == Vector3D.Zero())
+		// Axis must be finite and nonzero; a negative component is allowed.
+		if (!axis.IsFinite() || axis == Vector3D.Zero())
 		{
 			throw new ArgumentException(string.Format(StringResolver.Decode(344142763), StringResolver.Decode(344067013), axis));
 		}

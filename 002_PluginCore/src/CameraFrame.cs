@@ -8,8 +8,8 @@ internal struct CameraFrame
 
     public CameraFrame(Vector3D a, Vector3D b, Vector3D c)
     {
-        // All three vectors must pass IsNonFinite. Only b and c must also be longer than 0.001.
-        if (!a.IsNonFinite() || !b.IsNonFinite() || !c.IsNonFinite())
+        // All three vectors must be finite. Only b and c must also be longer than 0.001.
+        if (!a.IsFinite() || !b.IsFinite() || !c.IsFinite())
         {
             throw new ArgumentException(string.Format("Invalid frame vectors: {0}, {1}, {2}", a, b, c));
         }
@@ -45,11 +45,11 @@ internal struct CameraFrame
     public bool IsValid()
     {
         // default(CameraFrame) skips the constructor checks. This re-tests the first of them.
-        if (FirstVertex().IsNonFinite())
+        if (FirstVertex().IsFinite())
         {
-            if (SecondVertex().IsNonFinite())
+            if (SecondVertex().IsFinite())
             {
-                return ThirdVertex().IsNonFinite();
+                return ThirdVertex().IsFinite();
             }
         }
         return false;

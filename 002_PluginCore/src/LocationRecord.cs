@@ -22,7 +22,7 @@ sealed class LocationRecord : SceneNode {
 		if (bimId == Guid.Empty.ToString())
 			throw new ArgumentException(StringResolver.Decode(344142483));
 
-		if (!propertyType.IsNonFinite())
+		if (!propertyType.IsFinite())
 			throw new ArgumentException(String.Format(StringResolver.Decode(344142763), StringResolver.Decode(344066734), propertyType));
 
 		// Bounds are inclusive: -360 and 360 are accepted, and 360.0001 throws. NaN fails both

@@ -617,7 +617,7 @@ namespace Plugin.Interopability
             return new Vector3D(Math.Max(left.X, right.X), Math.Max(left.Y, right.Y), Math.Max(left.Z, right.Z));
         }
 
-        public bool IsNonFinite()
+        public bool IsFinite()
         {
             bool xNonFinite = double.IsNaN(this.X) || double.IsInfinity(this.X);
             bool yNonFinite = double.IsNaN(this.Y) || double.IsInfinity(this.Y);

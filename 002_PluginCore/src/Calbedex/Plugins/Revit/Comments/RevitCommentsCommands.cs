@@ -174,7 +174,7 @@ namespace Calbedex.Plugins.Revit.Comments
 
             Document document = uiDocument.Document;
 
-            if (!model.ViewPoint.IsNonFinite() || !model.Direction.IsNonFinite())
+            if (!model.ViewPoint.IsFinite() || !model.Direction.IsFinite())
             {
                 _host.messenger.ShowThirdInfo();
                 return;
