@@ -31,18 +31,18 @@ namespace BoxUpload
 				var source = this.GetViewModel().Options.PendingChanges.Concat<UploadSession.ChangeRecord>(this.GetViewModel().Options.Changes);
 				// The delegate is created once and cached in a static field, so later clicks reuse
 				// the same instance method.
-				var isDeleted = FileFilterCache.IsNamedFile;
+				var isDeleted = FileFilterCache.IsDeletedChange;
 				if (isDeleted == null)
 				{
 					isDeleted = FileFilterCache.Instance.IsDeleted;
-					FileFilterCache.IsNamedFile = isDeleted;
+					FileFilterCache.IsDeletedChange = isDeleted;
 				}
 				var deletedChanges = source.Where<UploadSession.ChangeRecord>(isDeleted);
-				var getExternalId = FileFilterCache.GetFileName;
+				var getExternalId = FileFilterCache.ExternalIdOfChange;
 				if (getExternalId == null)
 				{
-					getExternalId = FileFilterCache.Instance.GetMinValue;
-					FileFilterCache.GetFileName = getExternalId;
+					getExternalId = FileFilterCache.Instance.ExternalIdOf;
+					FileFilterCache.ExternalIdOfChange = getExternalId;
 				}
 
 				var deletedIds = deletedChanges.Select<UploadSession.ChangeRecord, string>(getExternalId).ToList<string>();

@@ -298,9 +298,9 @@ namespace BoxUpload
 		{
 			public static readonly FileFilterCache Instance = new FileFilterCache();
 
-			public static Func<UploadSession.ChangeRecord, bool> IsNamedFile;
+			public static Func<UploadSession.ChangeRecord, bool> IsDeletedChange;
 
-			public static Func<UploadSession.ChangeRecord, string> GetFileName;
+			public static Func<UploadSession.ChangeRecord, string> ExternalIdOfChange;
 
 			public static Func<PririLorFile, bool> HasName;
 
@@ -313,7 +313,7 @@ namespace BoxUpload
 				return change.Kind == UploadSession.ChangeRecord.ChangeKind.Delete;
 			}
 
-			internal string GetMinValue(UploadSession.ChangeRecord change)
+			internal string ExternalIdOf(UploadSession.ChangeRecord change)
 			{
 				return change.ExternalId;
 			}
