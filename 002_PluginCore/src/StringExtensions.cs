@@ -24,13 +24,13 @@ internal static class StringExtensions
 			return null;
 		}
 		StringBuilder stringBuilder = new StringBuilder();
-		bool flag = true;
+		bool atWordStart = true;
 		foreach (char c in value)
 		{
-			if (flag && char.IsLetter(c))
+			if (atWordStart && char.IsLetter(c))
 			{
 				stringBuilder.Append(char.ToUpper(c));
-				flag = false;
+				atWordStart = false;
 			}
 			else
 			{
@@ -38,7 +38,7 @@ internal static class StringExtensions
 			}
 			if (char.IsWhiteSpace(c))
 			{
-				flag = true;
+				atWordStart = true;
 			}
 		}
 		return stringBuilder.ToString();
@@ -65,9 +65,7 @@ internal static class StringExtensions
 	/// </summary>
 	public static string JoinNonEmpty(string separator, object[] strings)
 	{
-		string separator2 = separator;
-		object[] values = strings;
 		// Skips nulls and items whose ToString is empty; whitespace items are kept.
-		return string.Join(separator2, values.Where((object o) => o != null && !string.IsNullOrEmpty(o.ToString())));
+		return string.Join(separator, strings.Where((object o) => o != null && !string.IsNullOrEmpty(o.ToString())));
 	}
 }
