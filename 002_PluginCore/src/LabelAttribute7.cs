@@ -5,10 +5,10 @@ public sealed class LabelAttribute7 : Attribute
 {
 	private readonly string label;
 
-	public LabelAttribute7([Data] string F)
+	public LabelAttribute7([NotNull] string F)
 	{ label = F; }
 
-	[Data]
+	[CanBeNullAttribute]
 	public string Label
 	{
 		get { return label; }

@@ -8,12 +8,12 @@ public sealed class NameAttribute : Attribute
     /// </summary>
     private readonly string _value;
 
-    public NameAttribute([Data] string value)
+    public NameAttribute([NotNull] string value)
     {
         _value = value;
     }
 
-    [ResourceKey]
+    [CanBeNull]
     public string Name
     {
         get { return _value; }

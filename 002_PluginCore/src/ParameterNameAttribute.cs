@@ -4,12 +4,12 @@ using System;
 public sealed class ParameterNameAttribute : Attribute
 {
     private readonly string name;
-    public ParameterNameAttribute([Data] string value)
+    public ParameterNameAttribute([NotNull] string value)
     {
         name = value;
     }
 
-    [ResourceKey]
+    [CanBeNull]
     public string Value
     {
         get

@@ -1,15 +1,15 @@
 using System;
 
 /// <summary>
-/// Marks members that no code reads, such as ServiceBindingAttribute's two properties. Holds a
+/// Marks members that no code reads, such as MeansImplicitUseAttribute's two properties. Holds a
 /// service key and handler type pair; AllowMultiple is not set, so each target carries at
 /// most one.
 /// </summary>
 [AttributeUsage(AttributeTargets.All)]
 public sealed class UsedImplicitlyAttribute : Attribute
 {
-	private readonly ServiceKey serviceKey;
-	private readonly HandlerType handlerType;
+	private readonly ImplicitUseKindFlags serviceKey;
+	private readonly ImplicitUseTargetFlags handlerType;
 
 
 	public UsedImplicitlyAttribute()
@@ -17,17 +17,17 @@ public sealed class UsedImplicitlyAttribute : Attribute
 	}
 
 	public UsedImplicitlyAttribute(
-		ServiceKey serviceKey, HandlerType handlerType)
+		ImplicitUseKindFlags serviceKey, ImplicitUseTargetFlags handlerType)
 	{
 		this.serviceKey = serviceKey;
 		this.handlerType = handlerType;
 	}
 
-	public ServiceKey GetServiceType()
+	public ImplicitUseKindFlags GetServiceType()
 	{
 		return serviceKey;
 	}
-	public HandlerType GetHandlerType()
+	public ImplicitUseTargetFlags GetHandlerType()
 	{
 		return handlerType;
 	}

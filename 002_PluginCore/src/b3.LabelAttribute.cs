@@ -1,10 +1,10 @@
 using System;
 
-[AttributeUsage(AttributeTargets.All, Inherited = false), ServiceBinding(HandlerType.All)]
+[AttributeUsage(AttributeTargets.All, Inherited = false), MeansImplicitUse(ImplicitUseTargetFlags.WithMembers)]
 public sealed class LabelAttribute : Attribute
 {
     private readonly string label;
-    public LabelAttribute([Data] string a)
+    public LabelAttribute([NotNull] string a)
     {
         this.label = a;
     }

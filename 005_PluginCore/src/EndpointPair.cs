@@ -1,5 +1,5 @@
-[BinaryTag(0)]
-[MetadataTag(2)]
+[Nullable(0)]
+[NullableContext(2)]
 internal sealed class EndpointPair
 {
 	public CacheNode First;

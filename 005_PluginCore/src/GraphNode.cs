@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 
-[BinaryTag(0)]
-[MetadataTag(2)]
+[Nullable(0)]
+[NullableContext(2)]
 internal sealed class GraphNode
 {
     /// <summary>
@@ -20,7 +20,7 @@ internal sealed class GraphNode
     /// <summary>
     /// Payload starts as an empty collection, so it is never null after construction.
     /// </summary>
-    [BinaryTag(1)]
+    [Nullable(1)]
     public ItemCollection Payload = new ItemCollection(0);
 
     public GraphNode()

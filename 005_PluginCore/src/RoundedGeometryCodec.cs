@@ -2,8 +2,8 @@ using System.Runtime.CompilerServices;
 using Autodesk.Revit.DB;
 
 
-[BinaryTag(0)]
-[MetadataTag(1)]
+[Nullable(0)]
+[NullableContext(1)]
 internal sealed class RoundedGeometryCodec : aix
 {
 	private readonly double scale;

@@ -7,13 +7,13 @@ public sealed class LabelAttribute2 : System.Attribute
     readonly string _name;
 
     // This is a positional argument
-    public LabelAttribute2([ParameterSource] string name)
+    public LabelAttribute2([NotNull] string name)
     {
         _name = name;
 
     }
 
-    [ReadOnlyMetadata]
+    [CanBeNull]
     public string Label
     {
         get { return _name; }

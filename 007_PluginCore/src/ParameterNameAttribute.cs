@@ -5,10 +5,10 @@ public sealed class ParameterNameAttribute : System.Attribute
 {
 	private readonly string name;
 
-	[ReadOnlyMetadata]
+	[CanBeNull]
 	public string ParameterName => name;
 
-	public ParameterNameAttribute([ParameterSource] string name)
+	public ParameterNameAttribute([NotNull] string name)
 	{
 		this.name = name;
 	}

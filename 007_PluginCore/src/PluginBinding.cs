@@ -1,5 +1,5 @@
-[BinaryTag(0)]
-[Kind(2)]
+[Nullable(0)]
+[NullableContext(2)]
 internal sealed class PluginBinding
 {
     public PluginBinding(SceneNode documentElement)

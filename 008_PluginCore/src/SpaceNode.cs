@@ -2,8 +2,8 @@
 /// Nodes form a linked tree through Parent and the child and sibling links; all of these links must
 /// be updated together. IsDirty and Owner are internal.
 /// </summary>
-[Channel(2)]
-[Layer(0)]
+[NullableContext(2)]
+[Nullable(0)]
 internal sealed class SpaceNode
 {
     public Point3D Start;

@@ -91,8 +91,8 @@ internal sealed class ExportBundle
 /// pointers must be updated together on insert or removal, or traversal in one direction will
 /// disagree with the other.
 /// </summary>
-[BinaryTag(0)]
-[Tag(2)]
+[Nullable(0)]
+[NullableContext(2)]
 internal sealed class SpatialNode
 {
     public RoundedPoint BoundsMin = null;

@@ -5,16 +5,16 @@ using System;
 /// Holds a single label string, fixed at construction.
 /// </summary>
 [AttributeUsage(AttributeTargets.Constructor | AttributeTargets.Method | AttributeTargets.Property | AttributeTargets.Delegate)]
-public sealed class LabelAttribute2 : Attribute
+public sealed class StringFormatMethodAttribute : Attribute
 {
     private readonly string label;
 
-    public LabelAttribute2([Data] string label)
+    public StringFormatMethodAttribute([NotNull] string label)
     {
         this.label = label;
     }
 
-    [Data]
+    [NotNull]
     public string Label
     {
         get

@@ -4,16 +4,16 @@ using System;
 /// AllowMultiple lets one class carry several of these attributes.
 /// </summary>
 [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
-public sealed class ValueAttribute : Attribute
+public sealed class AspRequiredAttributeAttribute : Attribute
 {
     private readonly string _argumentValue;
 
-    public ValueAttribute([Data] string argumentValue)
+    public AspRequiredAttributeAttribute([NotNull] string argumentValue)
     {
         _argumentValue = argumentValue;
     }
 
-    [Data]
+    [NotNull]
     public string ArgumentValue
     {
         get { return _argumentValue; }

@@ -4,24 +4,24 @@ using System;
 /// Can be placed several times on one class, recording an owner name and owner type each time.
 /// </summary>
 [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
-public sealed class TypeRegistrationAttribute : Attribute
+public sealed class AspChildControlTypeAttribute : Attribute
 {
     private readonly string _ownerName;
     private readonly Type _ownerType;
 
-    public TypeRegistrationAttribute([Data] string ownerName, [Data] Type ownerType)
+    public AspChildControlTypeAttribute([NotNull] string ownerName, [NotNull] Type ownerType)
     {
         _ownerName = ownerName;
         _ownerType = ownerType;
     }
 
-    [Data]
+    [NotNull]
     public string OwnerName
     {
         get { return _ownerName; }
     }
 
-    [Data]
+    [NotNull]
     public Type OwnerType
     {
         get { return _ownerType; }

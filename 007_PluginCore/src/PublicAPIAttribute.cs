@@ -4,16 +4,16 @@ using System;
 /// Not inherited, so subclasses and overrides of a tagged member do not carry its tag.
 /// </summary>
 [AttributeUsage(AttributeTargets.All, Inherited = false)]
-[Scope(ScopeKind.WithMembers)]
-public sealed class TagAttribute2 : Attribute
+[MeansImplicitUse(ImplicitUseTargetFlags.WithMembers)]
+public sealed class PublicAPIAttribute : Attribute
 {
 	private readonly string _tag;
 
-	public TagAttribute2([ParameterSource] string tag)
+	public PublicAPIAttribute([NotNull] string tag)
 	{
 		_tag = tag;
 	}
 
-	[ReadOnlyMetadata]
+	[CanBeNull]
 	public string Tag => _tag;
 }

@@ -1,11 +1,10 @@
 using System;
-using System.ComponentModel.DataAnnotations;
 
 /// <summary>
-/// Command metadata; it can appear several times on one method or parameter.
+/// It can appear several times on one method or parameter.
 /// </summary>
 [AttributeUsage(AttributeTargets.Method | AttributeTargets.Parameter, AllowMultiple = true)]
-public sealed class CommandInfoAttribute : Attribute
+public sealed class MacroAttribute : Attribute
 {
     private string category;
 
@@ -13,7 +12,7 @@ public sealed class CommandInfoAttribute : Attribute
 
     private string label;
 
-    [Display]
+    [CanBeNull]
     public string Category
     {
         get
@@ -38,7 +37,7 @@ public sealed class CommandInfoAttribute : Attribute
         }
     }
 
-    [Display]
+    [CanBeNull]
     public string Label
     {
         get
