@@ -102,10 +102,10 @@ namespace Calbedex.Plugins.Revit
 				try {
 					// If several subclasses exist, the last one enumerated wins.
 					if (type.IsSubclassOf(typeof(Settings)) && type != typeof(Settings)) {
-						derivedType = type;
 						// Probes for a usable parameterless constructor; a type that throws here
-						// is still chosen.
+						// is skipped.
 						type.GetConstructor(new Type[0]).Invoke(new object[0]);
+						derivedType = type;
 					}
 				} catch (System.Exception) {}
 			}

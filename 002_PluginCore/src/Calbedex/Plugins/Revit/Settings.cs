@@ -120,8 +120,7 @@ namespace Calbedex.Plugins.Revit
 			}
 			catch
 			{
-				// Any failure here, including a type without a parameterless constructor, makes
-				// Instance return null. Instance then retries on the next access.
+				// Any failure here makes Instance return null. Instance then retries on the next access.
 				return null;
 			}
 		}
@@ -137,14 +136,14 @@ namespace Calbedex.Plugins.Revit
 			{
 				try
 				{
-					// The last matching subclass wins. One whose parameterless constructor throws
-					// is still chosen, because the assignment happens before the check.
+					// The last matching subclass wins. One whose parameterless constructor is
+					// missing or throws is skipped, because the assignment happens after the check.
 					if (type.IsSubclassOf(typeof(Settings)) && type != typeof(Settings))
 					{
-						settingsType = type;
 						//Check if it has default constructor
 						type.GetConstructor(new Type[] { })
 							.Invoke(new object[] { });
+						settingsType = type;
 					}
 				}
 				catch (Exception)

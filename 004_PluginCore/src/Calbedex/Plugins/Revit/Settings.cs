@@ -151,8 +151,8 @@ namespace Calbedex.Plugins.Revit
                 {
                     if (type.IsSubclassOf(typeof(Settings)) && type != typeof(Settings))
                     {
-                        typeFromHandle = type;
                         type.GetConstructor(Type.EmptyTypes)?.Invoke(Array.Empty<object>());
+                        typeFromHandle = type;
                     }
                 }
                 catch (Exception)

@@ -139,8 +139,8 @@ namespace Calbedex.Plugins.Revit
                     // previous choice in place.
                     if (type.IsSubclassOf(typeof(Settings)) && type != typeof(Settings))
                     {
-                        result = type;
                         type.GetConstructor(new Type[] { }).Invoke(new object[] { });
+                        result = type;
                     }
                 }
                 catch (Exception)

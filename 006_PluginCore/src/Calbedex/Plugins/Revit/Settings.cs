@@ -99,15 +99,15 @@ namespace Calbedex.Plugins.Revit
         {
             Type type = typeof(Settings);
             // The last non-Settings subclass found wins; a subclass whose parameterless
-            // constructor throws is still chosen because type is assigned before the test call.
+            // constructor throws is skipped because type is assigned after the test call.
             foreach (Type lib in GetLoadableTypes(Assembly.GetExecutingAssembly()))
             {
                 try
                 {
                     if (lib.IsSubclassOf(typeof(Settings)) && lib != typeof(Settings))
                     {
-                        type = lib;
                         lib.GetConstructor(new Type[0]).Invoke(new object[0]);
+                        type = lib;
                     }
                 }
                 catch (Exception) { /*ignored*/ }

@@ -137,8 +137,8 @@ namespace Calbedex.Plugins.Revit
                 {
                     if (item.IsSubclassOf(typeof(Settings)) && item != typeof(Settings))
                     {
-                        type = item;
                         item.GetConstructor(Type.EmptyTypes).Invoke(new object[0]);
+                        type = item;
                     }
                 }
                 catch (Exception)

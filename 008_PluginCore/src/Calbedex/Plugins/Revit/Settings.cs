@@ -128,11 +128,11 @@ namespace Calbedex.Plugins.Revit
                     // If several subclasses exist, the last one enumerated wins.
                     if (t.IsSubclassOf(typeof(Settings)) && t != typeof(Settings))
                     {
-                        target = t;
                         var settings = t.GetConstructor(new Type[0]); //make sure we have a typed constructor
                         // Types whose parameterless constructor is missing or throws are skipped
                         // by the catch, keeping the previous target.
                         var instance = settings.Invoke(new object[0]);
+                        target = t;
                     }
                 }
                 catch (Exception) { }
