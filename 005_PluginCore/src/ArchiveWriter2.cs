@@ -43,10 +43,10 @@ sealed class ArchiveWriter2 : Describer
 
     protected override bool ShouldSerialize(MemberInfo p)
     {
-        // Members carrying IgnoreAttribute always return true here, without asking the base rule.
+        // Members carrying IgnoreAttribute are never serialized, without asking the base rule.
         if (HasIgnoreAttribute(p))
         {
-            return true;
+            return false;
         }
         return base.ShouldSerialize(p);
     }
