@@ -334,7 +334,7 @@ internal sealed class ContourFile
 			{
 				PolygonSet pathSet = new PolygonSet(path);
 				PolygonSet cutterSet = new PolygonSet(cutter);
-				PolygonSet result = cutterSet.Union(pathSet, 0, false, 8);
+				PolygonSet result = cutterSet.Difference(pathSet, 0, false, 8);
 				for (int i = 0; i < result.RingCount(); i++)
 				{
 					list.Add(result.GetRing(i).GetVertices());
