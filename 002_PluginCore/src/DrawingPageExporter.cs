@@ -78,12 +78,12 @@ internal sealed class DrawingPageExporter
         transform.PreMultiply(AffineTransform.CreateScale(scale, scale));
         writer.BeginGroup(0u, transform);
 
-        // The bounds are computed in unscaled units, so they are multiplied by the scale to match
-        // the crop box.
+        // The bounds are computed in unscaled units, so they are multiplied by the scale and moved
+        // by the same offset as the content to match the crop box.
         if (fitToContent)
         {
             Bounds2D bounds = DrawingLoader.ComputeBounds(elements, false, false);
-            writer.AddLink(bounds.Min * scale, bounds.Max * scale);
+            writer.AddLink(bounds.Min * scale + offset, bounds.Max * scale + offset);
         }
 
         foreach (SheetElement element in elements)
