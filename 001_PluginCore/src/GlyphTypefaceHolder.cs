@@ -11,7 +11,7 @@ using System.Windows.Media;
 /// </summary>
 public sealed class GlyphTypefaceHolder : IDataGateway, IDisposable
 {
-    private readonly System.Windows.Media.GlyphTypeface _sfGlyphTypeface;
+    private System.Windows.Media.GlyphTypeface _sfGlyphTypeface;
 
     /// <summary>
     /// 対象の WPF フォント面を保持した字形データ構造を初期化します。
@@ -67,7 +67,9 @@ public sealed class GlyphTypefaceHolder : IDataGateway, IDisposable
     /// <inheritdoc/>
     public void Dispose()
     {
-        _sfGlyphTypeface.GetFontStream()?.Dispose();
+        // The typeface keeps no stream open and is not disposable, so the reference to it is all
+        // there is to release.
+        _sfGlyphTypeface = null;
     }
 
     /// <inheritdoc/>

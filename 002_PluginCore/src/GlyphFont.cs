@@ -37,9 +37,9 @@ public sealed partial class GlyphFont : IIndexedTable, IDisposable
     }
     public void Dispose()
     {
-        // Only the stream fetched by this call is disposed; the typeface itself holds nothing else
-        // to release.
-        typeface.GetFontStream()?.Dispose();
+        // The typeface keeps no stream open and is not disposable, so the reference to it is all
+        // there is to release.
+        typeface = null;
     }
     protected double ApplyLeftSideBearing(double x, uint gid, Bounds2D p)
     {

@@ -37,9 +37,9 @@ public sealed partial class GlyphFace : IGeometryService, IDisposable
 
     public void Dispose()
     {
-        // Only the stream handed back by GetFontStream is disposed; the typeface itself holds no
-        // other disposable state here.
-        this.glyphTypeface.GetFontStream()?.Dispose();
+        // The typeface keeps no stream open and is not disposable, so the reference to it is all
+        // there is to release.
+        this.glyphTypeface = null;
     }
 
     protected double AdjustLeftBearing(double nominalXPosition, uint index, Bounds2D metrics)
