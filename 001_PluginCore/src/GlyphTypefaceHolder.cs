@@ -157,8 +157,8 @@ public sealed class GlyphTypefaceHolder : IDataGateway, IDisposable
             - _sfGlyphTypeface.TopSideBearings[glyphIndex];
 
         var result = new BoundingBox();
-        result.SetLowerLeft(new BuildOptions(_sfGlyphTypeface.LeftSideBearings[glyphIndex], lowerY));
-        result.SetLowerLeft(new BuildOptions(_sfGlyphTypeface.AdvanceWidths[glyphIndex] - _sfGlyphTypeface.RightSideBearings[glyphIndex], upperY));
+        result.ExpandToInclude(new BuildOptions(_sfGlyphTypeface.LeftSideBearings[glyphIndex], lowerY));
+        result.ExpandToInclude(new BuildOptions(_sfGlyphTypeface.AdvanceWidths[glyphIndex] - _sfGlyphTypeface.RightSideBearings[glyphIndex], upperY));
 
         return result;
     }
@@ -241,7 +241,7 @@ public sealed class GlyphTypefaceHolder : IDataGateway, IDisposable
                     var p = new BuildOptions(point.X / glyphSize, point.Y / glyphSize);
 
                     contour.Add(p);
-                    metrics.SetLowerLeft(p);
+                    metrics.ExpandToInclude(p);
                 }
             }
 
