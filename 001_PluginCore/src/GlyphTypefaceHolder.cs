@@ -11,7 +11,7 @@ using System.Windows.Media;
 /// </summary>
 public sealed class GlyphTypefaceHolder : IDataGateway, IDisposable
 {
-    private readonly System.Windows.Media.GlyphTypeface _sfGlyphTypeface;
+    private System.Windows.Media.GlyphTypeface _sfGlyphTypeface;
 
     /// <summary>
     /// 対象の WPF フォント面を保持した字形データ構造を初期化します。
@@ -67,7 +67,9 @@ public sealed class GlyphTypefaceHolder : IDataGateway, IDisposable
     /// <inheritdoc/>
     public void Dispose()
     {
-        _sfGlyphTypeface.GetFontStream()?.Dispose();
+        // The typeface keeps no stream open and is not disposable, so the reference to it is all
+        // there is to release.
+        _sfGlyphTypeface = null;
     }
 
     /// <inheritdoc/>
@@ -155,8 +157,8 @@ public sealed class GlyphTypefaceHolder : IDataGateway, IDisposable
             - _sfGlyphTypeface.TopSideBearings[glyphIndex];
 
         var result = new BoundingBox();
-        result.SetLowerLeft(new BuildOptions(_sfGlyphTypeface.LeftSideBearings[glyphIndex], lowerY));
-        result.SetLowerLeft(new BuildOptions(_sfGlyphTypeface.AdvanceWidths[glyphIndex] - _sfGlyphTypeface.RightSideBearings[glyphIndex], upperY));
+        result.ExpandToInclude(new BuildOptions(_sfGlyphTypeface.LeftSideBearings[glyphIndex], lowerY));
+        result.ExpandToInclude(new BuildOptions(_sfGlyphTypeface.AdvanceWidths[glyphIndex] - _sfGlyphTypeface.RightSideBearings[glyphIndex], upperY));
 
         return result;
     }
@@ -239,7 +241,7 @@ public sealed class GlyphTypefaceHolder : IDataGateway, IDisposable
                     var p = new BuildOptions(point.X / glyphSize, point.Y / glyphSize);
 
                     contour.Add(p);
-                    metrics.SetLowerLeft(p);
+                    metrics.ExpandToInclude(p);
                 }
             }
 
