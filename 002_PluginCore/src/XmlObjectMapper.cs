@@ -501,7 +501,7 @@ public partial class XmlObjectMapper
         using (XmlReader xmlReader = XmlReader.Create(reader, new XmlReaderSettings
         {
             CheckCharacters = false,
-            DtdProcessing = DtdProcessing.Parse,
+            DtdProcessing = DtdProcessing.Ignore,
             XmlResolver = null
         }))
         {

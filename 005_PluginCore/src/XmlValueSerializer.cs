@@ -447,7 +447,7 @@ public partial class XmlValueSerializer
         XmlReaderSettings settings = new XmlReaderSettings
         {
             CheckCharacters = false,
-            DtdProcessing = DtdProcessing.Parse,
+            DtdProcessing = DtdProcessing.Ignore,
             XmlResolver = null
         };
         using (XmlReader xmlReader = XmlReader.Create(tr, settings))

@@ -1,8 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.IO;
 using System.Linq;
+using System.Text;
 using System.Threading;
+using System.Xml;
 using Autodesk.Revit.UI;
 using FluentValidation;
 using Plugin.Interopability;
@@ -71,6 +74,18 @@ namespace CalbedexBIM.Tests
             element = mapper.ToElement(new Reply { Title = "t", Child = new Inner() }, "reply");
             element.Element("Child").Remove();
             Assert.Throws<MissingNodeException>(() => mapper.ReadObject<Reply>(element));
+        }
+
+        // A reply's document type is skipped: its declarations are not applied, so an entity that it
+        // declares is not expanded.
+        [Fact]
+        public void A_reply_loads_without_applying_its_document_type()
+        {
+            var plain = Encoding.UTF8.GetBytes("<!DOCTYPE reply><reply Title=\"t\" />");
+            Assert.Equal("t", (string)XmlObjectMapper.LoadXml(new MemoryStream(plain)).Attribute("Title"));
+
+            var declared = Encoding.UTF8.GetBytes("<!DOCTYPE reply [<!ENTITY name \"t\">]><reply Title=\"&name;\" />");
+            Assert.Throws<XmlException>(() => XmlObjectMapper.LoadXml(new MemoryStream(declared)));
         }
 
         // Comment viewpoints reach the host through SnapshotTypes.QueuedEventHandler: only the
