@@ -78,13 +78,13 @@ internal sealed class RemoteInvoker<T0, T1>
 		}
 		string text = parts[0];
 		string methodName = parts[1];
-		IDictionary<string, JToken> dictionary = JsonConvert.DeserializeObject<object>(parts[2], jsonsettings) as IDictionary<string, JToken>;
 
 		bool flag = text.StartsWith(multipartString);
 		object result;
 		ResponseStatus status;
 		try
 		{
+			IDictionary<string, JToken> dictionary = JsonConvert.DeserializeObject<object>(parts[2], jsonsettings) as IDictionary<string, JToken>;
 			result = InvokeMethod(methodName, dictionary["args"]);
 			status = ResponseStatus.OK;
 		}

@@ -73,12 +73,12 @@ internal sealed class MessageEnvelope<TTarget, TResult>
 		}
 		string messageId = parts[0];
 		string methodName = parts[1];
-		IDictionary<string, JToken> body = JsonConvert.DeserializeObject(parts[2], MessageEnvelope<TTarget, TResult>.SerializerSettings) as IDictionary<string, JToken>;
 		bool isNotification = messageId.StartsWith(MessageEnvelope<TTarget, TResult>.NotificationPrefix);
 		object result;
 		ResultStatus status;
 		try
 		{
+			IDictionary<string, JToken> body = JsonConvert.DeserializeObject(parts[2], MessageEnvelope<TTarget, TResult>.SerializerSettings) as IDictionary<string, JToken>;
 			result = this.InvokeMethod(methodName, body[ResourceDecoder.GetString(1125835721)]);
 			status = ResultStatus.Success;
 		}

@@ -198,6 +198,17 @@ namespace CalbedexBIM.Tests
             }
         }
 
+        // Without rethrow (KeyedLookup.TryFind), a message whose body is not JSON is answered under
+        // its id with the error status, as a failing call is.
+        [Fact]
+        public void A_message_whose_body_is_not_json_is_answered_with_the_error_status()
+        {
+            var reply = new MessageEnvelope<CommandModuleBase, object>(new Closer(), new JobTests.PassThrough()).InvokeSafely("1@CloseWindow@not json", false);
+
+            Assert.Equal("1", reply.Item1);
+            Assert.Equal((int)ResultStatus.Error, (int)JObject.Parse(reply.Item2)["result"]);
+        }
+
         // The box export's archive upload (ModelExporter.Package, UploadExporter) sends each archive
         // with the checksum of its bytes: their SHA-256 in URL-safe Base64 without padding.
         [Fact]
