@@ -54,7 +54,7 @@ internal sealed class BoxPropertyBuilder : FileUploadPolicy
 
     public override PropertyTypeEnum GetPropertyType()
     {
-        return PropertyTypeEnum.Color;
+        return PropertyTypeEnum.Text;
     }
 
     public override CAD_BoxProperty CreateBoxProperty()

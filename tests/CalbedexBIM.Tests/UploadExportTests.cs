@@ -445,7 +445,8 @@ namespace CalbedexBIM.Tests
         // The page's columns fill the listed files (ApplyColumnVisibility, the end of
         // GetUploadComponentInfo): a sheet the box does not hold yet (folder -1) gets an editable
         // folder cell reading "no folder" and its sheet number; a folder the page then picks sets
-        // the file's folder and its path from the root.
+        // the file's folder and its path from the root. The folder column is a text column, as
+        // the path it holds.
         [Fact]
         public void A_sheet_without_a_box_folder_takes_the_folder_the_page_picks()
         {
@@ -462,6 +463,7 @@ namespace CalbedexBIM.Tests
             var folder = sheet.GetPropertyIfExists(-996);
             Assert.True(folder.IsEditable);
             Assert.Equal(SettingsCatalog.Translate(StringResolver.Decode(344130016)), folder.TextValue);
+            Assert.Equal(PropertyTypeEnum.Text, state.GetUploadLayout().CustomColumns.Single(c => c.PropertyDefinitionMasterId == -996).ValueType);
             Assert.Equal("A101", sheet.GetPropertyIfExists(-992).TextValue);
             Assert.False(state.GetUploadLayout().CustomColumns.Single(c => c.PropertyDefinitionMasterId == -998).IsVisible);
 
