@@ -39,8 +39,8 @@ public class CadRpcClient : ApiClient
     protected ApiClient.ApiRequest BuildRequest(string functionName)
     {
         ApiClient.ApiRequest request = new ApiClient.ApiRequest(functionName, this.ApiVersion);
-        request.AddAttribute("url", this.ServiceToken);
-        request.AddAttribute("port", this.UserId);
+        request.AddAttribute("serviceToken", this.ServiceToken);
+        request.AddAttribute("userId", this.UserId);
         request.AddValue("program", this.ProgramKind);
         return request;
     }

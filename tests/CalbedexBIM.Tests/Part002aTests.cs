@@ -622,7 +622,7 @@ namespace CalbedexBIM.Tests
             ListUploadFiles(doc, model, new PluginCore.RPC.DrawingExportSettings { Sheets = new System.Collections.Generic.List<PluginCore.RPC.ViewFragment>(), Views = new System.Collections.Generic.List<PluginCore.RPC.ViewFragment>() }, new System.Collections.Generic.List<PluginCore.RPC.CAD_BoxFile>(),
                 (path, request) => { if (path.EndsWith("GetViewsI")) search = request; else { settings = request; settingsPath = path; } });
 
-            Assert.Equal(new[] { "token", "7", "True", "Office", "0", "9" }, new[] { "url", "port", "forceUpload", "revitAuth", "revitLinkId", "projectId" }.Select(name => (string)search.Attribute(name)));
+            Assert.Equal(new[] { "token", "7", "True", "Office", "0", "9" }, new[] { "serviceToken", "userId", "forceUpload", "revitAuth", "revitLinkId", "projectId" }.Select(name => (string)search.Attribute(name)));
             Assert.EndsWith("Revit", (string)search.Attribute("program"));
             Assert.Equal(new[] { "3", "0" }, new[] { "projectId", "localId" }.Select(name => (string)settings.Attribute(name)));
             // It is sent under the command that 005's copy of the client sends for the same call.
