@@ -11,7 +11,8 @@ internal interface IWizardPage
     /// </summary>
     bool SkipPage { get; }
     /// <summary>
-    /// Activate and Deactivate come in pairs as the user enters and leaves a page.
+    /// The wizard calls Activate on the shown page when the user presses Next, so the page stores
+    /// its choices, and Deactivate on each page it moves to, so the page loads.
     /// </summary>
     void Activate();
     void Deactivate();

@@ -39,7 +39,7 @@ internal sealed class PropertyProvider : FileUploadPolicy
 
 	public override int GetMinFileCount()
 	{
-		// The minimum of 19 is above zero, so fewer files than that fall short of this policy.
+		// The upload page takes this as the column's sort priority (PluginColumnFromBoxProperty).
 		return 19;
 	}
 

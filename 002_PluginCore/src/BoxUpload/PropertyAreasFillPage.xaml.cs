@@ -446,7 +446,7 @@ namespace BoxUpload
     }
 
     /// <summary>
-    /// Leaving the page starts a background reload of attributes and parameters. The reload
+    /// Entering the page starts a background reload of attributes and parameters. The reload
     /// rebuilds CalbedexList and restores choices only from the saved mappings.
     /// </summary>
     void IWizardPage.Deactivate()
