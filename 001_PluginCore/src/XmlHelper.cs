@@ -16,7 +16,9 @@ internal static class XmlHelper<T> where T : XmlRecord
         {
             return null;
         }
-        XmlSerializer xmlSerializer = new XmlSerializer(inputObject.GetType());
+        // The root element is T's, so that Deserialize reads a derived object back.
+        XmlTypeMapping root = new XmlReflectionImporter().ImportTypeMapping(typeof(T));
+        XmlSerializer xmlSerializer = new XmlSerializer(inputObject.GetType(), new XmlRootAttribute(root.ElementName) { Namespace = root.Namespace });
 
         var setting = new XmlWriterSettings
         {
@@ -41,8 +43,8 @@ internal static class XmlHelper<T> where T : XmlRecord
 
     public static T Deserialize(string inputString)
     {
-        // Deserializes as typeof(T), so derived types written by Serialize come back only if T
-        // knows them.
+        // Deserializes as typeof(T), so a derived object written by Serialize comes back as a T
+        // without the members only the derived type has.
         if (null == inputString) return default(T);
         var xmlSerializer = new XmlSerializer(typeof(T));
         using (StringReader stringReader = new StringReader(inputString))

@@ -19,8 +19,10 @@ static class XmlHelper<T0> where T0 : ModelBase
         if (file == null)
             return null;
 
-        // Target the runtime type of the passed in object
-        XmlSerializer mortal = new XmlSerializer(file.GetType());
+        // Target the runtime type of the passed in object, under T0's root element so that
+        // Deserialize reads it back
+        XmlTypeMapping root = new XmlReflectionImporter().ImportTypeMapping(typeof(T0));
+        XmlSerializer mortal = new XmlSerializer(file.GetType(), new XmlRootAttribute(root.ElementName) { Namespace = root.Namespace });
 
         // Declare all xmls as not containing a header
         XmlWriterSettings zerk = new XmlWriterSettings { OmitXmlDeclaration = true };
@@ -61,9 +63,9 @@ static class XmlHelper<T0> where T0 : ModelBase
         // Using IO, deserialize the XML string to the targeted generic type
         using (StringReader ray = new StringReader(source))
         {
-            // This builds its serializer from T0, while Serialize uses the runtime type of the
-            // object. XML whose root is a derived type's element only reads back if T0's
-            // serializer recognises that root element.
+            // This builds its serializer from T0; Serialize writes a derived object under T0's
+            // root element, so it reads back as a T0 and members only the derived type has are
+            // skipped.
             var type = (T0)mortal.Deserialize(ray);
             return type;
         }

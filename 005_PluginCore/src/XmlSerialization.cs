@@ -10,8 +10,10 @@ internal static class XmlSerialization<T> where T : SerializableBase
         {
             return null;
         }
-        // The runtime type is used so subclasses of T serialize their own fields.
-        XmlSerializer serializer = new XmlSerializer(value.GetType());
+        // The runtime type is used so subclasses of T serialize their own fields, under T's root
+        // element so that Deserialize reads them back.
+        XmlTypeMapping root = new XmlReflectionImporter().ImportTypeMapping(typeof(T));
+        XmlSerializer serializer = new XmlSerializer(value.GetType(), new XmlRootAttribute(root.ElementName) { Namespace = root.Namespace });
         XmlWriterSettings settings = new XmlWriterSettings()
         {
             OmitXmlDeclaration = true

@@ -12,8 +12,9 @@ internal static class XmlSerialization<T> where T : SerializableModel
 		}
 
 		// Uses the runtime type rather than T, so a derived model is written with its own members
-		// too.
-		XmlSerializer xmlSerializer = new XmlSerializer(obj.GetType());
+		// too, under T's root element so that Deserialize reads it back.
+		XmlTypeMapping root = new XmlReflectionImporter().ImportTypeMapping(typeof(T));
+		XmlSerializer xmlSerializer = new XmlSerializer(obj.GetType(), new XmlRootAttribute(root.ElementName) { Namespace = root.Namespace });
 		XmlWriterSettings settings = new XmlWriterSettings
 		{
 			OmitXmlDeclaration = true

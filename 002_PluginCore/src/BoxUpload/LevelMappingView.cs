@@ -359,9 +359,9 @@ namespace BoxUpload
                     }
                     parentLevel.NotifyChanged(StringResolver.Decode(344078415));
                 }
-                // Index 0 is treated like no selection here: it is pinned to 0 and
-                // CalbedexLevelText is left unchanged.
-                if (parentLevel.CalbedexLevelIndex > 0)
+                // A cleared selection (-1) is pinned to 0 and CalbedexLevelText is left
+                // unchanged.
+                if (parentLevel.CalbedexLevelIndex >= 0)
                 {
                     parentLevel.CalbedexLevelText = parentLevel.CalbedexLevelList[parentLevel.CalbedexLevelIndex].Name;
                 }

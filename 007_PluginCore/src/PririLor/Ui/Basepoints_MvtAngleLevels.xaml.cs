@@ -1034,7 +1034,7 @@ namespace PririLor.Ui
                     row.NotifyChanged(ResourceDecoder.GetString(1125789067));
                 }
 
-                if (row.CalbedexLevelIndex > 0)
+                if (row.CalbedexLevelIndex >= 0)
                 {
                     row.CalbedexLevelText = row.CalbedexLevelList[row.CalbedexLevelIndex].Name;
                 }

@@ -169,8 +169,10 @@ namespace PririLor.Ui
                 int adminSiteRightsID = ((ViewSite)GetViewModel().SelectedSite).AdminSiteRightsID;
                 int buildingID = ((ViewBuilding)GetViewModel().SelectedBuilding).BuildingID;
                 int baseID = ((ViewBuilding)GetViewModel().SelectedBuilding).BaseID;
-                // Files is cleared first so running this again does not repeat earlier entries.
+                // Files and FileCount are cleared first so running this again does not repeat or
+                // count earlier entries.
                 GetOptions().Files.Clear();
+                GetOptions().FileCount = 0;
                 GetOptions().SiteId = iD;
                 GetOptions().ProxyUrl = proxyUrl;
                 GetOptions().AdminSiteRightsId = adminSiteRightsID;
