@@ -68,14 +68,13 @@ internal sealed class LabelItem : SheetElement
     }
 
     /// <summary>
-    /// Angle is multiplied by the scale as well, and Position goes through a float cast.
+    /// Angle stays as it is, since scaling turns nothing, and Position goes through a float cast.
     /// </summary>
     public override void SetScale(double scale)
     {
         Start *= scale;
         End *= scale;
         Position *= (float)scale;
-        Angle *= scale;
     }
 
     public override void FillBounds(Bounds2D bounds)

@@ -93,6 +93,18 @@ namespace CalbedexBIM.Tests
             Assert.Equal(1, bounds.Max.X, 6);
         }
 
+        // Scaling a sheet label about the origin moves and stretches it but turns it no further.
+        [Fact]
+        public void A_scaled_label_keeps_its_angle()
+        {
+            var label = new LabelItem("A", new Double2(1, 1), 0.5, LabelItem.Alignment.Left, new Plugin.Interopability.Vector3D(1, 0, 0), new Plugin.Interopability.Vector3D(3, 0, 0), 0);
+
+            label.SetScale(2);
+
+            Assert.Equal(0.5, label.Angle, 6);
+            Assert.Equal(6, label.End.X, 6);
+        }
+
         private static MapRegion ReadPath(string geometry, string fill, string clip = null, string stroke = null)
         {
             var path = new XElement(StringResolver.Decode(344075498),
