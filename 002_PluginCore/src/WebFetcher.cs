@@ -106,11 +106,11 @@ sealed class WebFetcher
 
         ConfiguredTaskAwaitable<Stream> streamTask = default;
 
-        using Stream stream = File.Create(path);
-
         HttpRequestMessage request = new HttpRequestMessage(HttpMethod.Get, url);
 
         response = EnsureSuccess(request);
+
+        using Stream stream = File.Create(path);
         streamTask = response.Content.ReadAsStreamAsync().ConfigureAwait(false);
 
         var responseStream = streamTask.GetAwaiter();

@@ -88,8 +88,9 @@ internal sealed class HttpHelper
 
 	public void DownloadFile(Uri uri, string fileName)
 	{
+		HttpResponseMessage response = EnsureSuccessfulResponse(new HttpRequestMessage(HttpMethod.Get, uri));
 		using Stream stream = File.Create(fileName);
-		EnsureSuccessfulResponse(new HttpRequestMessage(HttpMethod.Get, uri)).Content.ReadAsStreamAsync().ConfigureAwait(continueOnCapturedContext: false)
+		response.Content.ReadAsStreamAsync().ConfigureAwait(continueOnCapturedContext: false)
 			.GetAwaiter()
 			.GetResult()
 			.CopyTo(stream);

@@ -80,12 +80,13 @@ internal sealed class HttpFetcher
 
 		public void DownloadFile(Uri uri, string path)
 		{
-			// The file is created before the request is sent, so a failed request can leave an
-			// empty or partly written file behind.
+			// The file is created only once the response has succeeded, so a failed request leaves
+			// an existing file as it was; a body that breaks off can still leave it partly written.
+			System.Net.Http.HttpRequestMessage request = new System.Net.Http.HttpRequestMessage(System.Net.Http.HttpMethod.Get, uri);
+			System.Net.Http.HttpResponseMessage response = SendChecked(request);
 			using (System.IO.Stream file = File.Create(path))
 			{
-				System.Net.Http.HttpRequestMessage request = new System.Net.Http.HttpRequestMessage(System.Net.Http.HttpMethod.Get, uri);
-                SendChecked(request).Content.ReadAsStreamAsync().ConfigureAwait(false).GetAwaiter().GetResult().CopyTo(file);
+                response.Content.ReadAsStreamAsync().ConfigureAwait(false).GetAwaiter().GetResult().CopyTo(file);
 			}
 		}
 

@@ -439,6 +439,25 @@ namespace CalbedexBIM.Tests
             }
         }
 
+        // A download that the server answers with an error status leaves the file already at the
+        // path as it was.
+        [Fact]
+        public void A_refused_download_keeps_the_file_at_its_path()
+        {
+            string file = System.IO.Path.GetTempFileName();
+            try
+            {
+                System.IO.File.WriteAllText(file, "kept");
+                Loopback.Serve(context => { context.Response.StatusCode = 404; context.Response.Close(); },
+                    url => Assert.Throws<System.Net.WebException>(() => new WebFetcher().DownloadFile(url + "/plan.pdf", file)));
+                Assert.Equal("kept", System.IO.File.ReadAllText(file));
+            }
+            finally
+            {
+                System.IO.File.Delete(file);
+            }
+        }
+
         // Points over the batch size are clustered in pairs; with an odd count the last point
         // stands alone, and the batches still hold every point once.
         [Fact]
