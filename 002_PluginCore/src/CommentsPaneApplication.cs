@@ -236,9 +236,10 @@ internal sealed class CommentsPaneApplication : CommentsModule
         if (CommentsPaneApplication.paneHost != null)
         {
             DockablePaneHost host = CommentsPaneApplication.paneHost;
-            // GetProjectId is nullable; .Value throws if the result carries no project id.
+            // A result with no project id leaves the pane's page as it was.
             int? nullable = args.Result.GetProjectId();
-            host.SetImageSource(nullable.Value, this.GetCommandHost().GetHostTitle(), null);
+            if (nullable.HasValue)
+                host.SetImageSource(nullable.Value, this.GetCommandHost().GetHostTitle(), null);
         }
         base.OnResultReceived(args);
     }

@@ -310,8 +310,9 @@ internal sealed class RevitCommentsApp : CommentsModuleBase
     {
         if (paneProvider != null)
         {
-            // Assumes the payload carries an id; a null value throws here.
-            paneProvider.UpdatePreview(args.payload.dwh().Value, bgj().GetOwnerKey(), null);
+            // A payload with no id leaves the preview as it was.
+            if (args.payload.dwh().HasValue)
+                paneProvider.UpdatePreview(args.payload.dwh().Value, bgj().GetOwnerKey(), null);
         }
         base.OnModuleLoaded(args);
     }
