@@ -60,16 +60,17 @@ public sealed class SiteListPlugin : SessionCommandBase
 			foreach (PluginProjectSetting p in list2)
 			{
 				// Settings are matched to sites by site-rights id; a setting with no matching site
-				// gets a fresh state, but that state is never added to the returned list, so only
-				// listed sites are shown.
+				// gets a fresh state named after its project, added to the returned list (a null
+				// site-rights id leaves its AdminSiteRightsID at 0).
 				ProjectViewSite state = list4.Find((ProjectViewSite m) => m.AdminSiteRightsID == p.SiteRightID);
 				if (state == null)
 				{
 					state = new ProjectViewSite
 					{
 						Name = p.ProjectName,
-						AdminSiteRightsID = p.SiteRightID.Value
+						AdminSiteRightsID = p.SiteRightID.GetValueOrDefault()
 					};
+					list4.Add(state);
 				}
 				state.ApplySetting(p);
 			}
