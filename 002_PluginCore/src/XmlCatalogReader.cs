@@ -83,9 +83,9 @@ internal sealed class XmlCatalogReader
                 List<XElement> candidates = root.Descendants(xns + StringResolver.Decode(344098401)).ToList();
                 if (!candidates.Any())
                 {
-                    // When the document has no candidate elements at all, ReadEntries returns
-                    // null, so batch.Entries becomes null and not an empty list.
-                    return null;
+                    // When the document has no candidate elements at all, this entry is
+                    // skipped.
+                    continue;
                 }
                 localizedText = candidates.First(td => td.FirstAttribute.Value == StringResolver.Decode(344098756)).Descendants(xns + StringResolver.Decode(344098449)).First().FirstAttribute.Value + StringResolver.Decode(344098463) + (topic ?? StringResolver.Decode(344107769));
             }

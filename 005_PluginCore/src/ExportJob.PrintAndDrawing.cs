@@ -344,7 +344,7 @@ public sealed partial class ExportJob
             nonExported[state.ModelFile.Id] = dv.Name;
             try
             {
-                File.Delete(state.View.FilePath);
+                File.Delete(state.OutputFolder);
             }
             catch (Exception)
             {
@@ -358,7 +358,7 @@ public sealed partial class ExportJob
             unchangedDrawings.Add(state.ModelFile.ExternalId, state.ModelFile.Name);
             try
             {
-                File.Delete(state.View.FilePath);
+                File.Delete(state.OutputFolder);
             }
             catch (Exception)
             {

@@ -108,9 +108,8 @@ internal sealed class ProjectXmlReader
 
                 if (!categoryLines.Any())
                 {
-                    // When there are no category elements, the whole line list comes back as null,
-                    // not only the current line.
-                    return null;
+                    // When there are no category elements, this line is skipped.
+                    continue;
                 }
 
 				// First throws when no category has the expected first attribute value; the outer

@@ -22,9 +22,7 @@ internal abstract class XmlNodeBuilder<TPresenter> where TPresenter : class
 		root.Add(new System.Xml.Linq.XAttribute("BuildDate", GetBuildDate()));
 		root.Add(new System.Xml.Linq.XAttribute("BuildTime", GetWeight()));
 		root.Add(new System.Xml.Linq.XAttribute("UserRef", GetUserRef()));
-		// The string this returns is discarded and nothing here hands it the root, so only the
-		// three attributes above reach the returned element.
-		AddFormAttributesToXml();
+		root.Add(new System.Xml.Linq.XAttribute("Category", AddFormAttributesToXml()));
 		return root;
 	}
 

@@ -74,5 +74,16 @@ namespace CalbedexBIM.Tests
             Assert.Null(read[0].UploadedDate);
             Assert.Equal(uploaded, read[1].UploadedDate.Value.ToUniversalTime());
         }
+
+        // The view data's element node (XmlNodeBuilder, as ExportUtilities's ElementNode) carries
+        // the extra attribute its subclass supplies: the element's category.
+        [Fact]
+        public void A_view_data_node_carries_the_elements_category()
+        {
+            var wall = RevitSession.Open().ActiveUIDocument.Document.GetElement(new Autodesk.Revit.DB.ElementId(40));
+            var node = new ExportUtilities.ElementNode(wall, new ElementIndexMap()).GetFormAsXElement();
+
+            Assert.Equal(wall.Category.Name, (string)node.Attribute("Category"));
+        }
     }
 }
