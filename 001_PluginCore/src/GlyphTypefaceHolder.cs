@@ -83,10 +83,10 @@ public sealed class GlyphTypefaceHolder : IDataGateway, IDisposable
     /// <inheritdoc/>
     protected double AdjustGlyphY(double yPosition, uint character, BoundingBox bbox)
     {
-        // This mirrors Y within the box and then shifts it by the glyph's baseline-to-bottom
-        // distance. For example, with an upper Y of 0.7, a lower Y of -0.2 and an input of 0.1,
-        // the result is 0.7 - 0.3 = 0.4, less that distance.
-        return bbox.GetBoundingBoxUpperRight().Y - (yPosition - bbox.BoundingBoxLowerLeft.Y)
+        // This flips Y from screen (down) to drawing (up) within the box height and then shifts
+        // it by the glyph's baseline-to-bottom distance. For example, with an upper Y of 0.7, a
+        // lower Y of -0.2 and an input of 0.1, the result is 0.9 - 0.3 = 0.6, less that distance.
+        return bbox.GetBoundingBoxUpperRight().Y - bbox.BoundingBoxLowerLeft.Y - (yPosition - bbox.BoundingBoxLowerLeft.Y)
             - _sfGlyphTypeface.DistancesFromHorizontalBaselineToBlackBoxBottom[(ushort)character];
     }
 

@@ -108,11 +108,10 @@ namespace BoxUpload
 
             public static DataGridColumn CreateButtonColumn(RoutedEventHandler handler)
             {
-                // The header gets a template object as its content here, not a HeaderTemplate. The
-                // label width is 100, but the column is 250 wide.
+                // The label width is 100, but the column is 250 wide.
                 DataGridColumn col = new DataGridTemplateColumn
                 {
-                    Header = CreateCellTemplate("AKTIONER", 100, 0, false, null, null, 0, 0),
+                    HeaderTemplate = CreateCellTemplate("AKTIONER", 100, 0, false, null, null, 0, 0),
                     Width = 250
                 };
 

@@ -86,9 +86,11 @@ namespace BoxUpload
 		{
 			this.GetViewModel().BuildingModels = new List<object>();
 			this.GetViewModel().BuildingModelsEnabled = false;
+			// The chosen building's models are loaded here, on the UI thread, so the open
+			// document's file below and the files added later can take their model. Without a
+			// building the list stays empty and the branch is skipped.
+			this.GetViewModel().LoadBuildingModelsAsync(null);
 			this.GetViewModel().NextEnabled = (this.GetViewModel().ExportList.Count > 0);
-			// BuildingModels was replaced by an empty list just above, so this count is zero here
-			// and the branch is skipped.
 			if (this.GetViewModel().BuildingModels.Count > 0)
 			{
 				// Finds the building model whose ExternalID equals the open document's project

@@ -120,66 +120,73 @@ namespace BoxUpload
       /// <summary>
       /// This runs on a thread-pool thread, but the work is marshalled onto the UI dispatcher with
       /// a synchronous Invoke. NextEnabled is therefore false for the whole load and turns true
-      /// only after the dispatcher has finished.
+      /// only after the dispatcher has finished without an exception.
       /// </summary>
       public void RunLoadWorker(object a_dispatcher)
       {
         NextEnabled = false;
-        ((Dispatcher)a_dispatcher).Invoke(new System.Windows.Forms.MethodInvoker(() =>
+        try
         {
-          var Options = this.Options;
-
-          List<RevitFmRoomMapping> propMap = new List<RevitFmRoomMapping>();
-
-          // If loading the saved mappings fails, propMap stays empty and every attribute starts
-          // unmapped instead of aborting the load.
-          try
+          ((Dispatcher)a_dispatcher).Invoke(new System.Windows.Forms.MethodInvoker(() =>
           {
-            propMap = Options.BuildPathTemplate().GetRoomMappings(Options.ViewCount);
-          }
-          catch (Exception) { }
+            var Options = this.Options;
 
-          RoomExporter helper = new RoomExporter();
-          // ExtraFields is replaced with the current document's room/level pairs on every load.
-          Options.ExtraFields = helper.GetRoomLevelPairs(Options.GetDocument()).ToList();
-          var revitParams = helper.GetFirstRoomParameters(Options.GetDocument()).Select(a => a.Definition.Name).ToList();
-          // The empty entry lets the user clear a choice. Since the list is sorted, it comes
-          // first. Combo_OnSelectionChanged turns it back into null, so it is never stored as a
-          // mapping.
-          revitParams.Add("");
+            List<RevitFmRoomMapping> propMap = new List<RevitFmRoomMapping>();
 
-          var revitParameterOptionsList = revitParams.OrderBy(a => a).ToList();
+            // If loading the saved mappings fails, propMap stays empty and every attribute starts
+            // unmapped instead of aborting the load.
+            try
+            {
+              propMap = Options.BuildPathTemplate().GetRoomMappings(Options.ViewCount);
+            }
+            catch (Exception) { }
 
-          List<RPC_SystemAttribute> CalbedexSysAttrs = Options.BuildPathTemplate().GetSystemAttributes().ToList();
+            RoomExporter helper = new RoomExporter();
+            // ExtraFields is replaced with the current document's room/level pairs on every load.
+            Options.ExtraFields = helper.GetRoomLevelPairs(Options.GetDocument()).ToList();
+            var revitParams = helper.GetFirstRoomParameters(Options.GetDocument()).Select(a => a.Definition.Name).ToList();
+            // The empty entry lets the user clear a choice. Since the list is sorted, it comes
+            // first. Combo_OnSelectionChanged turns it back into null, so it is never stored as a
+            // mapping.
+            revitParams.Add("");
 
-          var attrList = CalbedexSysAttrs.Select(a => new ParameterMapping {
-            Name = a.Name,
-            Object = a,
-            RevitList = revitParameterOptionsList
-          });
-          // A new collection is assigned so that the binding picks it up through PropertyChanged.
-          // Each row shares the same sorted options list.
-          CalbedexList = new NotifyingCollection<ParameterMapping>(attrList.ToList());
-          // The check box shows the session's choice, which the page had no session to read when bound.
-          OnPropertyChanged(nameof(FmUpdateAreas));
+            var revitParameterOptionsList = revitParams.OrderBy(a => a).ToList();
 
-          // Restore previously used parameter mapping
-          foreach (var calbedexItem in CalbedexList)
-          {
-            // Only attributes whose MatchName appears in the saved mappings get a selection. When
-            // several saved mappings share a MatchName, the first one wins. A saved parameter name
-            // that is no longer among the room parameters gives null, which leaves the attribute
-            // unmapped.
-            if (propMap.Any(a => a.CalbedexFmMatchName == calbedexItem.Object.MatchName))
-              calbedexItem.SelectedParameter = revitParameterOptionsList
-                .FirstOrDefault(a =>
-                  (a == propMap.FirstOrDefault(e =>
-                    e.CalbedexFmMatchName == calbedexItem.Object.MatchName).RevitParameterName));
-          }
+            List<RPC_SystemAttribute> CalbedexSysAttrs = Options.BuildPathTemplate().GetSystemAttributes().ToList();
 
-        }), Array.Empty<object>());
-        // This is reached even when the dispatched work throws an exception that is not caught
-        // inside it. In that case Invoke rethrows here, so Next stays disabled.
+            var attrList = CalbedexSysAttrs.Select(a => new ParameterMapping {
+              Name = a.Name,
+              Object = a,
+              RevitList = revitParameterOptionsList
+            });
+            // A new collection is assigned so that the binding picks it up through PropertyChanged.
+            // Each row shares the same sorted options list.
+            CalbedexList = new NotifyingCollection<ParameterMapping>(attrList.ToList());
+            // The check box shows the session's choice, which the page had no session to read when bound.
+            OnPropertyChanged(nameof(FmUpdateAreas));
+
+            // Restore previously used parameter mapping
+            foreach (var calbedexItem in CalbedexList)
+            {
+              // Only attributes whose MatchName appears in the saved mappings get a selection. When
+              // several saved mappings share a MatchName, the first one wins. A saved parameter name
+              // that is no longer among the room parameters gives null, which leaves the attribute
+              // unmapped.
+              if (propMap.Any(a => a.CalbedexFmMatchName == calbedexItem.Object.MatchName))
+                calbedexItem.SelectedParameter = revitParameterOptionsList
+                  .FirstOrDefault(a =>
+                    (a == propMap.FirstOrDefault(e =>
+                      e.CalbedexFmMatchName == calbedexItem.Object.MatchName).RevitParameterName));
+            }
+
+          }), Array.Empty<object>());
+        }
+        catch (Exception)
+        {
+          // A failed attribute fetch or document read leaves Next disabled; entering the page
+          // again starts a fresh load.
+          return;
+        }
         NextEnabled = true;
       }
 
