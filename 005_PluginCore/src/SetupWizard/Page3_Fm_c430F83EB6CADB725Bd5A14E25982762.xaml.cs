@@ -200,12 +200,20 @@ namespace SetupWizard
             /// <summary>
             /// Runs on a thread-pool thread; the loading itself is marshalled onto the UI
             /// dispatcher because it replaces a bound collection. NextEnabled stays false for the
-            /// whole synchronous Invoke, so Next cannot be pressed while mappings load.
+            /// whole synchronous Invoke, so Next cannot be pressed while mappings load, and after a
+            /// failed load.
             /// </summary>
             public void RunLoadOnDispatcher(object state)
             {
                 NextEnabled = false;
-                ((System.Windows.Threading.Dispatcher)state).Invoke(new MethodInvoker(LoadMappings));
+                try
+                {
+                    ((System.Windows.Threading.Dispatcher)state).Invoke(new MethodInvoker(LoadMappings));
+                }
+                catch (Exception)
+                {
+                    return;
+                }
                 NextEnabled = true;
             }
 

@@ -94,6 +94,9 @@ namespace PririLor.Ui
         {
             GetViewModel().BuildingModels = new List<object>();
             GetViewModel().BuildingModelsEnabled = false;
+            // The chosen building's models are loaded here, on the UI thread, so the open
+            // document's file below and the files added later can take their model.
+            GetViewModel().LoadBuildingModelsWorker(null);
             GetViewModel().NextEnabled = GetViewModel().ExportList.Count > 0;
             if (GetViewModel().BuildingModels.Count > 0)
             {

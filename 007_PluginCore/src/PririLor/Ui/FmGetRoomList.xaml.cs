@@ -167,10 +167,17 @@ namespace PririLor.Ui
             {
                 // Runs on a thread-pool thread (queued by StartBackgroundLoad). Next is disabled
                 // for the whole load and re-enabled only after the synchronous Dispatcher.Invoke
-                // returns, so the Revit and RPC calls in FmViewRooms_Internal run on the UI
-                // thread.
+                // returns without an exception, so the Revit and RPC calls in FmViewRooms_Internal
+                // run on the UI thread; a failed load leaves Next disabled.
                 NextEnabled = false;
-                ((Dispatcher) o).Invoke((MethodInvoker) FmViewRooms_Internal);
+                try
+                {
+                    ((Dispatcher) o).Invoke((MethodInvoker) FmViewRooms_Internal);
+                }
+                catch (Exception)
+                {
+                    return;
+                }
                 NextEnabled = true;
             }
 
