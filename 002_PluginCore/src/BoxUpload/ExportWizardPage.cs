@@ -953,7 +953,11 @@ namespace BoxUpload
                     }
 
                     this.Options.TargetCount = site.AdminSiteRightsID;
-                    this.Options.FolderName = this.Options.BuildPathTemplate().GetStringValue(this.Options.TargetCount);
+                    try
+                    {
+                        this.Options.FolderName = this.Options.BuildPathTemplate().GetStringValue(this.Options.TargetCount);
+                    }
+                    catch { }
                 }
                 else
                 {

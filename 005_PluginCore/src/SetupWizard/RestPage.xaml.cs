@@ -818,7 +818,10 @@ namespace SetupWizard
                   Options.ProxyUrl = ResourceText.GetString("IDS_STRING4283");
                }
                Options.AdminSiteRightsID = selectedSite.AdminSiteRightsID;
-               Options.AdminSiteRightsValue = Options.FmService().GetAdminSiteRightsValue(Options.AdminSiteRightsID);
+               try {
+                  Options.AdminSiteRightsValue = Options.FmService().GetAdminSiteRightsValue(Options.AdminSiteRightsID);
+               } catch {
+               }
             } else {
                IsRevitFM = false;
             }

@@ -1047,7 +1047,13 @@ namespace PririLor.Ui
 						this.Options.ProxyUrl = ResourceDecoder.GetString(1125788325);
 					}
 					this.Options.AdminSiteRightsId = viewSite.AdminSiteRightsID;
-					this.Options.FmConfiguration = this.Options.GetFmClient().GetConfiguration(this.Options.AdminSiteRightsId);
+					try
+					{
+						this.Options.FmConfiguration = this.Options.GetFmClient().GetConfiguration(this.Options.AdminSiteRightsId);
+					}
+					catch
+					{
+					}
 				}
 				else
 				{

@@ -888,7 +888,13 @@ namespace App.Revit.Ui
 						Options.serverIP = ResourceStrings.GetString(445985205);
 					}
 					Options.mSiteAdminRights = site.AdminSiteRightsID;
-					Options.markCurrentRevitBuildingModelId = Options.GetFmService().getBuildingModelId(Options.mSiteAdminRights);
+					try
+					{
+						Options.markCurrentRevitBuildingModelId = Options.GetFmService().getBuildingModelId(Options.mSiteAdminRights);
+					}
+					catch
+					{
+					}
 				}
 				else
 				{
