@@ -311,8 +311,9 @@ internal sealed class RevitCommentsApp : CommentsModuleBase
         if (paneProvider != null)
         {
             // A payload with no id leaves the preview as it was.
-            if (args.payload.dwh().HasValue)
-                paneProvider.UpdatePreview(args.payload.dwh().Value, bgj().GetOwnerKey(), null);
+            int? id = args.payload.dwh();
+            if (id.HasValue)
+                paneProvider.UpdatePreview(id.Value, bgj().GetOwnerKey(), null);
         }
         base.OnModuleLoaded(args);
     }
