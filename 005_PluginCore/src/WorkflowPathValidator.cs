@@ -24,9 +24,8 @@ internal struct ColumnDescriptor
 
         isCollection = TypeScriptNameHelper.IsGenericType(ValueType);
         isDictionary = TypeScriptNameHelper.IsWrappedType(ValueType);
-        // isEnum is only true for a nullable type whose underlying type is an enum; a plain enum
-        // gives false.
-        isEnum = TypeScriptNameHelper.IsNullableType(ValueType) && System.Nullable.GetUnderlyingType(ValueType).IsEnum;
+        // isEnum is true for an enum and for a nullable type whose underlying type is an enum.
+        isEnum = ValueType.IsEnum || TypeScriptNameHelper.IsNullableType(ValueType) && System.Nullable.GetUnderlyingType(ValueType).IsEnum;
         isNullableEnum = TypeScriptNameHelper.IsNullableType(ValueType) && TypeScriptNameHelper.IsPrimitiveValue(System.Nullable.GetUnderlyingType(ValueType));
         m_hasFormat = false;
         m_format = null;

@@ -83,7 +83,7 @@ namespace SetupWizard
 						// status is selected.
 						var ID = entry.SelectableStatusKeyValues.SingleOrDefault(kb => kb.Value == "Coordinated");
 						if (ID == null) ID = entry.SelectableStatusKeyValues.FirstOrDefault();
-						var Statuses = new ObservableList<StatusOption>(entry.SelectableStatusKeyValues.Select(a => new StatusOption { Key = a.Key, Value = a.Value }).ToList());
+						var Statuses = new NotifyingCollection<StatusOption>(entry.SelectableStatusKeyValues.Select(a => new StatusOption { Key = a.Key, Value = a.Value }).ToList());
 						if (entry.ModelFile == true)
 						{
 							selectedObjects.Add(new BoxFileViewModel
@@ -98,7 +98,7 @@ namespace SetupWizard
 								MasterId = entry.MasterID,
 								AreaFileId = entry.AreaFileID,
 								ModelFile = entry.ModelFile,
-								Properties = new ObservableList<PropertyItem>(entry.Properties.Select(prop => new PropertyItem
+								Properties = new NotifyingCollection<PropertyItem>(entry.Properties.Select(prop => new PropertyItem
 								{
 									_Name = prop.Name,
 									_Value = prop.Value,
@@ -123,7 +123,7 @@ namespace SetupWizard
 								MasterId = entry.MasterID,
 								AreaFileId = entry.AreaFileID,
 								ModelFile = entry.ModelFile,
-								Properties = new ObservableList<PropertyItem>(entry.Properties.Select(prop => new PropertyItem { _Name = prop.Name, _Value = prop.Value }).ToList()),
+								Properties = new NotifyingCollection<PropertyItem>(entry.Properties.Select(prop => new PropertyItem { _Name = prop.Name, _Value = prop.Value }).ToList()),
 								AssetType = entry.AssetTypeName,
 								statusCodeRequired = entry.StatusCodeRequired,
 								SelectableStatuses = Statuses,
@@ -228,8 +228,8 @@ namespace SetupWizard
 				public bool ModelFile;
 				public bool statusCodeRequired;
 				private bool readOnly;
-				private ObservableList<PropertyItem> propertyItems;
-				private ObservableList<StatusOption> selectableStatusList;
+				private NotifyingCollection<PropertyItem> propertyItems;
+				private NotifyingCollection<StatusOption> selectableStatusList;
 
 				private void OnPropertyChanged(string propertyName)
 				{
